@@ -1,0 +1,258 @@
+using Welletec.Common.Web.Server.Repositories.DataModels;
+using System.Data;
+using System.Text.Json;
+using System.Xml.Serialization;
+
+namespace Welletec.Common.Web.Server.Repositories.MsSQL
+{
+	/// <summary>
+	/// Extension methods that map MS SQL reader rows to data models by column name. Product and kit
+	/// descriptions are nullable here, while every other column must be non-null.
+	/// </summary>
+	internal static class DataReaderExtensions
+	{
+		#region client connections
+
+		/// <summary>
+		/// All five columns must be non-null, because GetDateTime and GetString throw on DBNull.
+		/// </summary>
+		public static ClientConnection ReadClientConnection(this IDataReader reader)
+		{
+			return new ClientConnection()
+			{
+				AddedDateTime = reader.GetDateTime(nameof(ClientConnection.AddedDateTime)),
+				RemoteEndpoint = reader.GetString(nameof(ClientConnection.RemoteEndpoint)),
+				LocalEndpoint = reader.GetString(nameof(ClientConnection.LocalEndpoint)),
+				LastReceiveDateTime = reader.GetDateTime(nameof(ClientConnection.LastReceiveDateTime)),
+				LastSendDateTime = reader.GetDateTime(nameof(ClientConnection.LastSendDateTime))
+			};
+		}
+
+		#endregion
+
+		#region products
+
+		/// <summary>
+		/// A NULL Description becomes null rather than throwing. This matches UpdateAsync, which
+		/// writes DBNull for a null description.
+		/// </summary>
+		public static Product ReadProduct(this IDataReader reader)
+		{
+			return new Product()
+			{
+				CreationDateTime = reader.GetDateTime(nameof(Product.CreationDateTime)),
+				ModificationDateTime = reader.GetDateTime(nameof(Product.ModificationDateTime)),
+				Id = reader.GetGuid(nameof(Product.Id)),
+				Name = reader.GetString(nameof(Product.Name)),
+				Description = reader.GetStringOrNullIfDbNull(nameof(Product.Description))
+			};
+		}
+
+
+		/// <summary>
+		/// Configuration is read raw. The repository splits it on newline for web and application
+		/// servers.
+		/// </summary>
+		public static ProductComponent ReadProductComponent(this IDataReader reader)
+		{
+			return new ProductComponent()
+			{
+				CreationDateTime = reader.GetDateTime(nameof(ProductComponent.CreationDateTime)),
+				ModificationDateTime = reader.GetDateTime(nameof(ProductComponent.ModificationDateTime)),
+				Id = reader.GetGuid(nameof(ProductComponent.Id)),
+				ProductId = reader.GetGuid(nameof(ProductComponent.ProductId)),
+				Type = (ProductComponentType)reader.GetByte(nameof(ProductComponent.Type)),
+				Name = reader.GetString(nameof(ProductComponent.Name)),
+				Configuration = reader.GetString(nameof(ProductComponent.Configuration))
+			};
+		}
+
+		#endregion
+
+		#region kits
+
+		/// <summary>
+		/// Description may be NULL. ConnectionsLimit must be an int column.
+		/// </summary>
+		public static Kit ReadKit(this IDataReader reader)
+		{
+			return new Kit()
+			{
+				CreationDateTime = reader.GetDateTime(nameof(Kit.CreationDateTime)),
+				ModificationDateTime = reader.GetDateTime(nameof(Kit.ModificationDateTime)),
+				Id = reader.GetGuid(nameof(Kit.Id)),
+				ProductId = reader.GetGuid(nameof(Kit.ProductId)),
+				Name = reader.GetString(nameof(Kit.Name)),
+				Description = reader.GetStringOrNullIfDbNull(nameof(Kit.Description)),
+				ConnectionsLimit = reader.GetInt32(nameof(Kit.ConnectionsLimit))
+			};
+		}
+
+
+		/// <summary>
+		/// Maps a row that links a kit to one product component.
+		/// </summary>
+		public static KitComponent ReadKitComponent(this IDataReader reader)
+		{
+			return new KitComponent()
+			{
+				CreationDateTime = reader.GetDateTime(nameof(KitComponent.CreationDateTime)),
+				ModificationDateTime = reader.GetDateTime(nameof(KitComponent.ModificationDateTime)),
+				Id = reader.GetGuid(nameof(KitComponent.Id)),
+				KitId = reader.GetGuid(nameof(KitComponent.KitId)),
+				ComponentId = reader.GetGuid(nameof(KitComponent.ComponentId))
+			};
+		}
+
+		#endregion
+
+		#region keys
+
+		/// <summary>
+		/// ValidPeriod and LicenseData are JSON text. Malformed JSON throws, and the JSON literal
+		/// null gives a null property.
+		/// </summary>
+		public static Key ReadKey(this IDataReader reader)
+		{
+			return new Key()
+			{
+				CreationDateTime = reader.GetDateTime(nameof(Key.CreationDateTime)),
+				ModificationDateTime = reader.GetDateTime(nameof(Key.ModificationDateTime)),
+				Id = reader.GetGuid(nameof(Key.Id)),
+				KitId = reader.GetGuid(nameof(Key.KitId)),
+				Status = (KeyStatus)reader.GetInt16(nameof(Key.Status)),
+				ValidPeriod = JsonSerializer.Deserialize<ValidPeriod>(reader.GetString(nameof(Key.ValidPeriod))),
+				Password = reader.GetString(nameof(Key.Password)),
+				Guid = reader.GetGuid(nameof(Key.Guid)),
+				Number = reader.GetInt64(nameof(Key.Number)),
+				LicenseData = JsonSerializer.Deserialize<KeyLicenseData>(reader.GetString(nameof(Key.LicenseData))),
+				Data = reader.GetString(nameof(Key.Data))
+			};
+		}
+
+		#endregion
+
+		#region sessions
+
+		/// <summary>
+		/// RemovedDateTime is read as non-null, so the column must always hold a value.
+		/// UserAccountEmails is a JSON array of strings.
+		/// </summary>
+		public static Session ReadSession(this IDataReader reader)
+		{
+			return new Session()
+			{
+				KeyExpiredDateTime = reader.GetDateTime(nameof(Session.KeyExpiredDateTime)),
+				AddedDateTime = reader.GetDateTime(nameof(Session.AddedDateTime)),
+				RemovedDateTime = reader.GetDateTime(nameof(Session.RemovedDateTime)),
+				LastUpdateDateTime = reader.GetDateTime(nameof(Session.LastUpdateDateTime)),
+				Id = reader.GetInt64(nameof(Session.Id)),
+				ProductsKitId = reader.GetGuid(nameof(Session.ProductsKitId)),
+				KeyId = reader.GetGuid(nameof(Session.KeyId)),
+				UserAccountEmails = JsonSerializer.Deserialize<IEnumerable<string>>(reader.GetString(nameof(Session.UserAccountEmails))),
+				MachineHardwareInfo = reader.GetString(nameof(Session.MachineHardwareInfo)),
+				IPAddress = reader.GetString(nameof(Session.IPAddress)),
+				MachineName = reader.GetString(nameof(Session.MachineName)),
+				UserName = reader.GetString(nameof(Session.UserName))
+			};
+		}
+
+		#endregion
+
+		#region components
+
+		/// <summary>
+		/// Configuration is deserialized as a JSON string literal here, unlike the raw text that
+		/// ReadProductComponent returns.
+		/// </summary>
+		public static Component ReadComponent(this IDataReader reader)
+		{
+			return new Component()
+			{
+				CreationDateTime = reader.GetDateTime(nameof(Component.CreationDateTime)),
+				ModificationDateTime = reader.GetDateTime(nameof(Component.ModificationDateTime)),
+				Id = reader.GetGuid(nameof(Component.Id)),
+				ProductId = reader.GetGuid(nameof(Component.ProductId)),
+				Type = (ProductComponentType)reader.GetByte(nameof(Component.Type)),
+				Name = reader.GetString(nameof(Component.Name)),
+				Configuration = JsonSerializer.Deserialize<string>(reader.GetString(nameof(Component.Configuration))),
+				ProductName = reader.GetString(nameof(Component.ProductName)),
+				KitId = reader.GetGuid(nameof(Component.KitId)),
+				KitName = reader.GetString(nameof(Component.KitName)),
+				ConnectionsLimit = reader.GetInt32(nameof(Component.ConnectionsLimit)),
+				KeyId = reader.GetGuid(nameof(Component.KeyId)),
+				Guid = reader.GetGuid(nameof(Component.Guid)),
+				Number = reader.GetInt64(nameof(Component.Number)),
+				LicenseData = JsonSerializer.Deserialize<KeyLicenseData>(reader.GetString(nameof(Component.LicenseData))),
+				LicenseDataText = reader.GetString(nameof(Component.LicenseDataText))
+			};
+		}
+
+		#endregion
+
+		#region key history
+
+		/// <summary>
+		/// Every text column must be non-null.
+		/// </summary>
+		public static KeyHistory ReadKeyHistory(this IDataReader reader)
+		{
+			return new KeyHistory()
+			{
+				AddedDateTime = reader.GetDateTime(nameof(KeyHistory.AddedDateTime)),
+				Id = reader.GetInt64(nameof(KeyHistory.Id)),
+				KeyId = reader.GetGuid(nameof(KeyHistory.KeyId)),
+				KitId = reader.GetGuid(nameof(KeyHistory.KitId)),
+				KeyName = reader.GetString(nameof(KeyHistory.KeyName)),
+				KeyState = reader.GetString(nameof(KeyHistory.KeyState)),
+				Description = reader.GetString(nameof(KeyHistory.Description)),
+				UserName = reader.GetString(nameof(KeyHistory.UserName))
+			};
+		}
+
+		#endregion
+
+		#region process fund
+
+		/// <summary>
+		/// Type is cast from a 16-bit integer to ProcessType without a range check.
+		/// </summary>
+		public static ProcessFund ReadProcessFund(this IDataReader reader)
+		{
+			return new ProcessFund()
+			{
+				AddedDateTime = reader.GetDateTime(nameof(ProcessFund.AddedDateTime)),
+				Id = reader.GetInt64(nameof(ProcessFund.Id)),
+				Type = (ProcessType)reader.GetInt16(nameof(ProcessFund.Type)),
+				Data = reader.GetString(nameof(ProcessFund.Data))
+			};
+		}
+
+		#endregion
+
+		#region config
+
+		/// <summary>
+		/// The Data column holds XML despite the method name. A null deserialization result falls
+		/// back to a default Configuration.
+		/// </summary>
+		public static Configuration ReadYamlConfig(this IDataReader reader)
+		{
+			string data = reader.GetString(nameof(Configuration.Data));
+			using StringReader xmlReader = new StringReader(data);
+			XmlSerializer serializer = new XmlSerializer(typeof(Welletec.Common.Web.Server.Settings.Configuration));
+			var configuration = (Welletec.Common.Web.Server.Settings.Configuration)serializer.Deserialize(xmlReader) ??
+				new Welletec.Common.Web.Server.Settings.Configuration();
+
+			return new Configuration()
+			{
+				CreationDateTime = reader.GetDateTime(nameof(Configuration.CreationDateTime)),
+				ModificationDateTime = reader.GetDateTime(nameof(Configuration.ModificationDateTime)),
+				Id = reader.GetInt64(nameof(Configuration.Id)),
+				Data = configuration
+			};
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,9 @@
+namespace Welletec.GARVANEX.DCTX.Events.Linux
+{
+    /// <summary>
+    /// Placeholder type with no members.
+    /// </summary>
+    internal class empty
+    {
+    }
+}

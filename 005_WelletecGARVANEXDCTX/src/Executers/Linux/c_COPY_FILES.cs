@@ -1,0 +1,47 @@
+using System;
+using System.Text.RegularExpressions;
+
+using Welletec.GARVANEX.Common;
+using Welletec.GARVANEX.DCTX.Executers;
+using Welletec.GARVANEX.Grpc;
+
+namespace Welletec.GARVANEX.DCTX.Executers.Linux
+{
+    internal static class c_COPY_FILES
+    {
+        public static string Copy(string copyParameteresJson)
+        {
+            var parameters = CommandParameter.Deserialize<CopyFilesParameter>(copyParameteresJson);
+            var outputMessage = new System.Text.StringBuilder();
+            var user_host = string.Empty;
+            if (string.IsNullOrEmpty(parameters.CopySourcePath))
+            {
+                outputMessage.AppendLine($"Файл не найден: {parameters.CopySourcePath}");
+                throw new Exception(outputMessage.ToString());
+            }
+            if (!string.IsNullOrEmpty(parameters.CopyUser) && !string.IsNullOrEmpty(parameters.CopyHost))
+            {
+                user_host = parameters.CopyUser + "@" + parameters.CopyHost + ":";
+            }
+            if (!System.IO.Directory.Exists(parameters.CopyDestinationPath))  
+            {
+                System.IO.Directory.CreateDirectory(parameters.CopyDestinationPath); 
+            }
+            var res = CXE.Execute("bash", $"-c \"rsync -e 'ssh -oBatchMode=yes' {parameters.CopyArguments} " +
+                $"{ShellQuote(user_host + parameters.CopySourcePath)} {ShellQuote(parameters.CopyDestinationPath)}\"");  
+            outputMessage.AppendLine(res.stdout);
+            if (res.exitCode != 0)
+            {
+                throw new Exception(outputMessage.ToString());
+            }
+            return outputMessage.ToString();
+        }
+
+        private static string ShellQuote(string value)
+        {
+            var quoted = "'" + value.Replace("'", "'\\''") + "'";
+            return Regex.Replace(quoted, "(\\\\*)\"", m => m.Groups[1].Value + m.Groups[1].Value + "\\\"");
+        }
+        
+    }
+}

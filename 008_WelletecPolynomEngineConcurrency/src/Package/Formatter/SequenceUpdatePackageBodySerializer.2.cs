@@ -1,0 +1,3 @@
+namespace Welletec.Polynom.Engine.Concurrency.Package.Formatter
+{
+}

@@ -1,0 +1,12 @@
+namespace Welletec.Polynom.Engine.Concurrency.Session
+{
+	/// <summary>
+	/// None is the first member, so it is the default value.
+	/// </summary>
+	public enum ConcurrencyMode
+	{
+		None,
+		ReadWrite,
+		Write
+	}
+}

@@ -1,0 +1,14 @@
+namespace Welletec.Polynom.Engine.Orm.Enums;
+
+/// <summary> Сжатие индекса. </summary>
+public enum TypeIndexCompression
+{
+    /// <summary>
+    /// Compression kind applied when building an index.
+    /// </summary>
+    None = 0x00,
+    /// <summary> Сжатие строки. </summary>
+    Row = 0x01,
+    /// <summary> Сжатие блока. </summary>
+    Page = 0x02
+}

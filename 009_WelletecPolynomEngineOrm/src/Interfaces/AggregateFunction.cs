@@ -1,0 +1,14 @@
+namespace Welletec.Polynom.Engine.Orm.Interfaces;
+
+/// <summary> Функции агрегатов. </summary>
+public enum AggregateFunction
+{
+    /// <summary> Количество. </summary>
+    Count,
+
+    /// <summary> Максимум. </summary>
+    Max,
+
+    /// <summary> Минимум. </summary>
+    Min
+};

@@ -1,0 +1,11 @@
+namespace Welletec.Polynom.Engine.Orm.Interfaces
+{
+	/// <summary>
+	/// Any reports whether the tree holds conditions.
+	/// </summary>
+	public interface ISqlWhereBuilder : ISqlCommandBuilder
+	{
+		ISqlSearchConditionTree ConditionTree { get; }
+		bool Any();
+	}
+}

@@ -1,0 +1,19 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Administrator.Api.Models.Requests.Event;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Requests.Base;
+
+namespace Welletec.Polynom.Web.Administrator.Api.Interfaces.Requests.Event;
+
+/// <summary>
+/// Запрос на получение eventlog по id
+/// </summary>
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(IdentifierBySessionRequest))]
+public interface IIdentifierBySessionRequest : IIdentifierRequest, IWebApiRequest
+{
+    /// <summary>
+    /// Id сессии
+    /// </summary>
+    string SessionId { get; set; }
+}

@@ -1,0 +1,17 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Administrator.Api.Models.Requests.PartLib;
+
+namespace Welletec.Polynom.Web.Administrator.Api.Interfaces.Requests.PartLib;
+
+/// <summary>
+/// Запрос на отключение библиотеки компонентов
+/// </summary>
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(DisconnectPartLibRequest))]
+public interface IDisconnectPartLibRequest
+{
+    /// <summary>
+    /// Id сессии
+    /// </summary>
+    string SessionId { get; set; }
+}

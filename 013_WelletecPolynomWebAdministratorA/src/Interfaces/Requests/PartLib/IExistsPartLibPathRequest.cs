@@ -1,0 +1,17 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Administrator.Api.Models.Requests.PartLib;
+
+namespace Welletec.Polynom.Web.Administrator.Api.Interfaces.Requests.PartLib;
+
+/// <summary>
+/// Запрос на проверку существования каталога библиотеки компонентов
+/// </summary>
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(ExistsPartLibPathRequest))]
+public interface IExistsPartLibPathRequest
+{
+    /// <summary>
+    /// Id сессии
+    /// </summary>
+    string SessionId { get; set; }
+}

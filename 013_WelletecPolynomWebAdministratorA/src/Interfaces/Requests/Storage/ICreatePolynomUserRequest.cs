@@ -1,0 +1,18 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Administrator.Api.Interfaces.Requests.Auth;
+using Welletec.Polynom.Web.Administrator.Api.Models.Responses.Storage;
+
+namespace Welletec.Polynom.Web.Administrator.Api.Interfaces.Requests.Storage;
+
+/// <summary>
+/// Запрос на создание учетной записи
+/// </summary>
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(CreatePolynomUserRequest))]
+public interface ICreatePolynomUserRequest : IAuthorizationInfoRequest
+{
+    /// <summary>
+    /// Id хранилища базы данных
+    /// </summary>
+    string StorageId { get; set; }
+}

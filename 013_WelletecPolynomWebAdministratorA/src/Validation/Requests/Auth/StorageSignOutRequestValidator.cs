@@ -1,0 +1,19 @@
+using Welletec.Polynom.Web.Administrator.Api.Interfaces.Requests.Auth;
+using Welletec.Polynom.Web.Localization.Resources;
+using FluentValidation;
+
+namespace Welletec.Polynom.Web.Administrator.Api.Validation.Requests.Auth
+{
+    public class StorageSignOutRequestValidator : AbstractValidator<IStorageSignOutRequest>
+    {
+        public StorageSignOutRequestValidator()
+        {
+            // A null SessionId is stopped by NotNull first, so the Must lambda never sees null; an
+            // empty string passes All, so it fails as whitespace too.
+            RuleFor(e => e.SessionId)
+                .NotNull()
+                .Must(userName => !userName.All(char.IsWhiteSpace))
+                .WithMessage(_ => ErrorStrings.StorageIdCannotBeEmpty);
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using Welletec.Polynom.Web.Api.Models.Common;
+
+namespace Welletec.Polynom.Web.Api.Models.Login
+{
+    /// <summary>
+    /// Запрос для выхода из системы
+    /// </summary>
+    public class SignOutRequest : WebApiRequest
+    {
+        /// <summary>
+        /// Тип клиента
+        /// </summary>
+        public ClientTypes ClientTypes { get; set; } = ClientTypes.Client;
+    }
+}

@@ -1,0 +1,23 @@
+using Welletec.Polynom.Web.Api.Data.Base;
+using Welletec.Polynom.Web.Api.Data.Tree;
+using Welletec.Polynom.Web.Api.Models.Common;
+using System.ComponentModel.DataAnnotations;
+
+namespace Welletec.Polynom.Web.Api.Models.Tree
+{
+    /// <summary>
+    /// Paged formula tree; counters shown by default, filtered by name.
+    /// </summary>
+    public class FormulaTreeRequest : WebApiRequest
+    {
+        public int PageNumber { get; set; }
+
+        public int PageSize { get; set; }
+
+        public FormulaTreeOptions Options { get; set; } = FormulaTreeOptions.ShowCounter;
+
+        public string FilterString { get; set; } = "";
+
+        public TreeFilterOptions FilterOptions { get; set; } = TreeFilterOptions.Name;
+    }
+}

@@ -1,0 +1,94 @@
+using System.Collections.Generic;
+using System.Linq;
+using Welletec.Polynom.Common.Subscriptions;
+using Welletec.Polynom.Engine.Common.Identificable;
+using Welletec.Polynom.Engine.Common.Interfaces;
+using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+
+namespace Welletec.Polynom.Api.Service.Implementations.CollectionWrappers;
+
+/// <summary>
+/// A half-open range: Begin is included, the end is not, so (3, 7) has Size 4.
+/// </summary>
+internal struct ItemsRange
+{
+    public int Begin;
+    public int Size { get; }
+
+    public ItemsRange(int begin, int end)
+    {
+        Begin = begin;
+        Size = end - begin;
+    }
+}
+
+/// <summary>
+/// Wraps a model collection; every read first calls Invalidate, so a derived collection is
+/// recalculated before it is read.
+/// </summary>
+internal class ModelCollectionWrapperImpl<T> : CollectionWrapperImpl where T : IIdentificable
+{
+    private readonly IModelCollection<T> _modelCollection;
+
+    public ModelCollectionWrapperImpl(IModelCollection<T> modelCollection)
+    {
+        _modelCollection = modelCollection;
+    }
+
+    public override int Count
+    {
+        get
+        {
+            // Recalculating first keeps Count consistent with what GetRange and enumeration return
+            // afterwards.
+            Invalidate();
+            return _modelCollection.Count;
+        }
+    }
+
+    public override bool Contains(CoreObjectIdentifier objectId)
+    {
+        Invalidate();
+        return _modelCollection.Any(o => CoreObjectIdentifier.Create(o).Equals(objectId));
+    }
+
+    public override bool Any()
+    {
+        Invalidate();
+        return _modelCollection.Any();
+    }
+
+    public override IReadOnlyList<object> GetRange(int index, int count)
+    {
+        Invalidate();
+        // Range checks are left to the model collection's GetRange.
+        return _modelCollection.GetRange(index, count).OfType<object>().ToList();
+    }
+
+    public override void Invalidate()
+    {
+        // Only derived collections need recalculation; stored collections are already current.
+        if (_modelCollection is IDerivedModelCollection<T> derivedModelCollection)
+            derivedModelCollection.Calculate();
+    }
+
+    /// <summary>
+    /// Subscriptions go straight to the model collection, so subscribers hear its own change
+    /// events.
+    /// </summary>
+    public override void Subscribe(ISubscriber subscriber, SubscriptionInfo subscriptionInfo)
+    {
+        _modelCollection.AddSubscriber(subscriber, subscriptionInfo);
+    }
+
+    public override void Unsubscribe(ISubscriber subscriber, SubscriptionInfo subscriptionInfo)
+    {
+        _modelCollection.RemoveSubscriber(subscriber, subscriptionInfo);
+    }
+
+    public override IEnumerator<IIdentificable> GetEnumerator()
+    {
+        Invalidate();
+        return _modelCollection.OfType<IIdentificable>().GetEnumerator();
+    }
+}

@@ -1,0 +1,35 @@
+using Welletec.Polynom.Api.DataContract.Objects;
+using Welletec.Polynom.Api.Service.Implementations.Interfaces;
+using Welletec.Polynom.Api.Service.Internal;
+using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+using Welletec.Polynom.Wrapper.Common.Extensions.Model.ObjectModelCollections;
+using Welletec.Polynom.Wrapper.Properties.Extensions.Model.RestrictedLists;
+using WrapperTypes = Welletec.Polynom.Wrapper.Common;
+
+namespace Welletec.Polynom.Api.Service.Implementations.Collections
+{
+    /// <summary>
+    /// Класс, реализующий коллекцию списка ограничений по ролям.
+    /// </summary>
+    internal class RestrictedListRoleCollectionImpl : CollectionImpl
+    {
+
+        /// <summary>
+        /// Конструктор коллекции списка ограничений по ролям.
+        /// </summary>
+        /// <param name="objectManager">Менеджер объектов.</param>
+        /// <param name="registry">Модель, контейнер коллекций.</param>
+        /// <param name="ownerImpl">Владелец коллекции.</param>
+        /// <param name="collection">ObjectModelCollection.</param>
+        /// <param name="collectionIdentifier">Идентификатор коллекции.</param>
+        public RestrictedListRoleCollectionImpl(
+            ObjectManager objectManager,
+            IModelRegistry registry,
+            IObjectImpl ownerImpl,
+            IModelCollection<IRestrictedListRoleItem> collection,
+            ApiObjectIdentifier collectionIdentifier) : base(objectManager, registry, ownerImpl, collection, collectionIdentifier)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System.CodeDom.Compiler;
+using Welletec.Polynom.Api.Service.Internal;
+using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
+
+namespace Welletec.Polynom.Api.Service.Implementations.Interfaces;
+
+/// <summary>
+/// Contract for one string enumeration item; it can be deleted and carries a description.
+/// </summary>
+internal interface IEnumStringItemImpl : IEnumWithDescriptionItemImpl, IRowPropertyDefinitionItemImpl, IDeleteableApiObjectImpl
+{
+    /// <summary>
+    /// The wrapped string enumeration item behind this API object.
+    /// </summary>
+    IEnumStringItem EnumStringItem { get; }
+}

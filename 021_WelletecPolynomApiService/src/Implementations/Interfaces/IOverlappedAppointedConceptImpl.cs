@@ -1,0 +1,14 @@
+using Welletec.Polynom.Api.Service.Implementations.Objects;
+using Welletec.Polynom.Wrapper.FullMdm;
+using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
+
+namespace Welletec.Polynom.Api.Service.Implementations.Interfaces
+{
+	/// <summary>
+	/// Links an exposed overlapped appointed concept to its model object.
+	/// </summary>
+	internal interface IOverlappedAppointedConceptImpl : IObjectImpl
+	{
+		IOverlappedAppointedConcept OverlappedAppointedConcept { get; }
+	}
+}

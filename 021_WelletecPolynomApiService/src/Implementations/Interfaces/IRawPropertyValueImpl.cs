@@ -1,0 +1,14 @@
+using Welletec.Polynom.Api.Service.Implementations.Objects;
+using Welletec.Polynom.Wrapper.FullMdm;
+using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
+
+namespace Welletec.Polynom.Api.Service.Implementations.Interfaces
+{
+	/// <summary>
+	/// A property value of the raw kind, with its typed model object.
+	/// </summary>
+	internal interface IRawPropertyValueImpl : IPropertyValueImpl
+	{
+		IRawPropertyValue RawPropertyValue { get; }
+	}
+}

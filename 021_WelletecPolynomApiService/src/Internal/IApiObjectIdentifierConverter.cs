@@ -1,0 +1,19 @@
+using Welletec.Polynom.Wrapper.FullMdm.Classes;
+
+namespace Welletec.Polynom.Api.Service.Internal
+{
+	/// <summary>
+	/// Converts identifiers in both directions between the public API and the data layer.
+	/// </summary>
+	internal interface IApiObjectIdentifierConverter
+	{
+		/// <summary>
+		/// Takes the data-layer identifier and returns the public API identifier.
+		/// </summary>
+		ApiObjectIdentifier CreateApiObjectIdentifier(Wrapper.FullMdm.Classes.ApiObjectIdentifier fullMdmApiObjectIdentifier);
+		/// <summary>
+		/// Inverse of the conversion above, producing the data-layer identifier.
+		/// </summary>
+		Wrapper.FullMdm.Classes.ApiObjectIdentifier CreateFullMdmApiObjectIdentifier(ApiObjectIdentifier apiObjectIdentifier);
+	}
+}

@@ -1,0 +1,13 @@
+using Welletec.Polynom.Api.Service.Implementations.Operations;
+
+namespace Welletec.Polynom.Api.Service.Internal
+{
+	/// <summary>
+	/// Creates operation objects from data-layer asynchronous operations.
+	/// </summary>
+	internal interface IOperationRegistry
+	{
+		RealAsyncOperationImpl CreateRealAsyncOperation(
+			Wrapper.FullMdm.Interfaces.IAsyncOperation asyncOperation);
+	}
+}

@@ -1,0 +1,307 @@
+using Welletec.Polynom.Api;
+using Welletec.Polynom.Common.Extensions;
+using Welletec.Polynom.Engine.Common.Identificable;
+using Welletec.Polynom.Engine.Common.Interfaces;
+using Welletec.Polynom.Wrapper.Common;
+using Welletec.Polynom.Wrapper.EventLogRecords;
+using Welletec.Polynom.Wrapper.Measurements;
+using Welletec.Polynom.Wrapper.Properties;
+using Welletec.Polynom.Wrapper.Security;
+using Welletec.Polynom.Wrapper.Storage;
+using Welletec.Polynom.Wrapper.Tickets;
+using System;
+using System.Collections.Generic;
+
+namespace Welletec.Polynom.Api.Service.Internal
+{
+    /// <summary>
+    /// Two-way map between public ObjectType values and internal class numbers. Both maps are built
+    /// once in the constructor and never changed afterwards, so lookups afterwards only read them.
+    /// </summary>
+    internal class ObjectIdMapper
+    {
+        /// <summary>
+        /// Builds the public-to-internal map first, then derives the reverse map from it. The
+        /// reverse step depends on the forward map being complete and fails fast on any duplicate
+        /// number.
+        /// </summary>
+        public ObjectIdMapper(IObjectIdGenerator objectIdGenerator)
+        {
+            // Every public kind the API can expose needs an entry here. ToCoreIdentifier indexes
+            // this map directly, so a kind left out throws KeyNotFoundException on the first
+            // non-empty identifier of that kind, while TryGetShortClassId just returns false for
+            // it.
+            _apiToCoreDictionary = new Dictionary<ObjectType, short>()
+            {
+                { ObjectType.User, UserData.RunTimeClass().ShortClassId },
+                { ObjectType.Role, RoleData.RunTimeClass().ShortClassId },
+                { ObjectType.Element, ElementData.RunTimeClass().ShortClassId },
+                { ObjectType.MeasureEntity, MeasureEntityData.RunTimeClass().ShortClassId },
+                { ObjectType.MeasureUnit, MeasureUnitData.RunTimeClass().ShortClassId },
+                { ObjectType.IntegerPropertyDefinition, IntegerPropertyDefinitionData.RunTimeClass().ShortClassId },
+                { ObjectType.DoublePropertyDefinition, DoublePropertyDefinitionData.RunTimeClass().ShortClassId },
+                { ObjectType.StringPropertyDefinition, StringPropertyDefinitionData.RunTimeClass().ShortClassId },
+                { ObjectType.BooleanPropertyDefinition, BooleanPropertyDefinitionData.RunTimeClass().ShortClassId },
+                { ObjectType.ColorPropertyDefinition, ColorPropertyDefinitionData.RunTimeClass().ShortClassId },
+                { ObjectType.OpticPropertyDefinition, OpticPropertyDefinitionData.RunTimeClass().ShortClassId },
+                { ObjectType.ImagePropertyDefinition, ImagePropertyDefinitionData.RunTimeClass().ShortClassId },
+                { ObjectType.BinaryPropertyDefinition, BinaryPropertyDefinitionData.RunTimeClass().ShortClassId },
+                { ObjectType.RtfPropertyDefinition, RtfPropertyDefinitionData.RunTimeClass().ShortClassId },
+                { ObjectType.DateTimePropertyDefinition, DateTimePropertyDefinitionData.RunTimeClass().ShortClassId },
+                { ObjectType.EnumPropertyDefinition, EnumPropertyDefinitionData.RunTimeClass().ShortClassId },
+                { ObjectType.SetPropertyDefinition, SetPropertyDefinitionData.RunTimeClass().ShortClassId },
+                { ObjectType.PropDefGroup, PropDefGroupData.RunTimeClass().ShortClassId },
+                { ObjectType.Position, PositionData.RunTimeClass().ShortClassId },
+                { ObjectType.Department, DepartmentData.RunTimeClass().ShortClassId },
+                { ObjectType.IntegerPropertyValue, IntegerPropertyValueData.RunTimeClass().ShortClassId },
+                { ObjectType.DoublePropertyValue, DoublePropertyValueData.RunTimeClass().ShortClassId },
+                { ObjectType.StringPropertyValue, StringPropertyValueData.RunTimeClass().ShortClassId },
+                { ObjectType.BooleanPropertyValue, BooleanPropertyValueData.RunTimeClass().ShortClassId },
+                { ObjectType.ColorPropertyValue, ColorPropertyValueData.RunTimeClass().ShortClassId },
+                { ObjectType.OpticPropertyValue, OpticPropertyValueData.RunTimeClass().ShortClassId },
+                { ObjectType.BinaryPropertyValue,BinaryPropertyValueData.RunTimeClass().ShortClassId },
+                { ObjectType.ImagePropertyValue,ImagePropertyValueData.RunTimeClass().ShortClassId },
+                { ObjectType.RtfPropertyValue, RtfPropertyValueData.RunTimeClass().ShortClassId },
+                { ObjectType.EnumPropertyValue, EnumPropertyValueData.RunTimeClass().ShortClassId },
+                { ObjectType.SetPropertyValue, SetPropertyValueData.RunTimeClass().ShortClassId },
+                { ObjectType.DateTimePropertyValue, DateTimePropertyValueData.RunTimeClass().ShortClassId },
+                { ObjectType.LinkDefinitionEnd, LinkDefinitionEndData.RunTimeClass().ShortClassId },
+                { ObjectType.LinkDefinition, LinkDefinitionData.RunTimeClass().ShortClassId },
+                { ObjectType.Concept, ConceptData.RunTimeClass().ShortClassId },
+                { ObjectType.Group, GroupData.RunTimeClass().ShortClassId },
+                { ObjectType.Catalog, CatalogData.RunTimeClass().ShortClassId },
+                { ObjectType.TreeElement, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.TreeElement)) },
+                { ObjectType.ClassificationTree, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.ClassificationTree)) },
+                { ObjectType.PropDefClassificationTree, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.PropDefClassificationTree) ) },
+                { ObjectType.LinkDefClassificationTree, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.LinkDefClassificationTree)) },
+                { ObjectType.ConceptClassificationTree, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.ConceptClassificationTree)) },
+                { ObjectType.MeasureClassificationTree, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.MeasureClassificationTree)) },
+                { ObjectType.ScopeTree, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.ScopeTree)) },
+                { ObjectType.Reference, ReferenceData.RunTimeClass().ShortClassId },
+                { ObjectType.Link, LinkData.RunTimeClass().ShortClassId },
+                { ObjectType.LinkDefGroup, LinkDefGroupData.RunTimeClass().ShortClassId },
+                { ObjectType.SimpleCondition, SimpleConditionData.RunTimeClass().ShortClassId },
+                { ObjectType.ComplexCondition, ComplexConditionData.RunTimeClass().ShortClassId },
+                { ObjectType.PropertySource, PropertySourceData.RunTimeClass().ShortClassId },
+                { ObjectType.ConceptPropertySource, ConceptPropertySourceData.RunTimeClass().ShortClassId },
+                { ObjectType.Transaction, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.Transaction)) },
+                { ObjectType.Property, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.Property)) },
+                { ObjectType.AppointedConcept, AppointedConceptData.RunTimeClass().ShortClassId },
+                { ObjectType.Table, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.Table)) },
+                { ObjectType.TableColumn, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.TableColumn))},
+                { ObjectType.TableRow, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.TableRow))},
+                { ObjectType.LinkInstance, LinkInstanceData.RunTimeClass().ShortClassId},
+                { ObjectType.LinkableEndsTree, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.LinkableEndsTree))},
+                { ObjectType.ScopeClassificationTree, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.ScopeClassificationTree))},
+                { ObjectType.PropDefCatalog, PropDefCatalogData.RunTimeClass().ShortClassId },
+                { ObjectType.LinkDefCatalog, LinkDefCatalogData.RunTimeClass().ShortClassId },
+                { ObjectType.DocumentCatalog, DocumentCatalogData.RunTimeClass().ShortClassId },
+                { ObjectType.DocumentGroup, DocumentGroupData.RunTimeClass().ShortClassId },
+                { ObjectType.Document, DocumentData.RunTimeClass().ShortClassId },
+                { ObjectType.File, FileData.RunTimeClass().ShortClassId },
+                { ObjectType.GuidPropertyDefinition, GuidPropertyDefinitionData.RunTimeClass().ShortClassId },
+                { ObjectType.GuidPropertyValue, GuidPropertyValueData.RunTimeClass().ShortClassId },
+                { ObjectType.EnumPropertyDefinitionItem, EnumPropertyDefinitionItemData.RunTimeClass().ShortClassId },
+                { ObjectType.StatisticItem, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.StatisticItem))},
+                { ObjectType.OverlappedAppointedConcept, OverlappedAppointedConceptData.RunTimeClass().ShortClassId },
+                { ObjectType.SecurityManager, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.SecurityManager))},
+                { ObjectType.SecurityTree, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.SecurityTree))},
+                { ObjectType.ConceptPropertySourceTree, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.ConceptPropertySourceTree))},
+                { ObjectType.StorageData, StorageData.RunTimeClass().ShortClassId },
+                { ObjectType.ElementLinksTree, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.ElementLinksTree))},
+                { ObjectType.ReferenceSecurity, ReferenceSecurityData.RunTimeClass().ShortClassId },
+                { ObjectType.ReferenceRight, ReferenceRightData.RunTimeClass().ShortClassId },
+                { ObjectType.ViewpointCatalog, ViewpointCatalogData.RunTimeClass().ShortClassId },
+                { ObjectType.ViewpointGroup, ViewpointGroupData.RunTimeClass().ShortClassId },
+                { ObjectType.Viewpoint, ViewpointData.RunTimeClass().ShortClassId },
+
+                { ObjectType.StructureConceptSecurity, StructureConceptSecurityData.RunTimeClass().ShortClassId },
+                { ObjectType.StructureConceptRight, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.StructureConceptRight))},
+                { ObjectType.OwnedDocument, OwnedDocumentData.RunTimeClass().ShortClassId },
+                { ObjectType.GroupRight, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.GroupRight))},
+                { ObjectType.StructureRight, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.StructureRight))},
+                { ObjectType.BusinessProcessCommand, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.BusinessProcessCommand))},
+                { ObjectType.BusinessProcessDisplayItem, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.BusinessProcessDisplayItem))},
+
+                { ObjectType.TicketStructureItemContextStorage, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.TicketStructureItemContextStorage))},
+
+                {ObjectType.NumeratorData, NumeratorData.RunTimeClass().ShortClassId },
+
+                { ObjectType.AccountableSecurityElementsContainer, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.AccountableSecurityElementsContainer))},
+                { ObjectType.ApprovementStage, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.ApprovementStage))},
+                { ObjectType.NamedPropertyOwnerScope, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.NamedPropertyOwnerScope))},
+                { ObjectType.TableCell, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.TableCell))},
+                { ObjectType.TableCellValue, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.TableCellValue))},
+
+                { ObjectType.StringAttributeData, StringAttributeData.RunTimeClass().ShortClassId},
+
+                { ObjectType.ContractRealizationData, ContractRealizationData.RunTimeClass().ShortClassId},
+                { ObjectType.PropertyOwnerScopeItem, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.PropertyOwnerScopeItem))},
+
+                { ObjectType.EventLogRootData, EventLogRootData.RunTimeClass().ShortClassId },
+                { ObjectType.TransactionRecordsGroupData, TransactionRecordsGroupData.RunTimeClass().ShortClassId },
+                { ObjectType.EventRecordData, EventRecordData.RunTimeClass().ShortClassId },
+                { ObjectType.EventLogTree, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.EventLogTree))},
+                { ObjectType.SessionRecordsGroupData, SessionRecordsGroupData.RunTimeClass().ShortClassId },
+                { ObjectType.FormulaCatalogData, FormulaCatalogData.RunTimeClass().ShortClassId },
+                { ObjectType.FormulaGroupData, FormulaGroupData.RunTimeClass().ShortClassId },
+                { ObjectType.FormulaData, FormulaData.RunTimeClass().ShortClassId },
+                { ObjectType.FormulaTree, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.FormulaTree))},
+                { ObjectType.AppointedFormulaData, AppointedFormulaData.RunTimeClass().ShortClassId },
+                { ObjectType.FormulaParameterData, FormulaParameterData.RunTimeClass().ShortClassId },
+                { ObjectType.EvaluationPropertyInfo, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.EvaluationPropertyInfo))},
+
+                { ObjectType.EnumBoolPropertyDefinition, EnumBoolPropertyDefinitionData.RunTimeClass().ShortClassId },
+                { ObjectType.EnumBoolItemData, EnumBoolItemData.RunTimeClass().ShortClassId },
+                { ObjectType.EnumBoolPropertyValue, EnumBoolPropertyValueData.RunTimeClass().ShortClassId },
+                { ObjectType.EnumDoublePropertyDefinition, EnumDoublePropertyDefinitionData.RunTimeClass().ShortClassId },
+                { ObjectType.EnumDoubleItemData, EnumDoubleItemData.RunTimeClass().ShortClassId },
+                { ObjectType.EnumDoublePropertyValue, EnumDoublePropertyValueData.RunTimeClass().ShortClassId },
+                { ObjectType.EnumIntPropertyDefinition, EnumIntPropertyDefinitionData.RunTimeClass().ShortClassId },
+                { ObjectType.EnumIntItemData, EnumIntItemData.RunTimeClass().ShortClassId },
+                { ObjectType.EnumIntPropertyValue, EnumIntPropertyValueData.RunTimeClass().ShortClassId },
+                { ObjectType.EnumStringPropertyDefinition, EnumStringPropertyDefinitionData.RunTimeClass().ShortClassId },
+                { ObjectType.EnumStringItemData, EnumStringItemData.RunTimeClass().ShortClassId },
+                { ObjectType.EnumStringPropertyValue, EnumStringPropertyValueData.RunTimeClass().ShortClassId },
+
+                { ObjectType.HierarchicalTableSettings, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.HierarchicalTableSettings))},
+                { ObjectType.TableColumnDefinitionData, TableColumnDefinitionData.RunTimeClass().ShortClassId },
+                { ObjectType.TableSettings, UserTableSettingsData.RunTimeClass().ShortClassId },
+
+                { ObjectType.PermissionData, PermissionData.RunTimeClass().ShortClassId },
+                { ObjectType.PermissionItem, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.PermissionItem))},
+                { ObjectType.SerialNumbers, SerialNumbersData.RunTimeClass().ShortClassId },
+                { ObjectType.UserOptionsData, UserOptionsData.RunTimeClass().ShortClassId },
+                { ObjectType.DatapatchObjectData, DataPatchData.RunTimeClass().ShortClassId },
+
+                {ObjectType.LinkedPropDefInfo, objectIdGenerator.EnsureTypeId("LinkedPropertyInfo")},
+                {ObjectType.TablePropertyDefinition,TablePropertyDefinitionData.RunTimeClass().ShortClassId},
+                {ObjectType.TablePropertyValueData,TablePropertyValueData.RunTimeClass().ShortClassId},
+                {ObjectType.TablePropertyDefinitionColumn,TablePropertyDefinitionColumnData.RunTimeClass().ShortClassId},
+                {ObjectType.TablePropertyRow,TablePropertyRowData.RunTimeClass().ShortClassId},
+                {ObjectType.NestedContractPropertySourceWrapperData, NestedContractPropertySourceWrapperData.RunTimeClass().ShortClassId},
+                {ObjectType.TablePropertyValueColumn,objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.TablePropertyValueColumn))},
+                {ObjectType.SetPropertyDefinitionItem, SetPropertyDefinitionItemData.RunTimeClass().ShortClassId},
+                {ObjectType.FullTextSearchScope, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.FullTextSearchScope))},
+                {ObjectType.CatalogSecurity, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.CatalogSecurity))},
+                {ObjectType.GroupSecurity, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.GroupSecurity))},
+
+                {ObjectType.AllStandardReferencesData, AllStandardReferencesData.RunTimeClass().ShortClassId},
+                {ObjectType.IntersectPropertyOwnerScope, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.IntersectPropertyOwnerScope))},
+                {ObjectType.ExceptPropertyOwnerScope, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.ExceptPropertyOwnerScope))},
+                {ObjectType.UnionPropertyOwnerScope, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.UnionPropertyOwnerScope))},
+                {ObjectType.LinkedWithPropertyOwnerScope, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.LinkedWithPropertyOwnerScope))},
+
+                { ObjectType.FactoryData, ElementFactoryData.RunTimeClass().ShortClassId },
+                { ObjectType.MultiCatalogedItem, MultiCatalogedItemData.RunTimeClass().ShortClassId },
+                { ObjectType.FavoritesCatalogData, FavoritesCatalogData.RunTimeClass().ShortClassId },
+                { ObjectType.FavoritesGroupData, FavoritesGroupData.RunTimeClass().ShortClassId },
+                { ObjectType.FavoritesTree, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.FavoritesTree))},
+                { ObjectType.FactoryTableRowData, ElementFactoryTableRowData.RunTimeClass().ShortClassId },
+                { ObjectType.FactoryTableData, ElementFactoryTableData.RunTimeClass().ShortClassId },
+                { ObjectType.ViewpointFactoryTableData, ViewpointFactoryTableData.RunTimeClass().ShortClassId },
+                { ObjectType.ViewpointFactoryTableRowData, ViewpointFactoryTableRowData.RunTimeClass().ShortClassId },
+                { ObjectType.ViewpointTableDefinitionData, ViewpointTableDefinitionData.RunTimeClass().ShortClassId },
+
+                { ObjectType.StoredConditionData, StoredConditionData.RunTimeClass().ShortClassId },
+                { ObjectType.ComparingConditionDefinition, ComparingConditionDefinitionData.RunTimeClass().ShortClassId },
+                { ObjectType.ComparingConditionDefinitionEnd, ComparingConditionDefinitionEndData.RunTimeClass().ShortClassId },
+                { ObjectType.CompatibilityConditionForPropValueData, CompatibilityConditionForPropValueData.RunTimeClass().ShortClassId },
+                { ObjectType.CompatibilityConditionForPropertyOwner, CompatibilityConditionForPropertyOwnerData.RunTimeClass().ShortClassId },
+                { ObjectType.ComparingConditionForPropertyOwnerData, ComparingConditionForPropertyOwnerData.RunTimeClass().ShortClassId },
+                { ObjectType.ComparingConditionForPropValueData, ComparingConditionForPropValueData.RunTimeClass().ShortClassId },
+                { ObjectType.JoinPointsCountData, JoinPointsCountData.RunTimeClass().ShortClassId },
+
+                { ObjectType.TicketsManagerData, TicketsManagerData.RunTimeClass().ShortClassId },
+                { ObjectType.TicketData, TicketData.RunTimeClass().ShortClassId },
+                { ObjectType.TicketMessageData, TicketMessageData.RunTimeClass().ShortClassId },
+                { ObjectType.FullMetaInformation, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.FullMetaInformation)) },
+                { ObjectType.RunTimeClassifierReflection, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.RunTimeClassifierReflection)) },
+
+                { ObjectType.RestrictedList, RestrictedListData.RunTimeClass().ShortClassId },
+                { ObjectType.RestrictedListRoleItem, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.RestrictedListRoleItem)) },
+                { ObjectType.RestrictedListGroupPropertyOwnerItem, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.RestrictedListGroupPropertyOwnerItem)) },
+                { ObjectType.PropertiesAdditionalUserOptionsData, PropertiesAdditionalUserOptionsData.RunTimeClass().ShortClassId },
+                { ObjectType.UserOptionsForRestrictedList, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.UserOptionsForRestrictedList)) },
+
+                { ObjectType.NotificationSystemData, NotificationSystemData.RunTimeClass().ShortClassId },
+                { ObjectType.MailNotificationSystemData, MailNotificationSystemData.RunTimeClass().ShortClassId },
+                { ObjectType.TicketConceptAppointerData, TicketConceptAppointerData.RunTimeClass().ShortClassId },
+                { ObjectType.TicketsLog, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.TicketsLog)) },
+                { ObjectType.TicketsLogRecordData, TicketsLogRecordData.RunTimeClass().ShortClassId },
+
+                { ObjectType.SimilarCharactersTableData, SimilarCharactersTableData.RunTimeClass().ShortClassId },
+                { ObjectType.SimilarCharacterData, SimilarCharactersData.RunTimeClass().ShortClassId },
+
+                { ObjectType.RabbitMqConfigurationData, RabbitMqConfigurationData.RunTimeClass().ShortClassId },
+
+                { ObjectType.ExternalAuthorizationData, ExternalAuthorizationData.RunTimeClass().ShortClassId },
+
+                { ObjectType.SslConfigurationData, SslConfigurationData.RunTimeClass().ShortClassId },
+            };
+
+            _coreToApiDictionary = new Dictionary<int, ObjectType>();
+            foreach (var item in _apiToCoreDictionary)
+            {
+                // The reverse map is filled by walking the forward map, so every internal number
+                // must belong to exactly one public kind. If two kinds resolve to the same number,
+                // the second one found raises ArgumentException here and the mapper is never
+                // built. Both class numbers from RunTimeClass and numbers produced by EnsureTypeId
+                // feed into this check, so a generated number that coincides with a real class
+                // number also fails here.
+                if (_coreToApiDictionary.TryGetValue(item.Value, out var insertedValue))
+                    throw new ArgumentException($"Duplicates for ShortClassId {item.Value} are {insertedValue}, {item.Key}");
+
+                _coreToApiDictionary.Add(item.Value, item.Key);
+            }
+        }
+
+        /// <summary>
+        /// Non-throwing lookup for callers that may pass a kind with no mapping. It returns false
+        /// and leaves shortClassId at zero in that case.
+        /// </summary>
+        public bool TryGetShortClassId(ObjectType apiObjectType, out short shortClassId)
+        {
+            return _apiToCoreDictionary.TryGetValue(apiObjectType, out shortClassId);
+        }
+
+
+        /// <summary>
+        /// An empty public identifier becomes the empty internal identifier without consulting the
+        /// map. Any other identifier must carry a mapped kind, or the indexer throws.
+        /// </summary>
+        public CoreObjectIdentifier ToCoreIdentifier(ApiObjectIdentifier apiObjectIdentifier)
+        {
+            return apiObjectIdentifier.IsEmpty ? CoreObjectIdentifier.Empty 
+                : CoreObjectIdentifier.Create(_apiToCoreDictionary[apiObjectIdentifier.ObjectType], apiObjectIdentifier.ObjectId);
+        }
+
+        /// <summary>
+        /// Goes through the internal identifier of the object, so the object's class number must
+        /// appear in the reverse map, or ToApiIdentifier throws.
+        /// </summary>
+        public ApiObjectIdentifier GetApiIdentifier(IIdentificable identificable)
+        {
+            return ToApiIdentifier(CoreObjectIdentifier.Create(identificable));
+        }
+
+        /// <summary>
+        /// An empty internal identifier becomes the empty public identifier. Otherwise, a TypeId
+        /// absent from the reverse map throws KeyNotFoundException rather than yielding a default
+        /// kind.
+        /// </summary>
+        public ApiObjectIdentifier ToApiIdentifier(CoreObjectIdentifier coreObjectIdentifier)
+        {
+            return coreObjectIdentifier.IsEmpty ? ApiObjectIdentifier.Empty 
+                : new ApiObjectIdentifier(_coreToApiDictionary[coreObjectIdentifier.TypeId], coreObjectIdentifier.ObjectId);
+        }
+
+        private readonly Dictionary<ObjectType, short> _apiToCoreDictionary;
+        /// <summary>
+        /// Keyed by int while the forward map stores short, because lookups arrive as
+        /// CoreObjectIdentifier.TypeId. The short values widen to int on insert, so every key here
+        /// lies within the short range.
+        /// </summary>
+        private readonly Dictionary<int, ObjectType> _coreToApiDictionary;
+    }
+}

@@ -1,0 +1,65 @@
+using Welletec.Polynom.Api.Service.Repair.Common;
+using Welletec.Polynom.Common.Extensions;
+using Welletec.Polynom.Engine.Core.Entity.ObjectSpace;
+using Welletec.Polynom.Engine.Core.Interfaces;
+using Welletec.Polynom.Engine.Extensions;
+using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
+using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
+using Welletec.Polynom.Wrapper.Properties.Extensions.Model.SerialNumbersPackage;
+using Welletec.Polynom.Wrapper.Tickets.Extensions.Model;
+using System;
+
+namespace Welletec.Polynom.Api.Service.Repair.Wrappers.SerialNumbers;
+
+/// <summary>
+/// Scanner for serial number sets; Percent stays 0 until a scan sets the total and counter.
+/// </summary>
+internal class SerialNumbersScanner : IScanner
+{
+    private const string SerialNumbersClassifierQualifiedName = "Properties.SerialNumbersData";
+
+    private readonly IObjectSpace _objectSpace;
+    private readonly IObjectIdGenerator _objectIdGenerator;
+    /// <summary>
+    /// Starts at 1 so Percent never divides by zero before a scan sets the real total.
+    /// </summary>
+    private int _total = 1;
+    private int _current;
+    private bool _done;
+
+    public SerialNumbersScanner(IObjectSpace objectSpace, IObjectIdGenerator objectIdGenerator)
+    {
+        _objectSpace = objectSpace;
+        _objectIdGenerator = objectIdGenerator;
+    }
+
+    public event Action<string>? OperationStarted;
+    public event Action<string>? ErrorFound;
+    public event Action<string>? OperationFinished;
+    public event Action<Exception>? ExceptionThrown;
+
+    public ICoreObjectManager CoreObjectManager => _objectSpace.CoreObjectManager;
+    public IRunTimeModelManager ModelManager => CoreObjectManager.ModelManager;
+
+    /// <summary>
+    /// Returns null when the model does not know the qualified name.
+    /// </summary>
+    private IRunTimeClass? GetClass(string qualifiedName)
+    {
+        ModelManager.TryGetClass(qualifiedName, out var result);
+        return result;
+    }
+
+    /// <summary>
+    /// Resolves the runtime type for a model class; null when either lookup fails.
+    /// </summary>
+    private Type? GetType(string qualifiedName)
+    {
+        ModelManager.TryGetType(GetClass(qualifiedName), out var type);
+        return type;
+    }
+
+    public string Name => "SerialNumbers";
+
+    public int Percent => _done ? 100 : (int)(100.0 * _current / _total);
+}

@@ -1,0 +1,12 @@
+namespace Welletec.Polynom.Engine.Core.Entity
+{
+    /// <summary>
+    /// Storage lifetime of a core object, mirrored by flags in CoreObjectFlags.
+    /// </summary>
+    public enum CoreObjectStorageType
+    {
+        Persistent,
+        Transient,
+        Permanent
+    }
+}

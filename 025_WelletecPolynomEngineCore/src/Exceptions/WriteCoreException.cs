@@ -1,0 +1,17 @@
+using System;
+using Welletec.Polynom.Engine.Orm.Exceptions;
+
+namespace Welletec.Polynom.Engine.Core.Exceptions
+{
+    /// <summary>
+    /// Исключение записи изменений в СУБД.
+    /// </summary>
+    public class WriteCoreException : WriteException
+    {
+        /// <inheritdoc cref="WriteException(string,Exception)"/>
+        public WriteCoreException(string message, Exception innerException)
+            : base(message, innerException)
+        {
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+
+namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.TableProperties.Exceptions
+{
+  /// <summary>
+  /// Ошибка, возникающая при попытке создания LinkedPropertySourceForTablePropertyDefinition
+  /// </summary>
+  public class CannotCreateLinkedPropertySourceForTablePropertyDefinitionException : WrappersException
+  {
+    /// <summary>
+    /// Carries only a message. Callers tell it apart by type, as with the other WrappersException
+    /// subclasses.
+    /// </summary>
+    public CannotCreateLinkedPropertySourceForTablePropertyDefinitionException(string message) : base(message) { }
+  }
+}

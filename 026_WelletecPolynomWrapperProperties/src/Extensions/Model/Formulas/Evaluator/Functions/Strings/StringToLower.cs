@@ -1,0 +1,26 @@
+using Welletec.Polynom.Calc;
+
+namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas.Evaluator.Functions.Strings
+{
+    /// <summary>
+    /// Возвращает строку, в который все символы преобразованы к нижнему регистру.
+    /// </summary>
+    internal sealed class StringToLower : IEvaluator
+    {
+        private readonly PropertiesModelRegistry _registry;
+        public StringToLower(PropertiesModelRegistry registry)
+        {
+            _registry = registry;
+        }
+
+        public void Evaluate(string name, FunctionArgs args)
+        {
+            args.CheckFunctionParametersCount(name, 1, _registry);
+
+            var str = args.Parameters[0].Evaluate().ToStr(_registry);
+            // ToLower uses the current culture, so results can differ between cultures, for
+            // example for the letter I. Null input gives null.
+            args.Result = str?.ToLower();
+        }
+    }
+}

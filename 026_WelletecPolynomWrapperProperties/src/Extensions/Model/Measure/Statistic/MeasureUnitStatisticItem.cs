@@ -1,0 +1,18 @@
+namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Measure.Statistic
+{
+	using Welletec.Polynom.Wrapper.Common.Extensions.Statistic;
+	using Welletec.Polynom.Wrapper.Measurements.Extensions.Model.Statistic;
+
+	/// <summary>
+	/// Доступные в статистике единицы измерения.
+	/// При добавлении элементов в перечисление необходимо обеспечивать, чтобы порядковые номера остались последовательными, 
+	/// иначе будут проблемы с распознаванием статистических элементов через упакованные бит-маски и взаимодействием с контролами вывода статистики.
+	/// </summary>
+	public enum MeasureUnitStatisticItem : uint
+	{
+		/// <summary>
+		/// Собрать статистику сразу по всем элементам статистики - <see cref="MeasureUnitStatisticItem"/>.
+		/// </summary>
+		All = 0,
+	}
+}

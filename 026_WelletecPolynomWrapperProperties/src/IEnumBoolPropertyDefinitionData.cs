@@ -1,0 +1,14 @@
+using Welletec.Polynom.Engine.Core;
+using Welletec.Polynom.Engine.Core.Interfaces;
+using Welletec.Polynom.Engine.Common.Interfaces;
+using Welletec.Polynom.Common.Subscriptions;
+using Welletec.Polynom.Wrapper.Common;
+
+namespace Welletec.Polynom.Wrapper.Properties {
+  /// <summary>
+  /// Enumerated bool property whose allowed choices are Items.
+  /// </summary>
+  public interface IEnumBoolPropertyDefinitionData : IEnumWithDescriptionPropertyDefinitionData {
+    ICoreObjectWrapperCollection<IEnumBoolItemData> Items { get; }
+  }
+}

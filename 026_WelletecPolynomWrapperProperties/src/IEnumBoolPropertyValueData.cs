@@ -1,0 +1,13 @@
+using Welletec.Polynom.Engine.Core;
+using Welletec.Polynom.Engine.Core.Interfaces;
+using Welletec.Polynom.Engine.Common.Interfaces;
+using Welletec.Polynom.Common.Subscriptions;
+
+namespace Welletec.Polynom.Wrapper.Properties {
+  /// <summary>
+  /// Selects one item of an enumerated bool definition rather than holding a raw bool.
+  /// </summary>
+  public interface IEnumBoolPropertyValueData : IEnumWithDescriptionPropertyValueData {
+    IEnumBoolItemData Value { get; set; }
+  }
+}

@@ -1,0 +1,14 @@
+using Welletec.Polynom.Engine.Core;
+using Welletec.Polynom.Engine.Core.Interfaces;
+using Welletec.Polynom.Engine.Common.Interfaces;
+using Welletec.Polynom.Common.Subscriptions;
+using Welletec.Polynom.Wrapper.Common;
+
+namespace Welletec.Polynom.Wrapper.Properties {
+  /// <summary>
+  /// Enumerated property built on simple rows; allowed choices are Items.
+  /// </summary>
+  public interface IEnumPropertyDefinitionData : ISimpleRowPropertyDefinitionData {
+    ICoreObjectWrapperCollection<IEnumPropertyDefinitionItemData> Items { get; }
+  }
+}

@@ -1,0 +1,39 @@
+using Welletec.Polynom.Engine.Core;
+using Welletec.Polynom.Engine.Metamodel.Classes;
+using Welletec.Polynom.Engine.Metamodel.Interfaces;
+using Welletec.Polynom.Engine.Package;
+using Welletec.Polynom.Engine.Platform;
+using Welletec.Polynom.Engine.Primitives;
+using Welletec.Polynom.Engine.Runtimemodel.Classes;
+using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
+using System;
+
+namespace Welletec.Polynom.Wrapper.Properties
+{
+	/// <summary>
+	/// Автогенерированный интерфейс с dataproxy для объектов
+	/// </summary>
+	public static class IFavoritesStructureItemDataProxy
+	{
+		/// <summary>
+		/// Получить описание интерфейса времени выполнения
+		/// </summary>
+		public static IRunTimeInterface RunTimeInterface()
+		{
+			// Each call looks the runtime interface up again by this fixed identifier; the role
+			// properties below call it on every access.
+			return RunTimeModelManagerFactory.GetRunTimeInterface(Guid.Parse("9d6d55c4-b358-4a43-b746-77851a7ae205"));
+		}
+
+		/// <summary>
+		/// Получить описание роли
+		/// </summary>
+		public static IRunTimeRole RoleFavorite => (IRunTimeRole)RunTimeInterface().AllMembers[0];
+	
+		/// <summary>
+		/// Получить описание роли
+		/// </summary>
+		public static IRunTimeRole RoleFavoritesStructureItemFavorite => (IRunTimeRole)RunTimeInterface().AllMembers[1];
+	
+	}
+}

@@ -1,0 +1,64 @@
+using Welletec.Polynom.Engine.Core;
+using Welletec.Polynom.Engine.Common;
+using Welletec.Polynom.Common;
+using Welletec.Polynom.Engine.Runtimemodel;
+using Welletec.Polynom.Engine.Runtimemodel.Classes;
+using Schemas = Welletec.Polynom.Wrapper.Common;
+using NodeAccess = Welletec.Polynom.Wrapper.Node.Access;
+using SchemaAccess = Welletec.Polynom.Wrapper.Schema.DomainSet.Access;
+using Archives = Welletec.Polynom.Wrapper.Storage;
+using Messages = Welletec.Polynom.Wrapper.Node.Value.Messages;
+using Notes = Welletec.Polynom.Wrapper.Node.Value;
+using Welletec.Polynom.Engine.Orm.Common;
+using Welletec.Polynom.Engine.Orm.InterfaceMapping;
+using Welletec.Polynom.Engine.Orm.ClassMapping;
+using Welletec.Polynom.Engine.Orm.SchemaMapping;
+using Welletec.Polynom.Engine.Orm.ObjectModelAccess;
+using System.Runtime.InteropServices;
+using NodeModel = Welletec.Polynom.Wrapper.Node.Model;
+using GlobalPropertyDescriptor = Welletec.Polynom.Wrapper.Properties.PropertyDescription.GlobalPropertyDescriptor;
+using WalkerCommon = Welletec.Polynom.Engine.Common.Walkers;
+using System.Runtime.ConstrainedExecution;
+using ArchiveAccess = Welletec.Polynom.Wrapper.Storage.Access;
+using Welletec.Polynom.Wrapper.Security;
+
+namespace Welletec.Polynom.Wrapper.Properties
+{
+    /// <summary>
+    /// Static accessors for the runtime model interface named by a fixed identifier, and for its
+    /// roles by position in that interface's member list.
+    /// </summary>
+    static public class IFormulaTargetQualifierDataProxy
+    {
+        #region TargetClassifier
+        static public Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeInterface RunTimeInterface ()
+        {
+            // The identifier must match the model's definition of this interface. The direct cast
+            // throws if the factory returns an object of another type.
+            return (Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeInterface)RunTimeModelManagerFactory.GetRunTimeInterface (System.Guid.Parse ("b654eef2-b3f1-439d-8a24-00d0186ef1a7"));
+        }
+        #endregion
+
+        #region Roles
+        static public Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeRole RoleFormulaAppointer
+        {
+            get
+            {
+                // Position 0 of AllMembers is taken as a role. If the model's member order
+                // changes, this index and the one below must change with it, or the cast to
+                // IRunTimeRole fails or picks the wrong member.
+                return (Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeRole)((Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeClassifier)RunTimeInterface ()).AllMembers[0];
+            }
+        }
+        static public Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeRole RoleAppointedFormulaData
+        {
+            get
+            {
+                // Position 1 is read here. Each property call repeats the lookup, so no stale
+                // member is kept if the model is reloaded.
+                return (Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeRole)((Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeClassifier)RunTimeInterface ()).AllMembers[1];
+            }
+    }
+        #endregion
+    }
+}

@@ -1,0 +1,18 @@
+using Welletec.Polynom.Engine.Core.Interfaces;
+
+namespace Welletec.Polynom.Wrapper.Properties
+{
+    /// <summary> Данные общих параметров системы оповещения</summary>
+    public interface INotificationSystemData : ICoreObject
+    {
+        #region Properties
+
+        /// <summary> общие типы оповещения</summary>
+        NotificationTypes NotificationTypes { get; set; }
+
+        /// <summary> система оповещения электронной почты</summary>
+        IMailNotificationSystemData MailNotificationSystem { get; set; }
+
+        #endregion
+    }
+}

@@ -1,0 +1,26 @@
+namespace Welletec.Polynom.Wrapper.Properties
+{
+	using Welletec.Polynom.Common.Subscriptions;
+	using Welletec.Polynom.Engine.Common.Interfaces;
+	using Welletec.Polynom.Engine.Core.Entity;
+	using Welletec.Polynom.Engine.Core.Interfaces;
+	using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
+	using Welletec.Polynom.Wrapper.Common;
+	using Welletec.Polynom.Wrapper.Measurements;
+	using Welletec.Polynom.Wrapper.Security;
+	using Welletec.Polynom.Wrapper.Storage;
+
+	/// <summary>
+	/// Объект данных определения характеристики с типом цвета
+	/// </summary>
+	public partial interface IColorPropertyDefinitionData : IPropertyDefinitionData
+	{
+	}
+	
+	/// <summary>
+	/// Объект данных определения характеристики типа дата и время
+	/// </summary>
+	public partial interface IDateTimePropertyDefinitionData : IPropertyDefinitionData
+	{
+	}
+}

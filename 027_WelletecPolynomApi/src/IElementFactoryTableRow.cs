@@ -1,0 +1,21 @@
+using Welletec.Polynom.Common.Values.EnumWithDescription;
+using Welletec.Polynom.Common.Values.EnumWithDescription.Int;
+
+namespace Welletec.Polynom.Api;
+
+/// <summary>
+/// A table row whose 2D and 3D viewpoint tables stay null until the matching Create method runs.
+/// </summary>
+public interface IElementFactoryTableRow : IPropertyOwner, IDeleteableApiObject, IAbsoluteCodeableApiObject, ILinkable
+{
+    IElementFactoryTable ElementFactoryTable { get; }
+    IViewpoint2dFactoryTable? Viewpoint2dFactoryTable { get; }
+    IViewpoint3dFactoryTable? Viewpoint3dFactoryTable { get; }
+    /// <summary>
+    /// Hides the inherited Guid and adds a setter to it.
+    /// </summary>
+    new Guid Guid { get; set; }
+    IApiReadOnlyCollection<IProperty> CoreProperties { get; }
+    IViewpoint2dFactoryTable CreateViewpoint2dFactoryTable();
+    IViewpoint3dFactoryTable CreateViewpoint3dFactoryTable();
+}

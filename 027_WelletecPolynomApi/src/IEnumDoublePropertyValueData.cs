@@ -1,0 +1,11 @@
+using Welletec.Polynom.Common.Values.EnumWithDescription.Double;
+
+namespace Welletec.Polynom.Api;
+
+/// <summary>
+/// Narrows Value to the common double item type.
+/// </summary>
+public interface IEnumDoublePropertyValueData : IEnumWithDescriptionPropertyValueData
+{
+    new Welletec.Polynom.Common.Values.EnumWithDescription.Double.IEnumDoubleItem Value { get; }
+}

@@ -1,0 +1,11 @@
+using Welletec.Polynom.Common.Values;
+
+namespace Welletec.Polynom.Api;
+
+/// <summary>
+/// Carries the chosen enumeration entry as a string.
+/// </summary>
+public interface IEnumPropertyValueData : IPropertyValueData
+{
+    string Value { get; }
+}

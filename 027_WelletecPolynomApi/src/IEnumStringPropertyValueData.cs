@@ -1,0 +1,11 @@
+using Welletec.Polynom.Common.Values.EnumWithDescription.String;
+
+namespace Welletec.Polynom.Api;
+
+/// <summary>
+/// Narrows Value to the common string item type.
+/// </summary>
+public interface IEnumStringPropertyValueData : IEnumWithDescriptionPropertyValueData
+{
+    new Welletec.Polynom.Common.Values.EnumWithDescription.String.IEnumStringItem Value { get; }
+}

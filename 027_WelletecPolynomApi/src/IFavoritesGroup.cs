@@ -1,0 +1,15 @@
+namespace Welletec.Polynom.Api;
+
+/// <summary>
+/// Both parents can be null.
+/// </summary>
+public interface IFavoritesGroup : IBaseGroup, IFavoritesStructureItem, IPropertyOwnerScope, ILocateableApiObject
+{
+    IFavoritesCatalog? ParentCatalog { get; }
+    IFavoritesGroup? ParentGroup { get; }
+    /// <summary>
+    /// Call CanMoveTo first to check the target.
+    /// </summary>
+    void MoveTo(IFavoritesStructureItem targetStructureItem);
+    bool CanMoveTo(IFavoritesStructureItem targetStructureItem);
+}

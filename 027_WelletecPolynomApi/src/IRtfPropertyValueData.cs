@@ -1,0 +1,21 @@
+using Welletec.Polynom.Common.Values;
+
+namespace Welletec.Polynom.Api
+{
+  /// <summary>
+  /// Интерфейс данных свойства типа Rtf
+  /// </summary>
+  public interface IRtfPropertyValueData : IPropertyValueData
+  {
+    /// <summary>
+    /// RTF текст, сохраненный in a format similar to rtf
+    /// </summary>
+    string Value { get; }
+
+    /// <summary>
+    /// Get plain text
+    /// </summary>
+    /// <returns><see cref="string"/></returns>
+    string ToPlainText();
+  }
+}

@@ -1,0 +1,39 @@
+namespace Welletec.Polynom.Api
+{
+    /// <summary>
+    /// Storage for ticket structure item context
+    /// </summary>
+    public interface ITicketStructureItemContextStorage : IAccountableSecurityElementsContainerOwner
+    {
+        /// <summary>
+        /// Creates approvement stage
+        /// </summary>
+        /// <param name="name">The name for new approvement stage</param>
+        /// <returns></returns>
+        IApprovementStage CreateApprovementStage(string name);
+        /// <summary>
+        /// Returns structure item
+        /// </summary>
+        IStructureItem StructureItem { get; }
+        /// <summary>
+        /// Contains approving stages
+        /// </summary>
+        IApiReadOnlyCollection<IApprovementStage> ApprovementStages { get; }
+        /// <summary>
+        /// Returns true if context can edit ticket business process
+        /// </summary>
+        bool CanEditBusinessProcess { get; set; }
+        /// <summary>
+        /// Returns the structure item from which this context was inherited
+        /// </summary>
+        IStructureItem InheritedFrom { get; }
+        /// <summary>
+        /// Returns is context root
+        /// </summary>
+        bool IsRoot { get; }
+        /// <summary>
+        /// Returns is context overriden
+        /// </summary>
+        bool IsOverriden { get; set; }
+    }
+}

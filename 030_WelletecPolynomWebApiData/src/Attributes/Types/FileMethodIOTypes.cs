@@ -1,0 +1,7 @@
+namespace Welletec.Polynom.Web.Api.Data.Attributes.Types;
+
+public enum FileMethodIOTypes
+{
+    Upload,
+    Download
+}

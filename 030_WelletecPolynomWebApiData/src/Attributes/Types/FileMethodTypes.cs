@@ -1,0 +1,10 @@
+namespace Welletec.Polynom.Web.Api.Data.Attributes.Types;
+
+public enum FileMethodTypes
+{
+    None,
+
+    Blob,
+
+    BlobWithEvents
+}

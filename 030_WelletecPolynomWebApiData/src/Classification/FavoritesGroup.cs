@@ -1,0 +1,20 @@
+using Welletec.Polynom.Web.Api.Data.Interfaces.Base;
+
+namespace Welletec.Polynom.Web.Api.Data.Classification
+{
+    /// <summary>
+    /// Группа избранного.
+    /// </summary>
+    public class FavoritesGroup : ClassifiableGroup, IHaveId
+    {
+        /// <summary>
+        /// Признак того, что группа не свёрнута.
+        /// </summary>
+        public bool? IsEntry { get; set; }
+
+        /// <summary>
+        /// Идентификатор.
+        /// </summary>
+        public string Id { get; set; } = string.Empty;
+    }
+}

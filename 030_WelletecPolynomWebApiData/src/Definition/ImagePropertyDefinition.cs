@@ -1,0 +1,9 @@
+namespace Welletec.Polynom.Web.Api.Data.Definition
+{
+    /// <summary>
+    /// Определение свойства типа данных картинка.
+    /// </summary>
+    public class ImagePropertyDefinition: PropertyDefinition
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Models.Base;
+
+namespace Welletec.Polynom.Web.Api.Data.Interfaces.Models.Base;
+
+/// <summary>
+/// Payloads naming an unregistered subtype deserialize as the base type instead of failing.
+/// </summary>
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(CanBeSystemObject))]
+public interface ICanBeSystemObject
+{
+    bool IsSystemObject { get; set; }
+}

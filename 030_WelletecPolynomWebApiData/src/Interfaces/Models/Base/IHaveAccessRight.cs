@@ -1,0 +1,16 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
+using Welletec.Polynom.Web.Api.Data.Models.Base;
+
+namespace Welletec.Polynom.Web.Api.Data.Interfaces.Models.Base;
+
+/// <summary>
+/// Only HaveAccessRight is registered; other implementations fall back to the base contract in
+/// JSON.
+/// </summary>
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(HaveAccessRight))]
+public interface IHaveAccessRight
+{
+    AccessRights AccessRight { get; set; }
+}

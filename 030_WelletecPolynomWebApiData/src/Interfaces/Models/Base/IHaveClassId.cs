@@ -1,0 +1,14 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Models.Base;
+
+namespace Welletec.Polynom.Web.Api.Data.Interfaces.Models.Base;
+
+/// <summary>
+/// Only HaveClassId is registered; unknown subtypes fall back to it.
+/// </summary>
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(HaveClassId))]
+public interface IHaveClassId
+{
+    string ClassId { get; set; }
+}

@@ -1,0 +1,14 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Models.Base;
+
+namespace Welletec.Polynom.Web.Api.Data.Interfaces.Models.Base;
+
+/// <summary>
+/// Only HaveExternalId is registered; unknown subtypes fall back to it when read.
+/// </summary>
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(HaveExternalId))]
+public interface IHaveExternalId
+{
+    string ExternalId { get; set; }
+}

@@ -1,0 +1,15 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Models.Base;
+
+namespace Welletec.Polynom.Web.Api.Data.Interfaces.Models.Base;
+
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(HaveIcon))]
+public interface IHaveIcon
+{
+    public int IconCode { get; set; }
+    /// <summary>
+    /// Null means no colour is set, while IconCode always carries a value.
+    /// </summary>
+    public int? IconColor { get; set; }
+}

@@ -1,0 +1,14 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Models.Base;
+
+namespace Welletec.Polynom.Web.Api.Data.Interfaces.Models.Base;
+
+/// <summary>
+/// Only HaveId is registered; unknown subtypes fall back to it.
+/// </summary>
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(HaveId))]
+public interface IHaveId
+{
+    string Id { get; set; }
+}

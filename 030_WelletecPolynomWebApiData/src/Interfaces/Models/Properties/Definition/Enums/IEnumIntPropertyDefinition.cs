@@ -1,0 +1,20 @@
+using Welletec.Polynom.Web.Api.Data.Models.Properties.Definition.Enums;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using System.Text.Json.Serialization;
+
+namespace Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties.Definition.Enums
+{
+    /// <summary>
+    /// Items holds the allowed integer entries. Unknown derived discriminators fall back to the
+    /// base contract.
+    /// </summary>
+    [JsonDerivedType(typeof(EnumIntPropertyDefinition))]
+    [JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+    public interface IEnumIntPropertyDefinition : IEnumWithDescriptionPropertyDefinition, ICanBeSystemObject
+    {
+        /// <summary>
+        /// Элементы перечислениия
+        /// </summary>
+        public List<IEnumIntItem> Items { get; set; }
+    }
+}

@@ -1,0 +1,19 @@
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Security;
+using Welletec.Polynom.Web.Api.Data.Models.TreeView;
+using System.Text.Json.Serialization;
+
+namespace Welletec.Polynom.Web.Api.Data.Interfaces.Models.TreeView;
+
+/// <summary>
+/// Элемент дерева НСИ
+/// </summary>
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(ClassificationTreeNode))]
+public interface IClassificationTreeNode : ITreeNode, IClassificationAccessRight, IApplicableTreeNode
+{
+    /// <summary>
+    /// Есть ли вложенные объекты
+    /// </summary>
+    bool HasObjects { get; set; }
+}

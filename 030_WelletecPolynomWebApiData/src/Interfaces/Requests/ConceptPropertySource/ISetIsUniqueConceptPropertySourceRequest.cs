@@ -1,0 +1,26 @@
+namespace Welletec.Polynom.Web.Api.Data.Interfaces.Requests.ConceptPropertySource
+{
+	using System.Text.Json.Serialization;
+	using Welletec.Polynom.Web.Api.Data.Requests.ConceptPropertySource;
+	using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+	using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Requests.Base;
+
+	/// <summary>
+	/// Интерфейс запроса на установку характеристики "Уникальность".
+	/// </summary>
+	/// <seealso cref="IWebApiRequest" />
+	[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+	[JsonDerivedType(typeof(SetIsUniqueConceptPropertySourceRequest))]
+	public interface ISetIsUniqueConceptPropertySourceRequest : IWebApiRequest
+	{
+		/// <summary>
+		/// Вид источника.
+		/// </summary>
+		IIdentifiableObject ConceptPropertySource { get; set; }
+
+		/// <summary>
+		/// Уникальность.
+		/// </summary>
+		bool IsUnique { get; set; }
+	}
+}

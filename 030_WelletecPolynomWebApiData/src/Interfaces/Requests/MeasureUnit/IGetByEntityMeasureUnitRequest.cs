@@ -1,0 +1,21 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Data.Requests.MeasureUnit;
+
+namespace Welletec.Polynom.Web.Api.Data.Interfaces.Requests.MeasureUnit;
+
+/// <summary>
+/// Запрос на получение единицы измерения по идентификатору размерности.
+/// Идентификатор размерности должен совпадать с идентификатором единицы измерения.
+/// </summary>
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(GetByEntityMeasureUnitRequest))]
+public interface IGetByEntityMeasureUnitRequest : IIdentifierRequest, IWebApiRequest
+{
+    /// <summary>
+    /// Имя хранилища, для которого нужно выполнить запрос.
+    /// </summary>
+    string StorageName { get; set; }
+}

@@ -1,0 +1,20 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Data.Requests.MeasureUnit;
+
+namespace Welletec.Polynom.Web.Api.Data.Interfaces.Requests.MeasureUnit;
+
+/// <summary>
+/// Запрос на получение единицы измерения по <see cref="ObjectIdentifier">идентификатору</see>.
+/// </summary>
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(GetByIdMeasureUnitRequest))]
+public interface IGetByIdMeasureUnitRequest : IGetByIdRequest, IWebApiRequest
+{
+    /// <summary>
+    /// Имя хранилища, для которого нужно выполнить запрос.
+    /// </summary>
+    string StorageName { get; set; }
+}

@@ -1,0 +1,20 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Requests.Properties.Values;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Requests.Base;
+
+namespace Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Properties.Values;
+
+/// <summary>
+/// Запрос на установку строкового значения проперти
+/// </summary>
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(StringPropertyValueRequest))] 
+public interface IStringPropertyValueRequest : IWebApiRequest, IIdentifierRequest
+{
+    /// <summary>
+    /// Значение свойства
+    /// </summary>
+    string Value { get; set; }
+}

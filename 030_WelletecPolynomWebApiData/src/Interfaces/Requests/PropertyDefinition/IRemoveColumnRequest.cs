@@ -1,0 +1,24 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Requests.PropertyDefinition;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Requests.Base;
+
+namespace Welletec.Polynom.Web.Api.Data.Interfaces.Requests.PropertyDefinition;
+/// <summary>
+/// Удалить колонку в свойстве
+/// </summary>
+
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(RemoveColumnRequest))] 
+public interface IRemoveColumnRequest : IWebApiRequest
+{
+    /// <summary>
+    /// Определение свойства
+    /// </summary>
+    IIdentifiableObject Identifier { get; set; }
+    
+    /// <summary>
+    /// Колонка
+    /// </summary>
+    IIdentifiableObject ColumnIdentifier { get; set; }
+}

@@ -1,0 +1,26 @@
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.AllPartSizes;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.PropertyOwners.Container;
+using Welletec.Polynom.Web.Api.Data.Responses.AllPartSizes;
+using System.Text.Json.Serialization;
+
+namespace Welletec.Polynom.Web.Api.Data.Interfaces.Responses.AllPartSize;
+
+/// <summary>
+/// Polymorphic over the interface; an unregistered implementation is written as the base type, not
+/// rejected.
+/// </summary>
+[JsonPolymorphic( UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType )]
+[JsonDerivedType( typeof( GetFilterTableResponse ) )]
+
+public interface IGetFilterTableResponse : IPropertyOwnerContainer
+
+  , IPropertyValueContainer, IPropertyDefinitionContainer, IMeasureEntityContainer
+{
+
+    /// <summary>
+    /// Tables holds IElementFactoryFilterTable, while the container interfaces supply owners,
+    /// values, definitions and measures.
+    /// </summary>
+    List<IElementFactoryFilterTable> Tables { get; set; }
+
+}

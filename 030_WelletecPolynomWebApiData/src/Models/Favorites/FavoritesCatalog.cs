@@ -1,0 +1,16 @@
+namespace Welletec.Polynom.Web.Api.Data.Models.Favorites;
+
+public class FavoritesCatalog : ClassifiableCatalog, IFavoritesCatalog
+{
+    /// <summary>
+    /// Hides the base DefaultObject, and each access returns a fresh instance.
+    /// </summary>
+    public new static IFavoritesCatalog DefaultObject => new FavoritesCatalog();
+
+    #region IFavoritesStructureItem  
+
+    public string Id { get; set; } = string.Empty;
+    public bool? IsEntry { get; set; }
+
+    #endregion
+}

@@ -1,0 +1,23 @@
+namespace Welletec.Polynom.Web.Api.Data.Models.Favorites;
+
+public class FavoritesItem : ClassifiableObject, IFavoritesItem
+{
+    public new static IFavoritesItem DefaultObject => new FavoritesItem();
+
+    #region IApplicableObject
+
+    /// <summary>
+    /// New items default to Revision applicability unless the caller sets another value.
+    /// </summary>
+    public Applicability Applicability { get; set; } = Applicability.Revision;
+
+    #endregion
+
+    #region IFavoritesItem
+
+    public string? Id { get; set; }
+
+    public IIdentifiableObject? OwnerGroup { get; set; }
+
+    #endregion
+}

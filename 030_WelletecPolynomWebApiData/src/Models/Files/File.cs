@@ -1,0 +1,30 @@
+namespace Welletec.Polynom.Web.Api.Data.Models.Files;
+
+public class File : NamedObject, IFile
+{
+    #region IPropertyValueOwner
+
+    public IIdentifiableObject? FilesOwner { get; set; }
+
+    #endregion
+
+    #region IFile
+
+    public string Id { get; set; } = string.Empty;
+
+    public DateTime CreationDate { get; set; }
+
+    public DateTime ModificationDate { get; set; }
+    
+    public int Size { get; set; }
+
+    /// <summary>
+    /// Extension starts null while Id starts empty, so only Extension needs a null check.
+    /// </summary>
+    public string Extension { get; set; } = null!;
+
+    [Obsolete("Устаревшее свойство. Используйте свойство AccessRight")]
+    public bool WriteAccess { get; set; }
+
+    #endregion
+}

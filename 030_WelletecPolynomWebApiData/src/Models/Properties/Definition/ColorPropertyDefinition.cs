@@ -1,0 +1,9 @@
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties.Definition;
+
+namespace Welletec.Polynom.Web.Api.Data.Models.Properties.Definition;
+
+/// <summary>
+/// Adds no members; the type alone marks a definition as colour-valued.
+/// </summary>
+public class ColorPropertyDefinition : PropertyDefinition, IColorPropertyDefinition
+{ }

@@ -1,0 +1,11 @@
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties.Values;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties.Values.Table;
+
+namespace Welletec.Polynom.Web.Api.Data.Models.Properties.Values.Table;
+
+/// <inheritdoc cref="ITablePropertyValue" />
+public class TablePropertyValue : PropertyValue, ITablePropertyValue
+{
+  /// <inheritdoc />
+  public ITableValue? Value { get; set; }
+}

@@ -1,0 +1,11 @@
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Element;
+using Welletec.Polynom.Web.Api.Data.Requests.Base;
+
+namespace Welletec.Polynom.Web.Api.Data.Requests.Element;
+
+/// <inheritdoc />
+public class DeleteManyElementsRequest : DeleteManyRequest, IDeleteManyElementsRequest
+{
+    /// <inheritdoc />
+    public bool DeleteWithViewpoints { get; set; }
+}

@@ -1,0 +1,15 @@
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Element;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Requests.Base;
+
+namespace Welletec.Polynom.Web.Api.Data.Requests.Element;
+
+/// <inheritdoc />
+public class LinkElementsToViewpointRequest : WebApiRequest, ILinkElementsToViewpointRequest
+{
+    /// <inheritdoc />
+    public IIdentifiableObject? Viewpoint { get; set; }
+
+    /// <inheritdoc />
+    public List<IIdentifiableObject> Elements { get; set; } = [];
+}

@@ -1,0 +1,14 @@
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Identifiers;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+
+namespace Welletec.Polynom.Web.Api.Data.Requests.Identifiers;
+
+/// <inheritdoc />
+public class UpdateExtraLocationsRequest : IUpdateExtraLocationsRequest
+{
+    /// <inheritdoc />
+    public IIdentifiableObject? Identifier { get; set; }
+
+    /// <inheritdoc />
+    public List<string> ExtraLocations { get; set; } = [];
+}

@@ -1,0 +1,10 @@
+using Welletec.Polynom.Web.Api.Data.Base;
+
+namespace Welletec.Polynom.Web.Api.Data.Security;
+
+/// <summary>
+/// Должность
+/// </summary>
+public class Position : NamedObject
+{
+}

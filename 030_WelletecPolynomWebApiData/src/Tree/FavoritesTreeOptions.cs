@@ -1,0 +1,14 @@
+namespace Welletec.Polynom.Web.Api.Data.Tree;
+
+/// <summary>
+/// Bit flags; favorites are shown by default.
+/// </summary>
+[Flags]
+public enum FavoritesTreeOptions
+{
+    None = 0,
+
+    ShowFavorites = 1 << 0,
+
+    Default = ShowFavorites
+}

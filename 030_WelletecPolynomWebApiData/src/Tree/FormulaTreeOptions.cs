@@ -1,0 +1,14 @@
+namespace Welletec.Polynom.Web.Api.Data.Tree;
+
+/// <summary>
+/// Bit flags; formulas are shown by default.
+/// </summary>
+[Flags]
+public enum FormulaTreeOptions
+{
+    None = 0,
+
+    ShowFormulas = 1 << 0,
+
+    Default = ShowFormulas
+}

@@ -1,0 +1,23 @@
+namespace Welletec.Polynom.Wrapper.Security
+{
+	/// <summary>
+	/// Статус работника
+	/// </summary>
+	public enum UserStatus : uint
+	{
+		/// <summary>
+		/// Активен
+		/// </summary>
+		Normal = 0,
+
+		/// <summary>
+		/// Заблокирован
+		/// </summary>
+		Blocked = 1,
+
+		/// <summary>
+		/// Уволен
+		/// </summary>
+		Dismissed = 2
+	}
+}

@@ -1,0 +1,66 @@
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.FileProviders;
+using System;
+using System.Text;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Authorization;
+using Welletec.GARVANEX.Common;
+using Welletec.GARVANEX.Console.Data;
+using System.Security.Cryptography;
+using static Welletec.GARVANEX.Console.MyLibrary;
+using Welletec.GARVANEX.Console.comp;
+using System.Net.Sockets;
+using System.Security.Policy;
+
+namespace Welletec.GARVANEX.Console.Controllers;
+
+[ApiController]
+[Route("api/[controller]")]
+[AllowAnonymous]
+public class logfileController : Microsoft.AspNetCore.Mvc.ControllerBase
+{
+    public logfileController(SessionData session)
+    {
+        Microsoft.Extensions.Logging.ILogger? logger = CommonData.AppLogger;
+        if (logger != null)
+            CommonData.LogWarning(logger, "logfileController created  for username " + session.Username);
+    }
+    
+
+    [HttpGet("{filepath}")]
+    [DisableRequestSizeLimit]
+    public async Task<IActionResult> Get(String filepath)
+    {
+        if (String.IsNullOrEmpty(filepath)) return BadRequest("Файл не задан");
+        String localFilePath = filepath.Replace("|", OperatingSystem.IsWindows() ? "\\" : "/");
+        try
+        {
+            String fileContent = await localFilePath.LoadFileContent(Encoding.Unicode);
+            if (!String.IsNullOrEmpty(fileContent))
+                return Ok(fileContent);
+            return BadRequest("Не удалось прочитать файл " + filepath);
+        }
+        catch (Exception ex) 
+        {
+            return BadRequest(ex.Message);
+        }
+    }
+    [HttpGet("{filepath}/{maxLength}")]
+    public async Task<IActionResult> Get(String filepath, int maxLength = 0)
+    {
+        if (String.IsNullOrEmpty(filepath)) return BadRequest("Файл не задан");
+        String localFilePath = filepath.Replace("|", OperatingSystem.IsWindows() ? "\\" : "/");
+        try
+        {
+            String fileContent = CommonFunc.ReadFirstLines(localFilePath, 500, "!!!!!Текст файла показан не полностью...");
+            if (!String.IsNullOrEmpty(fileContent))
+                return Ok(fileContent);
+            return BadRequest("Не удалось прочитать файл " + localFilePath);
+        }
+        catch (Exception ex)
+        {
+            return BadRequest(ex.Message);
+        }
+    }
+}

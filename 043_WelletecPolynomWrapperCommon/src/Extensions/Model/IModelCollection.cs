@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+
+namespace Welletec.Polynom.Wrapper.Common.Extensions.Model
+{
+    /// <summary>
+    /// Коллекция моделей.
+    /// </summary>
+    public interface IModelCollection<out T> : IReadOnlyCollection<T>, IModelCollection
+    {
+        /// <summary>
+        /// Получить диапазон.
+        /// </summary>
+        IReadOnlyList<T> GetRange(int index, int count);
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+
+namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.VirtualTreeView;
+
+/// <summary>
+/// Bit flags; combine fields with OR. Default searches the name only.
+/// </summary>
+[Flags]
+public enum TreeFilterOptions
+{
+    None = 0,
+    Name = 1 << 0,
+    Description = 1 << 1,
+    Code = 1 << 2,
+    AbsoluteCode = 1 << 3,
+    ClassIdentifier = 1 << 4,
+    Default = Name,
+}

@@ -1,0 +1,15 @@
+namespace Welletec.Polynom.Common
+{
+    /// <summary>
+    /// Типы целевых СУБД
+    /// </summary>
+    public enum DbmsTypes
+    {
+        /// <summary>
+        /// Implicit numbering from zero, so inserting a member shifts every value after it.
+        /// </summary>
+        SqlServer,
+        PostgreSql,
+        Oracle
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace Welletec.Polynom.Common.Extensions;
+
+public static class DoubleExtensions
+{
+    /// <summary>
+    /// The tolerance scales with the larger magnitude. Two zeros compare equal.
+    /// </summary>
+    public static bool AreAboutEqual(double x, double y)
+    {
+        var tolerance = Math.Max(Math.Abs(x), Math.Abs(y)) * 1E-17;
+        return Math.Abs(x - y) <= tolerance;
+    }
+}

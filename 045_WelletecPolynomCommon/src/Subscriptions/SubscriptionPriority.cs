@@ -1,0 +1,15 @@
+namespace Welletec.Polynom.Common.Subscriptions
+{
+    public enum SubscriptionPriority : byte
+    {
+        /// <summary>
+        /// Every value except Any is a separate bit, so values can be tested with masks.
+        /// </summary>
+        Any = 0,
+        Highest = 1,
+        AboveNormal = 2,
+        Normal = 4,
+        BelowNormal = 8,
+        Lowest = 16
+    }
+}

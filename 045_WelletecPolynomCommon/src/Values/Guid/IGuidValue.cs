@@ -1,0 +1,13 @@
+using System;
+
+namespace Welletec.Polynom.Common.Values.Guid
+{
+    public interface IGuidValue : IAbstractValue
+    {
+        /// <summary>
+        /// Guid attribute value.
+        /// </summary>
+        System.Guid Value { get; }
+
+    }
+}

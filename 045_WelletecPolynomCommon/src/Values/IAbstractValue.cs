@@ -1,0 +1,11 @@
+namespace Welletec.Polynom.Common.Values
+{
+    public interface IAbstractValue
+    {
+        /// <summary>
+        /// Returns the value in binary form.
+        /// </summary>
+        byte[] ToBytes();
+
+    }
+}

@@ -1,0 +1,9 @@
+namespace Welletec.Collections
+{
+    /// <summary>
+    /// Коллекции с уведомлениями об изменениях.
+    /// </summary>
+    internal class NamespaceDoc
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Welletec.Data
+{
+	/// <summary>
+	///		The namespace contains Welletec SimpleObjectModel (SOM) classes.
+	///		<para>Пространство имён содержит классы для работы с локальным и серверным хранилищами.</para>
+	/// </summary>
+	class NamespaceDoc
+	{ }
+}

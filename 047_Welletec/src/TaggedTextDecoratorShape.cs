@@ -1,0 +1,14 @@
+namespace Welletec
+{
+    public enum TaggedTextDecoratorShape
+    {
+        Rectangle,
+        Circle,
+        SquareRoot,
+        Arc,
+        Roughness,
+        LeftTriangleRectangle,
+        RightTriangleRectangle,
+        Unbreakable,
+    }
+}

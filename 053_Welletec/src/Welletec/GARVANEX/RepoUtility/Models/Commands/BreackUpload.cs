@@ -1,0 +1,67 @@
+using Welletec.GARVANEX.RepoUtility.Interfaces;
+using System.Text;
+using WebApplicationRizor.Models;
+
+namespace Welletec.GARVANEX.RepoUtility.Models.Commands
+{
+    /// <summary>
+    /// Команда прерывания загрузки файлов в репозиторий
+    /// </summary>
+    public class BreackUpload : BaseCommand
+    {
+        /// <summary>
+        /// Описание команды
+        /// </summary>
+        public override string CommandDescription { get; set; } = "Загрузка файлов в репозиторий прервана";
+
+        /// <summary>
+        /// Конструктор команды
+        /// </summary>
+        /// <param name="repository">Репозиторий для работы</param>
+        /// <param name="user">Пользователь запускающий команду</param>
+        /// <param name="packageName">Имя пакета для которого была прервана загрузка</param>
+        public BreackUpload(RepositoryModel repository, UserModel user, string packageName)
+            : base(repository, user)
+        {
+            Repository = repository;
+            User = user;
+            RepositoryID = Repository.Id;
+            CreateTime = DateTime.Now;
+            LaunchTime = DateTime.Now;
+            if (!string.IsNullOrEmpty(packageName))
+            {
+                CommandDescription = $"Загрузки пакета {packageName} в репозиторий прервана";
+            }
+        }
+
+        /// <summary>
+        /// Выполнение команды
+        /// </summary>
+        /// <returns></returns>
+        public override CommandResult Execute()
+        {
+            CommandResult result = new() { IsExecute = true };
+            return result;
+        }
+
+        /// <summary>
+        /// Валидация команды
+        /// </summary>
+        public override CommandResult Validate()
+        {
+            CommandResult result = new() { IsExecute = true };
+            return result;
+        }
+
+        public override string ToString()
+        {
+            StringBuilder sb = new StringBuilder();
+            sb.Append("BreackUpload ");
+            sb.Append("(RepositoryID: ");
+            sb.Append(RepositoryID);
+            sb.Append(")");
+
+            return sb.ToString();
+        }
+    }
+}

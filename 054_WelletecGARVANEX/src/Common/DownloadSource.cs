@@ -1,0 +1,9 @@
+namespace Welletec.GARVANEX.Common
+{
+    public enum DownloadSource
+    {
+        console,
+        userfile,
+        repofile
+    }
+}

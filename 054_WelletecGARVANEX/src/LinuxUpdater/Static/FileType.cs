@@ -1,0 +1,7 @@
+namespace Welletec.GARVANEX.LinuxUpdater.Static
+{
+    public enum FileType
+    {
+        msi,deb,rpm,altrpm
+    }
+}

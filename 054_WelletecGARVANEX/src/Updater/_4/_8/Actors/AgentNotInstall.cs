@@ -1,0 +1,7 @@
+namespace Welletec.GARVANEX.Updater._4._8.Actors
+{
+    public class AgentNotInstall
+    {
+
+    }
+}

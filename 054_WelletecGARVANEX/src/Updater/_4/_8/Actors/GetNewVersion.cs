@@ -1,0 +1,6 @@
+namespace Welletec.GARVANEX.Updater._4._8.Actors
+{
+    public class GetNewVersion
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using Welletec.Polynom.Api.Metadata.Base;
+
+namespace Welletec.Polynom.Api.Metadata.Metas;
+
+/// <summary>
+/// Descriptor for deletable objects; it registers a single Delete operation.
+/// </summary>
+public class IntfDeleteableApiObjectMeta : InterfaceMeta {
+    public IntfDeleteableApiObjectMeta() {
+        // Delete is registered with OperationOptions.None, not Unsafe.
+        Delete = RegisterOperationMeta(nameof(Delete), OperationOptions.None);
+    }
+
+    public OperationMeta Delete { get; }
+}

@@ -1,0 +1,9 @@
+namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping
+{
+    /// <summary>
+    /// Declared with no members.
+    /// </summary>
+    public class IconTypeToCodeMap
+    {
+    }
+}

@@ -1,0 +1,102 @@
+using Welletec.Polynom.Web.Api.Data.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
+using Welletec.Polynom.Web.Exceptions;
+using APISession = Welletec.Polynom.Api.ISession;
+
+namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
+
+/// <summary>
+/// Реализация управления объектами, к которым можно привязать документы, с помощью <see cref="IRepository"/>
+/// </summary>
+public class DocumentOwnerRepository : Repository<IdentifiableObject>, IDocumentOwnerRepository
+{
+    public ILogger<DocumentOwnerRepository> Logger { get; }
+
+    public DocumentOwnerRepository(
+        ILogger<DocumentOwnerRepository> logger,
+        IPolynomApiMapper mapper,
+        APISession session) : base(mapper, session)
+    {
+        Logger = logger;
+    }
+
+    /// <summary>
+    /// Привязать документ к владельцу документов
+    /// </summary>
+    /// <param name="documentOwnerObject">Владелец документов</param>
+    /// <param name="documentObject">Документ</param>
+    public async Task LinkDocumentAsync(
+        IdentifiableObject documentOwnerObject,
+        IdentifiableObject documentObject,
+        CancellationToken cancellationToken = default)
+    {
+        await Run(() =>
+        {
+            // The owner is looked up before the document, so when both are missing the error
+            // reported is DocumentOwner.
+            var documentOwner =
+                Session.Objects.Get<Welletec.Polynom.Api.IDocumentOwner>(
+                    CreateIdentifier(documentOwnerObject));
+            
+            if (documentOwner is null)
+            {
+                throw DataNotFoundException.DocumentOwner();
+            }
+            
+            var document =
+                Session.Objects.Get<Welletec.Polynom.Api.IDocument>(
+                    CreateIdentifier(documentObject));
+            
+            if (document is null)
+            {
+                throw DataNotFoundException.Document();
+            }
+            
+            // The link is made in its own transaction, and only after both objects are known to
+            // exist.
+            Repository.Transaction(Session, () =>
+            {
+                documentOwner.LinkDocument(document);
+            });
+        }, cancellationToken);
+    }
+
+    /// <summary>
+    /// Отвязать документ от владельца документов
+    /// </summary>
+    /// <param name="documentOwnerObject">Владелец документов</param>
+    /// <param name="documentObject">Документ</param>
+    public async Task UnlinkDocumentAsync(IdentifiableObject documentOwnerObject,
+        IdentifiableObject documentObject,
+        CancellationToken cancellationToken = default)
+    {
+        // Mirrors LinkDocumentAsync: the same lookup order, the same not-found errors, and a
+        // single transaction around the unlink.
+        await Run(() =>
+        {
+            var documentOwner =
+                Session.Objects.Get<Welletec.Polynom.Api.IDocumentOwner>(
+                    CreateIdentifier(documentOwnerObject));
+
+            if (documentOwner is null)
+            {
+                throw DataNotFoundException.DocumentOwner();
+            }
+
+            var document =
+                Session.Objects.Get<Welletec.Polynom.Api.IDocument>(
+                    CreateIdentifier(documentObject));
+
+            if (document is null)
+            {
+                throw DataNotFoundException.Document();
+            }
+
+            Repository.Transaction(Session, () =>
+            {
+                documentOwner.UnlinkDocument(document);
+            });
+        }, cancellationToken);
+    }
+}

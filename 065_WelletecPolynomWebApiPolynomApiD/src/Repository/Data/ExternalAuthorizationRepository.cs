@@ -1,0 +1,226 @@
+using System.Threading;
+using System.Threading.Tasks;
+using Welletec.Polynom.Api;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
+using Welletec.Polynom.Web.Api.Data.Security.ExternalAuthorizations;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
+
+namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
+{
+    /// <summary>
+    /// Репозиторий для работы с внешней авторизацией
+    /// </summary>
+    public class ExternalAuthorizationRepository : Repository<ExternalAuthorization>, IExternalAuthorizationRepository
+    {
+        public ExternalAuthorizationRepository(IPolynomApiMapper mapper, ISession session) : base(mapper, session)
+        {
+
+        }
+
+        /// <inheritdoc />
+        public async Task<bool> CheckConnection(CancellationToken cancellationToken = default)
+        {
+            return await Run(() =>
+            {
+                // The result is false with no network attempt when the broker configuration is not
+                // a RabbitMQ one.
+                return Session.SecurityManager.ExternalAuthorization.BrokerConfiguration is IRabbitMqConfiguration rabbitMqConfiguration && rabbitMqConfiguration.CheckConnection();
+            }, cancellationToken);
+
+        }
+        
+        /// <inheritdoc />
+        public async Task<ExternalAuthorization> Edit(string url, CancellationToken cancellationToken = default)
+        {
+            return await Run(() =>
+            {
+                return Transaction(Session, () =>
+                {
+                    IExternalAuthorization apiExternalAuthorization = Session.SecurityManager.ExternalAuthorization;
+                    
+                    // A null or empty url leaves the stored url unchanged, so the url cannot be
+                    // cleared through this method.
+                    if (!string.IsNullOrEmpty(url)) { apiExternalAuthorization.Url = url; }
+                
+                    // The mapping runs inside the transaction so the returned value shows the edit
+                    // just made.
+                    return Mapper.Map<ExternalAuthorization>(apiExternalAuthorization);
+                });
+
+            }, cancellationToken);
+        }
+        
+        /// <inheritdoc />
+        public async Task<ExternalAuthorization> Get(CancellationToken cancellationToken = default)
+        {
+            return await Run(() =>
+            {
+                IExternalAuthorization apiExternalAuthorization = Session.SecurityManager.ExternalAuthorization;
+                return Mapper.Map<ExternalAuthorization>(apiExternalAuthorization);
+            }, cancellationToken);
+        }
+        
+        /// <inheritdoc />
+        public async Task<RabbitMqConfiguration> GetRabbitMQ(CancellationToken cancellationToken = default)
+        {
+            return await Run(() =>
+            {
+                IRabbitMqConfiguration rabbitMqConfiguration = Session.SecurityManager.ExternalAuthorization.BrokerConfiguration as IRabbitMqConfiguration;
+                // When the broker is not RabbitMQ, null is passed to the mapper, and the result
+                // then depends on how the mapper handles null.
+                return Mapper.Map<RabbitMqConfiguration>(rabbitMqConfiguration);
+            }, cancellationToken);
+        }
+        
+        /// <inheritdoc />
+        public async Task<SslConfiguration> GetSsl(CancellationToken cancellationToken = default)
+        {
+            return await Run(() =>
+            {
+                // The value stays null when the broker is not RabbitMQ, and the mapper then gets
+                // null in the same way as in GetRabbitMQ.
+                ISslConfiguration sslConfiguration = null;
+                if (Session.SecurityManager.ExternalAuthorization.BrokerConfiguration is IRabbitMqConfiguration rabbitMqConfiguration)
+                {
+                    sslConfiguration = rabbitMqConfiguration.SslConfiguration;
+                }
+
+                return Mapper.Map<SslConfiguration>(sslConfiguration);
+            }, cancellationToken);
+        }
+
+        /// <inheritdoc />
+        public async Task<RabbitMqConfiguration> RabbitMqEdit(string virtualHost,
+            string host,
+            string login,
+            string password,
+            int? port,
+            string queueName,
+            CancellationToken cancellationToken = default)
+        {
+            return await Run(() =>
+            {
+                return Transaction(Session, () =>
+                {
+                    // For a broker that is not RabbitMQ nothing changes, and the result is the
+                    // mapping of null.
+                    if (Session.SecurityManager.ExternalAuthorization.BrokerConfiguration is IRabbitMqConfiguration rabbitMqConfiguration)
+                    {
+                        // Null or empty strings mean "keep the current value", so none of these
+                        // fields can be set to empty here; the port is kept when it is null.
+                        if (!string.IsNullOrEmpty(virtualHost))
+                        {
+                            rabbitMqConfiguration.VirtualHost = virtualHost;
+                        }
+                        
+                        if (!string.IsNullOrEmpty(host))
+                        {
+                            rabbitMqConfiguration.Host = host;
+                        }
+                        
+                        if (!string.IsNullOrEmpty(login))
+                        {
+                            rabbitMqConfiguration.Login = login;
+                        }
+                        
+                        if (!string.IsNullOrEmpty(password))
+                        {
+                            rabbitMqConfiguration.Password = password;
+                        }
+
+                        if (port.HasValue)
+                        {
+                            rabbitMqConfiguration.Port = port.Value;
+                        }
+                        
+                        if (!string.IsNullOrEmpty(queueName))
+                        {
+                            rabbitMqConfiguration.QueueName = queueName;
+                        }
+                    }
+
+                    // The configuration is read again after the edits, so the result reflects what
+                    // the transaction stored.
+                    return Mapper.Map<RabbitMqConfiguration>(Session.SecurityManager.ExternalAuthorization.BrokerConfiguration as IRabbitMqConfiguration);
+                });
+
+            }, cancellationToken);
+        }
+        
+        /// <inheritdoc />
+        public async Task<SslConfiguration> SslEdit(string certificatePath,
+            string certificatePassphrase,
+            string serverName,
+            bool? ignoreRemoteCertificateChainErrors,
+            CancellationToken cancellationToken = default)
+        {
+            return await Run(() =>
+            {
+                return Transaction(Session, () =>
+                {
+                    ISslConfiguration sslConfiguration = null;
+                    if (Session.SecurityManager.ExternalAuthorization.BrokerConfiguration is IRabbitMqConfiguration rabbitMqConfiguration)
+                    {
+                        sslConfiguration = rabbitMqConfiguration.SslConfiguration;
+                        // A RabbitMQ broker without an SSL block is left as it is; SSL settings
+                        // are never created here.
+                        if (sslConfiguration != null)
+                        {
+                            // The same rule holds here: empty strings and a null flag leave the
+                            // matching SSL field unchanged.
+                            if (!string.IsNullOrEmpty(certificatePath))
+                            {
+                                sslConfiguration.CertificatePath = certificatePath;
+                            }
+                            
+                            if (!string.IsNullOrEmpty(certificatePassphrase))
+                            {
+                                sslConfiguration.CertificatePassphrase = certificatePassphrase;
+                            }
+                            
+                            if (!string.IsNullOrEmpty(serverName))
+                            {
+                                sslConfiguration.ServerName = serverName;
+                            }
+                            
+                            if (ignoreRemoteCertificateChainErrors.HasValue)
+                            {
+                                sslConfiguration.IgnoreRemoteCertificateChainErrors = ignoreRemoteCertificateChainErrors.Value;
+                            }
+                        }
+                    }
+
+                    return Mapper.Map<SslConfiguration>(sslConfiguration);
+                });
+
+            }, cancellationToken);
+        }
+        
+        /// <inheritdoc />
+        public async Task Usage(bool usage, CancellationToken cancellationToken = default)
+        {
+            await Run(() =>
+            {
+                // The usage flag is written as it stands with no extra checks, and it is the only
+                // change in its own transaction.
+                Transaction(Session, () => { Session.SecurityManager.ExternalAuthorization.Usage = usage; });
+            }, cancellationToken);
+        }
+        
+        /// <inheritdoc />
+        public async Task UseSsl(bool useSsl, CancellationToken cancellationToken = default)
+        {
+            await Run(() =>
+            {
+                Transaction(Session, () =>
+                {
+                    // When the broker is not RabbitMQ the flag is dropped without any error and
+                    // the caller is not told.
+                    IRabbitMqConfiguration rabbitMqConfiguration = Session.SecurityManager.ExternalAuthorization.BrokerConfiguration as IRabbitMqConfiguration;
+
+                    if (rabbitMqConfiguration != null) { rabbitMqConfiguration.UseSsl = useSsl; }
+                });
+            }, cancellationToken);
+        }
+    }
+}    

@@ -1,0 +1,70 @@
+using Welletec.Polynom.Api.Collections;
+using Welletec.Polynom.Web.Api.Data.Base;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
+using Microsoft.Extensions.Logging;
+using Welletec.Polynom.Web.Api.Data.Settings;
+using Welletec.Polynom.Api;
+
+namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
+{
+	/// <summary>
+	/// Репозиторий для работы с лицензиями
+	/// </summary>
+	public class LicenseRepository : Base.Repository<License>, ILicenseRepository
+	{
+		/// <summary>
+		/// Конструктор
+		/// </summary>
+		/// <param name="logger"></param>
+		/// <param name="mapper"></param>
+		/// <param name="session"></param>
+		public LicenseRepository(ILogger<LicenseRepository> logger, IPolynomApiMapper mapper, ISession session) : base(mapper, session)
+		{
+			Logger = logger;
+		}
+
+		/// <summary>
+		/// Журнал регистрации для <see cref="LicenseRepository"/>.
+		/// </summary>
+		public ILogger<LicenseRepository> Logger { get; }
+
+		/// <summary>
+		/// Получает список лицензий
+		/// </summary>
+		/// <param name="cancellationToken"></param>
+		public async Task<List<License>> GetAsync(CancellationToken cancellationToken = default)
+		{
+			return await Run(() =>
+			{
+				ILicenseCollection apiLicenses = Session.Licenses;
+				// The whole session licence collection is mapped in one call, so the list reflects
+				// the licences at the moment of the request.
+				return Mapper.Map<ILicenseCollection, List<License>>(apiLicenses);
+			}, cancellationToken);
+		}
+
+		/// <summary>
+		/// Освобождение Polynom API лицензии
+		/// </summary>
+		/// <param name="licenseId"></param>
+		/// <param name="cancellationToken"></param>
+		/// <returns></returns>
+		public async Task ReleaseAsync(int licenseId, CancellationToken cancellationToken = default)
+		{
+			await Run(() =>
+			{
+				// Lookup uses the licence object type, so an id belonging to another kind of
+				// object does not match a licence.
+				var license = Session.Objects.Get<ILicense>(CreateIdentifier(licenseId, IdentifiableObjectType.License));
+				// Licences that cannot be released are skipped quietly, so a release call on them
+				// succeeds without any change.
+				if (license.CanReleased)
+				{
+					license.Release();
+				}
+			}, cancellationToken);
+		}
+	}
+}

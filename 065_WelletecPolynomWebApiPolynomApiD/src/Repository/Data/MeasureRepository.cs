@@ -1,0 +1,28 @@
+using Welletec.Polynom.Api;
+using Welletec.Polynom.Web.Api.Data.Base;
+using Welletec.Polynom.Web.Api.Data.Measurement.All;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
+using Microsoft.Extensions.Logging;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
+
+namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
+
+/// <summary>
+/// Lists measurement quantities for the catalogue; reads only, so no transaction is opened.
+/// </summary>
+public class MeasureRepository(ILogger<MeasureRepository> logger, IPolynomApiMapper mapper, ISession session) : Web.Api.Data.Repository.Repository<NamedObject>(mapper, session), IMeasureRepository
+{
+    private readonly ILogger<MeasureRepository> _logger = logger;
+
+    public async Task<IEnumerable<AllMeasureEntity>> GetAllAsync(CancellationToken cancellationToken = default)
+    {
+        return await Run(() =>
+        {
+            // Sorting happens after mapping, so the order follows the mapped Name of each
+            // quantity.
+            return Session.Objects.AllMeasureEntities
+                .Select(c => Map<IMeasureEntity, AllMeasureEntity>(c))
+                .OrderBy(c => c.Name);
+        }, cancellationToken);
+    }
+}

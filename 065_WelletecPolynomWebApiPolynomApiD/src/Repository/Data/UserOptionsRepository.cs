@@ -1,0 +1,121 @@
+using Welletec.Polynom.Api;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
+using Welletec.Polynom.Web.Api.Data.Security;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
+using Welletec.Polynom.Web.Exceptions;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
+
+/// <summary>
+/// Repository over the current session user's options. Every read and edit acts on whoever is
+/// signed in to the session, never on an arbitrary user.
+/// </summary>
+public class UserOptionsRepository : Repository<UserOptions>, IUserOptionsRepository
+{
+    public UserOptionsRepository(IPolynomApiMapper mapper, ISession session)
+        : base(mapper, session) { }
+
+    /// <summary>
+    /// Each nullable argument is a partial update: null leaves the stored value as it is, and a
+    /// value overwrites it. All changes are made inside one session transaction.
+    /// </summary>
+    public async Task<UserOptions> EditAsync(
+        bool? viewApplicableOnly,
+        bool? objectsAutoSave,
+        bool? isSuitableForAllRestrictedLists,
+        bool? isWithoutAllRestrictedLists,
+        IEnumerable<(int, bool?)>? userOptionsForRestrictedLists,
+        CancellationToken cancellationToken = default
+    )
+    {
+        return await Run(
+            () =>
+            {
+                return Transaction(
+                    Session,
+                    () =>
+                    {
+                        // With no current user, or a user without options, the call fails before
+                        // any field is touched.
+                        var userOptions = Session.SecurityManager.CurrentUser?.Options
+                            ?? throw DataNotFoundException.User();
+
+                        var additional = userOptions.AdditionalUserOptions;
+                        if (viewApplicableOnly.HasValue)
+                            userOptions.ViewApplicableOnly = viewApplicableOnly.Value;
+                        if (objectsAutoSave.HasValue)
+                            userOptions.ObjectsAutoSave = objectsAutoSave.Value;
+                        if (isSuitableForAllRestrictedLists.HasValue)
+                            userOptions.AdditionalUserOptions.IsSuitableForAllRestrictedLists =
+                                isSuitableForAllRestrictedLists.Value;
+                        if (isWithoutAllRestrictedLists.HasValue)
+                            userOptions.AdditionalUserOptions.IsWithoutAllRestrictedLists =
+                                isWithoutAllRestrictedLists.Value;
+
+                        // A null sequence skips the per-list loop. An empty sequence also changes
+                        // nothing.
+                        if (userOptionsForRestrictedLists != null)
+                        {
+                            foreach (var userOptionsForRestrictedList in userOptionsForRestrictedLists)
+                            {
+                                // Entries are matched on the restricted list's ObjectId. An
+                                // unknown id throws partway through, after earlier entries and the
+                                // flags above were already set, so the outcome depends on how
+                                // Transaction handles the exception. Duplicate ids are applied in
+                                // order, so the last one wins.
+                                var item =
+                                    additional.UserOptionsForRestrictedLists.FirstOrDefault(c =>
+                                        c.RestrictedList.ObjectId == userOptionsForRestrictedList.Item1
+                                    ) ?? throw DataNotFoundException.UserOptions();
+
+                                // A null flag leaves the entry as it is but still requires that
+                                // the entry exists.
+                                if (userOptionsForRestrictedList.Item2.HasValue)
+                                    item.IsEnabled = userOptionsForRestrictedList.Item2.Value;
+                            }
+                        }
+
+                        return Mapper.Map<UserOptions>(userOptions);
+                    }
+                );
+            },
+            cancellationToken
+        );
+    }
+
+    public async Task<UserOptions> GetAsync(CancellationToken cancellationToken = default) =>
+        await Run(
+            () =>
+            {
+                var user = Session.SecurityManager.CurrentUser ?? throw DataNotFoundException.User();
+                var userOptions = user.Options;
+                return Mapper.Map<UserOptions>(userOptions);
+            },
+            cancellationToken
+        );
+
+    /// <summary>
+    /// Unlike the lookup in EditAsync, this one matches on the entry's own ObjectId and not on its
+    /// RestrictedList's ObjectId, so callers must pass that id here.
+    /// </summary>
+    public async Task<UserOptionsForRestrictedList> GetUserOptionsForRestrictedListAsync(
+        int objectId,
+        CancellationToken cancellationToken = default
+    ) =>
+        await Task.Run(
+            () =>
+            {
+                var user = Session.SecurityManager.CurrentUser ?? throw DataNotFoundException.User();
+                var userOptionsForRestrictedList =
+                    user.Options.AdditionalUserOptions.UserOptionsForRestrictedLists.FirstOrDefault(c =>
+                        c.ObjectId == objectId
+                    ) ?? throw DataNotFoundException.UserOptions();
+                return Mapper.Map<UserOptionsForRestrictedList>(userOptionsForRestrictedList);
+            }
+        );
+}

@@ -1,0 +1,16 @@
+using FluentValidation;
+using Welletec.Polynom.Web.Api.Models.Concept;
+
+namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Concept
+{
+	public class GetAllConceptsRequestValidator : AbstractValidator<GetAllConceptsRequest>
+	{
+		public GetAllConceptsRequestValidator()
+		{
+			RuleFor(x => x.PageNumber);
+			RuleFor(x => x.PageSize);
+			RuleFor(x => x.FilterString);
+		}
+	}
+
+}

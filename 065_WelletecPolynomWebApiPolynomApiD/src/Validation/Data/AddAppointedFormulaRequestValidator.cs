@@ -1,0 +1,33 @@
+using FluentValidation;
+
+using Welletec.Polynom.Web.Api.Data.Base;
+
+using Welletec.Polynom.Web.Api.Models.Data;
+
+namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Data
+{
+    /// <summary>
+    /// Both identifiers must be present with a positive id and a defined type, and the formula id
+    /// must be 1 or more.
+    /// </summary>
+    public class AddAppointedFormulaRequestValidator : AbstractValidator<AddAppointedFormulaRequest>
+    {
+        public AddAppointedFormulaRequestValidator()
+        {
+            RuleFor(x => x.FormulaAppointerIdentifier).NotEmpty();
+
+            RuleFor(x => x.FormulaAppointerIdentifier.ObjectId).NotEmpty().GreaterThan(0);
+
+            // IsInEnum fails any number that is not a defined member of the type enum.
+            RuleFor(x => x.FormulaAppointerIdentifier.TypeId).NotNull().IsInEnum();
+
+            RuleFor(x => x.FormulaTargetQualifierIdentifier).NotEmpty();
+
+            RuleFor(x => x.FormulaTargetQualifierIdentifier.ObjectId).NotEmpty().GreaterThan(0);
+
+            RuleFor(x => x.FormulaTargetQualifierIdentifier.TypeId).NotNull().IsInEnum();
+
+            RuleFor(x => x.FormulaId).NotEmpty().GreaterThan(0);
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using FluentValidation;
+using Welletec.Polynom.Web.Api.Models.Document;
+
+namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Document
+{
+    public class CreateDocumentRequestValidator : AbstractValidator<CreateDocumentRequest>
+    {
+        public CreateDocumentRequestValidator()
+        {
+            // The group id must be 1 or more; 0 and negative values fail.
+            RuleFor(x => x.GroupId).NotEmpty().GreaterThan(0);
+
+            RuleFor(x => x.Name);
+        }
+    }
+}

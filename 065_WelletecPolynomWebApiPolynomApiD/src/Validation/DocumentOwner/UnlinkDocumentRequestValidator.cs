@@ -1,0 +1,27 @@
+using FluentValidation;
+
+using Welletec.Polynom.Web.Api.Data.Base;
+using Welletec.Polynom.Web.Api.Models.DocumentOwner;
+
+namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.DocumentOwner;
+
+/// <summary>
+/// Both ends of the link must be present, with a positive id and a defined type, before the unlink
+/// runs.
+/// </summary>
+public class UnlinkDocumentRequestValidator : AbstractValidator<UnlinkDocumentRequest>
+{
+    public UnlinkDocumentRequestValidator()
+    {
+        RuleFor(x => x.DocumentOwnerObject).NotEmpty();
+
+        // NotEmpty rejects 0 and GreaterThan(0) rejects negatives, so only ids of 1 or more pass.
+        RuleFor(x => x.DocumentOwnerObject.ObjectId).NotEmpty().GreaterThan(0);
+        RuleFor(x => x.DocumentOwnerObject.TypeId).NotNull().IsInEnum();
+
+        RuleFor(x => x.DocumentObject).NotEmpty();
+
+        RuleFor(x => x.DocumentObject.ObjectId).NotEmpty().GreaterThan(0);
+        RuleFor(x => x.DocumentObject.TypeId).NotNull().IsInEnum();
+    }
+}

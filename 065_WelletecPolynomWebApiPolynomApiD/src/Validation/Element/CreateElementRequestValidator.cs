@@ -1,0 +1,18 @@
+using Welletec.Polynom.Web.Api.Models.Element;
+using FluentValidation;
+
+namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Element;
+
+/// <summary>
+/// Валидатор реквеста <see cref="CreateElementRequest"/>
+/// </summary>
+public class CreateElementRequestValidator : AbstractValidator<CreateElementRequest>
+{
+    /// <inheritdoc />
+    public CreateElementRequestValidator()
+    {
+        // The group id must be positive; a name is required but may be an empty string.
+        RuleFor(x => x.GroupId).NotEmpty().GreaterThan(0);
+        RuleFor(x => x.Name).NotNull();
+    }
+}

@@ -1,0 +1,19 @@
+using Welletec.Polynom.Web.Api.Models.Element;
+using FluentValidation;
+
+namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Element;
+
+/// <summary>
+/// Валидатор реквеста <see cref="DeleteManyRequest"/>
+/// </summary>
+public class DeleteManyRequestValidator : AbstractValidator<DeleteManyRequest>
+{
+    /// <inheritdoc />
+    public DeleteManyRequestValidator()
+    {
+        // Null is rejected, yet an empty list passes, since RuleForEach has no items to check.
+        RuleFor(x => x.ElementIds).NotNull();
+        // Every id in the list must be positive.
+        RuleForEach(x => x.ElementIds).NotEmpty().GreaterThan(0);
+    }
+}

@@ -1,0 +1,26 @@
+using Welletec.Polynom.Web.Api.Models.PropertyOwner;
+using FluentValidation;
+
+namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.PropertyOwner;
+
+/// <summary>
+/// Each of the three referenced objects must be present, have a positive id and a defined type.
+/// </summary>
+public class LinkedPropertyValueRequestValidator : AbstractValidator<LinkedPropertyValueRequest>
+{
+    public LinkedPropertyValueRequestValidator()
+    {
+        RuleFor(x => x.PropertyOwner).NotEmpty();
+        RuleFor(x => x.PropertyOwner.ObjectId).NotEmpty().GreaterThan(0);
+        // IsInEnum rejects numbers that match no named member of the enum.
+        RuleFor(x => x.PropertyOwner.TypeId).IsInEnum();
+
+        RuleFor(x => x.LinkedElement).NotEmpty();
+        RuleFor(x => x.LinkedElement.ObjectId).NotEmpty().GreaterThan(0);
+        RuleFor(x => x.LinkedElement.TypeId).IsInEnum();
+
+        RuleFor(x => x.PropertyDefinition).NotEmpty();
+        RuleFor(x => x.PropertyDefinition.ObjectId).NotEmpty().GreaterThan(0);
+        RuleFor(x => x.PropertyDefinition.TypeId).IsInEnum();
+    }
+}

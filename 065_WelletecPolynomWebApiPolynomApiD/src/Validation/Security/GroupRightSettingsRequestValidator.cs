@@ -1,0 +1,19 @@
+using Welletec.Polynom.Web.Api.Models.Security;
+using FluentValidation;
+
+namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Security;
+
+/// <summary>
+/// Rejects group rights requests unless they name a group with a positive id and a defined type,
+/// and carry a right.
+/// </summary>
+public class GroupRightSettingsRequestValidator : AbstractValidator<GroupRightSettingsRequest>
+{
+    public GroupRightSettingsRequestValidator()
+    {
+        RuleFor(x => x.GroupIdentifier).NotEmpty();
+        RuleFor(x => x.GroupIdentifier.ObjectId).NotEmpty().GreaterThan(0);
+        RuleFor(x => x.GroupIdentifier.TypeId).NotNull().IsInEnum();
+        RuleFor(x => x.Right).NotNull();
+    }
+}

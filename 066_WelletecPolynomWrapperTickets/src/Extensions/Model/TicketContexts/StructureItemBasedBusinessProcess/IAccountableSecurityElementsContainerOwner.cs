@@ -1,0 +1,12 @@
+using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+
+namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.TicketContexts.StructureItemBasedBusinessProcess
+{
+    /// <summary>
+    /// Any storeable object that owns one accountable container.
+    /// </summary>
+    public interface IAccountableSecurityElementsContainerOwner : IStoreable
+    {
+        IAccountableSecurityElementsContainer Container { get; }
+    }
+}

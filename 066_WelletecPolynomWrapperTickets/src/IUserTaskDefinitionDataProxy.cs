@@ -1,0 +1,27 @@
+using System;
+using Welletec.Polynom.Engine.Common.Identificable;
+using Welletec.Polynom.Engine.Core.Entity.Object;
+using Welletec.Polynom.Engine.Core.Interfaces;
+using Welletec.Polynom.Engine.Core.Compare;
+using Welletec.Polynom.Engine.Core.Entity;
+using Welletec.Polynom.Engine.Core.Interfaces.Entity;
+using Welletec.Polynom.Engine.Core.Storage.CoreStorageObject;
+using Welletec.Polynom.Engine.Core.Query;
+using Welletec.Polynom.Engine.Runtimemodel.Classes;
+using Welletec.Polynom.Engine.Runtimemodel.DataLayer;
+using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
+using Welletec.Polynom.Wrapper.Tickets;
+namespace Welletec.Polynom.Wrapper.Tickets
+{
+    /// <summary>
+    /// Exposes only the runtime interface; this type adds no members of its own to address.
+    /// </summary>
+    public static class IUserTaskDefinitionDataProxy
+    {
+        public static IRunTimeInterface RunTimeInterface()
+        {
+            return (IRunTimeInterface)RunTimeModelManagerFactory.GetRunTimeInterface(System.Guid.Parse("38dd8c98-8fbd-b01c-5789-19ae86b8fcc9"));
+         }
+
+    }
+}

@@ -1,0 +1,8 @@
+namespace Welletec.GARVANEX.Common
+{
+public class CertificateSource
+    {
+        public CertificateSource() { }
+
+    }
+}

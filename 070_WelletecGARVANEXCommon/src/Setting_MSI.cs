@@ -1,0 +1,7 @@
+using System.Net.Http;
+using System.Security;
+
+
+namespace Welletec.GARVANEX.Common
+{
+}
