@@ -153,7 +153,11 @@ namespace Welletec.Plm.FileArchiveService
                                 // Port and certificate path come from settings.json, which was
                                 // added to the host configuration above.
                                 var serverConfig = builderContext.Configuration.Get<ServiceConfiguration>()!;
-                                serverOptions.ListenAnyIP(serverConfig.Port, listener =>
+                                // "host" in settings.json binds one address only; without it every interface is used.
+                                Action<int, Action<ListenOptions>> listen = string.IsNullOrWhiteSpace(serverConfig.Host)
+                                    ? serverOptions.ListenAnyIP
+                                    : (port, configure) => serverOptions.Listen(System.Net.IPAddress.Parse(serverConfig.Host), port, configure);
+                                listen(serverConfig.Port, listener =>
                                     listener.UseHttps(https =>
                                     {
                                         // Allow SSL Client Cert Authentication

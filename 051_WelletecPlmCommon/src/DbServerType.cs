@@ -10,5 +10,6 @@ public enum DbServerType
 	/// </summary>
 	Unknown = 0,
 	MsSqlServer = 1,
-	PostgreSql = 2
+	PostgreSql = 2,
+	Oracle = 3
 }

@@ -9,6 +9,14 @@ namespace Welletec.Plm.FileArchiveService.Configuration
         [JsonPropertyName(ParameterServerePort)]
         public int Port { get; set; } = 8089;
 
+        public const string ParameterServerHost = "host";
+
+        /// <summary>
+        /// Address to listen on; null listens on every interface.
+        /// </summary>
+        [JsonPropertyName(ParameterServerHost)]
+        public string Host { get; set; }
+
         public const string ParameterServerCertificatePath = "privateCertPath";
 
         /// <summary>

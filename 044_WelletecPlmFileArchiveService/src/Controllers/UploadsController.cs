@@ -59,7 +59,7 @@ namespace Welletec.Plm.FileArchiveService.Controllers
 
             _fileArchiveUploads.CreateUpload(fileArchiveProperties, uploadUid, request);
 
-            return Created(Url.ActionLink("Upload", null, new { faUid, uploadId = uploadUid.UploadId }), null);
+            return Created(Url.ActionLink("Upload", null, new { faUid, uploadId = uploadUid.InternalId }), null);
         }
 
         /// <summary>

@@ -39,7 +39,7 @@ namespace Welletec.Plm.FileArchiveService.Logging
             // The multiplication is done in long: 100 MB becomes 104,857,600, and large MB values
             // cannot overflow int.
             _sink = new Common.Log.XmlLogger(new RollingFileAppender(appConfig.LogPath, "LoodsmanFileArchiveService", _logOptions.MaxFileSizeMB * 1024L * 1024),
-                tag: null, name: null, app: "Сервис файловых архивов ЛОЦМАН:PLM");
+                filter: null, machineName: null, logHeader: "Сервис файловых архивов ЛОЦМАН:PLM");
         }
 
         /// <summary>

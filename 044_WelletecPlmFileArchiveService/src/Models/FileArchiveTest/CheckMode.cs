@@ -7,6 +7,7 @@ namespace Welletec.Plm.FileArchiveService.Models.FileArchiveTest
     public enum CheckMode
     {
         Default = 0,
-        CheckMetadata = 1
+        CheckMetadata = 1,
+        LightCheck = 2
     }
 }

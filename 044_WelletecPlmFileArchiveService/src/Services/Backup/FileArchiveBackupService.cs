@@ -160,7 +160,7 @@ public class FileArchiveBackupService : IFileArchiveBackupService
         var viewsPath = Path.Combine(sourcePath, "views");
         foreach (var (fileUid, fileData) in filesInfo)
         {
-            var storePath = fileData.Type == StorageType.File ? filesPath : viewsPath;
+            var storePath = fileData.Type == Models.ObjectType.File ? filesPath : viewsPath;
 
             files.Add(fileUid, new FileSet
             {
@@ -230,9 +230,9 @@ public class FileArchiveBackupService : IFileArchiveBackupService
 
     private void DeleteTask(Guid backupId)
     {
-        // Refuses to drop a backup that still reports Running; the exception then escapes into the
+        // Refuses to drop a backup that still reports InProgress; the exception then escapes into the
         // continuation and the entry stays.
-        if (_backups.TryGetValue(backupId, out var backupInfo) && backupInfo.Task.GetStatus() == BackupStatus.Running)
+        if (_backups.TryGetValue(backupId, out var backupInfo) && backupInfo.Task.GetStatus() == BackupStatus.InProgress)
         {
             throw new CouldNotDeleteBackupTaskException(backupId);
         }

@@ -11,6 +11,6 @@ namespace Welletec.Plm.FileArchiveService.Services.Backup
         /// <summary>
         /// Returns the backup id; pass it to GetBackupStatus to poll progress.
         /// </summary>
-        Guid StartBackup(Guid archiveId, IDictionary<Guid, FileData> filesInfo, string backupName);
+        Guid StartBackup(Guid faUid, IDictionary<Guid, FileData> files, string backupName);
     }
 }
