@@ -6,10 +6,8 @@ using System.Linq;
 using System.Numerics;
 using System.Text;
 using System.Text.Json;
-using Welletec.Colosseum;
 using Welletec.Data;
 using Welletec.Extensions;
-using Welletec.Units;
 using Welletec.ComplexValues.DataModels;
 
 namespace Welletec.ComplexValues
@@ -150,7 +148,7 @@ namespace Welletec.ComplexValues
 				{
 					// Every failure, including the version exception and a truncated stream,
 					// surfaces as one format exception with the cause kept as the inner exception.
-					throw new UnsupportedFormatException(Resources.DataFormatNotSupported, e);
+					throw new UnsupportedFormatException(Welletec.Resources.DataFormatNotSupported, e);
 				}
 				return angleValue;
 			}
@@ -164,7 +162,7 @@ namespace Welletec.ComplexValues
 			var aDto = JsonSerializer.Deserialize<AngleValueDto>(data);
 			if (aDto == null)
 			{
-				throw new UnsupportedFormatException(Resources.DataFormatNotSupported);
+				throw new UnsupportedFormatException(Welletec.Resources.DataFormatNotSupported);
 			}
 			return new AngleValue(aDto);
 		}
@@ -418,13 +416,13 @@ namespace Welletec.ComplexValues
 				case ComparisonMethod.Less:
 					result = _Value < value;
 					break;
-				case ComparisonMethod.LessOrEqual:
+				case ComparisonMethod.LessOrEquals:
 					result = _Value <= value;
 					break;
 				case ComparisonMethod.Greater:
 					result = _Value > value;
 					break;
-				case ComparisonMethod.GreaterOrEqual:
+				case ComparisonMethod.GreaterOrEquals:
 					result = _Value >= value;
 					break;
 				default:
@@ -616,7 +614,7 @@ namespace Welletec.ComplexValues
 						builder.Append(dev);
 					}
 					builder.Append('\u00a0');
-					builder.Append(Resources.RadiansDesignation);
+					builder.Append(Welletec.Resources.RadiansDesignation);
 					break;
 			}
 			builder.Append(close);
@@ -767,7 +765,7 @@ namespace Welletec.ComplexValues
 						}
 					}
 					builder.Append('\u00a0');
-					builder.Append(Resources.RadiansDesignation);
+					builder.Append(Welletec.Resources.RadiansDesignation);
 					break;
 			}
 			builder.Append(close);

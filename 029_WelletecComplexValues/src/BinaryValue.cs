@@ -4,10 +4,8 @@ using System.ComponentModel;
 using System.Linq;
 using System.Numerics;
 using System.Text.Json;
-using Welletec.Colosseum;
 using Welletec.Data;
 using Welletec.Extensions;
-using Welletec.Units;
 using Welletec.ComplexValues.DataModels;
 
 namespace Welletec.ComplexValues
@@ -68,7 +66,7 @@ namespace Welletec.ComplexValues
 			var aDto = JsonSerializer.Deserialize<BinaryValueDto>(data);
 			if ((aDto == null))
 			{
-				throw new UnsupportedFormatException(Resources.DataFormatNotSupported);
+				throw new UnsupportedFormatException(Welletec.Resources.DataFormatNotSupported);
 			}
 			return new BinaryValue(aDto);
 		}

@@ -4,10 +4,8 @@ using System.ComponentModel;
 using System.Numerics;
 using System.Text;
 using System.Text.Json;
-using Welletec.Colosseum;
 using Welletec.Data;
 using Welletec.Extensions;
-using Welletec.Units;
 using Welletec.ComplexValues.DataModels;
 
 namespace Welletec.ComplexValues
@@ -51,7 +49,7 @@ namespace Welletec.ComplexValues
 			// Exactly one byte is accepted, the length that ToByteArray writes for a Boolean.
 			if (data.Length != 1)
 			{
-				throw new UnsupportedFormatException(Resources.DataFormatNotSupported);
+				throw new UnsupportedFormatException(Welletec.Resources.DataFormatNotSupported);
 			}
 			var booleanValue = new BooleanValue();
 			try
@@ -61,7 +59,7 @@ namespace Welletec.ComplexValues
 			}
 			catch (Exception e)
 			{
-				throw new UnsupportedFormatException(Resources.DataFormatNotSupported, e);
+				throw new UnsupportedFormatException(Welletec.Resources.DataFormatNotSupported, e);
 			}
 			return booleanValue;
 		}
@@ -72,7 +70,7 @@ namespace Welletec.ComplexValues
 			var aDto = JsonSerializer.Deserialize<BooleanValueDto>(data);
 			if (aDto == null)
 			{
-				throw new UnsupportedFormatException(Resources.DataFormatNotSupported);
+				throw new UnsupportedFormatException(Welletec.Resources.DataFormatNotSupported);
 			}
 			var booleanValue = new BooleanValue
 			{

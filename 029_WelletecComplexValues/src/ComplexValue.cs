@@ -4,10 +4,8 @@ using System.Linq;
 using System.Numerics;
 using System.Runtime.InteropServices;
 using System.Text.Json;
-using Welletec.Colosseum;
 using Welletec.Data;
 using Welletec.Extensions;
-using Welletec.Units;
 
 namespace Welletec.ComplexValues
 {

@@ -207,12 +207,12 @@ namespace Welletec.ComplexValues
             // value with the same ticks are therefore equal.
             return method switch
             {
-                ComparisonMethod.Equal => _Value == valueDateTime,
-                ComparisonMethod.NotEqual => _Value != valueDateTime,
+                ComparisonMethod.Equals => _Value == valueDateTime,
+                ComparisonMethod.NotEquals => _Value != valueDateTime,
                 ComparisonMethod.Less => _Value < valueDateTime,
-                ComparisonMethod.LessOrEqual => _Value <= valueDateTime,
+                ComparisonMethod.LessOrEquals => _Value <= valueDateTime,
                 ComparisonMethod.Greater => _Value > valueDateTime,
-                ComparisonMethod.GreaterOrEqual => _Value >= valueDateTime,
+                ComparisonMethod.GreaterOrEquals => _Value >= valueDateTime,
                 _ => throw new UnsupportedComparisonMethodException(method),
             };
         }
@@ -281,7 +281,7 @@ namespace Welletec.ComplexValues
         {
             // Equality goes through Compare, so a null other yields false. Because Compare ignores
             // Kind, two values with the same ticks but different Kind are equal.
-            return Compare(other, ComparisonMethod.Equal);
+            return Compare(other, ComparisonMethod.Equals);
         }
 
         #endregion

@@ -486,7 +486,7 @@ namespace Welletec.ComplexValues
         /// <summary>
         /// Accepts either a plain double, compared against the nominal value only, or another
         /// DimensionValue, compared field by field. Null or any other type gives false for every
-        /// method, even NotEqualTo.
+        /// method, even NotEquals.
         /// </summary>
         public override bool Compare(object value, ComparisonMethod method)
         {
@@ -563,7 +563,7 @@ namespace Welletec.ComplexValues
             var f = EnsureFormat(format);
             formatProvider ??= Globals.DefaultToStringCulture;
 
-            if (f == ComplexValueStringFormat.Default)
+            if (f == ComplexValueStringFormat.Tagged)
             {
                 return this.ToTaggedString(formatProvider);
             }
@@ -602,13 +602,13 @@ namespace Welletec.ComplexValues
         /// <summary>
         /// Two DimensionValues are equal only if every field matches, not just the nominal value.
         /// </summary>
-        public bool Equals(DimensionValue other) => this.Compare(other, ComparisonMethod.EqualTo);
+        public bool Equals(DimensionValue other) => this.Compare(other, ComparisonMethod.Equals);
 
         private bool Compare(double value, ComparisonMethod method)
         {
             switch (method)
             {
-                case ComparisonMethod.EqualTo:
+                case ComparisonMethod.Equals:
                     {
                         // Equality uses AlmostEquals, while the ordering cases below use exact
                         // operators. A value can therefore be equal to another and also less than
@@ -616,27 +616,27 @@ namespace Welletec.ComplexValues
                         return this._Value.AlmostEquals(value);
                     }
 
-                case ComparisonMethod.NotEqualTo:
+                case ComparisonMethod.NotEquals:
                     {
                         return !this._Value.AlmostEquals(value);
                     }
 
-                case ComparisonMethod.LessThan:
+                case ComparisonMethod.Less:
                     {
                         return this._Value < value;
                     }
 
-                case ComparisonMethod.LessThanOrEqualTo:
+                case ComparisonMethod.LessOrEquals:
                     {
                         return this._Value <= value;
                     }
 
-                case ComparisonMethod.GreaterThan:
+                case ComparisonMethod.Greater:
                     {
                         return this._Value > value;
                     }
 
-                case ComparisonMethod.GreaterThanOrEqualTo:
+                case ComparisonMethod.GreaterOrEquals:
                     {
                         return this._Value >= value;
                     }
@@ -647,7 +647,7 @@ namespace Welletec.ComplexValues
         }
 
         /// <summary>
-        /// Only EqualTo and NotEqualTo are defined between two dimensions. Ordering methods throw,
+        /// Only Equals and NotEquals are defined between two dimensions. Ordering methods throw,
         /// since a dimension has no single order once tolerances and flags are included.
         /// </summary>
         private bool Compare(DimensionValue value, ComparisonMethod method)
@@ -680,12 +680,12 @@ namespace Welletec.ComplexValues
             
             switch (method)
             {
-                case ComparisonMethod.EqualTo:
+                case ComparisonMethod.Equals:
                     {
                         return result;
                     }
 
-                case ComparisonMethod.NotEqualTo:
+                case ComparisonMethod.NotEquals:
                     {
                         return !result;
                     }

@@ -163,7 +163,7 @@ namespace Welletec.ComplexValues
 
         /// <summary>
         /// Сравнивает два объекта вещественных чисел с учётом заданного способа сравнения.
-        /// По умолчанию, сравнение вещественных чисел выполняется методом <see cref="ComparisonMethod.EqualTo"/>
+        /// По умолчанию, сравнение вещественных чисел выполняется методом <see cref="ComparisonMethod.Equals"/>
         /// </summary>
         /// <param name="value">Значение вещественного числа или объект данного класса</param>
         /// <param name="method">Метод сравнения</param>
@@ -171,7 +171,7 @@ namespace Welletec.ComplexValues
         public override bool Compare(object? value, ComparisonMethod method)
         {
             // Null or a type other than double or DoubleValue returns false for every method,
-            // including NotEqualTo.
+            // including NotEquals.
             if (value is null)
             {
                 return false;
@@ -195,34 +195,34 @@ namespace Welletec.ComplexValues
 
             switch (method)
             {
-                case ComparisonMethod.EqualTo:
+                case ComparisonMethod.Equals:
                     {
                         // Equality is tolerant via AlmostEquals, while the ordering comparisons
                         // below are exact.
                         return this._Value.AlmostEquals(val);
                     }
 
-                case ComparisonMethod.NotEqualTo:
+                case ComparisonMethod.NotEquals:
                     {
                         return !this._Value.AlmostEquals(val);
                     }
 
-                case ComparisonMethod.LessThan:
+                case ComparisonMethod.Less:
                     {
                         return this._Value < val;
                     }
 
-                case ComparisonMethod.LessThanOrEqualTo:
+                case ComparisonMethod.LessOrEquals:
                     {
                         return this._Value <= val;
                     }
 
-                case ComparisonMethod.GreaterThan:
+                case ComparisonMethod.Greater:
                     {
                         return this._Value > val;
                     }
 
-                case ComparisonMethod.GreaterThanOrEqualTo:
+                case ComparisonMethod.GreaterOrEquals:
                     {
                         return this._Value >= val;
                     }
@@ -302,6 +302,6 @@ namespace Welletec.ComplexValues
         /// <summary>
         /// Equality compares the number only, through Compare. Precision and unit do not take part.
         /// </summary>
-        public bool Equals(DoubleValue? other) => this.Compare(other, ComparisonMethod.EqualTo);
+        public bool Equals(DoubleValue? other) => this.Compare(other, ComparisonMethod.Equals);
     }
 }

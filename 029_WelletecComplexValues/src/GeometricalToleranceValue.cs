@@ -180,7 +180,7 @@ public sealed class GeometricalToleranceValue :
 			}
 			catch (Exception ex)
 			{
-				throw new UnsupportedFormatException(Resources.DataFormatNotSupported, ex);
+				throw new UnsupportedFormatException(Welletec.Resources.DataFormatNotSupported, ex);
 			}
 		return result;
 	}
@@ -195,7 +195,7 @@ public sealed class GeometricalToleranceValue :
 		// into a format error here.
 		GeometricalToleranceValueDto? dto = JsonSerializer.Deserialize<GeometricalToleranceValueDto>(data);
 		if (dto == null)
-			throw new UnsupportedFormatException(Resources.DataFormatNotSupported);
+			throw new UnsupportedFormatException(Welletec.Resources.DataFormatNotSupported);
 		return new GeometricalToleranceValue(dto);
 	}
 
@@ -294,7 +294,7 @@ public sealed class GeometricalToleranceValue :
 		StringBuilder builder = new StringBuilder();
 		// Plain text wraps the value in brackets and separates cells with '|'. The tagged form
 		// wraps each cell in rect tags, and each splitter closes one cell and opens the next.
-		bool plainTextFormat = ComplexValue.EnsureFormat(format) == ToStringValueFormat.PlainText;
+		bool plainTextFormat = ComplexValue.EnsureFormat(format) == ComplexValueStringFormat.Simple;
 		string tdSplitter = plainTextFormat ? "|" : "</rect><!rect>";
 		if (plainTextFormat)
 			builder.Append('[');
@@ -415,11 +415,11 @@ public sealed class GeometricalToleranceValue :
 				return !_Value.AlmostEquals(value);
 			case ComparisonMethod.Greater:
 				return _Value > value;
-			case ComparisonMethod.GreaterOrEqual:
+			case ComparisonMethod.GreaterOrEquals:
 				return _Value >= value;
 			case ComparisonMethod.Less:
 				return _Value < value;
-			case ComparisonMethod.LessOrEqual:
+			case ComparisonMethod.LessOrEquals:
 				return _Value <= value;
 			default:
 				throw new UnsupportedComparisonMethodException(method);

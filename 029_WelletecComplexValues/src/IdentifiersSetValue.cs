@@ -88,7 +88,7 @@ public sealed class IdentifiersSetValue :
 			}
 			catch (Exception ex)
 			{
-				throw new UnsupportedFormatException(Resources.DataFormatNotSupported, ex);
+				throw new UnsupportedFormatException(Welletec.Resources.DataFormatNotSupported, ex);
 			}
 		return result;
 	}
@@ -101,7 +101,7 @@ public sealed class IdentifiersSetValue :
 	{
 		IdentifiersSetValueDto? dto = JsonSerializer.Deserialize<IdentifiersSetValueDto>(data);
 		if (dto == null)
-			throw new UnsupportedFormatException(Resources.DataFormatNotSupported);
+			throw new UnsupportedFormatException(Welletec.Resources.DataFormatNotSupported);
 		return new IdentifiersSetValue(dto);
 	}
 

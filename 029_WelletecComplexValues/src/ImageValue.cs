@@ -75,7 +75,7 @@ public sealed class ImageValue :
 	{
 		ImageValueDto? dto = JsonSerializer.Deserialize<ImageValueDto>(data);
 		if (dto == null)
-			throw new UnsupportedFormatException(Resources.DataFormatNotSupported);
+			throw new UnsupportedFormatException(Welletec.Resources.DataFormatNotSupported);
 		return new ImageValue(dto);
 	}
 

@@ -84,7 +84,7 @@ public sealed class IntegerValue : ComplexValue, IEquatable<IntegerValue>, IClon
                 {
                     // Every read failure, including a truncated stream, is reported as one format
                     // error with the cause kept as the inner exception.
-                    throw new ComplexValues.UnsupportedFormatException(Welletec.Resources.DataFormatNotSupported, exception);
+                    throw new UnsupportedFormatException(Welletec.Resources.DataFormatNotSupported, exception);
                 }
             }
         }
@@ -173,11 +173,11 @@ public sealed class IntegerValue : ComplexValue, IEquatable<IntegerValue>, IClon
                 return this._Value != n;
             case ComparisonMethod.LessOrEquals:
                 return this._Value <= n;
-            case ComparisonMethod.LessThan:
+            case ComparisonMethod.Less:
                 return this._Value < n;
-            case ComparisonMethod.MoreOrEquals:
+            case ComparisonMethod.GreaterOrEquals:
                 return this._Value >= n;
-            case ComparisonMethod.MoreThan:
+            case ComparisonMethod.Greater:
                 return this._Value > n;
             default:
                 throw new UnsupportedComparisonMethodException(method);

@@ -147,11 +147,11 @@ public sealed class MarkerValue : ComplexValue, IEquatable<MarkerValue>, IClonea
                 return this._Value != n;
             case ComparisonMethod.LessOrEquals:
                 return this._Value <= n;
-            case ComparisonMethod.LessThan:
+            case ComparisonMethod.Less:
                 return this._Value < n;
-            case ComparisonMethod.MoreOrEquals:
+            case ComparisonMethod.GreaterOrEquals:
                 return this._Value >= n;
-            case ComparisonMethod.MoreThan:
+            case ComparisonMethod.Greater:
                 return this._Value > n;
             default:
                 throw new UnsupportedComparisonMethodException(method);

@@ -159,7 +159,7 @@ public sealed class MeasurandValue : ComplexValue, IEquatable<MeasurandValue>, I
                 }
                 catch (Exception exception)
                 {
-                    throw new ComplexValues.UnsupportedFormatException(Welletec.Resources.DataFormatNotSupported, exception);
+                    throw new UnsupportedFormatException(Welletec.Resources.DataFormatNotSupported, exception);
                 }
             }
         }
@@ -385,11 +385,11 @@ public sealed class MeasurandValue : ComplexValue, IEquatable<MeasurandValue>, I
                 return !this._Value.AlmostEquals(value);
             case ComparisonMethod.LessOrEquals:
                 return this._Value <= value;
-            case ComparisonMethod.LessThan:
+            case ComparisonMethod.Less:
                 return this._Value < value;
-            case ComparisonMethod.MoreOrEquals:
+            case ComparisonMethod.GreaterOrEquals:
                 return this._Value >= value;
-            case ComparisonMethod.MoreThan:
+            case ComparisonMethod.Greater:
                 return this._Value > value;
             default:
                 throw new UnsupportedComparisonMethodException(method);

@@ -59,7 +59,7 @@ public sealed class ReferenceValue : ComplexValue, IEquatable<ReferenceValue>, I
         }
         catch (Exception exception)
         {
-            throw new ComplexValues.UnsupportedFormatException(Welletec.Resources.DataFormatNotSupported, exception);
+            throw new UnsupportedFormatException(Welletec.Resources.DataFormatNotSupported, exception);
         }
         return result;
     }
@@ -135,11 +135,11 @@ public sealed class ReferenceValue : ComplexValue, IEquatable<ReferenceValue>, I
                 return string.CompareOrdinal(this._Value, text) == 0;
             case ComparisonMethod.NotEquals:
                 return string.CompareOrdinal(this._Value, text) != 0;
-            case ComparisonMethod.Begins:
+            case ComparisonMethod.Contains:
                 // IndexOf matches the text at any position. An empty argument always matches, so
-                // NotBegins with "" is always false.
+                // NotContains with "" is always false.
                 return this._Value.IndexOf(text, StringComparison.Ordinal) >= 0;
-            case ComparisonMethod.NotBegins:
+            case ComparisonMethod.NotContains:
                 return this._Value.IndexOf(text, StringComparison.Ordinal) < 0;
             default:
                 throw new UnsupportedComparisonMethodException(method);

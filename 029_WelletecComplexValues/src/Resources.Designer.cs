@@ -456,6 +456,24 @@ namespace Welletec.ComplexValues
 
 		}
 
+		public static string DoubleValue
+		{
+			get
+			{
+				return GetString("DoubleValue", string.Empty);
+			}
+
+		}
+
+		public static string SurfaceGeometricalToleranceValue
+		{
+			get
+			{
+				return GetString("SurfaceGeometricalToleranceValue", string.Empty);
+			}
+
+		}
+
 	}
 
 }

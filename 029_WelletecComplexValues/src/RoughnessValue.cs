@@ -93,7 +93,7 @@ public sealed class RoughnessValue : ComplexValue, IEquatable<RoughnessValue>, I
                 }
                 catch (Exception exception)
                 {
-                    throw new ComplexValues.UnsupportedFormatException(Welletec.Resources.DataFormatNotSupported, exception);
+                    throw new UnsupportedFormatException(Welletec.Resources.DataFormatNotSupported, exception);
                 }
             }
         }

@@ -134,10 +134,10 @@ namespace Welletec.ComplexValues
 			string str = value is string strValue ? strValue : (value is StringValue strVal ? strVal._Value : (value.ToString() ?? string.Empty));
 			return method switch
 			{
-				ComparisonMethod.Eq => string.CompareOrdinal(_Value, str) == 0,
-				ComparisonMethod.NotEq => string.CompareOrdinal(_Value, str) != 0,
+				ComparisonMethod.Equals => string.CompareOrdinal(_Value, str) == 0,
+				ComparisonMethod.NotEquals => string.CompareOrdinal(_Value, str) != 0,
 				ComparisonMethod.Contains => _Value.IndexOf(str, StringComparison.Ordinal) != -1,
-				ComparisonMethod.DoesNotContain => _Value.IndexOf(str, StringComparison.Ordinal) == -1,
+				ComparisonMethod.NotContains => _Value.IndexOf(str, StringComparison.Ordinal) == -1,
 				_ => throw new UnsupportedComparisonMethodException(method),
 			};
 		}
@@ -206,7 +206,7 @@ namespace Welletec.ComplexValues
 		public bool Equals(StringValue? other)
 		{
 			// A null other makes Compare return false, so Equals(null) is false.
-			return Compare(other, ComparisonMethod.Eq);
+			return Compare(other, ComparisonMethod.Equals);
 		}
 
 		#endregion IEquatable

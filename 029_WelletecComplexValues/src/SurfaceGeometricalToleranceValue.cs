@@ -329,7 +329,7 @@ namespace Welletec.ComplexValues
 				return Compare(doubleValue, method);
 			if (value is SurfaceGeometricalToleranceValue sgo)
 				return Compare(sgo, method);
-			// Types other than double and this class never match, even under NotEq.
+			// Types other than double and this class never match, even under NotEquals.
 			return false;
 		}
 
@@ -389,7 +389,7 @@ namespace Welletec.ComplexValues
 
 			// Any format other than Default renders plain brackets with "|" dividers. Default
 			// renders framed markup tags.
-			var simpleFormat = EnsureFormat(format) != ToStringFormat.Default;
+			var simpleFormat = EnsureFormat(format) != ComplexValueStringFormat.Tagged;
 			var divider = simpleFormat ? "|" : "</rect><!rect>";
 
 			string PlaneDataToStr(int planeType, string planeOrientation, string planeDatum)
@@ -609,7 +609,7 @@ namespace Welletec.ComplexValues
 		/// <returns>Результат сравнения.</returns>
 		public bool Equals(SurfaceGeometricalToleranceValue? other)
 		{
-			return Compare(other, ComparisonMethod.Eq);
+			return Compare(other, ComparisonMethod.Equals);
 		}
 
 		#endregion IEquatable
@@ -623,12 +623,12 @@ namespace Welletec.ComplexValues
 		{
 			var result = method switch
 			{
-				ComparisonMethod.Eq => _Value.AlmostEquals(value),
-				ComparisonMethod.NotEq => !_Value.AlmostEquals(value),
-				ComparisonMethod.LessThan => _Value < value,
-				ComparisonMethod.LessThanOrEq => _Value <= value,
-				ComparisonMethod.GreaterThan => _Value > value,
-				ComparisonMethod.GreaterThanOrEq => _Value >= value,
+				ComparisonMethod.Equals => _Value.AlmostEquals(value),
+				ComparisonMethod.NotEquals => !_Value.AlmostEquals(value),
+				ComparisonMethod.Less => _Value < value,
+				ComparisonMethod.LessOrEquals => _Value <= value,
+				ComparisonMethod.Greater => _Value > value,
+				ComparisonMethod.GreaterOrEquals => _Value >= value,
 				_ => throw new UnsupportedComparisonMethodException(method),
 			};
 			return result;
@@ -638,8 +638,8 @@ namespace Welletec.ComplexValues
 		{
 			if (value == null)
 				return false;
-			// The doubles are compared with AlmostEquals and all strings ordinally. Only Eq and
-			// NotEq are allowed for whole-object comparison.
+			// The doubles are compared with AlmostEquals and all strings ordinally. Only Equals and
+			// NotEquals are allowed for whole-object comparison.
 			var res = _Value.AlmostEquals(value._Value)
 				&& _AdditionalValue.AlmostEquals(value._AdditionalValue)
 				&& _ToleranceType == value._ToleranceType
@@ -657,8 +657,8 @@ namespace Welletec.ComplexValues
 				&& string.CompareOrdinal(_TextAfter, value._TextAfter) == 0;
 			return method switch
 			{
-				ComparisonMethod.Eq => res,
-				ComparisonMethod.NotEq => !res,
+				ComparisonMethod.Equals => res,
+				ComparisonMethod.NotEquals => !res,
 				_ => throw new UnsupportedComparisonMethodException(method),
 			};
 		}

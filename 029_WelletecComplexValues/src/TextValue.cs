@@ -147,10 +147,10 @@ namespace Welletec.ComplexValues
 			string str = value is string strValue ? strValue : (value is TextValue txt ? txt._Value : (value.ToString() ?? string.Empty));
 			return method switch
 			{
-				ComparisonMethod.Eq => string.CompareOrdinal(_Value, str) == 0,
-				ComparisonMethod.NotEq => string.CompareOrdinal(_Value, str) != 0,
+				ComparisonMethod.Equals => string.CompareOrdinal(_Value, str) == 0,
+				ComparisonMethod.NotEquals => string.CompareOrdinal(_Value, str) != 0,
 				ComparisonMethod.Contains => _Value.IndexOf(str, StringComparison.Ordinal) != -1,
-				ComparisonMethod.DoesNotContain => _Value.IndexOf(str, StringComparison.Ordinal) == -1,
+				ComparisonMethod.NotContains => _Value.IndexOf(str, StringComparison.Ordinal) == -1,
 				_ => throw new UnsupportedComparisonMethodException(method),
 			};
 		}
@@ -186,7 +186,7 @@ namespace Welletec.ComplexValues
 			// them with the "S" format of TaggedText.
 			return EnsureFormat(format) switch
 			{
-				ToStringFormat.Default => _Value,
+				ComplexValueStringFormat.Tagged => _Value,
 				_ => TaggedText.Parse(_Value).ToString("S"),
 			};
 		}
@@ -225,7 +225,7 @@ namespace Welletec.ComplexValues
 		public bool Equals(TextValue? other)
 		{
 			// A null other makes Compare return false.
-			return Compare(other, ComparisonMethod.Eq);
+			return Compare(other, ComparisonMethod.Equals);
 		}
 
 		#endregion IEquatable

@@ -811,7 +811,7 @@ namespace Welletec.ComplexValues
         {
             // Equality goes through the tolerant Compare, so two values that compare equal may
             // still differ slightly in their stored doubles.
-            return Compare(other, ComparisonMethod.Equal);
+            return Compare(other, ComparisonMethod.Equals);
         }
 
         /// <summary>
@@ -825,8 +825,8 @@ namespace Welletec.ComplexValues
         {
             return method switch
             {
-                ComparisonMethod.Equal => _Diameter.AlmostEquals(value),
-                ComparisonMethod.NotEqual => !_Diameter.AlmostEquals(value),
+                ComparisonMethod.Equals => _Diameter.AlmostEquals(value),
+                ComparisonMethod.NotEquals => !_Diameter.AlmostEquals(value),
                 _ => throw new UnsupportedComparisonMethodException(method)
             };
         }
@@ -868,8 +868,8 @@ namespace Welletec.ComplexValues
             // single natural order.
             return method switch
             {
-                ComparisonMethod.Equal => result,
-                ComparisonMethod.NotEqual => !result,
+                ComparisonMethod.Equals => result,
+                ComparisonMethod.NotEquals => !result,
                 _ => throw new UnsupportedComparisonMethodException(method)
             };
         }

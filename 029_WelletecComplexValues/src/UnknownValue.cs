@@ -163,8 +163,8 @@ namespace Welletec.ComplexValues
 
             return method switch
             {
-                ComparisonMethod.Equal => _Id == other.Id && _Data.SequenceEqual(other.Data),
-                ComparisonMethod.NotEqual => _Id != other.Id || !_Data.SequenceEqual(other.Data),
+                ComparisonMethod.Equals => _Id == other.Id && _Data.SequenceEqual(other.Data),
+                ComparisonMethod.NotEquals => _Id != other.Id || !_Data.SequenceEqual(other.Data),
                 _ => throw new UnsupportedComparisonMethodException(method)
             };
         }
@@ -230,7 +230,7 @@ namespace Welletec.ComplexValues
         /// <returns>Значение <b>true</b> если текущее значение равно значению, переданному в параметре <paramref name="other"/>; в противном случае - значение <b>false</b>.</returns>
         public bool Equals(UnknownValue other)
         {
-            return Compare(other, ComparisonMethod.Equal);
+            return Compare(other, ComparisonMethod.Equals);
         }
     }
 }

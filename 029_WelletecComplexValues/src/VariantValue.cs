@@ -301,7 +301,7 @@ namespace Welletec.ComplexValues
         /// <returns>Значение <b>true</b> если текущее значение равно значению, переданному в параметре <paramref name="other"/>; в противном случае - значение <b>false</b>.</returns>
         public bool Equals(VariantValue other)
         {
-            return Compare(other, ComparisonMethod.Equal);
+            return Compare(other, ComparisonMethod.Equals);
         }
     }
 }

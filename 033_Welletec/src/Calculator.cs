@@ -212,7 +212,7 @@ namespace Welletec
                     return Factor(lexicalAnalyzer);
                 case LexemeType.Minus:
                     lexicalAnalyzer.Next();
-                    // Unary minus binds tighter than ^, so "-2^2" is 4, not -4.
+                    // The operand is a whole Factor, power included, so "-2^2" is -4.
                     return -1 * Factor(lexicalAnalyzer);
                 case LexemeType.Not:
                     lexicalAnalyzer.Next();

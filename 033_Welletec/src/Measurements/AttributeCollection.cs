@@ -64,6 +64,28 @@ namespace Welletec.Measurements
         }
 
         /// <summary>
+        /// Initializes an empty collection without an owner (declared options).
+        /// </summary>
+        internal AttributeCollection()
+            : this((IEntity)null)
+        {
+        }
+
+        /// <summary>
+        /// Initializes a collection of declared attributes from "attribute" elements (name, displayName, default value).
+        /// </summary>
+        /// <param name="elements">The "attribute" elements.</param>
+        internal AttributeCollection(IEnumerable<System.Xml.Linq.XElement> elements)
+            : this(elements.Select(item => new AttributeDto
+            {
+                Name = item.Attribute("name")?.Value ?? string.Empty,
+                DisplayName = item.Attribute("displayName")?.Value ?? string.Empty,
+                Value = item.Value,
+            }), null)
+        {
+        }
+
+        /// <summary>
         /// Gets the number of attributes.
         /// </summary>
         public int Count { get { return _Attributes.Count; } }

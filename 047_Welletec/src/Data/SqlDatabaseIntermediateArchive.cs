@@ -136,7 +136,7 @@ namespace Welletec.Data
             // All tables are emptied first, in reverse schema order, before any are filled. The
             // order matters when later tables refer to earlier ones. DUAL is skipped whatever its
             // case.
-            foreach (var repTableSchema in schema.Tables.Reverse())
+            foreach (var repTableSchema in Enumerable.Reverse(schema.Tables))
             {
                 if (repTableSchema.Name.Equals("DUAL", StringComparison.OrdinalIgnoreCase))
                     continue;

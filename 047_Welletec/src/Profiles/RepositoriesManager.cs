@@ -1,4 +1,3 @@
-using Welletec.Converters;
 using Welletec.Data;
 using Welletec.Extensions;
 using Welletec.Profiles.Repositories;

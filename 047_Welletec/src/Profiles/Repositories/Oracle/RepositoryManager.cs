@@ -2,13 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Welletec.Native.Security;
-using Welletec.Native.Data;
-using Welletec.Native.Data.Versioning;
 
 using Welletec.Data;
-using Welletec.Data.Queries;
-using Welletec.Data.Versioning;
 
 using Welletec.Extensions;
 
@@ -70,7 +65,7 @@ namespace Welletec.Profiles.Repositories.Oracle
 
         if (!exists)
         {
-          return new VersionInfo(-1);
+          return new VersionInfo(-1, 0);
         }
       }
       else
@@ -117,7 +112,7 @@ namespace Welletec.Profiles.Repositories.Oracle
       // Profiles exists but Metadata does not, which is treated the same as a missing schema (-1).
       if (!metadataExists)
       {
-        return new VersionInfo(-1);
+        return new VersionInfo(-1, 0);
       }
 
       // A null schemaName cannot reach this line, because it was filled from UserId above. The
@@ -129,7 +124,7 @@ namespace Welletec.Profiles.Repositories.Oracle
         // A Metadata table with no usable Version row counts as version 0, not as missing.
         if (string.IsNullOrEmpty(versionString))
         {
-          return new VersionInfo(0);
+          return new VersionInfo(0, 0);
         }
 
         return VersionInfo.Parse(versionString);

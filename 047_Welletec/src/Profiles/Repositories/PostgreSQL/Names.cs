@@ -31,6 +31,18 @@ namespace Welletec.Profiles.Repositories.PostgreSQL
         public const string VALUES_ID_NAME = "Id";
         public const string VALUES_VALUE_NAME = "Value";
 
+        // Short names the repository queries use.
+        public const string Profiles = PROFILES_TABLE_NAME;
+        public const string Nodes = NODES_TABLE_NAME;
+        public const string Parameters = PARAMS_TABLE_NAME;
+        public const string Id = PROFILES_ID_NAME;
+        public const string Name = PROFILES_NAME_NAME;
+        public const string ParentId = NODES_PARENTID_NAME;
+        public const string ProfileId = NODES_PROFILEID_NAME;
+        public const string NodeId = PARAMS_PARENTID_NAME;
+        public const string ValueType = PARAMS_VALUETYPE_NAME;
+        public const string Value = VALUES_VALUE_NAME;
+
         public static string FormatParameterName(string columnName)
         {
             return String.Concat("@", columnName);
