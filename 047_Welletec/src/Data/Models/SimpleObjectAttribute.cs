@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using Welletec.Data.ComInterop;
+using Welletec.Native;
 
 namespace Welletec.Data.Models
 {
