@@ -10,6 +10,10 @@ namespace Welletec.Polynom.Common
         /// </summary>
         SqlServer,
         PostgreSql,
-        Oracle
+        Oracle,
+        /// <summary>
+        /// Another name of SqlServer.
+        /// </summary>
+        MsSql = SqlServer
     }
 }

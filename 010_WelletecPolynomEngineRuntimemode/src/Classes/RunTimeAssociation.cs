@@ -2,7 +2,6 @@ using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Metamodel.Extensions;
 using Welletec.Polynom.Engine.Metamodel.Interfaces;
 using Welletec.Polynom.Engine.Metamodel.StandardStereotypes;
-using Welletec.Polynom.Engine.Runtimemodel.GAPI.EngineGAPI.Abstract;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Common.Helpers;
 
@@ -55,8 +54,8 @@ namespace Welletec.Polynom.Engine.Runtimemodel.Classes
 			if (Type is RunTimeAssociationType.AutoA or RunTimeAssociationType.AutoB)
 			{
 				// Auto links to the link class have their end names trimmed by the model name.
-				_endA.Name = _endA.Name.EndNameTrim(source.Model.Name);
-				_endB.Name = _endB.Name.EndNameTrim(source.Model.Name);
+				_endA.Name = UmlModelExtension.EndNameTrim(_endA.Name, source.Model.Name);
+				_endB.Name = UmlModelExtension.EndNameTrim(_endB.Name, source.Model.Name);
 			}
 
 			// Only a link with a link class gets the two auto links from each end to that class.

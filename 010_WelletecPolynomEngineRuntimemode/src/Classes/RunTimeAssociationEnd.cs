@@ -3,7 +3,6 @@ using Welletec.Polynom.Engine.Metamodel.Enums;
 using Welletec.Polynom.Engine.Metamodel.Extensions;
 using Welletec.Polynom.Engine.Metamodel.Interfaces;
 using Welletec.Polynom.Engine.Metamodel.StandardStereotypes;
-using Welletec.Polynom.Engine.Runtimemodel.GAPI.EngineGAPI.Abstract;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Common.Helpers;
 

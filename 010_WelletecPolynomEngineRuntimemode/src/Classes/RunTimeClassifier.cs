@@ -495,7 +495,7 @@ internal abstract class RunTimeClassifier : RunTimeElement, IRunTimeClassifier
 
         // для всех ref
         foreach (var item in AllRoles)
-            if (!item.IsMultiple && !item.Association.IsTransient && item.Association.Type == RunTimeAssociationType.Association)
+            if (!item.IsMultiple && !item.Association.IsTransient && item.Association.Type == RunTimeAssociationType.Normal)
                 AddIndex(new RunTimeIndex(this, [item], false, false, false, false));
 
         // Поиск индексов, определенных непосредственно в классификаторе (не в родительском). 

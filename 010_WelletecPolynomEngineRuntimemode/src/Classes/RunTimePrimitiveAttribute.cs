@@ -4,7 +4,6 @@ using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Metamodel;
 using Welletec.Polynom.Engine.Metamodel.Enums;
 using Welletec.Polynom.Engine.Metamodel.Extensions;
-using Welletec.Polynom.Engine.Metamodel.ICommon.Attributes;
 using Welletec.Polynom.Engine.Metamodel.Interfaces;
 using Welletec.Polynom.Engine.Metamodel.StandardStereotypes;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
@@ -84,14 +83,13 @@ namespace Welletec.Polynom.Engine.Runtimemodel.Classes
 
         private void SetDataType(IClassAttribute source)
         {
-            // Integer and IntegerEnum both store as Integer. Float stores as Double.
+            // Each primitive model type stores as the runtime type of the same name.
             switch (source.TypeClassifier.Type)
             {
                 case ClassifierType.Integer:
-                case ClassifierType.IntegerEnum:
                     DataType = RunTimePrimitiveDataType.Integer;
                     break;
-                case ClassifierType.Float:
+                case ClassifierType.Double:
                     DataType = RunTimePrimitiveDataType.Double;
                     break;
                 case ClassifierType.String:

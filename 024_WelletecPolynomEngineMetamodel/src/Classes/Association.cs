@@ -287,6 +287,10 @@ class Association : Classifier, IAssociation
     /// Ends are treated as a ring: the last end's other end is the first. Returns null for an end
     /// not in this association.
     /// </summary>
+    private IAssociationEnd EndA() => MetamodelExtensions.EndA(this);
+
+    private IAssociationEnd EndB() => MetamodelExtensions.EndB(this);
+
     public IAssociationEnd GetOtherEnd(IAssociationEnd end)
     {
         var index = _associationEnds.IndexOf(end);

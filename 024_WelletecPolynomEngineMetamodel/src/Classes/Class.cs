@@ -1,6 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
 using System;
-using Welletec.Polynom.Engine.Metamodel.Algorithms;
 using Welletec.Polynom.Engine.Metamodel.Collections;
 using Welletec.Polynom.Engine.Metamodel.Enums;
 using Welletec.Polynom.Engine.Metamodel.Resources;

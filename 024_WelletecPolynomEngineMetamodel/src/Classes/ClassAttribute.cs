@@ -5,7 +5,6 @@ using Welletec.Polynom.Engine.Metamodel.Enums;
 using Welletec.Polynom.Engine.Metamodel.Resources;
 using IElementCollection = Welletec.Polynom.Engine.Metamodel.Interfaces.IElementCollection<Welletec.Polynom.Engine.Metamodel.Interfaces.IClassAttribute>;
 using IModel = Welletec.Polynom.Engine.Metamodel.Interfaces.IModel;
-using Welletec.Polynom.Engine.Metamodel.Algorithms;
 using IBehavioredClassifier = Welletec.Polynom.Engine.Metamodel.Interfaces.IBehavioredClassifier;
 using IClassAttribute = Welletec.Polynom.Engine.Metamodel.Interfaces.IClassAttribute;
 

@@ -127,7 +127,8 @@ namespace Welletec.Polynom.Engine.Metamodel.Classes
         usedModel.CollectUsedModels(ref collection);
       }
 
-      foreach (var usedModel in _usedModels.Where(usedModel => !collection.Contains(usedModel)))
+      var result = collection;
+      foreach (var usedModel in _usedModels.Where(usedModel => !result.Contains(usedModel)))
       {
         collection.Add(usedModel);
       }

@@ -148,7 +148,7 @@ namespace Welletec.Polynom.Engine.Metamodel.Classes
                 // Loads all models
                 foreach (ModelInfo item in _modelSource.GetModelInfos())
                 {
-                    dict.Add(item.Name, item.Data.CalculateToGuid());
+                    dict.Add(item.Name, FastMd5.CalculateToGuid(item.Data));
                     LoadModel(item.Id);
                 }
 
@@ -163,7 +163,7 @@ namespace Welletec.Polynom.Engine.Metamodel.Classes
                         ms.WriteBytes(pair.Value.ToByteArray());
                     }
                     // HashGuid is set only when autoloading. Otherwise it stays Guid.Empty.
-                    HashGuid = ms.ToArray().CalculateToGuid();
+                    HashGuid = FastMd5.CalculateToGuid(ms.ToArray());
                 }
             }
         }

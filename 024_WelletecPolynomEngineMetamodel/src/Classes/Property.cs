@@ -134,7 +134,7 @@ namespace Welletec.Polynom.Engine.Metamodel.Classes
 
             // Casts the old type without a null check, so this handler expects the property to
             // have had a type already.
-            if (((TypeClassifier)eventArgs.OldValue!).Type != ClassifierType.SimpleObject)
+            if (((TypeClassifier)eventArgs.OldValue!).Type != ClassifierType.Unknown)
                 ((Classifier)this.Owner!).RemovePropertySlots(this);
         }
     }

@@ -8,7 +8,7 @@ namespace Welletec.Polynom.Engine.Metamodel.Enums
 		/// <summary>
 		/// Matching is exact and case-sensitive; any other text, including null, maps to None.
 		/// </summary>
-		public static AggregationKind GetAggregationKind(string umlAggregation)
+		public static AggregationKind GetAggregationKind(this string umlAggregation)
 		{
 			switch (umlAggregation)
 			{

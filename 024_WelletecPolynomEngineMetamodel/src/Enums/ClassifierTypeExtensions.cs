@@ -11,21 +11,12 @@ namespace Welletec.Polynom.Engine.Metamodel.Enums
 		public const string EaRtf = "EA_Rtf";
 
 		/// <summary>
-		/// The listed types return false and every other value returns true, including Void.
+		/// The built-in types (Unknown up to Long, Void included) are primitive; classifier kinds
+		/// (class, interface, enumeration, association, stereotype) are not.
 		/// </summary>
 		public static bool IsPrimitive(this ClassifierType type)
 		{
-			switch (type)
-			{
-				case ClassifierType.String:
-				case ClassifierType.Boolean:
-				case ClassifierType.Double:
-				case ClassifierType.Binary:
-				case ClassifierType.RichString:
-					return false;
-			}
-			
-			return true;
+			return type < ClassifierType.Classifier;
 		}
 
 		public static bool IsPrimitiveAttr(this ClassifierType type)

@@ -10,7 +10,7 @@ namespace Welletec.Polynom.Engine.Metamodel.Enums
 		/// <summary>
 		/// Unknown or null text falls back to In, so a misspelled direction is silently read as In.
 		/// </summary>
-		public static DirectionKind GetDirectionKind(string umlDirection)
+		public static DirectionKind GetDirectionKind(this string umlDirection)
 		{
 			switch (umlDirection)
 			{

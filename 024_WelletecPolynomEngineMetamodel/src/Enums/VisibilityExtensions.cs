@@ -1,4 +1,3 @@
-using Welletec.Polynom.Tools.Exceptions;
 
 namespace Welletec.Polynom.Engine.Metamodel.Enums
 {
@@ -13,7 +12,7 @@ namespace Welletec.Polynom.Engine.Metamodel.Enums
 		/// Unrecognised text defaults to Public, while the reverse conversion throws on an unknown
 		/// kind.
 		/// </summary>
-		public static VisibilityKind ToVisibilityKind(string umlVisibility)	
+		public static VisibilityKind ToVisibilityKind(this string umlVisibility)	
 		{
 			switch (umlVisibility)
 			{

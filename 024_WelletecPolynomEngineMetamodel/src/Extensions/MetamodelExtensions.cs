@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Welletec.Polynom.Engine.Metamodel.Interfaces;
 using Welletec.Polynom.Engine.Metamodel.StandardStereotypes;
-using Welletec.Polynom.Tools.Exceptions;
 
 namespace Welletec.Polynom.Engine.Metamodel.Extensions;
 
@@ -29,7 +28,7 @@ public static class MetamodelExtensions
     /// defaultValue is never read: a missing instance, a missing attribute or a non-literal value
     /// all yield default(T), not defaultValue.
     /// </summary>
-    public static T? GetStereoTypeValue<T>(this IModelElement modelElement, Type stereoType, string attributeName, T defaultValue)
+    public static T? GetStereoTypeValue<T>(this IModelElement modelElement, Type stereoType, string attributeName, T defaultValue = default)
     {
         var instanceSpecification = modelElement.GetStereoTypeInstance(stereoType);
         if (instanceSpecification == null)

@@ -4,6 +4,13 @@ using Welletec.Polynom.Engine.Metamodel.Xml;
 namespace Welletec.Polynom.Engine.Metamodel.Interfaces;
 
 /// <summary>
+/// A value held by a slot or given as a property's default: a literal or a reference to an instance.
+/// </summary>
+public interface IValueSpecification : IModelElement
+{
+}
+
+/// <summary>
 /// A literal value of a primitive type. Value is untyped here, and each subtype hides it with a
 /// typed Value.
 /// </summary>

@@ -11,7 +11,7 @@ internal class AddParameterCommand : CollectionCommand
 {
     private readonly IParameter _parameter;
 
-    public AddParameterCommand(IOperation operation, IParameter parameter, int index)
+    public AddParameterCommand(IOperation operation, IParameter parameter, int index = -1)
         : base(operation, index)
     {
         _parameter = parameter;

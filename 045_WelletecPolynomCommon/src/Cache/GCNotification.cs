@@ -49,7 +49,7 @@ public static class GCNotification
             // The chain stops once there are no subscribers or the process is shutting down.
             if (_sGcDone == null || AppDomain.CurrentDomain.IsFinalizingForUnload())
                 return;
-            if (Environment.HasShutdownStarted)
+            if (System.Environment.HasShutdownStarted)
                 return;
 
             if (_generation == 0)

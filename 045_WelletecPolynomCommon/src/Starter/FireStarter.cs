@@ -115,7 +115,7 @@ namespace Welletec.Polynom.Common.Starter
         {
             get
             {
-                int currentTickCount = Environment.TickCount;
+                int currentTickCount = System.Environment.TickCount;
                 if (currentTickCount != _laskTickCount)
                 {
                     _laskTickCount = currentTickCount;

@@ -41,7 +41,7 @@ namespace Welletec.Polynom.Common.Subscriptions
         private void Resubscribe()
         {
             var publishers = _getPublishersDelegate();
-            this.AssignPublishers(publishers, new SubscriptionInfo(SubscriptionPriority.Higher), SubscriptionMode.Hard);
+            this.AssignPublishers(publishers, new SubscriptionInfo(SubscriptionPriority.Highest), SubscriptionMode.Hard);
         }
 
         #endregion Методы
