@@ -52,7 +52,7 @@ namespace Welletec.Polynom.Tools
                 throw new ArgumentNullException(nameof(hostname));
             }
 
-            return (hostname.Equals(Environment.MachineName, StringComparison.InvariantCultureIgnoreCase));
+            return (hostname.Equals(System.Environment.MachineName, StringComparison.InvariantCultureIgnoreCase));
         }
 
         /// <summary>
@@ -156,7 +156,7 @@ namespace Welletec.Polynom.Tools
                 return true;
             }
 
-            var hostnameLocalMachine = Environment.MachineName.ToLower();
+            var hostnameLocalMachine = System.Environment.MachineName.ToLower();
             return hostname.Equals(hostnameLocalMachine, StringComparison.InvariantCultureIgnoreCase);
         }
 

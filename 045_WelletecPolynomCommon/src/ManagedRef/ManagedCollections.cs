@@ -19,7 +19,7 @@ namespace Welletec.Polynom.Common.ManagedRef
                 Add(item);
         }
 
-        public T Dequeue()
+        public virtual T Dequeue()
         {
             lock (this)
             {
@@ -36,6 +36,31 @@ namespace Welletec.Polynom.Common.ManagedRef
             Clear();
             if (_clear)
                 TrimExcess();
+        }
+    }
+
+    /// <summary>
+    /// Last in, first out.
+    /// </summary>
+    public class ManagedStack<T> : ManagedBag<T>
+    {
+    }
+
+    /// <summary>
+    /// First in, first out.
+    /// </summary>
+    public class ManagedConcurentQueue<T> : ManagedBag<T>
+    {
+        public override T Dequeue()
+        {
+            lock (this)
+            {
+                if (Count == 0)
+                    throw new InvalidOperationException("The collection is empty.");
+                var item = this[0];
+                RemoveAt(0);
+                return item;
+            }
         }
     }
 

@@ -56,9 +56,31 @@ namespace Welletec.Polynom.Tools.Config
                 info.InitialCatalog = "LocalBase";
                 info.SchemaName = "POLYNOM";
                 info.AuthorizationInfo = AuthorizationInfo.Create("admin", "<password>");
+                ApplyLocalStorageSetting(info);
 
                 return configuration;
             }
+        }
+
+        /// <summary>
+        /// Points the Local storage elsewhere: a connection string whose Host, Port, Username,
+        /// Password and Database replace the built-in values. Read from the POLYNOM_LOCAL_STORAGE
+        /// environment variable; unset keeps the built-in values.
+        /// </summary>
+        public static string LocalStorageSetting { get; set; } = System.Environment.GetEnvironmentVariable("POLYNOM_LOCAL_STORAGE");
+
+        private static void ApplyLocalStorageSetting(IStorageConfiguration info)
+        {
+            if (string.IsNullOrEmpty(LocalStorageSetting))
+                return;
+            var setting = new System.Data.Common.DbConnectionStringBuilder { ConnectionString = LocalStorageSetting };
+            string Value(string key) => setting.TryGetValue(key, out var value) ? Convert.ToString(value) : null;
+            info.DataSource = Value("Host") ?? info.DataSource;
+            if (int.TryParse(Value("Port"), out var port))
+                info.Port = port;
+            info.InitialCatalog = Value("Database") ?? info.InitialCatalog;
+            if (Value("Username") != null)
+                info.AuthorizationInfo = AuthorizationInfo.Create(Value("Username"), Value("Password"));
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using System.IO;
 using System.Xml.Serialization;
 using Welletec.Polynom.Tools.Log;
 using Welletec.Polynom.Common.Security;
+using Welletec.Polynom.Tools.Config;
 
 namespace Welletec.Polynom.Tools.User
 {

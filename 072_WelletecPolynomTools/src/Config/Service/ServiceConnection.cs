@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Hashes;
-using Welletec.Polynom.Service;
 
 namespace Welletec.Polynom.Tools.Config.Service
 {

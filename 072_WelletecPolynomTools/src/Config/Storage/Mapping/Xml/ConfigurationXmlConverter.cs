@@ -10,7 +10,7 @@ namespace Welletec.Polynom.Tools.Config.Storage.Mapping.Xml
         /// storage.AuthorizationInfo must not be null. A null Storages list produces an empty XML
         /// list.
         /// </summary>
-        public static ConfigurationXml ToXml(IConfiguration configuration)
+        public static ConfigurationXml ToXml(this IConfiguration configuration)
         {
             var xmlCfg = new ConfigurationXml();
             if (configuration.Storages != null)

@@ -1,4 +1,5 @@
 using Welletec.Polynom.Common.Resources;
+using Welletec.Polynom.Tools.User;
 using System;
 using System.IO;
 using System.Xml.Serialization;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Xml.Serialization;
 
 using Welletec.Polynom.Common;
+using Welletec.Polynom.Tools.User;
 
 using Welletec.Polynom.Tools.Config.Storage.Migration.V1.Service.Core;
 using Welletec.Polynom.Tools.Config.Storage.Migration.V1.Service.Core.Model;
