@@ -1,4 +1,5 @@
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Requests.Base;
 using Welletec.Polynom.Web.Localization.Resources;
 using FluentValidation;
 using FluentValidation.Results;

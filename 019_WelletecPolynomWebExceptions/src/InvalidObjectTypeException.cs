@@ -1,6 +1,6 @@
 using System;
 
-using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Enums;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
 using Welletec.Polynom.Web.Localization.Resources;
 
 namespace Welletec.Polynom.Web.Exceptions;

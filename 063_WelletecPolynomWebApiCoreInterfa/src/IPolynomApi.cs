@@ -5,6 +5,7 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Security;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Sessions;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Repository.Assortment;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Login;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Responses;
 

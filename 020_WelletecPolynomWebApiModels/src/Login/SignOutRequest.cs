@@ -1,4 +1,5 @@
 using Welletec.Polynom.Web.Api.Models.Common;
+using ClientTypes = Welletec.Polynom.Web.Api.Data.Interfaces.Enums.ClientTypes;
 
 namespace Welletec.Polynom.Web.Api.Models.Login
 {

@@ -1,5 +1,6 @@
 using Welletec.Polynom.Web.Api.Data.Tree;
 using Welletec.Polynom.Web.Api.Models.Common;
+using TreeFilterOptions = Welletec.Polynom.Web.Api.Data.Interfaces.Enums.TreeFilterOptions;
 
 namespace Welletec.Polynom.Web.Api.Models.Tree
 {

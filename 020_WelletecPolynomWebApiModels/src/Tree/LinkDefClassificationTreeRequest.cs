@@ -1,4 +1,5 @@
 using Welletec.Polynom.Web.Api.Data.Tree;
+using TreeFilterOptions = Welletec.Polynom.Web.Api.Data.Interfaces.Enums.TreeFilterOptions;
 
 namespace Welletec.Polynom.Web.Api.Models.Tree
 {

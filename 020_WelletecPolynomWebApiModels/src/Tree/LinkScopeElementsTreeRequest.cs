@@ -1,6 +1,7 @@
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.Tree;
 using Welletec.Polynom.Web.Api.Models.Common;
+using TreeFilterOptions = Welletec.Polynom.Web.Api.Data.Interfaces.Enums.TreeFilterOptions;
 
 namespace Welletec.Polynom.Web.Api.Models.Tree
 {

@@ -1,5 +1,7 @@
 using Welletec.Polynom.Web.Api.Data.Tree;
 using Welletec.Polynom.Web.Api.Models.Common;
+using PropDefClassificationTreeOptions = Welletec.Polynom.Web.Api.Data.Interfaces.Enums.PropDefClassificationTreeOptions;
+using TreeFilterOptions = Welletec.Polynom.Web.Api.Data.Interfaces.Enums.TreeFilterOptions;
 
 namespace Welletec.Polynom.Web.Api.Models.Tree
 {

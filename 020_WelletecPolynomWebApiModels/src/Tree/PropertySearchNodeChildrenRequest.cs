@@ -1,5 +1,5 @@
 using Welletec.Polynom.Web.Api.Data.Base;
-using Welletec.Polynom.Web.Api.Models.Data;
+using Welletec.Polynom.Web.Api.Data.Requests.Search;
 
 namespace Welletec.Polynom.Web.Api.Models.Tree
 {

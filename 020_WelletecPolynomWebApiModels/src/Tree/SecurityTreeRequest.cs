@@ -2,6 +2,7 @@ using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.Tree;
 using Welletec.Polynom.Web.Api.Models.Common;
 using System.ComponentModel.DataAnnotations;
+using TreeFilterOptions = Welletec.Polynom.Web.Api.Data.Interfaces.Enums.TreeFilterOptions;
 
 namespace Welletec.Polynom.Web.Api.Models.Tree
 {

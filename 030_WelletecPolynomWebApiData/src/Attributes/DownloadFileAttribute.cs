@@ -1,6 +1,6 @@
-using Welletec.Polynom.Web.Api.Data.Attributes.Types;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Attributes.Types;
 
-namespace Welletec.Polynom.Web.Api.Data.Attributes;
+namespace Welletec.Polynom.Web.Api.Plugins.Contracts.Attributes;
 
 public class DownloadFileAttribute : FileMethodAttribute
 {

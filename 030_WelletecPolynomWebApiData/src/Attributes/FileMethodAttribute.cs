@@ -1,7 +1,7 @@
 using System;
-using Welletec.Polynom.Web.Api.Data.Attributes.Types;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Attributes.Types;
 
-namespace Welletec.Polynom.Web.Api.Data.Attributes;
+namespace Welletec.Polynom.Web.Api.Plugins.Contracts.Attributes;
 
 [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
 public abstract class FileMethodAttribute : Attribute

@@ -9,11 +9,11 @@ namespace Welletec.Polynom.Web.Api.Data.Attributes;
 public class UploadFileAttribute : FileMethodAttribute
 {
     /// <summary>
-    /// Marks a method as a plain file upload by passing FileMethodTypes.Upload to the base
+    /// Marks a method as a plain file upload by passing FileMethodTypes.Blob with FileMethodIOTypes.Upload to the base
     /// attribute.
     /// </summary>
     public UploadFileAttribute()
-        : base(FileMethodTypes.Upload)
+        : base(FileMethodTypes.Blob, FileMethodIOTypes.Upload)
     {
     }
 }

@@ -9,11 +9,11 @@ namespace Welletec.Polynom.Web.Api.Data.Attributes;
 public class UploadFileWithEventsAttribute : FileMethodAttribute
 {
     /// <summary>
-    /// Same as UploadFileAttribute but passes FileMethodTypes.UploadWithEvents, so the method is
+    /// Same as UploadFileAttribute but passes FileMethodTypes.BlobWithEvents with FileMethodIOTypes.Upload, so the method is
     /// treated as an upload that raises events.
     /// </summary>
     public UploadFileWithEventsAttribute()
-        : base(FileMethodTypes.UploadWithEvents)
+        : base(FileMethodTypes.BlobWithEvents, FileMethodIOTypes.Upload)
     {
     }
 }

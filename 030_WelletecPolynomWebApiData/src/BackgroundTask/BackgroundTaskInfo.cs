@@ -1,4 +1,3 @@
-using Welletec.Polynom.Web.Api.Plugins.Contracts.BackgroundTask;
 
 namespace Welletec.Polynom.Web.Api.Data.BackgroundTask;
 

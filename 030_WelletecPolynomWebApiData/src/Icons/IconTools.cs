@@ -1,4 +1,4 @@
-using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Enums;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Models;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base;
 using IdentifiableObject = Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base.IdentifiableObject;

@@ -32,5 +32,5 @@ public class HierarchicalTableSettings : IdentifiableObject
     /// Getter-only, so callers fill the existing collection instead of replacing it.
     /// TableColumnDefinitions, by contrast, may be null.
     /// </summary>
-    public AbleMeasureEntities MeasureEntities { get; } = [];
+    public AbleMeasureEntities MeasureEntities { get; } = new();
 }

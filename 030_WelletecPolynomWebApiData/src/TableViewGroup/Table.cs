@@ -49,11 +49,11 @@ public class Table : IdentifiableObject
     /// are only filled. HasNextPage depends on TotalPages: with PageNumber 3 and TotalPages 3 it is
     /// false, and HasPreviousPage is true from page 2 on.
     /// </summary>
-    public AblePropertyValues Values { get; set; } = [];
+    public AblePropertyValues Values { get; set; } = new();
 
-    public AblePropertyDefinitions Definitions { get; } = [];
+    public AblePropertyDefinitions Definitions { get; } = new();
 
-    public AbleMeasureEntities MeasureEntities { get; } = [];
+    public AbleMeasureEntities MeasureEntities { get; } = new();
 
     public List<Contract> Contracts { get; } = [];
 

@@ -26,6 +26,11 @@ public enum ClassificationTreeOptions
     ShowViewpointCatalog = 1 << 7,
 
     ShowViewpoints = 1 << 8,
+    // Flags the older request models (Welletec.Polynom.Web.Api.Models.Tree) set.
+    ShowRoot = 1 << 9,
+    AbleToCreateObjects = 1 << 10,
+    ShowCounter = 1 << 11,
+    MultipleSelect = 1 << 12,
 
     /// <summary>
     /// Elements, document catalogs and viewpoint catalogs are shown unless other flags are passed.

@@ -9,6 +9,7 @@ public enum ConceptClassificationTreeOptions
     None=0,
 
     ShowNameAndDescription = 1<<0,
+    ShowConcepts = 1<<1,
 
     Default = ShowNameAndDescription
 }

@@ -9,6 +9,7 @@ public enum FavoritesTreeOptions
     None = 0,
 
     ShowFavorites = 1 << 0,
+    ShowCounter = 1 << 1,
 
     Default = ShowFavorites
 }

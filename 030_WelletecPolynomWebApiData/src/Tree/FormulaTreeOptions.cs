@@ -9,6 +9,7 @@ public enum FormulaTreeOptions
     None = 0,
 
     ShowFormulas = 1 << 0,
+    ShowCounter = 1 << 1,
 
     Default = ShowFormulas
 }

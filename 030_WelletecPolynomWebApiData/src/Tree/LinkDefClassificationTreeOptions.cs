@@ -11,6 +11,7 @@ public enum LinkDefClassificationTreeOptions
     ShowLinkDefinitionEnds = 1 << 0,
 
     ShowOnlyLinksWithCompatibilityConditions = 1 << 1,
+    GenericDefinitionWithScopes = 1 << 2,
 
     Default = ShowLinkDefinitionEnds
 }

@@ -1,4 +1,4 @@
-namespace Welletec.Polynom.Web.Api.Data.Attributes.Types;
+namespace Welletec.Polynom.Web.Api.Plugins.Contracts.Attributes.Types;
 
 public enum FileMethodIOTypes
 {

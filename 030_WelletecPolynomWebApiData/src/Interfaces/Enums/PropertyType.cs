@@ -24,5 +24,8 @@ namespace Welletec.Polynom.Web.Api.Data.Interfaces.Enums
         EnumInt = 0x10,
         EnumString = 0x11,
         Table = 0x12,
+
+        // No type given (an update that leaves the type as it is).
+        Undefined = 0xFFFF,
     }
 }

@@ -7,5 +7,9 @@ namespace Welletec.Polynom.Web.Api.Data.Interfaces.Enums
     {
         Standard = 0,
         Library,
+
+        // Names the root controller uses: the library server keeps its storage in memory.
+        InMemory = Library,
+        File = Standard,
     }
 }

@@ -1,4 +1,4 @@
-using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Document;

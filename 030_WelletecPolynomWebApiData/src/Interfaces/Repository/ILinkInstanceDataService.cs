@@ -1,7 +1,7 @@
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Links;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.LinkInstance;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Responses.LinkInstance;
-using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Enums;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
 
 namespace Welletec.Polynom.Web.Api.Data.Interfaces.Repository

@@ -1,4 +1,4 @@
-using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
 
 namespace Welletec.Polynom.Web.Api.Data.Interfaces.Repository
@@ -6,7 +6,7 @@ namespace Welletec.Polynom.Web.Api.Data.Interfaces.Repository
     /// <summary>
     /// Интерфейс для работы с объектами, которые можно локализовать в к.-либо коллекции.
     /// </summary>
-    public interface ILocateableRepository<TEntity> : IBaseRepository<TEntity> where TEntity : ILocateableObject
+    public interface ILocateableRepository<TEntity> : IBaseRepository<TEntity> where TEntity : IIdentifiableObject
     {
         /// <summary>
         /// Метод для получения объекта по его назначению в коллекции, например: "ControlGroup.33".

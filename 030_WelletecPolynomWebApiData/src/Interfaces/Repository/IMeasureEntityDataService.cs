@@ -3,7 +3,6 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Repository.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.MeasureEntity;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
-using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.Query;
 
 namespace Welletec.Polynom.Web.Api.Data.Interfaces.Repository
 {

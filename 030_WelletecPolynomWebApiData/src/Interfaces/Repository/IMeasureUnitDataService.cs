@@ -2,7 +2,6 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Measurements;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.MeasureUnit;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
-using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.Query;
 
 namespace Welletec.Polynom.Web.Api.Data.Interfaces.Repository
 {

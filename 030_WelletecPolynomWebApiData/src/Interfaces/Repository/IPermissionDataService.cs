@@ -1,7 +1,7 @@
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Security;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Security;
-using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Enums;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
 
 namespace Welletec.Polynom.Web.Api.Data.Interfaces.Repository
 {

@@ -4,7 +4,7 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Search;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.PropertyDefinition;
-using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Enums;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
 
 namespace Welletec.Polynom.Web.Api.Data.Interfaces.Repository

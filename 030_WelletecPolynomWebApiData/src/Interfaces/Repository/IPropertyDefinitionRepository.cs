@@ -1,7 +1,7 @@
 namespace Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 
 using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
-using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties.Definition;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.PropertyDefinition;

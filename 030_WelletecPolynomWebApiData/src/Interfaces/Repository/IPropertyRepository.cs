@@ -1,6 +1,6 @@
 namespace Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 
-using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Formulas;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.PropertyOwners;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;

@@ -2,7 +2,7 @@ namespace Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 
 using System.Threading;
 using System.Threading.Tasks;
-using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Search;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Search;

@@ -1,5 +1,5 @@
 using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
-using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.TreeView;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Search;

@@ -5,7 +5,7 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Models.TableView;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Tickets;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Tickets;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
-using IdentifiableObjectType = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Enums.IdentifiableObjectType;
+using IdentifiableObjectType = Welletec.Polynom.Web.Api.Data.Interfaces.Enums.IdentifiableObjectType;
 
 namespace Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 

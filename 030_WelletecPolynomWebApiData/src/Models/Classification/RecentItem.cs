@@ -1,5 +1,5 @@
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification;
-using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Enums;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
 
 namespace Welletec.Polynom.Web.Api.Data.Models.Classification
 {

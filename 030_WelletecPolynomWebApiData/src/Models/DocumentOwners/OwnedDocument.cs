@@ -1,3 +1,7 @@
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.DocumentOwners;
+using Welletec.Polynom.Web.Api.Data.Models.Security;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
 namespace Welletec.Polynom.Web.Api.Data.Models.DocumentOwners;
 
 public class OwnedDocument : ClassificationAccessRight, IOwnedDocument

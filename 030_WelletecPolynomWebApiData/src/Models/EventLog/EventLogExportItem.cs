@@ -1,3 +1,4 @@
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.EventLog;
 namespace Welletec.Polynom.Web.Api.Data.Models.EventLog;
 
 public class EventLogExportItem : IEventLogExportItem

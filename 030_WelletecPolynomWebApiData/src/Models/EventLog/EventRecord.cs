@@ -1,3 +1,7 @@
+using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.EventLog;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Security;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base;
 namespace Welletec.Polynom.Web.Api.Data.Models.EventLog;
 
 public class EventRecord : NamedObject, IEventRecord

@@ -1,3 +1,5 @@
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.EventLog;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base;
 namespace Welletec.Polynom.Web.Api.Data.Models.EventLog
 {
     /// <summary>

@@ -1,3 +1,6 @@
+using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.EventLog;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Security;
 namespace Welletec.Polynom.Web.Api.Data.Models.EventLog
 {
     public class SessionRecordsGroup : TimedRecordsGroup, ISessionRecordsGroup

@@ -1,3 +1,5 @@
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Favorites;
+using Welletec.Polynom.Web.Api.Data.Models.Classification;
 namespace Welletec.Polynom.Web.Api.Data.Models.Favorites;
 
 public class FavoritesCatalog : ClassifiableCatalog, IFavoritesCatalog

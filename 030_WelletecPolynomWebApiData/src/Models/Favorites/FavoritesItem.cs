@@ -1,3 +1,7 @@
+using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Favorites;
+using Welletec.Polynom.Web.Api.Data.Models.Classification;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
 namespace Welletec.Polynom.Web.Api.Data.Models.Favorites;
 
 public class FavoritesItem : ClassifiableObject, IFavoritesItem

@@ -1,3 +1,4 @@
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Favorites;
 namespace Welletec.Polynom.Web.Api.Data.Models.Favorites;
 
 public class ImportFavoriteNodeItem: IImportFavoriteNodeItem

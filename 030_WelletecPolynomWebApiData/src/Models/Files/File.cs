@@ -1,3 +1,6 @@
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Files;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base;
 namespace Welletec.Polynom.Web.Api.Data.Models.Files;
 
 public class File : NamedObject, IFile

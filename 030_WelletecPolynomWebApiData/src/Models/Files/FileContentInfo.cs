@@ -1,3 +1,4 @@
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Files;
 namespace Welletec.Polynom.Web.Api.Data.Models.Files;
 
 public class FileContentInfo : IFileContentInfo

@@ -1,3 +1,6 @@
+using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Formulas;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base;
 namespace Welletec.Polynom.Web.Api.Data.Models.Formulas;
 
 public class NestedItem : NamedObject, INestedItem

@@ -1,3 +1,5 @@
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Formulas;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
 namespace Welletec.Polynom.Web.Api.Data.Models.Formulas;
 
 /// <summary>

@@ -1,6 +1,7 @@
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties.Definition;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties;
 namespace Welletec.Polynom.Web.Api.Data.Models.Properties;
 
 /// <inheritdoc cref="IPropertyQualifier"/>

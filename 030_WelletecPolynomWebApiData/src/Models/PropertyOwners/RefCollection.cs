@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.PropertyOwners;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base;
 
 /// <inheritdoc cref="IRefCollection{T}"/>
 public class RefCollection<T> : IRefCollection<T>

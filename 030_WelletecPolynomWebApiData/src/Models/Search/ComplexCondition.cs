@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Search;
-using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Enums;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
 
 namespace Welletec.Polynom.Web.Api.Data.Models.Search
 {

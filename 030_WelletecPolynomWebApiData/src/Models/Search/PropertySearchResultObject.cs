@@ -1,7 +1,7 @@
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Search;
 using Welletec.Polynom.Web.Api.Data.Models.Classification;
-using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Enums;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base;
 

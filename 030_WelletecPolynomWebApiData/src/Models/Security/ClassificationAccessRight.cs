@@ -1,5 +1,5 @@
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Security;
-using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Enums;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base;
 
 namespace Welletec.Polynom.Web.Api.Data.Models.Security;

@@ -2,6 +2,7 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Measurements;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties.Definition;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.TableView;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties;
 
 namespace Welletec.Polynom.Web.Api.Data.Models.TableView;
 

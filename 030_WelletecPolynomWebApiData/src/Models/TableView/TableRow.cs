@@ -1,7 +1,7 @@
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.TableView;
 using Welletec.Polynom.Web.Api.Data.Models.Security;
-using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Enums;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
 
 namespace Welletec.Polynom.Web.Api.Data.Models.TableView;

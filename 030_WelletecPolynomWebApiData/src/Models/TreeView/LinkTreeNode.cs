@@ -1,7 +1,7 @@
 using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Links;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.TreeView;
-using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Enums;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
 using System.Collections.Generic;
 

@@ -1,5 +1,5 @@
 using Welletec.Polynom.Web.Api.Data.Converters;
-using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Concept;
 using Welletec.Polynom.Web.Api.Data.Requests.Base;
 using System.Text.Json.Serialization;

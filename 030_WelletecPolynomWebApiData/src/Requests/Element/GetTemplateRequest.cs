@@ -11,7 +11,7 @@ public class GetTemplateRequest : IGetTemplateRequest
     public int ObjectId { get; set; }
 
     /// <inheritdoc />
-    public Plugins.Contracts.Interfaces.Enums.IdentifiableObjectType TypeId { get; set; }
+    public Welletec.Polynom.Web.Api.Data.Interfaces.Enums.IdentifiableObjectType TypeId { get; set; }
 
     /// <inheritdoc />
     public bool AllowedApplicability { get; set; }

@@ -3,7 +3,6 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties.Values;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.PropertyOwner;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Requests.Base;
-using ApiModels = Welletec.Polynom.Api.Metadata.Models;
 
 namespace Welletec.Polynom.Web.Api.Data.Requests.PropertyOwner;
 

@@ -1,5 +1,5 @@
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Search;
-using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Enums;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Requests.Base;
 
 namespace Welletec.Polynom.Web.Api.Data.Requests.Search

@@ -1,8 +1,8 @@
 using System.Text.Json.Serialization;
-using Welletec.Polynom.ToolAssembly.Models.Requests;
-using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base;
 
-namespace Welletec.Polynom.Web.Api.Data.Interfaces.Models.Base;
+
+namespace Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
 
 /// <summary>
 /// Pairs a code string with a typed identifier; the identifier deserializes polymorphically through

@@ -1,8 +1,8 @@
 using System.Text.Json.Serialization;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
-using Welletec.Polynom.Web.Api.Data.Models.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base;
 
-namespace Welletec.Polynom.Web.Api.Data.Interfaces.Models.Base;
+namespace Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
 
 /// <summary>
 /// Only HaveApplicability is registered; other implementations fall back to the base contract in

@@ -1,7 +1,7 @@
 using System.Text.Json.Serialization;
-using Welletec.Polynom.Web.Api.Data.Models.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base;
 
-namespace Welletec.Polynom.Web.Api.Data.Interfaces.Models.Base;
+namespace Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
 
 /// <summary>
 /// Only HaveExternalId is registered; unknown subtypes fall back to it when read.

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Text.Json.Serialization;
 using Welletec.Polynom.Web.Api.Data.Models.Metadata;
+using Welletec.Polynom.Web.Api.Data.Search;
 
 namespace Welletec.Polynom.Web.Api.Data.Interfaces.Models.Metadata;
 

@@ -1,5 +1,6 @@
 using System.Text.Json.Serialization;
 using Welletec.Polynom.Web.Api.Data.Models.Metadata;
+using Welletec.Polynom.Web.Api.Data.Search;
 
 namespace Welletec.Polynom.Web.Api.Data.Interfaces.Models.Metadata;
 

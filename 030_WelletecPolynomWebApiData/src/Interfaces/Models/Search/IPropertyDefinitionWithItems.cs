@@ -10,6 +10,7 @@ using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties.Definition;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Measurements;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties;
 
 namespace Welletec.Polynom.Web.Api.Data.Interfaces.Models.Search;
 

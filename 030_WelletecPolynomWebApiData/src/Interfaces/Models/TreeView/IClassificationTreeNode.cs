@@ -2,6 +2,7 @@ using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Security;
 using Welletec.Polynom.Web.Api.Data.Models.TreeView;
 using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Tree;
 
 namespace Welletec.Polynom.Web.Api.Data.Interfaces.Models.TreeView;
 

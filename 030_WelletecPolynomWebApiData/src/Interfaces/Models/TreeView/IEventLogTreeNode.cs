@@ -1,6 +1,7 @@
 using System.Text.Json.Serialization;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.EventLog;
 using Welletec.Polynom.Web.Api.Data.Models.TreeView;
+using Welletec.Polynom.Web.Api.Data.Tree;
 
 namespace Welletec.Polynom.Web.Api.Data.Interfaces.Models.TreeView;
 

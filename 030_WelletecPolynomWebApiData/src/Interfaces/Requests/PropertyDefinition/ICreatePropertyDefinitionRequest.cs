@@ -1,6 +1,6 @@
 using System.Text.Json.Serialization;
 using Welletec.Polynom.Web.Api.Data.Requests.PropertyDefinition;
-using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Enums;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Requests.Base;
 
 namespace Welletec.Polynom.Web.Api.Data.Interfaces.Requests.PropertyDefinition;

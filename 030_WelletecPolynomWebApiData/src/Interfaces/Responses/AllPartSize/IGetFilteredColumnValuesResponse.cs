@@ -1,6 +1,6 @@
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.PropertyOwners.Container;
-using Welletec.Polynom.Web.Api.Data.Responses.AllPartSizes;
 using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Responses.AllPartSize;
 
 namespace Welletec.Polynom.Web.Api.Data.Interfaces.Responses.AllPartSize;
 

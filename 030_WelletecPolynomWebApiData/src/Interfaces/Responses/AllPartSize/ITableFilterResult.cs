@@ -1,6 +1,6 @@
-using Welletec.Polynom.Web.Api.Data.Responses.AllPartSizes;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
 using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Responses.AllPartSize;
 
 namespace Welletec.Polynom.Web.Api.Data.Interfaces.Responses.AllPartSize;
 

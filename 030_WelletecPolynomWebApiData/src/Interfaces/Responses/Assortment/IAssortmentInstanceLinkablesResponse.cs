@@ -2,6 +2,7 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Responses.Base;
 using Welletec.Polynom.Web.Api.Data.Responses.Assortment;
 using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Responses.Tree;
 
 namespace Welletec.Polynom.Web.Api.Data.Interfaces.Responses.Assortment;
 

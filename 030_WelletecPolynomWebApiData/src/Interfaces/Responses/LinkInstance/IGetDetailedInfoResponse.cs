@@ -3,6 +3,7 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Links;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Responses.Base;
 using Welletec.Polynom.Web.Api.Data.Responses.LinkInstance;
 using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Responses.Tree;
 
 namespace Welletec.Polynom.Web.Api.Data.Interfaces.Responses.LinkInstance;
 

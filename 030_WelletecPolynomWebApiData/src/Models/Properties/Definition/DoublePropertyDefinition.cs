@@ -1,5 +1,6 @@
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties.Definition;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Data.Models.Properties.Definition;
 
 namespace Welletec.Polynom.Web.Api.Data.Models.Properties.Definition;
 

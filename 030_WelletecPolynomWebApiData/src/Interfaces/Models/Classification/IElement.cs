@@ -1,0 +1,17 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Data.Models.Classification;
+
+namespace Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification;
+
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(Welletec.Polynom.Web.Api.Data.Models.Classification.Element))]
+public interface IElement : IClassifiableObject
+{
+    string Id { get; set; }
+    Applicability Applicability { get; set; }
+    IIdentifiableObject? OwnerGroup { get; set; }
+    bool IsMaterial { get; set; }
+    bool IsAssortmentInstancesOwner { get; set; }
+}

@@ -1,0 +1,12 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.PropertyOwners;
+using Welletec.Polynom.Web.Api.Data.Models.PropertyOwners.Container;
+
+namespace Welletec.Polynom.Web.Api.Data.Interfaces.Models.PropertyOwners.Container;
+
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(Welletec.Polynom.Web.Api.Data.Models.PropertyOwners.Container.PropertyDefinitionContainer))]
+public interface IPropertyDefinitionContainer : IMeasureEntityContainer
+{
+    IAblePropertyDefinitions Definitions { get; set; }
+}

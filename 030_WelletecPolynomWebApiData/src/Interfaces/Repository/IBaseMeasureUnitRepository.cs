@@ -1,0 +1,8 @@
+namespace Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
+
+/// <summary>
+/// A repository base that the measure repositories extend.
+/// </summary>
+public interface IBaseMeasureUnitRepository
+{
+}

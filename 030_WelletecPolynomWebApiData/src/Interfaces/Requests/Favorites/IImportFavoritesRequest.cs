@@ -1,0 +1,13 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Requests.Favorites;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Requests.Base;
+
+namespace Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Favorites;
+
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(Welletec.Polynom.Web.Api.Data.Requests.Favorites.ImportFavoritesRequest))]
+public interface IImportFavoritesRequest : IWebApiRequest
+{
+    string XmlBase64 { get; set; }
+}

@@ -1,0 +1,16 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Requests.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Data.Requests.File;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+
+namespace Welletec.Polynom.Web.Api.Data.Interfaces.Requests.File;
+
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(Welletec.Polynom.Web.Api.Data.Requests.File.AddToTicketRequest))]
+public interface IAddToTicketRequest : IIdentifierRequest
+{
+    IIdentifiableObject? Ticket { get; set; }
+    string FileName { get; set; }
+    string TemporaryFileName { get; set; }
+}

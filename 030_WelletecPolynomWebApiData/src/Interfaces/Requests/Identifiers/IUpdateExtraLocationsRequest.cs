@@ -1,0 +1,13 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Data.Requests.Identifiers;
+
+namespace Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Identifiers;
+
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(Welletec.Polynom.Web.Api.Data.Requests.Identifiers.UpdateExtraLocationsRequest))]
+public interface IUpdateExtraLocationsRequest
+{
+    IIdentifiableObject? Identifier { get; set; }
+    List<string> ExtraLocations { get; set; }
+}

@@ -1,0 +1,16 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Requests.LinkInstance;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Requests.Base;
+
+namespace Welletec.Polynom.Web.Api.Data.Interfaces.Requests.LinkInstance;
+
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(Welletec.Polynom.Web.Api.Data.Requests.LinkInstance.DeleteLinksRequest))]
+public interface IDeleteLinksRequest : IWebApiRequest
+{
+    IIdentifiableObject? LinkDefinitionEnd { get; set; }
+    IIdentifiableObject? Element { get; set; }
+    List<IIdentifiableObject> ElementToLinks { get; set; }
+}

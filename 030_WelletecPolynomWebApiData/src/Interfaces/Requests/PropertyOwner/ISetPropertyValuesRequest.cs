@@ -1,0 +1,24 @@
+using System.Text.Json.Serialization;
+using System.Collections.Generic;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties.Values;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Requests.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Requests.PropertyOwner;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Requests.Base;
+
+namespace Welletec.Polynom.Web.Api.Data.Interfaces.Requests.PropertyOwner;
+
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(Welletec.Polynom.Web.Api.Data.Requests.PropertyOwner.SetPropertyValuesRequest))]
+public interface ISetPropertyValuesRequest : IWebApiRequest
+{
+    IIdentifiableObject Owner { get; set; }
+    IAblePropertyValuesRequest Values { get; set; }
+    List<IPropertyValueItem> Properties { get; set; }
+    List<IIdentifiableObject> AddedOwnConcepts { get; set; }
+    List<IIdentifiableObject> DeletedOwnConcepts { get; set; }
+    List<IIdentifiableObject> DeletedOwnProperties { get; set; }
+    List<IIdentifiableObject> DeletedDynamicProperties { get; set; }
+}

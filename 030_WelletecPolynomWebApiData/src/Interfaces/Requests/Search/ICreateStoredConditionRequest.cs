@@ -1,0 +1,12 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Attributes;
+using Welletec.Polynom.Web.Api.Data.Requests.Search;
+
+namespace Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Search;
+
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(Welletec.Polynom.Web.Api.Data.Requests.Search.CreateStoredConditionRequest))]
+public interface ICreateStoredConditionRequest : IPropertySearchRequest
+{
+    string Name { get; set; }
+}

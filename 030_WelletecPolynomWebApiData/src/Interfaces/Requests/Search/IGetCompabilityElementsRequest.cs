@@ -1,0 +1,18 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Requests.Base;
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Requests.Data;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Requests.Base;
+
+namespace Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Search;
+
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(Welletec.Polynom.Web.Api.Data.Requests.Data.GetCompabilityElementsRequest))]
+public interface IGetCompabilityElementsRequest : IWebApiRequest
+{
+    int ElementId { get; set; }
+    int LinkDefinitionEndId { get; set; }
+    int PageNumber { get; set; }
+    int PageSize { get; set; }
+}

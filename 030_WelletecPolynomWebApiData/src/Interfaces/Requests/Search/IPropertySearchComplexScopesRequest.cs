@@ -1,0 +1,21 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Search;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Requests.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Attributes;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Requests.Search;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Requests.Base;
+
+namespace Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Search;
+
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(Welletec.Polynom.Web.Api.Data.Requests.Search.PropertySearchComplexScopesRequest))]
+public interface IPropertySearchComplexScopesRequest : IWebApiRequest
+{
+    IGroupedPropertyOwnerScope GroupedOwnerScope { get; set; }
+    IComplexConditionRequest Condition { get; set; }
+    int PageNumber { get; set; }
+    int PageSize { get; set; }
+    IAblePropertyValuesRequest Values { get; set; }
+}

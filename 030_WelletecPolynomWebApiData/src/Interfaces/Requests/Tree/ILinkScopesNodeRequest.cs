@@ -1,0 +1,16 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Requests.Tree;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Requests.Base;
+
+namespace Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Tree;
+
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(Welletec.Polynom.Web.Api.Data.Requests.Tree.LinkScopesNodeRequest))]
+public interface ILinkScopesNodeRequest : IWebApiRequest
+{
+    int ElementId { get; set; }
+    int ObjectId { get; set; }
+    IdentifiableObjectType TypeId { get; set; }
+}

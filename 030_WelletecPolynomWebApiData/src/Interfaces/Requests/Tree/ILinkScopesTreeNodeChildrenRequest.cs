@@ -1,0 +1,14 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Data.Requests.Tree;
+
+namespace Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Tree;
+
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(Welletec.Polynom.Web.Api.Data.Requests.Tree.LinkScopesTreeNodeChildrenRequest))]
+public interface ILinkScopesTreeNodeChildrenRequest : ILinkScopesTreeRequest
+{
+    IIdentifiableObject NodeObject { get; set; }
+    int PageNumber { get; set; }
+    int PageSize { get; set; }
+}

@@ -1,0 +1,14 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Requests.Tree;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Requests.Base;
+
+namespace Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Tree;
+
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(Welletec.Polynom.Web.Api.Data.Requests.Tree.ScopeClassificationNodeRequest))]
+public interface IScopeClassificationNodeRequest : IWebApiRequest
+{
+    IIdentifiableObject NodeObject { get; set; }
+}

@@ -1,0 +1,8 @@
+namespace Welletec.Polynom.Web.Api.Data.Interfaces.Responses;
+
+/// <summary>
+/// Named by the data service interfaces; no model of it stands in the tree.
+/// </summary>
+public interface IImportFavoritesResponse
+{
+}

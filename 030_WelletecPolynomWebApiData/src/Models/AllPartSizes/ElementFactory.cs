@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.AllPartSizes;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base;
+
+namespace Welletec.Polynom.Web.Api.Data.Models.AllPartSizes;
+
+public class ElementFactory : IdentifiableObject, IElementFactory
+{
+    public List<IElementFactoryTable> Tables { get; set; } = new();
+    public string AbsoluteCode { get; set; }
+    public string Code { get; set; }
+}

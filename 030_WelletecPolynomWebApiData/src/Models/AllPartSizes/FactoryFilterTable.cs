@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.AllPartSizes;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base;
+
+namespace Welletec.Polynom.Web.Api.Data.Models.AllPartSizes;
+
+public class FactoryFilterTable : IdentifiableObject, IFactoryFilterTable
+{
+    public List<IFactoryFilterColumn> Columns { get; set; } = new();
+    public string Name { get; set; }
+    public string AbsoluteCode { get; set; }
+}

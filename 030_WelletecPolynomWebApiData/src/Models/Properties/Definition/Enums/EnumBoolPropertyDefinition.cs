@@ -1,0 +1,10 @@
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties.Definition.Enums;
+
+namespace Welletec.Polynom.Web.Api.Data.Models.Properties.Definition.Enums;
+
+public class EnumBoolPropertyDefinition : EnumPropertyDefinition, IEnumBoolPropertyDefinition
+{
+    public new List<IEnumBoolItem> Items { get; set; } = new();
+}

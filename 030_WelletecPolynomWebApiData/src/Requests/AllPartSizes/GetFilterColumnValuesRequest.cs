@@ -1,0 +1,11 @@
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.AllPartSizes;
+
+namespace Welletec.Polynom.Web.Api.Data.Requests.AllPartSizes;
+
+public class GetFilterColumnValuesRequest : IGetFilterColumnValuesRequest
+{
+    public IIdentifiableObject ElementGroup { get; set; }
+    public List<IGetTestFilterValuesRequest> Tables { get; set; } = new();
+}

@@ -1,0 +1,18 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.PropertyOwners;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Search;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Tree;
+
+namespace Welletec.Polynom.Web.Api.Data.Requests.Tree;
+
+public class ConceptPropertySourceTreeRequest : WebApiRequest, IConceptPropertySourceTreeRequest
+{
+    public int PageNumber { get; set; }
+    public int PageSize { get; set; }
+    public ConceptPropertySourcesTreeOptions Options { get; set; } = ConceptPropertySourcesTreeOptions.Default;
+    public string FilterString { get; set; } = "";
+    public TreeFilterOptions FilterOptions { get; set; } = TreeFilterOptions.Default;
+}

@@ -1,0 +1,15 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.PropertyOwners;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Search;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Tree;
+
+namespace Welletec.Polynom.Web.Api.Data.Requests.Tree;
+
+public class FindChildClassificationNodeRequest : WebApiRequest, IFindChildClassificationNodeRequest
+{
+    public IIdentifiableObject ParentObject { get; set; }
+    public IIdentifiableObject OriginalObject { get; set; }
+}

@@ -1,0 +1,14 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.PropertyOwners;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Search;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Tree;
+
+namespace Welletec.Polynom.Web.Api.Data.Requests.Tree;
+
+public class FormulaTreeNodeChildrenRequest : FormulaTreeRequest, IFormulaTreeNodeChildrenRequest
+{
+    public IIdentifiableObject NodeObject { get; set; }
+}

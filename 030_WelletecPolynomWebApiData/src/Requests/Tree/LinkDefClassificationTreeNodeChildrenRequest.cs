@@ -1,0 +1,16 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.PropertyOwners;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Search;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Tree;
+
+namespace Welletec.Polynom.Web.Api.Data.Requests.Tree;
+
+public class LinkDefClassificationTreeNodeChildrenRequest : LinkDefClassificationTreeRequest, ILinkDefClassificationTreeNodeChildrenRequest
+{
+    public IIdentifiableObject NodeObject { get; set; }
+    public int PageNumber { get; set; }
+    public int PageSize { get; set; }
+}

@@ -1,0 +1,15 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.PropertyOwners;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Search;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.User;
+
+namespace Welletec.Polynom.Web.Api.Data.Requests.User;
+
+public class AddPositionRequest : WebApiRequest, IAddPositionRequest
+{
+    public IIdentifiableObject Identifier { get; set; }
+    public IIdentifiableObject PositionIdentifier { get; set; }
+}

@@ -1,0 +1,16 @@
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.PropertyOwners;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Search;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.User;
+
+namespace Welletec.Polynom.Web.Api.Data.Requests.User;
+
+public class AllUsersRequest : WebApiRequest, IAllUsersRequest
+{
+    public string FilterString { get; set; } = "";
+    public int PageNumber { get; set; }
+    public int PageSize { get; set; }
+}

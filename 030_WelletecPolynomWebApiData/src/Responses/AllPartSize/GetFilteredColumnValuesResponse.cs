@@ -1,0 +1,12 @@
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.PropertyOwners.Container;
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Responses.AllPartSize;
+using Welletec.Polynom.Web.Api.Data.Models.PropertyOwners.Container;
+
+namespace Welletec.Polynom.Web.Api.Data.Responses.AllPartSize;
+
+public class GetFilteredColumnValuesResponse : PropertyOwnerContainer, IGetFilteredColumnValuesResponse
+{
+    public long TotalCombinations { get; set; }
+    public List<ITableFilterResult> Results { get; set; } = new();
+}
