@@ -160,7 +160,7 @@ namespace Welletec.Polynom.Api
         {
             // Random.Next returns 0 to int.MaxValue - 1, so in rare cases the id is 0 and the
             // result becomes Empty with type 0; ids from separate calls can repeat.
-            return new ApiObjectIdentifier(ObjectType.New, new Random().Next());
+            return new ApiObjectIdentifier(ObjectType.None, new Random().Next());
         }
     }
 }

@@ -5,7 +5,7 @@ namespace Welletec.Polynom.Api
     /// <summary>
     /// Данные свойства, имеющего логическое значение
     /// </summary>
-    public interface IBooleanPropertyValueData : IPropertyValueData
+    public interface IBooleanPropertyValueData : IPropertyValueData, Common.Values.Boolean.IBooleanValue
     {
         /// <summary>
         /// Значение свойства

@@ -3,7 +3,7 @@ namespace Welletec.Polynom.Api
     /// <summary>
     /// Каталог
     /// </summary>
-    public interface ICatalog : IMultiCatalog, IBaseCatalog, ICatalogWithSecurity, IFormulaAppointer, IConceptAppointer
+    public interface ICatalog : IMultiCatalog, IBaseCatalog, ICatalogWithSecurity, IFormulaAppointer, IConceptAppointer, IPropertyOwnerScope
     {
         /// <summary>
         /// Создает группу классификации, которая будет принадлежать текущему каталогу (не в примонтированном пространстве имен)

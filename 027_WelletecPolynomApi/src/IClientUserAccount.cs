@@ -1,4 +1,5 @@
 using System;
+using Welletec.Polynom.Tools.User;
 
 namespace Welletec.Polynom.Api
 {

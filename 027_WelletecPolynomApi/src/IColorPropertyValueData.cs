@@ -6,7 +6,7 @@ namespace Welletec.Polynom.Api
     /// <summary>
     /// Данные свойства, имеющего цветовое значение
     /// </summary>
-    public interface IColorPropertyValueData : IPropertyValueData
+    public interface IColorPropertyValueData : IPropertyValueData, Common.Values.Color.IColorValue
     {
         /// <summary>
         /// Цвет

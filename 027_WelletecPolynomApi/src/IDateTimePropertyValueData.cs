@@ -6,7 +6,7 @@ namespace Welletec.Polynom.Api
     /// <summary>
     /// Данные свойства, имеющего значение даты и времени
     /// </summary>
-    public interface IDateTimePropertyValueData : IPropertyValueData
+    public interface IDateTimePropertyValueData : IPropertyValueData, Common.Values.DateTime.IDateTimeValue
     {
         /// <summary>
         /// Значение свойства

@@ -6,7 +6,7 @@ namespace Welletec.Polynom.Api;
 /// <summary>
 /// Not every field applies to every value; Mode tells which fields are meaningful.
 /// </summary>
-public interface IDoublePropertyValueData : IPropertyValueData
+public interface IDoublePropertyValueData : IPropertyValueData, Common.Values.Double.IDoubleValue
 {
     double Value { get; }
     double MinValue { get; }

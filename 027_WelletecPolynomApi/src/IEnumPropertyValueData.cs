@@ -5,7 +5,7 @@ namespace Welletec.Polynom.Api;
 /// <summary>
 /// Carries the chosen enumeration entry as a string.
 /// </summary>
-public interface IEnumPropertyValueData : IPropertyValueData
+public interface IEnumPropertyValueData : IPropertyValueData, Common.Values.EnumValue.IEnumValue
 {
     string Value { get; }
 }

@@ -5,7 +5,7 @@ namespace Welletec.Polynom.Api;
 /// <summary>
 /// Narrows Value to the common string item type.
 /// </summary>
-public interface IEnumStringPropertyValueData : IEnumWithDescriptionPropertyValueData
+public interface IEnumStringPropertyValueData : IEnumWithDescriptionPropertyValueData, IEnumStringValue
 {
     new Welletec.Polynom.Common.Values.EnumWithDescription.String.IEnumStringItem Value { get; }
 }

@@ -1,4 +1,3 @@
-using Welletec.Polynom.Delta;
 
 namespace Welletec.Polynom.Api;
 

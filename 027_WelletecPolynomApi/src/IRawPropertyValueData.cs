@@ -5,7 +5,7 @@ namespace Welletec.Polynom.Api
   /// <summary>
   /// Хранит значение свойства в виде массива byte-ов 
   /// </summary>
-  public interface IRawPropertyValueData : IPropertyValueData, IDisposable
+  public interface IRawPropertyValueData : IPropertyValueData, Common.Values.Raw.IRawValue, IDisposable
   {
     /// <summary>
     /// Бинарное значение свойства

@@ -5,7 +5,7 @@ namespace Welletec.Polynom.Api
   /// <summary>
   /// Интерфейс данных свойства типа Rtf
   /// </summary>
-  public interface IRtfPropertyValueData : IPropertyValueData
+  public interface IRtfPropertyValueData : IPropertyValueData, Common.IRtfValue
   {
     /// <summary>
     /// RTF текст, сохраненный in a format similar to rtf

@@ -1,5 +1,4 @@
 using Welletec.Polynom.Api.Metadata.Base;
-using Welletec.Polynom.Api.Metadata.Composite;
 
 namespace Welletec.Polynom.Api
 {

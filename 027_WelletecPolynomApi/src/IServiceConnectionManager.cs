@@ -1,3 +1,4 @@
+using Welletec.Polynom.Tools.Config;
 namespace Welletec.Polynom.Api
 {
     /// <summary>

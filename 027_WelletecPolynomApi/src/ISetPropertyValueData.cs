@@ -7,7 +7,7 @@ namespace Welletec.Polynom.Api
 	/// Множественное значение свойства
 	/// </summary>
 	public interface ISetPropertyValueData
-		: IPropertyValueData
+		: IPropertyValueData, Common.Values.SetValue.ISetValue
 	{
 		/// <summary>
 		/// Значения

@@ -6,7 +6,7 @@ namespace Welletec.Polynom.Api
 	/// Строковое значение свойства
 	/// </summary>
 	public interface IStringPropertyValueData
-		: IPropertyValueData
+		: IPropertyValueData, Common.Values.String.IStringValue
 	{
 		/// <summary>
 		/// Значение

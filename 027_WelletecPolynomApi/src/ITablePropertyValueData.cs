@@ -4,7 +4,7 @@ namespace Welletec.Polynom.Api
 	/// Данные для табличного значения свойства
 	/// </summary>
 	public interface ITablePropertyValueData
-		: IPropertyValueData
+		: IPropertyValueData, Common.Values.Table.ITableValue
 	{
 		/// <summary>
 		/// Значения ячеек

@@ -3,7 +3,7 @@ namespace Welletec.Polynom.Api
     /// <summary>
     /// Interface IViewpointGroup
     /// </summary>
-    public interface IViewpointGroup : IBaseGroup, IViewpointGroupOwner
+    public interface IViewpointGroup : IBaseGroup, IViewpointGroupOwner, IStructureItemWithSecurity, IPropertyOwnerScope
     {
         /// <summary>
         /// Returns contained viewpoints

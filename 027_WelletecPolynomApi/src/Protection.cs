@@ -28,6 +28,10 @@ namespace Welletec.Polynom.Api
         /// <summary>
         /// Технологическая защита
         /// </summary>
-        Technological
+        Technological,
+        /// <summary>
+        /// Библиотека разработчика
+        /// </summary>
+        Developer
     }
 }

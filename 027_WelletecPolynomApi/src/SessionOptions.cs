@@ -22,5 +22,6 @@ namespace Welletec.Polynom.Api
         /// Разделение лицензий.
         /// </summary>
         SplitLicenses = 2,
+        NotUseLastConcurrent = 4,
     }
 }

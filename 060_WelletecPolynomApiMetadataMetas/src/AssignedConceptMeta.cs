@@ -8,7 +8,7 @@ namespace Welletec.Polynom.Api.Metadata.Metas
     public class AssignedConceptMeta : ApiObjectMeta
     {
         public AssignedConceptMeta()
-            : base(ObjectType.AssignedConcept)
+            : base(ObjectType.AppointedConcept)
         {
             // Both attributes are registered as derived rather than stored.
             OwnPropertyValues = RegisterAttributeMeta("OwnPropertyValues", MemberTypes.DerivedAttribute);

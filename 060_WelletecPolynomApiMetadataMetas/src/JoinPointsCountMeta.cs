@@ -6,7 +6,7 @@ namespace Welletec.Polynom.Api.Metadata.Metas
 	public class JoinPointsCountMeta : ApiObjectMeta
 	{
 		/// <summary> Конструктор. </summary>
-		public JoinPointsCountMeta(Base.ObjectType objectType) : base(objectType)
+		public JoinPointsCountMeta(ObjectType objectType) : base(objectType)
 		{
 			// When this flag is set, the Min and Max pairs describe the count; otherwise the
 			// single Value pair does.

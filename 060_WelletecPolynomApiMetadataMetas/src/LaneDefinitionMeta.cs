@@ -6,7 +6,7 @@ namespace Welletec.Polynom.Api.Metadata.Metas
 	public class LaneDefinitionMeta : ApiObjectMeta
 	{
 		/// <summary> Конструктор. </summary>
-		public LaneDefinitionMeta(Base.ObjectType objectType) : base(objectType)
+		public LaneDefinitionMeta(ObjectType objectType) : base(objectType)
 		{
 			// Every plain attribute of a lane definition except the process role carries the
 			// Undefined flag, so it may be unset.

@@ -6,7 +6,7 @@ namespace Welletec.Polynom.Api.Metadata.Metas
 	public class LaneMeta : ApiObjectMeta
 	{
 		/// <summary> Конструктор. </summary>
-		public LaneMeta(Base.ObjectType objectType) : base(objectType)
+		public LaneMeta(ObjectType objectType) : base(objectType)
 		{
 			// Definition and User are plain attributes that may be undefined, not roles.
 			Definition = RegisterAttributeMeta("Definition", MemberTypes.Attribute | MemberTypes.Undefined);

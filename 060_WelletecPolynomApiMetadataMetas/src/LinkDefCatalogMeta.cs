@@ -6,7 +6,7 @@ namespace Welletec.Polynom.Api.Metadata.Metas
 	public class LinkDefCatalogMeta : BaseCatalogMeta
 	{
 		/// <summary> Конструктор. </summary>
-		public LinkDefCatalogMeta(Base.ObjectType objectType, IntfLinkDefGroupOwnerMeta intfLinkDefGroupOwnerMeta, IntfBaseGroupOwnerMeta intfBaseGroupOwnerMeta, IntfLocateableApiObjectMeta intfLocateableApiObjectMeta, IntfAbleToHaveIdMeta intfAbleToHaveIdMeta, IntfAbleToHaveNameMeta intfAbleToHaveNameMeta) : base(objectType, intfLocateableApiObjectMeta, intfAbleToHaveIdMeta, intfAbleToHaveNameMeta)
+		public LinkDefCatalogMeta(ObjectType objectType, IntfLinkDefGroupOwnerMeta intfLinkDefGroupOwnerMeta, IntfBaseGroupOwnerMeta intfBaseGroupOwnerMeta, IntfLocateableApiObjectMeta intfLocateableApiObjectMeta, IntfAbleToHaveIdMeta intfAbleToHaveIdMeta, IntfAbleToHaveNameMeta intfAbleToHaveNameMeta) : base(objectType, intfLocateableApiObjectMeta, intfAbleToHaveIdMeta, intfAbleToHaveNameMeta)
 		{
 			// Registers both the link-definition group owner interface and the general group owner
 			// interface, along with those passed to the base catalog.

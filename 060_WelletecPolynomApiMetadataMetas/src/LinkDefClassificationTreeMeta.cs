@@ -6,7 +6,7 @@ namespace Welletec.Polynom.Api.Metadata.Metas
 	public class LinkDefClassificationTreeMeta : TreeMeta
 	{
 		/// <summary> Конструктор. </summary>
-		public LinkDefClassificationTreeMeta(Base.ObjectType objectType) : base(objectType)
+		public LinkDefClassificationTreeMeta(ObjectType objectType) : base(objectType)
 		{
 			// Presentation settings and the multiplicity switch are inherited by the tree of
 			// linkable ends.

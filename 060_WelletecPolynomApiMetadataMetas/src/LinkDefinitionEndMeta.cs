@@ -6,7 +6,7 @@ namespace Welletec.Polynom.Api.Metadata.Metas
 	public class LinkDefinitionEndMeta : ApiObjectMeta
 	{
 		/// <summary> Конструктор. </summary>
-		public LinkDefinitionEndMeta(Base.ObjectType objectType, IntfCodeableApiObjectMeta intfCodeableApiObjectMeta, IntfAbsoluteCodeableApiObjectMeta intfAbsoluteCodeableApiObjectMeta, IntfAbleToHaveChangeableNameMeta intfAbleToHaveChangeableNameMeta, IntfAbleToHaveNameMeta intfAbleToHaveNameMeta, IntfAbleToHaveDescriptionMeta intfAbleToHaveDescriptionMeta, IntfAbleToHaveIdMeta intfAbleToHaveIdMeta) : base(objectType)
+		public LinkDefinitionEndMeta(ObjectType objectType, IntfCodeableApiObjectMeta intfCodeableApiObjectMeta, IntfAbsoluteCodeableApiObjectMeta intfAbsoluteCodeableApiObjectMeta, IntfAbleToHaveChangeableNameMeta intfAbleToHaveChangeableNameMeta, IntfAbleToHaveNameMeta intfAbleToHaveNameMeta, IntfAbleToHaveDescriptionMeta intfAbleToHaveDescriptionMeta, IntfAbleToHaveIdMeta intfAbleToHaveIdMeta) : base(objectType)
 		{
 			// The six interfaces are registered before the end's own members.
 			RegisterInterface(intfCodeableApiObjectMeta);

@@ -6,7 +6,7 @@ namespace Welletec.Polynom.Api.Metadata.Metas
 	public class LinkInstanceMeta : ApiObjectMeta
 	{
 		/// <summary> Конструктор. </summary>
-		public LinkInstanceMeta(Base.ObjectType objectType, IntfPropertyOwnerMeta intfPropertyOwnerMeta, IntfPropertyValueOwnerMeta intfPropertyValueOwnerMeta, IntfAbleToHaveIdMeta intfAbleToHaveIdMeta, IntfDeleteableApiObjectMeta intfDeleteableApiObjectMeta) : base(objectType)
+		public LinkInstanceMeta(ObjectType objectType, IntfPropertyOwnerMeta intfPropertyOwnerMeta, IntfPropertyValueOwnerMeta intfPropertyValueOwnerMeta, IntfAbleToHaveIdMeta intfAbleToHaveIdMeta, IntfDeleteableApiObjectMeta intfDeleteableApiObjectMeta) : base(objectType)
 		{
 			// An instance can own properties and property values and can be deleted.
 			RegisterInterface(intfPropertyOwnerMeta);

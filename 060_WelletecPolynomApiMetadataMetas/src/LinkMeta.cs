@@ -6,7 +6,7 @@ namespace Welletec.Polynom.Api.Metadata.Metas
 	public class LinkMeta : ApiObjectMeta
 	{
 		/// <summary> Конструктор. </summary>
-		public LinkMeta(Base.ObjectType objectType, IntfPropertyOwnerScopeMeta intfPropertyOwnerScopeMeta, IntfAbleToHaveNameMeta intfAbleToHaveNameMeta) : base(objectType)
+		public LinkMeta(ObjectType objectType, IntfPropertyOwnerScopeMeta intfPropertyOwnerScopeMeta, IntfAbleToHaveNameMeta intfAbleToHaveNameMeta) : base(objectType)
 		{
 			// A link can act as a property-owner scope and can have a name.
 			RegisterInterface(intfPropertyOwnerScopeMeta);

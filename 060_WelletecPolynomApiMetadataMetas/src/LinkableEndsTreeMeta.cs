@@ -6,7 +6,7 @@ namespace Welletec.Polynom.Api.Metadata.Metas
 	public class LinkableEndsTreeMeta : LinkDefClassificationTreeMeta
 	{
 		/// <summary> Конструктор. </summary>
-		public LinkableEndsTreeMeta(Base.ObjectType objectType) : base(objectType)
+		public LinkableEndsTreeMeta(ObjectType objectType) : base(objectType)
 		{
 		}
 	}

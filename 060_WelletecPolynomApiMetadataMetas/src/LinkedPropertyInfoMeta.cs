@@ -6,7 +6,7 @@ namespace Welletec.Polynom.Api.Metadata.Metas
 	public class LinkedPropertyInfoMeta : ApiObjectMeta
 	{
 		/// <summary> Конструктор. </summary>
-		public LinkedPropertyInfoMeta(Base.ObjectType objectType) : base(objectType)
+		public LinkedPropertyInfoMeta(ObjectType objectType) : base(objectType)
 		{
 			// Both members are roles: the end of a link definition together with the item it
 			// applies to.

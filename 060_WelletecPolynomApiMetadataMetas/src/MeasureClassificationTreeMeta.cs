@@ -1,5 +1,4 @@
 using Welletec.Polynom.Api.Metadata.Base;
-using Welletec.Polynom.Api.Metadata.Metas.Base;
 
 namespace Welletec.Polynom.Api.Metadata.Metas
 {

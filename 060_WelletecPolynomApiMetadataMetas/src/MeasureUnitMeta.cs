@@ -1,6 +1,5 @@
 using System;
 using Welletec.Polynom.Api.Metadata.Base;
-using Welletec.Polynom.Api.Metadata.Metas.Base;
 
 namespace Welletec.Polynom.Api.Metadata.Metas
 {

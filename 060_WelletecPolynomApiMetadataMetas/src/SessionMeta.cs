@@ -21,13 +21,13 @@ public class SessionMeta : ApiObjectMeta
 		// IsExclusive, Objects, SecurityManager, Storage and FullTextIndex carry both the
 		// Attribute and Undefined flags, unlike IsActive and Language, which are registered as
 		// roles.
-		IsExclusive = RegisterAttributeMeta(nameof(IsExclusive), Base.MemberTypes.Attribute | Base.MemberTypes.Undefined);
-		IsActive = RegisterAttributeMeta(nameof(IsActive), Base.MemberTypes.Role);
-		Objects = RegisterAttributeMeta(nameof(Objects), Base.MemberTypes.Attribute | Base.MemberTypes.Undefined);
-		SecurityManager = RegisterAttributeMeta(nameof(SecurityManager), Base.MemberTypes.Attribute | Base.MemberTypes.Undefined);
-		Storage = RegisterAttributeMeta(nameof(Storage), Base.MemberTypes.Attribute | Base.MemberTypes.Undefined);
-		FullTextIndex = RegisterAttributeMeta(nameof(FullTextIndex), Base.MemberTypes.Attribute | Base.MemberTypes.Undefined);
-		Language = RegisterAttributeMeta(nameof(Language), Base.MemberTypes.Role);
+		IsExclusive = RegisterAttributeMeta(nameof(IsExclusive), MemberTypes.Attribute | MemberTypes.Undefined);
+		IsActive = RegisterAttributeMeta(nameof(IsActive), MemberTypes.Role);
+		Objects = RegisterAttributeMeta(nameof(Objects), MemberTypes.Attribute | MemberTypes.Undefined);
+		SecurityManager = RegisterAttributeMeta(nameof(SecurityManager), MemberTypes.Attribute | MemberTypes.Undefined);
+		Storage = RegisterAttributeMeta(nameof(Storage), MemberTypes.Attribute | MemberTypes.Undefined);
+		FullTextIndex = RegisterAttributeMeta(nameof(FullTextIndex), MemberTypes.Attribute | MemberTypes.Undefined);
+		Language = RegisterAttributeMeta(nameof(Language), MemberTypes.Role);
 
 		// Registered in the constructor body with a get-only property, while the operations in
 		// InternalConstructor use private setters, because they are assigned outside the

@@ -13,12 +13,12 @@ public class SessionObjectsMeta : ApiObjectMeta
 	{
 		// The catalogues, the event log root, the meta information and the tickets manager are
 		// roles, not plain attributes.
-		PropDefCatalog = RegisterAttributeMeta(nameof(PropDefCatalog), Base.MemberTypes.Role);
-		LinkDefCatalog = RegisterAttributeMeta(nameof(LinkDefCatalog), Base.MemberTypes.Role);
-		FormulaCatalog = RegisterAttributeMeta(nameof(FormulaCatalog), Base.MemberTypes.Role);
-		EventLogRoot = RegisterAttributeMeta(nameof(EventLogRoot), Base.MemberTypes.Role);
-		FullMetaInformation = RegisterAttributeMeta(nameof(FullMetaInformation), Base.MemberTypes.Role);
-		TicketsManager = RegisterAttributeMeta(nameof(TicketsManager), Base.MemberTypes.Role);
+		PropDefCatalog = RegisterAttributeMeta(nameof(PropDefCatalog), MemberTypes.Role);
+		LinkDefCatalog = RegisterAttributeMeta(nameof(LinkDefCatalog), MemberTypes.Role);
+		FormulaCatalog = RegisterAttributeMeta(nameof(FormulaCatalog), MemberTypes.Role);
+		EventLogRoot = RegisterAttributeMeta(nameof(EventLogRoot), MemberTypes.Role);
+		FullMetaInformation = RegisterAttributeMeta(nameof(FullMetaInformation), MemberTypes.Role);
+		TicketsManager = RegisterAttributeMeta(nameof(TicketsManager), MemberTypes.Role);
 
 		// Collections are registered separately from attributes and are reached through
 		// CollectionMeta, not AttributeMeta.
@@ -35,7 +35,7 @@ public class SessionObjectsMeta : ApiObjectMeta
 
 		// Registered after the collections rather than with the other roles; if order matters
 		// anywhere, this role comes after them.
-		NotificationSystem = RegisterAttributeMeta(nameof(NotificationSystem), Base.MemberTypes.Role);
+		NotificationSystem = RegisterAttributeMeta(nameof(NotificationSystem), MemberTypes.Role);
 
 		// Every operation here uses OperationOptions.None; none is marked Unsafe, including the
 		// Create operations and StartTransaction.

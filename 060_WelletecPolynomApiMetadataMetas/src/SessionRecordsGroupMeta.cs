@@ -20,12 +20,12 @@ public class SessionRecordsGroupMeta : TimedRecordsGroupMeta
 		this.RegisterInterface(intfDeleteableApiObjectMeta);
 
 		TransactionRecordsGroups = RegisterCollectionMeta(nameof(TransactionRecordsGroups));
-		SessionResult = RegisterAttributeMeta(nameof(SessionResult), Base.MemberTypes.Attribute);
+		SessionResult = RegisterAttributeMeta(nameof(SessionResult), MemberTypes.Attribute);
 		// User is the only role here; the session result, module name and machine name are plain
 		// attributes.
-		User = RegisterAttributeMeta(nameof(User), Base.MemberTypes.Role);
-		ModuleName = RegisterAttributeMeta(nameof(ModuleName), Base.MemberTypes.Attribute);
-		MachineName = RegisterAttributeMeta(nameof(MachineName), Base.MemberTypes.Attribute);
+		User = RegisterAttributeMeta(nameof(User), MemberTypes.Role);
+		ModuleName = RegisterAttributeMeta(nameof(ModuleName), MemberTypes.Attribute);
+		MachineName = RegisterAttributeMeta(nameof(MachineName), MemberTypes.Attribute);
 	}
 
 	public CollectionMeta TransactionRecordsGroups { get; }

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Welletec.Polynom.Api.Dao;
 using Welletec.Polynom.Api.DataContract.Objects;
-using Welletec.Polynom.Api.DataContract.Serialization.Objects;
 using Welletec.Polynom.Api.DataContract.Struct;
 using Welletec.Polynom.Api.Metadata.Base;
 using OperationMeta = Welletec.Polynom.Api.Metadata.Base.OperationMeta;
@@ -13,6 +11,11 @@ namespace Welletec.Polynom.Api.Clients
 	internal class OperationData
 	{
 		private readonly IReadOnlyList<object> _parameters;
+
+		public OperationData(IApiEntity apiEntity, OperationMeta operationMeta, params object[] parameters)
+			: this(apiEntity, operationMeta, (IReadOnlyList<object>)parameters)
+		{
+		}
 
 		public OperationData(IApiEntity apiEntity, OperationMeta operationMeta, IReadOnlyList<object> parameters = null)
 		{
@@ -110,13 +113,18 @@ namespace Welletec.Polynom.Api.Clients
 		public ApiObjectData AsObjectData()
 		{
 			// Operation calls carry no attributes.
-			return new ApiObjectData(ObjectType.Operation, ApiEntityId, Parameters, OperationMeta.Index, (byte)OperationMeta.Options, null);
+			return new ApiObjectData(ObjectType.SyncOverAsyncOperation, ApiEntityId, Parameters, OperationMeta.Index, (byte)OperationMeta.Options, null);
 		}
 	}
 
 	internal class OperationData<T> : OperationData
 	{
 		public OperationData(IApiEntity apiEntity, OperationMeta operationMeta, IReadOnlyList<object> parameters = null)
+			: base(apiEntity, operationMeta, parameters)
+		{
+		}
+
+		public OperationData(IApiEntity apiEntity, OperationMeta operationMeta, params object[] parameters)
 			: base(apiEntity, operationMeta, parameters)
 		{
 		}

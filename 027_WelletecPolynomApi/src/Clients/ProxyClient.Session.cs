@@ -8,7 +8,6 @@ using Welletec.Polynom.Api.Enums;
 using Welletec.Polynom.Api.Interfaces;
 using Welletec.Polynom.Api.Objects;
 using Welletec.Polynom.Api.Resources;
-using Welletec.Polynom.Api.RestoreSessionInformation;
 using Welletec.Polynom.Common.Security;
 using Welletec.Polynom.Tools;
 using Welletec.Polynom.Tools.Config;

@@ -10,7 +10,6 @@ using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.DataContract.Struct;
 using Welletec.Polynom.Api.Enums;
 using Welletec.Polynom.Api.Events;
-using Welletec.Polynom.Api.Interfaces.ChangeInformation;
 using Welletec.Polynom.Api.Metadata.Base;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Objects;
@@ -18,9 +17,9 @@ using Welletec.Polynom.Api.Operations;
 using Welletec.Polynom.Api.Resources;
 using Welletec.Polynom.Tools;
 using Welletec.Polynom.Tools.Config;
-using Welletec.Polynom.Tools.Config.Storages;
 using Welletec.Polynom.Tools.Extensions;
 using Welletec.Polynom.Tools.Log;
+using Welletec.Polynom.Common.Security;
 
 namespace Welletec.Polynom.Api.Clients;
 
@@ -828,16 +827,16 @@ internal partial class ProxyClient
                 return new SetIsUniquePropertyAsyncOperation(Meta.SetIsUniquePropertyAsyncOperation, id);
             case ObjectType.ResetIsUniquePropertyAsyncOperation:
                 return new ResetIsUniquePropertyAsyncOperation(Meta.ResetIsUniquePropertyAsyncOperation, id);
-            case ObjectType.AddRefRightAsyncOperation:
+            case ObjectType.AddReferenceRightAsyncOperation:
                 return new AddReferenceRightAsyncOperation(Meta.AddReferenceRightAsyncOperation, id);
-            case ObjectType.RemoveRefRightAsyncOperation:
+            case ObjectType.RemoveReferenceRightAsyncOperation:
                 return new RemoveReferenceRightAsyncOperation(Meta.RemoveReferenceRightAsyncOperation, id);
-            case ObjectType.AddCatRightAsyncOperation:
+            case ObjectType.AddCatalogRightAsyncOperation:
                 return new AddCatalogRightAsyncOperation(Meta.AddCatalogRightAsyncOperation, id);
-            case ObjectType.RemoveCatRightAsyncOperation:
+            case ObjectType.RemoveCatalogRightAsyncOperation:
                 return new RemoveCatalogRightAsyncOperation(Meta.RemoveCatalogRightAsyncOperation, id);
             case ObjectType.EvaluateAppointerFormulaAsyncOperation:
-                return new EvaluateAppointerFormulaAsyncOperation(Meta.EvaluateAppointerFormulaAsyncOperation, id);
+                return new EvaluateAppointerFormulasAsyncOperation(id);
             case ObjectType.EvaluateFormulaAsyncOperation:
                 return new EvaluateFormulaAsyncOperation(Meta.EvaluateFormulaAsyncOperation, id);
             case ObjectType.UpdateTableAsyncOperation:
@@ -1347,107 +1346,107 @@ internal partial class ProxyClient
         if (typeof(IBusinessProcessDisplayItemStored) == type)
             return ObjectType.BusinessProcessDisplayItemStored;
         if (typeof(IPropertyOwner) == type)
-            return ObjectType.PropertyOwner;
+            return ObjectType.InterfacePropertyOwner;
         if (typeof(IDocumentOwner) == type)
-            return ObjectType.DocumentOwner;
+            return ObjectType.InterfaceDocumentOwner;
         if (typeof(IStructureItemWithSecurity) == type)
-            return ObjectType.StructureItemWithSecurity;
+            return ObjectType.InterfaceStructureItemWithSecurity;
         if (typeof(ICatalogWithSecurity) == type)
-            return ObjectType.CatalogWithSecurity;
+            return ObjectType.InterfaceCatalogWithSecurity;
         if (typeof(IGroupWithSecurity) == type)
-            return ObjectType.GroupWithSecurity;
+            return ObjectType.InterfaceGroupWithSecurity;
         if (typeof(IConceptAppointer) == type)
-            return ObjectType.ConceptAppointer;
+            return ObjectType.InterfaceConceptAppointer;
         if (typeof(IFormulaAppointer) == type)
-            return ObjectType.FormulaAppointer;
+            return ObjectType.InterfaceFormulaAppointer;
         if (typeof(ILinkScope) == type)
-            return ObjectType.LinkScope;
+            return ObjectType.InterfaceLinkScope;
         if (typeof(ISerialNumberOwner) == type)
-            return ObjectType.SerialNumberOwner;
+            return ObjectType.InterfaceSerialNumberOwner;
         if (typeof(IAbleToHaveClassId) == type)
-            return ObjectType.AbleToHaveClassId;
+            return ObjectType.InterfaceAbleToHaveClassId;
         if (typeof(IAbleToHaveUniqueId) == type)
-            return ObjectType.AbleToHaveUniqueId;
+            return ObjectType.InterfaceAbleToHaveUniqueId;
         if (typeof(IPropertyOwnerScope) == type)
             return ObjectType.PropertyOwnerScope;
         if (typeof(IAbleToBeRecent) == type)
-            return ObjectType.AbleToBeRecent;
+            return ObjectType.InterfaceAbleToBeRecent;
         if (typeof(IAbleToBeFavorite) == type)
-            return ObjectType.AbleToBeFavorite;
+            return ObjectType.InterfaceAbleToBeFavorite;
         if (typeof(IAbleToHaveId) == type)
-            return ObjectType.AbleToHaveId;
+            return ObjectType.InterfaceAbleToHaveId;
         if (typeof(IContract) == type)
-            return ObjectType.Contract;
+            return ObjectType.InterfaceContract;
         if (typeof(IAbleToHaveExternalId) == type)
-            return ObjectType.AbleToHaveExternalId;
+            return ObjectType.InterfaceAbleToHaveExternalId;
         if (typeof(IGroupPropertyOwner) == type)
-            return ObjectType.GroupPropertyOwner;
+            return ObjectType.InterfaceGroupPropertyOwner;
         if (typeof(IAbleToHaveChangeableName) == type)
-            return ObjectType.AbleToHaveChangeableName;
+            return ObjectType.InterfaceAbleToHaveChangeableName;
         if (typeof(IAbleToHaveDescription) == type)
-            return ObjectType.AbleToHaveDescription;
+            return ObjectType.InterfaceAbleToHaveDescription;
         if (typeof(IAbleToHaveIcon) == type)
-            return ObjectType.AbleToHaveIcon;
+            return ObjectType.InterfaceAbleToHaveIcon;
         if (typeof(IAbleToHaveName) == type)
-            return ObjectType.AbleToHaveName;
+            return ObjectType.InterfaceAbleToHaveName;
         if (typeof(IAbsoluteCodeableApiObject) == type)
-            return ObjectType.AbsoluteCodeableApiObject;
+            return ObjectType.InterfaceAbsoluteCodeableApiObject;
         if (typeof(IAccountableSecurityElementsContainerOwner) == type)
-            return ObjectType.AccountableSecurityElementsContainerOwner;
+            return ObjectType.InterfaceAccountableSecurityElementsContainerOwner;
         if (typeof(IApplicableApiObject) == type)
-            return ObjectType.ApplicableApiObject;
+            return ObjectType.InterfaceApplicableApiObject;
         if (typeof(IBaseGroupMember) == type)
-            return ObjectType.BaseGroupMember;
+            return ObjectType.InterfaceBaseGroupMember;
         if (typeof(IBaseGroupOwner) == type)
-            return ObjectType.BaseGroupOwner;
+            return ObjectType.InterfaceBaseGroupOwner;
         if (typeof(ICodeableApiObject) == type)
-            return ObjectType.CodeableApiObject;
+            return ObjectType.InterfaceCodeableApiObject;
         if (typeof(IDeleteableApiObject) == type)
-            return ObjectType.DeleteableApiObject;
+            return ObjectType.InterfaceDeleteableApiObject;
         if (typeof(IDepartmentOwner) == type)
-            return ObjectType.DepartmentOwner;
+            return ObjectType.InterfaceDepartmentOwner;
         if (typeof(IDocumentGroupOwner) == type)
-            return ObjectType.DocumentGroupOwner;
+            return ObjectType.InterfaceDocumentGroupOwner;
         if (typeof(IFavoritesStructureItem) == type)
-            return ObjectType.FavoritesStructureItem;
+            return ObjectType.InterfaceFavoritesStructureItem;
         if (typeof(IFilesOwner) == type)
-            return ObjectType.FilesOwner;
+            return ObjectType.InterfaceFilesOwner;
         if (typeof(IFormulaGroupOwner) == type)
-            return ObjectType.FormulaGroupOwner;
+            return ObjectType.InterfaceFormulaGroupOwner;
         if (typeof(IFormulaTargetQualifier) == type)
-            return ObjectType.FormulaTargetQualifier;
+            return ObjectType.InterfaceFormulaTargetQualifier;
         if (typeof(IGroupOwner) == type)
-            return ObjectType.GroupOwner;
+            return ObjectType.InterfaceGroupOwner;
         if (typeof(ILinkable) == type)
-            return ObjectType.Linkable;
+            return ObjectType.InterfaceLinkable;
         if (typeof(ILinkDefGroupOwner) == type)
-            return ObjectType.LinkDefGroupOwner;
+            return ObjectType.InterfaceLinkDefGroupOwner;
         if (typeof(ILocateableApiObject) == type)
-            return ObjectType.LocateableApiObject;
+            return ObjectType.InterfaceLocateableApiObject;
         if (typeof(INumeratorOwner) == type)
-            return ObjectType.NumeratorOwner;
+            return ObjectType.InterfaceNumeratorOwner;
         if (typeof(IPropDefGroupOwner) == type)
-            return ObjectType.PropDefGroupOwner;
+            return ObjectType.InterfacePropDefGroupOwner;
         if (typeof(IPropertyQualifier) == type)
-            return ObjectType.PropertyQualifier;
+            return ObjectType.InterfacePropertyQualifier;
         if (typeof(IPropertyValueOwner) == type)
-            return ObjectType.PropertyValueOwner;
+            return ObjectType.InterfacePropertyValueOwner;
         if (typeof(IReferenceEntry) == type)
-            return ObjectType.ReferenceEntry;
+            return ObjectType.InterfaceReferenceEntry;
         if (typeof(ISearchConditionTargetQualifier) == type)
-            return ObjectType.SearchConditionTargetQualifier;
+            return ObjectType.InterfaceSearchConditionTargetQualifier;
         if (typeof(ISinglePropertyValueOwner) == type)
-            return ObjectType.SinglePropertyValueOwner;
+            return ObjectType.InterfaceSinglePropertyValueOwner;
         if (typeof(IStructureItem) == type)
-            return ObjectType.StructureItem;
+            return ObjectType.InterfaceStructureItem;
         if (typeof(IStructureItemWithTableSettings) == type)
-            return ObjectType.StructureItemWithTableSettings;
+            return ObjectType.InterfaceStructureItemWithTableSettings;
         if (typeof(ITicketMessagesOwner) == type)
-            return ObjectType.TicketMessagesOwner;
+            return ObjectType.InterfaceTicketMessagesOwner;
         if (typeof(IViewpointGroupOwner) == type)
-            return ObjectType.ViewpointGroupOwner;
+            return ObjectType.InterfaceViewpointGroupOwner;
         if (typeof(IApiObject) == type)
-            return ObjectType.ApiObject;
+            return ObjectType.InterfaceApiObject;
         throw new ArgumentOutOfRangeException(nameof(type), type, null);
     }
 }

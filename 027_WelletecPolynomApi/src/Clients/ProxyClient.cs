@@ -13,7 +13,6 @@ using System.Reflection;
 using System.Security.Claims;
 using System.Security.Principal;
 using System.Threading;
-using Welletec.Native;
 using Welletec.Polynom.Api.Clients.Convert;
 using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Api.DataContract;
@@ -25,12 +24,11 @@ using Welletec.Polynom.Api.Events;
 using Welletec.Polynom.Api.Interfaces;
 using Welletec.Polynom.Api.Metadata.Base;
 using Welletec.Polynom.Api.Metadata.Meta;
+using Welletec.Polynom.Api.Metadata.Metas;
 using Welletec.Polynom.Api.Objects;
 using Welletec.Polynom.Api.Operations;
 using Welletec.Polynom.Api.Query;
 using Welletec.Polynom.Api.Resources;
-using Welletec.Polynom.Api.RestoreSessionInformation;
-using Welletec.Polynom.Api.Utils;
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Cache;
 using Welletec.Polynom.Common.ManagedRef;
@@ -38,7 +36,6 @@ using Welletec.Polynom.Common.Security;
 using Welletec.Polynom.Common.Starter;
 using Welletec.Polynom.Tools;
 using Welletec.Polynom.Tools.Config;
-using Welletec.Polynom.Tools.Config.Storages;
 using Welletec.Polynom.Tools.Extensions;
 using Welletec.Polynom.Tools.Log;
 using Welletec.Polynom.Tools.User;
@@ -58,7 +55,7 @@ internal partial class ProxyClient : IProxyClient, IDisposable, IChannelEvents
     /// that period, so objects in use stay cached. Expired identifiers are collected and reported
     /// to the server in InnerReleaseApiObjects.
     /// </summary>
-    private readonly IObjectCache<ApiObjectIdentifier, IApiEntity> _cache = new ObjectCache<ApiObjectIdentifier, IApiEntity>(TimeSpan.FromSeconds(30), ObjectCacheOptions.ResetExpirationPeriodOnGetObject);
+    private readonly IObjectCache<ApiObjectIdentifier, IApiEntity> _cache = new ObjectCache<ApiObjectIdentifier, IApiEntity>(TimeSpan.FromSeconds(30), ObjectCacheOptions.TrackReleasedKeys);
 
     private readonly Converter _converter;
 
@@ -479,7 +476,7 @@ internal partial class ProxyClient : IProxyClient, IDisposable, IChannelEvents
             if (_sessionMetadata != null)
                 return _sessionMetadata;
             // Created locally on first access, not fetched from the server.
-            _sessionMetadata = new SessionMetadata(ObjectState.Normal);
+            _sessionMetadata = new SessionMetadata(ObjectState.Current);
             _sessionMetadata.InnerSetProxyClient(this);
             return _sessionMetadata;
         }
@@ -673,7 +670,7 @@ internal partial class ProxyClient : IProxyClient, IDisposable, IChannelEvents
 
     public void UnregisterDirectEnumerator(IApiEntity directEnumerator)
     {
-        _cache.Remove(directEnumerator.Identifier);
+        _cache.Remove(directEnumerator.Identifier, false);
     }
 
 
@@ -861,7 +858,7 @@ internal partial class ProxyClient : IProxyClient, IDisposable, IChannelEvents
         // The plain scope interface maps to AnyPropertyOwnerScope. GetApiObjectTypeInner would
         // give PropertyOwnerScope instead.
         if (typeof(IPropertyOwnerScope) == type)
-            return ObjectType.AnyPropertyOwnerScope;
+            return ObjectType.PropertyOwnerScope;
         return GetApiObjectTypeInner(type);
     }
 
@@ -1155,7 +1152,7 @@ internal partial class ProxyClient : IProxyClient, IDisposable, IChannelEvents
     {
         // On the first pass the events already received are checked. Each resume then returns a
         // new batch, which is checked on the next loop test and also appended to the full list.
-        var pausedEvents = events;
+        IReadOnlyList<ApiEvent> pausedEvents = events;
         var asyncOperationId = asyncOperation.Identifier;
         var apiResponse = new ApiResponse(ApiResponse.StateOk);
         while (!IsBroken && !AsyncOperationIsDone(asyncOperationId, pausedEvents))
@@ -1688,7 +1685,7 @@ internal partial class ProxyClient : IProxyClient, IDisposable, IChannelEvents
                                         ((ApiObject)apiEntity).OnDeleted();
                                         break;
                                     case ObjectState.Disconnected:
-                                        _cache.Remove(apiEntity.Identifier);
+                                        _cache.Remove(apiEntity.Identifier, true);
                                         break;
                                 }
                                 break;
@@ -1743,7 +1740,7 @@ internal partial class ProxyClient : IProxyClient, IDisposable, IChannelEvents
         {
             case ObjectType.FullTextSearchScope:
                 return new FullTextSearchScope(id);
-            case ObjectType.AllStandardReferencesScope:
+            case ObjectType.AllStandardReferences:
                 return new AllStandardReferencesScope(id);
         }
 

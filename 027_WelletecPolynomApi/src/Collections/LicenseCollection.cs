@@ -11,6 +11,11 @@ namespace Welletec.Polynom.Api.Collections
     {
         private Session _session;
 
+        public LicenseCollection(Session session) : base(session, session.ObjectIdGenerator)
+        {
+            _session = session;
+        }
+
         public IEnumerator<ILicense> GetEnumerator()
         {
             return _session.InnerLicenses.GetEnumerator();

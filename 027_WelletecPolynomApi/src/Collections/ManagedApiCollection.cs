@@ -29,10 +29,10 @@ namespace Welletec.Polynom.Api.Collections
         {
             switch (e.SubscriptionInfo)
             {
-                case CollectionSubscriptionInfo.WeakReference:
+                case CollectionSubscriptionInfo.Subscribe:
                     _managedReference.MakeHardReference();
                     break;
-                case CollectionSubscriptionInfo.HardReference:
+                case CollectionSubscriptionInfo.Unsubscribe:
                     _managedReference.MakeWeakReference();
                     break;
                 default:

@@ -1,4 +1,3 @@
-using Welletec.Polynom.Common.Interfaces;
 
 namespace Welletec.Polynom.Api.DataContract
 {

@@ -10,6 +10,7 @@ namespace Welletec.Polynom.Api.Enums
 		PropertyChanged,
 		AsyncStateChanged,
 		ObjectStateChanged,
-		Callback
+		Callback,
+		CoreExit
 	}
 }

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Api.Config.Store.Mapping.Xml;
-using Welletec.Polynom.Api.Config.Store.Model;
+using Welletec.Polynom.Tools.Config;
 using Environment = Welletec.Polynom.Common.Environment;
 
 namespace Welletec.Polynom.Api.Extensions

@@ -4,6 +4,8 @@ using Welletec.Polynom.Common;
 using Welletec.Polynom.Api.Config.Service;
 using Welletec.Polynom.Api.Config.Service.Mapping.Xml;
 using Welletec.Polynom.Api.Factories;
+using Welletec.Polynom.Tools.Config;
+using Welletec.Polynom.Tools.Extensions;
 using Environment = Welletec.Polynom.Common.Environment;
 
 namespace Welletec.Polynom.Api.Extensions

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Api.Config.Service.Mapping.Xml;
+using Welletec.Polynom.Tools.Config;
 using Environment = Welletec.Polynom.Common.Environment;
 
 namespace Welletec.Polynom.Api.Extensions

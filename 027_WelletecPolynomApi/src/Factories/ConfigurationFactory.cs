@@ -6,8 +6,8 @@ using Welletec.Polynom.Common.Cache;
 using Welletec.Polynom.Common.Hashes;
 using Welletec.Polynom.Api.Config.Store.Migration;
 using Welletec.Polynom.Api.Config.Store.Mapping.Xml;
-using Welletec.Polynom.Api.Config.Store.Model;
 using Welletec.Polynom.Api.Resources;
+using Welletec.Polynom.Tools.Config;
 using Environment = Welletec.Polynom.Common.Environment;
 
 namespace Welletec.Polynom.Api.Factories

@@ -4,6 +4,7 @@ using Welletec.Polynom.Common;
 using Welletec.Polynom.Tools;
 using Welletec.Polynom.Api.Config.Service;
 using Welletec.Polynom.Api.Config.Service.Mapping.Xml;
+using Welletec.Polynom.Tools.Config;
 using Environment = Welletec.Polynom.Common.Environment;
 
 namespace Welletec.Polynom.Api.Factories

@@ -8,6 +8,7 @@ using Welletec.Polynom.Api.Events;
 using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Tools;
 using Welletec.Polynom.Api.Metadata;
+using Welletec.Polynom.Api.Metadata.Metas;
 using Welletec.Polynom.Api.Operations;
 using Welletec.Polynom.Api.Enums;
 using System.Globalization;

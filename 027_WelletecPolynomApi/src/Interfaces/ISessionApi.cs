@@ -17,53 +17,53 @@ namespace Welletec.Polynom.Api.Interfaces
         /// <summary>
         /// Options is an int so the flag value can be passed over the wire.
         /// </summary>
-        MemoryStream InitializeConnection(int options, MemoryStream outStream);
-        MemoryStream CloseConnection(MemoryStream outStream);
-        MemoryStream GetSessionDefinitions(MemoryStream outStream);
+        MemoryStream InitializeConnection(int options, MemoryStream outStream = null);
+        MemoryStream CloseConnection(MemoryStream outStream = null);
+        MemoryStream GetSessionDefinitions(MemoryStream outStream = null);
         /// <summary>
         /// sessionOptions carries SessionOptions flags as an int.
         /// </summary>
-        MemoryStream CreateSession(byte[] clientConnectionInfoBytes, byte[] sessionDefinitionBytes, int sessionOptions, MemoryStream outStream);
-        MemoryStream GetPasswordHashInfo(string login, MemoryStream outStream);
-        MemoryStream Login(UserAccount safeUserAccount, MemoryStream outStream);
+        MemoryStream CreateSession(byte[] clientConnectionInfoBytes, byte[] sessionDefinitionBytes, int sessionOptions, MemoryStream outStream = null);
+        MemoryStream GetPasswordHashInfo(string login, MemoryStream outStream = null);
+        MemoryStream Login(UserAccount safeUserAccount, MemoryStream outStream = null);
         /// <summary>
         /// Overload used for token login, which matches LoginByAccessToken.
         /// </summary>
-        MemoryStream Login(string accessToken, MemoryStream outStream);
-        MemoryStream LoginAnonymous(MemoryStream outStream);
-        MemoryStream CanCreateAnonymousSession(byte[] sessionDefinitionBytes, int sessionOptions, MemoryStream outStream);
+        MemoryStream Login(string accessToken, MemoryStream outStream = null);
+        MemoryStream LoginAnonymous(MemoryStream outStream = null);
+        MemoryStream CanCreateAnonymousSession(byte[] sessionDefinitionBytes, int sessionOptions, MemoryStream outStream = null);
         /// <summary>
         /// Credentials for both the new user and the creating user are supplied; the creator's
         /// password travels only as hash bytes.
         /// </summary>
-        MemoryStream CreateUserDirectly(byte[] clientConnectionInfoBytes, string login, bool isWindowsAuthorization, string password, byte[] sessionDefinitionBytes, string creatingUserLogin, bool creatingUserIsWindowsAuthorization, byte[] creatingUserPasswordHashBytes, MemoryStream outStream);
+        MemoryStream CreateUserDirectly(byte[] clientConnectionInfoBytes, string login, bool isWindowsAuthorization, string password, byte[] sessionDefinitionBytes, string creatingUserLogin, bool creatingUserIsWindowsAuthorization, byte[] creatingUserPasswordHashBytes, MemoryStream outStream = null);
         /// <summary>
         /// releasedIdBytes holds the serialized identifiers of the objects to release.
         /// </summary>
-        MemoryStream ReleaseApiObjects(MemoryStream releasedIdBytes, MemoryStream outStream);
-        MemoryStream GetServiceEvents(MemoryStream outStream);
-        MemoryStream RaiseAsyncOperationError(ApiObjectIdentifier operationId, MemoryStream outStream);
-        MemoryStream StartAsyncOperation(ApiObjectIdentifier operationId, MemoryStream outStream);
-        MemoryStream AbortAsyncOperation(ApiObjectIdentifier operationId, MemoryStream outStream);
-        MemoryStream CreateAndStartSyncOverAsyncOperation(MemoryStream inStream, MemoryStream outStream);
-        MemoryStream ResumeSyncOverAsyncOperation(ApiObjectIdentifier operationId, MemoryStream outStream);
+        MemoryStream ReleaseApiObjects(MemoryStream releasedIdBytes, MemoryStream outStream = null);
+        MemoryStream GetServiceEvents(MemoryStream outStream = null);
+        MemoryStream RaiseAsyncOperationError(ApiObjectIdentifier operationId, MemoryStream outStream = null);
+        MemoryStream StartAsyncOperation(ApiObjectIdentifier operationId, MemoryStream outStream = null);
+        MemoryStream AbortAsyncOperation(ApiObjectIdentifier operationId, MemoryStream outStream = null);
+        MemoryStream CreateAndStartSyncOverAsyncOperation(MemoryStream inStream, MemoryStream outStream = null);
+        MemoryStream ResumeSyncOverAsyncOperation(ApiObjectIdentifier operationId, MemoryStream outStream = null);
 
-        MemoryStream CreateStorageTool(byte[] configurationBytes, MemoryStream outStream);
-        MemoryStream ClearStorage(MemoryStream outStream);
-        MemoryStream CreateStorage(MemoryStream outStream);
-        MemoryStream DeleteStorage(MemoryStream outStream);
+        MemoryStream CreateStorageTool(byte[] configurationBytes, MemoryStream outStream = null);
+        MemoryStream ClearStorage(MemoryStream outStream = null);
+        MemoryStream CreateStorage(MemoryStream outStream = null);
+        MemoryStream DeleteStorage(MemoryStream outStream = null);
 
-        MemoryStream DeleteAllSessions(MemoryStream outStream);
-        MemoryStream ClearData(MemoryStream outStream);
-        MemoryStream DropSchema(string schemaName, MemoryStream outStream);
+        MemoryStream DeleteAllSessions(MemoryStream outStream = null);
+        MemoryStream ClearData(MemoryStream outStream = null);
+        MemoryStream DropSchema(string schemaName, MemoryStream outStream = null);
 
-        MemoryStream CreateBlankDatabase(MemoryStream outStream);
+        MemoryStream CreateBlankDatabase(MemoryStream outStream = null);
         /// <summary>
         /// Overload that also seeds the database with service field records.
         /// </summary>
-        MemoryStream CreateBlankDatabase(byte[] databaseServiceFieldsRecordsArray, MemoryStream outStream);
-        MemoryStream DisposeStorageTool(MemoryStream outStream);
+        MemoryStream CreateBlankDatabase(byte[] databaseServiceFieldsRecordsArray, MemoryStream outStream = null);
+        MemoryStream DisposeStorageTool(MemoryStream outStream = null);
 
-        MemoryStream MakeStorageToolOperation(string operationType, MemoryStream outStream);
+        MemoryStream MakeStorageToolOperation(string operationType, MemoryStream outStream = null);
     }
 }

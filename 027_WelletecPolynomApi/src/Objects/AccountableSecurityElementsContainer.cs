@@ -4,7 +4,6 @@ using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Metadata.Base;
 using Welletec.Polynom.Api.Metadata.Metas;
-using Welletec.Polynom.Api.Transactions;
 using Welletec.Polynom.Common;
 
 using Meta = Welletec.Polynom.Api.Metadata.Meta.Meta;
@@ -29,7 +28,7 @@ internal class AccountableSecurityElementsContainer : ApiObject, IAccountableSec
 
     public IApiReadOnlyCollection<ISecurityElement> SecurityElements
     {
-        get => EnsureManagedCollection(Meta.AccountableSecurityElementsContainer.SecurityElements,
+        get => EnsureManagedCollection<ISecurityElement>(Meta.AccountableSecurityElementsContainer.SecurityElements,
             ref _securityElements);
     }
 

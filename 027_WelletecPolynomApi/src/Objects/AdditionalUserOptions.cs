@@ -2,7 +2,6 @@ using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Metadata.Base;
 using Welletec.Polynom.Api.Metadata.Metas;
-using Welletec.Polynom.Api.Transactions;
 using Welletec.Polynom.Common;
 
 using Meta = Welletec.Polynom.Api.Metadata.Meta.Meta;
@@ -21,7 +20,7 @@ internal sealed class AdditionalUserOptions : ApiObject, IAdditionalUserOptions
 
     public IApiReadOnlyCollection<IUserOptionsForRestrictedList> UserOptionsForRestrictedLists
     {
-        get => EnsureManagedCollection(Meta.AdditionalUserOptions.UserOptionsForRestrictedLists, ref _userOptionsForRestrictedLists);
+        get => EnsureManagedCollection<IUserOptionsForRestrictedList>(Meta.AdditionalUserOptions.UserOptionsForRestrictedLists, ref _userOptionsForRestrictedLists);
     }
 
     public Boolean IsSuitableForAllRestrictedLists

@@ -77,7 +77,7 @@ internal abstract class ApiEntity : IApiEntity
 
     protected virtual ApiObjectData GetObjectData()
     {
-        return new ApiObjectData(ObjectType.APIObject, Identifier);
+        return new ApiObjectData(ObjectType.InterfaceApiObject, Identifier);
     }
 
     protected void SetObjectData(ApiObjectData objectData)
@@ -92,9 +92,9 @@ internal abstract class ApiEntity : IApiEntity
     {
         lock (locker)
         {
-            // The set is created only on the first subscription. FirstEntry tells the caller it is
+            // The set is created only on the first subscription. FirstSubscribe tells the caller it is
             // the first subscriber and may need to start a subscription; a duplicate handler gives
-            // EntryIsNoTUnique.
+            // AlreadySubscribed.
             var isInitial = delegates == null;
 
             if (isInitial)
@@ -102,7 +102,7 @@ internal abstract class ApiEntity : IApiEntity
                 delegates = [];
             }
             var added = delegates.Add(handler);
-            return isInitial ? SubscribeResult.FirstEntry : added ? SubscribeResult.NotFirstEntry : SubscribeResult.EntryIsNoTUnique;
+            return isInitial ? SubscribeResult.FirstSubscribe : added ? SubscribeResult.Success : SubscribeResult.AlreadySubscribed;
         }
     }
 

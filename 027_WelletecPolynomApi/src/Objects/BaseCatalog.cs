@@ -1,7 +1,6 @@
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Metadata.Base;
 using Welletec.Polynom.Api.Metadata.Metas;
-using Welletec.Polynom.Api.Transactions;
 using Welletec.Polynom.Common;
 
 using Meta = Welletec.Polynom.Api.Metadata.Meta.Meta;

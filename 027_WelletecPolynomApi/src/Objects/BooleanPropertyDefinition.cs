@@ -1,4 +1,3 @@
-using Welletec.Polynom.Api.DataContract.Information.Interfaces;
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Metadata.Metas;
 using Boolean = Welletec.Polynom.Common.Values.Boolean;

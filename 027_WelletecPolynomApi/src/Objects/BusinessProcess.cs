@@ -34,7 +34,7 @@ internal class BusinessProcess: ApiObject, IBusinessProcess
     /// The lanes collection is created on first access and then reused.
     /// </summary>
     private ManagedApiCollection _lanes;
-    public IApiReadOnlyCollection<ILane> Lanes => EnsureManagedCollection(Meta.BusinessProcess.Lanes, ref _lanes);
+    public IApiReadOnlyCollection<ILane> Lanes => EnsureManagedCollection<ILane>(Meta.BusinessProcess.Lanes, ref _lanes);
 
     /// <summary>
     /// Only the scalar and reference fields are stored here; lanes arrive through the managed

@@ -21,7 +21,7 @@ internal class BusinessProcessDefinition: ApiObject, IBusinessProcessDefinition
     public IFinishEventDefinition FinishEvent => RequestData(Meta.BusinessProcessDefinition.FinishEvent, ref _finishEvent);
 
     private ManagedApiCollection _lanes;
-    public IApiReadOnlyCollection<ILaneDefinition> Lanes => EnsureManagedCollection(Meta.BusinessProcessDefinition.Lanes, ref _lanes);
+    public IApiReadOnlyCollection<ILaneDefinition> Lanes => EnsureManagedCollection<ILaneDefinition>(Meta.BusinessProcessDefinition.Lanes, ref _lanes);
 
     /// <summary>
     /// Lanes are absent here because that collection is managed separately and is not assigned

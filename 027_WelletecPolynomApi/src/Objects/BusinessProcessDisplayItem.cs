@@ -56,7 +56,7 @@ internal class BusinessProcessDisplayItem : ApiObject, IBusinessProcessDisplayIt
     }
 
     private ManagedApiCollection _availableAccountableUsers;
-    public IApiReadOnlyCollection<IUser> AvailableAccountableUsers => EnsureManagedCollection(Meta.BusinessProcessDisplayItem.AvailableAccountableUsers, ref _availableAccountableUsers);
+    public IApiReadOnlyCollection<IUser> AvailableAccountableUsers => EnsureManagedCollection<IUser>(Meta.BusinessProcessDisplayItem.AvailableAccountableUsers, ref _availableAccountableUsers);
 
     protected override bool SetValue( byte index, object value )
     {

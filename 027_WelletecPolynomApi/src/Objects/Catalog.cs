@@ -6,7 +6,6 @@ namespace Welletec.Polynom.Api.Objects
 
     using Welletec.Polynom.Api.Collections;
     using Welletec.Polynom.Api.Enumerators;
-    using Welletec.Polynom.Api.Linq;
     using Welletec.Polynom.Api.Metadata.Base;
     using Welletec.Polynom.Api.Metadata.Meta;
     using Welletec.Polynom.Api.Metadata.Metas;

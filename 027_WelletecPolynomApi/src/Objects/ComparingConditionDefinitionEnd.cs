@@ -1,11 +1,9 @@
 using System.Collections.Concurrent;
 using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Api.Extensions;
-using Welletec.Polynom.Api.Infrastructure;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
 using Welletec.Polynom.Api.Objects;
-using Welletec.Polynom.Api.Transactions;
 
 namespace Welletec.Polynom.Api.Objects;
 

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Api.Metadata.Base;
-using Welletec.Polynom.Api.Metadata.Messages;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
 using Welletec.Polynom.Api.Objects;

@@ -1,10 +1,8 @@
 using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Api.DataContract;
 using Welletec.Polynom.Api.Enumerators;
-using Welletec.Polynom.Api.Exceptions;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
-using Welletec.Polynom.Api.Objects.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,7 +17,7 @@ internal class DocumentCatalog(ApiObjectMeta apiObjectMeta, int objectId)
     private ManagedApiCollection _documentGroups;
 
     public IApiReadOnlyCollection<IDocumentGroup> DocumentGroups 
-        => EnsureManagedCollection(Meta.IntfDocumentGroupOwner.DocumentGroups, ref _documentGroups);
+        => EnsureManagedCollection<IDocumentGroup>(Meta.IntfDocumentGroupOwner.DocumentGroups, ref _documentGroups);
 
     #endregion
 

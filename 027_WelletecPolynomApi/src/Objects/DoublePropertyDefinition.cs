@@ -1,8 +1,6 @@
 using Welletec.Polynom.Api.DataContract.Objects;
-using Welletec.Polynom.Api.Exceptions;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
-using Welletec.Polynom.Api.Objects.Interfaces;
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Values;
 using Welletec.Polynom.Common.Values.Double;

@@ -105,7 +105,7 @@ namespace Welletec.Polynom.Api.Objects
 
         public override byte[] ToBytes() => DoubleValueTools.GetBytes(this);
 
-        public DoubleValueKind Kind => Mode;
+        public DoubleValueKind Kind => (DoubleValueKind)Mode;
 
         /// <summary>
         /// With no unit this gives 0 instead of throwing.

@@ -1,6 +1,4 @@
 using Welletec.Polynom.Api.DataContract.Struct;
-using Welletec.Polynom.Common.Data;
-using Welletec.Polynom.Common.Definitions;
 using Welletec.Polynom.Common.Values;
 using Welletec.Polynom.Common.Values.Double;
 using System;
@@ -147,7 +145,7 @@ namespace Welletec.Polynom.Api.Objects
         /// <summary>
         /// Абстрактный тип свойства (для сравнений).
         /// </summary>
-        public DoubleValueKind Kind => Mode;
+        public DoubleValueKind Kind => (DoubleValueKind)Mode;
 
         public double Value => _doubleValueData.Value;
 
@@ -161,7 +159,7 @@ namespace Welletec.Polynom.Api.Objects
         /// <returns>Массив байтов.</returns>
         public override byte[] ToBytes()
         {
-            return this.GetBytes();
+            return DoubleValueTools.GetBytes(this);
         }
 
         public bool Equals(IDoublePropertyValueData other)

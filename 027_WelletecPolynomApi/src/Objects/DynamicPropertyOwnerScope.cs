@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Interfaces;
 using Welletec.Polynom.Api.Metadata.Metas;
-using Welletec.Polynom.Api.Properties.DataContract;
 using Welletec.Polynom.Common.Extensions;
 
 namespace Welletec.Polynom.Api.Objects;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Welletec.Polynom.Api;
 using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Api.Metadata.Meta;
-using Welletec.Polynom.Api.Metadata.Operations;
 
 namespace Welletec.Polynom.Api.Objects
 {

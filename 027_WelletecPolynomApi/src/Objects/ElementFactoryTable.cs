@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Api.Enumerators;
 using Welletec.Polynom.Api.Metadata.Base;
-using Welletec.Polynom.Api.Metadata.Enums;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Api.Metadata.Base;
-using Welletec.Polynom.Api.Metadata.Meta;
+using Meta = Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
 
 namespace Welletec.Polynom.Api.Objects

@@ -1,20 +1,10 @@
-using Welletec.Polynom.Api.Metadata.Props;
 using Welletec.Polynom.Api.Metadata.Metas;
 using Welletec.Polynom.Api.DataContract.Struct;
 using Welletec.Polynom.Api.Metadata.Base;
 using Welletec.Polynom.Api.Metadata.Meta;
-using Welletec.Polynom.Api.Utility;
 using Welletec.Polynom.Api.DataContract.Objects;
-using Welletec.Polynom.Common.Math.Bool;
-using Welletec.Polynom.Api.Remote;
-using Welletec.Polynom.Api.Exceptions.Messages;
-using Welletec.Polynom.Api.ServiceUtils;
-using Welletec.Polynom.Api.Cache;
 using Welletec.Polynom.Api.Collections;
-using Welletec.Polynom.Common.Math.Dec;
-using Welletec.Polynom.Api.Deltas;
 using Welletec.Polynom.Common.Values;
-using Api.Core.Utils;
 
 
 namespace Welletec.Polynom.Api.Objects

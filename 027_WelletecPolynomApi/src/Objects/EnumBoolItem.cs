@@ -1,10 +1,8 @@
 using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Api.Metadata.Metas;
 using Welletec.Polynom.Api.Metadata.Meta;
-using Welletec.Polynom.Api.Utility;
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Common;
-using Api.Core.Utils;
 using Welletec.Polynom.Common.Values.EnumWithDescription.Bool;
 using Welletec.Polynom.Common.Values.EnumWithDescription;
 

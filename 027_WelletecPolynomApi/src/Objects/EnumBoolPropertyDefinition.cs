@@ -3,10 +3,10 @@ using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.DataContract.Struct;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
-using Welletec.Polynom.Api.Metadata.Props;
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Values;
 using Welletec.Polynom.Common.Values.EnumWithDescription;
+using Welletec.Polynom.Common.Values.EnumWithDescription.Bool;
 
 namespace Welletec.Polynom.Api.Objects
 {
@@ -34,7 +34,7 @@ namespace Welletec.Polynom.Api.Objects
         #region properties
 
         /// <inheritdoc/>
-        public IApiReadOnlyCollection<IEnumBoolItem> Items => EnsureManagedCollection(Meta.EnumBoolPropertyDefinition.Items, ref _items);
+        public IApiReadOnlyCollection<IEnumBoolItem> Items => EnsureManagedCollection<IEnumBoolItem>(Meta.EnumBoolPropertyDefinition.Items, ref _items);
 
         #endregion
 

@@ -73,11 +73,11 @@ Welletec.Polynom.Common.Values.EnumWithDescription.Bool.IEnumBoolItem IEnumBoolP
 /// Item and Value return the same object, so IEnumWithDescriptionValue.Item and ValueCommon also
 /// expose it.
 /// </summary>
-public IEnumBoolItem Item => Value;
+public Common.Values.EnumWithDescription.Bool.IEnumBoolItem Item => Value;
         
         public bool Equals(EnumBoolPropertyValue other)
 	    {
-		    return this.Equal(other);
+		    return EnumBoolValueTools.Equal(this, other);
         }
 
         /// <summary>
@@ -86,12 +86,12 @@ public IEnumBoolItem Item => Value;
         /// </summary>
         protected override bool InnerEquals(IPropertyValueData other)
         {
-            return ((IEnumBoolValue)this).Equal((IEnumBoolValue) other);
+            return EnumBoolValueTools.Equal(this, (IEnumBoolValue) other);
         }
 
         protected override int InnerCompare(object other)
         {
-            return ((IEnumBoolValue)this).Compare((IEnumBoolValue)other);
+            return EnumBoolValueTools.Compare(this, (IEnumBoolValue)other);
         }
     }
 }

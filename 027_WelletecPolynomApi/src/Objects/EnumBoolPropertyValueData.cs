@@ -1,7 +1,4 @@
-using Welletec.Polynom.Api.Deltas.Model;
 using Welletec.Polynom.Api.DataContract.Struct;
-using Welletec.Polynom.Api.Serialization.Json.Extensions;
-using Welletec.Polynom.Api.Tools;
 using Welletec.Polynom.Common.Values.EnumWithDescription;
 using Welletec.Polynom.Common.Values.EnumWithDescription.Bool;
 
@@ -26,14 +23,14 @@ internal class EnumBoolPropertyValueData : EnumWithDescriptionPropertyValueData,
         return EnumBoolValueTools.GetBytes(this);
     }
 
-    public override IEnumWithDescriptionItem Value => Item;
-    IEnumBoolItem IEnumBoolPropertyValueData.Value => Item;
-    IEnumWithDescriptionItem IEnumWithDescriptionValue.Item => Item;
+    public override Common.Values.EnumWithDescription.IEnumWithDescriptionItem Value => Item;
+    Common.Values.EnumWithDescription.Bool.IEnumBoolItem IEnumBoolPropertyValueData.Value => Item;
+    Common.Values.EnumWithDescription.IEnumWithDescriptionItem IEnumWithDescriptionValue.Item => Item;
 
     /// <summary>
     /// Builds a new item on each read, so callers cannot alter the stored data through it.
     /// </summary>
-    public IEnumBoolItem Item => new EnumBoolItem(EnumBoolItemData.Value, EnumBoolItemData.Description);
+    public Common.Values.EnumWithDescription.Bool.IEnumBoolItem Item => new Common.Values.EnumWithDescription.Bool.EnumBoolItem(EnumBoolItemData.Value, EnumBoolItemData.Description);
 
     protected override int InnerCompare(IPropertyValueData other)
     {

@@ -12,7 +12,7 @@ internal class EnumDoublePropertyValue : EnumWithDescriptionPropertyValue, IEnum
     {
     }
 
-    IEnumDoubleItem IEnumDoublePropertyValueData.Value => Value;
+    Common.Values.EnumWithDescription.Double.IEnumDoubleItem IEnumDoublePropertyValueData.Value => Value;
 
     public IEnumDoubleItem Value => this.RequestData(Metadata.Meta.Meta.EnumDoublePropertyValue.Value, ref _value);
 
@@ -35,19 +35,19 @@ internal class EnumDoublePropertyValue : EnumWithDescriptionPropertyValue, IEnum
         return false;
     }
 
-    public override IEnumWithDescriptionItem ValueCommon => Value;
+    public override Common.Values.EnumWithDescription.IEnumWithDescriptionItem ValueCommon => Value;
 
     public override byte[] ToBytes()
     {
         return EnumDoubleValueTools.GetBytes(this);
     }
 
-    IEnumWithDescriptionItem IEnumWithDescriptionValue.Item => Item;
+    Common.Values.EnumWithDescription.IEnumWithDescriptionItem IEnumWithDescriptionValue.Item => Item;
 
     /// <summary>
     /// Reads the same slot into the same field as Value, so either one fills it for both.
     /// </summary>
-    public IEnumDoubleItem Item => this.RequestData(Metadata.Meta.Meta.EnumDoublePropertyValue.Value, ref _value);
+    public Common.Values.EnumWithDescription.Double.IEnumDoubleItem Item => this.RequestData(Metadata.Meta.Meta.EnumDoublePropertyValue.Value, ref _value);
 
     private IEnumDoubleItem _value;
 

@@ -1,7 +1,4 @@
-using Welletec.Polynom.Api.Deltas.Model;
 using Welletec.Polynom.Api.DataContract.Struct;
-using Welletec.Polynom.Api.Serialization.Json.Extensions;
-using Welletec.Polynom.Api.Tools;
 using Welletec.Polynom.Common.Values.EnumWithDescription;
 using Welletec.Polynom.Common.Values.EnumWithDescription.Double;
 
@@ -26,14 +23,14 @@ internal class EnumDoublePropertyValueData : EnumWithDescriptionPropertyValueDat
         return EnumDoubleValueTools.GetBytes(this);
     }
 
-    public override IEnumWithDescriptionItem Value => Item;
-    IEnumDoubleItem IEnumDoublePropertyValueData.Value => Item;
-    IEnumWithDescriptionItem IEnumWithDescriptionValue.Item => Item;
+    public override Common.Values.EnumWithDescription.IEnumWithDescriptionItem Value => Item;
+    Common.Values.EnumWithDescription.Double.IEnumDoubleItem IEnumDoublePropertyValueData.Value => Item;
+    Common.Values.EnumWithDescription.IEnumWithDescriptionItem IEnumWithDescriptionValue.Item => Item;
 
     /// <summary>
     /// Builds a new item on each read, so callers cannot alter the stored data through it.
     /// </summary>
-    public IEnumDoubleItem Item => new EnumDoubleItem(EnumDoubleItemData.Value, EnumDoubleItemData.Description);
+    public Common.Values.EnumWithDescription.Double.IEnumDoubleItem Item => new Common.Values.EnumWithDescription.Double.EnumDoubleItem(EnumDoubleItemData.Value, EnumDoubleItemData.Description);
 
     protected override int InnerCompare(IPropertyValueData other)
     {

@@ -12,7 +12,7 @@ internal class EnumIntPropertyValue : EnumWithDescriptionPropertyValue, IEnumInt
     {
     }
 
-    IEnumIntItem IEnumIntPropertyValueData.Value => Value;
+    Common.Values.EnumWithDescription.Int.IEnumIntItem IEnumIntPropertyValueData.Value => Value;
 
     public IEnumIntItem Value => this.RequestData(Metadata.Meta.Meta.EnumIntPropertyValue.Value, ref _value);
 
@@ -35,19 +35,19 @@ internal class EnumIntPropertyValue : EnumWithDescriptionPropertyValue, IEnumInt
         return false;
     }
 
-    public override IEnumWithDescriptionItem ValueCommon => Value;
+    public override Common.Values.EnumWithDescription.IEnumWithDescriptionItem ValueCommon => Value;
 
     public override byte[] ToBytes()
     {
         return EnumIntValueTools.GetBytes(this);
     }
 
-    IEnumWithDescriptionItem IEnumWithDescriptionValue.Item => Item;
+    Common.Values.EnumWithDescription.IEnumWithDescriptionItem IEnumWithDescriptionValue.Item => Item;
 
     /// <summary>
     /// Shares the slot and _value field with Value, so reading either fills the item for both.
     /// </summary>
-    public IEnumIntItem Item => this.RequestData(Metadata.Meta.Meta.EnumIntPropertyValue.Value, ref _value);
+    public Common.Values.EnumWithDescription.Int.IEnumIntItem Item => this.RequestData(Metadata.Meta.Meta.EnumIntPropertyValue.Value, ref _value);
 
     private IEnumIntItem _value;
 

@@ -1,7 +1,4 @@
-using Welletec.Polynom.Api.Deltas.Model;
 using Welletec.Polynom.Api.DataContract.Struct;
-using Welletec.Polynom.Api.Serialization.Json.Extensions;
-using Welletec.Polynom.Api.Tools;
 using Welletec.Polynom.Common.Values.EnumWithDescription;
 using Welletec.Polynom.Common.Values.EnumWithDescription.Int;
 
@@ -26,14 +23,14 @@ internal class EnumIntPropertyValueData : EnumWithDescriptionPropertyValueData, 
         return EnumIntValueTools.GetBytes(this);
     }
 
-    public override IEnumWithDescriptionItem Value => Item;
-    IEnumIntItem IEnumIntPropertyValueData.Value => Item;
-    IEnumWithDescriptionItem IEnumWithDescriptionValue.Item => Item;
+    public override Common.Values.EnumWithDescription.IEnumWithDescriptionItem Value => Item;
+    Common.Values.EnumWithDescription.Int.IEnumIntItem IEnumIntPropertyValueData.Value => Item;
+    Common.Values.EnumWithDescription.IEnumWithDescriptionItem IEnumWithDescriptionValue.Item => Item;
 
     /// <summary>
     /// Builds a new item on each read, so callers cannot alter the stored data through it.
     /// </summary>
-    public IEnumIntItem Item => new EnumIntItem(EnumIntItemData.Value, EnumIntItemData.Description);
+    public Common.Values.EnumWithDescription.Int.IEnumIntItem Item => new Common.Values.EnumWithDescription.Int.EnumIntItem(EnumIntItemData.Value, EnumIntItemData.Description);
 
     protected override int InnerCompare(IPropertyValueData other)
     {

@@ -4,6 +4,7 @@ using Welletec.Polynom.Api.Metadata.Metas;
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Values.EnumValue;
 using Welletec.Polynom.Api.Metadata.Meta;
+using Polynom.Values;
 
 namespace Welletec.Polynom.Api.Objects
 {

@@ -1,10 +1,8 @@
 using System;
-using Welletec.Polynom.Api.Deltas.Model;
 using Welletec.Polynom.Api.DataContract.Struct;
-using Welletec.Polynom.Api.Serialization.Json.Extensions;
-using Welletec.Polynom.Api.Tools;
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Values.EnumValue;
+using Polynom.Values;
 
 namespace Welletec.Polynom.Api.Objects;
 

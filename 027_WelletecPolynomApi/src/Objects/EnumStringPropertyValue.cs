@@ -1,6 +1,5 @@
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Common;
-using Welletec.Polynom.Common.Exceptions;
 using Welletec.Polynom.Common.Values.EnumWithDescription;
 using Welletec.Polynom.Common.Values.EnumWithDescription.String;
 using System.Text;
@@ -16,7 +15,7 @@ namespace Welletec.Polynom.Api.Objects
         }
 
 
-        IEnumStringItem IEnumStringPropertyValueData.Value => this.Value;
+        Common.Values.EnumWithDescription.String.IEnumStringItem IEnumStringPropertyValueData.Value => this.Value;
 
         public IEnumStringItem Value => this.RequestData(Meta.EnumStringPropertyValue.Value, ref this._value);
         public override IPropertyValueData ToValueData()
@@ -38,22 +37,22 @@ namespace Welletec.Polynom.Api.Objects
             return false;
         }
 
-        public override IEnumWithDescriptionItem ValueCommon => this.Value;
+        public override Common.Values.EnumWithDescription.IEnumWithDescriptionItem ValueCommon => this.Value;
         public override byte[] ToBytes()
         {
             // The cast selects the IEnumStringValue overload of GetBytes.
             return EnumStringValueTools.GetBytes((IEnumStringValue)this);
         }
 
-        IEnumWithDescriptionItem IEnumWithDescriptionValue.Item => this.Item;
+        Common.Values.EnumWithDescription.IEnumWithDescriptionItem IEnumWithDescriptionValue.Item => this.Item;
         /// <summary>
         /// Item and ValueCommon alias Value and share its backing field.
         /// </summary>
-        public IEnumStringItem Item => this.Value;
+        public Common.Values.EnumWithDescription.String.IEnumStringItem Item => this.Value;
 
         public bool Equals( EnumStringPropertyValue other)
         {
-            return this.Equal(other);
+            return EnumStringValueTools.Equal(this, other);
         }
         /// <summary>
         /// The cast throws InvalidCastException for a non-null argument that is not an
@@ -61,11 +60,11 @@ namespace Welletec.Polynom.Api.Objects
         /// </summary>
         protected override bool InnerEquals(IPropertyValueData other)
         {
-            return this.Equal( (IEnumStringValue)other);
+            return EnumStringValueTools.Equal(this, (IEnumStringValue)other);
         }
         protected override int InnerCompare(object other)
         {
-            return this.Compare( (IEnumStringValue)other);
+            return EnumStringValueTools.Compare(this, (IEnumStringValue)other);
         }
     }
 }

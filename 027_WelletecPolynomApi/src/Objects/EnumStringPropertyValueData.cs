@@ -1,7 +1,4 @@
-using Welletec.Polynom.Api.Deltas.Model;
 using Welletec.Polynom.Api.DataContract.Struct;
-using Welletec.Polynom.Api.Serialization.Json.Extensions;
-using Welletec.Polynom.Api.Tools;
 using Welletec.Polynom.Common.Values.EnumWithDescription;
 using Welletec.Polynom.Common.Values.EnumWithDescription.String;
 
@@ -26,14 +23,14 @@ internal class EnumStringPropertyValueData : EnumWithDescriptionPropertyValueDat
         return EnumStringValueTools.GetBytes(this);
     }
 
-    public override IEnumWithDescriptionItem Value => Item;
-    IEnumStringItem IEnumStringPropertyValueData.Value => Item;
-    IEnumWithDescriptionItem IEnumWithDescriptionValue.Item => Item;
+    public override Common.Values.EnumWithDescription.IEnumWithDescriptionItem Value => Item;
+    Common.Values.EnumWithDescription.String.IEnumStringItem IEnumStringPropertyValueData.Value => Item;
+    Common.Values.EnumWithDescription.IEnumWithDescriptionItem IEnumWithDescriptionValue.Item => Item;
 
     /// <summary>
     /// Builds a new item on each read, so callers cannot alter the stored data through it.
     /// </summary>
-    public IEnumStringItem Item => new EnumStringItem(EnumStringItemData.Value, EnumStringItemData.Description);
+    public Common.Values.EnumWithDescription.String.IEnumStringItem Item => new Common.Values.EnumWithDescription.String.EnumStringItem(EnumStringItemData.Value, EnumStringItemData.Description);
 
     protected override int InnerCompare(IPropertyValueData other)
     {

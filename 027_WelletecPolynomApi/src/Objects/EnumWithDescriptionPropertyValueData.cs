@@ -1,5 +1,3 @@
-using Welletec.Polynom.Api.Deltas.Model;
-using Welletec.Polynom.Api.Sdk;
 using Welletec.Polynom.Common.Values.EnumWithDescription;
 
 namespace Welletec.Polynom.Api.Objects;
@@ -18,6 +16,6 @@ internal abstract class EnumWithDescriptionPropertyValueData : PropertyValueData
 
     public abstract int CompareTo(IEnumWithDescriptionPropertyValueData other);
 
-    public abstract IEnumWithDescriptionItem Value { get; }
+    public abstract Common.Values.EnumWithDescription.IEnumWithDescriptionItem Value { get; }
     public abstract bool Equals(IEnumWithDescriptionPropertyValueData other);
 }

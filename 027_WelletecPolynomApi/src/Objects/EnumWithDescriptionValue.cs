@@ -1,5 +1,3 @@
-using Welletec.Polynom.Api.Graph;
-using Welletec.Polynom.Api.Impl;
 using Welletec.Polynom.Api.Metadata.Metas;
 using Welletec.Polynom.Common.Values.EnumWithDescription;
 
@@ -16,8 +14,8 @@ namespace Welletec.Polynom.Api.Objects
         /// The explicit interface member forwards to ValueCommon, so each subclass supplies the
         /// item through one protected property instead of implementing the interface itself.
         /// </summary>
-        IEnumWithDescriptionItem IEnumWithDescriptionPropertyValueData.Value => this.ValueCommon;
+        Common.Values.EnumWithDescription.IEnumWithDescriptionItem IEnumWithDescriptionPropertyValueData.Value => this.ValueCommon;
 
-        protected abstract IEnumWithDescriptionItem ValueCommon { get; }
+        protected abstract Common.Values.EnumWithDescription.IEnumWithDescriptionItem ValueCommon { get; }
     }
 }

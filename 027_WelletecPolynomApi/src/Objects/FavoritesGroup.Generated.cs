@@ -7,7 +7,6 @@ using Welletec.Polynom.Api.Enumerators;
 using Welletec.Polynom.Api.Metadata.Base;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
-using Welletec.Polynom.Api.Metadata.Localization;
 
 namespace Welletec.Polynom.Api.Objects
 {

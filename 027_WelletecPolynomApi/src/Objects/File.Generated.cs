@@ -6,13 +6,9 @@ using Welletec.Polynom.Api;
 using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Api.Objects;
 using Welletec.Polynom.Api.Enumerators;
-using Welletec.Polynom.Api.Design;
 using Welletec.Polynom.Api.Metadata.Base;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
-using Welletec.Polynom.Api.Metadata.Localization;
-using Welletec.Polynom.Api.Metadata.Collections;
-using Welletec.Polynom.Api.Metadata.Features;
 using static Welletec.Polynom.Api.Metadata.Meta.Meta;
 
 namespace Welletec.Polynom.Api.Objects

@@ -1,8 +1,6 @@
 using Welletec.Polynom.Api.Collections;
-using Welletec.Polynom.Api.Metadata.Members;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
-using Welletec.Polynom.Evaluation;
 using System;
 
 namespace Welletec.Polynom.Api.Objects
@@ -82,8 +80,8 @@ namespace Welletec.Polynom.Api.Objects
 
         #endregion
 
-        public IApiReadOnlyCollection<IFormulaParameter> Parameters => EnsureManagedCollection(Meta.Formula.Parameters, ref _parameters);
-        public IApiReadOnlyCollection<IFormulaAppointer> AllAppointers => EnsureManagedCollection(Meta.Formula.AllAppointers, ref _allAppointers);
+        public IApiReadOnlyCollection<IFormulaParameter> Parameters => EnsureManagedCollection<IFormulaParameter>(Meta.Formula.Parameters, ref _parameters);
+        public IApiReadOnlyCollection<IFormulaAppointer> AllAppointers => EnsureManagedCollection<IFormulaAppointer>(Meta.Formula.AllAppointers, ref _allAppointers);
 
         public IFormulaGroup OwnerGroup
         {

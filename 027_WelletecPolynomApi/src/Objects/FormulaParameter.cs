@@ -1,4 +1,3 @@
-using Welletec.Polynom.Api.Metadata.Members;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
 using System;

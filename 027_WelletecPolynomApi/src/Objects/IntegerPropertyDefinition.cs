@@ -1,6 +1,5 @@
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Metadata.Metas;
-using Welletec.Polynom.Api.Tools.DataValues;
 using Welletec.Polynom.Common.Values;
 using Welletec.Polynom.Common.Values.Integer;
 

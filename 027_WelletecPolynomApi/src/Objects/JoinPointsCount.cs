@@ -1,4 +1,3 @@
-using Welletec.Polynom.Api.DataContract.Common;
 using Welletec.Polynom.Api.Metadata;
 using Welletec.Polynom.Api.Metadata.Base;
 using Welletec.Polynom.Api.Metadata.Metas;

@@ -110,18 +110,18 @@ internal class LinkDefinition : ApiObject, ILinkDefinition
     /// return the same collection object.
     /// </summary>
     public IApiReadOnlyCollection<IAppointedConcept> AppointedConcepts =>
-        EnsureManagedCollection(Metadata.Meta.Meta.IntfConceptAppointer.AppointedConcepts, ref _appointedConcepts);
+        EnsureManagedCollection<IAppointedConcept>(Metadata.Meta.Meta.IntfConceptAppointer.AppointedConcepts, ref _appointedConcepts);
 
     public IApiReadOnlyCollection<IAppointedConcept> AllAppointedConcepts =>
-        EnsureManagedCollection(Metadata.Meta.Meta.IntfConceptAppointer.AllAppointedConcepts, ref _allAppointedConcepts);
+        EnsureManagedCollection<IAppointedConcept>(Metadata.Meta.Meta.IntfConceptAppointer.AllAppointedConcepts, ref _allAppointedConcepts);
 
     public IApiReadOnlyCollection<IAppointedConcept> EffectiveAppointedConcepts =>
-        EnsureManagedCollection(Metadata.Meta.Meta.IntfConceptAppointer.EffectiveAppointedConcepts, ref _effectiveAppointedConcepts);
+        EnsureManagedCollection<IAppointedConcept>(Metadata.Meta.Meta.IntfConceptAppointer.EffectiveAppointedConcepts, ref _effectiveAppointedConcepts);
 
     public IConceptAppointer? SuperAppointer => RequestData(Metadata.Meta.Meta.LinkDefinition, Metadata.Meta.Meta.IntfConceptAppointer.SuperAppointer, ref _superAppointer);
 
     public IApiReadOnlyCollection<IConceptAppointer> SubAppointers =>
-        EnsureManagedCollection(Metadata.Meta.Meta.IntfConceptAppointer.SubAppointers, ref _subAppointers);
+        EnsureManagedCollection<IConceptAppointer>(Metadata.Meta.Meta.IntfConceptAppointer.SubAppointers, ref _subAppointers);
 
     public bool IsReverseOrder
     {
@@ -130,10 +130,10 @@ internal class LinkDefinition : ApiObject, ILinkDefinition
     }
 
     public IApiReadOnlyCollection<IConcept> Concepts =>
-        EnsureManagedCollection(Metadata.Meta.Meta.IntfConceptAppointer.Concepts, ref _concepts);
+        EnsureManagedCollection<IConcept>(Metadata.Meta.Meta.IntfConceptAppointer.Concepts, ref _concepts);
 
     public IApiReadOnlyCollection<IComparingConditionDefinition> ComparingConditionDefinitions =>
-        EnsureManagedCollection(Metadata.Meta.Meta.LinkDefinition.ComparingConditionDefinitions, ref _comparingConditionDefinitions);
+        EnsureManagedCollection<IComparingConditionDefinition>(Metadata.Meta.Meta.LinkDefinition.ComparingConditionDefinitions, ref _comparingConditionDefinitions);
 
     public CompatibilityDirection CompatibilityDirection
     {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Api.Metadata.Meta;
-using Welletec.Polynom.Api.Objects.Queries;
 
 namespace Welletec.Polynom.Api.Objects
 {

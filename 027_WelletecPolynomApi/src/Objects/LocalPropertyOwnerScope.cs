@@ -1,9 +1,6 @@
 using System;
 using Welletec.Polynom.Api.Enums;
 using Welletec.Polynom.Api.Metadata.Base;
-using Welletec.Polynom.Api.Metadata.Composite;
-using Welletec.Polynom.Api.Primitives;
-using Welletec.Polynom.Api.Properties;
 
 namespace Welletec.Polynom.Api.Objects
 {

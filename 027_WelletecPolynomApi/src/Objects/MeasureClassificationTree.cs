@@ -1,5 +1,4 @@
 using Welletec.Polynom.Api.Metadata.Meta;
-using Welletec.Polynom.Api.Objects.Queries;
 
 namespace Welletec.Polynom.Api.Objects;
 

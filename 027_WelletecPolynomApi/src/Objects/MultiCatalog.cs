@@ -1,5 +1,4 @@
 using Welletec.Polynom.Api.Collections;
-using Welletec.Polynom.Api.Metadata.Facets;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
 using MC = Welletec.Polynom.Api.Metadata.Meta.Meta;

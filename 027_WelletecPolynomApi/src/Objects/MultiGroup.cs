@@ -1,7 +1,6 @@
 using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
-using Welletec.Polynom.Api.Vocabulary;
 
 namespace Welletec.Polynom.Api.Objects
 {

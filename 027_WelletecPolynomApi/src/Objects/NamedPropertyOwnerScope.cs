@@ -1,7 +1,7 @@
 using Welletec.Polynom.Api.Clients;
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Interfaces;
-using Welletec.Polynom.Api.Metadata.Meta;
+using Meta = Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Common.Extensions;
 
 namespace Welletec.Polynom.Api.Objects;

@@ -1,6 +1,5 @@
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
-using Welletec.Polynom.Api.Vocabulary;
 
 namespace Welletec.Polynom.Api.Objects
 {

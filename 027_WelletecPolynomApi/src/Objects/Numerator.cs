@@ -1,8 +1,7 @@
-using Welletec.Polynom.Api.Metadata.Meta;
+using Meta = Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Api.Metadata.Metas;
 using System.Runtime.CompilerServices;
-using Welletec.Polynom.Api.DataContract.Attributes;
 using Welletec.Polynom.Api.DataContract.Objects;
 
 

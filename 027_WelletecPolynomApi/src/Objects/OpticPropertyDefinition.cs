@@ -2,7 +2,6 @@ using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Api.Metadata.Metas;
 using System.Runtime.CompilerServices;
-using Welletec.Polynom.Api.DataContract.Attributes;
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.DataContract.Struct;
 
@@ -77,7 +76,7 @@ namespace Welletec.Polynom.Api.Objects
         /// </summary>
         public static global::Welletec.Polynom.Api.DataContract.Objects.ApiPropValueData OpticToData(IOpticPropertyValueData opticPropertyValueData)
         {
-            return new global::Welletec.Polynom.Api.DataContract.Objects.ApiPropValueData(global::Welletec.Polynom.Api.DataContract.Struct.PropertyType.Optic, global::Welletec.Polynom.Common.Values.ValueHash.Create(opticPropertyValueData.ToBytes()), ((OpticPropertyValueData)(opticPropertyValueData)).OpticValueData);
+            return new global::Welletec.Polynom.Api.DataContract.Objects.ApiPropValueData(global::Welletec.Polynom.Api.PropertyType.Optic, global::Welletec.Polynom.Common.Values.ValueHash.Create(opticPropertyValueData.ToBytes()), ((OpticPropertyValueData)(opticPropertyValueData)).OpticValueData);
         }
         
         public ApiPropValueData OpticToData(double ambient, double diffuse, double emission, double shininess, double specularity, double transparency)

@@ -1,11 +1,9 @@
 using System;
 using Welletec.Polynom.Api.Collections;
-using Welletec.Polynom.Api.Impl;
 using Welletec.Polynom.Api.Metadata;
 using Welletec.Polynom.Api.Metadata.Base;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
-using Welletec.Polynom.Api.Remote;
 
 namespace Welletec.Polynom.Api.Objects
 {

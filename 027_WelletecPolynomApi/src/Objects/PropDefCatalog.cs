@@ -1,9 +1,8 @@
-using Welletec.Polynom.Api.Metadata.Meta;
+using Meta = Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Collections;
 using System;
 using Welletec.Polynom.Api.Metadata.Metas;
 using System.Runtime.CompilerServices;
-using Welletec.Polynom.Api.DataContract.Attributes;
 using Welletec.Polynom.Api.DataContract.Objects;
 
 

@@ -66,7 +66,7 @@ namespace Welletec.Polynom.Api.Objects
 		/// <returns>New property definition group.</returns>
 		public Welletec.Polynom.Api.IPropDefGroup CreatePropDefGroup(string name, System.Guid? id = default, Welletec.Polynom.Api.ObjectStorageType storageType = Welletec.Polynom.Api.ObjectStorageType.Persistent)
 		{
-			return Welletec.Polynom.Api.ProxyClient.Execute<Welletec.Polynom.Api.IPropDefGroup, Welletec.Polynom.Api.IPropDefGroup>(
+			return ProxyClient.Execute<Welletec.Polynom.Api.IPropDefGroup, Welletec.Polynom.Api.IPropDefGroup>(
 				this, Welletec.Polynom.Api.Metadata.Meta.Meta.PropDefGroup.CreatePropDefGroupByNameAndIdAndStorageType, new object[] { name, id, (byte)storageType });
 		}
 
@@ -81,7 +81,7 @@ namespace Welletec.Polynom.Api.Objects
 		/// <returns>New integer property definition.</returns>
 		public Welletec.Polynom.Api.IIntegerPropertyDefinition CreateIntegerPropertyDefinition(string name, string? code = default, string? description = default, System.Guid? id = default, Welletec.Polynom.Api.ObjectStorageType storageType = Welletec.Polynom.Api.ObjectStorageType.Persistent)
 		{
-			return Welletec.Polynom.Api.ProxyClient.Execute<Welletec.Polynom.Api.IIntegerPropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
+			return ProxyClient.Execute<Welletec.Polynom.Api.IIntegerPropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
 				this, Welletec.Polynom.Api.Metadata.Meta.Meta.PropDefGroup.CreateIntegerPropertyDefinitionByNameAndCodeAndDescriptionAndIdAndStorageType, new object[] { name, code, description, id, (byte)storageType });
 		}
 
@@ -97,7 +97,7 @@ namespace Welletec.Polynom.Api.Objects
 		/// <returns>New double property definition.</returns>
 		public Welletec.Polynom.Api.IDoublePropertyDefinition CreateDoublePropertyDefinition(string name, string? code = default, Welletec.Polynom.Api.IMeasureEntity? measureEntity = default, string? description = default, System.Guid? id = default, Welletec.Polynom.Api.ObjectStorageType storageType = Welletec.Polynom.Api.ObjectStorageType.Persistent)
 		{
-			return Welletec.Polynom.Api.ProxyClient.Execute<Welletec.Polynom.Api.IDoublePropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
+			return ProxyClient.Execute<Welletec.Polynom.Api.IDoublePropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
 				this, Welletec.Polynom.Api.Metadata.Meta.Meta.PropDefGroup.CreateDoublePropertyDefinitionByNameAndCodeAndMeasureEntityAndDescriptionAndIdAndStorageType, new object[] { name, code, measureEntity, description, id, (byte)storageType });
 		}
 
@@ -112,7 +112,7 @@ namespace Welletec.Polynom.Api.Objects
 		/// <returns>New string property definition.</returns>
 		public Welletec.Polynom.Api.IStringPropertyDefinition CreateStringPropertyDefinition(string name, string? code = default, string? description = default, System.Guid? id = default, Welletec.Polynom.Api.ObjectStorageType storageType = Welletec.Polynom.Api.ObjectStorageType.Persistent)
 		{
-			return Welletec.Polynom.Api.ProxyClient.Execute<Welletec.Polynom.Api.IStringPropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
+			return ProxyClient.Execute<Welletec.Polynom.Api.IStringPropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
 				this, Welletec.Polynom.Api.Metadata.Meta.Meta.PropDefGroup.CreateStringPropertyDefinitionByNameAndCodeAndDescriptionAndIdAndStorageType, new object[] { name, code, description, id, (byte)storageType });
 		}
 
@@ -127,7 +127,7 @@ namespace Welletec.Polynom.Api.Objects
 		/// <returns>New boolean property definition.</returns>
 		public Welletec.Polynom.Api.IBooleanPropertyDefinition CreateBooleanPropertyDefinition(string name, string? code = default, string? description = default, System.Guid? id = default, Welletec.Polynom.Api.ObjectStorageType storageType = Welletec.Polynom.Api.ObjectStorageType.Persistent)
 		{
-			return Welletec.Polynom.Api.ProxyClient.Execute<Welletec.Polynom.Api.IBooleanPropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
+			return ProxyClient.Execute<Welletec.Polynom.Api.IBooleanPropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
 				this, Welletec.Polynom.Api.Metadata.Meta.Meta.PropDefGroup.CreateBooleanPropertyDefinitionByNameAndCodeAndDescriptionAndIdAndStorageType, new object[] { name, code, description, id, (byte)storageType });
 		}
 
@@ -142,7 +142,7 @@ namespace Welletec.Polynom.Api.Objects
 		/// <returns>New color property definition.</returns>
 		public Welletec.Polynom.Api.IColorPropertyDefinition CreateColorPropertyDefinition(string name, string? code = default, string? description = default, System.Guid? id = default, Welletec.Polynom.Api.ObjectStorageType storageType = Welletec.Polynom.Api.ObjectStorageType.Persistent)
 		{
-			return Welletec.Polynom.Api.ProxyClient.Execute<Welletec.Polynom.Api.IColorPropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
+			return ProxyClient.Execute<Welletec.Polynom.Api.IColorPropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
 				this, Welletec.Polynom.Api.Metadata.Meta.Meta.PropDefGroup.CreateColorPropertyDefinitionByNameAndCodeAndDescriptionAndIdAndStorageType, new object[] { name, code, description, id, (byte)storageType });
 		}
 
@@ -157,7 +157,7 @@ namespace Welletec.Polynom.Api.Objects
 		/// <returns>New optic property definition.</returns>
 		public Welletec.Polynom.Api.IOpticPropertyDefinition CreateOpticPropertyDefinition(string name, string? code = default, string? description = default, System.Guid? id = default, Welletec.Polynom.Api.ObjectStorageType storageType = Welletec.Polynom.Api.ObjectStorageType.Persistent)
 		{
-			return Welletec.Polynom.Api.ProxyClient.Execute<Welletec.Polynom.Api.IOpticPropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
+			return ProxyClient.Execute<Welletec.Polynom.Api.IOpticPropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
 				this, Welletec.Polynom.Api.Metadata.Meta.Meta.PropDefGroup.CreateOpticPropertyDefinitionByNameAndCodeAndDescriptionAndIdAndStorageType, new object[] { name, code, description, id, (byte)storageType });
 		}
 
@@ -172,7 +172,7 @@ namespace Welletec.Polynom.Api.Objects
 		/// <returns>New binary property definition.</returns>
 		public Welletec.Polynom.Api.IBinaryPropertyDefinition CreateBinaryPropertyDefinition(string name, string? code = default, string? description = default, System.Guid? id = default, Welletec.Polynom.Api.ObjectStorageType storageType = Welletec.Polynom.Api.ObjectStorageType.Persistent)
 		{
-			return Welletec.Polynom.Api.ProxyClient.Execute<Welletec.Polynom.Api.IBinaryPropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
+			return ProxyClient.Execute<Welletec.Polynom.Api.IBinaryPropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
 				this, Welletec.Polynom.Api.Metadata.Meta.Meta.PropDefGroup.CreateBinaryPropertyDefinitionByNameAndCodeAndDescriptionAndIdAndStorageType, new object[] { name, code, description, id, (byte)storageType });
 		}
 
@@ -187,7 +187,7 @@ namespace Welletec.Polynom.Api.Objects
 		/// <returns>New image property definition.</returns>
 		public Welletec.Polynom.Api.IImagePropertyDefinition CreateImagePropertyDefinition(string name, string? code = default, string? description = default, System.Guid? id = default, Welletec.Polynom.Api.ObjectStorageType storageType = Welletec.Polynom.Api.ObjectStorageType.Persistent)
 		{
-			return Welletec.Polynom.Api.ProxyClient.Execute<Welletec.Polynom.Api.IImagePropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
+			return ProxyClient.Execute<Welletec.Polynom.Api.IImagePropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
 				this, Welletec.Polynom.Api.Metadata.Meta.Meta.PropDefGroup.CreateImagePropertyDefinitionByNameAndCodeAndDescriptionAndIdAndStorageType, new object[] { name, code, description, id, (byte)storageType });
 		}
 
@@ -202,7 +202,7 @@ namespace Welletec.Polynom.Api.Objects
 		/// <returns>New RTF property definition.</returns>
 		public Welletec.Polynom.Api.IRtfPropertyDefinition CreateRtfPropertyDefinition(string name, string? code = default, string? description = default, System.Guid? id = default, Welletec.Polynom.Api.ObjectStorageType storageType = Welletec.Polynom.Api.ObjectStorageType.Persistent)
 		{
-			return Welletec.Polynom.Api.ProxyClient.Execute<Welletec.Polynom.Api.IRtfPropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
+			return ProxyClient.Execute<Welletec.Polynom.Api.IRtfPropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
 				this, Welletec.Polynom.Api.Metadata.Meta.Meta.PropDefGroup.CreateRtfPropertyDefinitionByNameAndCodeAndDescriptionAndIdAndStorageType, new object[] { name, code, description, id, (byte)storageType });
 		}
 
@@ -217,7 +217,7 @@ namespace Welletec.Polynom.Api.Objects
 		/// <returns>New date and time property definition.</returns>
 		public Welletec.Polynom.Api.IDateTimePropertyDefinition CreateDateTimePropertyDefinition(string name, string? code = default, string? description = default, System.Guid? id = default, Welletec.Polynom.Api.ObjectStorageType storageType = Welletec.Polynom.Api.ObjectStorageType.Persistent)
 		{
-			return Welletec.Polynom.Api.ProxyClient.Execute<Welletec.Polynom.Api.IDateTimePropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
+			return ProxyClient.Execute<Welletec.Polynom.Api.IDateTimePropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
 				this, Welletec.Polynom.Api.Metadata.Meta.Meta.PropDefGroup.CreateDateTimePropertyDefinitionByNameAndCodeAndDescriptionAndIdAndStorageType, new object[] { name, code, description, id, (byte)storageType });
 		}
 
@@ -233,7 +233,7 @@ namespace Welletec.Polynom.Api.Objects
 		/// <returns>New enumeration property definition.</returns>
 		public Welletec.Polynom.Api.IEnumPropertyDefinition CreateEnumPropertyDefinition(string name, string? code = default, string? description = default, System.Collections.Generic.IEnumerable<string>? items = default, System.Guid? id = default, Welletec.Polynom.Api.ObjectStorageType storageType = Welletec.Polynom.Api.ObjectStorageType.Persistent)
 		{
-			return Welletec.Polynom.Api.ProxyClient.Execute<Welletec.Polynom.Api.IEnumPropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
+			return ProxyClient.Execute<Welletec.Polynom.Api.IEnumPropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
 				this, Welletec.Polynom.Api.Metadata.Meta.Meta.PropDefGroup.CreateEnumPropertyDefinitionByNameAndCodeAndDescriptionAndItemsAndIdAndStorageType, new object[] { name, code, description, items, id, (byte)storageType });
 		}
 
@@ -249,7 +249,7 @@ namespace Welletec.Polynom.Api.Objects
 		/// <returns>New set property definition.</returns>
 		public Welletec.Polynom.Api.ISetPropertyDefinition CreateSetPropertyDefinition(string name, string? code = default, string? description = default, System.Collections.Generic.IEnumerable<string>? items = default, System.Guid? id = default, Welletec.Polynom.Api.ObjectStorageType storageType = Welletec.Polynom.Api.ObjectStorageType.Persistent)
 		{
-			return Welletec.Polynom.Api.ProxyClient.Execute<Welletec.Polynom.Api.ISetPropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
+			return ProxyClient.Execute<Welletec.Polynom.Api.ISetPropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
 				this, Welletec.Polynom.Api.Metadata.Meta.Meta.PropDefGroup.CreateSetPropertyDefinitionByNameAndCodeAndDescriptionAndItemsAndIdAndStorageType, new object[] { name, code, description, items, id, (byte)storageType });
 		}
 
@@ -264,7 +264,7 @@ namespace Welletec.Polynom.Api.Objects
 		/// <returns>New guid property definition.</returns>
 		public Welletec.Polynom.Api.IGuidPropertyDefinition CreateGuidPropertyDefinition(string name, string? code = default, string? description = default, System.Guid? id = default, Welletec.Polynom.Api.ObjectStorageType storageType = Welletec.Polynom.Api.ObjectStorageType.Persistent)
 		{
-			return Welletec.Polynom.Api.ProxyClient.Execute<Welletec.Polynom.Api.IGuidPropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
+			return ProxyClient.Execute<Welletec.Polynom.Api.IGuidPropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
 				this, Welletec.Polynom.Api.Metadata.Meta.Meta.PropDefGroup.CreateGuidPropertyDefinitionByNameAndCodeAndDescriptionAndIdAndStorageType, new object[] { name, code, description, id, (byte)storageType });
 		}
 
@@ -279,7 +279,7 @@ namespace Welletec.Polynom.Api.Objects
 		/// <returns>New boolean enumeration property definition.</returns>
 		public Welletec.Polynom.Api.IEnumBoolPropertyDefinition CreateEnumBoolPropertyDefinition(string name, string? code = default, string? description = default, System.Guid? id = default, Welletec.Polynom.Api.ObjectStorageType storageType = Welletec.Polynom.Api.ObjectStorageType.Persistent)
 		{
-			return Welletec.Polynom.Api.ProxyClient.Execute<Welletec.Polynom.Api.IEnumBoolPropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
+			return ProxyClient.Execute<Welletec.Polynom.Api.IEnumBoolPropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
 				this, Welletec.Polynom.Api.Metadata.Meta.Meta.PropDefGroup.CreateEnumBoolPropertyDefinitionByNameAndCodeAndDescriptionAndIdAndStorageType, new object[] { name, code, description, id, (byte)storageType });
 		}
 
@@ -294,7 +294,7 @@ namespace Welletec.Polynom.Api.Objects
 		/// <returns>New double enumeration property definition.</returns>
 		public Welletec.Polynom.Api.IEnumDoublePropertyDefinition CreateEnumDoublePropertyDefinition(string name, string? code = default, string? description = default, System.Guid? id = default, Welletec.Polynom.Api.ObjectStorageType storageType = Welletec.Polynom.Api.ObjectStorageType.Persistent)
 		{
-			return Welletec.Polynom.Api.ProxyClient.Execute<Welletec.Polynom.Api.IEnumDoublePropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
+			return ProxyClient.Execute<Welletec.Polynom.Api.IEnumDoublePropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
 				this, Welletec.Polynom.Api.Metadata.Meta.Meta.PropDefGroup.CreateEnumDoublePropertyDefinitionByNameAndCodeAndDescriptionAndIdAndStorageType, new object[] { name, code, description, id, (byte)storageType });
 		}
 
@@ -309,7 +309,7 @@ namespace Welletec.Polynom.Api.Objects
 		/// <returns>New integer enumeration property definition.</returns>
 		public Welletec.Polynom.Api.IEnumIntPropertyDefinition CreateEnumIntPropertyDefinition(string name, string? code = default, string? description = default, System.Guid? id = default, Welletec.Polynom.Api.ObjectStorageType storageType = Welletec.Polynom.Api.ObjectStorageType.Persistent)
 		{
-			return Welletec.Polynom.Api.ProxyClient.Execute<Welletec.Polynom.Api.IEnumIntPropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
+			return ProxyClient.Execute<Welletec.Polynom.Api.IEnumIntPropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
 				this, Welletec.Polynom.Api.Metadata.Meta.Meta.PropDefGroup.CreateEnumIntPropertyDefinitionByNameAndCodeAndDescriptionAndIdAndStorageType, new object[] { name, code, description, id, (byte)storageType });
 		}
 
@@ -324,7 +324,7 @@ namespace Welletec.Polynom.Api.Objects
 		/// <returns>New table property definition.</returns>
 		public Welletec.Polynom.Api.ITablePropertyDefinition CreateTablePropertyDefinition(string name, string? code = default, string? description = default, System.Guid? id = default, Welletec.Polynom.Api.ObjectStorageType storageType = Welletec.Polynom.Api.ObjectStorageType.Persistent)
 		{
-			return Welletec.Polynom.Api.ProxyClient.Execute<Welletec.Polynom.Api.ITablePropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
+			return ProxyClient.Execute<Welletec.Polynom.Api.ITablePropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
 				this, Welletec.Polynom.Api.Metadata.Meta.Meta.PropDefGroup.CreateTablePropertyDefinitionByNameAndCodeAndDescriptionAndIdAndStorageType, new object[] { name, code, description, id, (byte)storageType });
 		}
 
@@ -339,7 +339,7 @@ namespace Welletec.Polynom.Api.Objects
 		/// <returns>New string enumeration property definition.</returns>
 		public Welletec.Polynom.Api.IEnumStringPropertyDefinition CreateEnumStringPropertyDefinition(string name, string? code = default, string? description = default, System.Guid? id = default, Welletec.Polynom.Api.ObjectStorageType storageType = Welletec.Polynom.Api.ObjectStorageType.Persistent)
 		{
-			return Welletec.Polynom.Api.ProxyClient.Execute<Welletec.Polynom.Api.IEnumStringPropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
+			return ProxyClient.Execute<Welletec.Polynom.Api.IEnumStringPropertyDefinition, Welletec.Polynom.Api.IPropDefGroup>(
 				this, Welletec.Polynom.Api.Metadata.Meta.Meta.PropDefGroup.CreateEnumStringPropertyDefinitionByNameAndCodeAndDescriptionAndIdAndStorageType, new object[] { name, code, description, id, (byte)storageType });
 		}
 
@@ -349,7 +349,7 @@ namespace Welletec.Polynom.Api.Objects
 		/// <param name="destinationGroupOwner">The parent group to which the property definition group will be moved.</param>
 		public void MoveTo(Welletec.Polynom.Api.IPropDefGroupOwner destinationGroupOwner)
 		{
-			Welletec.Polynom.Api.ProxyClient.Execute<Welletec.Polynom.Api.IPropDefGroup>(
+			ProxyClient.Execute<Welletec.Polynom.Api.IPropDefGroup>(
 				this, Welletec.Polynom.Api.Metadata.Meta.Meta.PropDefGroup.MoveToByDestinationGroupOwner, new object[] { destinationGroupOwner });
 		}
 
@@ -362,7 +362,7 @@ namespace Welletec.Polynom.Api.Objects
 		/// </returns>
 		public bool CanMoveTo(Welletec.Polynom.Api.IPropDefGroupOwner destinationGroupOwner)
 		{
-			return Welletec.Polynom.Api.ProxyClient.Execute<bool, Welletec.Polynom.Api.IPropDefGroup>(
+			return ProxyClient.Execute<bool, Welletec.Polynom.Api.IPropDefGroup>(
 				this, Welletec.Polynom.Api.Metadata.Meta.Meta.PropDefGroup.CanMoveToByDestinationGroupOwner, new object[] { destinationGroupOwner });
 		}
 

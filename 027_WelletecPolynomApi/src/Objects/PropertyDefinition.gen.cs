@@ -5,6 +5,7 @@ namespace Welletec.Polynom.Api.Objects
     using System.Linq;
     using Welletec.Polynom.Api.Metadata;
     using Welletec.Polynom.Api.Metadata.Metas;
+    using Meta = Welletec.Polynom.Api.Metadata.Meta;
     
     #region Interface IPropertyDefinition
     

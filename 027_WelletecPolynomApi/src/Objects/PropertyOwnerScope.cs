@@ -3,7 +3,7 @@ using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Api.Enumerators;
 using Welletec.Polynom.Api.Enums;
 using Welletec.Polynom.Api.Interfaces;
-using Welletec.Polynom.Api.Metadata.Meta;
+using Meta = Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
 
 namespace Welletec.Polynom.Api.Objects;

@@ -3,6 +3,7 @@ namespace Welletec.Polynom.Api.Objects
     using System;
     using Welletec.Polynom.Api.Metadata;
     using Welletec.Polynom.Api.Metadata.Metas;
+    using Meta = Welletec.Polynom.Api.Metadata.Meta;
     
     #region Interface IPropertySource
     

@@ -5,13 +5,10 @@ using System.Linq;
 using Welletec.Polynom.Api.DataContract.Struct;
 using Welletec.Polynom.Api.Enums;
 using Welletec.Polynom.Api.Interfaces;
-using Welletec.Polynom.Api.Metadata.Enums;
-using Welletec.Polynom.Api.Model.Properties;
 using Welletec.Polynom.Common.Values;
 using Welletec.Polynom.Common.Values.Boolean;
 using Welletec.Polynom.Common.Values.Color;
 using Welletec.Polynom.Common.Values.DateTime;
-using Welletec.Polynom.Common.Values.Number;
 using Welletec.Polynom.Common.Values.String;
 
 namespace Welletec.Polynom.Api.Objects

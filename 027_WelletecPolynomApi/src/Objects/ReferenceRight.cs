@@ -1,4 +1,3 @@
-using Welletec.Polynom.Api.Impl.Client;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
 

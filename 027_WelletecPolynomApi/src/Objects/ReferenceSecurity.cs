@@ -1,9 +1,6 @@
 using Welletec.Polynom.Api.Collections;
-using Welletec.Polynom.Api.Impl.Client;
-using Welletec.Polynom.Api.Impl.Objects;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
-using Welletec.Polynom.Tools.Serialization;
 
 namespace Welletec.Polynom.Api.Objects
 {

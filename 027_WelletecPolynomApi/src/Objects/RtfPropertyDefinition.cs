@@ -1,5 +1,4 @@
 using Welletec.Polynom.Api.DataContract.Objects;
-using Welletec.Polynom.Api.Internal;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Values;

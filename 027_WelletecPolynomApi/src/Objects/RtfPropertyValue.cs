@@ -1,6 +1,5 @@
 using System;
-using Welletec.Polynom.Api.Internal;
-using Welletec.Polynom.Api.Metadata.Meta;
+using Meta = Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Common;
 
 namespace Welletec.Polynom.Api.Objects

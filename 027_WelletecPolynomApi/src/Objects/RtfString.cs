@@ -1,6 +1,4 @@
-using Welletec.Polynom.Api.Metadata.Attributes;
 using Welletec.Polynom.Api.Metadata.Base;
-using Welletec.Polynom.Api.Metadata.Enums;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Common;
 

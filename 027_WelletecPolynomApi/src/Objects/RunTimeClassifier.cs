@@ -1,5 +1,4 @@
 using Welletec.Polynom.Api.Metadata.Base;
-using Welletec.Polynom.Api.Metadata.Composite;
 using Welletec.Polynom.Api.Metadata.Meta;
 
 namespace Welletec.Polynom.Api.Objects

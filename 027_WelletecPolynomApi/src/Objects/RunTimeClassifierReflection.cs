@@ -1,5 +1,4 @@
-using Welletec.Polynom.Api.Internal;
-using Welletec.Polynom.Api.Metadata.Meta;
+using Meta = Welletec.Polynom.Api.Metadata.Meta;
 
 namespace Welletec.Polynom.Api.Objects
 {

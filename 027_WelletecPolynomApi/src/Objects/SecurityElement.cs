@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
-using Welletec.Polynom.Api.Internal;
-using Welletec.Polynom.Api.Metadata.Meta;
+using Meta = Welletec.Polynom.Api.Metadata.Meta;
 
 namespace Welletec.Polynom.Api.Objects
 {

@@ -1,4 +1,3 @@
-using Welletec.Polynom.Api.Errors;
 
 namespace Welletec.Polynom.Api.Objects
 {
@@ -9,7 +8,6 @@ namespace Welletec.Polynom.Api.Objects
 	using Welletec.Polynom.Api.Metadata;
 	using Welletec.Polynom.Api.Metadata.Metas;
 	using Welletec.Polynom.Api.Metadata.Meta;
-	using Welletec.Polynom.Api.Protocol;
 	using Welletec.Polynom.Tools.User;
 	
 	/// <summary>
@@ -373,19 +371,19 @@ namespace Welletec.Polynom.Api.Objects
 		/// <summary>Текущий пользователь</summary>
 		private IUser _currentUser;
 		/// <summary>Все подразделения</summary>
-		private ManagedApiCollection<IDepartment> _allDepartments;
+		private ManagedApiCollection _allDepartments;
 		/// <summary>Все права доступа</summary>
-		private ManagedApiCollection<IPermission> _allPermissions;
+		private ManagedApiCollection _allPermissions;
 		/// <summary>Возвращает true, если текущий пользователь обладает правом редактирования глобальной структуры компании, т.е. классов документов и их состояний.</summary>
 		private bool _currentUserCanEditGlobalStructure;
 		/// <summary>Выбранная роль</summary>
 		private IRole _selectedRole;
 		/// <summary>Все должности</summary>
-		private ManagedApiCollection<IPosition> _allPositions;
+		private ManagedApiCollection _allPositions;
 		/// <summary>Все роли</summary>
-		private ManagedApiCollection<IRole> _allRoles;
+		private ManagedApiCollection _allRoles;
 		/// <summary>Все пользователи</summary>
-		private ManagedApiCollection<IUser> _allUsers;
+		private ManagedApiCollection _allUsers;
 		/// <summary>Свойства внешней авторизации</summary>
 		private IExternalAuthorization _externalAuthorization;
 		#endregion Текущие значения запрошенных атрибутов
@@ -406,7 +404,7 @@ namespace Welletec.Polynom.Api.Objects
 			get
 			{
 				// The collection is created on first access and then reused through the field.
-				return EnsureManagedCollection(Meta.SecurityManager.AllDepartments, ref _allDepartments);
+				return EnsureManagedCollection<IDepartment>(Meta.SecurityManager.AllDepartments, ref _allDepartments);
 			}
 		}
 		/// <summary>Все права доступа</summary>
@@ -414,7 +412,7 @@ namespace Welletec.Polynom.Api.Objects
 		{
 			get
 			{
-				return EnsureManagedCollection(Meta.SecurityManager.AllPermissions, ref _allPermissions);
+				return EnsureManagedCollection<IPermission>(Meta.SecurityManager.AllPermissions, ref _allPermissions);
 			}
 		}
 		/// <summary>Возвращает true, если текущий пользователь обладает правом редактирования глобальной структуры компании, т.е. классов документов и их состояний.</summary>
@@ -445,7 +443,7 @@ namespace Welletec.Polynom.Api.Objects
 		{
 			get
 			{
-				return EnsureManagedCollection(Meta.SecurityManager.AllPositions, ref _allPositions);
+				return EnsureManagedCollection<IPosition>(Meta.SecurityManager.AllPositions, ref _allPositions);
 			}
 		}
 		/// <summary>Все роли</summary>
@@ -453,7 +451,7 @@ namespace Welletec.Polynom.Api.Objects
 		{
 			get
 			{
-				return EnsureManagedCollection(Meta.SecurityManager.AllRoles, ref _allRoles);
+				return EnsureManagedCollection<IRole>(Meta.SecurityManager.AllRoles, ref _allRoles);
 			}
 		}
 		/// <summary>Все пользователи</summary>
@@ -461,7 +459,7 @@ namespace Welletec.Polynom.Api.Objects
 		{
 			get
 			{
-				return EnsureManagedCollection(Meta.SecurityManager.AllUsers, ref _allUsers);
+				return EnsureManagedCollection<IUser>(Meta.SecurityManager.AllUsers, ref _allUsers);
 			}
 		}
 		/// <summary>Свойства внешней авторизации</summary>

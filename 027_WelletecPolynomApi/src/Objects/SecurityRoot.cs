@@ -2,7 +2,6 @@ using System;
 using Welletec.Polynom.Api.Metadata.Base;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
-using Welletec.Polynom.Api.Primitives;
 
 namespace Welletec.Polynom.Api.Objects
 {

@@ -1,4 +1,3 @@
-using Welletec.Polynom.Api.Errors;
 
 namespace Welletec.Polynom.Api.Objects
 {
@@ -6,7 +5,6 @@ namespace Welletec.Polynom.Api.Objects
 	using Welletec.Polynom.Api.Metadata;
 	using Welletec.Polynom.Api.Metadata.Metas;
 	using Welletec.Polynom.Api.Metadata.Meta;
-	using Welletec.Polynom.Api.Protocol;
 	
 	/// <summary>
 	/// Серийные номера

@@ -1,6 +1,7 @@
 using Welletec.Polynom.Api.Enums;
 using Welletec.Polynom.Api.Metadata;
 using Welletec.Polynom.Api.Metadata.Metas;
+using Meta = Welletec.Polynom.Api.Metadata.Meta;
 
 namespace Welletec.Polynom.Api.Objects
 {

@@ -2,14 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using Welletec.Polynom.Api.Annotations;
-using Welletec.Polynom.Api.CodeGenerator;
 using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Api.DataContract.Struct;
-using Welletec.Polynom.Api.Metadata.Interfaces.Feature;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
-using Welletec.Polynom.Common.Api;
 using Welletec.Polynom.Common.Cache;
 
 namespace Welletec.Polynom.Api.Objects;

@@ -2,7 +2,6 @@ namespace Welletec.Polynom.Api.Objects;
 
 
 using Welletec.Polynom.Api.Collections;
-using Welletec.Polynom.Api.Linq;
 using Welletec.Polynom.Api.Metadata.Metas;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Base;

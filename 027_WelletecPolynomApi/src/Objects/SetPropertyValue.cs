@@ -9,6 +9,7 @@ using Welletec.Polynom.Api.Metadata.Metas;
 using Welletec.Polynom.Common.Values.SetValue;
 using Welletec.Polynom.Common.Values;
 using Welletec.Polynom.Common;
+using global::Polynom.Values;
 
 /// <summary>
 /// Set value held by an owner; null state and item strings are fetched lazily and cached.

@@ -1,6 +1,7 @@
 using Welletec.Polynom.Api.DataContract.Struct;
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Values.SetValue;
+using Polynom.Values;
 
 namespace Welletec.Polynom.Api.Objects;
 

@@ -4,7 +4,6 @@ namespace Welletec.Polynom.Api.Objects
 
     using Welletec.Polynom.Api.Collections;
     using Welletec.Polynom.Api.Metadata;
-    using Welletec.Polynom.Api.Metadata.Base.Generics;
     using Welletec.Polynom.Api.Metadata.Metas;
     using Welletec.Polynom.Api.Metadata.Meta;
 
@@ -42,7 +41,7 @@ namespace Welletec.Polynom.Api.Objects
         /// <summary>
         /// Клиентско-серверный общий код.
         /// </summary>
-        public IApiReadOnlyCollection<IStructureConceptRight> Rights => EnsureManagedCollection(Metadata.Meta.Meta.StructureConceptSecurity.Rights, ref _rights);
+        public IApiReadOnlyCollection<IStructureConceptRight> Rights => EnsureManagedCollection<IStructureConceptRight>(Metadata.Meta.Meta.StructureConceptSecurity.Rights, ref _rights);
 
         /// <summary>
         /// Объект домена.

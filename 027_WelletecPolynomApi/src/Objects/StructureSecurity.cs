@@ -4,7 +4,6 @@ namespace Welletec.Polynom.Api.Objects
 
     using Welletec.Polynom.Api.Collections;
     using Welletec.Polynom.Api.Metadata;
-    using Welletec.Polynom.Api.Metadata.Base.Generics;
     using Welletec.Polynom.Api.Metadata.Metas;
     using Welletec.Polynom.Api.Metadata.Meta;
 
@@ -48,7 +47,7 @@ namespace Welletec.Polynom.Api.Objects
         /// <summary>
         /// Клиентско-серверный общий код.
         /// </summary>
-        public IApiReadOnlyCollection<IStructureRight> Rights => EnsureManagedCollection(Metadata.Meta.Meta.StructureSecurity.Rights, ref _rights);
+        public IApiReadOnlyCollection<IStructureRight> Rights => EnsureManagedCollection<IStructureRight>(Metadata.Meta.Meta.StructureSecurity.Rights, ref _rights);
 
         /// <summary>
         /// Клиентско-серверный общий код.
@@ -68,7 +67,7 @@ namespace Welletec.Polynom.Api.Objects
         /// <summary>
         /// Права на объекты домена для всех классов структуры.
         /// </summary>
-        public IApiReadOnlyCollection<IStructureConceptSecurity> SecurityConcepts => EnsureManagedCollection(Metadata.Meta.Meta.StructureSecurity.SecurityConcepts, ref _securityConcepts);
+        public IApiReadOnlyCollection<IStructureConceptSecurity> SecurityConcepts => EnsureManagedCollection<IStructureConceptSecurity>(Metadata.Meta.Meta.StructureSecurity.SecurityConcepts, ref _securityConcepts);
 
         #endregion
 

@@ -43,7 +43,7 @@ namespace Welletec.Polynom.Api.Objects
         /// <summary>
         /// Настройка колонок.
         /// </summary>
-        public IApiReadOnlyCollection<ITableColumn> Columns => EnsureManagedCollection(Metadata.Meta.Meta.Table.Columns, ref _columns);
+        public IApiReadOnlyCollection<ITableColumn> Columns => EnsureManagedCollection<ITableColumn>(Metadata.Meta.Meta.Table.Columns, ref _columns);
 
         /// <summary>
         /// Область объекта.
@@ -64,7 +64,7 @@ namespace Welletec.Polynom.Api.Objects
         /// <summary>
         /// Строки таблицы.
         /// </summary>
-        public IApiReadOnlyCollection<ITableRow> Rows => EnsureManagedCollection(Metadata.Meta.Meta.Table.Rows, ref _rows);
+        public IApiReadOnlyCollection<ITableRow> Rows => EnsureManagedCollection<ITableRow>(Metadata.Meta.Meta.Table.Rows, ref _rows);
 
         /// <summary>
         /// Количество строк таблицы.
@@ -74,7 +74,7 @@ namespace Welletec.Polynom.Api.Objects
         /// <summary>
         /// Квалификаторы по умолчанию для столбцов таблицы.
         /// </summary>
-        public IApiReadOnlyCollection<IPropertyQualifier> DefaultColumnsPropertyQualifiers => EnsureManagedCollection(Metadata.Meta.Meta.Table.DefaultColumnsPropertyQualifiers, ref _defaultColumnsPropertyQualifiers);
+        public IApiReadOnlyCollection<IPropertyQualifier> DefaultColumnsPropertyQualifiers => EnsureManagedCollection<IPropertyQualifier>(Metadata.Meta.Meta.Table.DefaultColumnsPropertyQualifiers, ref _defaultColumnsPropertyQualifiers);
 
         #endregion
 

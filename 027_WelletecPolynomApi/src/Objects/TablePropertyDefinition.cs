@@ -19,13 +19,13 @@ internal class TablePropertyDefinition(ApiObjectMeta apiObjectMeta, int objectId
     /// Each collection is created on first access and then reused through its cached field.
     /// </summary>
     public IApiReadOnlyCollection<ITablePropertyDefinitionColumn> Columns
-        => EnsureManagedCollection(Meta.TablePropertyDefinition.Columns, ref _columns);
+        => EnsureManagedCollection<ITablePropertyDefinitionColumn>(Meta.TablePropertyDefinition.Columns, ref _columns);
 
     public IApiReadOnlyCollection<IPropertySource> AllPropertySources
-        => EnsureManagedCollection(Meta.IntfContract.AllPropertySources, ref _allPropertySources);
+        => EnsureManagedCollection<IPropertySource>(Meta.IntfContract.AllPropertySources, ref _allPropertySources);
 
     public IApiReadOnlyCollection<IContractPropertySource> ContractPropertySources
-        => EnsureManagedCollection(Meta.IntfContract.ContractPropertySources, ref _contractPropertySources);
+        => EnsureManagedCollection<IContractPropertySource>(Meta.IntfContract.ContractPropertySources, ref _contractPropertySources);
 
     public ITablePropertyValue AssignTablePropertyValue(
         IPropertyValueOwner owner, IContract contract, ITablePropertyValueData data)

@@ -90,7 +90,7 @@ namespace Welletec.Polynom.Api.Objects
 		{
 			// Indexes the base class handles take precedence. Returning false means neither class
 			// owns the index.
-			if (base.SetValue(index, value))
+			if (base.SetValue(index, (object)value))
 				return true;
 
 			if (Meta.TablePropertyValue.Value.Match(index))
@@ -142,7 +142,7 @@ namespace Welletec.Polynom.Api.Objects
 
 		public override byte[] ToBytes()
 		{
-			return this.GetBytes();
+			return TableValueTools.GetBytes(this);
 		}
 
 		// implementaion of ITableValue
@@ -159,7 +159,7 @@ namespace Welletec.Polynom.Api.Objects
 
 		protected override bool SetValueManual(byte index, dynamic value)
 		{
-			if (base.SetValueManual(index, value))
+			if (base.SetValueManual(index, (object)value))
 				return true;
 
 			if (Meta.TablePropertyValue.Value.Match(index))

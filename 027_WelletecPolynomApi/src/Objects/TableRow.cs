@@ -1,8 +1,6 @@
 using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Api.Metadata.Base;
 using Welletec.Polynom.Api.Metadata.Metas;
-using Welletec.Polynom.Api.Queries;
-using Welletec.Polynom.Api.Update;
 using Welletec.Polynom.Api.Metadata.Meta;
 
 namespace Welletec.Polynom.Api.Objects

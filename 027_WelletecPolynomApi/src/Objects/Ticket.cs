@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Welletec.Polynom.Api.Metadata.Base;
 using Welletec.Polynom.Api.Metadata.Meta;
-using Welletec.Polynom.Api.Objects.Enums;
 using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Api.Metadata.Metas;
 namespace Welletec.Polynom.Api.Objects

@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using Welletec.Polynom.Api.Attributes;
 using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Api.Metadata.Meta; 
 
@@ -96,19 +95,19 @@ namespace Welletec.Polynom.Api.Objects
 
             // Interface members match by owning class plus index, so the same interface property
             // resolves correctly in every class that implements it.
-            if (Meta.Meta.IntfConceptAppointer.SuperAppointer.Match(Meta.Meta.TicketConceptAppointer, index))
+            if (Meta.IntfConceptAppointer.SuperAppointer.Match(Meta.TicketConceptAppointer, index))
             {
                 _superAppointer = (IConceptAppointer)value;
                 return true;
             }
 
-            if (Meta.Meta.IntfConceptAppointer.IsReverseOrder.Match(Meta.Meta.TicketConceptAppointer, index))
+            if (Meta.IntfConceptAppointer.IsReverseOrder.Match(Meta.TicketConceptAppointer, index))
             {
                 _isReverseOrder = (bool)value;
                 return true;
             }
 
-            if (Meta.Meta.IntfAbleToHaveId.Id.Match(Meta.Meta.TicketConceptAppointer, index))
+            if (Meta.IntfAbleToHaveId.Id.Match(Meta.TicketConceptAppointer, index))
             {
                 _id = (Guid)value;
                 return true;
@@ -126,7 +125,7 @@ namespace Welletec.Polynom.Api.Objects
             if (base.GetValue(index, out value))
                 return true;
 
-            if (Meta.Meta.IntfConceptAppointer.IsReverseOrder.Match(Meta.Meta.TicketConceptAppointer, index))
+            if (Meta.IntfConceptAppointer.IsReverseOrder.Match(Meta.TicketConceptAppointer, index))
             {
                 value = _isReverseOrder;
                 return true;

@@ -1,5 +1,4 @@
 using Welletec.Polynom.Api.Metadata.Metas;
-using Welletec.Polynom.Api.Attributes;
 using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Api.Metadata.Meta;
 using System.Diagnostics.CodeAnalysis;
@@ -85,25 +84,25 @@ namespace Welletec.Polynom.Api.Objects
             if (base.SetValue(index, value))
                 return true;
 
-            if (Meta.Meta.TicketMessage.CanEdit.Match(index))
+            if (Meta.TicketMessage.CanEdit.Match(index))
             {
                 _canEdit = (bool)value;
                 return true;
             }
 
-            if (Meta.Meta.TicketMessage.Owner.Match(index))
+            if (Meta.TicketMessage.Owner.Match(index))
             {
                 _owner = (ITicketMessagesOwner)value;
                 return true;
             }
 
-            if (Meta.Meta.TicketMessage.Header.Match(index))
+            if (Meta.TicketMessage.Header.Match(index))
             {
                 _header = (string)value;
                 return true;
             }
 
-            if (Meta.Meta.TicketMessage.HeaderStored.Match(index))
+            if (Meta.TicketMessage.HeaderStored.Match(index))
             {
                 _headerStored = (string)value;
                 return true;
@@ -111,25 +110,25 @@ namespace Welletec.Polynom.Api.Objects
 
             // The body arrives from the server as a plain string and is stored inside the existing
             // wrapper rather than replacing it.
-            if (Meta.Meta.TicketMessage.Body.Match(index))
+            if (Meta.TicketMessage.Body.Match(index))
             {
                 _body.InnerValue = (string)value;
                 return true;
             }
 
-            if (Meta.Meta.TicketMessage.IsEdited.Match(index))
+            if (Meta.TicketMessage.IsEdited.Match(index))
             {
                 _isEdited = (bool)value;
                 return true;
             }
 
-            if (Meta.Meta.TicketMessage.DateOfCreation.Match(index))
+            if (Meta.TicketMessage.DateOfCreation.Match(index))
             {
                 _dateOfCreation = (DateTime)value;
                 return true;
             }
 
-            if (Meta.Meta.TicketMessage.Author.Match(index))
+            if (Meta.TicketMessage.Author.Match(index))
             {
                 _author = (IUser)value;
                 return true;
@@ -137,19 +136,19 @@ namespace Welletec.Polynom.Api.Objects
 
             // Interface-owned members match against the TicketMessage class meta; class members
             // call Match with the index alone.
-            if (Meta.Meta.IntfTicketMessagesOwner.CanComment.Match(Meta.Meta.TicketMessage, index))
+            if (Meta.IntfTicketMessagesOwner.CanComment.Match(Meta.TicketMessage, index))
             {
                 _canComment = (bool)value;
                 return true;
             }
 
-            if (Meta.Meta.TicketMessage.MessageType.Match(index))
+            if (Meta.TicketMessage.MessageType.Match(index))
             {
                 _messageType = (TicketMessageType)value;
                 return true;
             }
 
-            if (Meta.Meta.IntfTicketMessagesOwner.OwnerTicket.Match(Meta.Meta.TicketMessage, index))
+            if (Meta.IntfTicketMessagesOwner.OwnerTicket.Match(Meta.TicketMessage, index))
             {
                 _ownerTicket = (ITicket)value;
                 return true;
@@ -167,7 +166,7 @@ namespace Welletec.Polynom.Api.Objects
             if (base.GetValue(index, out value))
                 return true;
 
-            if (Meta.Meta.TicketMessage.Body.Match(index))
+            if (Meta.TicketMessage.Body.Match(index))
             {
                 value = _body.InnerValue;
                 return true;

@@ -1,7 +1,5 @@
-using Welletec.Polynom.Api.ApiObjectInterfaces;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
-using Welletec.Polynom.Api.TicketObjectInterfaces;
 using System;
 
 namespace Welletec.Polynom.Api.Objects

@@ -1,8 +1,6 @@
-using Welletec.Polynom.Api.ApiObjectInterfaces;
 using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
-using Welletec.Polynom.Api.TicketObjectInterfaces;
 using System;
 using System.ComponentModel;
 
@@ -58,7 +56,7 @@ namespace Welletec.Polynom.Api.Objects
         /// <summary>
         /// Стадии согласования заявки
         /// </summary>
-        public IApiReadOnlyCollection<IApprovementStage> ApprovementStages => EnsureManagedCollection(Meta.TicketStructureItemContextStorage.ApprovementStages, ref _approvementStages);
+        public IApiReadOnlyCollection<IApprovementStage> ApprovementStages => EnsureManagedCollection<IApprovementStage>(Meta.TicketStructureItemContextStorage.ApprovementStages, ref _approvementStages);
 
         /// <summary>
         /// Разрешено ли редактировать бизнес-процесс заявки
@@ -72,22 +70,22 @@ namespace Welletec.Polynom.Api.Objects
         /// <summary>
         /// Назначенные понятия
         /// </summary>
-        public IApiReadOnlyCollection<IAppointedConcept> AppointedConcepts => EnsureManagedCollection(Meta.IntfConceptAppointer.AppointedConcepts, ref _appointedConcepts);
+        public IApiReadOnlyCollection<IAppointedConcept> AppointedConcepts => EnsureManagedCollection<IAppointedConcept>(Meta.IntfConceptAppointer.AppointedConcepts, ref _appointedConcepts);
 
         /// <summary>
         /// Понятия, назначенные в рамках всех распределителей
         /// </summary>
-        public IApiReadOnlyCollection<IAppointedConcept> AllAppointedConcepts => EnsureManagedCollection(Meta.IntfConceptAppointer.AllAppointedConcepts, ref _allAppointedConcepts);
+        public IApiReadOnlyCollection<IAppointedConcept> AllAppointedConcepts => EnsureManagedCollection<IAppointedConcept>(Meta.IntfConceptAppointer.AllAppointedConcepts, ref _allAppointedConcepts);
 
         /// <summary>
         /// Эффективные назначенные понятия
         /// </summary>
-        public IApiReadOnlyCollection<IAppointedConcept> EffectiveAppointedConcepts => EnsureManagedCollection(Meta.IntfConceptAppointer.EffectiveAppointedConcepts, ref _effectiveAppointedConcepts);
+        public IApiReadOnlyCollection<IAppointedConcept> EffectiveAppointedConcepts => EnsureManagedCollection<IAppointedConcept>(Meta.IntfConceptAppointer.EffectiveAppointedConcepts, ref _effectiveAppointedConcepts);
 
         /// <summary>
         /// Понятия, назначенные в рамках распределителя
         /// </summary>
-        public IApiReadOnlyCollection<IConcept> Concepts => EnsureManagedCollection(Meta.IntfConceptAppointer.Concepts, ref _concepts);
+        public IApiReadOnlyCollection<IConcept> Concepts => EnsureManagedCollection<IConcept>(Meta.IntfConceptAppointer.Concepts, ref _concepts);
 
         /// <summary>
         /// Родительский распределитель понятий
@@ -97,7 +95,7 @@ namespace Welletec.Polynom.Api.Objects
         /// <summary>
         /// Дочерние распределители понятий
         /// </summary>
-        public IApiReadOnlyCollection<IConceptAppointer> SubAppointers => EnsureManagedCollection(Meta.IntfConceptAppointer.SubAppointers, ref _subAppointers);
+        public IApiReadOnlyCollection<IConceptAppointer> SubAppointers => EnsureManagedCollection<IConceptAppointer>(Meta.IntfConceptAppointer.SubAppointers, ref _subAppointers);
 
         /// <summary>
         /// Перекрывает ли назначенные в рамках распределителя понятия, назначенные на уровне выше
@@ -120,7 +118,7 @@ namespace Welletec.Polynom.Api.Objects
         {
             // The new stage is created remotely. Whether ApprovementStages reflects it depends on
             // how the managed collection is refreshed, not on this call.
-            return ProxyClient.Execute<IApprovementStage>(this, Meta.TicketStructureItemContextStorage.CreateApprovementStageByName, name);
+            return ProxyClient.Execute<IApprovementStage, ITicketStructureItemContextStorage>(this, Meta.TicketStructureItemContextStorage.CreateApprovementStageByName, name);
         }
 
         /// <summary>
@@ -128,7 +126,7 @@ namespace Welletec.Polynom.Api.Objects
         /// </summary>
         public IAppointedConcept AddAppointedConcept(IConcept concept)
         {
-            return ProxyClient.Execute<IAppointedConcept>(this, Meta.IntfConceptAppointer.AddAppointedConceptByConcept, concept);
+            return ProxyClient.Execute<IAppointedConcept, ITicketStructureItemContextStorage>(this, Meta.IntfConceptAppointer.AddAppointedConceptByConcept, concept);
         }
 
         /// <summary>
@@ -138,7 +136,7 @@ namespace Welletec.Polynom.Api.Objects
         {
             // Returns the remote operation's success flag rather than throwing, so the caller must
             // check the result.
-            return ProxyClient.Execute<Boolean>(this, Meta.IntfConceptAppointer.RemoveAppointedConceptByConcept, concept);
+            return ProxyClient.Execute<Boolean, ITicketStructureItemContextStorage>(this, Meta.IntfConceptAppointer.RemoveAppointedConceptByConcept, concept);
         }
 
         /// <summary>
@@ -146,7 +144,7 @@ namespace Welletec.Polynom.Api.Objects
         /// </summary>
         public Boolean RemoveConceptAndItsOwnRealizations(IConcept concept)
         {
-            return ProxyClient.Execute<Boolean>(this, Meta.IntfConceptAppointer.RemoveConceptAndItsOwnRealizationsByConcept, concept);
+            return ProxyClient.Execute<Boolean, ITicketStructureItemContextStorage>(this, Meta.IntfConceptAppointer.RemoveConceptAndItsOwnRealizationsByConcept, concept);
         }
 
         /// <summary>
@@ -154,7 +152,7 @@ namespace Welletec.Polynom.Api.Objects
         /// </summary>
         public IAppointedConcept GetAppointedConcept(IConcept concept)
         {
-            return ProxyClient.Execute<IAppointedConcept>(this, Meta.IntfConceptAppointer.GetAppointedConceptByConcept, concept);
+            return ProxyClient.Execute<IAppointedConcept, ITicketStructureItemContextStorage>(this, Meta.IntfConceptAppointer.GetAppointedConceptByConcept, concept);
         }
 
         /// <summary>
@@ -162,7 +160,7 @@ namespace Welletec.Polynom.Api.Objects
         /// </summary>
         public IOverlappedAppointedConcept GetOverlappedAppointedConcept(IAppointedConcept appointedConcept)
         {
-            return ProxyClient.Execute<IOverlappedAppointedConcept>(this, Meta.IntfConceptAppointer.GetOverlappedAppointedConceptByAppointedConcept, appointedConcept);
+            return ProxyClient.Execute<IOverlappedAppointedConcept, ITicketStructureItemContextStorage>(this, Meta.IntfConceptAppointer.GetOverlappedAppointedConceptByAppointedConcept, appointedConcept);
         }
 
         #endregion

@@ -1,5 +1,4 @@
 using Welletec.Polynom.Api.Metadata.Metas;
-using Welletec.Polynom.Api.Attributes;
 using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Api.Metadata.Meta;
 

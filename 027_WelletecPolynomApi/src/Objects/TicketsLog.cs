@@ -1,4 +1,3 @@
-using Welletec.Polynom.Api.Attributes;
 using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Api.Metadata.Metas;
 using Welletec.Polynom.Api.Metadata.Meta;
@@ -32,7 +31,7 @@ namespace Welletec.Polynom.Api.Objects
             if (base.SetValue(index, value))
                 return true;
 
-            if (Meta.Meta.TicketsLog.Owner.Match(index))
+            if (Meta.TicketsLog.Owner.Match(index))
             {
                 _owner = (IApiObject)value;
                 return true;

@@ -1,4 +1,3 @@
-using Welletec.Polynom.Api.Attributes;
 using Welletec.Polynom.Api.Metadata.Metas;
 using Welletec.Polynom.Api.Metadata.Meta;
 using System;
@@ -44,31 +43,31 @@ namespace Welletec.Polynom.Api.Objects
             if (base.SetValue(index, value))
                 return true;
 
-            if (Meta.Meta.TicketsLogRecord.Ticket.Match(index))
+            if (Meta.TicketsLogRecord.Ticket.Match(index))
             {
                 _ticket = (ITicket)value;
                 return true;
             }
 
-            if (Meta.Meta.TicketsLogRecord.Log.Match(index))
+            if (Meta.TicketsLogRecord.Log.Match(index))
             {
                 _log = (ITicketsLog)value;
                 return true;
             }
 
-            if (Meta.Meta.TicketsLogRecord.TicketName.Match(index))
+            if (Meta.TicketsLogRecord.TicketName.Match(index))
             {
                 _ticketName = (string)value;
                 return true;
             }
 
-            if (Meta.Meta.TicketsLogRecord.TicketNumber.Match(index))
+            if (Meta.TicketsLogRecord.TicketNumber.Match(index))
             {
                 _ticketNumber = (string)value;
                 return true;
             }
 
-            if (Meta.Meta.TicketsLogRecord.TicketDateOfCompletion.Match(index))
+            if (Meta.TicketsLogRecord.TicketDateOfCompletion.Match(index))
             {
                 _ticketDateOfCompletion = (DateTime)value;
                 return true;

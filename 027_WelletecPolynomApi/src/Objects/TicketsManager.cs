@@ -1,8 +1,6 @@
-using Welletec.Polynom.Api.ApiObjectInterfaces;
 using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
-using Welletec.Polynom.Api.TicketObjectInterfaces;
 using System;
 
 namespace Welletec.Polynom.Api.Objects
@@ -25,37 +23,37 @@ namespace Welletec.Polynom.Api.Objects
         /// <summary>
         /// Все заявки
         /// </summary>
-        public IApiReadOnlyCollection<ITicket> AllTickets => EnsureManagedCollection(Meta.TicketsManager.AllTickets, ref _allTickets);
+        public IApiReadOnlyCollection<ITicket> AllTickets => EnsureManagedCollection<ITicket>(Meta.TicketsManager.AllTickets, ref _allTickets);
 
         /// <summary>
         /// Мои связанные заявки
         /// </summary>
-        public IApiReadOnlyCollection<ITicket> MyRelatedTickets => EnsureManagedCollection(Meta.TicketsManager.MyRelatedTickets, ref _myRelatedTickets);
+        public IApiReadOnlyCollection<ITicket> MyRelatedTickets => EnsureManagedCollection<ITicket>(Meta.TicketsManager.MyRelatedTickets, ref _myRelatedTickets);
 
         /// <summary>
         /// Мои неактивные заявки
         /// </summary>
-        public IApiReadOnlyCollection<ITicket> MyInactiveTickets => EnsureManagedCollection(Meta.TicketsManager.MyInactiveTickets, ref _myInactiveTickets);
+        public IApiReadOnlyCollection<ITicket> MyInactiveTickets => EnsureManagedCollection<ITicket>(Meta.TicketsManager.MyInactiveTickets, ref _myInactiveTickets);
 
         /// <summary>
         /// Мои исходящие заявки
         /// </summary>
-        public IApiReadOnlyCollection<ITicket> MyOutgoingTickets => EnsureManagedCollection(Meta.TicketsManager.MyOutgoingTickets, ref _myOutgoingTickets);
+        public IApiReadOnlyCollection<ITicket> MyOutgoingTickets => EnsureManagedCollection<ITicket>(Meta.TicketsManager.MyOutgoingTickets, ref _myOutgoingTickets);
 
         /// <summary>
         /// Мои завершенные заявки
         /// </summary>
-        public IApiReadOnlyCollection<ITicket> MyFinishedTickets => EnsureManagedCollection(Meta.TicketsManager.MyFinishedTickets, ref _myFinishedTickets);
+        public IApiReadOnlyCollection<ITicket> MyFinishedTickets => EnsureManagedCollection<ITicket>(Meta.TicketsManager.MyFinishedTickets, ref _myFinishedTickets);
 
         /// <summary>
         /// Мои входящие заявки
         /// </summary>
-        public IApiReadOnlyCollection<ITicket> MyIncomingTickets => EnsureManagedCollection(Meta.TicketsManager.MyIncomingTickets, ref _myIncomingTickets);
+        public IApiReadOnlyCollection<ITicket> MyIncomingTickets => EnsureManagedCollection<ITicket>(Meta.TicketsManager.MyIncomingTickets, ref _myIncomingTickets);
 
         /// <summary>
         /// Мои обработанные заявки
         /// </summary>
-        public IApiReadOnlyCollection<ITicket> MyProcessedTickets => EnsureManagedCollection(Meta.TicketsManager.MyProcessedTickets, ref _myProcessedTickets);
+        public IApiReadOnlyCollection<ITicket> MyProcessedTickets => EnsureManagedCollection<ITicket>(Meta.TicketsManager.MyProcessedTickets, ref _myProcessedTickets);
 
         /// <summary>
         /// Распределитель понятий заявки
@@ -114,7 +112,7 @@ namespace Welletec.Polynom.Api.Objects
         {
             // Returns a proxy produced remotely for the given structure item; this class does not
             // cache it, so each call makes a new round trip through ProxyClient.
-            return ProxyClient.Execute<ITicketStructureItemContextStorage>(this, Meta.TicketsManager.GetAccountableUsersSettingsForByStructureItem, structureItem);
+            return ProxyClient.Execute<ITicketStructureItemContextStorage, ITicketsManager>(this, Meta.TicketsManager.GetAccountableUsersSettingsForByStructureItem, structureItem);
         }
 
         /// <summary>
@@ -124,7 +122,7 @@ namespace Welletec.Polynom.Api.Objects
         {
             // The structure item is passed by its location string, not as an object, so the caller
             // needs no structure item proxy to create a ticket.
-            return ProxyClient.Execute<ITicket>(this, Meta.TicketsManager.CreateTicketByStructureItemLocation, structureItemLocation);
+            return ProxyClient.Execute<ITicket, ITicketsManager>(this, Meta.TicketsManager.CreateTicketByStructureItemLocation, structureItemLocation);
         }
 
         /// <summary>
@@ -134,7 +132,7 @@ namespace Welletec.Polynom.Api.Objects
         {
             // All the Create*TableAsync methods return an async operation handle rather than a
             // table; the table exists only once that operation has completed.
-            return ProxyClient.Execute<IAsyncOperation<ITable>>(this, Meta.TicketsManager.CreateAllTicketsTableAsync);
+            return ProxyClient.Execute<IAsyncOperation<ITable>, ITicketsManager>(this, Meta.TicketsManager.CreateAllTicketsTableAsync);
         }
 
         /// <summary>
@@ -142,7 +140,7 @@ namespace Welletec.Polynom.Api.Objects
         /// </summary>
         public IAsyncOperation<ITable> CreateMyRelatedTicketsTableAsync()
         {
-            return ProxyClient.Execute<IAsyncOperation<ITable>>(this, Meta.TicketsManager.CreateMyRelatedTicketsTableAsync);
+            return ProxyClient.Execute<IAsyncOperation<ITable>, ITicketsManager>(this, Meta.TicketsManager.CreateMyRelatedTicketsTableAsync);
         }
 
         /// <summary>
@@ -150,7 +148,7 @@ namespace Welletec.Polynom.Api.Objects
         /// </summary>
         public IAsyncOperation<ITable> CreateMyInactiveTicketsTableAsync()
         {
-            return ProxyClient.Execute<IAsyncOperation<ITable>>(this, Meta.TicketsManager.CreateMyInactiveTicketsTableAsync);
+            return ProxyClient.Execute<IAsyncOperation<ITable>, ITicketsManager>(this, Meta.TicketsManager.CreateMyInactiveTicketsTableAsync);
         }
 
         /// <summary>
@@ -158,7 +156,7 @@ namespace Welletec.Polynom.Api.Objects
         /// </summary>
         public IAsyncOperation<ITable> CreateMyOutgoingTicketsTableAsync()
         {
-            return ProxyClient.Execute<IAsyncOperation<ITable>>(this, Meta.TicketsManager.CreateMyOutgoingTicketsTableAsync);
+            return ProxyClient.Execute<IAsyncOperation<ITable>, ITicketsManager>(this, Meta.TicketsManager.CreateMyOutgoingTicketsTableAsync);
         }
 
         /// <summary>
@@ -166,7 +164,7 @@ namespace Welletec.Polynom.Api.Objects
         /// </summary>
         public IAsyncOperation<ITable> CreateMyFinishedTicketsTableAsync()
         {
-            return ProxyClient.Execute<IAsyncOperation<ITable>>(this, Meta.TicketsManager.CreateMyFinishedTicketsTableAsync);
+            return ProxyClient.Execute<IAsyncOperation<ITable>, ITicketsManager>(this, Meta.TicketsManager.CreateMyFinishedTicketsTableAsync);
         }
 
         /// <summary>
@@ -174,7 +172,7 @@ namespace Welletec.Polynom.Api.Objects
         /// </summary>
         public IAsyncOperation<ITable> CreateMyIncomingTicketsTableAsync()
         {
-            return ProxyClient.Execute<IAsyncOperation<ITable>>(this, Meta.TicketsManager.CreateMyIncomingTicketsTableAsync);
+            return ProxyClient.Execute<IAsyncOperation<ITable>, ITicketsManager>(this, Meta.TicketsManager.CreateMyIncomingTicketsTableAsync);
         }
 
         /// <summary>
@@ -182,7 +180,7 @@ namespace Welletec.Polynom.Api.Objects
         /// </summary>
         public IAsyncOperation<ITable> CreateMyProcessedTicketsTableAsync()
         {
-            return ProxyClient.Execute<IAsyncOperation<ITable>>(this, Meta.TicketsManager.CreateMyProcessedTicketsTableAsync);
+            return ProxyClient.Execute<IAsyncOperation<ITable>, ITicketsManager>(this, Meta.TicketsManager.CreateMyProcessedTicketsTableAsync);
         }
 
         /// <summary>
@@ -192,7 +190,7 @@ namespace Welletec.Polynom.Api.Objects
         {
             // The log is fetched per source object on every call and is never stored in a field of
             // this manager.
-            return ProxyClient.Execute<ITicketsLog>(this, Meta.TicketsManager.GetTicketsLogBySourceObject, sourceObject);
+            return ProxyClient.Execute<ITicketsLog, ITicketsManager>(this, Meta.TicketsManager.GetTicketsLogBySourceObject, sourceObject);
         }
 
         /// <summary>
@@ -204,7 +202,7 @@ namespace Welletec.Polynom.Api.Objects
             // The enum is sent as a Byte, so TicketMessageType values must stay within 0 to 255
             // and must match the numbering on the receiving side. The argument order has to follow
             // the order in the member name, which the remote signature depends on.
-            return ProxyClient.Execute<ITicketMessage>(this, Meta.TicketsManager.CreateTicketMessageByTicketMessagesOwnerAndMessageTypeAndBodyAndHeaderStoredAndDateOfCreationAndIsEditedAndAuthor,
+            return ProxyClient.Execute<ITicketMessage, ITicketsManager>(this, Meta.TicketsManager.CreateTicketMessageByTicketMessagesOwnerAndMessageTypeAndBodyAndHeaderStoredAndDateOfCreationAndIsEditedAndAuthor,
                 ticketMessagesOwner, (Byte)messageType, body, headerStored, dateOfCreation, isEdited, author);
         }
 

@@ -1,4 +1,3 @@
-using Welletec.Polynom.Api.ApiObjectInterfaces;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
 using System;
@@ -42,7 +41,7 @@ namespace Welletec.Polynom.Api.Objects
         {
             // The Byte cast limits TransactionRecordsGroupResult to 0 to 255. The times are passed
             // as given and are not checked for order here.
-            return ProxyClient.Execute<ITransactionRecordsGroup>(this, Meta.TimedRecordsGroup.AddTransactionRecordsGroupDirectlyByOpeningDateTimeAndClosingDateTimeAndResult,
+            return ProxyClient.Execute<ITransactionRecordsGroup, ITimedRecordsGroup>(this, Meta.TimedRecordsGroup.AddTransactionRecordsGroupDirectlyByOpeningDateTimeAndClosingDateTimeAndResult,
                 openingDateTime, closingDateTime, (Byte)result);
         }
 
@@ -60,7 +59,7 @@ namespace Welletec.Polynom.Api.Objects
         {
             // The event type is narrowed to a Byte, in the same way as result above. reference is
             // meant for a closing record and refers to the opening one.
-            return ProxyClient.Execute<IEventRecord>(this, Meta.TimedRecordsGroup.AddEventRecordDirectlyByMessageAndDateTimeAndLoggedObjectAndTypeAndReference,
+            return ProxyClient.Execute<IEventRecord, ITimedRecordsGroup>(this, Meta.TimedRecordsGroup.AddEventRecordDirectlyByMessageAndDateTimeAndLoggedObjectAndTypeAndReference,
                 message, dateTime, loggedObject, (Byte)type, reference);
         }
 

@@ -23,7 +23,7 @@ namespace Welletec.Polynom.Api.Objects {
 
         public TransactionRecordsGroup(Metadata.Metas.ApiObjectMeta apiObjectMeta, int objectId) : base(apiObjectMeta, objectId) { }
 
-        public IApiReadOnlyCollection<ITransactionRecordsGroup> TransactionRecordsGroups => EnsureManagedCollection(Meta.TransactionRecordsGroup.TransactionRecordsGroups, ref _transactionRecordsGroups);
+        public IApiReadOnlyCollection<ITransactionRecordsGroup> TransactionRecordsGroups => EnsureManagedCollection<ITransactionRecordsGroup>(Meta.TransactionRecordsGroup.TransactionRecordsGroups, ref _transactionRecordsGroups);
 
         public string Name => RequestData(Meta.TransactionRecordsGroup.Name, ref _name);
 

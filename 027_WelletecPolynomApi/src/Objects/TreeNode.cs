@@ -25,7 +25,7 @@ namespace Welletec.Polynom.Api.Objects
 
         public TreeNode(Metadata.Metas.ApiObjectMeta apiObjectMeta, int objectId) : base(apiObjectMeta, objectId) { }
 
-        public IApiReadOnlyCollection<ITreeNode> Children => EnsureManagedCollection(Meta.TreeNode.Children, ref _children);
+        public IApiReadOnlyCollection<ITreeNode> Children => EnsureManagedCollection<ITreeNode>(Meta.TreeNode.Children, ref _children);
 
         public ITreeNode Parent => RequestData(Meta.TreeNode.Parent, ref _parent);
 

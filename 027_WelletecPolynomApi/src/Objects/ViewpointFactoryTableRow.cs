@@ -5,12 +5,8 @@ using Welletec.Polynom.Api;
 using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Api.Metadata.Base;
 using Welletec.Polynom.Api.Metadata.Metas;
-using Welletec.Polynom.Client;
 using static Welletec.Polynom.Api.Metadata.Meta.Meta;
-using Welletec.Polynom.Common.DatabaseInterface;
-using Welletec.Polynom.Common.Validation;
-using Welletec.Polynom.Api.Predefined;
-using Welletec.Polynom.Api.Metadata.Meta;
+using Meta = Welletec.Polynom.Api.Metadata.Meta;
 
 // ReSharper disable RedundantNameQualifier
 

@@ -4,9 +4,6 @@ using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Api.Enumerators;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
-using Polynom.Common;
-using Polynom.Tools.Compatibility;
-using IDataSource = Welletec.Polynom.Api.Data.IDataSource;
 
 namespace Welletec.Polynom.Api.Objects;
 

@@ -1,6 +1,7 @@
 using System;
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Tools;
+using Welletec.Polynom.Tools.Config;
 using Environment = Welletec.Polynom.Common.Environment;
 
 namespace Welletec.Polynom.Api.Config.Service
@@ -48,6 +49,8 @@ namespace Welletec.Polynom.Api.Config.Service
             AuthorizationInfo = other.AuthorizationInfo;
             NeedToShare = other.NeedToShare;
             DisplayName = other.DisplayName;
+            AuthorizationInfoWeb = other.AuthorizationInfoWeb;
+            ExternalAuthorizationQueues = other.ExternalAuthorizationQueues;
         }
             
         #endregion
@@ -103,6 +106,16 @@ namespace Welletec.Polynom.Api.Config.Service
         /// Признак, что конфигурацию можно распространить на другую станцию
         /// </summary>
         public bool NeedToShare { get; set; }
+
+        /// <summary>
+        /// Учетные данные веб-сервиса
+        /// </summary>
+        public AuthorizationInfo AuthorizationInfoWeb { get; set; }
+
+        /// <summary>
+        /// Очереди внешней авторизации
+        /// </summary>
+        public IList<string> ExternalAuthorizationQueues { get; set; }
 
         #endregion
 

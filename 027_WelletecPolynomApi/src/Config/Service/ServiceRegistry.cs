@@ -6,6 +6,7 @@ using System.Text;
 using Welletec.Polynom.Api.Config.Service;
 using Welletec.Polynom.Api.Resources;
 using Welletec.Polynom.Common.Hashes;
+using Welletec.Polynom.Tools.Config;
 
 namespace Welletec.Polynom.Api.Config.Service
 {

@@ -36,6 +36,12 @@ namespace Welletec.Polynom.Api.DataContract.Objects
 
     public class ApiDataCollection<T> : ApiDataCollection
     {
+        public ApiDataCollection(ApiObjectIdentifier enumeratorId, IReadOnlyList<T> typedObjects, bool isAll = true)
+            : base(enumeratorId, typedObjects as IReadOnlyList<object> ?? typedObjects?.Cast<object>().ToArray(), isAll)
+        {
+            TypedObjects = typedObjects;
+        }
+
         public IReadOnlyList<T> TypedObjects { get; }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace Welletec.Polynom.Api.DataContract.Objects
         public readonly static byte StateOk = 0;
         public readonly static byte OperationError = 1;
 
-        public ApiResponse(byte state, IReadOnlyList<ApiEvent> events)
+        public ApiResponse(byte state, IReadOnlyList<ApiEvent> events = null)
         {
             State = state;
             Events = events;

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Text;
 using System.Xml.Serialization;
+using Welletec.Polynom.Api.Objects;
 
 namespace Welletec.Polynom.Api.Metadata.Metas;
 

@@ -1,6 +1,7 @@
 using System.IO;
 using Welletec.Polynom.Common.Helpers;
 using Welletec.Polynom.Tools;
+using Welletec.Polynom.Tools.Config;
 
 namespace Welletec.Polynom.Api.Config.Service.Mapping.Xml
 {

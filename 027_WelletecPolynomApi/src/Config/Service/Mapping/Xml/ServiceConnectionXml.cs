@@ -1,6 +1,7 @@
 using System;
 using System.Xml.Serialization;
 using Welletec.Polynom.Common;
+using Welletec.Polynom.Tools.Config;
 using Environment = Welletec.Polynom.Common.Environment;
 
 namespace Welletec.Polynom.Api.Config.Service.Mapping.Xml

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Welletec.Polynom.Api.Config.Service;
+using Welletec.Polynom.Tools.Config;
 
 namespace Welletec.Polynom.Api.Config.Service.Mapping.Xml
 {

@@ -1,6 +1,6 @@
-using Welletec.Polynom.Api.Config.Store.Model;
 using Welletec.Polynom.Common.Hashes;
 using Welletec.Polynom.Tools;
+using Welletec.Polynom.Tools.Config;
 
 namespace Welletec.Polynom.Api.Config.Store.Mapping.Xml
 {

@@ -104,7 +104,7 @@ namespace Welletec.Polynom.Api.Metadata.Base
             throw new InvalidOperationException($"No free property attribute index available in range 1-{AttributesBound}");
         }
 
-        protected AttributeMeta RegisterAttributeMeta(string name, MemberTypes types)
+        protected AttributeMeta RegisterAttributeMeta(string name, MemberTypes types = MemberTypes.Attribute)
         {
             var index = GetNewPropertyIndex();
             return RegisterAttributeMeta(index, name, types);

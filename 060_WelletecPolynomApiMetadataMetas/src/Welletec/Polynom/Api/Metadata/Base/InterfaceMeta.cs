@@ -3,7 +3,7 @@ using Welletec.Polynom.Api.Metadata.Metas;
 
 namespace Welletec.Polynom.Api.Metadata.Base
 {
-    public class InterfaceMeta : ClassifierMeta
+    public class InterfaceMeta : ClassifierMeta, IInterfaceMeta
     {
         /// <summary>
         /// The same name always gets the same index on this interface.
@@ -24,7 +24,7 @@ namespace Welletec.Polynom.Api.Metadata.Base
 
         private static int _operationCount = 255;
 
-        protected AttributeMeta RegisterAttributeMeta(string name, MemberTypes types)
+        protected AttributeMeta RegisterAttributeMeta(string name, MemberTypes types = MemberTypes.Attribute)
         {
             //заботится об унификации индексов делая их всегда одинаковыми для проперти с одним имененем
             if (!_registeredProperties.TryGetValue(name, out int index))

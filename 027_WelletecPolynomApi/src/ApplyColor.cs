@@ -1,0 +1,9 @@
+namespace Welletec.Polynom.Api
+{
+    public enum ApplyColor : uint
+    {
+        Always = 0,
+        Never = 1,
+        OnRequest = 2
+    }
+}

@@ -1,0 +1,7 @@
+namespace Welletec.Polynom.Api
+{
+    public interface IAbleToHaveChangeableName : IAbleToHaveName
+    {
+        new string Name { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Welletec.Polynom.Api
+{
+    public interface IAbleToHaveId : IApiObject
+    {
+        Guid Id { get; }
+    }
+}

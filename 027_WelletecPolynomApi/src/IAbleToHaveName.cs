@@ -1,0 +1,7 @@
+namespace Welletec.Polynom.Api
+{
+    public interface IAbleToHaveName : IApiObject
+    {
+        string Name { get; }
+    }
+}

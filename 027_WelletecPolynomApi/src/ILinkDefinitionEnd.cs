@@ -1,0 +1,6 @@
+namespace Welletec.Polynom.Api
+{
+    public interface ILinkDefinitionEnd : IApiObject, ICodeableApiObject, IAbsoluteCodeableApiObject, IAbleToHaveChangeableName, IAbleToHaveName, IAbleToHaveDescription, IAbleToHaveId
+    {
+    }
+}

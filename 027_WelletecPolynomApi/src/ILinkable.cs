@@ -1,0 +1,6 @@
+namespace Welletec.Polynom.Api
+{
+    public interface ILinkable : IApiObject
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Welletec.Polynom.Api
+{
+    public interface IOpticPropertyValueData : IPropertyValueData, Common.Values.Optic.IOpticValue
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Welletec.Polynom.Api
+{
+    public interface IPosition : ISecurityElement, IAbleToHaveChangeableName, IAbleToHaveName, IDeleteableApiObject, IAbleToHaveId
+    {
+    }
+}
