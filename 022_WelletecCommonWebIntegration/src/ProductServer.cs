@@ -13,7 +13,7 @@ public class ProductServer
     /// transfer record do not reach this object. A null data argument throws NullReferenceException
     /// at the first read.
     /// </summary>
-    public ProductServer(ProductServerDto data)
+    public ProductServer(ProductWebServerDto data)
     {
         Id = data.Id;
         ProductId = data.ProductId;

@@ -12,12 +12,23 @@ namespace Welletec.GARVANEX.Grpc {
 		[pbr::OriginalName("GetAgain")] GetAgain = 2,
 		[pbr::OriginalName("Close")] Close = 3,
 		[pbr::OriginalName("Data")] Data = 4,
+		[pbr::OriginalName("DownLoadCommand_Rrequest")] Rrequest = 5,
+		[pbr::OriginalName("DownLoadCommand_Rready")] Rready = 6,
+		[pbr::OriginalName("DownLoadCommand_Rstart")] Rstart = 7,
+		[pbr::OriginalName("DownLoadCommand_Copy")] Copy = 8,
+		[pbr::OriginalName("DownLoadCommand_Copyfromstart")] Copyfromstart = 9,
+		[pbr::OriginalName("DownLoadCommand_CopyResend")] CopyResend = 10,
+		[pbr::OriginalName("DownLoadCommand_CopyWaiting")] CopyWaiting = 11,
 	}
 
 	public enum SCRIPT_SOURCE {
 		upload = 0,
 		repo = 1,
 		text = 2,
+		ScriptUploaded = upload,
+		ScriptRepository = repo,
+		Editor = text,
+		File = 3,
 	}
 
 	#endregion

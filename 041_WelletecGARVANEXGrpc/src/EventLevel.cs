@@ -10,6 +10,7 @@ namespace Welletec.GARVANEX.Grpc {
 		[pbr::OriginalName("Info")] Info = 0,
 		[pbr::OriginalName("Warning")] Warning = 1,
 		[pbr::OriginalName("Error")] Error = 2,
+		[pbr::OriginalName("EventLevel_Debug")] Debug = 3,
 	}
 
 	#endregion

@@ -13,6 +13,9 @@ namespace Welletec.GARVANEX.Grpc {
 		[pbr::OriginalName("Hardware")] Hardware = 3,
 		[pbr::OriginalName("Software")] Software = 4,
 		[pbr::OriginalName("AgentService")] AgentService = 5,
+		[pbr::OriginalName("EventSource_Dctx")] Dctx = 6,
+		[pbr::OriginalName("EventSource_Socep")] Socep = 7,
+		[pbr::OriginalName("EventSource_AeProcessStart")] AeProcessStart = 8,
 	}
 
 	#endregion

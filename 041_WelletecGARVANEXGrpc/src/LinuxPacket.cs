@@ -13,6 +13,10 @@ namespace Welletec.GARVANEX.Grpc {
 		[pbr::OriginalName("Alt")] Alt = 3,
 		[pbr::OriginalName("Win")] Win = 4,
 		[pbr::OriginalName("Another")] Another = 5,
+		[pbr::OriginalName("Deb", PreferredAlias = false)] PackageDeb = 1,
+		[pbr::OriginalName("Rpm", PreferredAlias = false)] PackageRpm = 2,
+		Tgz = 6,
+		UNKNOWN = -1,
 	}
 
 	#endregion

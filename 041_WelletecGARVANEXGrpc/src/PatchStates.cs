@@ -13,6 +13,7 @@ namespace Welletec.GARVANEX.Grpc {
 		/// All is 1|2|4|8 = 15, so the values combine as bit flags.
 		/// </summary>
 		[pbr::OriginalName("All")] All = 15,
+		[pbr::OriginalName("PatchStates_Unknown")] Unknown = 16,
 	}
 
 	#endregion

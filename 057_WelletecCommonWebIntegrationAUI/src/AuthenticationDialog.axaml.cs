@@ -37,6 +37,12 @@ namespace Welletec.Common.Web.Integration.AUI
             Closed += OnClosed;
             }
 
+        private async void OnLoaded(object sender, global::Avalonia.Interactivity.RoutedEventArgs args)
+            {
+            _ViewModel.Owner = this;
+            await _ViewModel.InitializeAsync(CancellationToken.None);
+            }
+
         private async void OnClosed(object sender, System.EventArgs args)
             {
             await _ViewModel.DeinitializeAsync(CancellationToken.None);

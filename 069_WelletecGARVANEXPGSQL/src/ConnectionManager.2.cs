@@ -1,6 +1,5 @@
 using System.Collections.Concurrent;
 using Welletec.GARVANEX.Common;
-using Welletec.GARVANEX.Common.Logging;
 using Npgsql;
 using NpgsqlTypes;
 

@@ -8,6 +8,7 @@ using System.Data;
 using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
+using TicketManager2 = Welletec.GARVANEX.Common.Regulator.TicketManager2;
 
 
 namespace Welletec.GARVANEX.PGSQL

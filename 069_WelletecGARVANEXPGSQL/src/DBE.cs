@@ -30,7 +30,7 @@ public class DBE : IDisposable
         {
             // Settings are decrypted after reading. A missing section falls back to default
             // settings.
-            var options = configService.Read().settings?.Decrypt() ?? new PostgresSettings();
+            var options = configService.Read().value?.Decrypt() ?? new PostgresSettings();
             // If pgsql is not a PGSQLEngine, PgEngine stays null and Connect is not called. Errors
             // in the constructor are logged, not thrown.
             PGSQLEngine engine = pgsql as PGSQLEngine;

@@ -3,6 +3,7 @@ using Microsoft.Extensions.Logging;
 using Npgsql;
 using System;
 using System.Threading.Tasks;
+using TicketManager2 = Welletec.GARVANEX.Common.Regulator.TicketManager2;
 
 
 namespace Welletec.GARVANEX.PGSQL

@@ -1,13 +1,3 @@
-using Welletec.GARVANEX.Common.Data.AccessControl;
-using Welletec.GARVANEX.Common.Data.FileOperations;
-using Welletec.GARVANEX.Common.Data.ServiceLogic;
-using Welletec.GARVANEX.Common.EasyTable;
-using Welletec.GARVANEX.Common.Helpers;
-using Welletec.GARVANEX.Common.Models;
-using Welletec.GARVANEX.Common.Models.EasyTable;
-using Welletec.GARVANEX.Common.Models.Enums;
-using Welletec.GARVANEX.Common.Models.EventMaintenance;
-using Welletec.GARVANEX.Common.Models.Plans;
 using Microsoft.Extensions.Logging.Abstractions;
 using Npgsql;
 using NpgsqlTypes;
@@ -16,7 +6,6 @@ using System.Data;
 using System.Data.Common;
 using System.Net.Mail;
 using System.Reflection;
-using static Welletec.GARVANEX.PGSQL.PGSQLGenerator;
 using static System.Collections.Specialized.BitVector32;
 
 namespace Welletec.GARVANEX.PGSQL

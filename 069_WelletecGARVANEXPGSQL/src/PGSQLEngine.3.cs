@@ -4,7 +4,6 @@ using Npgsql;
 using Welletec.GARVANEX.Common;
 using System.Data;
 using Welletec.GARVANEX.Common.Metrics;
-using Welletec.GARVANEX.PGSQL.Helper;
 using System.Diagnostics;
 using System.Text.Json;
 using System.Data.Common;

@@ -6,7 +6,6 @@ using System.Text;
 using System.Threading.Tasks;
 using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.Common.Metrics;
-using Welletec.GARVANEX.Common.Secure;
 using Npgsql;
 
 namespace Welletec.GARVANEX.PGSQL

@@ -6,7 +6,6 @@ using System.Linq.Expressions;
 using System.Data.Common;
 using System.Threading.Tasks;
 using Welletec.GARVANEX.Common;
-using Welletec.GARVANEX.Common.PGObjects;
 using Npgsql;
 
 namespace Welletec.GARVANEX.PGSQL

@@ -286,7 +286,7 @@ namespace Welletec.GARVANEX.PGSQL
             // получение выполненных и невыполненных заданий
             string SQL = "EXECUTE tasks;";
             var res = ExecuteReader(SQL);
-            return (result: res.result, success: res.success);
+            return (result: res.Result, success: res.Success);
         }
         /// <summary>
         /// Асинхронное получение выполненных и невыполненных заданий
@@ -393,7 +393,7 @@ namespace Welletec.GARVANEX.PGSQL
                             WHERE {cond} host.blockedby <> '' AND coalesce(blockedtask,0) = 0 AND 
                                    (blockedat + interval '{unlockHours} hour') <= Now(); ";
                 using NpgsqlCommand cmd1 = new NpgsqlCommand(SQL);
-                res = ExecuteNoQuery(cmd1, con.Connection).RecordsAffected;
+                res = ExecuteNoQuery(cmd1, con.Connection).recordsAffected;
                 cnt += res;
 
                 // для задач, которые не составные
@@ -404,7 +404,7 @@ namespace Welletec.GARVANEX.PGSQL
                      WHERE h.id = host.id AND {cond} composite.id IS NULL AND host.blockedby <> '' AND task_result.status in (4,5,6,7,9,10) AND 
                          (host.blockedat + interval '{unlockHours} hour') <= Now();";
                 using NpgsqlCommand cmd2 = new NpgsqlCommand(SQL);
-                res = ExecuteNoQuery(cmd2, con.Connection).RecordsAffected;
+                res = ExecuteNoQuery(cmd2, con.Connection).recordsAffected;
                 cnt += res;
 
                 // для задач, которые составные и выполнены
@@ -415,7 +415,7 @@ namespace Welletec.GARVANEX.PGSQL
                      WHERE h.id = host.id AND {cond} host.blockedby <> '' AND composite.composite_status IN (5,10,14) AND
                              task_result.status in (4,5,6,7,9,10) AND (host.blockedat + interval '{unlockHours} hour') <= Now()";
                 using NpgsqlCommand cmd3 = new NpgsqlCommand(SQL);
-                res = ExecuteNoQuery(cmd3, con.Connection).RecordsAffected;
+                res = ExecuteNoQuery(cmd3, con.Connection).recordsAffected;
                 cnt += res;
             }
             return cnt;
@@ -660,9 +660,9 @@ namespace Welletec.GARVANEX.PGSQL
             List<int> hosts = new List<int>();
             string SQL = $"SELECT hostid FROM group_host WHERE groupid = {groupId}";
             var res = await ExecuteReaderAsync(SQL, con);
-            if (res.success)
+            if (res.Success)
             {
-                List<object[]> dt = res.result;
+                List<object[]> dt = res.Result;
                 // получение результата выполнения запроса
                 if (dt != null && dt.Count > 0)
                     foreach (var row in dt)

@@ -67,7 +67,7 @@ namespace Welletec.GARVANEX.PGSQL
 
             // The INSERT returns the new id through RETURNING. A null or empty result maps to
             // null, so callers must handle a failed start.
-            var (result, _, _, _, _) = ExecuteReader(strSQL, conn);
+            var (result, _, _) = ExecuteReader(strSQL, conn);
             if (result != null && result.Count > 0)
                 return CommonFunc.DBInt(result[0][0]);
             else
@@ -84,7 +84,7 @@ namespace Welletec.GARVANEX.PGSQL
 
             // Returns null when no row matched testId, so an unknown or already deleted test gives
             // null rather than an error.
-            var (result, _, _, _, _) = ExecuteReader(strSQL, conn);
+            var (result, _, _) = ExecuteReader(strSQL, conn);
             if (result != null && result.Count > 0)
                 return CommonFunc.DBInt(result[0][0]);
             else
@@ -98,7 +98,7 @@ namespace Welletec.GARVANEX.PGSQL
             string strSQL =
                 "SELECT id, username, start_time FROM performance_test WHERE stop_time is null AND start_time >= CURRENT_DATE ORDER BY id";
 
-            var (result, _, _, _, _) = ExecuteReader(strSQL, conn, null, 60, 60, "ReadTestFromDB");
+            var (result, _, _) = ExecuteReader(strSQL, conn, null, 60, 60, "ReadTestFromDB");
             return result;
         }
 

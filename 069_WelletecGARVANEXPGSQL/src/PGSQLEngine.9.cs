@@ -16,7 +16,7 @@ namespace Welletec.GARVANEX.PGSQL
         /// directory, plus the directory path. Any failure returns 10 with "unknown", so callers
         /// cannot tell a real 10 GB from an error.
         /// </summary>
-        public async Task<(long, string)> GetAvailableDiskSpaceGB(NpgsqlConnection conn)
+        public async Task<(long, string)> GetDataDirectoryFreeSpaceGB(NpgsqlConnection conn)
         {
             try
             {
@@ -53,7 +53,7 @@ namespace Welletec.GARVANEX.PGSQL
             catch (Exception ex)
             {
                 if (_logger != null)
-                    LogError(_logger, $"GetAvailableDiskSpaceGB error : {ex.Message}");
+                    CommonData.LogError(_logger, $"GetAvailableDiskSpaceGB error : {ex.Message}");
                 return (10, "unknown"); // fallback value
             }
         }

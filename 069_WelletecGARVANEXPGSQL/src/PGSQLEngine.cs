@@ -344,7 +344,7 @@ namespace Welletec.GARVANEX.PGSQL {
 				string[] channels = new string[] { "task_next_step_enabled", "task_command_state", "task_composite_status", "task_result_status", "db_error", "db_warning" };
                 // Listening runs in the background and is not awaited. Start-up is not delayed by
                 // the retry loop.
-                _ = Task.Run(() => ListenNotifyAsync(channels));
+                _ = Task.Run(() => StartListeningAsync(channels));
             }
         }
 		/// <summary>

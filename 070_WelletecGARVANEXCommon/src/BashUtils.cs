@@ -45,7 +45,7 @@ public static class BashUtils
         string userdata = "/root/." + Path.GetRandomFileName();
         string cmd = $"echo -n \\\"\\\"  >> {userdata}; chmod 600 {userdata}; chown root {userdata}";
 
-        var res = await OrdinaryProcess.ExecuteAsync("userdata", "/bin/bash", $"-c \"{cmd}\"", (false, false), timeOutMs: 5000);
+        var res = await OrdinaryProcess.ExecuteAsync("userdata", "/bin/bash", $"-c \"{cmd}\"", (false, false), timeoutMsec: 5000);
         if (File.Exists(userdata))
         {
             try
@@ -127,7 +127,7 @@ public static class BashUtils
             .Replace("\"", "\\\"");
         string line = varName + "=" + escapedValue;
         var result = await BashCommand($"grep -qxF '{line}' /etc/environment || echo '{line}' | sudo tee -a /etc/environment");
-        if (!result.Success)
+        if (!result.success)
         {
             return false;
         }
@@ -147,7 +147,7 @@ public static class BashUtils
     public static async Task<(bool Success, string Value)> GetEnvironment(string varName)
     {
         string s = "printenv " + varName;
-        var result = await OrdinaryProcess.ExecuteAsync("GetEnvironment", "bash", $"-c \"{s}\"", (true, true), timeOutMs: 5000);
+        var result = await OrdinaryProcess.ExecuteAsync("GetEnvironment", "bash", $"-c \"{s}\"", (true, true), timeoutMsec: 5000);
         if (result.ExitCode == 0)
         {
             return (true, result.Output.Trim('\r').Trim('\n').Trim('\r'));
@@ -160,7 +160,7 @@ public static class BashUtils
     /// </summary>
     /// <param name="command">Текст команды.</param>
     /// <returns>Кортеж, содержащий результат выполнения команды и ее вывод.</returns>
-    public static async Task<(bool Success, string Message)> BashCommand(string command)
+    public static async Task<(bool success, string output)> BashCommand(string command)
     {
         var result = await OrdinaryProcess.ExecuteAsync("Bash Command", "bash", $"-c \"{command}\"", (true, true));
         if (result.ExitCode == 0)
@@ -179,7 +179,7 @@ public static class BashUtils
     {
         string userdata = "/root/." + Path.GetRandomFileName();
         string cmd = $"echo -n \\\"\\\" >> {userdata}; chmod 600 {userdata}; chown root {userdata}";
-        var res = await OrdinaryProcess.ExecuteAsync("userdata", "/bin/bash", $"-c \"{cmd}\"", (false, false), timeOutMs: 5000);
+        var res = await OrdinaryProcess.ExecuteAsync("userdata", "/bin/bash", $"-c \"{cmd}\"", (false, false), timeoutMsec: 5000);
         if (File.Exists(userdata))
         {
             try
@@ -210,7 +210,7 @@ public static class BashUtils
     public static async Task<(bool Success, string Message)> CreateEmptyFile(string path)
     {
         string cmd = $"echo -n \\\"\\\" >> {path}; chmod -R 666 {path};";
-        var res = await OrdinaryProcess.ExecuteAsync("empty file", "/bin/bash", $"-c \"{cmd}\"", (false, false), timeOutMs: 5000);
+        var res = await OrdinaryProcess.ExecuteAsync("empty file", "/bin/bash", $"-c \"{cmd}\"", (false, false), timeoutMsec: 5000);
 
         if (File.Exists(path))
         {
@@ -298,7 +298,7 @@ public static class BashUtils
                     arguments = $"PASSWD={pw} smbclient \\\"{resourcePath}\\\" --user {username}{domain} -c \\\"dir\\\"; PASSWD=''";
                     arguments = $"-c \"{arguments}\"";
                 }
-                var result = await OrdinaryProcess.ExecuteAsync("SmbclientDir << " + requestSource, command, arguments, (true, true), timeOutMs: 5000, psw: pw);
+                var result = await OrdinaryProcess.ExecuteAsync("SmbclientDir << " + requestSource, command, arguments, (true, true), timeoutMsec: 5000, hidePassword: pw);
                 msg = result.Output;
                 if (result.ExitCode == 0)
                 {
@@ -392,7 +392,7 @@ public static class BashUtils
                 }
                 
                 
-                var result = await OrdinaryProcess.ExecuteAsync("SmbclientGetFiles << " + requestSource, command, arguments, (true, true), timeOutMs: 5000, psw: pw);
+                var result = await OrdinaryProcess.ExecuteAsync("SmbclientGetFiles << " + requestSource, command, arguments, (true, true), timeoutMsec: 5000, hidePassword: pw);
                 msg = result.Output;
                 if (result.ExitCode == 0)
                 {
@@ -422,7 +422,7 @@ public static class BashUtils
     {
         List<MountResourceInfo> mounts = new List<MountResourceInfo>();
         string cmd = @"findmnt -t cifs -o target,source,options";
-        var result = await OrdinaryProcess.ExecuteAsync("GetMountInfo", "/bin/bash", $"-c \"{cmd}\"", (true, true), timeOutMs: 5000);
+        var result = await OrdinaryProcess.ExecuteAsync("GetMountInfo", "/bin/bash", $"-c \"{cmd}\"", (true, true), timeoutMsec: 5000);
         string output = result.Output;
         
         if (result.ExitCode == 0)
@@ -670,7 +670,7 @@ public static class BashUtils
                 arguments = $"-c \"{arguments}\"";
             }
             
-            var result1 = await OrdinaryProcess.ExecuteAsync("CheckupMountPointEnabled << " + requestSource, command, arguments, (true, true), psw:pw, timeOutMs: 5000, ct:ct);
+            var result1 = await OrdinaryProcess.ExecuteAsync("CheckupMountPointEnabled << " + requestSource, command, arguments, (true, true), hidePassword: pw, timeoutMsec: 5000, cancellationToken: ct);
             
             if (ct.IsCancellationRequested)
             {
@@ -704,7 +704,7 @@ public static class BashUtils
         {
             path = path.Replace("\\", "/");
             string s = "sudo rm -R "+ "\"" + path + "\"";
-            var result = await OrdinaryProcess.ExecuteAsync("RemoveFolder", "bash", $"-c \"{s}\"", (true, true), timeOutMs: 4000);
+            var result = await OrdinaryProcess.ExecuteAsync("RemoveFolder", "bash", $"-c \"{s}\"", (true, true), timeoutMsec: 4000);
             output = result.Output ?? "";
             if (result.ExitCode != 0)
             {
@@ -743,7 +743,7 @@ public static class BashUtils
                 string command = $"sudo mkdir -p -m 755 \"{path}\"";
                 CommonData.ConsoleInfo($"command <{command}>", LogLevel.Information);
                 
-                var makeDirResult = await OrdinaryProcess.ExecuteAsync("CreateFolder", "bash", $"-c \"{command}\"", (true, true), timeOutMs: 1000);
+                var makeDirResult = await OrdinaryProcess.ExecuteAsync("CreateFolder", "bash", $"-c \"{command}\"", (true, true), timeoutMsec: 1000);
                 output = makeDirResult.Output;
                 
                 if (makeDirResult.ExitCode != 0)
@@ -823,7 +823,7 @@ public static class BashUtils
                 return (false, output);
             }
             string cmd = "umount -l " + "\"" + path + "\"";
-            var result = await OrdinaryProcess.ExecuteAsync("UmountShare << " + requestSource, "bash", $"-c \"{cmd}\"", (true, true), timeOutMs: 1000);
+            var result = await OrdinaryProcess.ExecuteAsync("UmountShare << " + requestSource, "bash", $"-c \"{cmd}\"", (true, true), timeoutMsec: 1000);
             output = result.Output;
 
             if (result.ExitCode != 0)
@@ -949,7 +949,7 @@ public static class BashUtils
                     arguments = "-c \"" + arguments + "\"";
                 }
                 
-                var result1 = await OrdinaryProcess.ExecuteAsync("MountShare << " + requestSource, command, arguments, (false, true), timeOutMs: 5000);
+                var result1 = await OrdinaryProcess.ExecuteAsync("MountShare << " + requestSource, command, arguments, (false, true), timeoutMsec: 5000);
                 output = result1.Output;
                     
                 if (result1.ExitCode != 0)

@@ -10,7 +10,7 @@ public static class CmdUtils
     /// Runs the text through "cmd /c" with a 5000 ms limit; success means exit code 0. The output
     /// has one trailing CR, then LF, then CR trimmed, so a single "\r\n" at either end is removed.
     /// </summary>
-    public static async Task<(bool, string)> CmdCommand(string args)
+    public static async Task<(bool success, string output)> CmdCommand(string args)
     {
         (int res, string result) = await OrdinaryProcess.ExecuteAsync("CmdCommand", "cmd", "/c " + args, (true, true), "", 5000);
         return (res == 0, result.Trim('\r').Trim('\n').Trim('\r'));

@@ -69,7 +69,7 @@ public static class FileSystemFunctions
     /// Windows, or /etc/welletec on Unix. Parts are joined under it, and the folder is created if it
     /// is missing.
     /// </summary>
-    public static string GetProductConfigPath(string[] parts)
+    public static string GetProductConfigPath(params string[] parts)
     {
         PlatformID platform = Environment.OSVersion.Platform;
         string folderPath = string.Empty;

@@ -57,7 +57,7 @@ public class JsonSectionService<T> where T : class, new()
     /// the file, the section or its conversion fails. Every failure is logged both to the logger
     /// and to the common log.
     /// </summary>
-    public (T? position, string error) Read()
+    public (T? value, string error) Read()
     {
         // The existence check is made on the raw name, while reading uses the resolved full path.
         if (!File.Exists(file))

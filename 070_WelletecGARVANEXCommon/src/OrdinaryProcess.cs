@@ -53,7 +53,7 @@ namespace Welletec.GARVANEX.Common
         /// <param name="credential">Учетные данные пользователя</param>
         /// <param name="cancellationToken">Токен отмены для этой конкретной команды (поддержка per-command cancellation и graceful reload)</param>
         /// <returns>Код завершения и результат выполнения процесса</returns>
-        public static async Task<(int exitCode, string result)> ExecuteAsync(
+        public static async Task<ProcessResult> ExecuteAsync(
             string source, string processName, string processArguments,
             (bool writeCommand, bool writeOutput)? writeConsole = null,
             string input = "", int timeoutMsec = 0, string hidePassword = "",
@@ -492,8 +492,8 @@ namespace Welletec.GARVANEX.Common
             var exitCode = 0;
             // Seconds are passed here. Example: timeoutMin 10 gives timeoutSec 600.
             var processWrapper = new ProcessWrapper("RunScriptAsync", fileName, args, 
-                timeoutSec: timeoutMin*60, stopExited: false, environmentVariables: ProcessVariables,
-                wcVals: (false, false),
+                timeoutSec: timeoutMin*60, unix: OperatingSystem.IsLinux(), ProcessVariables: ProcessVariables,
+                writeConsole: (false, false),
                 outputEncoding: outputEncoding, runas: runas);
             processWrapper.TimeoutNotify += (sender, eventArgs) =>
             {

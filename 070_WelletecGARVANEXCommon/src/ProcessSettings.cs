@@ -1,5 +1,4 @@
 using System.Runtime.Versioning;
-using CommonModels;
 
 namespace Welletec.GARVANEX.Common;
 public static class ProcessSettings {

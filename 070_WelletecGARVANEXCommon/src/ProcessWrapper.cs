@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using CommonModels;
 
 namespace Welletec.GARVANEX.Common {
     /// <summary>

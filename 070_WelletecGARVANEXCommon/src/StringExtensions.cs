@@ -6,7 +6,7 @@ using static Welletec.GARVANEX.Common.CommonData;
 
 namespace Welletec.GARVANEX.Common
 {
-  public static class StringExtensions
+  public static partial class StringExtensions
   {
 
 	public class LikePart

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Timers;
+using Timer = System.Timers.Timer;
 
 namespace Welletec.GARVANEX.Common
 {
@@ -596,6 +597,7 @@ namespace Welletec.GARVANEX.Common
     public TaskRunState RunState { get; set; } = TaskRunState.Empty;
     public TaskRunState CompositeStatus { get; set; } = TaskRunState.Empty;
     public DateTime StartAt { get; set; }
+    public DateTime? ReallyStartAt { get; set; }
     public double Percento { get; set; }
     public CompositeNextStepConditions NextStepConditions { get; set; } = new CompositeNextStepConditions();
     public int HostCount { get; set; }
@@ -605,6 +607,7 @@ namespace Welletec.GARVANEX.Common
     public int FaultyCount { get; set; }
     public int WarningsCount { get; set; }
     public int DelayedCount { get; set; }
+    public int NoSendCount { get; set; }
     public int CancelledCount { get; set; }
     public int SheduledCount { get; set; }
     public int HopelessCount { get; set; }

@@ -95,7 +95,10 @@ namespace Welletec.GARVANEX.Common
         altrpm,
         msi,
         another,
-        script
+        script,
+        Deb = deb,
+        Rpm = rpm,
+        Binary = another
     }
 
     public enum WAIT_SUBJECT
@@ -105,7 +108,13 @@ namespace Welletec.GARVANEX.Common
         VideoInfo,
         ProductsInfo,
         CommandResponse,
-        Log
+        Log,
+        HOST_GET_PRODUCTLIST,
+        // Names of the waits for host data requested from an agent.
+        HOST_SYS_INFO = Info,
+        HOST_NET_INFO = NetInfo,
+        HOST_VIDEO_INFO = VideoInfo,
+        HOST_SOFT_INFO = ProductsInfo
     }
 
     public enum Installers
@@ -120,7 +129,10 @@ namespace Welletec.GARVANEX.Common
         Inno,
 
         [Description("Nullsoft Scriptable Install System")]
-        NSIS
+        NSIS,
+
+        [Description("Неизвестный инсталлятор")]
+        None = Unknown
     }
 
     public enum OSSubset
@@ -149,7 +161,8 @@ namespace Welletec.GARVANEX.Common
     {
         none = 0,
         create = 1,
-        store = 2
+        store = 2,
+        file = 3
     }
 
     public enum StorageItemType
@@ -177,7 +190,27 @@ namespace Welletec.GARVANEX.Common
         [Description("Скрипт CMD")]
         CMD = 10,
         [Description("Скрипт BAT")]
-        BAT = 11
+        BAT = 11,
+        [Description("Служба")]
+        SERVICE = 12,
+        [Description("Другой файл")]
+        OTHER = 13,
+        [Description("Папка")]
+        Folder = 14,
+        [Description("Файл")]
+        FileOnly = 15,
+        [Description("Дистрибутив")]
+        Product = MSI,
+        [Description("Обновление")]
+        Msp = MSP,
+        [Description("Обновление")]
+        patch = MSP,
+        [Description("Скрипт PowerShell")]
+        Script = PS1,
+        [Description("Скрипт PowerShell")]
+        script = PS1,
+        [Description("Выполняемый файл")]
+        Executible = EXE
     }
 
     public enum TaskCommandState
@@ -368,6 +401,49 @@ namespace Welletec.GARVANEX.Common
 
         [Description("Копирование файлов")]
         CopyFiles_W = 22,
+        // Names the console forms use for the values above (Lin* the plain ones, Win* the _W ones).
+        [Description("Установка ПО")]
+        LinInstallProduct = InstallProduct,
+        [Description("Установка ПО")]
+        LinInstall = InstallProduct,
+        [Description("Удаление ПО")]
+        LinUninstallProduct = UninstallProduct,
+        [Description("Удаление ПО")]
+        LinUninstall = UninstallProduct,
+        [Description("Выполнение скрипта")]
+        LinRunScript = RunScript,
+        [Description("Выполнение программы")]
+        LinRunExe = RunEXE,
+        [Description("Выполнение программы")]
+        RunExe = RunEXE,
+        [Description("Копирование файлов")]
+        LinCopyFiles = CopyFiles,
+        [Description("Создать файл конфигурации")]
+        SetConfig = SetConfigFile,
+        [Description("Удалить файл конфигурации")]
+        RemoveConfig = RemoveConfigFile,
+        [Description("Установка ПО")]
+        WinInstallProduct = InstallProduct_W,
+        [Description("Установка ПО")]
+        WinInstall = InstallProduct_W,
+        [Description("Удаление ПО")]
+        WinUninstallProduct = UninstallProduct_W,
+        [Description("Удаление ПО")]
+        WinUninstall = UninstallProduct_W,
+        [Description("Обновление/Восстановление ПО")]
+        WinReinstallProduct = ReinstallProduct_W,
+        [Description("Обновление/Восстановление ПО")]
+        WinReinstall = ReinstallProduct_W,
+        [Description("Изменение состава ПО")]
+        WinReconfigureProduct = ReconfigureProduct_W,
+        [Description("Установка хотфикса")]
+        WinInstallPatch = InstallPatch_W,
+        [Description("Выполнение скрипта")]
+        WinRunScript = RunScript_W,
+        [Description("Выполнение программы")]
+        WinRunExe = RunEXE_W,
+        [Description("Копирование файлов")]
+        WinCopyFiles = CopyFiles_W,
     }
 
     /// <summary>

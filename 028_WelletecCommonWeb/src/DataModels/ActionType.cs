@@ -29,6 +29,8 @@ public enum ActionType
 
     UpdateSynchronizationConfiguration = 16,
 
+    GetRepositoryLog = 21,
+
     Login = 101,
 
     Logout = 102,
@@ -76,6 +78,10 @@ public enum ActionType
     UpdateUserCertificate = 218,
 
     AutoBlockInactiveUser = 219,
+
+    ChangePassword = 220,
+
+    GetUserPhoto = 221,
 
     AddRole = 301,
 
@@ -238,4 +244,12 @@ public enum ActionType
     DeleteFromActionsLog = 811,
 
     ExportActionsLog = 812,
+
+    // Message types of peer servers' synchronization messages.
+    ReplaceAccessControlList = 821,
+
+    CreateModel = 822,
+
+    CreateModelEmpty = 823,
+
 }

@@ -399,16 +399,16 @@ namespace Welletec.Collections
             // other items.
             var newIndex = this.FindPosition(item);
 
+            if (oldIndex < newIndex)
+            {
+                // Removing an item that lies before the target shifts the target down one. For
+                // example, moving from 1 to a found position of 4 inserts at 3.
+                newIndex--;
+            }
+
             if (oldIndex != newIndex)
             {
                 this._Items.RemoveAt(oldIndex);
-
-                if (oldIndex < newIndex)
-                {
-                    // Removing an item that lies before the target shifts the target down one. For
-                    // example, moving from 1 to a found position of 4 inserts at 3.
-                    newIndex--;
-                }
 
                 this._Items.Insert(newIndex, item);
 

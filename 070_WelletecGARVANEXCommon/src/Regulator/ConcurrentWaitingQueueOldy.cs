@@ -7,7 +7,7 @@ namespace Welletec.GARVANEX.Common.Regulator
     /// Перенесен из мультиагента 
     /// </summary>
     /// <typeparam name="T"></typeparam>
-    public class ConcurrentWaitingQueueOldy<T> where T : IEquatable<T>
+    public class ConcurrentWaitingQueue<T> where T : IEquatable<T>
     {
         private CancellationTokenSource disposeCts = new CancellationTokenSource();
         private SimpleTimer? queueTimer = new SimpleTimer("QueueTimer");
@@ -77,6 +77,14 @@ namespace Welletec.GARVANEX.Common.Regulator
 
         private Task? queueProcessorTask;
         /// <summary>
+        /// A queue without a parameter name and logger; logEnable logs the waiting queue.
+        /// </summary>
+        public ConcurrentWaitingQueue(string desc, int startBufferSize, int expectedProcessingTimeSec, bool logEnable)
+            : this(desc, startBufferSize, expectedProcessingTimeSec, "", null, true, logEnable)
+        {
+        }
+
+        /// <summary>
         /// Можно задать через конструктор
         /// </summary>
         /// <param name="desc"></param>
@@ -86,7 +94,7 @@ namespace Welletec.GARVANEX.Common.Regulator
         /// <param name="loggerFactory"></param>
         /// <param name="antiSpam"></param>
         /// <param name="logAllow"></param>
-        public ConcurrentWaitingQueueOldy(string desc, int startBufferSize,
+        public ConcurrentWaitingQueue(string desc, int startBufferSize,
             int expectedProcessingTimeSec, string param,
             ILoggerFactory loggerFactory, bool antiSpam = true, bool logAllow = false)
         {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Threading.Tasks;
 using System.Threading;
-using Welletec.GARVANEX.Common.Logger;
 using Newtonsoft.Json;
 
 namespace Welletec.GARVANEX.Common.REGULATOR

@@ -8,6 +8,10 @@ namespace Welletec.GARVANEX.Common.Regulator.TicketManager2
         None,
         Min,
         Midle,
-        Max
+        Max,
+        Commoner,
+        LowPriority,
+        Pay,
+        Deny
     }
 }
