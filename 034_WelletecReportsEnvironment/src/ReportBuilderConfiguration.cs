@@ -102,6 +102,14 @@ namespace Welletec.Reports.Environment
             // the duplicate-name check attached.
             Scripts.CollectionChanged += OnScriptsCollectionChanged;
             Version = new VersionInfo(11, 0, 0, 0);
+
+            // The builder calls these by name with these signatures; each starts with an empty body.
+            AddSystemScript("BeforeBuild", "void", string.Empty);
+            AddSystemScript("AfterBuild", "void", string.Empty);
+            AddSystemScript("BeforeBuildDocument", "bool", "BeforeBuildDocumentEventArgs args");
+            AddSystemScript("AfterBuildDocument", "bool", "DocumentBuilderEventArgs args");
+            AddSystemScript("BuildCanceled", "void", string.Empty);
+            AddSystemScript("RebuildProcessableTree", "ProcessableObjectTree", "ProcessableObjectTree tree");
             
             #region Attributes
             // Every property below reads and writes the attribute keyed by its own name, so adding
@@ -383,6 +391,14 @@ namespace Welletec.Reports.Environment
                 e.IsValid = false;
                 e.ErrorMessage = string.Format(Resources.FunctionWithNameAlreadyExists, e.NewName);
             }
+        }
+
+        private void AddSystemScript(string name, string returnType, string arguments)
+        {
+            var script = Scripts.Add(name);
+            script.ReturnType = returnType;
+            script.Arguments = arguments;
+            script.IsSystem = true;
         }
 
         private T? GetValue<T>([CallerMemberName] string attributeName = "")

@@ -315,8 +315,8 @@ internal class TemplatesRepository : ITemplatesRepository
         node.Parameters.Ensure(PARAMETER_CAPTION, ProfileParameterValueType.String).Value = model.Caption;
         node.Parameters.Ensure(PARAMETER_CODE, ProfileParameterValueType.String).Value = model.Code;
         // Flags are stored as numeric 1 or 0, matching the != 0 test when read.
-        node.Parameters.Ensure(PARAMETER_APPLICABLE, ProfileParameterValueType.Numeric).Value = model.IsApplicable ? 1 : 0;
-        node.Parameters.Ensure(PARAMETER_OPERATIONAL, ProfileParameterValueType.Numeric).Value = model.IsOperational ? 1 : 0;
+        node.Parameters.Ensure(PARAMETER_APPLICABLE, ProfileParameterValueType.Int).Value = model.IsApplicable ? 1 : 0;
+        node.Parameters.Ensure(PARAMETER_OPERATIONAL, ProfileParameterValueType.Int).Value = model.IsOperational ? 1 : 0;
     }
     #endregion
     #endregion Methods

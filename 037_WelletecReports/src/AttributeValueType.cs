@@ -23,5 +23,12 @@ namespace Welletec.Reports
         String = 4,
         [DisplayName(typeof(Resources), nameof(Resources.ValueType_Binary)), Symbol('\uebA8')]
         Binary = 5,
+        // Other names the builder gives the same types.
+        Int = Integer,
+        UInt = Integer,
+        Bool = Boolean,
+        Flag = Boolean,
+        System_Integer = Integer,
+        System_String = String,
     }
 }

@@ -18,7 +18,7 @@ public static class Convert
     /// </summary>
     /// <param name="size">Размер, миллиметры.</param>
     /// <returns>Размер, пиксели.</returns>
-    public static Size MillimetersToPixels(Size size)
+    public static Size MillimetersToPixels(this Size size)
     {
         return new Size(
             MillimetersToPixels(size.Width),
@@ -45,7 +45,7 @@ public static class Convert
     /// <param name="size">Размер, миллиметры.</param>
     /// <param name="digits">Точность.</param>
     /// <returns>Размер, пиксели.</returns>
-    public static Size MillimetersToPixels(Size size, int digits)
+    public static Size MillimetersToPixels(this Size size, int digits)
     {
         return new Size(
             MillimetersToPixels(size.Width, digits),
@@ -69,7 +69,7 @@ public static class Convert
     /// </summary>
     /// <param name="size">Размер, пиксели.</param>
     /// <returns>Размер, миллиметры.</returns>
-    public static Size PixelsToMillimeters(Size size)
+    public static Size PixelsToMillimeters(this Size size)
     {
         return new Size(
             PixelsToMillimeters(size.Width),
@@ -95,7 +95,7 @@ public static class Convert
     /// </summary>
     /// <param name="size">Размер, пиксели.</param>
     /// <returns>Размер, миллиметры.</returns>
-    public static double PixelsToMillimeters(double size)
+    public static double PixelsToMillimeters(this double size)
     {
         // Rounded to two decimals: 100 px gives 26.46 mm.
         return Math.Round(size / _PixelsInMillimeter, 2);

@@ -197,6 +197,14 @@ namespace Welletec.Reports
             _FilesManager.Remove(_FileId);
         }
 
+        /// <summary>
+        /// The image as encoded raster bytes at the given pixel size (a KOMPAS drawing through its converter).
+        /// </summary>
+        internal byte[] GetRasterImage(Size targetSize) =>
+            ExternalFilesViewHelper.IsKompasFile(Path.GetExtension(_FileName))
+                ? ExternalFilesViewHelper.Instance.GetKompasBitmap(FilePath, targetSize, 300)
+                : ExternalFilesViewHelper.Instance.GetExternalFileBitmap(FilePath, targetSize);
+
         internal DataModels.Image ToDataModel() =>
             new()
             {

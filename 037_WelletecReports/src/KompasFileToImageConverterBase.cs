@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Welletec.Reports.PlatformUtils.Applications;
 
 namespace Welletec.Reports
 {

@@ -114,7 +114,7 @@ namespace Welletec.Reports
     /// <param name="displayMethod">Способ отображения сообщения.</param>
     public override void Info(string message, string description, LogEntryDisplayMethod displayMethod)
     {
-      RaiseEntryAdded(LogEntryLevel.Info, message, description, displayMethod);
+      RaiseEntryAdded(LogEntryLevel.Information, message, description, displayMethod);
     }
 
     /// <summary>
@@ -136,7 +136,7 @@ namespace Welletec.Reports
     /// <param name="displayMethod">Способ отображения сообщения.</param>
     public override void Warn(string message, string description, LogEntryDisplayMethod displayMethod)
     {
-      RaiseEntryAdded(LogEntryLevel.Warn, message, description, displayMethod);
+      RaiseEntryAdded(LogEntryLevel.Warning, message, description, displayMethod);
     }
 
     /// <summary>

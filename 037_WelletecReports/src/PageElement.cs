@@ -145,6 +145,24 @@ namespace Welletec.Reports
     /// </summary>
     public Rect Bounds => new Rect(BeginPoint, EndPoint);
 
+    /// <summary>Moves the right edge by <paramref name="delta"/> (the end point, or the begin point when it lies to the right).</summary>
+    internal void MoveRightBound(double delta)
+    {
+      if (_EndPoint.X >= _BeginPoint.X)
+        EndPoint = new Point(_EndPoint.X + delta, _EndPoint.Y);
+      else
+        BeginPoint = new Point(_BeginPoint.X + delta, _BeginPoint.Y);
+    }
+
+    /// <summary>Moves the bottom edge (the larger Y) by <paramref name="delta"/>.</summary>
+    internal void MoveBottomBound(double delta)
+    {
+      if (_EndPoint.Y >= _BeginPoint.Y)
+        EndPoint = new Point(_EndPoint.X, _EndPoint.Y + delta);
+      else
+        BeginPoint = new Point(_BeginPoint.X, _BeginPoint.Y + delta);
+    }
+
     /// <summary>
     /// Атрибуты элемента
     /// </summary>

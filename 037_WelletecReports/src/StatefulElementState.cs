@@ -12,5 +12,7 @@ public enum StatefulElementState
     Normal,
     New,
     Changed,
-    Destroyed
+    Destroyed,
+    // Saved or freshly loaded: nothing edited since.
+    NotEdited = Normal
 }

@@ -167,7 +167,7 @@ namespace Welletec.Reports
     /// </summary>
     /// <param name="stream">Поток данных.</param>
     /// <param name="isUnicode">Признак юникодности значений.</param>
-    public static object ReadVariant(this Stream stream, bool isUnicode)
+    public static object ReadVariant(this Stream stream, bool isUnicode = true)
     {
       // The tag is a 16-bit VariantType value. Each case then reads a payload of the width shown,
       // so the tag and the payload width must stay paired.
@@ -395,7 +395,7 @@ namespace Welletec.Reports
     /// <param name="stream">Поток данных.</param>
     /// <param name="str">Строка.</param>
     /// <param name="isUnicode">Признак юникодности значений.</param>
-    public static void WriteString(this Stream stream, string str, bool isUnicode)
+    public static void WriteString(this Stream stream, string str, bool isUnicode = true)
     {
       // Null and empty strings both become length 0. The reader then returns an empty string, so
       // null does not survive a round trip.

@@ -9,6 +9,6 @@ public static class TemplatesConverter
     /// </summary>
     public static IReadOnlyList<Document> Convert(LoggerBase logger, IEnumerable<TemplateDescription> firstGenerationTemplates)
     {
-        return V7ToV9Converter.ConvertTemplates(logger, firstGenerationTemplates);
+        return DataModels.V7ToV9Converter.ConvertTemplates(logger, firstGenerationTemplates);
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Concurrent;
 using Welletec.Extensions;
+using Welletec.Pdf;
 using DataModels = Welletec.Reports.DataModels;
 
 namespace Welletec.Reports;

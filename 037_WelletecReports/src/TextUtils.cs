@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 
 using SkiaSharp;
+using Welletec.Pdf;
 using SkiaSharp.HarfBuzz;
 using HarfBuzzSharp;
 
@@ -50,7 +51,7 @@ namespace Welletec.Reports
             return new Size(totalWidth, maxHeight);
         }
 
-        internal static IReadOnlyCollection<(string text, SKTypeface typeface)> SplitByTypefaces(string text, string fontName, bool isBold, bool isItalic)
+        internal static IReadOnlyCollection<(string text, SKTypeface typeface)> SplitByTypefaces(this string text, string fontName, bool isBold, bool isItalic)
         {
             var weight = isBold ? SKFontStyleWeight.Bold : SKFontStyleWeight.Normal;
             var slant = isItalic ? SKFontStyleSlant.Italic : SKFontStyleSlant.Upright;

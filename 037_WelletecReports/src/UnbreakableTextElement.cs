@@ -262,7 +262,7 @@ namespace Welletec.Reports {
                     break;
                 case TextElementDecorator.None:
                     result.Add(new TaggedTextDecorator {
-                        Shape = TaggedTextDecoratorShape.None,
+                        Shape = TaggedTextDecoratorShape.Unbreakable,
                         IsBegin = true
                     });
                     break;
@@ -317,7 +317,7 @@ namespace Welletec.Reports {
                     break;
                 case TextElementDecorator.None:
                     result.Add(new TaggedTextDecorator {
-                        Shape = TaggedTextDecoratorShape.None,
+                        Shape = TaggedTextDecoratorShape.Unbreakable,
                         IsBegin = false
                     });
                     break;
@@ -349,7 +349,7 @@ namespace Welletec.Reports {
                     return TextElementDecorator.LeftTriangleRectangle;
                 case TaggedTextDecoratorShape.RightTriangleRectangle:
                     return TextElementDecorator.RightTriangleRectangle;
-                case TaggedTextDecoratorShape.None:
+                case TaggedTextDecoratorShape.Unbreakable:
                     return TextElementDecorator.None;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(shape), shape, null);

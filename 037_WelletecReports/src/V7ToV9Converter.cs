@@ -1,8 +1,7 @@
 using Welletec.Extensions;
 using Welletec.Reports.DataModels;
-using Welletec.Reports.DataModels.ImageFormats;
 using Welletec.Reports.IO;
-using Welletec.Scripting.OclParser;
+using OpenMcdf;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -11,7 +10,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 
-namespace Welletec.Reports
+namespace Welletec.Reports.DataModels
 {
     internal static class V7ToV9Converter
     {
@@ -58,7 +57,7 @@ namespace Welletec.Reports
 
         public static DataModels.Document ConvertDocument(DataModelsV7.Document document, bool isReport)
         {
-            FilesManager filesManager = new FilesManager();
+            Welletec.Reports.FilesManager filesManager = new Welletec.Reports.FilesManager();
 
             DataModels.Document newDocument = new DataModels.Document();
             newDocument.Description = CreateDocumentDescription(document, isReport);
@@ -106,7 +105,7 @@ namespace Welletec.Reports
             return newDocument;
         }
 
-        public static IReadOnlyList<Document> ConvertTemplates(LoggerBase logger, IEnumerable<TemplateDescription> oldTemplatesDescriptions)
+        public static IReadOnlyList<Welletec.Reports.Document> ConvertTemplates(LoggerBase logger, IEnumerable<TemplateDescription> oldTemplatesDescriptions)
         {
             Dictionary<TemplateDescription, DataModelsV7.Document> documents = new Dictionary<TemplateDescription, DataModelsV7.Document>();
             Dictionary<string, Guid> pairNameAndId = new Dictionary<string, Guid>();
@@ -120,7 +119,7 @@ namespace Welletec.Reports
                 try
                 {
                     using (MemoryStream stream = new MemoryStream(templateDescription.Content))
-                    using (CompoundFile compoundFile = CompoundFile.Load(stream))
+                    using (RootStorage compoundFile = RootStorage.Open(stream))
                     using (CompoundFileReader fileReader = new CompoundFileReader(compoundFile))
                     {
                         documents.Add(templateDescription, fileReader.ReadOldDocument());
@@ -151,7 +150,7 @@ namespace Welletec.Reports
                     TemplateDescription templateDescription = template.Key;
                     DataModelsV7.Document oldDocument = template.Value;
 
-                    FilesManager filesManager = new FilesManager();
+                    Welletec.Reports.FilesManager filesManager = new Welletec.Reports.FilesManager();
 
                     DataModels.Document newDocument = new DataModels.Document();
                     newDocument.Id = templateDescription.Id;
@@ -240,7 +239,7 @@ namespace Welletec.Reports
             logger?.Trace("Нормализация координат элементов шаблонов.", "Complete");
             #endregion Normalize
 
-            List<Document> updatedDocuments = new List<Document>();
+            List<Welletec.Reports.Document> updatedDocuments = new List<Welletec.Reports.Document>();
             foreach (DataModels.Document newDocument in convertedDocuments.Values)
             {
                 using (var ms = new MemoryStream())
@@ -257,7 +256,7 @@ namespace Welletec.Reports
                     ms.Seek(0, SeekOrigin.Begin);
                     // Reloading through the normal loader rebuilds derived template-block data.
                     // The list returned holds the reloaded documents, not the objects built above.
-                    var updatedDocument = Document.Load(ms); //Обновить данные по шаблонным блокам
+                    var updatedDocument = Welletec.Reports.Document.Load(ms); //Обновить данные по шаблонным блокам
                     updatedDocuments.Add(updatedDocument);
                 }
             }
@@ -284,7 +283,7 @@ namespace Welletec.Reports
             return newDocumentDescription;
         }
 
-        private static DataModels.Page CreatePage(DataModelsV7.Page page, bool isReport, FilesManager filesManager)
+        private static DataModels.Page CreatePage(DataModelsV7.Page page, bool isReport, Welletec.Reports.FilesManager filesManager)
         {
             DataModels.Page newPage = new DataModels.Page();
             newPage.Id = Guid.NewGuid();
@@ -356,7 +355,7 @@ namespace Welletec.Reports
             return newPage;
         }
 
-        private static List<DataModels.PageElement> CreatePageElements(List<DataModelsV7.GraphicElement> items, bool isReport, bool isOperational, FilesManager filesManager)
+        private static List<DataModels.PageElement> CreatePageElements(List<DataModelsV7.GraphicElement> items, bool isReport, bool isOperational, Welletec.Reports.FilesManager filesManager)
         {
             List<DataModels.PageElement> pageElements = new List<DataModels.PageElement>();
             foreach (DataModelsV7.GraphicElement oldElement in items)
@@ -433,7 +432,7 @@ namespace Welletec.Reports
                             // Y still grows upward here, so the table's bottom edge lies below
                             // BeginPoint by the sum of the rows. For example, begin (10,100) with
                             // columns 20 and 30 and rows 5 and 5 gives end (60,90).
-                            newTable.EndPoint = new DataModels.Point(newTable.BeginPoint.X + newTable.Columns.Sum(), newTable.BeginPoint.Y - newTable.Rows.Sum());
+                            newTable.EndPoint = new Point(newTable.BeginPoint.X + newTable.Columns.Sum(), newTable.BeginPoint.Y - newTable.Rows.Sum());
                             newTable.Attributes.Add(new DataModels.Attribute { Name = "BordersStyle", ValueType = AttributeValueType.Integer, Value = table.Borders });
                             FillTableCellsGrid(newTable, table.Cells, isReport, isOperational);
                             pageElements.Add(newTable);
@@ -461,7 +460,7 @@ namespace Welletec.Reports
                             // line height downward, in old coordinates, so its rectangle is not
                             // flat.
                             if (newTextBlock.BeginPoint.Y.AlmostEquals(newTextBlock.EndPoint.Y))
-                                newTextBlock.EndPoint = new DataModels.Point(newTextBlock.EndPoint.X, newTextBlock.EndPoint.Y - newTextBlock.Text.Parameters.LineHeight);
+                                newTextBlock.EndPoint = new Point(newTextBlock.EndPoint.X, newTextBlock.EndPoint.Y - newTextBlock.Text.Parameters.LineHeight);
                             newTextBlock.BorderThickness = new Thickness();
                             SetDefaultImageParameters(newTextBlock.Image.Parameters);
 
@@ -508,20 +507,20 @@ namespace Welletec.Reports
                             // UniformToFill becomes None. Unlisted values keep the default.
                             switch (image.Stretch)
                             {
-                                case DataModelsV7.Stretch.None:
-                                    newImage.Image.Parameters.Stretch = DataModels.Stretch.Uniform;
+                                case Stretch.None:
+                                    newImage.Image.Parameters.Stretch = Stretch.Uniform;
                                     break;
 
-                                case DataModelsV7.Stretch.Fill:
-                                    newImage.Image.Parameters.Stretch = DataModels.Stretch.Fill;
+                                case Stretch.Fill:
+                                    newImage.Image.Parameters.Stretch = Stretch.Fill;
                                     break;
 
-                                case DataModelsV7.Stretch.Uniform:
-                                    newImage.Image.Parameters.Stretch = DataModels.Stretch.Uniform;
+                                case Stretch.Uniform:
+                                    newImage.Image.Parameters.Stretch = Stretch.Uniform;
                                     break;
 
-                                case DataModelsV7.Stretch.UniformToFill:
-                                    newImage.Image.Parameters.Stretch = DataModels.Stretch.None;
+                                case Stretch.UniformToFill:
+                                    newImage.Image.Parameters.Stretch = Stretch.None;
                                     break;
                             }
                             pageElements.Add(newImage);
@@ -559,8 +558,8 @@ namespace Welletec.Reports
                     // measures it downward from the top, so every Y value is mirrored against the
                     // page height. For example, on a page 297 high, Y = 20 becomes 277. This must
                     // run exactly once per page: a second pass would flip the elements back.
-                    line.BeginPoint = new DataModels.Point(line.BeginPoint.X, page.Height - line.BeginPoint.Y);
-                    line.EndPoint = new DataModels.Point(line.EndPoint.X, page.Height - line.EndPoint.Y);
+                    line.BeginPoint = new Point(line.BeginPoint.X, page.Height - line.BeginPoint.Y);
+                    line.EndPoint = new Point(line.EndPoint.X, page.Height - line.EndPoint.Y);
                 }
                 else if (element is DataModels.Rectangle rect)
                 {
@@ -568,27 +567,27 @@ namespace Welletec.Reports
                     // X and the higher old Y for the begin point, so after the flip BeginPoint is
                     // always the top-left corner. For example, on a page 297 high, corners
                     // (50,100) and (10,40) give begin (10,197) and end (50,257).
-                    var newBeginPoint = new DataModels.Point(Math.Min(rect.BeginPoint.X, rect.EndPoint.X), page.Height - Math.Max(rect.BeginPoint.Y, rect.EndPoint.Y));
-                    var newEndPoint = new DataModels.Point(Math.Max(rect.BeginPoint.X, rect.EndPoint.X), page.Height - Math.Min(rect.BeginPoint.Y, rect.EndPoint.Y));
+                    var newBeginPoint = new Point(Math.Min(rect.BeginPoint.X, rect.EndPoint.X), page.Height - Math.Max(rect.BeginPoint.Y, rect.EndPoint.Y));
+                    var newEndPoint = new Point(Math.Max(rect.BeginPoint.X, rect.EndPoint.X), page.Height - Math.Min(rect.BeginPoint.Y, rect.EndPoint.Y));
                     rect.BeginPoint = newBeginPoint;
                     rect.EndPoint = newEndPoint;
                 }
                 else if (element is DataModels.Table table)
                 {
-                    table.BeginPoint = new DataModels.Point(table.BeginPoint.X, page.Height - table.BeginPoint.Y);
+                    table.BeginPoint = new Point(table.BeginPoint.X, page.Height - table.BeginPoint.Y);
                     // The end point is rebuilt from the flipped begin point by adding the row
                     // heights, because Y now grows downward. Before normalisation, the end point
                     // subtracts the row heights instead. For example, begin Y 100 on a 297 page
                     // with rows 10 and 5 gives begin 197 and end 212.
-                    table.EndPoint = new DataModels.Point(table.BeginPoint.X + table.Columns.Sum(), table.BeginPoint.Y + table.Rows.Sum());
+                    table.EndPoint = new Point(table.BeginPoint.X + table.Columns.Sum(), table.BeginPoint.Y + table.Rows.Sum());
                 }
                 else if (element is OutputArea outputArea)
                 {
-                    var rect = new Rect(outputArea.BeginPoint, outputArea.EndPoint);
+                    var bounds = new Rect(outputArea.BeginPoint, outputArea.EndPoint);
                     // Output areas get the same top-left and bottom-right ordering as rectangles,
                     // measured in the flipped coordinates.
-                    outputArea.BeginPoint = new DataModels.Point(rect.BeginPoint.X, page.Height - Math.Max(rect.BeginPoint.Y, rect.EndPoint.Y));
-                    outputArea.EndPoint = new DataModels.Point(rect.EndPoint.X, page.Height - Math.Min(rect.BeginPoint.Y, rect.EndPoint.Y));
+                    outputArea.BeginPoint = new Point(bounds.BeginPoint.X, page.Height - Math.Max(bounds.BeginPoint.Y, bounds.EndPoint.Y));
+                    outputArea.EndPoint = new Point(bounds.EndPoint.X, page.Height - Math.Min(bounds.BeginPoint.Y, bounds.EndPoint.Y));
                 }
             }
         }
@@ -717,15 +716,15 @@ namespace Welletec.Reports
             return stringBuilder.ToString();
         }
 
-        private static TextAlignment HorizontalToTextAlignment(DataModels.HorizontalAlignment horizontalAlignment)
+        private static TextAlignment HorizontalToTextAlignment(HorizontalAlignment horizontalAlignment)
         {
             switch (horizontalAlignment)
             {
-                case DataModels.HorizontalAlignment.Left:
+                case HorizontalAlignment.Left:
                     return TextAlignment.Left;
-                case DataModels.HorizontalAlignment.Center:
+                case HorizontalAlignment.Center:
                     return TextAlignment.Center;
-                case DataModels.HorizontalAlignment.Right:
+                case HorizontalAlignment.Right:
                     return TextAlignment.Right;
                 default:
                     return TextAlignment.Left;
@@ -1176,7 +1175,7 @@ namespace Welletec.Reports
             area.BeginPoint = oldTable.BeginPoint;
             // The area takes over the table's Id, so lookups by the old table Id later find the
             // area. The end point follows the upward-Y rule, the same as at 396.
-            area.EndPoint = new DataModels.Point(oldTable.BeginPoint.X + oldTable.Columns.Sum(), oldTable.BeginPoint.Y - oldTable.Rows.Sum());
+            area.EndPoint = new Point(oldTable.BeginPoint.X + oldTable.Columns.Sum(), oldTable.BeginPoint.Y - oldTable.Rows.Sum());
             area.Attributes.Add(new DataModels.Attribute { Name = "BordersStyle", ValueType = AttributeValueType.Integer, Value = oldTable.Borders });
 
             return area;
@@ -1194,9 +1193,9 @@ namespace Welletec.Reports
 
             // The area's begin point is the top-left corner in old coordinates, which has the
             // higher Y. The end point is the bottom-right corner.
-            area.BeginPoint = new DataModels.Point(Math.Min(substBlock.BeginPoint.X, substBlock.EndPoint.X),
+            area.BeginPoint = new Point(Math.Min(substBlock.BeginPoint.X, substBlock.EndPoint.X),
                                                    Math.Max(substBlock.BeginPoint.Y, substBlock.EndPoint.Y));
-            area.EndPoint = new DataModels.Point(Math.Max(substBlock.BeginPoint.X, substBlock.EndPoint.X),
+            area.EndPoint = new Point(Math.Max(substBlock.BeginPoint.X, substBlock.EndPoint.X),
                                                  Math.Min(substBlock.BeginPoint.Y, substBlock.EndPoint.Y));
 
             // Each line of each class adds its running column edges. The sorted set merges edges
@@ -1249,7 +1248,7 @@ namespace Welletec.Reports
             // to what the rows cover.
             int rowsCount = (int)Math.Floor((area.BeginPoint.Y - area.EndPoint.Y) / lineHeight);
             area.Rows.AddRange(Enumerable.Repeat(lineHeight, rowsCount).ToList());
-            area.EndPoint = new DataModels.Point(area.BeginPoint.X + area.Columns.Sum(), area.BeginPoint.Y - (lineHeight * rowsCount));
+            area.EndPoint = new Point(area.BeginPoint.X + area.Columns.Sum(), area.BeginPoint.Y - (lineHeight * rowsCount));
 
             return area;
         }
@@ -1260,13 +1259,13 @@ namespace Welletec.Reports
             {
                 Id = Guid.NewGuid(),
                 Name = substBlock.TableName,
-                Type = DataModels.PageElementType.OutputArea,
+                Type = PageElementType.OutputArea,
                 ZOrder = 1
             };
 
-            area.BeginPoint = new DataModels.Point(Math.Min(substBlock.BeginPoint.X, substBlock.EndPoint.X),
+            area.BeginPoint = new Point(Math.Min(substBlock.BeginPoint.X, substBlock.EndPoint.X),
                                                    Math.Max(substBlock.BeginPoint.Y, substBlock.EndPoint.Y));
-            area.EndPoint = new DataModels.Point(Math.Max(substBlock.BeginPoint.X, substBlock.EndPoint.X),
+            area.EndPoint = new Point(Math.Max(substBlock.BeginPoint.X, substBlock.EndPoint.X),
                                                  Math.Min(substBlock.BeginPoint.Y, substBlock.EndPoint.Y));
             // A sketch area is a single cell filling the whole block, so it has no row or column
             // breakdown.
@@ -1778,7 +1777,7 @@ namespace Welletec.Reports
                 return true;
 
             if (IsSimilarPoints(substBlock.BeginPoint, table.BeginPoint))
-                return IsSimilarPoints(substBlock.EndPoint, new DataModels.Point(table.BeginPoint.X + table.Columns.Sum(), table.BeginPoint.Y + table.Rows.Sum()));
+                return IsSimilarPoints(substBlock.EndPoint, new Point(table.BeginPoint.X + table.Columns.Sum(), table.BeginPoint.Y + table.Rows.Sum()));
 
             return false;
         }
@@ -1789,7 +1788,7 @@ namespace Welletec.Reports
                 return true;
 
             if (IsSimilarPoints(substBlock.BeginPoint, table.BeginPoint))
-                return IsSimilarPoints(substBlock.EndPoint, new DataModels.Point(table.BeginPoint.X + table.Columns.Sum(), table.BeginPoint.Y + table.Rows.Sum()));
+                return IsSimilarPoints(substBlock.EndPoint, new Point(table.BeginPoint.X + table.Columns.Sum(), table.BeginPoint.Y + table.Rows.Sum()));
 
             return false;
         }
@@ -1812,7 +1811,7 @@ namespace Welletec.Reports
                 string.IsNullOrEmpty(substClass.ParseAutoItemsScript);
         }
 
-        private static bool IsSimilarPoints(DataModels.Point first, DataModels.Point second)
+        private static bool IsSimilarPoints(Point first, Point second)
         {
             // Each coordinate may differ by up to 1 unit.
             return (first.X.AlmostEquals(second.X) || (first.X >= second.X - 1 && first.X <= second.X + 1)) &&

@@ -4,7 +4,6 @@ using System.Linq;
 
 using Welletec.Extensions;
 using Welletec.ComplexValues;
-using Welletec.UI.Reporting.ReportsDataAccess.CommonEntities;
 
 namespace Welletec.Reports.Builder
 {
@@ -281,7 +280,7 @@ namespace Welletec.Reports.Builder
             }
 
             // Документооборотный объект, на котором произошли изменения ЛР техпроцесса
-            var dse = previousReport.GetChild("dse");
+            var dse = changing.Tree.FindInstancesOf("dse").FirstOrDefault();
             if (dse != null)
             {
                 // Определяем шаблон, на основании которого формировался отчет

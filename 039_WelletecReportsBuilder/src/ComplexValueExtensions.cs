@@ -56,10 +56,10 @@ namespace Welletec.Reports.Builder
 			// formatted run, so the report keeps the spacing next to them.
 			var taggedText = new TaggedText
 			{
-				Elements = { new TaggedTextDecorator { Shape = TaggedTextDecoratorShape.WhiteSpace, IsBegin = true } }
+				Elements = { new TaggedTextDecorator { Shape = TaggedTextDecoratorShape.Unbreakable, IsBegin = true } }
 			};
 			taggedText.Elements.Add(new TaggedTextRun { Text = result });
-			taggedText.Elements.Add(new TaggedTextDecorator { Shape = TaggedTextDecoratorShape.WhiteSpace, IsBegin = false });
+			taggedText.Elements.Add(new TaggedTextDecorator { Shape = TaggedTextDecoratorShape.Unbreakable, IsBegin = false });
 
 			return taggedText.ToString();
 		}

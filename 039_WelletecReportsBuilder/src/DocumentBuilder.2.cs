@@ -2,7 +2,6 @@ using Welletec.Reports.Builder.IO;
 using System.Runtime.CompilerServices;
 using System.Xml.Serialization;
 
-using Welletec.Common;
 using Welletec.ComplexValues;
 
 namespace Welletec.Reports.Builder

@@ -194,9 +194,9 @@ namespace Welletec.Reports.Builder
 
                 Page templatePage = Template.Pages[pageIndex];
                 Page page = Report.Pages.AddCopy(templatePage);
-                ReportBuilder.Events.RaiseBeforeFillPage(new BeforeFillPageEventArgs(this, page), templatePage);
+                ReportBuilder.Events.RaiseBeforeFillPage(new BeforeFillPageEventArgs(this, page, null), templatePage);
                 FillPage(page, templatePage);
-                AfterFillPageEventArgs pageEventArgs = new AfterFillPageEventArgs(this, page)
+                AfterFillPageEventArgs pageEventArgs = new AfterFillPageEventArgs(this, page, null)
                 {
                     NextPageIndex = templatePage.Document.Pages.Count - 1,
 

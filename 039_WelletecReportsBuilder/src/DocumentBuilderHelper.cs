@@ -11,7 +11,7 @@ namespace Welletec.Reports.Builder
     /// </summary>
     public static class DocumentBuilderHelper
     {
-        public static bool IsTemplateEnabledForObject(Document template, ProcessableObject obj)
+        public static bool IsTemplateEnabledForObject(this Document template, ProcessableObject obj)
         {
             if (template == null)
                 throw new ArgumentNullException("template");
@@ -48,7 +48,7 @@ namespace Welletec.Reports.Builder
             return !identifiersSetValue.Contains(Guid.Parse(rnObject.SourceId));
         }
 
-        public static bool IsTemplateOperational(Document template)
+        public static bool IsTemplateOperational(this Document template)
         {
             if (template == null)
                 throw new ArgumentNullException("template");
@@ -184,7 +184,7 @@ namespace Welletec.Reports.Builder
         /// report pages and any later pages related to ones already taken, and stops at the first
         /// unrelated page outside the report.
         /// </summary>
-        internal static System.Collections.Generic.IReadOnlyList<MatchedPage> GetRelatedPages(Document report, System.Collections.Generic.IEnumerable<MatchedPage> matchedPages)
+        internal static System.Collections.Generic.IReadOnlyList<MatchedPage> GetRelatedPages(this Document report, System.Collections.Generic.IEnumerable<MatchedPage> matchedPages)
         {
             var rmPages = new System.Collections.Generic.List<MatchedPage>();
             foreach (MatchedPage matchedPage in matchedPages.SkipWhile(item=> !report.Pages.Contains(item.Page)))

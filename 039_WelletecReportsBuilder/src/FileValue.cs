@@ -73,8 +73,8 @@ namespace Welletec.Reports.Builder
 
 			return method switch
 			{
-				ComparisonMethod.Equal => this.LinkedFileId.Equals(value2),
-				ComparisonMethod.NotEqual => !this.LinkedFileId.Equals(value2),
+				ComparisonMethod.Equals => this.LinkedFileId.Equals(value2),
+				ComparisonMethod.NotEquals => !this.LinkedFileId.Equals(value2),
 				_ => throw new UnsupportedComparisonMethodException(method),
 			};
 		}
@@ -103,7 +103,7 @@ namespace Welletec.Reports.Builder
 		public bool Equals(FileValue other)
 		{
 			// A null other gives false.
-			return Compare(other, ComparisonMethod.Equal);
+			return Compare(other, ComparisonMethod.Equals);
 		}
 	}
 }

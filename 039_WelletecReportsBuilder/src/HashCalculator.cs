@@ -140,7 +140,7 @@ internal static class HashCalculator
 			return false;
 
 		var borderStyle = (table.Attributes["BordersStyle"] as IntegerAttribute)?.Value ?? 0;
-		stream.Write(borderStyle);
+		stream.Write(System.Convert.ToInt32(borderStyle));
 		
 		stream.Write(table.Rows.Count);
 		foreach (var row in table.Rows)
@@ -217,7 +217,7 @@ internal static class HashCalculator
 			switch (text.HorizontalAlignment)
 			{
 				case HorizontalAlignment.Left:
-				case HorizontalAlignment.Justify:
+				case HorizontalAlignment.Stretch:
 					checkRightSide = true;
 					break;
 				case HorizontalAlignment.Right:
@@ -230,7 +230,7 @@ internal static class HashCalculator
 			switch (text.HorizontalAlignment)
 			{
 				case HorizontalAlignment.Left:
-				case HorizontalAlignment.Justify:
+				case HorizontalAlignment.Stretch:
 					checkLeftSide = true;
 					break;
 				case HorizontalAlignment.Right:
@@ -243,7 +243,7 @@ internal static class HashCalculator
 			switch (text.VerticalAlignment)
 			{
 				case VerticalAlignment.Top:
-				case VerticalAlignment.Justify:
+				case VerticalAlignment.Stretch:
 					checkLeftSide = true;
 					break;
 				case VerticalAlignment.Bottom:
@@ -256,7 +256,7 @@ internal static class HashCalculator
 			switch (text.VerticalAlignment)
 			{
 				case VerticalAlignment.Top:
-				case VerticalAlignment.Justify:
+				case VerticalAlignment.Stretch:
 					checkRightSide = true;
 					break;
 				case VerticalAlignment.Bottom:

@@ -1,5 +1,4 @@
 using System;
-using Welletec.Common;
 
 namespace Welletec.Reports.Builder
 {

@@ -85,7 +85,7 @@ namespace Welletec.Reports.Builder
 			var section = dataLayer.OutputModel.Sections.FirstOrDefault(item => sourceObject.IsInstanceOf(item.Expression));
 			// Filling happens only when the state is unknown or Unprocessed; an object marked
 			// Processed elsewhere still has its children visited.
-			var shouldFill = section != null && ObjectProcessingStates?.Get(sourceObject) is null or ObjectProcessingState.Unprocessed;
+			var shouldFill = section != null && ObjectProcessingStates?.Get(sourceObject) is null or ObjectProcessingState.None;
 			if (shouldFill)
 			{
 				var table = dataLayer.AddTable(section.MainTable);
@@ -213,7 +213,7 @@ namespace Welletec.Reports.Builder
 			var multiplierSettings = row.MultiplierSettings;
 			switch (multiplierSettings.ValueType)
 			{
-				case RowMultiplierValueType.Value:
+				case RowMultiplierValueType.Constant:
 					return multiplierSettings.Value;
 				case RowMultiplierValueType.Attribute:
 					var attributeName = multiplierSettings.AttributeName;
@@ -222,12 +222,12 @@ namespace Welletec.Reports.Builder
 					{
 						var attribute = attributes[attributeName];
 						if (attribute.ValueType == AttributeValueType.Integer)
-							return Convert.ToInt32(attribute.Value);
+							return System.Convert.ToInt32(attribute.Value);
 					}
 					// A missing or non-integer attribute leaves the count at 0, so the row is not
 					// output.
 					break;
-				case RowMultiplierValueType.Script:
+				case RowMultiplierValueType.Function:
 					var scriptResult = _ScriptEngine.Invoke(multiplierSettings.Script, row, obj);
 					return (int)scriptResult;
 			}

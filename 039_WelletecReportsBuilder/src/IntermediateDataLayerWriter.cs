@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Edge = Welletec.Data.Edge;
-using Size = Welletec.Data.Size;
 
 namespace Welletec.Reports.Builder
 {
@@ -237,10 +236,10 @@ namespace Welletec.Reports.Builder
 
             if (!tableCell.Text.IsEmpty)
             {
-                tableCell.Text.Value += Environment.NewLine;
+                tableCell.Text.Value += System.Environment.NewLine;
             }
 
-            tableCell.Text.Value += string.Join(Environment.NewLine, linesFitSpace);
+            tableCell.Text.Value += string.Join(System.Environment.NewLine, linesFitSpace);
 
             if (!string.IsNullOrEmpty(linesFitSpace[^1]))
             {

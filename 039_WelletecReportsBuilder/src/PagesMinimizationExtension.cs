@@ -107,7 +107,7 @@ namespace Welletec.Reports.Builder
             if (lockedPages.Any())
                 return;
 
-            foreach (MatchedPage item in matchedPages.Where(item => item.Status == MatchStatus.NoMatched && item.Essentials != null))
+            foreach (MatchedPage item in matchedPages.Where(item => item.Status == PageStatus.Deleted && item.Essentials != null))
                 _IgnoredPages.Add(item.Essentials);
         }
 
@@ -744,7 +744,7 @@ namespace Welletec.Reports.Builder
                                 // empty line.
                                 int startTextIndex = atTableFirstRowCell.Text.Value.Length - atAfterRowCell.Text.Value.Length;
                                 if (startTextIndex > 0
-                                    && atTableFirstRowCell.Text.Value.Remove(index: 0, count: startTextIndex)
+                                    && atTableFirstRowCell.Text.Value.Remove(startIndex: 0, count: startTextIndex)
                                         .StartsWith(System.Environment.NewLine)
                                    )
                                 {

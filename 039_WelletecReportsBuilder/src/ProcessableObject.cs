@@ -47,6 +47,8 @@ namespace Welletec.Reports.Builder
         public String SourceId { get; set; }
         public String Class { get; }
         public String Name { get; set; }
+        /// <summary>Balloon (position) number of the object on its drawing.</summary>
+        public String BalloonNumber { get; set; }
 
         public ProcessableObjectAttributeCollection Attributes { get; }
         /// <summary>

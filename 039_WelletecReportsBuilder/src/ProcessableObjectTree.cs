@@ -385,7 +385,7 @@ namespace Welletec.Reports.Builder
         /// </summary>
         private IEnumerable<ProcessableObject> ParallelFindObjects(Func<ProcessableObject, bool> predicate)
         {
-            return _Objects.AsParallel().AsOrdered().WithDegreeOfParallelism(Math.Min(Environment.ProcessorCount, 4)).Where(predicate);
+            return _Objects.AsParallel().AsOrdered().WithDegreeOfParallelism(Math.Min(System.Environment.ProcessorCount, 4)).Where(predicate);
         }
 
         /// <summary>

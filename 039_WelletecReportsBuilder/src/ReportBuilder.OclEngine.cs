@@ -197,7 +197,7 @@ public class OclEngine
 		{
 			// By now reference has been partly consumed, so the warning and the single-part result
 			// show only what was left.
-			ReportBuilder.Logger.Warn(string.Format(Properties.Resources.FailedToParseReference, reference));
+			ReportBuilder.Logger.Warn(string.Format(Resources.FailedToParseReference, reference));
 		}
 
 		return new[] { reference };

@@ -1,5 +1,4 @@
 using Welletec.ComplexValues;
-using Welletec.Reports.Builder.Extensions;
 using Welletec.Reports.Environment;
 using Welletec.Reports.Scripting;
 using System;

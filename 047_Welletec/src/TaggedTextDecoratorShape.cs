@@ -10,5 +10,7 @@ namespace Welletec
         LeftTriangleRectangle,
         RightTriangleRectangle,
         Unbreakable,
+        Padding,
+        Bottom,
     }
 }

@@ -23,7 +23,7 @@ namespace Welletec.Reports.DataModelsV7
             Standart = string.Empty;
             Form = string.Empty;
             // The lists are read-only properties, so callers fill them but cannot replace them.
-            Attributes = new List<Attribute>();
+            Attributes = new List<DataModels.Attribute>();
             Pages = new List<Page>();
         }
 
@@ -79,7 +79,7 @@ namespace Welletec.Reports.DataModelsV7
         /// <summary>
         /// Список атрибутов
         /// </summary>
-        public List<Attribute> Attributes { get; }
+        public List<DataModels.Attribute> Attributes { get; }
 
         /// <summary>
         /// Страницы

@@ -4,7 +4,7 @@ using Welletec.Reports.DataModels;
 using System.Linq.Expressions;
 using System.Reflection.Metadata;
 using System.Drawing;
-using Point = Welletec.Reports.DataModels.Point;
+using Point = Welletec.Reports.Point;
 
 namespace Welletec.Reports.DataModelsV7
 {

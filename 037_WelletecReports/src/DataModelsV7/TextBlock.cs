@@ -10,7 +10,7 @@ namespace Welletec.Reports.DataModelsV7
     {
         public TextBlock()
         {
-            EndPoint = new Welletec.Reports.DataModels.Point();
+            EndPoint = new Welletec.Reports.Point();
             Text = new Welletec.Reports.DataModels.Text();
             // TextLines starts empty and is filled separately from Text.
             TextLines = new List<Welletec.Reports.DataModels.Text>();
@@ -19,7 +19,7 @@ namespace Welletec.Reports.DataModelsV7
         /// <summary>
         /// Конечная точка графического элемента
         /// </summary>
-        public Welletec.Reports.DataModels.Point EndPoint { get; set; } = default!;
+        public Welletec.Reports.Point EndPoint { get; set; } = default!;
 
         /// <summary>
         /// Межстрочный интервал

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using OpenMcdf;
 using Welletec.Extensions;
 using Welletec.Reports.DataModels;
 using Attribute = Welletec.Reports.DataModels.Attribute;
@@ -12,7 +13,7 @@ namespace Welletec.Reports.IO
     using DataModelsV7;
 
 
-    internal class CompoundFileReader : DocumentReaderBase<CompoundFile>
+    internal class CompoundFileReader : DocumentReaderBase<RootStorage>
     {
         #region Constants
 
@@ -60,7 +61,7 @@ namespace Welletec.Reports.IO
         /// Конструктор класса
         /// </summary>
         /// <param name="repository">Репозиторий с данными отчета</param>
-        public CompoundFileReader(CompoundFile repository)
+        public CompoundFileReader(RootStorage repository)
             : base(repository) { }
 
         #endregion Constructors
@@ -96,7 +97,7 @@ namespace Welletec.Reports.IO
             var result = new DataModels.DocumentDescription();
 
             // Чтение данных доклада
-            var docData = Repository.RootStorage.GetStream("doc_data");
+            var docData = Repository.GetStream("doc_data");
             if (docData is not null)
             {
                 var stream = new MemoryStream(docData.GetData());
@@ -133,7 +134,7 @@ namespace Welletec.Reports.IO
         {
             var report = new Document();
             // Чтение данных наследования
-            var inheritanceData = Repository.RootStorage.GetStream("inherited");
+            var inheritanceData = Repository.GetStream("inherited");
             if (inheritanceData is null)
             {
                 throw new FormatException(Resources.InheritanceDataNotFound);
@@ -155,7 +156,7 @@ namespace Welletec.Reports.IO
             stream.Close();
 
             // Чтение данных отчета
-            var docData = Repository.RootStorage.GetStream("doc_data");
+            var docData = Repository.GetStream("doc_data");
             if (docData is null)
             {
                 throw new FormatException(Resources.DocumentDataNotFound);
@@ -196,12 +197,12 @@ namespace Welletec.Reports.IO
 
             // Чтение данных страниц
             stream.Close();
-            Repository.RootStorage.VisitEntries(
-                (CompoundFileItem item) =>
+            Repository.VisitEntries(
+                (EntryInfo item) =>
                 {
-                    if (item.IsStorage && item.Name.StartsWith("page_"))
+                    if (item.Type == EntryType.Storage && item.Name.StartsWith("page_"))
                     {
-                        var page = this.ReadPage(item as CompoundFileStorage, version);
+                        var page = this.ReadPage(Repository.OpenStorage(item.Name), version);
                         // Operational status flows from the document down to the page. A page that
                         // is already marked operational is never cleared.
                         if (report.IsOperational)
@@ -217,7 +218,7 @@ namespace Welletec.Reports.IO
             return report;
         }
 
-        private Page ReadPage(CompoundFileStorage storage, int version)
+        private Page ReadPage(Storage storage, int version)
         {
             // Pages can hold large embedded images, so a collection is forced before each one is
             // read.
@@ -539,27 +540,27 @@ namespace Welletec.Reports.IO
                         case 0:
                             image.HorizontalAlignment = HorizontalAlignment.Center;
                             image.VerticalAlignment = VerticalAlignment.Center;
-                            image.Stretch = DataModels.Stretch.None;
+                            image.Stretch = Stretch.None;
                             break;
                         case 1:
                             image.HorizontalAlignment = HorizontalAlignment.Stretch;
                             image.VerticalAlignment = VerticalAlignment.Stretch;
-                            image.Stretch = DataModels.Stretch.Fill;
+                            image.Stretch = Stretch.Fill;
                             break;
                         case 2:
                             image.HorizontalAlignment = HorizontalAlignment.Stretch;
                             image.VerticalAlignment = VerticalAlignment.Stretch;
-                            image.Stretch = DataModels.Stretch.Uniform;
+                            image.Stretch = Stretch.Uniform;
                             break;
                         case 3:
                             image.HorizontalAlignment = HorizontalAlignment.Center;
                             image.VerticalAlignment = VerticalAlignment.Center;
-                            image.Stretch = DataModels.Stretch.UniformToFill;
+                            image.Stretch = Stretch.UniformToFill;
                             break;
                         default:
                             image.HorizontalAlignment = HorizontalAlignment.Center;
                             image.VerticalAlignment = VerticalAlignment.Center;
-                            image.Stretch = DataModels.Stretch.None;
+                            image.Stretch = Stretch.None;
                             break;
                     }
 
@@ -731,36 +732,36 @@ namespace Welletec.Reports.IO
             switch (stream.ReadInt32())
             {
                 case 1:
-                    text.Parameters.VerticalAlignment = DataModels.VerticalAlignment.Top;
-                    text.Parameters.Margin = new UI.DataModels.Thickness(0, indent.Y, 0, 0);
+                    text.Parameters.VerticalAlignment = VerticalAlignment.Top;
+                    text.Parameters.Margin = new Thickness(0, indent.Y, 0, 0);
                     break;
                 case 2:
-                    text.Parameters.VerticalAlignment = DataModels.VerticalAlignment.Center;
+                    text.Parameters.VerticalAlignment = VerticalAlignment.Center;
                     break;
                 case 3:
-                    text.Parameters.VerticalAlignment = DataModels.VerticalAlignment.Stretch;
+                    text.Parameters.VerticalAlignment = VerticalAlignment.Stretch;
                     break;
                 default:
-                    text.Parameters.VerticalAlignment = DataModels.VerticalAlignment.Bottom;
-                    text.Parameters.Margin = new UI.DataModels.Thickness(0, 0, 0, indent.Y);
+                    text.Parameters.VerticalAlignment = VerticalAlignment.Bottom;
+                    text.Parameters.Margin = new Thickness(0, 0, 0, indent.Y);
                     break;
             }
 
             switch (stream.ReadInt32())
             {
                 case 1:
-                    text.Parameters.HorizontalAlignment = DataModels.HorizontalAlignment.Right;
-                    text.Parameters.Margin = new UI.DataModels.Thickness(0, text.Parameters.Margin.Top, indent.X, text.Parameters.Margin.Bottom);
+                    text.Parameters.HorizontalAlignment = HorizontalAlignment.Right;
+                    text.Parameters.Margin = new Thickness(0, text.Parameters.Margin.Top, indent.X, text.Parameters.Margin.Bottom);
                     break;
                 case 2:
-                    text.Parameters.HorizontalAlignment = DataModels.HorizontalAlignment.Center;
+                    text.Parameters.HorizontalAlignment = HorizontalAlignment.Center;
                     break;
                 case 3:
-                    text.Parameters.HorizontalAlignment = DataModels.HorizontalAlignment.Stretch;
+                    text.Parameters.HorizontalAlignment = HorizontalAlignment.Stretch;
                     break;
                 default:
-                    text.Parameters.HorizontalAlignment = DataModels.HorizontalAlignment.Left;
-                    text.Parameters.Margin = new UI.DataModels.Thickness(indent.X, text.Parameters.Margin.Top, 0, text.Parameters.Margin.Bottom);
+                    text.Parameters.HorizontalAlignment = HorizontalAlignment.Left;
+                    text.Parameters.Margin = new Thickness(indent.X, text.Parameters.Margin.Top, 0, text.Parameters.Margin.Bottom);
                     break;
             }
 
@@ -930,45 +931,45 @@ namespace Welletec.Reports.IO
 
                 switch (hAlign)
                 {
-                    case DataModels.HorizontalAlignment.Center:
-                        text.Parameters.VerticalAlignment = DataModels.VerticalAlignment.Center;
+                    case HorizontalAlignment.Center:
+                        text.Parameters.VerticalAlignment = VerticalAlignment.Center;
                         break;
 
-                    case DataModels.HorizontalAlignment.Left:
+                    case HorizontalAlignment.Left:
                         // Plus 90 and minus 270 are the same rotation, so left-aligned text maps
                         // to bottom for these angles and to top for the opposite turn.
                         text.Parameters.VerticalAlignment = (text.Parameters.Angle.AlmostEquals(90) || text.Parameters.Angle.AlmostEquals(-270))
-                                                                ? DataModels.VerticalAlignment.Bottom : DataModels.VerticalAlignment.Top;
+                                                                ? VerticalAlignment.Bottom : VerticalAlignment.Top;
                         break;
 
-                    case DataModels.HorizontalAlignment.Right:
+                    case HorizontalAlignment.Right:
                         text.Parameters.VerticalAlignment = (text.Parameters.Angle.AlmostEquals(90) || text.Parameters.Angle.AlmostEquals(-270))
-                                                                ? DataModels.VerticalAlignment.Top : DataModels.VerticalAlignment.Bottom;
+                                                                ? VerticalAlignment.Top : VerticalAlignment.Bottom;
                         break;
 
                     default:
-                        text.Parameters.VerticalAlignment = DataModels.VerticalAlignment.Stretch;
+                        text.Parameters.VerticalAlignment = VerticalAlignment.Stretch;
                         break;
                 }
 
                 switch (vAlign)
                 {
-                    case DataModels.VerticalAlignment.Bottom:
+                    case VerticalAlignment.Bottom:
                         text.Parameters.HorizontalAlignment = (text.Parameters.Angle.AlmostEquals(90) || text.Parameters.Angle.AlmostEquals(-270))
-                                                                ? DataModels.HorizontalAlignment.Left : DataModels.HorizontalAlignment.Right;
+                                                                ? HorizontalAlignment.Left : HorizontalAlignment.Right;
                         break;
 
-                    case DataModels.VerticalAlignment.Top:
+                    case VerticalAlignment.Top:
                         text.Parameters.HorizontalAlignment = (text.Parameters.Angle.AlmostEquals(90) || text.Parameters.Angle.AlmostEquals(-270))
-                                                                ? DataModels.HorizontalAlignment.Right : DataModels.HorizontalAlignment.Left;
+                                                                ? HorizontalAlignment.Right : HorizontalAlignment.Left;
                         break;
 
-                    case DataModels.VerticalAlignment.Center:
-                        text.Parameters.HorizontalAlignment = DataModels.HorizontalAlignment.Center;
+                    case VerticalAlignment.Center:
+                        text.Parameters.HorizontalAlignment = HorizontalAlignment.Center;
                         break;
 
                     default:
-                        text.Parameters.HorizontalAlignment = DataModels.HorizontalAlignment.Stretch;
+                        text.Parameters.HorizontalAlignment = HorizontalAlignment.Stretch;
                         break;
                 };
             }
@@ -1049,8 +1050,8 @@ namespace Welletec.Reports.IO
 
             // Align is cast directly to the alignment enum, so the stored integer has to match the
             // enum's numbering.
-            dataSource.Text.Parameters.HorizontalAlignment = (DataModels.HorizontalAlignment)dataSource.Align;
-            dataSource.Text.Parameters.VerticalAlignment = DataModels.VerticalAlignment.Bottom;
+            dataSource.Text.Parameters.HorizontalAlignment = (HorizontalAlignment)dataSource.Align;
+            dataSource.Text.Parameters.VerticalAlignment = VerticalAlignment.Bottom;
 
             // The extended column block exists only from version 20, and only when its presence
             // byte is nonzero.
@@ -1108,7 +1109,7 @@ namespace Welletec.Reports.IO
             font.Parameters.FontName = System.Text.Encoding.ASCII.GetString(stream.ReadBytes(length));
         }
 
-        private void ParseParameters(string parameters, List<Attribute> attributes)
+        private void ParseParameters(string parameters, List<DataModels.Attribute> attributes)
         {
             if (string.IsNullOrEmpty(parameters))
             {
@@ -1320,19 +1321,19 @@ namespace Welletec.Reports.IO
             }
         }
 
-        private TextAlignment HorizontalToTextAlignment(DataModels.HorizontalAlignment horizontalAlignment)
+        private TextAlignment HorizontalToTextAlignment(HorizontalAlignment horizontalAlignment)
         {
             switch (horizontalAlignment)
             {
-                case DataModels.HorizontalAlignment.Left:
+                case HorizontalAlignment.Left:
                     return TextAlignment.Left;
-                case DataModels.HorizontalAlignment.Center:
+                case HorizontalAlignment.Center:
                     return TextAlignment.Center;
-                case DataModels.HorizontalAlignment.Right:
+                case HorizontalAlignment.Right:
                     return TextAlignment.Right;
                 default:
                 // Stretch shares the default branch and is shown as left aligned.
-                case DataModels.HorizontalAlignment.Stretch:
+                case HorizontalAlignment.Stretch:
                     return TextAlignment.Left;
             }
         }

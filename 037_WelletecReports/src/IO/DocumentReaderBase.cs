@@ -39,10 +39,10 @@ internal abstract class DocumentReaderBase<T> : IDocumentReader where T : class
     #region IDocumentReader implementation
 
     /// <exception cref="ObjectDisposedException"></exception>
-    public abstract Document Read();
+    public abstract DataModels.Document Read();
 
     /// <exception cref="ObjectDisposedException"></exception>
-    public abstract DocumentDescription ReadDescription();
+    public abstract DataModels.DocumentDescription ReadDescription();
 
     /// <summary>
     /// Releases unmanaged and - optionally - managed resources.

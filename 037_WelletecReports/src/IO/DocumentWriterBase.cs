@@ -39,7 +39,7 @@ internal abstract class DocumentWriterBase<T> : IDocumentWriter where T : class
     #region IDocumentWriter implementation
 
     /// <exception cref="ObjectDisposedException"></exception>
-    public abstract void Write(Document document);
+    public abstract void Write(DataModels.Document document);
 
     /// <summary>
     /// Releases unmanaged and - optionally - managed resources.

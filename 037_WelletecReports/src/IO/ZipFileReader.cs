@@ -13,6 +13,7 @@ using Image = Welletec.Reports.DataModels.Image;
 using Rectangle = Welletec.Reports.DataModels.Rectangle;
 
 namespace Welletec.Reports.IO;
+using Welletec.Reports.DataModels;
 
 /// <summary>
 /// Represents the zip file reader.
@@ -24,7 +25,7 @@ internal class ZipFileReader : DocumentReaderBase<ZipArchive>
     /// <summary>
     /// The files manager.
     /// </summary>
-    private FilesManager _FilesManager;
+    private Welletec.Reports.FilesManager _FilesManager;
 
     #endregion
 
@@ -39,12 +40,12 @@ internal class ZipFileReader : DocumentReaderBase<ZipArchive>
 
     /// <exception cref="ObjectDisposedException"></exception>
     /// <exception cref="UnsupportedEnvironmentException"></exception>
-    public override Document Read()
+    public override DataModels.Document Read()
     {
         if (IsDisposed)
             throw new ObjectDisposedException(GetType().Name);
 
-        var document = new Document();
+        var document = new DataModels.Document();
         try { _FilesManager = new(); }
         catch (Exception ex) { throw new UnsupportedEnvironmentException(nameof(FilesManager.StoragePath), ex); }
 

@@ -1,6 +1,5 @@
 using Welletec.Extensions;
 using Welletec.IO;
-using Welletec.Net.Common;
 using Welletec.Reports.DataModels;
 using System;
 using System.Collections.Generic;
@@ -12,11 +11,12 @@ using System.Xml.Linq;
 
 namespace Welletec.Reports.IO
 {
+	using Welletec.Reports.DataModels;
 	internal class ZipFileWriter : DocumentWriterBase<ZipArchive>
 	{
 		public ZipFileWriter(ZipArchive repository) : base(repository) { }
 
-		public override void Write(Document document)
+		public override void Write(DataModels.Document document)
 		{
 			if (IsDisposed)
 			{

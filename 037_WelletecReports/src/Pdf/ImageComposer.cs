@@ -12,7 +12,7 @@ namespace Welletec.Reports.Pdf
 	/// </summary>
 	internal class ImageComposer : IComposer
 	{
-		private readonly DataModels.Image _SourceImage;
+		private readonly Image _SourceImage;
 		private readonly Size _AvailableSpaceInMm;
 
 		private SKImage _SkiaImage;
@@ -21,7 +21,7 @@ namespace Welletec.Reports.Pdf
 		private bool _IsBitmapSmallerThanSpace;
 		private bool _IsNeedCropping;
 
-		public ImageComposer(DataModels.Image sourceImage, Size availableSpace)
+		public ImageComposer(Image sourceImage, Size availableSpace)
 		{
 			_SourceImage = sourceImage;
 			//размер изображения можно по умолчанию установить ровным размеру доступного места (ячейки/страницы),

@@ -1,6 +1,5 @@
 using Welletec.Pdf;
 using Welletec.Reports.DataModels;
-using Welletec.Reports.PageElements;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -65,15 +64,14 @@ namespace Welletec.Reports.Pdf
 
         private static void ComposePage(PageDescriptor pdfPage, Page reportPage)
         {
-            // Width and height are passed as pixels so the page size matches the numbers stored on
-            // the page.
-            pdfPage.Size((float)reportPage.Width, (float)reportPage.Height, Unit.Pixel); //The unit of measurement does not matter
+            // Page sizes and element coordinates are stored in millimetres.
+            pdfPage.Size((float)reportPage.Width, (float)reportPage.Height, Unit.Millimetre);
 
             pdfPage.Content().Layers(layers =>
             {
                 // The primary layer fixes the content size to the page so that element layers
                 // share one coordinate space.
-                layers.PrimaryLayer().Width((float)reportPage.Width, Unit.Pixel).Height((float)reportPage.Height, Unit.Pixel); //The unit of measurement does not matter
+                layers.PrimaryLayer().Width((float)reportPage.Width, Unit.Millimetre).Height((float)reportPage.Height, Unit.Millimetre);
 
                 // Elements are layered in list order, so later elements are drawn over earlier
                 // ones.

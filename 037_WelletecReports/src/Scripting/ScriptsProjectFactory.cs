@@ -2,9 +2,8 @@ using System.Reflection;
 using System.Text;
 
 using Welletec.Extensions;
-using Welletec.Reports.Builder;
 
-using Document = Welletec.Reports.Builder.Document;
+using Document = Welletec.Reports.Document;
 
 namespace Welletec.Reports.Scripting
 {
@@ -67,7 +66,7 @@ namespace Welletec.Reports.Scripting
             if (!this.Variables.Contains("ReportBuilder"))
             {
                 var reportBuilderVariable = this.Variables.Add("ReportBuilder");
-                reportBuilderVariable.Type = nameof(ReportBuilder);
+                reportBuilderVariable.Type = "ReportBuilder";
                 reportBuilderVariable.Value = null;
             }
 

@@ -58,7 +58,7 @@ namespace Welletec.Reports.Builder.IO
             catch (System.Exception ex)
             {
                 _Repository?.Dispose();
-                throw new System.FormatException(Resources.ZipFileStructureDamaged, ex);
+                throw new System.FormatException(Welletec.Reports.Resources.ZipFileStructureDamaged, ex);
             }
         }
 

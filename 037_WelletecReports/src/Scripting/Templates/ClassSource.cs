@@ -1,0 +1,9 @@
+{Usings}
+namespace {Namespace}
+{
+    public static class {ClassName}
+    {
+{ClassVariables}
+{ClassMemebers}
+    }
+}
