@@ -7,6 +7,7 @@ using Welletec.Polynom.Engine.Concurrency.Package;
 using Welletec.Polynom.Engine.Concurrency.Session;
 using Welletec.Polynom.Engine.Orm.Interfaces;
 using Welletec.Polynom.Tools;
+using Welletec.Polynom.Tools.Log;
 
 namespace Welletec.Polynom.Engine.Concurrency;
 
@@ -58,7 +59,7 @@ public abstract class ConcurrencyItemAbstract : IConcurrencyItem, IAbleToUpdateC
             }
             catch (Exception ex)
             {
-                Log.Logger.Current.Error(ex);
+                Logger.Current.Error(ex);
             }
             finally
             {
@@ -188,7 +189,7 @@ public abstract class ConcurrencyItemAbstract : IConcurrencyItem, IAbleToUpdateC
         }
         catch (Exception ex)
         {
-            Log.Logger.Current.Error(ex);
+            Logger.Current.Error(ex);
         }
     }
 

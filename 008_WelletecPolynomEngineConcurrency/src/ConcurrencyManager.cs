@@ -1574,7 +1574,7 @@ namespace Welletec.Polynom.Engine.Concurrency
 
                 // The mapper is asked for the start of a new block of 'step' ids. Exclusive-mode
                 // sessions pass their flag through to it.
-                var num = _generatorsRepository.Mapper.GetObjectId(classId, step, sessionInfo.IsExclusiveMode);
+                var num = ((GeneratorsMapper)_generatorsRepository.Mapper).GetObjectId(classId, step, sessionInfo.IsExclusiveMode);
 
                 // The block end is taken from the raw value before the zero adjustment below. So
                 // when num is 0 and step is 10, ids 1..9 are issued and the block ends at 10.

@@ -1,6 +1,4 @@
 using System;
-using Welletec.Polynom.Engine.Orm.Mapping;
-using Welletec.Polynom.Engine.Orm.SqlBuilders;
 using Welletec.Polynom.Engine.Orm.Interfaces;
 
 namespace Welletec.Polynom.Engine.Sequences

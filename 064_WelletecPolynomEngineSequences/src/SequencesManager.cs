@@ -87,7 +87,7 @@ namespace Welletec.Polynom.Engine.Sequences
 
         public ISequenceTransaction BeginTransaction()
         {
-            return Repository.TransactionManager.BeginTransaction();
+            return (ISequenceTransaction)Repository.TransactionManager.BeginTransaction();
         }
 
         public ISequence Create(Guid objectId)

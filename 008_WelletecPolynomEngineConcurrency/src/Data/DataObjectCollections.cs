@@ -1,3 +1,4 @@
+using Welletec.Polynom.Engine.DataLayer;
 using System.Collections.Generic;
 
 namespace Welletec.Polynom.Engine.Concurrency.Data

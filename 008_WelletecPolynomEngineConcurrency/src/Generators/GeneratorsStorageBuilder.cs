@@ -2,7 +2,6 @@ using System;
 using Welletec.Polynom.Engine.Orm.DbContext;
 using Welletec.Polynom.Engine.Orm.Interfaces;
 using System.Data;
-using Welletec.Polynom.Engine.Orm.DbProvider;
 
 namespace Welletec.Polynom.Engine.Concurrency.Generators
 {

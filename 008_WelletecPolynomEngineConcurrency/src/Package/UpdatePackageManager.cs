@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Welletec.Polynom.Common.Cache;
-using Welletec.Polynom.Common.Extentions;
 using Welletec.Polynom.Engine.Concurrency.Interfaces;
 using Welletec.Polynom.Engine.Concurrency.Session;
 using Welletec.Polynom.Engine.Orm.Interfaces;

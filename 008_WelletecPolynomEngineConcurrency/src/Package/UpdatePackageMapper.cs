@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Welletec.Polynom.Common.Exceptions;
+using Welletec.Polynom.Engine.Concurrency.Session;
 using Welletec.Polynom.Engine.Common.Search;
 using Welletec.Polynom.Engine.Orm.DbContext;
 using Welletec.Polynom.Engine.Orm.Interfaces;

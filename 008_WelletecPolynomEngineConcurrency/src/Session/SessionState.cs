@@ -14,6 +14,8 @@ namespace Welletec.Polynom.Engine.Concurrency.Session
 		/// Сессия закрыта. Должна быть удалена
 		/// </summary>
 		Disconnected,
+
+		Faulted
 	}
 
 	/// <summary>

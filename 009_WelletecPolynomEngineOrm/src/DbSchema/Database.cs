@@ -106,7 +106,7 @@ namespace Welletec.Polynom.Engine.Orm.DbSchema
         /// </summary>
         public ITable CreateVirtualTable(IDbConnection connection, string name, string oidColumnName, string cidColumnName)
         {
-            return CreateVirtualTable(connection, null, oidColumnName, cidColumnName);
+            return CreateVirtualTable(connection, (IDbTransaction)null, oidColumnName, cidColumnName);
         }
 
         public virtual ITable CreateVirtualTable(IDbConnection connection, IDbTransaction? transaction, string oidColumnName, string cidColumnName)

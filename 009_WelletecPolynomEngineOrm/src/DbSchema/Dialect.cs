@@ -148,5 +148,7 @@ namespace Welletec.Polynom.Engine.Orm.DbSchema
         {
             return string.Empty;
         }
+
+        public object Clone() => MemberwiseClone();
     }
 }

@@ -131,6 +131,14 @@ namespace Welletec.Polynom.Engine.Orm.DbSchema
             _connectedOnce = false;
         }
 
+        /// <summary>
+        /// Drivers that fill their settings themselves start from their dialect alone.
+        /// </summary>
+        protected Driver(Dialect dialect)
+            : this(new DbmsSettingsInfo { Dialect = dialect })
+        {
+        }
+
         public Engine.Orm.Interfaces.IDialect Dialect
         {
             get { return _dialect; }

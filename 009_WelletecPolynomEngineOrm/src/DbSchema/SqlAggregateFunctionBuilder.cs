@@ -29,6 +29,9 @@ namespace Welletec.Polynom.Engine.Orm.DbSchema
                 case AggregateFunction.Min:
                     Alias = "MINVALUE";
                     break;
+                case AggregateFunction.None:
+                    Alias = "VALUE";
+                    break;
             }
         }
 
@@ -68,6 +71,9 @@ namespace Welletec.Polynom.Engine.Orm.DbSchema
 
                 case AggregateFunction.Min:
                     return "MIN";
+
+                case AggregateFunction.None:
+                    return string.Empty;
 
                 default:
                     throw new InvalidOperationException();

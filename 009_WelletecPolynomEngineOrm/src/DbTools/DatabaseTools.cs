@@ -1,8 +1,6 @@
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Security;
-using Welletec.Polynom.Engine.Common.Models;
 using Welletec.Polynom.Engine.Orm.Exceptions;
-using Welletec.Polynom.Engine.Orm.Extensions;
 using Welletec.Polynom.Engine.Orm.Interfaces;
 using Welletec.Polynom.Tools;
 using System;
@@ -21,6 +19,12 @@ namespace Welletec.Polynom.Engine.Orm.DbTools
     public abstract class DatabaseTools : IDatabaseTools
     {
         private readonly List<string> _exludeTablesForReindex;
+
+        protected DatabaseTools(IDriver driver)
+        {
+            Driver = driver ?? throw new ArgumentNullException(nameof(driver));
+            _exludeTablesForReindex = new List<string>();
+        }
 
         public IDriver Driver { get; set; }
 
@@ -392,7 +396,7 @@ namespace Welletec.Polynom.Engine.Orm.DbTools
 
         public abstract string GetCommandText(string name);
 
-        public abstract IReadOnlyList<(string Schema, string Name)> GetDependentViews(ITable table);
+        public abstract IReadOnlyList<(string viewName, string ViewDefinition)> GetDependentViews(ITable table);
 
         protected virtual Exception ExceptionHandler(Exception ex)
         {

@@ -10,5 +10,7 @@ public enum TypeIndexCompression
     /// <summary> Сжатие строки. </summary>
     Row = 0x01,
     /// <summary> Сжатие блока. </summary>
-    Page = 0x02
+    Page = 0x02,
+    /// <summary> No compression option in the index text: the server default applies. </summary>
+    InRoot = 0x03
 }

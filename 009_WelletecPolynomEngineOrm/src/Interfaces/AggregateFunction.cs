@@ -10,5 +10,8 @@ public enum AggregateFunction
     Max,
 
     /// <summary> Минимум. </summary>
-    Min
+    Min,
+
+    /// <summary> No function: the column expression as it stands. </summary>
+    None
 };

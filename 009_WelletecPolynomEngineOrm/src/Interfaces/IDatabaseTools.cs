@@ -207,5 +207,5 @@ public interface IDatabaseTools
     /// Views that depend on the table, as pairs of names; they must be dealt with before the table
     /// is changed or dropped.
     /// </summary>
-    public IReadOnlyList<ValueTuple<string, string>> GetDependentViews(ITable table);
+    public IReadOnlyList<(string viewName, string ViewDefinition)> GetDependentViews(ITable table);
 }

@@ -55,7 +55,7 @@ namespace Welletec.Polynom.Engine.Concurrency.Package.ChangerDatas
                 ? RunTimePrimitiveDataType.Integer
                 : (attribute is IRunTimePrimitiveAttribute
                     ? ((IRunTimePrimitiveAttribute)attribute).DataType
-                    : RunTimePrimitiveDataType.BinaryLargeObject);
+                    : RunTimePrimitiveDataType.Binary);
         }
     }
 }

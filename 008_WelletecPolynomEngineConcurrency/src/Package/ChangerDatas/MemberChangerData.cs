@@ -1,5 +1,4 @@
 using Welletec.Polynom.Engine.Common.Identificable;
-using Welletec.Polynom.Helpers;
 using Welletec.Polynom.Tools.Extensions;
 
 namespace Welletec.Polynom.Engine.Concurrency.Package.ChangerDatas

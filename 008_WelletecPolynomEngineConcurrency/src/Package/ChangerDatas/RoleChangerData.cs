@@ -1,6 +1,5 @@
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Metamodel.Xml;
-using Welletec.Polynom.Helpers;
 using Welletec.Polynom.Tools.Extensions;
 
 namespace Welletec.Polynom.Engine.Concurrency.Package.ChangerDatas

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Welletec.Polynom.Engine.Common.Identificable;
-using Welletec.Polynom.Helpers;
 using Welletec.Polynom.Tools.Extensions;
 
 namespace Welletec.Polynom.Engine.Concurrency.Package.ChangerDatas

@@ -50,7 +50,7 @@ namespace Welletec.Polynom.Engine.Orm.DbSchema.PostgreSql
 
         #region Свойства
 
-        public override DbmsTypes ProviderType => DbmsTypes.Postgres;
+        public override DbmsTypes ProviderType => DbmsTypes.PostgreSql;
 
         public override string DefaultSchemaName => "public";
 

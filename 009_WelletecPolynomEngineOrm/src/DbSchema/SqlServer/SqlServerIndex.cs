@@ -1,5 +1,4 @@
 using System.Text;
-using Welletec.Polynom.Engine.Orm.ConnectionStringSettings;
 using Welletec.Polynom.Engine.Orm.Interfaces;
 
 namespace Welletec.Polynom.Engine.Orm.DbSchema.SqlServer

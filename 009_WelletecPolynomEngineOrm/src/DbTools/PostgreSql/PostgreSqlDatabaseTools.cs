@@ -27,7 +27,7 @@ namespace Welletec.Polynom.Engine.Orm.DbTools.PostgreSql
         public PostgreSqlDatabaseTools(IDriver driver) : base(driver) { }
 
         /// <inheritdoc />
-        public override DbmsTypes ProviderType => DbmsTypes.PostgreSqlServer;
+        public override DbmsTypes ProviderType => DbmsTypes.PostgreSql;
 
         /// <inheritdoc />
         public override bool IsEmpty
@@ -446,6 +446,27 @@ namespace Welletec.Polynom.Engine.Orm.DbTools.PostgreSql
         }
 
         /// <summary>
+        /// Проверяет наличие ограничения (первичного или внешнего ключа) в текущей схеме базы данных
+        /// </summary>
+        public override bool IsExistsConstraint(string constraintName)
+        {
+            if (String.IsNullOrEmpty(constraintName))
+                throw new ArgumentNullException(nameof(constraintName));
+
+            using (var connection = Driver.CreateConnection())
+            {
+                Driver.OpenConnection(connection);
+                using (var command = Driver.CreateCommand(connection,
+                    "SELECT EXISTS (SELECT 1 FROM information_schema.table_constraints WHERE constraint_schema = @schemaName AND constraint_name = @constraintName)"))
+                {
+                    Driver.CreateParameter(command, "schemaName", DbType.String, SchemaName);
+                    Driver.CreateParameter(command, "constraintName", DbType.String, constraintName);
+                    return Convert.ToBoolean(Driver.ExecuteScalar(command));
+                }
+            }
+        }
+
+        /// <summary>
         /// Проверяет существование таблицы с именем <paramref name="tableName"/> в текущей схеме базы данных
         /// </summary>
         /// <param name="tableName">Имя проверяемой таблицы</param>
@@ -503,7 +524,7 @@ namespace Welletec.Polynom.Engine.Orm.DbTools.PostgreSql
                 using (var connection = Driver.CreateConnection())
                 {
                     Driver.OpenConnection(connection);
-                    var sql = $"sp_rename '{EscapeLiteral(SchemaName)}.{EscapeLiteral(tableName)}.{EscapeLiteral(columnName)}', '{EscapeLiteral(newColumnName)}', 'COLUMN';";
+                    var sql = $@"ALTER TABLE ""{EscapeIdentifier(SchemaName)}"".""{EscapeIdentifier(tableName)}"" RENAME COLUMN ""{EscapeIdentifier(columnName)}"" TO ""{EscapeIdentifier(newColumnName)}"";";
                     using (var command = Driver.CreateCommand(connection, sql))
                     {
                         command.ExecuteNonQuery();
@@ -719,7 +740,7 @@ namespace Welletec.Polynom.Engine.Orm.DbTools.PostgreSql
                 var salt = Array.Empty<byte>();
                 var hashResult = StringHashToByteArray(fullHash);
 
-                return new PasswordHash(salt, PasswordHashAlgorithmType.Sha256)
+                return new PasswordHash(salt, PasswordHashAlgorithmType.PgNotHashed)
                 {
                     Hash = hashResult
                 };
@@ -744,7 +765,7 @@ namespace Welletec.Polynom.Engine.Orm.DbTools.PostgreSql
             var salt = Encoding.UTF8.GetBytes(login);
             var hashResult = StringHashToByteArray(hash);
 
-            return new PasswordHash(salt, PasswordHashAlgorithmType.MD5)
+            return new PasswordHash(salt, PasswordHashAlgorithmType.PgSqlMd5)
             {
                 Hash = hashResult
             };
@@ -768,7 +789,7 @@ namespace Welletec.Polynom.Engine.Orm.DbTools.PostgreSql
 
             // The iteration count comes from the stored value, so different roles may report
             // different counts.
-            return new PasswordHash(saltValue, PasswordHashAlgorithmType.ScramSha256, Int32.Parse(iterations))
+            return new PasswordHash(saltValue, PasswordHashAlgorithmType.PgSqlScramSha256, Int32.Parse(iterations))
             {
                 Hash = hashResult
             };

@@ -1,9 +1,9 @@
-using Welletec.Dorviren.Engine.Common.Identificable;
+using Welletec.Polynom.Engine.Common.Identificable;
 using System;
 using System.Collections.Generic;
 using System.IO;
 
-namespace Welletec.Dorviren.Engine.Concurrency.Package.Formatter
+namespace Welletec.Polynom.Engine.Concurrency.Package.Formatter
 {
     /// <summary>
     /// Every collection in this format is an Int32 count followed by that many key/value pairs,

@@ -1,0 +1,6 @@
+using Welletec.Polynom.Engine.Orm.Interfaces;
+
+namespace Welletec.Polynom.Engine.Orm.DbSchema;
+
+internal class ViewCollection : RelationalElementCollection<IView>
+{ }
