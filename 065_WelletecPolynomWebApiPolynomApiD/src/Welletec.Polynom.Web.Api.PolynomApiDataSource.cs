@@ -27,6 +27,7 @@ using Microsoft.Extensions.Logging;
 using ISession = Welletec.Polynom.Api.ISession;
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Tools;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
 {

@@ -1,6 +1,9 @@
 using Welletec.Polynom.Web.Api.Core.Interfaces;
 using Welletec.Polynom.Web.Api.Identity.Core.Interfaces;
+using Welletec.Polynom.Web.Api.Data.Requests.Login;
 using Welletec.Polynom.Web.Api.Identity.Services;
+using Welletec.Polynom.Web.Api.Identity.Validation;
+using FluentValidation;
 using Welletec.Polynom.Web.Api.Plugins.Core;
 using Microsoft.Extensions.DependencyInjection;
 namespace Welletec.Polynom.Web.Api.Identity;
@@ -21,5 +24,7 @@ public static class ApiIdentityExtensions
         services.AddScoped<RefreshTokenCleanupService>();
         services.AddScoped<IPasswordHashGenerator, PasswordHashGenerator>();
         services.AddScoped<IJwtTokenService, JwtTokenService>();
+        services.AddScoped<FullTextSearchPrepareService>();
+        services.AddScoped<IValidator<SignInRequest>, SignInRequestValidation>();
     }
 }

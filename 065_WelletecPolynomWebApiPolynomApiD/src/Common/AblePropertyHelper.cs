@@ -10,11 +10,10 @@ using Welletec.Polynom.Common.Values;
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
 using Welletec.Polynom.Web.Api.Data.PropertyContainer;
-using Welletec.Polynom.Web.Api.Data.PropertyDefinitionContainer;
-using Welletec.Polynom.Web.Api.Data.PropertySetContainer;
 using Welletec.Polynom.Web.Api.Data.ValueData;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
+using Welletec.Polynom.Web.Api.Core.Interfaces;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Common
 {

@@ -11,6 +11,7 @@ using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository;
 using Welletec.Polynom.Web.Exceptions;
 using Welletec.Polynom.Web.Localization.Resources;
+using Welletec.Polynom.Web.Api.Core.Interfaces;
 using SimpleCondition = Welletec.Polynom.Web.Api.Data.Search.SimpleCondition;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Common

@@ -301,7 +301,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Common
             return new PaginatedList<T>(mappedNodes, endIndex, pageNumber, pageSize, hasNextPage);
         }
 
-        private bool CheckRequestResultConditionsEquality(IdentifiableObject requestSearchArea, ComplexCondition requestCondition, int pageNumber, string filterString, TreeFilterOptions filterOptions = TreeFilterOptions.System)
+        private bool CheckRequestResultConditionsEquality(IdentifiableObject requestSearchArea, ComplexCondition requestCondition, int pageNumber, string filterString, TreeFilterOptions filterOptions = TreeFilterOptions.Default)
         {
             // A null filter and an empty filter count as the same thing.
             var isFilterStringEquals = string.IsNullOrEmpty(filterString) ? string.IsNullOrEmpty(filterString) && string.IsNullOrEmpty(_tree?.FilterString) : filterString.Equals(_tree?.FilterString);
@@ -370,7 +370,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Common
         /// <param name="filterString">Фильтр по имени</param>
         /// <param name="options">Настройки дерева</param>
         /// <param name="filterOptions">Режим фильтрации</param>
-        private bool CheckConditionsEquality(IdentifiableObject nodeObject, int? objectId, int pageNumber, string filterString, TOptions options, TreeFilterOptions filterOptions = TreeFilterOptions.System)
+        private bool CheckConditionsEquality(IdentifiableObject nodeObject, int? objectId, int pageNumber, string filterString, TOptions options, TreeFilterOptions filterOptions = TreeFilterOptions.Default)
         {
             var isFilterStringEquals = string.IsNullOrEmpty(filterString)
                 ? string.IsNullOrEmpty(filterString) && string.IsNullOrEmpty(_tree?.FilterString)
@@ -407,7 +407,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Common
         /// <param name="filterString">Фильтр по имени</param>
         /// <param name="options">Настройки дерева</param>
         /// <param name="filterOptions">Режим фильтрации</param>
-        private bool CheckConditionsEquality(List<IdentifiableObject> identifiableObjects, IdentifiableObject nodeObject, int pageNumber, string filterString, TOptions options, TreeFilterOptions filterOptions = TreeFilterOptions.System)
+        private bool CheckConditionsEquality(List<IdentifiableObject> identifiableObjects, IdentifiableObject nodeObject, int pageNumber, string filterString, TOptions options, TreeFilterOptions filterOptions = TreeFilterOptions.Default)
         {
             var isFilterStringEquals = string.IsNullOrEmpty(filterString)
                 ? string.IsNullOrEmpty(filterString) && string.IsNullOrEmpty(_tree?.FilterString)
@@ -495,7 +495,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Common
         /// <param name="pageNumber">Номер страницы</param>
         /// <param name="filterString">Фильтр по имени</param>
         /// <param name="filterOptions">Режим фильтрации</param>
-        private bool CheckConditionsEquality(IdentifiableObject nodeObject, int? objectId, int pageNumber, string filterString, TreeFilterOptions filterOptions = TreeFilterOptions.System)
+        private bool CheckConditionsEquality(IdentifiableObject nodeObject, int? objectId, int pageNumber, string filterString, TreeFilterOptions filterOptions = TreeFilterOptions.Default)
         {
             var isFilterStringEquals = string.IsNullOrEmpty(filterString)
                 ? string.IsNullOrEmpty(filterString)

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Welletec.Polynom.Web.Api.Data.Base;
+using Welletec.Polynom.Web.Api.Data.Icons;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Icons
 {

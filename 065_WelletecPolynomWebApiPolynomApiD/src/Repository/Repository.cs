@@ -148,18 +148,18 @@ public abstract class Repository : IRepository
                 if (token.IsCancellationRequested)
                 {
                     transaction.Rollback();
-                    return BackgroundTaskStatus.Cancelled;
+                    return BackgroundTaskStatus.Canceled;
                 }
 
                 transaction.Commit();
-                return BackgroundTaskStatus.Completed;
+                return BackgroundTaskStatus.Ready;
             }
             catch
             {
                 // The exception is swallowed here. The caller only learns the outcome from the
                 // Faulted status.
                 transaction.Rollback();
-                return BackgroundTaskStatus.Faulted;
+                return BackgroundTaskStatus.Fail;
             }
         }
     }
@@ -186,18 +186,18 @@ public abstract class Repository : IRepository
                 {
                     transaction.Rollback();
                     polynomApiEventsHub.BackgroundTaskProgress($"Операция отменена: {operationInfo}");
-                    return BackgroundTaskStatus.Cancelled;
+                    return BackgroundTaskStatus.Canceled;
                 }
 
                 transaction.Commit();
                 polynomApiEventsHub.BackgroundTaskProgress($"Операция выполнена: {operationInfo}");
-                return BackgroundTaskStatus.Completed;
+                return BackgroundTaskStatus.Ready;
             }
             catch
             {
                 transaction.Rollback();
                 polynomApiEventsHub.BackgroundTaskProgress($"Ошибка при выполнении операции: {operationInfo}");
-                return BackgroundTaskStatus.Faulted;
+                return BackgroundTaskStatus.Fail;
             }
         }
     }

@@ -7,8 +7,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using Welletec.Polynom.Api;
 using Welletec.Polynom.Common;
-using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
+using Welletec.Polynom.Web.Api.Core.Interfaces;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Services
 {
@@ -58,6 +58,45 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Services
                 }
 
                 matchedFile.Delete();
+            }, cancellationToken);
+        }
+
+        /// <inheritdoc />
+        public string TargetFilePath => _targetFilePath;
+
+        /// <inheritdoc />
+        public async Task<Stream> GetStreamAsync(string fileName, CancellationToken cancellationToken = default)
+        {
+            return await Task.Run<Stream>(() =>
+            {
+                var path = GetStoragePath(fileName);
+
+                if (!File.Exists(path))
+                {
+                    throw DataNotFoundException.File();
+                }
+
+                return File.OpenRead(path);
+            }, cancellationToken);
+        }
+
+        /// <inheritdoc />
+        public async Task CleanAsync(TimeSpan olderThan, CancellationToken cancellationToken = default)
+        {
+            await Task.Run(() =>
+            {
+                if (!Directory.Exists(_targetFilePath))
+                {
+                    return;
+                }
+
+                foreach (var file in Directory.GetFiles(_targetFilePath))
+                {
+                    if (File.GetLastAccessTimeUtc(file) < DateTime.UtcNow - olderThan)
+                    {
+                        File.Delete(file);
+                    }
+                }
             }, cancellationToken);
         }
 

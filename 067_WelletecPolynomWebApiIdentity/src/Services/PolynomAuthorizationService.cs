@@ -1,6 +1,7 @@
 using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using Welletec.Common.Web;
+using Welletec.Common.Web.Extensions;
 using Welletec.Polynom.Api;
 using Welletec.Polynom.Tools;
 using Welletec.Polynom.Web.Api.Core.Interfaces;
@@ -9,22 +10,19 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Security;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Sessions;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Login;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Responses;
-using Welletec.Polynom.Web.Api.Data.Reflection.Models.Sessions;
-using Welletec.Polynom.Web.Api.Data.Reflection.Responses.Sso;
+using Welletec.Polynom.Web.Api.Data.Models.Sessions;
 using Welletec.Polynom.Web.Api.Data.Requests.Login;
 using Welletec.Polynom.Web.Api.Data.Responses;
-using Welletec.Polynom.Web.Api.Data.Sources.Search;
-using Welletec.Polynom.Web.Api.Data.Sources.Services.PolynomApi;
-using Welletec.Polynom.Web.Api.Data.Validation.Extensions;
+using Welletec.Polynom.Web.Api.Identity.Validation;
 using Welletec.Polynom.Web.Api.Identity.Core.Interfaces;
 using Welletec.Polynom.Web.Api.Identity.Core.Models;
 using Welletec.Polynom.Web.Conf;
-using Welletec.Polynom.Web.Conf.Interfaces;
 using Welletec.Polynom.Web.Core.Interfaces;
 using Welletec.Polynom.Web.Env;
 using Welletec.Polynom.Web.Exceptions;
 using Welletec.Polynom.Web.Jwt;
 using Welletec.Polynom.Web.Localization.Resources;
+using IUser = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Security.IUser;
 using FluentValidation;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
@@ -389,9 +387,9 @@ public class PolynomAuthorizationService : IPolynomAuthorizationService
             throw new UnauthorizedException(ErrorStrings.InvalidStorageId);
         }
 
-        var clientType = request.ClientType is null or ClientTypes.NotSet
-            ? ClientTypes.Web
-            : request.ClientType.GetValueOrDefault(ClientTypes.Web);
+        var clientType = request.ClientType is null or ClientTypes.None
+            ? ClientTypes.Client
+            : request.ClientType.GetValueOrDefault(ClientTypes.Client);
         var moduleName = string.IsNullOrEmpty(request.ModuleName)
             ? UiStrings.DefaultModuleName
             : request.ModuleName;
@@ -445,7 +443,7 @@ public class PolynomAuthorizationService : IPolynomAuthorizationService
             StorageId = storage.StorageId.ToString("N"),
             Login = "admin",
             Password = "<password>",
-            ClientType = ClientTypes.Web,
+            ClientType = ClientTypes.Client,
             ModuleName = "Библиотека"
         };
         return await SignInByPasswordAsync(request, cancellationToken);
@@ -548,9 +546,9 @@ public class PolynomAuthorizationService : IPolynomAuthorizationService
                 throw new UnauthorizedException(ErrorStrings.InvalidAccessToken);
             }
 
-            var clientType = request?.ClientType is null or ClientTypes.NotSet
-                ? ClientTypes.Web
-                : request.ClientType.GetValueOrDefault(ClientTypes.Web);
+            var clientType = request?.ClientType is null or ClientTypes.None
+                ? ClientTypes.Client
+                : request.ClientType.GetValueOrDefault(ClientTypes.Client);
             var moduleName = string.IsNullOrEmpty(request?.ModuleName)
                 ? UiStrings.DefaultModuleName
                 : request.ModuleName;
@@ -628,9 +626,9 @@ public class PolynomAuthorizationService : IPolynomAuthorizationService
             throw new ArgumentNullException(nameof(_httpContextService.PrincipalUserName));
         }
 
-        var clientType = request.ClientType is null or ClientTypes.NotSet
-            ? ClientTypes.Web
-            : request.ClientType.GetValueOrDefault(ClientTypes.Web);
+        var clientType = request.ClientType is null or ClientTypes.None
+            ? ClientTypes.Client
+            : request.ClientType.GetValueOrDefault(ClientTypes.Client);
         var moduleName = string.IsNullOrEmpty(request.ModuleName)
             ? UiStrings.DefaultModuleName
             : request.ModuleName;

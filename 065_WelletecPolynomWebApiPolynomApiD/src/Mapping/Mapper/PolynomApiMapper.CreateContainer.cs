@@ -9,7 +9,6 @@ using Welletec.Polynom.Web.Api.Data.TableViewGroup;
 using Welletec.Polynom.Web.Api.Data.ValueData;
 using Welletec.Polynom.Web.Api.Data.ValueData.Table;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile;
-using Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Source;
 
 
 using AutoMapper;

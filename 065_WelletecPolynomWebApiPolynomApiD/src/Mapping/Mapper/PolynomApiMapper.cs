@@ -1,5 +1,4 @@
 using Welletec.Polynom.Api;
-using Welletec.Polynom.Web.Api.Core.Services.Cache;
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.Classification;
 using Welletec.Polynom.Web.Api.Data.Definition;
@@ -9,7 +8,6 @@ using Welletec.Polynom.Web.Api.Data.PropertyContainer;
 using Welletec.Polynom.Web.Api.Data.TableViewGroup;
 using Welletec.Polynom.Web.Api.Data.ValueData;
 using Welletec.Polynom.Web.Api.Data.ValueData.Table;
-using Welletec.Polynom.Web.Api.Common;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Icons;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;

@@ -1,5 +1,4 @@
 using Welletec.Polynom.Api;
-using Welletec.Polynom.Api.Measurement;
 using Welletec.Polynom.Api.Metadata;
 using Welletec.Polynom.Web.Api.Data;
 using Welletec.Polynom.Web.Api.Data.Base;

@@ -1,16 +1,10 @@
 using AutoMapper;
 using Welletec.Polynom.Api;
 using Welletec.Polynom.Api.Metadata;
-using Welletec.Polynom.Api.Measurement;
-using Welletec.Polynom.Web.Api.Data.Common;
 using Welletec.Polynom.Web.Api.Data.Classification;
-using Welletec.Polynom.Web.Api.Data.Objects;
-using Welletec.Polynom.Web.Api.Data.CommonToPolynom;
-using Welletec.Polynom.Web.Api.Data.Graphs;
 using Welletec.Polynom.Web.Api.Data.Response;
 using Welletec.Polynom.Web.Api.Data.Search;
 using Welletec.Polynom.Web.Api.Data.Tickets;
-using Welletec.Polynom.Web.Api.Models.Requests;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
 {

@@ -1,7 +1,6 @@
 using AutoMapper;
 
 using Welletec.Polynom.Api;
-using Welletec.Polynom.Api.Measurement;
 using Welletec.Polynom.Web.Api.Data;
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.Calculation;

@@ -1,16 +1,13 @@
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile;
 
 using Welletec.Polynom.Api;
-using Welletec.Polynom.Api.Measurement;
 using Welletec.Polynom.Api.Metadata;
 using Welletec.Polynom.Web.Api.Data;
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.Definition;
-using Welletec.Polynom.Web.Api.Data.ObjectStructure;
 using Welletec.Polynom.Web.Api.Data.PropertyContainer;
 using Welletec.Polynom.Web.Api.Data.ValueData;
 using Welletec.Polynom.Web.Api.Models.Common;
-using Welletec.Polynom.Web.Api.Models.ObjectStructure;
 using AutoMapper;
 
 public partial class AutoMappingProfile : Profile

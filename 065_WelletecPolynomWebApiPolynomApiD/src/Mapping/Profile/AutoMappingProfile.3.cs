@@ -1,7 +1,6 @@
 using Welletec.Polynom.Tools.Extensions;
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.Classification;
-using Welletec.Polynom.Web.Api.Data.Session;
 using AutoMapper;
 using API = Welletec.Polynom.Api;
 

@@ -1,35 +1,14 @@
 using Welletec.Polynom.Api;
-using Welletec.Polynom.Web.Api.Data.LinkSearch;
-using Welletec.Polynom.Web.Api.Data.Relations;
 using Welletec.Polynom.Web.Api.Data.Search;
-using Welletec.Polynom.Web.Api.Data.Versions;
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.Classification;
-using FolderAPI = Welletec.Polynom.Api.IFolder;
-using ReportAPI = Welletec.Polynom.Api.IReport;
 using System.Linq;
-using Welletec.Polynom.Web.Api.Data.Base.Dates;
-using Welletec.Polynom.Web.Api.Data.Versions.DataAccess;
-using Welletec.Polynom.Web.Api.Data.Exchanges;
-using WorkflowAPI = Welletec.Polynom.Api.IDefaultWorkflow;
-using Welletec.Polynom.Web.Api.Data.Workflow;
-using WorkflowSearchResult = Welletec.Polynom.Web.Api.Data.Workflow.SearchResult<Welletec.Polynom.Web.Api.Data.Workflow.Workflow, Welletec.Polynom.Api.IDefaultWorkflow>;
-using Welletec.Polynom.Web.Api.Data.Workflow.Tasks;
-using Welletec.Polynom.Web.Api.Data.Workflow.Actions;
-using Welletec.Polynom.Web.Api.Data.Subscriptions;
 using Welletec.Polynom.Api.Metadata;
-using Welletec.Polynom.Web.Api.Data.Metadata;
-using Welletec.Polynom.Web.Api.Data.DummyObjects;
-using Welletec.Polynom.Web.Api.Data.Metadata.Diff;
-using Welletec.Polynom.Web.Api.Data.Signs;
 using Welletec.Polynom.Web.Api.Data.Interfaces;
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
 {
     using AutoMapper;
-    using Welletec.Polynom.Web.Api.Data.Base.UICulture;
     using Welletec.Polynom.Web.Api.Data.Interfaces.Base;
-    using Welletec.Polynom.Web.Api.PolynomApiDataSource.Composers;
-    using ReportGroupSearchResult = Data.Base.SearchResult<Data.Reports.ReportGroup, Api.IReportGroup>;
     public partial class AutoMappingProfile : Profile
     {
         private void DocumentGroupMapping()

@@ -1,12 +1,7 @@
 using Welletec.Polynom.Api;
-using Welletec.Polynom.Web.Api.Common.Constants;
-using Welletec.Polynom.Api.Measurement;
 using Welletec.Polynom.Api.Metadata;
-using Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.TypeConverter.ValueConverter;
-using Welletec.Polynom.Web.Api.Data.AccessRight;
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.Classification;
-using Welletec.Polynom.Web.Api.Data.Metadata;
 using Welletec.Polynom.Web.Api.Data.Search;
 using AutoMapper;
 

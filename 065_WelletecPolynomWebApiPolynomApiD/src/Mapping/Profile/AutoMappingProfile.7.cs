@@ -5,22 +5,10 @@ using Welletec.Polynom.Api;
 using Welletec.Polynom.Web.Api.Data;
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.Classification;
-using Welletec.Polynom.Web.Api.Data.Contract;
 using Welletec.Polynom.Web.Api.Data.EventLog;
-using Welletec.Polynom.Web.Api.Data.General;
-using Welletec.Polynom.Web.Api.Data.Metadata;
-using Welletec.Polynom.Web.Api.Data.Person;
-using Welletec.Polynom.Web.Api.Data.Product;
-using Welletec.Polynom.Web.Api.Data.Security.Access;
 using Welletec.Polynom.Web.Api.Data.Security.ExternalAuthorizations;
-using Welletec.Polynom.Web.Api.Data.Security.RelativeRoles;
-using Welletec.Polynom.Web.Api.Data.Security.Roles;
-using Welletec.Polynom.Web.Api.Data.Security.Tokens;
-using Welletec.Polynom.Web.Api.Data.Security.Users;
 using Welletec.Polynom.Web.Api.Data.Settings;
 using Welletec.Polynom.Web.Api.Data.Tree;
-using Welletec.Polynom.Web.Api.Data.UnitsOfMeasurement;
-using Welletec.Polynom.Web.Api.Data.Workflow;
 
 using AutoMapper;
 

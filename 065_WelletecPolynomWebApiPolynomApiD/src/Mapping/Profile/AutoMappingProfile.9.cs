@@ -1,25 +1,15 @@
 using System.Linq.Expressions;
 using AutoMapper;
 using Welletec.Polynom.Api;
-using Welletec.Polynom.Api.Measurement;
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.Classification;
 using Welletec.Polynom.Web.Api.Data.Definition;
-using Welletec.Polynom.Web.Api.Data.Identifiers;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Base;
 using Welletec.Polynom.Web.Api.Data.Measurement;
 using Welletec.Polynom.Web.Api.Data.Measurement.All;
 using Welletec.Polynom.Web.Api.Data.Search;
 using Welletec.Polynom.Web.Api.Data.Security;
-using Welletec.Polynom.Web.Api.PolynomApi.Mapping.Converter;
-using Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Infrastructure;
-using Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Resolver;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Services;
-using GrainInterfaces;
-// ReSharper disable once RedundantUsingDirective
-using GrainInterfaces.ApiExtension;
-// ReSharper disable once RedundantUsingDirective
-using GrainInterfaces.Entities.ObjectModel;
 
 // ReSharper disable RedundantOverridenMember
 

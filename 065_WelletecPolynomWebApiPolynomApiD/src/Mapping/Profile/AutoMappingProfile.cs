@@ -3,36 +3,13 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
     using System.Linq.Expressions;
     using AutoMapper;
     using Welletec.Polynom.Api;
-    using Welletec.Polynom.Api.Measurement;
     using Welletec.Polynom.Web.Api.Data.Base;
     using Welletec.Polynom.Web.Api.Data.Classification;
-    using Welletec.Polynom.Web.Api.Data.ClassificationCatalogs;
-    using Welletec.Polynom.Web.Api.Data.CommonModels;
-    using Welletec.Polynom.Web.Api.Data.ContractCatalogs;
-    using Welletec.Polynom.Web.Api.Data.Contracts;
-    using Welletec.Polynom.Web.Api.Data.DocumentCatalogs;
-    using Welletec.Polynom.Web.Api.Data.Documents;
-    using Welletec.Polynom.Web.Api.Data.ElementCatalogs;
-    using Welletec.Polynom.Web.Api.Data.Elements;
     using Welletec.Polynom.Web.Api.Data.EventLog;
-    using Welletec.Polynom.Web.Api.Data.Export;
     using Welletec.Polynom.Web.Api.Data.Favorites;
-    using Welletec.Polynom.Web.Api.Data.FavoritesCatalogs;
-    using Welletec.Polynom.Web.Api.Data.Files;
-    using Welletec.Polynom.Web.Api.Data.FilteringData;
     using Welletec.Polynom.Web.Api.Data.Interfaces.Base;
     using Welletec.Polynom.Web.Api.Data.Login;
-    using Welletec.Polynom.Web.Api.Data.Measures;
-    using Welletec.Polynom.Web.Api.Data.Permissions;
-    using Welletec.Polynom.Web.Api.Data.PropertyDefinitionCatalogs;
-    using Welletec.Polynom.Web.Api.Data.PropertyDefinitions;
-    using Welletec.Polynom.Web.Api.Data.Proprties;
-    using Welletec.Polynom.Web.Api.Data.RecentItemsCatalogs;
     using Welletec.Polynom.Web.Api.Data.Tickets;
-    using Welletec.Polynom.Web.Api.Data.TreeGridModels;
-    using Welletec.Polynom.Web.Api.Data.UserOptions;
-    using Welletec.Polynom.Web.Api.Data.Viewpoints;
-    using Welletec.Polynom.Web.Api.Data.ViewpointsCatalogs;
 
     /// <summary>
     /// Профиль для автомаппинга

@@ -43,14 +43,14 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.BackgroundTas
             var reference = _session.Objects.Get<IReference>(new ApiObjectIdentifier(ObjectType.Reference, _referenceId));
             if (reference == null)
             {
-                BackgroundTaskStatus = BackgroundTaskStatus.Error;
+                BackgroundTaskStatus = BackgroundTaskStatus.Fail;
                 _polynomApiEventsHub.BackgroundTaskProgress(ErrorStrings.ReferenceNotFound);
                 return;
             }
             var role = _session.Objects.Get<IRole>(new ApiObjectIdentifier(ObjectType.Role, _roleId));
             if (role == null)
             {
-                BackgroundTaskStatus = BackgroundTaskStatus.Error;
+                BackgroundTaskStatus = BackgroundTaskStatus.Fail;
                 _polynomApiEventsHub.BackgroundTaskProgress(ErrorStrings.RoleNotFound);
                 return;
             }

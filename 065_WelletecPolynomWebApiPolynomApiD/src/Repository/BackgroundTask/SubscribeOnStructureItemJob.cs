@@ -34,7 +34,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.BackgroundTas
         protected override void JobAction(CancellationToken cancellationToken)
         {
             // Set before the lookup so a missing item moves the status from Processing to Error.
-            BackgroundTaskStatus = BackgroundTaskStatus.Processing;
+            BackgroundTaskStatus = BackgroundTaskStatus.InProgress;
 
             // The numeric type id is cast to int because the identifier is built from an object id
             // and an int type code.
@@ -45,7 +45,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.BackgroundTas
             // attached.
             if (apiObject == null)
             {
-                BackgroundTaskStatus = BackgroundTaskStatus.Error;
+                BackgroundTaskStatus = BackgroundTaskStatus.Fail;
                 PolynomApiEventsHub.BackgroundTaskProgress(ErrorStrings.StructureItemNotFound);
                 return;
             }

@@ -2,11 +2,11 @@ using Welletec.Polynom.Api;
 using Welletec.Polynom.Web.Api.Data.Classification;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Base;
-using Welletec.Polynom.Web.Api.Common;
 using Microsoft.Extensions.Logging;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 using Welletec.Polynom.Web.Exceptions;
 using Welletec.Polynom.Common;
+using Welletec.Polynom.Web.Api.Core.Interfaces;
 using File = Welletec.Polynom.Web.Api.Data.Classification.File;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data

@@ -6,15 +6,12 @@ using Welletec.Polynom.Web.Api.Data.Definition;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
-using Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Base;
 using Welletec.Polynom.Web.Exceptions;
 using Microsoft.Extensions.Logging;
 using static Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Base.Repository;
 using Welletec.Polynom.Web.Api.Data.Classification;
 using Welletec.Polynom.Web.Api.Data.Interfaces;
 using Welletec.Polynom.Web.Localization.Resources;
-using BaseRepository = Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Base.Repository;
-using Welletec.Polynom.Web.Api.Data.Interfaces.Calculation;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 {

@@ -1,7 +1,6 @@
 using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
-using Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 using Microsoft.Extensions.Logging;
 using Welletec.Polynom.Web.Api.Data.Settings;

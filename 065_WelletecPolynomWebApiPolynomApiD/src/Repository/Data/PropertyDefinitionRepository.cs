@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using Welletec.Polynom.Web.Api.Core.Interfaces;
 using IPropertyDefinitionRepository = Welletec.Polynom.Web.Api.Data.Interfaces.Repository.IPropertyDefinitionRepository;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data

@@ -2,7 +2,6 @@ using Welletec.Polynom.Api;
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.ValueData;
 using Welletec.Polynom.Common.Extensions;
-using Welletec.Polynom.Web.Api.Common;
 using Welletec.Polynom.Web.Api.Core.Common;
 using Welletec.Polynom.Web.Api.Data.Classification;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
@@ -13,6 +12,7 @@ using Welletec.Polynom.Web.Exceptions;
 using FluentValidation;
 using FluentValidation.Results;
 using Microsoft.Extensions.Logging;
+using Welletec.Polynom.Web.Api.Core.Interfaces;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
 

@@ -8,16 +8,13 @@ using Welletec.Polynom.Web.Api.Data.ValueData;
 using Microsoft.Extensions.Logging;
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.PropertyContainer;
-using Welletec.Polynom.Web.Api.Data.PropertyContainer.PropertyDefinition;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Common;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
 using Welletec.Polynom.Web.Localization.Resources;
-using Welletec.Polynom.Web.Api.Data.PropertyContainer.PropertyValue;
-using PolynomIdentifiableObject = Welletec.Polynom.Api.IdentifiableObject;
+using Welletec.Polynom.Web.Api.Core.Interfaces;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
-using PolynomMetadataIdentifier = Welletec.Polynom.Api.MetadataIdentifier;
 
 
 /// <summary>

@@ -19,6 +19,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Welletec.Polynom.Web.Api.Core.Interfaces;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 {

@@ -3,13 +3,12 @@ using Welletec.Polynom.Api.Events;
 using Welletec.Polynom.Web.Api.Core.Interfaces;
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.Classification;
-using Welletec.Polynom.Web.Api.Data.Common.User;
-using Welletec.Polynom.Web.Api.Data.Reference;
 using Welletec.Polynom.Web.Api.Data.Search;
 using Welletec.Polynom.Web.Api.Infrastructure.Services;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
+using SearchStatusEnum = Welletec.Polynom.Web.Api.Data.Interfaces.Enums.SearchStatusEnum;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Search
 {
@@ -43,7 +42,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Search
         {
             _mapper = mapper;
             Session = session;
-            Status = SearchStatusEnum.Unknown;
+            Status = SearchStatusEnum.None;
             _searchText = null;
             _searchResultEnumerator = null;
             _ticketSearchText = null;
@@ -62,7 +61,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Search
             {
                 // Unknown is used as "not yet asked": the first read asks the index, and later
                 // reads return the cached value until StartPrepare's job changes it.
-                if (_status == SearchStatusEnum.Unknown)
+                if (_status == SearchStatusEnum.None)
                 {
                     _status = GetStatus();
                 }
@@ -77,11 +76,11 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Search
         /// Получим статус конкурентной задачи.
         /// </summary>
         /// <returns>Статус конкурентной задачи.</returns>
-        private SearchStatusEnum GetStatus()
+        public SearchStatusEnum GetStatus()
         {
             return Session.FullTextIndex.CheckIsLoaded()
-                ? SearchStatusEnum.Prepared
-                : SearchStatusEnum.NotPrepared;
+                ? SearchStatusEnum.Ready
+                : SearchStatusEnum.None;
         }
 
         /// <inheritdoc />
@@ -92,22 +91,43 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Search
             // this stored flag, not a fresh check.
             Infrastructure.Services.AccessibilityChecker.TryGetTicketAccessibity(Session, out var isCanSeeAllTickets);
             _canSeeAllTickets = isCanSeeAllTickets;
-            Status = SearchStatusEnum.InProcess;
+            Status = SearchStatusEnum.Prepare;
             // Only success and termination change the status; intermediate progress leaves it
             // InProcess.
             job.ProgressChanged += (_, info) =>
             {
                 switch (info.Step)
                 {
-                    case ProgressStep.IterationSucceed:
-                        Status = SearchStatusEnum.Prepared;
+                    case ProgressStep.Complete:
+                        Status = SearchStatusEnum.Ready;
                         break;
-                    case ProgressStep.Terminated:
-                        Status = SearchStatusEnum.NotPrepared;
+                    case ProgressStep.Cancel:
+                    case ProgressStep.Exception:
+                        Status = SearchStatusEnum.None;
                         break;
                 }
             };
             return job;
+        }
+
+        /// <inheritdoc />
+        public async Task<Plugins.Contracts.Interfaces.Models.Base.IPaginatedList<Data.Interfaces.Models.Search.ISearchResultItem>> SearchAsync(
+            Data.Interfaces.Requests.Search.ISearchRequest request, CancellationToken cancellationToken)
+        {
+            var scopes = (request.Scopes ?? []).Select(i => IdentifiableObject.Create(i.ObjectId, i.TypeId)).ToList();
+            var page = await SearchAsync(request.SearchText, scopes, request.PageNumber, request.PageSize, cancellationToken);
+            var items = page.Items.Select(i => (Data.Interfaces.Models.Search.ISearchResultItem)new Data.Models.Search.SearchResultItem
+            {
+                ObjectId = i.ObjectId,
+                TypeId = i.TypeId,
+                Name = i.Name,
+                IconCode = i.IconCode,
+                IconColor = i.IconColor,
+                Path = i.Path.Select(n => (Plugins.Contracts.Interfaces.Models.Base.INamedObject)new Plugins.Contracts.Models.Base.NamedObject
+                    { ObjectId = n.ObjectId, TypeId = n.TypeId, Name = n.Name }).ToList()
+            }).ToList();
+            return new Plugins.Contracts.Models.Base.PaginatedList<Data.Interfaces.Models.Search.ISearchResultItem>(
+                items, page.TotalCount, page.PageNumber, page.PageSize);
         }
 
         /// <inheritdoc />

@@ -7,7 +7,6 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
     using System.Threading.Tasks;
     using Welletec.Polynom.Api;
     using Welletec.Polynom.Web.Api.Data.Base;
-    using Welletec.Polynom.Web.Api.Data.Containers;
     using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
     using Welletec.Polynom.Web.Api.Data.Tree;
     using Welletec.Polynom.Web.Api.PolynomApiDataSource.Common;

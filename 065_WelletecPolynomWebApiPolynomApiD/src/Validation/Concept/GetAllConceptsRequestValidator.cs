@@ -1,5 +1,5 @@
 using FluentValidation;
-using Welletec.Polynom.Web.Api.Models.Concept;
+using Welletec.Polynom.Web.Api.Data.Requests.Concept;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Concept
 {

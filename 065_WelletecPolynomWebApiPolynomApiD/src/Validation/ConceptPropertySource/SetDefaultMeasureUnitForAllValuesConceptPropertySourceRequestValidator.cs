@@ -1,6 +1,6 @@
 using FluentValidation;
 using Welletec.Polynom.Web.Localization;
-using Welletec.Polynom.Web.Api.Models.ConceptPropertySource;
+using Welletec.Polynom.Web.Api.Data.Requests.ConceptPropertySource;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.ConceptPropertySource
 {

@@ -1,5 +1,5 @@
 using FluentValidation;
-using Welletec.Polynom.Web.Api.Models.ConceptPropertySource;
+using Welletec.Polynom.Web.Api.Data.Requests.ConceptPropertySource;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.ConceptPropertySource
 {

@@ -1,8 +1,8 @@
 using FluentValidation;
 
 using Welletec.Polynom.Web.Api.Data.Base;
+using Welletec.Polynom.Web.Api.Data.Requests.Formula;
 
-using Welletec.Polynom.Web.Api.Models.Data;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Data
 {

@@ -1,5 +1,5 @@
 using FluentValidation;
-using Welletec.Polynom.Web.Api.Models.Data;
+using Welletec.Polynom.Web.Api.Data.Requests.Data;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Data
 {

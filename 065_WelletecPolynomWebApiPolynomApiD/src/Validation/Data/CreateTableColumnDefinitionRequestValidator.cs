@@ -1,6 +1,6 @@
 using FluentValidation;
 using Welletec.Polynom.Web.Api.Data.Base;
-using Welletec.Polynom.Web.Api.Models.Data;
+using Welletec.Polynom.Web.Api.Data.Requests.Table;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Data;
 

@@ -1,9 +1,9 @@
 using FluentValidation;
-using Welletec.Polynom.Web.Api.Models.Data;
+using Welletec.Polynom.Web.Api.Data.Requests.Data;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Data;
 
-public class DuplicatesJoinRequestValidator : AbstractValidator<DuplicatesJoinRequest>
+public class DuplicatesJoinRequestValidator : AbstractValidator<JoinDuplicatesRequest>
 {
     public DuplicatesJoinRequestValidator()
     {

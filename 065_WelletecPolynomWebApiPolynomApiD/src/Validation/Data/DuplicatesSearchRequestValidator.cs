@@ -1,13 +1,13 @@
 using Welletec.Polynom.Web.Api.Data;
-using Welletec.Polynom.Web.Api.Models.Data;
 using FluentValidation;
+using Welletec.Polynom.Web.Api.Data.Requests.Data;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Data
 {
     /// <summary>
     ///     Валидатор модели запроса на поиск дубликатов
     /// </summary>
-    public class DuplicatesSearchRequestValidator : AbstractValidator<DuplicatesSearchRequest>
+    public class DuplicatesSearchRequestValidator : AbstractValidator<GetDuplicatesRequest>
     {
         /// <summary>
         ///     Конструктор валидатора модели запроса на поиск дубликатов

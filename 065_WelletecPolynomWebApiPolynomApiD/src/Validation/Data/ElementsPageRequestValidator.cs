@@ -1,4 +1,3 @@
-using Welletec.Polynom.Web.Api.Models.Data;
 using FluentValidation;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Data

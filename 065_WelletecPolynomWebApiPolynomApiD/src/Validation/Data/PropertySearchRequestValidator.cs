@@ -1,6 +1,6 @@
 using Welletec.Polynom.Web.Api.Data;
-using Welletec.Polynom.Web.Api.Models.Data;
 using FluentValidation;
+using Welletec.Polynom.Web.Api.Data.Requests.Search;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Data
 {

@@ -1,5 +1,4 @@
 using Welletec.Polynom.Web.Api.Data;
-using Welletec.Polynom.Web.Api.Models.Data;
 using FluentValidation;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Data

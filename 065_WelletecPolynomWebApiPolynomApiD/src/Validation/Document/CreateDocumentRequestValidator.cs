@@ -1,5 +1,5 @@
 using FluentValidation;
-using Welletec.Polynom.Web.Api.Models.Document;
+using Welletec.Polynom.Web.Api.Data.Requests.Document;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Document
 {

@@ -1,5 +1,4 @@
 using FluentValidation;
-using Welletec.Polynom.Web.Api.Models.Document;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Document
 {

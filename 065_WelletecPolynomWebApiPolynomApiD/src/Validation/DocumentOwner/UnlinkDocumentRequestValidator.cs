@@ -1,7 +1,6 @@
 using FluentValidation;
 
 using Welletec.Polynom.Web.Api.Data.Base;
-using Welletec.Polynom.Web.Api.Models.DocumentOwner;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.DocumentOwner;
 

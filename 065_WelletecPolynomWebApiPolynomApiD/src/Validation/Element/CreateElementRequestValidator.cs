@@ -1,5 +1,5 @@
-using Welletec.Polynom.Web.Api.Models.Element;
 using FluentValidation;
+using Welletec.Polynom.Web.Api.Data.Requests.Element;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Element;
 

@@ -1,6 +1,6 @@
 using Welletec.Polynom.Web.Api.Data.Base;
-using Welletec.Polynom.Web.Api.Models.Element;
 using FluentValidation;
+using Welletec.Polynom.Web.Api.Data.Requests.Element;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Element;
 

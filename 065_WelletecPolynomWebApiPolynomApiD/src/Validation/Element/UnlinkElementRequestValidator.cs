@@ -1,4 +1,3 @@
-using Welletec.Polynom.Web.Api.Models.Element;
 using FluentValidation;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Element;

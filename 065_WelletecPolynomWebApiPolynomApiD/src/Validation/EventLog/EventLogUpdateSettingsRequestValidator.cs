@@ -1,5 +1,5 @@
-using Welletec.Polynom.Web.Api.Models.EventLog;
 using FluentValidation;
+using Welletec.Polynom.Web.Api.Data.Requests.EventLog;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.EventLog;
 

@@ -20,12 +20,12 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Tree
         }
 
         /// <summary>
-        /// These properties repeat the request shape; the FilterOptions default is ByName and
+        /// These properties repeat the request shape; the FilterOptions default is Name and
         /// FilterString defaults to an empty string.
         /// </summary>
         public ConceptPropertySourcesTreeOptions Options { get; set; }
         public string FilterString { get; set; } = "";
-        public TreeFilterOptions FilterOptions { get; set; } = TreeFilterOptions.ByName;
+        public Welletec.Polynom.Web.Api.Data.Interfaces.Enums.TreeFilterOptions FilterOptions { get; set; } = Welletec.Polynom.Web.Api.Data.Interfaces.Enums.TreeFilterOptions.Name;
         public int PageNumber { get; set; }
         public int PageSize { get; set; }
     }

@@ -6,7 +6,6 @@ using Welletec.Polynom.Web.Api.Data.Extensions;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 using Welletec.Polynom.Web.Api.Data.Tree;
-using Welletec.Polynom.Web.Api.Data.Users;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Microsoft.Extensions.Logging;
 using System;
