@@ -156,10 +156,10 @@ namespace Welletec.Common.Web.Repositories.PostgreSQL
       VersionInfo version = await GetVersionAsync(cancellationToken);
       // Negative major means no database or no metadata table, so there is nothing to upgrade.
       if (version.Major < 0)
-        throw new InvalidOperationException(Resources.DatabaseNotFound);
+        throw new InvalidOperationException(Welletec.Resources.DatabaseNotFound);
       // Major 0 covers both an empty version row and a missing users table (default).
       if (version.Major == 0)
-        throw new InvalidOperationException(Resources.DatabaseNotSupported);
+        throw new InvalidOperationException(Welletec.Resources.DatabaseNotSupported);
       if (version.CompareTo(Versions.Current) == 0)
         return;
       // Each step advances the version so that the next check matches and the steps run in

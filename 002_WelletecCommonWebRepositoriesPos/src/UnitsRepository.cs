@@ -12,7 +12,7 @@ namespace Welletec.Common.Web.Repositories.PostgreSQL
     /// <summary>
     /// Репозиторий для работы с оргструктурой, хранимой в PostgreSQL
     /// </summary>
-    internal class UnitsRepository : IUnitsRepository
+    internal partial class UnitsRepository : IUnitsRepository
     {      
         // Репозиторий
         private readonly Repository _Repository;

@@ -109,7 +109,7 @@ namespace Welletec.Common.Web.Server
         [Consumes("application/json")]
         [ProducesResponseType(204)]
         [Authorize(Roles = "Admin")]
-        [Action(ActionType.DeleteActions)]
+        [Action(ActionType.DeleteFromActionsLog)]
         public async Task<ActionResult> DeleteActions([FromBody] ActionsLogFilterDto filter, CancellationToken cancellationToken)
         {
             // Получаем последнюю запись о синхронизируемых изменениях
@@ -154,7 +154,7 @@ namespace Welletec.Common.Web.Server
         [Produces("application/octet-stream")]
         [ProducesResponseType(200)]
         [Authorize(Roles = "Admin")]
-        [Action(ActionType.ExportActions)]
+        [Action(ActionType.ExportActionsLog)]
         public async Task<PhysicalFileResult> ExportAll([FromBody] ActionsLogFilterDto filter, CancellationToken cancellationToken)
         {
             var timestamp = DateTime.UtcNow;

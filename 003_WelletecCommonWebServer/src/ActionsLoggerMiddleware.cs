@@ -85,7 +85,7 @@ namespace Welletec.Common.Web.Server
 
                 await _Next(context);
 
-                if (entry.Action != ActionType.None)
+                if (entry.Action != ActionType.Unknown)
                 {
                     // Only 2xx codes count as success; for example 204 succeeds, while 304 and 401
                     // do not.
@@ -105,11 +105,11 @@ namespace Welletec.Common.Web.Server
 
                     string disable = Environment.GetEnvironmentVariable("WELLETEC_DISABLE_PROFILES_ACTIONS_LOGGING");
                     // Profile actions are skipped only when the variable equals "true" in any case
-                    // and the action lies in the range from GetProfilesVersion to
-                    // GetProfileUsersSettings. This relies on the enum order of ActionType, so a
+                    // and the action lies in the range from AddNode to
+                    // ExportNode (the profiles actions). This relies on the enum order of ActionType, so a
                     // new action placed inside that range is excluded too. The streamed path never
                     // checks this variable.
-                    if (!(disable?.ToLower() == "true" && (entry.Action >= ActionType.GetProfilesVersion && entry.Action <= ActionType.GetProfileUsersSettings)))
+                    if (!(disable?.ToLower() == "true" && (entry.Action >= ActionType.AddNode && entry.Action <= ActionType.ExportNode)))
                         await _Writer.WriteAsync(clone);
                 }
                 // The stream must be rewound before copying, because the downstream handlers left
@@ -124,7 +124,7 @@ namespace Welletec.Common.Web.Server
         {
             await _Next(context);
 
-            if (entry.Action != ActionType.None)
+            if (entry.Action != ActionType.Unknown)
             {
                 entry.IsSucceed = context.Response.StatusCode >= 200 && context.Response.StatusCode < 300;
 

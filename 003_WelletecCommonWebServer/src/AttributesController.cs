@@ -60,7 +60,7 @@ namespace Welletec.Common.Web.Server
         [ProducesResponseType(typeof(ValidationProblemDetails), StatusCodes.Status422UnprocessableEntity)]
         [Authorize(Roles = AuthorizationHelper.Admin)]
         [ValidateModel]
-        [Action(ActionType.DatabaseCreateAttribute)]
+        [Action(ActionType.AddAttribute)]
         public async Task<ActionResult> AddAttribute([FromBody] AttributeDto attr, CancellationToken cancellationToken)
         {
             // Checks that go beyond model validation. A failure returns before the entity is
@@ -83,7 +83,7 @@ namespace Welletec.Common.Web.Server
         [ProducesResponseType(typeof(ValidationProblemDetails), StatusCodes.Status422UnprocessableEntity)]
         [Authorize(Roles = AuthorizationHelper.Admin)]
         [ValidateModel]
-        [Action(ActionType.DatabaseUpdateAttribute)]
+        [Action(ActionType.UpdateAttribute)]
         public async Task<ActionResult> UpdateAttribute([FromBody] AttributeDto attr, CancellationToken cancellationToken)
         {
             // The name is the lookup key. An unknown name returns 404 before anything is read or
@@ -109,24 +109,24 @@ namespace Welletec.Common.Web.Server
             
             // Each entity type whose bit was removed loses its values for this attribute. Types
             // that keep the attribute are left alone.
-            if ((clearedApplicability & (int)EntityType.Section) == (int)EntityType.Section)
+            if ((clearedApplicability & (int)EntityType.Unit) == (int)EntityType.Unit)
             {
-                await _Repository.OrgStructure.DeleteAllEntitiesAttributeValues(EntityType.Section, attr.Name, cancellationToken);
+                await _Repository.OrgStructure.DeleteAllEntitiesAttributeValues(EntityType.Unit, attr.Name, cancellationToken);
             }
 
-            if ((clearedApplicability & (int)EntityType.Position) == (int)EntityType.Position)
+            if ((clearedApplicability & (int)EntityType.Post) == (int)EntityType.Post)
             {
-                await _Repository.OrgStructure.DeleteAllEntitiesAttributeValues(EntityType.Position, attr.Name, cancellationToken);
+                await _Repository.OrgStructure.DeleteAllEntitiesAttributeValues(EntityType.Post, attr.Name, cancellationToken);
             }
 
-            if ((clearedApplicability & (int)EntityType.Employee) == (int)EntityType.Employee)
+            if ((clearedApplicability & (int)EntityType.User) == (int)EntityType.User)
             {
-                await _Repository.OrgStructure.DeleteAllEntitiesAttributeValues(EntityType.Employee, attr.Name, cancellationToken);
+                await _Repository.OrgStructure.DeleteAllEntitiesAttributeValues(EntityType.User, attr.Name, cancellationToken);
             }
 
-            if ((clearedApplicability & (int)EntityType.Container) == (int)EntityType.Container)
+            if ((clearedApplicability & (int)EntityType.Role) == (int)EntityType.Role)
             {
-                await _Repository.OrgStructure.DeleteAllEntitiesAttributeValues(EntityType.Container, attr.Name, cancellationToken);
+                await _Repository.OrgStructure.DeleteAllEntitiesAttributeValues(EntityType.Role, attr.Name, cancellationToken);
             }
             
             return NoContent();
@@ -136,7 +136,7 @@ namespace Welletec.Common.Web.Server
         [Consumes("text/plain")]
         [ProducesResponseType(StatusCodes.Status204NoContent)]
         [Authorize(Roles = AuthorizationHelper.Admin)]
-        [Action(ActionType.DatabaseDeleteAttribute)]
+        [Action(ActionType.DeleteAttribute)]
         public async Task<ActionResult> DeleteAttribute([FromBody] string name, CancellationToken cancellationToken)
         {
             // Nothing checks whether the name exists, so this returns 204 either way.

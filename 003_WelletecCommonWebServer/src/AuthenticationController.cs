@@ -269,7 +269,7 @@ class AuthenticationController : ControllerBase
 		}
 
 		UserStatus? userStatus = await _Repository.Users.ReadStatusAsync(session.UserId, CancellationToken.None);
-		if (userStatus != UserStatus.Active)
+		if (userStatus != UserStatus.Normal)
 		{
 			await _Repository.Sessions.DeleteAsync(sessionId, cancellationToken);
 			return BadRequest(new AuthErrorDto {
@@ -302,7 +302,7 @@ class AuthenticationController : ControllerBase
 	[ProducesResponseType(200 /*OK*/)]
 	[ProducesResponseType(typeof(AuthErrorDto), 400 /*Bad Request*/)]
 	[ProducesResponseType(401 /*Unauthorized*/)]
-	[Action(ActionType.Refresh)]
+	[Action(ActionType.UpdateAccessToken)]
 	public async Task<ActionResult<AuthResponseDto>> Refresh([FromBody] string refreshToken, CancellationToken cancellationToken)
 	{
 		DateTime nowDateTime = DateTime.UtcNow;
@@ -343,7 +343,7 @@ class AuthenticationController : ControllerBase
 		}
 
 		User? user = await _Repository.Users.ReadAsync(session.UserId, CancellationToken.None);
-		if (user == null || user.Status != UserStatus.Active)
+		if (user == null || user.Status != UserStatus.Normal)
 		{
 			await _Repository.Sessions.DeleteAsync(session.Id, cancellationToken);
 			return Unauthorized(new AuthErrorDto {
@@ -395,7 +395,7 @@ class AuthenticationController : ControllerBase
 	[ProducesResponseType(200 /*OK*/)]
 	[ProducesResponseType(typeof(AuthErrorDto), 400 /*Bad Request*/)]
 	[ProducesResponseType(401 /*Unauthorized*/)]
-	[Action(ActionType.Exchange)]
+	[Action(ActionType.ExchangeAccessToken)]
 	public async Task<ActionResult<AuthResponseDto>> Exchange(CancellationToken cancellationToken)
 	{
 		DateTime nowDateTime = DateTime.UtcNow;
@@ -436,7 +436,7 @@ class AuthenticationController : ControllerBase
 		}
 
 		User? user = await _Repository.Users.ReadMinimumByIdAsync(session.UserId, cancellationToken);
-		if (user == null || user.Status != UserStatus.Active)
+		if (user == null || user.Status != UserStatus.Normal)
 		{
 			await _Repository.Sessions.DeleteAsync(session.Id, cancellationToken);
 			return Unauthorized(new AuthErrorDto {
@@ -548,7 +548,7 @@ class AuthenticationController : ControllerBase
 		}
 
 		User? user = await _Repository.Users.ReadAsync(session.UserId, cancellationToken);
-		if (user == null || user.Status != UserStatus.Active)
+		if (user == null || user.Status != UserStatus.Normal)
 		{
 			await _Repository.Sessions.DeleteAsync(session.Id, cancellationToken);
 			return Unauthorized(new AuthErrorDto {
@@ -625,7 +625,7 @@ class AuthenticationController : ControllerBase
 	[ProducesResponseType(200 /*OK*/)]
 	[ProducesResponseType(typeof(AuthErrorDto), 400 /*Bad Request*/)]
 	[ProducesResponseType(typeof(ValidationProblemDetails), 422 /*Unprocessable Entity*/)]
-	[Action(ActionType.NewPassword)]
+	[Action(ActionType.ChangePassword)]
 	public async Task<ActionResult> ChangePassword([FromBody] AuthChangePasswordRequestDto request, CancellationToken cancellationToken)
 	{
 		if (request.SessionId == Guid.Empty)
@@ -839,7 +839,7 @@ class AuthenticationController : ControllerBase
 		}
 
 		//Проверка на разрешённый статус
-		if (user.Status != UserStatus.Active)
+		if (user.Status != UserStatus.Normal)
 		{
 			return new AuthErrorDto
 			{
@@ -913,7 +913,7 @@ class AuthenticationController : ControllerBase
 						{
 							Timestamp = DateTimeOffset.FromUnixTimeMilliseconds(timestamp).UtcDateTime,
 							PrevTimestamp = lastChangeTimestamp.HasValue ? DateTimeOffset.FromUnixTimeMilliseconds(lastChangeTimestamp.Value).UtcDateTime : null,
-							Type = ActionType.BlockUser,
+							Type = ActionType.UpdateUserStatus,
 							Data = jsonData
 						};
 
@@ -954,7 +954,7 @@ class AuthenticationController : ControllerBase
 					{
 						Timestamp = DateTimeOffset.FromUnixTimeMilliseconds(timestamp).UtcDateTime,
 						PrevTimestamp = lastChangeTimestamp.HasValue ? DateTimeOffset.FromUnixTimeMilliseconds(lastChangeTimestamp.Value).UtcDateTime : null,
-						Type = ActionType.UserPasswordChanged,
+						Type = ActionType.UpdateUserPassword,
 						Data = jsonData
 					};
 

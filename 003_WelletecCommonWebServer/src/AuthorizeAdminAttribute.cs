@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using Welletec.Common.Web.DataModels;
-using Welletec.Common.Web.Server.Repositories;
+using Welletec.Common.Web.Repositories;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Filters;
 using Microsoft.Extensions.DependencyInjection;
@@ -30,7 +30,7 @@ namespace Welletec.Common.Web.Server
 
       // A user that is missing or not Enabled is refused even when the claim says administrator.
       var userStatus = await repository.Users.ReadStatusAsync(userId, context.HttpContext.RequestAborted);
-      if (userStatus == null || userStatus != UserStatus.Enabled)
+      if (userStatus == null || userStatus != UserStatus.Normal)
       {
         throw new UnauthorizedAccessException();
       }

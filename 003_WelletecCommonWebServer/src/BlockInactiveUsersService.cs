@@ -89,7 +89,7 @@ internal class BlockInactiveUsersService (DailyPeriodicTimer timer, ILogger<Bloc
 			ActionsLogEntry logEntry = new()
 			{
 				Timestamp = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
-				Action = ActionType.BlockInactiveUser,
+				Action = ActionType.AutoBlockInactiveUser,
 				IsSucceed = true,
 				UserId = user
 			};
@@ -122,7 +122,7 @@ internal class BlockInactiveUsersService (DailyPeriodicTimer timer, ILogger<Bloc
 				{
 					PrevTimestamp = prevTimestamp.HasValue ? DateTimeOffset.FromUnixTimeMilliseconds(prevTimestamp.Value).UtcDateTime : null,
 					Timestamp = DateTimeOffset.FromUnixTimeMilliseconds(logEntry.Timestamp).UtcDateTime,
-					Type = ActionType.BlockUser,
+					Type = ActionType.UpdateUserStatus,
 					Data = data
 				};
 

@@ -333,10 +333,10 @@ internal class DataModelValidator : IDataModelValidator
                 byte[] value = ParameterValueConverter.ConvertToByteArray(parameter.Value, parameter.ValueType);
                 switch (parameter.ValueType)
                 {
-                    case ProfileParameterValueType.Int32:
+                    case ProfileParameterValueType.Int:
                         _ = BitConverter.ToInt32(value);
                         break;
-                    case ProfileParameterValueType.Int64:
+                    case ProfileParameterValueType.Long:
                         _ = BitConverter.ToInt64(value);
                         break;
                     case ProfileParameterValueType.Double:

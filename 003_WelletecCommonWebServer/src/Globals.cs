@@ -45,30 +45,20 @@ internal static class Globals
     /// </summary>
     public static readonly IReadOnlyList<ActionType> SynchronizableActions =
     [
-        ActionType.EyeCreate,
-        ActionType.EyeDelete,
+        // The organization changes that SynchronizationMiddleware has a "<Action>Handler" for.
+        ActionType.ChangePassword,
+        ActionType.AddUser, ActionType.UpdateUser, ActionType.DeleteUser, ActionType.UpdateUserPassword, ActionType.UpdateUserPhoto,
+        ActionType.UpdateUserStatus, ActionType.UpdateUserAttributes, ActionType.LinkUserWithRole, ActionType.UnlinkUserWithRole, ActionType.UpdateUserPrimaryPost,
 
-        ActionType.WebsiteCreate,
-        ActionType.WebsiteDelete,
+        ActionType.AddRole, ActionType.UpdateRole, ActionType.DeleteRole, ActionType.SetRoleAttributes,
 
-        ActionType.ServerCreate,
-        ActionType.ServerUpdate,
-        ActionType.ServerDelete,
+        ActionType.AddAttribute, ActionType.UpdateAttribute, ActionType.DeleteAttribute,
 
-        ActionType.DatabaseCreate,
-        ActionType.DatabaseUpdate,
-        ActionType.DatabaseDelete,
+        ActionType.AddUnit, ActionType.UpdateUnit, ActionType.DeleteUnit, ActionType.MoveUnit, ActionType.CopyUnit, ActionType.SetUnitAttributes,
 
-        ActionType.ReportCreate,
-        ActionType.ReportDelete,
-
-        ActionType.ConnectionCreate,
-
-        ActionType.SessionCreate,
-
-        ActionType.PromiseFinalize,
-
-        ActionType.ProductInfoReceive
+        ActionType.AddUnitPost, ActionType.UpdateUnitPost, ActionType.DeleteUnitPost, ActionType.MoveUnitPost, ActionType.CopyUnitPost, ActionType.SetPostAttributes,
+        ActionType.LinkUserWithPost, ActionType.UnlinkUserWithPost, ActionType.LinkPostWithRole, ActionType.UnlinkPostWithRole,
+        ActionType.LinkPostWithDeputyPost, ActionType.UnlinkPostWithDeputyPost
     ];
 
     /// <summary>

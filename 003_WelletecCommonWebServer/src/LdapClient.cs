@@ -4,6 +4,7 @@ using System.Security;
 using System.Text;
 using System.Text.RegularExpressions;
 using Welletec.Common.Web.DataModels.Synchronization;
+using AttributeValueDto = Welletec.Common.Web.DataModels.AttributeValueDto;
 using Welletec.Common.Web.Server.Configuration;
 using Welletec.Common.Web.Server.Cryptography;
 using Microsoft.AspNetCore.Mvc.ModelBinding;
@@ -177,7 +178,7 @@ internal class LdapClient(LdapConfig config) : IDisposable
             return false;
         }
 
-        return version1.CompareTo(version2, VersionInfo.Components.Revision) >= 0;
+        return version1.CompareTo(version2, (ushort)4) >= 0;
     }
 
     private static (string Result, string Error) RunBashCommand(string cmd)

@@ -224,7 +224,7 @@ internal sealed class MessageBrokerListener : BackgroundService {
             // Only these action types are masked; all others keep Data unchanged. error.Data is
             // assigned last in each branch, so any exception before that leaves it untouched.
             switch (message.Type) {
-                case ActionType.CreateUser:
+                case ActionType.AddUser:
                 case ActionType.UpdateUser:
                     // The user payload is rebuilt from UserDto, so fields that UserDto does not
                     // declare are not kept. A null message.Data makes Deserialize throw, which is

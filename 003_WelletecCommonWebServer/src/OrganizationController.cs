@@ -1,6 +1,8 @@
 using System.Text;
 using Welletec.Common.Web.DataModels;
 using Welletec.Common.Web.DataModels.Synchronization;
+using PostDto = Welletec.Common.Web.DataModels.PostDto;
+using UnitDto = Welletec.Common.Web.DataModels.UnitDto;
 using Welletec.Common.Web.Repositories;
 using Welletec.Common.Web.Security;
 using Welletec.Common.Web.Swagger;
@@ -80,7 +82,7 @@ namespace Welletec.Common.Web.Server
       }
 
       // Only created and active users are returned; other statuses are filtered out of the search.
-      List<UserStatus> expectedUserStatuses = [UserStatus.Created, UserStatus.Active];
+      List<UserStatus> expectedUserStatuses = [UserStatus.Normal, UserStatus.Normal];
       Repositories.DataModels.SearchOptions searchOptions = new()
       {
         Filter = request.Filter,
@@ -130,7 +132,7 @@ namespace Welletec.Common.Web.Server
     [ProducesResponseType(204)]
     [ProducesResponseType(typeof(ProblemDetails), 404)]
     [Authorize(Roles = AuthorizationRoles.Admin)]
-    [Action(ActionType.ExportOrganizationStructure)]
+    [Action(ActionType.ExportAll)]
     public async Task<ActionResult> Synchronize([FromBody] List<string>? queues, CancellationToken cancellationToken)
     {
       // A missing timestamp means there is no data to send, reported as 404.
@@ -166,7 +168,7 @@ namespace Welletec.Common.Web.Server
     [Produces("application/octet-stream")]
     [ProducesResponseType(200)]
     [Authorize(Roles = AuthorizationRoles.Admin)]
-    [Action(ActionType.ExportOrganizationStructureManually)]
+    [Action(ActionType.ExportAll)]
     [HttpPost("export")]
     public async Task<FileContentResult> Export(CancellationToken cancellationToken)
     {
@@ -199,7 +201,7 @@ namespace Welletec.Common.Web.Server
     public async Task<ActionResult<OrganizationImportProcessDto>> Import(IFormFile data, [FromQuery] bool testOnly, CancellationToken cancellationToken)
     {
       // Only one import may run at a time; a second start is refused with 403.
-      if (_ImportService.GetProcessState() == ProcessState.Running)
+      if (_ImportService.GetProcessState() == ProcessState.InProgress)
       {
         return Problem(Resources.ItIsNotAllowedToRunMoreThanOneOrganizationImportProcess, statusCode: StatusCodes.Status403Forbidden);
       }

@@ -21,7 +21,7 @@ internal static class ParameterValueConverter
         {
             return valueType switch
             {
-                ProfileParameterValueType.Integer or ProfileParameterValueType.DateTime or ProfileParameterValueType.Float => "0",
+                ProfileParameterValueType.Int or ProfileParameterValueType.Long or ProfileParameterValueType.Double => "0",
                 _ => string.Empty
             };
         }
@@ -31,11 +31,11 @@ internal static class ParameterValueConverter
         // is returned as its raw long number.
         return valueType switch
         {
-            ProfileParameterValueType.Integer        => BitConverter.ToInt32(value).ToString(CultureInfo.InvariantCulture),
-            ProfileParameterValueType.DateTime       => BitConverter.ToInt64(value).ToString(CultureInfo.InvariantCulture),
-            ProfileParameterValueType.Float          => BitConverter.ToDouble(value).ToString(CultureInfo.InvariantCulture),
+            ProfileParameterValueType.Int        => BitConverter.ToInt32(value).ToString(CultureInfo.InvariantCulture),
+            ProfileParameterValueType.Long       => BitConverter.ToInt64(value).ToString(CultureInfo.InvariantCulture),
+            ProfileParameterValueType.Double          => BitConverter.ToDouble(value).ToString(CultureInfo.InvariantCulture),
             ProfileParameterValueType.String         => Encoding.Unicode.GetString(value),
-            ProfileParameterValueType.BigContent     => Convert.ToBase64String(value),
+            ProfileParameterValueType.Binary     => Convert.ToBase64String(value),
             _ => string.Empty
         };
     }
@@ -55,13 +55,13 @@ internal static class ParameterValueConverter
         {
             switch (valueType)
             {
-                case ProfileParameterValueType.Integer:
+                case ProfileParameterValueType.Int:
                     bytes = BitConverter.GetBytes(0);
                     break;
-                case ProfileParameterValueType.DateTime:
+                case ProfileParameterValueType.Long:
                     bytes = BitConverter.GetBytes(0L);
                     break;
-                case ProfileParameterValueType.Float:
+                case ProfileParameterValueType.Double:
                     bytes = BitConverter.GetBytes(0d);
                     break;
             }
@@ -72,21 +72,21 @@ internal static class ParameterValueConverter
         // Text that fails to parse yields an empty array instead of an exception.
         switch (valueType)
         {
-            case ProfileParameterValueType.Integer:
+            case ProfileParameterValueType.Int:
                 if (int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var intValue))
                 {
                     bytes = BitConverter.GetBytes(intValue);
                 }
 
                 break;
-            case ProfileParameterValueType.DateTime:
+            case ProfileParameterValueType.Long:
                 if (long.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var dateValue))
                 {
                     bytes = BitConverter.GetBytes(dateValue);
                 }
 
                 break;
-            case ProfileParameterValueType.Float:
+            case ProfileParameterValueType.Double:
                 // Invariant culture, so "1.5" parses. Thousands separators are not allowed, so
                 // "1,5" fails.
                 if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var floatValue))
@@ -98,7 +98,7 @@ internal static class ParameterValueConverter
             case ProfileParameterValueType.String:
                 bytes = Encoding.Unicode.GetBytes(value);
                 break;
-            case ProfileParameterValueType.BigContent:
+            case ProfileParameterValueType.Binary:
                 var source = value.AsSpan();
                 // Decoded Base64 is never longer than its text, so an input-sized buffer is
                 // enough. "AQID" (4 chars) decodes to 3 bytes, and the result is trimmed to that

@@ -3,7 +3,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
 
-using Welletec.Common.Web.Server.Repositories.DataModels;
+using Welletec.Common.Web.Repositories.DataModels;
 using Welletec.Common.Web.DataModels;
 using Welletec.Common.Web.Server.Loodsman;
 

@@ -97,7 +97,7 @@ internal class PostsController : ControllerBase
     [ProducesResponseType(typeof(ValidationProblemDetails), StatusCodes.Status422UnprocessableEntity)]
     [Authorize(Roles = Role.Admin)]
     [ValidateModel]
-    [Action(ActionType.PostAdd)]
+    [Action(ActionType.AddUnitPost)]
     public async Task<ActionResult<Guid>> AddPost([FromBody] PostDto post, CancellationToken cancellationToken)
     {
         var unitExists = await _Repository.Units.ExistsAsync(post.UnitId, cancellationToken);
@@ -162,7 +162,7 @@ internal class PostsController : ControllerBase
     [ProducesResponseType(typeof(ValidationProblemDetails), StatusCodes.Status422UnprocessableEntity)]
     [Authorize(Roles = Role.Admin)]
     [ValidateModel]
-    [Action(ActionType.PostChange)]
+    [Action(ActionType.UpdateUnitPost)]
     public async Task<ActionResult> UpdatePost([FromBody] PostDto post, CancellationToken cancellationToken)
     {
         // The stored post is needed for two things: the validator compares against it, and the
@@ -218,7 +218,7 @@ internal class PostsController : ControllerBase
     [ProducesResponseType(StatusCodes.Status204NoContent)]
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
     [Authorize(Roles = Role.Admin)]
-    [Action(ActionType.PostDelete)]
+    [Action(ActionType.DeleteUnitPost)]
     public async Task<ActionResult> DeletePost([FromBody] Guid id, CancellationToken cancellationToken)
     {
         // Only existence is checked before deleting. Links held by the post are left to the
@@ -272,7 +272,7 @@ internal class PostsController : ControllerBase
     [ProducesResponseType(StatusCodes.Status204NoContent)]
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
     [Authorize(Roles = Role.Admin)]
-    [Action(ActionType.PostMove)]
+    [Action(ActionType.MoveUnitPost)]
     public async Task<ActionResult<PostDto>> MoveUnitTo(Guid id, [FromBody] Guid unitId, CancellationToken cancellationToken)
     {
         var post = await _Repository.Posts.ReadAsync(id, cancellationToken);
@@ -329,7 +329,7 @@ internal class PostsController : ControllerBase
     [ProducesResponseType(StatusCodes.Status204NoContent)]
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
     [Authorize(Roles = Role.Admin)]
-    [Action(ActionType.PostCopy)]
+    [Action(ActionType.CopyUnitPost)]
     public async Task<ActionResult<PostDto>> CopyUnitTo(Guid id, [FromBody] Guid unitId, CancellationToken cancellationToken)
     {
         var post = await _Repository.Posts.ReadAsync(id, cancellationToken);
@@ -430,7 +430,7 @@ internal class PostsController : ControllerBase
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status400BadRequest)]
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
     [Authorize(Roles = Role.Admin)]
-    [Action(ActionType.PostUserAssignmentAdd)]
+    [Action(ActionType.LinkUserWithPost)]
     public async Task<ActionResult> AddPostUser(Guid id, [FromBody] Guid userId, CancellationToken cancellationToken)
     {
         var postExists = await _Repository.Posts.ExistsAsync(id, cancellationToken);
@@ -461,7 +461,7 @@ internal class PostsController : ControllerBase
     [ProducesResponseType(StatusCodes.Status204NoContent)]
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
     [Authorize(Roles = Role.Admin)]
-    [Action(ActionType.PostUserAssignmentDelete)]
+    [Action(ActionType.UnlinkUserWithPost)]
     public async Task<ActionResult> DeletePostUser(Guid id, [FromBody] Guid userId, CancellationToken cancellationToken)
     {
         var postExists = await _Repository.Posts.ExistsAsync(id, cancellationToken);
@@ -515,7 +515,7 @@ internal class PostsController : ControllerBase
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status400BadRequest)]
     [Authorize(Roles = Role.Admin)]
-    [Action(ActionType.PostAttributeValuesChange)]
+    [Action(ActionType.SetPostAttributes)]
     public async Task<ActionResult> SetPostAttributes(Guid id, [FromBody] List<AttributeValueDto> attributes, CancellationToken cancellationToken)
     {
         var postExists = await _Repository.Posts.ExistsAsync(id, cancellationToken);
@@ -567,7 +567,7 @@ internal class PostsController : ControllerBase
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status400BadRequest)]
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
     [Authorize(Roles = Role.Admin)]
-    [Action(ActionType.PostAssignmentAdd)]
+    [Action(ActionType.LinkPostWithRole)]
     public async Task<ActionResult> AddPostRole(Guid id, [FromBody] Guid roleId, CancellationToken cancellationToken)
     {
         var postExists = await _Repository.Posts.ExistsAsync(id, cancellationToken);
@@ -594,7 +594,7 @@ internal class PostsController : ControllerBase
     [ProducesResponseType(StatusCodes.Status204NoContent)]
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
     [Authorize(Roles = Role.Admin)]
-    [Action(ActionType.PostAssignmentDelete)]
+    [Action(ActionType.UnlinkPostWithRole)]
     public async Task<ActionResult> DeletePostRole(Guid id, [FromBody] Guid roleId, CancellationToken cancellationToken)
     {
         var postExists = await _Repository.Posts.ExistsAsync(id, cancellationToken);
@@ -639,7 +639,7 @@ internal class PostsController : ControllerBase
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status400BadRequest)]
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
     [Authorize(Roles = Role.Admin)]
-    [Action(ActionType.PostDeputyAssignmentAdd)]
+    [Action(ActionType.LinkPostWithDeputyPost)]
     public async Task<ActionResult> AddPostDeputy(Guid id, [FromBody] Guid deputyPostId, CancellationToken cancellationToken)
     {
         var postExists = await _Repository.Posts.ExistsAsync(id, cancellationToken);
@@ -673,7 +673,7 @@ internal class PostsController : ControllerBase
     [ProducesResponseType(StatusCodes.Status204NoContent)]
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
     [Authorize(Roles = Role.Admin)]
-    [Action(ActionType.PostDeputyAssignmentDelete)]
+    [Action(ActionType.UnlinkPostWithDeputyPost)]
     public async Task<ActionResult> DeleteUnitPostDeputy(Guid id, [FromBody] Guid deputyPostId, CancellationToken cancellationToken)
     {
         var postExists = await _Repository.Posts.ExistsAsync(id, cancellationToken);

@@ -182,7 +182,7 @@ internal class ProductsController : ControllerBase
     [ProducesResponseType(typeof(ValidationProblemDetails), StatusCodes.Status422UnprocessableEntity)]
     [Authorize(Roles = "Admin")]
     [ValidateModel]
-    [Action(ActionType.AddProductWebServer)]
+    [Action(ActionType.AddProductServer)]
     public async Task<ActionResult<Guid>> AddProductWebServer([FromBody] ProductWebServerDto webServer,  CancellationToken cancellationToken)
     {
         // The owning product must exist before a component is created for it. An unknown ProductId
@@ -227,7 +227,7 @@ internal class ProductsController : ControllerBase
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
     [Authorize(Roles = "Admin")]
     [ValidateModel]
-    [Action(ActionType.ChangeProductWebServer)]
+    [Action(ActionType.UpdateProductServer)]
     public async Task<ActionResult> ChangeProductWebServer([FromBody] ProductWebServerDto webServer,  CancellationToken cancellationToken)
     {
         // The component is found by the id in the body. That id must already exist, otherwise the
@@ -272,7 +272,7 @@ internal class ProductsController : ControllerBase
     [ProducesResponseType(StatusCodes.Status204NoContent)]
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
     [Authorize(Roles = "Admin")]
-    [Action(ActionType.DeleteProductWebServer)]
+    [Action(ActionType.DeleteProductServer)]
     public async Task<ActionResult> DeleteProductWebServer([FromBody] Guid id, CancellationToken cancellationToken)
     {
         // Only an existence check runs before the delete, with no validator call, so a delete
@@ -348,7 +348,7 @@ internal class ProductsController : ControllerBase
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
     [Authorize(Roles = "Admin")]
     [ValidateModel]
-    [Action(ActionType.ChangeProductDatabase)]
+    [Action(ActionType.UpdateProductDatabase)]
     public async Task<ActionResult> ChangeProductDatabase([FromBody] ProductDatabaseDto database,  CancellationToken cancellationToken)
     {
         // The lookup by the body id comes first, so a missing database returns 404 before the
@@ -422,7 +422,7 @@ internal class ProductsController : ControllerBase
     [ProducesResponseType(typeof(ValidationProblemDetails), StatusCodes.Status422UnprocessableEntity)]
     [Authorize(Roles = "Admin")]
     [ValidateModel]
-    [Action(ActionType.AddProductWebServer)]
+    [Action(ActionType.AddProductServer)]
     public async Task<ActionResult<Guid>> AddProductAppServer([FromBody] ProductAppServerDto appServer, CancellationToken cancellationToken)
     {
         var productExists = await _Repository.Products.ExistsAsync(appServer.ProductId, cancellationToken);
@@ -458,7 +458,7 @@ internal class ProductsController : ControllerBase
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
     [Authorize(Roles = "Admin")]
     [ValidateModel]
-    [Action(ActionType.ChangeProductWebServer)]
+    [Action(ActionType.UpdateProductServer)]
     public async Task<ActionResult> ChangeProductAppServer([FromBody] ProductAppServerDto appServer,  CancellationToken cancellationToken)
     {
         // The app server is found by the id in the body. A missing one returns 404 before the
@@ -497,7 +497,7 @@ internal class ProductsController : ControllerBase
     [ProducesResponseType(StatusCodes.Status204NoContent)]
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
     [Authorize(Roles = "Admin")]
-    [Action(ActionType.DeleteProductWebServer)]
+    [Action(ActionType.DeleteProductServer)]
     public async Task<ActionResult> DeleteProductAppServer([FromBody] Guid id, CancellationToken cancellationToken)
     {
         // Deleting an unknown app server returns 404, and the timestamp is left unchanged.

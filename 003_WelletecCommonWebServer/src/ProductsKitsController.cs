@@ -309,7 +309,7 @@ internal class ProductsKitsController(IRepository repository, IDataIntegrityVali
     [ProducesResponseType<ValidationProblemDetails>(StatusCodes.Status422UnprocessableEntity)]
     [Authorize(Roles = "Admin")]
     [UserSession]
-    [ActionAttribute(ActionType.UpdateProductsKitProducts)]
+    [ActionAttribute(ActionType.UpdateProductsKitComponents)]
     public async Task<ActionResult> UpdateProductInstance(Guid id, [FromBody] List<Guid> componentsIds, CancellationToken cancellationToken)
     {
         var kit = await _Repository.ProductsKits.ReadAsync(id, cancellationToken);

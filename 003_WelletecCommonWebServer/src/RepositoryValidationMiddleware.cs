@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Welletec.Common.Web.Server.Repositories;
+using Welletec.Common.Web.Repositories;
 using Localization = Welletec;
 
 using Microsoft.AspNetCore.Http;
@@ -47,7 +47,7 @@ namespace Welletec.Common.Web.Server
     {
       // The type must match exactly, so a subclass of the stub would not be treated as
       // unavailable.
-      if (repository.GetType() == typeof(Repositories.Stub.Repository))
+      if (repository.GetType() == typeof(StubRepository))
       {
         if (context.Request.Path.Value != null)
         {

@@ -45,7 +45,7 @@ namespace Welletec.Common.Web.Server
         /// <param name="cancellationToken">Токен отмены.</param>
         /// <returns>Организационные роли.</returns>
         [HttpPost("get-all")]
-        [Produces(Resources.ApplicationJsonMediaType)]
+        [Produces(System.Net.Mime.MediaTypeNames.Application.Json)]
         [ProducesResponseType(StatusCodes.Status200OK)]
         public async Task<ActionResult<List<RoleDto>>> GetAll(CancellationToken cancellationToken)
         {
@@ -61,8 +61,8 @@ namespace Welletec.Common.Web.Server
         /// <param name="cancellationToken">Токен отмены.</param>
         /// <returns>Организационные роли удовлетворяющие условиям поиска.</returns>
         [HttpPost("find")]
-        [Consumes(Resources.ApplicationJsonMediaType)]
-        [Produces(Resources.ApplicationJsonMediaType)]
+        [Consumes(System.Net.Mime.MediaTypeNames.Application.Json)]
+        [Produces(System.Net.Mime.MediaTypeNames.Application.Json)]
         [ProducesResponseType(StatusCodes.Status200OK)]
         [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status400BadRequest)]
         public async Task<ActionResult<List<RoleDto>>> FindRoles(FindRolesRequestDto request, CancellationToken cancellationToken)
@@ -100,8 +100,8 @@ namespace Welletec.Common.Web.Server
         /// <param name="cancellationToken">Токен отмены.</param>
         /// <returns>Организационная роль.</returns>
         [HttpPost("get-by-id")]
-        [Consumes(Resources.TextPlainMediaType)]
-        [Produces(Resources.ApplicationJsonMediaType)]
+        [Consumes(System.Net.Mime.MediaTypeNames.Text.Plain)]
+        [Produces(System.Net.Mime.MediaTypeNames.Application.Json)]
         [ProducesResponseType(StatusCodes.Status200OK)]
         [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
         public async Task<ActionResult<RoleDto>> GetRole([FromBody] Guid id, CancellationToken cancellationToken)
@@ -127,13 +127,13 @@ namespace Welletec.Common.Web.Server
         /// <param name="cancellationToken">Токен отмены.</param>
         /// <returns>Внутренний идентификатор созданной организационной роли.</returns>
         [HttpPost("create")]
-        [Consumes(Resources.ApplicationJsonMediaType)]
-        [Produces(Resources.TextPlainMediaType)]
+        [Consumes(System.Net.Mime.MediaTypeNames.Application.Json)]
+        [Produces(System.Net.Mime.MediaTypeNames.Text.Plain)]
         [ProducesResponseType(StatusCodes.Status200OK)]
         [ProducesResponseType(typeof(ValidationProblemDetails), StatusCodes.Status422UnprocessableEntity)]
         [Authorize(Roles = SystemElements.AdministratorsRoleName)]
         [ValidateModel]
-        [Action(ActionType.AddOrgRole)]
+        [Action(ActionType.AddRole)]
         public async Task<ActionResult<Guid>> AddRole([FromBody] RoleDto role, CancellationToken cancellationToken)
         {
             // Any id sent by the client is discarded, so a role can never be created with a chosen
@@ -192,14 +192,14 @@ namespace Welletec.Common.Web.Server
         /// <param name="cancellationToken">Токен отмены.</param>
         /// <returns>Результат обновления.</returns>
         [HttpPost("update")]
-        [Consumes(Resources.ApplicationJsonMediaType)]
+        [Consumes(System.Net.Mime.MediaTypeNames.Application.Json)]
         [ProducesResponseType(StatusCodes.Status204NoContent)]
         [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status400BadRequest)]
         [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
         [ProducesResponseType(typeof(ValidationProblemDetails), StatusCodes.Status422UnprocessableEntity)]
         [Authorize(Roles = SystemElements.AdministratorsRoleName)]
         [ValidateModel]
-        [Action(ActionType.ModifyOrgRole)]
+        [Action(ActionType.UpdateRole)]
         public async Task<ActionResult> UpdateRole([FromBody] RoleDto role, CancellationToken cancellationToken)
         {
             // The stored role is read first so that an unknown id yields 404 before the
@@ -256,11 +256,11 @@ namespace Welletec.Common.Web.Server
         /// <param name="cancellationToken">Токен отмены.</param>
         /// <returns>Результат удаления.</returns>
         [HttpPost("delete")]
-        [Consumes(Resources.TextPlainMediaType)]
+        [Consumes(System.Net.Mime.MediaTypeNames.Text.Plain)]
         [ProducesResponseType(StatusCodes.Status204NoContent)]
         [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status400BadRequest)]
         [Authorize(Roles = SystemElements.AdministratorsRoleName)]
-        [Action(ActionType.RemoveOrgRole)]
+        [Action(ActionType.DeleteRole)]
         public async Task<ActionResult> DeleteRole([FromBody] Guid id, CancellationToken cancellationToken)
         {
             // System roles are refused before any storage call. No existence check is made for
@@ -284,7 +284,7 @@ namespace Welletec.Common.Web.Server
         /// <returns>Значения атрибутов организационной роли.</returns>
         /// <response code="200">Атрибуты организационной роли.</response>
         [HttpPost("{id:guid}/attributes/get-all")]
-        [Produces(Resources.ApplicationJsonMediaType)]
+        [Produces(System.Net.Mime.MediaTypeNames.Application.Json)]
         [ProducesResponseType(StatusCodes.Status200OK)]
         [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
         public async Task<ActionResult<List<AttributeValueDto>>> GetRoleAttributes(Guid id, CancellationToken cancellationToken)
@@ -319,12 +319,12 @@ namespace Welletec.Common.Web.Server
         /// <param name="cancellationToken">Токен отмены.</param>
         /// <returns>Результат обновления.</returns>
         [HttpPost("{id:guid}/attributes/update-all")]
-        [Consumes(Resources.ApplicationJsonMediaType)]
+        [Consumes(System.Net.Mime.MediaTypeNames.Application.Json)]
         [ProducesResponseType(StatusCodes.Status204NoContent)]
         [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
         [ProducesResponseType(typeof(ValidationProblemDetails), StatusCodes.Status400BadRequest)]
         [Authorize(Roles = SystemElements.AdministratorsRoleName)]
-        [Action(ActionType.ModifyOrgRoleAttribute)]
+        [Action(ActionType.SetRoleAttributes)]
         public async Task<ActionResult> SetRoleAttributes(Guid id, [FromBody] List<AttributeValueDto> attributes, CancellationToken cancellationToken)
         {
             if (!await _Repository.Roles.ExistsAsync(id, cancellationToken))
@@ -360,7 +360,7 @@ namespace Welletec.Common.Web.Server
         /// <returns>Должности, соответствующие организационной роли.</returns>
         /// <response code="200">Занимаемые должности.</response>
         [HttpPost("{id:guid}/posts/get-all")]
-        [Produces(Resources.ApplicationJsonMediaType)]
+        [Produces(System.Net.Mime.MediaTypeNames.Application.Json)]
         [ProducesResponseType(StatusCodes.Status200OK)]
         [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
         public async Task<ActionResult<List<PostDto>>> GetRolePosts(Guid id, CancellationToken cancellationToken)
@@ -393,7 +393,7 @@ namespace Welletec.Common.Web.Server
         /// <returns>Пользователи, обладающие организационной ролью.</returns>
         /// <response code="200">Пользователи, обладающие организационной ролью.</response>
         [HttpPost("{id:guid}/users/get-all")]
-        [Produces(Resources.ApplicationJsonMediaType)]
+        [Produces(System.Net.Mime.MediaTypeNames.Application.Json)]
         [ProducesResponseType(StatusCodes.Status200OK)]
         [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
         public async Task<ActionResult<List<UserDto>>> GetRoleUsers(Guid id, CancellationToken cancellationToken)

@@ -41,7 +41,7 @@ namespace Welletec.Common.Web.Server
         /// </summary>
         /// <returns>Информацию о текущей версии службы.</returns>
         [HttpGet("description")]
-        [Produces(Resources.ApplicationJsonMediaType)]
+        [Produces(System.Net.Mime.MediaTypeNames.Application.Json)]
         [ProducesResponseType(StatusCodes.Status200OK)]
         public ActionResult<CommonServerDescriptionDto> GetDescription()
         {

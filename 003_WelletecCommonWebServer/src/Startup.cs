@@ -9,7 +9,7 @@ using Welletec.Common.Web.Extensions;
 using Welletec.Common.Web.Formatters;
 using Welletec.Common.Web.Providers;
 using Welletec.Common.Web.Server.Cryptography;
-using Welletec.Common.Web.Server.Repositories;
+using Welletec.Common.Web.Repositories;
 using Welletec.Common.Web.Timers;
 
 using Microsoft.AspNetCore.Authentication.JwtBearer;

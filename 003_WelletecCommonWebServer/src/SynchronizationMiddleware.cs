@@ -1,5 +1,9 @@
 using Welletec.Common.Web.DataModels;
 using Welletec.Common.Web.DataModels.Synchronization;
+using UserDto = Welletec.Common.Web.DataModels.Synchronization.UserDto;
+using RoleDto = Welletec.Common.Web.DataModels.Synchronization.RoleDto;
+using UnitDto = Welletec.Common.Web.DataModels.Synchronization.UnitDto;
+using PostDto = Welletec.Common.Web.DataModels.Synchronization.PostDto;
 using Welletec.Common.Web.Repositories;
 using Welletec.Common.Web.Server.Cryptography;
 using Welletec.Common.Web.Server.Configuration;

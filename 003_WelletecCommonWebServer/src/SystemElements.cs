@@ -26,6 +26,10 @@ internal static class SystemElements
     /// <summary>
     /// Идентификатор системной роли "Администратора".
     /// </summary>
+    public const string AdministratorsRoleName = Welletec.Common.Web.Security.AuthorizationRoles.Admin;
+
+    public const string UserRoleName = Welletec.Common.Web.Security.AuthorizationRoles.User;
+
     public static readonly Guid AdministratorsRoleId = new("8606E7B8-47E4-4CB6-AA29-F757E03492E8");
 
     /// <summary>

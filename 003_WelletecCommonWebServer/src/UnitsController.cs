@@ -156,7 +156,7 @@ namespace Welletec.Common.Web.Server
         [ProducesResponseType(typeof(ValidationProblemDetails), StatusCodes.Status422UnprocessableEntity)]
         [Authorize(Roles = "Admin")]
         [ValidateModel]
-        [Action(ActionType.OrgUnitAdd)]
+        [Action(ActionType.AddUnit)]
         public async Task<ActionResult<Guid>> AddUnit(
             [FromBody] UnitDto unit,
             CancellationToken cancellationToken)
@@ -220,7 +220,7 @@ namespace Welletec.Common.Web.Server
         [ProducesResponseType(typeof(ValidationProblemDetails), StatusCodes.Status422UnprocessableEntity)]
         [Authorize(Roles = "Admin")]
         [ValidateModel]
-        [Action(ActionType.OrgUnitUpdate)]
+        [Action(ActionType.UpdateUnit)]
         public async Task<ActionResult> UpdateUnit(
             [FromBody] UnitDto unit,
             CancellationToken cancellationToken)
@@ -278,7 +278,7 @@ namespace Welletec.Common.Web.Server
         [Consumes("text/plain")]
         [ProducesResponseType(StatusCodes.Status204NoContent)]
         [Authorize(Roles = "Admin")]
-        [Action(ActionType.OrgUnitDelete)]
+        [Action(ActionType.DeleteUnit)]
         public async Task<ActionResult> DeleteUnit(
             [FromBody] Guid id,
             CancellationToken cancellationToken)
@@ -362,7 +362,7 @@ namespace Welletec.Common.Web.Server
         [ProducesResponseType(StatusCodes.Status204NoContent)]
         [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status400BadRequest)]
         [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
-        [Action(ActionType.OrgUnitMove)]
+        [Action(ActionType.MoveUnit)]
         public async Task<ActionResult<UnitDto>> MoveUnitTo(
             Guid id,
             [FromBody] Guid? parentId,
@@ -434,7 +434,7 @@ namespace Welletec.Common.Web.Server
         [ProducesResponseType(StatusCodes.Status204NoContent)]
         [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status400BadRequest)]
         [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
-        [Action(ActionType.OrgUnitCopy)]
+        [Action(ActionType.CopyUnit)]
         public async Task<ActionResult<UnitDto>> CopyUnitTo(
             Guid id,
             [FromBody] Guid? parentId,
@@ -724,7 +724,7 @@ namespace Welletec.Common.Web.Server
         [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status400BadRequest)]
         [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
         [Authorize(Roles = "Admin")]
-        [Action(ActionType.OrgUnitSetAttributes)]
+        [Action(ActionType.SetUnitAttributes)]
         public async Task<ActionResult> SetUnitAttributes(
             Guid id,
             [FromBody] List<AttributeValueDto> attributes,

@@ -33,7 +33,7 @@ internal class UsersController(IRepository repository, ServerConfig serverConfig
     public async Task<ActionResult<List<UserDto>>> GetAll(CancellationToken cancellationToken)
     {
         // получение всех пользователей со статусом Active
-        List<UserStatus> statuses = [UserStatus.Active];
+        List<UserStatus> statuses = [UserStatus.Normal];
         var users = await _Repository.Users.ReadAllWithStatusAsync(statuses, cancellationToken);
         var usersDtos = users.ToDtoList();
         // при вызове API администратором устанавливаем состояние active залогиненных пользователей
@@ -57,7 +57,7 @@ internal class UsersController(IRepository repository, ServerConfig serverConfig
         // other statuses appear only when asked for explicitly.
         request.Ids ??= [];
         if (request.Statuses == null || !request.Statuses.Any())
-            request.Statuses = [UserStatus.Active, UserStatus.Inactive];
+            request.Statuses = [UserStatus.Normal, UserStatus.Blocked];
         var searchOptions = new SearchOptions { Filter = request.Filter, Ids = request.Ids };
         // получение пользователей по фильтру
         var users = await _Repository.Users.SearchAllWithStatusesAsync(searchOptions, request.Statuses, cancellationToken);
@@ -98,7 +98,7 @@ internal class UsersController(IRepository repository, ServerConfig serverConfig
     [ProducesResponseType(typeof(ValidationProblemDetails), StatusCodes.Status422UnprocessableEntity)]
     [Authorize(Roles = "Admin")]
     [ValidateModel]
-    [Action(ActionType.CreateUser)]
+    [Action(ActionType.AddUser)]
     public async Task<ActionResult<Guid>> AddUser([FromBody] UserDto user, CancellationToken cancellationToken)
     {
         // генерация идентификатора пользователя
@@ -153,7 +153,7 @@ internal class UsersController(IRepository repository, ServerConfig serverConfig
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status422UnprocessableEntity)]
     [Authorize(Roles = "Admin")]
     [ValidateModel]
-    [Action(ActionType.EditUser)]
+    [Action(ActionType.UpdateUser)]
     public async Task<ActionResult> UpdateUser([FromBody] UserDto user, CancellationToken cancellationToken)
     {
         // проверка существования записи
@@ -198,7 +198,7 @@ internal class UsersController(IRepository repository, ServerConfig serverConfig
             await _Repository.Users.UpdateMfaDataAsync(user.Id, null, cancellationToken);
         }
         // изменение даты последнего входа пользователя (в случае активации учетной записи)
-        if (currentUser.Status != UserStatus.Active && user.Status == UserStatus.Active)
+        if (currentUser.Status != UserStatus.Normal && user.Status == UserStatus.Normal)
         {
             await _Repository.Users.UpdateLldtAsync(user.Id, DateTime.UtcNow, cancellationToken);
         }
@@ -234,7 +234,7 @@ internal class UsersController(IRepository repository, ServerConfig serverConfig
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
     [ProducesResponseType(typeof(ValidationProblemDetails), StatusCodes.Status422UnprocessableEntity)]
     [AuthorizeAdminOrCurrent]
-    [Action(ActionType.ChangeUserPassword)]
+    [Action(ActionType.UpdateUserPassword)]
     public async Task<ActionResult> UpdateUserPassword(Guid id, [FromBody] UpdateUserPasswordRequestDto request, CancellationToken cancellationToken)
     {
         // получить минимальные данные пользователя
@@ -296,7 +296,7 @@ internal class UsersController(IRepository repository, ServerConfig serverConfig
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status400BadRequest)]
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
     [AuthorizeAdminOrCurrent]
-    [Action(ActionType.EditUserCertificate)]
+    [Action(ActionType.UpdateUserCertificate)]
     public async Task<ActionResult> UpdateUserCertificate(Guid id, [FromBody] string data, CancellationToken cancellationToken)
     {
         // проверка существования записи
@@ -325,7 +325,7 @@ internal class UsersController(IRepository repository, ServerConfig serverConfig
     [ProducesResponseType(StatusCodes.Status204NoContent)]
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
     [AuthorizeAdminOrCurrent]
-    [Action(ActionType.EditUserPhoto)]
+    [Action(ActionType.UpdateUserPhoto)]
     public async Task<ActionResult> UpdateUserPhoto(Guid id, [FromBody] string? photo, CancellationToken cancellationToken)
     {
         // проверка существования записи
@@ -358,7 +358,7 @@ internal class UsersController(IRepository repository, ServerConfig serverConfig
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status400BadRequest)]
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
     [Authorize(Roles = "Admin")]
-    [Action(ActionType.ChangeUserStatus)]
+    [Action(ActionType.UpdateUserStatus)]
     public async Task<ActionResult> UpdateUserStatus(Guid id, [FromBody] string status, CancellationToken cancellationToken)
     {
         // проверка существования записи
@@ -373,7 +373,7 @@ internal class UsersController(IRepository repository, ServerConfig serverConfig
         // sessions right away, so a blocked user is signed out.
         await _Repository.Users.UpdateStatusAsync(id, newStatus, cancellationToken);
         // изменение даты последнего входа пользователя (при его активации) или закрытие сеансов пользователя (при его блокировке)
-        if (newStatus == UserStatus.Active)
+        if (newStatus == UserStatus.Normal)
             await _Repository.Users.UpdateLldtAsync(id, DateTime.UtcNow, cancellationToken);
         else
             await _Repository.Sessions.DeleteAllByUserIdAsync(id, cancellationToken);
@@ -416,7 +416,7 @@ internal class UsersController(IRepository repository, ServerConfig serverConfig
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status400BadRequest)]
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
     [AuthorizeAdminOrCurrent]
-    [Action(ActionType.EditUserAttributes)]
+    [Action(ActionType.UpdateUserAttributes)]
     public async Task<ActionResult> SetUserAttributes(Guid id, [FromBody] List<AttributeValueDto> attributes, CancellationToken cancellationToken)
     {
         // проверка существования записи
@@ -501,7 +501,7 @@ internal class UsersController(IRepository repository, ServerConfig serverConfig
     [ProducesResponseType(StatusCodes.Status204NoContent)]
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
     [Authorize(Roles = "Admin")]
-    [Action(ActionType.AddRoleToUser)]
+    [Action(ActionType.LinkUserWithRole)]
     public async Task<ActionResult> AddUserRole(Guid id, [FromBody] Guid roleId, CancellationToken cancellationToken)
     {
         // проверка существования записи
@@ -521,7 +521,7 @@ internal class UsersController(IRepository repository, ServerConfig serverConfig
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status400BadRequest)]
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
     [Authorize(Roles = "Admin")]
-    [Action(ActionType.DeleteRoleFromUser)]
+    [Action(ActionType.UnlinkUserWithRole)]
     public async Task<ActionResult> DeleteUserRole(Guid id, [FromBody] Guid roleId, CancellationToken cancellationToken)
     {
         // проверка существования записи
@@ -587,7 +587,7 @@ internal class UsersController(IRepository repository, ServerConfig serverConfig
     [ProducesResponseType(StatusCodes.Status204NoContent)]
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
     [Authorize(Roles = "Admin")]
-    [Action(ActionType.ChangePrimaryPost)]
+    [Action(ActionType.UpdateUserPrimaryPost)]
     public async Task<ActionResult> SetUserPrimaryPost(Guid id, [FromBody] Guid postId, CancellationToken cancellationToken)
     {
         // проверка существования записи

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using System.Reflection;
 using System.Threading;
 using Microsoft.Data.SqlClient;
-using Welletec.Repositories;
+
 using Welletec.Data;
 using System.Diagnostics.CodeAnalysis;
 using Welletec.Extensions;
@@ -251,12 +251,12 @@ namespace Welletec.Common.Web.Repositories.MsSQL
 
 			if (version.Major < 0)
 			{
-				throw new InvalidOperationException(Resources.DatabaseNotFound);
+				throw new InvalidOperationException(Welletec.Resources.DatabaseNotFound);
 			}
 
 			if (version.Major == 0)
 			{
-				throw new InvalidOperationException(Resources.DatabaseNotSupported);
+				throw new InvalidOperationException(Welletec.Resources.DatabaseNotSupported);
 			}
 
 			// The current version returns early so no script runs against an up-to-date schema.

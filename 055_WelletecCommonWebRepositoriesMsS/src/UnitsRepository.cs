@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 namespace Welletec.Common.Web.Repositories.MsSQL
 {
     using DataModels;
-    using Services;
+
 
     internal class UnitsRepository : IUnitsRepository
     {

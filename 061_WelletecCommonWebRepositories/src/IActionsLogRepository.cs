@@ -16,7 +16,7 @@ public interface IActionsLogRepository
     /// <param name="entry">Actions log entry</param>
     /// <param name="cancellationToken">The cancellation token</param>
     /// <returns>Task result is the task result</returns>
-    Task CreateAsync(ActionsLogEntry entry, CancellationToken cancellationToken);
+    Task CreateAsync(ActionsLogEntry entry, CancellationToken cancellationToken = default);
 
     /// <summary>
     /// Invokes read actions log entries count action.

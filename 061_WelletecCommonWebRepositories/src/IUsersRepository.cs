@@ -133,7 +133,7 @@ public interface IUsersRepository
     /// <param name="password">Пароль.</param>
     /// <param name="passwordData">Данные для проверки пароля.</param>
     /// <param name="cancellationToken"><see cref="CancellationToken"/></param>
-    Task UpdatePasswordAsync(Guid id, string password, string passwordData, CancellationToken cancellationToken);
+    Task UpdatePasswordAsync(Guid id, string password, string passwordData = null, CancellationToken cancellationToken = default);
     
     /// <summary>
     /// Обновить фотографию пользователя.

@@ -129,7 +129,7 @@ namespace Welletec.Common.Web.Repositories
             if (progress != null) progress.Report("Создание базы данных завершено: " + DateTime.UtcNow.ToString("dd-MM-yy_HH-mm-ss"));             
         }
 
-        public static async Task CreateRepositoryAsync(RepositoryLocation location, IProgress<string> progress, CancellationToken cancellationToken)
+        public static async Task CreateRepositoryAsync(RepositoryLocation location, IProgress<string> progress = null, CancellationToken cancellationToken = default)
         {
             if (location == null) 
             {
@@ -157,7 +157,7 @@ namespace Welletec.Common.Web.Repositories
             if (progress != null) progress.Report("Обновление базы данных завершено: " + DateTime.UtcNow.ToString("dd-MM-yy_HH-mm-ss"));
         }
 
-        public static async Task UpdateRepositoryAsync(RepositoryLocation location, IProgress<string> progress, CancellationToken cancellationToken)
+        public static async Task UpdateRepositoryAsync(RepositoryLocation location, IProgress<string> progress = null, CancellationToken cancellationToken = default)
         {
             if (location == null) 
             {
@@ -173,7 +173,7 @@ namespace Welletec.Common.Web.Repositories
         /// <summary>
         /// fromLocation must not be null; only location is checked here.
         /// </summary>
-        public static void ImportRepository(RepositoryLocation location, RepositoryLocation fromLocation, IProgress<string> progress)
+        public static void ImportRepository(RepositoryLocation location, RepositoryLocation fromLocation, IProgress<string> progress = null)
         {
             if (location == null) 
             {
@@ -208,7 +208,7 @@ namespace Welletec.Common.Web.Repositories
         /// Mirrors ImportRepository: "file" writes an archive, and otherwise the source's manager
         /// pushes the data to toLocation. toLocation must not be null.
         /// </summary>
-        public static void ExportRepository(RepositoryLocation location, RepositoryLocation toLocation, IProgress<string> progress)
+        public static void ExportRepository(RepositoryLocation location, RepositoryLocation toLocation, IProgress<string> progress = null)
         {
             if (location == null) 
             {

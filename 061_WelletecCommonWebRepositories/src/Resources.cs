@@ -37,6 +37,8 @@ namespace Welletec.Common.Web.Repositories
 
         public static string FailedToFindAnySupportedDatabases => GetString(nameof(FailedToFindAnySupportedDatabases), String.Empty);
 
+        public static string UnsupportedValueType => GetString(nameof(UnsupportedValueType), String.Empty);
+
         #endregion
     }
 }

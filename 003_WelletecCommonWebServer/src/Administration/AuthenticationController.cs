@@ -186,14 +186,14 @@ namespace Welletec.Common.Web.Server.Administration
         /// <param name="refreshToken">Refresh-токен.</param>
         /// <param name="cancellationToken">Маркер отмены.</param>
         /// <returns>Результат аутентификации пользователя.</returns>
-        /// <permission cref="ActionType.Refresh">Обновление токена доступа</permission>
+        /// <permission cref="ActionType.UpdateAccessToken">Обновление токена доступа</permission>
         [HttpPost("refresh")]
         [Consumes("text/plain")]
         [Produces("application/json")]
         [ProducesResponseType(200)]
         [ProducesResponseType(typeof(AuthErrorDto), 400)]
         [ProducesResponseType(401)]
-        [Action(ActionType.Refresh)]
+        [Action(ActionType.UpdateAccessToken)]
         public async Task<ActionResult<AuthResponseDto>> Refresh([FromBody] string refreshToken,
                                                                   CancellationToken cancellationToken)
         {
@@ -283,14 +283,14 @@ namespace Welletec.Common.Web.Server.Administration
         /// </summary>
         /// <param name="cancellationToken">Маркер отмены.</param>
         /// <returns>Результат аутентификации пользователя.</returns>
-        /// <permission cref="ActionType.Exchange">Запрос нового токена доступа</permission>
+        /// <permission cref="ActionType.ExchangeAccessToken">Запрос нового токена доступа</permission>
         [HttpPost("exchange")]
         [Authorize(Roles = Roles.SuperUser)]
         [Produces("application/json")]
         [ProducesResponseType(200)]
         [ProducesResponseType(typeof(AuthErrorDto), 400)]
         [ProducesResponseType(401)]
-        [Action(ActionType.Exchange)]
+        [Action(ActionType.ExchangeAccessToken)]
         public async Task<ActionResult<AuthResponseDto>> Exchange(CancellationToken cancellationToken)
         {
             var nowDateTime = DateTime.UtcNow;

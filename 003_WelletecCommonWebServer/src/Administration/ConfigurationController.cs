@@ -92,14 +92,14 @@ namespace Welletec.Common.Web.Server.Administration
         /// </summary>
         /// <param name="config">Обновляемая конфигурация сервера.</param>
         /// <param name="cancellationToken">Маркер отмены.</param>
-        /// <permission cref="ActionType.UpdateConfig">Редактирование конфигурации сервера</permission>
+        /// <permission cref="ActionType.UpdateServerConfiguration">Редактирование конфигурации сервера</permission>
         [HttpPost("update")]
         [Consumes("application/json")]
         [ProducesResponseType(204)]
         [ProducesResponseType(typeof(ProblemDetails), 400)]
         [ProducesResponseType(typeof(ValidationProblemDetails), 422)]
         [ValidateConfigurationModel]
-        [Action(ActionType.UpdateConfig)]
+        [Action(ActionType.UpdateServerConfiguration)]
         public async Task<ActionResult> UpdateConfig([FromBody] ServerConfigDto config, CancellationToken cancellationToken)
         {
             // Смену базы данных разрешаем только в режиме обслуживания.
@@ -162,14 +162,14 @@ namespace Welletec.Common.Web.Server.Administration
         /// Обновляет конфигурацию доступа к репозиторию данных сервера.
         /// </summary>
         /// <param name="config">Обновляемая конфигурация доступа к репозиторию данных сервера.</param>
-        /// <permission cref="ActionType.UpdateRepositoryConfig">Редактирование настроек репозитории сервера</permission>
+        /// <permission cref="ActionType.UpdateRepositoryConfiguration">Редактирование настроек репозитории сервера</permission>
         [HttpPost("update-repository-config")]
         [Consumes("application/json")]
         [ProducesResponseType(204)]
         [ProducesResponseType(typeof(ProblemDetails), 400)]
         [ProducesResponseType(typeof(ValidationProblemDetails), 422)]
         [ValidateConfigurationModel]
-        [Action(ActionType.UpdateRepositoryConfig)]
+        [Action(ActionType.UpdateRepositoryConfiguration)]
         public ActionResult UpdateRepositoryConfig([FromBody] RepositoryConfigDto config)
         {
             // Смену базы данных разрешаем только в режиме обслуживания.
@@ -193,13 +193,13 @@ namespace Welletec.Common.Web.Server.Administration
         /// Обновляет настройки доступа к серверу.
         /// </summary>
         /// <param name="config">Обновляемая конфигурация настроек доступа к серверу.</param>
-        /// <permission cref="ActionType.UpdateAuthenticationConfig">Редактирование прав доступа к серверу</permission>
+        /// <permission cref="ActionType.UpdateAuthenticationConfiguration">Редактирование прав доступа к серверу</permission>
         [HttpPost("update-authentication-config")]
         [Consumes("application/json")]
         [ProducesResponseType(204)]
         [ProducesResponseType(typeof(ValidationProblemDetails), 422)]
         [ValidateConfigurationModel]
-        [Action(ActionType.UpdateAuthenticationConfig)]
+        [Action(ActionType.UpdateAuthenticationConfiguration)]
         public ActionResult UpdateAuthenticationConfig([FromBody] AuthenticationConfigDto config)
         {
             // The authentication section is replaced as a whole; fields missing from the request
@@ -214,13 +214,13 @@ namespace Welletec.Common.Web.Server.Administration
         /// Обновляет конфигурацию настроек безопасности сервера.
         /// </summary>
         /// <param name="config">Обновляемая конфигурация настроек безопасности сервера.</param>
-        /// <permission cref="ActionType.UpdateSecurityConfig">Редактирование настроек безопасности сервера</permission>
+        /// <permission cref="ActionType.UpdateSecurityConfiguration">Редактирование настроек безопасности сервера</permission>
         [HttpPost("update-security-config")]
         [Consumes("application/json")]
         [ProducesResponseType(204)]
         [ProducesResponseType(typeof(ValidationProblemDetails), 422)]
         [ValidateConfigurationModel]
-        [Action(ActionType.UpdateSecurityConfig)]
+        [Action(ActionType.UpdateSecurityConfiguration)]
         public ActionResult UpdateSecurityConfig([FromBody] SecurityConfigDto config)
         {
             var updatedConfig = config.ToConfig();
@@ -252,13 +252,13 @@ namespace Welletec.Common.Web.Server.Administration
         /// </summary>
         /// <param name="config">Обновляемая конфигурация синхронизации данных сервера.</param>
         /// <param name="cancellationToken">Маркер отмены.</param>
-        /// <permission cref="ActionType.UpdateSynchronizationConfig">Редактирование настроек синхронизации сервера</permission>
+        /// <permission cref="ActionType.UpdateSynchronizationConfiguration">Редактирование настроек синхронизации сервера</permission>
         [HttpPost("update-synchronization-config")]
         [Consumes("application/json")]
         [ProducesResponseType(204)]
         [ProducesResponseType(typeof(ValidationProblemDetails), 422)]
         [ValidateConfigurationModel]
-        [Action(ActionType.UpdateSynchronizationConfig)]
+        [Action(ActionType.UpdateSynchronizationConfiguration)]
         public async Task<ActionResult> UpdateSynchronizationConfig([FromBody] SynchronizationConfigDto config, CancellationToken cancellationToken)
         {
             // Changing synchronization settings needs the broker connection to be rebuilt, which

@@ -1,4 +1,4 @@
-using Welletec.Common.Web.Server.Administration.DataModels;
+using Welletec.Common.Web.Server.Configuration;
 
 namespace Welletec.Common.Web.Server.Administration;
 

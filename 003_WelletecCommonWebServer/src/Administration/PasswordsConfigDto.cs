@@ -1,4 +1,5 @@
 using Welletec.Common.Web.DataModels;
+using Welletec.Common.Web.Server.Configuration;
 using Welletec.Common.Web.Swagger;
 using System.Text.Json.Serialization;
 

@@ -1,6 +1,6 @@
 using Welletec.Common.Web.DataModels;
 using Welletec.Common.Web.Repositories;
-using Welletec.Common.Web.Server.Repositories;
+using Welletec.Common.Web.Repositories;
 using Welletec.Data;
 using Welletec.Extensions;
 
@@ -51,13 +51,13 @@ class RepositoryMaintenanceService
         lock (_LockObject)
         {
             // A backup cannot start while a restore of the same database is running.
-            if (_RestoreTasks.TryGetValue(processId, out var rTask) && GetTaskState(rTask) == ProcessState.Running)
+            if (_RestoreTasks.TryGetValue(processId, out var rTask) && GetTaskState(rTask) == ProcessState.InProgress)
                 throw new InvalidOperationException("Запущен процесс восстановления хранилища.");
 
             if (_BackupTasks.TryGetValue(processId, out var bTask))
             {
                 ProcessState bState = GetTaskState(bTask);
-                if (bState == ProcessState.Running)
+                if (bState == ProcessState.InProgress)
                     throw new InvalidOperationException("Процесс резервного копирования данных уже запущен.");
                 // A finished or failed earlier task is dropped so its state is replaced by the new
                 // run.
@@ -105,7 +105,7 @@ class RepositoryMaintenanceService
             if (!_BackupTasks.TryGetValue(processId, out var task))
                 return new()
                 {
-                    State = ProcessState.NotRunning,
+                    State = ProcessState.Ready,
                 };
 
             var state = GetTaskState(task);
@@ -145,13 +145,13 @@ class RepositoryMaintenanceService
 
         lock (_LockObject)
         {
-            if (_BackupTasks.TryGetValue(processId, out var bTask) && GetTaskState(bTask) == ProcessState.Running)
+            if (_BackupTasks.TryGetValue(processId, out var bTask) && GetTaskState(bTask) == ProcessState.InProgress)
                 throw new InvalidOperationException("Запущен процесс резервного копирования хранилища.");
 
             if (_RestoreTasks.TryGetValue(processId, out var rTask))
             {
                 var state = GetTaskState(rTask);
-                if (state == ProcessState.Running)
+                if (state == ProcessState.InProgress)
                     throw new InvalidOperationException("Процесс восстановления хранилища уже запущен.");
                 _RestoreTasks.Remove(processId, out _);
             }
@@ -183,7 +183,7 @@ class RepositoryMaintenanceService
             if (!_RestoreTasks.TryGetValue(processId, out var task))
                 return new()
                 {
-                    State = ProcessState.NotRunning,
+                    State = ProcessState.Ready,
                 };
 
             var state = GetTaskState(task);
@@ -218,17 +218,17 @@ class RepositoryMaintenanceService
         switch (task.Status)
         {
             case TaskStatus.Created or TaskStatus.WaitingForActivation or TaskStatus.WaitingToRun:
-                return ProcessState.Running;
+                return ProcessState.InProgress;
             case TaskStatus.Running or TaskStatus.WaitingForChildrenToComplete:
-                return ProcessState.Running;
+                return ProcessState.InProgress;
             case TaskStatus.RanToCompletion:
-                return ProcessState.Completed;
+                return ProcessState.Succeed;
             case TaskStatus.Canceled:
                 return ProcessState.Canceled;
             case TaskStatus.Faulted:
                 return ProcessState.Faulted;
             default:
-                return ProcessState.NotRunning;
+                return ProcessState.Ready;
         }
     }
 }

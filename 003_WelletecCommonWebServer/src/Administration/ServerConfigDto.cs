@@ -1,4 +1,5 @@
 using System.Text.Json.Serialization;
+using Welletec.Common.Web.Server.Configuration;
 using Welletec.Common.Web.Swagger;
 
 namespace Welletec.Common.Web.Server.Administration;

@@ -1,6 +1,5 @@
 using Welletec.Common.Web.DataModels;
 using Welletec.Common.Web.Swagger;
-using Welletec.Logging;
 
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
@@ -35,7 +34,7 @@ class ServerController : ControllerBase
     [Produces("application/json")]
     [ProducesResponseType(StatusCodes.Status204NoContent)]
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status400BadRequest)]
-    [Action(ActionType.ServerSwitchToMaintenanceMode)]
+    [Action(ActionType.SwitchServerToMaintenanceMode)]
     public async Task<ActionResult> SwitchToMaintenanceMode()
     {
         // Only a server in Normal state may switch. A server already in maintenance, or in any
@@ -56,7 +55,7 @@ class ServerController : ControllerBase
     [Produces("application/json")]
     [ProducesResponseType(StatusCodes.Status204NoContent)]
     [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status400BadRequest)]
-    [Action(ActionType.ServerSwitchToNormalMode)]
+    [Action(ActionType.SwitchServerToNormalMode)]
     public async Task<ActionResult> SwitchToNormalMode()
     {
         // The reverse transition is equally strict: only Maintenance returns to Normal. After it,

@@ -9,7 +9,7 @@ internal static class ServiceCollectionExtensions
     {
         // All three are singletons because the maintenance service and session store hold their
         // state in memory for the whole process lifetime.
-        services.AddSingleton<ConfigurationModelValidator>();
+        services.AddSingleton<Configuration.ConfigurationValidator>();
         services.AddSingleton<SessionsRepository>();
         services.AddSingleton<RepositoryMaintenanceService>();
 

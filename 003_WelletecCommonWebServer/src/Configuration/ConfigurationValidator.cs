@@ -78,13 +78,13 @@ internal class ConfigurationValidator
                 // Statuses not listed here add no error.
                 switch (status)
                 {
-                    case RepositoryStatus.NotFound:
+                    case Welletec.Common.Web.Repositories.RepositoryStatus.Empty:
                         errors.AddModelError("location", Resources.DatabaseNotFound);
                         break;
-                    case RepositoryStatus.NotSupported:
+                    case Welletec.Common.Web.Repositories.RepositoryStatus.Initial:
                         errors.AddModelError("location", Resources.DatabaseNotSupported);
                         break;
-                    case RepositoryStatus.RequiredUpdate:
+                    case Welletec.Common.Web.Repositories.RepositoryStatus.RequireUpdate:
                         errors.AddModelError("location", Resources.DatabaseRequiredUpdate);
                         break;
                 }
@@ -156,7 +156,7 @@ internal class ConfigurationValidator
 
         // The enum is compared by its underlying value, so negative values and values above 15 are
         // rejected.
-        if (config.Passwords.RequiredChars is < 0 or > (SymbolTypes)15)
+        if (config.Passwords.RequiredChars is < 0 or > (PasswordCharsCategories)15)
         {
             errors.AddModelError("requiredChars", string.Format(Resources.ValueMustBeInRange, 0, 15));
         }

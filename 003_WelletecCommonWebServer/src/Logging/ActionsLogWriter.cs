@@ -18,7 +18,7 @@ namespace Welletec.Common.Web.Server.Logging;
 [SuppressMessage("Reliability", "CA2000: Dispose objects before losing scope")]
 internal class ActionsLogWriter(IServiceProvider             serviceProvider,
 								  ServerManager              serverManager,
-								  Configuration.IConfiguration configuration, 
+								  Microsoft.Extensions.Configuration.IConfiguration configuration, 
 								  ILogger<ActionsLogWriter>  logger)
 {
 	private readonly IServiceProvider _ServiceProvider = serviceProvider;

@@ -3,7 +3,7 @@ using Welletec.Common.Web.Repositories;
 using Welletec.Common.Web.Server.Configuration;
 using Welletec.Data;
 
-namespace Welletec.Common.Web.Server.Repositories;
+namespace Welletec.Common.Web.Server;
 
 /// <summary>
 /// Класс ActiveRepositoryManager представляет диспетчер подключений к хранилищу данных продукта.

@@ -1,7 +1,7 @@
 using System.Text.Json.Serialization;
 using Welletec.Common.Web.DataModels;
 
-namespace Welletec.Common.Web.Server.Repositories;
+namespace Welletec.Common.Web.Repositories;
 
 /// <summary>
 /// Класс RepositoryProcessDto описывает свойства объекта, содержащего информацию о процессе в котором будет недоступно хранилище данных.

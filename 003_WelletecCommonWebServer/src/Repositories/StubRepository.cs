@@ -2,7 +2,7 @@ using System.Diagnostics.CodeAnalysis;
 using Welletec.Common.Web.DataModels;
 using Welletec.Common.Web.Repositories;
 
-namespace Welletec.Common.Web.Server.Repositories;
+namespace Welletec.Common.Web.Server;
 
 /// <summary>
 /// Класс StubRepository представляет хранилище данных продукта, которое всегда генерирует исключения.

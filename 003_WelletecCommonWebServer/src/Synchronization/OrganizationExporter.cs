@@ -1,6 +1,8 @@
 using System.Text.Json;
 using Welletec.Common.Web.DataModels.Synchronization;
 using Welletec.Common.Web.Repositories;
+using AttributeDto = Welletec.Common.Web.DataModels.AttributeDto;
+using AttributeValueDto = Welletec.Common.Web.DataModels.AttributeValueDto;
 
 namespace Welletec.Common.Web.Server.Synchronization
 {

@@ -51,7 +51,7 @@ internal class OrganizationImportService(ILogger<OrganizationImportService> logg
     {
         if (_Task == null)
         {
-            return ProcessState.NotStarted;
+            return ProcessState.Ready;
         }
 
         // Queued and not-yet-started tasks count as Running, so a second start is rejected even
@@ -61,18 +61,18 @@ internal class OrganizationImportService(ILogger<OrganizationImportService> logg
             case TaskStatus.Created:
             case TaskStatus.WaitingForActivation:
             case TaskStatus.WaitingToRun:
-                return ProcessState.Running;
+                return ProcessState.InProgress;
             case TaskStatus.Running:
             case TaskStatus.WaitingForChildrenToComplete:
-                return ProcessState.Running;
+                return ProcessState.InProgress;
             case TaskStatus.RanToCompletion:
-                return ProcessState.Completed;
+                return ProcessState.Succeed;
             case TaskStatus.Canceled:
-                return ProcessState.Cancelled;
+                return ProcessState.Canceled;
             case TaskStatus.Faulted:
-                return ProcessState.Failed;
+                return ProcessState.Faulted;
             default:
-                return ProcessState.NotStarted;
+                return ProcessState.Ready;
         }
     }
 
@@ -84,7 +84,7 @@ internal class OrganizationImportService(ILogger<OrganizationImportService> logg
         // Both stay null until the first start.
         if (_Task == null || _Importer == null)
         {
-            return new OrganizationImportProcessDto{ State = ProcessState.NotStarted };
+            return new OrganizationImportProcessDto{ State = ProcessState.Ready };
         }
 
         var state = GetProcessState();
@@ -92,19 +92,19 @@ internal class OrganizationImportService(ILogger<OrganizationImportService> logg
 
         switch (state)
         {
-            case ProcessState.NotStarted:
-            case ProcessState.Running:
+            case ProcessState.Ready:
+            case ProcessState.InProgress:
                 result.Step = _Importer.CurrentStep;
                 break;
-            case ProcessState.Completed:
+            case ProcessState.Succeed:
                 // Reading Result does not block here, because Completed maps only to
                 // RanToCompletion.
                 result.Report = _Task.Result;
                 break;
-            case ProcessState.Cancelled:
+            case ProcessState.Canceled:
                 result.Step = _Importer.CurrentStep;
                 break;
-            case ProcessState.Failed:
+            case ProcessState.Faulted:
                 result.Step = _Importer.CurrentStep;
                 // Exception is always set for a Faulted task.
                 result.Error = _Task.Exception!.GetMessage();
@@ -126,7 +126,7 @@ internal class OrganizationImportService(ILogger<OrganizationImportService> logg
     private void StartImport(OrganizationDto data, HttpContext context, bool testOnly)
     {
         // Rejects a second start while the previous task is queued or running.
-        if (GetProcessState() == ProcessState.Running)
+        if (GetProcessState() == ProcessState.InProgress)
         {
             throw new InvalidOperationException(Resources.ItIsNotAllowedToRunMoreThanOneOrganizationImportProcess);
         }
@@ -157,7 +157,7 @@ internal class OrganizationImportService(ILogger<OrganizationImportService> logg
         // request has ended.
         var logEntry = new ActionsLogEntryDto
         {
-            Action    = ActionType.ImportOrganization,
+            Action    = ActionType.ImportAll,
             UserId    = context.GetUserId(),
             IsSucceed = true,
             Request   = new ActionsLogEntryRequestDto

@@ -1,6 +1,8 @@
 using System.Text.Json;
 using Welletec.Common.Web.DataModels.Synchronization;
 using Welletec.Common.Web.Repositories;
+using AttributeDto = Welletec.Common.Web.DataModels.AttributeDto;
+using AttributeValueDto = Welletec.Common.Web.DataModels.AttributeValueDto;
 using Welletec.Common.Web.Repositories.DataModels;
 using Microsoft.AspNetCore.Mvc.ModelBinding;
 
@@ -399,7 +401,7 @@ internal class OrganizationImporter
                 // Applicability is OR-ed, never replaced, so an import can widen where an
                 // attribute applies but never narrow it. For example, stored 1 and incoming 4 give
                 // 5.
-                knownAttribute.Applicability = knownAttribute.Applicability | attribute.Applicability;
+                knownAttribute.Applicability = (byte)(knownAttribute.Applicability | attribute.Applicability);
 
                 if (!data.ValidationOnly)
                     await _Repository.Attributes.UpdateAsync(knownAttribute.ToEntity(), cancellationToken);

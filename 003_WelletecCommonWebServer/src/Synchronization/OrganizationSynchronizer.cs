@@ -57,7 +57,7 @@ internal class OrganizationSynchronizer(IRepository repository, IMessageBroker m
         // Unix milliseconds to UTC.
         var message = new MessageDto
         {
-            Type      = ActionType.ExportOrganization,
+            Type      = ActionType.ExportAll,
             Timestamp = DateTimeOffset.FromUnixTimeMilliseconds(timestamp.Value).UtcDateTime,
             Data      = serializedData
         };

@@ -18,5 +18,7 @@ public enum ProductComponentType
     /// <summary>
     /// Тип компонента продукта - Application server
     /// </summary>
-    AppServer
+    AppServer,
+
+    ApplicationServer = AppServer
 }

@@ -46,7 +46,7 @@ namespace Welletec.Common.Web.Repositories.DataModels
                     ProfileParameterValueType.Long => BitConverter.ToInt64(Value).ToString(CultureInfo.InvariantCulture),
                     ProfileParameterValueType.Double => BitConverter.ToDouble(Value).ToString(CultureInfo.InvariantCulture),
                     ProfileParameterValueType.String => Encoding.Unicode.GetString(Value),
-                    ProfileParameterValueType.Blob => Convert.ToBase64String(Value),
+                    ProfileParameterValueType.Binary => Convert.ToBase64String(Value),
                     _ => string.Empty,
                 };
             }
@@ -70,7 +70,7 @@ namespace Welletec.Common.Web.Repositories.DataModels
                         // Strings are stored as UTF-16 little-endian, two bytes per char.
                         Value = Encoding.Unicode.GetBytes(value);
                         break;
-                    case ProfileParameterValueType.Blob:
+                    case ProfileParameterValueType.Binary:
                         // Base64 "AQID" becomes the bytes 1, 2, 3.
                         Value = Convert.FromBase64String(value);
                         break;

@@ -5,9 +5,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using Microsoft.Data.SqlClient;
-using Welletec.Common.Web.Server.Repositories.DataModels;
+using Welletec.Common.Web.Repositories.DataModels;
 
-namespace Welletec.Common.Web.Server.Repositories.MsSQL {
+namespace Welletec.Common.Web.Repositories.MsSQL {
 	internal class ActionsLogRepository : IActionsLogRepository {
 		private readonly Repository _Repository;
 
@@ -181,7 +181,7 @@ namespace Welletec.Common.Web.Server.Repositories.MsSQL {
 			await command.ExecuteNonQueryAsync(cancellationToken);
 		}
 
-		public async Task ExportAsync(string filePath, CancellationToken cancellationToken) {
+		public async IAsyncEnumerable<ActionsLogEntry> ReadAllIterableAsync([System.Runtime.CompilerServices.EnumeratorCancellation] CancellationToken cancellationToken) {
 			await using SqlConnection dbConnection = await _Repository.OpenConnectionAsync(cancellationToken);
 
 			string sql = @"SELECT * FROM ActionsLog
@@ -189,17 +189,16 @@ namespace Welletec.Common.Web.Server.Repositories.MsSQL {
 
 			await using SqlCommand command = new(sql, dbConnection);
 
-			// Rows are streamed to the file one at a time rather than buffered, so the connection
-			// stays open for the whole export.
+			// Rows are yielded one at a time rather than buffered, so the connection
+			// stays open for the whole enumeration.
 			await using var reader = await command.ExecuteReaderAsync(cancellationToken);
-			using ActionsLogFileWriter writer = new(filePath);
 
 			while(await reader.ReadAsync(cancellationToken)) {
 				var entry = reader.ReadActionsLogEntry();
-				await writer.Write(entry);
+				yield return entry;
 			}
 		}
-		public async Task ExportByFilterAsync(string filePath, ActionsLogFilter filter, CancellationToken cancellationToken) {
+		public async IAsyncEnumerable<ActionsLogEntry> ReadAllIterableByFilterAsync(ActionsLogFilter filter, [System.Runtime.CompilerServices.EnumeratorCancellation] CancellationToken cancellationToken) {
 			await using SqlConnection dbConnection = await _Repository.OpenConnectionAsync(cancellationToken);
 
 			string sql = @"SELECT * FROM ActionsLog";
@@ -217,11 +216,10 @@ namespace Welletec.Common.Web.Server.Repositories.MsSQL {
 			AddCommandParametersByFilter(command, filter);
 
 			await using var reader = await command.ExecuteReaderAsync(cancellationToken);
-			using ActionsLogFileWriter writer = new(filePath);
 
 			while(await reader.ReadAsync(cancellationToken)) {
 				var entry = reader.ReadActionsLogEntry();
-				await writer.Write(entry);
+				yield return entry;
 			}
 		}
 

@@ -1,9 +1,9 @@
 using Welletec.Common.Web.DataModels;
-using Welletec.Common.Web.Server.Repositories.DataModels;
+using Welletec.Common.Web.Repositories.DataModels;
 using Microsoft.Data.SqlClient;
-using Attribute = Welletec.Common.Web.Server.Repositories.DataModels.Attribute;
+using Attribute = Welletec.Common.Web.Repositories.DataModels.Attribute;
 
-namespace Welletec.Common.Web.Server.Repositories.MsSQL;
+namespace Welletec.Common.Web.Repositories.MsSQL;
 
 /// <summary> Методы-расширения для SqlDataReader  </summary>
 internal static class DataReaderExtensions

@@ -1,11 +1,8 @@
 using System.Collections.Immutable;
 using System.Data;
-using Welletec.Common.Extensions;
-using Welletec.Common.Web.Server.Domain;
-using Welletec.Common.Web.Server.Extensions.Repositories.MsSQL;
 using Microsoft.Data.SqlClient;
 
-namespace Welletec.Common.Web.Server.Repositories.MsSQL;
+namespace Welletec.Common.Web.Repositories.MsSQL;
 
 internal class MetadataRepository : IMetadataRepository
 {

@@ -1,4 +1,4 @@
-using Welletec.Common.Web.Server.Repositories.DataModels;
+using Welletec.Common.Web.Repositories.DataModels;
 
 using Microsoft.Data.SqlClient;
 
@@ -9,7 +9,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace Welletec.Common.Web.Server.Repositories.MsSQL
+namespace Welletec.Common.Web.Repositories.MsSQL
 {
     internal class ProfilesRepository : IProfilesRepository
     {

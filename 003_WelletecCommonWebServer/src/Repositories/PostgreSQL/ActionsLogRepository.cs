@@ -1,9 +1,9 @@
-using Welletec.Common.Web.Server.Repositories.DataModels;
+using Welletec.Common.Web.Repositories.DataModels;
 using Npgsql;
 using NpgsqlTypes;
 using System.Data.Common;
 
-namespace Welletec.Common.Web.Server.Repositories.PostgreSQL;
+namespace Welletec.Common.Web.Repositories.PostgreSQL;
 
 /// <summary>
 /// Репозиторий для сущности "Журнал". (PostgreSQL)
@@ -265,9 +265,8 @@ internal class ActionsLogRepository : IActionsLogRepository
 	/// <summary>
 	/// Экспортирует записи журнала в файл.
 	/// </summary>
-	/// <param name="filePath">Путь к файлу.</param>
 	/// <param name="cancellationToken">Токен отмены.</param>
-	public async Task ExportAsync(string filePath, CancellationToken cancellationToken)
+	public async IAsyncEnumerable<ActionsLogEntry> ReadAllIterableAsync([System.Runtime.CompilerServices.EnumeratorCancellation] CancellationToken cancellationToken)
 	{
 		using var dbConnection = await _Repository.OpenConnectionAsync(cancellationToken);
 		var commandText =
@@ -278,17 +277,15 @@ internal class ActionsLogRepository : IActionsLogRepository
 		var command = new NpgsqlCommand(commandText, dbConnection);
 		try
 		{
-			// The reader block ends before the command is disposed in finally. The writer is
-			// disposed when this block ends, after the last entry is written.
+			// The reader block ends before the command is disposed in finally.
 			using (var reader = await command.ExecuteReaderAsync(cancellationToken))
 			{
-				// The file is opened only after the query succeeds. Entries are written one by one
-				// as they are read, newest first, so the whole journal is never held in memory.
-				using var writer = new ActionsLogFileWriter(filePath);
+				// Entries are yielded one by one as they are read, newest first, so the whole journal
+				// is never held in memory.
 				while (await reader.ReadAsync(cancellationToken))
 				{
 					var entry = reader.ReadActionsLogEntry();
-					await writer.Write(entry);
+					yield return entry;
 				}
 			}
 		}
@@ -301,10 +298,9 @@ internal class ActionsLogRepository : IActionsLogRepository
 	/// <summary>
 	/// Экспортирует записи журнала по заданному фильтру в файл.
 	/// </summary>
-	/// <param name="filePath">Путь к файлу.</param>
 	/// <param name="filter">Фильтр.</param>
 	/// <param name="cancellationToken">Токен отмены.</param>
-	public async Task ExportByFilterAsync(string filePath, ActionsLogFilter filter, CancellationToken cancellationToken)
+	public async IAsyncEnumerable<ActionsLogEntry> ReadAllIterableByFilterAsync(ActionsLogFilter filter, [System.Runtime.CompilerServices.EnumeratorCancellation] CancellationToken cancellationToken)
 	{
 		using var dbConnection = await _Repository.OpenConnectionAsync(cancellationToken);
 		var commandText =
@@ -324,12 +320,11 @@ internal class ActionsLogRepository : IActionsLogRepository
 			AddCommandParametersByFilter(command, filter);
 			using (var reader = await command.ExecuteReaderAsync(cancellationToken))
 			{
-				// This works like ExportAsync but writes only the rows matching the filter.
-				using var writer = new ActionsLogFileWriter(filePath);
+				// This works like ReadAllIterableAsync but yields only the rows matching the filter.
 				while (await reader.ReadAsync(cancellationToken))
 				{
 					var entry = reader.ReadActionsLogEntry();
-					await writer.Write(entry);
+					yield return entry;
 				}
 			}
 		}

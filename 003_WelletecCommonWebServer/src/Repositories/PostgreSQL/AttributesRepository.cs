@@ -5,10 +5,10 @@ using System.Threading;
 using System.Threading.Tasks;
 using Npgsql;
 using NpgsqlTypes;
-using Welletec.Common.Web.Server.Repositories.DataModels;
-using DataModel = Welletec.Common.Web.Server.Repositories.DataModels.Attribute;
+using Welletec.Common.Web.Repositories.DataModels;
+using DataModel = Welletec.Common.Web.Repositories.DataModels.Attribute;
 
-namespace Welletec.Common.Web.Server.Repositories.PostgreSQL
+namespace Welletec.Common.Web.Repositories.PostgreSQL
 {
     /// <summary>
     /// Репозиторий для доступа к атрибутам.

@@ -6,7 +6,7 @@ using NpgsqlTypes;
 using System.Threading;
 
 
-namespace Welletec.Common.Web.Server.Repositories.PostgreSQL
+namespace Welletec.Common.Web.Repositories.PostgreSQL
 {
   /// <summary>
   /// Names are matched with ~~* (ILIKE), so "Foo" finds "foo". A % or _ in the name acts as a

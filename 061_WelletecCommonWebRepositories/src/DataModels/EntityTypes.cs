@@ -1,0 +1,12 @@
+namespace Welletec.Common.Web.Repositories.DataModels;
+
+/// <summary>
+/// Names of the organization entity kinds a search asks for (FindEntitiesRequestDto.Types); written from its callers.
+/// </summary>
+public static class EntityTypes
+{
+    public const string User = "user";
+    public const string Post = "post";
+    public const string Role = "role";
+    public const string Unit = "unit";
+}
