@@ -85,7 +85,7 @@ namespace Welletec.Polynom.FastMigration.Contracts
             var idGenerator = new ObjectIdGenerator();
 
             var basePath = Directory.GetParent(run.Location)?.FullName;
-            var objectSpace = ObjectSpaceFactory.Create(driver, SessionInfo.Create(),
+            var objectSpace = ObjectSpaceFactory.Create(driver, SessionInfoFactory.Create(),
                 DatabaseServiceFactory.CreateFullModelManager(basePath), idGenerator, true);
             // The caller receives the id generator passed to the object space, so new ids come
             // from that same instance.

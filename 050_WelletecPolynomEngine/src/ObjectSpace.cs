@@ -204,7 +204,7 @@ namespace Welletec.Polynom.Engine
                     out var sequenceUpdatePackage);
                 // The Start event is always paired with an End event in the finally block, even
                 // when applying fails.
-                RaiseAutoRefreshEvent(RefreshEventType.Start, coreObjectUpdatePackage);
+                RaiseAutoRefreshEvent(RefreshEventType.Begin, coreObjectUpdatePackage);
                 try
                 {
                     Update(coreObjectUpdatePackage, accessControlUpdatePackage, sequenceUpdatePackage);

@@ -116,7 +116,7 @@ namespace Welletec.Polynom.Engine
         {
             // Fills the model through a temporary exclusive administration session named after the
             // current process and the driver's user.
-            var sessionInfo = SessionInfoFactory.Create(ConcurrencyMode.Exclusive, EnvironmentContext.ProcessName);
+            var sessionInfo = SessionInfoFactory.Create(ConcurrencyMode.Write, EnvironmentContext.ProcessName);
             sessionInfo.UserName = Driver.UserId;
             using (var tmpObjectSpace = ObjectSpaceFactory.Create(Driver, sessionInfo, ModelManager,
                     new ObjectIdGenerator(), true))

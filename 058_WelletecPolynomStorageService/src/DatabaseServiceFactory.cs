@@ -114,7 +114,7 @@ namespace Welletec.Polynom.StorageService
             {
                 case DbmsTypes.SqlServer:
                     return new SqlServerDatabaseService(storage);
-                case DbmsTypes.Postgres:
+                case DbmsTypes.PostgreSql:
                     return new PostgreSqlDatabaseService(storage);
                 case DbmsTypes.Oracle:
                     return new OracleDatabaseService(storage);

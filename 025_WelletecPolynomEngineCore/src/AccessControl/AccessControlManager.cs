@@ -238,7 +238,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl
 
         public Right GetDefaultRight(CoreObjectIdentifier objectId)
         {
-            return Repository.GetDefaultRight(objectId);
+            return Repository.GetDefaultRight(objectId, true);
         }
 
         public Right GetDefaultRight(IAccessControlObject obj)
@@ -272,22 +272,22 @@ namespace Welletec.Polynom.Engine.Core.AccessControl
 
         public void SetDefaultRightForClass(int classId, Right right)
         {
-            Repository.SetDefaultClassRight(classId, right);
+            Repository.SetDefaultClassRight(classId, right, true);
         }
 
         public void SetDefaultRightForClass(IRunTimeClass cls, Right right)
         {
-            Repository.SetDefaultClassRight(cls.ShortClassId, right);
+            Repository.SetDefaultClassRight(cls.ShortClassId, right, true);
         }
 
         public void RemoveDefaultRightForClass(IRunTimeClass cls)
         {
-            Repository.RemoveDefaultClassRight(cls.ShortClassId);
+            Repository.RemoveDefaultClassRight(cls.ShortClassId, true);
         }
 
         public void RemoveDefaultRightForClass(short classId)
         {
-            Repository.RemoveDefaultClassRight(classId);
+            Repository.RemoveDefaultClassRight(classId, true);
         }
 
         public Right GetRight(IAccessControlSubject subject, CoreObjectIdentifier objectId)
@@ -354,7 +354,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl
 
         public Right GetDefaultMemberRight(CoreObjectIdentifier objectId, String memberName)
         {
-            return Repository.GetDefaultMemberRight(objectId, memberName);
+            return Repository.GetDefaultMemberRight(objectId, memberName, true);
         }
 
         public void RemoveDefaultMemberRight(IAccessControlObject obj, String memberName)
@@ -376,22 +376,22 @@ namespace Welletec.Polynom.Engine.Core.AccessControl
 
         public void SetDefaultMemberRightForClass(IRunTimeClass cls, String memberName, Right right)
         {
-            Repository.SetDefaultClassMemberRight(cls.ShortClassId, memberName, right);
+            Repository.SetDefaultClassMemberRight(cls.ShortClassId, memberName, right, true);
         }
 
         public void SetDefaultMemberRightForClass(short classId, String memberName, Right right)
         {
-            Repository.SetDefaultClassMemberRight(classId, memberName, right);
+            Repository.SetDefaultClassMemberRight(classId, memberName, right, true);
         }
 
         public void RemoveDefaultMemberRightFromClass(IRunTimeClass cls, String memberName)
         {
-            Repository.RemoveDefaultClassMemberRight(cls.ShortClassId, memberName);
+            Repository.RemoveDefaultClassMemberRight(cls.ShortClassId, memberName, true);
         }
 
         public void RemoveDefaultMemberRightFromClass(short classId, String memberName)
         {
-            Repository.RemoveDefaultClassMemberRight(classId, memberName);
+            Repository.RemoveDefaultClassMemberRight(classId, memberName, true);
         }
 
         public List<CoreObjectIdentifier> GetLinkReferences(Guid tag, CoreObjectIdentifier obj)

@@ -2,7 +2,6 @@ using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.AccessControl;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Concurrency.Package;
-using Welletec.Polynom.Engine.Concurrency.Vault;
 using Welletec.Polynom.Engine.Core.AccessControl.Collection;
 using Welletec.Polynom.Engine.Core.AccessControl.Repositories;
 using Welletec.Polynom.Engine.Core.Interfaces;
@@ -690,7 +689,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl
                             // old right value, which is still held in objData.
                             Right.Remove(subjId, objId);
                             // пишем данные в БД
-                            TransactionManager.WriteChangeRight(RepositoryTransactionAction.Delete, subjId, objId, objData.Value);
+                            TransactionManager.WriteChangeRight(RepositoryTransactionAction.Deleting, subjId, objId, objData.Value);
                         }
                     }
                 }
@@ -714,7 +713,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl
                                     // member name and the previous right.
                                     MemberRight.RemoveMemberRight(subjId, objId, memberData.Key);
                                     // пишем данные в БД
-                                    TransactionManager.WriteChangeMemberRight(RepositoryTransactionAction.Delete, subjId, objId, memberData.Key, memberData.Value);
+                                    TransactionManager.WriteChangeMemberRight(RepositoryTransactionAction.Deleting, subjId, objId, memberData.Key, memberData.Value);
                                 }
                             }
                         }
@@ -738,7 +737,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl
                                 // and the previous right.
                                 SourceLinkRight.Remove(subjId, objId, tag);
                                 // пишем данные в БД
-                                TransactionManager.WriteChangeSourceLinkRight(RepositoryTransactionAction.Delete, subjId, objId, tag, data2.Value);
+                                TransactionManager.WriteChangeSourceLinkRight(RepositoryTransactionAction.Deleting, subjId, objId, tag, data2.Value);
                             }
                         }
                     }

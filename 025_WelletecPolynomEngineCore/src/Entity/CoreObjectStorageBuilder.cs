@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Welletec.Polynom.Engine.DataLayer;
-using Welletec.Polynom.Engine.Orm.DatabaseFactory;
 using Welletec.Polynom.Engine.Orm.DbContext;
 using Welletec.Polynom.Engine.Orm.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
@@ -48,6 +47,16 @@ namespace Welletec.Polynom.Engine.Core.Entity
         /// Слой представления для записи.
         /// </summary>
         public DerivedColumnNames DerivedNames { get; } = new DerivedColumnNames();
+
+        public const string Oid = "OID";
+
+        public const string Cid = "CID";
+
+        public string AssociationColumnNameOid(IRunTimeAssociationEnd end) => DerivedNames.AssociationColumnNameOid(end);
+
+        public string AssociationColumnNameCid(IRunTimeAssociationEnd end) => DerivedNames.AssociationColumnNameCid(end);
+
+        public static string IndexColumnName(IRunTimeRole role) => DerivedColumnNames.IndexColumnName(role);
 
         /// <summary>
         /// Менеджер рантайм-моделей.

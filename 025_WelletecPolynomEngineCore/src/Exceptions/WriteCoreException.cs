@@ -6,9 +6,9 @@ namespace Welletec.Polynom.Engine.Core.Exceptions
     /// <summary>
     /// Исключение записи изменений в СУБД.
     /// </summary>
-    public class WriteCoreException : WriteException
+    public class WriteCoreException : OrmException
     {
-        /// <inheritdoc cref="WriteException(string,Exception)"/>
+        /// <inheritdoc cref="OrmException(string,Exception)"/>
         public WriteCoreException(string message, Exception innerException)
             : base(message, innerException)
         {

@@ -1,14 +1,13 @@
 using System.Collections.Generic;
 using System.Data;
+using Welletec.Polynom.Engine.DataLayer;
 using Welletec.Polynom.Common.Internator;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Search;
 using Welletec.Polynom.Engine.Core.Entity.Manager.Mapper;
-using Welletec.Polynom.Engine.Orm.Comparer;
 using Welletec.Polynom.Engine.Orm.DbContext;
 using Welletec.Polynom.Engine.Orm.Exceptions;
 using Welletec.Polynom.Engine.Orm.Interfaces;
-using Welletec.Polynom.Engine.Orm.Profiles;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Common.Extensions;
 using System.Linq;
@@ -100,7 +99,7 @@ namespace Welletec.Polynom.Engine.Core.Extensions
     }
 
 
-    public QueryManyData BuildSelectAssociatedObjectsByIds(IQuery query, IRunTimeClass ownerClass, IRunTimeClass targetClass, IRunTimeAssociationEnd targetEnd, CoreObjectLoadType loadType)
+    public QueryManyData BuildSelectAssociatedObjectsByIds(IQuery query, IRunTimeClass ownerClass, IRunTimeClass targetClass, IRunTimeAssociationEnd targetEnd, DataObjectLoadType loadType)
     {
       // An association class that is the target class itself is stored in the target table, so it
       // is treated like a plain association. Only a separate association class goes through its
@@ -116,7 +115,7 @@ namespace Welletec.Polynom.Engine.Core.Extensions
         return BuildSelectAssociatedObjectsByIdsOverAssociationTable(query, targetClass, targetEnd, loadType);
     }
 
-    public QueryManyData BuildSelectAssociatedObjectByIds(IQuery query, IRunTimeClass ownerClass, IRunTimeClass targetClass, IRunTimeAssociationEnd targetEnd, CoreObjectLoadType loadType)
+    public QueryManyData BuildSelectAssociatedObjectByIds(IQuery query, IRunTimeClass ownerClass, IRunTimeClass targetClass, IRunTimeAssociationEnd targetEnd, DataObjectLoadType loadType)
     {
       string ownerTableName = ownerClass.PersistentName;
       string targetTableName = targetClass.PersistentName;
@@ -178,7 +177,7 @@ namespace Welletec.Polynom.Engine.Core.Extensions
       return queryManyData;
     }
 
-    public void BuildSelectAssociatedObjectByIdentifiers(IQuery query, IRunTimeClass ownerClass, IRunTimeClass targetClass, IRunTimeAssociationEnd targetEnd, CoreObjectLoadType loadType, IReadOnlyCollection<CoreObjectIdentifier> ownerIds)
+    public void BuildSelectAssociatedObjectByIdentifiers(IQuery query, IRunTimeClass ownerClass, IRunTimeClass targetClass, IRunTimeAssociationEnd targetEnd, DataObjectLoadType loadType, IReadOnlyCollection<CoreObjectIdentifier> ownerIds)
     {
       string ownerTableName = ownerClass.PersistentName;
       string targetTableName = targetClass.PersistentName;
@@ -216,7 +215,7 @@ namespace Welletec.Polynom.Engine.Core.Extensions
       query.CreateParameter(ownerCidName, System.Data.DbType.Int16, targetClass.ShortClassId);
     }
 
-    public QueryManyData BuildSelectAssociatedObjectsByIdsOverTargetTable(IRunTimeClass targetClass, IRunTimeAssociationEnd targetEnd, CoreObjectLoadType loadType)
+    public QueryManyData BuildSelectAssociatedObjectsByIdsOverTargetTable(IRunTimeClass targetClass, IRunTimeAssociationEnd targetEnd, DataObjectLoadType loadType)
     {
       string targetTableName = targetClass.PersistentName;
       string ownerOidColumnName = StorageBuilder.AssociationColumnNameOid(targetEnd.OtherEnd);
@@ -253,7 +252,7 @@ namespace Welletec.Polynom.Engine.Core.Extensions
       return queryManyData;
     }
 
-    public void BuildSelectAssociatedObjectsByIdentifiersOverTargetTable(IQuery query, IRunTimeClass targetClass, IRunTimeAssociationEnd targetEnd, CoreObjectLoadType loadType, IReadOnlyCollection<CoreObjectIdentifier> ownerIds)
+    public void BuildSelectAssociatedObjectsByIdentifiersOverTargetTable(IQuery query, IRunTimeClass targetClass, IRunTimeAssociationEnd targetEnd, DataObjectLoadType loadType, IReadOnlyCollection<CoreObjectIdentifier> ownerIds)
     {
       string targetTableName = targetClass.PersistentName;
       string ownerOidColumnName = StorageBuilder.AssociationColumnNameOid(targetEnd.OtherEnd);
@@ -290,7 +289,7 @@ namespace Welletec.Polynom.Engine.Core.Extensions
       query.CreateParameter(StorageBuilder.Cid, DbType.Int16, ownerIds.First().TypeId);
     }
     
-    public QueryManyData BuildSelectAssociatedObjectsByIdsOverAssociationTable(IQuery query, IRunTimeClass targetClass, IRunTimeAssociationEnd targetEnd, CoreObjectLoadType loadType)
+    public QueryManyData BuildSelectAssociatedObjectsByIdsOverAssociationTable(IQuery query, IRunTimeClass targetClass, IRunTimeAssociationEnd targetEnd, DataObjectLoadType loadType)
     {
       string targetTableName = targetClass.PersistentName;
       string ownerOidColumnName = StorageBuilder.AssociationColumnNameOid(targetEnd.OtherEnd);
@@ -352,7 +351,7 @@ namespace Welletec.Polynom.Engine.Core.Extensions
       return queryManyData;
     }
 
-    public void BuildSelectAssociatedObjectsByIdentifierOverAssociationTable(IQuery query, IRunTimeClass targetClass, IRunTimeAssociationEnd targetEnd, CoreObjectLoadType loadType, IReadOnlyCollection<CoreObjectIdentifier> ownerIds)
+    public void BuildSelectAssociatedObjectsByIdentifierOverAssociationTable(IQuery query, IRunTimeClass targetClass, IRunTimeAssociationEnd targetEnd, DataObjectLoadType loadType, IReadOnlyCollection<CoreObjectIdentifier> ownerIds)
     {
       string targetTableName = targetClass.PersistentName;
       string ownerOidColumnName = StorageBuilder.AssociationColumnNameOid(targetEnd.OtherEnd);
@@ -456,7 +455,7 @@ namespace Welletec.Polynom.Engine.Core.Extensions
     /// This dispatches the same way as BuildSelectAssociatedObjectsByIds, but uses the IN-list
     /// variants that bind parameters directly on the query.
     /// </summary>
-    public void BuildSelectAssociatedObjectsByIdentifiers(IQuery query, IRunTimeClass ownerClass, IRunTimeClass targetClass, IRunTimeAssociationEnd targetEnd, CoreObjectLoadType loadType, IReadOnlyCollection<CoreObjectIdentifier> ownerIds)
+    public void BuildSelectAssociatedObjectsByIdentifiers(IQuery query, IRunTimeClass ownerClass, IRunTimeClass targetClass, IRunTimeAssociationEnd targetEnd, DataObjectLoadType loadType, IReadOnlyCollection<CoreObjectIdentifier> ownerIds)
     {
       if (targetEnd.Association.AssociationClass == null || targetEnd.Association.AssociationClass == targetClass)
       {

@@ -4,22 +4,19 @@ using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 
+using Welletec.Polynom.Engine.DataLayer;
 using Welletec.Polynom.Common.Helpers;
 using Welletec.Polynom.Common.ManagedRef;
 using Welletec.Polynom.Engine.Common;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Core.Entity.Manager;
 using Welletec.Polynom.Engine.Core.Entity.Manager.Mapper;
-using Welletec.Polynom.Engine.Core.Entity.Manager.Query;
-using Welletec.Polynom.Engine.Core.Entity.Manager.Query.Enum;
-using Welletec.Polynom.Engine.Core.Entity.Manager.Query.Where;
 using Welletec.Polynom.Engine.Core.Entity.Object;
 using Welletec.Polynom.Engine.Orm.DbContext;
 using Welletec.Polynom.Engine.Orm.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Core.Extensions.Framework;
 
 using Welletec.Polynom.Engine.Core.Interfaces.Private;
 using Welletec.Polynom.Engine.Concurrency.Data;
@@ -67,7 +64,7 @@ namespace Welletec.Polynom.Engine.Core.Extensions
                 {
                     using (var queryEx = Database.CreateQuery(transactionScope, 60))
                     {
-                        Builder.BuildSelectAssociatedObject(queryEx, owner.TypeInfo, objectClass, targetRole.AssociationEnd, owner.Identifier, CoreObjectLoadType.OnlyProperties);
+                        Builder.BuildSelectAssociatedObject(queryEx, owner.TypeInfo, objectClass, targetRole.AssociationEnd, owner.Identifier, DataObjectLoadType.WithPropertiesWithoutCollections);
 
                         using (var reader = queryEx.ExecuteReader(5))
                         {
@@ -123,7 +120,7 @@ namespace Welletec.Polynom.Engine.Core.Extensions
                     using (var queryEx = Database.CreateQuery(transactionScope, 60))
                     {
                         Builder.BuildTrySelectAssociatedObject(queryEx, runTimeClass, objectClass,
-                            targetRole.AssociationEnd, objectIdentifier.ObjectId, CoreObjectLoadType.OnlyProperties);
+                            targetRole.AssociationEnd, objectIdentifier.ObjectId, DataObjectLoadType.WithPropertiesWithoutCollections);
 
                         using (var reader = queryEx.ExecuteReader(5))
                         {
@@ -171,7 +168,7 @@ namespace Welletec.Polynom.Engine.Core.Extensions
                 foreach (var objectClass in GetAssociatedObjectClasses(transactionScope, owner, targetRole))
                 {
                     FetchAssociatedObjects(transactionScope, owner.Identifier, owner.TypeInfo, objectClass,
-                        targetRole.AssociationEnd, CoreObjectLoadType.OnlyProperties,
+                        targetRole.AssociationEnd, DataObjectLoadType.WithPropertiesWithoutCollections,
                         (cls, tgtClass, reader) =>
                         {
                             var idOrdinal = reader.GetOrdinal(StorageBuilder.Oid);
@@ -200,7 +197,7 @@ namespace Welletec.Polynom.Engine.Core.Extensions
             CoreObjectRepository repository, IList<ICoreObject> owners, IRunTimeClass ownerClass,
             IRunTimeRole targetRole, IRunTimeClass targetClass,
             IDictionary<CoreObjectIdentifier, ICoreObject> collection,
-            CoreObjectLoadType loadType = CoreObjectLoadType.OperativeData)
+            DataObjectLoadType loadType = DataObjectLoadType.Normal)
         {
             if (ownerClass == null)
                 throw new ArgumentNullException("ownerClass");
@@ -245,7 +242,7 @@ namespace Welletec.Polynom.Engine.Core.Extensions
         private void FetchAssociatedObjects(IReadonlyTransactionScope transactionScope,
             IReadOnlyCollection<CoreObjectIdentifier> ownerIds,
             IRunTimeClass ownerClass, IRunTimeClass targetClass, IRunTimeAssociationEnd targetEnd,
-            CoreObjectLoadType loadType, Action<IRunTimeClass, IRunTimeClass, IDataReader> readObjects)
+            DataObjectLoadType loadType, Action<IRunTimeClass, IRunTimeClass, IDataReader> readObjects)
         {
             try
             {
@@ -476,7 +473,7 @@ namespace Welletec.Polynom.Engine.Core.Extensions
         public void FetchRoleAssociatedObjects(IReadonlyTransactionScope transactionScope,
             CoreObjectRepository repository, IReadOnlyList<ICoreObject> owners, IRunTimeClass ownerClass,
             IRunTimeRole targetRole, IDictionary<CoreObjectIdentifier, ICoreObject> collection,
-            CoreObjectLoadType loadType = CoreObjectLoadType.OperativeData)
+            DataObjectLoadType loadType = DataObjectLoadType.Normal)
         {
             if (owners == null)
                 throw new ArgumentNullException("owners");
@@ -582,7 +579,7 @@ namespace Welletec.Polynom.Engine.Core.Extensions
             IDictionary<CoreObjectIdentifier, IManyEndMember> collection,
             IDictionary<CoreObjectIdentifier, DataObjectCollection> dataCollections,
             IDictionary<CoreObjectIdentifier, DataObject> dataObjects,
-            CoreObjectLoadType loadType = CoreObjectLoadType.OperativeData)
+            DataObjectLoadType loadType = DataObjectLoadType.Normal)
         {
             if (owners == null)
                 throw new ArgumentNullException("owners");
@@ -652,7 +649,7 @@ namespace Welletec.Polynom.Engine.Core.Extensions
         private IReadOnlyCollection<IRunTimeClass> PrefetchToAssociationMembers(IReadonlyTransactionScope transactionScope
             , ExtensionsRepository repository, IReadOnlyCollection<ICoreObject> owners
             , IDictionary<CoreObjectIdentifier, DataObject> dataObjects
-            , IRunTimeClass ownerClass, IRunTimeRole targetRole, CoreObjectLoadType loadType)
+            , IRunTimeClass ownerClass, IRunTimeRole targetRole, DataObjectLoadType loadType)
         {
             var associationClass = targetRole.Association.AssociationClass;
             // The role that points at the association class is looked up on the owner class by the
@@ -757,7 +754,7 @@ namespace Welletec.Polynom.Engine.Core.Extensions
             IDictionary<CoreObjectIdentifier, DataObjectCollection> dataCollections,
             IDictionary<CoreObjectIdentifier, DataObject> dataObjects,
             IRunTimeClass ownerClass, IRunTimeRole targetRole, IRunTimeClass targetClass,
-            CoreObjectLoadType loadType = CoreObjectLoadType.OperativeData)
+            DataObjectLoadType loadType = DataObjectLoadType.Normal)
         {
             var targetEnd = targetRole.AssociationEnd;
             // With exactly one collection, its owner key is used directly; with several, the
@@ -789,7 +786,7 @@ namespace Welletec.Polynom.Engine.Core.Extensions
             ExtensionsRepository repository, IDictionary<CoreObjectIdentifier, DataObjectCollection> dataCollections,
             IDictionary<CoreObjectIdentifier, DataObject> dataObjects,
             IRunTimeClass ownerClass, IRunTimeRole targetRole, IRunTimeClass targetClass, IRunTimeAssociationEnd targetEnd,
-            CoreObjectLoadType loadType = CoreObjectLoadType.OperativeData)
+            DataObjectLoadType loadType = DataObjectLoadType.Normal)
         {
             switch (dataCollections.Count)
             {
@@ -818,7 +815,7 @@ namespace Welletec.Polynom.Engine.Core.Extensions
             ExtensionsRepository repository, IDictionary<CoreObjectIdentifier, DataObjectCollection> dataObjectCollections,
             IDictionary<CoreObjectIdentifier, DataObject> dataObjects,
             IRunTimeClass ownerClass, IRunTimeRole targetRole, IRunTimeClass targetClass,
-            CoreObjectLoadType loadType = CoreObjectLoadType.OperativeData)
+            DataObjectLoadType loadType = DataObjectLoadType.Normal)
         {
             var reader = new ManyOrderedAssociatedDataObjectReader(repository.ObjectRepository, dataObjectCollections,
                 targetClass, targetRole, targetRole.AssociationEnd, loadType);

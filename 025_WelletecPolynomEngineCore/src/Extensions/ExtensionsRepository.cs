@@ -36,7 +36,7 @@ namespace Welletec.Polynom.Engine.Core.Extensions
 		private CoreObjectRepository ObjectRepository { get; }
 		private CoreObjectManager Manager { get; set; }
 		private CoreObjectStorageBuilder StorageBuilder => (CoreObjectStorageBuilder)base.StorageBuilder;
-		private ICoreObjectTransactionManager TransactionManager =>
+		private CoreObjectTransactionManager TransactionManager =>
 			(CoreObjectTransactionManager)base.TransactionManager;
 
 		private bool TryCheckAccessObjectMemberRead(ICoreObject obj, IRunTimeClassifierMember member)

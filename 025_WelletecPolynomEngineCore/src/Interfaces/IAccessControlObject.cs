@@ -9,8 +9,9 @@ namespace Welletec.Polynom.Engine.Core.Interfaces
     /// Right is settable and can be reset; change notifications carry both the old and the new
     /// value.
     /// </summary>
-    public interface IAccessControlObject : IAccessable, IStateOwnership, IEquatable<IIdentificable>
+    public interface IAccessControlObject : IAccessable, IStateOwnership, IIdentificable, IEquatable<IIdentificable>
     {
+        Welletec.Polynom.Engine.Common.Identificable.CoreObjectIdentifier Identifier { get; }
         void ResetRight();
         bool CalculatedRights { get; }
         Right Right { get; set; }

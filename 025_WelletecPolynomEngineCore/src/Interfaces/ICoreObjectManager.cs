@@ -3,7 +3,6 @@ using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Entity.Manager;
 using Welletec.Polynom.Engine.Core.Entity.ObjectSpace;
-using Welletec.Polynom.Engine.Core.SearchImplementor.Md;
 using Welletec.Polynom.Engine.DataLayer;
 using Welletec.Polynom.Engine.Orm.Enums;
 using Welletec.Polynom.Engine.Orm.Interfaces;

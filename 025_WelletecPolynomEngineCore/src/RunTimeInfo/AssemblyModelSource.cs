@@ -10,7 +10,6 @@ using Welletec.Polynom.Engine.Core.Entity.Collection;
 using Welletec.Polynom.Engine.Core.Exceptions;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Metamodel;
-using Welletec.Polynom.Engine.Metamodel.Source;
 using Welletec.Polynom.Engine.Metamodel.StandardStereotypes;
 using Welletec.Polynom.Engine.Metamodel.Xml;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
@@ -182,11 +181,11 @@ namespace Welletec.Polynom.Engine.Core.RunTimeInfo
             if (ModelInfos.Count <= 0)
                 return;
 
-            try
+            // A failure (such as a wrapper assembly that is not deployed) is logged and skips only
+            // that model; the others are still loaded.
+            foreach (var modelInfo in ModelInfos)
             {
-                // Any failure is logged and stops further loading, so models after a failing one
-                // are skipped while those already added remain.
-                foreach (var modelInfo in ModelInfos)
+                try
                 {
                     var fullPath = GetWrapperAssemblyFileName(modelInfo.AssemblyName);
                     var assembly = Assembly.LoadFrom(fullPath);
@@ -201,14 +200,14 @@ namespace Welletec.Polynom.Engine.Core.RunTimeInfo
                         throw new AssemblyFileNotFoundException(fullPath);
 
                     var loader = new XmlModelLoader(json);
-                    // Add throws on a repeated model id, which ends the loop through the catch
+                    // Add throws on a repeated model id, which skips that model through the catch
                     // below.
                     ModelContentDictionary.Add(loader.ModelInfo.Id, loader.ModelInfo.Data);
                 }
-            }
-            catch (Exception ex)
-            {
-                Log.Current.Error(ex);
+                catch (Exception ex)
+                {
+                    Log.Current.Error(ex);
+                }
             }
         }
 
@@ -218,11 +217,11 @@ namespace Welletec.Polynom.Engine.Core.RunTimeInfo
         /// <returns>List of deployers.</returns>
         public override IList<object> GetDeployers()
         {
-            try
+            // Deployers accumulate in a shared list, so calling this twice adds each deployer
+            // again.
+            foreach (var modelInfo in ModelInfos)
             {
-                // Deployers accumulate in a shared list, so calling this twice adds each deployer
-                // again.
-                foreach (var modelInfo in ModelInfos)
+                try
                 {
                     var fullPath = GetWrapperAssemblyFileName(modelInfo.AssemblyName);
                     // Loads by assembly name rather than path, so an assembly already loaded under
@@ -232,13 +231,13 @@ namespace Welletec.Polynom.Engine.Core.RunTimeInfo
                     
                     LoadAssemblyModelTypes(assembly);
                 }
-            }
-            catch (Exception ex)
-            {
-                Log.Current.Error(ex);
+                catch (Exception ex)
+                {
+                    Log.Current.Error(ex);
+                }
             }
 
-            // Returns whatever was collected before any failure; errors are only logged.
+            // Returns the deployers of every assembly that loaded; errors are only logged.
             return Deployers.Cast<object>().ToList();
         }
 

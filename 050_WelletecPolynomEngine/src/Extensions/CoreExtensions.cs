@@ -112,7 +112,7 @@ namespace Welletec.Polynom.Engine.Extensions
             var collection = objectManager.GetObjectCollection(typeof (T));
             if (collection.RawCount == 0)
             {
-                return objectManager.Create<T>(CoreObjectStorageType.Full);
+                return objectManager.Create<T>(CoreObjectStorageType.Persistent);
             }
 
             return (T)collection.GetObjects().First();

@@ -60,7 +60,7 @@ namespace Welletec.Polynom.Engine.Storage
                     readonlyTransactionScope.Open();
                     using var query = Database.CreateQuery(readonlyTransactionScope, 60);
                     BuildGetStorageInfoQuery(query, storageId);
-                    var reader = query.ExecuteReader(ClosingMethod.CloseReader);
+                    var reader = query.ExecuteReader();
                     try
                     {
                         if (reader.Read())

@@ -1,18 +1,13 @@
 using System;
 using Welletec.Polynom.Common;
-using Welletec.Polynom.Engine.Core.Entity.Base;
 using Welletec.Polynom.Engine.Core.Entity.ObjectSpace;
-using Welletec.Polynom.Engine.Criterias;
 using Welletec.Polynom.Engine.DataLayer;
-using Welletec.Polynom.Engine.DataLayer.Criteria;
 using Welletec.Polynom.Engine.Exceptions;
 using Welletec.Polynom.Engine.Extensions;
-using Welletec.Polynom.Engine.Orm.Criteria;
 using Welletec.Polynom.Engine.Orm.DbContext;
 using Welletec.Polynom.Engine.Orm.Exceptions;
 using Welletec.Polynom.Engine.Orm.Interfaces;
 using Welletec.Polynom.Engine.Resource;
-using Welletec.Polynom.Engine.Runtimemodel.Extensions;
 using Welletec.Polynom.Tools;
 using Environment = Welletec.Polynom.Common.Environment;
 

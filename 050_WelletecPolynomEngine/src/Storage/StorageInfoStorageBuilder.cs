@@ -1,7 +1,5 @@
 using System;
 using System.Data;
-using Welletec.Polynom.Engine.Core.Entity.Migrator;
-using Welletec.Polynom.Engine.Core.Schema;
 using Welletec.Polynom.Engine.DataLayer;
 using Welletec.Polynom.Engine.Orm.DbContext;
 using Welletec.Polynom.Engine.Orm.Interfaces;

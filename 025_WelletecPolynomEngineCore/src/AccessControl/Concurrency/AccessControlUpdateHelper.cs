@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Welletec.Polynom.Engine.Concurrency.Package;
 using Welletec.Polynom.Engine.Core.Exceptions;
-using Welletec.Polynom.Engine.Core.Journal;
 
 namespace Welletec.Polynom.Engine.Core.AccessControl.Concurrency
 {
@@ -104,7 +103,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Concurrency
                         // Update or Delete is skipped without error.
                         switch (d.Type)
                         {
-                            case RightChangeType.Add:
+                            case RightChangeType.Create:
                             case RightChangeType.Update:
                                 Repository.SetRight(subject, obj, d.Right);
                                 break;
@@ -133,7 +132,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Concurrency
                     RightChangeData d = i1.Value;
                     switch (d.Type)
                     {
-                        case RightChangeType.Add:
+                        case RightChangeType.Create:
                         case RightChangeType.Update:
                             Repository.SetDefaultRight(Common.Identificable.CoreObjectIdentifier.Create(typeId, memberId), d.Right);
                             break;
@@ -170,7 +169,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Concurrency
                             RightChangeData d = i3.Value;
                             switch (d.Type)
                             {
-                                case RightChangeType.Add:
+                                case RightChangeType.Create:
                                 case RightChangeType.Update:
                                     Repository.SetMemberRight(subject, Common.Identificable.CoreObjectIdentifier.Create(typeId, memberId), automatedObject,
                                         d.Right);
@@ -203,7 +202,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Concurrency
                         RightChangeData d = i2.Value;
                         switch (d.Type)
                         {
-                            case RightChangeType.Add:
+                            case RightChangeType.Create:
                             case RightChangeType.Update:
                                 Repository.SetDefaultMemberRight(
                                     Common.Identificable.CoreObjectIdentifier.Create(typeId, memberId), automatedObject, d.Right);
@@ -242,7 +241,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Concurrency
                             Common.Identificable.CoreObjectIdentifier obj = Common.Identificable.CoreObjectIdentifier.Create(typeId, memberId);
                             switch (d.Type)
                             {
-                                case RightChangeType.Add:
+                                case RightChangeType.Create:
                                 case RightChangeType.Update:
                                     Repository.SetSourceLinkRight(subject, obj, tag, d.Right);
                                     break;

@@ -1,7 +1,7 @@
+using Welletec.Polynom.Tools.Log;
 using System.Data;
 using Welletec.Polynom.Common.Internator;
 using Welletec.Polynom.Engine.Common;
-using Welletec.Polynom.Engine.Common.Helpers;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Search;
 using Welletec.Polynom.Engine.Concurrency.Package;
@@ -42,7 +42,7 @@ internal class DefaultClassMemberRightMapper : RightMapperAbstract
                 using var scope = AccessCtrlRepository.EnsureReadonlyTransactionScope(AccessControlStorageBuilder.ScDefaultClassMemberRight, attempt, IsolationLevel.ReadCommitted);
                 scope.Open();
                 using var command = Database.CreateQuery(scope, data.CommandText);
-                using var reader = command.ExecuteReader(CommandBehavior.SingleResult | CommandBehavior.KeyInfo);
+                using var reader = command.ExecuteReader();
                 var idxClase = reader.GetOrdinal(AccessControlStorageBuilder.ScClassId);
                 var idxMemberName = reader.GetOrdinal(AccessControlStorageBuilder.ScMemberName);
                 var idxValue = reader.GetOrdinal(AccessControlStorageBuilder.ScValue);
@@ -81,7 +81,7 @@ internal class DefaultClassMemberRightMapper : RightMapperAbstract
                 scope.Open();
                 using var command = Database.CreateQuery(scope, data.CommandText);
                 data.CreateParameter(command, AccessControlStorageBuilder.ScClassId, classId);
-                using var reader = command.ExecuteReader(CommandBehavior.SingleResult | CommandBehavior.KeyInfo);
+                using var reader = command.ExecuteReader();
                 var idxMemberName = reader.GetOrdinal(AccessControlStorageBuilder.ScMemberName);
                 var idxValue = reader.GetOrdinal(AccessControlStorageBuilder.ScValue);
                 while (reader.Read())
@@ -222,7 +222,7 @@ internal class DefaultClassMemberRightMapper : RightMapperAbstract
                     }
                     catch (Exception e)
                     {
-                        Log.Logger.Current.Error(e);
+                        Logger.Current.Error(e);
                         throw;
                     }
                 }

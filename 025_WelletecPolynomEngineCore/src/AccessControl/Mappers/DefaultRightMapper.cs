@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Welletec.Polynom.Engine.AccessControl.Columns;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Search;
 using Welletec.Polynom.Engine.Concurrency.Package;

@@ -4,7 +4,6 @@ using System.Data;
 using Welletec.Polynom.Common.Internator;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Search;
-using Welletec.Polynom.Engine.Concurrency.Communicator;
 using Welletec.Polynom.Engine.Concurrency.Package;
 using Welletec.Polynom.Engine.Core.AccessControl.Collection;
 using Welletec.Polynom.Engine.Core.AccessControl.Mappers.DataReaders;

@@ -35,7 +35,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Mappers
 
 		protected void ReadMemberRights(IQuery query, Dictionary<int, Dictionary<string, Right>> collection)
 		{
-			using (IDataReader reader = query.ExecuteReader(CommandBehavior.SingleResult | CommandBehavior.KeyInfo))
+			using (IDataReader reader = query.ExecuteReader())
 			{
 				ReadMemberRights(reader, collection);
 			}
@@ -62,7 +62,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Mappers
 			IDataReader reader = null;
 			try
 			{
-				reader = query.ExecuteReader(CommandBehavior.SingleResult | CommandBehavior.KeyInfo);
+				reader = query.ExecuteReader();
 				int scMemberNameIdx = reader.GetOrdinal(AccessControlStorageBuilder.ScMemberName);
 				int scValueIdx = reader.GetOrdinal(AccessControlStorageBuilder.ScValue);
 				while (reader.Read())

@@ -150,7 +150,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Mappers
             // rights whose object and class both appear in it are returned. The caller fills the
             // reader before execution.
             var virtualTable = Database.CreateVirtualTable(scObjectId, scClassId);
-            var join = select.Joins.Add(virtualTable, JoinType.InnerJoin);
+            var join = select.Joins.Add(virtualTable, JoinType.Inner);
             join.ConditionTree.Add(LogicalOperator.And, baseTable.GetColumnInfo(scObjectId), ComparisonMethod.Equal, virtualTable.GetColumnInfo(scObjectId));
             join.ConditionTree.Add(LogicalOperator.And, baseTable.GetColumnInfo(scClassId), ComparisonMethod.Equal, virtualTable.GetColumnInfo(scClassId));
 
@@ -192,7 +192,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Mappers
             var subjectCidColumn = virtualTable.Columns[scSubjectCid];
             queryData.AddParameter(subjectCidColumn);
 
-            var join = select.Joins.Add(virtualTable, JoinType.InnerJoin);
+            var join = select.Joins.Add(virtualTable, JoinType.Inner);
             join.ConditionTree.Add(LogicalOperator.And, baseTable.GetColumnInfo(scSubjectOid), ComparisonMethod.Equal, virtualTable.GetColumnInfo(scSubjectOid));
             join.ConditionTree.Add(LogicalOperator.And, baseTable.GetColumnInfo(scSubjectCid), ComparisonMethod.Equal, virtualTable.GetColumnInfo(scSubjectCid));
 

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Welletec.Polynom.Engine.Common.Exceptions.data;
 using Welletec.Polynom.Engine.Core.AccessControl.Collection;
 using Welletec.Polynom.Engine.Core.AccessControl.Mappers.DataReaders;
 using Welletec.Polynom.Engine.Core.AccessControl.Repositories;
-using Welletec.Polynom.Engine.Core.DataBaseObjects;
 using Welletec.Polynom.Engine.Orm.DbContext;
 using Welletec.Polynom.Engine.Orm.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
@@ -13,7 +11,6 @@ using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Search;
 using Welletec.Polynom.Engine.Concurrency;
 using Welletec.Polynom.Engine.Concurrency.Package;
-using Welletec.Polynom.Engine.Metamodel.SystemObjects;
 
 namespace Welletec.Polynom.Engine.Core.AccessControl.Mappers
 {

@@ -3,7 +3,6 @@ using Welletec.Polynom.Engine.Concurrency.Package;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Orm.DbContext;
 using Welletec.Polynom.Engine.Orm.Interfaces;
-using Welletec.Polynom.Engine.Orm.RuntimeModel;
 using Welletec.Polynom.Tools.Log;
 using System;
 using System.Collections.Generic;
@@ -112,7 +111,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Mappers
             var column = table.GetColumnInfo(AccessControlStorageBuilder.ScClassId);
             // Compares the class column with a parameter named after the column; the caller must
             // create that parameter before executing.
-            commandBuilder.Where.ConditionTree.Add(LogicalOperator.And, new ColumnInfo(column), ComparisonMethod.Equal, column.Name);
+            commandBuilder.Where.ConditionTree.Add(LogicalOperator.And, column, ComparisonMethod.Equal, column.Name);
 
             command.CommandText = commandBuilder.ToCommandText();
 
@@ -207,7 +206,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Mappers
                     // attempt again.
                     throw ExceptionHandler(e);
                 }
-            }, retryDelayInMs: 1000, retryLimit: 5);
+            }, maxTimeout: 1000, maxRetries: 5);
 
             return rightInfos;
         }
@@ -250,7 +249,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Mappers
             }
 
             var column = table.GetColumnInfo(AccessControlStorageBuilder.ScClassId);
-            commandBuilder.Where.ConditionTree.Add(LogicalOperator.And, new ColumnInfo(column), ComparisonMethod.Equal, column.Name);
+            commandBuilder.Where.ConditionTree.Add(LogicalOperator.And, column, ComparisonMethod.Equal, column.Name);
 
             command.CommandText = commandBuilder.ToCommandText();
 
@@ -312,7 +311,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Mappers
                     Logger.Current.Error(e);
                     throw ExceptionHandler(e);
                 }
-            }, retryDelayInMs: 1000, retryLimit: 5);
+            }, maxTimeout: 1000, maxRetries: 5);
 
             return rightInfos;
         }

@@ -79,16 +79,16 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Repositories
                 // it.
                 if (existedRight.Value == right.Value)
                 {
-                    return RepositoryTransactionAction.Skipped;
+                    return RepositoryTransactionAction.None;
                 }
 
                 _collection.ReplaceOrAdd(classId, memberName, right);
-                return RepositoryTransactionAction.Update;
+                return RepositoryTransactionAction.Change;
             }
             else
             {
                 _collection.Add(classId, memberName, right);
-                return RepositoryTransactionAction.Insert;
+                return RepositoryTransactionAction.Creating;
             }
         }
 
@@ -130,7 +130,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Repositories
                     {
                         _collection.Remove(classId, memberName);
                         // Запись изменения в транзакцию
-                        TransactionManager.WriteChangeDefaultClassMemberRight(RepositoryTransactionAction.Delete, classId, memberName, deleteRight);
+                        TransactionManager.WriteChangeDefaultClassMemberRight(RepositoryTransactionAction.Deleting, classId, memberName, deleteRight);
                         return true;
                     }
                 }

@@ -100,15 +100,15 @@ internal class DefaultClassRightRepository : Repository
             // record.
             if (currentRight.Value == right.Value)
             {
-                return RepositoryTransactionAction.NonAction;
+                return RepositoryTransactionAction.None;
             }
 
             _collection.ReplaceOrAdd(classId, right);
-            return RepositoryTransactionAction.Update;
+            return RepositoryTransactionAction.Change;
         }
 
         _collection.Add(classId, right);
-        return RepositoryTransactionAction.Insert;
+        return RepositoryTransactionAction.Creating;
     }
 
     /// <summary>
@@ -153,7 +153,7 @@ internal class DefaultClassRightRepository : Repository
                 if (_collection.TryGetRight(classId, out var right))
                 {
                     _collection.Remove(classId);
-                    TransactionManager.WriteChangeDefaultClassRight(RepositoryTransactionAction.Delete, classId, right);
+                    TransactionManager.WriteChangeDefaultClassRight(RepositoryTransactionAction.Deleting, classId, right);
                     return true;
                 }
 

@@ -142,15 +142,15 @@ internal class DefaultMemberRightRepository : Repository
                 // Equal Value means nothing to record; the cached instance is kept.
                 if (currentRight.Value == right.Value)
                 {
-                    return RepositoryTransactionAction.NonAction;
+                    return RepositoryTransactionAction.None;
                 }
 
                 _collection.ReplaceOrAdd(objectId, memberName, right);
-                return RepositoryTransactionAction.Update;
+                return RepositoryTransactionAction.Change;
             }
 
             _collection.Add(objectId, memberName, right);
-            return RepositoryTransactionAction.Insert;
+            return RepositoryTransactionAction.Creating;
         }
     }
 
@@ -185,7 +185,7 @@ internal class DefaultMemberRightRepository : Repository
             // A delete is recorded only when a cached right actually existed and was removed.
             if (Remove(obj, memberName, out var right))
             {
-                TransactionManager.WriteChangeDefaultMemberRight(RepositoryTransactionAction.Delete,
+                TransactionManager.WriteChangeDefaultMemberRight(RepositoryTransactionAction.Deleting,
                     obj.Identifier, memberName, right);
             }
         }
@@ -235,7 +235,7 @@ internal class DefaultMemberRightRepository : Repository
             foreach (var right in _collection.GetCollection(obj.Identifier).ToList())
             {
                 _collection.Remove(obj.Identifier, right.Key);
-                TransactionManager.WriteChangeDefaultMemberRight(RepositoryTransactionAction.Delete, obj.Identifier,
+                TransactionManager.WriteChangeDefaultMemberRight(RepositoryTransactionAction.Deleting, obj.Identifier,
                     right.Key, right.Value);
             }
         }

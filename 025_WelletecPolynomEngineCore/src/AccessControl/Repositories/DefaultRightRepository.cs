@@ -166,14 +166,14 @@ internal class DefaultRightRepository : Repository
                 if (currentRight.Value != right.Value)
                 {
                     _collection.ReplaceOrAdd(objectId, right);
-                    return RepositoryTransactionAction.Update;
+                    return RepositoryTransactionAction.Change;
                 }
 
-                return RepositoryTransactionAction.NonAction;
+                return RepositoryTransactionAction.None;
             }
 
             _collection.Add(objectId, right);
-            return RepositoryTransactionAction.Insert;
+            return RepositoryTransactionAction.Creating;
         }
     }
 
@@ -222,7 +222,7 @@ internal class DefaultRightRepository : Repository
                     result = _collection.Remove(objectId);
                     if (result)
                     {
-                        TransactionManager.WriteChangeDefaultRight(RepositoryTransactionAction.Delete,
+                        TransactionManager.WriteChangeDefaultRight(RepositoryTransactionAction.Deleting,
                             objectId, right);
                     }
                 }

@@ -496,7 +496,7 @@ internal class MemberRightRepository : Repository
 
     members.Add(memberName, right);
 
-    return RepositoryTransactionAction.Insert;
+    return RepositoryTransactionAction.Creating;
   }
 
   /// <summary>
@@ -578,7 +578,7 @@ internal class MemberRightRepository : Repository
     {
       if (RemoveMemberRight(subjectId, obj, memberName, out var right))
       {
-        TransactionManager.WriteChangeMemberRight(RepositoryTransactionAction.Delete, subjectId, obj.Identifier, memberName, right);
+        TransactionManager.WriteChangeMemberRight(RepositoryTransactionAction.Deleting, subjectId, obj.Identifier, memberName, right);
       }
     }
   }
@@ -641,7 +641,7 @@ internal class MemberRightRepository : Repository
         {
           RemoveMemberRights(subjectId, objectId);
           // One Delete record is written per member name, carrying its current value.
-          TransactionManager.WriteChangeMemberRight(RepositoryTransactionAction.Delete, subjectId, objectId, member.Key, member.Value);
+          TransactionManager.WriteChangeMemberRight(RepositoryTransactionAction.Deleting, subjectId, objectId, member.Key, member.Value);
         }
       }
     }

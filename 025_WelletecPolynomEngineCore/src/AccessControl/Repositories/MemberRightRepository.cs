@@ -349,7 +349,7 @@ internal class MemberRightRepository : Repository
             {
                 if (rightOld.Value != right.Value)
                     memberRight[memberName] = right;
-                return RepositoryTransactionAction.UPDATE;
+                return RepositoryTransactionAction.Change;
             }
         }
         else
@@ -359,7 +359,7 @@ internal class MemberRightRepository : Repository
         }
 
         memberRight.Add(memberName, right);
-        return RepositoryTransactionAction.INSERT;
+        return RepositoryTransactionAction.Creating;
     }
 
     public RepositoryTransactionAction SetMemberRight(CoreObjectIdentifier subjectId, CoreObjectIdentifier objectId, string memberName, Right right)
@@ -409,7 +409,7 @@ internal class MemberRightRepository : Repository
         lock (_collection)
         {
             if (RemoveMemberRight(subjectId, obj, memberName, out Right right))
-                TransactionManager.WriteChangeMemberRight(RepositoryTransactionAction.DELETE, subjectId, obj.Identifier, memberName, right);
+                TransactionManager.WriteChangeMemberRight(RepositoryTransactionAction.Deleting, subjectId, obj.Identifier, memberName, right);
         }
     }
 
@@ -450,7 +450,7 @@ internal class MemberRightRepository : Repository
                 foreach (var item in members)
                 {
                     RemoveMemberRights(subjectId, objectId);
-                    TransactionManager.WriteChangeMemberRight(RepositoryTransactionAction.DELETE, subjectId, objectId, item.Key, item.Value);
+                    TransactionManager.WriteChangeMemberRight(RepositoryTransactionAction.Deleting, subjectId, objectId, item.Key, item.Value);
                 }
         }
     }

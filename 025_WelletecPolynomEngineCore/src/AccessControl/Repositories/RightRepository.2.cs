@@ -24,9 +24,9 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Repositories
         {
             StorageBuilder = new AccessControlStorageBuilder(driver);
 
-            Mapper = new Mappers.RightMapper(StorageBuilder, accessControlRepository);
+            base.Mapper = new Mappers.RightMapper(StorageBuilder, accessControlRepository);
 
-            TransactionManager = transactionManager;
+            base.TransactionManager = transactionManager;
         }
 
         /// <summary>
@@ -359,7 +359,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Repositories
                         {
                             _collection.ReplaceOrAdd(subjectId, objectId, right);
  
-                            return RepositoryTransactionAction.Update; // новое автоправо, записать
+                            return RepositoryTransactionAction.Change; // новое автоправо, записать
                         }
 
                         _collection.ReplaceOrAdd(subjectId, objectId, right);
@@ -369,7 +369,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Repositories
                     
                     _collection.ReplaceOrAdd(subjectId, objectId, right);
 
-                    return RepositoryTransactionAction.Replace;   
+                    return RepositoryTransactionAction.Change;   
                 }
 
                 if (!right.IsAuto)
@@ -411,7 +411,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Repositories
             {
                 if (Remove(subjectId, obj, out var right))
                 {
-                    TransactionManager.WriteChangeRight(RepositoryTransactionAction.Delete, subjectId, obj.Identifier, right);
+                    TransactionManager.WriteChangeRight(RepositoryTransactionAction.Deleting, subjectId, obj.Identifier, right);
                 }                
             }        
         }
@@ -469,7 +469,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Repositories
 
                     // Each removed right is recorded as a Delete so it is saved with the
                     // transaction.
-                    TransactionManager.WriteChangeRight(RepositoryTransactionAction.Delete, subjectId, objectId, right);
+                    TransactionManager.WriteChangeRight(RepositoryTransactionAction.Deleting, subjectId, objectId, right);
                 }
             }
         }

@@ -315,7 +315,7 @@ internal class RightRepository : Repository
                 if (!rightFromRepository.IsAuto)
                 {
                     _collection.ReplaceOrAdd(subjectId, objectId, right);
-                    return RepositoryTransactionAction.Update;
+                    return RepositoryTransactionAction.Change;
                 }
 
                 if (right.IsAuto && rightFromRepository.Value != right.Value)
@@ -325,7 +325,7 @@ internal class RightRepository : Repository
                 }
 
                 _collection.ReplaceOrAdd(subjectId, objectId, right);
-                return RepositoryTransactionAction.Nothing;
+                return RepositoryTransactionAction.None;
             }
 
             // Only explicit rights register the class, so later fetches for this subject and class
@@ -337,7 +337,7 @@ internal class RightRepository : Repository
 
             _collection.Add(subjectId, objectId, right);
             // A right that was not cached is added and reported as Nothing.
-            return RepositoryTransactionAction.Nothing;
+            return RepositoryTransactionAction.None;
         }
     }
 
@@ -371,7 +371,7 @@ internal class RightRepository : Repository
         {
             if (Remove(subjectId, obj, out var right))
             {
-                TransactionManager.WriteChangeRight(RepositoryTransactionAction.Delete, subjectId, obj.Identifier, right);
+                TransactionManager.WriteChangeRight(RepositoryTransactionAction.Deleting, subjectId, obj.Identifier, right);
             }
         }
     }
@@ -422,7 +422,7 @@ internal class RightRepository : Repository
             {
                 var objectId = obj.Identifier;
                 Remove(subjectId, obj.Identifier);
-                TransactionManager.WriteChangeRight(RepositoryTransactionAction.Delete, subjectId, objectId, right);
+                TransactionManager.WriteChangeRight(RepositoryTransactionAction.Deleting, subjectId, objectId, right);
             }
         }
     }

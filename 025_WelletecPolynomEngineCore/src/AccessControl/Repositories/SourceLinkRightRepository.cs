@@ -278,11 +278,11 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Repositories
                 if (_collection.TryGetRight(subjectId, objectId, tag, out _))
                 {
                     _collection.ReplaceOrAdd(subjectId, objectId, tag, right);
-                    return RepositoryTransactionAction.Update;
+                    return RepositoryTransactionAction.Change;
                 }
 
                 _collection.Add(subjectId, objectId, tag, right);
-                return RepositoryTransactionAction.Insert;
+                return RepositoryTransactionAction.Creating;
             }
         }
 
@@ -373,7 +373,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Repositories
                         _collection.Remove(subjectId, ((IObjectIdentifier)obj).Identifier, tag);
                         // Each subject and tag entry is logged as a Delete carrying the right it
                         // held, so the database layer can delete the same rows.
-                        TransactionManager.WriteChangeSourceLinkRight(RepositoryTransactionAction.Delete, subjectId, ((IObjectIdentifier)obj).Identifier, tag, right);
+                        TransactionManager.WriteChangeSourceLinkRight(RepositoryTransactionAction.Deleting, subjectId, ((IObjectIdentifier)obj).Identifier, tag, right);
                     }
                 }
             }
@@ -397,7 +397,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Repositories
             // right leaves no transaction entry.
             if (Remove(subjectId, obj, tag, out var right))
             {
-                TransactionManager.WriteChangeSourceLinkRight(RepositoryTransactionAction.Delete, subjectId, ((IObjectIdentifier)obj).Identifier, tag, right);
+                TransactionManager.WriteChangeSourceLinkRight(RepositoryTransactionAction.Deleting, subjectId, ((IObjectIdentifier)obj).Identifier, tag, right);
             }
         }
 

@@ -17,7 +17,7 @@ internal class UnionRightRepository : Repository
     public UnionRightRepository(RightRepository rights, DefaultRightRepository defaultRights, DefaultClassRightRepository defaultClassRights, Engine.AccessControl.AccessControlTransactionManager transactionManager, IDriver driver, AccessControlRepository accessControlRepository)
     {
         StorageBuilder = new AccessControlStorageBuilder(driver);
-        Mapper = new UnionRightMapper(StorageBuilder, accessControlRepository);
+        base.Mapper = new UnionRightMapper(StorageBuilder, accessControlRepository);
         TransactionManager = transactionManager;
         Rights = rights;
         DefaultRights = defaultRights;

@@ -1,9 +1,9 @@
+using Welletec.Polynom.Engine.Concurrency.Package;
 using Welletec.Polynom.Engine.Core.AccessControl.Collection;
 using Welletec.Polynom.Engine.Orm.Interfaces;
 
 namespace Welletec.Polynom.Engine.Core.AccessControl.Transactions
 {
-    using Concurrency.Package;
 
     /// <summary>
     /// Pending create, update and delete sets for class-wide property defaults; a key (class id,
@@ -79,7 +79,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Transactions
 
             switch (action)
             {
-                case RepositoryTransactionAction.Add:
+                case RepositoryTransactionAction.Addition:
                     // Re-adding a key that was pending delete becomes an update, and only when the
                     // value differs; an equal value cancels both.
                     if (RemoveConflictDeleteRight(classId, memberName, out var oldRight))
@@ -95,7 +95,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Transactions
                     }
 
                     break;
-                case RepositoryTransactionAction.Modify:
+                case RepositoryTransactionAction.Change:
 
                     // A modify cancels any pending delete; a key still pending create keeps its
                     // create with the new value, so no update is sent for an unsaved row.
@@ -111,7 +111,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Transactions
                     }
 
                     break;
-                case RepositoryTransactionAction.Delete:
+                case RepositoryTransactionAction.Deleting:
 
                     // Deleting drops any pending update; if the key was only pending create,
                     // nothing is written to the database at all.

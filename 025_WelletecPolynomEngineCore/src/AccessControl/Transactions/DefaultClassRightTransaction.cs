@@ -4,7 +4,6 @@ using Welletec.Polynom.Engine.Common;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Concurrency.Package;
 using Welletec.Polynom.Engine.Core.AccessControl.Collection;
-using Welletec.Polynom.Engine.Core.Helpers;
 using Welletec.Polynom.Engine.Orm.Interfaces;
 
 namespace Welletec.Polynom.Engine.Core.AccessControl.Transactions
@@ -97,7 +96,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Transactions
 
             switch (action)
             {
-                case RepositoryTransactionAction.Set:
+                case RepositoryTransactionAction.Creating:
                     {
                         // Set after a pending delete becomes an update, found here or in any
                         // ancestor transaction. It is dropped entirely when the value matches the
@@ -113,7 +112,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Transactions
                         }
                     }
                     break;
-                case RepositoryTransactionAction.Enable:
+                case RepositoryTransactionAction.Change:
                     {
                         //если право удалялось, то значит доступ выключен и 
                         //включение должно удалить право.
@@ -128,7 +127,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Transactions
                             UpdateRight.ReplaceOrAdd(classId, right);//иначе записать в обновление
                     }
                     break;
-                case RepositoryTransactionAction.Disable:
+                case RepositoryTransactionAction.Deleting:
                     // Any pending update is dropped first, because the row is going away.
                     RemoveConflictUpdateRight(classId);
                     // When the create is cancelled in this transaction or a parent, no delete is

@@ -184,7 +184,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Transactions
 
             switch (action)
             {
-                case RepositoryTransactionAction.Set:
+                case RepositoryTransactionAction.Creating:
                     {
                         if (RemoveConflictDeleteRight(objectId, memberName, out var oldRight))
                         {
@@ -196,7 +196,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Transactions
                         }
                     }
                     break;
-                case RepositoryTransactionAction.Enable:
+                case RepositoryTransactionAction.Change:
                     {
                         //если право удалялось, то значит доступ выключен и 
                         //включение должно удалить право.
@@ -208,7 +208,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Transactions
                             UpdateRight.ReplaceOrAdd(objectId, memberName, right);//иначе записать в обновление
                     }
                     break;
-                case RepositoryTransactionAction.Disable:
+                case RepositoryTransactionAction.Deleting:
                     // Same order as for classes: drop any pending update, then try to cancel a
                     // create anywhere up the parent chain. A delete is recorded only if that
                     // fails.

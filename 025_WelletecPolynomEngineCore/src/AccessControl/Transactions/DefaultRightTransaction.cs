@@ -3,7 +3,6 @@ using Welletec.Polynom.Engine.Common;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Concurrency.Package;
 using Welletec.Polynom.Engine.Core.AccessControl.Collection;
-using Welletec.Polynom.Engine.Core.Helpers;
 using Welletec.Polynom.Engine.Orm.Interfaces;
 
 namespace Welletec.Polynom.Engine.Core.AccessControl.Transactions
@@ -171,7 +170,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Transactions
 
             switch (action)
             {
-                case RepositoryTransactionAction.Set:
+                case RepositoryTransactionAction.Creating:
                     {
                         // Unlike the class and member versions, no old value is read here. Any
                         // pending delete, anywhere up the chain, turns Set into an update.
@@ -185,7 +184,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Transactions
                         }
 					}
                     break;
-                case RepositoryTransactionAction.Enable:
+                case RepositoryTransactionAction.Change:
                     {
                         //если право удалялось, то значит доступ выключен и 
                         //включение должно удалить право.
@@ -199,7 +198,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Transactions
                     break;
                 // This switch has no default branch, so actions other than Set, Enable and Disable
                 // record nothing.
-                case RepositoryTransactionAction.Disable:
+                case RepositoryTransactionAction.Deleting:
                     RemoveConflictUpdateRight(objectId);
                     if (!RemoveConflictCreateRight(objectId))//если не удалось отменить создание, то записываем команду удаления
                         DeleteRight.Add(objectId, right);

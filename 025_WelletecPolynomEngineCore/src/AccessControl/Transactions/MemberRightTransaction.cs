@@ -161,7 +161,7 @@ internal class MemberRightTransaction
         if (!_owner.IsActive) { return; }
         switch (action)
         {
-            case RepositoryTransactionAction.Insert:
+            case RepositoryTransactionAction.Creating:
                 // A pending delete of the same member in this or any ancestor transaction means
                 // the row still exists in storage, so re-inserting it becomes an update rather
                 // than a create.
@@ -170,7 +170,7 @@ internal class MemberRightTransaction
                 else
                     CreateMemberRight.ReplaceOrAdd(subjectId, objectId, memberName, right);
                 break;
-            case RepositoryTransactionAction.Update:
+            case RepositoryTransactionAction.Change:
                 // Any pending delete is cleared so the member is not both deleted and updated on
                 // save.
                 RemoveConflictDeleteRight(subjectId, objectId, memberName, out var _);
@@ -184,7 +184,7 @@ internal class MemberRightTransaction
             // An update pending for the member is dropped first. If the create is found in this or
             // an ancestor transaction, the row never reached storage, so both cancel out and no
             // delete is recorded.
-            case RepositoryTransactionAction.Delete:
+            case RepositoryTransactionAction.Deleting:
                 RemoveConflictUpdateRight(subjectId, objectId, memberName);
                 if (!RemoveConflictCreateRight(subjectId, objectId, memberName))
                     DeleteMemberRight.Add(subjectId, objectId, memberName, right);

@@ -235,7 +235,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Transactions
 
             switch (action)
             {
-                case RepositoryTransactionAction.Insert:
+                case RepositoryTransactionAction.Creating:
                     {
                         // Inserting a right that this transaction or a parent had deleted cancels
                         // that delete, and the row still exists, so it is recorded as an update.
@@ -249,7 +249,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Transactions
                         }
                         break;
                     }
-                case RepositoryTransactionAction.Update:
+                case RepositoryTransactionAction.Change:
                     {
                         // An update also cancels a pending delete; if the right was created in
                         // this transaction it stays a create with the new value, so one insert is
@@ -265,7 +265,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Transactions
                         }
                         break;
                     }
-                case RepositoryTransactionAction.Delete:
+                case RepositoryTransactionAction.Deleting:
                     {
                         RemoveConflictUpdateRight(subjectId, objectId);
                         // Deleting a right that was created and never saved just cancels the

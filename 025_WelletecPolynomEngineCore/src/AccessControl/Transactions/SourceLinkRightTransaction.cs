@@ -230,7 +230,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Transactions
 
             switch (action)
             {
-                case RepositoryTransactionAction.Insert:
+                case RepositoryTransactionAction.Creating:
                     {
                         // Re-inserting a right that was deleted earlier cancels the delete; an
                         // update is recorded only if the value differs. For example, delete 5 then
@@ -248,7 +248,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Transactions
                         }
                         break;
                     }
-                case RepositoryTransactionAction.Update:
+                case RepositoryTransactionAction.Change:
                     {
                         // An update cancels a pending delete; a right that has not been saved yet
                         // stays in CreateRight with the new value.
@@ -263,7 +263,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Transactions
                         }
                         break;
                     }
-                case RepositoryTransactionAction.Delete:
+                case RepositoryTransactionAction.Deleting:
                     {
                         RemoveConflictUpdateRight(subjectId, objectId, tag);
                         // Deleting an unsaved create cancels it; only rights that already exist in

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Welletec.Polynom.Engine.DataLayer;
 using Welletec.Polynom.Common.ManagedRef;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Common.Identificable;
@@ -71,7 +72,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Collection
                 {
                     lock (_items)
                     {
-                        return _coreObjectManager.GetObject(GetByIndex(index), true, CoreObjectLoadType.OnlyRef);
+                        return _coreObjectManager.GetObject(GetByIndex(index), true, DataObjectLoadType.Lightweight);
                     }
                 }
                 catch (Exception e)
@@ -90,7 +91,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Collection
             {
                 if (_itemsById.TryGetValue(id, out IndexedItem item))
                 {
-                    return _coreObjectManager.GetObject(item.Identifier, true, CoreObjectLoadType.OnlyRef);
+                    return _coreObjectManager.GetObject(item.Identifier, true, DataObjectLoadType.Lightweight);
                 }
                 return null;
             }
@@ -138,7 +139,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Collection
                 oldItems.AddRange(_itemsById.Keys.Where(t => !itemsById.ContainsKey(t)));
                 // Objects are fetched with false here, and OfType drops nulls, so an object the
                 // manager returns no CoreObject for is skipped without notification.
-                foreach (var oldItem in oldItems.Select(t => _coreObjectManager.GetObject(t, false, CoreObjectLoadType.OnlyRef)).OfType<CoreObject>())
+                foreach (var oldItem in oldItems.Select(t => _coreObjectManager.GetObject(t, false, DataObjectLoadType.Lightweight)).OfType<CoreObject>())
                 {
                     oldItem.RemovedFromCollection(this);
                 }
@@ -256,7 +257,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Collection
             }
         }
 
-        public IDictionary<CoreObjectIdentifier, ICoreObject> ToDictionary(CoreObjectLoadType loadType = CoreObjectLoadType.Full)
+        public IDictionary<CoreObjectIdentifier, ICoreObject> ToDictionary(DataObjectLoadType loadType = DataObjectLoadType.Full)
         {
             return GetObjects(loadType).ToDictionary(i => i.Identifier, i => i);
         }
@@ -274,7 +275,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Collection
                 _items.RemoveAt(indexedItem.Index);
             }
             _itemsById.Remove(key);
-            ((CoreObject)_coreObjectManager.GetObject(indexedItem.Identifier, false, CoreObjectLoadType.OnlyRef))?.RemovedFromCollection(this);
+            ((CoreObject)_coreObjectManager.GetObject(indexedItem.Identifier, false, DataObjectLoadType.Lightweight))?.RemovedFromCollection(this);
 
             if (_ordered)
             {
@@ -381,7 +382,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Collection
                     // entry was dropped by RemoveInner.
                     _itemsById[id] = new IndexedItem(id, newIndex);
 
-                    return _coreObjectManager.GetObject(id, true, CoreObjectLoadType.OnlyRef);
+                    return _coreObjectManager.GetObject(id, true, DataObjectLoadType.Lightweight);
                 }
                 catch (Exception e)
                 {
@@ -398,7 +399,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Collection
         {
             lock (_items)
             {
-                foreach (var oldItem in _itemsById.Keys.Select(t => _coreObjectManager.GetObject(t, false, CoreObjectLoadType.OnlyRef)).OfType<CoreObject>())
+                foreach (var oldItem in _itemsById.Keys.Select(t => _coreObjectManager.GetObject(t, false, DataObjectLoadType.Lightweight)).OfType<CoreObject>())
                 {
                     oldItem.RemovedFromCollection(this);
                 }
@@ -418,7 +419,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Collection
 
         public IReadOnlyList<ICoreObject> ToList()
         {
-            return GetSource(CoreObjectLoadType.Full);
+            return GetSource(DataObjectLoadType.Full);
         }
 
         public CoreObjectIdentifier IdentifierAt(int index)
@@ -481,12 +482,12 @@ namespace Welletec.Polynom.Engine.Core.Entity.Collection
             return -1;
         }
 
-        public IReadOnlyList<ICoreObject> GetObjects(CoreObjectLoadType loadType = CoreObjectLoadType.Full)
+        public IReadOnlyList<ICoreObject> GetObjects(DataObjectLoadType loadType = DataObjectLoadType.Full)
         {
             return GetSource(loadType);
         }
 
-        public IReadOnlyList<ICoreObject> GetSource(CoreObjectLoadType loadType = CoreObjectLoadType.Full)
+        public IReadOnlyList<ICoreObject> GetSource(DataObjectLoadType loadType = DataObjectLoadType.Full)
         {
             lock (_items)
             {

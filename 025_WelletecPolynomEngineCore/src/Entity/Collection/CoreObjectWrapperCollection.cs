@@ -86,6 +86,15 @@ namespace Welletec.Polynom.Engine.Core.Entity.Collection
         }
 
         /// <inheritdoc />
+        void ICoreObjectCollection.Add(CoreObjectIdentifierEx identifier)
+        {
+            lock (_locker)
+            {
+                ((ICoreObjectCollection)(Member?.InternalItems ?? Items)).Add(identifier);
+            }
+        }
+
+        /// <inheritdoc />
         void ICoreObjectCollection.Add(ICoreObject obj)
         {
             lock (_locker)

@@ -1,3 +1,4 @@
+using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Common.ManagedRef;
 using Welletec.Polynom.Engine.Concurrency.Package;
 using Welletec.Polynom.Engine.Core.AccessControl.Exceptions;
@@ -46,9 +47,8 @@ internal class CalculateRightHelper
 		if(reference.IsTransient)
 		{
 			return new Right(
-				isRead: true,
-				isWrite: true,
-				isDelete: false
+				read: true,
+				write: true
 			);
 		}
 
@@ -77,9 +77,8 @@ internal class CalculateRightHelper
 				if(item is IAccessControlObject cro && !cro.CalculatedRights)
 				{
 					cro.Right = new Right(
-						isRead: true,
-						isWrite: true,
-						isDelete: false
+						read: true,
+						write: true
 					);
 				}
 			}
@@ -96,9 +95,8 @@ internal class CalculateRightHelper
 				if(item.IsCreating)
 				{
 					cro.Right = new Right(
-						isRead: true,
-						isWrite: true,
-						isDelete: false
+						read: true,
+						write: true
 					);
 				}
 				else
@@ -157,9 +155,8 @@ internal class CalculateRightHelper
 		if(obj.IsCreating)
 		{
 			return new Right(
-				isRead: true,
-				isWrite: true,
-				isDelete: false
+				read: true,
+				write: true
 			);
 		}
 
@@ -170,9 +167,8 @@ internal class CalculateRightHelper
 		}
 
 		return new Right(
-			isRead: true,
-			isWrite: true,
-			isDelete: false
+			read: true,
+			write: true
 		);
 	}
 
@@ -201,9 +197,8 @@ internal class CalculateRightHelper
 				}
 
 				obj.Right = new Right(
-					isRead: true,
-					isWrite: true,
-					isDelete: false
+					read: true,
+					write: true
 				);
 			}
 
@@ -223,9 +218,8 @@ internal class CalculateRightHelper
 			if(item.IsCreating)
 			{
 				cmember.SetRight(new Right(
-					isRead: true,
-					isWrite: true,
-					isDelete: false));
+					read: true,
+					write: true));
 			}
 			else
 			{
@@ -298,9 +292,8 @@ internal class CalculateRightHelper
 			// If the object's right was already calculated, the member gets full rights including
 			// delete.
 			var member_right = new Right(
-					isRead: true,
-					isWrite: true,
-					isDelete: true
+					read: true,
+					write: true
 			);
 			if(!item.CalculatedRights)
 			{

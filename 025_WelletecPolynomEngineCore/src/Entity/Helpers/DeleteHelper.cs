@@ -125,7 +125,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Helpers
                     events.NotifyRemoveCollectionChanged(deleteObject.Identifier, role, memberObj.Identifier);
 
                     if (isWriteChange)
-                        deleteObject.TrackChangeManyEndMember(RepositoryTransactionAction.Removed, role, members, memberObj);
+                        deleteObject.TrackChangeManyEndMember(RepositoryTransactionAction.Removing, role, members, memberObj);
                 }
                 
                 // The cached collection is emptied without tracking; every removal was already
@@ -205,7 +205,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Helpers
                         events.NotifyRemoveCollectionChanged(memberObj.Identifier, otherEndMemberInfo, deleteObject.Identifier);
 
                         if (isWriteChange)
-                            memberObj.TrackChangeManyEndMember(RepositoryTransactionAction.Removed, otherEndMemberInfo, members, deleteObject);
+                            memberObj.TrackChangeManyEndMember(RepositoryTransactionAction.Removing, otherEndMemberInfo, members, deleteObject);
                     }
                     else
                     {
@@ -281,7 +281,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Helpers
                     {
                         // Derived roles hold no stored link of their own, so there is nothing to
                         // clear.
-                        if (role.Kind == MultiplicityKind.Derived)
+                        if (role.IsDerived)
                             continue;
                         
                         if (role.Association.IsTransient)
@@ -386,7 +386,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Helpers
 
             if (writeChange)
             {
-                targetObj.TrackChangeToAssociationClassEnd(RepositoryTransactionAction.Removed, targetToAssoeciationClassRole, sourceObj, associationClassObject, membersTarget);
+                targetObj.TrackChangeToAssociationClassEnd(RepositoryTransactionAction.Removing, targetToAssoeciationClassRole, sourceObj, associationClassObject, membersTarget);
             }
         }
 

@@ -2,8 +2,6 @@ using System.Collections.Concurrent;
 using Welletec.Polynom.Engine.Common;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Interfaces;
-using Welletec.Polynom.Engine.Common.Interfaces.Private;
-using Welletec.Polynom.Engine.Core.Entity.DataObject;
 using Welletec.Polynom.Engine.Core.Entity.Manager;
 using Welletec.Polynom.Engine.Core.Entity.Object;
 using Welletec.Polynom.Engine.Core.Entity.Object.Member;
@@ -12,9 +10,7 @@ using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Core.Interfaces.Private;
 using Welletec.Polynom.Engine.DataLayer;
 using Welletec.Polynom.Engine.Orm.Interfaces;
-using Welletec.Polynom.Engine.Orm.Interfaces.Private;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
-using Welletec.Polynom.Engine.Runtimemodel.Interfaces.Private;
 
 namespace Welletec.Polynom.Engine.Core.Entity.Helpers;
 
@@ -197,7 +193,7 @@ internal static class SynchronizationValueHelper
 
         if (writeChange)
         {
-            owner.TrackChangeManyEndMember(RepositoryTransactionAction.Create,
+            owner.TrackChangeManyEndMember(RepositoryTransactionAction.Creating,
                 role, roleValues, value);
         }
 
@@ -224,7 +220,7 @@ internal static class SynchronizationValueHelper
                     oldIndex, -1);
             }
 
-            owner.TrackChangeManyEndMember(RepositoryTransactionAction.Delete,
+            owner.TrackChangeManyEndMember(RepositoryTransactionAction.Deleting,
                             role, manyEnd, value);
         }
 
@@ -390,7 +386,7 @@ internal static class SynchronizationValueHelper
         if (writeChange)
         {
             owner.TrackChangeToAssociationClassEnd(
-                RepositoryTransactionAction.Create, manyEndRole, key,
+                RepositoryTransactionAction.Creating, manyEndRole, key,
                 associationClassObject, manyEndMember);
         }
     }
@@ -531,7 +527,7 @@ internal static class SynchronizationValueHelper
                         owner.GetAssociationClassEndMember(ownerMemberInfo)
                         .FetchItems(DataObjectLoadType.Lazy);
                     if (items.TryGetValue(value.Identifier,
-                            out var associationClassObject))
+                            out ICoreObject associationClassObject))
                     {
                         manager.DeleteObject(associationClassObject, writeChange,
                             checkAccess);

@@ -1,3 +1,4 @@
+using Welletec.Polynom.Tools.Log;
 using System.Collections.Generic;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Orm.Interfaces;
@@ -8,7 +9,6 @@ namespace Welletec.Polynom.Engine.Core.Entity.Identifier
 
     using Orm.DbContext;
     using System;
-    using Tools.Log;
 
     #endregion
 

@@ -61,18 +61,18 @@ namespace Welletec.Polynom.Engine.Core.Entity.Index
 								result = string.Compare((string)value, (string)otherValue,
 									StringComparison.Ordinal);
 								break;
-							case RunTimePrimitiveDataType.Boolean2:
+							case RunTimePrimitiveDataType.Boolean:
 								result = ((bool)value).CompareTo((bool)otherValue);
 								break;
-							case RunTimePrimitiveDataType.Text:
+							case RunTimePrimitiveDataType.Rtf:
 								result = string.Compare((string)value, (string)otherValue,
 									StringComparison.Ordinal);
 								break;
 							case RunTimePrimitiveDataType.DateTime:
 								result = ((DateTime)value).CompareTo((DateTime)otherValue);
 								break;
-							case RunTimePrimitiveDataType.BlobWithString:
-							case RunTimePrimitiveDataType.Blob:
+							case RunTimePrimitiveDataType.Image:
+							case RunTimePrimitiveDataType.Binary:
 								// Blob members cannot be ordered and are never valid index
 								// members.
 								throw new ArgumentOutOfRangeException(nameof(primitiveAttribute.DataType));

@@ -13,6 +13,7 @@ using Welletec.Polynom.Engine.Core.Entity.Concurrency;
 using Welletec.Polynom.Engine.Core.Entity.Helpers;
 using Welletec.Polynom.Engine.Core.Entity.Index;
 using Welletec.Polynom.Engine.Core.Entity.Object;
+using Welletec.Polynom.Engine.Core.Entity.Object.Member;
 using Welletec.Polynom.Engine.Core.Entity.Object.Member.ManyEnd;
 using Welletec.Polynom.Engine.Core.Entity.Search;
 using Welletec.Polynom.Engine.Core.Entity.Manager.Transaction;
@@ -356,12 +357,12 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager
                 }
                 if (Repository.Vault.TryGetDataObject(obj.TypeInfo, obj.ObjectId, out DataObject? dataObject))
                 {
-                    if (dataObject!.IsLoadedValue(member))
+                    if (dataObject!.IsLoadedValue(member.Index))
                     {
                         return;
                     }
                 }
-                Repository.RefreshDataObject(obj, raiseException);
+                Repository.RefreshDataObject(obj, raiseException, false);
             }
             catch (Exception ex)
             {
@@ -383,7 +384,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager
 
             try
             {
-                Repository.RefreshObjects(objectCollection);
+                Repository.RefreshObjects(objectCollection, false);
             }
             catch (Exception ex)
             {
@@ -1033,14 +1034,14 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager
             {
                 return FetchManyEndRoleObjects<CoreObject>(sources, targetRole, loadType)
                     .Values.SelectMany(t => t)
-                    .Where(t => t != null)
+                    .Where(t => t is not null)
                     .ToList()!;
             }
             else
             {
                 return FetchOneEndRoleObjects<CoreObject>(sources, targetRole, loadType)
                     .Select(t => t.Value)
-                    .Where(t => t != null)
+                    .Where(t => t is not null)
                     .ToList()!;
             }
         }
@@ -1598,7 +1599,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager
             SubscriptionsManager?.Freeze();
             try
             {
-                var obj = CoreObjectFactory.Create(this, cls, storageType);
+                var obj = CoreObjectFactory.Create(this, cls, storageType, ObjectState.Creating);
                 return InnerCreate<CoreObject>(obj, defaultParameters);
             }
             finally
@@ -1629,7 +1630,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager
             SubscriptionsManager?.Freeze();
             try
             {
-                var obj = CoreObjectFactory.Create(this, cls, storageType);
+                var obj = CoreObjectFactory.Create(this, cls, storageType, ObjectState.Creating);
 
                 return InnerCreate<CoreObject>(obj, defaultParameters);
             }

@@ -9,12 +9,10 @@ using Welletec.Polynom.Common.Internator;
 using Welletec.Polynom.Common.ManagedRef;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Interfaces;
-using Welletec.Polynom.Engine.Common.Query;
 using Welletec.Polynom.Engine.Core.Entity.Manager.Cache;
 using Welletec.Polynom.Engine.Core.Entity.Manager.Mapper;
 using Welletec.Polynom.Engine.Core.Entity.Manager.Transaction;
 using Welletec.Polynom.Engine.Core.Entity.Manager.Transaction.Data;
-using Welletec.Polynom.Engine.Core.Entity.Manager.Transaction.Data.Members;
 using Welletec.Polynom.Engine.Core.Entity.Object;
 using Welletec.Polynom.Engine.Core.Entity.Object.Member;
 using Welletec.Polynom.Engine.Core.Entity.Object.Member.ManyEnd;
@@ -255,7 +253,7 @@ internal sealed class CoreObjectRepository : Repository
             CoreObjectStorageType.Persistent,
             ObjectState.Detached
         );
-        coreObject.FillThisFromDataObject(dataObject);
+        coreObject.FillThisFromDataObject(dataObject, false);
         repository.ObjectManager.AddToAllInstances(coreObject);
         coreObject.SetState(ObjectState.NoChanges);
         coreObject.SetLoaded();
@@ -340,7 +338,7 @@ internal sealed class CoreObjectRepository : Repository
             }
 
             collection = new UnorderedManyEndCollection(manager, cls);
-            collection.Assign(list);
+            ((ManyEndCollection)collection).Assign(list);
 
             _collectionsAllInstances.Set(cls, collection);
             return list;
@@ -379,7 +377,7 @@ internal sealed class CoreObjectRepository : Repository
             }
 
             // A null entry is logged and skipped.
-            Tools.Log.Logger.Current.Warn("[FillCollection] obj = null");
+            Welletec.Polynom.Tools.Log.Logger.Current.Warn("[FillCollection] obj = null");
         }
     }
 
@@ -466,7 +464,7 @@ internal sealed class CoreObjectRepository : Repository
     {
         try
         {
-            Mapper.RefreshObjects(this, collection, raiseException);
+            Mapper.RefreshObjects(this, collection, raiseException, false);
         }
         catch (Exception e)
         {
@@ -932,7 +930,7 @@ internal sealed class CoreObjectRepository : Repository
     {
         if (targetEnd.Association.AssociationClass == null)
         {
-            return targetEnd.Kind is MultiplicityKind.One or MultiplicityKind.ZeroOrOne
+            return targetEnd.Kind is MultiplicityKind.OneToOne or MultiplicityKind.ManyToOne
                 ? ownerClass.FullName
                 : targetEnd.Classifier.FullName;
         }

@@ -407,10 +407,10 @@ public class CoreObject : ICoreObject, IAccessControlObject, IAccessable, IObjec
    private ManyEndMember CreateManyEndMember(IRunTimeRole role)
    {
       return role.Kind switch {
-         MultiplicityKind.ZeroOrOne or MultiplicityKind.OneOrZero => throw new InvalidOperationException(),
-         MultiplicityKind.ManyOrOne => new OneToManyEndMember(this, role),
-         MultiplicityKind.ZeroOrMore => new ManyToManyEndMember(this, role),
-         MultiplicityKind.ZeroOrMoreAssociation => new AssociationClassManyEndMember(this, role),
+         MultiplicityKind.OneToOne or MultiplicityKind.ManyToOne => throw new InvalidOperationException(),
+         MultiplicityKind.OneToMany => new OneToManyEndMember(this, role),
+         MultiplicityKind.ManyToMany => new ManyToManyEndMember(this, role),
+         MultiplicityKind.ToAssociationClass => new AssociationClassManyEndMember(this, role),
          _ => throw new Exception(ErrorStrings.MultiplicityKindNotDefine),
       };
    }
@@ -471,7 +471,7 @@ public class CoreObject : ICoreObject, IAccessControlObject, IAccessable, IObjec
          bool isBig = !IsTransient && attribute is IRunTimePrimitiveAttribute
          {
             DataType: RunTimePrimitiveDataType.String
-            or RunTimePrimitiveDataType.Html or RunTimePrimitiveDataType.Binary or RunTimePrimitiveDataType.Rtf
+            or RunTimePrimitiveDataType.Image or RunTimePrimitiveDataType.Binary or RunTimePrimitiveDataType.Rtf
          };
          if (isBig) {
             _members[((IRunTimePrimitiveAttribute)attribute).Index] = new BigAttributeMemberKeeper(copyMemeber);
@@ -738,7 +738,7 @@ public class CoreObject : ICoreObject, IAccessControlObject, IAccessable, IObjec
             case RunTimePrimitiveDataType.Rtf:
                return System.Text.Encoding.Unicode.GetBytes((string)value);
             case RunTimePrimitiveDataType.Binary:
-            case RunTimePrimitiveDataType.Html:
+            case RunTimePrimitiveDataType.Image:
                return (byte[])value;
          }
       }
@@ -755,7 +755,7 @@ public class CoreObject : ICoreObject, IAccessControlObject, IAccessable, IObjec
       return hashAttribute is not IRunTimePrimitiveAttribute primitiveHashAttribute
          ? null
          : primitiveHashAttribute.DataType switch {
-            RunTimePrimitiveDataType.Int => CalculateHash1(bytes),
+            RunTimePrimitiveDataType.Integer => CalculateHash1(bytes),
             RunTimePrimitiveDataType.Guid => CalculateHash2(bytes),
             _ => null,
          };
@@ -810,7 +810,7 @@ public class CoreObject : ICoreObject, IAccessControlObject, IAccessable, IObjec
          if (!RoleMemberExtension.CanAssignment(this, role, coreObject)) {
             throw new Exception(ErrorStrings.RefereceAttributeAssignmentValue);
          }
-         Manager.AssignOneEnd(this, role, coreObject);
+         SynchronizationValueHelper.AssignOneEnd(Manager, this, role, coreObject);
       }
    }
    #endregion IMemberAccess
@@ -931,7 +931,7 @@ public class CoreObject : ICoreObject, IAccessControlObject, IAccessable, IObjec
             return GetIntegerValue(attributeMember, checkAccess);
          case IRunTimePrimitiveAttribute primitiveAttribute:
             switch (primitiveAttribute.DataType) {
-               case RunTimePrimitiveDataType.Int:
+               case RunTimePrimitiveDataType.Integer:
                   return GetIntegerValue(attributeMember, checkAccess);
                case RunTimePrimitiveDataType.Double:
                   return GetDoubleValue(attributeMember, checkAccess);
@@ -941,9 +941,9 @@ public class CoreObject : ICoreObject, IAccessControlObject, IAccessable, IObjec
                   return GetBooleanValue(attributeMember, checkAccess);
                case RunTimePrimitiveDataType.Rtf:
                   return GetRtfValue(attributeMember, checkAccess);
-               case RunTimePrimitiveDataType.DateAndTime:
+               case RunTimePrimitiveDataType.DateTime:
                   return GetDateTimeValue(attributeMember, checkAccess);
-               case RunTimePrimitiveDataType.Html:
+               case RunTimePrimitiveDataType.Image:
                case RunTimePrimitiveDataType.Binary:
                   return GetBinaryValue(attributeMember, checkAccess);
                case RunTimePrimitiveDataType.Long:
@@ -1023,7 +1023,7 @@ public class CoreObject : ICoreObject, IAccessControlObject, IAccessable, IObjec
       }
       
       if (attributeMember.NeedFetch && CanFetch() && !attributeMember.IsModified) {
-         Manager.RefreshDataObject(this, attr);
+         Manager.RefreshDataObject(this, attr, false);
       }
       
       if (!attributeMember.NeedFetch || attributeMember.IsModified) {
@@ -1058,20 +1058,20 @@ public class CoreObject : ICoreObject, IAccessControlObject, IAccessable, IObjec
             break;
          case IRunTimePrimitiveAttribute primitiveAttribute:
             switch (primitiveAttribute.DataType) {
-               case RunTimePrimitiveDataType.Int:
+               case RunTimePrimitiveDataType.Integer:
                case RunTimePrimitiveDataType.Double:
                case RunTimePrimitiveDataType.Boolean:
-               case RunTimePrimitiveDataType.DateAndTime:
+               case RunTimePrimitiveDataType.DateTime:
                case RunTimePrimitiveDataType.Long:
                case RunTimePrimitiveDataType.Guid:
                   ((IAttributeMember) attrMember).Value = value;
                   break;
                case RunTimePrimitiveDataType.String:
                case RunTimePrimitiveDataType.Rtf:
-                  ((IAttributeMember)attrMember).Value = value == null ? null : value.Intern();
+                  ((IAttributeMember)attrMember).Value = value == null ? null : string.Intern((string)value);
                   break;
                case RunTimePrimitiveDataType.Binary:
-               case RunTimePrimitiveDataType.Html:
+               case RunTimePrimitiveDataType.Image:
                   ((IAttributeMember)attrMember).Value = value;
                   break;
                default:
@@ -1382,7 +1382,7 @@ public class CoreObject : ICoreObject, IAccessControlObject, IAccessable, IObjec
          foreach (IManyEndMember collection in Manager.Repository.GetObjectCollections(TypeInfo, ObjectId)) {
             switch (collection) {
                case ManyToManyEndMember manyToManyAssociationMember: {
-                  if (manyToManyAssociationMember.AssociationClassManyEndMember.InternalItems.TryGetValue(Identifier, out var item)) {
+                  if (manyToManyAssociationMember.AssociationClassManyEndMember.InternalItems is IAssociationClassCollection associationItems && associationItems.TryGetValue(Identifier, out ICoreObject item)) {
                      manyToManyAssociationMember.AssociationClassManyEndMember.InternalItems
                         .Replace(new CoreObjectIdentifierEx(item.Identifier, true), new CoreObjectIdentifierEx(item.Identifier, false));
                   }

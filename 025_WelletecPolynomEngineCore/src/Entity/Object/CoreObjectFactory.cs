@@ -75,7 +75,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object
                 switch (member)
                 {
                     case IRunTimeAttribute attribute:
-                        coreObject.SetAttributeValue(attribute, pair.Value, writeChange: false);
+                        coreObject.SetAttributeValue(attribute, pair.Value, checkAccess: false);
                         break;
                     case IRunTimeRole role:
                         // Only single-valued roles can take a default; a multiple role is
@@ -85,7 +85,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object
                             throw new ArgumentException(nameof(member));
                         }
 
-                        coreObject.SetOneEndRoleValue(role, (ICoreObject)pair.Value, writeChange: false);
+                        coreObject.SetOneEndRoleValue(role, (ICoreObject)pair.Value, checkAccess: false);
                         break;
                 }
             }
@@ -189,9 +189,9 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object
                         RunTimePrimitiveDataType.Integer => 0,
                         RunTimePrimitiveDataType.Double => (double)0,
                         RunTimePrimitiveDataType.Image => null,
-                        RunTimePrimitiveDataType.Bool => false,
+                        RunTimePrimitiveDataType.Boolean => false,
                         RunTimePrimitiveDataType.String => null,
-                        RunTimePrimitiveDataType.Text => null,
+                        RunTimePrimitiveDataType.Rtf => null,
                         RunTimePrimitiveDataType.DateTime => DateTime.MinValue,
                         RunTimePrimitiveDataType.Binary => null,
                         RunTimePrimitiveDataType.Guid => Guid.Empty,

@@ -381,7 +381,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
                 // A Simple association stores its OID and CID columns in the association class
                 // table when there is one, and otherwise in the owner's table. Other association
                 // types use the owner's table.
-                if (runTimeRole.Association.Type == RunTimeAssociationType.Simple)
+                if (runTimeRole.Association.Type == RunTimeAssociationType.Normal)
                 {
                     string objClassifierMemberName = runTimeRole.Association.AssociationClass != null ? 
                         runTimeRole.Association.AssociationClass.PersistentName : runTimeRole.Owner.PersistentName;
@@ -562,7 +562,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
                         {
                             switch (runTimeRole.Association.Type)
                             {
-                                case RunTimeAssociationType.Simple:
+                                case RunTimeAssociationType.Normal:
                                 {
                                     var roleTable = GetTable(runTimeRole.Owner.PersistentName);
                                     // With an association class, its table is joined once and

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Welletec.Polynom.Engine.Common.Diagnostics;
-using Welletec.Polynom.Engine.Common.Exceptions;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Search;
 using Welletec.Polynom.Engine.Core.Entity.Manager;

@@ -1,4 +1,3 @@
-using Welletec.Polynom.Engine.Core.Entity.Collections;
 using Welletec.Polynom.Engine.DataLayer;
 using Welletec.Polynom.Engine.DataLayer.Collections;
 using Welletec.Polynom.Engine.Common.Identificable;

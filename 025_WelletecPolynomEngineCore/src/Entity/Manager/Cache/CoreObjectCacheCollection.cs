@@ -49,7 +49,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager.Cache
 
         public void Remove(int objectId)
         {
-            _items.Remove(objectId);
+            _items.Remove(objectId, false);
         }
 
         public void Clean()
@@ -69,7 +69,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager.Cache
                     return true;
                 }
 
-                _items.Remove(objectId);
+                _items.Remove(objectId, false);
             }
 
             obj = null;

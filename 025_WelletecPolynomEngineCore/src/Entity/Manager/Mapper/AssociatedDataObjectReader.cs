@@ -1,3 +1,4 @@
+using Welletec.Polynom.Engine.DataLayer;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Concurrency.Data;
 using Welletec.Polynom.Engine.Orm.DbContext;
@@ -15,7 +16,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager.Mapper
         public DataObjectCollection DataCollection { get; }
         public IRunTimeRole TargetRole { get; }
 
-        public AssociatedDataObjectReader(CoreObjectRepository repository, DataObjectCollection dataCollection, IRunTimeClass targetClass, IRunTimeRole targetRole, IRunTimeAssociationEnd associationEnd, CoreObjectLoadType loadType) : base(repository, targetClass, loadType, associationEnd)
+        public AssociatedDataObjectReader(CoreObjectRepository repository, DataObjectCollection dataCollection, IRunTimeClass targetClass, IRunTimeRole targetRole, IRunTimeAssociationEnd associationEnd, DataObjectLoadType loadType) : base(repository, targetClass, loadType, associationEnd)
         {
             DataCollection = dataCollection;
             TargetRole = targetRole;

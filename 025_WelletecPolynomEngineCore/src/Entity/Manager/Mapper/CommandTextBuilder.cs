@@ -1,5 +1,4 @@
 using Welletec.Polynom.Engine.Common.Search;
-using Welletec.Polynom.Engine.Orm.DbCommand;
 using Welletec.Polynom.Engine.Orm.DbContext;
 using Welletec.Polynom.Engine.Orm.Exceptions;
 using Welletec.Polynom.Engine.Orm.Interfaces;

@@ -158,7 +158,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager.Mapper
                             // Only single-valued roles of persistent, aggregating associations are
                             // stored as foreign-key columns in this table. All other roles are
                             // skipped.
-                            if (role.IsMultiple || role.Association.IsTransient || !role.Association.Type.Equals(RunTimeAssociationType.Aggregating))
+                            if (role.IsMultiple || role.Association.IsTransient || !role.Association.Type.Equals(RunTimeAssociationType.Normal))
                             {
                                 break;
                             }

@@ -1,3 +1,4 @@
+using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Common.ManagedRef;
 using Welletec.Polynom.Engine.Common;
 using Welletec.Polynom.Engine.Common.Identificable;
@@ -14,7 +15,6 @@ using Welletec.Polynom.Engine.DataLayer.Collections;
 using Welletec.Polynom.Engine.Orm;
 using Welletec.Polynom.Engine.Orm.DbContext;
 using Welletec.Polynom.Engine.Orm.Interfaces;
-using Welletec.Polynom.Engine.Runtimemodel.Extensions;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using System.Data;
 
@@ -84,7 +84,7 @@ internal class CoreObjectMapper : CoreObjectMapperAbstract
         var dataCollection = repository.Vault.FetchObjectsByIdentifiers(identityCollection, loadType);
         var objectCollection = repository.TryCreateObjects(dataCollection.Values);
 
-        collection.AddRange(objectCollection.Values);
+        collection.AddRange(objectCollection);
 
         return dataCollection;
     }
@@ -390,7 +390,7 @@ internal class CoreObjectMapper : CoreObjectMapperAbstract
                 var role = (IRunTimeRole)member;
                 // A role whose multiplicity is Many is switched to its to-many end role, so the
                 // ordered flag and order column come from that association end.
-                if (role.Kind == MultiplicityKind.Many)
+                if (role.Kind == MultiplicityKind.ManyToMany)
                 {
                     role = role.GetToManyEndRole();
                 }
@@ -444,7 +444,7 @@ internal class CoreObjectMapper : CoreObjectMapperAbstract
         foreach (var identifier in identifiers)
         {
             Driver.SetValue(param, type, identifier.ObjectId);
-            _ = query.ExecuteNonQuery();
+            query.ExecuteNonQuery();
         }
     }
 

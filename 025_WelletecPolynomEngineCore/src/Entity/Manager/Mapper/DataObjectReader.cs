@@ -1,3 +1,4 @@
+using Welletec.Polynom.Engine.DataLayer;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Concurrency.Data;
 using Welletec.Polynom.Engine.Orm.DbContext;
@@ -16,12 +17,12 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager.Mapper
     {
         public CoreObjectRepository Repository { get; }
         public IRunTimeClass TargetClass { get; }
-        public CoreObjectLoadType LoadType { get; }
+        public DataObjectLoadType LoadType { get; }
         public IRunTimeAssociationEnd AssociationEnd { get; }
         public CoreObjectMapper Mapper => Repository.Mapper;
         public IDriver Driver => Mapper.Driver;
 
-        protected DataObjectReader(CoreObjectRepository repository, IRunTimeClass targetClass, CoreObjectLoadType loadType, IRunTimeAssociationEnd associationEnd)
+        protected DataObjectReader(CoreObjectRepository repository, IRunTimeClass targetClass, DataObjectLoadType loadType, IRunTimeAssociationEnd associationEnd)
         {
             Repository = repository;
             TargetClass = targetClass;

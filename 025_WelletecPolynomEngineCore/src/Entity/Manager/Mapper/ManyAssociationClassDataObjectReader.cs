@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using Welletec.Polynom.Engine.DataLayer;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Concurrency.Data;
 using Welletec.Polynom.Engine.Orm.DbContext;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
-using Welletec.Polynom.Engine.Runtimemodel.Internal;
 
 namespace Welletec.Polynom.Engine.Core.Entity.Manager.Mapper
 {
@@ -18,7 +18,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager.Mapper
         public IDictionary<CoreObjectIdentifier, DataObjectCollection> DataObjectCollections { private set; get; }
 
         public ManyAssociationClassDataObjectReader(CoreObjectRepository repository,
-            IDictionary<CoreObjectIdentifier, DataObjectCollection> dataObjectCollections, IRunTimeClass targetClass, IRunTimeAssociationEnd associationEnd, CoreObjectLoadType loadType)
+            IDictionary<CoreObjectIdentifier, DataObjectCollection> dataObjectCollections, IRunTimeClass targetClass, IRunTimeAssociationEnd associationEnd, DataObjectLoadType loadType)
             : base(repository, targetClass, loadType, associationEnd)
         {
             DataObjectCollections = dataObjectCollections;

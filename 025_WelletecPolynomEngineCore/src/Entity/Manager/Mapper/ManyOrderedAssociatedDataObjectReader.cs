@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using Welletec.Polynom.Engine.DataLayer;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Concurrency.Data;
 using Welletec.Polynom.Engine.Orm.DbContext;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
-using Welletec.Polynom.Engine.Runtimemodel.Internal;
 
 namespace Welletec.Polynom.Engine.Core.Entity.Manager.Mapper
 {
@@ -20,7 +20,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager.Mapper
 
         public ManyOrderedAssociatedDataObjectReader(CoreObjectRepository repository,
             IDictionary<CoreObjectIdentifier, DataObjectCollection> dataCollections, IRunTimeClass targetClass,
-            IRunTimeRole targetRole, IRunTimeAssociationEnd associationEnd, CoreObjectLoadType loadType)
+            IRunTimeRole targetRole, IRunTimeAssociationEnd associationEnd, DataObjectLoadType loadType)
             : base(repository, targetClass, loadType, associationEnd)
         {
             DataCollections = dataCollections;

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using Welletec.Polynom.Engine.DataLayer;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Concurrency.Data;
 using Welletec.Polynom.Engine.Orm.DbContext;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
-using Welletec.Polynom.Engine.Runtimemodel.Internal;
 
 namespace Welletec.Polynom.Engine.Core.Entity.Manager.Mapper
 {
@@ -25,7 +25,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager.Mapper
 
         public OrderedAssociatedDataObjectReader(CoreObjectRepository repository,
             DataObjectCollection dataCollection, IRunTimeClass targetClass,
-            IRunTimeRole targetRole, IRunTimeAssociationEnd associationEnd, CoreObjectLoadType loadType, int index)
+            IRunTimeRole targetRole, IRunTimeAssociationEnd associationEnd, DataObjectLoadType loadType, int index)
             : base(repository, targetClass, loadType, associationEnd)
         {
             Index = index;

@@ -46,14 +46,14 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object.Member
                 case RunTimePrimitiveDataType.Rtf:
                     CheckRtfValue(primitiveAttr, value);
                     break;
-                case RunTimePrimitiveDataType.Date:
+                case RunTimePrimitiveDataType.DateTime:
                     CheckDateTimeValue(primitiveAttr, value);
                     break;
-                case RunTimePrimitiveDataType.Bytes:
+                case RunTimePrimitiveDataType.Binary:
                 case RunTimePrimitiveDataType.Image:
                     CheckBinaryValue(primitiveAttr, value);
                     break;
-                case RunTimePrimitiveDataType.Uid:
+                case RunTimePrimitiveDataType.Guid:
                     CheckGuidValue(primitiveAttr, value);
                     break;
 

@@ -6,14 +6,14 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object.Member
     /// <summary>
     /// Удерживает коллекцию ассоциаций в кеше в течение времени CoreObjectMember.DefaultCacheTimeSpan.
     /// </summary>
-    internal class ManyEndMemberKeeper : SoftReference<IManyEndMember>
+    internal class ManyEndMemberKeeper : SoftReference<IManyEndMember, object>
     {
         /// <summary>
         /// Keeps the collection in the cache for the member cache lifetime, which is half of the
         /// owner's.
         /// </summary>
         public ManyEndMemberKeeper(IManyEndMember manyEndMember)
-            : base(manyEndMember, CoreObjectMember.DefaultCacheTimeSpan)
+            : base(null, null, manyEndMember, CoreObjectMember.DefaultCacheTimeSpan)
         {
         }
 

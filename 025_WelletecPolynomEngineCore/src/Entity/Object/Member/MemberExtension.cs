@@ -105,7 +105,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object.Member
       var acMember = RoleMemberExtension.GetAssociationClassEndMember(owner, ((IRoleMember)member).TypeInfo);
       // The association record is moved to the same indexes, so both collections stay in the same
       // order; if no record is found for the identifier, only the role move is raised.
-      if (((IAssociationClassCollection)(object)acMember.InternalItems).TryGetValue(identifier, out var acIdentifier))
+      if (((IAssociationClassCollection)(object)acMember.InternalItems).TryGetValue(identifier, out CoreObjectIdentifier acIdentifier))
       {
         owner.NotifyMoveCollectionChanged(((IRoleMember)acMember).TypeInfo, acIdentifier, oldIndex, newIndex);
       }

@@ -6,10 +6,10 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object.Member;
 /// <summary>
 /// Holds a one-end member through a soft reference kept for the default member cache span.
 /// </summary>
-class OneEndMemberKeeper : SoftReference<IOneEndMember>
+class OneEndMemberKeeper : SoftReference<IOneEndMember, object>
 {
   public OneEndMemberKeeper(IOneEndMember oneEndMember)
-    : base(oneEndMember, CoreObjectMember.DefaultCacheTimeSpan)
+    : base(null, null, oneEndMember, CoreObjectMember.DefaultCacheTimeSpan)
   {
   }
 

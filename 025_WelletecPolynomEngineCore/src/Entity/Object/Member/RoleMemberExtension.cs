@@ -1,3 +1,4 @@
+using Welletec.Polynom.Engine.Core.Entity.Subscriptions;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Core.Exceptions;

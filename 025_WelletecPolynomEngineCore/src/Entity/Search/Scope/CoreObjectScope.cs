@@ -1,3 +1,4 @@
+using Welletec.Polynom.Engine.DataLayer;
 using Welletec.Polynom.Engine.Common.Identificable;
 using System;
 using System.Collections;
@@ -86,7 +87,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search.Scope
 					List<CoreObjectIdentifier> tis = Items.Skip(position).Take(takes).ToList();
 					// Each batch loads the objects with their reference properties; objects that
 					// are not TCoreObject are skipped, so fewer may be returned than Count.
-					IReadOnlyList<ICoreObject> objects = Manager.GetObjects(tis, CoreObjectLoadType.ObjectAndReferenceProperties);
+					IReadOnlyList<ICoreObject> objects = Manager.GetObjects(tis, DataObjectLoadType.WithProperties);
 					foreach (ICoreObject o in objects)
 					{
 						if (o is TCoreObject t)

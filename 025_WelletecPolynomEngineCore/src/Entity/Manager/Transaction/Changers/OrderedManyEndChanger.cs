@@ -1,3 +1,4 @@
+using Welletec.Polynom.Engine.DataLayer;
 using Welletec.Polynom.Engine.Core.Entity.Object;
 using Welletec.Polynom.Engine.Core.Entity.Helpers;
 using Welletec.Polynom.Engine.Core.Interfaces;
@@ -41,7 +42,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager.Transaction.Changers
             var targetObject = ((CoreObject)Target);
             var member = targetObject.GetManyEndMember(Role);
             // Never loads items, so undo works only on what is already in memory.
-            var items = member.GetItems(false, CoreObjectLoadType.NeverLoaded);
+            var items = member.GetItems(false, DataObjectLoadType.OnlyLoadedColumn);
 
             // Without a recorded new position the item's current position is looked up. Example:
             // OldIndex 2, NewIndex -1, item now at 5, so it moves from 5 back to 2.

@@ -1,3 +1,4 @@
+using Welletec.Polynom.Engine.DataLayer;
 using Welletec.Polynom.Engine.Core.Entity.Helpers;
 using Welletec.Polynom.Engine.Core.Entity.Object;
 using Welletec.Polynom.Engine.Core.Interfaces;
@@ -31,7 +32,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager.Transaction.Changers
         {
             var targetObject = (CoreObject)Target;
             // Never loads items, so undo works only on what is already in memory.
-            var items = targetObject.GetManyEndMember(Role).GetItems(false, CoreObjectLoadType.NeverLoaded);
+            var items = targetObject.GetManyEndMember(Role).GetItems(false, DataObjectLoadType.OnlyLoadedColumn);
             switch (Action)
             {
                 // Undoing an add removes the item by identifier.

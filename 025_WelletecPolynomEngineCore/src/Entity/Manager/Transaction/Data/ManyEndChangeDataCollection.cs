@@ -34,7 +34,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager.Transaction.Data {
 			foreach (var item in _changes) {
 				ManagedDictionary<CoreObjectIdentifier, CoreObjectIdentifier> newChanges = new ManagedDictionary<CoreObjectIdentifier, CoreObjectIdentifier>(0, true);
 				foreach (var subitem in item.Value) {
-					newChanges.Add(subitem);
+					newChanges.Add(subitem.Key, subitem.Value);
 				}
 				result.Add(item.Key, newChanges);
 			}
@@ -160,7 +160,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager.Transaction.Data {
 				else {
 					var diip = new ManagedDictionary<CoreObjectIdentifier, CoreObjectIdentifier>(0, true);
 					foreach (var subitem in item.Value) {
-						diip.Add(subitem);
+						diip.Add(subitem.Key, subitem.Value);
 					}
 					Add(item.Key, diip);
 				}

@@ -99,7 +99,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager.Transaction.Data
         {
             var orderableMembers = new ManyEndChangeOrderedCollection(transaction);
 
-            foreach (KeyValuePair<DataObjectMemberKey, ManagedBag<Concurrency.Package.ChangerDatas.ManyEndChangerData>> item 
+            foreach (KeyValuePair<DataObjectMemberKey, ManagedBag<Engine.Concurrency.Package.ChangerDatas.ManyEndChangerData>> item 
                 in transaction.ManyEndChangers)
             {
                 // All changers under one key share a member, so the first one is enough to find
@@ -110,7 +110,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager.Transaction.Data
 
                 ICoreObject owner = member?.Owner;
 
-                if (owner == null || owner.IsTransient || owner.IsDeleted)
+                if (owner is null || owner.IsTransient || owner.IsDeleted)
                 {
                     continue;
                 }
@@ -169,7 +169,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager.Transaction.Data
         {
             var members = new ModifiedMemberCollection();
 
-            foreach (KeyValuePair<DataObjectMemberKey, ManagedBag<Concurrency.Package.ChangerDatas.MemberChangerData>> item 
+            foreach (KeyValuePair<DataObjectMemberKey, ManagedBag<Engine.Concurrency.Package.ChangerDatas.MemberChangerData>> item 
                 in transaction.MemberChangers)
             {
                 var owner = (CoreObject)item.Value
@@ -178,23 +178,23 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager.Transaction.Data
 
                 // New objects are skipped here because their values go out with the insert; only
                 // existing, persisted objects produce updates.
-                if (owner == null || owner.IsTransient || owner.IsCreated || owner.IsDeleted)
+                if (owner is null || owner.IsTransient || owner.IsCreated || owner.IsDeleted)
                 {
                     continue;
                 }
 
                 ICoreObjectMember member = owner.GetMember(item.Key);
 
-                foreach (Concurrency.Package.ChangerDatas.MemberChangerData changer in item.Value)
+                foreach (Engine.Concurrency.Package.ChangerDatas.MemberChangerData changer in item.Value)
                 {
-                    if (changer is Concurrency.Package.ChangerDatas.AttributeChangerData attributeChanger)
+                    if (changer is Engine.Concurrency.Package.ChangerDatas.AttributeChangerData attributeChanger)
                     {
                         members.Add(owner.Identifier, member.TypeInfo, attributeChanger.NewValue);
 
                         continue;
                     }
 
-                    if (changer is Concurrency.Package.ChangerDatas.OneEndChangerData oneEndChanger)
+                    if (changer is Engine.Concurrency.Package.ChangerDatas.OneEndChangerData oneEndChanger)
                     {
                         // A reference to a transient object is written as null, since that object
                         // will never have a stored row.
@@ -231,7 +231,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager.Transaction.Data
                     var parent = (CoreObject)createdObject.GetValueByRole(
                         role, true, DataObjectLoadType.AsModification, false);
 
-                    if (parent == null)
+                    if (parent is null)
                     {
                         continue;
                     }

@@ -7,7 +7,6 @@ using Welletec.Polynom.Engine.Concurrency.Package.ChangerDatas;
 using Welletec.Polynom.Engine.Core.Entity.Manager.Transaction.Data;
 using Welletec.Polynom.Engine.Core.Entity.Object;
 using Welletec.Polynom.Engine.Core.Entity.Object.Member;
-using Welletec.Polynom.Engine.Core.Entity.Object.PersistentState;
 using Welletec.Polynom.Engine.Core.Exceptions;
 using Welletec.Polynom.Engine.Orm.Interfaces;
 
@@ -33,7 +32,7 @@ internal class TransactionCommitHelper(CoreObjectTransaction transaction)
 	{
 		foreach (var obj in _transaction.ModifyChangers.Values.Select(t => (CoreObject)t.TargetObj))
 		{
-			obj.SetState(ObjectState.Loaded);
+			obj.SetState(ObjectState.Current);
 			// A failing handler is logged and skipped, so one bad listener cannot stop the
 			// remaining objects from being updated.
 			try
@@ -87,7 +86,7 @@ internal class TransactionCommitHelper(CoreObjectTransaction transaction)
 			.Cast<CoreObject>().ToManagedBag();
 		foreach (var coreObj in allCore)
 		{
-			coreObj.SetState(ObjectState.Loaded);
+			coreObj.SetState(ObjectState.Current);
 			coreObj.SetLoaded();
 			try
 			{

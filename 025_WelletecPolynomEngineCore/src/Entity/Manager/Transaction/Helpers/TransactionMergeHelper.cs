@@ -44,7 +44,7 @@ internal class TransactionMergeHelper(CoreObjectTransaction coreObjectTransactio
 			{
 				// Copies the source set rather than sharing it, so the destination does not depend
 				// on the source's lifetime.
-				destination.Add(sourcePair.Key, sourcePair.Value.ToManagedSet(useNestedOptimization: true));
+				destination.Add(sourcePair.Key, sourcePair.Value.ToManagedSet());
 			}
 		}
 	}

@@ -63,17 +63,17 @@ internal class TransactionRollbackHelper : IDisposable
                     // A created object is walked through ForDelete and Deleted before removal and
                     // then Destroyed, so that state listeners see the same sequence as a normal
                     // delete.
-                    obj.SetState(ObjectState.ForDelete, events);
-                    obj.SetState(ObjectState.Deleted, events);
+                    obj.SetState(ObjectState.ForDelete, events, false);
+                    obj.SetState(ObjectState.Deleted, events, false);
                     ((CoreObjectManager)obj.ObjectManager).Remove(obj);
-                    obj.SetState(ObjectState.Destroyed, events);
+                    obj.SetState(ObjectState.Destroyed, events, false);
                     break;
                 case DeleteObjectChangerData deleteData:
                     {
                         // A loaded object returns to Unchanged; one that was never loaded can only
                         // have been created in memory, so it returns to New.
-                        var newState = obj.IsLoaded ? ObjectState.Unchanged : ObjectState.New;
-                        obj.SetState(newState, events);
+                        var newState = obj.IsLoaded ? ObjectState.Current : ObjectState.Created;
+                        obj.SetState(newState, events, false);
                         // The object is put back into every index it was dropped from when it was
                         // deleted.
                         _transaction.ObjectManager.AddToAllIndexes(obj);
@@ -82,8 +82,8 @@ internal class TransactionRollbackHelper : IDisposable
                 case ModifyObjectChangerData modifyData:
                     {
                         // Исходное состояние объекта до модификации: Unchanged (подгружен) или New (новое создание).
-                        var newState = obj.IsLoaded ? ObjectState.Unchanged : ObjectState.New;
-                        obj.SetState(newState, events);
+                        var newState = obj.IsLoaded ? ObjectState.Current : ObjectState.Created;
+                        obj.SetState(newState, events, false);
                     }
                     break;
                 case MoveManyEndChangerData data:

@@ -1,10 +1,9 @@
+using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Common.ManagedRef;
-using Welletec.Polynom.Common.Pool;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Concurrency.Package.ChangerDatas;
 using Welletec.Polynom.Engine.Core.Entity.Manager.Transaction.Data;
 using Welletec.Polynom.Engine.Core.Entity.Object.Member.ManyEnd;
-using Welletec.Polynom.Engine.Core.Entity.Object.Member.OneEnd;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Core.Interfaces.Private;
 using Welletec.Polynom.Engine.DataLayer;
@@ -156,7 +155,7 @@ internal class TransactionSelectHelper
                         // The item is removed only if it is still linked through the same
                         // association object; a different association for the same item is left in
                         // place.
-                        if (fetchCollection.TryGetValue(manyChanger.Item, out var assemblyItem) && manyChanger.AssociationItem.Equals(assemblyItem))
+                        if (fetchCollection.TryGetValue(manyChanger.Item, out CoreObjectIdentifier assemblyItem) && manyChanger.AssociationItem.Equals(assemblyItem))
                         {
                             fetchCollection.Remove(manyChanger.Item);
                         }

@@ -115,7 +115,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object.Member.ManyEnd
             lock (Locker)
             {
                 // Items already loaded are checked first; only on a miss are the items fetched.
-                return InternalItems.Contains(id) || FetchItems().Contains(id);
+                return InternalItems.Contains(id) || FetchItems(DataObjectLoadType.Management).Contains(id);
             }
         }
         
@@ -135,7 +135,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object.Member.ManyEnd
         protected override bool RemoveSynchronization(ICoreObject reference, bool trackChanges, bool checkAccess)
             => default; // Для ассоциативного класса синхронизация не требуется
         private CoreObjectIdentifierEx DirectMove(int oldIndex, int newIndex)
-            => ((AssociationClassManyEndCollection)FetchItems()).DirectMove(oldIndex, newIndex);
+            => ((AssociationClassManyEndCollection)FetchItems(DataObjectLoadType.Management)).DirectMove(oldIndex, newIndex);
 
         #endregion
 

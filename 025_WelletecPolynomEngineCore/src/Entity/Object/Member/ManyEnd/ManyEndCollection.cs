@@ -1,3 +1,4 @@
+using Welletec.Polynom.Engine.Core.Entity.Subscriptions;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -21,7 +22,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object.Member.ManyEnd
 	/// Base for the many side of a relationship; manager and owner are held weakly, so this
 	/// collection does not keep them alive and either may read as null after collection.
 	/// </summary>
-	internal abstract class ManyEndCollection : IManyEndCollection
+	internal abstract class ManyEndCollection : IManyEndCollection, IPublisher
 	{
 		/// <summary>
 		/// Weak so an unused wrapper can be collected; it is recreated lazily on demand.
@@ -47,7 +48,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object.Member.ManyEnd
 			Classifier = classifier;
 			_managerReference = coreObjectManager.AsWeakReference;
 			_ownerReference = new WeakReference<IManyEndMember>(null);
-			OwnerMemberKey = DataObjectMemberKey.Empty;
+			OwnerMemberKey = default;
 		}
 
 		#endregion Construction
@@ -162,7 +163,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object.Member.ManyEnd
 			// Only an existing wrapper is notified; if none is alive nobody can observe the
 			// change, so no wrapper is created just to raise the event.
 			if (GetWrapperCollection(false) is ISubscriber subscriber)
-				((SubscriptionsManager)SubscriptionsManager).EmitEventToSubscriber(this, subscriber, DefaultSubscriptionInfo, requestedEvent);
+				SubscriptionsManager.EmitEventToSubscriber(this, subscriber, DefaultSubscriptionInfo, requestedEvent);
 		}
 
 		#endregion NotifyCollectionChanged

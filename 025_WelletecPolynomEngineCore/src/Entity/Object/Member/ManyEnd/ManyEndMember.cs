@@ -18,7 +18,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object.Member.ManyEnd
 	/// <summary>
 	/// Коллекция множественных ассоциативных связей.
 	/// </summary>
-	internal abstract class ManyEndMember : RoleMember, IManyEndMember
+	internal abstract class ManyEndMember : RoleMember, IManyEndMember, IEnumerable<ICoreObject?>
 	{
 		#region Queries data
 
@@ -515,6 +515,6 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object.Member.ManyEnd
 			ObjectCache.ClearCoreObjects();
 		}
 
-		private static readonly SubscriptionInfo ManyEndSubscriptionInfo = new(SubscriptionPriority.High);
+		private static readonly SubscriptionInfo ManyEndSubscriptionInfo = new(SubscriptionPriority.Highest);
 	}
 }

@@ -1,10 +1,10 @@
+using Welletec.Polynom.Engine.Common.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Core.Interfaces.Private;
-using Welletec.Polynom.Engine.Core.Interfaces.QueryData;
 using Welletec.Polynom.Engine.DataLayer;
 using Welletec.Polynom.Engine.DataLayer.Collections;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;

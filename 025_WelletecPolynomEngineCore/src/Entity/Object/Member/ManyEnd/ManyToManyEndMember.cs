@@ -61,7 +61,7 @@ internal class ManyToManyEndMember : ManyEndMember, IManyToManyEndMember
                 var item = AssociationClassManyEndMember.FetchItems(DataObjectLoadType.String);
                 // Lookup is by identifier in the association-class collection, not by reference
                 // equality.
-                return ((IAssociationClassCollection)item).TryGetValue(obj.Identifier, out var result) ? result : default;
+                return ((IAssociationClassCollection)item).TryGetValue(obj.Identifier, out ICoreObject result) ? result : default;
             }
         }
         catch (Exception e)

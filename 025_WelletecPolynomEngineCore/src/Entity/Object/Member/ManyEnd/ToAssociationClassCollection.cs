@@ -1,4 +1,4 @@
-using Welletec.Polynom.Common.Managed;
+using Welletec.Polynom.Engine.DataLayer;
 using Welletec.Polynom.Common.ManagedRef;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Concurrency;
@@ -356,28 +356,28 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object.Member.ManyEnd
 
         public IReadOnlyList<ICoreObject> ToList()
         {
-            return GetObjects(CoreObjectLoadType.Blank);
+            return GetObjects(DataObjectLoadType.Undefined);
         }
 
         /// <summary>
         /// Ordered associations take their order from the target member; unordered ones return
         /// items in source order.
         /// </summary>
-        public IReadOnlyList<ICoreObject> GetObjects(CoreObjectLoadType loadType = CoreObjectLoadType.Blank)
+        public IReadOnlyList<ICoreObject> GetObjects(DataObjectLoadType loadType = DataObjectLoadType.Undefined)
         {
             if (!TargetMember.TypeInfo.IsOrdered)
                 return GetItems(loadType);
             return GetOrderedItems(loadType);
         }
 
-        public IReadOnlyList<ICoreObject> GetSource(CoreObjectLoadType loadType = CoreObjectLoadType.Blank)
+        public IReadOnlyList<ICoreObject> GetSource(DataObjectLoadType loadType = DataObjectLoadType.Undefined)
         {
             lock (_items)
             {
                 return _coreObjectManager.GetObjects(_items.Values, loadType);
             }
         }
-        private IReadOnlyList<ICoreObject> GetItems(CoreObjectLoadType loadType = CoreObjectLoadType.Blank)
+        private IReadOnlyList<ICoreObject> GetItems(DataObjectLoadType loadType = DataObjectLoadType.Undefined)
         {
             return GetSource(loadType);
         }
@@ -386,7 +386,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object.Member.ManyEnd
         /// Re-keys the loaded linking objects by far-end identifier. Links whose objects failed to
         /// load are left out, so the result can be smaller than Count.
         /// </summary>
-        public IDictionary<CoreObjectIdentifier, ICoreObject> ToDictionary(CoreObjectLoadType loadType = CoreObjectLoadType.Blank)
+        public IDictionary<CoreObjectIdentifier, ICoreObject> ToDictionary(DataObjectLoadType loadType = DataObjectLoadType.Undefined)
         {
             lock (_items)
             {
@@ -408,7 +408,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object.Member.ManyEnd
         /// back to unordered. If counts match but a target item has no loaded link, the transaction
         /// is failed and a refresh is demanded.
         /// </summary>
-        private IReadOnlyList<ICoreObject> GetOrderedItems(CoreObjectLoadType loadType = CoreObjectLoadType.Blank)
+        private IReadOnlyList<ICoreObject> GetOrderedItems(DataObjectLoadType loadType = DataObjectLoadType.Undefined)
         {            
             lock (_items)
             {

@@ -1,8 +1,7 @@
-using Welletec.Polynom.Common.Logging;
+using Welletec.Polynom.Engine.DataLayer;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Core.Interfaces.Private;
-using Welletec.Polynom.Engine.Common.Exceptions;
 using Welletec.Polynom.Engine.Metamodel.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using System.Collections.Generic;
@@ -123,7 +122,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object.Member.ManyEnd
         /// Производит выборку состава коллекции в зависимости от типа загрузки
         /// </summary>
         /// <param name="loadType">Тип загрузки</param>
-        internal override void Fetch(CoreObjectLoadType loadType = CoreObjectLoadType.Last)
+        internal override void Fetch(DataObjectLoadType loadType = DataObjectLoadType.Default)
         {
             try
             {
@@ -196,7 +195,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object.Member.ManyEnd
             lock (Locker)
             {
                 // The cached items are consulted when the loaded collection does not have the id.
-                return InternalItems.Contains(id) || GetItems(true, CoreObjectLoadType.Cache).Contains(id);
+                return InternalItems.Contains(id) || GetItems(true, DataObjectLoadType.FromCache).Contains(id);
             }
         }
 
@@ -204,7 +203,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object.Member.ManyEnd
         {
             lock (Locker)
             {
-                return InternalItems.ContainsKey(key) || GetItems(true, CoreObjectLoadType.Cache).ContainsKey(key);
+                return InternalItems.ContainsKey(key) || GetItems(true, DataObjectLoadType.FromCache).ContainsKey(key);
             }
         }
 
