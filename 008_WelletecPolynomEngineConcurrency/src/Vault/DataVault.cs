@@ -12,7 +12,7 @@ namespace Welletec.Polynom.Engine.DataLayer
     /// many-end collections by owner and member. Update packages from other sessions are applied
     /// to it under the write lock.
     /// </summary>
-    public class DataVault : IDisposable
+    public partial class DataVault : IDisposable
     {
         /// <summary> How long cached data is trusted before it is read again. </summary>
         public static readonly TimeSpan DefaultCacheTimeSpan = TimeSpan.FromMinutes(10);

@@ -39,6 +39,28 @@ public abstract class Mapper : IMapper
         return table;
     }
 
+    protected bool TryGetTable(string tableName, out ITable table) => Schema.TryGetTable(tableName, out table);
+
+    /// <summary> Finds a table, else a view, of that name. </summary>
+    protected bool TryGetTableSource(string name, out IColumnSource source)
+    {
+        if (Schema.TryGetTable(name, out var table))
+        {
+            source = table;
+            return true;
+        }
+
+        var found = Schema.TryGetView(name, out var view);
+        source = view;
+        return found;
+    }
+
+    /// <summary> A query reading every column and row of the table. </summary>
+    protected QueryData BuildSelectAllQuery(string tableName)
+    {
+        return new QueryData { CommandText = GetTable(tableName).CreateSelectCommand().ToCommandText() };
+    }
+
     public void UpdateValue(string tableName, string keyColumnName, string updateColumnName, object keyValue, object value)
     {
         try

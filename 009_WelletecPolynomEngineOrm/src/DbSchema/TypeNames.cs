@@ -52,6 +52,16 @@ internal class TypeNames
     {
         var name = columnType.Trim().ToLowerInvariant();
         var bare = name.Split('(')[0].Trim();
+        // INFORMATION_SCHEMA spells out the names the dialects register by their short forms.
+        bare = bare switch
+        {
+            "character varying" => "varchar",
+            "character" => "char",
+            "timestamp without time zone" => "timestamp",
+            "timestamp with time zone" => "timestamptz",
+            "time without time zone" => "time",
+            _ => bare,
+        };
         foreach (var pair in _defaults)
         {
             var registered = pair.Value.ToLowerInvariant();

@@ -37,12 +37,16 @@ namespace Welletec.Polynom.Engine.Orm.Exceptions
     public class EmptyUserNameException : OrmException
     {
         public EmptyUserNameException() : base("The user name is not set.") { }
+
+        public EmptyUserNameException(string message, Exception innerException) : base(message, innerException) { }
     }
 
     /// <summary> The connection settings lack the password. </summary>
     public class EmptyPasswordException : OrmException
     {
         public EmptyPasswordException() : base("The password is not set.") { }
+
+        public EmptyPasswordException(string message, Exception innerException) : base(message, innerException) { }
     }
 
     /// <summary> The server refused the user name or password. </summary>

@@ -1,6 +1,6 @@
 using System.Text.Json.Serialization;
 using Welletec.Polynom.Web.Administrator.Core.Interfaces;
-using Welletec.Polynom.Web.Api.Plugins.AspNetCore;
+using Welletec.Polynom.Web.Api.Common;
 using Microsoft.AspNetCore.Mvc;
 
 namespace Welletec.Polynom.Web.Administrator.Api.Core

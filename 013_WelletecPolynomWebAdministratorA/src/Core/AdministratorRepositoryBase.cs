@@ -1,21 +1,15 @@
-using Welletec.Polynom.Api.Helpers;
 using Welletec.Polynom.Tools.Config;
 using Welletec.Polynom.Web.Administrator.Api.Endpoints;
 using Welletec.Polynom.Web.Administrator.Api.Service;
-using Welletec.Polynom.Web.Administrator.Api.Services;
-using Welletec.Polynom.Web.Administrator.Identity.Model;
 using Welletec.Polynom.Web.Api.Plugins.Core;
-using Welletec.Polynom.Web.Api.Services;
 using Welletec.Polynom.Web.Conf;
-using Welletec.Polynom.Web.Data;
-using Welletec.Polynom.Web.Data.Models;
 using Welletec.Polynom.Web.Env;
+using Welletec.Polynom.Web.Exceptions;
 using Welletec.Polynom.Web.Jwt.Model.Managers;
 using Welletec.Polynom.Web.Jwt.Model.Models;
 using Welletec.Polynom.Web.Localization.Resources;
 using Microsoft.Extensions.Configuration;
 using System.Security.Claims;
-using Welletec.Common;
 using Welletec.Polynom.Tools.Config.Factory;
 
 namespace Welletec.Polynom.Web.Administrator.Api.Core

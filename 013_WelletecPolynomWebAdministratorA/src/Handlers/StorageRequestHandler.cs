@@ -237,12 +237,12 @@ namespace Welletec.Polynom.Web.Administrator.Api.Handlers
 
             try
             {
-                return new StorageSignInResponse(
+                return new StorageSignInResponse { SessionId =
                     await StorageRepository.SignIn(
                         request.StorageId,
                         request.UserName,
                         request.Password,
-                        cancellationToken));
+                        cancellationToken) };
             }
             catch (UnauthorizedException e)
             {

@@ -3,6 +3,7 @@ using Welletec.Polynom.StorageService;
 using Welletec.Polynom.Web.Administrator.Api.Core;
 using Welletec.Polynom.Web.Administrator.Api.Interfaces.Data.Session;
 using Welletec.Polynom.Web.Administrator.Api.Mapping.Data.Session;
+using Welletec.Polynom.Web.Exceptions;
 using Welletec.Polynom.Web.Localization.Resources;
 using Microsoft.Extensions.Configuration;
 

@@ -24,6 +24,7 @@ using Welletec.Polynom.Web.Exceptions;
 using Welletec.Polynom.Web.Localization.Resources;
 using Microsoft.Extensions.Configuration;
 using Welletec.Polynom.StorageService.DbService.Template;
+using IStorage = Welletec.Polynom.Web.Administrator.Api.Interfaces.Data.Storage.IStorage;
 
 namespace Welletec.Polynom.Web.Administrator.Api.Repositories
 {

@@ -8,7 +8,7 @@ namespace Welletec.Polynom.Common.Subscriptions
 	/// <summary>
 	/// Hard is the default mode for every subscribe method below.
 	/// </summary>
-	public enum SubscriptionMode { Hard, Weak }
+	public enum SubscriptionMode { Hard, Weak, SubscribeValue = Hard }
 
 	public interface ISubscriptionsManager : IDisposable
 	{

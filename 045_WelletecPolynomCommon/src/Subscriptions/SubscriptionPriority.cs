@@ -10,6 +10,13 @@ namespace Welletec.Polynom.Common.Subscriptions
         AboveNormal = 2,
         Normal = 4,
         BelowNormal = 8,
-        Lowest = 16
+        Lowest = 16,
+        /// <summary>
+        /// Names the wrappers use: High (and HightSubscribe) is the second level, Third the level
+        /// after Normal.
+        /// </summary>
+        High = AboveNormal,
+        HightSubscribe = AboveNormal,
+        Third = BelowNormal
     }
 }

@@ -1,4 +1,4 @@
-using Welletec.Polynom.Web.Api.AspNetCore;
+using Welletec.Polynom.Web.Api.Common;
 using Welletec.Polynom.Web.Api.Core.Interfaces;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Responses;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
@@ -9,7 +9,6 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Concept;
-using Welletec.Polynom.Web.Api.Utilities;
 
 
 namespace Welletec.Polynom.Web.Api.V1.Data

@@ -1,8 +1,7 @@
-using Welletec.Polynom.Web.Api.AspNetCore;
+using Welletec.Polynom.Web.Api.Common;
 using Welletec.Polynom.Web.Api.Core.Interfaces;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
-using Welletec.Polynom.Web.Api.Utilities;
 using Asp.Versioning;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;

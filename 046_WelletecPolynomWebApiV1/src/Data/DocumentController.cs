@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
-using Welletec.Polynom.Web.Api.AspNetCore;
+using Welletec.Polynom.Web.Api.Common;
 using Welletec.Polynom.Web.Api.Core.Interfaces;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;

@@ -1,8 +1,7 @@
 #nullable enable
 using Asp.Versioning;
-using Welletec.Polynom.Web.Api.AspNetCore;
+using Welletec.Polynom.Web.Api.Common;
 using Welletec.Polynom.Web.Api.Core.Interfaces;
-using Welletec.Polynom.Web.Api.Data.Enums;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;

@@ -1,4 +1,4 @@
-using Welletec.Polynom.Web.Api.AspNetCore;
+using Welletec.Polynom.Web.Api.Common;
 using Welletec.Polynom.Web.Api.Core.Interfaces;
 using Welletec.Polynom.Web.Api.Data.Attributes;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
@@ -7,7 +7,6 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Favorites;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.EventLog;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Favorites;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Attributes;
-using Welletec.Polynom.Web.Api.Plugins.Contracts.Services;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;

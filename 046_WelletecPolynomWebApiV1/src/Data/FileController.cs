@@ -1,4 +1,4 @@
-using Welletec.Polynom.Web.Api.AspNetCore;
+using Welletec.Polynom.Web.Api.Common;
 using Welletec.Polynom.Web.Api.Core.Interfaces;
 using Welletec.Polynom.Web.Api.V1.Filters;
 using Microsoft.AspNetCore.Authorization;
@@ -8,7 +8,6 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.File;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Http.Features;
 using Microsoft.AspNetCore.Mvc;
-using Welletec.Polynom.Web.Exceptions.SpecificExceptions;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Attributes;
 using Asp.Versioning;
 

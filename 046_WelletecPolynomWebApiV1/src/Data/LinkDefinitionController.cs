@@ -1,6 +1,5 @@
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Links;
 using Welletec.Polynom.Web.Api.Core.Interfaces;
-using Welletec.Polynom.Web.Api.Core.Extensions;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
@@ -14,7 +13,7 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Search;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Metadata;
 using Asp.Versioning;
 using System.Collections.Generic;
-using Welletec.Polynom.Web.Api.AspNetCore;
+using Welletec.Polynom.Web.Api.Common;
 using System;
 
 namespace Welletec.Polynom.Web.Api.V1.Data

@@ -1,6 +1,5 @@
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Links;
 using Welletec.Polynom.Web.Api.Core.Interfaces;
-using Welletec.Polynom.Web.Api.Core.Extensions;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using System.Threading;
@@ -11,7 +10,7 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Responses.LinkInstance;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
 using System.Collections.Generic;
 using Asp.Versioning;
-using Welletec.Polynom.Web.Api.AspNetCore;
+using Welletec.Polynom.Web.Api.Common;
 using System;
 
 namespace Welletec.Polynom.Web.Api.V1.Data

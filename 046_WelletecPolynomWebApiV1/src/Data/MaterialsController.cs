@@ -1,7 +1,6 @@
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Material;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification;
 using Welletec.Polynom.Web.Api.Core.Interfaces;
-using Welletec.Polynom.Web.Api.Core.Extensions;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using System;
@@ -10,7 +9,7 @@ using System.Threading.Tasks;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
 using System.Collections.Generic;
 using Asp.Versioning;
-using Welletec.Polynom.Web.Api.AspNetCore;
+using Welletec.Polynom.Web.Api.Common;
 
 namespace Welletec.Polynom.Web.Api.V1.Data
 {

@@ -1,6 +1,5 @@
 using Asp.Versioning;
-using Welletec.Polynom.Web.Api.AspNetCore;
-using Welletec.Polynom.Web.Api.V1.Extensions;
+using Welletec.Polynom.Web.Api.Common;
 using Welletec.Polynom.Web.Api.Core.Interfaces;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Measurements;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;

@@ -1,4 +1,4 @@
-using Welletec.Polynom.Web.Api.AspNetCore;
+using Welletec.Polynom.Web.Api.Common;
 using Welletec.Polynom.Web.Api.Core.Interfaces;
 using Asp.Versioning;
 using Microsoft.AspNetCore.Authorization;

@@ -5,7 +5,7 @@ using Welletec.Polynom.Web.Api.Core.Interfaces;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Responses;
-using Welletec.Polynom.Web.Api.AspNetCore;
+using Welletec.Polynom.Web.Api.Common;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.PropertyOwners;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.PropertyOwners.Container;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.PropertyOwner;

@@ -1,7 +1,7 @@
 namespace Welletec.Polynom.Web.Api.V1.Data
 {
     using Asp.Versioning;
-    using Welletec.Polynom.Web.Api.AspNetCore;
+    using Welletec.Polynom.Web.Api.Common;
     using Welletec.Polynom.Web.Api.Core.Interfaces;
     using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification;
     using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;

@@ -2,14 +2,13 @@ namespace Welletec.Polynom.Web.Api.V1.Data
 {
     using System.Collections.Generic;
     using Asp.Versioning;
-    using Welletec.Polynom.Web.Api.AspNetCore;
+    using Welletec.Polynom.Web.Api.Common;
     using Welletec.Polynom.Web.Api.Core.Interfaces;
     using Welletec.Polynom.Web.Api.Data.Interfaces.Models.RestrictedLists;
     using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
     using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.RestrictedLists;
     using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
     using Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base;
-    using Welletec.Polynom.Web.Conf.Interfaces.Models.Raw;
     using Microsoft.AspNetCore.Authorization;
     using Microsoft.AspNetCore.Http;
     using Microsoft.AspNetCore.Mvc;

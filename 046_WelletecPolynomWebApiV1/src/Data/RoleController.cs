@@ -2,7 +2,7 @@ namespace Welletec.Polynom.Web.Api.V1.Data
 {
     using System.Collections.Generic;
     using Asp.Versioning;
-    using Welletec.Polynom.Web.Api.AspNetCore;
+    using Welletec.Polynom.Web.Api.Common;
     using Welletec.Polynom.Web.Api.Core.Interfaces;
     using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Security;
     using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;

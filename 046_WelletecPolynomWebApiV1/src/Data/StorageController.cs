@@ -1,5 +1,5 @@
 using Asp.Versioning;
-using Welletec.Polynom.Web.Api.AspNetCore;
+using Welletec.Polynom.Web.Api.Common;
 using Welletec.Polynom.Web.Api.Core.Interfaces;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Common;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.StorageSettings;

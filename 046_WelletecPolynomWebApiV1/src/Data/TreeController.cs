@@ -1,5 +1,5 @@
 using Asp.Versioning;
-using Welletec.Polynom.Web.Api.AspNetCore;
+using Welletec.Polynom.Web.Api.Common;
 using Welletec.Polynom.Web.Api.Core.Interfaces;
 using Welletec.Polynom.Web.Api.Data.Extensions;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.TreeView;
@@ -9,8 +9,6 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Tree;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Responses.Tree;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base;
-using Welletec.Polynom.Web.Api.Plugins.Models.Tree.Interfaces;
-using Welletec.Polynom.Web.Api.V1.Data.Services.TreeView;
 using Welletec.Polynom.Web.Exceptions;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;

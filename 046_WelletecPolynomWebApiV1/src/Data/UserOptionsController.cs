@@ -1,6 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
-using Welletec.Polynom.Web.Api.AspNetCore;
+using Welletec.Polynom.Web.Api.Common;
 using Welletec.Polynom.Web.Api.Core.Interfaces;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Security;
 using Asp.Versioning;

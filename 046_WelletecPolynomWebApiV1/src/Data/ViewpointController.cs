@@ -1,4 +1,4 @@
-using Welletec.Polynom.Web.Api.AspNetCore;
+using Welletec.Polynom.Web.Api.Common;
 using Welletec.Polynom.Web.Api.Core.Interfaces;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
@@ -8,6 +8,7 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Viewpoint;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Responses;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.PropertyOwners;
 using Asp.Versioning;
+using JetBrains.Annotations;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Welletec.Polynom.Web.Api.Data.Models.Classification;

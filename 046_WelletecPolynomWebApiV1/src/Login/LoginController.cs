@@ -1,10 +1,9 @@
-using Welletec.Polynom.Web.Api.AspNetCore;
+using Welletec.Polynom.Web.Api.Common;
 using Welletec.Polynom.Web.Api.Core.Interfaces;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Security;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Sessions;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Login;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Responses;
-using Welletec.Polynom.Web.Api.Plugins.AspNetCore;
 using Welletec.Polynom.Web.Core.Interfaces;
 using Welletec.Polynom.Web.Env;
 using Welletec.Polynom.Web.Exceptions;

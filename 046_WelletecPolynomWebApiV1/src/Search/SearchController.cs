@@ -1,4 +1,4 @@
-using Welletec.Polynom.Web.Api.AspNetCore;
+using Welletec.Polynom.Web.Api.Common;
 using Welletec.Polynom.Web.Api.Core.Interfaces;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Search;
@@ -123,7 +123,7 @@ namespace Welletec.Polynom.Web.Api.V1.Search
         /// service, not the property search one.
         /// </summary>
         [HttpPost("ExecuteTicketSearch")]
-        public async Task<ActionResult<List<Data.Interfaces.Models.Tickets.ITicketBaseInfo>>> ExecuteTicketSearch(IExecuteSearchTicketRequest request, CancellationToken cancellationToken)
+        public async Task<ActionResult<List<Api.Data.Interfaces.Models.Tickets.ITicketBaseInfo>>> ExecuteTicketSearch(IExecuteSearchTicketRequest request, CancellationToken cancellationToken)
         {
             var api = await GetApi(cancellationToken);
 

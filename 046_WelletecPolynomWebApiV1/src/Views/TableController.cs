@@ -1,6 +1,5 @@
-using Welletec.Polynom.Web.Api.AspNetCore;
+using Welletec.Polynom.Web.Api.Common;
 using Welletec.Polynom.Web.Api.Core.Interfaces;
-using Welletec.Polynom.Web.Api.Core.Interfaces.Api;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.PropertyOwners.Container;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Models.TableView;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Table;

@@ -1,7 +1,6 @@
 using FluentValidation;
 using System.Linq;
 
-using Welletec.Polynom.Web.Api.Models.Common.Validation;
 using Welletec.Polynom.Web.Api.RequestValidation;
 using Welletec.Polynom.Web.Localization.Resources;
 

@@ -1,6 +1,5 @@
 using Microsoft.AspNetCore.Mvc;
 
-using Welletec.Polynom.Web.Api.Models.Common.Validation;
 using Welletec.Polynom.Web.Api.RequestValidation;
 
 namespace Welletec.Polynom.Web.Administrator.Api.Models.Auth

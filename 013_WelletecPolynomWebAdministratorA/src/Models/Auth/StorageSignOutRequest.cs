@@ -1,4 +1,3 @@
-using Welletec.Polynom.Web.Api.Models.Common.Validation;
 using Welletec.Polynom.Web.Api.RequestValidation;
 
 namespace Welletec.Polynom.Web.Administrator.Api.Models.Auth

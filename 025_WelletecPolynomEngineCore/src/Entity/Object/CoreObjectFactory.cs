@@ -40,8 +40,9 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object
                 throw new ArgumentNullException(nameof(cls));
             }
 
-            // Only New and Loaded are accepted as the state the new object must reach.
-            if (state != ObjectState.New && state != ObjectState.Loaded)
+            // Only the states of a new object (New, or Creating as the manager gives it) and of a
+            // loaded one (Loaded, or Detached as the repository gives it) are accepted.
+            if (state != ObjectState.New && state != ObjectState.Loaded && state != ObjectState.Creating && state != ObjectState.Detached)
             {
                 throw new ArgumentException(null, nameof(state));
             }

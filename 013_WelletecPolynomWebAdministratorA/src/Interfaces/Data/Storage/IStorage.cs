@@ -4,7 +4,7 @@ using Welletec.Polynom.Web.Administrator.Api.Models.Responses.Storage;
 
 namespace Welletec.Polynom.Web.Administrator.Api.Interfaces.Data.Storage
 {
-    [JsonDerivedType(typeof(Storage))]
+    [JsonDerivedType(typeof(Models.Responses.Storage.Storage))]
     [JsonPolymorphic(UnknownDerivedTypeHandling =  JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
     public interface IStorage
     {

@@ -17,4 +17,8 @@ public interface IEventLogNodeBySessionIdRequest : IEventLogNodeRequest, IPagina
     /// Id сессии
     /// </summary>
     string SessionId { get; set; }
+
+    new int PageNumber { get; set; }
+
+    new int PageSize { get; set; }
 }

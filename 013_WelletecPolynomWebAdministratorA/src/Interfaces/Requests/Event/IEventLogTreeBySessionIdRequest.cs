@@ -16,4 +16,6 @@ public interface IEventLogTreeBySessionIdRequest : IEventLogTreeRequest, IWebApi
     /// Id сессии
     /// </summary>
     string SessionId { get; set; }
+
+    bool Refresh { get; set; }
 }

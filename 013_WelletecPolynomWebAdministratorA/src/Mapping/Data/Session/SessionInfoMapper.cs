@@ -17,10 +17,10 @@ namespace Welletec.Polynom.Web.Administrator.Api.Mapping.Data.Session
             }
 
             dest.Id = source.Id;
-            dest.State = source.State;
+            dest.State = (Enums.SessionState)source.State;
             dest.IsWrite = source.IsWrite;
             dest.ActiveTime = source.ActiveTime;
-            dest.ConcurrencyMode = source.ConcurrencyMode;
+            dest.ConcurrencyMode = (Enums.ConcurrencyMode)source.ConcurrencyMode;
             dest.IsAdministrator = source.IsAdministrator;
             // LockTime is stamped with the local time of mapping, not taken from the source.
             dest.LockTime = DateTime.Now;

@@ -1,6 +1,5 @@
 using FluentValidation;
 
-using Welletec.Polynom.Web.Api.Models.Common.Validation;
 
 namespace Welletec.Polynom.Web.Administrator.Api.Models.ExternalAuthorizations.Validation
 {

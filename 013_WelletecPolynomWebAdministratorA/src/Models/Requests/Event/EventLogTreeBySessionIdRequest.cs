@@ -9,5 +9,7 @@ namespace Welletec.Polynom.Web.Administrator.Api.Models.Requests.Event
     public class EventLogTreeBySessionIdRequest : EventLogTreeRequest, IEventLogTreeBySessionIdRequest
     {
         public string? SessionId { get; set; }
+
+        public bool Refresh { get; set; }
     }
 }

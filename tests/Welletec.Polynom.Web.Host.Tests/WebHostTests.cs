@@ -1,0 +1,110 @@
+using System.Net;
+using System.Net.Http.Headers;
+using System.Net.Http.Json;
+using System.Text;
+using System.Text.Json;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Xunit;
+
+namespace Welletec.Polynom.Web.Host.Tests;
+
+/// <summary>The web host in-process, its sign-in data in a folder of its own.</summary>
+public sealed class HostFixture : IDisposable
+{
+    private readonly string _dataPath = Path.Combine(Path.GetTempPath(), "welletec_webhost_" + Guid.NewGuid().ToString("N"));
+
+    public WebApplicationFactory<Program> Factory { get; }
+
+    public HostFixture()
+    {
+        Environment.SetEnvironmentVariable("WebDataPath", _dataPath);
+        Factory = new WebApplicationFactory<Program>().WithWebHostBuilder(b => b.UseEnvironment("Production"));
+    }
+
+    public void Dispose()
+    {
+        Factory.Dispose();
+        try { Directory.Delete(_dataPath, true); } catch (IOException) { }
+    }
+}
+
+public class WebHostTests(HostFixture fixture) : IClassFixture<HostFixture>
+{
+    private const string Admin = "api/administrator/";
+
+    private static async Task<JsonElement> Json(HttpResponseMessage response) =>
+        JsonDocument.Parse(await response.Content.ReadAsStringAsync()).RootElement;
+
+    [Fact]
+    public async Task UnauthenticatedCallsAreRefusedAndDescriptionAnswers()
+    {
+        var client = fixture.Factory.CreateClient();
+
+        var description = await client.GetAsync("api/description");
+        Assert.Equal(HttpStatusCode.OK, description.StatusCode);
+        Assert.Equal("00000000-0000-0000-0000-000000000000", (await Json(description)).GetProperty("identifier").GetString());
+
+        var v1 = await client.PostAsync("api/v1/Storage/GetStorageSettings", null);
+        Assert.Equal(HttpStatusCode.Unauthorized, v1.StatusCode);
+
+        // The administrator API checks in its handlers; the error carries the invalid-token code.
+        var sessions = await client.PostAsync(Admin + "Session/GetAll?storageId=" + Guid.NewGuid(), null);
+        Assert.Equal(HttpStatusCode.Unauthorized, sessions.StatusCode);
+        Assert.Equal(802, (await Json(sessions)).GetProperty("code").GetInt32());
+    }
+
+    [Fact]
+    public async Task AdministratorSignsUpSignsInAndUpdatesToken()
+    {
+        var client = fixture.Factory.CreateClient();
+        Assert.False((await Json(await client.GetAsync(Admin + "Auth/Registered"))).GetProperty("registered").GetBoolean());
+
+        var path = (await Json(await client.GetAsync(Admin + "Auth/GetRegistrationPasswordPath")))
+            .GetProperty("registrationPasswordPath").GetString()!;
+        var registrationPassword = await File.ReadAllTextAsync(path);
+
+        var wrong = await client.PostAsJsonAsync(Admin + "Auth/SignUp",
+            new { registrationPassword = "wrong", password = "Secret-1", confirmPassword = "Secret-1" });
+        Assert.Equal(HttpStatusCode.BadRequest, wrong.StatusCode);
+
+        var signUp = await client.PostAsJsonAsync(Admin + "Auth/SignUp",
+            new { registrationPassword, password = "Secret-1", confirmPassword = "Secret-1" });
+        Assert.Equal(HttpStatusCode.OK, signUp.StatusCode);
+        Assert.False(File.Exists(path));
+        Assert.True((await Json(await client.GetAsync(Admin + "Auth/Registered"))).GetProperty("registered").GetBoolean());
+
+        var badSignIn = await client.PostAsJsonAsync(Admin + "Auth/SignIn", new { password = "other" });
+        Assert.Equal(HttpStatusCode.Unauthorized, badSignIn.StatusCode);
+
+        var signIn = await Json(await client.PostAsJsonAsync(Admin + "Auth/SignIn", new { password = "Secret-1" }));
+        var refreshToken = signIn.GetProperty("refreshToken").GetString()!;
+
+        // The access token opens the administrator's calls.
+        var request = new HttpRequestMessage(HttpMethod.Post, Admin + "PartLib/GetRootPath");
+        request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", signIn.GetProperty("token").GetString());
+        Assert.Equal(HttpStatusCode.OK, (await client.SendAsync(request)).StatusCode);
+
+        var updated = await client.PatchAsync(Admin + "Auth/UpdateToken", new StringContent(refreshToken, Encoding.UTF8, "text/plain"));
+        Assert.Equal(HttpStatusCode.OK, updated.StatusCode);
+        Assert.NotEqual(refreshToken, (await Json(updated)).GetProperty("refreshToken").GetString());
+
+        // A refresh token is exchanged once only.
+        var again = await client.PatchAsync(Admin + "Auth/UpdateToken", new StringContent(refreshToken, Encoding.UTF8, "text/plain"));
+        Assert.Equal(HttpStatusCode.Unauthorized, again.StatusCode);
+    }
+
+    [Fact]
+    public async Task StorageCreateWithEmptyNameGetsValidatorMessage()
+    {
+        var client = fixture.Factory.CreateClient();
+
+        var response = await client.PostAsJsonAsync(Admin + "Storage/Create",
+            new { name = "", dataSource = "127.0.0.1", port = 5432, providerType = 1, initialCatalog = "polynom" });
+
+        Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
+        var errors = (await Json(response)).GetProperty("errors");
+        Assert.Equal(["Name"], errors.EnumerateObject().Select(e => e.Name));
+        Assert.Equal("The specified condition was not met for 'Name'.", errors.GetProperty("Name")[0].GetString());
+    }
+}
