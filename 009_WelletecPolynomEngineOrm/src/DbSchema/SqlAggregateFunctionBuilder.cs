@@ -73,7 +73,7 @@ namespace Welletec.Polynom.Engine.Orm.DbSchema
                     return "MIN";
 
                 case AggregateFunction.None:
-                    return string.Empty;
+                    return "COUNT";
 
                 default:
                     throw new InvalidOperationException();

@@ -12,6 +12,6 @@ public enum AggregateFunction
     /// <summary> Минимум. </summary>
     Min,
 
-    /// <summary> No function: the column expression as it stands. </summary>
+    /// <summary> A row count under the alias VALUE (the session mapper's existence checks read it as a count). </summary>
     None
 };

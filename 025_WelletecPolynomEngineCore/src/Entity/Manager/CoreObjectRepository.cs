@@ -243,19 +243,19 @@ internal sealed class CoreObjectRepository : Repository
             return null;
         }
 
-        // The object stays Detached while its members are filled and it is entered into the
-        // all-instances collections. It becomes NoChanges and loaded only after that, and is then
+        // The object stays Loading while its members are filled and it is entered into the
+        // all-instances collections. It becomes Current and loaded only after that, and is then
         // added to the class cache.
         var coreObject = CoreObjectFactory.Create(
             repository.ObjectManager,
             dataObject.RunTimeClass,
             dataObject.Identifier,
             CoreObjectStorageType.Persistent,
-            ObjectState.Detached
+            ObjectState.Loading
         );
         coreObject.FillThisFromDataObject(dataObject, false);
         repository.ObjectManager.AddToAllInstances(coreObject);
-        coreObject.SetState(ObjectState.NoChanges);
+        coreObject.SetState(ObjectState.Current);
         coreObject.SetLoaded();
 
         return cacheCollection.Add(coreObject);

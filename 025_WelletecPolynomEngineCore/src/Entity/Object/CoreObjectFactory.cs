@@ -41,8 +41,8 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object
             }
 
             // Only the states of a new object (New, or Creating as the manager gives it) and of a
-            // loaded one (Loaded, or Detached as the repository gives it) are accepted.
-            if (state != ObjectState.New && state != ObjectState.Loaded && state != ObjectState.Creating && state != ObjectState.Detached)
+            // loaded one (Loaded, or Loading as the repository gives it) are accepted.
+            if (state != ObjectState.New && state != ObjectState.Loaded && state != ObjectState.Creating && state != ObjectState.Loading)
             {
                 throw new ArgumentException(null, nameof(state));
             }
