@@ -31,7 +31,7 @@ case "${1:-build}" in
     if [ -z "${WELLETEC_TEST_PG:-}" ]; then pg_start; trap pg_stop EXIT; fi
     dotnet build Welletec.slnx -nologo -v:q
     log=$(mktemp); rc=0
-    dotnet test Welletec.slnx --no-build -nologo -v:q --logger "console;verbosity=minimal" 2>&1 | tee "$log" || rc=$?
+    dotnet test Welletec.slnx --no-build -nologo -v:q -m:1 --logger "console;verbosity=minimal" 2>&1 | tee "$log" || rc=$?
     awk '/(Passed|Failed)! +- +Failed: +[0-9]+, Passed: +[0-9]+/ { gsub(",", ""); f += $4; p += $6; s += $8 }
          END { printf "tests: %d passed, %d failed, %d skipped\n", p, f, s }' "$log"
     rm -f "$log"; exit $rc

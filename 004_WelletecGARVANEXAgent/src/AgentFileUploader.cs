@@ -326,8 +326,7 @@ namespace Welletec.GARVANEX.Agent
                     cmd,
                     options,
                     timeoutSec, // timeout sec
-                    true,
-                    use_sudo: false);
+                    true);
                 // delegate - TIMEOUT
                 process.TimeoutNotify += (sender, eventArgs) =>
                 {

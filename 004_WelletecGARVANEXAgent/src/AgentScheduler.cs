@@ -7,6 +7,7 @@ using Microsoft.Extensions.Logging;
 using Proto;
 using Proto.Remote;
 using Proto.Router;
+using JsonSerializer = System.Text.Json.JsonSerializer;
 using System;
 using System.Text.Json;
 using System.Threading;

@@ -11,6 +11,8 @@ using Microsoft.Extensions.Hosting.WindowsServices;
 using Microsoft.Extensions.Logging.Configuration;
 using Microsoft.Extensions.Logging.EventLog;
 using Proto.Remote;
+using Proto.Remote.GrpcNet;
+using MessageHeader = Proto.MessageHeader;
 using Microsoft.Extensions.Logging.Console;
 using Welletec.GARVANEX.Agent.Actors;
 using LogLevel = Microsoft.Extensions.Logging.LogLevel;
@@ -175,12 +177,10 @@ namespace Welletec.GARVANEX.Agent
                         .WithSockets(CommonData.AgentPort, true, false);
 
 
-                    var props = Props.FromProducer(CreateAgentSupervisor);
-                    // AgentSupervisor
-                    var guardian = agentsystem.Root.SpawnNamed(props, "AgentSupervisor");
                     agentsystem
                         .WithRemote(config.RemoteConfig.WithProtoSurrogates(FileDescriptor.Proto))
                         .StartRemote();
+                    Remote = agentsystem.Remote();
 
                     Remote.RegisterKind(Constants.kindClient, Props.FromProducer(() => new AgentClient()));   // AgentClient
                     Remote.RegisterKind(Constants.kindTaskExecutor, Props.FromProducer(() => new TaskExecutor()));   // TaskExecutor
@@ -194,6 +194,10 @@ namespace Welletec.GARVANEX.Agent
                     // Sends through this root context get the agent headers and a message id added
                     // by PropagateHeaders.
                     Program._clientrootcontext = clientsystem.Root.WithSenderMiddleware(PropagateHeaders);
+
+                    var props = Props.FromProducer(CreateAgentSupervisor);
+                    // AgentSupervisor
+                    var guardian = agentsystem.Root.Spawn(props);
 
                     AMD = PID.FromAddress($"127.0.0.1:{CommonData.AgentPort}", "AMD");
 

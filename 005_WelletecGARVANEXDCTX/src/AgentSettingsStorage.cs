@@ -58,6 +58,9 @@ public class AgentSettingsStorage
 
     string envModeSimulation = string.Empty;
 
+    /// <summary>How the agent is started (Program.StartProgram); "Agent" for a host agent.</summary>
+    public string InstanceMode { get; set; } = "Agent";
+
     public string EnvironmentModeSimulation
     {
         get

@@ -4,6 +4,7 @@ using Welletec.GARVANEX.Grpc;
 using Google.Protobuf.WellKnownTypes;
 using Microsoft.Extensions.Logging;
 using Npgsql;
+using Welletec.GARVANEX.PGSQL;
 using OpenTelemetry.Trace;
 using Grpc.Core;
 using Proto;
@@ -424,7 +425,7 @@ public class CompositeRulerOldy
 
                 // A job that is no longer Running returns true, so callers drop the unit from
                 // WaitingRoom instead of keeping it for a transition that can no longer happen.
-                if (currentTaskStep.TaskInfoResult.TaskInfo.CompositeStatus != TaskRunState.Running)
+                if (currentTaskStep.TaskInfoResult.TaskInfo.CompositeStatus != TaskRunState.Runned)
                 {
                     CommonData.LogInfo(logger, $"CSRV: NextStep({compositeUnit}): составное задание не выполняется (CompositeStatus {currentTaskStep.TaskInfoResult.TaskInfo.CompositeStatus}) => выход(true) << {source}");
                     return true;
@@ -511,7 +512,7 @@ public class CompositeRulerOldy
                         TASK nextTask = new TASK
                         {
                             TaskId = nextTaskStep.TaskId,
-                            Type = nextTaskStep.TaskInfoResult.TaskInfo.CommandType.Value,
+                            Type = (CommandType)nextTaskStep.TaskInfoResult.TaskInfo.CommandType.Value,
                             Parameters = nextTaskStep.TaskInfoResult.TaskInfo.Parameters,
                             StartAt = Timestamp.FromDateTime(nextTaskStep.TaskInfoResult.TaskInfo.StartAt.ToUniversalTime()),
                             Send = true

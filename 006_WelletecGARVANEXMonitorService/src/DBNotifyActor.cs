@@ -2,6 +2,7 @@ using Proto;
 using Welletec.GARVANEX.Grpc;
 using Welletec.GARVANEX.Common;
 using Google.Protobuf;
+using Welletec.GARVANEX.PGSQL;
 
 namespace Welletec.GARVANEX.MonitorService
 {

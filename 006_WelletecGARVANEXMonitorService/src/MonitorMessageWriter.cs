@@ -53,12 +53,12 @@ namespace Welletec.GARVANEX.MonitorService
                                         _hostId = host.Id;
                                         // A Finished agent gets no schedule sender and no info
                                         // requests.
-                                        if (_register.State != CommandState.Finished)
+                                        if ((int)_register.State != (int)CommandState.Finished)
                                         {
                                             context.Spawn(Props.FromProducer(() => { return new MonitorSheduleTaskSender(_hostId, _loggerFactory); }));
                                         }
                                         // На запуске начинаем мониторинг, во время работы агета, обновляем
-                                        if ((_register.State != CommandState.Finished && _register.OnStarup) || isNewHost)
+                                        if (((int)_register.State != (int)CommandState.Finished && _register.OnStarup) || isNewHost)
                                         {
                                             _logger?.LogInfo("Регистрация агента " + _register.HostName + " прошла успешно (SYS, NET, VIDEO, PRODUCTS)");
                                             Program._clientrootcontext.Send(PID.FromAddress($"{hostName}:7181", "$1/AgentMessageDispather"), new SIMPLE_TASK() { Type = CommandType.Sys });
@@ -66,7 +66,7 @@ namespace Welletec.GARVANEX.MonitorService
                                             Program._clientrootcontext.Send(PID.FromAddress($"{hostName}:7181", "$1/AgentMessageDispather"), new SIMPLE_TASK() { Type = CommandType.Videos });
                                             Program._clientrootcontext.Send(PID.FromAddress($"{hostName}:7181", "$1/AgentMessageDispather"), new SIMPLE_TASK() { Type = CommandType.Products });
                                         }
-                                        else if (_register.State != CommandState.Finished && !_register.OnStarup)
+                                        else if ((int)_register.State != (int)CommandState.Finished && !_register.OnStarup)
                                         {
                                             // Otherwise each report is requested only once it is
                                             // older than its limit: 720 for system, network and

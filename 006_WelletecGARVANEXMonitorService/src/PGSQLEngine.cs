@@ -7,6 +7,7 @@ using Google.Protobuf.WellKnownTypes;
 using Microsoft.Extensions.Logging;
 using Microsoft.Win32;
 using Npgsql;
+using Welletec.GARVANEX.PGSQL;
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -156,7 +157,7 @@ namespace Welletec.GARVANEX.MonitorService
                     OpenListener();
                     ComputeEmptyHashForProduct();
                     string installed_var = GetString("SELECT parametervalue FROM console_settings WHERE parameter = 'parallel_installed_products'");
-                    WaitingQueueSettings.SetBufferSize("parallel_installed_products", installed_var);
+                    WaitingQueueSettings.SetBufferSize("parallel_installed_products", installed_var.DBInt());
                 }
                 catch (Exception ex)
                 {
@@ -1176,7 +1177,7 @@ namespace Welletec.GARVANEX.MonitorService
         /// </summary>
         /// <param name="agentId"></param>
         /// <returns></returns>
-        public (int hostId, string? hostName, bool state) GetHost(string agentId)
+        public (int Id, string? Name, bool Live) GetHost(string agentId)
         {
             if (this.CacheAgentId_HostId.TryGetValue(agentId, out (int hostId, bool state) result))
             {
@@ -1195,7 +1196,7 @@ namespace Welletec.GARVANEX.MonitorService
         {
             try
             {
-                int id = this.GetHost(agentId).hostId;
+                int id = this.GetHost(agentId).Id;
                 if (id > 0)
                     return id;
 
@@ -1245,7 +1246,7 @@ namespace Welletec.GARVANEX.MonitorService
         /// <returns></returns>
         public string GetHostNameByAgentId(string agentId)
         {
-            string result = this.GetHost(agentId).hostName;
+            string result = this.GetHost(agentId).Name;
             if (!string.IsNullOrEmpty(result))
                 return result;
             return this.ReloadHostCaches(agentId).Hostname;
@@ -1294,12 +1295,12 @@ namespace Welletec.GARVANEX.MonitorService
         /// through RegisterRegulator so repeated registrations in one cycle cannot both see "no
         /// row" and insert twice. needReload is true when a row was inserted or the state changed.
         /// </summary>
-        public (bool SynchroncDBExecuted, string? Message, bool needReload) RegisterAgent(REGISTER data)
+        public (bool Result, string? Message, bool update) RegisterAgent(REGISTER data)
         {
             //в таблице host в является уникальным полем agentid
 
             // Т.к. заранее не известны сколько раз за цикл агент может обратиться к CSRV CLIENT и CONSOLE, то выполняем проверку наличия в БД
-            if (!RegisterRegulator.WaitBusy(data.AgentId, "RegisterAgent").IsProcessed)
+            if (!RegisterRegulator.WaitBusy(data.AgentId, "RegisterAgent").signaled)
                 return (false, "Не удалось дождаться очереди обработки", false);
 
             // Set only when the host row is created or its state changes; a plain liveness report
@@ -1925,7 +1926,7 @@ namespace Welletec.GARVANEX.MonitorService
                         TASK task = new TASK 
                                         { 
                                            TaskId = taskId,
-                                           Type = (CommandType)command[3].DBInt(),
+                                           Type = (Welletec.GARVANEX.Grpc.CommandType)command[3].DBInt(),
                                            Parameters = command[4].DBString(),
                                            StartAt = Timestamp.FromDateTime(startAt.ToUniversalTime()),
                                            Send = true
@@ -2054,7 +2055,7 @@ namespace Welletec.GARVANEX.MonitorService
                                ,{data.ProcessorFrequency}
                                ,{data.TotalPhysicalMemory}                               
                                ,@SystemDriveLetter
-                               ,'{data.IsSystemDriveSSD}'
+                               ,{(data.IsSystemDriveSSD ? 1 : 0)}
                                ,{data.SystemDriveFreeSpace}
                                ,@PlannedDriveForInstallLetter
                                ,{data.PlannedDriveForInstallFreeSpace}
@@ -2084,7 +2085,7 @@ namespace Welletec.GARVANEX.MonitorService
                           ,ProcessorFrequency = {data.ProcessorFrequency}
                           ,TotalPhysicalMemory = {data.TotalPhysicalMemory}
                           ,SystemDriveLetter = @SystemDriveLetter
-                          ,SystemDriveType = {data.IsSystemDriveSSD}
+                          ,SystemDriveType = {(data.IsSystemDriveSSD ? 1 : 0)}
                           ,SystemDriveFreeSpace = {data.SystemDriveFreeSpace}                          
                           ,PlannedDriveForInstallLetter = @PlannedDriveForInstallLetter
                           ,PlannedDriveForInstallFreeSpace = {data.PlannedDriveForInstallFreeSpace}
@@ -2628,7 +2629,7 @@ namespace Welletec.GARVANEX.MonitorService
                            ,{(Product.IsWelletecProduct ? "true" : "false")}
                            ,@ManagedBy
                            ,@ObtainedAt
-                           ,{Product.Installer}
+                           ,{(int)Product.Installer}
                            ,{(Product.QuietUninstall ? "true" : "false")}
                            ,@InstallForUser
                            ,@RegistryPath
@@ -2730,7 +2731,7 @@ namespace Welletec.GARVANEX.MonitorService
                     ,VersionRevision = {v.Revision}
                     ,ManagedBy = @ManagedBy
                     ,ObtainedAt = @ObtainedAt
-                    ,Installer = {Product.Installer}
+                    ,Installer = {(int)Product.Installer}
                     ,Quiet_uninstall = {(Product.QuietUninstall ? "true" : "false")}
                     ,InstallForUser = @InstallForUser
                     ,RegistryPath = @RegistryPath
@@ -2836,7 +2837,7 @@ namespace Welletec.GARVANEX.MonitorService
             }
             if (GetPatchInstallDateByHostIdProductIdPatchCode(HostId, ProductId, data.PatchCode, conn, trans).Equals(data.InstallDate))
                 return;
-            if (WaitingQueueSettings.UseHostInstPathCrunch && !this.HostInstPathCrunch.WaitBusy((HostId: HostId.GetValueOrDefault(), ProductId: ProductId.GetValueOrDefault()), "UpdatePatch").IsProcessed)
+            if (WaitingQueueSettings.UseHostInstPathCrunch && !this.HostInstPathCrunch.WaitBusy((HostId: HostId.GetValueOrDefault(), ProductId: ProductId.GetValueOrDefault()), "UpdatePatch").signaled)
             {
                 return;
             }

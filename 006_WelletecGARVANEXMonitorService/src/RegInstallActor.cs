@@ -69,6 +69,6 @@ public class RegInstallActor : IActor
     /// Static queues shared by all instances; the numbers are handed to the queue as 20 and 10,
     /// with 30 * 60 = 1800 seconds, i.e. 30 minutes.
     /// </summary>
-    public static ConcurrentWaitingQueue<int> RequestQueue = new(nameof(RegInstallRequest), 20, 30 * 60, logEnable: true);
+    public static ConcurrentWaitingQueue<int> RequestQueue = new("RegInstallRequest", 20, 30 * 60, logEnable: true);
     public static ConcurrentWaitingQueue<int> RegInstallDataQueue = new(nameof(RegInstallData), 10, 30 * 60, logEnable: true);
 }

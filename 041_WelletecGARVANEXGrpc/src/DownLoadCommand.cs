@@ -29,6 +29,7 @@ namespace Welletec.GARVANEX.Grpc {
 		ScriptRepository = repo,
 		Editor = text,
 		File = 3,
+		Unknown = -1, // used by the GARVANEX console (040)
 	}
 
 	#endregion

@@ -76,3 +76,9 @@ BEGIN
     END LOOP;
 END
 $$;
+
+-- Hash of a product name (host_instproduct.hash), as the monitor fills it: the first 64 bits of its md5.
+CREATE OR REPLACE FUNCTION public.compute_hash(value text)
+RETURNS bigint LANGUAGE sql IMMUTABLE AS $$
+    SELECT ('x' || substr(md5(COALESCE(value, '')), 1, 16))::bit(64)::bigint
+$$;

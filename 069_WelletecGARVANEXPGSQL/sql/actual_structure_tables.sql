@@ -178,7 +178,8 @@ CREATE TABLE IF NOT EXISTS public.host_instproduct (
     installer integer DEFAULT 0,
     quiet_uninstall boolean DEFAULT false,
     installforuser character varying(256) DEFAULT '',
-    registrypath text DEFAULT ''
+    registrypath text DEFAULT '',
+    hash bigint
 );
 
 CREATE TABLE IF NOT EXISTS public.host_instpatch (

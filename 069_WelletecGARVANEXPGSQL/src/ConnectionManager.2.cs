@@ -15,7 +15,8 @@ public enum QueryPriority
     Low,
     High,
     Increase,
-    Decrease
+    Decrease,
+    clientBufferAccess = High // used by the GARVANEX console (040)
 }
 
 /// <summary>

@@ -63,7 +63,7 @@ namespace Welletec.GARVANEX.PGSQL
         /// </summary>
         /// <param name="channels">каналы, в которые будем подписываться</param>
         /// <returns></returns>
-        private async Task StartListeningAsync(string[] channels)
+        protected async Task StartListeningAsync(string[] channels)
         {
             var cancellationToken = cancelListenersTokenSource.Token;
 

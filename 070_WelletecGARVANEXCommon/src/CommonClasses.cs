@@ -673,7 +673,7 @@ namespace Welletec.GARVANEX.Common
         {
             return NetworkDrive.CloseConnection(iPath.Location);
         }
-        public async Task<int> MapNetworkDrive(string source, int timeOutSec, bool force = false)
+        public async Task<int> MapNetworkDrive(string source, int timeOutSec = 10, bool force = false)
         {
             if (OperatingSystem.IsWindows() && (UseNetworkCredential || force))
             {

@@ -108,6 +108,8 @@ namespace Welletec.GARVANEX.Common
         public static string MyDNSName { get; set; } = NetworkFunctions.GetFQDN();
 
         public static int ProtoPort { get; set; } = 0;
+        /// <summary>Port of the agent's Proto.Remote endpoint.</summary>
+        public static int AgentPort { get; set; } = 7181;
 
         public static string ProtoActorVersion { get; set; } = string.Empty;
 

@@ -139,7 +139,7 @@ namespace Welletec.GARVANEX.Common
         }
 
         /// <summary>True when the two values differ (nulls are equal to each other).</summary>
-        public static bool NotEqvail<T>(T? a, T? b) => !EqualityComparer<T?>.Default.Equals(a, b);
+        public static bool NotEqvail<T>(this T? a, T? b) => !EqualityComparer<T?>.Default.Equals(a, b);
 
         /// <summary>A copy of the array; null gives null.</summary>
         public static T[]? Copy<T>(T[]? source) => source == null ? null : (T[])source.Clone();
@@ -448,6 +448,28 @@ namespace Welletec.GARVANEX.Common
 
         #endregion
 
+        /// <summary>
+        /// Deletes the files and subfolders of folder (the folder itself stays), trying up to attempts
+        /// times a second apart: whether it is empty, or the last error.
+        /// </summary>
+        public static async Task<(bool result, string message)> ClearFolderAsync(string folder, int attempts = 3)
+        {
+            string error = "";
+            for (int i = 0; i < Math.Max(1, attempts); i++)
+            {
+                try
+                {
+                    if (!Directory.Exists(folder)) return (true, "");
+                    foreach (var f in Directory.GetFiles(folder)) File.Delete(f);
+                    foreach (var d in Directory.GetDirectories(folder)) Directory.Delete(d, true);
+                    return (true, "");
+                }
+                catch (Exception ex) { error = ex.Message; }
+                await Task.Delay(1000);
+            }
+            return (false, error);
+        }
+
         #region HTTP
 
         private static readonly HttpClient _http = new HttpClient();
@@ -496,18 +518,18 @@ namespace Welletec.GARVANEX.Common
         /// Whether url answers a HEAD (or GET) request with success. The code is the HTTP status,
         /// or -1 when no answer came.
         /// </summary>
-        public static (bool enabled, int disCode) UrlIsValid(HttpClient httpClient, string url, string requestSource = "")
+        public static async Task<(bool enabled, int disCode, string disMessage)> UrlIsValid(HttpClient httpClient, string url, string requestSource = "")
         {
             try
             {
                 using var request = new HttpRequestMessage(HttpMethod.Get, url);
-                using var response = httpClient.Send(request, HttpCompletionOption.ResponseHeadersRead);
-                return (response.IsSuccessStatusCode, (int)response.StatusCode);
+                using var response = await httpClient.SendAsync(request, HttpCompletionOption.ResponseHeadersRead);
+                return (response.IsSuccessStatusCode, (int)response.StatusCode, response.ReasonPhrase ?? "");
             }
             catch (Exception ex)
             {
                 CommonData.LogWarning($"UrlIsValid {url} ({requestSource}): {ex.Message}");
-                return (false, -1);
+                return (false, -1, ex.Message);
             }
         }
 
@@ -536,6 +558,92 @@ namespace Welletec.GARVANEX.Common
             await using var fs = File.Create(temp);
             await source.CopyToAsync(fs);
             return temp;
+        }
+
+        #endregion
+
+        #region versions and paths (used by the agent's collectors and the repositories)
+
+        /// <summary>A registry DWORD Version: major in the high byte, minor in the next, build in the low word.</summary>
+        public static Version RegDwordVersionParse(int version) =>
+            new Version((version >> 24) & 0xFF, (version >> 16) & 0xFF, version & 0xFFFF);
+
+        /// <summary>
+        /// Parses Windows and Linux package versions: a one-digit "N:" epoch is dropped, the text is cut at the
+        /// first +, - or ~, and up to four numeric parts are read with 0 for missing or bad parts.
+        /// </summary>
+        public static Version ParseMultiplatformVersion(string version)
+        {
+            if (Version.TryParse(version, out var v)) return v;
+            string vers1 = version.IndexOf(':') == 1 ? version.Substring(2) : version;
+            var pos = new[] { vers1.IndexOf('+'), vers1.IndexOf('-'), vers1.IndexOf('~') }.Where(c => c > 0).DefaultIfEmpty(vers1.Length).Min();
+            var ss = vers1.Substring(0, pos).Split('.').Select(s => int.TryParse(s, out int n) ? n : 0).Concat(new int[4]).ToArray();
+            return new Version(ss[0], ss[1], ss[2], ss[3]);
+        }
+
+        /// <summary>Whether the path is a UNC path or lies on a network drive.</summary>
+        public static bool IsNetworkDirectory(string? path)
+        {
+            if (string.IsNullOrEmpty(path)) return false;
+            if (path.StartsWith(@"\\") || path.StartsWith("//")) return true;
+            var root = Path.GetPathRoot(Path.GetFullPath(path));
+            return !string.IsNullOrEmpty(root) && OperatingSystem.IsWindows() && new DriveInfo(root).DriveType == DriveType.Network;
+        }
+
+        #endregion
+    
+
+        #region files of the Windows repositories (073)
+
+        /// <summary>Replaces the root of path (\\server\share, a drive or the first folder) by newBase.</summary>
+        public static string ReplaceFirstPath(string path, string newBase)
+        {
+            var parts = path.Split('\\', '/').Where(p => p.Length > 0).ToArray();
+            int skip = path.StartsWith(@"\\") || path.StartsWith("//") ? 2 : 1;
+            return parts.Length <= skip ? newBase : Path.Combine(new[] { newBase }.Concat(parts.Skip(skip)).ToArray());
+        }
+
+        /// <summary>Replaces the leading part current of path (ignoring case) by newBase; other paths stay.</summary>
+        public static string ReplacePathPart(string path, string current, string newBase) =>
+            !string.IsNullOrEmpty(current) && path.StartsWith(current, StringComparison.OrdinalIgnoreCase)
+                ? Path.Combine(newBase, path.Substring(current.Length).TrimStart('\\', '/')) : path;
+
+        /// <summary>The first count lines of the file; when it has more, tailMessage follows them.</summary>
+        public static string ReadFirstLines(string path, int count, string tailMessage)
+        {
+            var lines = File.ReadLines(path).Take(count + 1).ToList();
+            return string.Join(Environment.NewLine, lines.Take(count)) + (lines.Count > count ? Environment.NewLine + tailMessage : "");
+        }
+
+        /// <summary>The folder made of parts and the user name, created when missing.</summary>
+        public static async Task<(bool success, string tempFolder)> GetTempFolder(string[] parts, string username)
+        {
+            try
+            {
+                var folder = Path.Combine(parts.Append(string.IsNullOrEmpty(username) ? "_" : username).ToArray());
+                await Task.Run(() => Directory.CreateDirectory(folder));
+                return (true, folder);
+            }
+            catch (Exception ex)
+            {
+                CommonData.LogError($"GetTempFolder: {ex.Message}");
+                return (false, "");
+            }
+        }
+
+        /// <summary>Writes the stream into fileName (replacing it).</summary>
+        public static (bool success, string message) SaveFileStreamTo(Stream stream, string fileName)
+        {
+            try
+            {
+                using var fs = File.Create(fileName);
+                stream.CopyTo(fs);
+                return (true, "");
+            }
+            catch (Exception ex)
+            {
+                return (false, ex.Message);
+            }
         }
 
         #endregion

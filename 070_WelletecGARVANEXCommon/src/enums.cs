@@ -18,7 +18,9 @@ namespace Welletec.GARVANEX.Common
         Sheduled = 3,
         Completed = 5,
         Shady = 7,
-        Hopeless = 10
+        Hopeless = 10,
+        // Names the GARVANEX console (040) uses from other versions.
+        Unknown = Empty, Nothing = Empty, cmdstFinalState = Completed, Unblocked = Shady, Planned = Sheduled, NoCommandConnection = Delayed, Desktop = 20,
     }
 
     public enum LOCATION_INDICATOR
@@ -96,9 +98,12 @@ namespace Welletec.GARVANEX.Common
         msi,
         another,
         script,
+        Zip,
         Deb = deb,
         Rpm = rpm,
-        Binary = another
+        Binary = another,
+        // Names the GARVANEX console (040) uses from other versions.
+        CONSOLESFILE,
     }
 
     public enum WAIT_SUBJECT
@@ -210,7 +215,19 @@ namespace Welletec.GARVANEX.Common
         [Description("Скрипт PowerShell")]
         script = PS1,
         [Description("Выполняемый файл")]
-        Executible = EXE
+        Executible = EXE,
+        [Description("Скрипт VB FlexNet")]
+        FlexNetSManuToolVBS = 16,
+        [Description("Скрипт VBA FlexNet")]
+        FlexNetSManuToolVBA = 17,
+        [Description("Скрипт VB обновления")]
+        UpdatePackagerVBS = 18,
+        [Description("Скрипт VBA обновления")]
+        UpdatePackagerVBA = 19,
+        MsiPackage = MSI, MspPackage = MSP, Executable = EXE, PsScript = PS1, CmdScript = CMD, BatScript = BAT,
+        VbsScript = VBS, LinuxShell = SH, BASH = SH, Registration = REG, Reg = REG, Other = OTHER, Patch = MSP,
+        Distribution = 20, Distribution_Windows_x64 = 21,
+        License_Credentials = 22, License_Exchange = 23, License_Raw_CRT = 24, License_WMDM = 25, License_WMReg = 26
     }
 
     public enum TaskCommandState
@@ -257,7 +274,9 @@ namespace Welletec.GARVANEX.Common
         Cancelled = 9,
         //заведомо выполнено не будет
         [Description("Не будет выполнено")]
-        Hopeless = 10
+        Hopeless = 10,
+        // Names the GARVANEX console (040) uses from other versions.
+        Canceled = Cancelled, CompletedSuccessfully = Completed, Err = Faulted, Error = Faulted, ExitByTimer = Hopeless, InProgress = Started, Running = Started, Working = Started, TcsOccupied = Started, No = Empty, NotDefined = Empty, Undefined = Empty, Unknown = Empty, UNKNOW = Empty, Prepare = Saved, PreparingAgent = Sending, ReexpectedState = Delayed,
     }
 
     public enum TaskRunState
@@ -285,7 +304,9 @@ namespace Welletec.GARVANEX.Common
         Suspended = 13,
         //агент завершил работу
         [Description("Прекращено")]
-        Stopped = 14
+        Stopped = 14,
+        // Names the GARVANEX console (040) uses from other versions.
+        Paused = Suspended, Undefined = Empty,
     }
 
     public enum DownloadSource
@@ -444,6 +465,8 @@ namespace Welletec.GARVANEX.Common
         WinRunExe = RunEXE_W,
         [Description("Копирование файлов")]
         WinCopyFiles = CopyFiles_W,
+        // Names the GARVANEX console (040) uses from other versions.
+        AddOnInstall = 100, AddOnTerminate, AddOnUninstall, AddOnUpdate, AutoTask, BackupDB, RestoreDB, CustomModify, CustomRepair, CustomSetConfig, CustomUninstall, InnerInstallProduct, InnerReconfigureApp, Install, InstallAgent, InstallAgentUnix, InstallLinux, LinCustomComponentsUpdate, LinCustomUpdate, LinCustomUpdateWithDepends, NoAuto, ProductInstall, ProductInstallUnix, Remove, RemoveLinux, UninstallAgent, UninstallAgentUnix, UpdateAgent, WinInstallByLocationShifr, WinReinstallByLocationShifr,
     }
 
     /// <summary>

@@ -150,7 +150,7 @@ namespace Welletec.GARVANEX.Agent.Actors
             
                         System.Threading.Thread.Sleep(5000);//выдержка, чтобы Ак.Монитор принял ответ - лучше бы от обратном.
 
-                        Program._clientrootcontext.Send(_monitorPID, AgentSchedulerRegister.GetRegisterInfo(HostState.ILive, cpu: "ILive", hostname: _worker.ShortInfo));
+                        Program._clientrootcontext.Send(_monitorPID, AgentSchedulerRegister.GetRegisterInfo(HostState.ILive, "ILive", _worker.ShortInfo));
                         context.Stop(context.Self);
                         break;
                     case Stopped _:

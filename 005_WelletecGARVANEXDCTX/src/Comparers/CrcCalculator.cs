@@ -109,7 +109,7 @@ namespace Welletec.GARVANEX.DCTX.Comparers
             if (product.ManagedBy.Length > 0) hash ^= Compute32(product.ManagedBy);
             // Numbers are hashed in BitConverter's machine byte order. The same inventory can
             // therefore give different checksums on machines with different endianness.
-            if (product.Installer != 0) hash ^= Compute32(BitConverter.GetBytes(product.Installer));
+            if (product.Installer != 0) hash ^= Compute32(BitConverter.GetBytes((int)product.Installer));
             if (product.QuietUninstall) hash ^= Compute32(BitConverter.GetBytes(product.QuietUninstall));
             if (product.InstallForUser.Length > 0) hash ^= Compute32(product.InstallForUser);
             if (product.RegistryPath.Length > 0) hash ^= Compute32(product.RegistryPath);
@@ -202,7 +202,7 @@ namespace Welletec.GARVANEX.DCTX.Comparers
             if (product.IsWelletecProduct) hash ^= Compute64(BitConverter.GetBytes(product.IsWelletecProduct));
             if (product.IsWelletecComplexProduct) hash ^= Compute64(BitConverter.GetBytes(product.IsWelletecComplexProduct));
             if (product.ManagedBy.Length > 0) hash ^= Compute64(product.ManagedBy);
-            if (product.Installer != 0) hash ^= Compute64(BitConverter.GetBytes(product.Installer));
+            if (product.Installer != 0) hash ^= Compute64(BitConverter.GetBytes((int)product.Installer));
             if (product.QuietUninstall) hash ^= Compute64(BitConverter.GetBytes(product.QuietUninstall));
             if (product.InstallForUser.Length > 0) hash ^= Compute64(product.InstallForUser);
             if (product.RegistryPath.Length > 0) hash ^= Compute64(product.RegistryPath);

@@ -10,5 +10,8 @@ public enum OSKind
     fedora,
     altlinux,
     windows,
-    other
+    other,
+    redhat,
+    redOS,
+    Empty
 }

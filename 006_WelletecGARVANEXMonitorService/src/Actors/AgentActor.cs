@@ -8,6 +8,7 @@ using Proto.Timers;
 using Microsoft.Extensions.DependencyInjection;
 using System.Threading;
 using Proto.Remote.GrpcNet;
+using MessageEnvelope = Proto.MessageEnvelope;
 
 namespace Welletec.GARVANEX.MonitorService.Actors;
 

@@ -2,6 +2,7 @@ using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.Grpc;
 using Welletec.GARVANEX.PGSQL;
 using Microsoft.Extensions.Logging;
+using Welletec.GARVANEX.DCTX.Comparers;
 
 namespace Welletec.GARVANEX.MonitorService.Services
 {

@@ -147,5 +147,24 @@ namespace Welletec.GARVANEX.Common
                 return "";
             }
         }
+
+        /// <summary>
+        /// The monitor host when its Proto.Remote port (7180) answers, else an empty string; the failure is logged
+        /// only when logging is true.
+        /// </summary>
+        public static string GetMonitorHost(ILogger? logger, bool logging, string monitorHost)
+        {
+            try
+            {
+                using var client = new System.Net.Sockets.TcpClient();
+                if (client.ConnectAsync(monitorHost, 7180).Wait(TimeSpan.FromSeconds(3)) && client.Connected)
+                    return monitorHost;
+            }
+            catch (Exception ex)
+            {
+                if (logging) CommonData.LogError(logger, $"GetMonitorHost: монитор {monitorHost} недоступен: {ex.Message}");
+            }
+            return "";
+        }
     }
 }

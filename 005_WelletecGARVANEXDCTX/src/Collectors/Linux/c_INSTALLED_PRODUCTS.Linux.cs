@@ -1,7 +1,6 @@
 using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.DCTX.Collectors.Linux.ProcessParcers;
 using Welletec.GARVANEX.DCTX.OSDetection;
-using Welletec.GARVANEX.DCTX.Services;
 using Welletec.GARVANEX.Grpc;
 using Google.Protobuf.WellKnownTypes;
 using Microsoft.Extensions.Logging;

@@ -77,7 +77,7 @@ static class c_SYS_SETTINGS
             try
             {
                 phase = "Get OS Configuration";
-                result.OSConfiguration = GetDomainRole(tableParser);// Роль машины (домен).
+                result.OSConfiguration = (int)GetDomainRole(tableParser);// Роль машины (домен).
             }
             catch (Exception e) { CommonData.LogError(phase, e); log.LogException(e); }
 

@@ -10,14 +10,14 @@ using System.Threading;
 using System.Threading.Tasks;
 using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.DCTX;
-using Welletec.GARVANEX.DCTX.Logger;
-using Welletec.GARVANEX.Dll;
 using Welletec.GARVANEX.Grpc;
 using Google.Protobuf.WellKnownTypes;
 using Microsoft.Extensions.Logging;
 using Microsoft.Win32;
 using WixToolset.Dtf.WindowsInstaller;
 using WixToolset.Dtf.WindowsInstaller.Package;
+using PatchStates = WixToolset.Dtf.WindowsInstaller.PatchStates;
+using InstallState = Welletec.GARVANEX.Grpc.InstallState;
 using Process = System.Diagnostics.Process;
 
 namespace Welletec.GARVANEX.DCTX.Collectors.Windows
@@ -258,7 +258,7 @@ namespace Welletec.GARVANEX.DCTX.Collectors.Windows
                                             IsSuperseded = patchInstallation.IsSuperseded,
                                             LocalPackage = patchInstallation.LocalPackage,
                                             PatchCode = new Guid(patchInstallation.PatchCode).ToString("B").ToUpper(),
-                                            State = patchInstallation.State
+                                            State = (Welletec.GARVANEX.Grpc.PatchStates)patchInstallation.State
                                         });
                                     }
                                 }
@@ -307,7 +307,7 @@ namespace Welletec.GARVANEX.DCTX.Collectors.Windows
                                         {
                                             if (featureInst.FeatureName.Equals(feature.Name))
                                             {
-                                                feature.State = featureInst.State;
+                                                feature.State = (InstallState)featureInst.State;
                                             }
                                         }
                                         // For complex products only the root (renamed for

@@ -236,7 +236,7 @@ namespace Welletec.GARVANEX.DCTX.Executers.Linux
             if (_OS == OSKind.debian)
             {
                 if (package.PackageParameters != null)
-                    foreach (var arg in package.PackageParameters)
+                    foreach (var arg in package.PackageParameters.Values)
                     {
                         var outputSetDebSelect = CXE.Execute("bash", "-c \"echo '" + arg.Replace("'", "'\\''") + "' | debconf-set-selections\"");
                         outputMessage.AppendLine(outputSetDebSelect.stdout);
@@ -250,7 +250,7 @@ namespace Welletec.GARVANEX.DCTX.Executers.Linux
             else if (_OS == OSKind.altlinux || _OS == OSKind.fedora)
             {
                 if (package.PackageParameters != null)
-                    foreach (var arg in package.PackageParameters)
+                    foreach (var arg in package.PackageParameters.Select(p => p.Key + "=" + p.Value))
                     {
                         string[] param = arg.Split('=', 2);
                         Parameters.Add(param[0], param[1]);

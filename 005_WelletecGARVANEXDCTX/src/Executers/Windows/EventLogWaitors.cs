@@ -19,7 +19,7 @@ internal static class EventLogWaitors
         }
     }
 
-    public static (bool, string) Contains(int idx)
+    public static (bool result, string who) Contains(int idx)
     {
         lock (locker)
         {

@@ -14,6 +14,7 @@ using System.Text;
 using System.Threading;
 using WixToolset.Dtf.WindowsInstaller;
 using WixToolset.Dtf.WindowsInstaller.Package;
+using Installer = WixToolset.Dtf.WindowsInstaller.Installer;
 
 namespace Welletec.GARVANEX.DCTX.Executers.Windows
 {

@@ -2,7 +2,6 @@ using System.Diagnostics;
 using System.Management;
 using System.Text;
 using Welletec.GARVANEX.Common;
-using Welletec.GARVANEX.Common.Utils.Notification;
 using Welletec.GARVANEX.Grpc;
 
 namespace Welletec.GARVANEX.DCTX.Executers.Windows;

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Text;
 
 using Welletec.GARVANEX.Common;
-using Welletec.GARVANEX.Common.PS;
 
 using Welletec.GARVANEX.Grpc;
 
@@ -53,7 +52,7 @@ namespace Welletec.GARVANEX.DCTX.Executers.Windows
 
         private static string PowerShellExecute(RunScriptParameter ScriptInfo)
         {
-            var res = PsProcessEnhanced.ExecutePowershell(ScriptInfo.ScriptName, ScriptInfo.ScriptArguments);
+            var res = PowerShellProcess($"-ExecutionPolicy Bypass -File \"{ScriptInfo.ScriptName}\" {ScriptInfo.ScriptArguments}");
             return res.Output;
         }
 
