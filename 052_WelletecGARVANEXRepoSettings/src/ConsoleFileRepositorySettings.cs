@@ -55,7 +55,7 @@ public class ConsoleFileRepositorySettings : RepositorySettings
                 // Mount points go through the mount-point probe, which is told whether smbclient
                 // is available.
                 var mntResult = await StorageFolder.CheckupMountPointEnabled($"ConsoleFileRepo({Name})Settings.GetEnabled << {requestSource}", ct, CommonData.SoftEnabled("smbclient", false));
-                enbl = mntResult.Enabled;
+                enbl = mntResult.Item1;
                 if (enbl != null && !enbl.Value)
                 {
                     CommonData.LogWarning($"Файловый репо {Name} {StorageFolder.iPath.Location} НЕДОСТУПЕН!!!! Является точкой монтирования!!!! << {requestSource}");
@@ -279,10 +279,10 @@ public class ConsoleFileRepositorySettings : RepositorySettings
                         && StorageFolder.MountUser.NoEmpty()
                         && StorageFolder.MountEncryptedPassword.NoEmpty())
                     {
-                        var decrypt = Crypt.SimpleCrypt.Decrypt(StorageFolder.MountEncryptedPassword, $"ConsoleFileRepoSettings.Parse");
-                        if (decrypt.success)
+                        var decrypt = Common.Crypt.SimpleCrypt.Decrypt(StorageFolder.MountEncryptedPassword, $"ConsoleFileRepoSettings.Parse");
+                        if (decrypt.decryptedFlag)
                         {
-                            StorageFolder.MountPassword = decrypt.result;
+                            StorageFolder.MountPassword = decrypt.value;
                         }
                         else
                         {

@@ -233,7 +233,7 @@ namespace Welletec.GARVANEX.RepoSettings
                         try
                         {
                             string url = URL + "/dists/";
-                            string response = await client.HttpGetStringAsync(url, ct);
+                            string response = await client.GetStringAsync(url, ct);
                             ct.ThrowIfCancellationRequested();
                             // Only an HTML directory listing is parsed. Any other body gives no
                             // remote distributions.

@@ -13,6 +13,7 @@ namespace Welletec.GARVANEX.RepoSettings
         SHARE_FOLDER = 1,
         LINUX_DEB_REPOSITORY = 6,
         WIN_REPO_FOLDER = 3,
+        WINDOWS = WIN_REPO_FOLDER,
         WIN_REPO_SERVICE = 4,
         CONSOLE_API = 5,
         LINUX_RPM_REPOSITORY = 7

@@ -258,7 +258,7 @@ namespace Welletec.GARVANEX.RepoSettings
         public WinRepositoryWebServiceSettings() : base(null, 0, "Cлужба Windows-репозиториев ЦОК", false, true)
         { }
         public WinRepositoryWebServiceSettings(ILoggerFactory loggerFactory ) 
-            : base(null,0, "Cлужба Windows-репозиториев ЦОК")
+            : base(null,0, "Cлужба Windows-репозиториев ЦОК", false, true)
         {
             SetLogger(loggerFactory == null ? null : loggerFactory.CreateLogger<WinRepositoryWebServiceSettings>());
         }

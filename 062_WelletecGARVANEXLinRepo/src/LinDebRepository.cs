@@ -94,7 +94,7 @@ public class LinDebRepository : LinRepository
     public override async Task ClearTempFolder()
     {
         var result = await CommonFunc.ClearFolderAsync(TmpFolder, 5);
-        if (result.Item1)
+        if (!result.Item1)
             logger?.LogError("Не выполнена процедура очистки каталога временных файлов репозитория: " + TmpFolder);
     }
 
@@ -406,7 +406,7 @@ public class LinDebRepository : LinRepository
                 {
                     HttpResponseMessage? r = await client.GetAsync(po);
                     if (r.IsSuccessStatusCode)
-                        result = CommonFunc.ParseKeyValueString(await r.Content.ReadAsStringAsync());
+                        result = (await r.Content.ReadAsStringAsync()).ParseKeyValueString();
                 }
                 catch { }
             }
@@ -429,7 +429,7 @@ public class LinDebRepository : LinRepository
                 HttpResponseMessage? r = await client.GetAsync(po);
                 if (r.IsSuccessStatusCode)
                 {
-                    var data = CommonFunc.ParseKeyValueString(await r.Content.ReadAsStringAsync());
+                    var data = (await r.Content.ReadAsStringAsync()).ParseKeyValueString();
                     if (data.ContainsKey("Components"))
                     {
                         // For example, a Components value "main contrib" gives main and contrib.

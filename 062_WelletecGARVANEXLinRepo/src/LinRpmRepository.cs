@@ -82,7 +82,7 @@ public class LinRpmRepository : LinRepository
     public override async Task ClearTempFolder()
     {
         var res = await CommonFunc.ClearFolderAsync(TmpFolder);
-        if (res.result)
+        if (!res.result)
         {
             logger?.LogError("Не выполнена процедура очистки каталога временных файлов репозитория: " + this.TmpFolder);
         }
@@ -270,13 +270,13 @@ public class LinRpmRepository : LinRepository
 
                     if (res.result)
                     {
-                        filename = res.fullname!;
+                        filename = res.destinationPath!;
                         if (filename.EndsWith("gz"))
                         {
                             filename = string.Empty;
-                            var resZip = await SevenZip.SevenZipExtractFile(res.fullname!, "xml", TmpFolder);
-                            if (resZip.result)
-                                filename = resZip.filename;
+                            var resZip = await SevenZip.SevenZipExtractFile(res.destinationPath!, "xml", TmpFolder);
+                            if (resZip.success)
+                                filename = resZip.path;
                         }
                         if (!string.IsNullOrEmpty(filename))
                         {
@@ -298,13 +298,13 @@ public class LinRpmRepository : LinRepository
                                     res = await CommonFunc.GetFileTo(br.Address + "/" + fl, TmpFolder);
                                     if (res.result)
                                     {
-                                        filename = res.fullname!;
+                                        filename = res.destinationPath!;
                                         if (filename.EndsWith("gz"))
                                         {
                                             filename = string.Empty;
-                                            var resZip = await SevenZip.SevenZipExtractFile(res.fullname!, "xml", TmpFolder);
-                                            if (resZip.result)
-                                                filename = resZip.filename;
+                                            var resZip = await SevenZip.SevenZipExtractFile(res.destinationPath!, "xml", TmpFolder);
+                                            if (resZip.success)
+                                                filename = resZip.path;
                                         }
                                         if (!string.IsNullOrEmpty(filename))
                                         {

@@ -279,7 +279,7 @@ namespace Welletec.GARVANEX.WinRepo
         /// <param name="path">path - стандартизированный путь файла вида root\subpath, root-виртуальное имя {NodeName}, subpath - путь в репозитории (также стандартизированный)</param>
         /// <param name="username"></param>
         /// <returns></returns>
-        public override async Task<(bool success, string scriptText, string message)> GetScriptText(string path, string username, int subRepoId = 0)
+        public override async Task<(bool, string, string)> GetScriptText(string path, string username, int subRepoId = 0)
         {
             CommonData.LogWarning($"Запрошен файл скрипта {path}");
 

@@ -197,7 +197,7 @@ namespace Welletec.GARVANEX.WinRepo.PGSQL {
 
         public List<object[]> GetRepoSettings() {
             // The column order here fixes the array indices: id is 0 and use is 5.
-            string SELECT_REPO_SQL = $"SELECT id, name, repotype, unixdata, parameters, use FROM public.repos WHERE repotype = {REPO_TYPE.WINDOWS};";
+            string SELECT_REPO_SQL = $"SELECT id, name, repotype, unixdata, parameters, use FROM public.repos WHERE repotype = {(int)REPO_TYPE.WINDOWS};";
             return ConvertFromDataSet(ExecuteReader(new NpgsqlCommand(SELECT_REPO_SQL)));
         }
     }

@@ -109,10 +109,10 @@ namespace Welletec.GARVANEX.WinRepo.Settings
                         case REPO_TYPE.WINDOWS:
                             {
                                 WinRepositoryFolderSettings w = new(null, Id, Name, Folder, Use);
-                                // Combines winRepoFolderPath with DATA and then WIN64.
+                                // Combines the folder Path with DATA and then WIN64.
                                 // WinRepoLocation keeps the folder itself.
-                                RepoLocation = iPath.Combine(iPath.Combine(w.winRepoFolderPath, "DATA"), "WIN64");
-                                WinRepoLocation = w.winRepoFolderPath;
+                                RepoLocation = System.IO.Path.Combine(System.IO.Path.Combine(w.Path, "DATA"), "WIN64");
+                                WinRepoLocation = w.Path;
                             }
                             return;
                         default:

@@ -655,8 +655,9 @@ public class RepositoryModel : IDisposable
     /// </summary>
     public void UpdateRepoRule()
     {
-        // Rights are checked for the account running the process, not for Login.
-        DirectoryAccessibility(Path);
+        // Rights are checked for the account running the process, not for Login. The check reads
+        // Windows ACLs (SupportedOSPlatform windows); elsewhere the flags stay as they are.
+        if (OperatingSystem.IsWindows()) DirectoryAccessibility(Path);
         Logger?.LogInformation($"Репозиторий '{Path}'; Read/Write: ({IsCanRead}/{IsCanWrite})");
     }
 

@@ -986,7 +986,7 @@ namespace Welletec.GARVANEX.RepoUtility
 
 
             var fileKey = data.Keys;
-            var file = data.Files[0];
+            var file = data.Files.FirstOrDefault();
 
             result = fileManager.UploadFile(data, userModel, out FileInfo? ul);
 

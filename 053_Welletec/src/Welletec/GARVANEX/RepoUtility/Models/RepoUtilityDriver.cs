@@ -106,7 +106,7 @@ namespace Welletec.GARVANEX.RepoUtility.Models
         /// Otherwise it waits, with no time limit, for the next matching command added through
         /// CommandExecution. A preId that does not parse returns false with an empty list.
         /// </summary>
-        public async Task<(bool, List<IRepositoryCommand>)> GetNextCommand(
+        public async Task<(bool IsComplited, List<IRepositoryCommand> Commands)> GetNextCommand(
             string preId, Func<IRepositoryCommand, bool>? func = null)
         {
             long lpreId = -1;

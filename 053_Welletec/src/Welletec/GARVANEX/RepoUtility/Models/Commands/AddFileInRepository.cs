@@ -3,6 +3,7 @@ using Welletec.GARVANEX.RepoUtility.Interfaces;
 using Welletec.GARVANEX.RepoUtility.Models.Communication;
 using Welletec.GARVANEX.RepoUtility.Models.Factory;
 using Welletec.GARVANEX.RepoUtility.Models.Helpers;
+using Welletec.GARVANEX.RepoUtility.StaticClasses;
 using Microsoft.Extensions.Logging;
 using Microsoft.VisualBasic;
 using System.Text;

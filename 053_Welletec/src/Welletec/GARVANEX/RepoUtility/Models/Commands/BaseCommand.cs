@@ -75,7 +75,7 @@ namespace Welletec.GARVANEX.RepoUtility.Models.Commands
         /// <summary>
         /// Результат выполнения команды
         /// </summary>
-        public virtual CommandResult? CommandResult { get; set; }
+        public virtual CommandResult CommandResult { get; set; }
 
         /// <summary>
         /// Идентификатор последней под команды

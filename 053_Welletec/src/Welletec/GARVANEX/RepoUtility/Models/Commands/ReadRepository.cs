@@ -1,5 +1,6 @@
 using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.RepoUtility.Interfaces;
+using Welletec.GARVANEX.RepoUtility.StaticClasses;
 using Microsoft.AspNetCore.Http;
 using WebApplicationRizor.Models;
 
