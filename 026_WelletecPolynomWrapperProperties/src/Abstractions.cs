@@ -5,19 +5,6 @@ using System;
 
 namespace Welletec.Polynom.Wrapper.Properties
 {
-  public interface ITablePropertyRowData : IPropertyOwnerData, IPropertyValueOwnerData, ICustomPropertyValueOwnerData, Welletec.Polynom.Wrapper.Common.IAbleToHaveIdData
-  {
-    ITablePropertyValueData TablePropertyValue { get; set; }
-  }
-
-  public interface ITablePropertyValueColumnData : ICoreObject, IAccessControlObject, IObjectIdentifier, IStateOwnership
-  {
-    int Width { get; set; }
-    Welletec.Polynom.Wrapper.Measurements.IMeasureUnitData MeasureUnit { get; set; }
-    ITablePropertyDefinitionColumnData TablePropertyDefinitionColumn { get; set; }
-    ITablePropertyValueData TablePropertyValue { get; set; }
-  }
-
   public interface ITablePropertyValueData : IFormulaAppointerData, Welletec.Polynom.Wrapper.Common.IAbleToHaveIdData, IPropValueData
   {
     ICoreObjectWrapperCollection<ITablePropertyRowData> Rows { get; }

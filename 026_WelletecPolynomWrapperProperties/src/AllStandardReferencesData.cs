@@ -1,6 +1,5 @@
 using System;
 using Welletec.Polynom.Wrapper.Common;
-using Welletec.Polynom.Wrapper.Common.StaticFunctions;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Entity.Object;
 using Welletec.Polynom.Engine.Core.Interfaces;
@@ -14,7 +13,7 @@ namespace Welletec.Polynom.Wrapper.Properties
     [Welletec.Polynom.Engine.Metamodel.StandardStereotypes.IsSingleton()]
     public class AllStandardReferencesData : CoreObject, IAllStandardReferencesData
     {
-        protected AllStandardReferencesData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Unknown, ObjectState state = ObjectState.Exist)
+        protected AllStandardReferencesData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Exist)
             : base(objectManager, cls, identifier, storageType, state)
         {
         }

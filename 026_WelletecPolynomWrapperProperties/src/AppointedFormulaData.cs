@@ -13,8 +13,6 @@ using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
 using Welletec.Polynom.Engine.Core.Entity.Object;
-using Welletec.Polynom.Common.Errors;
-using Welletec.Polynom.Engine.Runtimemodel.Property;
 using Welletec.Polynom.Engine.Metamodel;
 namespace Welletec.Polynom.Wrapper.Properties
 {
@@ -24,7 +22,7 @@ namespace Welletec.Polynom.Wrapper.Properties
     /// </summary>
     public class AppointedFormulaData : CoreObject,IAppointedFormulaData
     {
-        protected AppointedFormulaData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Normal, ObjectState state = ObjectState.New)
+        protected AppointedFormulaData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.New)
            : base(objectManager, cls, identifier, storageType, state)
         {
         }

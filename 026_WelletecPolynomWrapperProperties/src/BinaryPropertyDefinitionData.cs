@@ -19,9 +19,9 @@ public class BinaryPropertyDefinitionData : PropertyDefinitionData, IBinaryPrope
 
 	/// <summary>
 	/// Protected, so outside code cannot construct it with new. When omitted, storage type defaults
-	/// to None and state defaults to Persisting.
+	/// to Persistent and state defaults to Persisting.
 	/// </summary>
-	protected BinaryPropertyDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.None, ObjectState state = ObjectState.Persisting)
+	protected BinaryPropertyDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Persisting)
 		: base(objectManager, cls, identifier, storageType, state)
 	{
 		return;

@@ -15,7 +15,7 @@ public class BinaryPropertyValueData : PropValueData, IBinaryPropertyValueData
 {
 	#region Constructors
 
-	protected BinaryPropertyValueData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.None, ObjectState state = ObjectState.Persisting)
+	protected BinaryPropertyValueData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Persisting)
 		: base(objectManager, cls, identifier, storageType, state)
 	{
 		return;

@@ -1,24 +1,18 @@
 namespace Welletec.Polynom.Wrapper.Properties
 {
     using Welletec.Polynom.Engine.Core;
-    using Welletec.Polynom.Engine.Core.Common;
     using Welletec.Polynom.Engine.Core.Entity;
     using Welletec.Polynom.Engine.Core.Interfaces;
     using Welletec.Polynom.Engine.Common.Interfaces;
     using Welletec.Polynom.Engine.Common;
     using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
     using Welletec.Polynom.Engine.Orm;
-    using Welletec.Polynom.Engine.Orm.Constants;
     using System.Linq.Expressions;
     using System.ComponentModel;
     using Welletec.Polynom.Engine.Sequences;
-    using Welletec.Polynom.Engine.Common.Logging;
     using Welletec.Polynom.Engine.Common.Identificable;
-    using Welletec.Polynom.Engine.Core.Events;
-    using Welletec.Polynom.Engine.Definitions;
     using Welletec.Polynom.Engine.DataLayer;
     using Welletec.Polynom.Engine.Runtimemodel.Classes;
-    using Welletec.Polynom.Common.Converters;
 
     /// <summary>
     /// Каталог.
@@ -26,14 +20,14 @@ namespace Welletec.Polynom.Wrapper.Properties
     public class CatalogData : MultiCatalogData, ICatalogData
     {
         /// <summary>
-        /// Storage type defaults to Static and state to Undefined. All arguments go to
+        /// Storage type defaults to Persistent and state to Undefined. All arguments go to
         /// MultiCatalogData unchanged.
         /// </summary>
         protected CatalogData(
             ICoreObjectManager objectManager,
             IRunTimeClass cls,
             CoreObjectIdentifier identifier,
-            CoreObjectStorageType storageType = CoreObjectStorageType.Static,
+            CoreObjectStorageType storageType = CoreObjectStorageType.Persistent,
             ObjectState state = ObjectState.Undefined) : base(objectManager, cls, identifier, storageType, state)
         {   
         }

@@ -15,7 +15,7 @@ namespace Welletec.Polynom.Wrapper.Properties
     /// </summary>
     public class CatalogRightStorableData : CoreObject, ICatalogRightStorableData
     {
-        protected CatalogRightStorableData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.SYMBOLIC,
+        protected CatalogRightStorableData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent,
             Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Normal) : base(objectManager, cls, identifier, storageType, state)
         {
         }

@@ -13,7 +13,7 @@ namespace Welletec.Polynom.Wrapper.Properties
     /// </summary>
     public class CatalogSecurityStorableData : CoreObject, ICatalogSecurityStorableData
     {
-        protected CatalogSecurityStorableData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.SYMBOLIC,
+        protected CatalogSecurityStorableData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent,
             Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Normal) : base(objectManager, cls, identifier, storageType, state)
         {
         }

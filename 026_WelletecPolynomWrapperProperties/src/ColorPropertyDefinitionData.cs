@@ -5,14 +5,12 @@ namespace Welletec.Polynom.Wrapper.Properties
 	using Welletec.Polynom.Engine.Common.Interfaces;
 	using Welletec.Polynom.Engine.Core.Entity;
 	using Welletec.Polynom.Engine.Core.Interfaces;
-	using Welletec.Polynom.Engine.Metamodel.SystemDataTypes;
 	using Welletec.Polynom.Engine.Runtimemodel.Classes;
 	using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 	using Welletec.Polynom.Wrapper.Common;
 	using Welletec.Polynom.Wrapper.Measurements;
 	using Welletec.Polynom.Wrapper.Properties;
 	using Welletec.Polynom.Wrapper.Storage;
-	using PolynomCalc;
 
 	/// <summary>
 	/// Definition of a colour-typed characteristic. It stores no value of its own. It only exposes
@@ -23,7 +21,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 		/// <summary>
 		/// Конструктор
 		/// </summary>
-		protected ColorPropertyDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.ObjectManager, ObjectState state = ObjectState.Existent)
+		protected ColorPropertyDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Existent)
 			: base(objectManager, cls, identifier, storageType, state)
 		{
 		}

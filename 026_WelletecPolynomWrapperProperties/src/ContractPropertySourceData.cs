@@ -7,7 +7,6 @@ namespace Welletec.Polynom.Wrapper.Properties
     using Welletec.Polynom.Engine.Core.Interfaces;
     using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
     using Welletec.Polynom.Wrapper.Common.Extensions;
-    using Welletec.Polynom.Engine.Core.ObjectMananger;
     using Welletec.Polynom.Wrapper.Common;
     using Welletec.Polynom.Common.Subscriptions;
     using Welletec.Polynom.Wrapper.Measurements;
@@ -23,7 +22,7 @@ namespace Welletec.Polynom.Wrapper.Properties
     {
         #region [Constructors]
         /// <summary>Base constructor.</summary>
-        protected ContractPropertySourceData(Welletec.Polynom.Engine.Core.Interfaces.ICoreObjectManager objectManager, Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeClass cls, Welletec.Polynom.Engine.Common.Identificable.CoreObjectIdentifier identifier, Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType storageType = Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType.Undefined, Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Normal) : 
+        protected ContractPropertySourceData(Welletec.Polynom.Engine.Core.Interfaces.ICoreObjectManager objectManager, Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeClass cls, Welletec.Polynom.Engine.Common.Identificable.CoreObjectIdentifier identifier, Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType storageType = Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType.Persistent, Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Normal) : 
                 base(objectManager, cls, identifier, storageType, state)
         {
         }

@@ -12,12 +12,6 @@ using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Concurrency;
 using Welletec.Polynom.Engine.DataLayer;
 using Welletec.Polynom.Engine.Orm;
-using Welletec.Polynom.Engine.Orm.Controller;
-using Welletec.Polynom.Engine.Orm.Storage;
-using Welletec.Polynom.Engine.Orm.Storage.Memory;
-using Welletec.Polynom.Engine.Orm.Storage.Sql;
-using Welletec.Polynom.Engine.Orm.Storage.Sql.Connector.Connection;
-using Welletec.Polynom.Engine.Orm.Storage.Sql.Connector.Strategy;
 using Model = Welletec.Polynom.Wrapper.Properties;
 #nullable enable
 namespace Welletec.Polynom.Wrapper.Properties
@@ -31,7 +25,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 		/// Protected, so outside code cannot create this wrapper with new. By default it is a
 		/// persisted object in the actual state.
 		/// </summary>
-		protected ContractRealizationData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persist, Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Actual) : base(objectManager, cls, identifier, storageType, state)
+		protected ContractRealizationData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Actual) : base(objectManager, cls, identifier, storageType, state)
 		{
 		}
 		public void Delete()

@@ -16,7 +16,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 			ICoreObjectManager objectManager, 
 			IRunTimeClass cls, 
 			CoreObjectIdentifier identifier, 
-			CoreObjectStorageType storageType = CoreObjectStorageType.Digital, 
+			CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, 
 			ObjectState state = ObjectState.Changed
 		) :
 			base(

@@ -3,7 +3,6 @@ using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Entity.Object;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Core.Names;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Wrapper.Common;
@@ -17,7 +16,7 @@ namespace Welletec.Polynom.Wrapper.Properties;
 public abstract class DefinitionData : CoreObject, IDefinitionData
 {
     protected DefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier,
-        CoreObjectStorageType storageType = CoreObjectStorageType.Persistence,
+        CoreObjectStorageType storageType = CoreObjectStorageType.Persistent,
         Engine.Common.Interfaces.ObjectState state = Engine.Common.Interfaces.ObjectState.Real)
         : base(objectManager, cls, identifier, storageType, state)
     {

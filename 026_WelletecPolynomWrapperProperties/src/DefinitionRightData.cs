@@ -1,12 +1,9 @@
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Common.Interfaces;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Core.Entity.Object;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
-using Welletec.Polynom.Engine.Metamodel.Common.Properties;
-using Welletec.Polynom.Engine.Metamodel.Qualifiers;
 using Welletec.Polynom.Engine.Metamodel.StandardStereotypes;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
 
@@ -20,7 +17,7 @@ namespace Welletec.Polynom.Wrapper.Properties
     /// </summary>
     public class DefinitionRightData : CoreObject, IDefinitionRightData
     {
-        protected DefinitionRightData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, Engine.Core.Entity.CoreObjectStorageType storageType = Engine.Core.Entity.CoreObjectStorageType.Primary, Engine.Common.Interfaces.ObjectState state = Engine.Common.Interfaces.ObjectState.New)
+        protected DefinitionRightData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, Engine.Core.Entity.CoreObjectStorageType storageType = Engine.Core.Entity.CoreObjectStorageType.Persistent, Engine.Common.Interfaces.ObjectState state = Engine.Common.Interfaces.ObjectState.New)
             : base(objectManager, cls, identifier, storageType, state) { }
 
         /// <summary>

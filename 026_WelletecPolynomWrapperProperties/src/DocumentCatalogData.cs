@@ -1,21 +1,13 @@
-using Welletec.Polynom.Common.Locations;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Engine.Common.Attributes;
-using Welletec.Polynom.Engine.Common.Constants;
-using Welletec.Polynom.Engine.Common.Dataset;
-using Welletec.Polynom.Engine.Common.Functions.Filtering;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Interfaces;
-using Welletec.Polynom.Engine.Common.OwnerScope;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Extensions;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.DataLayer.SQL.Connections.Descriptions;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Wrapper.Common;
 using Welletec.Polynom.Wrapper.Properties;
-using Welletec.Polynom.Wrapper.Properties.Constants;
 using Welletec.Polynom.Wrapper.Security;
 using Welletec.Polynom.Wrapper.Storage;
 using System;
@@ -59,7 +51,7 @@ namespace Welletec.Polynom.Wrapper.Properties
       ICoreObjectManager objectManager,
       IRunTimeClass cls,
       CoreObjectIdentifier identifier,
-      CoreObjectStorageType storageType = CoreObjectStorageType.Ordinary,
+      CoreObjectStorageType storageType = CoreObjectStorageType.Persistent,
       ObjectState state = ObjectState.Normal)
       : base(objectManager, cls, identifier, storageType, state) { }
 

@@ -5,7 +5,6 @@ using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Engine.Common.Interfaces;
-using Welletec.Polynom.Common.Exceptions;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Wrapper.Common;
 using Welletec.Polynom.Wrapper.Security;

@@ -4,7 +4,6 @@ using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Wrapper.Common;
-using Welletec.Polynom.Engine.Common.Enums;
 
 namespace Welletec.Polynom.Wrapper.Properties
 {
@@ -14,7 +13,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 	/// </summary>
 	public class DocumentGroupData : MultiGroupData, Welletec.Polynom.Wrapper.Properties.IDocumentGroupData
 	{
-		protected DocumentGroupData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Primary, Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Original )
+		protected DocumentGroupData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Original )
 			: base(objectManager, cls, identifier, storageType, state)
 		{
 		}

@@ -2,15 +2,11 @@ namespace Welletec.Polynom.Wrapper.Properties;
 
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Common;
-using Welletec.Polynom.Engine.Common.Diagnostic;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Interfaces;
-using Welletec.Polynom.Engine.Common.Modifications;
-using Welletec.Polynom.Engine.Common.SequentialIndexing;
 using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Entity.Object;
-using Welletec.Polynom.Engine.Core.Entity.Storages;
 using Welletec.Polynom.Engine.Core.Extensions;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Metamodel.StandardStereotypes;
@@ -33,7 +29,7 @@ public class ElementData : global::Welletec.Polynom.Wrapper.Properties.GroupProp
     /// Protected, so only derived types can construct it. The defaults treat the object as already
     /// stored with default storage.
     /// </summary>
-    protected ElementData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, global::Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType storageType = global::Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType.Default, global::Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = global::Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Stored) : base(objectManager, cls, identifier, storageType, state)
+    protected ElementData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, global::Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType storageType = global::Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType.Persistent, global::Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = global::Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Stored) : base(objectManager, cls, identifier, storageType, state)
     {
     }
 

@@ -35,7 +35,7 @@ namespace Welletec.Polynom.Wrapper.Properties
         /// <param name="identifier">Object identifier (must be unique)</param>
         /// <param name="storageType">Storage type</param>
       
-        protected ElementFactoryData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Default, Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Existent) : base(objectManager, cls, identifier, storageType, state) { }
+        protected ElementFactoryData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Existent) : base(objectManager, cls, identifier, storageType, state) { }
 
         /// <summary>
         /// Deleting an entity

@@ -5,7 +5,6 @@ using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Common.Interfaces;
-using Welletec.Polynom.Engine.Core.Subscriptions;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Wrapper.Common;
 
@@ -18,7 +17,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 	/// </summary>
 	public class ElementFactoryTableContractPropertySource : CoreObject, IElementFactoryTableContractPropertySource
 	{
-		 protected ElementFactoryTableContractPropertySource(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.CoreObjectStorageTypeDefault, ObjectState state = ObjectState.ObjectStateFormed)
+		 protected ElementFactoryTableContractPropertySource(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.ObjectStateFormed)
 			: base(objectManager, cls, identifier, storageType, state)
 		{
 

@@ -7,7 +7,6 @@ using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Common.Interfaces;
-using Welletec.Polynom.Engine.Core.Subscriptions;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Wrapper.Common;
 
@@ -25,7 +24,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 		 /// explicit arguments the object uses the default storage type and starts in the formed
 		 /// state.
 		 /// </summary>
-		 protected ElementFactoryTableData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.CoreObjectStorageTypeDefault, ObjectState state = ObjectState.ObjectStateFormed)
+		 protected ElementFactoryTableData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.ObjectStateFormed)
 			: base(objectManager, cls, identifier, storageType, state)
 		{
 

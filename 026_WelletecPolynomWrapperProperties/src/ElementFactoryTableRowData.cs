@@ -12,10 +12,10 @@ public class ElementFactoryTableRowData : global::Welletec.Polynom.Engine.Core.E
 
    /// <summary>
    /// Protected, so instances come from a derived type or from the object manager rather than from
-   /// direct construction. Unless the caller says otherwise, the storage type defaults to Unknown
+   /// direct construction. Unless the caller says otherwise, the storage type defaults to Persistent
    /// and the state to Created.
    /// </summary>
-   protected ElementFactoryTableRowData(global::Welletec.Polynom.Engine.Core.Interfaces.ICoreObjectManager objectManager, global::Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeClass cls, global::Welletec.Polynom.Engine.Common.Identificable.CoreObjectIdentifier identifier, global::Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType storageType = global::Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType.Unknown, global::Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = global::Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Created) : base(objectManager, cls, identifier, storageType, state)
+   protected ElementFactoryTableRowData(global::Welletec.Polynom.Engine.Core.Interfaces.ICoreObjectManager objectManager, global::Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeClass cls, global::Welletec.Polynom.Engine.Common.Identificable.CoreObjectIdentifier identifier, global::Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType storageType = global::Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType.Persistent, global::Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = global::Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Created) : base(objectManager, cls, identifier, storageType, state)
    {
    }
 

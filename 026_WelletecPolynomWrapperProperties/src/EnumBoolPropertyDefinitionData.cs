@@ -1,10 +1,7 @@
 using System;
-using Welletec.Polynom.Engine.Runtimemodel.NativeExtensions;
 using Welletec.Polynom.Engine.Core.Exceptions;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Core.Classes;
 using Welletec.Polynom.Engine.Core.Entity;
-using Welletec.Polynom.Engine.Core.Wrapper;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
@@ -34,7 +31,7 @@ namespace Welletec.Polynom.Wrapper.Properties
         /// <param name="identifier">Идентификатор объекта</param>
         /// <param name="storageType">Тип хранения объекта</param>
         /// <param name="state">Состояние объекта после инициализации</param>
-        protected EnumBoolPropertyDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Database, ObjectState state = ObjectState.Persistent)
+        protected EnumBoolPropertyDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Persistent)
             : base(objectManager, cls, identifier, storageType, state)
         {}
 

@@ -15,7 +15,7 @@ namespace Welletec.Polynom.Wrapper.Properties
         #region Конструкторы
 
         /// <summary>Конструктор обертки</summary>
-        protected EnumDoubleItemData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Database, ObjectState state = ObjectState.NotLoaded) : base(objectManager,cls,identifier,storageType,state) {}
+        protected EnumDoubleItemData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.NotLoaded) : base(objectManager,cls,identifier,storageType,state) {}
 
         #endregion
 

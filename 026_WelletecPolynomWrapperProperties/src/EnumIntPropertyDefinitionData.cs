@@ -12,7 +12,7 @@ namespace Welletec.Polynom.Wrapper.Properties
     /// </summary>
     public class EnumIntPropertyDefinitionData : EnumWithDescriptionPropertyDefinitionData, IEnumIntPropertyDefinitionData
     {
-        protected EnumIntPropertyDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.OCTET, Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Original) 
+        protected EnumIntPropertyDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Original) 
             : base(objectManager, cls, identifier, storageType, state){}
         /// <summary>
         /// Hides the base lookup so this type's accessors use its own classifier. It is fetched

@@ -8,7 +8,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 {
     public class EnumIntPropertyValueData : EnumWithDescriptionPropertyValueData, IEnumIntPropertyValueData
     {
-        protected EnumIntPropertyValueData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.OCTET, Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Original) 
+        protected EnumIntPropertyValueData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Original) 
             : base(objectManager, cls, identifier, storageType, state){}
         /// <summary>
         /// Resolves this type's own runtime class, so indices 0 to 4 below follow its member order,

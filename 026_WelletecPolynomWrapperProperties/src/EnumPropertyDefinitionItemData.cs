@@ -19,7 +19,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 		/// The constructor is protected although the class is concrete, so only this type and
 		/// derived types can create instances.
 		/// </summary>
-		protected EnumPropertyDefinitionItemData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.StoredToDataLayer, ObjectState state = ObjectState.Actual)
+		protected EnumPropertyDefinitionItemData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Actual)
 			: base(objectManager, cls, identifier, storageType, state)
 		{
 		}

@@ -8,7 +8,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 {
     public class EnumStringItemData : EnumWithDescriptionItemData, IEnumStringItemData
     {
-        protected EnumStringItemData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.OCTET, Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Original) 
+        protected EnumStringItemData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Original) 
             : base(objectManager, cls, identifier, storageType, state){}
         /// <summary>
         /// Each accessor calls this, so the classifier is looked up on every access. Indices 0 to 6

@@ -1,12 +1,9 @@
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.DataLayer.Exceptions;
-using Welletec.Polynom.Engine.DataLayer.Interfaces;
 using Welletec.Polynom.Engine.Orm.Exceptions;
 using Welletec.Polynom.Engine.Orm.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
-using Welletec.Polynom.Tools.Interfaces;
 using Welletec.Polynom.Wrapper.Common;
 using Welletec.Polynom.Wrapper.Measurements;
 using Welletec.Polynom.Wrapper.Security;

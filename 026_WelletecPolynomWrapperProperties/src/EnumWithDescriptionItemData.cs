@@ -10,7 +10,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 {
     public abstract class EnumWithDescriptionItemData : RowPropertyDefinitionItemData, IEnumWithDescriptionItemData
     {
-        protected EnumWithDescriptionItemData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Default, Engine.Common.Interfaces.ObjectState state = Engine.Common.Interfaces.ObjectState.Default)
+        protected EnumWithDescriptionItemData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, Engine.Common.Interfaces.ObjectState state = Engine.Common.Interfaces.ObjectState.Default)
             : base(objectManager, cls, identifier, storageType, state)
         {
         }

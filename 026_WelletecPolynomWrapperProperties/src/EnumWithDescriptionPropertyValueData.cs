@@ -9,7 +9,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 {
     public abstract class EnumWithDescriptionPropertyValueData : RowPropertyValueData, IEnumWithDescriptionPropertyValueData
     {        
-        protected EnumWithDescriptionPropertyValueData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier,  CoreObjectStorageType storageType = CoreObjectStorageType.Default, Engine.Common.Interfaces.ObjectState state = Engine.Common.Interfaces.ObjectState.Default)
+        protected EnumWithDescriptionPropertyValueData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier,  CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, Engine.Common.Interfaces.ObjectState state = Engine.Common.Interfaces.ObjectState.Default)
             :base(objectManager, cls, identifier, storageType, state)
         {
         }

@@ -20,7 +20,7 @@ namespace Welletec.Polynom.Wrapper.Properties
     {
 
         #region Constructors and Static Initializer.
-        protected FavoritesGroupData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Undefined, ObjectState state = ObjectState.Changing)
+        protected FavoritesGroupData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Changing)
             : base(objectManager, cls, identifier, storageType, state) { }
 
 

@@ -18,7 +18,7 @@ namespace Welletec.Polynom.Wrapper.Properties
     {
 
         #region Constructors and Static Initializer.
-        protected FavoritesStructureItemFavorite(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Undefined, ObjectState state = ObjectState.Changing)
+        protected FavoritesStructureItemFavorite(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Changing)
            : base(objectManager, cls, identifier, storageType, state) { }
 
 

@@ -3,12 +3,9 @@
 using System;
 using Welletec.Polynom.Engine.Orm;
 using Welletec.Polynom.Engine.Core;
-using Welletec.Polynom.Engine.Core.Access;
-using Welletec.Polynom.Engine.Core.Attributes;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Entity.Object;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Core.Storage;
 using Welletec.Polynom.Engine.Metamodel;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine;
@@ -36,12 +33,12 @@ namespace Welletec.Polynom.Wrapper.Properties
 
 		/// <summary>
 		/// Protected, so outside code cannot construct this type with new. A new object defaults to
-		/// the Default storage type and the Original state.
+		/// the Persistent storage type and the Original state.
 		/// </summary>
 		protected FileData(ICoreObjectManager objectManager,
 			IRunTimeClass cls,
 			CoreObjectIdentifier identifier,
-			CoreObjectStorageType storageType = CoreObjectStorageType.Default,
+			CoreObjectStorageType storageType = CoreObjectStorageType.Persistent,
 			ObjectState state = ObjectState.Original)
 			: base (objectManager, cls, identifier, storageType, state)
 		{

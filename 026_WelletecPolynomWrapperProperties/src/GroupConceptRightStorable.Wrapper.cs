@@ -16,7 +16,7 @@ namespace Welletec.Polynom.Wrapper.Properties
     /// </summary>
     public class GroupConceptRightStorableData : CoreObject, IGroupConceptRightStorableData, IAbleToHaveConflictData
     {
-        protected GroupConceptRightStorableData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.SYMBOLIC,
+        protected GroupConceptRightStorableData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent,
             Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Normal) : base(objectManager, cls, identifier, storageType, state)
         {
         }

@@ -4,12 +4,10 @@ using Welletec.Polynom.Wrapper.Security;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
-using Welletec.Polynom.Engine.Common.Classes;
 using Welletec.Polynom.Wrapper.Measurements;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Wrapper.Storage;
 using Welletec.Polynom.Engine.Common.Interfaces;
-using Welletec.Polynom.Engine.Concurrency.Classes;
 
 namespace Welletec.Polynom.Wrapper.Properties
 {
@@ -23,7 +21,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 /// gets the default storage type and starts in ObjectState.Changed, so pass the state explicitly
 /// when another one is needed.
 /// </summary>
-protected 	GroupData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Default, ObjectState state = ObjectState.Changed) :
+protected 	GroupData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Changed) :
             base(objectManager, cls, identifier, storageType, state)
         {
         }

@@ -10,14 +10,8 @@ using Welletec.Polynom.Engine.Core.Entity.Subscriptions;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Metamodel.Interfaces;
-using Welletec.Polynom.Engine.Orm.DataLayer;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
-using Welletec.Polynom.Wrapper.Common.ClassificationItems;
-using Welletec.Polynom.Engine.Common.Properties.Data;
-using Welletec.Polynom.Wrapper.Common.Properties.Contracts;
-using Welletec.Polynom.Wrapper.Common.Favorite;
-using Welletec.Polynom.Wrapper.Common.Properties.Data;
 
 namespace Welletec.Polynom.Wrapper.Properties
 {
@@ -32,7 +26,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 		/// Defaults create a new object with database storage. Derived classes pass their own
 		/// runtime class in cls.
 		/// </summary>
-		protected GroupPropertyOwnerData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Database, ObjectState state = ObjectState.New)
+		protected GroupPropertyOwnerData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.New)
 			: base(objectManager, cls, identifier, storageType, state)
 		{
 		}

@@ -16,13 +16,13 @@ namespace Welletec.Polynom.Wrapper.Properties
 	{
 		/// <summary>
 		/// Protected, so instances come from the object engine. Without explicit arguments a new
-		/// object uses Digital storage and starts in the Changed state.
+		/// object uses Persistent storage and starts in the Changed state.
 		/// </summary>
 		protected GuidPropertyDefinitionData(
 			ICoreObjectManager objectManager, 
 			IRunTimeClass cls, 
 			CoreObjectIdentifier identifier, 
-			CoreObjectStorageType storageType = CoreObjectStorageType.Digital, 
+			CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, 
 			ObjectState state = ObjectState.Changed
 		) :
 			base(

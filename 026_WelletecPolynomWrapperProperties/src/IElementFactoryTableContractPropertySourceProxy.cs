@@ -1,7 +1,6 @@
 using System;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
-using Welletec.Polynom.Wrapper.Interfaces;
 
 namespace Welletec.Polynom.Wrapper.Properties
 {

@@ -1,9 +1,6 @@
 using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Engine.Metamodel.Classes;
 using Welletec.Polynom.Engine.Metamodel.Interfaces;
-using Welletec.Polynom.Engine.Package;
-using Welletec.Polynom.Engine.Platform;
-using Welletec.Polynom.Engine.Primitives;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using System;

@@ -2,7 +2,6 @@ using System;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Concurrency;
 using Welletec.Polynom.Engine.Concurrency.Interfaces;
-using Welletec.Polynom.Engine.Core.Attributes;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Orm;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
@@ -11,23 +10,15 @@ using Welletec.Polynom.Engine.Metamodel;
 using Welletec.Polynom.Engine.Metamodel.StandardStereotypes;
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Common.Interfaces;
 using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Entity.Object;
 using Welletec.Polynom.Wrapper.Measurements;
 using Welletec.Polynom.Wrapper.Common;
-using Welletec.Polynom.Wrapper.Common.Interfaces;
 using Welletec.Polynom.Wrapper.Security;
-using Welletec.Polynom.Wrapper.Security.Attributes;
 using Welletec.Polynom.Wrapper.Security.Extensions.Model;
-using Welletec.Polynom.Calc.Interfaces;
 using Welletec.Polynom.Wrapper.Storage;
-using Welletec.Polynom.Wrapper.Storage.Exceptions;
 using Welletec.Polynom.Wrapper.Storage.Extensions.Model;
-using Welletec.Polynom.Wrapper.Storage.Interfaces;
-using Welletec.Polynom.Wrapper.Storage.Services.Classes;
-using Welletec.Polynom.Tools.NET;
 #pragma warning disable 1591
 namespace Welletec.Polynom.Wrapper.Properties
 {

@@ -1,7 +1,4 @@
 using System;
-using Welletec.Polynom.Engine.Common.Entities;
-using Welletec.Polynom.Engine.Common.Interfaces.Objects;
-using Welletec.Polynom.Engine.Common.Interfaces.Sequences;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Wrapper.Measurements;

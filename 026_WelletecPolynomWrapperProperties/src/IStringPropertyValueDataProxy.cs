@@ -1,8 +1,5 @@
 using Welletec.Polynom.Engine.Core;
-using Welletec.Polynom.Engine.Core.Classes;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Orm.Attributes;
-using Welletec.Polynom.Engine.Orm.Runtime.Classes;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 

@@ -1,9 +1,7 @@
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel;
-using Welletec.Polynom.Engine.Common.Security;
 using System;
-using Welletec.Polynom.Engine.Common.Localization;
 using Welletec.Polynom.Engine.Common;
 using Welletec.Polynom.Wrapper.Common;
 using Welletec.Polynom.Wrapper.Security;

@@ -1,11 +1,6 @@
 using System;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
-using Welletec.Polynom.Wrapper.Common.Classes;
-using Welletec.Polynom.Wrapper.Common.Interfaces;
-using Welletec.Polynom.Wrapper.Security.Classes;
-using Welletec.Polynom.Wrapper.Security.Interfaces;
-using Constants = Welletec.Polynom.Wrapper.Security.Classes.Constants;
 
 namespace Welletec.Polynom.Wrapper.Properties
 {

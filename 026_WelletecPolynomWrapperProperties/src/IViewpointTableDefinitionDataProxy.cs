@@ -1,8 +1,6 @@
 using Welletec.Polynom.Engine.Orm.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
-using Welletec.Polynom.Wrapper.Common.Interfaces;
-using Welletec.Polynom.Wrapper.Security.Classes;
 using System;
 
 namespace Welletec.Polynom.Wrapper.Properties

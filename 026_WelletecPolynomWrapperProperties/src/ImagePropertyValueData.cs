@@ -1,3 +1,4 @@
+using Welletec.Polynom.Engine.Common.Interfaces;
 using System;
 
 using Welletec.Polynom.Calc;
@@ -5,30 +6,21 @@ using Welletec.Polynom.Calc;
 using Welletec.Polynom.Common.Subscriptions;
 
 using Welletec.Polynom.Engine.Common;
-using Welletec.Polynom.Engine.Common.Collections;
 using Welletec.Polynom.Engine.Common.Identificable;
-using Welletec.Polynom.Engine.Common.Text;
 
 using Welletec.Polynom.Engine.Concurrency;
 using Welletec.Polynom.Engine.Core;
-using Welletec.Polynom.Engine.Core.Collections;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Core.Search;
 using Welletec.Polynom.Engine.DataLayer;
 using Welletec.Polynom.Engine.Metamodel;
 using Welletec.Polynom.Engine.Runtimemodel;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
-using Welletec.Polynom.Engine.Runtimemodel.Exceptions;
-using Welletec.Polynom.Engine.Runtimemodel.Formula;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
-using Welletec.Polynom.Engine.Runtimemodel.Search;
 using Welletec.Polynom.Engine.Sequences.Interfaces;
 
 using Welletec.Polynom.Wrapper.Common;
-using Welletec.Polynom.Wrapper.Common.Conflicting;
 using Welletec.Polynom.Wrapper.Common.Extensions;
-using Welletec.Polynom.Wrapper.Common.Identificable;
 using Welletec.Polynom.Wrapper.Measurements;
 using Welletec.Polynom.Wrapper.Security;
 using Welletec.Polynom.Wrapper.Storage;
@@ -48,7 +40,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 		/// <param name="identifier">Идентификатор объекта в системе</param>
 		/// <param name="storageType">Тип хранения объекта</param>
 		/// <param name="state">Состояние</param>
-		protected ImagePropertyValueData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Object, ObjectState state = ObjectState.Loaded) : base(objectManager, cls, identifier, storageType, state)
+		protected ImagePropertyValueData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Loaded) : base(objectManager, cls, identifier, storageType, state)
 		{
 		}
 

@@ -13,7 +13,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 	/// </summary>
 	public class InnerFileData : Welletec.Polynom.Engine.Core.Entity.Object.CoreObject, Welletec.Polynom.Wrapper.Properties.IInnerFileData
 	{
-		protected InnerFileData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Primary, Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Original )
+		protected InnerFileData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Original )
 			: base(objectManager, cls, identifier, storageType, state)
 		{
 		}

@@ -23,7 +23,7 @@ namespace Welletec.Polynom.Wrapper.Properties
       ICoreObjectManager objectManager,
       IRunTimeClass cls,
       CoreObjectIdentifier identifier,
-      CoreObjectStorageType storageType = CoreObjectStorageType.Fast,
+      CoreObjectStorageType storageType = CoreObjectStorageType.Persistent,
       ObjectState state = ObjectState.Created)
       : base(objectManager, cls, identifier, storageType, state)
     {

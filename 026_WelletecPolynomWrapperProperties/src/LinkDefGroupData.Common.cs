@@ -14,7 +14,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 	/// </summary>
 	public class LinkDefGroupData : DefinitionGroupData, ILinkDefGroupData
 	{
-		protected LinkDefGroupData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Short, ObjectState state = ObjectState.Undefined) : base(objectManager, cls, identifier, storageType, state)
+		protected LinkDefGroupData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Undefined) : base(objectManager, cls, identifier, storageType, state)
 		{
 		}
 

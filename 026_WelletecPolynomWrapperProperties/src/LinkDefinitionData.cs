@@ -26,7 +26,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 		/// <param name="identifier">Объектный идентификатор оберточного объекта</param>
 		/// <param name="storageType">Тип хранения</param>
 		/// <param name="state">Жизненный цикл объектов ядра</param>
-		protected LinkDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Internal, ObjectState state = ObjectState.Normal) : 
+		protected LinkDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Normal) : 
 				base(objectManager, cls, identifier, storageType, state)
 		{
 		}

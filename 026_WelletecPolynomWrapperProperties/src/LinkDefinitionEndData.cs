@@ -26,14 +26,14 @@ namespace Welletec.Polynom.Wrapper.Properties
     IAbleToHaveIdData
   {
     /// <summary>
-    /// Protected, so only derived types call it directly. A new instance defaults to Fast storage
+    /// Protected, so only derived types call it directly. A new instance defaults to Persistent storage
     /// in the Created state.
     /// </summary>
     protected LinkDefinitionEndData(
       ICoreObjectManager objectManager,
       IRunTimeClass cls,
       CoreObjectIdentifier identifier,
-      CoreObjectStorageType storageType = CoreObjectStorageType.Fast,
+      CoreObjectStorageType storageType = CoreObjectStorageType.Persistent,
       ObjectState state = ObjectState.Created)
       : base(objectManager, cls, identifier, storageType, state)
     {

@@ -14,7 +14,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 	/// </summary>
 	public class LinkDefinitionEndScopeData : CoreObject, ILinkDefinitionEndScopeData
 	{
-		protected LinkDefinitionEndScopeData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Short, ObjectState state = ObjectState.Undefined) : base(objectManager, cls, identifier, storageType, state)
+		protected LinkDefinitionEndScopeData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Undefined) : base(objectManager, cls, identifier, storageType, state)
 		{
 		}
 

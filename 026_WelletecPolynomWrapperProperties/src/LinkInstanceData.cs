@@ -9,7 +9,6 @@ using global::System.Diagnostics.CodeAnalysis;
 using global::Welletec.Polynom.Common.Subscriptions;
 using global::Welletec.Polynom.Engine.Common.Identificable;
 using global::Welletec.Polynom.Engine.DataLayer;
-using global::Welletec.Polynom.Engine.DataLayer.DataAccessObjects;
 using global::Welletec.Polynom.Engine.Common.Interfaces;
 using global::Welletec.Polynom.Engine.Core.Interfaces;
 using global::Welletec.Polynom.Engine.Core.Entity;
@@ -17,7 +16,6 @@ using global::Welletec.Polynom.Engine.Core.Entity.Object;
 using global::Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using global::Welletec.Polynom.Engine.Runtimemodel.Classes;
 using global::Welletec.Polynom.Engine.Metamodel.Interfaces;
-using global::Welletec.Polynom.Wrapper.Common.DataInterfaces;
 using global::Welletec.Polynom.Tools;
     public class LinkInstanceData: CoreObject, ILinkInstanceData
     {
@@ -60,7 +58,7 @@ using global::Welletec.Polynom.Tools;
         /// The constructor is protected, so instances come from the object manager rather than
         /// direct construction.
         /// </summary>
-        protected LinkInstanceData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.DataBase, ObjectState state = ObjectState.NotModified) : base(objectManager, cls, identifier, storageType, state)
+        protected LinkInstanceData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.NotModified) : base(objectManager, cls, identifier, storageType, state)
         {
         }
         /// <summary>

@@ -1,4 +1,3 @@
-using Welletec.Polynom.Wrapper.Checks;
 
 namespace Welletec.Polynom.Wrapper.Properties
 {

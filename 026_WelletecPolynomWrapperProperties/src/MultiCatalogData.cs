@@ -49,7 +49,7 @@ namespace Welletec.Polynom.Wrapper.Properties
             ICoreObjectManager objectManager, 
             IRunTimeClass cls, 
             Engine.Common.Identificable.CoreObjectIdentifier identifier, 
-            Engine.Core.Entity.CoreObjectStorageType storageType = Engine.Core.Entity.CoreObjectStorageType.Oracle, 
+            Engine.Core.Entity.CoreObjectStorageType storageType = Engine.Core.Entity.CoreObjectStorageType.Persistent, 
             Engine.Common.Interfaces.ObjectState state = Engine.Common.Interfaces.ObjectState.Normal) 
             : base(objectManager, cls, identifier, storageType, state)
         {

@@ -10,8 +10,6 @@ namespace Welletec.Polynom.Wrapper.Properties
   using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
   using Welletec.Polynom.Engine.Common.Interfaces;
   using Welletec.Polynom.Engine.Common.Identificable;
-  using Welletec.Polynom.Common.DataTypes;
-  using Welletec.Polynom.Common.Interfaces;
   using Welletec.Polynom.Common.Subscriptions;
   using Welletec.Polynom.Tools;
   using Welletec.Polynom.Wrapper.Security;
@@ -26,7 +24,7 @@ namespace Welletec.Polynom.Wrapper.Properties
       ICoreObjectManager objectManager, 
       IRunTimeClass cls, 
       CoreObjectIdentifier identifier, 
-      CoreObjectStorageType storageType = CoreObjectStorageType.OneTable, 
+      CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, 
       ObjectState state = ObjectState.New)
       : base(
         objectManager,

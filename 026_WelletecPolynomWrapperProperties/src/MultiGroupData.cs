@@ -1,51 +1,18 @@
 using System;
-using Welletec.Pilot.Theme;
-using Welletec.Polynom.Calc.ExtendedMetamodel;
-using Welletec.Polynom.Common.Collections;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Content.Properties;
-using Welletec.Polynom.Core.Persistence;
-using Welletec.Polynom.Core.Persistence.Concept;
-using Welletec.Polynom.Core.Persistence.Concept.Metamodel;
-using Welletec.Polynom.Core.Persistence.Formula.Metamodel;
-using Welletec.Polynom.Core.Persistence.GroupSecurity;
-using Welletec.Polynom.Core.Persistence.Reference;
-using Welletec.Polynom.Core.Persistence.Reference.Metamodel;
-using Welletec.Polynom.Core.Persistence.SecurityLevels;
-using Welletec.Polynom.Core.Persistence.TableSettings;
-using Welletec.Polynom.Core.Persistence.TableSettings.Metamodel;
-using Welletec.Polynom.Core.Persistence.TableSettings.UserMetamodel;
-using Welletec.Polynom.Data.Concept.Formula;
-using Welletec.Polynom.Data.Reference;
 using Welletec.Polynom.Engine;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Interfaces;
-using Welletec.Polynom.Engine.Common.Micro;
-using Welletec.Polynom.Engine.Common.Storage;
 using Welletec.Polynom.Engine.Concurrency;
-using Welletec.Polynom.Engine.Core.Collections;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Exceptions;
-using Welletec.Polynom.Engine.Core.Impl;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Core.LogicalOperations;
-using Welletec.Polynom.Engine.DataLayer.Model.Classes.MetaModel;
 using Welletec.Polynom.Engine.Metamodel.Classes;
 using Welletec.Polynom.Engine.Orm;
 using Welletec.Polynom.Engine.Orm.Interfaces;
-using Welletec.Polynom.Engine.Orm.Rules;
-using Welletec.Polynom.Engine.Orm.Targeting;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Engine.Sequences;
-using Welletec.Polynom.Helpers;
-using Welletec.Polynom.Localization.Common.Table;
-using Welletec.Polynom.Localization.Concept;
-using Welletec.Polynom.Localization.Contents;
-using Welletec.Polynom.Localization.Reference;
-using Welletec.Polynom.Localization.Style;
-using Welletec.Polynom.Security.Concept.Categorized;
-using Welletec.Polynom.Security.Core;
 using Welletec.Polynom.Tools;
 using Welletec.Polynom.Wrapper;
 using Welletec.Polynom.Wrapper.Common;
@@ -67,7 +34,7 @@ namespace Welletec.Polynom.Wrapper.Properties
     /// already loaded or held only in memory must pass storageType and state explicitly.
     /// </summary>
     protected MultiGroupData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier,
-      CoreObjectStorageType storageType = CoreObjectStorageType.Stored, ObjectState state = ObjectState.Created)
+      CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Created)
       : base(objectManager, cls, identifier, storageType, state) { }
 
     /// <summary>

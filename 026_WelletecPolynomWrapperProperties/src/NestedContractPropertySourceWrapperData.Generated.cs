@@ -22,7 +22,7 @@ namespace Welletec.Polynom.Wrapper.Properties {
                     ICoreObjectManager objectManager, 
                     IRunTimeClass cls, 
                     CoreObjectIdentifier identifier, 
-                    CoreObjectStorageType storageType = CoreObjectStorageType.Default, 
+                    CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, 
                     ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Modifiable) : 
                 base(objectManager, cls, identifier, storageType, state) {
         }

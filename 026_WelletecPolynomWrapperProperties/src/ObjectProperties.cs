@@ -4,7 +4,6 @@ namespace Welletec.Polynom.Wrapper.Properties
     using Welletec.Polynom.Engine.Common.Interfaces;
     using Welletec.Polynom.Engine.Core.Entity;
     using Welletec.Polynom.Engine.Core.Entity.Object;
-    using Welletec.Polynom.Engine.Core.Identificable;
     using Welletec.Polynom.Engine.Core.Interfaces;
     using Welletec.Polynom.Engine.Runtimemodel.Classes;
     using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
@@ -109,7 +108,7 @@ namespace Welletec.Polynom.Wrapper.Properties
         /// Protected, so code outside the class hierarchy cannot create rows with new; the defaults
         /// give a standard, unchanged object.
         /// </summary>
-        protected TablePropertyRowData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Standard, ObjectState state = ObjectState.Unchanged) : 
+        protected TablePropertyRowData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Unchanged) : 
                 base(objectManager, cls, identifier, storageType, state)
         { }
 
@@ -482,7 +481,7 @@ namespace Welletec.Polynom.Wrapper.Properties
         /// Same construction rules as TablePropertyRowData: protected, standard storage and
         /// unchanged state by default.
         /// </summary>
-        protected TablePropertyValueColumnData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Standard, ObjectState state = ObjectState.Unchanged) : 
+        protected TablePropertyValueColumnData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Unchanged) : 
                 base(objectManager, cls, identifier, storageType, state)
         { }
 

@@ -20,9 +20,9 @@ namespace Welletec.Polynom.Wrapper.Properties
 	{
 		/// <summary>
 		/// Protected, so instances are created through the object manager or by subclasses. Unless
-		/// told otherwise, a new object starts with Uninitialized storage and the Alive state.
+		/// told otherwise, a new object starts with Persistent storage and the Alive state.
 		/// </summary>
-		protected OpticPropertyDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Uninitialized, ObjectState state = ObjectState.Alive) 
+		protected OpticPropertyDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Alive) 
 			: base(objectManager, cls, identifier, storageType, state)
 		{
 		}

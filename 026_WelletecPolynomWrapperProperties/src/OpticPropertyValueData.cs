@@ -20,7 +20,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 	/// </summary>
 	public class OpticPropertyValueData : PropValueData, IOpticPropertyValueData
 	{
-		protected OpticPropertyValueData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Uninitialized, ObjectState state = ObjectState.Alive) 
+		protected OpticPropertyValueData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Alive) 
 			: base(objectManager, cls, identifier, storageType, state)
 		{
 		}

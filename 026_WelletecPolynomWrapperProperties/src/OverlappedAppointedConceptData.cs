@@ -14,7 +14,7 @@ namespace Welletec.Polynom.Wrapper.Properties
     {
         
 	    /// <inheritdoc/>
-	    protected OverlappedAppointedConceptData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Default, ObjectState state = ObjectState.New)
+	    protected OverlappedAppointedConceptData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.New)
         // ReSharper restore RedundantBaseConstructorCall
             : base(objectManager, cls, identifier, storageType, state)
         {}

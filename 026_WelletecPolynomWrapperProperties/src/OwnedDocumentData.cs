@@ -2,12 +2,9 @@
 
 using Welletec.Polynom.Engine.Orm;
 using Welletec.Polynom.Engine.Core;
-using Welletec.Polynom.Engine.Core.Access;
-using Welletec.Polynom.Engine.Core.Attributes;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Entity.Object;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Core.Storage;
 using Welletec.Polynom.Engine.Metamodel;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine;
@@ -32,13 +29,13 @@ namespace Welletec.Polynom.Wrapper.Properties
 		#region Constructor
 
 		/// <summary>
-		/// Protected, so outside code cannot construct this type with new. Defaults are the Default
+		/// Protected, so outside code cannot construct this type with new. Defaults are the Persistent
 		/// storage type and the Original state.
 		/// </summary>
 		protected OwnedDocumentData(ICoreObjectManager objectManager,
 			IRunTimeClass cls,
 			CoreObjectIdentifier identifier,
-			CoreObjectStorageType storageType = CoreObjectStorageType.Default,
+			CoreObjectStorageType storageType = CoreObjectStorageType.Persistent,
 			ObjectState state = ObjectState.Original)
 			: base (objectManager, cls, identifier, storageType, state)
 		{

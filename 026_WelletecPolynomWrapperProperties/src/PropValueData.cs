@@ -75,7 +75,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 		}
 
 
-		protected PropValueData (ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Instance, ObjectState state = ObjectState.New):base(objectManager, cls, identifier, storageType, state) { }
+		protected PropValueData (ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.New):base(objectManager, cls, identifier, storageType, state) { }
 		
 		public void Delete()
 		{

@@ -7,7 +7,6 @@ namespace Welletec.Polynom.Wrapper.Properties
   using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
   using Welletec.Polynom.Engine.DataLayer;
   using Welletec.Polynom.Wrapper.Common;
-  using Welletec.Polynom.Wrapper.Storage.Types;
 
   /// <summary>
   /// Static accessors for the runtime description of the property value interface. The member

@@ -2,25 +2,10 @@ using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Wrapper.Common;
-using Welletec.Polynom.Wrapper.Common.Helpers;
-using Welletec.Polynom.Wrapper.Common.Translation;
-using Welletec.Polynom.Engine.Core.Localization;
-using Welletec.Polynom.Wrapper.Management;
 using Welletec.Polynom.Common;
-using Welletec.Polynom.Common.Common;
-using Welletec.Polynom.Common.Data;
-using Welletec.Polynom.Log;
-using Welletec.Polynom.Log.Utilities;
-using Welletec.Polynom.Log.Common;
-using Welletec.Polynom.Common.Elbrus;
-using Welletec.Polynom.Common.Interaction;
-using Welletec.Polynom.Engine.Common.DataTypes;
-using Welletec.Polynom.Engine.Common.Localization;
-using Welletec.Polynom.Engine.Core.Common;
 using Welletec.Polynom.Engine.Orm;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Module.Wrapper.Library.Properties;
 
 namespace Welletec.Polynom.Wrapper.Properties
 {
@@ -33,7 +18,7 @@ namespace Welletec.Polynom.Wrapper.Properties
         /// Конструктор
         /// </summary>
         protected PropertyDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, Engine.Common.Identificable.CoreObjectIdentifier identifier,
-            CoreObjectStorageType storageType = CoreObjectStorageType.DataLayer, Engine.Common.Interfaces.ObjectState state = Engine.Common.Interfaces.ObjectState.Persistent)
+            CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, Engine.Common.Interfaces.ObjectState state = Engine.Common.Interfaces.ObjectState.Persistent)
             : base(objectManager, cls, identifier, storageType, state)
         {
         }

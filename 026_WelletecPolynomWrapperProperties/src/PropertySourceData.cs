@@ -5,17 +5,13 @@ using Welletec.Polynom.Engine.Runtimemodel.Classes;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Core.QueryLanguage.Linq.Interfaces;
 using Welletec.Polynom.Engine.Core.Entity;
-using Irm = Welletec.Polynom.Engine.Runtimemodel.RunTimeClasses;
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Engine.Core.Entity.Collections;
 using Welletec.Polynom.Wrapper.Common;
 using Welletec.Polynom.Wrapper.Security;
 using Welletec.Polynom.Wrapper.Measurements;
 using Welletec.Polynom.Wrapper.Storage;
-using Welletec.Polynom.Engine.Core.QueryModel;
 using Welletec.Polynom.Engine.Orm;
 namespace Welletec.Polynom.Wrapper.Properties
 {

@@ -3,7 +3,6 @@ using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Core.Entity.Object;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
-using Welletec.Polynom.Engine.Runtimemodel.Enums;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 
 namespace Welletec.Polynom.Wrapper.Properties
@@ -18,7 +17,7 @@ namespace Welletec.Polynom.Wrapper.Properties
         /// Protected, so the object manager builds instances; a new object starts as New unless
         /// another state is passed.
         /// </summary>
-        protected ReferenceData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, Engine.Core.Entity.CoreObjectStorageType storageType = Engine.Core.Entity.CoreObjectStorageType.UseByDefault, Engine.Common.Interfaces.ObjectState state = Engine.Common.Interfaces.ObjectState.New) : base(objectManager, cls, identifier, storageType, state)
+        protected ReferenceData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, Engine.Core.Entity.CoreObjectStorageType storageType = Engine.Core.Entity.CoreObjectStorageType.Persistent, Engine.Common.Interfaces.ObjectState state = Engine.Common.Interfaces.ObjectState.New) : base(objectManager, cls, identifier, storageType, state)
         {
         }
 

@@ -1,6 +1,5 @@
 using System;
 using Welletec.Polynom.Wrapper.Common;
-using Welletec.Polynom.Wrapper.Common.StaticFunctions;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Entity.Object;
 using Welletec.Polynom.Engine.Core.Interfaces;
@@ -13,7 +12,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 {
     public class ReferenceEntryItemData : CoreObject, IReferenceEntryItemData
     {
-        protected ReferenceEntryItemData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Unknown, ObjectState state = ObjectState.Exist)
+        protected ReferenceEntryItemData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Exist)
             : base(objectManager, cls, identifier, storageType, state)
         {
         }

@@ -1,9 +1,5 @@
 using System;
 using Welletec.Polynom.Common;
-using Welletec.Polynom.Common.Diagnostics;
-using Welletec.Polynom.Common.Internal;
-using Welletec.Polynom.Common.Model;
-using Welletec.Polynom.Common.Types;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine;
 using Welletec.Polynom.Engine.Common.Identificable;
@@ -12,14 +8,10 @@ using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Entity.Object;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Core.LifecycleState;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
-using Welletec.Polynom.Engine.Runtimemodel.ElementBuilding;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
-using Welletec.Polynom.Engine.Security;
 using Welletec.Polynom.Wrapper.Common;
 using Welletec.Polynom.Wrapper.Common.Extensions;
-using Welletec.Polynom.Wrapper.Common.Runtime;
 using Welletec.Polynom.Wrapper.Security;
 
 namespace Welletec.Polynom.Wrapper.Properties

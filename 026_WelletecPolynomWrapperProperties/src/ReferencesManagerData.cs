@@ -4,11 +4,9 @@ using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Common;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Interfaces;
-using Welletec.Polynom.Engine.Common.Modifications;
 using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Entity.Object;
-using Welletec.Polynom.Engine.Core.Entity.Storages;
 using Welletec.Polynom.Engine.Core.Extensions;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Metamodel.StandardStereotypes;
@@ -29,7 +27,7 @@ public class ReferencesManagerData : CoreObject, IReferencesManagerData
     /// <summary>
     /// Protected, so code outside derived types cannot create further instances with new.
     /// </summary>
-    protected ReferencesManagerData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, global::Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType storageType = global::Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType.Default, global::Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = global::Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Stored) : base(objectManager, cls, identifier, storageType, state)
+    protected ReferencesManagerData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, global::Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType storageType = global::Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType.Persistent, global::Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = global::Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Stored) : base(objectManager, cls, identifier, storageType, state)
     {
     }
 

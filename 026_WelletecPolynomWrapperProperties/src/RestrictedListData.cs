@@ -23,7 +23,7 @@ namespace Welletec.Polynom.Wrapper.Properties
         /// Protected, so outside code cannot construct one directly. With the defaults the object
         /// is persisted and in normal state.
         /// </summary>
-        protected RestrictedListData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persist, ObjectState state = ObjectState.Normal) 
+        protected RestrictedListData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Normal) 
             : base(objectManager, cls, identifier, storageType, state)
         {
         }

@@ -18,7 +18,7 @@ namespace Welletec.Polynom.Wrapper.Properties
     /// </summary>
     public class RestrictedListRoleData : CoreObject, IRestrictedListRoleData
     {                      
-        protected RestrictedListRoleData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persist, ObjectState state = ObjectState.Normal) 
+        protected RestrictedListRoleData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Normal) 
             : base(objectManager, cls, identifier, storageType, state)
         {
         }

@@ -18,7 +18,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 		/// The defaults describe an object stored to the data layer in its actual state. Pass other
 		/// values only for objects that differ from that.
 		/// </summary>
-		protected RowPropertyDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.StoredToDataLayer, ObjectState state = ObjectState.Actual)
+		protected RowPropertyDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Actual)
 			: base(objectManager, cls, identifier, storageType, state)
 		{
 		}

@@ -1,10 +1,8 @@
 using System;
-using Welletec.Polynom.Engine.Core.Interfaces.Cache;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Entity.Object;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Common.Data;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
@@ -20,7 +18,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 	/// </summary>
 	public abstract class RowPropertyDefinitionItemData : CoreObject, IRowPropertyDefinitionItemData
 	{
-		protected RowPropertyDefinitionItemData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Uninitialized, ObjectState state = ObjectState.Alive) 
+		protected RowPropertyDefinitionItemData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Alive) 
 			: base(objectManager, cls, identifier, storageType, state)
 		{
 		}

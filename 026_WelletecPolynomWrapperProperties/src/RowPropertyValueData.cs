@@ -16,7 +16,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 	/// </summary>
 	public abstract class RowPropertyValueData : PropValueData, IRowPropertyValueData
 	{
-		protected RowPropertyValueData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.StoredToDataLayer, ObjectState state = ObjectState.Actual)
+		protected RowPropertyValueData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Actual)
 			: base(objectManager, cls, identifier, storageType, state)
 		{
 		}

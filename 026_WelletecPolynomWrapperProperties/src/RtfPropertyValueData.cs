@@ -6,7 +6,7 @@ namespace Welletec.Polynom.Wrapper.Properties
         Wrapper.Properties.IRtfPropertyValueData
     {
         /// <summary> Конструктор.</summary>
-        protected RtfPropertyValueData(Engine.Core.Interfaces.ICoreObjectManager objectManager, Engine.Runtimemodel.Interfaces.IRunTimeClass cls, Engine.Common.Identificable.CoreObjectIdentifier identifier, Engine.Core.Entity.CoreObjectStorageType storageType = Engine.Core.Entity.CoreObjectStorageType.Stored, Engine.Common.Interfaces.ObjectState state = Engine.Common.Interfaces.ObjectState.Existent) : base(objectManager, cls, identifier, storageType, state) {}
+        protected RtfPropertyValueData(Engine.Core.Interfaces.ICoreObjectManager objectManager, Engine.Runtimemodel.Interfaces.IRunTimeClass cls, Engine.Common.Identificable.CoreObjectIdentifier identifier, Engine.Core.Entity.CoreObjectStorageType storageType = Engine.Core.Entity.CoreObjectStorageType.Persistent, Engine.Common.Interfaces.ObjectState state = Engine.Common.Interfaces.ObjectState.Existent) : base(objectManager, cls, identifier, storageType, state) {}
 
         /// <summary> Класс данного объекта в информационной модели.</summary>
         static public Engine.Runtimemodel.Interfaces.IRunTimeClass RunTimeClass()

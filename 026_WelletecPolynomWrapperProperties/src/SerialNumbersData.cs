@@ -2,7 +2,6 @@ using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Entity.Object;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Core.Utils;
 using Welletec.Polynom.Engine.Metamodel;
 using Welletec.Polynom.Engine.Common;
 using Welletec.Polynom.Engine.Common.Identificable;
@@ -18,9 +17,9 @@ namespace Welletec.Polynom.Wrapper.Properties
     public class SerialNumbersData : Welletec.Polynom.Engine.Core.Entity.Object.CoreObject, ISerialNumbersData
     {
         /// <summary>
-        /// Unless told otherwise, a new instance starts as New_Modified with storage type NONE.
+        /// Unless told otherwise, a new instance starts as New with storage type Persistent.
         /// </summary>
-        protected SerialNumbersData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.NONE, ObjectState state = ObjectState.New_Modified) : base(objectManager, cls, identifier, storageType, state)
+        protected SerialNumbersData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.New) : base(objectManager, cls, identifier, storageType, state)
         {
         }
 

@@ -1,36 +1,19 @@
 using System;
-using Welletec.Polynom.Common.Interfaces;
-using Welletec.Polynom.Common.String;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine;
-using Welletec.Polynom.Engine.Common.Enums;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Core;
-using Welletec.Polynom.Engine.Core.Collections;
 using Welletec.Polynom.Engine.Core.Entity;
-using Welletec.Polynom.Engine.Core.Equality;
-using Welletec.Polynom.Engine.Core.Event;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Core.Interfaces.Internal;
-using Welletec.Polynom.Engine.Core.Query;
 using Welletec.Polynom.Engine.Metamodel;
-using Welletec.Polynom.Engine.Metamodel.Manager;
 using Welletec.Polynom.Engine.Runtimemodel;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
-using Welletec.Polynom.Engine.Runtimemodel.Info;
 using Welletec.Polynom.Engine.Sequences;
 using Welletec.Polynom.Wrapper.Common;
-using Welletec.Polynom.Wrapper.Common.LifeManagement;
 using Welletec.Polynom.Wrapper.Properties;
-using Welletec.Polynom.Wrapper.Properties.Internal;
 using Welletec.Polynom.Wrapper.Security;
-using Welletec.Polynom.Wrapper.StructureItems;
-using Welletec.Polynom.Wrapper.TableDescriptions;
-using Welletec.Polynom.Wrapper.Common.Validators;
-using Welletec.Polynom.Wrapper.Common.Setters;
-using Welletec.Polynom.Wrapper.Common.Publisher;
 
 namespace Welletec.Polynom.Wrapper.Properties
 {

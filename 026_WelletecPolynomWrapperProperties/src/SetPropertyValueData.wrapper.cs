@@ -1,27 +1,14 @@
 using Welletec.Polynom.Engine.Common.Interfaces;
-using Welletec.Polynom.Engine.Core.Environments;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using DbQueryTools.Metadata.Queries.Criteria;
-using Welletec.Polynom.Tracer;
 using Welletec.Polynom.Wrapper.Common;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
-using Welletec.Polynom.Engine.Core.Entity.Attributes;
-using Welletec.Polynom.Engine.Kernel.Interfaces;
-using Welletec.Polynom.Engine.Dao.Interfaces;
-using Welletec.Polynom.Engine.Kernel;
 using Welletec.Polynom.Engine.Metamodel.Interfaces;
-using Welletec.Polynom.Engine.Metamodel.Implementations;
 using Welletec.Polynom.Common;
-using Welletec.Polynom.Common.Collections;
 using Welletec.Polynom.Engine.Common.Identificable;
-using Welletec.Polynom.Engine.Metamodel.Definitions;
 using Welletec.Polynom.Engine.Core.Entity;
 using System.Runtime.CompilerServices;
-using Welletec.Polynom.Wrapper.Common.Identification;
-using Welletec.Polynom.Wrapper.Common.Interfaces;
 using Welletec.Polynom.Wrapper.Common;
-using Welletec.Polynom.Wrapper.Common.Interfaces;
 namespace Welletec.Polynom.Wrapper.Properties
 {
 /// <summary>

@@ -6,7 +6,6 @@ using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
 using Welletec.Polynom.Engine.Metamodel;
 using Welletec.Polynom.Wrapper.Common;
-using Welletec.Polynom.Engine.Metamodel.ConfigurationTables;
 using Welletec.Polynom.Common.Subscriptions;
 
 namespace Welletec.Polynom.Wrapper.Properties
@@ -17,7 +16,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 	/// </summary>
 	public class StringPropertyDefinitionData : TextBasedPropertyDefinitionData, IStringPropertyDefinitionData
 	{
-		protected StringPropertyDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.stgJson, ObjectState state = ObjectState.osValid) : base(objectManager, cls, identifier, storageType, state)
+		protected StringPropertyDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.osValid) : base(objectManager, cls, identifier, storageType, state)
 		{
 		}
 

@@ -5,14 +5,13 @@ using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
 using Welletec.Polynom.Engine.Metamodel;
-using Welletec.Polynom.Engine.Metamodel.ConfigurationTables;
 using Welletec.Polynom.Common.Subscriptions;
 
 namespace Welletec.Polynom.Wrapper.Properties
 {
 	public class StringPropertyValueData : PropValueData, IStringPropertyValueData
 	{
-		protected StringPropertyValueData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.stgJson, ObjectState state = ObjectState.osValid) : base(objectManager, cls, identifier, storageType, state)
+		protected StringPropertyValueData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.osValid) : base(objectManager, cls, identifier, storageType, state)
 		{
 		}
 

@@ -17,7 +17,7 @@ namespace Welletec.Polynom.Wrapper.Properties
         /// Defaults put a new wrapper in regular storage in the Changed state. Callers passing
         /// other values override both.
         /// </summary>
-        protected TablePropertyDefinitionColumnData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.RegularStorage, Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Changed) : base(objectManager, cls, identifier, storageType, state)
+        protected TablePropertyDefinitionColumnData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Changed) : base(objectManager, cls, identifier, storageType, state)
         {
         }
 

@@ -25,7 +25,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 /// <param name="identifier">Идентификатор объекта</param>
 /// <param name="storageType">Тип хранения объекта на сервере</param>
 /// <param name="state">Состояние создаваемого объекта</param>
-		protected TablePropertyDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Default, ObjectState state = ObjectState.Unchanged) : 
+		protected TablePropertyDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Unchanged) : 
 		                base(objectManager, cls, identifier, storageType, state)
 		{
 		}

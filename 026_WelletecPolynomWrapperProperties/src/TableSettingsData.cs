@@ -36,9 +36,9 @@ namespace Welletec.Polynom.Wrapper.Properties
      public abstract class TableSettingsData : Welletec.Polynom.Engine.Core.Entity.Object.CoreObject, ITableSettingsData
 {
  /// <summary>
- /// Unless the caller says otherwise, a new object gets Named storage and Changed state.
+ /// Unless the caller says otherwise, a new object gets Persistent storage and Changed state.
  /// </summary>
- protected TableSettingsData(Welletec.Polynom.Engine.Core.Interfaces.ICoreObjectManager objectManager, Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeClass cls, Welletec.Polynom.Engine.Common.Identificable.CoreObjectIdentifier identifier, Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType storageType = Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType.Named , Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Changed)
+ protected TableSettingsData(Welletec.Polynom.Engine.Core.Interfaces.ICoreObjectManager objectManager, Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeClass cls, Welletec.Polynom.Engine.Common.Identificable.CoreObjectIdentifier identifier, Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType storageType = Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType.Persistent , Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Changed)
     : base(objectManager, cls, identifier, storageType, state)
 {
 }

@@ -6,7 +6,6 @@ using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
 using Welletec.Polynom.Engine.Metamodel;
 using Welletec.Polynom.Wrapper.Common;
-using Welletec.Polynom.Engine.Metamodel.ConfigurationTables;
 using Welletec.Polynom.Common.Subscriptions;
 
 namespace Welletec.Polynom.Wrapper.Properties
@@ -21,7 +20,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 		/// Defaults to JSON storage and a valid state. Every argument is passed unchanged to
 		/// PropertyDefinitionData.
 		/// </summary>
-		protected TextBasedPropertyDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.stgJson, ObjectState state = ObjectState.osValid) : base(objectManager, cls, identifier, storageType, state)
+		protected TextBasedPropertyDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.osValid) : base(objectManager, cls, identifier, storageType, state)
 		{
 		}
 

@@ -63,9 +63,9 @@ namespace Welletec.Polynom.Wrapper.Properties
 		}
 		
 		/// <summary>
-		/// The constructor is protected, and storage type defaults to Instance and state to New.
+		/// The constructor is protected, and storage type defaults to Persistent and state to New.
 		/// </summary>
-		protected UniqueContractPropertyValueData (ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Instance, ObjectState state = ObjectState.New):base(objectManager, cls, identifier, storageType, state) { }
+		protected UniqueContractPropertyValueData (ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.New):base(objectManager, cls, identifier, storageType, state) { }
 		
 		public void Delete()
 		{

@@ -22,7 +22,7 @@ namespace Welletec.Polynom.Wrapper.Properties
     /// <param name="storageType">The storage, which current object will be stored to.</param>
     /// <param name="state">The object state.</param>
     protected Viewpoint3dFactoryTableData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier,
-      CoreObjectStorageType storageType = CoreObjectStorageType.InRamStorage, ObjectState state = ObjectState.Changed) : base(objectManager, cls, identifier, storageType, state)
+      CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Changed) : base(objectManager, cls, identifier, storageType, state)
     {
     }
 

@@ -1,15 +1,11 @@
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Common;
-using Welletec.Polynom.Engine.Common.Criterion;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Entity.Object;
 using Welletec.Polynom.Engine.Core.Entity.Subscriptions;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Metamodel.ClassesAPI;
-using Welletec.Polynom.Engine.Orm.Common.DataLayerAPIEngine;
-using Welletec.Polynom.Engine.Orm.Common.DataLayerAPIEngine.EntitiesSelecting;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Tools;

@@ -2,28 +2,14 @@ using System;
 using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Entity.Object;
-using Welletec.Polynom.Engine.Core.View;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Metamodel;
 using Welletec.Polynom.Engine.Metamodel.Interfaces;
-using Welletec.Polynom.Engine.Metamodel.Concepts;
-using Welletec.Polynom.Engine.Metamodel.MemberTypes;
 using Welletec.Polynom.Engine.Runtimemodel;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
-using Welletec.Polynom.Common.Error;
-using Welletec.Polynom.Common.Interfaces;
-using Welletec.Polynom.Common.Value;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Common.Tools;
-using Welletec.Polynom.Calc.Expressions;
 using Welletec.Polynom.Engine.Common.Interfaces;
-using Welletec.Polynom.Engine.Common.Values;
-using Welletec.Polynom.Engine.Common.UnitOfMeasure;
-using Welletec.Polynom.Engine.Common.Enumerations;
-using Welletec.Polynom.Engine.Common.DataTypes;
-using Welletec.Polynom.Engine.Common.Transactions;
-using EngineCoreError = Welletec.Polynom.Engine.Common.Error.CoreError;
 
 namespace Welletec.Polynom.Wrapper.Properties
 {
@@ -38,7 +24,7 @@ namespace Welletec.Polynom.Wrapper.Properties
         /// object starts in the Reading state.
         /// </summary>
         protected ViewpointTableDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, Engine.Common.Identificable.CoreObjectIdentifier identifier,
-            CoreObjectStorageType storageType = CoreObjectStorageType.Standard, Engine.Common.Interfaces.ObjectState state = Engine.Common.Interfaces.ObjectState.Reading) :
+            CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, Engine.Common.Interfaces.ObjectState state = Engine.Common.Interfaces.ObjectState.Reading) :
             base(objectManager, cls, identifier, storageType, state)
         { }
 

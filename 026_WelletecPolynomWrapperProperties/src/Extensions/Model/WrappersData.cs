@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Welletec.Polynom.Common.Cache;
 using Welletec.Polynom.Engine.Core.Entity.ObjectSpace;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Access.Runtime;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Transactions;
 
 #endregion

@@ -4,7 +4,6 @@ using System;
 using Welletec.Polynom.Engine.Core.Entity.ObjectSpace;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Extensions;
-using Welletec.Polynom.Wrapper.Properties.Access.Runtime;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Transactions;
 
 #endregion

@@ -3,7 +3,6 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization;
 using System;
 using System.Collections.Generic;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.BOSimpleProvider;
-using Welletec.Polynom.Wrapper.Common.Model.BOSimpleProvider;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.TreeView;
 
 public class MultiCatalogedElementLocationableObjectInfo

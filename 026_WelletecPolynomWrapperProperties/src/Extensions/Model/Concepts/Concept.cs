@@ -4,7 +4,6 @@ using System.Linq;
 using Welletec.Polynom.Common.Cache;
 using Welletec.Polynom.Common.Extensions;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Engine.Common.Extensions;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Concurrency.Package;
@@ -953,14 +952,14 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts
         /// <summary>
         ///     Создает внутреннее свойство.
         /// </summary>
-        public IPropertySource CreatePropertySource(IPropertyDefinition propertyDefinition, CoreObjectStorageType storageType = CoreObjectStorageType.L2DatabaseObject) => _contractBehavior.CreatePropertySource(propertyDefinition, storageType);
+        public IPropertySource CreatePropertySource(IPropertyDefinition propertyDefinition, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent) => _contractBehavior.CreatePropertySource(propertyDefinition, storageType);
 
         public void UpdatePropertySource(IPropertySource propertySource, IPropertyDefinition propertyDefinition) => _contractBehavior.UpdatePropertySource(propertySource, propertyDefinition);
 
         /// <summary>
         ///     Создает внутреннее свойство по графу и графнедефинишену.
         /// </summary>
-        public IPropertySource CreatePropertySource(ILinkDefinitionEnd linkDefinitionEnd, IPropertyDefinition propertyDefinition, CoreObjectStorageType storageType = CoreObjectStorageType.L2DatabaseObject) => _contractBehavior.CreatePropertySource(linkDefinitionEnd, propertyDefinition, storageType);
+        public IPropertySource CreatePropertySource(ILinkDefinitionEnd linkDefinitionEnd, IPropertyDefinition propertyDefinition, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent) => _contractBehavior.CreatePropertySource(linkDefinitionEnd, propertyDefinition, storageType);
 
         /// <summary>
         ///     Возвращает свойство соотвествующее графу и грфнедефинишену.
@@ -990,7 +989,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts
         /// <summary>
         ///     Создает внутреннее свойство по графу и грфнедефинишену.
         /// </summary>
-        public IPropertySource CreatePropertySource(ILinkDefinitionEnd linkDefinitionEnd, IConceptPropertySource linkedConceptPropertySource, CoreObjectStorageType storageType = CoreObjectStorageType.L2DatabaseObject) =>
+        public IPropertySource CreatePropertySource(ILinkDefinitionEnd linkDefinitionEnd, IConceptPropertySource linkedConceptPropertySource, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent) =>
             _contractBehavior.CreatePropertySource(linkDefinitionEnd, linkedConceptPropertySource, storageType);
 
         public void UpdatePropertySource(IPropertySource propertySource, ILinkDefinitionEnd linkDefinitionEnd, IConceptPropertySource linkedConceptPropertySource) => _contractBehavior.UpdatePropertySource(propertySource, linkDefinitionEnd, linkedConceptPropertySource);

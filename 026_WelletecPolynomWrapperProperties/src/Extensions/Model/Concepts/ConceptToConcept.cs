@@ -1,8 +1,6 @@
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Core.Wrapper.Common.Extensions.Model.MetaInformation;
-using Welletec.Polynom.Engine.Orm.StorageModel.SchemaModel;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 

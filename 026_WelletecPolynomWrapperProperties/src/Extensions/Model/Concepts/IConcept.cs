@@ -4,19 +4,6 @@ using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Codification;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.PersistentSubscriptions;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
-using Welletec.Polynom.Wrapper.Engine.MetaModel.Common;
-using Welletec.Polynom.Wrapper.Engine.RuntimeModel.Links;
-using Welletec.Polynom.Wrapper.Engine.RuntimeModel.Runtime;
-using Welletec.Polynom.Wrapper.Engine.RuntimeModel.Objects;
-using Welletec.Polynom.Wrapper.Engine.Interfaces;
-using Welletec.Polynom.Wrapper.Engine;
-using Welletec.Polynom.Wrapper.Engine.RuntimeModel.Queries;
-using Welletec.Polynom.Wrapper.Engine.RuntimeModel.Objects.Slim;
-using Welletec.Polynom.Wrapper.Engine.RuntimeModel.Objects.Requests;
-using Welletec.Polynom.Wrapper.Engine.RuntimeModel.Cachier;
-using Welletec.Polynom.Wrapper.Engine.RuntimeModel.Calculations;
-using Welletec.Polynom.Wrapper.Engine.Security;
-using Welletec.Polynom.Wrapper.Engine.ClassIds;
 using Welletec.Polynom.Wrapper.Common.Extensions.Statistic;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Appointing;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Customizing;
@@ -32,7 +19,6 @@ using Welletec.Polynom.Wrapper.Common.Extensions.Model.StringAttributes;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Common.Sequences;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts
 {

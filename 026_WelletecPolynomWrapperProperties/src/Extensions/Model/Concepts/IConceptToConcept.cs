@@ -1,7 +1,6 @@
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Iml;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts
 {

@@ -1,23 +1,14 @@
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Tools.Extensions;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Provider;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.RuleSet;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.State;
-using Welletec.Polynom.Wrapper.Common.Specification;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Appointing;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Customizing;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Statistic;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.TreeView;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Navigation;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Reading;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.ScopeTables;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Validation;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.ValidityRanges;
 using System;
 using System.Collections.Generic;
 

@@ -9,7 +9,6 @@ using Welletec.Polynom.Engine.Core.Entity.Subscriptions;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Members;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Metamodel.Data.Contracts;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts

@@ -5,8 +5,6 @@ using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Common.Search;
-using Welletec.Polynom.Engine.Core.Entity.Factories;
-using Welletec.Polynom.Engine.Core.Entity.Objects;
 using Welletec.Polynom.Engine.Core.Entity.Search;
 using Welletec.Polynom.Engine.Core.Entity.Subscriptions;
 using Welletec.Polynom.Engine.Core.Interfaces;

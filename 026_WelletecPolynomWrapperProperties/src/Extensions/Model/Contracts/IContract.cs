@@ -5,16 +5,11 @@ using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Wrapper.Common;
-using Welletec.Polynom.Wrapper.Common.BaseProperties;
-using Welletec.Polynom.Wrapper.Common.Messages;
-using Welletec.Polynom.Wrapper.Common.Messages.Args;
 using Welletec.Polynom.Wrapper.Common.Extensions;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.BOSimpleProvider;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Codification;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Messages;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Messages.Args;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Customizing;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Definitions;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas;
@@ -23,8 +18,6 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Security;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Messages.Links;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts
 {

@@ -3,22 +3,15 @@ using System.Collections;
 using System.Collections.Generic;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Common.Interfaces;
-using Welletec.Polynom.Engine.Concurrency.Resource;
 using Welletec.Polynom.Engine.Core;
-using Welletec.Polynom.Engine.Core.API;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Tools;
 using Welletec.Polynom.Wrapper.Common;
-using Welletec.Polynom.Wrapper.Common.BaseProperties;
-using Welletec.Polynom.Wrapper.Common.Messages;
-using Welletec.Polynom.Wrapper.Common.Messages.Args;
 using Welletec.Polynom.Wrapper.Common.Extensions;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.BOSimpleProvider;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Codification;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Messages;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Messages.Args;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Customizing;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Definitions;
@@ -29,8 +22,6 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProper
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Mutator;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Security;
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts
 {
   /// <summary>

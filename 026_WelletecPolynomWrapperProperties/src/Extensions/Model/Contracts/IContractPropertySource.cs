@@ -6,13 +6,11 @@ using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Wrapper.Common;
-using Welletec.Polynom.Wrapper.Common.BaseProperties;
 using Welletec.Polynom.Wrapper.Common.Extensions;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Codification;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.PersistentSubscriptions;
 using Welletec.Polynom.Wrapper.Measurements.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Messages.Links;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Customizing;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Definitions;
@@ -21,14 +19,10 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Queries;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Validation;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Validation.Events;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.TableProperties;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyValues;
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts
 {
   public interface IContractPropertySource : IPropertyQualifier, ISinglePropertyValueOwner, IPropertyValueOwner,

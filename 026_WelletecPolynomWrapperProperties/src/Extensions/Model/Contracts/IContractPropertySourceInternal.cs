@@ -1,24 +1,16 @@
 using System.Collections.Generic;
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Engine.Concurrency.Resource;
 using Welletec.Polynom.Engine.Core;
-using Welletec.Polynom.Engine.Core.API;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Wrapper.Common;
-using Welletec.Polynom.Wrapper.Common.BaseProperties;
-using Welletec.Polynom.Wrapper.Common.Messages.Args;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.BOSimpleProvider;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Codification;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Messages;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Messages.Args;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Messages;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Validation.Events;
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts
 {
   /// <summary>

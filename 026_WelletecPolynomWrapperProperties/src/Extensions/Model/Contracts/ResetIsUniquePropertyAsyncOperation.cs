@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.AsyncOperations;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.AsyncOperations.Exceptions;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;

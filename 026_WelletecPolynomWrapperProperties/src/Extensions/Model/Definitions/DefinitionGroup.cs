@@ -1,3 +1,4 @@
+using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;

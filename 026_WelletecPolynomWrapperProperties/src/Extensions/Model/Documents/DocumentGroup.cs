@@ -1,3 +1,4 @@
+using Welletec.Polynom.Common.Extensions;
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents
 {
     using System.Collections.Generic;
@@ -7,7 +8,6 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents
     using Welletec.Polynom.Common.Subscriptions;
     using Welletec.Polynom.Engine.Common.Identificable;
     using Welletec.Polynom.Engine.Common.Interfaces;
-    using Welletec.Polynom.Engine.Common.Trees;
     using Welletec.Polynom.Engine.Core.Entity.Search;
     using Welletec.Polynom.Engine.Core.Interfaces;
     using Welletec.Polynom.Engine.Runtimemodel.Interfaces;

@@ -8,8 +8,6 @@ using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Concurrency.Package;
 using Welletec.Polynom.Engine.Core;
-using Welletec.Polynom.Engine.Core.Entity.Commands;
-using Welletec.Polynom.Engine.Core.Entity.Objects;
 using Welletec.Polynom.Engine.Core.Entity.Search;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;

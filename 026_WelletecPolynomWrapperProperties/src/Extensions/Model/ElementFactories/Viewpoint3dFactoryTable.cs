@@ -4,8 +4,6 @@ using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Core.Entity.Search;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Metamodel.Interfaces;
-using Welletec.Polynom.Engine.Metamodel.Model;
-using Welletec.Polynom.Engine.Metamodel.Values.Simple;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Events;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Appointing;

@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Welletec.Polynom.Common.Cache;
 using Welletec.Polynom.Common.Extensions;
-using Welletec.Polynom.Common.Linq;
-using Welletec.Polynom.Common.MsgSrvc.User;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Common.Subscriptions.SubscriptionHandlers;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Concurrency.Package;
@@ -16,16 +13,13 @@ using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Wrapper.Common;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Events;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Interfaces;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Members;
-using Welletec.Polynom.Wrapper.Common.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.TableProperties;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Appointing;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes;
-using Welletec.Polynom.Wrapper.Security.Model;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories
 {

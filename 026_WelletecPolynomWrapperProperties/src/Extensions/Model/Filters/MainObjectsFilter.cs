@@ -15,7 +15,6 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.RestrictedLists;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Security;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Security.Impl;
 using Welletec.Polynom.Wrapper.Security.Extensions.Model;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Filters;

@@ -1,3 +1,4 @@
+using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Concurrency.Package;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;

@@ -1,3 +1,4 @@
+using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas

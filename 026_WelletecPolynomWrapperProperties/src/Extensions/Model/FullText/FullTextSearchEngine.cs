@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Welletec.Polynom.Common.Internator;
-using Welletec.Polynom.Engine.Common.Domain;
 using Welletec.Polynom.Engine.Common.Identificable;
-using Welletec.Polynom.Engine.Common.Storage.Resolvers.Model;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.FullText
 {

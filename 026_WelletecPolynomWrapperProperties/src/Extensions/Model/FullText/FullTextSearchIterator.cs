@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Welletec.Polynom.Engine.Common.Domain;
 using Welletec.Polynom.Engine.Common.Identificable;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.FullText

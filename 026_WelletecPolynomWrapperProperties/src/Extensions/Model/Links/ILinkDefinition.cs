@@ -21,10 +21,10 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
 	public interface ILinkDefinition : Welletec.Polynom.Wrapper.Properties.Extensions.Model.Definitions.ICatalogedDefinition, Welletec.Polynom.Wrapper.Properties.Extensions.Model.Definitions.IDefinition, Welletec.Polynom.Wrapper.Common.Extensions.Model.BOSimpleProvider.ILocateableApiObject, Welletec.Polynom.Wrapper.Common.Extensions.Model.IAbleToHaveId, Welletec.Polynom.Wrapper.Common.Extensions.Model.IModelObject, Welletec.Polynom.Common.Subscriptions.ISubscriber, Welletec.Polynom.Common.Subscriptions.ISubscriptionMember, Welletec.Polynom.Common.Subscriptions.IPublisher, Welletec.Polynom.Wrapper.Common.Extensions.Model.IStoreable, Welletec.Polynom.Engine.Common.Interfaces.IIdentificable, Welletec.Polynom.Wrapper.Common.Extensions.Model.IAbleToDie, Welletec.Polynom.Wrapper.Common.Extensions.Model.Codification.ICodeableApiObject, Welletec.Polynom.Wrapper.Common.Extensions.Model.Codification.IHavingSiblings, Welletec.Polynom.Wrapper.Common.Extensions.Model.StringAttributes.IStringAttributeOwner, Welletec.Polynom.Wrapper.Common.Extensions.Model.PersistentSubscriptions.IPersistentPublisher, Welletec.Polynom.Wrapper.Common.Extensions.Model.IDeleteable, Welletec.Polynom.Wrapper.Common.Extensions.Model.Codification.IAbsoluteCodeableApiObject, Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation.IAbleToHaveDescription, Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation.IAbleToHaveName, Welletec.Polynom.Wrapper.Common.Extensions.Model.IInNeedToCompleteCreate, Welletec.Polynom.Wrapper.Common.Extensions.Model.IObjectWithCalculatableRight, Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization.IBaseGroupMember, Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Appointing.IConceptAppointer
 	{
 		// Stored data behind this definition.
-		Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILinkDefinitionData Data { get; }
+		Welletec.Polynom.Wrapper.Properties.ILinkDefinitionData Data { get; }
 
 		// Direction of the link as a LinkDefDirection value.
-		Links.LinkDefDirection Direction { get; set; }
+		LinkDefDirection Direction { get; set; }
 
 		// Whether this link definition takes part in filtering.
 		bool UseForFiltering { get; set; }
@@ -48,7 +48,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
 		System.Collections.Generic.IReadOnlyList<Welletec.Polynom.Wrapper.Common.Extensions.Statistic.IStatisticItem> Statistic { get; }
 
 		// Direction of compatibility as a CompatibilityDirection value.
-		Links.CompatibilityDirection CompatibilityDirection { get; set; }
+		CompatibilityDirection CompatibilityDirection { get; set; }
 
 		// Moves the definition into another group; check CanMoveTo first for the same group.
 		void MoveTo(Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILinkDefGroup defGroup);

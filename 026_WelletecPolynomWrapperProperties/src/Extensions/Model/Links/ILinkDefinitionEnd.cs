@@ -23,7 +23,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
 		/// <summary>
 		/// Stored data behind this end.
 		/// </summary>
-		Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILinkDefinitionEndData Data { get; }
+		Welletec.Polynom.Wrapper.Properties.ILinkDefinitionEndData Data { get; }
 
 		/// <summary>
 		/// Whether this end aggregates its linked items.
@@ -52,9 +52,9 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
 		/// <summary>
 		/// Multiplicity of the end; IsMultiple is read from this.
 		/// </summary>
-		Links.LinkDefinitionEndMultiplicity Multiplicity { get; set; }
+		LinkDefinitionEndMultiplicity Multiplicity { get; set; }
 
-		Links.LinkDefinitionEndOptions Options { get; set; }
+		LinkDefinitionEndOptions Options { get; set; }
 
 		string RefersAs { get; set; }
 		/// <summary>

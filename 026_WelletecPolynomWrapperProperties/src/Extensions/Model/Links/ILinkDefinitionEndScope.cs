@@ -10,11 +10,11 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
 	/// </summary>
 	public interface ILinkDefinitionEndScope : Welletec.Polynom.Wrapper.Common.Extensions.Model.IModelObject, Welletec.Polynom.Common.Subscriptions.ISubscriber, Welletec.Polynom.Common.Subscriptions.ISubscriptionMember, Welletec.Polynom.Common.Subscriptions.IPublisher, Welletec.Polynom.Wrapper.Common.Extensions.Model.IStoreable, Welletec.Polynom.Engine.Common.Interfaces.IIdentificable, Welletec.Polynom.Wrapper.Common.Extensions.Model.IAbleToDie
 	{
-		Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILinkDefinitionEndScopeData Data { get; }
+		Welletec.Polynom.Wrapper.Properties.ILinkDefinitionEndScopeData Data { get; }
 		/// <summary>
 		/// Options of this end-to-scope binding.
 		/// </summary>
-		Links.LinkDefinitionEndScopeOptions Options { get; set; }
+		LinkDefinitionEndScopeOptions Options { get; set; }
 		/// <summary>
 		/// The single end of this record, despite the plural name.
 		/// </summary>

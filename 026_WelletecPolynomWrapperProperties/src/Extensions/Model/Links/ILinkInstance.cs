@@ -4,7 +4,6 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
 	using Welletec.Polynom.Engine.Common.Interfaces;
 	using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 	using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
-	using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Attributes;
 	using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
 	using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes;
 
@@ -14,7 +13,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
 	/// </summary>
 	public interface ILinkInstance : Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IPropertyOwner, Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IPropertyValueOwner, Welletec.Polynom.Wrapper.Common.Extensions.Model.IModelObject, Welletec.Polynom.Common.Subscriptions.ISubscriber, Welletec.Polynom.Common.Subscriptions.ISubscriptionMember, Welletec.Polynom.Common.Subscriptions.IPublisher, Welletec.Polynom.Wrapper.Common.Extensions.Model.IStoreable, Welletec.Polynom.Engine.Common.Interfaces.IIdentificable, Welletec.Polynom.Wrapper.Common.Extensions.Model.IAbleToDie, Welletec.Polynom.Wrapper.Common.Extensions.Model.IAbleToHaveId, Welletec.Polynom.Wrapper.Common.Extensions.Model.IDeleteable, Welletec.Polynom.Wrapper.Common.Extensions.Model.IDeleteableWithPreparing, Welletec.Polynom.Wrapper.Common.Extensions.Model.IObjectWithCalculatableRight
 	{
-		Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILinkInstanceData Data { get; }
+		Welletec.Polynom.Wrapper.Properties.ILinkInstanceData Data { get; }
 		/// <summary>
 		/// Property implementations cloned for this instance.
 		/// </summary>

@@ -5,20 +5,18 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
 	using Welletec.Polynom.Engine.Metamodel;
 	using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 	using Welletec.Polynom.Wrapper.Common.Extensions.Model.BOSimpleProvider;
-	using Welletec.Polynom.Wrapper.Common.Extensions.Model.Messaging;
 	using Welletec.Polynom.Wrapper.Common.Extensions.Model.PersistentSubscriptions;
 	using Welletec.Polynom.Wrapper.Common.Extensions.Model.StringAttributes;
 	using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts;
 	using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 	using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
-	using Welletec.Polynom.Wrapper.Properties.Extensions.Model.WorkflowManagement;
 
 	/// <summary>
 	/// Catalogue item that can be joined to link definition ends through role links.
 	/// </summary>
 	public interface ILinkable : Welletec.Polynom.Wrapper.Common.Extensions.Model.BOSimpleProvider.ILocateableApiObject, Welletec.Polynom.Wrapper.Common.Extensions.Model.IAbleToHaveId, Welletec.Polynom.Wrapper.Common.Extensions.Model.IModelObject, Welletec.Polynom.Common.Subscriptions.ISubscriber, Welletec.Polynom.Common.Subscriptions.ISubscriptionMember, Welletec.Polynom.Common.Subscriptions.IPublisher, Welletec.Polynom.Wrapper.Common.Extensions.Model.IStoreable, Welletec.Polynom.Engine.Common.Interfaces.IIdentificable, Welletec.Polynom.Wrapper.Common.Extensions.Model.IAbleToDie
 	{
-		Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILinkableData Data { get; }
+		Welletec.Polynom.Wrapper.Properties.ILinkableData Data { get; }
 
 		/// <summary>
 		/// Element that this linkable stands for.

@@ -1,7 +1,6 @@
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
 {
 	using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-	using Welletec.Polynom.Wrapper.Properties.Extensions.Model.WorkflowManagement;
 
 	/// <summary>
 	/// Link behaviour split out of a linkable and created by the factory for each linkable.

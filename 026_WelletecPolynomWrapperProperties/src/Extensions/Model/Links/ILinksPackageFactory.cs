@@ -13,12 +13,12 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
 	{
 		ILinkDefinitionEndScope CreateLinkDefinitionEndScope(ILinkDefinitionEndScopeData data);
 		ILinkInstance CreateLinkInstance(ILinkInstanceData data);
-		Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILinkDefinitionEnd CreateLinkDefinitionEnd(Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILinkDefinitionEndData data);
+		Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILinkDefinitionEnd CreateLinkDefinitionEnd(Welletec.Polynom.Wrapper.Properties.ILinkDefinitionEndData data);
 		/// <summary>
 		/// Builds a link definition group from node data.
 		/// </summary>
-		Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILinkDefGroup CreateLinkDefinitionCatalogNode(Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILinkDefGroupData data);
-		ILinkDefinition CreateLinkDefinition(Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILinkDefinitionData data);
+		Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILinkDefGroup CreateLinkDefinitionCatalogNode(Welletec.Polynom.Wrapper.Properties.ILinkDefGroupData data);
+		ILinkDefinition CreateLinkDefinition(Welletec.Polynom.Wrapper.Properties.ILinkDefinitionData data);
 		Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILink CreateLink(ILinkData data);
 		ILinkDefCatalog CreateLinkDefinitionCatalog(ILinkDefCatalogData data);
 		IJoinPointsCount CreateJoinPointsCount(IJoinPointsCountData data);

@@ -35,8 +35,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
 		/// <summary>
 		/// The two overloads take name, code and multiplicity in different orders.
 		/// </summary>
-		Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILinkDefinitionEnd CreateLinkDefinitionEnd(Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILinkDefinition linkDefinition, string name, string code, System.Nullable<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.LinkDefinitionEndMultiplicity> multiplicity);
-		Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILinkDefinitionEnd CreateLinkDefinitionEnd(System.Guid id, Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILinkDefinition linkDefinition, string name, System.Nullable<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.LinkDefinitionEndMultiplicity> multiplicity, string code);
+		Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILinkDefinitionEnd CreateLinkDefinitionEnd(Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILinkDefinition linkDefinition, string name, string code, System.Nullable<Welletec.Polynom.Wrapper.Properties.LinkDefinitionEndMultiplicity> multiplicity);
+		Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILinkDefinitionEnd CreateLinkDefinitionEnd(System.Guid id, Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILinkDefinition linkDefinition, string name, System.Nullable<Welletec.Polynom.Wrapper.Properties.LinkDefinitionEndMultiplicity> multiplicity, string code);
 		/// <summary>
 		/// Creates a group under a catalog or under a parent group.
 		/// </summary>
@@ -62,13 +62,13 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
 		IEnumerable<ILinkable> GetLinksLinkedItems(IEnumerable<ILink> linkRefs, DataObjectLoadType loadType);
 
 		ILinkDefinitionEnd GetLinkDefinitionEnd(System.Guid id);
-		ILinkDefinitionEnd GetLinkDefinitionEnd(Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILinkDefinitionEndData data);
+		ILinkDefinitionEnd GetLinkDefinitionEnd(Welletec.Polynom.Wrapper.Properties.ILinkDefinitionEndData data);
 		ILinkDefinition GetLinkDefinition(System.Guid id);
-		ILinkDefinition GetLinkDefinition(Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILinkDefinitionData data);
+		ILinkDefinition GetLinkDefinition(Welletec.Polynom.Wrapper.Properties.ILinkDefinitionData data);
 		ILinkDefGroup GetLinkDefinitionCatalogNode(System.Guid id);
-		ILinkDefGroup GetLinkDefinitionCatalogNode(Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILinkDefGroupData data);
+		ILinkDefGroup GetLinkDefinitionCatalogNode(Welletec.Polynom.Wrapper.Properties.ILinkDefGroupData data);
 		ILinkInstance GetLinkMember(System.Guid id);
-		ILinkInstance GetLinkMember(Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILinkInstanceData data);
+		ILinkInstance GetLinkMember(Welletec.Polynom.Wrapper.Properties.ILinkInstanceData data);
 		ILinkDefCatalog GetLinkDefinitionCatalog(System.Guid id);
 
 		/// <summary>

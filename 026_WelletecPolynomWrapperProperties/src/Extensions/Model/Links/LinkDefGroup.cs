@@ -4,7 +4,6 @@ using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Internal;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Definitions;
 using JetBrains.Annotations;
 

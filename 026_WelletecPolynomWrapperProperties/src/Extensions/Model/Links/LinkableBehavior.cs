@@ -1,11 +1,10 @@
 using System;
 using System.Linq;
 
+using JetBrains.Annotations;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Internal;
 
-using JetBrains.Annotations;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
 {

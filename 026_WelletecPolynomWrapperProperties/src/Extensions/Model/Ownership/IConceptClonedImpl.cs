@@ -12,7 +12,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership
 		/// <summary>
 		/// Клонированное представление на конкретной открытой вершине.
 		/// </summary>
-		Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IConceptClonedImplData Data { get; }
+		Welletec.Polynom.Wrapper.Properties.IConceptClonedImplData Data { get; }
         /// <summary>
         /// Cloned realization together with its original concept and realization.
         /// </summary>

@@ -16,7 +16,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership
 		/// <summary>
 		/// Данные значения, соответствующие конкретной концепции.
 		/// </summary>
-		Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IContractPropValueData Data { get; }
+		Welletec.Polynom.Wrapper.Properties.IContractPropValueData Data { get; }
 
 		/// <summary>
 		/// Источник свойства в конкретной концепции.

@@ -9,7 +9,6 @@ using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Members;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Search;
 using Welletec.Polynom.Wrapper.Measurements.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.TableProperties;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts;

@@ -1,3 +1,5 @@
+using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.TableProperties;
+using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
 using System;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Core.Interfaces;

@@ -1,9 +1,7 @@
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.DataProvider;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Security;
 using System;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search;
@@ -25,11 +23,7 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowPro
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties.WithDescription.String;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties.WithDescription;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties;
-using Welletec.Polynom.Common.Exceptions;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Security.WrappedEntities;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.TextBasedProperties;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.LocaleLanguageProperties;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.DateProperties;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.TableProperties;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions;

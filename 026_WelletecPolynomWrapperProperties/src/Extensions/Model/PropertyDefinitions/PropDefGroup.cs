@@ -1,4 +1,3 @@
-using Welletec.Polynom.Common.Attributes;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Wrapper.Common;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;

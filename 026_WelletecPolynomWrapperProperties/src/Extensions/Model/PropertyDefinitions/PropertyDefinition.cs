@@ -9,7 +9,6 @@ using Welletec.Polynom.Engine.Concurrency.Package;
 using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Orm.Data;
 using Welletec.Polynom.Wrapper.Common;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.BOSimpleProvider;

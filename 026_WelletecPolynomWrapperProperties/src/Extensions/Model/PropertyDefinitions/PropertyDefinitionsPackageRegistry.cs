@@ -1,6 +1,4 @@
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Orm.Extensions;
-using Welletec.Polynom.Wrapper.Common.Extensions.Dimensional;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Members;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
@@ -25,12 +23,10 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.TextBa
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Deployment;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Codification;
 using System.Collections.Generic;
 using System.Linq;
 using System;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Codification;
-using Welletec.Polynom.Engine.Common.Extensions;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Search;
 using Welletec.Polynom.Engine.Core.Entity;

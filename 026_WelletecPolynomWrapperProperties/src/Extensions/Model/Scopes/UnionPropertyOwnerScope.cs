@@ -1,14 +1,11 @@
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Instance;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Attributes;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
 using Welletec.Polynom.Engine.Extensions;
 using Welletec.Polynom.Common.Cache;
-using Welletec.Polynom.Engine.Extensions.QueryLanguage;
 using DataId = System.Int32;
 using MetaClassDataId = System.Int16;
 using PropertyOwnerId = Welletec.Polynom.Engine.Common.Identificable.CoreObjectIdentifier;

@@ -7,33 +7,14 @@ using Welletec.Polynom.Wrapper.Common.Extensions;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Members;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.ModelQualifiers;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Attributes.Qualifiers;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.ComponentEditing.QualifierCatalogs.Common;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.DrawElement;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.DrawElementQualifiers;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Elements;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Filters;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Guids;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.Qualifiers;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Projects.Placement;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Query.ModelQualifier;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search.Exceptions;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.SearchQualifiers;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StringIndexes;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Types;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Presentation.ProppertyHandlers.InputHandler;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Presentation.ProppertyHandlers.PresentationPropertyHandler;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Presentation.ProppertyHandlers.ValuePropertyHandler;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Synchronize.StandardTypeExtension.Types.EmbeddedObject.OutOfModelObjects;
-using Welletec.Polynom.Wrapper.Properties.Extensions.UserDataIndex.UserDataQualifiers;
-using Welletec.Polynom.Wrapper.Properties.Extensions.UserDataIndex.UserDataTypes;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search
 {

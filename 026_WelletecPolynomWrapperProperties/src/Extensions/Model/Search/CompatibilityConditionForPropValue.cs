@@ -7,7 +7,6 @@ using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Members;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyValues;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search
 {

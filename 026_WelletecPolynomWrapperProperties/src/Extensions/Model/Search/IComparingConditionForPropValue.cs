@@ -4,8 +4,6 @@ using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyParameters;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Workspaces;
 using Welletec.Polynom.Common.Subscriptions;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search

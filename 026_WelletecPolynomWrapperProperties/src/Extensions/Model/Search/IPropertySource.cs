@@ -9,9 +9,6 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyParameters;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.ConceptAttributes;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyValues;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Customizing;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search

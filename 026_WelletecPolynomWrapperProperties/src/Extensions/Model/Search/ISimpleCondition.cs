@@ -2,18 +2,11 @@ using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Codification;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Workspace;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.ConceptAttributes;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyParameters;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyParameters.ParametrizedTypes;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyParameters.ParametrizedTypes.Definitions;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyValues;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Workspaces;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search
 {

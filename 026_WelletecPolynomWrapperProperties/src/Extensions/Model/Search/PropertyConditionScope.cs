@@ -20,7 +20,6 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes.Filtering;
 
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Welletec.Polynom.Common.Helpers;
-using Welletec.Polynom.Engine.Core.Common.Contracts;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Entity.Collection;
 using Welletec.Polynom.Engine.Core.Interfaces;

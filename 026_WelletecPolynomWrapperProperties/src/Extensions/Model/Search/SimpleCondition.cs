@@ -8,7 +8,6 @@ using Welletec.Polynom.Engine.Extensions;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Events;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Relations;
 using Welletec.Polynom.Wrapper.Properties.Extensions;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Customizing;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;

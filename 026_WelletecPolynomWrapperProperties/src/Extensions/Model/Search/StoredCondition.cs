@@ -9,11 +9,9 @@ using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
 using Welletec.Polynom.Wrapper.Properties.Extensions;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search.SearchData;
 using Welletec.Polynom.Wrapper.Security;
 using Welletec.Polynom.Wrapper.Security.Extensions.Model;
 using Welletec.Polynom.Wrapper.Security.Extensions.Model.Conditions;
-using Welletec.Polynom.Wrapper.Security.Params;
 using Welletec.Polynom.Common.Subscriptions;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search

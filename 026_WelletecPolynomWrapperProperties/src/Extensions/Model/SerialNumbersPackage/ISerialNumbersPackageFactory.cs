@@ -15,7 +15,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.SerialNumbersPack
         /// <summary>
         /// Wraps existing stored data, so the new record takes its values from that data.
         /// </summary>
-        Welletec.Polynom.Wrapper.Properties.Extensions.Model.SerialNumbersPackage.ISerialNumbers CreateSerialNumbers(Welletec.Polynom.Wrapper.Properties.Extensions.Model.SerialNumbersPackage.ISerialNumbersData data);
+        Welletec.Polynom.Wrapper.Properties.Extensions.Model.SerialNumbersPackage.ISerialNumbers CreateSerialNumbers(Welletec.Polynom.Wrapper.Properties.ISerialNumbersData data);
         /// <summary>
         /// Gives the numbering behaviour for one owner.
         /// </summary>

@@ -4,7 +4,6 @@ using Welletec.Polynom.Engine.Concurrency.Package;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Presentation;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.SerialNumbersPackage

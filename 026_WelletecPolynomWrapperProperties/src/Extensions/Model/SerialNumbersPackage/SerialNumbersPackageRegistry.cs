@@ -3,12 +3,8 @@ using System.Collections.Generic;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel;
-using Welletec.Polynom.Wrapper.Common.Extensions.Catalogization;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Interfaces;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Interfaces;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Presentation;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.SerialNumbersPackage

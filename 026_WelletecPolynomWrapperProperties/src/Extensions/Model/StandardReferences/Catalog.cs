@@ -1,3 +1,4 @@
+using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +13,6 @@ using Welletec.Polynom.Wrapper.Common.Extensions.Model.BOSimpleProvider;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Members;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Tools.Catalogization;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.TableProperties;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.ClassIds;
@@ -20,19 +20,13 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Appointing;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas;
-using Welletec.Polynom.Engine.Metamodel.BuiltInClassification.Catalogs;
-using Welletec.Polynom.Engine.Metamodel.BuiltInClassification.StandardReferences;
 using Welletec.Polynom.Engine.Runtimemodel;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization.Security;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Members;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Notifications;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.Table;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Tools.Catalogization.Security;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Tools;
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences
 {
     /// <summary>

@@ -11,7 +11,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
     /// </summary>
     public interface IAllStandardReferences : Welletec.Polynom.Wrapper.Common.Extensions.Model.BOSimpleProvider.ILocateableApiObject, Welletec.Polynom.Wrapper.Common.Extensions.Model.IAbleToHaveId, IModelObject, Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes.IOwnerScope, Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation.IAbleToHaveName, IInNeedToCompleteCreate, IStructureItem, Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes.IPropertyOwnerScope
     {
-        Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.IAllStandardReferencesData Data { get; }
+        Welletec.Polynom.Wrapper.Properties.IAllStandardReferencesData Data { get; }
         /// <summary>
         /// The order of this collection is the order in which references are shown.
         /// </summary>

@@ -13,7 +13,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
     /// </summary>
     public interface IReference : Welletec.Polynom.Wrapper.Common.Extensions.Model.BOSimpleProvider.ILocateableApiObject, Welletec.Polynom.Wrapper.Common.Extensions.Model.IAbleToHaveId, Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes.IOwnerScope, Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation.IAbleToHaveChangeableName, Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation.IAbleToHaveDescription, Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation.IAbleToHaveIcon, IInNeedToCompleteCreate, IDeleteableWithPreparing, IStructureItem, IModelObject, Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes.IPropertyOwnerScope, IDeleteable, Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation.IAbleToHaveName
     {
-        Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.IReferenceData Data { get; }
+        Welletec.Polynom.Wrapper.Properties.IReferenceData Data { get; }
         IModelCollection<ICatalog> Catalogs { get; }
         Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents.IDocumentCatalog DocumentCatalog { get; set; }
         Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints.IViewpointCatalog ViewpointCatalog { get; set; }

@@ -11,7 +11,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
     /// </summary>
     public interface IReferenceEntry : IModelObject
     {
-        Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.IReferenceEntryData Data { get; }
+        Welletec.Polynom.Wrapper.Properties.IReferenceEntryData Data { get; }
         /// <summary>
         /// Backed by IReferenceEntryBehavior, so changes can be subscribed to there.
         /// </summary>

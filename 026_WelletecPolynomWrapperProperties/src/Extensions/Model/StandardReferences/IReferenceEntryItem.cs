@@ -10,7 +10,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
     /// </summary>
     public interface IReferenceEntryItem : Welletec.Polynom.Wrapper.Common.Extensions.Model.BOSimpleProvider.ILocateableApiObject, Welletec.Polynom.Wrapper.Common.Extensions.Model.IAbleToHaveId, IModelObject
     {
-        Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.IReferenceEntryItemData Data { get; }
+        Welletec.Polynom.Wrapper.Properties.IReferenceEntryItemData Data { get; }
         Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.IReferenceEntry Entry { get; set; }
         /// <summary>
         /// Changing either end moves the link to another entry or reference. It does not create a

@@ -10,7 +10,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
     /// </summary>
     public interface IReferencesManager : IModelObject
     {
-        Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.IReferencesManagerData Data { get; }
+        Welletec.Polynom.Wrapper.Properties.IReferencesManagerData Data { get; }
         IModelCollection<Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.IReference> Instances { get; }
     }
 }

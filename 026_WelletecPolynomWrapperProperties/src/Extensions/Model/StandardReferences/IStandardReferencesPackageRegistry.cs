@@ -71,13 +71,13 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
         /// Each Get method has two overloads. One looks up by id and the other by stored data, and
         /// they give back the same wrapper type.
         /// </summary>
-        Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.IElement GetClassificationItem(Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.IElementData elementData);
+        Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.IElement GetClassificationItem(Welletec.Polynom.Wrapper.Properties.IElementData elementData);
         Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.IGroup GetReferenceCatalogNode(Guid id);
-        Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.IGroup GetReferenceCatalogNode(Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.IGroupData data);
+        Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.IGroup GetReferenceCatalogNode(Welletec.Polynom.Wrapper.Properties.IGroupData data);
         Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.ICatalog GetReferenceCatalog(Guid id);
-        Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.ICatalog GetReferenceCatalog(Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.ICatalogData data);
+        Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.ICatalog GetReferenceCatalog(Welletec.Polynom.Wrapper.Properties.ICatalogData data);
         Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.IReference GetStandardReference(Guid id);
-        Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.IReference GetStandardReference(Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.IReferenceData data);
+        Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.IReference GetStandardReference(Welletec.Polynom.Wrapper.Properties.IReferenceData data);
         /// <summary>
         /// Search by the unique string id, which is kept apart from the Guid id.
         /// </summary>

@@ -4,8 +4,6 @@ using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.BOSimpleProvider;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
 using System;
-using Welletec.Polynom.Engine.Common.PolynomPackageSpecific.DataLayer.Cache;
-using Welletec.Polynom.Engine.Objectmodel;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences

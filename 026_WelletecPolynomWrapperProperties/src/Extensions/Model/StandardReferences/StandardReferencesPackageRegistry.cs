@@ -9,7 +9,6 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
 	using Welletec.Polynom.Engine.Core.Entity;
 	using Welletec.Polynom.Engine.Core.Interfaces;
 	using Welletec.Polynom.Engine.DataLayer;
-	using Welletec.Polynom.Wrapper.Common.Extensions.Model.IntegrationContracts;
 	using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation;
 	using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.TextBasedProperties;
 	using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using Welletec.Polynom.Calc;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Common.Values.Rtf;
 using Welletec.Polynom.Common.Values.Table;
 using Welletec.Polynom.Common.ComponentConstructor;
 using Welletec.Polynom.Engine.Concurrency.Package;

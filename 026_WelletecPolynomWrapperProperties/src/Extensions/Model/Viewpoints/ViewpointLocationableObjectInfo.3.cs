@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.BOSimpleProvider;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Classifications.Elements;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.HierarchicalObjectsTree;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.TreeView;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints;

@@ -1,3 +1,4 @@
+using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using System;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Common.Values.DateTime;

@@ -1,8 +1,4 @@
 using System;
-using Welletec.Polynom.Api.Properties;
-using Welletec.Polynom.Api.Security;
-using Welletec.Polynom.Api.Storage;
-using Welletec.Polynom.Api.Storage.Client;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Common;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;

@@ -1,5 +1,4 @@
 using System;
-using Welletec.Polynom.Api.Properties;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Common.Values;
 using Welletec.Polynom.Common.Values.Raw;

@@ -11,7 +11,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ta
         /// <summary>
         /// Данные данного объекта (для чтения).
         /// </summary>
-        new Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.TableProperties.ITablePropertyDefinitionData Data { get; }
+        new Welletec.Polynom.Wrapper.Properties.ITablePropertyDefinitionData Data { get; }
 
         /// <summary>
         /// Получает перечень в виде хранимой коллекции объектов "

@@ -9,7 +9,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ta
         /// <summary>
         /// Данные данного объекта (для чтения).
         /// </summary>
-        new Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.TableProperties.ITablePropertyValueData Data { get; }
+        new Welletec.Polynom.Wrapper.Properties.ITablePropertyValueData Data { get; }
 
         /// <summary>
         /// <para>Получает значение свойства "

@@ -1,6 +1,5 @@
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Cache;
-using Welletec.Polynom.Common.Exceptions;
 using Welletec.Polynom.Common.Resources;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Common.Values;
@@ -9,24 +8,19 @@ using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
-using Welletec.Polynom.Wrapper.Common.Exceptions;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.BOSimpleProvider;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.ClassHierarchy;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Codification;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Members;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.PersistentSubscriptions;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.StringAttributes;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Utility;
 using Welletec.Polynom.Wrapper.Measurements.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.TableProperties.Exceptions;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Customizing;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.SimpleStandardCatalogs;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts.Exceptions;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Definitions;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links;
@@ -35,7 +29,6 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProper
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search;
-using Welletec.Polynom.Wrapper.Security.Extensions.Model.Concepts;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -564,7 +557,7 @@ public class TablePropertyDefinition : PropertyDefinition, ITablePropertyDefinit
     }
 
     /// <inheritdoc />
-    public IPropertySource CreatePropertySource(IPropertyDefinition propertyDefinition, CoreObjectStorageType storageType = CoreObjectStorageType.Default)
+    public IPropertySource CreatePropertySource(IPropertyDefinition propertyDefinition, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent)
     {
         CheckPropertyDefinitionToAddPropertySourceIsCorrect(propertyDefinition);
         return _contractBehavior.CreatePropertySource(propertyDefinition, storageType);
@@ -583,13 +576,13 @@ public class TablePropertyDefinition : PropertyDefinition, ITablePropertyDefinit
 
 
     /// <inheritdoc />
-    public IPropertySource CreatePropertySource(ILinkDefinitionEnd linkDefinitionEnd, IConceptPropertySource linkedConceptPropertySource, CoreObjectStorageType storageType = CoreObjectStorageType.Default)
+    public IPropertySource CreatePropertySource(ILinkDefinitionEnd linkDefinitionEnd, IConceptPropertySource linkedConceptPropertySource, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent)
     {
         throw new CannotCreateLinkedPropertySourceForTablePropertyDefinitionException(StringResources.CannotCreateLinkedPropertySource);
     }
 
     /// <inheritdoc />
-    public IPropertySource CreatePropertySource(ILinkDefinitionEnd linkDefinitionEnd, IPropertyDefinition propertyDefinition, CoreObjectStorageType storageType = CoreObjectStorageType.Default)
+    public IPropertySource CreatePropertySource(ILinkDefinitionEnd linkDefinitionEnd, IPropertyDefinition propertyDefinition, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent)
     {
         throw new CannotCreateLinkedPropertySourceForTablePropertyDefinitionException(StringResources.CannotCreateLinkedPropertySource);
     }

@@ -6,7 +6,6 @@ using Welletec.Polynom.Tools;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Events;
 using Welletec.Polynom.Wrapper.Measurements.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.LinkedProperties;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.TableProperties
 {

@@ -11,7 +11,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Te
         /// <summary>
         /// Данные данного объекта (для чтения).
         /// </summary>
-        new Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.TextBasedProperties.IRtfPropertyValueData Data { get; }
+        new Welletec.Polynom.Wrapper.Properties.IRtfPropertyValueData Data { get; }
         /// <summary>
         /// <para>Получает или устанавливает значение свойства "
         /// Форматированный текст

@@ -11,6 +11,6 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Te
         /// <summary>
         /// Данные данного объекта (для чтения).
         /// </summary>
-        new Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.TextBasedProperties.IStringPropertyDefinitionData Data { get; }
+        new Welletec.Polynom.Wrapper.Properties.IStringPropertyDefinitionData Data { get; }
     }
 }

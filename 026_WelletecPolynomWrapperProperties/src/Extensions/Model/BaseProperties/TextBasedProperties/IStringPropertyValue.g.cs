@@ -11,7 +11,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Te
         /// <summary>
         /// Данные данного объекта (для чтения).
         /// </summary>
-        new Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.TextBasedProperties.IStringPropertyValueData Data { get; }
+        new Welletec.Polynom.Wrapper.Properties.IStringPropertyValueData Data { get; }
         /// <summary>
         /// <para>Получает или устанавливает значение свойства "
         /// Значение

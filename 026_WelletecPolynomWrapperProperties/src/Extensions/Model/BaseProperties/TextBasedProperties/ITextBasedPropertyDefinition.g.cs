@@ -9,6 +9,6 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Te
         /// <summary>
         /// Данные данного объекта (для чтения).
         /// </summary>
-        new Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.TextBasedProperties.ITextBasedPropertyDefinitionData Data { get; }
+        new Welletec.Polynom.Wrapper.Properties.ITextBasedPropertyDefinitionData Data { get; }
     }
 }

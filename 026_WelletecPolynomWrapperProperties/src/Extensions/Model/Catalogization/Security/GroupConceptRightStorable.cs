@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Concurrency.Package;
-using Welletec.Polynom.Engine.Core.Data;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Wrapper.Common.Extensions;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;

@@ -1,5 +1,13 @@
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security;
 
+using Welletec.Polynom.Common.Subscriptions;
+using Welletec.Polynom.Engine.Core.Interfaces;
+using Welletec.Polynom.Wrapper.Common.Extensions;
+using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+using Welletec.Polynom.Wrapper.Common.Extensions.Model.Members;
+using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts;
+using Welletec.Polynom.Wrapper.Security.Extensions.Model;
+
 /// <summary>
 /// Storable access right of one role on one group; its three flags can only be granted while the
 /// nearest parent right holds the same flag, and revoking a flag revokes it on every child right.

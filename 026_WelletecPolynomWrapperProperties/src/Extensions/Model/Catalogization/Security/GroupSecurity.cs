@@ -1,5 +1,13 @@
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security;
 
+using Welletec.Polynom.Common.Subscriptions;
+using Welletec.Polynom.Engine.Core.Interfaces;
+using Welletec.Polynom.Wrapper.Common.Extensions;
+using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+using Welletec.Polynom.Wrapper.Common.Extensions.Model.Members;
+using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts;
+using Welletec.Polynom.Wrapper.Security.Extensions.Model;
+
 /// <summary>
 /// Runtime security of a group; exposes its rights typed as group rights.
 /// </summary>

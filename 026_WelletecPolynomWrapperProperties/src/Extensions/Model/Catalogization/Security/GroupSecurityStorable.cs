@@ -1,5 +1,13 @@
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security;
 
+using Welletec.Polynom.Common.Subscriptions;
+using Welletec.Polynom.Engine.Core.Interfaces;
+using Welletec.Polynom.Wrapper.Common.Extensions;
+using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+using Welletec.Polynom.Wrapper.Common.Extensions.Model.Members;
+using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts;
+using Welletec.Polynom.Wrapper.Security.Extensions.Model;
+
 /// <summary>
 /// Stored security of a group: its rights, concept-level security, and lookup of parent rights up
 /// the security chain.

@@ -1,33 +1,9 @@
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Tools;
-using Welletec.Polynom.Wrapper.Engine.RuntimeModel.Parameters;
-using Welletec.Polynom.Wrapper.Engine.MetaModel.Common;
-using Welletec.Polynom.Wrapper.Engine.RuntimeModel.Links;
-using Welletec.Polynom.Wrapper.Engine.RuntimeModel.Runtime;
-using Welletec.Polynom.Wrapper.Engine.RuntimeModel.Objects;
-using Welletec.Polynom.Wrapper.Engine.Interfaces;
-using Welletec.Polynom.Wrapper.Engine;
-using Welletec.Polynom.Wrapper.Engine.RuntimeModel.Queries;
-using Welletec.Polynom.Wrapper.Engine.RuntimeModel.Objects.Slim;
-using Welletec.Polynom.Wrapper.Engine.RuntimeModel.Objects.Requests;
-using Welletec.Polynom.Wrapper.Engine.RuntimeModel.Calculations;
-using Welletec.Polynom.Wrapper.Engine.Security;
-using Welletec.Polynom.Wrapper.Engine.ClassIds;
-using Welletec.Polynom.Engine.Common.Identificable.Serialization;
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security;
 using Welletec.Polynom.Wrapper.Security.Extensions.Model;
-using Welletec.Polynom.Wrapper.Common.Properties;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.Scopes;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Customizing.PropertyDefinitions;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StructureItems;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
-using Welletec.Polynom.Wrapper.Properties.SearchContext;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Errors;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Errors.IntegrityWatcher;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.AbleToHaveReference;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Common.Logging;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security
 {

@@ -12,12 +12,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Concurrency.Interfaces.RightActions;
 using Welletec.Polynom.Engine.Concurrency.Package;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization.traits;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.CodeObjects;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Sequences;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Security;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security
 {

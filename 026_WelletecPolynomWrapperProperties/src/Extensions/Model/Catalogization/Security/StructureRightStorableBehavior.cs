@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Security;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security

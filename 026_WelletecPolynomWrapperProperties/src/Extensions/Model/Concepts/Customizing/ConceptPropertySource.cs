@@ -2,14 +2,12 @@ using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Core.Entity.Search;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Concurrency.Package;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Auditing;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.TableProperties;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Units;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Measurements.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Statistic;
@@ -21,10 +19,7 @@ using System;
 using System.Linq;
 using Welletec.Polynom.Engine.Common.Search;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Units.Sets;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search.Predefined;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Security.DefinitionsSecurity;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Customizing
 {

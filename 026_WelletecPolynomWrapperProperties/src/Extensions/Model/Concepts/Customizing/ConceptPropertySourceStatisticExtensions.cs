@@ -3,8 +3,6 @@ using System.Linq;
 
 using Welletec.Polynom.Wrapper.Common.Extensions.Statistic;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Customizing;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Customizing.Contracts;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Customizing
 {

@@ -1,4 +1,3 @@
-using Welletec.Polynom.Engine.Core.Wrapper.Common.Extensions.Model.MetaInformation;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.VirtualTreeView;
 using System.Collections.Generic;

@@ -1,10 +1,4 @@
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Common.Utils;
-using Welletec.Polynom.Engine.Core.Wrapper.Common.Extensions.Model.MetaInformation;
-using Welletec.Polynom.Engine.Orm.SchemaModel;
-using Welletec.Polynom.Engine.Orm.StorageModel.SchemaModel;
-using Welletec.Polynom.Engine.Orm.StorageModel.SchemaModel.Physical;
-using Welletec.Polynom.Engine.Orm.StorageModel.SchemaModel.Relations.Physical;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.BOSimpleProvider;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
@@ -15,7 +9,6 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.ItemsSources;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
-using P11.Coding;
 using System.Collections.Generic;
 using System.Linq;
 

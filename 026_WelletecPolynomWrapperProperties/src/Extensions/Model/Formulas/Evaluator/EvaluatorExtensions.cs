@@ -58,6 +58,15 @@ internal static class EvaluatorExtensions
     }
 
     /// <summary>
+    /// The same checks called on the arguments: <c>args.CheckFunctionParametersCount(name, 2, registry)</c>.
+    /// </summary>
+    public static void CheckFunctionParametersCount(this FunctionArgs args, string name, int expectedCount, IPropertiesModelRegistry registry)
+        => CheckFunctionParametersCount(name, args, expectedCount, registry);
+
+    public static void CheckFunctionParametersCount(this FunctionArgs args, string name, int expectedMinCount, int expectedMaxCount, IPropertiesModelRegistry registry)
+        => CheckFunctionParametersCount(name, args, expectedMinCount, expectedMaxCount, registry);
+
+    /// <summary>
     /// Получить единицу измерения по его коду и код единицы, при отсутствии единицы измерения .
     /// </summary>
     /// <param name="unitCodeExpression">Функция единицы измерения или null, если значение не задано.</param>

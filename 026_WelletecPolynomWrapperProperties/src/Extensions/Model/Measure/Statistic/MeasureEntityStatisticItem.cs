@@ -1,7 +1,6 @@
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Measure.Statistic
 {
 	using Welletec.Polynom.Wrapper.Common.Extensions.Statistic;
-	using Welletec.Polynom.Wrapper.Measurements.Extensions.Model.Statistic;
 
 	/// <summary>
 	/// Доступные в статистике сущности единиц измерения.

@@ -59,10 +59,10 @@ public interface IProperty : IPublisher, IStoreable, IIdentificable
     void Assign(IPropertyValue propertyValue, IMeasureUnit measureUnit = null);
 
     /// <summary>
-    /// Storage type defaults to Local when it is not given.
+    /// Storage type defaults to Persistent when it is not given.
     /// </summary>
-    void Assign(IPropertyValueProxy proxy, IMeasureUnit measureUnit = null, CoreObjectStorageType storageType = CoreObjectStorageType.Local);
-    void Assign(IPropertyValueCommon propertyValue, IMeasureUnit measureUnit = null, CoreObjectStorageType storageType = CoreObjectStorageType.Local);
+    void Assign(IPropertyValueProxy proxy, IMeasureUnit measureUnit = null, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent);
+    void Assign(IPropertyValueCommon propertyValue, IMeasureUnit measureUnit = null, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent);
     /// <summary>
     /// Adds a copy of this property to another owner.
     /// </summary>

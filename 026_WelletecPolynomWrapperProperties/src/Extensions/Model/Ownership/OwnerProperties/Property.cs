@@ -1,6 +1,5 @@
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Common.Utils;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Entity.Subscriptions;
@@ -272,7 +271,7 @@ public abstract class Property: IProperty
     /// <param name="proxy">Присваиваемое прокси свойства.</param>
     /// <param name="measureUnit"></param>
     /// <param name="storageType"></param>
-    public void Assign(IPropertyValueProxy proxy, IMeasureUnit measureUnit = null, CoreObjectStorageType storageType = CoreObjectStorageType.Unknown)
+    public void Assign(IPropertyValueProxy proxy, IMeasureUnit measureUnit = null, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent)
     {
         PrevalidateAssign(measureUnit);
 
@@ -307,7 +306,7 @@ public abstract class Property: IProperty
     /// <param name="propertyValue">Присваиваемое значение свойства.</param>
     /// <param name="measureUnit"></param>
     /// <param name="storageType"></param>
-    public void Assign(IPropertyValueCommon propertyValue, IMeasureUnit measureUnit = null, CoreObjectStorageType storageType = CoreObjectStorageType.Unknown)
+    public void Assign(IPropertyValueCommon propertyValue, IMeasureUnit measureUnit = null, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent)
     {
         if (propertyValue is PropertyValueProxy prValProxy)
         {

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Measurements.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.MetaInformation;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Properties;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersTable
 {

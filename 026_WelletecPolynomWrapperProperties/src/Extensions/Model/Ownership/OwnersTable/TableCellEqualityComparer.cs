@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Properties;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersTable
 {

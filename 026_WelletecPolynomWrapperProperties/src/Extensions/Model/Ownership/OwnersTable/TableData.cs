@@ -4,7 +4,6 @@ using System.Linq;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties.NotStored;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersTable.ColumnSource;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes;
 

@@ -8,7 +8,6 @@ using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Entity.Subscriptions;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Metamodel.Types.AttributeTypes;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Members;
 using ICalculatedMember = Welletec.Polynom.Wrapper.Common.Extensions.Model.Members.ICalculatedMember<bool>;
 

@@ -2,7 +2,6 @@ using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Common.Values.EnumWithDescription;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Properties.Properties;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties.WithDescription;
 

@@ -2,9 +2,6 @@ using Welletec.Polynom.Calc;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Common.Values.EnumWithDescription;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Calculators;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions.Editors.Tools;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Properties.Properties;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties.WithDescription;
 

@@ -3,7 +3,6 @@ using Welletec.Polynom.Common.Values;
 using Welletec.Polynom.Common.Values.EnumWithDescription;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Validation;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties.WithDescription;

@@ -1,6 +1,5 @@
 #nullable disable
 
-using Welletec.Polynom.Wrapper.Common.Specification;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Appointing.TreeView

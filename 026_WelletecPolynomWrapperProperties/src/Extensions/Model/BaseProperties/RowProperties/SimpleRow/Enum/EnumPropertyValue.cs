@@ -1,3 +1,4 @@
+using Polynom.Values;
 using System.Collections.Generic;
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Extensions;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 
 using Welletec.Polynom.Common;
-using Welletec.Polynom.Common.Exceptions;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Common.Values.SetValue;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Members;

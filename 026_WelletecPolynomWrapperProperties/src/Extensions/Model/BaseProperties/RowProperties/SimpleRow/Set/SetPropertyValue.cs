@@ -1,5 +1,5 @@
+using Polynom.Values;
 using Welletec.Polynom.Common;
-using Welletec.Polynom.Common.Exceptions;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Common.Values.SetValue;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Members;

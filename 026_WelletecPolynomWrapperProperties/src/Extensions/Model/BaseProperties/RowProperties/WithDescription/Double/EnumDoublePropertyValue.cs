@@ -4,7 +4,6 @@ using Welletec.Polynom.Common.Values.EnumWithDescription.Double;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.EnumWithDescription;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Registry;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties.WithDescription.Double
 {

@@ -1,4 +1,3 @@
-using Welletec.Polynom.Common.Exceptions;
 using Welletec.Polynom.Common.Extensions;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Common.Values.Double;

@@ -3,10 +3,7 @@ using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Common.Values.EnumWithDescription;
 using Welletec.Polynom.Common.Values.EnumWithDescription.String;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Calculation.Store.Ownership;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Calculation.Store.Ownership.Inheritance;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Properties.Properties;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties.WithDescription.String;
 

@@ -1,3 +1,4 @@
+using Welletec.Polynom.Common.Subscriptions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,7 +21,6 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowPro
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties.SimpleRow.Set;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.TextBasedProperties;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Definitions;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search;

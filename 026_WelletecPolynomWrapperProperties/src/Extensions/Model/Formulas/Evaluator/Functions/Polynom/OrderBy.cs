@@ -3,11 +3,9 @@ using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Codification;
 using Welletec.Polynom.Wrapper.Measurements.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.MultilineTextValues;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.ValuesWithUnits;
 using System.Collections;
 using System.Linq;
 

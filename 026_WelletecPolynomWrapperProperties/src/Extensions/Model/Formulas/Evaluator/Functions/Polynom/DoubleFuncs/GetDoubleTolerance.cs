@@ -2,11 +2,9 @@ using System.Linq;
 
 using Welletec.Polynom.Calc;
 using Welletec.Polynom.Common;
-using Welletec.Polynom.Common.KeyValues.Double;
 using Welletec.Polynom.Common.Values.Double;
 using Welletec.Polynom.Wrapper.Common;
 using Welletec.Polynom.Wrapper.Measurements.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Properties;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas.Evaluator.Functions.Polynom.DoubleFuncs
 {

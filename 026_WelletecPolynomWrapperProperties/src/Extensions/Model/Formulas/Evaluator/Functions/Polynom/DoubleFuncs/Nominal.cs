@@ -2,7 +2,6 @@ using System;
 
 using Welletec.Polynom.Calc;
 using Welletec.Polynom.Common.Values.Double;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Properties;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas.Evaluator.Functions.Polynom.DoubleFuncs
 {
