@@ -17,7 +17,7 @@ using Welletec.Polynom.Wrapper.Common;
 /// </summary>
 public class MeasureEntityData : MeasureElementData, IMeasureEntityData, IMeasureElementData, IAbleToHaveNameData, ICoreObject, IAccessControlObject, IAccessable, IObjectIdentifier, IIdentificable, IEquatable<IIdentificable>, IStateOwnership, IPublisher, ISubscriptionMember, IAbleToHaveDescriptionData, IAbleToHaveIdData
 {
-    protected MeasureEntityData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Undefined, ObjectState state = ObjectState.Unchanged) : base(objectManager, cls, identifier, storageType, state)
+    protected MeasureEntityData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Unchanged) : base(objectManager, cls, identifier, storageType, state)
     {
     }
 

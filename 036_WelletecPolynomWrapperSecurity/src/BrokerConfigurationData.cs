@@ -14,7 +14,7 @@ namespace Welletec.Polynom.Wrapper.Security
     public abstract class BrokerConfigurationData: CoreObject, IBrokerConfigurationData
     {
         
-        protected BrokerConfigurationData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Shared, Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Cached): base(objectManager, cls, identifier, storageType, state)
+        protected BrokerConfigurationData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Cached): base(objectManager, cls, identifier, storageType, state)
         {
         }
         public void Delete()

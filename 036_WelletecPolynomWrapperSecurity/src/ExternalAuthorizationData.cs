@@ -15,7 +15,7 @@ namespace Welletec.Polynom.Wrapper.Security
     public class ExternalAuthorizationData: CoreObject, IExternalAuthorizationData
     {
         
-        protected ExternalAuthorizationData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Shared, Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Cached): base(objectManager, cls, identifier, storageType, state)
+        protected ExternalAuthorizationData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Cached): base(objectManager, cls, identifier, storageType, state)
         {
         }
         public void Delete()

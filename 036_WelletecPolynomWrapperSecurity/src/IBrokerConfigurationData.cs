@@ -8,13 +8,10 @@ using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine;
 using Welletec.Polynom.Engine.Common;
-using Welletec.Polynom.Engine.Common.Extensions;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Engine.Core.Extensions;
-using Welletec.Polynom.Engine.Core.Grids;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Core.Rtf.Parser;
 using Welletec.Polynom.Engine.Metamodel;
 using Welletec.Polynom.Engine.Runtimemodel;
 
@@ -60,7 +57,7 @@ public interface IBrokerConfigurationData : ICoreObject, IAccessControlObject, I
 	/// <summary>
 	/// Внешняя авторизация
 	/// </summary>
-	[AssociationInfo(1, ExternalAuthorizationData.Name, "BrokerConfiguration", ReferentialConstraint.Null, true, 1000u)]
+	[AssociationInfo(1, nameof(ExternalAuthorizationData), "BrokerConfiguration", ReferentialConstraint.Null, true, 1000u)]
 	[Description("Внешняя авторизация")]
 	IExternalAuthorizationData ExternalAuthorization { get; set; }
 }

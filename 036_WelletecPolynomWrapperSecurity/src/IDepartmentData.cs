@@ -8,13 +8,10 @@ using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine;
 using Welletec.Polynom.Engine.Common;
-using Welletec.Polynom.Engine.Common.Extensions;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Engine.Core.Extensions;
-using Welletec.Polynom.Engine.Core.Grids;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Core.Rtf.Parser;
 using Welletec.Polynom.Engine.Metamodel;
 using Welletec.Polynom.Engine.Runtimemodel;
 using Welletec.Polynom.Wrapper.Common;
@@ -43,7 +40,7 @@ public interface IDepartmentData : ISecurityElementData, IAbleToHaveDescriptionD
 	/// <summary>
 	/// Должности
 	/// </summary>
-	[AssociationInfo(3, PositionData.Name, "UserDepartment", ReferentialConstraint.Ignore, true, 1000u)]
+	[AssociationInfo(3, nameof(PositionData), "UserDepartment", ReferentialConstraint.Ignore, true, 1000u)]
 	[EntityInfo(true, "UserPosition")]
 	[Description("Должности")]
 	ICoreObjectWrapperCollection<IPositionData> Positions { get; }
@@ -51,7 +48,7 @@ public interface IDepartmentData : ISecurityElementData, IAbleToHaveDescriptionD
 	/// <summary>
 	/// Подразделения-потомки
 	/// </summary>
-	[AssociationInfo(2, DepartmentData.Name, "FkDepartmentSuperDepartmentId", ReferentialConstraint.Null, false, 10000u)]
+	[AssociationInfo(2, nameof(DepartmentData), "FkDepartmentSuperDepartmentId", ReferentialConstraint.Null, false, 10000u)]
 	[EntityInfo(true, "SubDepartments")]
 	[Description("Подразделения-потомки")]
 	ICoreObjectWrapperCollection<IDepartmentData> SubDepartments { get; }
@@ -59,7 +56,7 @@ public interface IDepartmentData : ISecurityElementData, IAbleToHaveDescriptionD
 	/// <summary>
 	/// Вышестоящее подразделение
 	/// </summary>
-	[AssociationInfo(1, DepartmentData.Name, "FkDepartmentSuperDepartmentId", ReferentialConstraint.Null, true, 1000u)]
+	[AssociationInfo(1, nameof(DepartmentData), "FkDepartmentSuperDepartmentId", ReferentialConstraint.Null, true, 1000u)]
 	[Description("Вышестоящее подразделение")]
 	IDepartmentData SuperDepartment { get; set; }
 }

@@ -8,13 +8,10 @@ using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine;
 using Welletec.Polynom.Engine.Common;
-using Welletec.Polynom.Engine.Common.Extensions;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Engine.Core.Extensions;
-using Welletec.Polynom.Engine.Core.Grids;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Core.Rtf.Parser;
 using Welletec.Polynom.Engine.Metamodel;
 using Welletec.Polynom.Engine.Runtimemodel;
 
@@ -53,7 +50,7 @@ public interface IExternalAuthorizationData : ICoreObject, IAccessControlObject,
 	/// <summary>
 	/// Настройки подключения к брокеру сообщений
 	/// </summary>
-	[AssociationInfo(1, BrokerConfigurationData.Name, "ExternalAuthorization", ReferentialConstraint.Cascade, true, 1000u)]
+	[AssociationInfo(1, nameof(BrokerConfigurationData), "ExternalAuthorization", ReferentialConstraint.Cascade, true, 1000u)]
 	[Description("Настройки подключения к брокеру сообщений")]
 	IBrokerConfigurationData BrokerConfiguration { get; set; }
 }

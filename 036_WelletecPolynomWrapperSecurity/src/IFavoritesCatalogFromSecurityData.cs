@@ -8,13 +8,10 @@ using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine;
 using Welletec.Polynom.Engine.Common;
-using Welletec.Polynom.Engine.Common.Extensions;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Engine.Core.Extensions;
-using Welletec.Polynom.Engine.Core.Grids;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Core.Rtf.Parser;
 using Welletec.Polynom.Engine.Metamodel;
 using Welletec.Polynom.Engine.Runtimemodel;
 
@@ -29,7 +26,7 @@ public interface IFavoritesCatalogFromSecurityData : ICoreObject, IAccessControl
 	/// <summary>
 	/// Пользовательские опции
 	/// </summary>
-	[AssociationInfo(1, UserOptionsData.Name, "FavoritesCatalog", ReferentialConstraint.Null, false, 1000u)]
+	[AssociationInfo(1, nameof(UserOptionsData), "FavoritesCatalog", ReferentialConstraint.Null, false, 1000u)]
 	[Description("Пользовательские опции")]
 	IUserOptionsData UserOptions { get; set; }
 }

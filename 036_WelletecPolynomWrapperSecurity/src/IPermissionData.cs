@@ -8,13 +8,10 @@ using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine;
 using Welletec.Polynom.Engine.Common;
-using Welletec.Polynom.Engine.Common.Extensions;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Engine.Core.Extensions;
-using Welletec.Polynom.Engine.Core.Grids;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Core.Rtf.Parser;
 using Welletec.Polynom.Engine.Metamodel;
 using Welletec.Polynom.Engine.Runtimemodel;
 using Welletec.Polynom.Wrapper.Common;
@@ -56,7 +53,7 @@ public interface IPermissionData : IAbleToHaveCodeData, IAbleToHaveAbsoluteCodeD
 	/// <summary>
 	/// Связи с ролями
 	/// </summary>
-	[AssociationInfo(2, Welletec.Polynom.Wrapper.Security.PermissionRole.Name, "Permissions", ReferentialConstraint.Ignore, true, 2000u)]
+	[AssociationInfo(2, nameof(Welletec.Polynom.Wrapper.Security.PermissionRole), "Permissions", ReferentialConstraint.Ignore, true, 2000u)]
 	[Description("Связи с ролями")]
 	ICoreObjectWrapperCollection<IPermissionRole> PermissionRole { get; }
 

@@ -8,13 +8,10 @@ using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine;
 using Welletec.Polynom.Engine.Common;
-using Welletec.Polynom.Engine.Common.Extensions;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Engine.Core.Extensions;
-using Welletec.Polynom.Engine.Core.Grids;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Core.Rtf.Parser;
 using Welletec.Polynom.Engine.Metamodel;
 using Welletec.Polynom.Engine.Runtimemodel;
 
@@ -29,14 +26,14 @@ public interface IPermissionRole : ICoreObject, IAccessControlObject, IAccessabl
 	/// <summary>
 	/// Разрешение
 	/// </summary>
-	[AssociationInfo(1, PermissionData.Name, "PermissionRole", ReferentialConstraint.Ignore, true, 1000u)]
+	[AssociationInfo(1, nameof(PermissionData), "PermissionRole", ReferentialConstraint.Ignore, true, 1000u)]
 	[Description("Разрешение")]
 	IPermissionData Permissions { get; set; }
 
 	/// <summary>
 	/// Роль
 	/// </summary>
-	[AssociationInfo(2, RoleData.Name, "RolePermission", ReferentialConstraint.Cascade, true, 2000u)]
+	[AssociationInfo(2, nameof(RoleData), "RolePermission", ReferentialConstraint.Cascade, true, 2000u)]
 	[Description("Роль")]
 	IRoleData Roles { get; set; }
 }

@@ -8,13 +8,10 @@ using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine;
 using Welletec.Polynom.Engine.Common;
-using Welletec.Polynom.Engine.Common.Extensions;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Engine.Core.Extensions;
-using Welletec.Polynom.Engine.Core.Grids;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Core.Rtf.Parser;
 using Welletec.Polynom.Engine.Metamodel;
 using Welletec.Polynom.Engine.Runtimemodel;
 using Welletec.Polynom.Wrapper.Common;
@@ -33,14 +30,14 @@ public interface IPositionData : ISecurityElementData, IAbleToHaveDescriptionDat
 	/// <summary>
 	/// Подразделение
 	/// </summary>
-	[AssociationInfo(2, DepartmentData.Name, "UserDepartment", ReferentialConstraint.Ignore, false, 1000u)]
+	[AssociationInfo(2, nameof(DepartmentData), "UserDepartment", ReferentialConstraint.Ignore, false, 1000u)]
 	[Description("Подразделение")]
 	IDepartmentData Department { get; set; }
 
 	/// <summary>
 	/// Связи с ролями
 	/// </summary>
-	[AssociationInfo(2, Welletec.Polynom.Wrapper.Security.RolePosition.Name, "Positions", ReferentialConstraint.Ignore, true, 1000u)]
+	[AssociationInfo(2, nameof(Welletec.Polynom.Wrapper.Security.RolePosition), "Positions", ReferentialConstraint.Ignore, true, 1000u)]
 	[Description("Связи с ролями")]
 	ICoreObjectWrapperCollection<IRolePosition> RolePosition { get; }
 
@@ -72,7 +69,7 @@ public interface IPositionData : ISecurityElementData, IAbleToHaveDescriptionDat
 	/// <summary>
 	/// Связи с пользователями
 	/// </summary>
-	[AssociationInfo(2, Welletec.Polynom.Wrapper.Security.UserPosition.Name, "Positions", ReferentialConstraint.Restrict, true, 2000u)]
+	[AssociationInfo(2, nameof(Welletec.Polynom.Wrapper.Security.UserPosition), "Positions", ReferentialConstraint.Restrict, true, 2000u)]
 	[Description("Связи с пользователями")]
 	ICoreObjectWrapperCollection<IUserPosition> UserPosition { get; }
 

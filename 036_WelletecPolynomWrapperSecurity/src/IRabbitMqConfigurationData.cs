@@ -8,13 +8,10 @@ using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine;
 using Welletec.Polynom.Engine.Common;
-using Welletec.Polynom.Engine.Common.Extensions;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Engine.Core.Extensions;
-using Welletec.Polynom.Engine.Core.Grids;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Core.Rtf.Parser;
 using Welletec.Polynom.Engine.Metamodel;
 using Welletec.Polynom.Engine.Runtimemodel;
 
@@ -41,7 +38,7 @@ public interface IRabbitMqConfigurationData : IBrokerConfigurationData, ICoreObj
 	/// <summary>
 	/// Настройки SSL
 	/// </summary>
-	[AssociationInfo(2, SslConfigurationData.Name, "RabbitMqConfiguration", ReferentialConstraint.Ignore, false, 1000u)]
+	[AssociationInfo(2, nameof(SslConfigurationData), "RabbitMqConfiguration", ReferentialConstraint.Ignore, false, 1000u)]
 	[Description("Настройки SSL")]
 	ISslConfigurationData SslConfiguration { get; set; }
 }

@@ -8,13 +8,10 @@ using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine;
 using Welletec.Polynom.Engine.Common;
-using Welletec.Polynom.Engine.Common.Extensions;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Engine.Core.Extensions;
-using Welletec.Polynom.Engine.Core.Grids;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Core.Rtf.Parser;
 using Welletec.Polynom.Engine.Metamodel;
 using Welletec.Polynom.Engine.Runtimemodel;
 using Welletec.Polynom.Wrapper.Common;
@@ -34,7 +31,7 @@ public interface IRoleData : ISecurityAccessSubjectData, ISecurityElementData, I
 	/// <summary>
 	/// Связи с разрешениями
 	/// </summary>
-	[AssociationInfo(3, Welletec.Polynom.Wrapper.Security.PermissionRole.Name, "Roles", ReferentialConstraint.Cascade, true, 4000u)]
+	[AssociationInfo(3, nameof(Welletec.Polynom.Wrapper.Security.PermissionRole), "Roles", ReferentialConstraint.Cascade, true, 4000u)]
 	[Description("Связи с разрешениями")]
 	ICoreObjectWrapperCollection<IPermissionRole> PermissionRole { get; }
 
@@ -91,14 +88,14 @@ public interface IRoleData : ISecurityAccessSubjectData, ISecurityElementData, I
 	/// <summary>
 	/// Связи с должностями
 	/// </summary>
-	[AssociationInfo(2, Welletec.Polynom.Wrapper.Security.RolePosition.Name, "Roles", ReferentialConstraint.Ignore, true, 5000u)]
+	[AssociationInfo(2, nameof(Welletec.Polynom.Wrapper.Security.RolePosition), "Roles", ReferentialConstraint.Ignore, true, 5000u)]
 	[Description("Связи с должностями")]
 	ICoreObjectWrapperCollection<IRolePosition> RolePosition { get; }
 
 	/// <summary>
 	/// Связи с пользователями
 	/// </summary>
-	[AssociationInfo(2, Welletec.Polynom.Wrapper.Security.UserRole.Name, "Roles", ReferentialConstraint.Cascade, true, 7000u)]
+	[AssociationInfo(2, nameof(Welletec.Polynom.Wrapper.Security.UserRole), "Roles", ReferentialConstraint.Cascade, true, 7000u)]
 	[Description("Связи с пользователями")]
 	ICoreObjectWrapperCollection<IUserRole> UserRole { get; }
 

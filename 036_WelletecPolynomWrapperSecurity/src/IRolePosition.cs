@@ -8,13 +8,10 @@ using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine;
 using Welletec.Polynom.Engine.Common;
-using Welletec.Polynom.Engine.Common.Extensions;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Engine.Core.Extensions;
-using Welletec.Polynom.Engine.Core.Grids;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Core.Rtf.Parser;
 using Welletec.Polynom.Engine.Metamodel;
 using Welletec.Polynom.Engine.Runtimemodel;
 
@@ -29,14 +26,14 @@ public interface IRolePosition : ICoreObject, IAccessControlObject, IAccessable,
 	/// <summary>
 	/// Должность
 	/// </summary>
-	[AssociationInfo(1, PositionData.Name, "RolePosition", ReferentialConstraint.Ignore, true, 1000u)]
+	[AssociationInfo(1, nameof(PositionData), "RolePosition", ReferentialConstraint.Ignore, true, 1000u)]
 	[Description("Должность")]
 	IPositionData Positions { get; set; }
 
 	/// <summary>
 	/// Роль
 	/// </summary>
-	[AssociationInfo(2, RoleData.Name, "RolePosition", ReferentialConstraint.Cascade, true, 5000u)]
+	[AssociationInfo(2, nameof(RoleData), "RolePosition", ReferentialConstraint.Cascade, true, 5000u)]
 	[Description("Роль")]
 	IRoleData Roles { get; set; }
 }

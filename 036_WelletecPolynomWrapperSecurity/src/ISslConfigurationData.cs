@@ -8,13 +8,10 @@ using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine;
 using Welletec.Polynom.Engine.Common;
-using Welletec.Polynom.Engine.Common.Extensions;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Engine.Core.Extensions;
-using Welletec.Polynom.Engine.Core.Grids;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Core.Rtf.Parser;
 using Welletec.Polynom.Engine.Metamodel;
 using Welletec.Polynom.Engine.Runtimemodel;
 
@@ -55,7 +52,7 @@ public interface ISslConfigurationData : ICoreObject, IAccessControlObject, IAcc
 	/// <summary>
 	/// Конфигурация брокера сообщений
 	/// </summary>
-	[AssociationInfo(1, RabbitMqConfigurationData.Name, "SslConfiguration", ReferentialConstraint.Cascade, true, 1000u)]
+	[AssociationInfo(1, nameof(RabbitMqConfigurationData), "SslConfiguration", ReferentialConstraint.Cascade, true, 1000u)]
 	[Description("Конфигурация брокера сообщений")]
 	IRabbitMqConfigurationData RabbitMqConfiguration { get; set; }
 }

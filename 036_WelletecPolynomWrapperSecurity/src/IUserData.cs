@@ -8,13 +8,10 @@ using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine;
 using Welletec.Polynom.Engine.Common;
-using Welletec.Polynom.Engine.Common.Extensions;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Engine.Core.Extensions;
-using Welletec.Polynom.Engine.Core.Grids;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Core.Rtf.Parser;
 using Welletec.Polynom.Engine.Metamodel;
 using Welletec.Polynom.Engine.Runtimemodel;
 using Welletec.Polynom.Wrapper.Common;
@@ -158,7 +155,7 @@ public interface IUserData : IAbleToHaveConflictData, ISecurityAccessSubjectData
 	/// <summary>
 	/// Опции интерфейса
 	/// </summary>
-	[AssociationInfo(2, UserOptionsData.Name, "User", ReferentialConstraint.Cascade, false, 7000u)]
+	[AssociationInfo(2, nameof(UserOptionsData), "User", ReferentialConstraint.Cascade, false, 7000u)]
 	[EntityInfo(true, "UserOptions")]
 	[Description("Опции интерфейса")]
 	IUserOptionsData Options { get; set; }
@@ -166,7 +163,7 @@ public interface IUserData : IAbleToHaveConflictData, ISecurityAccessSubjectData
 	/// <summary>
 	/// Должности
 	/// </summary>
-	[AssociationInfo(4, PositionData.Name, "UserPosition", ReferentialConstraint.Ignore, true, 2000u)]
+	[AssociationInfo(4, nameof(PositionData), "UserPosition", ReferentialConstraint.Ignore, true, 2000u)]
 	[EntityInfo(true, "Users")]
 	[Description("Должности")]
 	ICoreObjectWrapperCollection<IPositionData> Positions { get; }
@@ -192,7 +189,7 @@ public interface IUserData : IAbleToHaveConflictData, ISecurityAccessSubjectData
 	/// <summary>
 	/// Роли
 	/// </summary>
-	[AssociationInfo(4, RoleData.Name, "UserRole", ReferentialConstraint.Cascade, true, 7000u)]
+	[AssociationInfo(4, nameof(RoleData), "UserRole", ReferentialConstraint.Cascade, true, 7000u)]
 	[EntityInfo(true, "Users")]
 	[Description("Роли")]
 	ICoreObjectWrapperCollection<IRoleData> Roles { get; }
@@ -218,14 +215,14 @@ public interface IUserData : IAbleToHaveConflictData, ISecurityAccessSubjectData
 	/// <summary>
 	/// Связи с должностями
 	/// </summary>
-	[AssociationInfo(4, Welletec.Polynom.Wrapper.Security.UserPosition.Name, "User", ReferentialConstraint.Restrict, true, 2000u)]
+	[AssociationInfo(4, nameof(Welletec.Polynom.Wrapper.Security.UserPosition), "User", ReferentialConstraint.Restrict, true, 2000u)]
 	[Description("Связи с должностями")]
 	ICoreObjectWrapperCollection<IUserPosition> UserPosition { get; }
 
 	/// <summary>
 	/// Связи с ролями
 	/// </summary>
-	[AssociationInfo(4, Welletec.Polynom.Wrapper.Security.UserRole.Name, "User", ReferentialConstraint.Cascade, true, 7000u)]
+	[AssociationInfo(4, nameof(Welletec.Polynom.Wrapper.Security.UserRole), "User", ReferentialConstraint.Cascade, true, 7000u)]
 	[Description("Связи с ролями")]
 	ICoreObjectWrapperCollection<IUserRole> UserRole { get; }
 }

@@ -6,7 +6,7 @@ namespace Welletec.Polynom.Wrapper.Security
     /// <summary>
     /// Метамодель Welletec.Security.
     /// </summary>
-    [StandardStereotypes.IsModelClass()]
+    [Engine.Metamodel.StandardStereotypes.IsModelClass()]
     public static class ModelSecurity
     {
         /// <summary>

@@ -8,19 +8,12 @@ using Welletec.Polynom.Engine.Core.Entity.Object;
 using Welletec.Polynom.Engine.Core.Exceptions;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Common;
-using Welletec.Polynom.Engine.Common.Exceptions;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Interfaces;
-using Welletec.Polynom.Engine.Common.Nodes;
-using Welletec.Polynom.Engine.Common.Schema;
 using Welletec.Polynom.Engine.Concurrency;
 using Welletec.Polynom.Engine.DataLayer;
-using Welletec.Polynom.Engine.Language.CSharpT;
-using Welletec.Polynom.Engine.Language.Expressions;
-using Welletec.Polynom.Engine.Orm.Builders;
 using Welletec.Polynom.Engine.Runtimemodel;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
-using Welletec.Polynom.Engine.Runtimemodel.Exceptions;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 
 namespace Welletec.Polynom.Wrapper.Security
@@ -38,7 +31,7 @@ namespace Welletec.Polynom.Wrapper.Security
 		/// Protected, so instances come from the object manager. By default an object starts as a
 		/// lookup-only proxy.
 		/// </summary>
-		protected PermissionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.LookupOnly, ObjectState state = ObjectState.Proxy) : base(objectManager, cls, identifier, storageType, state)
+		protected PermissionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Proxy) : base(objectManager, cls, identifier, storageType, state)
 		{
 		}
 

@@ -13,7 +13,7 @@ namespace Welletec.Polynom.Wrapper.Security
 			ICoreObjectManager objectManager,
 			IRunTimeClass cls,
 			Engine.Common.Identificable.CoreObjectIdentifier identifier,
-			Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType storageType = Engine.Core.Entity.CoreObjectStorageType.Read,
+			Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType storageType = Engine.Core.Entity.CoreObjectStorageType.Persistent,
 			Engine.Common.Interfaces.ObjectState state = Engine.Common.Interfaces.ObjectState.Original
 			)
             : base(objectManager, cls, identifier, storageType, state)

@@ -5,7 +5,6 @@ using Welletec.Polynom.Engine.Core.Entity.Object;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
-using Welletec.Polynom.Wrapper.Common.EventArguments;
 using System;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Wrapper.Notifications;
@@ -19,7 +18,7 @@ namespace Welletec.Polynom.Wrapper.Security
     /// </summary>
     public class UserOptionsData : CoreObject, IUserOptionsData
 	{
-		protected UserOptionsData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Memory, ObjectState state = ObjectState.New)
+		protected UserOptionsData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.New)
             : base(objectManager, cls, identifier, storageType, state)
 		{
 		}

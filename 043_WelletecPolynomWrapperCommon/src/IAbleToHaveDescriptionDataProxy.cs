@@ -6,7 +6,6 @@ using Welletec.Polynom.Wrapper;
 
 using Welletec.Polynom.Engine.Common;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
-using Welletec.Polynom.Engine.Runtimemodel.Enumerations;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 
 namespace Welletec.Polynom.Wrapper.Common

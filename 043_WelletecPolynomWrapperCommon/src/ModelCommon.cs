@@ -1,6 +1,5 @@
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Metamodel.StandardStereotypes;
-using Welletec.Polynom.Engine.Metamodel.StandardStereotypes.AppKit;
 
 namespace Welletec.Polynom.Wrapper.Common
 {

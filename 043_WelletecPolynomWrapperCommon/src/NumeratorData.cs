@@ -15,7 +15,7 @@ namespace Welletec.Polynom.Wrapper.Common
 	public class NumeratorData : CoreObject, INumeratorData
 	{
 
-		protected NumeratorData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Unmanaged, ObjectState state = ObjectState.Unchanged) : base(objectManager, cls, identifier, storageType, state)
+		protected NumeratorData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Unchanged) : base(objectManager, cls, identifier, storageType, state)
 		{ }
 
 

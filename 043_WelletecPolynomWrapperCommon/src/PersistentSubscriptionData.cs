@@ -18,7 +18,7 @@ namespace Welletec.Polynom.Wrapper.Common
 		/// Protected, so only this type and its subclasses can call it. Unless told otherwise, the
 		/// wrapper starts as unmanaged storage in the unchanged state.
 		/// </summary>
-		protected PersistentSubscriptionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Unmanaged, ObjectState state = ObjectState.Unchanged) : base(objectManager, cls, identifier, storageType, state)
+		protected PersistentSubscriptionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Unchanged) : base(objectManager, cls, identifier, storageType, state)
 		{ }
 
 

@@ -15,7 +15,7 @@ namespace Welletec.Polynom.Wrapper.Common
 	public class StringAttributeData : CoreObject, IStringAttributeData
 	{
 
-		protected StringAttributeData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Unmanaged, ObjectState state = ObjectState.Unchanged) : base(objectManager, cls, identifier, storageType, state)
+		protected StringAttributeData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Unchanged) : base(objectManager, cls, identifier, storageType, state)
 		{ }
 
 

@@ -1,17 +1,13 @@
-using Welletec.Polynom.Engine.Common.Animations;
 using Welletec.Polynom.Engine.Common.Identificable;
-using Welletec.Polynom.Engine.Runtimemodel.Values.Geometry;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Engine.Common.Attributes.Metadata;
 using Welletec.Polynom.Engine.Core.Entity.Object;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel;
-using Welletec.Polynom.Engine.Runtimemodel.Values;
 namespace Welletec.Polynom.Wrapper.Common
 {
     // CatalogNodeToCatalogNodeData

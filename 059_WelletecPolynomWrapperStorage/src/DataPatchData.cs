@@ -39,43 +39,43 @@ namespace Welletec.Polynom.Wrapper.Storage
 		/// </summary>
 		public static IRunTimeClass RunTimeClass()
 		{
-			return RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(DataPatchData));
+			return (IRunTimeClass)RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(DataPatchData));
 		}
 
 		/// <summary>
 		/// Актрибут Описание.
 		/// </summary>
-		public static IRunTimeAttribute AttributeDescription => RunTimeClass().AllMembers[0];
+		public static IRunTimeAttribute AttributeDescription => (IRunTimeAttribute)RunTimeClass().AllMembers[0];
 
 		/// <summary>
 		/// Актрибут Имя.
 		/// </summary>
-		public static IRunTimeAttribute AttributeName => RunTimeClass().AllMembers[1];
+		public static IRunTimeAttribute AttributeName => (IRunTimeAttribute)RunTimeClass().AllMembers[1];
 
 		/// <summary>
 		/// Актрибут Id.
 		/// </summary>
-		public static IRunTimeAttribute AttributeId => RunTimeClass().AllMembers[2];
+		public static IRunTimeAttribute AttributeId => (IRunTimeAttribute)RunTimeClass().AllMembers[2];
 
 		/// <summary>
 		/// Актрибут Применен.
 		/// </summary>
-		public static IRunTimeAttribute AttributeApplied => RunTimeClass().AllMembers[3];
+		public static IRunTimeAttribute AttributeApplied => (IRunTimeAttribute)RunTimeClass().AllMembers[3];
 
 		/// <summary>
 		/// Актрибут Дата применения.
 		/// </summary>
-		public static IRunTimeAttribute AttributeDateOfApplied => RunTimeClass().AllMembers[4];
+		public static IRunTimeAttribute AttributeDateOfApplied => (IRunTimeAttribute)RunTimeClass().AllMembers[4];
 
 		/// <summary>
 		/// Актрибут Дата создания.
 		/// </summary>
-		public static IRunTimeAttribute AttributeDateOfCreation => RunTimeClass().AllMembers[5];
+		public static IRunTimeAttribute AttributeDateOfCreation => (IRunTimeAttribute)RunTimeClass().AllMembers[5];
 
 		/// <summary>
 		/// Актрибут Версия продукта.
 		/// </summary>
-		public static IRunTimeAttribute AttributeProductVersion => RunTimeClass().AllMembers[6];
+		public static IRunTimeAttribute AttributeProductVersion => (IRunTimeAttribute)RunTimeClass().AllMembers[6];
 
 		/// <summary>
 		/// The cast throws if the stored value is null or not a bool, so the attribute must always

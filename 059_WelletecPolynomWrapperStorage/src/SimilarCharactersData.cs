@@ -1,13 +1,9 @@
 using System;
-using Welletec.Polynom.Common.Subscriptions; using Welletec.Polynom.Engine.Common.Exceptions; using Welletec.Polynom.Engine.Core.Entity; using Welletec.Polynom.Engine.Core.Interfaces; using Welletec.Polynom.Engine.Core.Menus; using Welletec.Polynom.Engine.Core.Relation;
+using Welletec.Polynom.Common.Subscriptions; using Welletec.Polynom.Engine.Core.Entity; using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Engine.Common;
-using Welletec.Polynom.Engine.Common.Classes;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Interfaces;
-using Welletec.Polynom.Engine.Common.Interfaces.Actions;
-using Welletec.Polynom.Engine.Common.Interfaces.Compare;
-using Welletec.Polynom.Engine.Common.Interfaces.Validator;
 using Welletec.Polynom.Engine.Metamodel.StandardStereotypes;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 
@@ -26,7 +22,7 @@ namespace Welletec.Polynom.Wrapper.Storage
 		/// <param name="identifier">Идентификатор SimilarCharactersData</param>
 		/// <param name="storageType">Тип хранения объекта</param> 
 		/// <param name="state">Состояние объекта</param>
-		protected SimilarCharactersData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.PolynomExt, ObjectState state = ObjectState.Original) : base(objectManager, cls, identifier, storageType, state)
+		protected SimilarCharactersData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Original) : base(objectManager, cls, identifier, storageType, state)
         {
         }
 

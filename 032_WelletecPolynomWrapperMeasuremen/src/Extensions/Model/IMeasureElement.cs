@@ -8,7 +8,7 @@ namespace Welletec.Polynom.Wrapper.Measurements.Extensions.Model
   /// <summary>
   /// Common base for entities and units, combining naming, description, code and rights.
   /// </summary>
-  public interface IMeasureElement : IObjectWithCalculatableRight, ICodeableApiObject, IHavingSiblings, IAbleToHaveChangeableName, IAbleToHaveDescription
+  public interface IMeasureElement : IObjectWithCalculatableRight, ICodeableApiObject, IHavingSiblings, IAbleToHaveChangeableName, IAbleToHaveDescription, IAbleToHaveId
   {
     new IMeasureElementData Data { get; }
     /// <summary>

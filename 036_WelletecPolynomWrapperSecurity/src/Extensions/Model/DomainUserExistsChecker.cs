@@ -160,7 +160,7 @@ namespace Welletec.Polynom.Wrapper.Security.Extensions.Model
                     log.AppendLine(distinguishedName).AppendLine(filter);
                     var searchRequest2 = new SearchRequest(distinguishedName, filter, SearchScope.Subtree,
                         "samAccountName", "userPrincipalName");
-                    var control = new SearchOptionsControl(SearchOption.DomainScope);
+                    var control = new SearchOptionsControl(System.DirectoryServices.Protocols.SearchOption.DomainScope);
                     searchRequest2.Controls.Add(control);
                     var searchResponse = (SearchResponse)ldapConnection.SendRequest(searchRequest2);
                     stopWatch1.Stop();

@@ -314,7 +314,7 @@ namespace Welletec.Polynom.Wrapper.Security.Extensions.Model
 
 		public CoreObjectStorageType StorageType
 		{
-			get { return CoreObjectStorageType.Dependent; }
+			get { return CoreObjectStorageType.Transient; }
 		}
 
 		#endregion
@@ -393,7 +393,7 @@ namespace Welletec.Polynom.Wrapper.Security.Extensions.Model
 			if (user.IsAdministrator)
 				return;
 
-			if (user.Status != UserStatus.Enabled)
+			if (user.Status != UserStatus.Normal)
 				throw new UserStatusAuthorizationException(StringResources.UserStatusAuthorizationException);
 		}
 

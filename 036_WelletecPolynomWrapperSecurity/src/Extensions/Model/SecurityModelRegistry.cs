@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Welletec.Polynom.Common.Exceptions;
 using Welletec.Polynom.Common.Helpers;
 using Welletec.Polynom.Common.Security;
 using Welletec.Polynom.Engine.Common.Identificable;
@@ -24,6 +23,7 @@ using Welletec.Polynom.Wrapper.Security.Extensions.Model.Favorites;
 using Welletec.Polynom.Wrapper.Security.Extensions.Model.Permissions;
 using Welletec.Polynom.Wrapper.Security.Extensions.Model.Recent;
 using Welletec.Polynom.Wrapper.Security.Resources;
+using StringResources = Welletec.Polynom.Wrapper.Security.Resources.StringResources;
 
 namespace Welletec.Polynom.Wrapper.Security.Extensions.Model
 {

@@ -5,7 +5,6 @@ using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Extensions;
 using Welletec.Polynom.Common.Security;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Engine.Common.Extensions;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Extensions;
 using Welletec.Polynom.Wrapper.Common;
@@ -14,11 +13,11 @@ using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Codification;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Members;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Subscriptions;
 using Welletec.Polynom.Wrapper.Notifications;
 using Welletec.Polynom.Wrapper.Notifications.Extensions.Model;
 using Welletec.Polynom.Wrapper.Security.Extensions.Model.Exceptions;
 using Welletec.Polynom.Wrapper.Security.Resources;
+using StringResources = Welletec.Polynom.Wrapper.Security.Resources.StringResources;
 
 namespace Welletec.Polynom.Wrapper.Security.Extensions.Model
 {
@@ -148,7 +147,7 @@ namespace Welletec.Polynom.Wrapper.Security.Extensions.Model
             if (_registry.GetAllPersistentAdmins().Except(new[] { this }).Any() == false && IsAdministrator)
             {
                 var notPersistentUsersCount = _registry.AllUsers
-                    .Where(user => user.StorageType == CoreObjectStorageType.NewUnsaved)
+                    .Where(user => user.StorageType == CoreObjectStorageType.Transient)
                     .Except(new[] { this }).Count();
 
                 if (notPersistentUsersCount > 0)
@@ -725,7 +724,7 @@ namespace Welletec.Polynom.Wrapper.Security.Extensions.Model
         /// </summary>
         private bool CalculateIsNotificationTypeEnabled(NotificationTypes notificationType)
         {
-            return Options.UserNotificationOptions.NotificationTypes.HasFlag(notificationType);
+            return ((IUserNotificationOptions)Options.UserNotificationOptions).NotificationTypes.HasFlag(notificationType);
         }
 
         #endregion
@@ -762,7 +761,7 @@ namespace Welletec.Polynom.Wrapper.Security.Extensions.Model
             return new List<IPublisher>(new IPublisher[]
             {
                 Options.UserNotificationOptions,
-                new MemberProxy(Options.UserNotificationOptions, nameof(Options.UserNotificationOptions.NotificationTypes))
+                new MemberProxy(Options.UserNotificationOptions, nameof(IUserNotificationOptions.NotificationTypes))
             });
         }
 

@@ -45,6 +45,14 @@ public class UserOptions : ModelObject, IUserOptions
     private System.WeakReference<IStoredCollectionMember<IAbleToBeRecent>> _recentMember;
 
     private System.WeakReference<IStoredCollectionMember<IStoredConditionFromSecurity>> _storedConditions;
+
+    public UserOptions(IUserOptionsData data, ISecurityModelRegistry registry, ISubscriptionsManager subscriptionsManager)
+        : base(data, subscriptionsManager, registry)
+    {
+        _registry = registry;
+        _membersFactory = registry.CommonModelRegistry.MembersFactory;
+    }
+
     /// <inheritdoc cref="IUserOptions.Data"/>
     public new IUserOptionsData Data => (IUserOptionsData)base.Data;
 

@@ -156,11 +156,11 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model
         /// <typeparam name="TModel">Тип искомого модельного объекта</typeparam>
         /// <param name="data">Объект, идентифицирующий искомый модельный объект</param>
         /// <returns>Модельный объект</returns>
-        private TModel Get<TModel>(IObjectIdentifier data) where TModel: IModelObject
+        private TModel Get<TModel>(ICoreObject data) where TModel: IModelObject
         {
             // Also evicts the entry when its data is disconnected, so the caller then builds a
             // fresh wrapper.
-            return CommonModelFunctions.Get<TModel>(data, _cache);
+            return CommonModelFunctions.Get<TModel>((IObjectIdentifier)data, _cache);
         }
 
         /// <summary>

@@ -103,11 +103,11 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model
 
             // Equal hashes do not prove equal strings, so each hit is loaded and its Value
             // compared before it is returned.
-            var objectIds = _objectManager.FindByIndex(index, bigHash, hash, attributeName);
+            var objectIds = _objectManager.FindByIndex(index, new object[] { bigHash, hash, attributeName });
             foreach (var attributeId in objectIds)
             {
                 var stringAttribute = (StringAttributeData)_objectManager.GetObject(attributeId);
-                if (stringAttribute != null && stringAttribute.Value == value)
+                if (stringAttribute is not null && stringAttribute.Value == value)
                 {
                     return GetStringAttribute(stringAttribute);
                 }
@@ -146,10 +146,10 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model
                         StringAttributeData.AttributeBigHash,
                         StringAttributeData.AttributeHash
                     },
-                    bigHash, hash)
+                    new object[] { bigHash, hash })
                 .Select(attributeId => 
                     (StringAttributeData)_objectManager.GetObject(attributeId))
-                .Where(stringAttribute => stringAttribute != null
+                .Where(stringAttribute => stringAttribute is not null
                     && stringAttribute.Value == value
                     && stringAttribute.AttributeName.StartsWith(attributeNameMask))
                 .Select(stringAttribute => GetStringAttribute(stringAttribute))
@@ -244,7 +244,7 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model
 
             // The numerator data is created before its sequence; if CreateSequence throws, the
             // stored numerator is left with no sequence.
-            NumeratorData numerator = _objectManager.Create<NumeratorData>(CoreObjectStorageType.DataBase, data);
+            NumeratorData numerator = _objectManager.Create<NumeratorData>(CoreObjectStorageType.Persistent, data);
 
             CreateSequence(id);
 

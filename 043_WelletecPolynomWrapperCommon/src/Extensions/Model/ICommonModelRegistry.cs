@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Welletec.Polynom.Common.Enums;
 using Welletec.Polynom.Common.Extensions;
-using Welletec.Polynom.Engine.Core.Entity.Bm;
-using Welletec.Polynom.Engine.Runtimemodel.Attributes;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Engine.Sequences.Interfaces;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.BOSimpleProvider;

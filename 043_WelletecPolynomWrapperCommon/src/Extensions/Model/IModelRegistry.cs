@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Core.Entity;
-using Welletec.Polynom.Engine.Core.Entity.Bm;
 using Welletec.Polynom.Engine.Core.Entity.Manager;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.DataLayer;

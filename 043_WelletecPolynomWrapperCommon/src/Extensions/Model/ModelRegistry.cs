@@ -69,7 +69,7 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model
                 // is tried, so a hit does not always end the search.
                 var runTimeIndex = runTimeClass.GetIndex(runTimeClass.GetValidRunTimeClassifierMember(IAbleToHaveIdDataProxy.AttributeId));
 
-                foreach (var implObject in _objectManager.FindByIndex(runTimeIndex, id))
+                foreach (var implObject in _objectManager.FindByIndex(runTimeIndex, new object[] { id }))
                 {
                     var result = (IAbleToHaveId)ModelObjectsFactory.Create(_objectManager.GetObject(implObject));
                     if (result != null)
@@ -148,7 +148,7 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model
             IEnumerable<IModelObject> sourceObjects, IRunTimeRole role, DataObjectLoadType loadType = DataObjectLoadType.WithAttributes)
         {
             var storageResult =
-                _objectManager.FetchManyEndRoleObjects(sourceObjects.Select(o => o.Data), role, loadType);
+                _objectManager.FetchManyEndRoleObjects<ICoreObject>(sourceObjects.Select(o => o.Data), role, loadType);
             // Keys are rebuilt through GetObject, so two source entries that resolve to equal
             // model objects would make ToDictionary throw.
             return storageResult.ToDictionary(pair => GetObject(pair.Key),
@@ -159,7 +159,7 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model
             DataObjectLoadType loadType = DataObjectLoadType.WithAttributes)
         {
             var storageResult =
-                _objectManager.FetchOneEndRoleObjects(sourceObjects.Select(o => o.Data), role, loadType);
+                _objectManager.FetchOneEndRoleObjects<ICoreObject>(sourceObjects.Select(o => o.Data), role, loadType);
             return storageResult.ToDictionary(pair => GetObject(pair.Key), pair => ModelObjectsFactory.Create(pair.Value));
         }
 

@@ -18,7 +18,7 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Statistic
         private int _count;
 
         /// <inheritdoc />
-        public CoreObjectStorageType StorageType => CoreObjectStorageType.Detached;
+        public CoreObjectStorageType StorageType => CoreObjectStorageType.Transient;
         
         /// <inheritdoc />
         public int ObjectId { get; }

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Welletec.Polynom.Common.Collections;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Extensions;
 using Welletec.Polynom.Wrapper.Common;

@@ -7,7 +7,6 @@ using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Members;
-using Welletec.Polynom.Wrapper.Common.Objects;
 using Welletec.Polynom.Wrapper.Storage.Extensions.Model;
 using Welletec.Polynom.Wrapper.Storage.Extensions.Model.Deployment;
 using Welletec.Polynom.Wrapper.Storage.Extensions.Model.SimilarCharacters;
@@ -68,7 +67,7 @@ namespace Welletec.Polynom.Wrapper.Storage.Extensions.Model
 			// The Id is supplied at creation through the parameters, so it is already set before
 			// the dates are filled in.
 			Dictionary<string, object> constructorParameters = new Dictionary<string, object>() { { "Id", id } };
-			DataPatchData dataPatch = _objectManager.Create<DataPatchData>(parameters: constructorParameters);
+			DataPatchData dataPatch = _objectManager.Create<DataPatchData>(defaultParameters: constructorParameters);
 		    dataPatch.DateOfCreation = DateTime.Now;
 		    // Stamps the version of the storage the patch was created in.
 		    dataPatch.ProductVersion = StorageOptions.Version;
@@ -113,7 +112,7 @@ namespace Welletec.Polynom.Wrapper.Storage.Extensions.Model
 					{ "SourceSymbol", source.ToString() },
 					{ "SimilarSymbol", similar.ToString() },
 				};
-			SimilarCharactersData similarCharacters = _objectManager.Create<SimilarCharactersData>(parameters: constructorParameters);
+			SimilarCharactersData similarCharacters = _objectManager.Create<SimilarCharactersData>(defaultParameters: constructorParameters);
 			return ModelObjectsFactory.CreateSimilarCharacters(similarCharacters);
 		}
 

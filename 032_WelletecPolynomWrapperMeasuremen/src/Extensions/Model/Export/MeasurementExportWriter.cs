@@ -1,7 +1,6 @@
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Codification;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.VirtualTreeView;
 using Welletec.Polynom.Wrapper.Measurements.Extensions.Model.Exceptions;
 using System.Collections.Generic;
 using System.IO;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Welletec.Polynom.Wrapper.Common.Extensions.Controls.VirtualTreeView;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.VirtualTreeView;
 
 namespace Welletec.Polynom.Wrapper.Measurements.Extensions.Model.MeasureTreeView

@@ -1,4 +1,3 @@
-using Welletec.Polynom.Common.Attributes;
 namespace Welletec.Polynom.Wrapper.Security.Extensions.Model.Deployment
 {
     /// <summary>

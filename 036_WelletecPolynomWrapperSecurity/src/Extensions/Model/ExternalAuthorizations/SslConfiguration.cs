@@ -2,7 +2,6 @@ using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Members;
-using Welletec.Polynom.Wrapper.Common.Extensions.Services.DataAccess.Attributes;
 
 namespace Welletec.Polynom.Wrapper.Security.Extensions.Model.ExternalAuthorizations
 {

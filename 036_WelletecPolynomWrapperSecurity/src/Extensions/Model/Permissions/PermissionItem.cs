@@ -16,7 +16,7 @@ namespace Welletec.Polynom.Wrapper.Security.Extensions.Model.Permissions
     /// Transient row pairing one permission with one role, or with none for the default; it stores
     /// nothing itself and reads and writes through the permission.
     /// </summary>
-    public class PermissionItem : IPermissionItem
+    public class PermissionItem : IPermissionItem, IPublisher
     {
         private readonly ISubscribersFactory _subscribersFactory;
         private IReusableSubscriber _valueSubscriber;

@@ -1,6 +1,5 @@
 using Welletec.Polynom.Common.ManagedRef;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Engine.Common.RunTimeModel;
 using Welletec.Polynom.Engine.Core.Entity.Subscriptions;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Events;
 
@@ -116,7 +115,7 @@ public class MemberEventHandler : ISubscriber, ISubscriptionMember
         }
 
         // Создаём новый экземпляр структуры MemberProxyStruct, чтобы синтетический publisher соответствовал тому, который мы ранее добавили
-        _publishers.Remove(new MemberProxyStruct(publisher));
+        _publishers.Remove(new MemberProxyStruct(publisher, default(SubscriptionMode)));
         SubscriptionsManager.RemoveSubscription(this, publisher, _info);
     }
 
@@ -128,12 +127,12 @@ public class MemberEventHandler : ISubscriber, ISubscriptionMember
     {
         switch (anEvent)
         {
-            case PropertyEvent propertyEvent when _publishers.Contains(new MemberProxyStruct(publisher, propertyEvent.PropertyName)):
-            case MemberEvent memberEvent when _publishers.Contains(new MemberProxyStruct(publisher, memberEvent.Member.Name)):
+            case PropertyEvent propertyEvent when _publishers.Contains(new MemberProxyStruct(publisher, propertyEvent.PropertyName, default)):
+            case MemberEvent memberEvent when _publishers.Contains(new MemberProxyStruct(publisher, memberEvent.Member.Name, default)):
                 return true;
         }
 
-        return _publishers.Contains(new MemberProxyStruct(publisher));
+        return _publishers.Contains(new MemberProxyStruct(publisher, default(SubscriptionMode)));
     }
 
     private void OnEventProcessing(

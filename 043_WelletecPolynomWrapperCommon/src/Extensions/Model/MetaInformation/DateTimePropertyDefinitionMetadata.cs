@@ -239,10 +239,10 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation
                 , (int)(DateTimeComparisonOptions.IgnoreYears | DateTimeComparisonOptions.IgnoreMonths | DateTimeComparisonOptions.IgnoreDays)));
 
             // Null and any value take no options, so their mask is 0.
-            AddOperation(new ComparisonOperation(NullValueOperation
+            AddOperation(new ComparisonOperation((int)CommonComparisonOperation.NullValue
                 , StringResources.MetaInformationPropertyDefinitionNullValue, 0));
 
-            AddOperation(new ComparisonOperation(AnyValueOperation
+            AddOperation(new ComparisonOperation((int)CommonComparisonOperation.AnyValue
                 , StringResources.MetaInformationPropertyDefinitionAnyValue, 0));
         }
 

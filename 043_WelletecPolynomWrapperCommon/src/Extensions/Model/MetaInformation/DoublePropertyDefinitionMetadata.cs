@@ -68,10 +68,10 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation
 			AddOperation(new ComparisonOperation((int)DoubleComparisonOperation.IsNotContained
 				, StringResources.MetaInformationPropertyDefinitionIsNotContainedDouble, 0));
 
-			AddOperation(new ComparisonOperation(NullValueOperation
+			AddOperation(new ComparisonOperation((int)CommonComparisonOperation.NullValue
 				, StringResources.MetaInformationPropertyDefinitionNullValue, 0));
 
-			AddOperation(new ComparisonOperation(AnyValueOperation
+			AddOperation(new ComparisonOperation((int)CommonComparisonOperation.AnyValue
 				, StringResources.MetaInformationPropertyDefinitionAnyValue, 0));
 		}
 

@@ -118,7 +118,7 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation
 		public PropValueDoubleFormat FormatType { get; }
 
 		/// <inheritdoc />
-		public DoubleValueKind Kind => FormatType;
+		public DoubleValueKind Kind => (DoubleValueKind)FormatType;
 
 		/// <inheritdoc />
 		public double Value { get; }

@@ -1,3 +1,5 @@
+using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
+
 namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation
 {
 	/// <summary>

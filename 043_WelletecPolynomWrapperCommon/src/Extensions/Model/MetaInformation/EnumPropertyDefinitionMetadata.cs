@@ -1,3 +1,4 @@
+using Polynom.Values;
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Values;
 using Welletec.Polynom.Common.Values.EnumValue;

@@ -1,3 +1,4 @@
+using Polynom.Values;
 using Welletec.Polynom.Common;
 using System.Collections.Generic;
 

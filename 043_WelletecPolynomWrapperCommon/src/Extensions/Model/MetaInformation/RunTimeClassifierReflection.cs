@@ -35,7 +35,7 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation
 
     public CoreObjectStorageType StorageType
     {
-      get { return CoreObjectStorageType.CreatedByRuntime; }
+      get { return CoreObjectStorageType.Transient; }
     }
 
     #endregion

@@ -5,7 +5,7 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.Numerators
     /// <summary>
     /// Обертка и владелец данных типа <see cref="INumeratorData"/> 
     /// </summary>
-    public interface INumerator: IAbleToHaveId
+    public interface INumerator: IAbleToHaveId, IModelObject
     {
         /// <summary>
         /// Данные этого объекта

@@ -11,5 +11,5 @@ public interface ISetExpressionSimplifier<T>
     /// Known simplification pairs are optional and default to null; the result is returned as a
     /// tree rather than changed in place.
     /// </summary>
-    public IExpressionTree<T> Simplify(IExpressionTree<T> tree, IList<(IExpressionNode<T>, IExpressionNode<T>)> knownSimplificationExpressions = null);
+    public IExpressionTree<T> Simplify(IExpressionTree<T> tree, IList<(IExpressionNode<T> searchingForExpression, IExpressionNode<T> replacingExpression)> knownSimplificationExpressions = null);
 }

@@ -1,4 +1,3 @@
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Collections;
 
 namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.StringAttributes;
 

@@ -18,7 +18,7 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Commo
         /// The value is an operation code cast from an enum; fullOptions is a bit mask of the
         /// option values this operation may use.
         /// </summary>
-        public ComparisonOperation(int value, string name, int fullOptions)
+        public ComparisonOperation(int value, string name, int fullOptions = 0)
         {
             Value = value;
             Name = name;

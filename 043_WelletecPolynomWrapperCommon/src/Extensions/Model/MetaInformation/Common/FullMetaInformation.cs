@@ -192,6 +192,6 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Commo
         public bool WriteAccess => false;
         public int ObjectId => 1;
         public short TypeId { get; }
-        public CoreObjectStorageType StorageType => CoreObjectStorageType.LocalTransactional;
+        public CoreObjectStorageType StorageType => CoreObjectStorageType.Transient;
     }
 }

@@ -13,7 +13,7 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Commo
     {
         private readonly List<ComparisonOperation> _comparisonOperations = new List<ComparisonOperation>();
         private readonly List<ComparisonOption> _allComparisonOptions = new List<ComparisonOption>();
-        protected PropertyDefinitionMetadata(string name, int iconCode)
+        protected PropertyDefinitionMetadata(string name, int iconCode = 0)
         {
             Name = name;
             IconCode = iconCode;

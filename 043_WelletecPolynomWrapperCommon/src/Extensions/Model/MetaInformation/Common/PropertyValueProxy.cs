@@ -77,7 +77,7 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Commo
 		{
 			// Only the plain mode (no comparison options) counts as fast-equal. Any option flag
 			// needs the full comparison.
-			return options == (int)ComparisonMode.None;
+			return options == 0;
 		}
 
 		public abstract byte[] ToBytes();

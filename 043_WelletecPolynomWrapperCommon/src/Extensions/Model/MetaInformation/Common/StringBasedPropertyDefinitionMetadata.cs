@@ -30,17 +30,17 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Commo
 		/// </summary>
 		internal sealed override void Define()
 		{
-			AddOption(new ComparisonOption((int)ComparisonMode.CaseSensitive, StringResources.MetaInformationPropertyDefinitionCaseSensitive));
-			AddOperation(new ComparisonOperation((int)StringComparisonOperation.Contains, StringResources.MetaInformationPropertyDefinitionContains, TextOperationOptions));
-			AddOperation(new ComparisonOperation((int)StringComparisonOperation.NotContains, StringResources.MetaInformationPropertyDefinitionNotContains, TextOperationOptions));
-			AddOperation(new ComparisonOperation((int)StringComparisonOperation.IsContained, StringResources.MetaInformationPropertyDefinitionIsContained, TextOperationOptions));
-			AddOperation(new ComparisonOperation((int)StringComparisonOperation.IsNotContained, StringResources.MetaInformationPropertyDefinitionIsNotContained, TextOperationOptions));
-			AddOperation(new ComparisonOperation((int)StringComparisonOperation.StartsWith, StringResources.MetaInformationPropertyDefinitionStartsWith, TextOperationOptions));
-			AddOperation(new ComparisonOperation((int)StringComparisonOperation.EndsWith, StringResources.MetaInformationPropertyDefinitionEndsWith, TextOperationOptions));
-			AddOperation(new ComparisonOperation((int)StringComparisonOperation.ExactEqual, StringResources.MetaInformationPropertyDefinitionExactEqual, TextOperationOptions));
-			AddOperation(new ComparisonOperation((int)StringComparisonOperation.NotEqual, StringResources.MetaInformationPropertyDefinitionNotEqualWith, TextOperationOptions));
-			AddOperation(new ComparisonOperation((int)StringComparisonOperation.Match, StringResources.MetaInformationPropertyDefinitionMatch, TextOperationOptions));
-			AddOperation(new ComparisonOperation((int)StringComparisonOperation.Iso13399, StringResources.MetaInformationPropertyDefinitionIso13399, TextOperationOptions));
+			AddOption(new ComparisonOption((int)StringBasedComparisonOptions.CaseSensitive, StringResources.MetaInformationPropertyDefinitionCaseSensitive));
+			AddOperation(new ComparisonOperation((int)StringBasedComparisonOperation.Contains, StringResources.MetaInformationPropertyDefinitionContains, TextOperationOptions));
+			AddOperation(new ComparisonOperation((int)StringBasedComparisonOperation.NotContains, StringResources.MetaInformationPropertyDefinitionNotContains, TextOperationOptions));
+			AddOperation(new ComparisonOperation((int)StringBasedComparisonOperation.IsContained, StringResources.MetaInformationPropertyDefinitionIsContained, TextOperationOptions));
+			AddOperation(new ComparisonOperation((int)StringBasedComparisonOperation.IsNotContained, StringResources.MetaInformationPropertyDefinitionIsNotContained, TextOperationOptions));
+			AddOperation(new ComparisonOperation((int)StringBasedComparisonOperation.StartsWith, StringResources.MetaInformationPropertyDefinitionStartsWith, TextOperationOptions));
+			AddOperation(new ComparisonOperation((int)StringBasedComparisonOperation.EndsWith, StringResources.MetaInformationPropertyDefinitionEndsWith, TextOperationOptions));
+			AddOperation(new ComparisonOperation((int)StringBasedComparisonOperation.Equal, StringResources.MetaInformationPropertyDefinitionExactEqual, TextOperationOptions));
+			AddOperation(new ComparisonOperation((int)StringBasedComparisonOperation.NotEqual, StringResources.MetaInformationPropertyDefinitionNotEqualWith, TextOperationOptions));
+			AddOperation(new ComparisonOperation((int)StringBasedComparisonOperation.Match, StringResources.MetaInformationPropertyDefinitionMatch, TextOperationOptions));
+			AddOperation(new ComparisonOperation((int)StringBasedComparisonOperation.Iso13399, StringResources.MetaInformationPropertyDefinitionIso13399, TextOperationOptions));
 			// NullValue and AnyValue ignore the compared text, so no text options apply to them.
 			AddOperation(new ComparisonOperation((int)CommonComparisonOperation.NullValue, StringResources.MetaInformationPropertyDefinitionNullValue));
 			AddOperation(new ComparisonOperation((int)CommonComparisonOperation.AnyValue, StringResources.MetaInformationPropertyDefinitionAnyValue));

@@ -35,7 +35,7 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.EnumW
         {
             // Equality uses the approximate AreAboutEqual on the numbers but exact equality on the
             // descriptions.
-            return  _enumDoubleItem.Value.AreAboutEqual(_patternEnumDoubleItem.Value) && _enumDoubleItem.Description == _patternEnumDoubleItem.Description;
+            return  DoubleExtensions.AreAboutEqual(_enumDoubleItem.Value, _patternEnumDoubleItem.Value) && _enumDoubleItem.Description == _patternEnumDoubleItem.Description;
         }
 
         /// <summary>Смотрит не равно ли значение элемента перечисления и значение шаблона.&lt;br&gt;Чувствительно к регистру</summary>
@@ -80,7 +80,7 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.EnumW
         {
             // Contains only checks approximate equality of the numbers and ignores the
             // descriptions.
-            return _value.AreAboutEqual(_patternValue);
+            return DoubleExtensions.AreAboutEqual(_value, _patternValue);
         }
 
         /// <summary>Не содержит</summary>

@@ -33,8 +33,8 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.EnumW
             AddOperation(new ComparisonOperation((int)EnumStringComparisonOperation.Iso13399, StringResources.MetaInformationPropertyDefinitionIso13399, 0));
             // The null and any-value operations reuse the shared column codes, so their integer
             // values must not collide with the enumerated text codes.
-            AddOperation(new ComparisonOperation((int)ColumnMetaInformationComparisonOperation.NullValue, StringResources.MetaInformationPropertyDefinitionNullValue, 0));
-            AddOperation(new ComparisonOperation((int)ColumnMetaInformationComparisonOperation.AnyValue, StringResources.MetaInformationPropertyDefinitionAnyValue, 0));
+            AddOperation(new ComparisonOperation((int)CommonComparisonOperation.NullValue, StringResources.MetaInformationPropertyDefinitionNullValue, 0));
+            AddOperation(new ComparisonOperation((int)CommonComparisonOperation.AnyValue, StringResources.MetaInformationPropertyDefinitionAnyValue, 0));
         }
         
         /// <summary>
