@@ -1,6 +1,5 @@
 #pragma warning disable
 
-using Welletec.Polynom.Common.Interfaces;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine;
 using Welletec.Polynom.Engine.Common.Identificable;
@@ -25,7 +24,7 @@ namespace Welletec.Polynom.Wrapper.EventLogRecords
 		/// The class is marked as a singleton, so the object manager is expected to hold one root;
 		/// the constructor is protected and only forwards to the base.
 		/// </summary>
-		protected EventLogRootData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.AutoDetect, Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Real) : base(objectManager, cls, identifier, storageType, state)
+		protected EventLogRootData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Real) : base(objectManager, cls, identifier, storageType, state)
 		{
 		}
 		

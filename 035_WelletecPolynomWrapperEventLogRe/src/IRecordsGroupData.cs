@@ -7,7 +7,7 @@ namespace Welletec.Polynom.Wrapper.EventLogRecords
   /// <summary>
   /// Данные класса "Группа записей".
   /// </summary>  
-  public interface IRecordsGroupData : ICoreObject
+  public interface IRecordsGroupData : ICoreObject, Welletec.Polynom.Engine.Common.Interfaces.IObjectIdentifier
   {
     /// <summary>
     /// Дочерние группы записей.

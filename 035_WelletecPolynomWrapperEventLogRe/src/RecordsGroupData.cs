@@ -16,7 +16,7 @@ namespace Welletec.Polynom.Wrapper.EventLogRecords
         /// Гарантирует создание экземпляра интерфейса только одним способом - через Core
         /// </summary>
         protected RecordsGroupData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, 
-            CoreObjectStorageType storageType = CoreObjectStorageType.Default, Polynom.Engine.Common.Interfaces.ObjectState state = Polynom.Engine.Common.Interfaces.ObjectState.Saved)
+            CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, Polynom.Engine.Common.Interfaces.ObjectState state = Polynom.Engine.Common.Interfaces.ObjectState.Saved)
             : base(objectManager, cls, identifier, storageType, state) { }
             
         public void Delete()

@@ -1,6 +1,5 @@
 #pragma warning disable
 
-using Welletec.Polynom.Common.Interfaces;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine;
 using Welletec.Polynom.Engine.Common.Identificable;
@@ -18,7 +17,7 @@ namespace Welletec.Polynom.Wrapper.EventLogRecords
 	{
 		#region Constructors
 		
-		protected SessionRecordsGroupData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.AutoDetect, Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Real) : base(objectManager, cls, identifier, storageType, state)
+		protected SessionRecordsGroupData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Real) : base(objectManager, cls, identifier, storageType, state)
 		{
 		}
 		
@@ -138,11 +137,11 @@ namespace Welletec.Polynom.Wrapper.EventLogRecords
 			}
 		}
 			
-		public Welletec.Polynom.Wrapper.Properties.SessionResultTypes SessionResult { 
+		public SessionResultTypes SessionResult { 
 			get {
 				// The model stores the result as int while the enum is taken through uint; the
 				// double cast keeps the bit pattern, so a stored -1 reads as 0xFFFFFFFF.
-				return (Welletec.Polynom.Wrapper.Properties.SessionResultTypes)(uint)(int)GetMemberValue(AttributeSessionResult);
+				return (SessionResultTypes)(uint)(int)GetMemberValue(AttributeSessionResult);
 			}
 			set {
 				// Mirrors the getter: the enum goes to uint then int, so values above int.MaxValue

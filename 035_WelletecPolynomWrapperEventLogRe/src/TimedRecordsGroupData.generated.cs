@@ -1,7 +1,6 @@
 #pragma warning disable
 
 using System;
-using Welletec.Polynom.Common.Interfaces;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine;
 using Welletec.Polynom.Engine.Common.Identificable;
@@ -23,7 +22,7 @@ namespace Welletec.Polynom.Wrapper.EventLogRecords
 		/// instantiated; the constructor just forwards the storage type and object state to the
 		/// base.
 		/// </summary>
-		protected TimedRecordsGroupData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.AutoDetect, Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Real) : base(objectManager, cls, identifier, storageType, state)
+		protected TimedRecordsGroupData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Real) : base(objectManager, cls, identifier, storageType, state)
 		{
 		}
 		

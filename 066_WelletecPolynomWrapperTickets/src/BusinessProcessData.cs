@@ -4,12 +4,7 @@ using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Engine.Common.Interfaces;
-using Welletec.Polynom.Engine.Common.Log;
-using Welletec.Polynom.Engine.Common.Log.Implementation;
-using Welletec.Polynom.Common.Logging;
-using Welletec.Polynom.Common.Logging.Extenssions.Log4cl;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
-using Welletec.Polynom.Engine.Core.Metadata;
 
 namespace Welletec.Polynom.Wrapper.Tickets
 {
@@ -19,7 +14,7 @@ namespace Welletec.Polynom.Wrapper.Tickets
 	/// </summary>
 	public class BusinessProcessData : CoreObject, IBusinessProcessData
 	{
-		protected BusinessProcessData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.ObjectType, ObjectState state = ObjectState.Normal) : base(objectManager, cls, identifier, storageType, state) { }
+		protected BusinessProcessData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Normal) : base(objectManager, cls, identifier, storageType, state) { }
 
 		#region RunTimeModelGetters
 		/// <summary>

@@ -6,7 +6,7 @@ namespace Welletec.Polynom.Wrapper.Tickets {
     /// BusinessProcessItemNextNodesToPrevNodesData records, reachable from both ends.
     /// </summary>
     public abstract class BusinessProcessItemData : Engine.Core.Entity.Object.CoreObject, IBusinessProcessItemData {
-        protected BusinessProcessItemData(ICoreObjectManager objectManager, IRunTimeClass cls, Engine.Common.Identificable.CoreObjectIdentifier identifier, Engine.Core.Entity.CoreObjectStorageType storageType = Engine.Core.Entity.CoreObjectStorageType.Undefined, Engine.Common.Interfaces.ObjectState state = Engine.Common.Interfaces.ObjectState.New) : base(objectManager, cls, identifier, storageType, state) { }
+        protected BusinessProcessItemData(ICoreObjectManager objectManager, IRunTimeClass cls, Engine.Common.Identificable.CoreObjectIdentifier identifier, Engine.Core.Entity.CoreObjectStorageType storageType = Engine.Core.Entity.CoreObjectStorageType.Persistent, Engine.Common.Interfaces.ObjectState state = Engine.Common.Interfaces.ObjectState.New) : base(objectManager, cls, identifier, storageType, state) { }
         public void Delete() {
             PrivateDelete();
         }

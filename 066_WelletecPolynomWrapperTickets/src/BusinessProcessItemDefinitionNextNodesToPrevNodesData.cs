@@ -28,7 +28,7 @@ namespace Welletec.Polynom.Wrapper.Tickets
         /// A link object joining two process items. The object manager creates it through this
         /// protected constructor.
         /// </summary>
-        protected BusinessProcessItemDefinitionNextNodesToPrevNodesData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Normal, ObjectState state = ObjectState.New)
+        protected BusinessProcessItemDefinitionNextNodesToPrevNodesData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.New)
                         : base(objectManager, cls, identifier, storageType, state) { }
         #endregion
 

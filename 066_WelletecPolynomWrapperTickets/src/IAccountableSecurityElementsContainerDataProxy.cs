@@ -9,7 +9,7 @@ public static class IAccountableSecurityElementsContainerDataProxy
 {
     public static Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeInterface RunTimeInterface()
     {
-        return Welletec.Polynom.Engine.Runtimemodel.Classes.RunTimeModelManagerFactory.GetRunTimeInterface(new("9b898911-60e0-85de-7610-349f57106c27"));
+        return Welletec.Polynom.Engine.Runtimemodel.Classes.RunTimeModelManagerFactory.GetRunTimeInterface(new Guid("9b898911-60e0-85de-7610-349f57106c27"));
     }
 
     public static Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeRole RoleContainerOwner

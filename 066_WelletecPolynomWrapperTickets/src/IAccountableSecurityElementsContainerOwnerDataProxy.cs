@@ -5,7 +5,7 @@ public static class IAccountableSecurityElementsContainerOwnerDataProxy
 {
     public static Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeInterface RunTimeInterface()
     {
-        return Welletec.Polynom.Engine.Runtimemodel.Classes.RunTimeModelManagerFactory.GetRunTimeInterface(new("51d04380-af07-4676-b45e-f427bf45ece7"));
+        return Welletec.Polynom.Engine.Runtimemodel.Classes.RunTimeModelManagerFactory.GetRunTimeInterface(new Guid("51d04380-af07-4676-b45e-f427bf45ece7"));
     }
 
     public static Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeRole RoleContainer

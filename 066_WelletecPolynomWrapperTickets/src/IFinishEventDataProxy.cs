@@ -2,10 +2,6 @@ using System;
 using Welletec.Polynom.Engine.DataLayer;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
-using Welletec.Polynom.Engine.Common.Log;
-using Welletec.Polynom.Engine.Common.Log.Implementation;
-using Welletec.Polynom.Common.Logging;
-using Welletec.Polynom.Common.Logging.Extenssions.Log4cl;
 
 namespace Welletec.Polynom.Wrapper.Tickets
 {

@@ -2,13 +2,8 @@ using System;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Core.Entity.Object;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Core.Compare;
 using Welletec.Polynom.Engine.Core.Entity;
-using Welletec.Polynom.Engine.Core.Interfaces.Entity;
-using Welletec.Polynom.Engine.Core.Storage.CoreStorageObject;
-using Welletec.Polynom.Engine.Core.Query;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
-using Welletec.Polynom.Engine.Runtimemodel.DataLayer;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Wrapper.Tickets;
 namespace Welletec.Polynom.Wrapper.Tickets

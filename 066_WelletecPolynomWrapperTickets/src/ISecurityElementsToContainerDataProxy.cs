@@ -9,7 +9,7 @@ public static class ISecurityElementsToContainerDataProxy
 {
     public static Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeInterface RunTimeInterface()
     {
-        return Welletec.Polynom.Engine.Runtimemodel.Classes.RunTimeModelManagerFactory.GetRunTimeInterface(new("dd75a5bb-d51d-36da-05ea-8ace28452e4d"));
+        return Welletec.Polynom.Engine.Runtimemodel.Classes.RunTimeModelManagerFactory.GetRunTimeInterface(new Guid("dd75a5bb-d51d-36da-05ea-8ace28452e4d"));
     }
 
     public static Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeRole RoleContainers

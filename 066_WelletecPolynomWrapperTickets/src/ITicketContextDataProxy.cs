@@ -9,7 +9,7 @@ public static class ITicketContextDataProxy
     /// </summary>
     public static Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeInterface RunTimeInterface()
     {
-        return Welletec.Polynom.Engine.Runtimemodel.Classes.RunTimeModelManagerFactory.GetRunTimeInterface(new("86960915-bd7c-4bed-965c-d333e4c75362"));
+        return Welletec.Polynom.Engine.Runtimemodel.Classes.RunTimeModelManagerFactory.GetRunTimeInterface(new Guid("86960915-bd7c-4bed-965c-d333e4c75362"));
     }
 
     /// <summary>

@@ -10,7 +10,7 @@ public static class ITicketDataProxy
 {
     public static Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeInterface RunTimeInterface()
     {
-        return Welletec.Polynom.Engine.Runtimemodel.Classes.RunTimeModelManagerFactory.GetRunTimeInterface(new("2f87b075-7735-730a-9708-9b4b0c449044"));
+        return Welletec.Polynom.Engine.Runtimemodel.Classes.RunTimeModelManagerFactory.GetRunTimeInterface(new Guid("2f87b075-7735-730a-9708-9b4b0c449044"));
     }
 
     /// <summary>

@@ -5,7 +5,7 @@ public static class ITicketMessagesOwnerDataProxy
 {
     public static Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeInterface RunTimeInterface()
     {
-        return Welletec.Polynom.Engine.Runtimemodel.Classes.RunTimeModelManagerFactory.GetRunTimeInterface(new("68f7103a-588d-4842-baa1-645666af7ef3"));
+        return Welletec.Polynom.Engine.Runtimemodel.Classes.RunTimeModelManagerFactory.GetRunTimeInterface(new Guid("68f7103a-588d-4842-baa1-645666af7ef3"));
     }
 
     public static Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeRole RoleMessages

@@ -10,10 +10,8 @@ using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Wrapper.Common;
-using Welletec.Polynom.Wrapper.Common.Traversing;
 using Welletec.Polynom.Wrapper.Properties;
 using Welletec.Polynom.Wrapper.Security;
-using Welletec.Polynom.Wrapper.Security.Common;
 using Welletec.Polynom.Wrapper.Storage;
 namespace Welletec.Polynom.Wrapper.Tickets
 {

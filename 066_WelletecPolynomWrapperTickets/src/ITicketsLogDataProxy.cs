@@ -1,15 +1,11 @@
 using System;
 
 using Welletec.Polynom.Engine.Common;
-using Welletec.Polynom.Engine.Common.Exceptions;
 using Welletec.Polynom.Engine.Common.Identificable;
-using Welletec.Polynom.Engine.Common.Notifications;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Entity.Object;
-using Welletec.Polynom.Engine.Core.Helpers;
 using Welletec.Polynom.Engine.Metamodel;
 using Welletec.Polynom.Engine.Metamodel.Interfaces;
-using Welletec.Polynom.Engine.Orm.Entity;
 using Welletec.Polynom.Engine.Runtimemodel;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;

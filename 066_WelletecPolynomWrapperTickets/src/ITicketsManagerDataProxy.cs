@@ -5,7 +5,7 @@ public static class ITicketsManagerDataProxy
 {
     public static Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeInterface RunTimeInterface()
     {
-        return Welletec.Polynom.Engine.Runtimemodel.Classes.RunTimeModelManagerFactory.GetRunTimeInterface(new("ec2adfff-cfdf-0a5c-d767-555267dbe807"));
+        return Welletec.Polynom.Engine.Runtimemodel.Classes.RunTimeModelManagerFactory.GetRunTimeInterface(new Guid("ec2adfff-cfdf-0a5c-d767-555267dbe807"));
     }
 
     public static Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeRole RoleAllTickets

@@ -19,7 +19,7 @@ namespace Welletec.Polynom.Wrapper.Tickets;
         public class UserTaskDefinitionData :BusinessProcessItemDefinitionData, IUserTaskDefinitionData
         {
             
-            protected UserTaskDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.NONE, ObjectState state = ObjectState.Persistent) 
+            protected UserTaskDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Persistent) 
                 : base(objectManager, cls, identifier, storageType, state)
             {
             }
@@ -145,7 +145,7 @@ namespace Welletec.Polynom.Wrapper.Tickets;
         public class GatewayDefinitionData :BusinessProcessItemDefinitionData, IGatewayDefinitionData
         {
             
-            protected GatewayDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.NONE, ObjectState state = ObjectState.Persistent) 
+            protected GatewayDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Persistent) 
                 : base(objectManager, cls, identifier, storageType, state)
             {
             }
@@ -206,7 +206,7 @@ namespace Welletec.Polynom.Wrapper.Tickets;
         public abstract class BusinessProcessItemDefinitionData :CoreObject, IBusinessProcessItemDefinitionData
         {
             
-            protected BusinessProcessItemDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.NONE, ObjectState state = ObjectState.Persistent) 
+            protected BusinessProcessItemDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Persistent) 
                 : base(objectManager, cls, identifier, storageType, state)
             {
             }
@@ -390,6 +390,9 @@ namespace Welletec.Polynom.Wrapper.Tickets;
             #endregion
 
             #region Реализации
+            /// <summary>Имя роли реализаций в модели.</summary>
+            public const string RealizationsRTEName = "Realizations";
+
             /// <summary>Коллекция реализаций</summary>
             public ICoreObjectWrapperCollection<IBusinessProcessItemData> Realizations
             {
@@ -412,7 +415,7 @@ namespace Welletec.Polynom.Wrapper.Tickets;
         public abstract class EventDefinitionData :BusinessProcessItemDefinitionData, IEventDefinitionData
         {
             
-            protected EventDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.NONE, ObjectState state = ObjectState.Persistent) 
+            protected EventDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Persistent) 
                 : base(objectManager, cls, identifier, storageType, state)
             {
             }

@@ -7,7 +7,7 @@ namespace Welletec.Polynom.Wrapper.Tickets {
     /// through a role looked up from the runtime classifier of this type.
     /// </summary>
     public class LaneData : Engine.Core.Entity.Object.CoreObject, ILaneData {
-        protected LaneData(ICoreObjectManager objectManager, IRunTimeClass cls, Engine.Common.Identificable.CoreObjectIdentifier identifier, Engine.Core.Entity.CoreObjectStorageType storageType = Engine.Core.Entity.CoreObjectStorageType.Undefined, Engine.Common.Interfaces.ObjectState state = Engine.Common.Interfaces.ObjectState.New) : base(objectManager, cls, identifier, storageType, state) { }
+        protected LaneData(ICoreObjectManager objectManager, IRunTimeClass cls, Engine.Common.Identificable.CoreObjectIdentifier identifier, Engine.Core.Entity.CoreObjectStorageType storageType = Engine.Core.Entity.CoreObjectStorageType.Persistent, Engine.Common.Interfaces.ObjectState state = Engine.Common.Interfaces.ObjectState.New) : base(objectManager, cls, identifier, storageType, state) { }
         public void Delete() {
             PrivateDelete();
         }

@@ -3,9 +3,7 @@ using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Entity.Object;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Common.Interfaces;
-using Welletec.Polynom.Engine.Core.Storage.CoreStorageObject;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
-using Welletec.Polynom.Engine.Runtimemodel.DataLayer;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Wrapper.Tickets;
 using Welletec.RDM.Verification;
@@ -44,6 +42,9 @@ namespace Welletec.Polynom.Wrapper.Tickets
         {
             get { return (IRunTimeAttribute)RunTimeClass().AllMembers[2]; }
         }
+        /// <summary>Имя роли Lanes в модели.</summary>
+        public const string LanesRTEName = "Lanes";
+
         public static IRunTimeRole RoleLanes
         {
             get { return (IRunTimeRole)RunTimeClass().AllMembers[3]; }

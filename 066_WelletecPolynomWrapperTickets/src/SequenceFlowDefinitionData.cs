@@ -7,7 +7,6 @@ using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Engine.Core.Entity;
-using Welletec.Polynom.Engine.Core.Entity.Objectlinks;
 using Welletec.Polynom.Engine.Core.Exceptions;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.DataLayer;
@@ -15,10 +14,7 @@ using Welletec.Polynom.Engine.Metamodel.Extensions;
 using Welletec.Polynom.Engine.Orm;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
-using Welletec.Polynom.Engine.Runtimemodel.Types;
 using Welletec.Polynom.Wrapper.Common;
-using Welletec.Polynom.Wrapper.Common.Metamodel.Extension;
-using Welletec.Polynom.Wrapper.Common.SaveOption;
 using Welletec.Polynom.Wrapper.Measurements;
 using Welletec.Polynom.Wrapper.Notifications;
 
@@ -37,7 +33,7 @@ namespace Welletec.Polynom.Wrapper.Tickets
         /// A sequence flow is itself a process item, so it shares the item member layout at indices
         /// 0 to 6.
         /// </summary>
-        protected SequenceFlowDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Normal, ObjectState state = ObjectState.New)
+        protected SequenceFlowDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.New)
                         : base(objectManager, cls, identifier, storageType, state) { }
 
         #endregion

@@ -2,7 +2,6 @@ using Welletec.Polynom.Engine.Concurrency.Data;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Entity.Object;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Metamodel.Common;
 using Welletec.Polynom.Engine.Runtimemodel.Classes;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Wrapper.Common;
@@ -16,7 +15,7 @@ namespace Welletec.Polynom.Wrapper.Tickets
   /// </summary>
   public class TicketConceptAppointerData: CoreObject, ITicketConceptAppointerData
   {
-    protected TicketConceptAppointerData(ICoreObjectManager objectManager, IRunTimeClass cls, DataObject dataObject, CoreObjectStorageType storageType = CoreObjectStorageType.Default, Engine.Common.Interfaces.ObjectState state = Engine.Common.Interfaces.ObjectState.None) : base(objectManager, cls, dataObject, storageType, state) { }
+    protected TicketConceptAppointerData(ICoreObjectManager objectManager, IRunTimeClass cls, Engine.Common.Identificable.CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, Engine.Common.Interfaces.ObjectState state = Engine.Common.Interfaces.ObjectState.None) : base(objectManager, cls, identifier, storageType, state) { }
     public void Delete() { PrivateDelete(); }
     public static IRunTimeClass RunTimeClass() { return (IRunTimeClass) RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(TicketConceptAppointerData)); }
     

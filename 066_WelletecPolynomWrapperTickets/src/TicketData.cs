@@ -3,9 +3,6 @@ namespace Welletec.Polynom.Wrapper.Tickets
     using Welletec.Polynom.Engine.Core.Entity;
     using Welletec.Polynom.Engine.Core.Entity.Object;
     using Welletec.Polynom.Engine.Core.Interfaces;
-    using Welletec.Polynom.Engine.DataLayer.Classifiers.Runtimemodel;
-    using Welletec.Polynom.Engine.Metamodel.Cache;
-    using Welletec.Polynom.Engine.Orm.Wrapper;
     using Welletec.Polynom.Wrapper.Common;
     using Welletec.Polynom.Wrapper.Notifications;
     using Welletec.Polynom.Wrapper.Properties;
@@ -26,7 +23,7 @@ namespace Welletec.Polynom.Wrapper.Tickets
             ICoreObjectManager objectManager,
             Engine.Runtimemodel.Interfaces.IRunTimeClass cls,
             Engine.Common.Identificable.CoreObjectIdentifier identifier,
-            CoreObjectStorageType storageType = CoreObjectStorageType.Default,
+            CoreObjectStorageType storageType = CoreObjectStorageType.Persistent,
             Engine.Common.Interfaces.ObjectState state = Engine.Common.Interfaces.ObjectState.Existing
         ) : base(objectManager, cls, identifier, storageType, state)
         {

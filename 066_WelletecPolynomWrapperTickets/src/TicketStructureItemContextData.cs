@@ -9,10 +9,8 @@ using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Wrapper.Common;
-using Welletec.Polynom.Wrapper.Common.Traversing;
 using Welletec.Polynom.Wrapper.Properties;
 using Welletec.Polynom.Wrapper.Security;
-using Welletec.Polynom.Wrapper.Security.Common;
 using Welletec.Polynom.Wrapper.Storage;
 namespace Welletec.Polynom.Wrapper.Tickets
 {
@@ -22,7 +20,7 @@ public class TicketStructureItemContextData : CoreObject, ITicketStructureItemCo
     /// <summary>
     /// NEVER USE CONSTRUCTORS TO CREATE A NEW OBJECT! The constructors used only for initialization by manager. Using constructors directly can break the system!
     /// </summary>      
-    protected TicketStructureItemContextData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.None, ObjectState state = ObjectState.Calculated)
+    protected TicketStructureItemContextData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Calculated)
         : base(objectManager, cls, identifier, storageType,  state)
     {
     }

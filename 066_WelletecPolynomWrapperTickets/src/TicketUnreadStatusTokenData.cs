@@ -10,9 +10,7 @@ using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Wrapper.Common;
-using Welletec.Polynom.Wrapper.Common.Traversing;
 using Welletec.Polynom.Wrapper.Security;
-using Welletec.Polynom.Wrapper.Security.Common;
 using Welletec.Polynom.Wrapper.Storage;
 namespace Welletec.Polynom.Wrapper.Tickets
 {
@@ -22,7 +20,7 @@ public class TicketUnreadStatusTokenData : CoreObject, ITicketUnreadStatusTokenD
     /// <summary>
     /// NEVER USE CONSTRUCTORS TO CREATE A NEW OBJECT! The constructors used only for initialization by manager. Using constructors directly can break the system!
     /// </summary>      
-    protected TicketUnreadStatusTokenData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.None, ObjectState state = ObjectState.Calculated)
+    protected TicketUnreadStatusTokenData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Calculated)
         : base(objectManager, cls, identifier, storageType,  state)
     {
     }

@@ -23,7 +23,7 @@ namespace Welletec.Polynom.Wrapper.Tickets
 		/// <param name="identifier">Идентификатор объекта</param>		
 		/// <param name="storageType">Тип хранения</param>		
 		/// <param name="state">Состояние объекта</param>		
-		protected TicketsLogData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.External, ObjectState state = ObjectState.New)
+		protected TicketsLogData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.New)
 			: base(objectManager, cls, identifier, storageType, state)
 		{
 		}		

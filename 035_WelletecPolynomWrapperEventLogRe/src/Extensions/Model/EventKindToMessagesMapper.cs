@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model.Resources;
 
 namespace Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model
 {

@@ -232,7 +232,7 @@ namespace Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model
                 groups = new HashSet<TimedRecordsGroupData>(
                     setToProcess
                         .Select((group, _) => group.Parent as TimedRecordsGroupData)
-                        .Where(group => group != null)
+                        .Where(group => group is not null)
                         .Distinct());
 
                 groups.Remove(null);
@@ -293,7 +293,7 @@ namespace Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model
         public void Update()
         {
             // The root is refreshed before its Update so it sees changes made by other sessions.
-            _objectManager.Refresh(EventLogRoot.Data, refreshUnchangedObjects: true);
+            _objectManager.Refresh(EventLogRoot.Data);
             EventLogRoot.Update();
 
             // Only groups already fetched into this object space are considered; groups not loaded
@@ -305,7 +305,7 @@ namespace Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model
                                                                         .Where(data => data.SessionResult == SessionResultTypes.Opened))
             {
                 ISessionRecordsGroup session = ModelObjectsFactory.CreateSessionRecordsGroup(sessionRecordsGroupData);
-                _objectManager.Refresh(sessionRecordsGroupData, refreshUnchangedObjects: true);
+                _objectManager.Refresh(sessionRecordsGroupData);
                 session.Update();
             }
 
@@ -318,7 +318,7 @@ namespace Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model
                                                                                     TransactionResultTypes.Undefined))
             {
                 ITransactionRecordsGroup transaction = ModelObjectsFactory.CreateTransactionRecordsGroup(transactionRecordsGroupData);
-                _objectManager.Refresh(transactionRecordsGroupData, refreshUnchangedObjects: true);
+                _objectManager.Refresh(transactionRecordsGroupData);
                 transaction.Update();
             }
         }

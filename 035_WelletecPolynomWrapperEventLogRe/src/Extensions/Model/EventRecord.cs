@@ -131,7 +131,7 @@ public class EventRecord : ModelObject, IEventRecord
         // on group changes.
         if (RecordsGroup is IRecordWithResult recordsGroup)
         {
-            subscriptions.Add(new MemberProxy(recordsGroup, "Result", SubscriptionMode.CalculatedValue));
+            subscriptions.Add(new MemberProxy(recordsGroup, "Result", SubscriptionMode.Hard));
         }
 
         return subscriptions;
@@ -143,7 +143,7 @@ public class EventRecord : ModelObject, IEventRecord
 
         if (RecordsGroup is IRecordWithUser recordsGroup)
         {
-            subscriptions.Add(new MemberProxy(recordsGroup, "UserId", SubscriptionMode.CalculatedValue));
+            subscriptions.Add(new MemberProxy(recordsGroup, "UserId", SubscriptionMode.Hard));
         }
 
         return subscriptions;

@@ -85,7 +85,7 @@ public class SessionRecordsGroup : TimedRecordsGroup, ISessionRecordsGroup
     {
         return new IPublisher[]
         {
-            new MemberProxy(this, "CurrentUserId", SubscriptionMode.CalculatedValue)
+            new MemberProxy(this, "CurrentUserId", SubscriptionMode.Hard)
         };
     }
 

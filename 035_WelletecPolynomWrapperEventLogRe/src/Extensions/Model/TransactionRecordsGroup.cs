@@ -83,7 +83,7 @@ public class TransactionRecordsGroup : TimedRecordsGroup, ITransactionRecordsGro
 
     private IPublisher SubscribeResult()
     {
-        return new MemberProxy(this, "TransactionResult", SubscriptionMode.CalculatedValue);
+        return new MemberProxy(this, "TransactionResult", SubscriptionMode.Hard);
     }
 
     protected override IList<IPublisher> SubscribeUserId()
@@ -94,7 +94,7 @@ public class TransactionRecordsGroup : TimedRecordsGroup, ITransactionRecordsGro
         // changes.
         if (Parent is IRecordWithUser recordsGroup)
         {
-            subscriptions.Add(new MemberProxy(recordsGroup, "UserId", SubscriptionMode.CalculatedValue));
+            subscriptions.Add(new MemberProxy(recordsGroup, "UserId", SubscriptionMode.Hard));
         }
 
         return subscriptions;

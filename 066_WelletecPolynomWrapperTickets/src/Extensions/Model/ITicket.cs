@@ -128,12 +128,12 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
 		/// <summary>
 		/// Характер поручения.
 		/// </summary>
-		AscModelTicket.TicketNature Nature { get; set; }
+		global::Welletec.Polynom.Wrapper.Tickets.TicketNature Nature { get; set; }
 
 		/// <summary>
 		/// Статус поручения.
 		/// </summary>
-		AscModelTicket.TicketStatus Status { get; set; }
+		global::Welletec.Polynom.Wrapper.Tickets.TicketStatus Status { get; set; }
 
 		/// <summary>
 		/// Есть ли права на редактирование приоритета поручения?
@@ -143,7 +143,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
 		/// <summary>
 		/// Приоритет поручения.
 		/// </summary>
-		AscModelTicket.TicketPriority Priority { get; set; }
+		global::Welletec.Polynom.Wrapper.Tickets.TicketPriority Priority { get; set; }
 
 		/// <summary>
 		/// Бизнес-процесс поручения.

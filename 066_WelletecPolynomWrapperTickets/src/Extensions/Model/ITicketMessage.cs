@@ -68,6 +68,6 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
 		/// <summary>
 		/// Тип сообщения.
 		/// </summary>
-		AscModelTicket.TicketMessageType MessageType { get; }
+		global::Welletec.Polynom.Wrapper.Tickets.TicketMessageType MessageType { get; }
 	}
 }

@@ -108,7 +108,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
 		/// Статус поручения.
 		/// </param>
 		AscModelTicket.ITicket CreateTicket(AscModelTicket.BusinessProcesses.IBusinessProcess businessProcess, string structureItemLocation, DateTime dateOfCreation, AscSM.IUser creator,
-			Guid id, AscModelTicket.TicketStatus status, DateTime? dateOfStart = null, DateTime? dateOfCompletion = null);
+			Guid id, global::Welletec.Polynom.Wrapper.Tickets.TicketStatus status, DateTime? dateOfStart = null, DateTime? dateOfCompletion = null);
 
 		/// <summary>
 		/// Метод возвращает бизнес-процесс поручения.

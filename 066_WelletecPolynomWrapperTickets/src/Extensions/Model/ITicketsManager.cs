@@ -149,7 +149,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
 		/// <param name="author">
 		/// Автор сообщения.
 		/// </param>
-		AscModelTicket.ITicketMessage CreateTicketMessage(AscModelTicket.ITicketMessagesOwner ticketMessagesOwner, AscModelTicket.TicketMessageType messageType, string body, string header, System.DateTime dateOfCreation, bool isEdited, AscSM.IUser author);
+		AscModelTicket.ITicketMessage CreateTicketMessage(AscModelTicket.ITicketMessagesOwner ticketMessagesOwner, global::Welletec.Polynom.Wrapper.Tickets.TicketMessageType messageType, string body, string header, System.DateTime dateOfCreation, bool isEdited, AscSM.IUser author);
 
 		/// <summary>
 		/// Объект, создающий объекты для восстановления из данных.

@@ -12,7 +12,9 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
 	/// <summary>
 	/// Фабрика объектов модели.
 	/// </summary>
-	public interface ITicketsModelFactory : AscU.IModelObjectsFactory, System.IDisposable
+	public interface ITicketsModelFactory : AscU.IModelObjectsFactory, System.IDisposable,
+		// The one factory of every wrapper registry that TicketsModelRegistry.Create builds.
+		AscU.ICommonModelFactory, Welletec.Polynom.Wrapper.Security.Extensions.Model.ISecurityModelFactory, Welletec.Polynom.Wrapper.Storage.Extensions.Model.IStorageModelFactory, Welletec.Polynom.Wrapper.Measurements.Extensions.Model.IMeasurementsModelFactory, Welletec.Polynom.Wrapper.Notifications.Extensions.Model.INotificationsModelFactory, AscP.IPropertiesModelFactory, AscP.Catalogization.ICatalogizationPackageFactory, AscP.ClassIds.IClassIdsPackageFactory, AscP.Concepts.IConceptsPackageFactory, AscP.Contracts.IContractsPackageFactory, AscP.Definitions.IDefinitionsPackageFactory, AscP.Documents.IDocumentsPackageFactory, AscP.ElementFactories.IElementFactoriesPackageFactory, AscP.Favorites.IFavoritesPackageFactory, AscP.Formulas.IFormulasPackageFactory, AscP.Links.ILinksPackageFactory, AscP.Mdm.IMdmPackageFactory, AscP.Ownership.IOwnershipPackageFactory, AscP.PropertyDefinitions.IPropertyDefinitionsPackageFactory, AscP.RestrictedLists.IRestrictedListPackageFactory, AscP.Scopes.IScopesPackageFactory, AscP.Search.ISearchPackageFactory, AscP.SerialNumbersPackage.ISerialNumbersPackageFactory, AscP.StandardReferences.IStandardReferencesPackageFactory, AscP.Viewpoints.IViewpointPackageFactory
 	{
 		/// <summary>
 		/// Метод выполняет инициализацию.
@@ -28,7 +30,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
 		/// <param name="data">
 		/// Данные по поручению.
 		/// </param>
-		AscModelTicket.ITicket CreateTicket(AscModelTicket.ITicketData data);
+		AscModelTicket.ITicket CreateTicket(global::Welletec.Polynom.Wrapper.Tickets.ITicketData data);
 
 		/// <summary>
 		/// Метод создает менеджер поручений.
@@ -36,7 +38,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
 		/// <param name="data">
 		/// Данные по менеджеру поручений.
 		/// </param>
-		AscModelTicket.ITicketsManager CreateTicketsManager(AscModelTicket.ITicketsManagerData data);
+		AscModelTicket.ITicketsManager CreateTicketsManager(global::Welletec.Polynom.Wrapper.Tickets.ITicketsManagerData data);
 
 		/// <summary>
 		/// Метод создает TicketMigrationManager.

@@ -28,7 +28,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model;
 /// Central entry point for the ticket workflow model: factories for process definitions, runtime
 /// items and commands, plus mapping between ticket enums and stored property values.
 /// </summary>
-public interface ITicketsModelRegistry : IModelRegistry, IBuiltinConceptsSource
+public interface ITicketsModelRegistry : IModelRegistry, IBuiltinConceptsSource, IDisposable
 {
     ICommonModelRegistry CommonModelRegistry { get; }
     IPropertiesModelRegistry PropertiesModelRegistry { get; }

@@ -8,7 +8,6 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Appointing;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Events;
 using Welletec.Polynom.Engine.Concurrency.Package;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
-using Welletec.Polynom.Engine.Metamodel.Common;
 using Welletec.Polynom.Wrapper.Common.Extensions;
 using Welletec.Polynom.Wrapper.Common;
 
@@ -57,6 +56,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
     /// SuperAppointer is always null.
     /// </summary>
     public IModelCollection<IConceptAppointer> SubAppointers { get { return GetEmptyCollection<IConceptAppointer>(); } }
+    public IModelCollection<global::Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IPropertyOwner> Realizers { get { return GetEmptyCollection<global::Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IPropertyOwner>(); } }
 
     /// <summary>
     /// Concepts are realized by tickets, so the run-time class reported is the ticket class, not
@@ -72,6 +72,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
     public IAppointedConcept AddConcept(IConcept concept) { return AddConcept(concept, (AppointedConceptOptions)1); }
     public IAppointedConcept AddConcept(IConcept concept, AppointedConceptOptions options) { return _conceptAppointerBehavior.AddConcept(concept, options); }
     public bool RemoveConcept(IConcept concept) { return _conceptAppointerBehavior.RemoveConcept(concept); }
+    public bool RemoveConceptAndItsOwnRealizations(IConcept concept) { return _conceptAppointerBehavior.RemoveConceptAndItsOwnRealizations(concept); }
     
     public int CustomizedAppointedConceptIndexOf(IAppointedConcept appointedConcept) { return _conceptAppointerBehavior.CustomizedAppointedConceptIndexOf(appointedConcept); }
     public void CustomizedAppointedConceptMove(int oldIndex, int index) { _conceptAppointerBehavior.CustomizedAppointedConceptMove(oldIndex, index); }

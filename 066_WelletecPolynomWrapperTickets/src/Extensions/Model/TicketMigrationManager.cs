@@ -5,7 +5,6 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
     using System.Linq;
     using Welletec.Polynom.Common.Extensions;
     using Welletec.Polynom.Common.Subscriptions;
-    using Welletec.Polynom.Engine.Core.Breakpoints;
     using Welletec.Polynom.Wrapper.Common.Extensions.Model;
     using Welletec.Polynom.Wrapper.Common.Extensions.Model.Members;
     using Welletec.Polynom.Wrapper.Security.Extensions.Model;

@@ -9,7 +9,6 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
   using Welletec.Polynom.Wrapper.Common.Extensions.Model;
   using Welletec.Polynom.Wrapper.Common.Extensions.Model.Members;
   using Welletec.Polynom.Wrapper.Common.Extensions.Model.Numerators;
-  using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Numerators;
   using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
   using Welletec.Polynom.Wrapper.Security.Extensions.Model;
   using Welletec.Polynom.Wrapper.Tickets.Extensions.Model.Categories;
@@ -140,7 +139,6 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
       {
         case TicketStatus.Canceled:
         case TicketStatus.Completed:
-        case TicketStatus.CompletedWithDelay:
           return true;
 
         default:

@@ -198,7 +198,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
         public IFile CreateFile(IFileData data)
         {
             // File here is the model type from the documents namespace, not System.IO.File.
-            return Ensure(data, () => new File(data, _propertiesModelRegistry, _subscriptionsManager));
+            return Ensure(data, () => new Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents.File(data, _propertiesModelRegistry, _subscriptionsManager));
         }
 
         /// <inheritdoc/>

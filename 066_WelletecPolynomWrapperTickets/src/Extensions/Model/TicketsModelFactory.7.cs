@@ -1,10 +1,8 @@
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Cache;
-using Welletec.Polynom.Common.Interfaces;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine;
 using Welletec.Polynom.Engine.Common;
-using Welletec.Polynom.Engine.Common.Exceptions;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Core;
@@ -15,8 +13,6 @@ using Welletec.Polynom.Wrapper.Common;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties;
 using Welletec.Polynom.Wrapper.Properties.Extensions;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Behaviors.Formulas;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Behaviors.MdmProperties;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Applicability;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization;
@@ -38,10 +34,8 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.SerialNumbersPackage;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints;
 using Welletec.Polynom.Wrapper.Security.Extensions.Model;
-using Welletec.Polynom.Wrapper.Security.Extensions.Model.SecurityObjects;
 using Welletec.Polynom.Wrapper.Storage;
 using Welletec.Polynom.Wrapper.Storage.Extensions.Model;
-using Welletec.Polynom.Wrapper.Tickets.Extensions.Behaviors.TicketsManagement;
 using Welletec.Polynom.Wrapper.Tickets.Extensions.Model.BusinessProcesses;
 using Welletec.Polynom.Wrapper.Tickets.Extensions.Model.BusinessProcesses.BusinessProcessDefinitions;
 using Welletec.Polynom.Wrapper.Tickets.Extensions.Model.Categories;
@@ -200,7 +194,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
     {
       // The cache lookup comes first, so an existing object is reused and creationFunc is never
       // invoked for it.
-      var modelObject = data.Get<TModel>(_cache);
+      var modelObject = CommonModelFunctions.Get<TModel>((Welletec.Polynom.Engine.Common.Interfaces.IObjectIdentifier)data, _cache);
       if (modelObject == null)
         modelObject = Add<TModel, TData>(data, creationFunc);
       return modelObject;
@@ -222,7 +216,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
 
       // The cache decides which instance is stored. The creation delegate is handed over instead
       // of an object already built, so the cache controls when it runs.
-      var modelObject = data.Add(creationFunc, _cache);
+      var modelObject = CommonModelFunctions.Add(data, creationFunc, _cache);
       // Only objects that implement IAbleToHaveId are indexed by id. Any other model object is
       // returned after being cached, with no entry in _objectsByIds.
       if (modelObject is not IAbleToHaveId withId)

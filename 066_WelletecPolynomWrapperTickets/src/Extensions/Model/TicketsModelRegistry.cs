@@ -8,6 +8,7 @@ using Welletec.Polynom.Common.Extensions;
 using Welletec.Polynom.Common.Helpers;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Common.Values;
+using Polynom.Values;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.DataLayer;
@@ -56,8 +57,6 @@ using Welletec.Polynom.Engine.Extensions;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Entity.ObjectSpace;
 using Welletec.Polynom.Engine.Core.Entity.Search;
-using Welletec.Polynom.Engine.DataLayer.Schema;
-using Welletec.Polynom.Engine.Metamodel.Schema;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Applicability;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.ClassIds;
@@ -68,7 +67,6 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Mdm;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.SerialNumbersPackage;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints;
-using Welletec.Polynom.Wrapper.Tickets.Extensions.Model.Base;
 using Welletec.Polynom.Wrapper.Tickets.Extensions.Model.TicketContexts;
 
 namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
@@ -172,7 +170,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
       ITicket ticket = CreateTicket(defaultParameters);
       // Runs the ticket's first command right away, so a ticket made through this overload starts
       // its workflow at once. This throws if the ticket has no commands.
-      ticket.Commands.First().Execute();
+      ticket.Commands.First().Execute(null);
       return ticket;
     }
 
@@ -233,7 +231,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
 
     private ITicket CreateTicket(Dictionary<string, object> defaultParameters)
     {
-      var ticketData = _objectManager.Create<TicketData>(defaultParameters);
+      var ticketData = _objectManager.Create<TicketData>(defaultParameters: defaultParameters);
       // Seeds the number-uniqueness field with the ticket's own object id, so two new tickets
       // never share a value at creation time.
       ticketData.NumberUniquenessSupport = ticketData.Identifier.ObjectId;
@@ -255,7 +253,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
       {
         { "Definition", businessProcessDefinition.Data }
       };
-      var businessProcessData = _objectManager.Create<BusinessProcessData>(defaultParameters);
+      var businessProcessData = _objectManager.Create<BusinessProcessData>(defaultParameters: defaultParameters);
       return TicketsModelFactory.CreateBusinessProcess(businessProcessData);
     }
 
@@ -266,7 +264,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
         { "Definition", DefaultBusinessProcessDefinition.Data },
         { "UsersSource", ticketStructureItemContext }
       };
-      var businessProcessData = _objectManager.Create<BusinessProcessData>(defaultParameters);
+      var businessProcessData = _objectManager.Create<BusinessProcessData>(defaultParameters: defaultParameters);
       var businessProcess = TicketsModelFactory.CreateBusinessProcess(businessProcessData);
       // The lanes and nodes are built only after the process data exists, because the definition
       // populates that process instance.
@@ -282,7 +280,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
       var structureItem = GetStructureItemBy(structureItemLocation);
       // Created even when the location cannot be resolved; the structure item then stays null and
       // the ticket has no structure item.
-      var ticketStructureItemContextData = _objectManager.Create<TicketStructureItemContextData>(null);
+      var ticketStructureItemContextData = _objectManager.Create<TicketStructureItemContextData>(defaultParameters: null);
       ticketStructureItemContextData.StructureItem = structureItem?.Data;
       return ticketStructureItemContextData;
     }
@@ -545,7 +543,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
         { "TicketNumber", ticket.Number },
         { "TicketName", ((IAbleToHaveChangeableName)ticket).Name },
       };
-      var ticketsLogRecordData = _objectManager.Create<TicketsLogRecordData>(defaultParameters);
+      var ticketsLogRecordData = _objectManager.Create<TicketsLogRecordData>(defaultParameters: defaultParameters);
       return TicketsModelFactory.CreateTicketsLogRecord(ticketsLogRecordData);
     }
 
@@ -589,7 +587,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
         new MemberProxy(
           sourceObject.Data,
           IClassificationItemDataProxy.RoleTicketsLog.Name,
-          SubscriptionMode.Default)
+          SubscriptionMode.Hard)
       };
     }
 
@@ -632,7 +630,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
         new MemberProxy(
           structureItem.Data,
           IStructureItemDataProxy.RoleUsersInfoStorage.Name,
-          SubscriptionMode.Default)
+          SubscriptionMode.Hard)
       };
     }
 
@@ -724,7 +722,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
       {
         { "ClassificationItem", sourceObject.Data }
       };
-      var ticketsLogData = _objectManager.Create<TicketsLogData>(defaultParameters);
+      var ticketsLogData = _objectManager.Create<TicketsLogData>(defaultParameters: defaultParameters);
       return TicketsModelFactory.CreateTicketsLogStored(ticketsLogData);
     }
 
@@ -748,7 +746,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
         { "Definition", laneDefinition.Data },
         { "BusinessProcess", businessProcess.Data },
       };
-      var laneData = _objectManager.Create<LaneData>(defaultParameters);
+      var laneData = _objectManager.Create<LaneData>(defaultParameters: defaultParameters);
       return TicketsModelFactory.CreateLane(laneData);
     }
 
@@ -777,7 +775,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
         { "DateOfCompletion", dateOfCompletion },
       };
       var businessProcessDisplayItemData =
-        _objectManager.Create<BusinessProcessDisplayItemData>(defaultParameters);
+        _objectManager.Create<BusinessProcessDisplayItemData>(defaultParameters: defaultParameters);
       return TicketsModelFactory.CreateBusinessProcessDisplayItemStored(
         businessProcessDisplayItemData);
     }
@@ -856,7 +854,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
         { "Header", header },
         { "IsEdited", isEdited },
       };
-      var ticketMessageData = _objectManager.Create<TicketMessageData>(defaultParameters);
+      var ticketMessageData = _objectManager.Create<TicketMessageData>(defaultParameters: defaultParameters);
       return TicketsModelFactory.CreateTicketMessage(ticketMessageData);
     }
 
@@ -894,7 +892,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
           { "Id", CombGuidHelper.NewGuid() }
         };
         var ticketAccountableUsersInfoData =
-          _objectManager.Create<TicketStructureItemContextStorageData>(defaultParameters);
+          _objectManager.Create<TicketStructureItemContextStorageData>(defaultParameters: defaultParameters);
         structureItemUsersInfoStorageData = ticketAccountableUsersInfoData;
       }
 
@@ -1005,7 +1003,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
         { "ContainerOwner", owner?.Data }
       };
       var accountableSecurityElementsContainerData =
-        _objectManager.Create<AccountableSecurityElementsContainerData>(defaultParameters);
+        _objectManager.Create<AccountableSecurityElementsContainerData>(defaultParameters: defaultParameters);
       return TicketsModelFactory.CreateAccountableSecurityElementsContainerStored(
         accountableSecurityElementsContainerData);
     }
@@ -1024,7 +1022,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
         { "Options", options }
       };
       var sequenceFlowDefinitionData =
-        _objectManager.Create<SequenceFlowDefinitionData>(defaultParameters);
+        _objectManager.Create<SequenceFlowDefinitionData>(defaultParameters: defaultParameters);
       return TicketsModelFactory.CreateSequenceFlowDefinition(sequenceFlowDefinitionData);
     }
 
@@ -1035,7 +1033,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
         { "TicketContext", ticketStructureItemContextStorageStored.Data },
         { "Name", name }
       };
-      var approvementStageData = _objectManager.Create<ApprovementStageData>(defaultParameters);
+      var approvementStageData = _objectManager.Create<ApprovementStageData>(defaultParameters: defaultParameters);
       var approvementStage = TicketsModelFactory.CreateApprovementStageStored(approvementStageData);
       // Each new approval stage receives its own security elements container as its owner.
       CreateAccountableSecurityElementsContainerStored(approvementStage);
@@ -1102,7 +1100,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
         { "InputNotificationHeader", inputNotificationHeader }
       };
       var userTaskDefinitionData =
-        _objectManager.Create<UserTaskDefinitionData>(defaultParameters);
+        _objectManager.Create<UserTaskDefinitionData>(defaultParameters: defaultParameters);
       return TicketsModelFactory.CreateUserTaskDefinition(userTaskDefinitionData);
     }
 
@@ -1129,7 +1127,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
         { "Lane", laneDefinition.Data }
       };
       var startEventDefinitionData =
-        _objectManager.Create<StartEventDefinitionData>(defaultParameters);
+        _objectManager.Create<StartEventDefinitionData>(defaultParameters: defaultParameters);
       return TicketsModelFactory.CreateStartEventDefinition(startEventDefinitionData);
     }
 
@@ -1147,7 +1145,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
       {
         { "Lane", laneDefinition.Data }
       };
-      var gatewayDefinitionData = _objectManager.Create<GatewayDefinitionData>(defaultParameters);
+      var gatewayDefinitionData = _objectManager.Create<GatewayDefinitionData>(defaultParameters: defaultParameters);
       return TicketsModelFactory.CreateGatewayDefinition(gatewayDefinitionData);
     }
     
@@ -1172,7 +1170,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
         { "InputNotificationHeader", inputNotificationHeader }
       };
       var finishEventDefinitionData =
-        _objectManager.Create<FinishEventDefinitionData>(defaultParameters);
+        _objectManager.Create<FinishEventDefinitionData>(defaultParameters: defaultParameters);
       return TicketsModelFactory.CreateFinishEventDefinition(finishEventDefinitionData);
     }
 
@@ -1191,7 +1189,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
         { "Nature", nature }
       };
       var laneDefinitionData =
-        _objectManager.Create<LaneDefinitionData>(defaultParameters);
+        _objectManager.Create<LaneDefinitionData>(defaultParameters: defaultParameters);
       return TicketsModelFactory.CreateLaneDefinition(laneDefinitionData);
     }
 
@@ -1207,7 +1205,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
         { "Definition", userTaskDefinition.Data }
       };
       var userTaskData =
-        _objectManager.Create<UserTaskData>(defaultParameters);
+        _objectManager.Create<UserTaskData>(defaultParameters: defaultParameters);
       return TicketsModelFactory.CreateUserTask(userTaskData);
     }
 
@@ -1221,7 +1219,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
         { "Definition", finishEventDefinition.Data }
       };
       var finishEventData =
-        _objectManager.Create<FinishEventData>(defaultParameters);
+        _objectManager.Create<FinishEventData>(defaultParameters: defaultParameters);
       return TicketsModelFactory.CreateFinishEvent(finishEventData);
     }
 
@@ -1234,7 +1232,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
         { "BusinessProcess", lane.BusinessProcess.Data },
         { "Definition", gatewayDefinition.Data }
       };
-      var gatewayData = _objectManager.Create<GatewayData>(defaultParameters);
+      var gatewayData = _objectManager.Create<GatewayData>(defaultParameters: defaultParameters);
       return TicketsModelFactory.CreateGateway(gatewayData);
     }
     
@@ -1248,7 +1246,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
         { "Definition", sequenceFlowDefinition.Data }
       };
       var sequenceFlowData =
-        _objectManager.Create<SequenceFlowData>(defaultParameters);
+        _objectManager.Create<SequenceFlowData>(defaultParameters: defaultParameters);
       return TicketsModelFactory.CreateSequenceFlow(sequenceFlowData);
     }
 
@@ -1267,7 +1265,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
         { "Definition", startEventDefinition.Data }
       };
       var startEventData =
-        _objectManager.Create<StartEventData>(defaultParameters);
+        _objectManager.Create<StartEventData>(defaultParameters: defaultParameters);
       return TicketsModelFactory.CreateStartEvent(startEventData);
     }
 

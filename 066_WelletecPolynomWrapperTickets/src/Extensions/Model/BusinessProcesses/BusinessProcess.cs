@@ -3,12 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Core.AccessControl.Exceptions;
-using Welletec.Polynom.Engine.Core.DataAccess.DataSets;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Wrapper.Tickets.Extensions.Model.BusinessProcesses.BusinessProcessDefinitions;
 using Welletec.Polynom.Wrapper.Tickets.Extensions.Model.Exceptions;
-using Welletec.Polynom.Wrapper.Tickets.Extensions.Model.TicketRoutingUsers;
+
 using ICoreObject = Welletec.Polynom.Engine.Core.Interfaces.ICoreObject;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Members;
@@ -26,6 +25,12 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.BusinessProcesses
         private ICalculatedMember<IFinishEvent> _finishEvent;
         private WeakReference<IStoredCollectionMember<IBusinessProcessItem>> _itemsMember;
         private WeakReference<IStoredCollectionMember<ILane>> _lanes;
+
+        public BusinessProcess(IBusinessProcessData data, ISubscriptionsManager subscriptionsManager, ITicketsModelRegistry registry)
+            : base(data, subscriptionsManager, registry)
+        {
+            _registry = registry;
+        }
 
         /// <summary>
         /// Представление данных бизнес-процесса.

@@ -47,7 +47,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.BusinessProcesses
 
         public int ObjectId { get; }
         public short TypeId { get; }
-        public CoreObjectStorageType StorageType => CoreObjectStorageType.NonAutonomous;
+        public CoreObjectStorageType StorageType => CoreObjectStorageType.Transient;
 
         /// <summary>
         /// Возвращает хранимый элемент дисплея.
@@ -248,7 +248,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.BusinessProcesses
         public EventProcessing EventProcessing { get; }
 
         private void EventProcessingMethod(IPublisher publisher, ISubscriber subscriber, SubscriptionInfo info,
-            Event @event)
+            Polynom.Common.Subscriptions.Event @event)
         {
             return;
         }
@@ -263,7 +263,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.BusinessProcesses
 
         public IEnumerable<ISubscriber> Subscribers { get; set; }
 
-        public void EmitEvent(Event anEvent)
+        public void EmitEvent(Polynom.Common.Subscriptions.Event anEvent)
         {
             if (SubscriptionsManager != null)
                 SubscriptionsManager.EmitEvent(this, anEvent);

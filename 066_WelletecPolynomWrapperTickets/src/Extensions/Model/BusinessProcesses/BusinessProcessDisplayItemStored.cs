@@ -9,6 +9,12 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.BusinessProcesses
     public class BusinessProcessDisplayItemStored : ModelObject, IBusinessProcessDisplayItemStored
     {
         private ITicketsModelRegistry _registry;
+
+        public BusinessProcessDisplayItemStored(IBusinessProcessDisplayItemData data, Welletec.Polynom.Common.Subscriptions.ISubscriptionsManager subscriptionsManager, ITicketsModelRegistry registry)
+            : base(data, subscriptionsManager, registry)
+        {
+            _registry = registry;
+        }
         /// <summary>
         /// Представление данных хранимого элемента дисплея бизнес-процесса.
         /// </summary>

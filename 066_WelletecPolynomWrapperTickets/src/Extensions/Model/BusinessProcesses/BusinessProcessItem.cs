@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Engine.Core.Notifications;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Members;
 using Welletec.Polynom.Wrapper.Tickets.Extensions.Model.BusinessProcesses.BusinessProcessDefinitions;

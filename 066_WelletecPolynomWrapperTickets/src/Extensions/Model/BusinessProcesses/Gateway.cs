@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Welletec.Polynom.Common.Notifications;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Members;
 using Welletec.Polynom.Wrapper.Tickets.Extensions.Model.BusinessProcesses.BusinessProcessDefinitions;
@@ -49,7 +48,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.BusinessProcesses
             // recalculation, not only command changes.
             var list = new List<IPublisher> {NextNodes};
             
-            list.AddRange(NextNodes.Select(nextNode=>  new MemberProxy(nextNode, "InputCommands", SubscriptionMode.WeakObject)));
+            list.AddRange(NextNodes.Select(nextNode=>  new MemberProxy(nextNode, "InputCommands", SubscriptionMode.Weak)));
             return list;
         }
 

@@ -7,7 +7,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.BusinessProcesses;
 /// <summary>
 /// Display view of a user task with the person accountable for it; it can be stored and deleted.
 /// </summary>
-public interface IBusinessProcessDisplayItem : IStoreable, IDeleteable
+public interface IBusinessProcessDisplayItem : IStoreablePublisher, Welletec.Polynom.Common.Subscriptions.ISubscriber, IDeleteable
 {
     IUserTask UserTask { get; }
     IBusinessProcessDisplayItemStored StoredItem { get; }

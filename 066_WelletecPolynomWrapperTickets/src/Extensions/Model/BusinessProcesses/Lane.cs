@@ -2,11 +2,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Welletec.Polynom.Common.Notifications;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Engine.Core.AccessControl.Exceptions;
-using Welletec.Polynom.Engine.Core.Notifications;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Members;
 using Welletec.Polynom.Wrapper.Security;
@@ -107,11 +105,11 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.BusinessProcesses
             var ticket = businessProcess.Ticket;
             var result = new List<IPublisher>
                          {
-                             new MemberProxy(ticketsManager, "CanCurrentUserEditTicketsAsAdministrator", SubscriptionMode.WeakObject),
-                             new MemberProxy(businessProcessContext, "CanEditBusinessProcess", SubscriptionMode.WeakObject),
-                             new MemberProxy(ticket, "IsCurrentUserOwnerOfAnyLane", SubscriptionMode.WeakObject),
-                             new MemberProxy(ticket, "IsAllowedToEditByCurrentStatus", SubscriptionMode.WeakObject),
-                             new MemberProxy(ticket, "IsCurrentUserOwnerOfCurrentLane", SubscriptionMode.WeakObject)
+                             new MemberProxy(ticketsManager, "CanCurrentUserEditTicketsAsAdministrator", SubscriptionMode.Weak),
+                             new MemberProxy(businessProcessContext, "CanEditBusinessProcess", SubscriptionMode.Weak),
+                             new MemberProxy(ticket, "IsCurrentUserOwnerOfAnyLane", SubscriptionMode.Weak),
+                             new MemberProxy(ticket, "IsAllowedToEditByCurrentStatus", SubscriptionMode.Weak),
+                             new MemberProxy(ticket, "IsCurrentUserOwnerOfCurrentLane", SubscriptionMode.Weak)
                          };
             return result;
         }
@@ -214,18 +212,18 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.BusinessProcesses
             var ticketsManager = _registry.TicketsManager;
             var result = new List<IPublisher>
                          {
-                             new MemberProxy(BusinessProcess, "CurrentNode", SubscriptionMode.WeakObject)
+                             new MemberProxy(BusinessProcess, "CurrentNode", SubscriptionMode.Weak)
                          };
             foreach (var item in BusinessProcessItems.OfType<IUserTask>())
             {
                 result.Add(item.BusinessProcessDisplayStoredItems);
             }
-            result.Add(new MemberProxy(ticketsManager, "CanCurrentUserEditTicketsAsAdministrator", SubscriptionMode.WeakObject));
+            result.Add(new MemberProxy(ticketsManager, "CanCurrentUserEditTicketsAsAdministrator", SubscriptionMode.Weak));
             var ticket = BusinessProcess.Ticket;
-            result.Add(new MemberProxy(ticket, "IsCurrentUserOwnerOfAnyLane", SubscriptionMode.WeakObject));
-            result.Add(new MemberProxy(ticket, "IsAllowedToEditByCurrentStatus", SubscriptionMode.WeakObject));
+            result.Add(new MemberProxy(ticket, "IsCurrentUserOwnerOfAnyLane", SubscriptionMode.Weak));
+            result.Add(new MemberProxy(ticket, "IsAllowedToEditByCurrentStatus", SubscriptionMode.Weak));
             var businessProcessContext = BusinessProcess.Context;
-            result.Add(new MemberProxy(businessProcessContext, "CanEditBusinessProcess", SubscriptionMode.WeakObject));          
+            result.Add(new MemberProxy(businessProcessContext, "CanEditBusinessProcess", SubscriptionMode.Weak));          
             return result;
         }
 

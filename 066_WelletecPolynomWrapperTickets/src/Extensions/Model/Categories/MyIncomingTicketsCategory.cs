@@ -46,10 +46,10 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.Categories
                 }
             }
             // Materialized before the status filter so lane membership is fixed for this pass;
-            // only New and InProgress tickets remain.
+            // only Active and Returned tickets remain.
             return result2.Select(lane => lane.BusinessProcess.Ticket).ToList()
-                .Where(ticket => ticket.Status == TicketStatus.New ||
-                                    ticket.Status == TicketStatus.InProgress);
+                .Where(ticket => ticket.Status == TicketStatus.Active ||
+                                    ticket.Status == TicketStatus.Returned);
         }
 
         /// <summary>

@@ -31,7 +31,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.Categories
             return Registry.GetAllLanesThatUserOwns(user)
                 .Where(lane => Registry.IsLaneInitiation(lane.Definition))
                 .Select(lane => lane.BusinessProcess.Ticket)
-                .Where(ticket => ticket.Status == TicketStatus.New || ticket.Status == TicketStatus.InProgress);
+                .Where(ticket => ticket.Status == TicketStatus.Active || ticket.Status == TicketStatus.Returned);
         }
     }
 }

@@ -1,26 +1,15 @@
 using Welletec.Polynom.Engine.Concurrency.Package;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Orm.Interface;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Wrapper.Common;
-using Welletec.Polynom.Wrapper.Common.Model;
-using Welletec.Polynom.Wrapper.Common.Model.Interaction;
-using Welletec.Polynom.Wrapper.Common.TicketStorableData.NextActionInfoContent;
-using Welletec.Polynom.Wrapper.Common.TicketStorableData.TicketAdditionalData;
 using Welletec.Polynom.Wrapper.Measurements;
 using Welletec.Polynom.Wrapper.Notifications;
 using Welletec.Polynom.Wrapper.Properties;
-using Welletec.Polynom.Wrapper.Properties.Concepts;
-using Welletec.Polynom.Wrapper.Properties.ConceptsListeners;
-using Welletec.Polynom.Wrapper.Properties.Definitions;
 using Welletec.Polynom.Wrapper.Security;
 using Welletec.Polynom.Wrapper.Storage;
 using Welletec.Polynom.Wrapper.Tickets;
 using Welletec.Polynom.Wrapper.Tickets.Extensions.Model;
-using Welletec.Polynom.Wrapper.Tickets.Extensions.Model.References;
-using Welletec.Polynom.Wrapper.Tickets.Extensions.Model.SchemaSnapshots;
 using System.Collections.Generic;
-using Welletec.Polynom.Wrapper.Properties.Optic;
 using Welletec.Polynom.Wrapper.Common.Extensions;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Numerators;
 

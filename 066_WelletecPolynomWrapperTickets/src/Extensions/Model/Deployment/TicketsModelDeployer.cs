@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Measurements.Extensions.Model.BaseProperties.FileSizeProperties;
 using Welletec.Polynom.Wrapper.Notifications.Extensions.Model;
-using Welletec.Polynom.Wrapper.Notifications.Extensions.Model.Notificators;
-using Welletec.Polynom.Wrapper.Notifications.Extensions.Model.Templates;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.DateTimeProperties;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.TextBasedProperties;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties.SimpleRow.Enum;
@@ -13,16 +10,10 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Customizing;
-using Welletec.Polynom.Wrapper.Security.Extensions.Model.Core;
-using Welletec.Polynom.Wrapper.Security.Extensions.Model.Navigation;
-using Welletec.Polynom.Wrapper.Storage.Extensions.Model.BaseProperties.AttachmentProperties;
-using Welletec.Polynom.Wrapper.Storage.Extensions.Model.BaseProperties.WorkplaceProperties;
-using Welletec.Polynom.Wrapper.Storage.Extensions.Model.Navigation;
 using Welletec.Polynom.Wrapper.Tickets.Extensions.Model.BusinessProcesses.BusinessProcessDefinitions;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Numerators;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Core.Entity;
-using Welletec.Polynom.Wrapper.Notifications.Extensions.Model.Mailing;
 
 namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.Deployment
 {
@@ -345,7 +336,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.Deployment
 
             // Add indexable property source for property Number.
             IPropertySource numberPropSource = ticketConcept.CreatePropertySource(numberStringPropertyDef,
-                CoreObjectStorageType.Relational);
+                CoreObjectStorageType.Persistent);
             modelObjects.Add(numberPropSource);
             // The concept property source is what carries per-concept flags such as IsIndexable
             // and IsHidden. It is fetched for each source and kept as well.
@@ -357,21 +348,21 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.Deployment
 
             // Add property source for property Ticket nature.
             IPropertySource ticketNaturePropSource = ticketConcept.CreatePropertySource(ticketNatureEnumPropertyDef,
-                CoreObjectStorageType.Relational);
+                CoreObjectStorageType.Persistent);
             modelObjects.Add(ticketNaturePropSource);
             IConceptPropertySource conceptTicketNaturePropSource = ticketConcept.GetConceptPropertySource(ticketNaturePropSource);
             modelObjects.Add(conceptTicketNaturePropSource);
 
             // Add property source for property Ticket initiator.
             IPropertySource ticketInitiatorPropSource = ticketConcept.CreatePropertySource(ticketInitiatorStringPropDef,
-                CoreObjectStorageType.Relational);
+                CoreObjectStorageType.Persistent);
             modelObjects.Add(ticketInitiatorPropSource);
             IConceptPropertySource conceptTicketInitiatorPropSource = ticketConcept.GetConceptPropertySource(ticketInitiatorPropSource);
             modelObjects.Add(conceptTicketInitiatorPropSource);
 
             // Add property source for property Ticket current accountable user.
             IPropertySource ticketCurrentAccountableUserPropSource = 
-                ticketConcept.CreatePropertySource(ticketCurrentAccountableUserStringPropDef, CoreObjectStorageType.Relational);
+                ticketConcept.CreatePropertySource(ticketCurrentAccountableUserStringPropDef, CoreObjectStorageType.Persistent);
             modelObjects.Add(ticketCurrentAccountableUserPropSource);
             IConceptPropertySource conceptTicketCurrentAccountableUserPropSource =
                 ticketConcept.GetConceptPropertySource(ticketCurrentAccountableUserPropSource);
@@ -379,28 +370,28 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.Deployment
 
             // Add property source for property Ticket status.
             IPropertySource ticketStatusPropSource = ticketConcept.CreatePropertySource(ticketStatusEnumPropertyDef,
-                CoreObjectStorageType.Relational);
+                CoreObjectStorageType.Persistent);
             modelObjects.Add(ticketStatusPropSource);
             IConceptPropertySource conceptTicketStatusPropSource = ticketConcept.GetConceptPropertySource(ticketStatusPropSource);
             modelObjects.Add(conceptTicketStatusPropSource);
 
             // Add property source for property Date of creation.
             IPropertySource dateOfCreationPropSource = ticketConcept.CreatePropertySource(dateOfCreationPropDef,
-                CoreObjectStorageType.Relational);
+                CoreObjectStorageType.Persistent);
             modelObjects.Add(dateOfCreationPropSource);
             IConceptPropertySource conceptDateOfCreationPropSource = ticketConcept.GetConceptPropertySource(dateOfCreationPropSource);
             modelObjects.Add(conceptDateOfCreationPropSource);
 
             // Add property source for property Ticket priority.
             IPropertySource ticketPriorityPropSource = ticketConcept.CreatePropertySource(ticketPriorityEnumPropertyDef,
-                CoreObjectStorageType.Relational);
+                CoreObjectStorageType.Persistent);
             modelObjects.Add(ticketPriorityPropSource);
             IConceptPropertySource conceptTicketPriorityPropSource = ticketConcept.GetConceptPropertySource(ticketPriorityPropSource);
             modelObjects.Add(conceptTicketPriorityPropSource);
 
             // Add property source for property Planned date of completion.
             IPropertySource plannedDateOfCompletionPropSource = ticketConcept.CreatePropertySource(plannedDateOfCompletionDateTimePropertyDef,
-                CoreObjectStorageType.Relational);
+                CoreObjectStorageType.Persistent);
             modelObjects.Add(plannedDateOfCompletionPropSource);
             IConceptPropertySource conceptPlannedDateOfCompletionPropSource = ticketConcept.GetConceptPropertySource(plannedDateOfCompletionPropSource);
             modelObjects.Add(conceptPlannedDateOfCompletionPropSource);

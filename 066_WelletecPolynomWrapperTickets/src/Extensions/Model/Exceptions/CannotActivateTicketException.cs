@@ -8,7 +8,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.Exceptions
     public class CannotActivateTicketException : WrappersException
     {
         public CannotActivateTicketException(string message)
-            : base(message, null)
+            : base(message, (Exception)null)
         {
         }
     }

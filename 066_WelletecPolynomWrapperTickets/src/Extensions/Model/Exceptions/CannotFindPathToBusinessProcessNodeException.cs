@@ -8,7 +8,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.Exceptions
     public class CannotFindPathToBusinessProcessNodeException : WrappersException
     {
         public CannotFindPathToBusinessProcessNodeException(string message)
-            : base(message, null)
+            : base(message, (Exception)null)
         {
         }
     }

@@ -8,7 +8,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.Exceptions
     public class CannotRemoveOverridingForRootItemException : WrappersException
     {
         public CannotRemoveOverridingForRootItemException(string message)
-            : base(message, null)
+            : base(message, (Exception)null)
         {
         }
     }

@@ -117,7 +117,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.TicketsLogs
         public short TypeId { get; }
 
         /// <inheritdoc/>
-        public CoreObjectStorageType StorageType => CoreObjectStorageType.TransientState;
+        public CoreObjectStorageType StorageType => CoreObjectStorageType.Transient;
 
         /// <inheritdoc/>
         public bool WriteAccess => true;
@@ -136,7 +136,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.TicketsLogs
         /// Incoming events need no handling here; the log only recomputes through its calculated
         /// members.
         /// </summary>
-        private void EventProcessingMethod(IPublisher publisher, ISubscriber subscriber, SubscriptionInfo info, Common.Subscriptions.Event @event)
+        private void EventProcessingMethod(IPublisher publisher, ISubscriber subscriber, SubscriptionInfo info, Polynom.Common.Subscriptions.Event @event)
         {
         }
         #endregion
@@ -153,7 +153,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.TicketsLogs
         public IEnumerable<ISubscriber> Subscribers { get; set; }
 
         /// <inheritdoc/>
-        public void EmitEvent(Common.Subscriptions.Event anEvent)
+        public void EmitEvent(Polynom.Common.Subscriptions.Event anEvent)
         {
             // A null subscriptions manager means the event is not broadcast, but the deletion
             // cleanup below still runs.

@@ -159,7 +159,7 @@ public abstract class BusinessProcessCommand : IBusinessProcessCommand
 
     #region Test
 
-    public CoreObjectStorageType StorageType => CoreObjectStorageType.Manager;
+    public CoreObjectStorageType StorageType => CoreObjectStorageType.Transient;
 
     public bool WriteAccess => false;
 

@@ -215,12 +215,12 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.TicketContexts.Struc
                 if (securityElement is IUser userElement)
                 {
                     result.Add(new MemberProxy(userElement, nameof(userElement.DisplayName),
-                        SubscriptionMode.DerivedAndOverridedEvents));
+                        SubscriptionMode.Hard));
                 }
                 else if (securityElement is IAbleToHaveName ableToHaveNameElement)
                 {
                     result.Add(new MemberProxy(ableToHaveNameElement, nameof(ableToHaveNameElement.Name),
-                        SubscriptionMode.DerivedAndOverridedEvents));
+                        SubscriptionMode.Hard));
                 }
             }
 
@@ -336,7 +336,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.TicketContexts.Struc
         public short TypeId { get; }
 
         /// <inheritdoc/>
-        public CoreObjectStorageType StorageType => CoreObjectStorageType.Memory;
+        public CoreObjectStorageType StorageType => CoreObjectStorageType.Transient;
 
         /// <inheritdoc/>
         public bool WriteAccess => _registry.TicketsManager.Data.Right.IsWrite;
@@ -350,7 +350,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.TicketContexts.Struc
             if (_rightChangedEventProvider == null)
             {
                 _rightChangedEventProvider = new StoreablePublisherRightChangedEventProvider(SubscriptionsManager, this);
-                _ = _rightChangedEventProvider.SubscribeFor(ticketsManager.Data);
+                _rightChangedEventProvider.SubscribeFor(ticketsManager.Data);
             }
 
             return ticketsManager.Data.Right;

@@ -83,7 +83,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.TicketContexts.Struc
                 // Created lazily on the first rights query, so objects never asked for rights
                 // never subscribe to the tickets manager.
                 _rightChangedEventProvider = new ModelObjectRightChangedEventProvider(SubscriptionsManager, this);
-                _ = _rightChangedEventProvider.SubscribeFor(ticketsManager.Data);
+                _rightChangedEventProvider.SubscribeFor(ticketsManager.Data);
             }
 
             return ticketsManager.Data.Right;

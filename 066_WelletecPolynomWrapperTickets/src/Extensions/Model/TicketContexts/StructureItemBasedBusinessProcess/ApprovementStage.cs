@@ -58,7 +58,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.TicketContexts.Struc
         /// <inheritdoc />
         public IAccountableSecurityElementsContainer Container =>
             MembersFactory.CreateCalculatedMemberWeakObject(this, CalculateSecurityElementsForExecutorsContainer,
-                nameof(Container)).Value;
+                nameof(Container), getPublisherFunc: null).Value;
 
         /// <summary>
         /// The container receives the same override flag as the stage, so an inherited stage cannot
@@ -97,7 +97,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.TicketContexts.Struc
         /// <returns>Список публикующих членов</returns>
         private IList<IPublisher> GetPublishersForName() => new List<IPublisher>
         {
-            new MemberProxy(StoredStage, nameof(Name), SubscriptionMode.DerivedAndOverridedEvents)
+            new MemberProxy(StoredStage, nameof(Name), SubscriptionMode.Hard)
         };
 
         /// <summary>
@@ -153,7 +153,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.TicketContexts.Struc
         public short TypeId { get; }
 
         /// <inheritdoc/>
-        public CoreObjectStorageType StorageType => CoreObjectStorageType.Memory;
+        public CoreObjectStorageType StorageType => CoreObjectStorageType.Transient;
 
         /// <inheritdoc/>
         public bool WriteAccess => _registry.TicketsManager.Data.Right.IsWrite;
@@ -165,7 +165,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.TicketContexts.Struc
             if (_rightChangedEventProvider == null)
             {
                 _rightChangedEventProvider = new StoreablePublisherRightChangedEventProvider(SubscriptionsManager, this);
-                _ = _rightChangedEventProvider.SubscribeFor(ticketsManager.Data);
+                _rightChangedEventProvider.SubscribeFor(ticketsManager.Data);
             }
 
             return ticketsManager.Data.Right;

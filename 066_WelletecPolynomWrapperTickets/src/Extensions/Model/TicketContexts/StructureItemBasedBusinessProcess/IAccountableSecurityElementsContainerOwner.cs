@@ -5,7 +5,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.TicketContexts.Struc
     /// <summary>
     /// Any storeable object that owns one accountable container.
     /// </summary>
-    public interface IAccountableSecurityElementsContainerOwner : IStoreable
+    public interface IAccountableSecurityElementsContainerOwner : IStoreablePublisher, Welletec.Polynom.Common.Subscriptions.ISubscriber
     {
         IAccountableSecurityElementsContainer Container { get; }
     }

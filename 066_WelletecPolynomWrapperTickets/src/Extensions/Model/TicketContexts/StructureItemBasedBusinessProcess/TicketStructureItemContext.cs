@@ -2,7 +2,6 @@ using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Members;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.Members;
 using Welletec.Polynom.Wrapper.Tickets.Extensions.Model.BusinessProcesses;
 
 namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.TicketContexts.StructureItemBasedBusinessProcess;

@@ -20,8 +20,6 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
 using Welletec.Polynom.Wrapper.Security.Extensions.Model;
 using Welletec.Polynom.Wrapper.Tickets.Extensions.Model.Exceptions;
-using Welletec.Polynom.Wrapper.Tickets.Extensions.Model.TicketContexts.ApprovementItemsBusinessProcess;
-
 
 namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.TicketContexts.StructureItemBasedBusinessProcess
 {
@@ -825,7 +823,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.TicketContexts.Struc
         public short TypeId { get; }
 
         /// <inheritdoc cref="IIdentificable.StorageType" />
-        public CoreObjectStorageType StorageType => CoreObjectStorageType.Orm;
+        public CoreObjectStorageType StorageType => CoreObjectStorageType.Transient;
         #endregion
 
         #region IAccessControlContextMember
@@ -840,8 +838,11 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.TicketContexts.Struc
             // The first call subscribes once to the tickets manager data, so later right changes
             // are republished. After that, only the current right is returned.
             var ticketsManager = _registry.TicketsManager;
-            _rightChangedEventProvider ??=
-                new StoreablePublisherRightChangedEventProvider(SubscriptionsManager, this).With(x => x.SubscribeFor(ticketsManager.Data));
+            if (_rightChangedEventProvider == null)
+            {
+                _rightChangedEventProvider = new StoreablePublisherRightChangedEventProvider(SubscriptionsManager, this);
+                _rightChangedEventProvider.SubscribeFor(ticketsManager.Data);
+            }
             return ticketsManager.Data.Right;
         }
 

@@ -160,7 +160,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.TicketContexts.Struc
         {
             // The short overload appoints only directly, while CompleteCreate passes All for
             // predefined concepts.
-            return AddConcept(concept, AppointedConceptOptions.OnlyDirect);
+            return AddConcept(concept, AppointedConceptOptions.AutoAddToElements);
         }
 
         /// <summary>
@@ -497,7 +497,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.TicketContexts.Struc
             // object is created, because the behavior reads the object's state.
             foreach (var concept in GetPredefinedConcepts())
             {
-                AddConcept(concept, AppointedConceptOptions.All);
+                AddConcept(concept, AppointedConceptOptions.AutoAddToElements | AppointedConceptOptions.Inheritable | AppointedConceptOptions.Predefined);
             }
         }
     }
