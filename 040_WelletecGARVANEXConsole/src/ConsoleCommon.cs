@@ -1,7 +1,5 @@
 using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.Console.Data;
-using Welletec.GARVANEX.Console.Data.ViewModels;
-using Welletec.GARVANEX.Console.ProtoActors;
 using Welletec.GARVANEX.Grpc;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
@@ -14,6 +12,7 @@ namespace Welletec.GARVANEX.Console
 {
 	namespace ConsoleCommon
 	{
+#if CONSOLECOMMON_OTHER_VERSION // classes of another console version (IdentityServiceClient, RootProfile, CommonData settings); nothing calls them
 		/// <summary>
 		/// Tree node for one task, built either from actor data or from a TaskInfo. The guid and
 		/// the state image are fixed at construction; only the name and description can change
@@ -810,6 +809,8 @@ namespace Welletec.GARVANEX.Console
 		/// <summary>
 		/// Powers of two, so events can be combined and tested as flags.
 		/// </summary>
+#endif
+#if CONSOLECOMMON_FLAGS_EVENT // ConsoleCommon/INTERNAL_EVENT.cs holds the INTERNAL_EVENT the code uses
 		[Flags]public enum INTERNAL_EVENT : int
 		{
 			TASKRESULT_STATE_CHANGED = 1,
@@ -828,6 +829,7 @@ namespace Welletec.GARVANEX.Console
 			INVALIDATE_TASKS = 8192,
 			SWITCH_ON_TAB = 16384,
         }
+#endif
 
 		public class DataEventArgs : EventArgs
 		{
@@ -837,15 +839,17 @@ namespace Welletec.GARVANEX.Console
 			/// </summary>
 			public DataEventArgs(INTERNAL_EVENT e, bool showerror = true) 
 			{ 
-				Event = e; Data = new object();
-				SenderName = null;
+				InternalEvent = e; EventData = new object();
+				Username = null;
 				ErrorWhenShowByUserSession = showerror;
 				NeedShowByUserSession = false;
 			}
 
+			public DataEventArgs(INTERNAL_EVENT e, object data) : this(e, data, null) { }
+
 			public DataEventArgs(INTERNAL_EVENT e, object data, string? name, bool showerror = true)
 			{
-				Event = e; Data = data; SenderName = name;
+				InternalEvent = e; EventData = data; Username = name;
 				ErrorWhenShowByUserSession = showerror;
 				NeedShowByUserSession = false;
 			}
@@ -853,14 +857,14 @@ namespace Welletec.GARVANEX.Console
             public DataEventArgs(INTERNAL_EVENT e, object data, string? name, 
 				bool showerror, bool needshowsession)
             {
-                Event = e; Data = data; SenderName = name;
+                InternalEvent = e; EventData = data; Username = name;
                 ErrorWhenShowByUserSession = showerror;
                 NeedShowByUserSession = needshowsession;
             }
 
-            public INTERNAL_EVENT Event { get; set; }
-			public object Data { get; set; }
-			public string? SenderName { get; set; }
+            public INTERNAL_EVENT InternalEvent { get; set; }
+			public object EventData { get; set; }
+			public string? Username { get; set; }
 			/// <summary>
 			/// Показывать или нет ошибку сервера
 			/// </summary>

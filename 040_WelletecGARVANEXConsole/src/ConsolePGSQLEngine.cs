@@ -1,6 +1,7 @@
+using CommonExtensions = Welletec.GARVANEX.Common.CommonExtensions;
+using TicketManager2 = Welletec.GARVANEX.Common.Regulator.TicketManager2;
 using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.Console.Data;
-using Welletec.GARVANEX.Console.Data.Answers;
 using Welletec.GARVANEX.Console.Data.Model;
 using Welletec.GARVANEX.Common.Regulator;
 using Welletec.GARVANEX.RepoSettings;
@@ -205,9 +206,9 @@ namespace Welletec.GARVANEX.Console
                                 {
                                     ConnManager?.Dispose();
                                     if (!_simpleManager)
-                                        ConnManager = new AdvancedConnectionManager(appName, conn, strBuf.ConnectionString, _loggerFactory, KeepAlive: 0.4, preventIdle: false, notifyAboutUnresponsible: false);
+                                        ConnManager = new AdvancedConnectionManager(appName, conn, strBuf.ConnectionString, _loggerFactory);
                                     else
-                                        ConnManager = new SimpleConnectionManager(appName, conn, strBuf.ConnectionString, _loggerFactory, KeepAlive: 0.4, preventIdle: false);
+                                        ConnManager = new SimpleConnectionManager(appName, conn, strBuf.ConnectionString, _loggerFactory);
 
                                     ConnManager.DisconnectNotify += Disconnect;
                                     ConnManager.ReconnectNotify += Reconnect;
@@ -290,7 +291,7 @@ namespace Welletec.GARVANEX.Console
             if (FullFunctionally)
             {
                 string[] channels = { "task_next_step_enabled", "task_command_state", "task_composite_status", "task_result_status", "db_error", "db_warning", "host_state", "host_insert" };
-                _ = Task.Run(() => ListenNotifyAsync(channels));
+                _ = Task.Run(() => StartListeningAsync(channels));
             }
         }
         #endregion
@@ -673,7 +674,7 @@ namespace Welletec.GARVANEX.Console
                                         var needDelThere = taskInfo.Hosts.ToArray().Except(arr);
                                         if (needDelHere.Count() > 0)
                                         {
-                                            await DeleteSQLForIntArrayAsync(table: "task_result", where: $"taskid = {taskId}", fieldName: "hostid", needDelHere.ToArray(), 50, conn, trans);
+                                            await DeleteSQLForIntArrayAsync("task_result", $"taskid = {taskId}", "hostid", needDelHere.ToArray(), 50, conn, trans);
                                         }
                                         if (needDelThere.Count() > 0)
                                         {
@@ -1313,7 +1314,7 @@ namespace Welletec.GARVANEX.Console
                             product.OneProductCodeForMultipleMajorMinor = CommonFunc.DBBool(o[20], false);
                             product.OneProductCodeForIsX64 = CommonFunc.DBBool(o[21], false);
 
-                            ProductTreeItem productItem = new(product)
+                            ProductTreeItem productItem = new(product, InstallTreeIcon.Product)
                             {
                                 IsUnix = isUnix,
                                 IsWelletecProduct = product.IsWelletecProduct,
@@ -1398,7 +1399,7 @@ namespace Welletec.GARVANEX.Console
             CommonExtensions.NumberSet? nSet;
             if (!String.IsNullOrEmpty(prodConditions.VersionBuild))
             {
-                nSet = CommonExtensions.NumberSet.Parse(prodConditions.VersionBuild);
+                CommonExtensions.NumberSet.TryParse(prodConditions.VersionBuild, out nSet);
                 if (nSet != null)
                 {
                     joinCondition += " AND (" + nSet.ToSqlCondition("i.versionBuild", true) + ") ";
@@ -1406,7 +1407,7 @@ namespace Welletec.GARVANEX.Console
             }
             if (!String.IsNullOrEmpty(prodConditions.VersionRevision))
             {
-                nSet = CommonExtensions.NumberSet.Parse(prodConditions.VersionRevision);
+                CommonExtensions.NumberSet.TryParse(prodConditions.VersionRevision, out nSet);
                 if (nSet != null)
                 {
                     joinCondition += " AND (" + nSet.ToSqlCondition("i.versionRevision", true) + ") ";

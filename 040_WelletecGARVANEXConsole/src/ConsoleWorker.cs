@@ -1,3 +1,4 @@
+using MessageHeader = Proto.MessageHeader;
 using Welletec.GARVANEX.Console.Communication;
 using Welletec.GARVANEX.Console.Data;
 using Welletec.GARVANEX.PGSQL;
@@ -6,17 +7,15 @@ using Proto.Remote;
 using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.Common.Communications;
 using Welletec.GARVANEX.Common.Communications.PipeCommunication;
-using Welletec.GARVANEX.PGSQL.Handlers;
 using Proto.Remote.GrpcNet;
 using System.Net.Sockets;
 using System.Text.Json;
-using Welletec.GARVANEX.Common.Metrics.MonitorMetrics;
+using static Welletec.GARVANEX.Common.Metrics.MonitorMetrics;
 using Welletec.GARVANEX.Grpc;
 using Welletec.GARVANEX.Common.Metrics;
 using System.Linq;
 using Proto.Timers;
 using Grpc.Net.Client;
-using Welletec.GARVANEX.Console.Components.Repo;
 using Welletec.GARVANEX.WinRepo;
 using Microsoft.Extensions.Configuration;
 using Renci.SshNet.Messages;
@@ -102,7 +101,7 @@ namespace Welletec.GARVANEX.Console
                 return next(context, target, envelope.WithHeader(h));
             };
 
-        Proto.IActor CreateConsoleSupervisor() => new ConsoleSupervisor(_workSpace, _loggerFactory);
+        Proto.IActor CreateConsoleSupervisor() => new Communication.ConsoleSupervisor(_workSpace, _loggerFactory);
 
         private async Task SayHello()
         {

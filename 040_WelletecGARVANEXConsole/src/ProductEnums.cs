@@ -19,4 +19,5 @@ public enum ProductComponentType
     feature,
     category,
     property,
+    none,
 }

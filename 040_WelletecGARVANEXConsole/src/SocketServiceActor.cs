@@ -1,7 +1,7 @@
 using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.Common.Communications;
 using Welletec.GARVANEX.Common.Metrics;
-using Welletec.GARVANEX.Common.Metrics.MonitorMetrics;
+using static Welletec.GARVANEX.Common.Metrics.MonitorMetrics;
 using Welletec.GARVANEX.Grpc;
 using Welletec.GARVANEX.PGSQL;
 using Google.Protobuf;
@@ -23,7 +23,7 @@ namespace Welletec.GARVANEX.Console
             loggerFactory = _loggerFactory;
             logger = loggerFactory.CreateLogger<SocketServiceActor>();
             logger.LogInformation("Create SocketServiceActor");
-            ActorMetrics.ActorCreate(this.GetType().Name, 1);
+            MonitorMetrics.ActorMetrics.ActorCreate(this.GetType().Name, 1);
         }
 
         public Task ReceiveAsync(IContext context)
@@ -60,7 +60,7 @@ namespace Welletec.GARVANEX.Console
                         logger?.LogError("Не удалось запустить SocketService");
                     }
 
-                    ActorMetrics.ActorCreate(this.GetType().Name, 1);
+                    MonitorMetrics.ActorMetrics.ActorCreate(this.GetType().Name, 1);
                     break;
                 case Stopped:
                     if (SocketService != null && SocketService.IsStarted)

@@ -6,6 +6,8 @@ using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.Console.ConsoleCommon;
 using Welletec.GARVANEX.Console.Data;
 using Welletec.GARVANEX.Console.Data.ErrorHandle;
+using Welletec.GARVANEX.Console.Data.Services;
+using Scalar.AspNetCore;
 using Welletec.GARVANEX.PGSQL;
 using Welletec.GARVANEX.RepoSettings;
 using Blazored.LocalStorage;
@@ -108,30 +110,30 @@ namespace Welletec.GARVANEX.Console
                 "startsettings.json");
 
             var configFolderResult = await DBConfig.GetConfigFolder(CommonData.AppVersion);
-            var prevConfigPath = configFolderResult.prevConfigPath;
+            var prevConfigPath = configFolderResult.prev_path;
             
             // On this branch configVariablesPath stays empty, so the variables file is never read
             // and the develop flags keep their defaults.
-            if (configFolderResult.configFolder.Empty()) // ПЕРЕЙТИ К ФАЙЛУ НАСТРОЕК ПО УМОЛЧАНИЮ
+            if (configFolderResult.config_path.Empty()) // ПЕРЕЙТИ К ФАЙЛУ НАСТРОЕК ПО УМОЛЧАНИЮ
             {
                 ConfigPath = defaultConfigPath;
-                LoadingErrors.Add($"Внимание! {configFolderResult.message}");
-                System.Console.WriteLine(configFolderResult.message);
+                LoadingErrors.Add($"Внимание! {configFolderResult.msg}");
+                System.Console.WriteLine(configFolderResult.msg);
             }
             else
             {
-                configVariablesPath = Path.Combine(configFolderResult.configFolder,
+                configVariablesPath = Path.Combine(configFolderResult.config_path,
                     CommonData.IsLinux ? "variables.conf" : "variables.ini");
                 // The substring test is case-insensitive, so both "Development" and
                 // "LocalDevelopment" count as develop.
                 await Program.GetGARVANEXVariables(envMode.Contains("develop", StringComparison.InvariantCultureIgnoreCase));
 
-                var configPathResult = await DBConfig.GetConfigPath(configFolderResult.configFolder, prevConfigPath, defaultConfigPath, envMode);
-                ConfigPath = configPathResult.configPath;
-                if (!configPathResult.message.Empty())
+                var configPathResult = await DBConfig.GetConfigPath(configFolderResult.config_path, prevConfigPath, defaultConfigPath, envMode);
+                ConfigPath = configPathResult.config_path;
+                if (!configPathResult.msg.Empty())
                 {
-                    LoadingErrors.Add(configPathResult.message);
-                    System.Console.WriteLine(configPathResult.message);
+                    LoadingErrors.Add(configPathResult.msg);
+                    System.Console.WriteLine(configPathResult.msg);
                 }
             }
 
@@ -199,10 +201,10 @@ namespace Welletec.GARVANEX.Console
                 configJson = File.ReadAllText(configPath);
                 // Strict validation is relaxed only for the LocalDevelopment mode.
                 var configParseResult = await DBConfig.ValidateSettingsJson(ConfigPath, envMode != "LocalDevelopment");
-                if (!configParseResult.status)
+                if (!configParseResult.Item1)
                 {
                     StartErrorMessages.Add("Внимание! Обнаружены ошибки чтения файла конфигурации " + ConfigPath + ":");
-                    StartErrorMessages.Add(configParseResult.message);
+                    StartErrorMessages.Add(configParseResult.Item2);
                     useDefaultConfig = true;
                 }
 
@@ -226,10 +228,10 @@ namespace Welletec.GARVANEX.Console
                     {
                         System.Console.WriteLine("Старт с параметром \"Без подключения по https\"");
                         StartErrorMessages.Add("Старт с параметром \"Без подключения по https\"");
-                        var resetHttpsResult = SSLCertificateService.RemoveAllHttpsEndpoints(configPath);
-                        if (resetHttpsResult.status)
+                        var resetHttpsResult = SSLCertificateService.RemoveAllHttpsEndpoints(configJson);
+                        if (resetHttpsResult.result)
                         {
-                            configJson = resetHttpsResult.configJson;
+                            configJson = resetHttpsResult.commentedJson;
                         }
                         else
                         {
@@ -275,7 +277,7 @@ namespace Welletec.GARVANEX.Console
                         {
                             System.Console.WriteLine("Не для всех конечных точек для подключения по HTTPS найден файл сертификата");
                             var removeResult = SSLCertificateService.RemoveHttpsEndpoints(configJson, removeEndpoints);
-                            if (removeResult.status)
+                            if (removeResult.result)
                             {
                                 // The state becomes breaked only when every parsed HTTPS endpoint
                                 // was removed. The counts are comparable because removeEndpoints
@@ -286,7 +288,7 @@ namespace Welletec.GARVANEX.Console
                                     HttpsState = HTTPS_STATE.breaked;
                                     System.Console.WriteLine("Все конечные точки для подключения по https отключены");
                                 }
-                                configJson = removeResult.configJson;
+                                configJson = removeResult.commentedJson;
                             }
                         }
                         #endregion
@@ -341,7 +343,7 @@ namespace Welletec.GARVANEX.Console
                 // This is added after the port overrides, so PortHttp can never move it to another
                 // port. If adding fails, configJson keeps its previous content.
                 var addUpdateHttpPointResult = SSLCertificateService.AddHttpEndpoint(configJson, "HttpForUpdater", 7184, false); // Добавление точки получения HTTP-запросов на выполнение обновлений
-                if (addUpdateHttpPointResult.status) configJson = addUpdateHttpPointResult.configJson;
+                if (addUpdateHttpPointResult.result) configJson = addUpdateHttpPointResult.updatedConfigJson;
                 
                 // builder.Configuration is a ConfigurationManager, which loads a source as soon as
                 // it is added, so the stream can be disposed right after. When the config file
@@ -475,12 +477,11 @@ namespace Welletec.GARVANEX.Console
             builder.Services.AddSingleton<RetryConveyer>(provider =>
                 {
                     var loggerFactory = provider.GetRequiredService<ILoggerFactory>();
-                    return new RetryConveyer(maxRetries: 5, 
-                        delayBase: 1000, 
-                        batchSize: 5, 
-                        intervalMinDelay: TimeSpan.FromSeconds(10), 
-                        intervalMaxDelay: TimeSpan.FromSeconds(600), 
-                        loggerFactory);
+                    return new RetryConveyer(defaultMaxRetries: 5, 
+                        maxConcurrency: 5, 
+                        defaultInitialDelay: TimeSpan.FromSeconds(10), 
+                        defaultMaxDelay: TimeSpan.FromSeconds(600), 
+                        loggerFactory: loggerFactory);
                 }
             );
             builder.Services.AddHostedService<ConsoleWorker>();
@@ -831,8 +832,10 @@ namespace Welletec.GARVANEX.Console
     /// disabled comes from GARVANEX5_NO_HTTPS. breaked means every HTTPS endpoint was removed for
     /// missing certificate files.
     /// </summary>
+#if STARTER_HTTPS_STATE // GlobalStaticConstants.cs holds the fuller HTTPS_STATE
     public enum HTTPS_STATE
     {
         enabled = 1, disabled = 0, breaked = 3
     }
+#endif
 }

@@ -4,7 +4,6 @@ using Welletec.GARVANEX.Console.Data;
 
 using Microsoft.Extensions.Logging;
 
-using Welletec.GARVANEX.Console.Services;
 using Welletec.GARVANEX.Console.ConsoleCommon;
 using Proto.Router;
 using Welletec.GARVANEX.Common;

@@ -1,6 +1,5 @@
 using Welletec.GARVANEX.Console.ConsoleCommon;
 using Welletec.GARVANEX.Console.Data;
-using Welletec.GARVANEX.Console.RepositoryContainers;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;

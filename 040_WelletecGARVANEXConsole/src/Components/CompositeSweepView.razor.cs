@@ -59,13 +59,13 @@ namespace Welletec.GARVANEX.Console.Components
 					Snackbar.Add("Не удалось получить подключение к БД", Severity.Error);
 					return;
 				}
-				CompositeTask = CompositeInfo.GetCompositeTask(TaskId, con);
+				CompositeTask = CompositeInfo.GetCompositeTask(TaskId);
 				if (CompositeTask is not null)
 				{
 					CompositeTaskStep? headStep = CompositeTask.Head;
 					if (headStep is not null && headStep.TaskInfo is not null)
 					{
-						headStep.GetFromDB(con);
+						headStep.GetFromDB();
 						// Sweeps are read by the head step's task id for this host; only the first
 						// one is shown.
 						Sweeps = new HostGetter(session.pgEngine).GetCompositeSweep(headStep.TaskId, con, HostId);

@@ -63,7 +63,7 @@ namespace Welletec.GARVANEX.Console.Components
                 }
                 else
                 {
-                    CompositeTask = CompositeInfo.GetCompositeTask(TaskId, con);
+                    CompositeTask = CompositeInfo.GetCompositeTask(TaskId);
                     if (CompositeTask != null)
                     {
                         CompositeTaskStep headStep = CompositeTask.Head;
@@ -71,7 +71,7 @@ namespace Welletec.GARVANEX.Console.Components
                         // Otherwise the header shows the steps but the table has no rows.
                         if (null != headStep && null != headStep.TaskInfo)
                         {
-                            headStep.GetFromDB(con);
+                            headStep.GetFromDB();
                             // Sweeps are keyed by the head step's TaskId, not by the composite
                             // TaskId.
                             Sweeps = new HostGetter(session.pgEngine).GetCompositeSweep(headStep.TaskId, con);
@@ -100,10 +100,10 @@ namespace Welletec.GARVANEX.Console.Components
             if (step.StepNum > 0)
             {
                 // A cancelled step has no result to show, so the click does nothing.
-                if (step.State == (int)TaskCommandState.Canceled)
+                if (step.TaskState == (int)TaskCommandState.Canceled)
                     return Task.CompletedTask;
 
-                string shortInfo = EnumUtil.GetCommandTypeName(step.CommandType);
+                string shortInfo = EnumUtil.GetCommandTypeName(step.Command);
                 // The title becomes "<command type name>_<host name>".
                 shortInfo = $"{shortInfo}_{sweep.HostName}";
                 var parameters = new DialogParameters
@@ -359,12 +359,12 @@ namespace Welletec.GARVANEX.Console.Components
                     cell.OpenComponent<MudButton>(103);
                     cell.AddComponentParameter(104, "Variant", Variant.Text);
                     // Only state 4 uses the error colour. Every other state uses the default.
-                    cell.AddComponentParameter(105, "Color", sweepStep.State == 4 ? Color.Error : Color.Default);
+                    cell.AddComponentParameter(105, "Color", sweepStep.TaskState == 4 ? Color.Error : Color.Default);
                     cell.AddComponentParameter(106, "Style", "text-transform:none");
                     // Only the step number is captured. OpenTaskResult looks the step up again in
                     // sweep.Data.
                     cell.AddComponentParameter(107, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, async e => await OpenTaskResult(sweep, sweepStep.StepNum)));
-                    cell.AddAttribute(108, "ChildContent", (RenderFragment)(text => text.AddContent(109, TaskCommandStateExtension.Short((TaskCommandState)sweepStep.State))));
+                    cell.AddAttribute(108, "ChildContent", (RenderFragment)(text => text.AddContent(109, TaskCommandStateExtension.Short((TaskCommandState)sweepStep.TaskState))));
                     cell.CloseComponent();
                 }));
                 builder.CloseComponent();

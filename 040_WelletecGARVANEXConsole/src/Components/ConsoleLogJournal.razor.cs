@@ -1,5 +1,4 @@
 using Welletec.GARVANEX.Common;
-using Welletec.GARVANEX.Common.Grpc.Services;
 using Welletec.GARVANEX.Common.Licenses;
 using Welletec.GARVANEX.Console.Data;
 using Microsoft.AspNetCore.Components;
@@ -213,9 +212,9 @@ namespace Welletec.GARVANEX.Console.Components
 			else
 			{
 				var result = TemporaryPassword.EncryptPassword(Password);
-				if (!result.success)
+				if (!result.Valid)
 				{
-					Snackbar.Add(result.message, Severity.Error);
+					Snackbar.Add(result.msg, Severity.Error);
 				}
 				else
 				{

@@ -1,6 +1,5 @@
 using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.Console.Data;
-using Welletec.GARVANEX.Repository;
 using Welletec.GARVANEX.WinRepo;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;

@@ -1,8 +1,6 @@
-using Welletec.GARVANEX.Common.Localization;
 using Welletec.GARVANEX.Console.ConsoleCommon;
+using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.Console.Data;
-using Welletec.GARVANEX.Console.Logic;
-using Welletec.GARVANEX.Console.Services;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;

@@ -1,3 +1,4 @@
+using Process = System.Diagnostics.Process;
 using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.Console.Communication;
 using Welletec.GARVANEX.Console.Data;
@@ -379,7 +380,7 @@ namespace Welletec.GARVANEX.Console.Components
                 Program._console.Spawn(Props.FromProducer(() => { return new SetLogLevelActor(new()
                 {
                     Name = level.Name
-                }, maxAttempts: 20, askTimeout: 3, onResultprocessed:OnSetMonitorLevel); }));
+                }, 3, 20, OnSetMonitorLevel); }));
             }
         }
 
@@ -420,7 +421,7 @@ namespace Welletec.GARVANEX.Console.Components
                 _monitorLogLevelProcessed = true;
                 await RefreshAsync();
                 Program._console.Spawn(Props.FromProducer(() => {
-                    return new GetLogLevelActor(maxAttempts: 20, askTimeout: 3, onResultprocessed: OnGetMonitorLevel);
+                    return new GetLogLevelActor(3, 20, OnGetMonitorLevel);
                 }));                
             }
         }

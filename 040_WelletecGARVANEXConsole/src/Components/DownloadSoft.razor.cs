@@ -1,6 +1,4 @@
 using Welletec.GARVANEX.Common;
-using Welletec.GARVANEX.Console.Components.Dialogs;
-using Welletec.GARVANEX.Console.Components.Forms;
 using Welletec.GARVANEX.Console.Data;
 using Welletec.GARVANEX.Grpc;
 using Welletec.GARVANEX.WinRepo;
@@ -95,7 +93,7 @@ namespace Welletec.GARVANEX.Console.Components
             }
             else if (result.Item2 != null)
             {
-                var err = result.Item2.Message;
+                var err = result.Item2;
                 if (workSpace.IsProduction)
                 {
                     // The full path is replaced before its fragments. If "download" or "wwwroot"

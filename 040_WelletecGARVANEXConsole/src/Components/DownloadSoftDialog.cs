@@ -496,7 +496,7 @@ namespace Welletec.GARVANEX.Console.Components
                         // The version is taken from the uploaded file and overwrites any version
                         // typed earlier. The four fields are reloaded from it.
                         var version = fileInfo.Version().Item2;
-                        editedSoft.Version = fileInfo.Version().Item2;
+                        editedSoft.Version = fileInfo.Version().Item2 is Version v ? new VersionInfo(v) : null;
                         major = (uint?)editedSoft.Version?.Major;
                         minor = (uint?)editedSoft.Version?.Minor;
                         build = (uint?)editedSoft.Version?.Build;

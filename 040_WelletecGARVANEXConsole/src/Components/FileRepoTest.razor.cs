@@ -383,13 +383,13 @@ namespace Welletec.GARVANEX.Console.Components
         {
             string[] parts = [CommonData.WebRootPath, "test", "DOWNLOAD"];
             var combineResult = await CommonFunc.CreateCombinePath(parts);
-            string targetFolder = combineResult.DestPath;
+            string targetFolder = combineResult.combined;
 
             // An empty DestPath means the folder could not be found or created. Msg carries the
             // reason, and no request is sent.
             if (string.IsNullOrEmpty(targetFolder))
             {
-                Snackbar.Add($"Не удалось найти/создать папку wwwroot/test/DOWNLOAD: {combineResult.Msg}", Severity.Error);
+                Snackbar.Add($"Не удалось найти/создать папку wwwroot/test/DOWNLOAD: {combineResult.message}", Severity.Error);
                 return;
             }
 
@@ -400,7 +400,7 @@ namespace Welletec.GARVANEX.Console.Components
             // when GetFileTo fails.
             await CopyToClipboard(url);
             var result = await ConsoleFileRepo.GetFileTo(url, targetFolder);
-            if (result.Success)
+            if (result.Item1)
             {
                 // A size mismatch still counts as a received file. It is shown as a warning, not
                 // an error, with the received size first and the remote size second.
@@ -415,7 +415,7 @@ namespace Welletec.GARVANEX.Console.Components
             }
             else
             {
-                Snackbar.Add($"Файл не удалось получить: {result.Msg}", Severity.Error);
+                Snackbar.Add($"Файл не удалось получить: {result.Item6}", Severity.Error);
             }
         }
 
@@ -428,11 +428,11 @@ namespace Welletec.GARVANEX.Console.Components
         {
             string[] parts = [CommonData.WebRootPath, "test", "DOWNLOAD"];
             var combinePath = await CommonFunc.CreateCombinePath(parts);
-            string targetFolder = combinePath.DestPath;
+            string targetFolder = combinePath.combined;
 
             if (string.IsNullOrEmpty(targetFolder))
             {
-                Snackbar.Add($"Не удалось найти/создать папку wwwroot/test/DOWNLOAD: {combinePath.Msg}", Severity.Error);
+                Snackbar.Add($"Не удалось найти/создать папку wwwroot/test/DOWNLOAD: {combinePath.message}", Severity.Error);
                 return;
             }
 
@@ -441,7 +441,7 @@ namespace Welletec.GARVANEX.Console.Components
             string url = ConsoleFileRepo.GetAddress(RepoAddress(), file.RepoName, "bebebebebe.txt", file.FileSize);
 
             var result = await ConsoleFileRepo.GetFileTo(url, targetFolder);
-            if (result.Success)
+            if (result.Item1)
             {
                 if (result.CopySize != result.RemoteSize)
                 {
@@ -454,7 +454,7 @@ namespace Welletec.GARVANEX.Console.Components
             }
             else
             {
-                Snackbar.Add($"Файл не удалось получить: {result.Msg}", Severity.Error);
+                Snackbar.Add($"Файл не удалось получить: {result.Item6}", Severity.Error);
             }
 
         }
@@ -466,10 +466,10 @@ namespace Welletec.GARVANEX.Console.Components
 
             string[] parts = [CommonData.WebRootPath, "test", "DOWNLOAD"];
             var combinePath = await CommonFunc.CreateCombinePath(parts);
-            string targetPath = combinePath.DestPath;
+            string targetPath = combinePath.combined;
             if (string.IsNullOrEmpty(targetPath))
             {
-                Snackbar.Add($"Не удалось найти/создать папку wwwroot/test/DOWNLOAD: {combinePath.Msg}", Severity.Error);
+                Snackbar.Add($"Не удалось найти/создать папку wwwroot/test/DOWNLOAD: {combinePath.message}", Severity.Error);
                 return;
             }
             targetPath = CommonFunc.GetDestinationPath(targetPath, file.Name);

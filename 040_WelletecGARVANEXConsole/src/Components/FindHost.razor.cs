@@ -7,11 +7,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.AspNetCore.Components.Web;
 
-using Welletec.GARVANEX.Common.ExceptionManager;
-using Welletec.GARVANEX.Common.Classes;
-using Welletec.GARVANEX.Common.Classes.AC;
 using Welletec.GARVANEX.Grpc;
-using Welletec.GARVANEX.PGSQL.Model;
 
 using Grpc.Core;
 
@@ -19,7 +15,6 @@ using MudBlazor;
 
 using Microsoft.Extensions.Logging;
 using Welletec.GARVANEX.Console.Data;
-using static Welletec.GARVANEX.Console.Classes.Enums;
 
 namespace Welletec.GARVANEX.Console.Components
 {

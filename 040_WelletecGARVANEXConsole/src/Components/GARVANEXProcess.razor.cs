@@ -2,15 +2,12 @@ using Grpc.Core;
 using Grpc.Net.Client;
 using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.Console.Data;
-using Welletec.GARVANEX.Console.Settings;
 using Welletec.GARVANEX.Grpc;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
 using Npgsql;
-using Welletec.GARVANEX.Common.WorkSpaces;
-using ChartType = Welletec.GARVANEX.Console.Data.ChartType;
 using Welletec.GARVANEX.PGSQL;
 using Microsoft.Extensions.Logging;
 

@@ -148,7 +148,7 @@ namespace Welletec.GARVANEX.Console.Components
                 {
                     // Item1 is the created group, or null on failure, in which case Item2 holds
                     // the error text.
-                    var opResult = session.area.groupList.Add(group);
+                    var opResult = session.area.groupList.Add(group, false);
                     await RefreshAsync();
                     if (opResult.Item1 != null)
                     {

@@ -2,12 +2,8 @@ using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.Console.ConsoleCommon;
 using Welletec.GARVANEX.Console.Data;
 using Welletec.GARVANEX.Console.Data.Model;
-using Welletec.GARVANEX.Console.Data.PostgreSQL;
-using Welletec.GARVANEX.Console.Pages;
-using Welletec.GARVANEX.Console.Settings;
 using Welletec.GARVANEX.PGSQL;
 using Welletec.GARVANEX.WinRepo;
-using Welletec.GARVANEX.WinRepo.Win32API;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Web;
@@ -418,7 +414,7 @@ public class Groups : ComponentPlus, IDisposable
 			MaxWidth = MaxWidth.ExtraSmall,
 			NoHeader = false,
 		};
-		var dialog = await DialogService.ShowAsync<Pages.GroupDialog>("Новая группа", parameters, options);
+		var dialog = await DialogService.ShowAsync<GroupDialog>("Новая группа", parameters, options);
 		var result = await dialog.Result;
 		if (result != null)
 		{
@@ -574,7 +570,7 @@ public class Groups : ComponentPlus, IDisposable
 					CloseButton = true,
 					MaxWidth = MaxWidth.ExtraSmall,
 				};
-				var dialog = await DialogService.ShowAsync<Pages.GroupDialog>("Редактирование группы", parameters, options);
+				var dialog = await DialogService.ShowAsync<GroupDialog>("Редактирование группы", parameters, options);
 				var result = await dialog.Result;
 				if (result != null)
 				{

@@ -1,5 +1,4 @@
 using Welletec.GARVANEX.Common;
-using Welletec.GARVANEX.Console.Components.Dialogs;
 using Welletec.GARVANEX.Console.ConsoleCommon;
 using Welletec.GARVANEX.Console.Data;
 using Welletec.GARVANEX.Grpc;

@@ -65,7 +65,7 @@ public partial class HostEvents : ComponentPlus
         ConsoleParam param = session.area.ConsoleSettings?.GetParameter("host_event_interval");
         if (param == null)
         {
-            param = new ConsoleParam("host_event_interval", typeof(DateInterval), "Период отображения событий ПК", false);
+            param = new ConsoleParam("host_event_interval", typeof(DateInterval), "Период отображения событий ПК", false, null);
         }
         // BeforeSaving runs before the interval becomes the parameter value, so the saved form
         // reflects it.

@@ -659,7 +659,7 @@ public class HostFilter : ComponentPlus, IDisposable
 	{
 		await session.area.searchModel.SearchOS.UpdateFromDB();
 		await session.area.searchModel.SearchProduct.UpdateFromDB(true);
-		await FilterModel.ReloadFilterList(overwhelmed: true, session.area.searchModel.SavedFilters, session.pgEngine);
+		await FilterModel.ReloadFilterList(true, session.area.searchModel.SavedFilters, session.pgEngine);
         Refresh();
     }
 

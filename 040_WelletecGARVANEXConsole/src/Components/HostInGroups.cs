@@ -1,6 +1,5 @@
 using Welletec.GARVANEX.Console.ConsoleCommon;
 using Welletec.GARVANEX.Console.Data;
-using Welletec.GARVANEX.Console.Services;
 using Welletec.GARVANEX.PGSQL;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -108,7 +107,7 @@ namespace Welletec.GARVANEX.Console.Components
 
                 PGSQLEngine pgEngine = session.pgEngine;
 
-                var getter = new GroupGetter(pgEngine, session.Username);
+                var getter = new GroupGetter(session.pgEngine, session.Username);
 
                 // Limits the query to groups linked to this host through group_host.
                 var filter = $"public.group.id IN (SELECT groupid FROM group_host WHERE hostid = {host.HostId})";

@@ -1,5 +1,4 @@
 using Welletec.GARVANEX.Console.Data;
-using Welletec.GARVANEX.Console.Services;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;

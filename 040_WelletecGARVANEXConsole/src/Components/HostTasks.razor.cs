@@ -74,7 +74,7 @@ namespace Welletec.GARVANEX.Console.Components
             ConsoleParam param = session.area.ConsoleSettings?.GetParameter("host_task_interval");
             // The parameter is created when the settings do not hold it yet.
             if (param == null)
-                param = new ConsoleParam("host_task_interval", typeof(DateInterval), "Период отображения заданий ПК");
+                param = new ConsoleParam("host_task_interval", typeof(DateInterval), "Период отображения заданий ПК", false, null);
 
             interval.BeforeSaving();
             param.ValueObject = interval;
@@ -163,7 +163,7 @@ namespace Welletec.GARVANEX.Console.Components
         {
             if (host != null)
             {
-                taskInfo = host.GetHostTasksInfo(session.pgEngine, interval.dateRange, filterAdmin);
+                taskInfo = host.GetHostTasksInfo(session.pgEngine, interval.dateRange, filterAdmin, null);
                 // Tasks whose run state reports not started are dropped, so only jobs that ran on
                 // this host are listed.
                 taskInfo = taskInfo.Where(t => !t.TaskInfo.RunState.NoStarted()).ToList();

@@ -1,9 +1,6 @@
 using Welletec.GARVANEX.Common;
-using Welletec.GARVANEX.Common.Models;
 using Welletec.GARVANEX.Console.Data;
 using Welletec.GARVANEX.Grpc;
-using Welletec.GARVANEX.Grpc.Services;
-using Welletec.GARVANEX.Repositories;
 using Welletec.GARVANEX.WinRepo;
 using Blazored.LocalStorage;
 using Microsoft.AspNetCore.Components;

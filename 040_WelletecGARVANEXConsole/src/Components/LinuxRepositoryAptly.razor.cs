@@ -9,7 +9,6 @@ using Renci.SshNet;
 using Welletec.GARVANEX.RepoSettings;
 using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.LinRepo;
-using Welletec.GARVANEX.Console.ConcoleCommon;
 using Welletec.GARVANEX.WinRepo;
 
 using System.Diagnostics;
@@ -540,7 +539,7 @@ namespace Welletec.GARVANEX.Console.Components
                                 try
                                 {
                                     (int exitStatus, string result) commandResult;
-                                    if (ConcoleCommon.SshNet.Expect && accessData.SshKeyChannel)
+                                    if (ConsoleCommon.SshNet.Expect && accessData.SshKeyChannel)
                                     {
                                         string args = "";
                                         string command = $"sudo scp -v {combinePath.Item1}/* {accessData.Username}@{accessData.Host}:{repoFolder}/";

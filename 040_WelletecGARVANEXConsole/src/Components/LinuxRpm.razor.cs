@@ -244,13 +244,13 @@ namespace Welletec.GARVANEX.Console.Components
             string filePath = "";
 
             var combinePath = await CommonFunc.CreateCombinePath(new string[] { linRepo!.TmpFolder, "copy", session.Username });
-            if (combinePath.combinedPath.Empty())
+            if (combinePath.combined.Empty())
             {
                 return (false, filePath, "Не удается создать буфферный каталог");
             }
             // Path.GetFileName drops any directory part of the name the browser sent, so the file
             // always lands in the per-user folder.
-            filePath = Path.Combine(combinePath.combinedPath, Path.GetFileName(file.Name));
+            filePath = Path.Combine(combinePath.combined, Path.GetFileName(file.Name));
             try
             {
                 await using (FileStream fs = new(filePath, FileMode.Create))
@@ -533,8 +533,8 @@ namespace Welletec.GARVANEX.Console.Components
                     // OrdinaryProcess along with the command.
                     var updateResult = await OrdinaryProcess.ExecuteAsync
                         ("ssh repo update",
-                        "ssh", "-tt " + sshArgs, new(true, true), userPassword: accessData?.Password);
-                    var (code, output) = updateResult;
+                        "ssh", "-tt " + sshArgs, (true, true), input: accessData?.Password ?? "");
+                    var (code, output) = (updateResult.ExitCode, updateResult.Output);
                 
                         if (code==0)
                         {

@@ -1,7 +1,6 @@
 using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.Common.FileRepo;
 using Welletec.GARVANEX.Console.Data;
-using Welletec.GARVANEX.Console.Models;
 using Welletec.GARVANEX.Grpc;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;

@@ -1,7 +1,5 @@
 using Welletec.GARVANEX.Common;
-using Welletec.GARVANEX.Common.Models;
 using Welletec.GARVANEX.Grpc;
-using Welletec.GARVANEX.RepositorySettings;
 using Microsoft.AspNetCore.Components;
 
 namespace Welletec.GARVANEX.Console.Components;

@@ -5,8 +5,7 @@ using MudBlazor;
 using Microsoft.AspNetCore.Components.Authorization;
 using Welletec.GARVANEX.PGSQL;
 using Welletec.GARVANEX.Console.Data;
-using Welletec.GARVANEX.Console.Auth;
-using static Welletec.GARVANEX.Console.ConsoleCommon;
+using Welletec.GARVANEX.Console.ConsoleCommon;
 using Microsoft.JSInterop;
 using Welletec.GARVANEX.Common;
 using System.Data;
@@ -301,7 +300,7 @@ namespace Welletec.GARVANEX.Console.Components
             // The position is saved and the panel closed before the settings are written through
             // the open connection.
             await CloseEventSettings();
-            events.SaveEventsSettings(session.pgEngine, con.Connection);
+            events.SaveEventsSettings(session.pgEngine, con.Connection, false);
 
             // Other listeners in the workspace are told that event tracing changed, after the
             // write completes.

@@ -1,3 +1,4 @@
+using Welletec.GARVANEX.Console.Data.Services;
 using Welletec.GARVANEX.Console.Data;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;

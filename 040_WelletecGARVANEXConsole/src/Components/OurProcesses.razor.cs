@@ -179,7 +179,7 @@ namespace Welletec.GARVANEX.Console.Components
             // logger stays null when no loggerFactory is available.
             logger = loggerFactory?.CreateLogger<OurProcesses>();
 
-            Cols = new OutCols(logger,
+            Cols = new OutCols(logger, new (string name, int width)[] {
                 ("pid", 15),
                 ("uname", 20),
                 ("fname", 30),
@@ -189,7 +189,7 @@ namespace Welletec.GARVANEX.Console.Components
                 ("vsz", 15),
                 ("start", 10),
                 ("time", 10),
-                ("args", 45));
+                ("args", 45) });
 
             if (OperatingSystem.IsWindows())
             {
@@ -259,7 +259,7 @@ namespace Welletec.GARVANEX.Console.Components
             // Reset so that the first output line of this query opens a new record.
             procInfo = null;
             ProcessQuery processQuery = new ProcessQuery(true);
-            await processQuery.StartProcess("", command, args, 120, false, (true, true), "", GetPowerShellProcInfo);
+            await processQuery.StartProcess("", command, args, 120, false, (true, true), "", GetPowerShellProcInfo, s => CommonData.LogError("processes: " + s));
         }
 
         private async Task PsProcesses(string filter)
@@ -278,7 +278,7 @@ namespace Welletec.GARVANEX.Console.Components
             // Reset so that this query does not keep any record left over from the previous one.
             procInfo = null;
             ProcessQuery processQuery = new ProcessQuery(true);
-            await processQuery.StartProcess("", command, args, 120, false, (true, true), "", GetPsProcInfo);
+            await processQuery.StartProcess("", command, args, 120, false, (true, true), "", GetPsProcInfo, s => CommonData.LogError("processes: " + s));
         }
 
         private async Task PowerShellPercentProcessorTime(string processName)

@@ -148,7 +148,7 @@ namespace Welletec.GARVANEX.Console.Components
             {
                 param = new Data.ConsoleParam(
                                         name: "grafana_parameters",
-                                        type: typeof(Welletec.GARVANEX.Common.GrafanaParams),
+                                        t: typeof(Welletec.GARVANEX.Common.GrafanaParams),
                                         description: "Параметры сервера Grafana",
                                         saveInDb: false,
                                         valueObject: null,

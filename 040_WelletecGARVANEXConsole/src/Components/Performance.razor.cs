@@ -1,3 +1,5 @@
+using CPUMetrics = Welletec.GARVANEX.Console.Data.CPUMetrics;
+using CPUMetricsClient = Welletec.GARVANEX.Console.Data.CPUMetricsClient;
 using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.Console.Data;
 using Welletec.GARVANEX.PGSQL;
@@ -160,10 +162,10 @@ namespace Welletec.GARVANEX.Console.Components
 							var query = _pgStat.GetQuery(key);
 							var result = session.pgEngine.GetDataSet(query, connResult);
 
-							if (result.isSuccess)
-								resultText = session.pgEngine.DataSetToText(result.dataSet);
+							if (result.Success)
+								resultText = session.pgEngine.DataSetToText(result.DS);
 							else
-								resultText = result.message;
+								resultText = result.ErrorMessage;
 
 							_pgStatQuery[key] = (query, resultText);
 						}
@@ -232,10 +234,10 @@ namespace Welletec.GARVANEX.Console.Components
 					var dsResult = session.pgEngine!.GetDataSet(query);
 
 					//если удачно,то формируем текст, Если не удачно - формируем информацию об ошибке
-					if (dsResult.isSuccess)
-						result = session.pgEngine.DataSetToText(dsResult.dataSet);
+					if (dsResult.Success)
+						result = session.pgEngine.DataSetToText(dsResult.DS);
 					else
-						result = dsResult.message;
+						result = dsResult.ErrorMessage;
 				}
 				catch (Exception ex)
 				{

@@ -1,6 +1,5 @@
 using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.Console.Data;
-using Welletec.GARVANEX.Console.Data.Session;
 using Welletec.GARVANEX.Console.Shared;
 using Welletec.GARVANEX.Grpc;
 using Welletec.GARVANEX.WinRepo;

@@ -96,19 +96,19 @@ namespace Welletec.GARVANEX.Console.Components
             // An editor is rendered only when the Repotype tag and the runtime settings class
             // agree. On a mismatch, or an unlisted type, the item stays empty and no error is
             // shown.
-            if (settings.Repotype == REPO_TYPE.LinuxDeb && settings is LinuxDebRepositorySettings)
+            if (settings.Repotype == REPO_TYPE.LINUX_DEB_REPOSITORY && settings is LinuxDebRepositorySettings)
                 AddEditor<LinDebianRepoSettings>(builder, 21);
 
-            if (settings.Repotype == REPO_TYPE.LinuxRpm && settings is LinuxRpmRepositorySettings)
+            if (settings.Repotype == REPO_TYPE.LINUX_RPM_REPOSITORY && settings is LinuxRpmRepositorySettings)
                 AddEditor<LinRpmRepoSettings>(builder, 23);
 
-            if (settings.Repotype == REPO_TYPE.WinFolder && settings is WinRepositoryFolderSettings)
+            if (settings.Repotype == REPO_TYPE.WIN_REPO_FOLDER && settings is WinRepositoryFolderSettings)
                 AddEditor<WinRepoSettings>(builder, 25);
 
-            if (settings.Repotype == REPO_TYPE.WinWebService && settings is WinRepositoryWebServiceSettings)
+            if (settings.Repotype == REPO_TYPE.WIN_REPO_SERVICE && settings is WinRepositoryWebServiceSettings)
                 AddEditor<WebRepoServiceSettings>(builder, 27);
 
-            if (settings.Repotype == REPO_TYPE.ConsoleFile && settings is ConsoleFileRepositorySettings)
+            if (settings.Repotype == REPO_TYPE.CONSOLE_API && settings is ConsoleFileRepositorySettings)
                 AddEditor<ConsoleFileRepoSettings>(builder, 29);
         }
 

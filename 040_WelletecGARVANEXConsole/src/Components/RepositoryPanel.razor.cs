@@ -3,13 +3,9 @@
 using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.Console.ConsoleCommon;
 using Welletec.GARVANEX.Console.Data;
-using Welletec.GARVANEX.Console.Data.GARVANEX;
-using Welletec.GARVANEX.Console.Data.GARVANEX.Session;
-using Welletec.GARVANEX.Console.Data.Models;
-using Welletec.GARVANEX.Console.Data.WindowsX509;
-using Welletec.GARVANEX.Console.Models.API;
 using Welletec.GARVANEX.PGSQL;
 using Welletec.GARVANEX.RepoSettings;
+using Welletec.GARVANEX.Console.Components.RepoSettingsComponents;
 using Welletec.GARVANEX.WinRepo;
 
 using Blazored.LocalStorage;
@@ -47,8 +43,6 @@ using System.Threading.Channels;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 
-using static Welletec.GARVANEX.RepoSettings.WinRepositorySettings;
-using static Renci.SshNet.Security.MessageNumbers;
 
 
 #endregion
@@ -213,7 +207,7 @@ namespace Welletec.GARVANEX.Console.Components
 				// match, so a mismatched pair, or WINSERVICE, updates nothing.
 				if (buf.Saved)
 				{
-					if (buf.repoSettings.Repotype == REPO_TYPE.LINUX &&
+					if (buf.repoSettings.Repotype == REPO_TYPE.LINUX_DEB_REPOSITORY &&
 						buf.repoSettings is LinuxDebRepositorySettings settings)
 					{
 						await linRepoSrv.UpdateRepo(settings);
@@ -223,7 +217,7 @@ namespace Welletec.GARVANEX.Console.Components
 							component.Refresh(string.Empty);
 						}
 					}
-                    else if (buf.repoSettings.Repotype == REPO_TYPE.LINURPM &&
+                    else if (buf.repoSettings.Repotype == REPO_TYPE.LINUX_RPM_REPOSITORY &&
                         buf.repoSettings is LinuxRpmRepositorySettings settings2) 
                     {
 						await linRepoSrv.UpdateRepo(settings2);
@@ -243,7 +237,7 @@ namespace Welletec.GARVANEX.Console.Components
 							await component.CheckupRepositoryPath("RepositoryPanel.Reconnect", true);
 						}
 					}
-					else if (buf.repoSettings.Repotype == REPO_TYPE.CFILE &&
+					else if (buf.repoSettings.Repotype == REPO_TYPE.CONSOLE_API &&
 						buf.repoSettings is ConsoleFileRepositorySettings consoleFileRepoSettings)
 					{
 						await fileRepoSrv.UpdateRepo(consoleFileRepoSettings, "RepositoryPane.Reconnect << " + source);
@@ -273,12 +267,12 @@ namespace Welletec.GARVANEX.Console.Components
 				{
 					if (buf.SettingsComponent != null)
 					{
-						if (buf.repoSettings.Repotype == REPO_TYPE.LINUX &&
+						if (buf.repoSettings.Repotype == REPO_TYPE.LINUX_DEB_REPOSITORY &&
 							buf.SettingsComponent is LinDebianRepoSettings debComponent)
 						{
 							await debComponent.Save();
 						}
-                        if (buf.repoSettings.Repotype == REPO_TYPE.LINURPM &&
+                        if (buf.repoSettings.Repotype == REPO_TYPE.LINUX_RPM_REPOSITORY &&
                             buf.SettingsComponent is LinRpmRepoSettings rpmComponent)
                         {
                             await rpmComponent.Save();
@@ -289,7 +283,7 @@ namespace Welletec.GARVANEX.Console.Components
 						{
 							await component.Save();
 						}
-						else if (buf.repoSettings.Repotype == REPO_TYPE.CFILE &&
+						else if (buf.repoSettings.Repotype == REPO_TYPE.CONSOLE_API &&
 							buf.SettingsComponent is ConsoleFileRepoSettings consoleFileRepoSettings)
 						{
 							await consoleFileRepoSettings.Save();
@@ -372,7 +366,7 @@ namespace Welletec.GARVANEX.Console.Components
 			buf.Details = false;
 			// The page depends on the repository type. A manageable DEB repository opens the aptly
 			// page, and WINDOWS and WINSERVICE share one page. Other types do not navigate.
-			if (buf.repoSettings.Repotype == REPO_TYPE.LINUX &&
+			if (buf.repoSettings.Repotype == REPO_TYPE.LINUX_DEB_REPOSITORY &&
 				buf.repoSettings is LinuxDebRepositorySettings settings)
 			{
 				if (settings.Manageable)
@@ -380,7 +374,7 @@ namespace Welletec.GARVANEX.Console.Components
 				else
 					navigator.NavigateTo("/console/repository/linuxdeb", false, false);
 			}
-            else if (buf.repoSettings.Repotype == (REPO_TYPE.LINURPM))
+            else if (buf.repoSettings.Repotype == (REPO_TYPE.LINUX_RPM_REPOSITORY))
 			{
                 navigator.NavigateTo("/console/repository/linuxrpm", false, false);
             }
@@ -388,11 +382,11 @@ namespace Welletec.GARVANEX.Console.Components
 			{
 				navigator.NavigateTo("/console/repository/win", false, false);
 			}
-			else if (buf.repoSettings.Repotype == REPO_TYPE.WINSERVICE)
+			else if (buf.repoSettings.Repotype == REPO_TYPE.WIN_REPO_SERVICE)
 			{
 				navigator.NavigateTo("/console/repository/win", false, false);
 			}
-			else if (buf.repoSettings.Repotype == REPO_TYPE.CFILE)
+			else if (buf.repoSettings.Repotype == REPO_TYPE.CONSOLE_API)
 			{
 				navigator.NavigateTo("/console/repository/files", false, false);
 			}
@@ -432,7 +426,7 @@ namespace Welletec.GARVANEX.Console.Components
 						{
 							umountResult = await winRepoSettings.UmountAuto();
 						}
-						else if (buf.repoSettings.Repotype == REPO_TYPE.CFILE &&
+						else if (buf.repoSettings.Repotype == REPO_TYPE.CONSOLE_API &&
 							buf.repoSettings is ConsoleFileRepositorySettings consoleFileRepoSettings)
 						{
 							umountResult = await consoleFileRepoSettings.UmountAuto();

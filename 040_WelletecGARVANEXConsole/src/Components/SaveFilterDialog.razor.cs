@@ -2,7 +2,6 @@ using Welletec.GARVANEX.Console.Data;
 using Welletec.GARVANEX.Console.Data.Model;
 using MudBlazor;
 using Microsoft.AspNetCore.Components.Forms;
-using Welletec.GARVANEX.Console.Resources;
 using Microsoft.AspNetCore.Components.Web;
 using static MudBlazor.Icons;
 using Welletec.GARVANEX.Console.ConsoleCommon;

@@ -1,4 +1,3 @@
-using Welletec.GARVANEX.Console.Constants;
 using Welletec.GARVANEX.Console.Data.Model;
 using MudBlazor;
 using Welletec.GARVANEX.Console.Data;

@@ -4,7 +4,6 @@ using Welletec.GARVANEX.Console.ConsoleCommon;
 using Welletec.GARVANEX.Console.Data;
 using Welletec.GARVANEX.Grpc;
 using Welletec.GARVANEX.LinRepo;
-using Welletec.GARVANEX.Proto;
 using Welletec.GARVANEX.RepoSettings;
 using Welletec.GARVANEX.WinRepo;
 using Microsoft.AspNetCore.Components;

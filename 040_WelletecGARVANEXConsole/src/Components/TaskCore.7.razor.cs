@@ -9,14 +9,11 @@ using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
 using Welletec.GARVANEX.Console.ConsoleCommon;
 using Welletec.GARVANEX.Console.Data;
-using Welletec.GARVANEX.Console.Jobs;
-using Welletec.GARVANEX.Console.Repo;
 using Welletec.GARVANEX.Grpc;
 using Welletec.GARVANEX.Common;
 using Microsoft.Extensions.Logging;
 using Microsoft.AspNetCore.StaticFiles;
 using System.Text.Json;
-using RestResponse = Welletec.GARVANEX.Console.Data.RestResponse;
 using System.IO.Compression;
 #if LIN
 using Welletec.GARVANEX.LinRepo;

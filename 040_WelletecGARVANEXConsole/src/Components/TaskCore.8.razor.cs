@@ -1,17 +1,7 @@
 using Welletec.GARVANEX.Common;
-using Welletec.GARVANEX.Common.Database;
-using Welletec.GARVANEX.Common.Database.Models.LinRepo;
-using Welletec.GARVANEX.Common.Database.Models.Repo;
 using Welletec.GARVANEX.Console.Data;
-using Welletec.GARVANEX.Console.Dialogs;
-using Welletec.GARVANEX.Console.Helpers;
-using Welletec.GARVANEX.Console.Services;
 using Welletec.GARVANEX.Grpc;
-using Welletec.GARVANEX.RepositorySettings;
-using Welletec.GARVANEX.WinRepo.Services;
 using Welletec.MSILogParser;
-using Welletec.MSILogParser.Models;
-using Welletec.MSILogParser.Settings;
 using Blazored.LocalStorage;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
@@ -26,7 +16,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Timers;
 using static System.Text.RegularExpressions.Regex;
-using CommoonTargets = Welletec.GARVANEX.Common.Targets;
 using Threading = System.Threading;
 namespace Welletec.GARVANEX.Console.Components
 {

@@ -1,7 +1,5 @@
 using Welletec.GARVANEX.Common;
-using Welletec.GARVANEX.Common.Utils;
 using Welletec.GARVANEX.Console.ConsoleCommon;
-using Welletec.GARVANEX.Console.Components.Dialogs;
 using Welletec.GARVANEX.Console.Data;
 using Welletec.GARVANEX.Grpc;
 using Welletec.GARVANEX.WinRepo;
@@ -10,9 +8,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
-using Welletec.GARVANEX.Console.Resources;
 using Microsoft.JSInterop;
-using Welletec.GARVANEX.Client;
 using Proto;
 
 namespace Welletec.GARVANEX.Console.Components

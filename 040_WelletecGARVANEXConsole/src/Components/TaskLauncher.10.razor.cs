@@ -1,6 +1,5 @@
 using System;
 using Welletec.GARVANEX.Common;
-using Welletec.GARVANEX.Common.GRPCModels.Host_SLService;
 using Welletec.GARVANEX.Console.Data;
 using Welletec.GARVANEX.Grpc;
 using Welletec.GARVANEX.PGSQL;

@@ -8,7 +8,7 @@ using Welletec.GARVANEX.Console.Data;
 using Welletec.GARVANEX.Grpc;
 using Welletec.GARVANEX.PGSQL;
 using static Welletec.GARVANEX.Common.CommonData;
-using static Welletec.GARVANEX.Console.ConsoleCommon;
+using Welletec.GARVANEX.Console.ConsoleCommon;
 
 namespace Welletec.GARVANEX.Console.Components
 {

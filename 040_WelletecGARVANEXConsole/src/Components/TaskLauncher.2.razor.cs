@@ -1,3 +1,4 @@
+using TASK_COPY = Welletec.GARVANEX.Console.Data.TASK_COPY;
 using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.Console.Data;
 using Welletec.GARVANEX.Grpc;
@@ -13,7 +14,7 @@ using static MudBlazor.Colors.Blue;
 using Welletec.GARVANEX.PGSQL;
 using System.Runtime.CompilerServices;
 using Proto;
-using static Welletec.GARVANEX.Console.ConsoleCommon;
+using Welletec.GARVANEX.Console.ConsoleCommon;
 using Microsoft.AspNetCore.DataProtection.KeyManagement;
 using static Welletec.GARVANEX.Common.CommonData;
 using StringBuilder = System.Text.StringBuilder;

@@ -2,15 +2,13 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Logging;
 using MudBlazor;
 using Welletec.GARVANEX.Common;
-using Welletec.GARVANEX.Common.IndexCache;
 using Welletec.GARVANEX.Console.Data;
 using Welletec.GARVANEX.Grpc;
 using Welletec.GARVANEX.PGSQL;
-using Welletec.GARVANEX.PGSQL.Console;
 using System.Text.Json;
 using Welletec.GARVANEX.Common.REGULATOR;
 
-using static Welletec.GARVANEX.Console.ConsoleCommon;
+using Welletec.GARVANEX.Console.ConsoleCommon;
 
 namespace Welletec.GARVANEX.Console.Components
 {

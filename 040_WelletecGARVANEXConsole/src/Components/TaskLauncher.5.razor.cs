@@ -9,9 +9,7 @@ namespace Welletec.GARVANEX.Console.Components
 	using Npgsql;
 	using Welletec.GARVANEX.Console.Data;
 	using Microsoft.JSInterop;
-	using Welletec.GARVANEX.Common.DataModel;
 	using System.Linq.Expressions;
-	using Welletec.GARVANEX.Common.Common;
 	using System.Text.Json;
 	using Npgsql.Replication.PgOutput.Messages;
 	using Microsoft.AspNetCore.Components.Rendering;
@@ -22,7 +20,6 @@ namespace Welletec.GARVANEX.Console.Components
 	using Welletec.GARVANEX.Common;
 	using System.Windows;
 	using MudBlazor.Services;
-	using Welletec.GARVANEX.Console.Lib;
 	using System.Runtime.ConstrainedExecution;
 	using NLog;
 

@@ -3,10 +3,8 @@ using System.IO;
 using System.Threading.Tasks;
 
 using Welletec.GARVANEX.Common;
-using Welletec.GARVANEX.Common.Intrfcs;
 using Welletec.GARVANEX.Console.ConsoleCommon;
 using Welletec.GARVANEX.Console.Data;
-using Welletec.GARVANEX.Console.Utils;
 
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;

@@ -17,12 +17,10 @@ using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.Common.REGULATOR;
 using Welletec.GARVANEX.Console.ConsoleCommon;
 using Welletec.GARVANEX.Console.Data;
-using Welletec.GARVANEX.Console.Models;
 using Welletec.GARVANEX.Grpc;
 using Welletec.GARVANEX.PGSQL;
 using static Welletec.GARVANEX.Common.CommonData;
 using Microsoft.Extensions.Configuration.UserSecrets;
-using Welletec.GARVANEX.Grpc.Client;
 
 namespace Welletec.GARVANEX.Console.Components
 {
@@ -740,7 +738,7 @@ namespace Welletec.GARVANEX.Console.Components
                                 SQLs.Add($"UPDATE task SET prev_id = {prevStepTaskId} WHERE id = {nextStepTaskId}");
                             }
                             var result = await session.pgEngine.ExecuteBatchAsync(nameof(TaskLauncher) + ".DeleteStep", SQLs, con.Connection);
-                            if (result.ok)
+                            if (result.IsSuccess)
                             {
                                 // Forces the composite to be validated again after its chain
                                 // changed.
@@ -751,7 +749,7 @@ namespace Welletec.GARVANEX.Console.Components
                                     await GotoTask(goTaskId, false);
                             }
                             else
-                                Snackbar.Add("Ошибка при выполнении операции: " + result.error, Severity.Error);
+                                Snackbar.Add("Ошибка при выполнении операции: " + result.ErrorMessage, Severity.Error);
                         }
                     }
                     finally 

@@ -1,8 +1,5 @@
-using Welletec.GARVANEX.Common.ModelsDTO;
 using Welletec.GARVANEX.Common;
-using Welletec.GARVANEX.Console.Components.DataGrid;
 using Welletec.GARVANEX.Console.Data;
-using Welletec.GARVANEX.Console.Database;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
@@ -11,8 +8,6 @@ using MudBlazor;
 using MudBlazor.Charts;
 using Proto;
 using ChartOptions = MudBlazor.ChartOptions;
-using PqlConditionOutput = Welletec.GARVANEX.Console.Data.PqlConditionOutput;
-using Welletec.GARVANEX.Common.Commands;
 namespace Welletec.GARVANEX.Console.Components
 {
 	public partial class TaskLauncher : ComponentPlus, IDisposable

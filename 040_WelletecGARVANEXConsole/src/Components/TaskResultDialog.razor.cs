@@ -2,6 +2,7 @@ using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.Console.ConsoleCommon;
 using Welletec.GARVANEX.Console.Data;
 using Welletec.GARVANEX.Grpc;
+using Welletec.GARVANEX.PGSQL;
 using Grpc.Net.Client;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -110,7 +111,7 @@ namespace Welletec.GARVANEX.Console.Components
             {
                 // Only the first returned row is used, and an empty or null list leaves taskInfo
                 // unchanged.
-                List<TaskCompleteInfo> listDescr = new HostGetter(session.pgEngine).GetHostTaskInfo(hostId: hostId, taskId: taskId);
+                List<TaskCompleteInfo> listDescr = new HostGetter(session.pgEngine).GetHostTaskInfo(hostId: hostId, null, "", null, taskId: taskId);
                 if (listDescr != null && listDescr.Count() > 0)
                 {
                     taskInfo = listDescr[0];
@@ -124,7 +125,7 @@ namespace Welletec.GARVANEX.Console.Components
                                 Snackbar.Add("Не удалось получить подключение к БД  и получить информацию о составном здании", Severity.Error);                                
                             else
                             {
-                                CompositeTask = CompositeInfo.GetCompositeTask(taskId, conn);
+                                CompositeTask = CompositeInfo.GetCompositeTask(taskId);
                                 // This is the step number of this task inside the composite, or 0
                                 // when no step has this task id.
                                 CurrentStepNum = CompositeTask.Steps.Find(step => step.TaskId == taskId)?.TaskInfo?.CompositeStepNum ?? 0;
@@ -307,12 +308,12 @@ namespace Welletec.GARVANEX.Console.Components
                     // The buffer folder is TempPath/personal/<user>/getlog. An empty dir result
                     // means it could not be created, and the download is abandoned.
                     var logDirCreate = await CommonFunc.CreateCombinePath(CommonData.TempPath, "personal", session.Username, "getlog");
-                    if (logDirCreate.dir.Empty())
+                    if (logDirCreate.combined.Empty())
                     {
                         Snackbar.Add("Не удалось создать буферный каталог " + Path.Combine(CommonData.TempPath, "personal", session.Username, "getlog") + " ", Severity.Normal);
                         return;
                     }
-                    string LogDir = logDirCreate.dir;
+                    string LogDir = logDirCreate.combined;
 
                     // The local copy is named "<shortInfo>-<taskId>.log" in the per-user temp
                     // folder, and an existing file is deleted first. If deletion throws, numbered

@@ -1,3 +1,4 @@
+using CommonExtensions = Welletec.GARVANEX.Common.CommonExtensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,7 +9,6 @@ using Welletec.GARVANEX.Console.ConsoleCommon;
 using Welletec.GARVANEX.Console.Data;
 using Welletec.GARVANEX.Grpc;
 using Welletec.GARVANEX.PGSQL;
-using Welletec.GARVANEX.RepositorySettings;
 
 using Grpc.Core;
 using Microsoft.AspNetCore.Components;

@@ -1,4 +1,3 @@
-using Welletec.GARVANEX.PGSQL.Entitys;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 

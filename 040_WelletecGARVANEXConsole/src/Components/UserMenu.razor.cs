@@ -6,7 +6,6 @@ using Welletec.GARVANEX.WinRepo;
 using Welletec.GARVANEX.LinRepo;
 using Welletec.GARVANEX.Console.Data;
 using Proto.Remote.GrpcNet;
-using Welletec.GARVANEX.Grpc.Server;
 using Welletec.GARVANEX.Common;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;

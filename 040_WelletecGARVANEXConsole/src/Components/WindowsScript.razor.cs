@@ -1,8 +1,6 @@
 using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.Console.Data;
 using Welletec.GARVANEX.Grpc;
-using Welletec.GARVANEX.Grpc.Client;
-using Welletec.GARVANEX.Grpc.FileHandler;
 using Welletec.GARVANEX.WinRepo;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;

@@ -1,7 +1,6 @@
 namespace Welletec.GARVANEX.Console.Controllers;
 
 using Welletec.GARVANEX.Common;
-using Welletec.GARVANEX.Console.comp;
 using Welletec.GARVANEX.Console.Data;
 using Welletec.GARVANEX.PGSQL;
 using Microsoft.AspNetCore.Authorization;

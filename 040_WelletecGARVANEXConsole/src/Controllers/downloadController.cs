@@ -47,11 +47,11 @@ public class downloadController : Controller
                 foreach (Soft sft in list.soft.Where(sft => System.Text.RegularExpressions.Regex.IsMatch(sft.FileName, templateEx, System.Text.RegularExpressions.RegexOptions.IgnoreCase)).ToList())
                 {
                     String localFilepath = Path.Combine(CommonData.WebRootPath, "download", sft.FullRelativeName);
-                    if (File.Exists(localFilepath))
+                    if (System.IO.File.Exists(localFilepath))
                     {
                         FileInfo fi = new FileInfo(localFilepath);
                         (Boolean suc, Version? ver) = fi.Version();
-                        sft.Version = ver;
+                        sft.Version = ver is null ? null : new VersionInfo(ver);
                         long length = new System.IO.FileInfo(localFilepath).Length;
                         ret.Add(new DownloadPackage(sft.FullRelativeName, localFilepath, sft.VersionString, sft.Notes, sft.Stable, length));
                     }
@@ -81,13 +81,13 @@ public class downloadController : Controller
                 foreach (Soft sft in list.soft.ToList())
                 {
                     String localFilepath = Path.Combine(CommonData.WebRootPath, "download", sft.FullRelativeName);
-                    if (File.Exists(localFilepath))
+                    if (System.IO.File.Exists(localFilepath))
                     {
                         if (sft.Version == null)
                         {
                             FileInfo fi = new FileInfo(localFilepath);
                             (Boolean suc, Version? ver) = fi.Version();
-                            sft.Version = ver;
+                            sft.Version = ver is null ? null : new VersionInfo(ver);
                         }
                         long length = new System.IO.FileInfo(localFilepath).Length;
                         ret.Add(new DownloadPackage(sft.FullRelativeName, localFilepath, sft.VersionString, sft.Notes, sft.Stable, length));

@@ -1,8 +1,5 @@
 using Welletec.GARVANEX.Common;
-using Welletec.GARVANEX.Common.DiagnosticResult;
-using Welletec.GARVANEX.Console.comp;
 using Welletec.GARVANEX.Console.Data;
-using Welletec.GARVANEX.Console.MyError;
 using Welletec.GARVANEX.PGSQL;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;

@@ -8,8 +8,6 @@ using Microsoft.AspNetCore.Authorization;
 using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.Console.Data;
 using System.Security.Cryptography;
-using static Welletec.GARVANEX.Console.MyLibrary;
-using Welletec.GARVANEX.Console.comp;
 using System.Net.Sockets;
 using System.Security.Policy;
 

@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.DependencyInjection;
 using System;
 using System.Threading.Tasks;
-using static Welletec.GARVANEX.Console.MyLibrary;
 
 namespace Welletec.GARVANEX.Console.Controllers;
 

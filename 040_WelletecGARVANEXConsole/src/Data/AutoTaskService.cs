@@ -140,9 +140,9 @@ namespace Welletec.GARVANEX.Console.Data
                          // onFatal
                          ex => CommonData.LogError(logger,
                              $"Ошибка AutoTaskService.OnTaskSendingNotify: {ex.Message}"),
-                         key: $"SaveAutoTask_{autotask.TaskID}",
-                         maxAttempts: 10,
-                         baseDelay: TimeSpan.FromSeconds(10)
+                         operationName: $"SaveAutoTask_{autotask.TaskID}",
+                         maxRetries: 10,
+                         initialDelay: TimeSpan.FromSeconds(10)
                      );
                     }
 
@@ -277,7 +277,7 @@ namespace Welletec.GARVANEX.Console.Data
                                     // auto-install date, or now if that date is unset. Example:
                                     // RegDate 1 March against auto-install 5 March matches, while
                                     // equal dates do not.
-                                    AutoTaskData autotask = autoTasks.Find(a => ((!GuidExtensions.Empty(a.PatchCode)) && (a.PatchCode.Equals(hotFix.PatchCode)) && (a.ProductCode.Equals(hotFix.TargetProductCode)) && (a.RegDate < (hotFix.AutoInstallDate ?? DateTime.Now))));
+                                    AutoTaskData autotask = autoTasks.Find(a => ((a.PatchCode != Guid.Empty) && (a.PatchCode.Equals(hotFix.PatchCode)) && (a.ProductCode.Equals(hotFix.TargetProductCode)) && (a.RegDate < (hotFix.AutoInstallDate ?? DateTime.Now))));
                                     // A new record is made when none matches or the match already
                                     // has a task. A matched record with TaskID 0 is reused and
                                     // only gets the current item and share path.
@@ -420,7 +420,7 @@ namespace Welletec.GARVANEX.Console.Data
                         WebRepository repo = winRepoSrv.GetWebRepo(subRepo.key);
                         if (repo != null)
                         {
-                            await repo.Update(isForce: true, subRepoId: subRepo.subRepoId);
+                            await repo.Update(force: true, subRepoId: subRepo.subRepoId);
                         }
                     }
 

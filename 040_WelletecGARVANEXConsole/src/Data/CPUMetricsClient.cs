@@ -1,5 +1,4 @@
 using Welletec.GARVANEX.Common;
-using Welletec.GARVANEX.Console.Services;
 using Microsoft.Extensions.Logging;
 using Proto.Mailbox;
 using System.Management;

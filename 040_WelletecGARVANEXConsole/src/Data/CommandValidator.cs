@@ -1,5 +1,4 @@
 using Welletec.GARVANEX.Common;
-using static Welletec.GARVANEX.Console.Data.Jobs.CommonJob;
 
 namespace Welletec.GARVANEX.Console.Data
 {

@@ -1,3 +1,4 @@
+using Welletec.GARVANEX.Console.Data.Services;
 using Welletec.GARVANEX.Common;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Logging;

@@ -67,7 +67,7 @@ namespace Welletec.GARVANEX.Console.Data
                                 try
                                 {
                                     Version MonitorVersion = new Version(hello.Version);
-                                    CommonData.CompareMonitorConsoleVersion(MonitorVersion, showMessage: true);
+                                    CommonData.CompareMonitorConsoleVersion(MonitorVersion);
                                 }
                                 catch { }
                             }

@@ -422,21 +422,21 @@ namespace Welletec.GARVANEX.Console.Data
                 string jObj = (Convert.ToString(dbParam[5]) ?? "").Trim();
                 ConsoleParam csParam = new ConsoleParam(jObj)
                 {
-                    Name = DBString(dbParam[0]),
-                    ValueJson = DBString(dbParam[1]),
-                    Selectable = DBBool(dbParam[2]),
-                    Clearable = DBBool(dbParam[3]),
-                    SelectSourceJson = DBString(dbParam[4]),
+                    Name = CommonFunc.DBString(dbParam[0]),
+                    ValueJson = CommonFunc.DBString(dbParam[1]),
+                    Selectable = CommonFunc.DBBool(dbParam[2]),
+                    Clearable = CommonFunc.DBBool(dbParam[3]),
+                    SelectSourceJson = CommonFunc.DBString(dbParam[4]),
                     Displayname = (Convert.ToString(dbParam[6]) ?? "").Trim(),
                     Description = (Convert.ToString(dbParam[7]) ?? "").Trim(),
                     ChangeUsername = (Convert.ToString(dbParam[8]) ?? "").Trim(),
                     ChangeDate = !System.DBNull.Value.Equals(dbParam[9]) ? Convert.ToDateTime(dbParam[9]) : null,
                     Personal = !System.DBNull.Value.Equals(dbParam[10]) && System.Convert.ToBoolean(dbParam[10]),
-                    Username = DBString(dbParam[11]),
-                    SuperuserOnly = DBBool(dbParam[12]),
-                    Invisible = DBBool(dbParam[13]),
+                    Username = CommonFunc.DBString(dbParam[11]),
+                    SuperuserOnly = CommonFunc.DBBool(dbParam[12]),
+                    Invisible = CommonFunc.DBBool(dbParam[13]),
                     PlatformID = !System.DBNull.Value.Equals(dbParam[14]) ? Convert.ToInt32(dbParam[14]) : null,
-                    Id = DBInt(dbParam[15]),
+                    Id = CommonFunc.DBInt(dbParam[15]),
                 };
 
                 if (csParam.Selectable)
@@ -527,24 +527,24 @@ namespace Welletec.GARVANEX.Console.Data
                 // GetAppSettings decides which one.
                 object[] dbParam = dbCSettings[0];
 
-                string jObj = DBString(dbParam[5]);
+                string jObj = CommonFunc.DBString(dbParam[5]);
                 retVal = new ConsoleParam(jObj)
                 {
-                    Name = DBString(dbParam[0]),
-                    ValueJson = DBString(dbParam[1]),
-                    Selectable = DBBool(dbParam[2]),
-                    Clearable = DBBool(dbParam[3]),
-                    SelectSourceJson = DBString(dbParam[4]),
-                    Displayname = DBString(dbParam[6]),
-                    Description = DBString(dbParam[7]),
-                    ChangeUsername = DBString(dbParam[8]),
+                    Name = CommonFunc.DBString(dbParam[0]),
+                    ValueJson = CommonFunc.DBString(dbParam[1]),
+                    Selectable = CommonFunc.DBBool(dbParam[2]),
+                    Clearable = CommonFunc.DBBool(dbParam[3]),
+                    SelectSourceJson = CommonFunc.DBString(dbParam[4]),
+                    Displayname = CommonFunc.DBString(dbParam[6]),
+                    Description = CommonFunc.DBString(dbParam[7]),
+                    ChangeUsername = CommonFunc.DBString(dbParam[8]),
                     ChangeDate = !System.DBNull.Value.Equals(dbParam[9]) ? Convert.ToDateTime(dbParam[9]) : null,
                     Personal = !System.DBNull.Value.Equals(dbParam[10]) && System.Convert.ToBoolean(dbParam[10]),
-                    Username = DBString(dbParam[11]),
-                    SuperuserOnly = DBBool(dbParam[12]),
-                    Invisible = DBBool(dbParam[13]),
+                    Username = CommonFunc.DBString(dbParam[11]),
+                    SuperuserOnly = CommonFunc.DBBool(dbParam[12]),
+                    Invisible = CommonFunc.DBBool(dbParam[13]),
                     PlatformID = !System.DBNull.Value.Equals(dbParam[14]) ? Convert.ToInt32(dbParam[14]) : null,
-                    Id = DBInt(dbParam[15]),
+                    Id = CommonFunc.DBInt(dbParam[15]),
                 };
 
                 if (retVal.Selectable)

@@ -1,5 +1,5 @@
 using Welletec.GARVANEX.Common;
-using static Welletec.GARVANEX.Console.ConsoleCommon;
+using Welletec.GARVANEX.Console.ConsoleCommon;
 
 
 namespace Welletec.GARVANEX.Console.Data
@@ -19,7 +19,7 @@ namespace Welletec.GARVANEX.Console.Data
 		public List<EventModel> GetHostEvents(int HostId, MudBlazor.DateRange dateRange)
 		{
 			var records = new List<EventModel>();
-			List<object[]> result = pgEngine.GetEvents(HostId, dateRange?.Start, dateRange?.End);
+			List<object[]> result = pgEngine.GetEvents(HostId, dateRange?.Start, dateRange?.End, null);
 			if (result != null && result.Count() > 0)
             {
                 foreach (var item in result)

@@ -113,7 +113,7 @@ namespace Welletec.GARVANEX.Console.Data
             var ret = pgEngine.AddNewGroup(group, con);
             // A positive id means the database insert succeeded. Otherwise nothing is added
             // locally, and ret.res is returned as the message.
-            if (ret.id > 0)
+            if (ret.Item1 > 0)
             {
                 group.Parent = this;
                 group.SelectorNotify += OnGroupSelectChanged;
@@ -122,12 +122,12 @@ namespace Welletec.GARVANEX.Console.Data
 
                 Data.TryAdd(group.Id, group);
                 if (setCurrent) SetCurrentGroup(group);
-                workSpace.NotifyPlease(ret.id, new DataEventArgs(INTERNAL_EVENT.GROUP_ADDED, group.Name, username, false, false));
+                workSpace.NotifyPlease(ret.Item1, new DataEventArgs(INTERNAL_EVENT.GROUP_ADDED, group.Name, username, false, false));
                 return (group, string.Empty);
             }
             else
             {
-                return (null, ret.res);
+                return (null, ret.Item2);
             }
         }
         public void SetCurrentGroup(GroupModel group)

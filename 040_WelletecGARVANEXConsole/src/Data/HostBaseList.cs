@@ -153,7 +153,7 @@ public class HostBaseList : IDisposable
             if (!String.IsNullOrEmpty(hostnamePattern))
                 SQL += $" AND hostname ILIKE '{safePattern}%'";
 
-            var result = this.workSpace.PgEngine.ExecuteSQL(SQL, con.Connection, default(NpgsqlTransaction), "", false, 30, commandTimeout:300);
+            var result = this.workSpace.PgEngine.ExecuteSQL(SQL, con.Connection, default(NpgsqlTransaction), "", false, 30, timeoutSec:300);
             if (result.Success)
             {
                 foreach (var id in ids)
@@ -171,7 +171,7 @@ public class HostBaseList : IDisposable
                 return (true, string.Empty);
             }
 
-            return (false, result.ErrMessage);
+            return (false, result.Result);
         }
 
         return (false, "Тестовые агенты не найдены");
@@ -205,12 +205,12 @@ public class HostBaseList : IDisposable
         {
             var occupyResult = workSpace.PgEngine.OccupyHost(hostIds, occupy, taskId, username);
 
-            if (occupyResult.Success)
+            if (occupyResult.Item1)
             {
                 var updateResult = await UpdateHostBlockedByAsync(hostIds);
                 return updateResult;
             }
-            return (false, occupyResult.ErrMessage);
+            return (false, occupyResult.Item2);
         }
         finally
         {
@@ -225,12 +225,12 @@ public class HostBaseList : IDisposable
         {
             var occupyResult = await workSpace.PgEngine.OccupyTaskHosts(taskId, username);
 
-            if (occupyResult.Success)
+            if (occupyResult.Item1)
             {
                 var updateResult = await UpdateHostBlockedByAsync("", taskId);
                 return updateResult;
             }
-            return (false, occupyResult.ErrMessage);
+            return (false, occupyResult.Item2);
         }
         finally
         {
@@ -240,7 +240,7 @@ public class HostBaseList : IDisposable
 
     public void BlockedByNotify(int hostCount, string username)
     {
-        BlockedByHostChangedNotify?.Invoke(this, new Welletec.GARVANEX.Console.ConsoleCommon.DataEventArgs(Welletec.GARVANEX.Console.ConsoleCommon.INTERNAL_EVENT.HOST_LOCKED, hostCount, username, isLocal: true));
+        BlockedByHostChangedNotify?.Invoke(this, new Welletec.GARVANEX.Console.ConsoleCommon.DataEventArgs(Welletec.GARVANEX.Console.ConsoleCommon.INTERNAL_EVENT.HOST_LOCKED, hostCount, username, true));
     }
 
     public void RemovedHostsNotify(int hostCount, string username)
@@ -801,7 +801,7 @@ public class HostBaseList : IDisposable
                             {
                                 var result = await host.UpdateFromDBAsync(this.workSpace.PgEngine);
 
-                                if (result.Success)
+                                if (result.Item1)
                                 {
                                     host.My(true);
 
@@ -809,7 +809,7 @@ public class HostBaseList : IDisposable
                                 }
                                 else
                                 {
-                                    var errMsg = "HostBaseList.OnHostTaskCommandStatusChanged.error: " + result.ErrorMessage;
+                                    var errMsg = "HostBaseList.OnHostTaskCommandStatusChanged.error: " + result.Item2;
 
                                     CommonData.LogErrorPlus(errMsg);
                                 }
@@ -941,14 +941,14 @@ public class HostBaseList : IDisposable
             {                                
                 var result = await host.UpdateFromDBAsync(this.workSpace.PgEngine);
 
-                if (result.Success)
+                if (result.Item1)
                 {
                     VivifyHost(host);
                     host.My(true);
                 }
                 else
                 {
-                    var errMsg = "HostBaseList.OnGetSysInfoNotify.UpdateFromDB.error: " + result.ErrorMessage;
+                    var errMsg = "HostBaseList.OnGetSysInfoNotify.UpdateFromDB.error: " + result.Item2;
                     CommonData.LogErrorPlus(errMsg);
                 }
             }
@@ -957,7 +957,7 @@ public class HostBaseList : IDisposable
 
     public void VivifyHost(HostBase host)
     {
-        if (host.State == AgentHostState.Dead)
+        if (host.State == HostState.Lost)
             Program._console.Send(PID.FromAddress(host.HostFullName + ":7181", "$1/AgentMessageDispather"), new SIMPLE_TASK() { Type = CommandType.ColdStart });
     }
 
@@ -984,7 +984,7 @@ public class HostBaseList : IDisposable
                         {
                             var result = await host.UpdateFromDBAsync(this.workSpace.PgEngine);
 
-                            if (result.Success)
+                            if (result.Item1)
                             {
                                 host.My(true);
 
@@ -994,7 +994,7 @@ public class HostBaseList : IDisposable
                             }
                             else
                             {
-                                CommonData.LogErrorPlus("HostBaseList.OnHostStateChanged.error: " + result.ErrorMessage);
+                                CommonData.LogErrorPlus("HostBaseList.OnHostStateChanged.error: " + result.Item2);
                             }
                         }
                     }
@@ -1034,7 +1034,7 @@ public class HostBaseList : IDisposable
                             {
                                 var result = await host.UpdateFromDBAsync(this.workSpace.PgEngine);
 
-                                if (result.Success)
+                                if (result.Item1)
                                 {
                                     host.My(true);
 
@@ -1064,7 +1064,7 @@ public class HostBaseList : IDisposable
                                         {
                                             var result = await host.UpdateFromDBAsync(this.workSpace.PgEngine);
 
-                                            if (result.Success)
+                                            if (result.Item1)
                                             {
                                                 host.My(true);
 

@@ -173,7 +173,7 @@ namespace Welletec.GARVANEX.Console.Data
 
         public string GetIcon()
         {
-            return ConsoleCommon.ConsoleUtils.GetPlatformIcon(PlatformID);
+            return ConsoleUtils.GetPlatformIcon(PlatformID);
         }
         /// <summary>
         /// Order sets priority: an unlicensed host shows Secondary even when busy or in an unknown

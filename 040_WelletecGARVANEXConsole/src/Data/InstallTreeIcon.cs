@@ -15,6 +15,8 @@ namespace Welletec.GARVANEX.Console.Data
         CheckedFeature,
         Empty,
         LoadedPatches,
-        LoadedFeatures
+        LoadedFeatures,
+        InstalledFeature,
+        NotInstalledFeature
     }
 }

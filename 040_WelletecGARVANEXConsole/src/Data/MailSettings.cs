@@ -42,7 +42,7 @@ namespace Welletec.GARVANEX.Console.Data
             MailSettings result = new MailSettings(this);
             if (!String.IsNullOrEmpty(result.Password))
             {
-                result.EncryptedPassword = Crypt.SimpleCrypt.Encrypt(Password, false);
+                result.EncryptedPassword = Welletec.GARVANEX.Common.Crypt.SimpleCrypt.Encrypt(Password, false);
                 result.Password = String.Empty;
             }
             return result;

@@ -1,5 +1,4 @@
 using Welletec.GARVANEX.Common;
-using Welletec.GARVANEX.Console.Services;
 using Microsoft.Extensions.Logging;
 using MudBlazor;
 using Npgsql.Replication.PgOutput.Messages;

@@ -232,7 +232,7 @@ namespace Welletec.GARVANEX.Console.Data
                 else
                 {
                     ProductTreeItem? productItem = this.GetProductItem();
-                    return productItem?.Children?.Find(tItem => tItem.Value != null && tItem.Value.ComponentType == ProductComponentType.category && ((ProductTreeItem)tItem).Icon == InstallTreeIcon.Features);
+                    return productItem?.Children?.Find(tItem => tItem.Value != null && tItem.Value.ComponentType == ProductComponentType.category && ((ProductTreeItem)tItem).Icon == InstallTreeIcon.Features) as ProductTreeItem;
                 }
             }
         }
@@ -290,7 +290,7 @@ namespace Welletec.GARVANEX.Console.Data
                 else
                 {
                     ProductTreeItem? productItem = this.GetProductItem();
-                    return productItem?.Children?.Find(tItem => tItem.Value != null && tItem.Value.ComponentType == ProductComponentType.category && ((ProductTreeItem)tItem).Icon == InstallTreeIcon.Patches);
+                    return productItem?.Children?.Find(tItem => tItem.Value != null && tItem.Value.ComponentType == ProductComponentType.category && ((ProductTreeItem)tItem).Icon == InstallTreeIcon.Patches) as ProductTreeItem;
                 }
             }
         }

@@ -1,5 +1,4 @@
 using System.Collections.Concurrent;
-using Welletec.GARVANEX.Console.Linux;
 using Welletec.GARVANEX.Console.ConsoleCommon;
 using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.RepoSettings;

@@ -205,7 +205,7 @@ namespace Welletec.GARVANEX.Console.Data
             logger = loggerFactory?.CreateLogger<SearchModel>();
             Username = username;
             SearchOS = new SearchOSModel(pgEngine, loggerFactory, noUpdateFromDB);
-            SearchProduct = new SearchProductsModel(workSpace, pgEngine, false, loggerFactory: loggerFactory);
+            SearchProduct = new SearchProductsModel(workSpace, pgEngine, false, null, loggerFactory: loggerFactory);
             SearchFilters = new SearchFilterModel(workSpace, pgEngine, loggerFactory);
             // A condition change in any of the three parts sets ConditionsUpdated and is re-raised
             // from here.

@@ -584,9 +584,9 @@ public class SearchOSModel
             var v = Welletec.GARVANEX.Common.VERSION.VersionCompareValidator.Parse(SearchParams.AgentVersion.Text);
             // An agent version text that does not parse adds no condition. With no operator given,
             // equality is used.
-            if (v.valid)
+            if (v.isValid)
             {
-                var or = $"(version_to_array(H.AgentVersion) {v.Operator ?? "="} version_to_array('{v.Version}'))";
+                var or = $"(version_to_array(H.AgentVersion) {v.operatorStr ?? "="} version_to_array('{v.version}'))";
                 slist.Add(or);
             }
         }
@@ -805,7 +805,7 @@ public class SearchOSModel
         SearchConditions = PrepareSearchConditions(this.SearchParams, logIt);
 
         Results = new HashSet<int>();
-        var lObj = await pgEngine.SearchOS(this.SearchConditions, logIt, connection: con?.Connection);
+        var lObj = await pgEngine.SearchOS(this.SearchConditions, logIt, conn: con?.Connection);
         if (lObj != null && lObj.Count > 0)
         {
             // Rows are ordered by the trimmed text of column 1. Column 0 is converted to int.

@@ -380,7 +380,7 @@ namespace Welletec.GARVANEX.Console.Data
                     {
                         // обновим список записей компоненты, чтобы при восстановлении их отметок размер списка соответствовал количеству отметок
                         pItem.GetPatches(0, pgEngine);
-                        pItem.GetFeatures(0, pgEngine);
+                        pItem.GetFeatures(0, pgEngine, null);
                         pItem.Expanded = true;
 
                         foreach (Condition? cond in pCond.Items.ToList())
@@ -759,7 +759,7 @@ namespace Welletec.GARVANEX.Console.Data
                                             // find.
                                             if (productItem.FeaturesCount == 0)
                                             {
-                                                productItem.GetFeatures(0, pgEngine);
+                                                productItem.GetFeatures(0, pgEngine, null);
                                             }
                                             if (productItem.FeaturesCount > 0)
                                             {
@@ -892,7 +892,7 @@ namespace Welletec.GARVANEX.Console.Data
                                         {
                                             if (productItem.FeaturesCount == 0)
                                             {
-                                                productItem.GetFeatures(0, pgEngine);
+                                                productItem.GetFeatures(0, pgEngine, null);
                                             }
                                             if (productItem.FeaturesCount > 0)
                                             {
@@ -1010,7 +1010,7 @@ namespace Welletec.GARVANEX.Console.Data
                                         {
                                             if (productItem.FeaturesCount == 0)
                                             {
-                                                productItem.GetFeatures(0, pgEngine);
+                                                productItem.GetFeatures(0, pgEngine, null);
                                             }
                                             if (productItem.FeaturesCount > 0)
                                             {

@@ -117,7 +117,7 @@ namespace Welletec.GARVANEX.Console.Data
                 // A last workspace event of logger_start marks the session as created after a
                 // killed process.
                 if (_workSpace.LastEvent != null &&
-                   _workSpace.LastEvent.LogEvent == (int) LogEvent.logger_start)
+                   _workSpace.LastEvent.LogEvent == (int) CONSOLE_EVENT.Start)
                 {
                     AfterKilledProcess = true;
                 }
@@ -430,7 +430,7 @@ namespace Welletec.GARVANEX.Console.Data
                 PostgresSettings sett = new PostgresSettings(_workSpace!._dbe.ConnectParams!);
                 sett.Username = username;
                 sett.Password = password;
-                if (PGSQLEngine.TryAuthorize(sett, reason, ref errMsg))
+                if (PGSQLEngine.TryAuthorize(sett, reason, out errMsg))
                 {
                     user = consoleUser;
                     // Only a console user with at least one role becomes authorized. A valid DB
@@ -483,6 +483,15 @@ namespace Welletec.GARVANEX.Console.Data
                 errMsg = "Нет подключения";
                 return false;
             }
+        }
+
+        /// <summary>Reloads the signed-in user's record (rights, role) from the database.</summary>
+        public async Task<bool> CheckUser()
+        {
+            if (EmptyUsername()) return false;
+            var (found, consoleUser, _) = await Task.Run(() => GetConsoleUser(Username));
+            if (found && consoleUser != null) user = consoleUser;
+            return found;
         }
 
         public (bool, UserInfo, string) GetConsoleUser(string username)

@@ -114,14 +114,14 @@ namespace Welletec.GARVANEX.Console.Data
         public PlatformID PlatformID { get; set; }
         public Welletec.GARVANEX.Grpc.HostState State { get; set; }
         public bool Busy { get; set; }
-        public List<(int, int, ConsoleCommandType, int)> Data = new List<(int, int, ConsoleCommandType, int)>();
+        public List<(int StepNum, int TaskId, ConsoleCommandType Command, int TaskState)> Data = new List<(int StepNum, int TaskId, ConsoleCommandType Command, int TaskState)>();
 
         /// <summary>
         /// List.Find returns default when no step matches, so the result is never null: a missing
         /// step comes back as a tuple of zeros with the default command type. With duplicate step
         /// numbers the first entry wins. Item1 is the step number.
         /// </summary>
-        public (int, int, ConsoleCommandType, int)? SweepStep(int stepNum)
+        public (int StepNum, int TaskId, ConsoleCommandType Command, int TaskState)? SweepStep(int stepNum)
         {
             return Data.Find(step => step.Item1 == stepNum);
         }

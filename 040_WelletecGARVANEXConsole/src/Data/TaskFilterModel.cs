@@ -42,6 +42,17 @@ namespace Welletec.GARVANEX.Console.Data
     public partial class TaskFilterModel
     {
         public event EventHandler? FilterNotify;
+
+        public TaskFilterModel(string name, string username, ILogger logger)
+        {
+            Name = name;
+            Username = username;
+            Logger = logger;
+            OSFilter.Add(new SelectData<OSType>(OpSystem.Windows, OpSystem.Windows.Name));
+            OSFilter.Add(new SelectData<OSType>(OpSystem.Linux, OpSystem.Linux.Name));
+            foreach (TaskCommandState st in Enum.GetValues<TaskCommandState>().Distinct())
+                CommandStateFilter.Add(new SelectData<TaskCommandState>(st, st.ToName()));
+        }
         public event EventHandler? MineOnlyNotify;
         public event EventHandler? AutotaskOnlyNotify;
         public event EventHandler? ArchiveNotify;

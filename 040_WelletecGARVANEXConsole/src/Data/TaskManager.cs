@@ -54,6 +54,14 @@ namespace Welletec.GARVANEX.Console.Data
         private readonly WorkArea area;
         private readonly WorkSpace workSpace;
 
+        public TaskManager(WorkSpace workSpace, WorkArea area, ILoggerFactory loggerFactory)
+        {
+            this.workSpace = workSpace;
+            this.area = area;
+            logger = loggerFactory?.CreateLogger<TaskManager>();
+            taskFilter = new TaskFilterModel("area[" + area?.Username + "].TaskFilter", area?.Username ?? "", logger);
+        }
+
         private bool filterOn;
         /// <summary>
         /// FilterOnOffNotify is raised on every set, even when the value does not change.
@@ -251,7 +259,7 @@ namespace Welletec.GARVANEX.Console.Data
                     if(param is null)
                     {
                         param = new ConsoleParam("host_task_interval", typeof(DateInterval),
-                        "Период отображения заданий ПК", false);
+                        "Период отображения заданий ПК", false, null);
                         param.ToDB(pgEngine, username);
                         param = settings?.GetConsoleParam(pgEngine, "host_task_interval", username);
                     }
@@ -274,7 +282,7 @@ namespace Welletec.GARVANEX.Console.Data
                     if(param is null)
                     {
                         param = new ConsoleParam("host_event_interval", typeof(DateInterval),
-                        "Период отображения событий ПК", false);
+                        "Период отображения событий ПК", false, null);
                         param.ToDB(pgEngine, username);
                         param = settings?.GetConsoleParam(pgEngine, "host_event_interval", username);
                     }
@@ -299,7 +307,7 @@ namespace Welletec.GARVANEX.Console.Data
                     if(param is null)
                     {
                         param = new ConsoleParam("month_interval", typeof(int),
-                        "Месяцев в компоненте выбора периода", false);
+                        "Месяцев в компоненте выбора периода", false, null);
                         param.ToDB(pgEngine, username);
                         param = settings?.GetConsoleParam(pgEngine, "month_interval", username);
                     }
@@ -340,7 +348,7 @@ namespace Welletec.GARVANEX.Console.Data
             var param = settings?.GetParameter("task_interval");
             if (param == null)
             {
-                param = new ConsoleParam("task_interval", typeof(DateInterval), "Период отображения заданий", false);
+                param = new ConsoleParam("task_interval", typeof(DateInterval), "Период отображения заданий", false, null);
             }
             // BeforeSaving is applied to the live filter interval itself, the counterpart of
             // AfterReading on load. A failed write is only logged, and the filter keeps the value.
@@ -363,7 +371,7 @@ namespace Welletec.GARVANEX.Console.Data
             var param = settings?.GetParameter("month_interval");
             if (param == null)
             {
-                param = new ConsoleParam("month_interval", typeof(int), "Месяцев в компоненте выбора периода", false);
+                param = new ConsoleParam("month_interval", typeof(int), "Месяцев в компоненте выбора периода", false, null);
             }
             param.ValueObject = monthInterval;
             bool isSuccess = param.ToDB(pgEngine, username);
@@ -411,7 +419,7 @@ namespace Welletec.GARVANEX.Console.Data
 	            {
                     try
                     {
-                        TaskGetter getter = new TaskGetter(pgEngine);
+                        TaskGetter getter = new TaskGetter(pgEngine, logger);
 
                         if (TaskId == 0)
                         {
@@ -492,7 +500,7 @@ namespace Welletec.GARVANEX.Console.Data
                             if (connResult.IsSuccess)    {
                                 try
                                 {
-                                    TaskGetter getter = new TaskGetter(pgEngine);
+                                    TaskGetter getter = new TaskGetter(pgEngine, logger);
 
                                     List<TaskCompleteInfo> TaskInfoList = await getter.GetAllTasks(connResult, taskFilter, tasks);
 

@@ -72,7 +72,7 @@ namespace Welletec.GARVANEX.Console.Data
         /// <summary>
         /// The setter maps null to no platform, Unix to Unix, and any other OS to Win32NT.
         /// </summary>
-        public Welletec.GARVANEX.Console.ConsoleCommon.OSType OS { set 
+        public Welletec.GARVANEX.Console.ConsoleCommon.OSType OS { get => CommandPlatformID == null ? null : CommandPlatformID == System.PlatformID.Unix ? OpSystem.Linux : OpSystem.Windows; set 
             {
                 if (value == null) CommandPlatformID = null;
                 else if (value.Unix) CommandPlatformID = System.PlatformID.Unix; else CommandPlatformID = System.PlatformID.Win32NT;
@@ -129,7 +129,7 @@ namespace Welletec.GARVANEX.Console.Data
                     // platform stays null.
                     if (num == 0)
                     {
-                        if (host.Value.PlatformID == PlatformID.Unix) OS = Welletec.GARVANEX.Console.ConsoleCommon.OpSystem.Linux;
+                        if (host.Value.PlatformID == PlatformID.Unix) OS = OpSystem.Linux;
                         num++;
                     }
                     HostList.Add(new HostModel(host.Value));
@@ -332,7 +332,7 @@ namespace Welletec.GARVANEX.Console.Data
                                 var job = new TaskModel(workSpace, workSpace.ConsoleSession, false);
                                 job.ConsoleCommandType = commandType;
                                 job.Parameter = job.GetParameter(commandType);
-                                job.OS = Welletec.GARVANEX.Console.ConsoleCommon.OpSystem.Windows;
+                                job.OS = OpSystem.Windows;
                                 DateTime offerTime = DateTime.Now;
                                 // This rounds up to the next whole ten minutes and is always 1 to
                                 // 10 minutes ahead, with seconds kept. At 14:37:25 the delta is 3,
@@ -477,7 +477,7 @@ namespace Welletec.GARVANEX.Console.Data
         public async Task GetTaskCommandStateAsync(ConsolePGSQLEngine pgEngine, ConnectionResult con)
         {
             var result = await pgEngine.GetTaskCommandStateAsync(task.TaskId, con);
-            state = result.state;
+            state = result.Item1;
             // While this model has sent the job, a database state of Unknown or Saved is still
             // shown as Sent. Otherwise the view would fall back to a pre-send state until the
             // database catches up.
@@ -485,7 +485,7 @@ namespace Welletec.GARVANEX.Console.Data
             // A start time held in the model is kept. It is only filled from the database when it
             // is still null and the job has started.
             if ((StartTime == null) && !state.NoStarted())
-                StartTime = result.startTime == null ? null : (DateTime?)result.startTime;
+                StartTime = result.Item2 == null ? null : (DateTime?)result.Item2;
         }
         public string GetTaskState()
         {
@@ -1048,7 +1048,7 @@ namespace Welletec.GARVANEX.Console.Data
                 if (_getCompositeTime > DateTime.Now.AddSeconds(-1)) return;
                 _getCompositeTime = DateTime.Now;
             }
-            CompositeTask = CompositeInfo.GetCompositeTask(TaskId, con);
+            CompositeTask = CompositeInfo.GetCompositeTask(TaskId);
             if (CompositeTask != null)
             {
                 // StepNum becomes 0 if this task is not among the steps. PrevTaskId is only
@@ -1075,7 +1075,7 @@ namespace Welletec.GARVANEX.Console.Data
                 // one holds off the other.
                 if (_getCompositeTime < DateTime.Now.AddSeconds(-1))
                 {
-                    CompositeTask = CompositeInfo.GetCompositeTask(TaskId, null);
+                    CompositeTask = CompositeInfo.GetCompositeTask(TaskId);
                     if (CompositeTask != null)
                     {
                         StepNum = CompositeTask.Steps?.Find(step => step.TaskId == TaskId)?.StepNum ?? 0;

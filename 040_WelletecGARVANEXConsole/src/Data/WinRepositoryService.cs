@@ -235,7 +235,7 @@ namespace Welletec.GARVANEX.Console.Data
                 {
                     await repo.GetData(nameof(WinRepositoryService) + ".GetData(in cycle)");
                 }
-                RaiseUpdateNotify(this, null, $"{nameof(LineRepositoryService)}.GetData");
+                RaiseUpdateNotify(this, null, $"{nameof(LinRepositoryService)}.GetData");
             }
             finally
             {
@@ -250,9 +250,9 @@ namespace Welletec.GARVANEX.Console.Data
             foreach (var repo in UsedRepos())
             {
                 var findRes = repo.ContainsFile(shareFilePath, itemType);
-                if (findRes.finded)
+                if (findRes.Item1)
                 {
-                    return (repo, findRes.WorkSpaceItem);
+                    return (repo, findRes.Item2);
                 }
             }
             return (null, null);
@@ -302,7 +302,7 @@ namespace Welletec.GARVANEX.Console.Data
                                 if (storageItem.Type == StorageItemType.Folder)
                                 {
                                     var findResult = webRepo.ContainsFile(storageItem.ShareFilePath, storageItem.Type, storageItem.SubRepoID);
-                                    if (findResult.finded)
+                                    if (findResult.Item1)
                                     {
                                         // The caller's own item is added, not a copy. The list is
                                         // shared across repos, so once any repo has matched, later

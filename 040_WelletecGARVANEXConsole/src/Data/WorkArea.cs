@@ -224,7 +224,7 @@ namespace Welletec.GARVANEX.Console.Data
             if (this.Console == false)
             {
 
-                hostList = new HostList("area[" + Username + "].HostList", true, workSpace, this, Username);
+                hostList = new HostList("area[" + Username + "].HostList", true, workSpace, this, Username, false);
                 groupList = new GroupList(workSpace, this, pgEngine, loggerFactory, Username);
                 // Subscribed before Reload so the initial load also reaches the handlers.
                 groupList.ReloadNotify += OnReloadGroups;

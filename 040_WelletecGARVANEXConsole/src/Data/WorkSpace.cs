@@ -1,10 +1,9 @@
-using Welletec.GARVANEX.Data;
+using VersionInfo = Welletec.GARVANEX.Common.VersionInfo;
 using Welletec.GARVANEX.Console.ConsoleCommon;
 using Welletec.GARVANEX.Console.Data.DBUpdate;
 using Welletec.GARVANEX.Grpc;
 using Welletec.GARVANEX.Guardant;
 using Welletec.GARVANEX.PGSQL;
-using Welletec.GARVANEX.RepositorySettings;
 using Grpc.Core;
 using Npgsql;
 using System.Collections.Concurrent;
@@ -17,17 +16,9 @@ using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.Common.REGULATOR;
 using Microsoft.AspNetCore.Components;
 using System.Collections.ObjectModel;
-using Welletec.GARVANEX.Console.Services;
 using Welletec.GARVANEX.Common.Crypt;
 using Welletec.GARVANEX.Common.Licenses;
-using Welletec.GARVANEX.Common.Extensions;
-using Welletec.GARVANEX.Console.Hubs;
 using Welletec.MSILogParser;
-using Welletec.GARVANEX.LinRepo.Settings;
-using Welletec.GARVANEX.Data.Bases.HostBases;
-using Welletec.GARVANEX.Console.Actors;
-using Welletec.GARVANEX.Common.Parameters;
-using Welletec.GARVANEX.PGSQL.Settings;
 using Welletec.GARVANEX.WinRepo.Settings;
 
 namespace Welletec.GARVANEX.Console.Data
@@ -707,7 +698,7 @@ namespace Welletec.GARVANEX.Console.Data
             if (_dbe.PgEngine is ConsolePGSQLEngine engine)
             {
                 PgEngine = engine;
-                CompositeInfo.SetPGEngine(PgEngine, "Console.DBE Started");
+                CompositeInfo.SetDBDataMethod(sql => PgEngine.ExecuteReader(sql).Item1);
                 this.JobMonitor = new(PgEngine);
             }
             else { CommonData.LogError(logger, "workSpace: _dbe.PgEngine is NOT ConsolePGSQLEngine"); throw new Exception("workSpace: _dbe.PgEngine is NOT ConsolePGSQLEngine"); }
@@ -1299,7 +1290,7 @@ namespace Welletec.GARVANEX.Console.Data
         }
         private async Task<(bool, string)> RestartLinuxMonitor()
         {
-            var commandResult = await OrdinaryProcess.ExecuteAsync("RestartMonitor", "/bin/bash", "-c \"sudo systemctl restart welletec-garvanex-monitor\"", (true, true), "", 5000, syslog: false);
+            var commandResult = await OrdinaryProcess.ExecuteAsync("RestartMonitor", "/bin/bash", "-c \"sudo systemctl restart welletec-garvanex-monitor\"", (true, true), "", 5000);
             // A nonzero exit code counts as failure. The command has a 5000 ms timeout and is not
             // written to syslog.
             if (commandResult.Item1 != 0)

@@ -1,3 +1,4 @@
+using Welletec.GARVANEX.Console.Data.Services;
 using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.Console.Components;
 using Welletec.GARVANEX.Console.ConsoleCommon;
@@ -947,7 +948,7 @@ namespace Welletec.GARVANEX.Console.Shared
 						// A null version date counts as now, so the age is 0 days and nothing is
 						// offered. Example: an update 4.5 days ago gives 4.5 > 3 and the checks
 						// continue; one 2 days ago ends the request here.
-						if ((DateTime.Now - (info.Date ?? DateTime.Now)).TotalDays > 3) // Меньше трёх дней после последнего обновления не трогаем
+						if ((DateTime.Now - (info.Item2 ?? DateTime.Now)).TotalDays > 3) // Меньше трёх дней после последнего обновления не трогаем
 						{
 								// Set before the table checks, so a request that gets past the
 								// semaphore next returns at the processing check above.
@@ -984,7 +985,7 @@ namespace Welletec.GARVANEX.Console.Shared
 																bool success = false;
 																try
 																{
-																	using (NpgsqlConnection conn = await workSpace.PgEngine.GetFreelanceConnection(keepAlive: 90))
+																	using (NpgsqlConnection conn = await workSpace.PgEngine.GetFreelanceConnection(90))
 																	{
 																		// A null connection ends the task early, but the
 																		// finally block below still clears the flag, re-arms
@@ -1546,7 +1547,7 @@ namespace Welletec.GARVANEX.Console.Shared
 						// Relies on GetConsoleUser refreshing session.user, because the new index
 						// is read from session.user and not from userResult. CM is taken as
 						// non-null whenever Success is true.
-						if (userResult.Success && userResult.CM!.ConsoleUser )        // Если нашли и у него доступ к консоли вообще есть
+						if (userResult.Item1 && userResult.Item2!.ConsoleUser )        // Если нашли и у него доступ к консоли вообще есть
 						{
 							int newRoleIndex = session.user.RoleIndex;
 							if (session.user.RoleIndex < roleIndex)

@@ -77,7 +77,7 @@ public class LdapConsoleSearch
                 }
             };
 
-            await processQuery.StartProcess("ldapsearch", command, args, timeoutSecInterval, true, (!CommonData.Production && simplePsw, true), ldapPassword, GetOU);
+            await processQuery.StartProcess("ldapsearch", command, args, timeoutSecInterval, true, (!CommonData.Production && simplePsw, true), ldapPassword, GetOU, s => CommonData.LogError("ldapsearch: " + s));
             System.Console.WriteLine($"ldapsearch: FOUND OU: {orgUnits.Count()}");
             if (orgUnits.Count() > 0)
             {
@@ -100,7 +100,7 @@ public class LdapConsoleSearch
                         args = "-c \"" + args + "\"";
                     }
 
-                    await processQuery.StartProcess("ldapsearch", command, args, timeoutSecInterval, true, (!CommonData.Production && simplePsw, true), ldapPassword, GetComp);
+                    await processQuery.StartProcess("ldapsearch", command, args, timeoutSecInterval, true, (!CommonData.Production && simplePsw, true), ldapPassword, GetComp, s => CommonData.LogError("ldapsearch: " + s));
 
                     if (ou.Computers != null)
                     {

@@ -1,4 +1,3 @@
-using Welletec.GARVANEX.Common.Entities;
 using Microsoft.AspNetCore.Mvc;
 using Welletec.GARVANEX.Common;
 using System;
@@ -11,11 +10,9 @@ using System.Text;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Net;
-using Welletec.GARVANEX.Common.Compressed;
 using Welletec.GARVANEX.Common.FileRepo;
 using System.Threading.Tasks;
 using System.Linq;
-using Welletec.GARVANEX.Common.AuthConstants;
 using Microsoft.AspNetCore.Authorization;
 
 namespace Welletec.GARVANEX.Console.Data.Controllers;
@@ -58,7 +55,7 @@ public class filesController : ControllerBase
     {
         if (request.RelativeFilePath.Empty())
         {
-            return BadRequest(new b<string>("Не задан параметр RelativeFilePath"));
+            return BadRequest(("Не задан параметр RelativeFilePath"));
         }
         try
         {
@@ -70,13 +67,13 @@ public class filesController : ControllerBase
             else
             {
                 CommonData.ConsoleInfo($"Обращение к filesController[{workSpace.CurrentUser}].GetFile : Путь не найден {request.RelativeFilePath}", LogLevel.Information);
-                return BadRequest(new b<string>($"Путь не найден {request.RelativeFilePath} [{workSpace.CurrentUser} {workSpace.CurrentUserInfo}]"));
+                return BadRequest(($"Путь не найден {request.RelativeFilePath} [{workSpace.CurrentUser} {workSpace.CurrentUserInfo}]"));
             }
         }
         catch (Exception ex)
         {
             CommonData.ConsoleInfo($"Обращение к filesController[{workSpace.CurrentUser} {workSpace.CurrentUserInfo}].GetFile.Error: {ex.Message}", LogLevel.Information);
-            return BadRequest(new b<string>($"Ошибка при попытке получения {request.RelativeFilePath}: {ex.Message} [{workSpace.CurrentUser} {workSpace.CurrentUserInfo}]"));
+            return BadRequest(($"Ошибка при попытке получения {request.RelativeFilePath}: {ex.Message} [{workSpace.CurrentUser} {workSpace.CurrentUserInfo}]"));
         }
     }
 

@@ -7,7 +7,6 @@ namespace Welletec.GARVANEX.Console.Data.DBUpdate
 	using System.Linq;
 	using System.Xml;
 	using System.Xml.Serialization;
-	using Welletec.GARVANEX.Console.Classes;
 	using Welletec.GARVANEX.Common;
 	using Microsoft.Extensions.Logging;
 	using Npgsql;

@@ -1,10 +1,8 @@
 using Welletec.GARVANEX.PGSQL;
-using Welletec.GARVANEX.Console.Data.Internal;
 using Microsoft.Extensions.Logging;
 using Welletec.GARVANEX.Common;
 using System.Collections.Concurrent;
 using static Welletec.GARVANEX.Common.CommonData;
-using Welletec.GARVANEX.Grpc.Logger;
 using Google.Protobuf.WellKnownTypes;
 using Welletec.GARVANEX.Grpc;
 
@@ -17,7 +15,7 @@ namespace Welletec.GARVANEX.Console.Data.Services
         private readonly DBE dbe;
         ConcurrentDictionary<string, bool> UserMail = new ConcurrentDictionary<string, bool>();
 
-        public NotifyService(WorkSpace _workSpace, DBE _dbe, LoggerFactory loggerFactory)
+        public NotifyService(WorkSpace _workSpace, DBE _dbe, ILoggerFactory loggerFactory)
         {
             workSpace = _workSpace;
             dbe = _dbe;
@@ -27,6 +25,25 @@ namespace Welletec.GARVANEX.Console.Data.Services
 
         public void Add(string msg, LogLevel level, string sourceUser, string targetUser)
         {
+        }
+
+        /// <summary>Raised with the new Notify as sender when a notification is added with send set.</summary>
+        public event EventHandler? Notify;
+
+        /// <summary>Notifications of this session, oldest first.</summary>
+        public List<Services.Notify> Notifies { get; } = new();
+
+        public void AddNotify(string source, string message, MudBlazor.Severity severity, bool send, bool mail, string sourceUser, string targetUser)
+        {
+            var n = new Services.Notify { Source = source, Message = message, Severity = severity, NotifyTime = DateTime.Now, Mail = mail };
+            lock (Notifies) Notifies.Add(n);
+            logger.LogInformation($"Notify {source} [{sourceUser} -> {targetUser}]: {message}");
+            if (send) Notify?.Invoke(n, EventArgs.Empty);
+        }
+
+        public void DeleteNotify(Services.Notify notify)
+        {
+            lock (Notifies) Notifies.Remove(notify);
         }
     }
 
@@ -41,6 +58,24 @@ namespace Welletec.GARVANEX.Console.Data.Services
         public bool Read { get; set; }
         public DateTime NotifyTime { get; set; }
         public bool Mail { get; set; }
+        public string Source { get; set; } = string.Empty;
+        public MudBlazor.Severity Severity { get; set; } = MudBlazor.Severity.Normal;
+
+        public string GetIcon() => Severity switch
+        {
+            MudBlazor.Severity.Error => MudBlazor.Icons.Material.Filled.Error,
+            MudBlazor.Severity.Warning => MudBlazor.Icons.Material.Filled.Warning,
+            MudBlazor.Severity.Success => MudBlazor.Icons.Material.Filled.CheckCircle,
+            _ => MudBlazor.Icons.Material.Filled.Info
+        };
+
+        public MudBlazor.Color GetIconColor() => Severity switch
+        {
+            MudBlazor.Severity.Error => MudBlazor.Color.Error,
+            MudBlazor.Severity.Warning => MudBlazor.Color.Warning,
+            MudBlazor.Severity.Success => MudBlazor.Color.Success,
+            _ => MudBlazor.Color.Info
+        };
 
         public Notify()
         {
