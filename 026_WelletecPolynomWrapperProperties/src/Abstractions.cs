@@ -81,7 +81,7 @@ namespace Welletec.Polynom.Wrapper.Properties
     IElementFactoryTableRowData ElementFactoryTableRow { get; set; }
   }
 
-  public interface IViewpointCatalogData : IConceptAppointerData, Welletec.Polynom.Wrapper.Common.IAbleToHaveIdData, Welletec.Polynom.Wrapper.Common.ILocationableObjectData, ICatalogWithSecurityData
+  public interface IViewpointCatalogData : IConceptAppointerData, Welletec.Polynom.Wrapper.Common.IBaseCatalogData, Welletec.Polynom.Wrapper.Common.IAbleToHaveIdData, Welletec.Polynom.Wrapper.Common.ILocationableObjectData, ICatalogWithSecurityData, Welletec.Polynom.Wrapper.Properties.IFormulaAppointerData, Welletec.Polynom.Wrapper.Properties.IOwnerScopeData, Welletec.Polynom.Wrapper.Properties.IStructureItemData, Welletec.Polynom.Wrapper.Properties.IStructureItemWithTableSettingsData
   {
     IReferenceData StandardReference { get; set; }
   }
@@ -122,7 +122,7 @@ namespace Welletec.Polynom.Wrapper.Properties
     IViewpointFactoryTableData ViewpointFactoryTable { get; set; }
   }
 
-  public interface IViewpointGroupData : IConceptAppointerData, Welletec.Polynom.Wrapper.Common.IAbleToHaveIdData, Welletec.Polynom.Wrapper.Common.ILocationableObjectData, IGroupWithSecurityData, Welletec.Polynom.Wrapper.Common.IAbleToHaveIconData
+  public interface IViewpointGroupData : IConceptAppointerData, Welletec.Polynom.Wrapper.Common.IAbleToHaveIdData, Welletec.Polynom.Wrapper.Common.ILocationableObjectData, IGroupWithSecurityData, Welletec.Polynom.Wrapper.Common.IAbleToHaveIconData, IFormulaAppointerData, IStructureItemWithTableSettingsData, IStructureItemData, IOwnerScopeData, Welletec.Polynom.Wrapper.Common.IBaseGroupData
   {
     ICoreObjectWrapperCollection<IViewpointData> Viewpoints { get; }
   }

@@ -12,6 +12,8 @@ namespace Welletec.Polynom.Wrapper.Properties;
 /// </summary>
 public abstract class CatalogedDefinitionData : DefinitionData, ICatalogedDefinitionData
 {
+        /// <summary>Code, read and written by the member name (the class has no positional Code attribute).</summary>
+        public string Code { get => (string)GetMemberValue("Code"); set => SetMemberValue("Code", value); }
     protected CatalogedDefinitionData(ICoreObjectManager objectManager, IRunTimeClass cls,
         CoreObjectIdentifier identifier,
         CoreObjectStorageType storageType = CoreObjectStorageType.Persistent,

@@ -14,6 +14,8 @@ namespace Welletec.Polynom.Wrapper.Properties
 	/// </summary>
 	public class ComparingConditionDefinitionData : CoreObject, IComparingConditionDefinitionData
 	{
+        /// <summary>Code, read and written by the member name (the class has no positional Code attribute).</summary>
+        public string Code { get => (string)GetMemberValue("Code"); set => SetMemberValue("Code", value); }
 		/// <summary>
 		/// Protected, so instances cannot be created with new outside this class hierarchy. The
 		/// defaults go to the base constructor unchanged.
@@ -41,7 +43,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 		/// </summary>
 		public static IRunTimeClass RunTimeClass()
 		{
-			return RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(ComparingConditionDefinitionData));
+			return (IRunTimeClass)RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(ComparingConditionDefinitionData));
 		}
 		/// <summary>
 		/// Описание атрибута 

@@ -40,7 +40,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 		/// </summary>
 		public static IRunTimeClass RunTimeClass()
 		{
-			return RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(ComparingConditionDefinitionPropertyQualifier));
+			return (IRunTimeClass)RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(ComparingConditionDefinitionPropertyQualifier));
 		}
 		/// <summary>
 		/// Описание роли 

@@ -19,6 +19,8 @@ namespace Welletec.Polynom.Wrapper.Properties
 	/// </summary>
 	public  class ConceptData : DefinitionData, Welletec.Polynom.Wrapper.Properties.IConceptData, Welletec.Polynom.Wrapper.Common.IAbleToHaveNameData, Welletec.Polynom.Wrapper.Common.IAbleToHaveDescriptionData, Welletec.Polynom.Wrapper.Common.IAbleToHaveCodeData, Welletec.Polynom.Wrapper.Common.IAbleToHaveAbsoluteCodeData
 	{
+        /// <summary>Code, read and written by the member name (the class has no positional Code attribute).</summary>
+        public string Code { get => (string)GetMemberValue("Code"); set => SetMemberValue("Code", value); }
 
 		/// <summary>
 		/// Protected, so instances come from the object manager or from derived classes. When not

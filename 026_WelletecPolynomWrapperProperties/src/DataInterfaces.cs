@@ -44,7 +44,7 @@ namespace Welletec.Polynom.Wrapper.Properties
         Guid Id { get; set; }
     }
 
-    public partial interface IDefinitionData : ICoreObject
+    public partial interface IDefinitionData : ICoreObject, Welletec.Polynom.Wrapper.Common.IPersistentPublisherData, Welletec.Polynom.Wrapper.Common.IStringAttributeOwnerData
     {
         void Delete();
         string Description { get; set; }
@@ -63,7 +63,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 
     }
 
-    public partial interface IFavoritesGroupData : IBaseGroupData
+    public partial interface IFavoritesGroupData : IBaseGroupData, Welletec.Polynom.Wrapper.Properties.IFavoritesStructureItemData, Welletec.Polynom.Wrapper.Properties.IOwnerScopeData
     {
         ICoreObjectWrapperCollection<IAbleToBeFavoriteData> Favorite { get; }
         IFavoritesStructureItemFavorite EnsureRoleFavorite(IAbleToBeFavoriteData obj);
@@ -94,7 +94,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 
     }
 
-    public partial interface IMultiCatalogData : IBaseCatalogData
+    public partial interface IMultiCatalogData : IBaseCatalogData, Welletec.Polynom.Wrapper.Properties.ICatalogWithSecurityData, Welletec.Polynom.Wrapper.Properties.IConceptAppointerData, Welletec.Polynom.Wrapper.Properties.IFormulaAppointerData, Welletec.Polynom.Wrapper.Properties.IReferenceEntryData, Welletec.Polynom.Wrapper.Properties.IStructureItemWithSecurityData, Welletec.Polynom.Wrapper.Properties.IStructureItemWithTableSettingsData
     {
         string ClassId { get; set; }
         bool ReverseHierarchy { get; set; }
@@ -137,7 +137,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 
     }
 
-    public partial interface IDocumentGroupData : IMultiGroupData
+    public partial interface IDocumentGroupData : IMultiGroupData, Welletec.Polynom.Wrapper.Properties.IOwnerScopeData, Welletec.Polynom.Wrapper.Properties.IStructureItemData
     {
         IStoredConditionData ScopeStoredCondition { get; set; }
     }
@@ -177,7 +177,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 
     }
 
-    public partial interface ITablePropertyDefinitionData : IPropertyDefinitionData
+    public partial interface ITablePropertyDefinitionData : IPropertyDefinitionData, Welletec.Polynom.Wrapper.Properties.IContractData, Welletec.Polynom.Wrapper.Properties.IOwnerScopeData
     {
         ICoreObjectWrapperCollection<IContractPropertySourceData> ContractPropertySources { get; }
         ICoreObjectWrapperCollection<IContractRealizationData> ContractRealizationData { get; }
@@ -216,7 +216,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 
     }
 
-    public partial interface ICatalogRightStorableData : ICoreObject
+    public partial interface ICatalogRightStorableData : ICoreObject, Welletec.Polynom.Wrapper.Properties.IStructureRightData
     {
         void Delete();
         System.Guid BigHash { get; set; }
@@ -248,7 +248,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 
     }
 
-    public partial interface IGroupRightStorableData : ICoreObject
+    public partial interface IGroupRightStorableData : ICoreObject, Welletec.Polynom.Wrapper.Common.Extensions.IAbleToHaveConflictData, Welletec.Polynom.Wrapper.Properties.IStructureRightData
     {
         void Delete();
         System.Guid BigHash { get; set; }
@@ -265,7 +265,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 
     }
 
-    public partial interface IAllStandardReferencesData : ICoreObject
+    public partial interface IAllStandardReferencesData : ICoreObject, Welletec.Polynom.Wrapper.Properties.IOwnerScopeData, Welletec.Polynom.Wrapper.Properties.IStructureItemData
     {
         string Name { get; set; }
         IStoredConditionData ScopeStoredCondition { get; set; }
@@ -312,7 +312,7 @@ namespace Welletec.Polynom.Wrapper.Properties
     {
     }
 
-    public partial interface IComparingConditionForPropValueData : ICoreObject
+    public partial interface IComparingConditionForPropValueData : ICoreObject, Welletec.Polynom.Wrapper.Properties.ICustomPropertyValueOwnerData, Welletec.Polynom.Wrapper.Properties.ISinglePropertyValueOwnerData
     {
     }
 }

@@ -27,6 +27,8 @@ namespace Welletec.Polynom.Wrapper.Properties
     /// </summary>
     public class ElementFactoryData: CoreObject, IElementFactoryData
     {
+        /// <summary>Code, read and written by the member name (the class has no positional Code attribute).</summary>
+        public string Code { get => (string)GetMemberValue("Code"); set => SetMemberValue("Code", value); }
         /// <summary>
         /// Protected constructor (for creating an entity)
         /// </summary>

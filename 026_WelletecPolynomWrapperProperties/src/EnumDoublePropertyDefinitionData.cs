@@ -24,7 +24,7 @@ namespace Welletec.Polynom.Wrapper.Properties
         /// <summary>Описатель типа</summary>
         public static IRunTimeClass RunTimeClass()
         {
-            return RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(EnumDoublePropertyDefinitionData));
+            return (IRunTimeClass)RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(EnumDoublePropertyDefinitionData));
         }
 
         /// <summary>Описатель атрибута "Id"</summary>

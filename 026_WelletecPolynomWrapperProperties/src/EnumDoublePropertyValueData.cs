@@ -24,7 +24,7 @@ namespace Welletec.Polynom.Wrapper.Properties
         /// <summary>Описатель типа</summary>
         public static IRunTimeClass RunTimeClass()
         {
-            return RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(EnumDoublePropertyValueData));
+            return (IRunTimeClass)RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(EnumDoublePropertyValueData));
         }
 
         /// <summary>Описатель атрибута "Hash"</summary>

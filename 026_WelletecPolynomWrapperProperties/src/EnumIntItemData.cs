@@ -24,7 +24,7 @@ namespace Welletec.Polynom.Wrapper.Properties
         /// <summary>Описатель типа</summary>
         public static IRunTimeClass RunTimeClass()
         {
-            return RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(EnumIntItemData));
+            return (IRunTimeClass)RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(EnumIntItemData));
         }
 
         /// <summary>Описатель атрибута "Id"</summary>

@@ -21,7 +21,7 @@ namespace Welletec.Polynom.Wrapper.Properties
         /// </summary>
         public static Engine.Runtimemodel.Interfaces.IRunTimeClass RunTimeClass()
         {
-            return RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(EnumWithDescriptionItemData));
+            return (IRunTimeClass)RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(EnumWithDescriptionItemData));
         }
 
         public static Engine.Runtimemodel.Interfaces.IRunTimeAttribute AttributeId

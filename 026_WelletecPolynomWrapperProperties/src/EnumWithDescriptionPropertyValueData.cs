@@ -18,7 +18,7 @@ namespace Welletec.Polynom.Wrapper.Properties
         {
             // Resolved from this abstract type, so derived wrappers share one classifier. It is
             // looked up again on each access.
-            return RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(EnumWithDescriptionPropertyValueData));
+            return (IRunTimeClass)RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(EnumWithDescriptionPropertyValueData));
         }
 
         public static Engine.Runtimemodel.Interfaces.IRunTimeAttribute AttributeHash

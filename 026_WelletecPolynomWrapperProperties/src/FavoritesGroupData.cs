@@ -31,7 +31,7 @@ namespace Welletec.Polynom.Wrapper.Properties
         /// caching the class.
         /// </summary>
         public static new IRunTimeClass RunTimeClass()
-        { return RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(FavoritesGroupData)); }
+        { return (IRunTimeClass)RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(FavoritesGroupData)); }
 
         #region IRunTimeAttribute
 

@@ -30,7 +30,7 @@ namespace Welletec.Polynom.Wrapper.Properties
         #region IRunTimeClassifier
 
         public static   new IRunTimeClass RunTimeClass()
-        { return RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(FavoritesStructureItemFavorite)); }
+        { return (IRunTimeClass)RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(FavoritesStructureItemFavorite)); }
 
 
         #region RunTimeModelInfo

@@ -63,7 +63,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 		/// </summary>
 		public static IRunTimeClass RunTimeClass()
 		{
-			return RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(FileData));
+			return (IRunTimeClass)RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(FileData));
 		}
 
 		#endregion

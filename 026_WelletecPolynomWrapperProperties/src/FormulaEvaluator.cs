@@ -1,3 +1,4 @@
+using Polynom.Values;
 namespace Welletec.Polynom.Wrapper.Properties
 {
     using Welletec.Polynom.Calc;
@@ -458,22 +459,22 @@ namespace Welletec.Polynom.Wrapper.Properties
                             var doubleResult = (DoubleFormulaValue)value;
                             // A DoubleFormulaValue whose kind is not listed keeps the full format
                             // with min, max, tolerance and unit.
-                            var propValueDoubleFormat = PropValueDoubleFormat.ValueMinMaxToleranceMeasureUnit;
+                            var propValueDoubleFormat = PropValueDoubleFormat.NumberInRange;
                             switch (doubleResult.PropValueDoubleFormat)
                             {
-                                case DoubleValueKind.ValueMeasureUnit:
-                                    propValueDoubleFormat = PropValueDoubleFormat.ValueMeasureUnit;
+                                case DoubleValueKind.Simple:
+                                    propValueDoubleFormat = PropValueDoubleFormat.Simple;
                                     break;
-                                case DoubleValueKind.ValueMinMaxMeasureUnit:
-                                    propValueDoubleFormat = PropValueDoubleFormat.ValueMinMaxMeasureUnit;
+                                case DoubleValueKind.Range:
+                                    propValueDoubleFormat = PropValueDoubleFormat.Range;
                                     doubleResult.MaxValue = doubleResult.MaxValue;
                                     doubleResult.MinValue = doubleResult.MinValue;
                                     break;
-                                case DoubleValueKind.ValueMinMaxToleranceMeasureUnit:
-                                    propValueDoubleFormat = PropValueDoubleFormat.ValueMinMaxToleranceMeasureUnit;
+                                case DoubleValueKind.NumberInRange:
+                                    propValueDoubleFormat = PropValueDoubleFormat.NumberInRange;
                                     break;
-                                case DoubleValueKind.Value:
-                                    propValueDoubleFormat = PropValueDoubleFormat.Value;
+                                case DoubleValueKind.Tolerance:
+                                    propValueDoubleFormat = PropValueDoubleFormat.Tolerance;
                                     break;
                                 default:
                                     break;
@@ -575,7 +576,7 @@ namespace Welletec.Polynom.Wrapper.Properties
                         }
                     }
 
-                case PropertyDefinitionType.EnumWithDescriptionBool:
+                case PropertyDefinitionType.EnumBool:
                     {
                         if (value is IEnumBoolValue)
                         {
@@ -592,12 +593,12 @@ namespace Welletec.Polynom.Wrapper.Properties
                             else
                             {
                                 return new EnumPropertyValueBoolProxy(
-                                    new EnumBoolItem(enumWithDescriptionBoolResult.Value, enumWithDescriptionBoolResult.Description), this._registry.CommonModelRegistry);
+                                    new Polynom.Common.Values.EnumWithDescription.Bool.EnumBoolItem(enumWithDescriptionBoolResult.Value, enumWithDescriptionBoolResult.Description), this._registry.CommonModelRegistry);
                             }
                         }
                     }
 
-                case PropertyDefinitionType.EnumWithDescriptionInt:
+                case PropertyDefinitionType.EnumInt:
                     {
                         if (value is IEnumIntValue)
                         {
@@ -614,12 +615,12 @@ namespace Welletec.Polynom.Wrapper.Properties
                             else
                             {
                                 return new EnumPropertyValueIntProxy(
-                                    new EnumIntItem(enumWithDescriptionIntResult.Value, enumWithDescriptionIntResult.Description), this._registry.CommonModelRegistry);
+                                    new Polynom.Common.Values.EnumWithDescription.Int.EnumIntItem(enumWithDescriptionIntResult.Value, enumWithDescriptionIntResult.Description), this._registry.CommonModelRegistry);
                             }
                         }
                     }
 
-                case PropertyDefinitionType.EnumWithDescriptionDouble:
+                case PropertyDefinitionType.EnumDouble:
                     {
                         if (value is IEnumDoubleValue)
                         {
@@ -636,12 +637,12 @@ namespace Welletec.Polynom.Wrapper.Properties
                             else
                             {
                                 return new EnumPropertyValueDoubleProxy(
-                                    new EnumDoubleItem(enumWithDescriptionDoubleResult.Value, enumWithDescriptionDoubleResult.Description), this._registry.CommonModelRegistry);
+                                    new Polynom.Common.Values.EnumWithDescription.Double.EnumDoubleItem(enumWithDescriptionDoubleResult.Value, enumWithDescriptionDoubleResult.Description), this._registry.CommonModelRegistry);
                             }
                         }
                     }
 
-                case PropertyDefinitionType.EnumWithDescriptionString:
+                case PropertyDefinitionType.EnumString:
                     {
                         if (value is IEnumStringValue)
                         {
@@ -658,7 +659,7 @@ namespace Welletec.Polynom.Wrapper.Properties
                             else
                             {
                                 return new EnumPropertyValueStringProxy(
-                                    new EnumStringItem(enumWithDescriptionDoubleResult.Value, enumWithDescriptionDoubleResult.Description), this._registry.CommonModelRegistry);
+                                    new Polynom.Common.Values.EnumWithDescription.String.EnumStringItem(enumWithDescriptionDoubleResult.Value, enumWithDescriptionDoubleResult.Description), this._registry.CommonModelRegistry);
                             }
                         }
                     }

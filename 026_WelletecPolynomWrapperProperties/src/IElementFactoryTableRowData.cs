@@ -10,7 +10,7 @@ namespace Welletec.Polynom.Wrapper.Properties {
   /// <summary>
   /// One row of an element factory table, with optional 2D and 3D viewpoint factory tables.
   /// </summary>
-  public interface IElementFactoryTableRowData : IPropertyOwnerData, IAbleToHaveIdData, IAbleToHaveAbsoluteCodeData, ILinkableData, ILocationableObjectData {
+  public interface IElementFactoryTableRowData : IPropertyOwnerData, IAbleToHaveIdData, IAbleToHaveAbsoluteCodeData, ILinkableData, ILocationableObjectData, Welletec.Polynom.Wrapper.Properties.ICustomPropertyValueOwnerData, Welletec.Polynom.Wrapper.Properties.IPropertyValueOwnerData {
     /// <summary>
     /// Identifier kept apart from the Id from IAbleToHaveIdData.
     /// </summary>

@@ -7,7 +7,7 @@ namespace Welletec.Polynom.Wrapper.Properties
     /// Catalog item that can sit in several multi-groups and restricted lists besides its single
     /// OwnerNode.
     /// </summary>
-    public interface IGroupPropertyOwnerData : ILocationableObjectData, IAbleToHaveIdData, IPropertyOwnerData, IPropertyValueOwnerData, ICustomPropertyValueOwnerData, IAbleToBeFavoriteData, IClassificationItemData
+    public interface IGroupPropertyOwnerData : ILocationableObjectData, IAbleToHaveIdData, IPropertyOwnerData, IPropertyValueOwnerData, ICustomPropertyValueOwnerData, IAbleToBeFavoriteData, IClassificationItemData, IAbleToHaveNameData, IAbleToHaveDescriptionData
     {
         ICoreObjectWrapperCollection<IMultiCatalogedItemData> MultiCatalogedItemData {get;}
 

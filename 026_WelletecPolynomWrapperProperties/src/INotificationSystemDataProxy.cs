@@ -43,13 +43,13 @@ namespace Welletec.Polynom.Wrapper.Properties
     /// <summary>
     /// Marked as a singleton, so the model keeps one set of notification settings.
     /// </summary>
-    [StandardStereotypes.IsSingleton]
+    [IsSingleton]
     public class NotificationSystemData : CoreObject, INotificationSystemData
     {
         /// <summary>
         /// Protected constructor for COM to change implementation for current interface
         /// </summary>
-        protected NotificationSystemData(ICoreObjectManager objectManager, IRunTimeClass cls, Engine.Concurrency.Data.DataObject dataObject, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Changed) : base(objectManager, cls, dataObject, storageType, state)
+        protected NotificationSystemData(ICoreObjectManager objectManager, IRunTimeClass cls, Engine.DataLayer.DataObject dataObject, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Changed) : base(objectManager, cls, dataObject, storageType, state)
         {
         }
         /// <summary>

@@ -50,7 +50,7 @@ namespace Welletec.Polynom.Wrapper.Properties
         /// <summary>
         /// Protected constructor for COM to change implementation for current interface
         /// </summary>
-        protected PropertiesAdditionalUserOptionsData(ICoreObjectManager objectManager, IRunTimeClass cls, Engine.Concurrency.Data.DataObject dataObject, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Changed) : base(objectManager, cls, dataObject, storageType, state)
+        protected PropertiesAdditionalUserOptionsData(ICoreObjectManager objectManager, IRunTimeClass cls, Engine.DataLayer.DataObject dataObject, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Changed) : base(objectManager, cls, dataObject, storageType, state)
         {
         }
         public void Delete()

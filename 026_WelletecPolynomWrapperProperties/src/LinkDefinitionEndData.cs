@@ -25,6 +25,8 @@ namespace Welletec.Polynom.Wrapper.Properties
     ILocationableObjectData,
     IAbleToHaveIdData
   {
+        /// <summary>Code, read and written by the member name (the class has no positional Code attribute).</summary>
+        public string Code { get => (string)GetMemberValue("Code"); set => SetMemberValue("Code", value); }
     /// <summary>
     /// Protected, so only derived types call it directly. A new instance defaults to Persistent storage
     /// in the Created state.

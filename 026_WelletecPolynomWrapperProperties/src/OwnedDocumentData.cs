@@ -59,7 +59,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 		/// </summary>
 		public static IRunTimeClass RunTimeClass()
 		{
-			return RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(OwnedDocumentData));
+			return (IRunTimeClass)RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(OwnedDocumentData));
 		}
 
 		#endregion

@@ -205,7 +205,7 @@ namespace Welletec.Polynom.Wrapper.Properties
   /// Link record between a concept appointer and a concept. Concept and ConceptAppointing hold its
   /// two ends, and IConceptAppointerData.EnsureRoleConcept returns this type.
   /// </summary>
-  public interface IAppointedConceptData : Welletec.Polynom.Engine.Core.Interfaces.ICoreObject, Welletec.Polynom.Engine.Core.Interfaces.IAccessControlObject, Welletec.Polynom.Engine.Common.Interfaces.IAccessable, Welletec.Polynom.Engine.Common.Interfaces.IObjectIdentifier, Welletec.Polynom.Engine.Common.Interfaces.IIdentificable, System.IEquatable<Welletec.Polynom.Engine.Common.Interfaces.IIdentificable>, Welletec.Polynom.Engine.Common.Interfaces.IStateOwnership, Welletec.Polynom.Common.Subscriptions.IPublisher, Welletec.Polynom.Common.Subscriptions.ISubscriptionMember
+  public partial interface IAppointedConceptData : Welletec.Polynom.Engine.Core.Interfaces.ICoreObject, Welletec.Polynom.Engine.Core.Interfaces.IAccessControlObject, Welletec.Polynom.Engine.Common.Interfaces.IAccessable, Welletec.Polynom.Engine.Common.Interfaces.IObjectIdentifier, Welletec.Polynom.Engine.Common.Interfaces.IIdentificable, System.IEquatable<Welletec.Polynom.Engine.Common.Interfaces.IIdentificable>, Welletec.Polynom.Engine.Common.Interfaces.IStateOwnership, Welletec.Polynom.Common.Subscriptions.IPublisher, Welletec.Polynom.Common.Subscriptions.ISubscriptionMember
   {
     
     /// <summary>
@@ -311,7 +311,7 @@ namespace Welletec.Polynom.Wrapper.Properties
     }
   }
   
-  public interface IBooleanPropertyValueData : Welletec.Polynom.Wrapper.Properties.IPropValueData, Welletec.Polynom.Engine.Core.Interfaces.ICoreObject, Welletec.Polynom.Engine.Core.Interfaces.IAccessControlObject, Welletec.Polynom.Engine.Common.Interfaces.IAccessable, Welletec.Polynom.Engine.Common.Interfaces.IObjectIdentifier, Welletec.Polynom.Engine.Common.Interfaces.IIdentificable, System.IEquatable<Welletec.Polynom.Engine.Common.Interfaces.IIdentificable>, Welletec.Polynom.Engine.Common.Interfaces.IStateOwnership, Welletec.Polynom.Common.Subscriptions.IPublisher, Welletec.Polynom.Common.Subscriptions.ISubscriptionMember
+  public partial interface IBooleanPropertyValueData : Welletec.Polynom.Wrapper.Properties.IPropValueData, Welletec.Polynom.Engine.Core.Interfaces.ICoreObject, Welletec.Polynom.Engine.Core.Interfaces.IAccessControlObject, Welletec.Polynom.Engine.Common.Interfaces.IAccessable, Welletec.Polynom.Engine.Common.Interfaces.IObjectIdentifier, Welletec.Polynom.Engine.Common.Interfaces.IIdentificable, System.IEquatable<Welletec.Polynom.Engine.Common.Interfaces.IIdentificable>, Welletec.Polynom.Engine.Common.Interfaces.IStateOwnership, Welletec.Polynom.Common.Subscriptions.IPublisher, Welletec.Polynom.Common.Subscriptions.ISubscriptionMember
   {
     
     bool Value
@@ -376,7 +376,7 @@ namespace Welletec.Polynom.Wrapper.Properties
   /// <summary>
   /// The whole color is held in a single int.
   /// </summary>
-  public interface IColorPropertyValueData : Welletec.Polynom.Wrapper.Properties.IPropValueData, Welletec.Polynom.Engine.Core.Interfaces.ICoreObject, Welletec.Polynom.Engine.Core.Interfaces.IAccessControlObject, Welletec.Polynom.Engine.Common.Interfaces.IAccessable, Welletec.Polynom.Engine.Common.Interfaces.IObjectIdentifier, Welletec.Polynom.Engine.Common.Interfaces.IIdentificable, System.IEquatable<Welletec.Polynom.Engine.Common.Interfaces.IIdentificable>, Welletec.Polynom.Engine.Common.Interfaces.IStateOwnership, Welletec.Polynom.Common.Subscriptions.IPublisher, Welletec.Polynom.Common.Subscriptions.ISubscriptionMember
+  public partial interface IColorPropertyValueData : Welletec.Polynom.Wrapper.Properties.IPropValueData, Welletec.Polynom.Engine.Core.Interfaces.ICoreObject, Welletec.Polynom.Engine.Core.Interfaces.IAccessControlObject, Welletec.Polynom.Engine.Common.Interfaces.IAccessable, Welletec.Polynom.Engine.Common.Interfaces.IObjectIdentifier, Welletec.Polynom.Engine.Common.Interfaces.IIdentificable, System.IEquatable<Welletec.Polynom.Engine.Common.Interfaces.IIdentificable>, Welletec.Polynom.Engine.Common.Interfaces.IStateOwnership, Welletec.Polynom.Common.Subscriptions.IPublisher, Welletec.Polynom.Common.Subscriptions.ISubscriptionMember
   {
     
     int Value

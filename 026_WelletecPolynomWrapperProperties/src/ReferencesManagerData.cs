@@ -21,7 +21,7 @@ using Welletec.Polynom.Wrapper.Storage;
 /// <summary>
 /// Marked as a singleton; the Instances role lists every reference entry.
 /// </summary>
-[IsSingletonAttribute]
+[IsSingleton]
 public class ReferencesManagerData : CoreObject, IReferencesManagerData
 {
     /// <summary>

@@ -36,7 +36,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 		{
 			// The runtime class is looked up again on every call, and each static member accessor
 			// below calls this first.
-			return RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(SimpleConditionData));
+			return (IRunTimeClass)RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(SimpleConditionData));
 		}
 		/// <summary>
 		/// Описание атрибута 

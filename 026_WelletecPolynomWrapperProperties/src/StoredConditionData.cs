@@ -42,7 +42,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 		/// </summary>
 		public static IRunTimeClass RunTimeClass()
 		{
-			return RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(StoredConditionData));
+			return (IRunTimeClass)RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(StoredConditionData));
 		}
 		/// <summary>
 		/// Описание атрибута 

@@ -1018,5 +1018,71 @@ namespace Welletec.Polynom.Wrapper.Properties {
                 return ResourceManager.GetString("Views", resourceCulture);
             }
         }
+        
+        internal static string MailNotificationSystemEmailEmpty {
+            get {
+                return ResourceManager.GetString("MailNotificationSystemEmailEmpty", resourceCulture);
+            }
+        }
+        
+        internal static string MailNotificationSystemHostEmpty {
+            get {
+                return ResourceManager.GetString("MailNotificationSystemHostEmpty", resourceCulture);
+            }
+        }
+        
+        internal static string MailNotificationSystemHostRange {
+            get {
+                return ResourceManager.GetString("MailNotificationSystemHostRange", resourceCulture);
+            }
+        }
+        
+        internal static string MailNotificationSystemSenderAddressEmpty {
+            get {
+                return ResourceManager.GetString("MailNotificationSystemSenderAddressEmpty", resourceCulture);
+            }
+        }
+        
+        internal static string MailNotificationSystemSenderAddressUnknown {
+            get {
+                return ResourceManager.GetString("MailNotificationSystemSenderAddressUnknown", resourceCulture);
+            }
+        }
+        
+        internal static string MailNotificationSystemLoginEmpty {
+            get {
+                return ResourceManager.GetString("MailNotificationSystemLoginEmpty", resourceCulture);
+            }
+        }
+        
+        internal static string MailNotificationSystemPasswordEmpty {
+            get {
+                return ResourceManager.GetString("MailNotificationSystemPasswordEmpty", resourceCulture);
+            }
+        }
+        
+        internal static string MailNotificationSystemFailedSendEmailToUser {
+            get {
+                return ResourceManager.GetString("MailNotificationSystemFailedSendEmailToUser", resourceCulture);
+            }
+        }
+        
+        internal static string MailNotificationSystemReason {
+            get {
+                return ResourceManager.GetString("MailNotificationSystemReason", resourceCulture);
+            }
+        }
+        
+        internal static string MailNotificationSystemSubject {
+            get {
+                return ResourceManager.GetString("MailNotificationSystemSubject", resourceCulture);
+            }
+        }
+        
+        internal static string MailNotificationSystemBody {
+            get {
+                return ResourceManager.GetString("MailNotificationSystemBody", resourceCulture);
+            }
+        }
     }
 }

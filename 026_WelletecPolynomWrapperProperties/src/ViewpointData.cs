@@ -71,7 +71,7 @@ namespace Welletec.Polynom.Wrapper.Properties
         {
             // The lookup is keyed on typeof(ViewpointData), so a subclass calling this still gets
             // this class's runtime classifier, not its own.
-            return RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(ViewpointData));
+            return (IRunTimeClass)RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(ViewpointData));
         }
 
         /// <summary>

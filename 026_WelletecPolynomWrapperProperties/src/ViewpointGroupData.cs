@@ -22,7 +22,7 @@ namespace Welletec.Polynom.Wrapper.Properties
         /// <summary>
         /// Получить IRunTimeClass объекта.
         /// </summary>
-        public new static IRunTimeClass RunTimeClass() { return RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(ViewpointGroupData)); }
+        public new static IRunTimeClass RunTimeClass() { return (IRunTimeClass)RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(ViewpointGroupData)); }
         /// <summary>
         /// Доступ к IRunTimeElement - Description объекта.
         /// </summary>

@@ -25,7 +25,7 @@ namespace Welletec.Polynom.Wrapper.Properties
         /// <summary>
         /// Получить IRunTimeClass объекта.
         /// </summary>
-        public new static IRunTimeClass RunTimeClass() { return RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(ViewpointItemData)); }
+        public new static IRunTimeClass RunTimeClass() { return (IRunTimeClass)RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(ViewpointItemData)); }
         /// <summary>
         /// Доступ к IRunTimeElement - Elements объекта.
         /// </summary>

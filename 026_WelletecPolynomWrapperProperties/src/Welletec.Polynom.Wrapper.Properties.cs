@@ -19,6 +19,8 @@ namespace Welletec.Polynom.Wrapper.Properties
 	/// </summary>
 	public class FormulaData : Welletec.Polynom.Engine.Core.Entity.Object.CoreObject, Welletec.Polynom.Wrapper.Properties.IFormulaData
 	{
+        /// <summary>Code, read and written by the member name (the class has no positional Code attribute).</summary>
+        public string Code { get => (string)GetMemberValue("Code"); set => SetMemberValue("Code", value); }
 		/// <summary>
 		/// Constructor.
 		/// </summary>

@@ -43,7 +43,7 @@ namespace Welletec.Polynom.Wrapper.Properties {
             // The lookup always uses the base type, even for a subclass instance, so the members
             // come from the classifier registered for this type. Each static member accessor calls
             // this again, so every property read goes back through the factory.
-            return RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(ViewpointFactoryTableData));
+            return (IRunTimeClass)RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(ViewpointFactoryTableData));
         }
         #endregion
         #region .NET wrapper stereotype members
@@ -247,6 +247,8 @@ namespace Welletec.Polynom.Wrapper.Properties {
     /// Строка таблицы факторов вида
     /// </summary>
     public class ViewpointFactoryTableRowData : CoreObject, IViewpointFactoryTableRowData {
+        /// <summary>Code, read and written by the member name (the class has no positional Code attribute).</summary>
+        public string Code { get => (string)GetMemberValue("Code"); set => SetMemberValue("Code", value); }
         /// <summary>
         /// Конструктор класса
         /// </summary>
@@ -275,7 +277,7 @@ namespace Welletec.Polynom.Wrapper.Properties {
         /// </summary>
         /// <returns>Run-time classifier description</returns>
         public static IRunTimeClass RunTimeClass() {
-            return RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(ViewpointFactoryTableRowData));
+            return (IRunTimeClass)RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(ViewpointFactoryTableRowData));
         }
         #endregion
         #region .NET wrapper stereotype members

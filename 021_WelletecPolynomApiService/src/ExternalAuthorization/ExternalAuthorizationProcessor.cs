@@ -5,7 +5,6 @@ using Welletec.Polynom.Tools;
 using Welletec.Polynom.Tools.Config;
 using Welletec.Polynom.Tools.Config.Factory;
 using Welletec.Polynom.Tools.Log;
-using Welletec.Polynom.Tools.Security.Checker;
 using Welletec.Polynom.Api.Service.ExternalAuthorization.TaskQueue;
 using Welletec.Polynom.Api.Service.ExternalAuthorization.MessageBroker;
 using Welletec.Polynom.Api.Service.ExternalAuthorization.MessageBroker.RabbitMq;

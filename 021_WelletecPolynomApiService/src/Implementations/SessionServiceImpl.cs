@@ -1,49 +1,42 @@
-using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Linq;
-using System.ServiceModel;
-using Welletec.Polynom.Api.DataContract;
-using Welletec.Polynom.Api.DataContract.Objects;
-using Welletec.Polynom.Api.Events;
-using Welletec.Polynom.Api.Interfaces;
-using Welletec.Polynom.Api.Service.Implementations.Objects;
-using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Internal.StorageTool;
-using Welletec.Polynom.Api.Service.Resources;
-using Welletec.Polynom.Common;
-using Welletec.Polynom.Common.Security;
-using Welletec.Polynom.Engine.Common.Identificable;
-using Welletec.Polynom.Engine.Core.Entity.ObjectSpace;
-using Welletec.Polynom.Engine.Orm.Interfaces;
-using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
-using Welletec.Polynom.Engine.Concurrency;
-using Welletec.Polynom.Engine.Core.Entity.SessionIssues;
-using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.StorageService;
-using Welletec.Polynom.StorageService.DbService.Helpers;
-using Welletec.Polynom.Tools;
-using Welletec.Polynom.Tools.Config;
-using Welletec.Polynom.Tools.Extensions;
-using Welletec.Polynom.Tools.User;
-using Welletec.Polynom.Wrapper.EventLogRecords;
-using Welletec.Polynom.Wrapper.Security.Extensions.Model;
-using Resources = Welletec.Polynom.Api.Service.Resources;
-using Welletec.Polynom.Api.ObjectType;
-using Welletec.Polynom.Wrapper.Common;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
-using Welletec.Polynom.Wrapper.Properties;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Access;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.ExtMethods;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.ExtMethods.Structure;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.SerialNumbersPackage;
-using Welletec.Polynom.Wrapper.Security;
-using Welletec.Polynom.Wrapper.Tickets;
-
-
 namespace Welletec.Polynom.Api.Service.Implementations
 {
-    internal class SessionServiceImpl : Interfaces.ISessionApi, IDisposable
+    using System;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Linq;
+    using System.ServiceModel;
+    using Welletec.Polynom.Api.DataContract;
+    using Welletec.Polynom.Api.DataContract.Objects;
+    using Welletec.Polynom.Api.Events;
+    using Welletec.Polynom.Api.Interfaces;
+    using Welletec.Polynom.Api.Service.Implementations.Objects;
+    using Welletec.Polynom.Api.Service.Internal;
+    using Welletec.Polynom.Api.Service.Internal.StorageTool;
+    using Welletec.Polynom.Api.Service.Resources;
+    using Welletec.Polynom.Common;
+    using Welletec.Polynom.Common.Security;
+    using Welletec.Polynom.Engine.Common.Identificable;
+    using Welletec.Polynom.Engine.Core.Entity.ObjectSpace;
+    using Welletec.Polynom.Engine.Orm.Interfaces;
+    using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
+    using Welletec.Polynom.Engine.Concurrency;
+    using Welletec.Polynom.Engine.Core.Interfaces;
+    using Welletec.Polynom.StorageService;
+    using Welletec.Polynom.StorageService.DbService.Helpers;
+    using Welletec.Polynom.Tools;
+    using Welletec.Polynom.Tools.Config;
+    using Welletec.Polynom.Tools.Extensions;
+    using Welletec.Polynom.Tools.User;
+    using Welletec.Polynom.Wrapper.EventLogRecords;
+    using Welletec.Polynom.Wrapper.Security.Extensions.Model;
+    using Resources = Welletec.Polynom.Api.Service.Resources;
+    using Welletec.Polynom.Wrapper.Common;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
+    using Welletec.Polynom.Wrapper.Properties;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.SerialNumbersPackage;
+    using Welletec.Polynom.Wrapper.Security;
+    using Welletec.Polynom.Wrapper.Tickets;
+    internal class SessionServiceImpl : Welletec.Polynom.Api.Interfaces.ISessionApi, IDisposable
     {
         #region serialization helpers
 

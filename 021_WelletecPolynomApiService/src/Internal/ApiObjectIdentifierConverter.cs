@@ -1,6 +1,6 @@
-using Welletec.Polynom.Wrapper.FullMdm.Classes;
-using ApiObjectIdentifier = Welletec.Polynom.Api.DataContract.Objects.ApiObjectIdentifier;
-using FullMdmApiObjectIdentifier = Welletec.Polynom.Wrapper.FullMdm.Classes.ApiObjectIdentifier;
+using Welletec.Polynom.Api;
+using ApiObjectIdentifier = Welletec.Polynom.Api.ApiObjectIdentifier;
+using FullMdmApiObjectIdentifier = Welletec.Polynom.Api.ApiObjectIdentifier;
 
 namespace Welletec.Polynom.Api.Service.Internal
 {

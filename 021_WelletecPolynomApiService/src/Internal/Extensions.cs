@@ -1,14 +1,10 @@
-using Welletec.Polynom.Api.Exceptions;
-using Welletec.Polynom.Api.Exceptions.Types;
 using Welletec.Polynom.Api.Service.Implementations.Collections;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Resources;
-using Welletec.Polynom.Api.Service.Staff;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
-using ServiceModelEx;
 
 namespace Welletec.Polynom.Api.Service.Internal
 {

@@ -11,7 +11,6 @@ using Welletec.Polynom.Common.Starter;
 using Welletec.Polynom.Engine;
 using Welletec.Polynom.Engine.Concurrency;
 using Welletec.Polynom.Engine.Concurrency.Session;
-using Welletec.Polynom.Engine.Concurrency.Session.Repository;
 using Welletec.Polynom.Engine.Core.Entity.ObjectSpace;
 using Welletec.Polynom.Engine.Orm.Interfaces;
 using Welletec.Polynom.StorageService;

@@ -1,4 +1,4 @@
-using Welletec.Polynom.Wrapper.FullMdm.Classes;
+using Welletec.Polynom.Api;
 
 namespace Welletec.Polynom.Api.Service.Internal
 {
@@ -10,10 +10,10 @@ namespace Welletec.Polynom.Api.Service.Internal
 		/// <summary>
 		/// Takes the data-layer identifier and returns the public API identifier.
 		/// </summary>
-		ApiObjectIdentifier CreateApiObjectIdentifier(Wrapper.FullMdm.Classes.ApiObjectIdentifier fullMdmApiObjectIdentifier);
+		ApiObjectIdentifier CreateApiObjectIdentifier(Welletec.Polynom.Api.ApiObjectIdentifier fullMdmApiObjectIdentifier);
 		/// <summary>
 		/// Inverse of the conversion above, producing the data-layer identifier.
 		/// </summary>
-		Wrapper.FullMdm.Classes.ApiObjectIdentifier CreateFullMdmApiObjectIdentifier(ApiObjectIdentifier apiObjectIdentifier);
+		Welletec.Polynom.Api.ApiObjectIdentifier CreateFullMdmApiObjectIdentifier(ApiObjectIdentifier apiObjectIdentifier);
 	}
 }

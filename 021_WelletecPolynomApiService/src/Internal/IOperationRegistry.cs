@@ -8,6 +8,6 @@ namespace Welletec.Polynom.Api.Service.Internal
 	internal interface IOperationRegistry
 	{
 		RealAsyncOperationImpl CreateRealAsyncOperation(
-			Wrapper.FullMdm.Interfaces.IAsyncOperation asyncOperation);
+			Welletec.Polynom.Api.IAsyncOperation asyncOperation);
 	}
 }

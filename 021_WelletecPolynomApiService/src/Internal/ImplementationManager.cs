@@ -4,19 +4,15 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 
-using Welletec.Common.Logging;
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.DataContract.Struct;
 using Welletec.Polynom.Api.Events;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Objects;
 using Welletec.Polynom.Common;
-using Welletec.Polynom.Common.Collections;
 using Welletec.Polynom.Common.Extensions;
 using Welletec.Polynom.Common.ManagedRef;
-using Welletec.Polynom.Common.Proxy;
-using Welletec.Polynom.Tools.Collections;
-using Welletec.Polynom.Wrapper.FullMdm.Enums;
+using Welletec.Polynom.Api;
 
 namespace Welletec.Polynom.Api.Service.Internal;
 

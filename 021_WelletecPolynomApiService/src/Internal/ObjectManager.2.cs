@@ -10,7 +10,6 @@ using Welletec.Polynom.Api.Service.Implementations.Objects;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Wrapper.Common;
-using Welletec.Polynom.Wrapper.Common.Extensions.Common;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
 

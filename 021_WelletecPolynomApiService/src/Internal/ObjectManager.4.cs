@@ -13,7 +13,6 @@ using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Objects;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Query;
-using Welletec.Polynom.Api.Service.Services;
 using Welletec.Polynom.Common.Cache;
 using Welletec.Polynom.Common.Extensions;
 using Welletec.Polynom.Engine;
@@ -26,24 +25,21 @@ using Welletec.Polynom.Engine.Orm.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.StorageService;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.EventLogRecords.EventLog;
 using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
-using Welletec.Polynom.Wrapper.FullMdm.Classes;
-using Welletec.Polynom.Wrapper.FullMdm.Enums;
+using Welletec.Polynom.Api;
+using Welletec.Polynom.Api;
+using Welletec.Polynom.Api.Service.Internal.EventLog;
 using Welletec.Polynom.Wrapper.FullMdm.EventLog;
 using Welletec.Polynom.Wrapper.FullMdm.Helpers;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
-using Welletec.Polynom.Wrapper.FullMdm.Interfaces.Model;
 using Welletec.Polynom.Wrapper.FullMdm.Registries;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
 using Welletec.Polynom.Wrapper.Security.Extensions.Model;
 using Welletec.Polynom.Wrapper.Tickets.Extensions.Model;
-using Welletec.Polynom.Api.Service.Implementations.Objects.PolynomObjects;
-using Welletec.Polynom.Api.Service.Implementations.Objects.Properties;
 using EventLogRecordsRegistry = Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model.EventLogRecordsModelRegistry;
 using ExternalAuthorizationRegistry = Welletec.Polynom.Wrapper.Security.Extensions.Model.ExternalAuthorizationModelRegistry;
 using TicketsRegistry = Welletec.Polynom.Wrapper.Tickets.Extensions.Model.TicketsModelRegistry;
-using FullMdmApiObjectIdentifier = Welletec.Polynom.Wrapper.FullMdm.Classes.ApiObjectIdentifier;
+using FullMdmApiObjectIdentifier = Welletec.Polynom.Api.ApiObjectIdentifier;
 
 namespace Welletec.Polynom.Api.Service.Internal
 {

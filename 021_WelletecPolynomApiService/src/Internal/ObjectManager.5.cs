@@ -7,19 +7,11 @@ using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Xml.Serialization;
-using Welletec.Polynom.Api.Context.Enricher;
-using Welletec.Polynom.Api.DataContract.Enums;
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.DataContract.Struct;
-using Welletec.Polynom.Api.DataContract.Struct.OperationArgs;
-using Welletec.Polynom.Api.EndPoint;
-using Welletec.Polynom.Api.EndPoint.Process;
 using Welletec.Polynom.Api.Enums;
 using Welletec.Polynom.Api.Events;
 using Welletec.Polynom.Api.Metadata.Meta;
-using Welletec.Polynom.Api.Service.Extentions;
-using Welletec.Polynom.Api.Service.Implementations.Attributes;
-using Welletec.Polynom.Api.Service.Implementations.Causes;
 using Welletec.Polynom.Api.Service.Implementations.Collections;
 using Welletec.Polynom.Api.Service.Implementations.Enumerators;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
@@ -29,19 +21,11 @@ using Welletec.Polynom.Engine.Common;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.DataLayer;
-using Welletec.Polynom.Engine.Namespaces;
-using Welletec.Polynom.StorageService.Api;
-using Welletec.Polynom.Wrapper.Common.Cause;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Common.Operation;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
-using Welletec.Polynom.Wrapper.Measurements.Common;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Namespaces;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes;
-using Welletec.Polynom.Wrapper.SmartServices;
-using Welletec.Polynom.Wrapper.SmartServices.Interfaces;
 using INamedPropertyOwnerScope = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes.INamedPropertyOwnerScope;
 using IPropertyOwnerScope = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes.IPropertyOwnerScope;
 using NamedPropertyOwnerScope = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes.NamedPropertyOwnerScope;
@@ -50,7 +34,6 @@ namespace Welletec.Polynom.Api.Service.Internal
 {
 	internal partial class ObjectManager : ICheckProtectionCallback, IDisposable, IOperationManager, IClientModeControl
 	{
-		private OperationDispatcher _dispatcher;
 
 		public void RemoveObjectImpls(IReadOnlyList<ApiObjectIdentifier> objectIds)
 		{
@@ -492,7 +475,7 @@ namespace Welletec.Polynom.Api.Service.Internal
 						.Where((IPropertyOwner t) => t.IsAlive())
 						.ToList();
 					NamedPropertyOwnerScope namedPropertyOwnerScope2 = new NamedPropertyOwnerScope(PropertiesModelRegistry, list, name, namedScopeId, false);
-					Welletec.Polynom.Wrapper.FullMdm.Interfaces.INamedPropertyOwnerScope arg2 = (Welletec.Polynom.Wrapper.FullMdm.Interfaces.INamedPropertyOwnerScope)FullMdmFactory.Create(namedPropertyOwnerScope2);
+					Welletec.Polynom.Api.INamedPropertyOwnerScope arg2 = (Welletec.Polynom.Api.INamedPropertyOwnerScope)FullMdmFactory.Create(namedPropertyOwnerScope2);
 					scopeImpl = this.EnsureObjectImpl<NamedPropertyOwnerScopeImpl>(namedPropertyOwnerScope2, arg2);
 					EnqueueEvent(new ObjectStateApiEvent(scopeId, ObjectState.New));
 					return scopeImpl;

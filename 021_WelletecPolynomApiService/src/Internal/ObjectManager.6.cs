@@ -8,16 +8,11 @@ using System.Xml.Serialization;
 using Welletec.Polynom.Api.DataContract;
 using Welletec.Polynom.Api.DataContract.Struct;
 using Welletec.Polynom.Api.DataContract.Objects;
-using Welletec.Polynom.Api.Internal.DataContract;
 using Welletec.Polynom.Api.Metadata;
 using Welletec.Polynom.Api.Objects;
 using Welletec.Polynom.Api.Service.Implementations;
-using Welletec.Polynom.Api.Service.Implementations.AttributeImpls;
 using Welletec.Polynom.Api.Service.Implementations.Enumerators;
 using Welletec.Polynom.Api.Service.Implementations.Objects;
-using Welletec.Polynom.Api.Service.Implementations.Search;
-using Welletec.Polynom.Api.Service.Implementations.SessionControl;
-using Welletec.Polynom.Api.Service.Implementations.Values;
 using Welletec.Polynom.Common.Values.Boolean;
 using Welletec.Polynom.Common.Values.Color;
 using Welletec.Polynom.Common.Values.DateTime;
@@ -34,42 +29,25 @@ using Welletec.Polynom.Common.Values.Raw;
 using Welletec.Polynom.Common.Values.SetValue;
 using Welletec.Polynom.Common.Values.String;
 using Welletec.Polynom.Common.Values.Table;
-using Welletec.Polynom.Engine.Common.Api;
-using Welletec.Polynom.Engine.Common.Api.QueryResults;
-using Welletec.Polynom.Engine.Common.Api.Search;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Common;
-using Welletec.Polynom.Common.Tools;
 using Welletec.Polynom.Common.Values;
-using Welletec.Polynom.Engine.Common.Api.Search.Nodes;
-using Welletec.Polynom.Engine.Common.Api.Search.QueryTransformation;
-using Welletec.Polynom.Engine.Common.Enums;
-using Welletec.Polynom.Engine.Common.Identification;
 using Welletec.Polynom.Engine.Common.Identificable;
-using Welletec.Polynom.Engine.Common.Utils;
 using Welletec.Polynom.Engine.Core;
-using Welletec.Polynom.Engine.Core.Extensions.API;
-using Welletec.Polynom.Engine.Core.Property;
-using Welletec.Polynom.Engine.Core.Search;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
-using Welletec.Polynom.Tools.Extensions.Logging.Attributes;
 using Welletec.Polynom.Wrapper.Common;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
-using Welletec.Polynom.Wrapper.Common.Extensions.Utils;
-using Welletec.Polynom.Wrapper.Common.Extensions.Values;
-using Welletec.Polynom.Wrapper.Common.Utils;
 using Welletec.Polynom.Wrapper.EventLogRecords;
 using Welletec.Polynom.Wrapper.FullMdm;
 using Welletec.Polynom.Wrapper.FullMdm.ApiClient.Mapping;
 using Welletec.Polynom.Wrapper.FullMdm.Behaviors.Collections;
-using Welletec.Polynom.Wrapper.FullMdm.Enums;
+using Welletec.Polynom.Api;
 using Welletec.Polynom.Wrapper.FullMdm.Events;
 using Welletec.Polynom.Wrapper.FullMdm.Helpers;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
-using Welletec.Polynom.Wrapper.FullMdm.Interfaces.Collections;
-using Welletec.Polynom.Wrapper.FullMdm.Interfaces.Managers;
+using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Wrapper.FullMdm.Measurements;
 using Welletec.Polynom.Wrapper.FullMdm.Query;
 using Welletec.Polynom.Wrapper.FullMdm.Query.QueryBuilder;
@@ -85,7 +63,6 @@ using Welletec.Polynom.Wrapper.FullMdm.Versioning;
 using Welletec.Polynom.Wrapper.Measurements;
 using Welletec.Polynom.Wrapper.Measurements.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties;
-using Welletec.Polynom.Wrapper.Properties.Extensions.ManagerSpecifiedData;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties.SimpleRow.Set;
@@ -97,11 +74,8 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.TableP
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions.Groups;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Versioning;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Utils;
 using Welletec.Polynom.Wrapper.Security;
 using Welletec.Polynom.Wrapper.Security.Extensions;
 using Welletec.Polynom.Wrapper.Storage;
@@ -180,7 +154,7 @@ internal partial class ObjectManager : ICheckProtectionCallback, IDisposable, IO
     }
 
     public string? GetPropertyDefinitionMetadata(ObjectManager objectManager,
-        Wrapper.FullMdm.Enums.PropertyType type)
+        Welletec.Polynom.Api.PropertyType type)
     {
         var metadata = objectManager.PropertiesModelRegistry.CommonModelRegistry.FullMetaInformation
             .GetMetadata(type.FromPropertyType());
@@ -205,7 +179,7 @@ internal partial class ObjectManager : ICheckProtectionCallback, IDisposable, IO
     }
 
     public ApiPropValueData? GetApiPropValueData(IPropertyValueData propertyValueData,
-        Wrapper.FullMdm.Interfaces.IPropertyDefinition propertyDefinition)
+        Welletec.Polynom.Api.IPropertyDefinition propertyDefinition)
     {
         if (propertyValueData == null)
             return null;
@@ -441,7 +415,7 @@ internal partial class ObjectManager : ICheckProtectionCallback, IDisposable, IO
     {
         return objectType switch
         {
-            ObjectType.PropertyOwnerScopeEnumerator => typeof(Wrapper.FullMdm.Interfaces.IPropertyOwnerScope),
+            ObjectType.PropertyOwnerScopeEnumerator => typeof(Welletec.Polynom.Api.IPropertyOwnerScope),
             _ => GetTypeFromObjectTypeInner(objectType)
         };
     }

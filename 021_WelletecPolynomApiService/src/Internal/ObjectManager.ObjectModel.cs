@@ -1,4 +1,3 @@
-using Welletec.Polynom.Api.Model;
 
 namespace Welletec.Polynom.Api.Service.Internal;
 

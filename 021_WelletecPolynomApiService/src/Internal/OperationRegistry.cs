@@ -1,5 +1,4 @@
 using Welletec.Polynom.Api.Service.Implementations.Operations;
-using Welletec.Polynom.Common.Sdk;
 using Welletec.Polynom.Wrapper.FullMdm.Helpers;
 
 namespace Welletec.Polynom.Api.Service.Internal;
@@ -24,7 +23,7 @@ internal sealed class OperationRegistry : IOperationRegistry
     /// </summary>
     /// <param name="asyncOperation">Операция прикладного уровня.</param>
     /// <returns>Реальная асинхронная операция.</returns>
-    public RealAsyncOperationImpl CreateRealAsyncOperation(Wrapper.FullMdm.Interfaces.IAsyncOperation asyncOperation)
+    public RealAsyncOperationImpl CreateRealAsyncOperation(Welletec.Polynom.Api.IAsyncOperation asyncOperation)
     {
         // The operation identifier is derived from the application operation's own Id.
         return new RealAsyncOperationImpl(

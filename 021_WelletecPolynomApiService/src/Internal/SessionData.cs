@@ -4,7 +4,7 @@ using Welletec.Polynom.Engine.Core.Entity.ObjectSpace;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Engine.Extensions;
 using Welletec.Polynom.Engine.Orm.Interfaces;
-using Welletec.Polynom.Wrapper.FullMdm.Classes;
+using Welletec.Polynom.Api;
 using System;
 
 namespace Welletec.Polynom.Api.Service.Internal;

@@ -1,26 +1,23 @@
-using Welletec.Polynom.Api.Service.Implementations.Objects;
-using Welletec.Polynom.Api.Service.Internal.EventLog;
-using Welletec.Polynom.Engine.Common.Interfaces;
-using Welletec.Polynom.Engine.Core.Entity;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.DateTimeProperties;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Restrictions;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.SerialNumbersPackage;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Standards;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Transactions;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints;
-using Welletec.Polynom.Wrapper.Security.Extensions.Model;
-using ModelTransactionManager = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Transactions.TransactionManager;
-
 namespace Welletec.Polynom.Api.Service.Internal
 {
+    using Welletec.Polynom.Api.Service.Implementations.Objects;
+    using Welletec.Polynom.Api.Service.Internal.EventLog;
+    using Welletec.Polynom.Engine.Common.Interfaces;
+    using Welletec.Polynom.Engine.Core.Entity;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.DateTimeProperties;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.SerialNumbersPackage;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Transactions;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints;
+    using Welletec.Polynom.Wrapper.Security.Extensions.Model;
+    using ModelTransactionManager = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Transactions.TransactionManager;
     internal class TransactionManager : IDisposable
     {
         private readonly object _syncObj = new();

@@ -12,8 +12,8 @@ using Bool = Welletec.Polynom.Common.Values.EnumWithDescription.Bool;
 using Double = Welletec.Polynom.Common.Values.EnumWithDescription.Double;
 using Int = Welletec.Polynom.Common.Values.EnumWithDescription.Int;
 using String = Welletec.Polynom.Common.Values.EnumWithDescription.String;
-using FullMdmInterfaces = Welletec.Polynom.Wrapper.FullMdm.Interfaces;
-using FullMdmEnums = Welletec.Polynom.Wrapper.FullMdm.Enums;
+using FullMdmInterfaces = Welletec.Polynom.Api;
+using FullMdmEnums = Welletec.Polynom.Api;
 
 #nullable enable
 namespace Welletec.Polynom.Api.Service.Query

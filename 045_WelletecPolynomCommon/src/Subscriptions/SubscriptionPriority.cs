@@ -17,6 +17,7 @@ namespace Welletec.Polynom.Common.Subscriptions
         /// </summary>
         High = AboveNormal,
         HightSubscribe = AboveNormal,
-        Third = BelowNormal
+        Third = BelowNormal,
+        OwnerProperty = AboveNormal
     }
 }

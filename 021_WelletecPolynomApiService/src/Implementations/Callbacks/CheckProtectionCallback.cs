@@ -1,3 +1,5 @@
+namespace Welletec.Polynom.Api.Service.Implementations.Callbacks;
+
 using Welletec.Polynom.Api.Events;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Service.Internal;
@@ -5,8 +7,6 @@ using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints;
-
-namespace Welletec.Polynom.Api.Service.Implementations.Callbacks;
 
 /// <summary>
 /// Only group property owners and viewpoints are checked. Any other object is always allowed.

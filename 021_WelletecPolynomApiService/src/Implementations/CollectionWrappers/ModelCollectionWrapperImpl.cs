@@ -1,11 +1,11 @@
+namespace Welletec.Polynom.Api.Service.Implementations.CollectionWrappers;
+
 using System.Collections.Generic;
 using System.Linq;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-
-namespace Welletec.Polynom.Api.Service.Implementations.CollectionWrappers;
 
 /// <summary>
 /// A half-open range: Begin is included, the end is not, so (3, 7) has Size 4.

@@ -1,9 +1,9 @@
+namespace Welletec.Polynom.Api.Service.Implementations.Collections;
+
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Favorites;
-
-namespace Welletec.Polynom.Api.Service.Implementations.Collections;
 
 /// <summary>
 /// API collection of items that can be marked as favorites; all behaviour comes from

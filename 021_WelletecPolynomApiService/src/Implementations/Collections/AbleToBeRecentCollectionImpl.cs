@@ -1,9 +1,9 @@
+namespace Welletec.Polynom.Api.Service.Implementations.Collections;
+
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Security.Extensions.Model.Recent;
-
-namespace Welletec.Polynom.Api.Service.Implementations.Collections;
 
 /// <summary>
 /// API collection of items that can appear in a recent list; all behaviour is in CollectionImpl,

@@ -1,8 +1,9 @@
+namespace Welletec.Polynom.Api.Service.Implementations.Collections;
+
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
-namespace Welletec.Polynom.Api.Service.Implementations.Collections;
 
 /// <summary>
 /// API collection of catalogs; all behaviour comes from CollectionImpl, and only the element type

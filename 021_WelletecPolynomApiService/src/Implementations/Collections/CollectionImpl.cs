@@ -1,38 +1,38 @@
-using System.Collections;
-using System.Collections.Specialized;
-using System.Linq.Expressions;
-using System.Reflection;
-using Welletec.Polynom.Api.DataContract.Objects;
-using Welletec.Polynom.Api.Enums;
-using Welletec.Polynom.Api.Events;
-using Welletec.Polynom.Api.Metadata.Meta;
-using Welletec.Polynom.Api.Service.Implementations.CollectionWrappers;
-using Welletec.Polynom.Api.Service.Implementations.Interfaces;
-using Welletec.Polynom.Api.Service.Implementations.Objects;
-using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Common.Cache;
-using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Engine.Common.Identificable;
-using Welletec.Polynom.Engine.Common.Interfaces;
-using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Events;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Appointing;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Customizing;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
-using Welletec.Polynom.Wrapper.Security.Extensions.Model;
-using Welletec.Polynom.Wrapper.Storage.Extensions.Model;
-
 namespace Welletec.Polynom.Api.Service.Implementations.Collections
 {
+    using System.Collections;
+    using System.Collections.Specialized;
+    using System.Linq.Expressions;
+    using System.Reflection;
+    using Welletec.Polynom.Api.DataContract.Objects;
+    using Welletec.Polynom.Api.Enums;
+    using Welletec.Polynom.Api.Events;
+    using Welletec.Polynom.Api.Metadata.Meta;
+    using Welletec.Polynom.Api.Service.Implementations.CollectionWrappers;
+    using Welletec.Polynom.Api.Service.Implementations.Interfaces;
+    using Welletec.Polynom.Api.Service.Implementations.Objects;
+    using Welletec.Polynom.Api.Service.Internal;
+    using Welletec.Polynom.Common.Cache;
+    using Welletec.Polynom.Common.Subscriptions;
+    using Welletec.Polynom.Engine.Common.Identificable;
+    using Welletec.Polynom.Engine.Common.Interfaces;
+    using Welletec.Polynom.Engine.Core.Interfaces;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model.Events;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Appointing;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Customizing;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
+    using Welletec.Polynom.Wrapper.Security.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Storage.Extensions.Model;
+    using ObjectState = Welletec.Polynom.Api.Enums.ObjectState;
 	/// <summary>
 	/// Exposes one model collection, or a plain list, to remote clients. Builds the matching
 	/// wrapper on first use, subscribes to its changes and queues client events. Equality and hash

@@ -1,12 +1,10 @@
-using Welletec.Polynom.Api.Service.Implementations.Interfaces;
-using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Internal.Metadata;
-using Welletec.Polynom.Engine.Common.Identificable;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Appointing;
-
 namespace Welletec.Polynom.Api.Service.Implementations.Collections
 {
+    using Welletec.Polynom.Api.Service.Implementations.Interfaces;
+    using Welletec.Polynom.Api.Service.Internal;
+    using Welletec.Polynom.Engine.Common.Identificable;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Appointing;
 	/// <summary>
 	/// Accepts IModelCollection&lt;IConceptAppointer&gt;, the same item type as
 	/// ConceptAppointerCollectionImpl. No behaviour is added beyond CollectionImpl.

@@ -1,12 +1,10 @@
-using Welletec.Polynom.Api.Service.Implementations.Interfaces;
-using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Internal.Metadata;
-using Welletec.Polynom.Engine.Common.Identificable;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
-
 namespace Welletec.Polynom.Api.Service.Implementations.Collections
 {
+    using Welletec.Polynom.Api.Service.Implementations.Interfaces;
+    using Welletec.Polynom.Api.Service.Internal;
+    using Welletec.Polynom.Engine.Common.Identificable;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
 	/// <summary>
 	/// Typed entry point for contract property sources. It only restricts the collection to
 	/// IModelCollection&lt;IContractPropertySource&gt;, and the behaviour is inherited unchanged.

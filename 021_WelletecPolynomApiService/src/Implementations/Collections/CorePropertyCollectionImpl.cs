@@ -1,12 +1,10 @@
-using Welletec.Polynom.Api.Service.Implementations.Interfaces;
-using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Internal.Metadata;
-using Welletec.Polynom.Engine.Common.Identificable;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
-
 namespace Welletec.Polynom.Api.Service.Implementations.Collections
 {
+    using Welletec.Polynom.Api.Service.Implementations.Interfaces;
+    using Welletec.Polynom.Api.Service.Internal;
+    using Welletec.Polynom.Engine.Common.Identificable;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
 	/// <summary>
 	/// Typed entry point for properties. The constructor only narrows the collection to
 	/// IModelCollection&lt;IProperty&gt;, and CollectionImpl does the work.

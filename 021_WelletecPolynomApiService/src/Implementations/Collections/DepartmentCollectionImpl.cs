@@ -1,12 +1,10 @@
-using Welletec.Polynom.Api.Service.Implementations.Interfaces;
-using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Internal.Metadata;
-using Welletec.Polynom.Engine.Common.Identificable;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Security.Extensions.Model;
-
 namespace Welletec.Polynom.Api.Service.Implementations.Collections
 {
+    using Welletec.Polynom.Api.Service.Implementations.Interfaces;
+    using Welletec.Polynom.Api.Service.Internal;
+    using Welletec.Polynom.Engine.Common.Identificable;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Security.Extensions.Model;
 	/// <summary>
 	/// Typed entry point for departments. It only narrows the collection to
 	/// IModelCollection&lt;IDepartment&gt;, and CollectionImpl does the work.

@@ -1,11 +1,10 @@
-using Welletec.Polynom.Api.Service.Implementations.Interfaces;
-using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Engine.Common.Identificable;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
-
 namespace Welletec.Polynom.Api.Service.Implementations.Collections
 {
+    using Welletec.Polynom.Api.Service.Implementations.Interfaces;
+    using Welletec.Polynom.Api.Service.Internal;
+    using Welletec.Polynom.Engine.Common.Identificable;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
 	/// <summary>
 	/// Typed entry point for elements. It only narrows the collection to
 	/// IModelCollection&lt;IElement&gt; and adds no behaviour.

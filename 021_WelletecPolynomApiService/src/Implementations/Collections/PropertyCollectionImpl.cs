@@ -56,7 +56,7 @@ internal class PropertyCollectionImpl : CollectionImpl
             objectManager,
             objectManager.PropertiesModelRegistry,
             ownerImpl,
-            new Lazy<List<Wrapper.FullMdm.Interfaces.IProperty>>(() => ownerProperties.Properties.Select(property => objectManager.FullMdmFactory.CreateProperty(property)).ToList()),
+            new Lazy<List<Welletec.Polynom.Api.IProperty>>(() => ownerProperties.Properties.Select(property => objectManager.FullMdmFactory.CreateProperty(property)).ToList()),
             collectionIdentifier
         )
     {
@@ -84,7 +84,7 @@ internal class PropertyCollectionImpl : CollectionImpl
     /// Устанавливает свойства коллекции свойств.
     /// </summary>
     /// <param name="properties">Свойства.</param>
-    private void SetProperties(List<Wrapper.FullMdm.Interfaces.IProperty> properties)
+    private void SetProperties(List<Welletec.Polynom.Api.IProperty> properties)
     {
         SetCollection(properties);
     }
@@ -158,7 +158,7 @@ internal class PropertyCollectionImpl : CollectionImpl
     /// Each call makes a new wrapper through the factory, so the reported items are built
     /// separately from the list that was just stored.
     /// </summary>
-    private Wrapper.FullMdm.Interfaces.IProperty CreateProperty(IProperty property)
+    private Welletec.Polynom.Api.IProperty CreateProperty(IProperty property)
     {
         return ObjectManager.FullMdmFactory.CreateProperty(property);
     }

@@ -5,7 +5,6 @@ using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Common;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.ObjectModelCollections;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes;
 using WrapperTypes = Welletec.Polynom.Wrapper.Common;

@@ -3,7 +3,6 @@ using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.ObjectModelCollections;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
 
 using WrapperTypes = Welletec.Polynom.Wrapper.Common;

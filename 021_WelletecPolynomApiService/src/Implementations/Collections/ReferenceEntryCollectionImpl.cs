@@ -1,16 +1,13 @@
-using Welletec.Polynom.Api.DataContract.Objects;
-using Welletec.Polynom.Api.Service.Implementations.Interfaces;
-using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.ObjectModelCollections;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
-
-using WrapperTypes = Welletec.Polynom.Wrapper.Common;
-
 namespace Welletec.Polynom.Api.Service.Implementations.Collections
 {
+    using Welletec.Polynom.Api.DataContract.Objects;
+    using Welletec.Polynom.Api.Service.Implementations.Interfaces;
+    using Welletec.Polynom.Api.Service.Internal;
+    using Welletec.Polynom.Common.Subscriptions;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
+    using WrapperTypes = Welletec.Polynom.Wrapper.Common;
     /// <summary>
     /// Класс, реализующий коллекцию элементов ссылок на элемент структуры.
     /// </summary>

@@ -1,17 +1,14 @@
-using Welletec.Polynom.Api.DataContract.Objects;
-using Welletec.Polynom.Api.Events;
-using Welletec.Polynom.Api.Service.Implementations.Interfaces;
-using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Engine.Common;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.ObjectModelCollections;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security;
-
-using WrapperTypes = Welletec.Polynom.Wrapper.Common;
-
 namespace Welletec.Polynom.Api.Service.Implementations.Collections
 {
+    using Welletec.Polynom.Api.DataContract.Objects;
+    using Welletec.Polynom.Api.Events;
+    using Welletec.Polynom.Api.Service.Implementations.Interfaces;
+    using Welletec.Polynom.Api.Service.Internal;
+    using Welletec.Polynom.Common.Subscriptions;
+    using Welletec.Polynom.Engine.Common;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security;
+    using WrapperTypes = Welletec.Polynom.Wrapper.Common;
     /// <summary>
     /// Реализация коллекции прав на ссылочный объект.
     /// </summary>

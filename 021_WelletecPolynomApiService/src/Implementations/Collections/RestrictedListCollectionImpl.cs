@@ -1,22 +1,18 @@
-using Welletec.Polynom.Api.Service.Implementations.Interfaces;
-using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.ObjectModelCollections;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.RestrictedLists;
-using WrapperTypes = Welletec.Polynom.Wrapper.Common;
-using ApiCommon = Welletec.Polynom.Api.DataContract.Objects;
-using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Api.Events;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.StringAttributes;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
-using Welletec.Polynom.Engine.Common;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.SimpleTypesRestrictions;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization;
-using System.Collections.Immutable;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Logging;
-
 namespace Welletec.Polynom.Api.Service.Implementations.Collections
 {
+    using Welletec.Polynom.Api.Service.Implementations.Interfaces;
+    using Welletec.Polynom.Api.Service.Internal;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.RestrictedLists;
+    using WrapperTypes = Welletec.Polynom.Wrapper.Common;
+    using ApiCommon = Welletec.Polynom.Api.DataContract.Objects;
+    using Welletec.Polynom.Common.Subscriptions;
+    using Welletec.Polynom.Api.Events;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model.StringAttributes;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
+    using Welletec.Polynom.Engine.Common;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization;
+    using System.Collections.Immutable;
     /// <summary>
     /// Класс, реализующий коллекцию списков ограничений.    
     /// </summary>
@@ -36,7 +32,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Collections
             IModelRegistry registry,
             IObjectImpl ownerImpl,
             IModelCollection<IRestrictedList> collection,
-            ApiCommon.ApiObjectIdentifier collectionIdentifier) : base(objectManager, registry, ownerImpl, collection, collectionIdentifier)
+            ApiObjectIdentifier collectionIdentifier) : base(objectManager, registry, ownerImpl, collection, collectionIdentifier)
         {
 
         }

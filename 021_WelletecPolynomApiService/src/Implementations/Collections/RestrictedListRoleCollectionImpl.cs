@@ -2,7 +2,6 @@ using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.ObjectModelCollections;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.RestrictedLists;
 using WrapperTypes = Welletec.Polynom.Wrapper.Common;
 

@@ -4,7 +4,6 @@ using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.ObjectModelCollections;
 using WrapperTypes = Welletec.Polynom.Wrapper.Common;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Collections

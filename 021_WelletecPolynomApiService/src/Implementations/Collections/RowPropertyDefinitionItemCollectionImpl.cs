@@ -1,17 +1,15 @@
-using Welletec.Polynom.Api.DataContract.Objects;
-using Welletec.Polynom.Api.Events;
-using Welletec.Polynom.Api.Service.Implementations.Interfaces;
-using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Engine.Common;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.ObjectModelCollections;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties;
-using WrapperTypes = Welletec.Polynom.Wrapper.Common;
-
 namespace Welletec.Polynom.Api.Service.Implementations.Collections
 {
+    using Welletec.Polynom.Api.DataContract.Objects;
+    using Welletec.Polynom.Api.Events;
+    using Welletec.Polynom.Api.Service.Implementations.Interfaces;
+    using Welletec.Polynom.Api.Service.Internal;
+    using Welletec.Polynom.Common.Subscriptions;
+    using Welletec.Polynom.Engine.Common;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties;
+    using WrapperTypes = Welletec.Polynom.Wrapper.Common;
     /// <summary>
     /// Класс, реализующий коллекцию определения элемента строки.
     /// </summary>

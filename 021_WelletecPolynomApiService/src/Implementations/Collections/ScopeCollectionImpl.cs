@@ -1,21 +1,17 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Linq;
-using Welletec.Polynom.Api.DataContract.Objects;
-using Welletec.Polynom.Api.Events;
-using Welletec.Polynom.Api.Service.Implementations.Interfaces;
-using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Engine.Common;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.ObjectModelCollections;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Query;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
-using TypeQuery = Welletec.Polynom.Wrapper.Common.Extensions.Model.Query.Type;
-
 namespace Welletec.Polynom.Api.Service.Implementations.Collections
 {
+    using System;
+    using System.Collections;
+    using System.Collections.Generic;
+    using System.Linq;
+    using Welletec.Polynom.Api.DataContract.Objects;
+    using Welletec.Polynom.Api.Events;
+    using Welletec.Polynom.Api.Service.Implementations.Interfaces;
+    using Welletec.Polynom.Api.Service.Internal;
+    using Welletec.Polynom.Common.Subscriptions;
+    using Welletec.Polynom.Engine.Common;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
     /// <summary>
     /// Класс, реализующий коллекцию дочерних объектов из контейнера.
     /// </summary>

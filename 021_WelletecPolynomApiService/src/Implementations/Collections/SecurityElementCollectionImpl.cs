@@ -1,18 +1,14 @@
-using Welletec.Polynom.Api.DataContract.Objects;
-using Welletec.Polynom.Api.Events;
-using Welletec.Polynom.Engine.Common.Identificable;
-using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Api.Service.Implementations.Interfaces;
-using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.ObjectModelCollections;
-using Welletec.Polynom.Wrapper.Security.Extensions.Model;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Query;
-
-using WrapperTypes = Welletec.Polynom.Wrapper.Common;
-
 namespace Welletec.Polynom.Api.Service.Implementations.Collections
 {
+    using Welletec.Polynom.Api.DataContract.Objects;
+    using Welletec.Polynom.Api.Events;
+    using Welletec.Polynom.Engine.Common.Identificable;
+    using Welletec.Polynom.Common.Subscriptions;
+    using Welletec.Polynom.Api.Service.Implementations.Interfaces;
+    using Welletec.Polynom.Api.Service.Internal;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Security.Extensions.Model;
+    using WrapperTypes = Welletec.Polynom.Wrapper.Common;
     /// <summary>
     /// Класс реализации работы коллекции элементов безопасности.
     /// </summary>

@@ -1,14 +1,11 @@
-using Welletec.Polynom.Api.DataContract.Objects;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.ObjectModelCollections;
-using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
-using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Implementations.Interfaces;
-
-using WrapperTypes = Welletec.Polynom.Wrapper.Common;
-
 namespace Welletec.Polynom.Api.Service.Implementations.Collections
 {
+    using Welletec.Polynom.Api.DataContract.Objects;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+    using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
+    using Welletec.Polynom.Api.Service.Internal;
+    using Welletec.Polynom.Api.Service.Implementations.Interfaces;
+    using WrapperTypes = Welletec.Polynom.Wrapper.Common;
     /// <summary>
     /// Класс, реализующий коллекцию группы записи учета за один сеанс.
     /// </summary>

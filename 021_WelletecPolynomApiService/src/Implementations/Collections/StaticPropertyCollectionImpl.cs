@@ -1,15 +1,13 @@
-using System.Collections.Generic;
-using Welletec.Polynom.Api.DataContract.Objects;
-using Welletec.Polynom.Api.Service.Implementations.Interfaces;
-using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
-
-using WrapperTypes = Welletec.Polynom.Wrapper.Common;
-
 namespace Welletec.Polynom.Api.Service.Implementations.Collections
 {
+    using System.Collections.Generic;
+    using Welletec.Polynom.Api.DataContract.Objects;
+    using Welletec.Polynom.Api.Service.Implementations.Interfaces;
+    using Welletec.Polynom.Api.Service.Internal;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
+    using WrapperTypes = Welletec.Polynom.Wrapper.Common;
     /// <summary>
     /// Класс, реализующий коллекцию свойств объекта. Сравнивает свойства по ссылке, а не по значению;
     /// </summary>

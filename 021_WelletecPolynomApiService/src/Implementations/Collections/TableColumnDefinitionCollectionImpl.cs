@@ -1,9 +1,9 @@
+namespace Welletec.Polynom.Api.Service.Implementations.Collections;
+
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.Table;
-
-namespace Welletec.Polynom.Api.Service.Implementations.Collections;
 
 /// <summary>
 /// Exposes a table's column definitions to remote clients and adds nothing beyond the shared

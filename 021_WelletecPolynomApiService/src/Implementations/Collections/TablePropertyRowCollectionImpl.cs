@@ -1,9 +1,9 @@
+namespace Welletec.Polynom.Api.Service.Implementations.Collections;
+
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.TableProperties;
-
-namespace Welletec.Polynom.Api.Service.Implementations.Collections;
 
 /// <summary>
 /// Exposes the rows of a table property, with reads and notifications handled by the shared

@@ -7,7 +7,6 @@ using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersTable;
-using Welletec.Polynom.Wrapper.Properties.PropertyModelConstants;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 

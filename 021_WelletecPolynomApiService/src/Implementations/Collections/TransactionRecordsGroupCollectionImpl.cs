@@ -1,9 +1,9 @@
+namespace Welletec.Polynom.Api.Service.Implementations.Collections;
+
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
-
-namespace Welletec.Polynom.Api.Service.Implementations.Collections;
 
 /// <summary>
 /// Takes the same group element type as the timed record collection and differs from it only by

@@ -1,9 +1,9 @@
+namespace Welletec.Polynom.Api.Service.Implementations.Collections;
+
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Security;
-
-namespace Welletec.Polynom.Api.Service.Implementations.Collections;
 
 internal class UserOptionsForRestrictedListsCollectionImpl(ObjectManager objectManager, IModelRegistry registry, IObjectImpl ownerImpl, IModelCollection<IUserOptionsForRestrictedList> collection, ApiObjectIdentifier collectionIdentifier)
     : CollectionImpl(objectManager, registry, ownerImpl, collection, collectionIdentifier)

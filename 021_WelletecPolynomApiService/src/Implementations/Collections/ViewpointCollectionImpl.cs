@@ -1,9 +1,9 @@
+namespace Welletec.Polynom.Api.Service.Implementations.Collections;
+
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints;
-
-namespace Welletec.Polynom.Api.Service.Implementations.Collections;
 
 internal class ViewpointCollectionImpl(ObjectManager objectManager, IModelRegistry registry, IObjectImpl ownerImpl, IModelCollection<IViewpoint> collection, ApiObjectIdentifier collectionIdentifier)
     : CollectionImpl(objectManager, registry, ownerImpl, collection, collectionIdentifier)

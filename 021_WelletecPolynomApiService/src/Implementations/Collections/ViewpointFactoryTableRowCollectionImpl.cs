@@ -1,9 +1,9 @@
+namespace Welletec.Polynom.Api.Service.Implementations.Collections;
+
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories;
-
-namespace Welletec.Polynom.Api.Service.Implementations.Collections;
 
 internal class ViewpointFactoryTableRowCollectionImpl(ObjectManager objectManager, IModelRegistry registry, IObjectImpl ownerImpl, IModelCollection<IViewpointFactoryTableRow> collection, ApiObjectIdentifier collectionId)
     : CollectionImpl(objectManager, registry, ownerImpl, collection, collectionId)

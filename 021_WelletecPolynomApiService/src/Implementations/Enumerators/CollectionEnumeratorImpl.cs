@@ -1,4 +1,3 @@
-using Welletec.Polynom.Api.Common;
 using Welletec.Polynom.Api.DataContract.Struct;
 using Welletec.Polynom.Api.Service.Implementations.Collections;
 using Welletec.Polynom.Api.Enums;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Welletec.Polynom.Api.Common;
 using Welletec.Polynom.Api.DataContract.Struct;
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Enums;
@@ -16,7 +15,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Enumerators
     /// FullMdm owner and the scope comes from the Properties scopes namespace.
     /// </summary>
     internal class PropertyOwnerScopeEnumerator<T> : DirectEnumeratorImpl
-        where T : class, Welletec.Polynom.Wrapper.FullMdm.Interfaces.IPropertyOwner
+        where T : class, Welletec.Polynom.Api.IPropertyOwner
     {
         IEnumerable<T> _enumerable;
         IEnumerator<T> _enumerator;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Welletec.Polynom.Api.Common;
 using Welletec.Polynom.Api.DataContract.Struct;
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Enums;
@@ -26,7 +25,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Enumerators
         readonly bool _canExpandBuffer;
 
         public PropertyOwnerScopeEnumeratorImpl(
-            Welletec.Polynom.Wrapper.FullMdm.Interfaces.IPropertyOwnerScope scope, ObjectManager objectManager)
+            Welletec.Polynom.Api.IPropertyOwnerScope scope, ObjectManager objectManager)
             : base(objectManager, new ApiObjectIdentifier(
                 ObjectType.PropertyOwnerScopeEnumerator, objectManager.PropertiesModelRegistry.CommonModelRegistry.
                     ObjectIdGenerator.GetNextObjectId((int)ObjectType.PropertyOwnerScopeEnumerator)))

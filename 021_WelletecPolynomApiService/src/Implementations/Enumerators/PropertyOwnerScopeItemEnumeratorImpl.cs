@@ -6,7 +6,7 @@ using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
-using IPropertyOwnerScopeItem = Welletec.Polynom.Wrapper.FullMdm.Interfaces.IPropertyOwnerScopeItem;
+using IPropertyOwnerScopeItem = Welletec.Polynom.Api.IPropertyOwnerScopeItem;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Enumerators;
 

@@ -10,9 +10,9 @@ namespace Welletec.Polynom.Api.Service.Implementations.Interfaces;
 internal interface IEntityImpl
 {
     /// <summary>
-    /// Идентификатор объекта. Возвращает <see langword="null" /> для статических объектов.
+    /// Идентификатор объекта. Для статических объектов — ApiObjectIdentifier.Empty.
     /// </summary>
-    ApiObjectIdentifier? Identifier { get; }
+    ApiObjectIdentifier Identifier { get; }
     /// <summary>
     /// Paired with Identifier, which is null for static objects.
     /// </summary>

@@ -1,6 +1,5 @@
 using System.CodeDom.Compiler;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Tools.Model;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Interfaces;

@@ -1,5 +1,4 @@
 using System.CodeDom.Compiler;
-using Welletec.Polynom.Api.Service.Internal.Model;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Interfaces;

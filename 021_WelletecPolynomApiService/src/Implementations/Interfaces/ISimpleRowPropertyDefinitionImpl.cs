@@ -1,7 +1,6 @@
 using Welletec.Polynom.Api.Service.Implementations.Objects;
 using Welletec.Polynom.Wrapper.FullMdm;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
-using Welletec.Polynom.Wrapper.Metadata;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Interfaces

@@ -1,11 +1,10 @@
 using Welletec.Polynom.Api.Service.Implementations.Collections;
 using Welletec.Polynom.Api.Service.Implementations.Objects;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
-using IDocumentOwner = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IDocumentOwner;
+using IDocumentOwner = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents.IDocumentOwner;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Interfaces;
 
-using Structures;
 
 /// <summary>
 /// Factories that build the collection wrappers for a model object. Each casts the interface to

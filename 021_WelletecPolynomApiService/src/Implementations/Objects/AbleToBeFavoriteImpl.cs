@@ -1,10 +1,10 @@
+namespace Welletec.Polynom.Api.Service.Implementations.Objects;
+
 using Welletec.Polynom.Api.Metadata.Base;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Favorites;
-
-namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 
 /// <summary>
 /// Shared operations and attribute reads for objects that can be placed in favourites.

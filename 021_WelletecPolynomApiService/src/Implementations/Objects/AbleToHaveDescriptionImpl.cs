@@ -1,7 +1,7 @@
+namespace Welletec.Polynom.Api.Service.Implementations.Objects;
+
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
-
-namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 
 /// <summary>
 /// Maps the description slot of the object metadata to the wrapped element; any other index reports

@@ -1,7 +1,7 @@
+namespace Welletec.Polynom.Api.Service.Implementations.Objects;
+
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
-
-namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 
 /// <summary>
 /// Maps the icon code slot to the wrapped element; unmatched indexes return false with a null

@@ -4,8 +4,6 @@ using Welletec.Polynom.Api.Metadata.Metas;
 using Welletec.Polynom.Api.Service.Implementations.Collections;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Contexts;
-using Welletec.Polynom.Api.Service.Handlers;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Wrapper.FullMdm;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;

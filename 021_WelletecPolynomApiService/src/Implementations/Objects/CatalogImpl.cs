@@ -1,3 +1,6 @@
+using Welletec.Polynom.Api.Service.Implementations.Interfaces;
+using Welletec.Polynom.Api.Service.Internal;
+
 namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 
 /// <summary>
@@ -7,7 +10,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 /// </summary>
 internal class CatalogImpl : MultiCatalogImpl, ICatalogImpl
 {
-    internal CatalogImpl(ObjectManager objectManager, Wrapper.FullMdm.Interfaces.ICatalog fullMdmCatalog)
+    internal CatalogImpl(ObjectManager objectManager, Welletec.Polynom.Api.ICatalog fullMdmCatalog)
         : 
         base(objectManager, Metadata.Meta.Meta.Catalog, fullMdmCatalog)
     {
@@ -18,7 +21,7 @@ internal class CatalogImpl : MultiCatalogImpl, ICatalogImpl
 
     #region Кэшированная обертка фулл-мдм объекта
 
-    public Wrapper.FullMdm.Interfaces.ICatalog Catalog { get; }
+    public Welletec.Polynom.Api.ICatalog Catalog { get; }
 
     #endregion
 
@@ -28,7 +31,7 @@ internal class CatalogImpl : MultiCatalogImpl, ICatalogImpl
     /// The interface-typed accessors below all return the same catalog instance, seen through a
     /// different facet. Each one is non-null whenever Catalog is set.
     /// </summary>
-    public Wrapper.FullMdm.Interfaces.ILinkScope? LinkScope
+    public Welletec.Polynom.Api.ILinkScope? LinkScope
     {
         get
         {
@@ -36,7 +39,7 @@ internal class CatalogImpl : MultiCatalogImpl, ICatalogImpl
         }
     }
 
-    public Wrapper.FullMdm.Interfaces.IAbleToHaveChangeableName? AbleToHaveChangeableName
+    public Welletec.Polynom.Api.IAbleToHaveChangeableName? AbleToHaveChangeableName
     {
         get
         {
@@ -44,7 +47,7 @@ internal class CatalogImpl : MultiCatalogImpl, ICatalogImpl
         }
     }
 
-    public Wrapper.FullMdm.Interfaces.IAbleToHaveDescription? AbleToHaveDescription
+    public Welletec.Polynom.Api.IAbleToHaveDescription? AbleToHaveDescription
     {
         get
         {
@@ -52,7 +55,7 @@ internal class CatalogImpl : MultiCatalogImpl, ICatalogImpl
         }
     }
 
-    public Wrapper.FullMdm.Interfaces.IAbleToHaveIcon? AbleToHaveIcon
+    public Welletec.Polynom.Api.IAbleToHaveIcon? AbleToHaveIcon
     {
         get
         {
@@ -60,7 +63,7 @@ internal class CatalogImpl : MultiCatalogImpl, ICatalogImpl
         }
     }
 
-    public Wrapper.FullMdm.Interfaces.IBaseGroupOwner? BaseGroupOwner
+    public Welletec.Polynom.Api.IBaseGroupOwner? BaseGroupOwner
     {
         get
         {
@@ -68,7 +71,7 @@ internal class CatalogImpl : MultiCatalogImpl, ICatalogImpl
         }
     }
 
-    public Wrapper.FullMdm.Interfaces.IDeleteableApiObject? DeleteableApiObject
+    public Welletec.Polynom.Api.IDeleteableApiObject? DeleteableApiObject
     {
         get
         {
@@ -76,7 +79,7 @@ internal class CatalogImpl : MultiCatalogImpl, ICatalogImpl
         }
     }
 
-    public Wrapper.FullMdm.Interfaces.IGroupOwner? GroupOwner
+    public Welletec.Polynom.Api.IGroupOwner? GroupOwner
     {
         get
         {
@@ -84,7 +87,7 @@ internal class CatalogImpl : MultiCatalogImpl, ICatalogImpl
         }
     }
 
-    public Wrapper.FullMdm.Interfaces.IStructureItem? StructureItem
+    public Welletec.Polynom.Api.IStructureItem? StructureItem
     {
         get
         {
@@ -119,7 +122,7 @@ internal class CatalogImpl : MultiCatalogImpl, ICatalogImpl
             // The options arrive as a plain int and are cast to the enum without a range check, so
             // any bits the client sends reach CopyTo unchanged.
             var options = operationImpl.GetParam<int>(2);
-            return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(Catalog.CopyTo(destinationReferenceImpl?.Reference, nameOfTheCopy, (Wrapper.FullMdm.Enums.ClassificationCopyingOptions)options)));
+            return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(Catalog.CopyTo(destinationReferenceImpl?.Reference, nameOfTheCopy, (Welletec.Polynom.Api.ClassificationCopyingOptions)options)));
         }
 
         if (Metadata.Meta.Meta.Catalog.CreateGroupByNameAndIsEntryAndIconCodeAndIdAndStorageType.Match(index))
@@ -130,7 +133,7 @@ internal class CatalogImpl : MultiCatalogImpl, ICatalogImpl
             var id = operationImpl.GetParam<Guid?>(3);
             // The storage type travels as a byte and is cast straight to ObjectStorageType.
             var storageType = operationImpl.GetParam<byte>(4);
-            return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(Catalog.CreateGroup(name, isEntry, iconCode, id, (Wrapper.FullMdm.Enums.ObjectStorageType)storageType)));
+            return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(Catalog.CreateGroup(name, isEntry, iconCode, id, (Welletec.Polynom.Api.ObjectStorageType)storageType)));
         }
 
         if (Metadata.Meta.Meta.IntfPropertyOwnerScope.GetEnumerableWithTypesT.Match(index))
@@ -142,7 +145,7 @@ internal class CatalogImpl : MultiCatalogImpl, ICatalogImpl
             // adding an overload could change which one is invoked.
             var result = Catalog.GetType().GetMethods().First(x => x.Name == "GetEnumerable").MakeGenericMethod(type).Invoke(Catalog, Array.Empty<object>());
 
-            var directEnumeratorImpl = ObjectManager.CreateScopeEnumerator(Catalog.WrapperCatalog, (IEnumerable<Wrapper.FullMdm.Interfaces.IPropertyOwner>)result);
+            var directEnumeratorImpl = ObjectManager.CreateScopeEnumerator(Catalog.WrapperCatalog, (IEnumerable<Welletec.Polynom.Api.IPropertyOwner>)result);
             // Only the first MoveNext result is returned here. The enumerator created above holds
             // the rest of the sequence.
             return operationImpl.ReturnResult(directEnumeratorImpl.MoveNext());
@@ -151,7 +154,7 @@ internal class CatalogImpl : MultiCatalogImpl, ICatalogImpl
         if (Metadata.Meta.Meta.IntfPropertyOwnerScope.GetPropertyOwnerScopeItemsWithTypesTBySimplify.Match(index))
         {
             var simplify = operationImpl.GetParam<bool>(0);
-            return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(Catalog.GetPropertyOwnerScopeItems<Wrapper.FullMdm.Interfaces.IPropertyOwner>(simplify))!);
+            return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(Catalog.GetPropertyOwnerScopeItems<Welletec.Polynom.Api.IPropertyOwner>(simplify))!);
         }
 
         if (Metadata.Meta.Meta.IntfPropertyOwnerScope.ExceptByScope.Match(index))
@@ -182,7 +185,7 @@ internal class CatalogImpl : MultiCatalogImpl, ICatalogImpl
             var scopeImpl = operationImpl.GetParamImpl<IPropertyOwnerScopeImpl>(0);
             scopeImpl.EnsureValidOrNull("scope");
             var options = operationImpl.GetParam<int>(1);
-            return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(Catalog.LinkedWith(scopeImpl?.PropertyOwnerScope, (Wrapper.FullMdm.Enums.LinkedWithOptions)options)));
+            return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(Catalog.LinkedWith(scopeImpl?.PropertyOwnerScope, (Welletec.Polynom.Api.LinkedWithOptions)options)));
         }
 
         if (Metadata.Meta.Meta.IntfDeleteableApiObject.Delete.Match(index))
@@ -220,7 +223,7 @@ internal class CatalogImpl : MultiCatalogImpl, ICatalogImpl
     /// A collection counts as handled when the new CollectionImpl is still alive after it is built.
     /// Base collections are tried first.
     /// </summary>
-    public override bool GetMemberCollection(Operations.AsyncOperationImpl operationImpl, byte index, ApiObjectIdentifier? collectionId)
+    public override bool GetMemberCollection(Operations.AsyncOperationImpl operationImpl, byte index, ApiObjectIdentifier collectionId)
     {
         if (base.GetMemberCollection(operationImpl, index, collectionId))
         {
@@ -344,7 +347,7 @@ internal class CatalogImpl : MultiCatalogImpl, ICatalogImpl
 
     #region Интерфейсные свойства
 
-    public Wrapper.FullMdm.Interfaces.IPropertyOwnerScope? PropertyOwnerScope
+    public Welletec.Polynom.Api.IPropertyOwnerScope? PropertyOwnerScope
     {
         get
         {

@@ -1,3 +1,6 @@
+using Welletec.Polynom.Api.Service.Implementations.Interfaces;
+using Welletec.Polynom.Api.Service.Internal;
+
 namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 
 /// <summary>
@@ -6,13 +9,13 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 /// </summary>
 internal class CatalogSecurityImpl : StructureSecurityImpl, ICatalogSecurityImpl
 {
-    internal CatalogSecurityImpl(ObjectManager objectManager, Wrapper.FullMdm.Interfaces.ICatalogSecurity fullMdmCatalogSecurity)
+    internal CatalogSecurityImpl(ObjectManager objectManager, Welletec.Polynom.Api.ICatalogSecurity fullMdmCatalogSecurity)
         : base(objectManager, Metadata.Meta.Meta.CatalogSecurity, fullMdmCatalogSecurity)
     {
         CatalogSecurity = fullMdmCatalogSecurity;
     }
 
-    public Wrapper.FullMdm.Interfaces.ICatalogSecurity CatalogSecurity { get; }
+    public Welletec.Polynom.Api.ICatalogSecurity CatalogSecurity { get; }
 
     /// <summary>
     /// Реализация методов, регламентирующих взаимодействие с объектом.

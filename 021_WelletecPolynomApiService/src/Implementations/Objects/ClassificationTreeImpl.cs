@@ -1,3 +1,6 @@
+using Welletec.Polynom.Api.Service.Implementations.Interfaces;
+using Welletec.Polynom.Api.Service.Internal;
+
 namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 
 /// <summary>
@@ -6,13 +9,13 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 /// </summary>
 internal class ClassificationTreeImpl : TreeImpl, IClassificationTreeImpl
 {
-    internal ClassificationTreeImpl(ObjectManager objectManager, Metadata.Metas.ApiObjectMeta apiObjectMeta, Wrapper.FullMdm.Interfaces.IClassificationTree fullMdmClassificationTree)
+    internal ClassificationTreeImpl(ObjectManager objectManager, Metadata.Metas.ApiObjectMeta apiObjectMeta, Welletec.Polynom.Api.IClassificationTree fullMdmClassificationTree)
         : base(objectManager, apiObjectMeta, fullMdmClassificationTree)
     {
         ClassificationTree = fullMdmClassificationTree;
     }
 
-    public Wrapper.FullMdm.Interfaces.IClassificationTree ClassificationTree { get; }
+    public Welletec.Polynom.Api.IClassificationTree ClassificationTree { get; }
 
     protected override bool GetValue(byte index, out object? value)
     {
@@ -57,7 +60,7 @@ internal class ClassificationTreeImpl : TreeImpl, IClassificationTreeImpl
     /// Convenience constructor that uses the standard ClassificationTree meta. The other
     /// constructor lets a derived meta be supplied instead.
     /// </summary>
-    internal ClassificationTreeImpl(ObjectManager objectManager, Wrapper.FullMdm.Interfaces.IClassificationTree fullMdmClassificationTree)
+    internal ClassificationTreeImpl(ObjectManager objectManager, Welletec.Polynom.Api.IClassificationTree fullMdmClassificationTree)
         : base(objectManager, Metadata.Meta.Meta.ClassificationTree, fullMdmClassificationTree)
     {
         ClassificationTree = fullMdmClassificationTree;

@@ -1,5 +1,4 @@
 using Welletec.Polynom.Api.DataContract.Objects;
-using Welletec.Polynom.Api.Metadata.Members;
 using Welletec.Polynom.Api.Metadata.Metas;
 using Welletec.Polynom.Api.Metadata.Base;
 using Welletec.Polynom.Api.Metadata.Meta;
@@ -7,10 +6,9 @@ using Welletec.Polynom.Api.Service.Implementations.Collections;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Internal.Subscriptions;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
-using Welletec.Polynom.Wrapper.FullMdm.Enums;
-using Welletec.Polynom.Wrapper.FullMdm.Objects;
+using Welletec.Polynom.Api;
+using Welletec.Polynom.Api;
 using Welletec.Polynom.Wrapper.FullMdm;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Common;

@@ -93,7 +93,7 @@ internal class ComparingConditionForPropValueImpl : ComparingConditionImpl, ICom
 
         switch (propertyName)
         {
-            case nameof(Wrapper.FullMdm.Interfaces.IComparingConditionForPropValue.PropertyValue):
+            case nameof(Welletec.Polynom.Api.IComparingConditionForPropValue.PropertyValue):
                 EnqueuePropertyEvent(Meta.ComparingConditionForPropValue.PropertyValue);
                 break;
         }

@@ -106,19 +106,19 @@ internal abstract class ComparingConditionImpl : ModelObjectImpl, IComparingCond
 
         switch (propertyName)
         {
-            case nameof(Wrapper.FullMdm.Interfaces.IComparingCondition.ComparingConditionDefinition):
+            case nameof(Welletec.Polynom.Api.IComparingCondition.ComparingConditionDefinition):
                 EnqueuePropertyEvent(Meta.ComparingCondition.ComparingConditionDefinition);
                 break;
-            case nameof(Wrapper.FullMdm.Interfaces.IComparingCondition.ComparingConditionDefinitionEnd):
+            case nameof(Welletec.Polynom.Api.IComparingCondition.ComparingConditionDefinitionEnd):
                 EnqueuePropertyEvent(Meta.ComparingCondition.ComparingConditionDefinitionEnd);
                 break;
-            case nameof(Wrapper.FullMdm.Interfaces.IComparingCondition.IsEnabled):
+            case nameof(Welletec.Polynom.Api.IComparingCondition.IsEnabled):
                 EnqueuePropertyEvent(Meta.ComparingCondition.IsEnabled);
                 break;
-            case nameof(Wrapper.FullMdm.Interfaces.IComparingCondition.IsMandatory):
+            case nameof(Welletec.Polynom.Api.IComparingCondition.IsMandatory):
                 EnqueuePropertyEvent(Meta.ComparingCondition.IsMandatory);
                 break;
-            case nameof(Wrapper.FullMdm.Interfaces.IAbleToHaveName.Name):
+            case nameof(Welletec.Polynom.Api.IAbleToHaveName.Name):
                 // Name is queued with this meta and the interface member, matching how it is
                 // looked up in GetValue.
                 EnqueuePropertyEvent(Meta.ComparingCondition, Meta.IntfAbleToHaveName.Name);

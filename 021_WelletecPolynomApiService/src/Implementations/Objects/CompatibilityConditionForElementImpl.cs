@@ -69,7 +69,7 @@ internal class CompatibilityConditionForElementImpl : CompatibilityConditionImpl
 
         switch (propertyName)
         {
-            case nameof(Wrapper.FullMdm.Interfaces.ICompatibilityConditionForElement.Element):
+            case nameof(Welletec.Polynom.Api.ICompatibilityConditionForElement.Element):
                 EnqueuePropertyEvent(Meta.CompatibilityConditionForElement.Element);
                 break;
         }

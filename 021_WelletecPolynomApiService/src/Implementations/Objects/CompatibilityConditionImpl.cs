@@ -76,7 +76,7 @@ internal abstract class CompatibilityConditionImpl : ConditionImpl, ICompatibili
 
         switch (propertyName)
         {
-            case nameof(Wrapper.FullMdm.Interfaces.ICompatibilityCondition.LinkDefinitionEnd):
+            case nameof(Welletec.Polynom.Api.ICompatibilityCondition.LinkDefinitionEnd):
                 EnqueuePropertyEvent(Meta.CompatibilityCondition.LinkDefinitionEnd);
                 break;
         }

@@ -3,11 +3,10 @@ using Welletec.Polynom.Api.Service.Implementations.Collections;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Wrapper.FullMdm.Enums;
+using Welletec.Polynom.Api;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes;
 using Welletec.Polynom.Wrapper.Properties;
-using Welletec.Polynom.Api.Service.Internal.Extensions;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Objects
@@ -488,7 +487,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         /// itself. These are two separate objects, so code that relies on one should not be
         /// switched to the other without care.
         /// </summary>
-        public ILinkScope ModelLinkScope => Concept.WrapperLinkScope;
+        public Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes.ILinkScope ModelLinkScope => Concept.WrapperLinkScope;
         public ILinkScope LinkScope => Concept;
     }
 }

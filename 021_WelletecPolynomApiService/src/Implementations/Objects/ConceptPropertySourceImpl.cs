@@ -4,23 +4,13 @@ using System.Linq.Expressions;
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Metadata.Base;
 using Welletec.Polynom.Api.Metadata.Meta;
-using Welletec.Polynom.Api.Service.Implementations.Base;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Internal.EventManager;
-using Welletec.Polynom.Api.Service.Internal.Extensions;
-using Welletec.Polynom.Api.Service.Internal.Operations;
 using Welletec.Polynom.Common;
-using Welletec.Polynom.Common.EntityProperties;
-using Welletec.Polynom.Common.IdentifierStorage;
-using Welletec.Polynom.Common.Logger;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Remote.Server;
-using Welletec.Polynom.Wrapper.FullMdm.Enums;
+using Welletec.Polynom.Api;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
-using Welletec.Polynom.Wrapper.Tickets.Enums;
-using Welletec.Polynom.Wrapper.Tickets.Interfaces;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 

@@ -1,27 +1,15 @@
 using System.Linq.Expressions;
 using Welletec.Polynom.Api.DataContract;
-using Welletec.Polynom.Api.DataContract.Enums;
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Metadata.Base;
 using Welletec.Polynom.Api.Metadata.Meta;
-using Welletec.Polynom.Api.Service.Implementations.Base;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
-using Welletec.Polynom.Api.Service.Implementations.Query;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Internal.EventManager;
-using Welletec.Polynom.Api.Service.Internal.Extensions;
-using Welletec.Polynom.Api.Service.Internal.Operations;
-using Welletec.Polynom.Api.Service.Internal.Query;
 using Welletec.Polynom.Common;
-using Welletec.Polynom.Common.EntityProperties;
-using Welletec.Polynom.Common.IdentifierStorage;
-using Welletec.Polynom.Common.Logger;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Remote.Server;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
-using Welletec.Polynom.Wrapper.Tickets.Interfaces;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 

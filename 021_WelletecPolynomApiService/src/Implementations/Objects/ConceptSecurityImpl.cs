@@ -1,15 +1,13 @@
-using Welletec.Polynom.Api.DataContract.Objects;
-using Welletec.Polynom.Api.Metadata.Base;
-using Welletec.Polynom.Api.Metadata.Meta;
-using Welletec.Polynom.Api.Service.Implementations.Collections;
-using Welletec.Polynom.Api.Service.Implementations.Operations;
-using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Structure;
-
 namespace Welletec.Polynom.Api.Service.Implementations.Objects
 {
+    using Welletec.Polynom.Api.DataContract.Objects;
+    using Welletec.Polynom.Api.Metadata.Base;
+    using Welletec.Polynom.Api.Metadata.Meta;
+    using Welletec.Polynom.Api.Service.Implementations.Collections;
+    using Welletec.Polynom.Api.Service.Implementations.Operations;
+    using Welletec.Polynom.Api.Service.Internal;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security;
     #region Класс secu.объекта
 
     /// <summary>

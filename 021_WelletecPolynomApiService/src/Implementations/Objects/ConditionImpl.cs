@@ -5,23 +5,14 @@ using System.Linq.Expressions;
 using Welletec.Polynom.Api.DataContract;
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Metadata.Metas;
-using Welletec.Polynom.Api.Service.Implementations.Base;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
-using Welletec.Polynom.Api.Service.Implementations.Query;
-using Welletec.Polynom.Api.Service.Implementations.Vsd;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Internal.EventManager;
-using Welletec.Polynom.Api.Service.Internal.Extensions;
-using Welletec.Polynom.Api.Service.Internal.Operations;
-using Welletec.Polynom.Api.Service.Internal.Query;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Remote.Server;
 using Welletec.Polynom.Wrapper.Common.Extensions;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
-using Welletec.Polynom.Wrapper.Tickets.Interfaces;
-using ObjectType = Welletec.Polynom.Api.DataContract.Enums.ObjectType;
+using ObjectType = Welletec.Polynom.Api.ObjectType;
 namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 
 /// <inheritdoc cref="IConditionImpl" />
@@ -121,7 +112,7 @@ internal abstract class ConditionImpl : ModelObjectImpl, IConditionImpl
             scope?.EnsureValidOrNull(nameof(scope));
             // The options arrive as an integer and are cast to the enum without a range check, so
             // out-of-range numbers reach LinkedWith as they are.
-            var options = (Wrapper.FullMdm.Enums.LinkedWithOptions)operationImpl.GetParam<int>(1);
+            var options = (Welletec.Polynom.Api.LinkedWithOptions)operationImpl.GetParam<int>(1);
 
             return operationImpl.ReturnResult(
                 ObjectManager.GetApiObjectData(Condition.LinkedWith(scope?.PropertyOwnerScope, options)));

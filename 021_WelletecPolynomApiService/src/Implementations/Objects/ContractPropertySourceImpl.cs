@@ -1,20 +1,10 @@
-using Welletec.Polynom.Api.DataContract.Collections;
-using Welletec.Polynom.Api.DataContract.Enums;
-using Welletec.Polynom.Api.DataContract.Json;
 using Welletec.Polynom.Api.DataContract.Objects;
-using Welletec.Polynom.Api.DataContract.Requests;
-using Welletec.Polynom.Api.DataContract.Results;
-using Welletec.Polynom.Api.DataContract.SyncApp;
 using Welletec.Polynom.Api.Metadata.Metas;
 using Welletec.Polynom.Api.Service.Implementations.Collections;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Objects;
-using Welletec.Polynom.Api.Service.Implementations.Objects.Oav;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Internal.Extensions;
-using Welletec.Polynom.Api.Service.Internal.MetaInformation;
-using Welletec.Polynom.Common.Extensions.Debugging;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 
@@ -30,24 +20,24 @@ internal abstract class ContractPropertySourceImpl : ModelObjectImpl, IContractP
 	/// The same wrapper instance is passed to the base constructor and kept here, so every
 	/// interface view below resolves to one underlying object and never to a copy.
 	/// </summary>
-	internal ContractPropertySourceImpl(ObjectManager objectManager, ApiObjectMeta apiObjectMeta, Wrapper.FullMdm.Interfaces.IContractPropertySource fullMdmContractPropertySource) : base(objectManager, apiObjectMeta, fullMdmContractPropertySource, true)
+	internal ContractPropertySourceImpl(ObjectManager objectManager, ApiObjectMeta apiObjectMeta, Welletec.Polynom.Api.IContractPropertySource fullMdmContractPropertySource) : base(objectManager, apiObjectMeta, fullMdmContractPropertySource, true)
 	{
 		ContractPropertySource = fullMdmContractPropertySource;
 	}
 
-	public Wrapper.FullMdm.Interfaces.IContractPropertySource ContractPropertySource { get; }
+	public Welletec.Polynom.Api.IContractPropertySource ContractPropertySource { get; }
 
 	/// <summary>
 	/// These properties expose the single stored source through each interface it implements; they
 	/// add no state and cannot diverge from ContractPropertySource.
 	/// </summary>
-	public Wrapper.FullMdm.Interfaces.IAbleToHaveId AbleToHaveId => ContractPropertySource;
+	public Welletec.Polynom.Api.IAbleToHaveId AbleToHaveId => ContractPropertySource;
 
-	public Wrapper.FullMdm.Interfaces.IAbsoluteCodeableApiObject AbsoluteCodeableApiObject => ContractPropertySource;
+	public Welletec.Polynom.Api.IAbsoluteCodeableApiObject AbsoluteCodeableApiObject => ContractPropertySource;
 
-	public Wrapper.FullMdm.Interfaces.IFormulaTargetQualifier FormulaTargetQualifier => ContractPropertySource;
+	public Welletec.Polynom.Api.IFormulaTargetQualifier FormulaTargetQualifier => ContractPropertySource;
 
-	public Wrapper.FullMdm.Interfaces.IPropertyQualifier PropertyQualifier => ContractPropertySource;
+	public Welletec.Polynom.Api.IPropertyQualifier PropertyQualifier => ContractPropertySource;
 
 	/// <summary>
 	/// ModelPropertyQualifier and ModelPropertyValueOwner are never assigned in this class, so
@@ -55,13 +45,13 @@ internal abstract class ContractPropertySourceImpl : ModelObjectImpl, IContractP
 	/// </summary>
 	public Wrapper.Properties.Extensions.Model.Ownership.IPropertyQualifier ModelPropertyQualifier { get; }
 
-	public Wrapper.FullMdm.Interfaces.IPropertyValueOwner PropertyValueOwner => ContractPropertySource;
+	public Welletec.Polynom.Api.IPropertyValueOwner PropertyValueOwner => ContractPropertySource;
 
 	public Wrapper.Properties.Extensions.Model.Ownership.IPropertyValueOwner ModelPropertyValueOwner { get; }
 
-	public Wrapper.FullMdm.Interfaces.ISearchConditionTargetQualifier SearchConditionTargetQualifier => ContractPropertySource;
+	public Welletec.Polynom.Api.ISearchConditionTargetQualifier SearchConditionTargetQualifier => ContractPropertySource;
 
-	public Wrapper.FullMdm.Interfaces.ISinglePropertyValueOwner SinglePropertyValueOwner => ContractPropertySource;
+	public Welletec.Polynom.Api.ISinglePropertyValueOwner SinglePropertyValueOwner => ContractPropertySource;
 
 	/// <summary>
 	/// Returns true when the index named an operation handled here and a result or void was
@@ -76,7 +66,7 @@ internal abstract class ContractPropertySourceImpl : ModelObjectImpl, IContractP
 		// of a value and the returned object reflects that.
 		if(Meta.Meta.IntfSinglePropertyValueOwner.AssignPropertyValueByData.Match(index))
 		{
-			Wrapper.FullMdm.Interfaces.IPropertyValueData? wrapperValueData = null;
+			Welletec.Polynom.Api.IPropertyValueData? wrapperValueData = null;
 			ApiPropValueData? propValueData = operationImpl.GetParam<ApiPropValueData>(0);
 			if(propValueData is not null)
 			{
@@ -91,7 +81,7 @@ internal abstract class ContractPropertySourceImpl : ModelObjectImpl, IContractP
 			}
 			// The explicit cast picks the ISinglePropertyValueOwner member, which keeps the call
 			// unambiguous if the source type declares a member of the same name.
-			return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((Wrapper.FullMdm.Interfaces.ISinglePropertyValueOwner)ContractPropertySource).AssignPropertyValue(wrapperValueData)));
+			return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((Welletec.Polynom.Api.ISinglePropertyValueOwner)ContractPropertySource).AssignPropertyValue(wrapperValueData)));
 		}
 
 		if(Meta.Meta.ContractPropertySource.SetDefaultMeasureUnitForAllValues.Match(index))
@@ -126,7 +116,7 @@ internal abstract class ContractPropertySourceImpl : ModelObjectImpl, IContractP
 			// EnsureValidOrNull accepting a null receiver; a null formula then reaches SetFormula
 			// as null.
 			formulaImpl.EnsureValidOrNull(nameof(formulaImpl));
-			Wrapper.FullMdm.Interfaces.IFormula? formulaa = formulaImpl?.Formula;
+			Welletec.Polynom.Api.IFormula? formulaa = formulaImpl?.Formula;
 			ContractPropertySource.SetFormula(propertyOwner?.PropertyOwner, formulaa);
 			return operationImpl.ReturnVoid();
 		}
@@ -151,8 +141,8 @@ internal abstract class ContractPropertySourceImpl : ModelObjectImpl, IContractP
 			}
 			FormulaImpl? formulaImpl = operationImpl.GetParamImpl<FormulaImpl>(1);
 			formulaImpl.EnsureValidOrNull(nameof(formulaImpl));
-			Wrapper.FullMdm.Interfaces.IFormula? formulaa = formulaImpl?.Formula;
-			return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((Wrapper.FullMdm.Interfaces.IFormulaTargetQualifier)ContractPropertySource).AddAppointedFormula(formulaAppointer?.FormulaAppointer, formulaa)));
+			Welletec.Polynom.Api.IFormula? formulaa = formulaImpl?.Formula;
+			return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((Welletec.Polynom.Api.IFormulaTargetQualifier)ContractPropertySource).AddAppointedFormula(formulaAppointer?.FormulaAppointer, formulaa)));
 		}
 
 		if(Meta.Meta.ContractPropertySource.GetAutoGeneratedNamePreview.Match(index))
@@ -164,7 +154,7 @@ internal abstract class ContractPropertySourceImpl : ModelObjectImpl, IContractP
 
 		if(Meta.Meta.IntfSinglePropertyValueOwner.GetPropertyDefinition.Match(index))
 		{
-			return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((Wrapper.FullMdm.Interfaces.ISinglePropertyValueOwner)ContractPropertySource).GetPropertyDefinition()));
+			return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((Welletec.Polynom.Api.ISinglePropertyValueOwner)ContractPropertySource).GetPropertyDefinition()));
 		}
 
 		if(Meta.Meta.IntfFormulaTargetQualifier.GetAppointedFormulaByFormulaAppointer.Match(index))
@@ -176,7 +166,7 @@ internal abstract class ContractPropertySourceImpl : ModelObjectImpl, IContractP
 			{
 				formulaAppointer.EnsureValidOrNull(nameof(formulaAppointer));
 			}
-			return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((Wrapper.FullMdm.Interfaces.IFormulaTargetQualifier)ContractPropertySource).GetAppointedFormula(formulaAppointer?.FormulaAppointer)));
+			return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((Welletec.Polynom.Api.IFormulaTargetQualifier)ContractPropertySource).GetAppointedFormula(formulaAppointer?.FormulaAppointer)));
 		}
 
 		return false;
@@ -215,7 +205,7 @@ internal abstract class ContractPropertySourceImpl : ModelObjectImpl, IContractP
 
 		if(Meta.Meta.IntfFormulaTargetQualifier.DisplayName.Match(Meta.Meta.ContractPropertySource, index))
 		{
-			value = ((Wrapper.FullMdm.Interfaces.IFormulaTargetQualifier)ContractPropertySource).DisplayName;
+			value = ((Welletec.Polynom.Api.IFormulaTargetQualifier)ContractPropertySource).DisplayName;
 			return true;
 		}
 
@@ -299,7 +289,7 @@ internal abstract class ContractPropertySourceImpl : ModelObjectImpl, IContractP
 		}
 		if(Meta.Meta.IntfFormulaTargetQualifier.Contract.Match(Meta.Meta.ContractPropertySource, index))
 		{
-			value = ObjectManager.GetApiObjectData(((Wrapper.FullMdm.Interfaces.IFormulaTargetQualifier)ContractPropertySource).Contract);
+			value = ObjectManager.GetApiObjectData(((Welletec.Polynom.Api.IFormulaTargetQualifier)ContractPropertySource).Contract);
 			return true;
 		}
 		if(Meta.Meta.ContractPropertySource.IsMandatoryEnabled.Match(index))
@@ -369,7 +359,7 @@ internal abstract class ContractPropertySourceImpl : ModelObjectImpl, IContractP
 		}
 		if(Meta.Meta.IntfAbsoluteCodeableApiObject.AbsoluteCode.Match(Meta.Meta.ContractPropertySource, index))
 		{
-			value = ((Wrapper.FullMdm.Interfaces.IAbsoluteCodeableApiObject)ContractPropertySource).AbsoluteCode;
+			value = ((Welletec.Polynom.Api.IAbsoluteCodeableApiObject)ContractPropertySource).AbsoluteCode;
 			return true;
 		}
 		if(Meta.Meta.ContractPropertySource.IsDefaultIfEmptyEnabled.Match(index))
@@ -384,12 +374,12 @@ internal abstract class ContractPropertySourceImpl : ModelObjectImpl, IContractP
 		}
 		if(Meta.Meta.IntfFormulaTargetQualifier.IsLinked.Match(Meta.Meta.ContractPropertySource, index))
 		{
-			value = ((Wrapper.FullMdm.Interfaces.IFormulaTargetQualifier)ContractPropertySource).IsLinked;
+			value = ((Welletec.Polynom.Api.IFormulaTargetQualifier)ContractPropertySource).IsLinked;
 			return true;
 		}
 		if(Meta.Meta.IntfAbleToHaveId.Id.Match(Meta.Meta.ContractPropertySource, index))
 		{
-			value = ((Wrapper.FullMdm.Interfaces.IAbleToHaveId)ContractPropertySource).Id;
+			value = ((Welletec.Polynom.Api.IAbleToHaveId)ContractPropertySource).Id;
 			return true;
 		}
 		return false;
@@ -406,11 +396,11 @@ internal abstract class ContractPropertySourceImpl : ModelObjectImpl, IContractP
 
 		if(Meta.Meta.ContractPropertySource.DefaultPropertyValue.Match(index))
 		{
-			Wrapper.FullMdm.Interfaces.IPropertyValue? oldValue = ContractPropertySource.DefaultPropertyValue;
+			Welletec.Polynom.Api.IPropertyValue? oldValue = ContractPropertySource.DefaultPropertyValue;
 			// The incoming value must be ApiObjectData or null; null clears the default value, and
 			// the true argument is passed on to GetObjectImpl for the lookup of the referenced
 			// object.
-			Wrapper.FullMdm.Interfaces.IPropertyValue? newValue = ObjectManager.GetObjectImpl<IPropertyValueImpl>((ApiObjectData?)value, true)?.PropertyValue;
+			Welletec.Polynom.Api.IPropertyValue? newValue = ObjectManager.GetObjectImpl<IPropertyValueImpl>((ApiObjectData?)value, true)?.PropertyValue;
 			// The setter is called only when the reference changes, so assigning the current value
 			// again raises no change on the wrapper and no change event to subscribers.
 			if(oldValue != newValue) { ContractPropertySource.DefaultPropertyValue = newValue; }
@@ -419,8 +409,8 @@ internal abstract class ContractPropertySourceImpl : ModelObjectImpl, IContractP
 
 		if(Meta.Meta.ContractPropertySource.DefaultMeasureUnit.Match(index))
 		{
-			Wrapper.FullMdm.Interfaces.IMeasureUnit? oldValue = ContractPropertySource.DefaultMeasureUnit;
-			Wrapper.FullMdm.Interfaces.IMeasureUnit? newValue = ObjectManager.GetObjectImpl<IMeasureUnitImpl>((ApiObjectData?)value, true)?.MeasureUnit;
+			Welletec.Polynom.Api.IMeasureUnit? oldValue = ContractPropertySource.DefaultMeasureUnit;
+			Welletec.Polynom.Api.IMeasureUnit? newValue = ObjectManager.GetObjectImpl<IMeasureUnitImpl>((ApiObjectData?)value, true)?.MeasureUnit;
 			if(oldValue != newValue) { ContractPropertySource.DefaultMeasureUnit = newValue; }
 			return true;
 		}
@@ -556,177 +546,177 @@ internal abstract class ContractPropertySourceImpl : ModelObjectImpl, IContractP
 			// Members defined on an interface are enqueued together with the
 			// ContractPropertySource type, matching how GetValue resolves them, so subscribers see
 			// the member of this concrete type.
-			case nameof(Wrapper.FullMdm.Interfaces.IFormulaTargetQualifier.DisplayName):
+			case nameof(Welletec.Polynom.Api.IFormulaTargetQualifier.DisplayName):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource, Meta.Meta.IntfFormulaTargetQualifier.DisplayName);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.DefaultPropertyValue):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.DefaultPropertyValue):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.DefaultPropertyValue);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.DefaultMeasureUnit):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.DefaultMeasureUnit):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.DefaultMeasureUnit);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.IsMandatory):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.IsMandatory):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.IsMandatory);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.IsHidden):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.IsHidden):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.IsHidden);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.IsSpecial):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.IsSpecial):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.IsSpecial);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.IsUnique):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.IsUnique):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.IsUnique);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.IsIndexable):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.IsIndexable):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.IsIndexable);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.IsDefaultIfEmpty):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.IsDefaultIfEmpty):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.IsDefaultIfEmpty);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.IsDynamic):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.IsDynamic):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.IsDynamic);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.IsPublic):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.IsPublic):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.IsPublic);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.IsDisplayedForSelection):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.IsDisplayedForSelection):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.IsDisplayedForSelection);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.IsSetBeforeApplying):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.IsSetBeforeApplying):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.IsSetBeforeApplying);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.IsUsedInModelFamiliesDefault):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.IsUsedInModelFamiliesDefault):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.IsUsedInModelFamiliesDefault);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.IsReadOnly):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.IsReadOnly):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.IsReadOnly);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.IsNameManuallySet):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.IsNameManuallySet):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.IsNameManuallySet);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.Contract):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.Contract):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource, Meta.Meta.IntfFormulaTargetQualifier.Contract);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.IsMandatoryEnabled):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.IsMandatoryEnabled):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.IsMandatoryEnabled);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.IsHiddenEnabled):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.IsHiddenEnabled):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.IsHiddenEnabled);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.IsSpecialEnabled):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.IsSpecialEnabled):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.IsSpecialEnabled);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.IsUniqueEnabled):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.IsUniqueEnabled):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.IsUniqueEnabled);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.IsIndexableEnabled):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.IsIndexableEnabled):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.IsIndexableEnabled);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.IsDynamicEnabled):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.IsDynamicEnabled):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.IsDynamicEnabled);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.IsDisplayedForSelectionEnabled):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.IsDisplayedForSelectionEnabled):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.IsDisplayedForSelectionEnabled);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.IsSetBeforeApplyingEnabled):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.IsSetBeforeApplyingEnabled):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.IsSetBeforeApplyingEnabled);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.IsUsedInModelFamiliesDefaultEnabled):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.IsUsedInModelFamiliesDefaultEnabled):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.IsUsedInModelFamiliesDefaultEnabled);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.IsReadOnlyEnabled):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.IsReadOnlyEnabled):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.IsReadOnlyEnabled);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.IsPublicEnabled):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.IsPublicEnabled):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.IsPublicEnabled);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.IsDefaultEnabled):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.IsDefaultEnabled):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.IsDefaultEnabled);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.Position):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.Position):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.Position);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IAbsoluteCodeableApiObject.AbsoluteCode):
+			case nameof(Welletec.Polynom.Api.IAbsoluteCodeableApiObject.AbsoluteCode):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource, Meta.Meta.IntfAbsoluteCodeableApiObject.AbsoluteCode);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.IsDefaultIfEmptyEnabled):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.IsDefaultIfEmptyEnabled):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.IsDefaultIfEmptyEnabled);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IContractPropertySource.PropertySource):
+			case nameof(Welletec.Polynom.Api.IContractPropertySource.PropertySource):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource.PropertySource);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IFormulaTargetQualifier.IsLinked):
+			case nameof(Welletec.Polynom.Api.IFormulaTargetQualifier.IsLinked):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource, Meta.Meta.IntfFormulaTargetQualifier.IsLinked);
 				break;
 			}
-			case nameof(Wrapper.FullMdm.Interfaces.IAbleToHaveId.Id):
+			case nameof(Welletec.Polynom.Api.IAbleToHaveId.Id):
 			{
 				EnqueuePropertyEvent(Meta.Meta.ContractPropertySource, Meta.Meta.IntfAbleToHaveId.Id);
 				break;

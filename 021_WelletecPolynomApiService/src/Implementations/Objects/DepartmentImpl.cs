@@ -1,10 +1,8 @@
 using System;
 using Welletec.Polynom.Api.Service.Implementations.Collections;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
-using Welletec.Polynom.Api.Service.Implementations.Managers.EventSubscribers;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Properties;
 using Welletec.Polynom.Api.Metadata;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Common;

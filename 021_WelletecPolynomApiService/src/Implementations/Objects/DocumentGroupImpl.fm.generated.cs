@@ -8,13 +8,11 @@ using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Service.Implementations.Collections;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
-using Welletec.Polynom.Api.Service.Implementations.Scripting.Objects;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Api.Metadata.Meta;
-using Welletec.Polynom.Common.Exceptions;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.FullMdm.Enums;
+using Welletec.Polynom.Api;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Objects
 {

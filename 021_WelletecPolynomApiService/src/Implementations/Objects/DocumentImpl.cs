@@ -5,20 +5,14 @@ using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Service.Implementations.Collections;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
-using Welletec.Polynom.Api.Service.Implementations.Proxy;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Internal.Jobs;
-using Welletec.Polynom.Api.Service.Internal.Jobs.Events;
 using Welletec.Polynom.Api.Metadata.Base;
-using Welletec.Polynom.Api.Metadata.Base.Extensions;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Exceptions;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Common;
 
-using Welletec.Polynom.Wrapper.FullMdm.Enums;
+using Welletec.Polynom.Api;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Objects
@@ -41,8 +35,8 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         /// </summary>
         public IDocument Document { get; }
 
-        public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IPropertyOwner PropertyOwner => Document;
-        public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IPropertyValueOwner PropertyValueOwner => Document;
+        public Welletec.Polynom.Api.IPropertyOwner PropertyOwner => Document;
+        public Welletec.Polynom.Api.IPropertyValueOwner PropertyValueOwner => Document;
 
         public IAbleToBeFavorite AbleToBeFavorite => Document;
 
@@ -52,7 +46,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
         public IAbleToHaveDescription AbleToHaveDescription => Document;
 
-        public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IAbleToHaveId AbleToHaveId => Document;
+        public Welletec.Polynom.Api.IAbleToHaveId AbleToHaveId => Document;
 
         public IAbleToHaveName AbleToHaveName => Document;
 
@@ -66,7 +60,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
         public IFilesOwner FilesOwner => Document;
 
-        public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IGroupPropertyOwner GroupPropertyOwner => Document;
+        public Welletec.Polynom.Api.IGroupPropertyOwner GroupPropertyOwner => Document;
 
         public Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.IGroupPropertyOwner ModelGroupPropertyOwner { get; }
 

@@ -7,7 +7,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
     using Metadata.Meta;
     using Wrapper.Common.Extensions.Model.MetaInformation.Common;
     using Wrapper.FullMdm;
-    using Wrapper.FullMdm.Enums;
+    using Welletec.Polynom.Api;
     using Wrapper.FullMdm.Interfaces;
     using Wrapper.Properties.Extensions.Model;
     using Wrapper.Properties.Extensions.Model.Scopes;

@@ -1,13 +1,10 @@
 using Welletec.Polynom.Api.DataContract.Objects;
-using Welletec.Polynom.Api.DataContract.Operation;
 using Welletec.Polynom.Api.Enums;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
-using Welletec.Polynom.Api.OperationException;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Metas;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Core.Entity.ObjectSpace;
 using Welletec.Polynom.Engine.Core.Interfaces;

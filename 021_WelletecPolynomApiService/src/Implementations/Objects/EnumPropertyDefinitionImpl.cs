@@ -3,14 +3,10 @@ using Welletec.Polynom.Api.Metadata.Base;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
-using Welletec.Polynom.Wrapper.FullMdm.Interfaces.Metapack;
-using Welletec.Polynom.Localization;
-using Welletec.Polynom.Wrapper.Tickets.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Collections;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Common;
-using Welletec.Polynom.Wrapper.Properties.Interfaces;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Objects
 {

@@ -4,7 +4,6 @@ using Welletec.Polynom.Api.Metadata.Metas;
 using Welletec.Polynom.Api.Service.Implementations.Collections;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
-using Welletec.Polynom.Api.Service.Internal.Attributes;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Common.Subscriptions;
@@ -17,14 +16,13 @@ using Welletec.Polynom.Wrapper.FullMdm;
 using Welletec.Polynom.Wrapper.EventLogRecords;
 using Welletec.Polynom.Wrapper.Tickets;
 using Welletec.Polynom.Wrapper.Security;
-using Welletec.Polynom.Wrapper.FullMdm.Enums;
+using Welletec.Polynom.Api;
 using Welletec.Polynom.Wrapper.Common;
 using Welletec.Polynom.Wrapper.Storage;
 using Welletec.Polynom.Engine.Concurrency;
 using Welletec.Polynom.Wrapper.Measurements;
 using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Wrapper.Properties;
-using Welletec.Polynom.Wrapper.EventLogNotifications;
 namespace Welletec.Polynom.Api.Service.Implementations.Objects
 {
 	/// <summary>

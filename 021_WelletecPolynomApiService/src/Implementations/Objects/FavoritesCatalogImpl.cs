@@ -1,5 +1,4 @@
 using Welletec.Polynom.Api.Metadata.Meta;
-using Welletec.Polynom.Api.Metadata.Operations;
 using Welletec.Polynom.Api.Service.Implementations.Collections;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
@@ -7,7 +6,7 @@ using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.FullMdm.Enums;
+using Welletec.Polynom.Api;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
 using System;
 using System.Collections.Generic;

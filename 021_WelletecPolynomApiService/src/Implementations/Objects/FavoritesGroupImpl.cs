@@ -1,7 +1,6 @@
 using Welletec.Polynom.Api.Metadata.Base;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Service.Implementations.Collections;
-using Welletec.Polynom.Api.Service.Implementations.Exceptions;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
@@ -72,7 +71,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
                 // The cast requires the reflected result to be an IEnumerable of wrapper property
                 // owners; any other element type fails here with an invalid cast.
-                var result = ObjectManager.CreateScopeEnumerator(FavoritesGroup.WrapperFavoritesGroup, (System.Collections.Generic.IEnumerable<global::Welletec.Polynom.Wrapper.FullMdm.Interfaces.IPropertyOwner>)enumerable);
+                var result = ObjectManager.CreateScopeEnumerator(FavoritesGroup.WrapperFavoritesGroup, (System.Collections.Generic.IEnumerable<global::Welletec.Polynom.Api.IPropertyOwner>)enumerable);
 
                 // Only the result of the first MoveNext goes back, telling the client whether the
                 // scope has at least one item.
@@ -129,7 +128,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 // reaches LinkedWith as is.
                 var linkedWithOptionsParam = operationImpl.GetParam<int>(1);
 
-                var result = FavoritesGroup.LinkedWith(paramProperyOwnerScope?.PropertyOwnerScope, (global::Welletec.Polynom.Wrapper.FullMdm.Enums.LinkedWithOptions)linkedWithOptionsParam);
+                var result = FavoritesGroup.LinkedWith(paramProperyOwnerScope?.PropertyOwnerScope, (global::Welletec.Polynom.Api.LinkedWithOptions)linkedWithOptionsParam);
 
                 return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(result));
             }

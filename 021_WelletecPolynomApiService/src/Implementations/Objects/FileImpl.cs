@@ -4,20 +4,14 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
     using System.Collections.Generic;
     using System.Linq;
 
-    using Welletec.Polynom.Api.Data.Metadata;
-    using Welletec.Polynom.Api.DataContract.Enums;
-    using Welletec.Polynom.Api.DataContract.Filtering;
     using Welletec.Polynom.Api.DataContract.Objects;
     using Welletec.Polynom.Api.Metadata.Base;
-    using Welletec.Polynom.Api.Metadata.Collections;
     using Welletec.Polynom.Api.Metadata.Meta;
     using Welletec.Polynom.Api.Service.Implementations.Collections;
-    using Welletec.Polynom.Api.Service.Implementations.Extensions;
     using Welletec.Polynom.Api.Service.Implementations.Interfaces;
     using Welletec.Polynom.Api.Service.Implementations.Operations;
     using Welletec.Polynom.Api.Service.Internal;
     using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
-    using Welletec.Polynom.Wrapper.Common.Interfaces.Linq;
     using Welletec.Polynom.Wrapper.FullMdm.Extensions.Common;
     using Welletec.Polynom.Wrapper.FullMdm.Extensions.Enums;
     using Welletec.Polynom.Wrapper.FullMdm.Extensions.Filtering;

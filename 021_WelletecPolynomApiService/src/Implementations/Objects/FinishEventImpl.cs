@@ -2,10 +2,8 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 {
     using Metadata.Meta;
     using Polynom.Common.Subscriptions;
-    using Wrapper.FullMdm.Enums;
+    using Welletec.Polynom.Api;
     using Wrapper.FullMdm.Interfaces;
-    using Wrapper.Measurements.Enums;
-    using Wrapper.Security.Enums;
     using Internal;
     using Interfaces;
     using Collections;

@@ -84,7 +84,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var body = operationImpl.GetParam<string>(1);
                 var id = operationImpl.GetParam<Guid?>(2);
                 var storageType = operationImpl.GetParam<byte>(3);
-                var parameter = this.Formula.CreateParameter(name, body, id, (Wrapper.FullMdm.Enums.ObjectStorageType)storageType);
+                var parameter = this.Formula.CreateParameter(name, body, id, (Welletec.Polynom.Api.ObjectStorageType)storageType);
                 return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(parameter));
             }
             else if (Meta.Formula.EvaluateAsync.Match(index))
@@ -343,7 +343,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var body = operationImpl.GetParam<string>(1);
                 var id = operationImpl.GetParam<Guid?>(2);
                 var storageType = operationImpl.GetParam<byte>(3);
-                var parameter = this.Formula.CreateParameter(name, body, id, (Wrapper.FullMdm.Enums.ObjectStorageType)storageType);
+                var parameter = this.Formula.CreateParameter(name, body, id, (Welletec.Polynom.Api.ObjectStorageType)storageType);
                 return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(parameter));
             }
 

@@ -2,7 +2,6 @@ using Welletec.Polynom.Api.Enums;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Wrapper.FullMdm.Interfaces.Clients.FullText;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 

@@ -2,16 +2,14 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Welletec.Polynom.Api.Contracts;
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Metadata.Meta;
-using Welletec.Polynom.Api.Object;
 using Welletec.Polynom.Api.Service.Implementations.Collections;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Wrapper.FullMdm.Enums;
+using Welletec.Polynom.Api;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 

@@ -11,12 +11,12 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
     /// </summary>
     internal class GroupRightImpl : StructureRightImpl, IGroupRightImpl
     {
-        internal GroupRightImpl(ObjectManager objectManager, Welletec.Polynom.Wrapper.FullMdm.Interfaces.IGroupRight fullMdmGroupRight)
+        internal GroupRightImpl(ObjectManager objectManager, Welletec.Polynom.Api.IGroupRight fullMdmGroupRight)
             : base(objectManager, Meta.GroupRight, fullMdmGroupRight)
         {
             GroupRight = fullMdmGroupRight;
         }
-        public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IGroupRight GroupRight { get; }
+        public Welletec.Polynom.Api.IGroupRight GroupRight { get; }
         /// <summary>
         /// The base class gets first claim on every index, so an index matched there never reaches
         /// the IsOverridden check below.

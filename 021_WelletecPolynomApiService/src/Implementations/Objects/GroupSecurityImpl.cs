@@ -13,12 +13,12 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
     /// </summary>
     internal class GroupSecurityImpl : StructureSecurityImpl, IGroupSecurityImpl
     {
-        internal GroupSecurityImpl(ObjectManager objectManager, Welletec.Polynom.Wrapper.FullMdm.Interfaces.IGroupSecurity fullMdmGroupSecurity)
+        internal GroupSecurityImpl(ObjectManager objectManager, Welletec.Polynom.Api.IGroupSecurity fullMdmGroupSecurity)
             : base(objectManager, Meta.GroupSecurity, fullMdmGroupSecurity)
         {
             GroupSecurity = fullMdmGroupSecurity;
         }
-        public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IGroupSecurity GroupSecurity { get; }
+        public Welletec.Polynom.Api.IGroupSecurity GroupSecurity { get; }
         /// <summary>
         /// No operation of its own: returns true only when the base class handled the index.
         /// </summary>
@@ -31,7 +31,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
             return false;
         }
-        public override bool GetMemberCollection(AsyncOperationImpl operationImpl, byte index, ApiObjectIdentifier? collectionId)
+        public override bool GetMemberCollection(AsyncOperationImpl operationImpl, byte index, ApiObjectIdentifier collectionId)
         {
             if (base.GetMemberCollection(operationImpl, index, collectionId))
             {

@@ -14,12 +14,12 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
     /// </summary>
     internal class GuidPropertyDefinitionImpl : PropertyDefinitionImpl, IGuidPropertyDefinitionImpl
     {
-        internal GuidPropertyDefinitionImpl(ObjectManager objectManager, Welletec.Polynom.Wrapper.FullMdm.Interfaces.IGuidPropertyDefinition fullMdmGuidPropertyDefinition)
+        internal GuidPropertyDefinitionImpl(ObjectManager objectManager, Welletec.Polynom.Api.IGuidPropertyDefinition fullMdmGuidPropertyDefinition)
             : base(objectManager, Meta.GuidPropertyDefinition, fullMdmGuidPropertyDefinition)
         {
             GuidPropertyDefinition = fullMdmGuidPropertyDefinition;
         }
-        public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IGuidPropertyDefinition GuidPropertyDefinition { get; }
+        public Welletec.Polynom.Api.IGuidPropertyDefinition GuidPropertyDefinition { get; }
         public override bool ExecuteOperation(SyncOverAsyncOperationImpl operationImpl, byte index)
         {
             if (base.ExecuteOperation(operationImpl, index))
@@ -43,7 +43,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             // This overload returns nothing to the caller.
             if (Meta.GuidPropertyDefinition.AssignGuidPropertyValueByWideOperationAndOwnerAndContractAndValue.Match(index))
             {
-                var wideOperation = operationImpl.GetParam<Welletec.Polynom.Wrapper.FullMdm.Interfaces.IWideOperation>(0);
+                var wideOperation = operationImpl.GetParam<Welletec.Polynom.Api.IWideOperation>(0);
                 var owner = operationImpl.GetParamImpl<IPropertyValueOwnerImpl>(1);
                 owner?.EnsureValidOrNull(nameof(owner));
                 var contract = operationImpl.GetParamImpl<IContractImpl>(2);
@@ -62,10 +62,10 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var data = operationImpl.GetParam<ApiObjectData>(2);
                 // The value-data parameter arrives as ApiObjectData and is resolved back to the
                 // local adapter; a null result yields a null value for the engine call.
-                Welletec.Polynom.Wrapper.FullMdm.Interfaces.IGuidPropertyValueData? value = ObjectManager.GetObjectImpl<GuidPropertyValueImpl>(data, true)?.GuidPropertyValue;
+                Welletec.Polynom.Api.IGuidPropertyValueData? value = ObjectManager.GetObjectImpl<GuidPropertyValueImpl>(data, true)?.GuidPropertyValue;
                 // Only values that are also engine API objects can be validated, so other
                 // value-data implementations skip the check.
-                if (value is Welletec.Polynom.Wrapper.FullMdm.Interfaces.IApiObject valueImpl)
+                if (value is Welletec.Polynom.Api.IApiObject valueImpl)
                 {
                     valueImpl.EnsureValidOrNull(nameof(data));
                 }

@@ -11,12 +11,12 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
     /// </summary>
     internal class GuidPropertyValueImpl : PropertyValueImpl, Welletec.Polynom.Api.Service.Implementations.Interfaces.IGuidPropertyValueImpl
     {
-        internal GuidPropertyValueImpl(ObjectManager objectManager, Welletec.Polynom.Wrapper.FullMdm.Interfaces.IGuidPropertyValue fullMdmGuidPropertyValue)
+        internal GuidPropertyValueImpl(ObjectManager objectManager, Welletec.Polynom.Api.IGuidPropertyValue fullMdmGuidPropertyValue)
             : base(objectManager, Meta.GuidPropertyValue, fullMdmGuidPropertyValue)
         {
             GuidPropertyValue = fullMdmGuidPropertyValue;
         }
-        public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IGuidPropertyValue GuidPropertyValue { get; }
+        public Welletec.Polynom.Api.IGuidPropertyValue GuidPropertyValue { get; }
         public override bool ExecuteOperation(SyncOverAsyncOperationImpl operationImpl, byte index)
         {
             if (base.ExecuteOperation(operationImpl, index))

@@ -12,12 +12,12 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
     /// </summary>
     internal class HierarchicalTableSettingsImpl : TableSettingsImpl, IHierarchicalTableSettingsImpl
     {
-        internal HierarchicalTableSettingsImpl(ObjectManager objectManager, Welletec.Polynom.Wrapper.FullMdm.Interfaces.IHierarchicalTableSettings fullMdmHierarchicalTableSettings)
+        internal HierarchicalTableSettingsImpl(ObjectManager objectManager, Welletec.Polynom.Api.IHierarchicalTableSettings fullMdmHierarchicalTableSettings)
             : base(objectManager, Meta.HierarchicalTableSettings, fullMdmHierarchicalTableSettings)
         {
             HierarchicalTableSettings = fullMdmHierarchicalTableSettings;
         }
-        public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IHierarchicalTableSettings HierarchicalTableSettings { get; }
+        public Welletec.Polynom.Api.IHierarchicalTableSettings HierarchicalTableSettings { get; }
         public override bool ExecuteOperation(SyncOverAsyncOperationImpl operationImpl, byte index)
         {
             if (base.ExecuteOperation(operationImpl, index))

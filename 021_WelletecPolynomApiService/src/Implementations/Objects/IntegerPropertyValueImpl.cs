@@ -1,42 +1,20 @@
 namespace Welletec.Polynom.Api.Service.Implementations.Objects
 {
-    using Welletec.Common.Core;
-    using Welletec.Common.Core.Threading;
-    using Welletec.Polynom.Api.DataContract.Async;
     using Welletec.Polynom.Api.DataContract.Objects;
-    using Welletec.Polynom.Api.DataContract.PredefinedCollections;
-    using Welletec.Polynom.Api.DataContract.Subscriptions;
     using Welletec.Polynom.Api.Metadata.Base;
     using Welletec.Polynom.Api.Metadata.Meta;
     using Welletec.Polynom.Api.Metadata.Metas;
-    using Welletec.Polynom.Api.Metadata.Properties;
     using Welletec.Polynom.Api.Service.Implementations.Collections;
     using Welletec.Polynom.Api.Service.Implementations.Interfaces;
     using Welletec.Polynom.Api.Service.Implementations.Operations;
     using Welletec.Polynom.Api.Service.Internal;
     using Welletec.Polynom.Common.Subscriptions;
     using Welletec.Polynom.Engine.Core;
-    using Welletec.Polynom.Engine.Entitysystem;
-    using Welletec.Polynom.Engine.Hibernate;
     using Welletec.Polynom.Engine.Runtimemodel;
-    using Welletec.Polynom.EntityLayer.Objects.LogisticNetworkModel;
-    using Welletec.Polynom.EntityLayer.Objects.NetworkModel;
-    using Welletec.Polynom.EntityLayer.Objects.PredefinedCollection;
-    using Welletec.Polynom.EntityLayer.Objects.ProcessModel;
-    using Welletec.Polynom.EntityLayer.Objects.PropertyDefinition;
-    using Welletec.Polynom.EntityLayer.Objects.PropertyValue;
-    using Welletec.Polynom.EntityLayer.Objects.ResourceMetadata;
-    using Welletec.Polynom.EntityLayer.Objects.Storage;
-    using Welletec.Polynom.EntityLayer.Objects.TechLog;
-    using Welletec.Polynom.EntityLayer.Objects.TechLogR;
-    using Welletec.Polynom.EntityLayer.Objects.Tickets;
-    using Welletec.Polynom.EntityLayer.Objects.Workflow;
-    using Welletec.Polynom.EntityLayer.Objects.WorkFlowR;
     using Welletec.Polynom.Wrapper.Common;
     using Welletec.Polynom.Wrapper.FullMdm.Impl;
     using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
     using Welletec.Polynom.Wrapper.Properties;
-    using Welletec.Polynom.Wrapper.StorageService;
     using Welletec.Polynom.Wrapper.Tickets;
 
     /// <summary>

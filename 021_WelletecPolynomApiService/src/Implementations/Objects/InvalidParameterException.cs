@@ -1,4 +1,3 @@
-using Welletec.Polynom.Api.Service.Internal.Properties;
 using System;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Objects

@@ -6,10 +6,9 @@ using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Common.Utilities;
-using Welletec.Polynom.Wrapper.FullMdm.Enums;
+using Welletec.Polynom.Api;
 
-using FullMdmWrapper = Welletec.Polynom.Wrapper.FullMdm.Interfaces;
+using FullMdmWrapper = Welletec.Polynom.Api;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Objects
 {

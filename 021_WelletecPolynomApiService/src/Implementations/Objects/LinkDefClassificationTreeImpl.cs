@@ -5,9 +5,8 @@ using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Common.Utilities;
 
-using FullMdmWrapper = Welletec.Polynom.Wrapper.FullMdm.Interfaces;
+using FullMdmWrapper = Welletec.Polynom.Api;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Objects
 {

@@ -22,7 +22,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 		/// The wrapped end is passed to the base class and also kept in a typed property, so the
 		/// members below can reach it without casts.
 		/// </summary>
-		internal LinkDefinitionEndImpl(ObjectManager objectManager, Wrapper.FullMdm.Interfaces.ILinkDefinitionEnd fullMdmLinkDefinitionEnd) :
+		internal LinkDefinitionEndImpl(ObjectManager objectManager, Welletec.Polynom.Api.ILinkDefinitionEnd fullMdmLinkDefinitionEnd) :
 			base(objectManager, Meta.LinkDefinitionEnd, fullMdmLinkDefinitionEnd, true)
 		{
 			LinkDefinitionEnd = fullMdmLinkDefinitionEnd;
@@ -30,7 +30,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
 		#region Wrapped FullMdm object
 
-		public Wrapper.FullMdm.Interfaces.ILinkDefinitionEnd LinkDefinitionEnd { get; }
+		public Welletec.Polynom.Api.ILinkDefinitionEnd LinkDefinitionEnd { get; }
 
 		#endregion
 		#region Wrapped FullMdm Interfaces objects
@@ -39,17 +39,17 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 		/// The interface views below all return the same wrapped object, each cast to one of its
 		/// capabilities.
 		/// </summary>
-		public Wrapper.FullMdm.Interfaces.IAbleToHaveChangeableName AbleToHaveChangeableName => LinkDefinitionEnd;
+		public Welletec.Polynom.Api.IAbleToHaveChangeableName AbleToHaveChangeableName => LinkDefinitionEnd;
 
-		public Wrapper.FullMdm.Interfaces.IAbleToHaveDescription AbleToHaveDescription => LinkDefinitionEnd;
+		public Welletec.Polynom.Api.IAbleToHaveDescription AbleToHaveDescription => LinkDefinitionEnd;
 
-		public Wrapper.FullMdm.Interfaces.IAbleToHaveId AbleToHaveId => LinkDefinitionEnd;
+		public Welletec.Polynom.Api.IAbleToHaveId AbleToHaveId => LinkDefinitionEnd;
 
-		public Wrapper.FullMdm.Interfaces.IAbleToHaveName AbleToHaveName => LinkDefinitionEnd;
+		public Welletec.Polynom.Api.IAbleToHaveName AbleToHaveName => LinkDefinitionEnd;
 
-		public Wrapper.FullMdm.Interfaces.IAbsoluteCodeableApiObject AbsoluteCodeableApiObject => LinkDefinitionEnd;
+		public Welletec.Polynom.Api.IAbsoluteCodeableApiObject AbsoluteCodeableApiObject => LinkDefinitionEnd;
 
-		public Wrapper.FullMdm.Interfaces.ICodeableApiObject CodeableApiObject => LinkDefinitionEnd;
+		public Welletec.Polynom.Api.ICodeableApiObject CodeableApiObject => LinkDefinitionEnd;
 
 		#endregion
 		#region ExecuteOperation
@@ -83,7 +83,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 				// data rather than a resolved implementation, so each entry is resolved here one
 				// by one.
 				var thisEndLinkableItemsCodes = operationImpl.GetParam<IReadOnlyCollection<Api.DataContract.Objects.ApiObjectData>>(1);
-				var thisEndLinkableItems = new List<Wrapper.FullMdm.Interfaces.ILinkable>();
+				var thisEndLinkableItems = new List<Welletec.Polynom.Api.ILinkable>();
 
 				if (thisEndLinkableItemsCodes != null)
 				{
@@ -154,7 +154,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 				// Unresolvable entries are silently left out of the check, so a true result covers
 				// only the items that resolved.
 				var thisEndLinkableItemsCodes = operationImpl.GetParam<IReadOnlyCollection<Api.DataContract.Objects.ApiObjectData>>(1);
-				var thisEndLinkableItems = new List<Wrapper.FullMdm.Interfaces.ILinkable>();
+				var thisEndLinkableItems = new List<Welletec.Polynom.Api.ILinkable>();
 
 				if (thisEndLinkableItemsCodes != null)
 				{
@@ -183,7 +183,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 				// Same resolution and null-dropping as the bulk CreateLink branch; items that do
 				// not resolve get no link instance, and no error is raised for them.
 				var thisEndLinkableItemsCodes = operationImpl.GetParam<IReadOnlyCollection<Api.DataContract.Objects.ApiObjectData>>(1);
-				var thisEndLinkableItems = new List<Wrapper.FullMdm.Interfaces.ILinkable>();
+				var thisEndLinkableItems = new List<Welletec.Polynom.Api.ILinkable>();
 
 				if (thisEndLinkableItemsCodes != null)
 				{
@@ -381,7 +381,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			if (Meta.LinkDefinitionEnd.Multiplicity.Match(index))
 			{
 				var oldValue = LinkDefinitionEnd.Multiplicity;
-				var newValue = (Wrapper.FullMdm.Enums.LinkEndMultiplicity)value;
+				var newValue = (Welletec.Polynom.Api.LinkEndMultiplicity)value;
 				// The incoming value must already be boxed as the enum type; a boxed int would not
 				// unbox to the enum here, even though GetValue sends an int.
 				if (oldValue != newValue) LinkDefinitionEnd.Multiplicity = newValue;
@@ -433,52 +433,52 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			{
 				// Interface members are enqueued with the owning type as well, mirroring how
 				// GetValue matches them.
-				case nameof(Wrapper.FullMdm.Interfaces.ILinkDefinitionEnd.Name):
+				case nameof(Welletec.Polynom.Api.ILinkDefinitionEnd.Name):
 					EnqueuePropertyEvent(Meta.LinkDefinitionEnd, Meta.IntfAbleToHaveChangeableName.Name);
 					break;
-				case nameof(Wrapper.FullMdm.Interfaces.ILinkDefinitionEnd.Multiplicity):
+				case nameof(Welletec.Polynom.Api.ILinkDefinitionEnd.Multiplicity):
 					EnqueuePropertyEvent(Meta.LinkDefinitionEnd.Multiplicity);
 					break;
-				case nameof(Wrapper.FullMdm.Interfaces.ILinkDefinitionEnd.Code):
+				case nameof(Welletec.Polynom.Api.ILinkDefinitionEnd.Code):
 					EnqueuePropertyEvent(Meta.LinkDefinitionEnd, Meta.IntfCodeableApiObject.Code);
 					break;
-				case nameof(Wrapper.FullMdm.Interfaces.ILinkDefinitionEnd.Description):
+				case nameof(Welletec.Polynom.Api.ILinkDefinitionEnd.Description):
 					EnqueuePropertyEvent(Meta.LinkDefinitionEnd, Meta.IntfAbleToHaveDescription.Description);
 					break;
-				case nameof(Wrapper.FullMdm.Interfaces.ILinkDefinitionEnd.FullName):
+				case nameof(Welletec.Polynom.Api.ILinkDefinitionEnd.FullName):
 					EnqueuePropertyEvent(Meta.LinkDefinitionEnd.FullName);
 					break;
-				case nameof(Wrapper.FullMdm.Interfaces.ILinkDefinitionEnd.ShortName):
+				case nameof(Welletec.Polynom.Api.ILinkDefinitionEnd.ShortName):
 					EnqueuePropertyEvent(Meta.LinkDefinitionEnd.ShortName);
 					break;
-				case nameof(Wrapper.FullMdm.Interfaces.ILinkDefinitionEnd.IsMultiple):
+				case nameof(Welletec.Polynom.Api.ILinkDefinitionEnd.IsMultiple):
 					EnqueuePropertyEvent(Meta.LinkDefinitionEnd.IsMultiple);
 					break;
-				case nameof(Wrapper.FullMdm.Interfaces.ILinkDefinitionEnd.Definition):
+				case nameof(Welletec.Polynom.Api.ILinkDefinitionEnd.Definition):
 					EnqueuePropertyEvent(Meta.LinkDefinitionEnd.Definition);
 					break;
-				case nameof(Wrapper.FullMdm.Interfaces.ILinkDefinitionEnd.OtherEnd):
+				case nameof(Welletec.Polynom.Api.ILinkDefinitionEnd.OtherEnd):
 					EnqueuePropertyEvent(Meta.LinkDefinitionEnd.OtherEnd);
 					break;
-				case nameof(Wrapper.FullMdm.Interfaces.ILinkDefinitionEnd.Aggregate):
+				case nameof(Welletec.Polynom.Api.ILinkDefinitionEnd.Aggregate):
 					EnqueuePropertyEvent(Meta.LinkDefinitionEnd.Aggregate);
 					break;
-				case nameof(Wrapper.FullMdm.Interfaces.ILinkDefinitionEnd.RefersAs):
+				case nameof(Welletec.Polynom.Api.ILinkDefinitionEnd.RefersAs):
 					EnqueuePropertyEvent(Meta.LinkDefinitionEnd.RefersAs);
 					break;
-				case nameof(Wrapper.FullMdm.Interfaces.ILinkDefinitionEnd.JoinPointsCount):
+				case nameof(Welletec.Polynom.Api.ILinkDefinitionEnd.JoinPointsCount):
 					EnqueuePropertyEvent(Meta.LinkDefinitionEnd.JoinPointsCount);
 					break;
-				case nameof(Wrapper.FullMdm.Interfaces.ILinkDefinitionEnd.AbsoluteCode):
+				case nameof(Welletec.Polynom.Api.ILinkDefinitionEnd.AbsoluteCode):
 					EnqueuePropertyEvent(Meta.LinkDefinitionEnd, Meta.IntfAbsoluteCodeableApiObject.AbsoluteCode);
 					break;
-				case nameof(Wrapper.FullMdm.Interfaces.ILinkDefinitionEnd.ComplexConditionForScopesRestriction):
+				case nameof(Welletec.Polynom.Api.ILinkDefinitionEnd.ComplexConditionForScopesRestriction):
 					EnqueuePropertyEvent(Meta.LinkDefinitionEnd.ComplexConditionForScopesRestriction);
 					break;
-				case nameof(Wrapper.FullMdm.Interfaces.ILinkDefinitionEnd.FinalScope):
+				case nameof(Welletec.Polynom.Api.ILinkDefinitionEnd.FinalScope):
 					EnqueuePropertyEvent(Meta.LinkDefinitionEnd.FinalScope);
 					break;
-				case nameof(Wrapper.FullMdm.Interfaces.ILinkDefinitionEnd.Id):
+				case nameof(Welletec.Polynom.Api.ILinkDefinitionEnd.Id):
 					EnqueuePropertyEvent(Meta.LinkDefinitionEnd, Meta.IntfAbleToHaveId.Id);
 					break;
 				default:

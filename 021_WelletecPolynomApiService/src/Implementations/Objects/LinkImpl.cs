@@ -95,7 +95,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 int options = operationImpl.GetParam<int>(1);
                 // Options arrive as a plain int and are cast to the wrapper enum without range
                 // checking, so an undefined value reaches LinkedWith unchanged.
-                return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((IPropertyOwnerScope)Link).LinkedWith(scope?.PropertyOwnerScope, (Wrapper.FullMdm.Enums.LinkedWithOptions)options)));
+                return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((IPropertyOwnerScope)Link).LinkedWith(scope?.PropertyOwnerScope, (Welletec.Polynom.Api.LinkedWithOptions)options)));
             }
             if (Meta.IntfPropertyOwnerScope.GetEnumerableWithTypesT.Match(index))
             {

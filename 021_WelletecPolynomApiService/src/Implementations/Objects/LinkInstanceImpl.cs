@@ -1,21 +1,15 @@
 using System.Collections.Generic;
 using System.Linq;
-using Welletec.Common.Tools;
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Metadata.Base;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Service.Implementations.Collections;
-using Welletec.Polynom.Api.Service.Implementations.External;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Objects;
-using Welletec.Polynom.Api.Service.Parameters;
-using Welletec.Polynom.Api.Service.Properties;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Wrapper.FullMdm.Enums;
+using Welletec.Polynom.Api;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitionGroups;
 using IWrapperPropertyOwner = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IPropertyOwner;
 using IWrapperPropertyValueOwner = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IPropertyValueOwner;
 using IPropertyQualifier = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IPropertyQualifier;
@@ -432,7 +426,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 		{
 			return ObjectManager.GetObjectImpl<PropertyCollectionImpl>(collectionId) ?? new PropertyCollectionImpl(ObjectManager, this, LinkInstance, collectionId);
 		}
-		public IProperty GetProperty(IPropertyQualifier propertyQualifier)
+		public Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties.IProperty GetProperty(Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IPropertyQualifier propertyQualifier)
 		{
 			// A fresh temporal owner-properties view is requested on every call. Both true flags
 			// are passed through to that view's GetProperty unchanged.

@@ -1,9 +1,6 @@
-using Welletec.Polynom.Api.DataContract.AsyncParams;
-using Welletec.Polynom.Api.DataContract.Identifier;
 using Welletec.Polynom.Api.Metadata;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
-using Welletec.Polynom.Api.Service.Implementations.Internal;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Common.Subscriptions;
@@ -168,9 +165,9 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             {
                 // The client sends an int, and the cast back to the wrapper enum does not check
                 // that the number is a defined member.
-                if (MailNotificationSystem.AuthenticationMechanism != (Wrapper.FullMdm.Enums.MailAuthenticationMechanism)value)
+                if (MailNotificationSystem.AuthenticationMechanism != (Welletec.Polynom.Api.MailAuthenticationMechanism)value)
                 {
-                    MailNotificationSystem.AuthenticationMechanism = (Wrapper.FullMdm.Enums.MailAuthenticationMechanism)value;
+                    MailNotificationSystem.AuthenticationMechanism = (Welletec.Polynom.Api.MailAuthenticationMechanism)value;
                 }
                 return true;
             }
@@ -195,9 +192,9 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
             if (Meta.MailNotificationSystem.SecureSocketOptions.Match(index))
             {
-                if (MailNotificationSystem.SecureSocketOptions != (Wrapper.FullMdm.Enums.MailSecureSocketOptions)value)
+                if (MailNotificationSystem.SecureSocketOptions != (Welletec.Polynom.Api.MailSecureSocketOptions)value)
                 {
-                    MailNotificationSystem.SecureSocketOptions = (Wrapper.FullMdm.Enums.MailSecureSocketOptions)value;
+                    MailNotificationSystem.SecureSocketOptions = (Welletec.Polynom.Api.MailSecureSocketOptions)value;
                 }
                 return true;
             }
@@ -213,9 +210,9 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
             if (Meta.MailNotificationSystem.BodyEncoding.Match(index))
             {
-                if (MailNotificationSystem.BodyEncoding != (Wrapper.FullMdm.Enums.MailBodyEncoding)value)
+                if (MailNotificationSystem.BodyEncoding != (Welletec.Polynom.Api.MailBodyEncoding)value)
                 {
-                    MailNotificationSystem.BodyEncoding = (Wrapper.FullMdm.Enums.MailBodyEncoding)value;
+                    MailNotificationSystem.BodyEncoding = (Welletec.Polynom.Api.MailBodyEncoding)value;
                 }
                 return true;
             }

@@ -1,9 +1,6 @@
-using Welletec.Polynom.Api.DataContract.AsyncParams;
-using Welletec.Polynom.Api.DataContract.Identifier;
 using Welletec.Polynom.Api.Metadata;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
-using Welletec.Polynom.Api.Service.Implementations.Internal;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Common.Subscriptions;

@@ -1,11 +1,8 @@
-using Welletec.Polynom.Api.DataContract.AsyncParams;
-using Welletec.Polynom.Api.DataContract.Identifier;
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Metadata;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Service.Implementations.Collections;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
-using Welletec.Polynom.Api.Service.Implementations.Internal;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Common.Subscriptions;
@@ -89,7 +86,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var storageType = operationImpl.GetParam<byte>(6);
                 // The new unit is returned as ApiObjectData, so the client gets a reference to the
                 // object rather than a copy of its values.
-                return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(MeasureEntity.CreateMeasureUnit(name, fromBasicFactor, fromBasicOffset, designation, code, id, (Wrapper.FullMdm.Enums.ObjectStorageType)storageType)));
+                return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(MeasureEntity.CreateMeasureUnit(name, fromBasicFactor, fromBasicOffset, designation, code, id, (Welletec.Polynom.Api.ObjectStorageType)storageType)));
             }
 
             // Delete comes from the IDeleteableApiObject interface metadata, not from

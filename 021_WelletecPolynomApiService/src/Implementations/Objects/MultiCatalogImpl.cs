@@ -29,33 +29,33 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         #endregion
 
         #region IAbleToHaveClassIdImpl
-        public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IAbleToHaveClassId AbleToHaveClassId { get { return MultiCatalog; } }
+        public Welletec.Polynom.Api.IAbleToHaveClassId AbleToHaveClassId { get { return MultiCatalog; } }
         #endregion
 
         #region ICatalogWithSecurityImpl
-        public Welletec.Polynom.Wrapper.FullMdm.Interfaces.ICatalogWithSecurity CatalogWithSecurity { get { return MultiCatalog; } }
+        public Welletec.Polynom.Api.ICatalogWithSecurity CatalogWithSecurity { get { return MultiCatalog; } }
         #endregion
 
         #region IConceptAppointerImpl
-        public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IConceptAppointer ConceptAppointer { get { return MultiCatalog; } }
+        public Welletec.Polynom.Api.IConceptAppointer ConceptAppointer { get { return MultiCatalog; } }
         public Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Appointing.IConceptAppointer ModelConceptAppointer { get; private set; }
         #endregion
 
         #region IFormulaAppointerImpl
-        public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IFormulaAppointer FormulaAppointer { get { return MultiCatalog; } }
+        public Welletec.Polynom.Api.IFormulaAppointer FormulaAppointer { get { return MultiCatalog; } }
         public Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas.IFormulaAppointer ModelFormulaAppointer { get; private set; }
         #endregion
 
         #region IReferenceEntryImpl
-        public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IReferenceEntry ReferenceEntry { get { return MultiCatalog; } }
+        public Welletec.Polynom.Api.IReferenceEntry ReferenceEntry { get { return MultiCatalog; } }
         #endregion
 
         #region IStructureItemWithSecurityImpl
-        public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IStructureItemWithSecurity StructureItemWithSecurity { get { return MultiCatalog; } }
+        public Welletec.Polynom.Api.IStructureItemWithSecurity StructureItemWithSecurity { get { return MultiCatalog; } }
         #endregion
 
         #region IStructureItemWithTableSettingsImpl
-        public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IStructureItemWithTableSettings StructureItemWithTableSettings { get { return MultiCatalog; } }
+        public Welletec.Polynom.Api.IStructureItemWithTableSettings StructureItemWithTableSettings { get { return MultiCatalog; } }
         #endregion
 
         #region Object methods
@@ -355,37 +355,37 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 // Cases use nameof on the wrapper interfaces, so a renamed wrapper property
                 // changes the key here; a notification whose name matches no case is dropped
                 // without an event.
-                case nameof(Welletec.Polynom.Wrapper.FullMdm.Interfaces.ICatalogWithSecurity.Security):
+                case nameof(Welletec.Polynom.Api.ICatalogWithSecurity.Security):
                     EnqueuePropertyEvent(Meta.MultiCatalog, Meta.IntfCatalogWithSecurity.Security);
                     break;
 
-                case nameof(Welletec.Polynom.Wrapper.FullMdm.Interfaces.IAbleToHaveClassId.ClassId):
+                case nameof(Welletec.Polynom.Api.IAbleToHaveClassId.ClassId):
                     EnqueuePropertyEvent(Meta.MultiCatalog, Meta.IntfAbleToHaveClassId.ClassId);
                     break;
-                case nameof(Welletec.Polynom.Wrapper.FullMdm.Interfaces.IReferenceEntry.IsEntry):
+                case nameof(Welletec.Polynom.Api.IReferenceEntry.IsEntry):
                     EnqueuePropertyEvent(Meta.MultiCatalog, Meta.IntfReferenceEntry.IsEntry);
                     break;
 
-                case nameof(Welletec.Polynom.Wrapper.FullMdm.Interfaces.IMultiCatalog.Reference):
+                case nameof(Welletec.Polynom.Api.IMultiCatalog.Reference):
                     // Reference is a property of the type itself, so only its own descriptor is
                     // enqueued, without Meta.MultiCatalog.
                     EnqueuePropertyEvent(Meta.MultiCatalog.Reference);
                     break;
 
-                case nameof(Welletec.Polynom.Wrapper.FullMdm.Interfaces.IConceptAppointer.SuperAppointer):
+                case nameof(Welletec.Polynom.Api.IConceptAppointer.SuperAppointer):
                     EnqueuePropertyEvent(Meta.MultiCatalog, Meta.IntfConceptAppointer.SuperAppointer);
                     break;
-                case nameof(Welletec.Polynom.Wrapper.FullMdm.Interfaces.IConceptAppointer.IsReverseOrder):
+                case nameof(Welletec.Polynom.Api.IConceptAppointer.IsReverseOrder):
                     EnqueuePropertyEvent(Meta.MultiCatalog, Meta.IntfConceptAppointer.IsReverseOrder);
                     break;
 
-                case nameof(Welletec.Polynom.Wrapper.FullMdm.Interfaces.IStructureItemWithTableSettings.TableSettings):
+                case nameof(Welletec.Polynom.Api.IStructureItemWithTableSettings.TableSettings):
                     EnqueuePropertyEvent(Meta.MultiCatalog, Meta.IntfStructureItemWithTableSettings.TableSettings);
                     break;
-                case nameof(Welletec.Polynom.Wrapper.FullMdm.Interfaces.IStructureItemWithTableSettings.TableSettingsAreOverriddenForCurrentUser):
+                case nameof(Welletec.Polynom.Api.IStructureItemWithTableSettings.TableSettingsAreOverriddenForCurrentUser):
                     EnqueuePropertyEvent(Meta.MultiCatalog, Meta.IntfStructureItemWithTableSettings.TableSettingsAreOverriddenForCurrentUser);
                     break;
-                case nameof(Welletec.Polynom.Wrapper.FullMdm.Interfaces.IStructureItemWithTableSettings.TableSettingsForCurrentUser):
+                case nameof(Welletec.Polynom.Api.IStructureItemWithTableSettings.TableSettingsForCurrentUser):
                     EnqueuePropertyEvent(Meta.MultiCatalog, Meta.IntfStructureItemWithTableSettings.TableSettingsForCurrentUser);
                     break;
             }

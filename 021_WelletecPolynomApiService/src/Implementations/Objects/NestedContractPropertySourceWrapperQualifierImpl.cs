@@ -1,17 +1,16 @@
-using Welletec.Polynom.Api.DataContract.Objects;
-using Welletec.Polynom.Api.Metadata.Base;
-using Welletec.Polynom.Api.Metadata.Meta;
-using Welletec.Polynom.Api.Metadata.Metas;
-using Welletec.Polynom.Api.Service.Implementations.Interfaces;
-using Welletec.Polynom.Api.Service.Implementations.Operations;
-using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search;
-
 namespace Welletec.Polynom.Api.Service.Implementations.Objects
 {
+    using Welletec.Polynom.Api.DataContract.Objects;
+    using Welletec.Polynom.Api.Metadata.Base;
+    using Welletec.Polynom.Api.Metadata.Meta;
+    using Welletec.Polynom.Api.Metadata.Metas;
+    using Welletec.Polynom.Api.Service.Implementations.Interfaces;
+    using Welletec.Polynom.Api.Service.Implementations.Operations;
+    using Welletec.Polynom.Api.Service.Internal;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search;
     #region Класс квалификатора назначаемых объектов с привязкой к вложенному контракту, определяющему источник свойства.
 
     /// <summary>

@@ -4,12 +4,10 @@ using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Internal.Extensions;
 using Welletec.Polynom.Wrapper;
 using Welletec.Polynom.Wrapper.FullMdm;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
-using Welletec.Polynom.Wrapper.FullMdm.Enums;
-using Welletec.Polynom.Api.DataContract.Enums;
+using Welletec.Polynom.Api;
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Tools;
 
@@ -91,7 +89,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             if (Meta.NotificationSystem.NotificationTypes.Match(index))
             {
                 var current = NotificationSystem.NotificationTypes;
-                var newValue = (Wrapper.FullMdm.Enums.NotificationTypes)value;
+                var newValue = (Welletec.Polynom.Api.NotificationTypes)value;
                 // The wrapper is written only when the value really differs, so setting the same
                 // value raises no change notification.
                 if (current != newValue)

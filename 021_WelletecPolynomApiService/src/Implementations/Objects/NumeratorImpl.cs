@@ -4,13 +4,11 @@ using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Internal.Extensions;
 using Welletec.Polynom.Wrapper;
 using Welletec.Polynom.Wrapper.FullMdm;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
-using Welletec.Polynom.Wrapper.FullMdm.Enums;
+using Welletec.Polynom.Api;
 using System;
-using Welletec.Polynom.Api.DataContract.Enums;
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Tools;
 

@@ -4,13 +4,11 @@ using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Internal.Extensions;
 using Welletec.Polynom.Wrapper;
 using Welletec.Polynom.Wrapper.FullMdm;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
-using Welletec.Polynom.Wrapper.FullMdm.Enums;
+using Welletec.Polynom.Api;
 using System;
-using Welletec.Polynom.Api.DataContract.Enums;
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Tools;
 
@@ -77,7 +75,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             {
                 // The wide operation is read as a plain parameter, not through an implementation
                 // object, so it gets no validity check here.
-                var wideOperation = operationImpl.GetParam<Wrapper.FullMdm.Interfaces.IWideOperation>(0);
+                var wideOperation = operationImpl.GetParam<Welletec.Polynom.Api.IWideOperation>(0);
                 var owner = operationImpl.GetParamImpl<IPropertyValueOwnerImpl>(1);
                 if (owner != null)
                     owner.EnsureValidOrNull(nameof(owner));
@@ -109,8 +107,8 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var dataFullMdm = dataImpl?.OpticPropertyValue;
                 // Validation runs only when the wrapped value is an API object; any other value,
                 // or null, is passed through without a check.
-                if (dataFullMdm is Wrapper.FullMdm.Interfaces.IApiObject)
-                    (dataFullMdm as Wrapper.FullMdm.Interfaces.IApiObject).EnsureValidOrNull(nameof(data));
+                if (dataFullMdm is Welletec.Polynom.Api.IApiObject)
+                    (dataFullMdm as Welletec.Polynom.Api.IApiObject).EnsureValidOrNull(nameof(data));
                 var result = OpticPropertyDefinition.AssignOpticPropertyValue(owner?.PropertyValueOwner, contract?.Contract, dataFullMdm);
                 return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(result));
             }

@@ -1,15 +1,10 @@
 using Welletec.Polynom.Api.Metadata.Base;
-using Welletec.Polynom.Api.Metadata.Enums;
 using Welletec.Polynom.Api.Metadata.Meta;
-using Welletec.Polynom.Api.Metadata.Meta.Meta;
-using Welletec.Polynom.Api.Service.Implementations.BaseApiObjects;
 using Welletec.Polynom.Api.Service.Implementations.Collections;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Internal.Contracts;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Wrapper.FullMdm.Interfaces.Common;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 
@@ -19,13 +14,13 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 /// </summary>
 internal class OpticPropertyValueImpl : PropertyValueImpl, IOpticPropertyValueImpl
 {
-    internal OpticPropertyValueImpl(ObjectManager objectManager, Wrapper.FullMdm.Interfaces.IOpticPropertyValue fullMdmOpticPropertyValue)
+    internal OpticPropertyValueImpl(ObjectManager objectManager, Welletec.Polynom.Api.IOpticPropertyValue fullMdmOpticPropertyValue)
         : base(objectManager, Meta.OpticPropertyValue, fullMdmOpticPropertyValue)
     {
         OpticPropertyValue = fullMdmOpticPropertyValue;
     }
     
-    public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IOpticPropertyValue OpticPropertyValue { get; }
+    public Welletec.Polynom.Api.IOpticPropertyValue OpticPropertyValue { get; }
 
     /// <summary>
     /// The base class gets the first chance at every index, so an index it claims is never handled
@@ -107,22 +102,22 @@ internal class OpticPropertyValueImpl : PropertyValueImpl, IOpticPropertyValueIm
         base.ProcessPropertyChangedEvent(publisher, propertyName);
         switch (propertyName)
         {
-            case nameof (Wrapper.FullMdm.Interfaces.IOpticPropertyValue.Ambient):
+            case nameof (Welletec.Polynom.Api.IOpticPropertyValue.Ambient):
                 EnqueuePropertyEvent(Meta.OpticPropertyValue.Ambient);
                 break;
-            case nameof (Wrapper.FullMdm.Interfaces.IOpticPropertyValue.Diffuse):
+            case nameof (Welletec.Polynom.Api.IOpticPropertyValue.Diffuse):
                 EnqueuePropertyEvent(Meta.OpticPropertyValue.Diffuse);
                 break;
-            case nameof (Wrapper.FullMdm.Interfaces.IOpticPropertyValue.Emission):
+            case nameof (Welletec.Polynom.Api.IOpticPropertyValue.Emission):
                 EnqueuePropertyEvent(Meta.OpticPropertyValue.Emission);
                 break;
-            case nameof (Wrapper.FullMdm.Interfaces.IOpticPropertyValue.Shininess):
+            case nameof (Welletec.Polynom.Api.IOpticPropertyValue.Shininess):
                 EnqueuePropertyEvent(Meta.OpticPropertyValue.Shininess);
                 break;
-            case nameof (Wrapper.FullMdm.Interfaces.IOpticPropertyValue.Specularity):
+            case nameof (Welletec.Polynom.Api.IOpticPropertyValue.Specularity):
                 EnqueuePropertyEvent(Meta.OpticPropertyValue.Specularity);
                 break;
-            case nameof (Wrapper.FullMdm.Interfaces.IOpticPropertyValue.Transparency):
+            case nameof (Welletec.Polynom.Api.IOpticPropertyValue.Transparency):
                 EnqueuePropertyEvent(Meta.OpticPropertyValue.Transparency);
                 break;
         }

@@ -1,16 +1,11 @@
 using Welletec.Polynom.Api.Metadata;
 using Welletec.Polynom.Api.Metadata.Base;
-using Welletec.Polynom.Api.Metadata.Enums;
 using Welletec.Polynom.Api.Metadata.Meta;
-using Welletec.Polynom.Api.Metadata.Meta.Meta;
-using Welletec.Polynom.Api.Service.Implementations.BaseApiObjects;
 using Welletec.Polynom.Api.Service.Implementations.Collections;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Internal.Contracts;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Wrapper.FullMdm.Interfaces.Common;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 
@@ -20,13 +15,13 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 /// </summary>
 internal class OverlappedAppointedConceptImpl : ModelObjectImpl, IOverlappedAppointedConceptImpl
 {
-    internal OverlappedAppointedConceptImpl(ObjectManager objectManager, Wrapper.FullMdm.Interfaces.IOverlappedAppointedConcept fullMdmOverlappedAppointedConcept)
+    internal OverlappedAppointedConceptImpl(ObjectManager objectManager, Welletec.Polynom.Api.IOverlappedAppointedConcept fullMdmOverlappedAppointedConcept)
         : base(objectManager, Meta.OverlappedAppointedConcept, fullMdmOverlappedAppointedConcept, true)
     {
         OverlappedAppointedConcept = fullMdmOverlappedAppointedConcept;
     }
     
-    public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IOverlappedAppointedConcept OverlappedAppointedConcept { get; }
+    public Welletec.Polynom.Api.IOverlappedAppointedConcept OverlappedAppointedConcept { get; }
 
     /// <summary>
     /// This type adds no operations of its own, so only the base operations run.
@@ -96,13 +91,13 @@ internal class OverlappedAppointedConceptImpl : ModelObjectImpl, IOverlappedAppo
         base.ProcessPropertyChangedEvent(publisher, propertyName);
         switch (propertyName)
         {
-            case nameof (Wrapper.FullMdm.Interfaces.IOverlappedAppointedConcept.IsDisabled):
+            case nameof (Welletec.Polynom.Api.IOverlappedAppointedConcept.IsDisabled):
                 EnqueuePropertyEvent(Meta.OverlappedAppointedConcept.IsDisabled);
                 break;
-            case nameof (Wrapper.FullMdm.Interfaces.IOverlappedAppointedConcept.ConceptAppointer):
+            case nameof (Welletec.Polynom.Api.IOverlappedAppointedConcept.ConceptAppointer):
                 EnqueuePropertyEvent(Meta.OverlappedAppointedConcept.ConceptAppointer);
                 break;
-            case nameof (Wrapper.FullMdm.Interfaces.IOverlappedAppointedConcept.AppointedConcept):
+            case nameof (Welletec.Polynom.Api.IOverlappedAppointedConcept.AppointedConcept):
                 EnqueuePropertyEvent(Meta.OverlappedAppointedConcept.AppointedConcept);
                 break;
         }

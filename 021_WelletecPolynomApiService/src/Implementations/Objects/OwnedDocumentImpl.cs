@@ -1,16 +1,11 @@
 using Welletec.Polynom.Api.Metadata;
 using Welletec.Polynom.Api.Metadata.Base;
-using Welletec.Polynom.Api.Metadata.Enums;
 using Welletec.Polynom.Api.Metadata.Meta;
-using Welletec.Polynom.Api.Metadata.Meta.Meta;
-using Welletec.Polynom.Api.Service.Implementations.BaseApiObjects;
 using Welletec.Polynom.Api.Service.Implementations.Collections;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Internal.Contracts;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Wrapper.FullMdm.Interfaces.Common;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 
@@ -19,13 +14,13 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 /// </summary>
 internal class OwnedDocumentImpl : ModelObjectImpl, IOwnedDocumentImpl
 {
-    internal OwnedDocumentImpl(ObjectManager objectManager, Wrapper.FullMdm.Interfaces.IOwnedDocument fullMdmOwnedDocument)
+    internal OwnedDocumentImpl(ObjectManager objectManager, Welletec.Polynom.Api.IOwnedDocument fullMdmOwnedDocument)
         : base(objectManager, Meta.OwnedDocument, fullMdmOwnedDocument, true)
     {
         OwnedDocument = fullMdmOwnedDocument;
     }
     
-    public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IOwnedDocument OwnedDocument { get; }
+    public Welletec.Polynom.Api.IOwnedDocument OwnedDocument { get; }
 
     /// <summary>
     /// Only the base operations are available for this type.
@@ -78,10 +73,10 @@ internal class OwnedDocumentImpl : ModelObjectImpl, IOwnedDocumentImpl
         base.ProcessPropertyChangedEvent(publisher, propertyName);
         switch (propertyName)
         {
-            case nameof (Wrapper.FullMdm.Interfaces.IOwnedDocument.Document):
+            case nameof (Welletec.Polynom.Api.IOwnedDocument.Document):
                 EnqueuePropertyEvent(Meta.OwnedDocument.Document);
                 break;
-            case nameof (Wrapper.FullMdm.Interfaces.IOwnedDocument.DocumentOwner):
+            case nameof (Welletec.Polynom.Api.IOwnedDocument.DocumentOwner):
                 EnqueuePropertyEvent(Meta.OwnedDocument.DocumentOwner);
                 break;
         }

@@ -1,17 +1,11 @@
-using Welletec.Polynom.Api.Global;
 using Welletec.Polynom.Api.Metadata;
 using Welletec.Polynom.Api.Metadata.Base;
-using Welletec.Polynom.Api.Metadata.Enums;
 using Welletec.Polynom.Api.Metadata.Meta;
-using Welletec.Polynom.Api.Metadata.Meta.Meta;
-using Welletec.Polynom.Api.Service.Implementations.BaseApiObjects;
 using Welletec.Polynom.Api.Service.Implementations.Collections;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Internal.Contracts;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Wrapper.FullMdm.Interfaces.Common;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 
@@ -21,29 +15,29 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 /// </summary>
 internal class PermissionImpl : ModelObjectImpl, IPermissionImpl
 {
-    internal PermissionImpl(ObjectManager objectManager, Wrapper.FullMdm.Interfaces.IPermission fullMdmPermission)
+    internal PermissionImpl(ObjectManager objectManager, Welletec.Polynom.Api.IPermission fullMdmPermission)
         : base(objectManager, Meta.Permission, fullMdmPermission, true)
     {
         Permission = fullMdmPermission;
     }
     
-    public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IPermission Permission { get; }
+    public Welletec.Polynom.Api.IPermission Permission { get; }
 
     /// <summary>
     /// These interface views all return the same wrapped permission, each exposed under one of its
     /// interface types.
     /// </summary>
-    public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IAbleToHaveChangeableName AbleToHaveChangeableName => Permission;
+    public Welletec.Polynom.Api.IAbleToHaveChangeableName AbleToHaveChangeableName => Permission;
 
-    public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IAbleToHaveDescription AbleToHaveDescription => Permission;
+    public Welletec.Polynom.Api.IAbleToHaveDescription AbleToHaveDescription => Permission;
 
-    public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IAbleToHaveId AbleToHaveId => Permission;
+    public Welletec.Polynom.Api.IAbleToHaveId AbleToHaveId => Permission;
 
-    public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IAbleToHaveName AbleToHaveName => Permission;
+    public Welletec.Polynom.Api.IAbleToHaveName AbleToHaveName => Permission;
 
-    public Welletec.Polynom.Wrapper.FullMdm.Interfaces.ICodeableApiObject CodeableApiObject => Permission;
+    public Welletec.Polynom.Api.ICodeableApiObject CodeableApiObject => Permission;
 
-    public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IDeleteableApiObject DeleteableApiObject => Permission;
+    public Welletec.Polynom.Api.IDeleteableApiObject DeleteableApiObject => Permission;
 
     public override bool ExecuteOperation(SyncOverAsyncOperationImpl operationImpl, byte index)
     {
@@ -156,19 +150,19 @@ internal class PermissionImpl : ModelObjectImpl, IPermissionImpl
         base.ProcessPropertyChangedEvent(publisher, propertyName);
         switch (propertyName)
         {
-            case nameof (Wrapper.FullMdm.Interfaces.IAbleToHaveChangeableName.Name):
+            case nameof (Welletec.Polynom.Api.IAbleToHaveChangeableName.Name):
                 EnqueuePropertyEvent(Meta.Permission, Meta.IntfAbleToHaveChangeableName.Name);
                 break;
-            case nameof (Wrapper.FullMdm.Interfaces.IAbleToHaveDescription.Description):
+            case nameof (Welletec.Polynom.Api.IAbleToHaveDescription.Description):
                 EnqueuePropertyEvent(Meta.Permission, Meta.IntfAbleToHaveDescription.Description);
                 break;
-            case nameof (Wrapper.FullMdm.Interfaces.ICodeableApiObject.Code):
+            case nameof (Welletec.Polynom.Api.ICodeableApiObject.Code):
                 EnqueuePropertyEvent(Meta.Permission, Meta.IntfCodeableApiObject.Code);
                 break;
-            case nameof (Wrapper.FullMdm.Interfaces.IPermission.CurrentUserHasPermission):
+            case nameof (Welletec.Polynom.Api.IPermission.CurrentUserHasPermission):
                 EnqueuePropertyEvent(Meta.Permission.CurrentUserHasPermission);
                 break;
-            case nameof (Wrapper.FullMdm.Interfaces.IAbleToHaveId.Id):
+            case nameof (Welletec.Polynom.Api.IAbleToHaveId.Id):
                 EnqueuePropertyEvent(Meta.Permission, Meta.IntfAbleToHaveId.Id);
                 break;
         }

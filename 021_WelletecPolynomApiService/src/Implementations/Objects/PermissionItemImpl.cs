@@ -1,16 +1,11 @@
 using Welletec.Polynom.Api.Metadata;
 using Welletec.Polynom.Api.Metadata.Base;
-using Welletec.Polynom.Api.Metadata.Enums;
 using Welletec.Polynom.Api.Metadata.Meta;
-using Welletec.Polynom.Api.Metadata.Meta.Meta;
-using Welletec.Polynom.Api.Service.Implementations.BaseApiObjects;
 using Welletec.Polynom.Api.Service.Implementations.Collections;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Internal.Contracts;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Wrapper.FullMdm.Interfaces.Common;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 
@@ -20,13 +15,13 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 /// </summary>
 internal class PermissionItemImpl : ModelObjectImpl, IPermissionItemImpl
 {
-    internal PermissionItemImpl(ObjectManager objectManager, Wrapper.FullMdm.Interfaces.IPermissionItem fullMdmPermissionItem)
+    internal PermissionItemImpl(ObjectManager objectManager, Welletec.Polynom.Api.IPermissionItem fullMdmPermissionItem)
         : base(objectManager, Meta.PermissionItem, fullMdmPermissionItem, true)
     {
         PermissionItem = fullMdmPermissionItem;
     }
     
-    public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IPermissionItem PermissionItem { get; }
+    public Welletec.Polynom.Api.IPermissionItem PermissionItem { get; }
 
     protected override bool GetValue(byte index, out object value)
     {
@@ -81,13 +76,13 @@ internal class PermissionItemImpl : ModelObjectImpl, IPermissionItemImpl
         base.ProcessPropertyChangedEvent(publisher, propertyName);
         switch (propertyName)
         {
-            case nameof (Wrapper.FullMdm.Interfaces.IPermissionItem.Value):
+            case nameof (Welletec.Polynom.Api.IPermissionItem.Value):
                 EnqueuePropertyEvent(Meta.PermissionItem.Value);
                 break;
-            case nameof (Wrapper.FullMdm.Interfaces.IPermissionItem.Role):
+            case nameof (Welletec.Polynom.Api.IPermissionItem.Role):
                 EnqueuePropertyEvent(Meta.PermissionItem.Role);
                 break;
-            case nameof (Wrapper.FullMdm.Interfaces.IPermissionItem.Permission):
+            case nameof (Welletec.Polynom.Api.IPermissionItem.Permission):
                 EnqueuePropertyEvent(Meta.PermissionItem.Permission);
                 break;
         }

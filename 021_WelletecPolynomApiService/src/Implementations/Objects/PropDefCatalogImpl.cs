@@ -1,12 +1,11 @@
 using System;
 using Welletec.Polynom.Api.Metadata.Meta;
-using Welletec.Polynom.Api.Metadata.Wrapper;
 using Welletec.Polynom.Api.Service.Implementations.Collections;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Wrapper.FullMdm.Enums;
+using Welletec.Polynom.Api;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
 
 // ReSharper disable RedundantCheckBeforeAssignment

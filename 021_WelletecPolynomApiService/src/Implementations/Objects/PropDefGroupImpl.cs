@@ -8,7 +8,7 @@ using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Collections;
 
-using Welletec.Polynom.Wrapper.FullMdm.Enums;
+using Welletec.Polynom.Api;
 
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
 

@@ -18,7 +18,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
     using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes;
     using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
     using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints;
-    using IPropertyOwnerScope = Welletec.Polynom.Wrapper.FullMdm.Interfaces.IPropertyOwnerScope;
+    using IPropertyOwnerScope = Welletec.Polynom.Api.IPropertyOwnerScope;
     using LinkedWithOptions = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes.LinkedWithOptions;
 
     // ReSharper disable once CheckNamespace

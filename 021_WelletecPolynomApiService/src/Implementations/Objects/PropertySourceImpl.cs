@@ -10,13 +10,8 @@ using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions;
 using Welletec.Polynom.Common.Subscriptions;
 using Wrapper = Welletec.Polynom.Wrapper;
-using Baseline = Welletec.Polynom.Baseline;
-using MetaHelper = Welletec.Polynom.Api.Service.Internal.MetaHelper;
 using Welletec.Polynom.Api.Metadata.Base;
-using Welletec.Polynom.Api.Metadata.Augments.Fields;
 using Welletec.Polynom.Wrapper.Common;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.General;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Values;
 
 #pragma warning disable IDE0032
 #pragma warning disable IDE0072

@@ -1,21 +1,13 @@
 namespace Welletec.Polynom.Api.Service.Implementations.Objects
 {
-  using Welletec.Polynom.Api.Service.Implementations.Buffers;
   using Welletec.Polynom.Api.Service.Implementations.Collections;
-  using Welletec.Polynom.Api.Service.Implementations.Enums;
   using Welletec.Polynom.Api.Service.Implementations.Interfaces;
   using Welletec.Polynom.Api.Service.Implementations.Operations;
   using Welletec.Polynom.Api.Service.Internal;
-  using Welletec.Polynom.Api.Use.Common.Enums;
-  using Welletec.Polynom.Api.Use.Common.Extensions;
-  using Welletec.Polynom.Api.Use.Common.Reflection;
-  using Welletec.Polynom.Api.Use.Interfaces;
-  using Welletec.Polynom.Api.Use.Objects;
   using Welletec.Polynom.Common.Subscriptions;
   using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-  using Welletec.Polynom.Wrapper.Common.Extensions.Model.Proxy;
   using Welletec.Polynom.Wrapper.FullMdm.Engine;
-  using Welletec.Polynom.Wrapper.FullMdm.Enums;
+  using Welletec.Polynom.Api;
   using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
   using global::System;
   using global::System.Linq;
@@ -28,31 +20,31 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
   /// </summary>
   internal class ReferenceImpl : ModelObjectImpl, IReferenceImpl
   {
-    internal ReferenceImpl(ObjectManager objectManager, Wrapper.FullMdm.Interfaces.IReference fullMdmReference) 
+    internal ReferenceImpl(ObjectManager objectManager, Welletec.Polynom.Api.IReference fullMdmReference) 
       : base(objectManager, Metadata.Meta.Meta.Reference, fullMdmReference, true)
     {
       this.Reference = fullMdmReference;
     }
 
-    public Wrapper.FullMdm.Interfaces.IReference Reference { get; }
+    public Welletec.Polynom.Api.IReference Reference { get; }
 
     #region Interface implementations
 
-    public Wrapper.FullMdm.Interfaces.IAbleToHaveChangeableName AbleToHaveChangeableName => this.Reference;
+    public Welletec.Polynom.Api.IAbleToHaveChangeableName AbleToHaveChangeableName => this.Reference;
 
-    public Wrapper.FullMdm.Interfaces.IAbleToHaveDescription AbleToHaveDescription => this.Reference;
+    public Welletec.Polynom.Api.IAbleToHaveDescription AbleToHaveDescription => this.Reference;
 
-    public Wrapper.FullMdm.Interfaces.IAbleToHaveIcon AbleToHaveIcon => this.Reference;
+    public Welletec.Polynom.Api.IAbleToHaveIcon AbleToHaveIcon => this.Reference;
 
-    public Wrapper.FullMdm.Interfaces.IAbleToHaveId AbleToHaveId => this.Reference;
+    public Welletec.Polynom.Api.IAbleToHaveId AbleToHaveId => this.Reference;
 
-    public Wrapper.FullMdm.Interfaces.IAbleToHaveName AbleToHaveName => this.Reference;
+    public Welletec.Polynom.Api.IAbleToHaveName AbleToHaveName => this.Reference;
 
-    public Wrapper.FullMdm.Interfaces.IDeleteableApiObject DeleteableApiObject => this.Reference;
+    public Welletec.Polynom.Api.IDeleteableApiObject DeleteableApiObject => this.Reference;
 
-    public Wrapper.FullMdm.Interfaces.ILocateableApiObject LocateableApiObject => this.Reference;
+    public Welletec.Polynom.Api.ILocateableApiObject LocateableApiObject => this.Reference;
 
-    public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IStructureItem StructureItem => this.Reference;
+    public Welletec.Polynom.Api.IStructureItem StructureItem => this.Reference;
 
     #endregion
 
@@ -351,31 +343,31 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
       {
         // Each case maps a wrapper property name to its API metadata member. A property added to
         // GetValue needs a case here as well, or clients will not be told when it changes.
-        case nameof(Wrapper.FullMdm.Interfaces.IReference.Name):
+        case nameof(Welletec.Polynom.Api.IReference.Name):
           this.EnqueuePropertyEvent(Api.Metadata.Meta.Meta.Reference, Metadata.Meta.Meta.IntfAbleToHaveChangeableName.Name);
           break;
 
-        case nameof(Wrapper.FullMdm.Interfaces.IReference.IconCode):
+        case nameof(Welletec.Polynom.Api.IReference.IconCode):
           this.EnqueuePropertyEvent(Api.Metadata.Meta.Meta.Reference, Metadata.Meta.Meta.IntfAbleToHaveIcon.IconCode);
           break;
 
-        case nameof(Wrapper.FullMdm.Interfaces.IReference.Description):
+        case nameof(Welletec.Polynom.Api.IReference.Description):
           this.EnqueuePropertyEvent(Api.Metadata.Meta.Meta.Reference, Metadata.Meta.Meta.IntfAbleToHaveDescription.Description);
           break;
 
-        case nameof(Wrapper.FullMdm.Interfaces.IReference.DocumentCatalog):
+        case nameof(Welletec.Polynom.Api.IReference.DocumentCatalog):
           this.EnqueuePropertyEvent(Api.Metadata.Meta.Meta.Reference.DocumentCatalog);
           break;
 
-        case nameof(Wrapper.FullMdm.Interfaces.IReference.Security):
+        case nameof(Welletec.Polynom.Api.IReference.Security):
           this.EnqueuePropertyEvent(Api.Metadata.Meta.Meta.Reference.Security);
           break;
 
-        case nameof(Wrapper.FullMdm.Interfaces.IReference.ViewpointCatalog):
+        case nameof(Welletec.Polynom.Api.IReference.ViewpointCatalog):
           this.EnqueuePropertyEvent(Api.Metadata.Meta.Meta.Reference.ViewpointCatalog);
           break;
 
-        case nameof(Wrapper.FullMdm.Interfaces.IReference.Id):
+        case nameof(Welletec.Polynom.Api.IReference.Id):
           this.EnqueuePropertyEvent(Api.Metadata.Meta.Meta.Reference, Metadata.Meta.Meta.IntfAbleToHaveId.Id);
           break;
 
@@ -384,7 +376,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
       }
     }
     #endregion
-    public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IPropertyOwnerScope PropertyOwnerScope => this.Reference;
+    public Welletec.Polynom.Api.IPropertyOwnerScope PropertyOwnerScope => this.Reference;
 
 
   }

@@ -1,17 +1,10 @@
 namespace Welletec.Polynom.Api.Service.Implementations.Objects
 {
-  using Welletec.Polynom.Api.Service.Implementations.Buffers;
-  using Welletec.Polynom.Api.Service.Implementations.Enums;
   using Welletec.Polynom.Api.Service.Implementations.Interfaces;
   using Welletec.Polynom.Api.Service.Implementations.Operations;
   using Welletec.Polynom.Api.Service.Internal;
-  using Welletec.Polynom.Api.Use.Common.Extensions;
-  using Welletec.Polynom.Api.Use.Common.Reflection;
-  using Welletec.Polynom.Api.Use.Interfaces;
-  using Welletec.Polynom.Api.Use.Objects;
   using Welletec.Polynom.Common.Subscriptions;
   using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-  using Welletec.Polynom.Wrapper.Common.Extensions.Model.Proxy;
 
   /// <summary>
   /// Remote view of a single access right on a reference book. Only its subject is exposed, and
@@ -21,14 +14,14 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
   {
     #region Construction and destruction
 
-    internal ReferenceRightImpl(ObjectManager objectManager, Wrapper.FullMdm.Interfaces.IReferenceRight fullMdmReferenceRight) 
+    internal ReferenceRightImpl(ObjectManager objectManager, Welletec.Polynom.Api.IReferenceRight fullMdmReferenceRight) 
       : base(objectManager, Metadata.Meta.Meta.ReferenceRight, fullMdmReferenceRight, true)
     {
       this.ReferenceRight = fullMdmReferenceRight;
     }
     #endregion
 
-    public Wrapper.FullMdm.Interfaces.IReferenceRight ReferenceRight { get; }
+    public Welletec.Polynom.Api.IReferenceRight ReferenceRight { get; }
 
     #region Operations
 
@@ -74,7 +67,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
     {
       base.ProcessPropertyChangedEvent(publisher, propertyName);
 
-      if (propertyName == nameof(Wrapper.FullMdm.Interfaces.IReferenceRight.Subject))
+      if (propertyName == nameof(Welletec.Polynom.Api.IReferenceRight.Subject))
         this.EnqueuePropertyEvent(Api.Metadata.Meta.Meta.ReferenceRight.Subject);
     }
     #endregion

@@ -1,17 +1,11 @@
 namespace Welletec.Polynom.Api.Service.Implementations.Objects
 {
-  using Welletec.Polynom.Api.Service.Implementations.Buffers;
   using Welletec.Polynom.Api.Service.Implementations.Collections;
   using Welletec.Polynom.Api.Service.Implementations.Interfaces;
   using Welletec.Polynom.Api.Service.Implementations.Operations;
   using Welletec.Polynom.Api.Service.Internal;
-  using Welletec.Polynom.Api.Use.Common.Extensions;
-  using Welletec.Polynom.Api.Use.Common.Reflection;
-  using Welletec.Polynom.Api.Use.Interfaces;
-  using Welletec.Polynom.Api.Use.Objects;
   using Welletec.Polynom.Common.Subscriptions;
   using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-  using Welletec.Polynom.Wrapper.Common.Extensions.Model.Proxy;
 
   /// <summary>
   /// Remote view of a reference book's access rights. It adds and removes rights per subject, lists
@@ -21,13 +15,13 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
   {
     #region Construction and destruction
 
-    internal ReferenceSecurityImpl(ObjectManager objectManager, Wrapper.FullMdm.Interfaces.IReferenceSecurity fullMdmReferenceSecurity)
+    internal ReferenceSecurityImpl(ObjectManager objectManager, Welletec.Polynom.Api.IReferenceSecurity fullMdmReferenceSecurity)
       : base(objectManager, Metadata.Meta.Meta.ReferenceSecurity, fullMdmReferenceSecurity, true)
     {
       this.ReferenceSecurity = fullMdmReferenceSecurity;
     }
 
-    public Wrapper.FullMdm.Interfaces.IReferenceSecurity ReferenceSecurity { get; }
+    public Welletec.Polynom.Api.IReferenceSecurity ReferenceSecurity { get; }
     #endregion
 
     #region Operations
@@ -99,11 +93,11 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
       switch (propertyName)
       {
-        case nameof(Wrapper.FullMdm.Interfaces.IReferenceSecurity.Reference):
+        case nameof(Welletec.Polynom.Api.IReferenceSecurity.Reference):
           this.EnqueuePropertyEvent(Api.Metadata.Meta.Meta.ReferenceSecurity.Reference);
           break;
 
-        case nameof(Wrapper.FullMdm.Interfaces.IReferenceSecurity.CurrentUserCanEditReferenceStructure):
+        case nameof(Welletec.Polynom.Api.IReferenceSecurity.CurrentUserCanEditReferenceStructure):
           this.EnqueuePropertyEvent(Api.Metadata.Meta.Meta.ReferenceSecurity.CurrentUserCanEditReferenceStructure);
           break;
       }

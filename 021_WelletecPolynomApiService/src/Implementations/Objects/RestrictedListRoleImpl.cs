@@ -7,7 +7,6 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
     using Welletec.Polynom.Api.Service.Implementations.Interfaces;
     using Welletec.Polynom.Api.Service.Implementations.Operations;
     using Welletec.Polynom.Api.Service.Internal;
-    using Welletec.Polynom.Api.Service.Internal.Tasks;
     using Welletec.Polynom.Common;
     using Welletec.Polynom.Common.Subscriptions;
     using Welletec.Polynom.Wrapper.FullMdm.Interfaces;

@@ -1,4 +1,3 @@
-using Welletec.Polynom.Api.Exceptions;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;

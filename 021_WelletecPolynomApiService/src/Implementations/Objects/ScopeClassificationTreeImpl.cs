@@ -1,4 +1,3 @@
-using Welletec.Polynom.Api.Metadata.Meta.Meta;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;

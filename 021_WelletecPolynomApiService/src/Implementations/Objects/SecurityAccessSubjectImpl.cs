@@ -1,6 +1,5 @@
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Metadata.Meta.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;

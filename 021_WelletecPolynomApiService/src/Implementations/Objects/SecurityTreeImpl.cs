@@ -1,4 +1,3 @@
-using Welletec.Polynom.Api.Service.Extensions;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Common.Subscriptions;

@@ -11,13 +11,12 @@ using Welletec.Polynom.Api.Service.Implementations.Enumerators;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Internal.Extensions;
 using Welletec.Polynom.Api.Service.Query;
 using Welletec.Polynom.Api.Service.Resources;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Concurrency.Interfaces;
 using Welletec.Polynom.Engine.Core;
-using Welletec.Polynom.Wrapper.FullMdm.Enums;
+using Welletec.Polynom.Api;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
 
 using ApiTypeMeta = Welletec.Polynom.Api.Metadata.Meta.Meta;

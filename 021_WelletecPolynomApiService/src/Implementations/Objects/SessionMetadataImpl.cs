@@ -29,7 +29,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			{
 				// The parameter travels as a ushort and is cast straight to PropertyType, so an
 				// unmatched number still passes as an enum value.
-				var propertyType = (Wrapper.FullMdm.Enums.PropertyType)operationImpl.GetParam<ushort>(0);
+				var propertyType = (Welletec.Polynom.Api.PropertyType)operationImpl.GetParam<ushort>(0);
 
 				return operationImpl.ReturnResult(ObjectManager.GetPropertyDefinitionMetadata(ObjectManager, propertyType));
 			}

@@ -15,7 +15,6 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.MetaInformation;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Objects
@@ -47,33 +46,33 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             else if (Metadata.SessionObjects.GetKnownConceptByConceptKind.Match(index))
             {
                 int conceptKind = operationImpl.GetParam<int>(0);
-                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.GetKnownConcept((Wrapper.FullMdm.Enums.KnownConceptKind)conceptKind)));
+                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.GetKnownConcept((Welletec.Polynom.Api.KnownConceptKind)conceptKind)));
             }
             else if (Metadata.SessionObjects.GetKnownPropertyDefinitionByDefinitionKind.Match(index))
             {
                 int definitionKind = operationImpl.GetParam<int>(0);
-                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.GetKnownPropertyDefinition((Wrapper.FullMdm.Enums.KnownPropertyDefinitionKind)definitionKind)));
+                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.GetKnownPropertyDefinition((Welletec.Polynom.Api.KnownPropertyDefinitionKind)definitionKind)));
             }
             else if (Metadata.SessionObjects.GetKnownLinkDefinitionByLinkKind.Match(index))
             {
                 int linkKind = operationImpl.GetParam<int>(0);
-                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.GetKnownLinkDefinition((Wrapper.FullMdm.Enums.KnownLinkDefinitionKind)linkKind)));
+                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.GetKnownLinkDefinition((Welletec.Polynom.Api.KnownLinkDefinitionKind)linkKind)));
             }
             else if (Metadata.SessionObjects.GetKnownRoleByRoleKind.Match(index))
             {
                 int roleKind = operationImpl.GetParam<int>(0);
-                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.GetKnownRole((Wrapper.FullMdm.Enums.KnownRoleKind)roleKind)));
+                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.GetKnownRole((Welletec.Polynom.Api.KnownRoleKind)roleKind)));
             }
             else if (Metadata.SessionObjects.GetKnownPermissionByPermissionKind.Match(index))
             {
                 int permissionKind = operationImpl.GetParam<int>(0);
-                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.GetKnownPermission((Wrapper.FullMdm.Enums.KnownPermissionKind)permissionKind)));
+                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.GetKnownPermission((Welletec.Polynom.Api.KnownPermissionKind)permissionKind)));
             }
             else if (Metadata.SessionObjects.LocateByLocationAndOptions.Match(index))
             {
                 string location = operationImpl.GetParam<string>(0);
                 int options = operationImpl.GetParam<int>(1);
-                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.Locate(location, (Wrapper.FullMdm.Enums.LocateOptions)options)));
+                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.Locate(location, (Welletec.Polynom.Api.LocateOptions)options)));
             }
             else if (Metadata.SessionObjects.CompareLocationsByLocationAAndLocationB.Match(index))
             {
@@ -85,7 +84,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             {
                 IEnumerable<string> locations = operationImpl.GetParam<IEnumerable<string>>(0);
                 int options = operationImpl.GetParam<int>(1);
-                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectDataList<ILocateableApiObject>(this.SessionObjects.LocateObjects(locations, (Wrapper.FullMdm.Enums.LocateOptions)options)));
+                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectDataList<ILocateableApiObject>(this.SessionObjects.LocateObjects(locations, (Welletec.Polynom.Api.LocateOptions)options)));
             }
             else if (Metadata.SessionObjects.IsValidLocationByLocation.Match(index))
             {
@@ -135,20 +134,20 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
                 // The data-contract identifier is rebuilt as a wrapper identifier. The object type
                 // is passed as its integer value, so both enums must keep the same numbering.
-                object? result = generic.Invoke(SessionObjects, new object?[] { Wrapper.FullMdm.Classes.ApiObjectIdentifier.Create(objectIdentifier.ObjectId, (int)objectIdentifier.ObjectType) });
+                object? result = generic.Invoke(SessionObjects, new object?[] { Welletec.Polynom.Api.ApiObjectIdentifier.Create(objectIdentifier.ObjectId, (int)objectIdentifier.ObjectType) });
 
                 return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(result));
             }
             else if (Metadata.SessionObjects.GetByObjectIdentifier.Match(index))
             {
                 ApiObjectIdentifier objectIdentifier = operationImpl.GetParam<ApiObjectIdentifier>(0);
-                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.Get(Wrapper.FullMdm.Classes.ApiObjectIdentifier.Create(objectIdentifier.ObjectId, (int)objectIdentifier.ObjectType))));
+                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.Get(Welletec.Polynom.Api.ApiObjectIdentifier.Create(objectIdentifier.ObjectId, (int)objectIdentifier.ObjectType))));
             }
             else if (Metadata.SessionObjects.GetObjectsByObjectIdentifiers.Match(index))
             {
                 // The Select is lazy. Identifiers are converted only when GetObjects enumerates
                 // them.
-                IEnumerable<Wrapper.FullMdm.Classes.ApiObjectIdentifier> ids = operationImpl.GetParam<IEnumerable<ApiObjectIdentifier>>(0).Select(a => Wrapper.FullMdm.Classes.ApiObjectIdentifier.Create(a.ObjectId, (int)a.ObjectType));
+                IEnumerable<Welletec.Polynom.Api.ApiObjectIdentifier> ids = operationImpl.GetParam<IEnumerable<ApiObjectIdentifier>>(0).Select(a => Welletec.Polynom.Api.ApiObjectIdentifier.Create(a.ObjectId, (int)a.ObjectType));
                 return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectDataList<IApiObject>(this.SessionObjects.GetObjects(ids)));
             }
             else if (Metadata.SessionObjects.GetObjectsWithTypesTByObjectIds.Match(index))
@@ -243,7 +242,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 byte storageType = operationImpl.GetParam<byte>(3);
                 Guid? documentCatalogId = operationImpl.GetParam<Guid?>(4);
                 Guid? viewpointCatalogId = operationImpl.GetParam<Guid?>(5);
-                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateReference(name, iconCode, id, (Wrapper.FullMdm.Enums.ObjectStorageType)storageType, documentCatalogId, viewpointCatalogId)));
+                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateReference(name, iconCode, id, (Welletec.Polynom.Api.ObjectStorageType)storageType, documentCatalogId, viewpointCatalogId)));
             }
             else if (Metadata.SessionObjects.CreateComplexConditionByIntersectionTypeAndConditionsAndIdAndStorageType.Match(index))
             {
@@ -267,7 +266,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 IEnumerable<ICondition> conditionsRealiz = conditionsImpl.Where(item => item != null);
                 Guid? id = operationImpl.GetParam<Guid?>(2);
                 byte storageType = operationImpl.GetParam<byte>(3);
-                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateComplexCondition((Wrapper.FullMdm.Enums.IntersectionType)intersectionType, conditionsRealiz, id, (Wrapper.FullMdm.Enums.ObjectStorageType)storageType)));
+                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateComplexCondition((Welletec.Polynom.Api.IntersectionType)intersectionType, conditionsRealiz, id, (Welletec.Polynom.Api.ObjectStorageType)storageType)));
             }
             else if (Metadata.SessionObjects.CreateConceptByNameAndCodeAndSuperConceptAndDescriptionAndIdAndStorageType.Match(index))
             {
@@ -277,22 +276,22 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 string? description = operationImpl.GetParam<string?>(3);
                 Guid? id = operationImpl.GetParam<Guid?>(4);
                 byte storageType = operationImpl.GetParam<byte>(5);
-                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateConcept(name, code, superConcept, description, id, (Wrapper.FullMdm.Enums.ObjectStorageType)storageType)));
+                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateConcept(name, code, superConcept, description, id, (Welletec.Polynom.Api.ObjectStorageType)storageType)));
             }
             else if (Metadata.SessionObjects.CreateClassificationTreeByOptions.Match(index))
             {
                 int options = operationImpl.GetParam<int>(0);
-                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateClassificationTree((Wrapper.FullMdm.Enums.ClassificationTreeOptions)options)));
+                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateClassificationTree((Welletec.Polynom.Api.ClassificationTreeOptions)options)));
             }
             else if (Metadata.SessionObjects.CreateFormulaTreeByOptions.Match(index))
             {
                 int options = operationImpl.GetParam<int>(0);
-                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateFormulaTree((Wrapper.FullMdm.Enums.FormulaTreeOptions)options)));
+                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateFormulaTree((Welletec.Polynom.Api.FormulaTreeOptions)options)));
             }
             else if (Metadata.SessionObjects.CreateConceptClassificationTreeByOptions.Match(index))
             {
                 int options = operationImpl.GetParam<int>(0);
-                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateConceptClassificationTree((Wrapper.FullMdm.Enums.ConceptClassificationTreeOptions)options)));
+                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateConceptClassificationTree((Welletec.Polynom.Api.ConceptClassificationTreeOptions)options)));
             }
             else if (Metadata.SessionObjects.CreateConceptPropertySourceTreeByScopesAndOptionsAndExceptConceptsAndAllowedPropertyTypes.Match(index))
             {
@@ -325,15 +324,15 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 // For allowed property types, null stays distinct from empty. Null passes no
                 // filter list, while an empty list passes an empty one.
                 IEnumerable<int>? allowedPropertyTypesIEnumerableInt = operationImpl.GetParam<IEnumerable<int>?>(3);
-                List<Wrapper.FullMdm.Enums.PropertyType>? allowedPropertyTypes = null;
+                List<Welletec.Polynom.Api.PropertyType>? allowedPropertyTypes = null;
                 if (allowedPropertyTypesIEnumerableInt != null)
                 {
                     // Each int is narrowed to ushort before the enum cast, so the wire value's
                     // high bits are silently dropped. For example, 65537 becomes 1.
-                    allowedPropertyTypes = allowedPropertyTypesIEnumerableInt.Select(item => (Wrapper.FullMdm.Enums.PropertyType)(ushort)item).ToList();
+                    allowedPropertyTypes = allowedPropertyTypesIEnumerableInt.Select(item => (Welletec.Polynom.Api.PropertyType)(ushort)item).ToList();
                 }
 
-                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateConceptPropertySourceTree(scopesRealiz, (Wrapper.FullMdm.Enums.ConceptPropertySourcesTreeOptions)options, exceptConceptsRealiz, allowedPropertyTypes)));
+                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateConceptPropertySourceTree(scopesRealiz, (Welletec.Polynom.Api.ConceptPropertySourcesTreeOptions)options, exceptConceptsRealiz, allowedPropertyTypes)));
             }
             else if (Metadata.SessionObjects.CreateLinkableEndsTreeByScopesAndOptionsAndShowMultiplicities.Match(index))
             {
@@ -350,15 +349,15 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 IEnumerable<IPropertyOwnerScope> scopesRealiz = scopesImpl.Where(item => item != null);
                 int options = operationImpl.GetParam<int>(1);
                 IReadOnlyCollection<int>? showMultiplicities = operationImpl.GetParam<IReadOnlyCollection<int>?>(2);
-                HashSet<Wrapper.FullMdm.Enums.LinkEndMultiplicity>? showMultiplicitiesRealiz = null;
+                HashSet<Welletec.Polynom.Api.LinkEndMultiplicity>? showMultiplicitiesRealiz = null;
                 if (showMultiplicities != null)
                 {
                     // Duplicate multiplicities collapse in the HashSet. A null input stays null,
                     // not an empty set.
-                    showMultiplicitiesRealiz = showMultiplicities.Select(item => (Wrapper.FullMdm.Enums.LinkEndMultiplicity)item).ToHashSet();
+                    showMultiplicitiesRealiz = showMultiplicities.Select(item => (Welletec.Polynom.Api.LinkEndMultiplicity)item).ToHashSet();
                 }
 
-                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateLinkableEndsTree(scopesRealiz, (Wrapper.FullMdm.Enums.LinkDefClassificationTreeOptions)options, showMultiplicitiesRealiz)));
+                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateLinkableEndsTree(scopesRealiz, (Welletec.Polynom.Api.LinkDefClassificationTreeOptions)options, showMultiplicitiesRealiz)));
             }
             else if (Metadata.SessionObjects.CreateLinksTreeByScopesAndLinkDefinitionEndsAndOptions.Match(index))
             {
@@ -385,7 +384,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
                 IEnumerable<ILinkDefinitionEnd> endsRealiz = endsImpl.Where(item => item != null);
                 int options = operationImpl.GetParam<int>(2);
-                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateLinksTree(scopesRealiz, endsRealiz, (Wrapper.FullMdm.Enums.ElementLinksTreeOptions)options)));
+                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateLinksTree(scopesRealiz, endsRealiz, (Welletec.Polynom.Api.ElementLinksTreeOptions)options)));
             }
             else if (Metadata.SessionObjects.CreateNamedPropertyOwnerScopeByOwnersAndName.Match(index))
             {
@@ -417,13 +416,13 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 int options = operationImpl.GetParam<int>(0);
                 IReadOnlyCollection<int>? showMultiplicities = operationImpl.GetParam<IReadOnlyCollection<int>?>(1);
 
-                HashSet<Wrapper.FullMdm.Enums.LinkEndMultiplicity>? showMultiplicitiesRealiz = null;
+                HashSet<Welletec.Polynom.Api.LinkEndMultiplicity>? showMultiplicitiesRealiz = null;
                 if (showMultiplicities != null)
                 {
-                    showMultiplicitiesRealiz = showMultiplicities.Select(item => (Wrapper.FullMdm.Enums.LinkEndMultiplicity)item).ToHashSet();
+                    showMultiplicitiesRealiz = showMultiplicities.Select(item => (Welletec.Polynom.Api.LinkEndMultiplicity)item).ToHashSet();
                 }
 
-                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateLinkDefClassificationTree((Wrapper.FullMdm.Enums.LinkDefClassificationTreeOptions)options, showMultiplicitiesRealiz)));
+                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateLinkDefClassificationTree((Welletec.Polynom.Api.LinkDefClassificationTreeOptions)options, showMultiplicitiesRealiz)));
             }
             else if (Metadata.SessionObjects.CreateMeasureClassificationTree.Match(index))
             {
@@ -436,19 +435,19 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 string description = operationImpl.GetParam<string>(2);
                 Guid? id = operationImpl.GetParam<Guid?>(3);
                 byte storageType = operationImpl.GetParam<byte>(4);
-                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateMeasureEntity(name, code, description, id, (Wrapper.FullMdm.Enums.ObjectStorageType)storageType)));
+                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateMeasureEntity(name, code, description, id, (Welletec.Polynom.Api.ObjectStorageType)storageType)));
             }
             else if (Metadata.SessionObjects.CreatePropDefClassificationTreeByOptionsAndAllowedPropertyTypes.Match(index))
             {
                 int options = operationImpl.GetParam<int>(0);
                 IEnumerable<int>? allowedPropertyTypesInt = operationImpl.GetParam<IEnumerable<int>?>(1);
-                List<Wrapper.FullMdm.Enums.PropertyType>? allowedPropertyTypes = null;
+                List<Welletec.Polynom.Api.PropertyType>? allowedPropertyTypes = null;
                 if (allowedPropertyTypesInt != null)
                 {
-                    allowedPropertyTypes = allowedPropertyTypesInt.Select(item => (Wrapper.FullMdm.Enums.PropertyType)(ushort)item).ToList();
+                    allowedPropertyTypes = allowedPropertyTypesInt.Select(item => (Welletec.Polynom.Api.PropertyType)(ushort)item).ToList();
                 }
 
-                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreatePropDefClassificationTree((Wrapper.FullMdm.Enums.PropDefClassificationTreeOptions)options, allowedPropertyTypes)));
+                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreatePropDefClassificationTree((Welletec.Polynom.Api.PropDefClassificationTreeOptions)options, allowedPropertyTypes)));
             }
             else if (Metadata.SessionObjects.CreateScopeClassificationTreeByScopesAndOptions.Match(index))
             {
@@ -464,7 +463,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
                 IEnumerable<IPropertyOwnerScope> scopesRealiz = scopesImpl.Where(item => item != null);
                 int options = operationImpl.GetParam<int>(1);
-                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateScopeClassificationTree(scopesRealiz, (Wrapper.FullMdm.Enums.ClassificationTreeOptions)options)));
+                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateScopeClassificationTree(scopesRealiz, (Welletec.Polynom.Api.ClassificationTreeOptions)options)));
             }
             else if (Metadata.SessionObjects.CreateScopeTreeByKindAndLinkDefinitionEndAndOptions.Match(index))
             {
@@ -473,7 +472,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 // null-conditional.
                 ILinkDefinitionEnd? end = operationImpl.GetParamImpl<LinkDefinitionEndImpl>(1)?.LinkDefinitionEnd;
                 int options = operationImpl.GetParam<int>(2);
-                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateScopeTree((Wrapper.FullMdm.Enums.ScopeTreeKind)kind, end, (Wrapper.FullMdm.Enums.ScopeTreeOptions)options)));
+                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateScopeTree((Welletec.Polynom.Api.ScopeTreeKind)kind, end, (Welletec.Polynom.Api.ScopeTreeOptions)options)));
             }
             else if (Metadata.SessionObjects.CreateSecurityTree.Match(index))
             {
@@ -511,7 +510,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 int options = operationImpl.GetParam<int>(5);
                 Guid? id = operationImpl.GetParam<Guid?>(6);
                 byte storageType = operationImpl.GetParam<byte>(7);
-                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateSimpleCondition(contract?.Contract, definition?.PropertyDefinition, op, data, end, options, id, (Wrapper.FullMdm.Enums.ObjectStorageType)storageType)));
+                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateSimpleCondition(contract?.Contract, definition?.PropertyDefinition, op, data, end, options, id, (Welletec.Polynom.Api.ObjectStorageType)storageType)));
             }
             else if (Metadata.SessionObjects.CreateSimpleConditionBySearchConditionTargetQualifierAndOperationAndDataAndOptionsAndIdAndStorageType.Match(index))
             {
@@ -532,7 +531,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 int options = operationImpl.GetParam<int>(3);
                 Guid? id = operationImpl.GetParam<Guid?>(4);
                 byte storageType = operationImpl.GetParam<byte>(5);
-                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateSimpleCondition(searchConditionTargetQualifier?.SearchConditionTargetQualifier, op, data, options, id, (Wrapper.FullMdm.Enums.ObjectStorageType)storageType)));
+                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.SessionObjects.CreateSimpleCondition(searchConditionTargetQualifier?.SearchConditionTargetQualifier, op, data, options, id, (Welletec.Polynom.Api.ObjectStorageType)storageType)));
             }
             else if (Metadata.SessionObjects.StartTransaction.Match(index))
             {
@@ -545,7 +544,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             else if (Metadata.SessionObjects.GetScopeTreesByOptions.Match(index))
             {
                 int options = operationImpl.GetParam<int>(0);
-                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectDataList<IScopeTree>(this.SessionObjects.GetScopeTrees((Wrapper.FullMdm.Enums.ScopeTreeOptions)options)));
+                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectDataList<IScopeTree>(this.SessionObjects.GetScopeTrees((Welletec.Polynom.Api.ScopeTreeOptions)options)));
             }
             else if (Metadata.SessionObjects.CreateWideOperation.Match(index))
             {
@@ -556,7 +555,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 // This handles the generic path. ExecuteOperationManualRealization also handles
                 // GetSqlLogins through ToUserFromSqlData, so which branch runs depends on the
                 // caller's dispatch order.
-                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectDataList<Wrapper.FullMdm.Classes.UserFromSqlData>(
+                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectDataList<Welletec.Polynom.Api.UserFromSqlData>(
                     this.SessionObjects.GetSqlLogins()));
             }
             else if (Metadata.SessionObjects.SplitTcsLocationByLocation.Match(index))
@@ -857,7 +856,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             // how the two CreateSimpleCondition overloads share this helper.
             if (operationImpl.TryGetParam(1, out DataContractObjects.ApiObjectData? pd))
             {
-                Wrapper.FullMdm.Interfaces.IPropertyDefinition? pdImpl = this.ObjectManager.GetObjectImpl<PropertyDefinitionImpl>(pd, strongType: true)?.PropertyDefinition;
+                Welletec.Polynom.Api.IPropertyDefinition? pdImpl = this.ObjectManager.GetObjectImpl<PropertyDefinitionImpl>(pd, strongType: true)?.PropertyDefinition;
                 if (pdImpl is not null)
                 {
                     return pdImpl.WrapperPropertyDefinition;
@@ -871,7 +870,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             ContractPropertySourceImpl? contractPropertySourceImpl = this.ObjectManager.GetObjectImpl<ContractPropertySourceImpl>(qualifier, strongType: true);
             NestedContractPropertySourceWrapperImpl? nestedWrapperImpl = this.ObjectManager.GetObjectImpl<NestedContractPropertySourceWrapperImpl>(qualifier, strongType: true);
             TablePropertyDefinitionColumnImpl? tableColumnImpl = this.ObjectManager.GetObjectImpl<TablePropertyDefinitionColumnImpl>(qualifier, strongType: true);
-            Wrapper.FullMdm.Interfaces.ISearchConditionTargetQualifier? qualifierWrapper = (conceptPropertySourceImpl?.ConceptPropertySource as Wrapper.FullMdm.Interfaces.ISearchConditionTargetQualifier)
+            Welletec.Polynom.Api.ISearchConditionTargetQualifier? qualifierWrapper = (conceptPropertySourceImpl?.ConceptPropertySource as Welletec.Polynom.Api.ISearchConditionTargetQualifier)
                 ?? contractPropertySourceImpl?.ContractPropertySource
                 ?? nestedWrapperImpl?.NestedContractPropertySourceWrapper
                 ?? tableColumnImpl?.TablePropertyDefinitionColumn;
@@ -915,7 +914,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             else if (Metadata.SessionObjects.GetPropertyDefinitionMetadataByPropertyType.Match(index))
             {
                 ushort propertyType = operationImpl.GetParam<ushort>(0);
-                return operationImpl.ReturnResult(ObjectManager.GetPropertyDefinitionMetadata(ObjectManager, (Wrapper.FullMdm.Enums.PropertyType)propertyType));
+                return operationImpl.ReturnResult(ObjectManager.GetPropertyDefinitionMetadata(ObjectManager, (Welletec.Polynom.Api.PropertyType)propertyType));
             }
             else if (Metadata.SessionObjects.ToCollectionFromEnumerableWithTypesTByEnumerable.Match(index))
             {

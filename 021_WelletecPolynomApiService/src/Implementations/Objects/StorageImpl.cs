@@ -5,10 +5,6 @@ using Welletec.Polynom.Api.Service.Implementations.Collections;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Types.Operations;
-using Welletec.Polynom.Api.Types.Collections;
-using Welletec.Polynom.Api.Types.Objects;
-using Welletec.Polynom.Api.Types.Operations;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
 using System;
 namespace Welletec.Polynom.Api.Service.Implementations.Objects
@@ -202,7 +198,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			if (Meta.Storage.AllowDuplicateNames.Match(index))
 			{
 				var current = Storage.AllowDuplicateNames;
-				var newValue = (Welletec.Polynom.Wrapper.FullMdm.Enums.CanDoEnum)value;
+				var newValue = (Welletec.Polynom.Api.CanDoEnum)value;
 				if (current != newValue)
 				{
 					Storage.AllowDuplicateNames = newValue;
@@ -212,7 +208,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			if (Meta.Storage.AllowPropertyDefinitionDuplicateNames.Match(index))
 			{
 				var current = Storage.AllowPropertyDefinitionDuplicateNames;
-				var newValue = (Welletec.Polynom.Wrapper.FullMdm.Enums.CanDoEnum)value;
+				var newValue = (Welletec.Polynom.Api.CanDoEnum)value;
 				if (current != newValue)
 				{
 					Storage.AllowPropertyDefinitionDuplicateNames = newValue;
@@ -223,7 +219,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			if (Meta.Storage.DoAutoCreatePart.Match(index))
 			{
 				var current = Storage.DoAutoCreatePart;
-				var newValue = (Welletec.Polynom.Wrapper.FullMdm.Enums.CanDoEnum)value;
+				var newValue = (Welletec.Polynom.Api.CanDoEnum)value;
 				if (current != newValue)
 				{
 					Storage.DoAutoCreatePart = newValue;

@@ -3,8 +3,6 @@ using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Types.Operations;
-using Welletec.Polynom.Api.Types.Operations;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
 namespace Welletec.Polynom.Api.Service.Implementations.Objects
 {

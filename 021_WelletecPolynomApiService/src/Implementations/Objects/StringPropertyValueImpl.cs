@@ -4,17 +4,11 @@ using Welletec.Polynom.Api.Metadata.Metas;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
-using Welletec.Polynom.Api.Service.Implementations.Tickets;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Queryings;
-using Welletec.Polynom.Api.Service.Subscriptions;
 using Welletec.Polynom.Wrapper.FullMdm;
-using Welletec.Polynom.Wrapper.FullMdm.Enums;
-using Welletec.Polynom.Tools.LogBase;
-using Welletec.Polynom.Api.Service.Implementations.References;
+using Welletec.Polynom.Api;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Api.DataContract.Structs;
-using Welletec.Polynom.Wrapper.FullMdm.Structs;
+using Welletec.Polynom.Api;
 
 #pragma warning disable CS0108 // Член скрывает унаследованный член: отсутствует новое ключевое слово.
 #pragma warning disable CS1591 // В связи с отсутствием комментария XML для открытого видимого типа или члена
@@ -91,10 +85,10 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         {
         // IsNull is matched by its name on IPropertyValueData, so a change reported under that
         // name raises the IsNull event.
-        case nameof(global::Welletec.Polynom.Wrapper.FullMdm.Interfaces.IPropertyValueData.IsNull):
+        case nameof(global::Welletec.Polynom.Api.IPropertyValueData.IsNull):
           EnqueuePropertyEvent(Meta.Meta.StringPropertyValue.IsNull);
           break;
-        case nameof(global::Welletec.Polynom.Wrapper.FullMdm.Interfaces.IStringPropertyValueData.Value):
+        case nameof(global::Welletec.Polynom.Api.IStringPropertyValueData.Value):
           EnqueuePropertyEvent(Meta.Meta.StringPropertyValue.Value);
           break;
         }

@@ -4,17 +4,11 @@ using Welletec.Polynom.Api.Metadata.Metas;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
-using Welletec.Polynom.Api.Service.Implementations.Tickets;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Queryings;
-using Welletec.Polynom.Api.Service.Subscriptions;
 using Welletec.Polynom.Wrapper.FullMdm;
-using Welletec.Polynom.Wrapper.FullMdm.Enums;
-using Welletec.Polynom.Tools.LogBase;
-using Welletec.Polynom.Api.Service.Implementations.References;
+using Welletec.Polynom.Api;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Api.DataContract.Structs;
-using Welletec.Polynom.Wrapper.FullMdm.Structs;
+using Welletec.Polynom.Api;
 using Welletec.Polynom.Wrapper.Security;
 
 #pragma warning disable CS0108 // Член скрывает унаследованный член: отсутствует новое ключевое слово.
@@ -147,25 +141,25 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
       base.ProcessPropertyChangedEvent(publisher, propertyName);
       switch (propertyName)
         {
-        case nameof(global::Welletec.Polynom.Wrapper.FullMdm.Interfaces.IStructureConceptRight.Read):
+        case nameof(global::Welletec.Polynom.Api.IStructureConceptRight.Read):
           EnqueuePropertyEvent(Meta.Meta.StructureConceptRight.Read);
           break;
-        case nameof(global::Welletec.Polynom.Wrapper.FullMdm.Interfaces.IStructureConceptRight.ReadWrite):
+        case nameof(global::Welletec.Polynom.Api.IStructureConceptRight.ReadWrite):
           EnqueuePropertyEvent(Meta.Meta.StructureConceptRight.ReadWrite);
           break;
-        case nameof(global::Welletec.Polynom.Wrapper.FullMdm.Interfaces.IStructureConceptRight.IsOverridden):
+        case nameof(global::Welletec.Polynom.Api.IStructureConceptRight.IsOverridden):
           EnqueuePropertyEvent(Meta.Meta.StructureConceptRight.IsOverridden);
           break;
-        case nameof(global::Welletec.Polynom.Wrapper.FullMdm.Interfaces.IStructureConceptRight.Subject):
+        case nameof(global::Welletec.Polynom.Api.IStructureConceptRight.Subject):
           EnqueuePropertyEvent(Meta.Meta.StructureConceptRight.Subject);
           break;
-        case nameof(global::Welletec.Polynom.Wrapper.FullMdm.Interfaces.IStructureConceptRight.IsOverriddenByReferenceAdministratorRight):
+        case nameof(global::Welletec.Polynom.Api.IStructureConceptRight.IsOverriddenByReferenceAdministratorRight):
           EnqueuePropertyEvent(Meta.Meta.StructureConceptRight.IsOverriddenByReferenceAdministratorRight);
           break;
-        case nameof(global::Welletec.Polynom.Wrapper.FullMdm.Interfaces.IStructureConceptRight.CanChangeRead):
+        case nameof(global::Welletec.Polynom.Api.IStructureConceptRight.CanChangeRead):
           EnqueuePropertyEvent(Meta.Meta.StructureConceptRight.CanChangeRead);
           break;
-        case nameof(global::Welletec.Polynom.Wrapper.FullMdm.Interfaces.IStructureConceptRight.CanChangeReadWrite):
+        case nameof(global::Welletec.Polynom.Api.IStructureConceptRight.CanChangeReadWrite):
           EnqueuePropertyEvent(Meta.Meta.StructureConceptRight.CanChangeReadWrite);
           break;
         }

@@ -4,17 +4,11 @@ using Welletec.Polynom.Api.Metadata.Metas;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
-using Welletec.Polynom.Api.Service.Implementations.Tickets;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Queryings;
-using Welletec.Polynom.Api.Service.Subscriptions;
 using Welletec.Polynom.Wrapper.FullMdm;
-using Welletec.Polynom.Wrapper.FullMdm.Enums;
-using Welletec.Polynom.Tools.LogBase;
-using Welletec.Polynom.Api.Service.Implementations.References;
+using Welletec.Polynom.Api;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Api.DataContract.Structs;
-using Welletec.Polynom.Wrapper.FullMdm.Structs;
+using Welletec.Polynom.Api;
 using Welletec.Polynom.Wrapper.Security;
 
 #pragma warning disable CS0108 // Член скрывает унаследованный член: отсутствует новое ключевое слово.
@@ -104,10 +98,10 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
       base.ProcessPropertyChangedEvent(publisher, propertyName);
       switch (propertyName)
         {
-        case nameof(global::Welletec.Polynom.Wrapper.FullMdm.Interfaces.IStructureConceptSecurity.Concept):
+        case nameof(global::Welletec.Polynom.Api.IStructureConceptSecurity.Concept):
           EnqueuePropertyEvent(Meta.Meta.StructureConceptSecurity.Concept);
           break;
-        case nameof(global::Welletec.Polynom.Wrapper.FullMdm.Interfaces.IStructureConceptSecurity.StructureSecurity):
+        case nameof(global::Welletec.Polynom.Api.IStructureConceptSecurity.StructureSecurity):
           EnqueuePropertyEvent(Meta.Meta.StructureConceptSecurity.StructureSecurity);
           break;
         }

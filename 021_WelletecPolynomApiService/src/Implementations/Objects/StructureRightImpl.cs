@@ -4,17 +4,11 @@ using Welletec.Polynom.Api.Metadata.Metas;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
-using Welletec.Polynom.Api.Service.Implementations.Tickets;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Api.Service.Queryings;
-using Welletec.Polynom.Api.Service.Subscriptions;
 using Welletec.Polynom.Wrapper.FullMdm;
-using Welletec.Polynom.Wrapper.FullMdm.Enums;
-using Welletec.Polynom.Tools.LogBase;
-using Welletec.Polynom.Api.Service.Implementations.References;
+using Welletec.Polynom.Api;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Api.DataContract.Structs;
-using Welletec.Polynom.Wrapper.FullMdm.Structs;
+using Welletec.Polynom.Api;
 using Welletec.Polynom.Wrapper.Security;
 
 #pragma warning disable CS0108 // Член скрывает унаследованный член: отсутствует новое ключевое слово.
@@ -162,28 +156,28 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             base.ProcessPropertyChangedEvent(publisher, propertyName);
             switch (propertyName)
             {
-                case nameof(global::Welletec.Polynom.Wrapper.FullMdm.Interfaces.IStructureRight.Read):
+                case nameof(global::Welletec.Polynom.Api.IStructureRight.Read):
                     EnqueuePropertyEvent(Meta.Meta.StructureRight.Read);
                     break;
-                case nameof(global::Welletec.Polynom.Wrapper.FullMdm.Interfaces.IStructureRight.ReadWrite):
+                case nameof(global::Welletec.Polynom.Api.IStructureRight.ReadWrite):
                     EnqueuePropertyEvent(Meta.Meta.StructureRight.ReadWrite);
                     break;
-                case nameof(global::Welletec.Polynom.Wrapper.FullMdm.Interfaces.IStructureRight.CreatingDeleting):
+                case nameof(global::Welletec.Polynom.Api.IStructureRight.CreatingDeleting):
                     EnqueuePropertyEvent(Meta.Meta.StructureRight.CreatingDeleting);
                     break;
-                case nameof(global::Welletec.Polynom.Wrapper.FullMdm.Interfaces.IStructureRight.Subject):
+                case nameof(global::Welletec.Polynom.Api.IStructureRight.Subject):
                     EnqueuePropertyEvent(Meta.Meta.StructureRight.Subject);
                     break;
-                case nameof(global::Welletec.Polynom.Wrapper.FullMdm.Interfaces.IStructureRight.CanChangeRead):
+                case nameof(global::Welletec.Polynom.Api.IStructureRight.CanChangeRead):
                     EnqueuePropertyEvent(Meta.Meta.StructureRight.CanChangeRead);
                     break;
-                case nameof(global::Welletec.Polynom.Wrapper.FullMdm.Interfaces.IStructureRight.CanChangeReadWrite):
+                case nameof(global::Welletec.Polynom.Api.IStructureRight.CanChangeReadWrite):
                     EnqueuePropertyEvent(Meta.Meta.StructureRight.CanChangeReadWrite);
                     break;
-                case nameof(global::Welletec.Polynom.Wrapper.FullMdm.Interfaces.IStructureRight.CanChangeCreatingDeleting):
+                case nameof(global::Welletec.Polynom.Api.IStructureRight.CanChangeCreatingDeleting):
                     EnqueuePropertyEvent(Meta.Meta.StructureRight.CanChangeCreatingDeleting);
                     break;
-                case nameof(global::Welletec.Polynom.Wrapper.FullMdm.Interfaces.IStructureRight.IsOverriddenByReferenceAdministratorRight):
+                case nameof(global::Welletec.Polynom.Api.IStructureRight.IsOverriddenByReferenceAdministratorRight):
                     EnqueuePropertyEvent(Meta.Meta.StructureRight.IsOverriddenByReferenceAdministratorRight);
                     break;
             }

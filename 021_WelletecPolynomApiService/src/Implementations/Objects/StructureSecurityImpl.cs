@@ -1,5 +1,4 @@
 using Welletec.Polynom.Api.DataContract.Objects;
-using Welletec.Polynom.Api.Metadata.ExtensionsApi;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
 using Welletec.Polynom.Api.Service.Implementations.Collections;

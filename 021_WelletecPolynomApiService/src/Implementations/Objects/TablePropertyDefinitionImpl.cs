@@ -162,7 +162,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 // Storage type travels as a byte and is cast to the wrapper enum without a range
                 // check. A byte outside the defined members becomes an unnamed enum value.
                 var storageType = operationImpl.GetParam<byte>(2);
-                return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(Contract.CreatePropertySource(definition, id, (Wrapper.FullMdm.Enums.ObjectStorageType)storageType)));
+                return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(Contract.CreatePropertySource(definition, id, (Welletec.Polynom.Api.ObjectStorageType)storageType)));
             }
             else if (Meta.IntfContract.CreatePropertySourceByDefinitionAndLinkDefinitionEndAndIdAndStorageType.Match(index))
             {
@@ -174,7 +174,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var linkDefinitionEnd = linkDefinitionEndImpl?.LinkDefinitionEnd;
                 var id = operationImpl.GetParam<Guid?>(2);
                 var storageType = operationImpl.GetParam<byte>(3);
-                return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(Contract.CreatePropertySource(definition, linkDefinitionEnd, id, (Wrapper.FullMdm.Enums.ObjectStorageType)storageType)));
+                return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(Contract.CreatePropertySource(definition, linkDefinitionEnd, id, (Welletec.Polynom.Api.ObjectStorageType)storageType)));
             }
             else if (Meta.IntfContract.CreatePropertySourceByLinkDefinitionEndAndLinkedConceptPropertySourceAndIdAndStorageType.Match(index))
             {
@@ -186,7 +186,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var linkedConceptPropertySource = linkedConceptPropertySourceImpl?.ConceptPropertySource;
                 var id = operationImpl.GetParam<Guid?>(2);
                 var storageType = operationImpl.GetParam<byte>(3);
-                return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(Contract.CreatePropertySource(linkDefinitionEnd, linkedConceptPropertySource, id, (Wrapper.FullMdm.Enums.ObjectStorageType)storageType)));
+                return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(Contract.CreatePropertySource(linkDefinitionEnd, linkedConceptPropertySource, id, (Welletec.Polynom.Api.ObjectStorageType)storageType)));
             }
             else if (Meta.TablePropertyDefinition.GetTablePropertyDefinitionColumnByPropertySource.Match(index))
             {

@@ -1,14 +1,12 @@
 using Welletec.Polynom.Api;
-using Welletec.Polynom.Api.DataContract.Collections;
 using Welletec.Polynom.Api.DataContract.Objects;
-using Welletec.Polynom.Api.DataContract.Primitive;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Service.Implementations.Collections;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Wrapper.FullMdm.Enums;
+using Welletec.Polynom.Api;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions;
@@ -29,7 +27,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 		/// <summary>
 		/// Initializes a new instance of the TablePropertyRowImpl class.
 		/// </summary>
-		internal TablePropertyRowImpl(Welletec.Polynom.Api.Service.Internal.ObjectManager objectManager, Welletec.Polynom.Wrapper.FullMdm.Interfaces.ITablePropertyRow fullMdmTablePropertyRow): base(objectManager, Meta.TablePropertyRow, fullMdmTablePropertyRow, true)
+		internal TablePropertyRowImpl(Welletec.Polynom.Api.Service.Internal.ObjectManager objectManager, Welletec.Polynom.Api.ITablePropertyRow fullMdmTablePropertyRow): base(objectManager, Meta.TablePropertyRow, fullMdmTablePropertyRow, true)
 		{
 			// Kept alongside the copy passed to the base class, so that row members can be reached
 			// without a cast.
@@ -38,28 +36,28 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 		/// <summary>
 		/// Real TablePropertyRow, to be used in Polynom Kernel.
 		/// </summary>
-		public Welletec.Polynom.Wrapper.FullMdm.Interfaces.ITablePropertyRow TablePropertyRow { get; }
+		public Welletec.Polynom.Api.ITablePropertyRow TablePropertyRow { get; }
 
 		/// <summary>
 		/// PropertyOwner, PropertyValueOwner, AbleToHaveId and DeleteableApiObject all return the
 		/// same row under the interfaces the shared helpers expect.
 		/// </summary>
-		public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IPropertyOwner PropertyOwner
+		public Welletec.Polynom.Api.IPropertyOwner PropertyOwner
 		{
 			get { return TablePropertyRow; }
 		}
 
-		public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IPropertyValueOwner PropertyValueOwner
+		public Welletec.Polynom.Api.IPropertyValueOwner PropertyValueOwner
 		{
 			get { return TablePropertyRow; }
 		}
 
-		public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IAbleToHaveId AbleToHaveId
+		public Welletec.Polynom.Api.IAbleToHaveId AbleToHaveId
 		{
 			get { return TablePropertyRow; }
 		}
 
-		public Welletec.Polynom.Wrapper.FullMdm.Interfaces.IDeleteableApiObject DeleteableApiObject
+		public Welletec.Polynom.Api.IDeleteableApiObject DeleteableApiObject
 		{
 			get { return TablePropertyRow; }
 		}
@@ -115,7 +113,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 				// Any entry that does not resolve to a property definition becomes null here and
 				// is dropped below. A null or empty parameter therefore ends in a call with an
 				// empty sequence rather than an error.
-				var items = new List<Welletec.Polynom.Wrapper.FullMdm.Interfaces.IPropertyDefinition>();
+				var items = new List<Welletec.Polynom.Api.IPropertyDefinition>();
 				if (propertyDefinitions != null)
 				{
 					foreach (var item in propertyDefinitions)

@@ -113,7 +113,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 				// date is not.
 				var dateOfStart = operationImpl.GetParam<System.DateTime?>(6);
 				var dateOfCompletion = operationImpl.GetParam<System.DateTime?>(7);
-				return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.TicketMigrationManager.CreateTicket(businessProcess, structureItemLocation, dateOfCreation, creator, id, (Welletec.Polynom.Wrapper.FullMdm.Enums.TicketStatus)status, dateOfStart, dateOfCompletion)));
+				return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.TicketMigrationManager.CreateTicket(businessProcess, structureItemLocation, dateOfCreation, creator, id, (Welletec.Polynom.Api.TicketStatus)status, dateOfStart, dateOfCompletion)));
 			}
 			if (Meta.TicketMigrationManager.GetBusinessProcessByTicket.Match(index))
 			{

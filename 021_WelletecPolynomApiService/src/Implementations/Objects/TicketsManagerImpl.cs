@@ -143,7 +143,7 @@ internal class TicketsManagerImpl : ModelObjectImpl, ITicketsManagerImpl
 			var authorImpl = operationImpl.GetParamImpl<UserImpl>(6);
 			// The author may be null, and a null author is passed on as null.
 			authorImpl.EnsureValidOrNull("authorImpl");
-			return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.TicketsManager.CreateTicketMessage(ticketMessagesOwnerImpl?.TicketMessagesOwner, (Welletec.Polynom.Wrapper.FullMdm.Enums.TicketMessageType)messageType, body, header, dateOfCreation, isEdited, authorImpl?.User)));
+			return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.TicketsManager.CreateTicketMessage(ticketMessagesOwnerImpl?.TicketMessagesOwner, (Welletec.Polynom.Api.TicketMessageType)messageType, body, header, dateOfCreation, isEdited, authorImpl?.User)));
 		}
 
 		return false;

@@ -12,7 +12,7 @@ using Welletec.Polynom.Wrapper.Common.Extensions.Model.VirtualTreeView;
 using Welletec.Polynom.Wrapper.FullMdm.Capabilities;
 using Welletec.Polynom.Wrapper.FullMdm.Collections;
 using Welletec.Polynom.Wrapper.FullMdm.DataServices;
-using Welletec.Polynom.Wrapper.FullMdm.Enums;
+using Welletec.Polynom.Api;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Objects;

@@ -6,41 +6,23 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
     using Welletec.Polynom.Api.Metadata;
     using Welletec.Polynom.Api.Metadata.Base;
     using Welletec.Polynom.Api.Metadata.Metas;
-    using Welletec.Polynom.Api.Metadata.Written;
-    using Welletec.Polynom.Api.Metadata.Written.Parameters;
-    using Welletec.Polynom.Api.Metadata.Written.Properties;
     using Welletec.Polynom.Api.Service.Implementations.Collections;
     using Welletec.Polynom.Api.Service.Implementations.Interfaces;
-    using Welletec.Polynom.Api.Service.Implementations.Internal.Extensions;
     using Welletec.Polynom.Api.Service.Implementations.Operations;
     using Welletec.Polynom.Api.Service.Internal;
     using Welletec.Polynom.Common.Subscriptions;
-    using Welletec.Polynom.Engine.Orm.Contexts;
     using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-    using Welletec.Polynom.Wrapper.Common.Extensions.Storage;
-    using Welletec.Polynom.Wrapper.Diagnostics.Extensions.Model;
     using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
-    using Welletec.Polynom.Wrapper.FullMdm.Enums;
+    using Welletec.Polynom.Api;
     using Welletec.Polynom.Wrapper.FullMdm.Extensions.Model;
     using Welletec.Polynom.Wrapper.FullMdm.Extensions.Model.Representations;
     using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
-    using Welletec.Polynom.Wrapper.FullProj.Extensions.Model;
-    using Welletec.Polynom.Wrapper.FullProj.Extensions.Model.Representations;
-    using Welletec.Polynom.Wrapper.IO.Extensions.Model;
     using Welletec.Polynom.Wrapper.Measurements.Extensions.Model;
-    using Welletec.Polynom.Wrapper.Measurements.Enums;
-    using Welletec.Polynom.Wrapper.Properties.Enums;
     using Welletec.Polynom.Wrapper.Measurements;
-    using Welletec.Polynom.Wrapper.Measurements.Extensions.Model.Representations;
-    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Representations;
     using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts;
     using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
-    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Properties;
     using Welletec.Polynom.Wrapper.Storage.Extensions.Model;
     using Welletec.Polynom.Wrapper.Tickets.Extensions.Model;
-    using Welletec.Polynom.Wrapper.Data.MdmTypeSystem;
-    using Welletec.Polynom.Wrapper.Principals.Extensions.Model;
-    using Welletec.Polynom.Wrapper.FullProj.Extensions.Model.Contents;
     using System;
     using System.Collections;
     using System.Collections.Generic;
@@ -64,7 +46,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
         public IViewpointFactoryTable ViewpointFactoryTable { get; }
 
-        public IAbleToHaveId AbleToHaveId
+        public Welletec.Polynom.Api.IAbleToHaveId AbleToHaveId
         {
             get { return this.ViewpointFactoryTable; }
         }

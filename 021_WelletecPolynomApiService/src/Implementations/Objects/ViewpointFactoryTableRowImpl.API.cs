@@ -1,12 +1,10 @@
-using Welletec.Polynom.Api.Service.Implementations.Objects.Base;
-using Welletec.Polynom.Api.Service.Implementations.Collections;
-using Welletec.Polynom.Api.Service.Implementations.Interfaces;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
-using Welletec.Polynom.Api.Service.Internal;
-
 namespace Welletec.Polynom.Api.Service.Implementations.Objects
 {
+    using Welletec.Polynom.Api.Service.Implementations.Collections;
+    using Welletec.Polynom.Api.Service.Implementations.Interfaces;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
+    using Welletec.Polynom.Api.Service.Internal;
     internal partial class ViewpointFactoryTableRowImpl : IPropertyOwnerImpl
     {
         /// <summary>

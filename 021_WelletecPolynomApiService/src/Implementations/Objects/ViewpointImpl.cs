@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Welletec.Polynom.Api.DataContract.Objects;
-using Welletec.Polynom.Api.DataContract.Objects.Properties;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Service.Implementations.Collections;
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
@@ -164,7 +163,7 @@ internal class ViewpointImpl : ModelObjectImpl, IViewpointImpl
             int options = operationImpl.GetParam<int>(2);
             // The int is cast straight to the copying options enum, so the client must send the
             // enum's numeric value.
-            var obj = Viewpoint.CopyTo(destinationGroup, nameOfTheCopy, (Wrapper.FullMdm.Enums.ClassificationItemCopyingOptions)options);
+            var obj = Viewpoint.CopyTo(destinationGroup, nameOfTheCopy, (Welletec.Polynom.Api.ClassificationItemCopyingOptions)options);
             return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(obj));
         }
 
@@ -179,7 +178,7 @@ internal class ViewpointImpl : ModelObjectImpl, IViewpointImpl
             ApiObjectIdentifier collectionId = operationImpl.GetParam<ApiObjectIdentifier>(2);
             // The options are cast straight to the collection options enum. The collection id lets
             // the helper reuse an existing client collection.
-            ApiObjectIdentifier output = PropertyCollectionHelper.GetProperties(this, Viewpoint, ObjectManager, collectionId, contextGroupImpl?.BaseGroup, (Wrapper.FullMdm.Enums.PropertyCollectionOptions)options);
+            ApiObjectIdentifier output = PropertyCollectionHelper.GetProperties(this, Viewpoint, ObjectManager, collectionId, contextGroupImpl?.BaseGroup, (Welletec.Polynom.Api.PropertyCollectionOptions)options);
             return operationImpl.ReturnResult(output);
         }
 
@@ -190,7 +189,7 @@ internal class ViewpointImpl : ModelObjectImpl, IViewpointImpl
             
             int options = operationImpl.GetParam<int>(1);
             ApiObjectIdentifier collectionId = operationImpl.GetParam<ApiObjectIdentifier>(2);
-            ApiObjectIdentifier output = PropertyCollectionHelper.GetPropertiesOnlyFromContextGroup(this, Viewpoint, ObjectManager, collectionId, contextGroupImpl?.BaseGroup, (Wrapper.FullMdm.Enums.PropertyCollectionOptions)options);
+            ApiObjectIdentifier output = PropertyCollectionHelper.GetPropertiesOnlyFromContextGroup(this, Viewpoint, ObjectManager, collectionId, contextGroupImpl?.BaseGroup, (Welletec.Polynom.Api.PropertyCollectionOptions)options);
             return operationImpl.ReturnResult(output);
         }
 
@@ -403,7 +402,7 @@ internal class ViewpointImpl : ModelObjectImpl, IViewpointImpl
         {
             int options = operationImpl.GetParam<int>(0);
             ApiObjectIdentifier collectionId = operationImpl.GetParam<ApiObjectIdentifier>(1);
-            ApiObjectIdentifier output = PropertyCollectionHelper.GetProperties(this, Viewpoint, ObjectManager, collectionId, (Wrapper.FullMdm.Enums.PropertyCollectionOptions)options);
+            ApiObjectIdentifier output = PropertyCollectionHelper.GetProperties(this, Viewpoint, ObjectManager, collectionId, (Welletec.Polynom.Api.PropertyCollectionOptions)options);
             return operationImpl.ReturnResult(output);
         }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Welletec.Polynom.Api.DataContract;
-using Welletec.Polynom.Api.DataContract.Collections;
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Metadata;
 using Welletec.Polynom.Api.Metadata.Meta;
@@ -12,12 +11,11 @@ using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Wrapper.FullMdm.Enums;
+using Welletec.Polynom.Api;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
 
-using Welletec.Polynom.Api.Service.Implementations.Common;
 using Meta=Welletec.Polynom.Api.Metadata.Meta.Meta;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Objects
@@ -458,7 +456,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         /// The lookup uses the owner-properties set from GetTemporalOwnerProperties, and both flags
         /// are passed as true.
         /// </summary>
-        public IProperty GetProperty(Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IPropertyQualifier propertyQualifier)
+        public Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties.IProperty GetProperty(Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IPropertyQualifier propertyQualifier)
         {
             return GetTemporalOwnerProperties().GetProperty(propertyQualifier, true, true);
         }

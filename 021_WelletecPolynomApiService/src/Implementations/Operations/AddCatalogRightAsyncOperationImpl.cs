@@ -1,17 +1,16 @@
-using System.Collections.Generic;
-using System.Linq;
-using Welletec.Polynom.Api.DataContract.Objects;
-using Welletec.Polynom.Api.Metadata.Meta;
-using Welletec.Polynom.Api.Service.Internal.EventLog;
-using Welletec.Polynom.Api.Service.Implementations.Objects;
-using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security;
-using Welletec.Polynom.Wrapper.Security.Extensions.Model;
-
 namespace Welletec.Polynom.Api.Service.Implementations.Operations
 {
+    using System.Collections.Generic;
+    using System.Linq;
+    using Welletec.Polynom.Api.DataContract.Objects;
+    using Welletec.Polynom.Api.Metadata.Meta;
+    using Welletec.Polynom.Api.Service.Internal.EventLog;
+    using Welletec.Polynom.Api.Service.Implementations.Objects;
+    using Welletec.Polynom.Api.Service.Internal;
+    using Welletec.Polynom.Common.Subscriptions;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security;
+    using Welletec.Polynom.Wrapper.Security.Extensions.Model;
     /// <summary>
     /// Gives a role a right on a catalog. Progress is tracked over the catalog's securable
     /// descendants, up to DepthLimit levels deep.

@@ -1,20 +1,14 @@
-using Welletec.Polynom.Api.Common;
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.DataContract.Struct;
 using Welletec.Polynom.Api.Enums;
 using Welletec.Polynom.Api.Events;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Api.Service.Resources;
-using Welletec.Polynom.Api.Service.Stubs;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine;
 using Welletec.Polynom.Engine.Concurrency.Exceptions;
 using Welletec.Polynom.Engine.Concurrency.Interfaces;
-using Welletec.Polynom.Engine.Core.Errors;
 using Welletec.Polynom.Engine.Core.Exceptions;
-using Welletec.Polynom.Engine.DataLayer.Exceptions;
-using Welletec.Polynom.Engine.Orm.Errors;
-using Welletec.Polynom.PartEditor.Extensions.Forms.Association;
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;
@@ -52,7 +46,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Operations
         public ApiObjectIdentifier Id { get; }
 
         /// <inheritdoc />
-        private bool Aborted { get; set; }
+        public virtual bool Aborted { get; protected set; }
 
         /// <inheritdoc />
         public bool Acqured { get; set; }
@@ -91,7 +85,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Operations
 
         protected bool NeedEvents { get; set; }
 
-        void OnEventProcessing(
+        protected virtual void OnEventProcessing(
             IPublisher publisher, ISubscriber subscriber, SubscriptionInfo info, Event anEvent)
         {
         }
@@ -366,6 +360,6 @@ namespace Welletec.Polynom.Api.Service.Implementations.Operations
         /// </summary>
         protected abstract ApiObjectIdentifier GetOperationId();
 
-        protected abstract void Execute();
+        public abstract void Execute();
     }
 }

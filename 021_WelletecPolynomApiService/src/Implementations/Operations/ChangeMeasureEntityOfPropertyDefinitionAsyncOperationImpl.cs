@@ -1,14 +1,13 @@
-using System.Collections.Generic;
-using Welletec.Polynom.Api.DataContract.Objects;
-using Welletec.Polynom.Api.Metadata.Meta;
-using Welletec.Polynom.Api.Service.Implementations.Objects;
-using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Common.Subscriptions;
-using Welletec.Polynom.Wrapper.Measurements.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.NumericProperties.DoubleProperties;
-
 namespace Welletec.Polynom.Api.Service.Implementations.Operations
 {
+    using System.Collections.Generic;
+    using Welletec.Polynom.Api.DataContract.Objects;
+    using Welletec.Polynom.Api.Metadata.Meta;
+    using Welletec.Polynom.Api.Service.Implementations.Objects;
+    using Welletec.Polynom.Api.Service.Internal;
+    using Welletec.Polynom.Common.Subscriptions;
+    using Welletec.Polynom.Wrapper.Measurements.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.NumericProperties.DoubleProperties;
     /// <summary>
     /// Changes the measured quantity and unit of a Double property definition. Progress comes from
     /// the publishers that the definition itself reports for this change.

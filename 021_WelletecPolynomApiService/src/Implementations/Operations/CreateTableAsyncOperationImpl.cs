@@ -1,3 +1,5 @@
+namespace Welletec.Polynom.Api.Service.Implementations.Operations;
+
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,8 +20,6 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersTable
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersTable.ColumnSource;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersTable.RowSource;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes;
-
-namespace Welletec.Polynom.Api.Service.Implementations.Operations;
 
 internal class CreateTableAsyncOperationImpl : RealAsyncOperationImpl
 {

@@ -1,3 +1,5 @@
+namespace Welletec.Polynom.Api.Service.Implementations.Operations;
+
 using System.Collections.Generic;
 using System.Linq;
 using Welletec.Polynom.Api.DataContract.Objects;
@@ -18,8 +20,6 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersTable;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints;
-
-namespace Welletec.Polynom.Api.Service.Implementations.Operations;
 
 internal class EvaluateAppointerFormulaAsyncOperationImpl : RealAsyncOperationImpl
 {

@@ -1,3 +1,5 @@
+namespace Welletec.Polynom.Api.Service.Implementations.Operations;
+
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Service.Implementations.Objects;
@@ -10,8 +12,6 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints;
 using System.Collections.Generic;
 using System.Linq;
-
-namespace Welletec.Polynom.Api.Service.Implementations.Operations;
 
 /// <summary>
 /// Runs one formula over every property owner it applies to, reporting one progress step per owner

@@ -1,9 +1,7 @@
-using Welletec.Polynom.Api.Common;
 using Welletec.Polynom.Api.Enums;
 using Welletec.Polynom.Api.Events;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Api.Service.Resources;
-using Welletec.Polynom.PartEditor.Extensions.Forms.Association;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
@@ -127,7 +125,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Operations
             return ApiObjectIdentifier.Empty;
         }
 
-        protected override void Execute()
+        public override void Execute()
         {
             _asyncOperation.Execute();
             // Result is recalculated after execution as well as on ResultChanged.

@@ -1,16 +1,15 @@
+namespace Welletec.Polynom.Api.Service.Implementations.Operations;
+
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Service.Implementations.Operations.Exceptions;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Common.Exceptions;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Core.AccessControl.Exceptions;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
 using System.Collections.Generic;
 using System.Linq;
-
-namespace Welletec.Polynom.Api.Service.Implementations.Operations;
 
 /// <summary>
 /// Recalculates every access right. Only administrators may run it.

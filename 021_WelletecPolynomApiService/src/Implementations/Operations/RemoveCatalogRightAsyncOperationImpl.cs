@@ -1,9 +1,10 @@
+namespace Welletec.Polynom.Api.Service.Implementations.Operations;
+
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Service.Implementations.Objects;
 using Welletec.Polynom.Api.Service.Implementations.Operations.Exceptions;
 using Welletec.Polynom.Api.Service.Internal;
-using Welletec.Polynom.Common.Exceptions;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Core.AccessControl.Exceptions;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization;
@@ -11,8 +12,6 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Securi
 using Welletec.Polynom.Wrapper.Security.Extensions.Model;
 using System.Collections.Generic;
 using System.Linq;
-
-namespace Welletec.Polynom.Api.Service.Implementations.Operations;
 
 /// <summary>
 /// Removes one role's right from a catalog's structure security and logs the removal.

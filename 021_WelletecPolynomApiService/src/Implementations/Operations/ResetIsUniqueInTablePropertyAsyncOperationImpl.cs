@@ -1,3 +1,5 @@
+namespace Welletec.Polynom.Api.Service.Implementations.Operations;
+
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Metadata;
 using Welletec.Polynom.Api.Metadata.Meta;
@@ -9,8 +11,6 @@ using Welletec.Polynom.Wrapper.Common.Extensions.Model.Events;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.TableProperties;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
 using System.Threading;
-
-namespace Welletec.Polynom.Api.Service.Implementations.Operations;
 
 /// <summary>
 /// Wraps the model's operation that resets a column's uniqueness flag in a table and mirrors its

@@ -1,7 +1,8 @@
+namespace Welletec.Polynom.Api.Service.Implementations.Operations;
+
 using System.Threading;
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Metadata.Meta;
-using Welletec.Polynom.Api.Service.Implementations.Eventing;
 using Welletec.Polynom.Api.Service.Implementations.Objects;
 using Welletec.Polynom.Api.Service.Implementations.Operations.Exceptions;
 using Welletec.Polynom.Api.Service.Internal;
@@ -9,8 +10,6 @@ using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.AsyncOperations;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Events;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
-
-namespace Welletec.Polynom.Api.Service.Implementations.Operations;
 
 internal partial class ResetIsUniquePropertyAsyncOperationImpl : RealAsyncOperationImpl
 {

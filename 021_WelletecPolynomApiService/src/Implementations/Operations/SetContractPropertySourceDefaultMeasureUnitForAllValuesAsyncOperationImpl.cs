@@ -1,3 +1,5 @@
+namespace Welletec.Polynom.Api.Service.Implementations.Operations;
+
 using System.Collections.Generic;
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Metadata.Meta;
@@ -6,8 +8,6 @@ using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Customizing;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
-
-namespace Welletec.Polynom.Api.Service.Implementations.Operations;
 
 
 internal class SetContractPropertySourceDefaultMeasureUnitForAllValuesAsyncOperationImpl : AsyncOperationWithProcessingItemsImpl

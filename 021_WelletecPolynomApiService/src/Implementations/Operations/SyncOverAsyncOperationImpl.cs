@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using Welletec.Polynom.Api.Common;
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Enums;
 using Welletec.Polynom.Api.Events;
@@ -106,7 +105,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Operations
             Entity.EnsureValid(StringResources.TargetObject, _objectIdentifier);
         }
 
-        protected override void Execute()
+        public override void Execute()
         {
             // The thread culture follows the registry culture and stays set after the call.
             var culture = ObjectManager.FullMdmRegistry.CurrentCultureInfo;

@@ -1,10 +1,10 @@
+namespace Welletec.Polynom.Api.Service.Implementations.Operations;
+
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Service.Implementations.Objects;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersTable;
-
-namespace Welletec.Polynom.Api.Service.Implementations.Operations;
 
 internal class UpdateTableAsyncOperationImpl : RealAsyncOperationImpl
 {

@@ -1,13 +1,12 @@
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
-using Welletec.Polynom.Wrapper.Security.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints;
-
 namespace Welletec.Polynom.Api.Service.Internal.EventLog
 {
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
+    using Welletec.Polynom.Wrapper.Security.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints;
     /// <summary>
     /// Класс для логгирования операций доступа.
     /// </summary>

@@ -1,9 +1,8 @@
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
-
 namespace Welletec.Polynom.Api.Service.Internal.EventLog
 {
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
     /// <summary>
     /// Базовый класс для логгера <see cref="IBaseCatalog"/>.
     /// </summary>

@@ -1,10 +1,9 @@
-using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
-using Welletec.Polynom.Wrapper.Security.Extensions.Model;
-
 namespace Welletec.Polynom.Api.Service.Internal.EventLog
 {
+    using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
+    using Welletec.Polynom.Wrapper.Security.Extensions.Model;
     /// <summary>
     /// Предоставляет методы для логирования изменений, вносимых в права доступа к каталогам
     /// </summary>

@@ -1,11 +1,10 @@
-using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search;
-
 namespace Welletec.Polynom.Api.Service.Internal.EventLog
 {
+    using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search;
     /// <summary>
     /// Логирует действия, совершаемые с условиями сравнения
     /// </summary>

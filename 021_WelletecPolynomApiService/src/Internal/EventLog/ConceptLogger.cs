@@ -1,3 +1,5 @@
+namespace Welletec.Polynom.Api.Service.Internal.EventLog;
+
 using System;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
@@ -9,8 +11,6 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search;
-
-namespace Welletec.Polynom.Api.Service.Internal.EventLog;
 
 /// <summary>
 /// Wraps concept operations so that each success writes an event record and each failure writes an

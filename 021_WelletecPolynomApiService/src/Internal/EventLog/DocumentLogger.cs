@@ -1,19 +1,18 @@
-using System;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
-using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
-using Welletec.Polynom.Wrapper.Measurements.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
-
 namespace Welletec.Polynom.Api.Service.Internal.EventLog
 {
+    using System;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
+    using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Measurements.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
     /// <summary>
     /// Wraps each document operation so that one audit record is written per call: a success record
     /// after the operation returns, or an error record before the exception is rethrown.

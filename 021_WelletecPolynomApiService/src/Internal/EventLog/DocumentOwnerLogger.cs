@@ -1,8 +1,7 @@
-using System;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents;
-
 namespace Welletec.Polynom.Api.Service.Internal.EventLog
 {
+    using System;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents;
     /// <summary>
     /// Sends link and unlink logging to the element or group logger based on the owner's runtime
     /// type.

@@ -1,13 +1,12 @@
-using System;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
-using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
-
 namespace Welletec.Polynom.Api.Service.Internal.EventLog
 {
+    using System;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
+    using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
     /// <summary>
     /// Logs creation and deletion of element factories against the group that owns them.
     /// </summary>

@@ -1,7 +1,7 @@
+namespace Welletec.Polynom.Api.Service.Internal.EventLog;
+
 using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories;
-
-namespace Welletec.Polynom.Api.Service.Internal.EventLog;
 
 public class ElementFactoryTableRowLogger
 {

@@ -1,4 +1,4 @@
-using Welletec.Polynom.Api.Service.Internal.ObjectLocation;
+namespace Welletec.Polynom.Api.Service.Internal.EventLog;
 
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
@@ -16,8 +16,6 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints;
-
-namespace Welletec.Polynom.Api.Service.Internal.EventLog;
 
 /// <summary>
 /// Представляет регистратор событий при операциях с графом объекта внутри дерева объектов.

@@ -1,10 +1,9 @@
-using System;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
-using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties.WithDescription.Bool;
-
 namespace Welletec.Polynom.Api.Service.Internal.EventLog
 {
+    using System;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
+    using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties.WithDescription.Bool;
     /// <summary>
     /// Logs value changes and removals for yes/no choice-list entries; description changes come
     /// from the base class.

@@ -1,11 +1,10 @@
-using System;
-using System.Globalization;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
-using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties.WithDescription.Double;
-
 namespace Welletec.Polynom.Api.Service.Internal.EventLog
 {
+    using System;
+    using System.Globalization;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
+    using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties.WithDescription.Double;
     /// <summary>
     /// Logs value changes and removals for number choice-list entries.
     /// </summary>

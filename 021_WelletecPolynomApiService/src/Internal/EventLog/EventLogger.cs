@@ -1,21 +1,17 @@
-using System;
-using System.Collections.Generic;
-using System.Linq;
-
-using Welletec.Polynom.Api.Service.Internal.EventLog.Exceptions;
-using Welletec.Polynom.Engine.Concurrency.Exceptions;
-using Welletec.Polynom.Engine.Core.Entity.ObjectSpace;
-using Welletec.Polynom.Engine.Orm.Interfaces;
-using Welletec.Polynom.Tools.Log;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.EventLogRecords;
-using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
-
-
-using IPropertiesModelRegistry = Welletec.Polynom.Wrapper.Properties.Extensions.Model.IPropertiesModelRegistry;
-
 namespace Welletec.Polynom.Api.Service.Internal.EventLog
 {
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using Welletec.Polynom.Api.Service.Internal.EventLog.Exceptions;
+    using Welletec.Polynom.Engine.Concurrency.Exceptions;
+    using Welletec.Polynom.Engine.Core.Entity.ObjectSpace;
+    using Welletec.Polynom.Engine.Orm.Interfaces;
+    using Welletec.Polynom.Tools.Log;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+    using Welletec.Polynom.Wrapper.EventLogRecords;
+    using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
+    using IPropertiesModelRegistry = Welletec.Polynom.Wrapper.Properties.Extensions.Model.IPropertiesModelRegistry;
     /// <summary>
     /// Keeps a stack of open record groups (root, then session, then transactions) and writes each
     /// event under the group on top, with every write wrapped in its own repository transaction.

@@ -1,3 +1,5 @@
+namespace Welletec.Polynom.Api.Service.Internal.EventLog;
+
 using System;
 using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
 using Welletec.Polynom.Wrapper.Measurements.Extensions.Model;
@@ -7,8 +9,6 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
-
-namespace Welletec.Polynom.Api.Service.Internal.EventLog;
 
 /// <summary>
 /// Wraps operations on files so that each success and each failure leaves an audit journal entry.

@@ -1,11 +1,11 @@
+namespace Welletec.Polynom.Api.Service.Internal.EventLog;
+
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
 using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
 using System;
-
-namespace Welletec.Polynom.Api.Service.Internal.EventLog;
 
 /// <summary>
 /// Wraps formula group operations so that every success or failure leaves one record. The

@@ -1,3 +1,5 @@
+namespace Welletec.Polynom.Api.Service.Internal.EventLog;
+
 using System;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
@@ -12,8 +14,6 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
-
-namespace Welletec.Polynom.Api.Service.Internal.EventLog;
 
 /// <summary>
 /// Превентивный логировщик. 
@@ -36,7 +36,7 @@ public class GroupLogger : BaseGroupLogger
 
     public override void LogPropertyEditing<TValue, TCatalogNode>(
         Action<TCatalogNode, TValue, TValue> propertyEditingAction, TCatalogNode catalogNode, string displayPropertyName,
-        TValue? oldValue, TValue? newValue)
+        TValue? oldValue, TValue? newValue) where TValue : default
     {
         // The name and reference id are read before the action runs, so both records describe the
         // node as it was before the edit. Any exception thrown while reading them happens outside
@@ -71,7 +71,7 @@ public class GroupLogger : BaseGroupLogger
     /// the action, but they are left out of both records.
     /// </summary>
     public override void LogPropertyEditingWithoutValues<TValue, TCatalogNode>(Action<TCatalogNode, TValue, TValue> propertyEditingAction, TCatalogNode catalogNode,
-        string displayPropertyName, TValue? oldValue, TValue? newValue)
+        string displayPropertyName, TValue? oldValue, TValue? newValue) where TValue : default
     {
         var groupName = catalogNode.Name;
         var refId = GetReferenceId(catalogNode);

@@ -1,10 +1,9 @@
+namespace Welletec.Polynom.Api.Service.Internal.EventLog;
+
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization;
 using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
-using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model.EventLogRecord.Item;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
-
-namespace Welletec.Polynom.Api.Service.Internal.EventLog;
 
 /// <inheritdoc />
 public class LinkDefGroupLogger : IBaseGroupLogger

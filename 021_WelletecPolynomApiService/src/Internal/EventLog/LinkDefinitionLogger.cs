@@ -1,19 +1,17 @@
-using System;
-using System.Collections.Generic;
-using Welletec.Polynom.Api.Service.Internal.Extensions;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
-using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
-using Welletec.Polynom.Wrapper.Measurements.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
-
 namespace Welletec.Polynom.Api.Service.Internal.EventLog
 {
+    using System;
+    using System.Collections.Generic;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
+    using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Measurements.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
     /// <summary>
     /// Wraps each change to a link type, its ends, scopes, scope conditions, link instances and
     /// assigned concepts. Each change is written to the event log as a success record or an error

@@ -1,19 +1,18 @@
-using Welletec.Polynom.Engine.Common.Interfaces;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
-using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
-using Welletec.Polynom.Wrapper.Measurements.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
-using System;
-
 namespace Welletec.Polynom.Api.Service.Internal.EventLog
 {
+    using Welletec.Polynom.Engine.Common.Interfaces;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
+    using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Measurements.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
+    using System;
     /// <summary>
     /// Объект, отвечающий за логгирование операций с экземпляром линка.
     /// </summary>

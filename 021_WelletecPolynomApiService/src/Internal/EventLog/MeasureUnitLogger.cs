@@ -1,10 +1,9 @@
-using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
-using Welletec.Polynom.Wrapper.Measurements.Extensions.Model;
-using System;
-
 namespace Welletec.Polynom.Api.Service.Internal.EventLog
 {
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+    using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Measurements.Extensions.Model;
+    using System;
     /// <summary>
     /// Объект, отвечающий за логирование операций с единицей измерения (<see cref="IMeasureUnit"/>).
     /// </summary>

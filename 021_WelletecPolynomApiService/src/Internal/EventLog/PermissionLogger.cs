@@ -1,11 +1,9 @@
-using Welletec.Polynom.Api;
-using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
-using Welletec.Polynom.Wrapper.Security.Extensions.Model;
-using Welletec.Polynom.Wrapper.Security.Extensions.Model.Permissions;
-using System;
-
 namespace Welletec.Polynom.Api.Service.Internal.EventLog
 {
+    using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Security.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Security.Extensions.Model.Permissions;
+    using System;
     /// <summary>
     /// Wraps permission operations so each run writes one audit entry: a success entry after the
     /// action returns, or an error entry before the exception is rethrown.

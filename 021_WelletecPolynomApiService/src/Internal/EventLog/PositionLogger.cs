@@ -1,10 +1,8 @@
-using Welletec.Polynom.Api;
-using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
-using Welletec.Polynom.Wrapper.Security.Extensions.Model;
-using System;
-
 namespace Welletec.Polynom.Api.Service.Internal.EventLog
 {
+    using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Security.Extensions.Model;
+    using System;
     /// <summary>
     /// Wraps staff-position operations; each method runs the caller's action and then writes a
     /// success entry, or writes an error entry and rethrows.

@@ -1,12 +1,10 @@
-using Welletec.Polynom.Api;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization;
-using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
-using System;
-
 namespace Welletec.Polynom.Api.Service.Internal.EventLog
 {
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization;
+    using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
+    using System;
     /// <summary>
     /// Writes audit entries for property-definition groups in the catalog; generic methods accept
     /// any node type that implements IBaseGroup.

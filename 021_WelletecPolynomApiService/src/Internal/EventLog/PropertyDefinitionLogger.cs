@@ -1,16 +1,15 @@
-using System;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
-using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties.SimpleRow;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties.WithDescription.Bool;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties.WithDescription.Double;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties.WithDescription.Int;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties.WithDescription.String;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions;
-
 namespace Welletec.Polynom.Api.Service.Internal.EventLog
 {
+    using System;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
+    using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties.SimpleRow;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties.WithDescription.Bool;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties.WithDescription.Double;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties.WithDescription.Int;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties.WithDescription.String;
+    using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions;
     /// <summary>
     /// Each method wraps one catalogue operation supplied as a delegate. It writes a success record
     /// only after the delegate returns, and writes an error record and rethrows if the delegate or

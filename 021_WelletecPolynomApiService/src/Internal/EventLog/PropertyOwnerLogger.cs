@@ -1,6 +1,7 @@
+namespace Welletec.Polynom.Api.Service.Internal.EventLog;
+
 using System;
 using System.Collections.Generic;
-using Welletec.Polynom.Engine.Common.Expression.Functions;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation;
@@ -20,8 +21,6 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints;
-
-namespace Welletec.Polynom.Api.Service.Internal.EventLog;
 
 public class PropertyOwnerLogger
 {

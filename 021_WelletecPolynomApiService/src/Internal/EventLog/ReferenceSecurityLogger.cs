@@ -1,9 +1,8 @@
+namespace Welletec.Polynom.Api.Service.Internal.EventLog;
+
 using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
 using Welletec.Polynom.Wrapper.Security.Extensions.Model;
-
 using StandardReferces = Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
-
-namespace Welletec.Polynom.Api.Service.Internal.EventLog;
 
 /// <summary>
 /// Records the granting and removal of a role's administrator rights on a reference book. Unlike

@@ -1,7 +1,7 @@
+namespace Welletec.Polynom.Api.Service.Internal.EventLog;
+
 using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
 using Welletec.Polynom.Wrapper.Storage.Extensions.Model.SimilarCharacters;
-
-namespace Welletec.Polynom.Api.Service.Internal.EventLog;
 
 /// <summary>
 /// Journals property edits on similar characters. The records carry no object name, only the

@@ -1,12 +1,11 @@
-using System;
+namespace Welletec.Polynom.Api.Service.Internal.EventLog;
 
+using System;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints;
 using Welletec.Polynom.Wrapper.Security.Extensions.Model;
-
-namespace Welletec.Polynom.Api.Service.Internal.EventLog;
 
 /// <summary>
 /// Воспроизводит в журнале событий изменения прав доступа для видоточки.

@@ -1,10 +1,10 @@
+namespace Welletec.Polynom.Api.Service.Internal.EventLog;
+
 using System;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories;
-
-namespace Welletec.Polynom.Api.Service.Internal.EventLog;
 
 /// <summary>
 /// Воспроизводит в журнале событий изменения таблиц фабрик элементов для видоточки.

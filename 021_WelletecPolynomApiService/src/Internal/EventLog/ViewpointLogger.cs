@@ -1,3 +1,5 @@
+namespace Welletec.Polynom.Api.Service.Internal.EventLog;
+
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
 using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
@@ -9,8 +11,6 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints;
-
-namespace Welletec.Polynom.Api.Service.Internal.EventLog;
 
 /// <summary>
 /// Wraps viewpoint operations so each one leaves exactly one audit record: a success record after

@@ -1,8 +1,8 @@
+namespace Welletec.Polynom.Api.Service.Internal.EventLog;
+
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories;
-
-namespace Welletec.Polynom.Api.Service.Internal.EventLog;
 
 /// <summary>
 /// Audit wrapper for table definitions, following the same pattern as the viewpoint logger: a

@@ -1,5 +1,4 @@
 using Welletec.Polynom.Engine.Core;
-using Welletec.Polynom.Engine.Core.Registration;
 using Welletec.Polynom.Engine.Orm.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using System;

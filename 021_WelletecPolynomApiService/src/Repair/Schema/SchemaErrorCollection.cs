@@ -1,10 +1,8 @@
-using Welletec.Polynom.Common.Crypt;
 using Welletec.Polynom.Engine.Common;
 using Welletec.Polynom.Engine.Common.Search;
 using Welletec.Polynom.Engine.Core.Entity.ObjectSpace;
 using Welletec.Polynom.Engine.DataLayer;
 using Welletec.Polynom.Engine.Orm.Interfaces;
-using Welletec.Polynom.Engine.Orm.Sql;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 using Welletec.Polynom.Wrapper.Security;
 using System;
@@ -14,7 +12,6 @@ using System.Linq;
 using Welletec.Polynom.Api.Service.Repair.Common;
 using Welletec.Polynom.Tools.Log;
 using System.Text;
-using Welletec.Polynom.Engine.Core.Entity.Access;
 using Welletec.Polynom.Wrapper.EventLogRecords;
 
 namespace Welletec.Polynom.Api.Service.Repair.Schema

@@ -226,7 +226,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model
         {
             var resultList = new List<ISearchQuery>();
 
-            if (typeof(TPropertyOwner).IsAssignableFrom(typeof(File)))
+            if (typeof(TPropertyOwner).IsAssignableFrom(typeof(Documents.File)))
                 resultList.Add(_objectManager.Select(typeof(FileData)));
             if (typeof(TPropertyOwner).IsAssignableFrom(typeof(TablePropertyRow)))
             {
@@ -443,7 +443,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model
         {
             var resultList = new List<ISearchQuery>();
 
-            if (typeof(TPropertyOwner).IsAssignableFrom(typeof(File)))
+            if (typeof(TPropertyOwner).IsAssignableFrom(typeof(Documents.File)))
                 resultList.Add(_objectManager.Select(typeof(FileData)));
             if (typeof(TPropertyOwner).IsAssignableFrom(typeof(Group)))
                 resultList.Add(_objectManager.Select(typeof(GroupData)));

@@ -844,12 +844,12 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model
             _propValueByDefinitionType.Add(PropertyDefinitionType.Boolean, BooleanPropertyValueData.RunTimeClass());
             _propValueByDefinitionType.Add(PropertyDefinitionType.Color, ColorPropertyValueData.RunTimeClass());
             _propValueByDefinitionType.Add(PropertyDefinitionType.DateTime, DateTimePropertyValueData.RunTimeClass());
-            _propValueByDefinitionType.Add(PropertyDefinitionType.Enumeration, EnumPropertyValueData.RunTimeClass());
+            _propValueByDefinitionType.Add(PropertyDefinitionType.Enum, EnumPropertyValueData.RunTimeClass());
             _propValueByDefinitionType.Add(PropertyDefinitionType.Set, SetPropertyValueData.RunTimeClass());
             _propValueByDefinitionType.Add(PropertyDefinitionType.Image, ImagePropertyValueData.RunTimeClass());
             _propValueByDefinitionType.Add(PropertyDefinitionType.Double, DoublePropertyValueData.RunTimeClass());
             _propValueByDefinitionType.Add(PropertyDefinitionType.Integer, IntegerPropertyValueData.RunTimeClass());
-            _propValueByDefinitionType.Add(PropertyDefinitionType.Optic, OpticPropertyValueData.RunTimeClass());
+            _propValueByDefinitionType.Add(PropertyDefinitionType.Optical, OpticPropertyValueData.RunTimeClass());
             _propValueByDefinitionType.Add(PropertyDefinitionType.Rtf, RtfPropertyValueData.RunTimeClass());
             _propValueByDefinitionType.Add(PropertyDefinitionType.String, StringPropertyValueData.RunTimeClass());
             _propValueByDefinitionType.Add(PropertyDefinitionType.Guid, GuidPropertyValueData.RunTimeClass());
@@ -1094,7 +1094,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model
             // comparison takes place.
             IRunTimeIndex index = _propValueByDefinitionType[propertyDefinition.Type].GetIndex(new[] { "Hash" });
 
-            List<int> propValueIds = _objectManager.FindByIndex(index, hash).Select(t => t.ObjectId).ToList();
+            List<int> propValueIds = _objectManager.FindByIndex(index, new object[] { hash }).Select(t => t.ObjectId).ToList();
 
             return GetPropValues(propValueIds, storageType, hash, equalityFunc, propertyDefinition, firstOnly);
         }

@@ -181,7 +181,7 @@ public static class QueriesExtensions
     {
         return sourceQuery
             .Join(typeof(DocumentData))
-            .On(typeof(FileData), nameof(DocumentData.FilesOwner));
+            .On(typeof(FileData), nameof(FileData.FilesOwner));
     }
 
     /// <summary>

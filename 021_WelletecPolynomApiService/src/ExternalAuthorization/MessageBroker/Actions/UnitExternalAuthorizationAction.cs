@@ -1,13 +1,12 @@
-using System;
-using System.Linq;
-using Welletec.Common.Web.DataModels.Synchronization;
-using Welletec.Polynom.Tools.Log;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
-using Welletec.Polynom.Wrapper.Security.Extensions.Model;
-using ActionType = Welletec.Common.Web.DataModels.ActionType;
-
 namespace Welletec.Polynom.Api.Service.ExternalAuthorization.MessageBroker.Actions
 {
+    using System;
+    using System.Linq;
+    using Welletec.Common.Web.DataModels.Synchronization;
+    using Welletec.Polynom.Tools.Log;
+    using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
+    using Welletec.Polynom.Wrapper.Security.Extensions.Model;
+    using ActionType = Welletec.Common.Web.DataModels.ActionType;
     /// <summary>
     /// Выполнение действий по работе с подразделениями.
     /// </summary>

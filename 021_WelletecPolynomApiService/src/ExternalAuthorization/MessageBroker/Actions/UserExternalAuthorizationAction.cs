@@ -1,16 +1,16 @@
-using System;
-using System.Collections.Generic;
-using Welletec.Common.Web.DataModels.Synchronization;
-using Welletec.Polynom.Api.Service.Resources;
-using Welletec.Polynom.Common.Security;
-using Welletec.Polynom.Engine.Core.Entity;
-using Welletec.Polynom.Tools.Log;
-using Welletec.Polynom.Wrapper.Security;
-using Welletec.Polynom.Wrapper.Security.Extensions.Model;
-using ActionType = Welletec.Common.Web.DataModels.ActionType;
-
 namespace Welletec.Polynom.Api.Service.ExternalAuthorization.MessageBroker.Actions
 {
+    using System;
+    using System.Collections.Generic;
+    using Welletec.Common.Web.DataModels.Synchronization;
+    using Welletec.Polynom.Api.Service.Resources;
+    using Welletec.Polynom.Common.Security;
+    using Welletec.Polynom.Engine.Core.Entity;
+    using Welletec.Polynom.Tools.Log;
+    using Welletec.Polynom.Wrapper.Security;
+    using Welletec.Polynom.Wrapper.Security.Extensions.Model;
+    using ActionType = Welletec.Common.Web.DataModels.ActionType;
+    using AttributeValueDto = Welletec.Common.Web.DataModels.AttributeValueDto;
     /// <summary>
     /// Предоставляет действия для управления пользователями.
     /// </summary>

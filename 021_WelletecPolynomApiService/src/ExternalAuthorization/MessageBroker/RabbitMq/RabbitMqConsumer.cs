@@ -1,3 +1,5 @@
+namespace Welletec.Polynom.Api.Service.ExternalAuthorization.MessageBroker.RabbitMq;
+
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using Welletec.Polynom.Api.Service.ExternalAuthorization.TaskQueue;
@@ -11,8 +13,6 @@ using Welletec.Polynom.Wrapper.Security.Extensions.Model.ExternalAuthorizations;
 using RabbitMQ.Client;
 using RabbitMQ.Client.Events;
 using Resources = Welletec.Polynom.Api.Service.Resources;
-
-namespace Welletec.Polynom.Api.Service.ExternalAuthorization.MessageBroker.RabbitMq;
 
 /// <summary>
 /// Представляет потребителя сообщений для RabbitMQ, реализующий асинхронное подключение, обработку сообщений, приостановку и возобновление потребления.

@@ -1,3 +1,5 @@
+namespace Welletec.Polynom.Api.Service.ExternalAuthorization.MessageBroker.RabbitMq;
+
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.Json;
@@ -7,8 +9,6 @@ using Welletec.Polynom.Tools.Log;
 using Welletec.Polynom.Wrapper.Security.Extensions.Model.ExternalAuthorizations;
 using RabbitMQ.Client;
 using Resources = Welletec.Polynom.Api.Service.Resources;
-
-namespace Welletec.Polynom.Api.Service.ExternalAuthorization.MessageBroker.RabbitMq;
 
 /// <summary>
 /// Класс для публикации сообщений в RabbitMQ.

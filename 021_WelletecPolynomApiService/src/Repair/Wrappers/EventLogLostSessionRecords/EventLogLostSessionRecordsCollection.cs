@@ -1,3 +1,5 @@
+namespace Welletec.Polynom.Api.Service.Repair.Wrappers.EventLogLostSessionRecords;
+
 using System.Text;
 using Welletec.Polynom.Api.Service.Repair.Common;
 using Welletec.Polynom.Common.Extensions;
@@ -6,8 +8,6 @@ using Welletec.Polynom.Wrapper.EventLogRecords;
 using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
 using Welletec.Polynom.Wrapper.Tickets.Extensions.Model;
-
-namespace Welletec.Polynom.Api.Service.Repair.Wrappers.EventLogLostSessionRecords;
 
 /// <summary>
 /// Holds transaction record groups found directly under the event log root; a set, so adding the

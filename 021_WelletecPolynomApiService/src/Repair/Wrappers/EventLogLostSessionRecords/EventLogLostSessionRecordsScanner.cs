@@ -1,3 +1,5 @@
+namespace Welletec.Polynom.Api.Service.Repair.Wrappers.EventLogLostSessionRecords;
+
 using Welletec.Polynom.Api.Service.Repair.Common;
 using Welletec.Polynom.Common.Extensions;
 using Welletec.Polynom.Engine.Core.Entity.ObjectSpace;
@@ -6,8 +8,6 @@ using Welletec.Polynom.Engine.Extensions;
 using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
 using Welletec.Polynom.Wrapper.Tickets;
 using Welletec.Polynom.Wrapper.Tickets.Extensions.Model;
-
-namespace Welletec.Polynom.Api.Service.Repair.Wrappers.EventLogLostSessionRecords;
 
 /// <summary>
 /// Any transaction record group that sits directly under the event log root is taken to belong to

@@ -1,3 +1,5 @@
+namespace Welletec.Polynom.Api.Service.Repair.Wrappers.GroupCatalogs;
+
 using Welletec.Polynom.Api.Service.Repair.Common;
 using Welletec.Polynom.Engine.Core.Entity.ObjectSpace;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
@@ -7,8 +9,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-
-namespace Welletec.Polynom.Api.Service.Repair.Wrappers.GroupCatalogs;
 
 /// <summary>
 /// Collects groups attached to the wrong catalog and reattaches each one to the catalog the scanner

@@ -1,3 +1,5 @@
+namespace Welletec.Polynom.Api.Service.Repair.Wrappers.GroupCatalogs;
+
 using Welletec.Polynom.Api.Service.Repair.Common;
 using Welletec.Polynom.Common.Extensions;
 using Welletec.Polynom.Engine.Core.Entity.ObjectSpace;
@@ -13,8 +15,6 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints;
 using Welletec.Polynom.Wrapper.Tickets.Extensions.Model;
-
-namespace Welletec.Polynom.Api.Service.Repair.Wrappers.GroupCatalogs;
 
 /// <summary>
 /// Checks every catalog group of the five kinds and reports a group whose own catalog differs from

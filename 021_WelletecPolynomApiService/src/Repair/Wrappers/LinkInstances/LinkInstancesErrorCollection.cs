@@ -1,3 +1,5 @@
+namespace Welletec.Polynom.Api.Service.Repair.Wrappers.LinkInstances;
+
 using Welletec.Polynom.Api.Service.Repair.Common;
 using Welletec.Polynom.Engine.Core.Entity.ObjectSpace;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
@@ -8,8 +10,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-
-namespace Welletec.Polynom.Api.Service.Repair.Wrappers.LinkInstances;
 
 /// <summary>
 /// Collects link instances stored in the wrong direction and recreates them in batches of up to 100

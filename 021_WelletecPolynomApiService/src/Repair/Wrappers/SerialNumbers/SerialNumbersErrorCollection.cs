@@ -1,3 +1,5 @@
+namespace Welletec.Polynom.Api.Service.Repair.Wrappers.SerialNumbers;
+
 using Welletec.Polynom.Api.Service.Repair.Common;
 using Welletec.Polynom.Engine.Core.Entity.ObjectSpace;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
@@ -5,8 +7,6 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.SerialNumbersPackage;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-
-namespace Welletec.Polynom.Api.Service.Repair.Wrappers.SerialNumbers;
 
 /// <summary>
 /// Collects serial number sets found damaged by a scan and repairs them in transactions of up to

@@ -118,7 +118,7 @@ public class CatalogizationPackageRegistry : ModelRegistry, ICatalogizationPacka
 		};
 		// Security records and rights are created in the virtual store, not written straight to
 		// persistent storage.
-		ReferenceRightData data = _objectManager.Create<ReferenceRightData>(Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType.VirtualStore, props);
+		ReferenceRightData data = _objectManager.Create<ReferenceRightData>(Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType.Persistent, props);
 		IReferenceRight referenceRight = ModelObjectsFactory.CreateStandardReferenceRight(data);
 		// The unique-columns hash is reset after Security and Subject are assigned, so that it
 		// reflects the values just set at creation.
@@ -129,7 +129,7 @@ public class CatalogizationPackageRegistry : ModelRegistry, ICatalogizationPacka
 	public IGroupSecurityStorable CreateSecuritableCatalogNodeSecurity(IGroupWithSecurity catalogNode)
 	{
 		Dictionary<string, object> props = new Dictionary<string, object> { { "SecuritableCatalogNode", catalogNode.Data } };
-		return ModelObjectsFactory.CreateSecuritableCatalogNodeSecurity(_objectManager.Create<GroupSecurityStorableData>(Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType.VirtualStore, props));
+		return ModelObjectsFactory.CreateSecuritableCatalogNodeSecurity(_objectManager.Create<GroupSecurityStorableData>(Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType.Persistent, props));
 	}
 
 	public IGroupRightStorable CreateSecuritableCatalogNodeRight(ISecurityAccessSubject subject, IGroupSecurityStorable groupSecurityStorable, IStructureRightStorable parentRight)
@@ -148,7 +148,7 @@ public class CatalogizationPackageRegistry : ModelRegistry, ICatalogizationPacka
 			props.Add("Read", parentRight.Read);
 			props.Add("ReadWrite", parentRight.ReadWrite);
 		}
-		GroupRightStorableData data = _objectManager.Create<GroupRightStorableData>(Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType.VirtualStore, props);
+		GroupRightStorableData data = _objectManager.Create<GroupRightStorableData>(Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType.Persistent, props);
 		IGroupRightStorable groupRightStorable = ModelObjectsFactory.CreateSecuritableCatalogNodeRight(data);
 		groupRightStorable.ResetUniqueColumnsHash();
 		return groupRightStorable;
@@ -162,7 +162,7 @@ public class CatalogizationPackageRegistry : ModelRegistry, ICatalogizationPacka
 			{ "Read", true },
 			{ "Security", catalogSecurityStorable.Data }
 		};
-		CatalogRightStorableData data = _objectManager.Create<CatalogRightStorableData>(Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType.VirtualStore, props);
+		CatalogRightStorableData data = _objectManager.Create<CatalogRightStorableData>(Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType.Persistent, props);
 		ICatalogRightStorable catalogRightStorable = ModelObjectsFactory.CreateSecuritableCatalogRight(data);
 		catalogRightStorable.ResetUniqueColumnsHash();
 		return catalogRightStorable;
@@ -181,7 +181,7 @@ public class CatalogizationPackageRegistry : ModelRegistry, ICatalogizationPacka
 			{ "Subject", subject.Data },
 			{ "Security", structureConceptSecurity.Data }
 		};
-		GroupConceptRightStorableData data = _objectManager.Create<GroupConceptRightStorableData>(Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType.VirtualStore, props);
+		GroupConceptRightStorableData data = _objectManager.Create<GroupConceptRightStorableData>(Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType.Persistent, props);
 		IGroupConceptRightStorable groupConceptRightStorable = ModelObjectsFactory.CreateSecuritableCatalogNodeConceptRight(data);
 		groupConceptRightStorable.ResetUniqueColumnsHash();
 		return groupConceptRightStorable;
@@ -243,14 +243,14 @@ public class CatalogizationPackageRegistry : ModelRegistry, ICatalogizationPacka
 	public ICatalogSecurityStorable CreateSecuritableCatalogSecurity(ICatalogWithSecurity catalogWithSecurity)
 	{
 		Dictionary<string, object> props = new Dictionary<string, object> { { "SecuritableCatalog", catalogWithSecurity.Data } };
-		CatalogSecurityStorableData data = _objectManager.Create<CatalogSecurityStorableData>(Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType.VirtualStore, props);
+		CatalogSecurityStorableData data = _objectManager.Create<CatalogSecurityStorableData>(Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType.Persistent, props);
 		return ModelObjectsFactory.CreateSecuritableCatalogSecurity(data);
 	}
 
 	public IReferenceSecurity CreateStandardReferenceSecurity(IReference reference)
 	{
 		Dictionary<string, object> props = new Dictionary<string, object> { { "StandardReference", reference.Data } };
-		ReferenceSecurityData data = _objectManager.Create<ReferenceSecurityData>(Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType.VirtualStore, props);
+		ReferenceSecurityData data = _objectManager.Create<ReferenceSecurityData>(Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType.Persistent, props);
 		return ModelObjectsFactory.CreateStandardReferenceSecurity(data);
 	}
 }

@@ -40,7 +40,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization
     /// inherited concepts and formulas, the restricted lists and the access right.
     /// </summary>
     public abstract class GroupPropertyOwner : ModelObject, IGroupPropertyOwner, 
-        IClassificationItem
+        IClassificationItem, Polynom.Wrapper.Common.Extensions.Model.BOSimpleProvider.ILocateableApiObject
     {
         public abstract IProperty TileImage { get; }
 

@@ -768,6 +768,7 @@ public abstract class MultiCatalog : BaseCatalog, IMultiCatalog
     /// </summary>
     string IAbleToHaveChangeableName.Name
     {
+        get => base.Name;
         set => base.Name = value;
     }
 

@@ -237,7 +237,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts
         public IModelCollection<IConcept> SubConcepts =>
             CollectionWrappersFactory.EnsureStoredCollectionMember(ref _subConceptsMember, Data.SubConcepts, this).Collection;
 
-        public IReadOnlyList<IStatisticItem> Statistic => this.GetStatistic(StatisticOptions.Children, ObjectIdGenerator, Registry.CommonModelRegistry).Items;
+        public IReadOnlyList<IStatisticItem> Statistic => this.GetStatistic(StatisticOptions.Objects, ObjectIdGenerator, Registry.CommonModelRegistry).Items;
 
         private IObjectIdGenerator ObjectIdGenerator => Registry.CommonModelRegistry.ObjectIdGenerator;
 

@@ -153,7 +153,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts
 					{"Name", name},
 					{"SuperConcept", superConcept?.Data}
 				};
-				IConceptData data = _objectManager.Create<ConceptData>(CoreObjectStorageType.Oracle, attributes);
+				IConceptData data = _objectManager.Create<ConceptData>(CoreObjectStorageType.Persistent, (Dictionary<String, Object>)attributes);
 				IConcept concept = this.ModelObjectsFactory.CreateConcept(data);
 				// SuperConcept is set through the wrapper as well as through the data attribute,
 				// so any logic in the wrapper setter also runs.
@@ -734,7 +734,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts
 			// AbsCodeHash index of ConceptPropertySourceData.
 			int hashCode = Fnv1A.ComputeHash32(Encoding.UTF8.GetBytes(absoluteCode));
 			IRunTimeIndex index = ConceptPropertySourceData.RunTimeClass().GetIndex(ConceptPropertySourceData.AttributeAbsCodeHash);
-			IEnumerable<CoreObjectIdentifier> identifiers = _objectManager.FindByIndex(index, hashCode);
+			IEnumerable<CoreObjectIdentifier> identifiers = _objectManager.FindByIndex(index, new object[] { hashCode });
 			// Hash collisions are expected, so candidates whose AbsoluteCode differs from the
 			// requested one are dropped here.
 			List<ConceptPropertySourceData> linearList = _objectManager.GetObjects(identifiers, DataObjectLoadType.ForWrite)
@@ -815,17 +815,17 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts
 				if (grouping.Key == ElementData.RunTimeClass().TypeId)
 				{
 					var elementDatas = new List<ElementData>(grouping.Select(t => t.PropertyOwner.Data).Cast<ElementData>());
-					_objectManager.FetchRoleObjects<ICoreObject>(elementDatas, ElementData.RoleRealizedContract, DataObjectLoadType.ForRead);
+					_objectManager.FetchRoleObjects(elementDatas, ElementData.RoleRealizedContract, DataObjectLoadType.ForRead);
 				}
 				else if (grouping.Key == DocumentData.RunTimeClass().TypeId)
 				{
 					var documentDatas = new List<DocumentData>(grouping.Select(t => t.PropertyOwner.Data).Cast<DocumentData>());
-					_objectManager.FetchRoleObjects<ICoreObject>(documentDatas, DocumentData.RoleRealizedContract, DataObjectLoadType.ForRead);
+					_objectManager.FetchRoleObjects(documentDatas, DocumentData.RoleRealizedContract, DataObjectLoadType.ForRead);
 				}
 				else if (grouping.Key == ViewpointData.RunTimeClass().TypeId)
 				{
 					var viewpointDatas = new List<ViewpointData>(grouping.Select(t => t.PropertyOwner.Data).Cast<ViewpointData>());
-					_objectManager.FetchRoleObjects<ICoreObject>(viewpointDatas, ViewpointData.RoleRealizedContract, DataObjectLoadType.ForRead);
+					_objectManager.FetchRoleObjects(viewpointDatas, ViewpointData.RoleRealizedContract, DataObjectLoadType.ForRead);
 				}
 			}
 		}
@@ -845,8 +845,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts
 					// This is a lazy sequence; it is enumerated only after the owner and catalogue
 					// node roles are fetched, so ParentGroups reads from the cache.
 					IEnumerable<IElement> elements = elementDatas.Select(data => _registry.StandardReferencesPackageRegistry.ModelObjectsFactory.CreateElement(data));
-					_objectManager.FetchRoleObjects<ICoreObject>(elementDatas, ElementData.RoleOwnerNode, DataObjectLoadType.ForRead);
-					_objectManager.FetchRoleObjects<ICoreObject>(elementDatas, ElementData.RoleMultiCatalogNode, DataObjectLoadType.ForRead);
+					_objectManager.FetchRoleObjects(elementDatas, ElementData.RoleOwnerNode, DataObjectLoadType.ForRead);
+					_objectManager.FetchRoleObjects(elementDatas, ElementData.RoleMultiCatalogNode, DataObjectLoadType.ForRead);
 					// Parent groups are collected after both node roles are loaded, and then their
 					// appointed-concept roles are fetched in bulk.
 					List<IMultiGroupData> multiGroupDatas = elements.SelectMany(t => t.ParentGroups.Select(node => node.Data)).ToList();
@@ -856,8 +856,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts
 				else if (grouping.Key == DocumentData.RunTimeClass().TypeId)
 				{
 					var documentDatas = new List<DocumentData>(grouping.Select(t => t.PropertyOwner.Data).Cast<DocumentData>());
-					_objectManager.FetchRoleObjects<ICoreObject>(documentDatas, DocumentData.RoleOwnerNode, DataObjectLoadType.ForRead);
-					_objectManager.FetchRoleObjects<ICoreObject>(documentDatas, DocumentData.RoleMultiCatalogNode, DataObjectLoadType.ForRead);
+					_objectManager.FetchRoleObjects(documentDatas, DocumentData.RoleOwnerNode, DataObjectLoadType.ForRead);
+					_objectManager.FetchRoleObjects(documentDatas, DocumentData.RoleMultiCatalogNode, DataObjectLoadType.ForRead);
 					List<IMultiGroupData> multiGroupDatas = 
 						documentDatas.Select(_registry.DocumentsPackageRegistry.ModelObjectsFactory.CreateDocument).SelectMany(t => t.ParentGroups.Select(node => node.Data)).ToList();
 					_objectManager.FetchRoleObjects(multiGroupDatas, DocumentGroupData.RoleCustomizedAppointedConcept, DataObjectLoadType.ForWrite);
@@ -1007,7 +1007,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts
 			// is filtered again by the full AbsoluteCode string.
 			int hashCode = Fnv1A.ComputeHash32(Encoding.UTF8.GetBytes(absoluteCode));
 			IRunTimeIndex index = ConceptData.RunTimeClass().GetIndex(ConceptData.AttributeAbsCodeHash);
-			var identifiers = _objectManager.FindByIndex(index, hashCode);
+			var identifiers = _objectManager.FindByIndex(index, new object[] { hashCode });
 			// Objects already known to the object manager are checked first; only when none of
 			// them carries this exact code does the method fall back to a storage query.
 			var linearList = _objectManager.GetObjects(identifiers, DataObjectLoadType.ForWrite).OfType<ConceptData>().Where(t => t.AbsoluteCode == absoluteCode).ToList();
@@ -1148,7 +1148,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts
 					{"Contract", concept.Data}
 				};
 			ConceptPropertySourceData data =
-				_objectManager.Create<ConceptPropertySourceData>(CoreObjectStorageType.Oracle, attributes);
+				_objectManager.Create<ConceptPropertySourceData>(CoreObjectStorageType.Persistent, (Dictionary<String, Object>)attributes);
 			return this.ModelObjectsFactory.CreateConceptPropertySource(data);
 		}
 

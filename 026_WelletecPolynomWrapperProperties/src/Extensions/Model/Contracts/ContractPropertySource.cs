@@ -1822,7 +1822,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts
         {
             // Interface contracts, unique properties and table properties never have a default
             // value.
-            return Contract.StorageType != CoreObjectStorageType.Interface &&
+            return Contract.StorageType != CoreObjectStorageType.Persistent &&
                 !IsUnique && !(GetPropDef() is ITablePropertyDefinition);
         }
 
@@ -1991,7 +1991,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts
         {
             // Default-if-empty needs a default value to exist, so building it here creates the
             // default property when needed.
-            return Contract.StorageType != CoreObjectStorageType.Interface && IsDefaultEnabled && !IsDynamic && !(GetPropDef() is ITablePropertyDefinition)
+            return Contract.StorageType != CoreObjectStorageType.Persistent && IsDefaultEnabled && !IsDynamic && !(GetPropDef() is ITablePropertyDefinition)
                 && DefaultPropertyValue != null;
         }
 

@@ -150,7 +150,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts
 
         private bool DeriveOwnPropertyValuesEnabled()
         {
-            if(Contract.StorageType == CoreObjectStorageType.Virtual || !IsAlive)
+            if(Contract.StorageType == CoreObjectStorageType.Transient || !IsAlive)
             {
                 return false;
             }
@@ -253,14 +253,14 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts
         /// <summary>
         /// Is rights must be updated
         /// </summary>
-        private bool OnConceptImplementationRightMustBeUpdatedCondition(IPublisher publisher, ISubscriber subscriber, SubscriptionInfo info, Subscriptions.Event anEvent)
+        private bool OnConceptImplementationRightMustBeUpdatedCondition(IPublisher publisher, ISubscriber subscriber, SubscriptionInfo info, Event anEvent)
         {
             return anEvent is RightChangedEvent;
         }
         /// <summary>
         /// Method for event recalculating security rights
         /// </summary>
-        private void OnRightMustBeUpdated(IPublisher publisher, ISubscriber subscriber, SubscriptionInfo info, Subscriptions.Event @event)
+        private void OnRightMustBeUpdated(IPublisher publisher, ISubscriber subscriber, SubscriptionInfo info, Event @event)
         {
             // The old right is read before the reset so the notification carries both the previous
             // and the recalculated value.

@@ -169,8 +169,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts
                 return new[]
                 {
                     new MemberProxy((IPublisher)source, nameof(IContractPropertySource.IsIndexable),
-                        SubscriptionMode.Default),
-                    new MemberProxy((IPublisher)contract, nameof(IContract.Name), SubscriptionMode.Default)
+                        SubscriptionMode.Hard),
+                    new MemberProxy((IPublisher)contract, nameof(IContract.Name), SubscriptionMode.Hard)
                 };
             }));
             return result;
@@ -192,8 +192,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts
                 return new[]
                 {
                     new MemberProxy((IPublisher)source, nameof(IContractPropertySource.IsPublic),
-                        SubscriptionMode.Default),
-                    new MemberProxy((IPublisher)contract, nameof(IContract.Name), SubscriptionMode.Default)
+                        SubscriptionMode.Hard),
+                    new MemberProxy((IPublisher)contract, nameof(IContract.Name), SubscriptionMode.Hard)
                 };
             }));
             return result;

@@ -17,7 +17,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Definitions
     /// Base for catalog groups: holds its own definitions and derives the full set including all
     /// nested groups.
     /// </summary>
-    public abstract class DefinitionGroup : BaseGroup, IDefinitionGroup
+    public abstract class DefinitionGroup : BaseGroup, IDefinitionGroup, ILocateableApiObject
     {
         private readonly IPropertiesModelRegistry _registry;
 

@@ -26,7 +26,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Definitions
                                { nameof(IDefinitionGroupData.Catalog), localCatalog?.Data },
                                { nameof(IDefinitionGroupData.ParentNode), parentNode?.Data },
                            };
-            return (IDefinitionGroupData)_objectManager.Create<T>(CoreObjectStorageType.Default, data);
+            return (IDefinitionGroupData)_objectManager.Create<T>(CoreObjectStorageType.Persistent, data);
         }
 
         public IDefinitionsPackageFactory ModelObjectsFactory { get; }
@@ -41,7 +41,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Definitions
                                { nameof(DefinitionRightData.Subject), subject.Data },
                                { nameof(DefinitionRightData.DefinitionSecurity),definitionsSecurity.Data },
                            };
-            var definitionRightData = _objectManager.Create<DefinitionRightData>(CoreObjectStorageType.Default, data);
+            var definitionRightData = _objectManager.Create<DefinitionRightData>(CoreObjectStorageType.Persistent, data);
             return ModelObjectsFactory.CreateDefinitionRight(definitionRightData);
         }
 

@@ -324,9 +324,9 @@ public static partial class PropertiesModelDeployer
         IContract emailAddressProp = (IContract)forest.CreatePropDefTable(Definitions.EmailAddressId, personalPropertiesDefinitions, "Адрес электронной почты", "@EmailAddress");
         // eMailDefinition from the supplier group is reused as a column, so a change to that
         // definition also changes this table.
-        IPropertySource emailAddressPropEmailType = emailAddressProp.CreatePropertySource(emailTypePropDef, CoreObjectStorageType.Dynamic);
+        IPropertySource emailAddressPropEmailType = emailAddressProp.CreatePropertySource(emailTypePropDef, CoreObjectStorageType.Persistent);
         emailAddressProp.GetContractPropertySource(emailAddressPropEmailType).IsMandatory = true;
-        IPropertySource emailAddressPropEmail = emailAddressProp.CreatePropertySource(eMailDefinition, CoreObjectStorageType.Dynamic);
+        IPropertySource emailAddressPropEmail = emailAddressProp.CreatePropertySource(eMailDefinition, CoreObjectStorageType.Persistent);
         emailAddressProp.GetContractPropertySource(emailAddressPropEmail).IsMandatory = true;
         forest.CreateStringPropertyDefinition(Definitions.DriverLicenseId, personalPropertiesDefinitions, "Водительское удостоверение", "@DriverLicense");
         forest.CreateStringPropertyDefinition(Definitions.CitizenshipId, personalPropertiesDefinitions, "Гражданство", "@Citizenship");
@@ -371,30 +371,30 @@ public static partial class PropertiesModelDeployer
         forest.CreateStringPropertyDefinition(Definitions.SurnameId, personalPropertiesDefinitions, "Фамилия", "@Surname");
         forest.CreatePropDefImage(Definitions.PhotoId, personalPropertiesDefinitions, "Фото", "@Photo");
         IContract identityDocument = (IContract)forest.CreatePropDefTable(Definitions.IdentityDocumentId, personalPropertiesDefinitions, "Документ, удостоверяющий личность", "@IdentityDocument");
-        IPropertySource identityDocumentDocType = identityDocument.CreatePropertySource(identityDocTypePropDef, CoreObjectStorageType.Dynamic);
+        IPropertySource identityDocumentDocType = identityDocument.CreatePropertySource(identityDocTypePropDef, CoreObjectStorageType.Persistent);
         identityDocument.GetContractPropertySource(identityDocumentDocType).IsMandatory = true;
-        IPropertySource identityDocumentSeriesNumber = identityDocument.CreatePropertySource(seriesNumberPropDef, CoreObjectStorageType.Dynamic);
+        IPropertySource identityDocumentSeriesNumber = identityDocument.CreatePropertySource(seriesNumberPropDef, CoreObjectStorageType.Persistent);
         identityDocument.GetContractPropertySource(identityDocumentSeriesNumber).IsMandatory = true;
-        IPropertySource identityDocumentWhomIssued = identityDocument.CreatePropertySource(whomIssuedPropDef, CoreObjectStorageType.Dynamic);
+        IPropertySource identityDocumentWhomIssued = identityDocument.CreatePropertySource(whomIssuedPropDef, CoreObjectStorageType.Persistent);
         // Issuer, subdivision code and validity are dynamic, not mandatory, so a row may leave
         // them empty. Type, number and issue date are required.
         identityDocument.GetContractPropertySource(identityDocumentWhomIssued).IsDynamic = true;
-        IPropertySource identityDocumentIssueDate = identityDocument.CreatePropertySource(issueDatePropDef, CoreObjectStorageType.Dynamic);
+        IPropertySource identityDocumentIssueDate = identityDocument.CreatePropertySource(issueDatePropDef, CoreObjectStorageType.Persistent);
         identityDocument.GetContractPropertySource(identityDocumentIssueDate).IsMandatory = true;
-        IPropertySource identityDocumentSubdivisionCode = identityDocument.CreatePropertySource(subdivisionCodePropDef, CoreObjectStorageType.Dynamic);
+        IPropertySource identityDocumentSubdivisionCode = identityDocument.CreatePropertySource(subdivisionCodePropDef, CoreObjectStorageType.Persistent);
         identityDocument.GetContractPropertySource(identityDocumentSubdivisionCode).IsDynamic = true;
-        IPropertySource identityDocumentValidity = identityDocument.CreatePropertySource(validityPropDef, CoreObjectStorageType.Dynamic);
+        IPropertySource identityDocumentValidity = identityDocument.CreatePropertySource(validityPropDef, CoreObjectStorageType.Persistent);
         identityDocument.GetContractPropertySource(identityDocumentValidity).IsDynamic = true;
         IContract informationChangingNameProp = (IContract)forest.CreatePropDefTable(Definitions.InformationChangingNameId, personalPropertiesDefinitions, "Сведения об изменении Ф.И.О", "@InformationChangingName");
-        IPropertySource informationChangingNamePropFullName = informationChangingNameProp.CreatePropertySource(fullNamePropDef, CoreObjectStorageType.Dynamic);
+        IPropertySource informationChangingNamePropFullName = informationChangingNameProp.CreatePropertySource(fullNamePropDef, CoreObjectStorageType.Persistent);
         informationChangingNameProp.GetContractPropertySource(informationChangingNamePropFullName).IsMandatory = true;
-        IPropertySource informationChangingNamePropValidFrom = informationChangingNameProp.CreatePropertySource(validFromPropDef, CoreObjectStorageType.Dynamic);
+        IPropertySource informationChangingNamePropValidFrom = informationChangingNameProp.CreatePropertySource(validFromPropDef, CoreObjectStorageType.Persistent);
         informationChangingNameProp.GetContractPropertySource(informationChangingNamePropValidFrom).IsMandatory = true;
         IContract contactPhoneProp = (IContract)forest.CreatePropDefTable(Definitions.ContactPhoneId, personalPropertiesDefinitions, "Телефон", "@ContactPhone");
-        IPropertySource contactPhonePropContactType = contactPhoneProp.CreatePropertySource(contactTypePropDef, CoreObjectStorageType.Dynamic);
+        IPropertySource contactPhonePropContactType = contactPhoneProp.CreatePropertySource(contactTypePropDef, CoreObjectStorageType.Persistent);
         contactPhoneProp.GetContractPropertySource(contactPhonePropContactType).IsMandatory = true;
         // This column reuses the supplier phone definition rather than a separate personal one.
-        IPropertySource contactPhonePropPhone = contactPhoneProp.CreatePropertySource(phoneDefinition, CoreObjectStorageType.Dynamic);
+        IPropertySource contactPhonePropPhone = contactPhoneProp.CreatePropertySource(phoneDefinition, CoreObjectStorageType.Persistent);
         contactPhoneProp.GetContractPropertySource(contactPhonePropPhone).IsMandatory = true;
 
         IPropDefGroup compabilityPropertiesDefinitions = commonPropDefs.CreatePropertyDefinitionCatalogNode(CompabilityPropertiesId, "Свойства совместимости");
@@ -1026,11 +1026,11 @@ public static partial class PropertiesModelDeployer
         formulaForest.CreateFormulaCatalog();
 
         // These data classes are made permanent after all the definitions are in place.
-        registry.MakePermanent(Welletec.Polynom.Common.Definitions.Data.DefinitionData.RunTimeClass());
-        registry.MakePermanent(Welletec.Polynom.Common.Conditions.Data.ComplexConditionData.RunTimeClass());
-        registry.MakePermanent(Welletec.Polynom.Common.Conditions.Data.SimpleConditionData.RunTimeClass());
-        registry.MakePermanent(Welletec.Polynom.Common.Conditions.Data.ComparingConditionDefinitionData.RunTimeClass());
-        registry.MakePermanent(Welletec.Polynom.Common.Conditions.Data.ComparingConditionDefinitionEndData.RunTimeClass());
+        registry.MakePermanent(Welletec.Polynom.Wrapper.Properties.DefinitionData.RunTimeClass());
+        registry.MakePermanent(Welletec.Polynom.Wrapper.Properties.ComplexConditionData.RunTimeClass());
+        registry.MakePermanent(Welletec.Polynom.Wrapper.Properties.SimpleConditionData.RunTimeClass());
+        registry.MakePermanent(Welletec.Polynom.Wrapper.Properties.ComparingConditionDefinitionData.RunTimeClass());
+        registry.MakePermanent(Welletec.Polynom.Wrapper.Properties.ComparingConditionDefinitionEndData.RunTimeClass());
         registry.MakePermanent(Welletec.Polynom.Wrapper.Common.BaseCatalogData.RunTimeClass());
         registry.MakePermanent(Welletec.Polynom.Wrapper.Common.BaseGroupData.RunTimeClass());
         registry.MakePermanent(PropertySourceData.RunTimeClass());

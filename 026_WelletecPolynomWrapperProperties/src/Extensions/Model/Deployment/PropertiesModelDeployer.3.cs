@@ -33,8 +33,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Deployment
             // Both computed values are attached as text sources; the two string definitions must
             // be created first, since this method only receives them.
             var DynamicValueElementFactoryTableRow = partlibRootConcept.CreateSubConcept(Concepts.DynamicValueElementFactoryTableRowId, "Вычисляемые значения", "@DynamicValueElementFactoryTableRow");
-            DynamicValueElementFactoryTableRow.CreatePropertySource(dynamicValueDimensionType, CoreObjectStorageType.Text);
-            DynamicValueElementFactoryTableRow.CreatePropertySource(dynamicValueDesignationK3d, CoreObjectStorageType.Text);
+            DynamicValueElementFactoryTableRow.CreatePropertySource(dynamicValueDimensionType, CoreObjectStorageType.Persistent);
+            DynamicValueElementFactoryTableRow.CreatePropertySource(dynamicValueDesignationK3d, CoreObjectStorageType.Persistent);
 
             return DynamicValueElementFactoryTableRow;
         }
@@ -86,7 +86,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Deployment
         public static IPropertySource CreatePropertySourceInTablePropertyDefinition(ITablePropertyDefinition tablePropertyDefinition, IPropertyDefinition propertyDefinition)
         {
             // Columns added to a table definition this way are always stored as text.
-            return tablePropertyDefinition.CreatePropertySource(propertyDefinition, CoreObjectStorageType.Text);
+            return tablePropertyDefinition.CreatePropertySource(propertyDefinition, CoreObjectStorageType.Persistent);
         }
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Deployment
         public static IConcept CreateConcept(IConcept rootConcept, IPropertyDefinition propertyDefinition, Guid id, string name, string code, string? description = null)
         {
             var newConcept = rootConcept.CreateSubConcept(id, name, code);
-            newConcept.CreatePropertySource(propertyDefinition, CoreObjectStorageType.Text);
+            newConcept.CreatePropertySource(propertyDefinition, CoreObjectStorageType.Persistent);
 
             // Description is assigned only when one is given, so a null argument leaves the
             // concept's existing default untouched instead of overwriting it.
@@ -122,7 +122,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Deployment
 
         public static IPropertySource CreateElementFactoryCodePropertySourceInPartLibComponentLibConcept(IConcept partLibComponentLibConcept, ITablePropertyDefinition elementFactoryCode)
         {
-            var propertySource = partLibComponentLibConcept.CreatePropertySource(elementFactoryCode, CoreObjectStorageType.Text);
+            var propertySource = partLibComponentLibConcept.CreatePropertySource(elementFactoryCode, CoreObjectStorageType.Persistent);
             // The concept-level view of the new source is fetched and cast to
             // IContractPropertySource to reach its flags; the cast throws InvalidCastException if
             // the concept returns another kind of source.

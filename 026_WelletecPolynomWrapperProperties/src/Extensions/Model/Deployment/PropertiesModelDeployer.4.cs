@@ -48,10 +48,10 @@ public static partial class PropertiesModelDeployer
         newModelObjects.Add(numberDesignationDocumentPropDef);
 
         //Вид изменения
-        var changeTypePropDef = (IEnumPropertyDefinition) registryPropDef.CreatePropertyDefinition(Definitions.ChangeTypeId, documentsPropDefGroup, PropertyDefinitionType.Enumeration,
+        var changeTypePropDef = (IEnumPropertyDefinition) registryPropDef.CreatePropertyDefinition(Definitions.ChangeTypeId, documentsPropDefGroup, PropertyDefinitionType.Enum,
                                                                              "Вид изменения", ArbitraryAttributeNames.ArbitraryAttributePrefix+"ChangeType");
         // The result is cast to IEnumPropertyDefinition so that AddItem is available. This cast
-        // only succeeds while the type passed is PropertyDefinitionType.Enumeration.
+        // only succeeds while the type passed is PropertyDefinitionType.Enum.
         newModelObjects.Add(changeTypePropDef);
 
         // Элементы перечисляемого
@@ -108,7 +108,7 @@ public static partial class PropertiesModelDeployer
         newModelObjects.Add(approvedPropDef);
 
         //Дата начала действия
-        var startDatePropDef = registryPropDef.CreatePropertyDefinition(Definitions.StartDateId, commonPropDefGroup, PropertyDefinitionType.Date,
+        var startDatePropDef = registryPropDef.CreatePropertyDefinition(Definitions.StartDateId, commonPropDefGroup, PropertyDefinitionType.DateTime,
                                                                         "Дата начала действия", ArbitraryAttributeNames.ArbitraryAttributePrefix+"StartDate");
         // The start date is reused further down as a column in two tables and is also attached to
         // the concept directly. Its definition must therefore exist before either table builds its
@@ -116,12 +116,12 @@ public static partial class PropertiesModelDeployer
         newModelObjects.Add(startDatePropDef);
 
         //Дата окончания действия
-        var finishDatePropDef = registryPropDef.CreatePropertyDefinition(Definitions.FinishDateId, commonPropDefGroup, PropertyDefinitionType.Date,
+        var finishDatePropDef = registryPropDef.CreatePropertyDefinition(Definitions.FinishDateId, commonPropDefGroup, PropertyDefinitionType.DateTime,
                                                                          "Дата окончания действия", ArbitraryAttributeNames.ArbitraryAttributePrefix+"FinishDate");
         newModelObjects.Add(finishDatePropDef);
 
         //Дата изменения/редакции
-        var changeRevisionDatePropDef = registryPropDef.CreatePropertyDefinition(Definitions.ChangeRevisionDateId, documentsPropDefGroup, PropertyDefinitionType.Date,
+        var changeRevisionDatePropDef = registryPropDef.CreatePropertyDefinition(Definitions.ChangeRevisionDateId, documentsPropDefGroup, PropertyDefinitionType.DateTime,
                                                                                  "Дата изменения/редакции", ArbitraryAttributeNames.ArbitraryAttributePrefix+"ChangeRevisionDate");
         // The revision date is also reused as a column in the procedure-of-application table. Only
         // the start date appears in both tables.
@@ -129,7 +129,7 @@ public static partial class PropertiesModelDeployer
         newModelObjects.Add(changeRevisionDatePropDef);
 
         //Дата принятия/утверждения
-        var acceptanceApprovalDatePropDef = registryPropDef.CreatePropertyDefinition(Definitions.AcceptanceApprovalDateId, documentsPropDefGroup, PropertyDefinitionType.Date,
+        var acceptanceApprovalDatePropDef = registryPropDef.CreatePropertyDefinition(Definitions.AcceptanceApprovalDateId, documentsPropDefGroup, PropertyDefinitionType.DateTime,
                                                                                  "Дата принятия/утверждения", ArbitraryAttributeNames.ArbitraryAttributePrefix + "AcceptanceApprovalDate");
         acceptanceApprovalDatePropDef.Description = "Дата подписания или утверждения документа";
         newModelObjects.Add(acceptanceApprovalDatePropDef);
@@ -144,7 +144,7 @@ public static partial class PropertiesModelDeployer
 
         //Заменен/Взамен
         var replacedByInsteadOfPropDef = (IEnumPropertyDefinition) registryPropDef.CreatePropertyDefinition(Definitions.ReplacedByInsteadOfId, documentsPropDefGroup,
-                                                                                                            PropertyDefinitionType.Enumeration, "Заменен/Взамен", ArbitraryAttributeNames.ArbitraryAttributePrefix+"ReplacedByInsteadOf");
+                                                                                                            PropertyDefinitionType.Enum, "Заменен/Взамен", ArbitraryAttributeNames.ArbitraryAttributePrefix+"ReplacedByInsteadOf");
         // This enumeration is created before the replacements table because that table uses it as
         // its first column. It is not attached to the concept on its own.
         newModelObjects.Add(replacedByInsteadOfPropDef);
@@ -191,7 +191,7 @@ public static partial class PropertiesModelDeployer
         newModelObjects.Add(changeNumberPropDef);
 
         //Особенности применения
-        var applicationFeaturesPropDef = (IEnumPropertyDefinition) registryPropDef.CreatePropertyDefinition(Definitions.ApplicationFeaturesId, documentsPropDefGroup, PropertyDefinitionType.Enumeration,
+        var applicationFeaturesPropDef = (IEnumPropertyDefinition) registryPropDef.CreatePropertyDefinition(Definitions.ApplicationFeaturesId, documentsPropDefGroup, PropertyDefinitionType.Enum,
                                                                                                "Особенности применения", ArbitraryAttributeNames.ArbitraryAttributePrefix+"ApplicationFeatures");
         newModelObjects.Add(applicationFeaturesPropDef);
         enumItemPropDef = applicationFeaturesPropDef.AddItem("Применяется для целей технического регламента");
@@ -204,7 +204,7 @@ public static partial class PropertiesModelDeployer
         newModelObjects.Add(enumItemPropDef);
 
         //Принадлежность к ДСОП
-        var dsopBelongingPropDef = (IEnumPropertyDefinition) registryPropDef.CreatePropertyDefinition(Definitions.DsopBelongingId, documentsPropDefGroup, PropertyDefinitionType.Enumeration,
+        var dsopBelongingPropDef = (IEnumPropertyDefinition) registryPropDef.CreatePropertyDefinition(Definitions.DsopBelongingId, documentsPropDefGroup, PropertyDefinitionType.Enum,
                                                                                                 "Принадлежность к ДСОП", ArbitraryAttributeNames.ArbitraryAttributePrefix+"DSOPbelonging");
         dsopBelongingPropDef.Description = "\"Принадлежность к ДСОП\" проставляется действующим национальным и введенным в действие на территории Российской Федерации межгосударственным стандартам, которые могут применяться предприятиями оборонно-промышленного комплекса в отношении оборонной продукции (товаров, работ, услуг) по государственному оборонному заказу";
         newModelObjects.Add(dsopBelongingPropDef);
@@ -213,7 +213,7 @@ public static partial class PropertiesModelDeployer
 
         //Статус документа
         var documentStatusPropDef = (IEnumStringPropertyDefinition) registryPropDef.CreatePropertyDefinition(Definitions.DocumentStatusId, documentsPropDefGroup,
-                                                                                                             PropertyDefinitionType.EnumStringWithDescription,
+                                                                                                             PropertyDefinitionType.EnumString,
                                                                                                 "Статус документа", ArbitraryAttributeNames.ArbitraryAttributePrefix+"DocumentStatus");
         newModelObjects.Add(documentStatusPropDef);
 
@@ -234,7 +234,7 @@ public static partial class PropertiesModelDeployer
 
         //Степень гармонизации
         var harmonizationDegreePropDef = (IEnumStringPropertyDefinition) registryPropDef.CreatePropertyDefinition(Definitions.HarmonizationDegreeId, documentsPropDefGroup,
-                                                                                                   PropertyDefinitionType.EnumStringWithDescription,
+                                                                                                   PropertyDefinitionType.EnumString,
                                                                                                 "Степень гармонизации", ArbitraryAttributeNames.ArbitraryAttributePrefix+"HarmonizationDegree");
         newModelObjects.Add(harmonizationDegreePropDef);
 
@@ -311,7 +311,7 @@ public static partial class PropertiesModelDeployer
 
         //Индекс документа
         var documentIndexPropDef = (IEnumPropertyDefinition)registryPropDef.CreatePropertyDefinition(Definitions.DocumentIndexId, documentsPropDefGroup,
-                                                                                                     PropertyDefinitionType.Enumeration,
+                                                                                                     PropertyDefinitionType.Enum,
                                                                                                  "Индекс документа", ArbitraryAttributeNames.ArbitraryAttributePrefix+"DocumentIndex");
         // The document index enumeration holds the standard prefixes, Latin first and then
         // Cyrillic. Items are added in the order given, so the order of the AddItem calls below

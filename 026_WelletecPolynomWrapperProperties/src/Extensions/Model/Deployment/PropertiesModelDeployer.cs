@@ -1,3 +1,4 @@
+using Polynom.Values;
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties.SimpleRow;

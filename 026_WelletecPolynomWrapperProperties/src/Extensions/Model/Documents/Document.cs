@@ -1,3 +1,4 @@
+using Polynom.Values;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,7 +42,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents
 	public class Document :
 		GroupPropertyOwner,
 		IDocument,
-		ISecuritableElement,
+		ISecuritableElement, ILocateableApiObject,
 		ISerialNumberOwner,
 		IAbleToHaveUniqueId,
 		IAbleToBeRecent,

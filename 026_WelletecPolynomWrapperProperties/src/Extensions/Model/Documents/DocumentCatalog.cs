@@ -22,7 +22,7 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.Tr
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using IReference = Welletec.Polynom.Wrapper.Common.Extensions.Model.StandardReferences.IReference;
+using IReference = Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.IReference;
 using IReferenceEntry = Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.IReferenceEntry;
 using ISubscriptionsManager = Welletec.Polynom.Common.Subscriptions.ISubscriptionsManager;
 
@@ -96,7 +96,7 @@ public class DocumentCatalog : MultiCatalog, IDocumentCatalog
     /// Setter-only view that lets generic renaming code assign the catalog name through the
     /// interface.
     /// </summary>
-    string IAbleToHaveChangeableName.Name { set => Name = value; }
+    string IAbleToHaveChangeableName.Name { get => Name; set => Name = value; }
 
     #region Прикладной интерфейс свойства StandardReference IStructureItem
 
@@ -283,10 +283,10 @@ public class DocumentCatalog : MultiCatalog, IDocumentCatalog
         {
             // The catalog's ReverseHierarchy change is reported under the group's IsReverseOrder
             // name, so bindings on groups refresh.
-            case nameof(IDocumentCatalog.ReverseHierarchy):
+            case "ReverseHierarchy":
                 OnPropertyChanged(nameof(IDocumentGroup.IsReverseOrder));
                 break;
-            case nameof(IDocument.ClassId):
+            case nameof(DocumentCatalogData.ClassId):
                 OnPropertyChanged(nameof(ClassId));
                 break;
             case nameof(ICatalogWithSecurity.Security):
@@ -294,7 +294,7 @@ public class DocumentCatalog : MultiCatalog, IDocumentCatalog
                 // exposes it.
                 OnPropertyChanged(nameof(SecurityStorable));
                 break;
-            case nameof(IDocumentCatalog.StandardReference):
+            case nameof(DocumentCatalogData.StandardReference):
                 OnPropertyChanged(nameof(Reference));
                 // The parent structure item depends on the standard reference, so both are
                 // refreshed together.

@@ -30,7 +30,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents
     using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes;
     using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
 
-    public class DocumentGroup : MultiGroup, IDocumentGroup
+    public class DocumentGroup : MultiGroup, IDocumentGroup, ILocateableApiObject
     {
         public static string LocationClassId
         {
@@ -70,7 +70,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents
 
         public override IRunTimeClass RealizersRunTimeClass => DocumentData.RunTimeClass();
 
-        public override IReadOnlyList<IStatisticItem> Statistic => this.GetStatistic(Common.Extensions.Statistic.StatisticOptions.BuildElementClearly, DocumentGroupDeleteStatisticOptions.None, ObjectIdGenerator, _registry.CommonModelRegistry).Items;
+        public override IReadOnlyList<IStatisticItem> Statistic => this.GetStatistic(Common.Extensions.Statistic.StatisticOptions.Objects, DocumentGroupDeleteStatisticOptions.None, ObjectIdGenerator, _registry.CommonModelRegistry).Items;
 
         /// <summary>
         /// Changes to appointed concepts and formulas need no work at this level, so these handlers
@@ -311,10 +311,10 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents
             // called with a copy made by this kind of group.
             IDocumentGroup copyDocumentGroup = (IDocumentGroup)copyOfTheBaseGroup;
 
-            if (options.HasFlag(ClassificationCopyingOptions.CopyClass))
+            if (options.HasFlag(ClassificationCopyingOptions.ClassId))
                 copyDocumentGroup.ClassId = ClassId;
 
-            if (options.HasFlag(ClassificationCopyingOptions.CopyContent))
+            if (options.HasFlag(ClassificationCopyingOptions.Documents))
             {
                 // Each element is cataloged into the copy again rather than duplicated, so the
                 // copy lists the same elements.

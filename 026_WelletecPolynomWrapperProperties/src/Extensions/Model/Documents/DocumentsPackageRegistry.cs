@@ -47,7 +47,7 @@ public class DocumentsPackageRegistry : ModelRegistry, IDocumentsPackageRegistry
             { nameof(FileData.Id), id },
             { nameof(FileData.FilesOwner), filesOwner.Data }
         };
-        var data = _objectManager.Create<FileData>(CoreObjectStorageType.Regular, fileDictionary);
+        var data = _objectManager.Create<FileData>(CoreObjectStorageType.Persistent, fileDictionary);
 
         var file = ModelObjectsFactory.CreateFile(data);
         file.Name = name;
@@ -136,7 +136,7 @@ public class DocumentsPackageRegistry : ModelRegistry, IDocumentsPackageRegistry
             {nameof(DocumentData.OwnerNode), documentGroup.Data}
         };
 
-        var data = _objectManager.Create<DocumentData>(CoreObjectStorageType.Regular, documentDictionary);
+        var data = _objectManager.Create<DocumentData>(CoreObjectStorageType.Persistent, documentDictionary);
         var document = ModelObjectsFactory.CreateDocument(data);
         document.Name = name;
         document.SetProtection(protection);
@@ -186,7 +186,7 @@ public class DocumentsPackageRegistry : ModelRegistry, IDocumentsPackageRegistry
 
         };
 
-        var data = _objectManager.Create<DocumentCatalogData>(CoreObjectStorageType.Regular, catalogDictionary);
+        var data = _objectManager.Create<DocumentCatalogData>(CoreObjectStorageType.Persistent, catalogDictionary);
 
         var documentCatalog = ModelObjectsFactory.CreateDocumentCatalog(data);
 
@@ -212,7 +212,7 @@ public class DocumentsPackageRegistry : ModelRegistry, IDocumentsPackageRegistry
             { nameof(DocumentGroupData.ParentNode), parentNode?.Data }
         };
 
-        var data = _objectManager.Create<DocumentGroupData>(CoreObjectStorageType.Regular, nodeDictionary);
+        var data = _objectManager.Create<DocumentGroupData>(CoreObjectStorageType.Persistent, nodeDictionary);
         var node = ModelObjectsFactory.CreateDocumentCatalogNode(data);
         node.Init(name);
 

@@ -140,7 +140,7 @@ public class File : ModelObject, IFile
     }
 
     private ICalculatedMember<DateTime> CreationDateMember => _creationDateMember ??= MembersFactory.CreateCalculatedMember(this,
-        DeriveCreationDate, nameof(CreationDate), reverseDerive: ReverseDeriveCreationDate);
+        DeriveCreationDate, nameof(CreationDate), setValueFunc: ReverseDeriveCreationDate);
 
     public DateTime CreationDate
     {
@@ -149,7 +149,7 @@ public class File : ModelObject, IFile
     }
 
     private ICalculatedMember<DateTime> ModificationDateMember => _modificationDateMember ??= MembersFactory.CreateCalculatedMember(this,
-        DeriveModificationDate, nameof(ModificationDate), reverseDerive: ReverseDeriveModificationDate);
+        DeriveModificationDate, nameof(ModificationDate), setValueFunc: ReverseDeriveModificationDate);
 
     public DateTime ModificationDate
     {
@@ -158,7 +158,7 @@ public class File : ModelObject, IFile
     }
 
     private ICalculatedMember<string?> DescriptionMember => _descriptionMember ??= MembersFactory.CreateCalculatedMember(this,
-        DeriveDescription, nameof(Description), reverseDerive: ReverseDeriveDescription);
+        DeriveDescription, nameof(Description), setValueFunc: ReverseDeriveDescription);
 
     public string? Description
     {
@@ -876,7 +876,7 @@ public class File : ModelObject, IFile
     private void ResubscribeForRightMustBeChanged()
     {
         _subscriber ??= new MemberEventHandler(SubscriptionsManager,
-            new SubscriptionInfo(SubscriptionPriority.DataAccess), OnRightMustBeUpdated);
+            new SubscriptionInfo(SubscriptionPriority.High), OnRightMustBeUpdated);
         var publishers = new List<IPublisher>();
         if (FilesOwner != null)
             publishers.Add(FilesOwner.Data);

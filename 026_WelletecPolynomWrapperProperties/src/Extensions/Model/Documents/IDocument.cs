@@ -10,7 +10,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents;
 /// A catalog document that has security, a serial number, attached files and a place in the recent
 /// list.
 /// </summary>
-public interface IDocument : ISecuritableElement, ISerialNumberOwner, IAbleToBeRecent, IFilesOwner
+public interface IDocument : ISecuritableElement, ISerialNumberOwner, IAbleToBeRecent, IFilesOwner, Catalogization.IGroupPropertyOwner, Wrapper.Common.Extensions.Model.BOSimpleProvider.ILocateableApiObject
 {
     new IDocumentData Data { get; }
 

@@ -6,7 +6,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents;
 /// <summary>
 /// A node of a document catalog, placed either under a catalog or under a parent group.
 /// </summary>
-public interface IDocumentGroup: IMultiGroup, IDocumentGroupOwner
+public interface IDocumentGroup: IMultiGroup, IDocumentGroupOwner, Wrapper.Common.Extensions.Model.BOSimpleProvider.ILocateableApiObject
 {
     new IDocumentGroupData Data { get; }
 

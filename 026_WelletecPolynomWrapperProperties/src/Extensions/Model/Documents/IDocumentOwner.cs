@@ -5,7 +5,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents;
 /// <summary>
 /// An object that documents can be linked to, such as an element.
 /// </summary>
-public interface IDocumentOwner : IAbleToHaveId
+public interface IDocumentOwner : IAbleToHaveId, IModelObject
 {
     IDocumentOwnerData Data { get; }
 

@@ -87,15 +87,15 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents
             {
                 _subscriber = new MemberEventHandler(
                     SubscriptionsManager,
-                    new SubscriptionInfo(SubscriptionPriority.Low),
+                    new SubscriptionInfo(SubscriptionPriority.BelowNormal),
                     OnRightMustBeUpdated
                 );
             }
 
             var publishers = new List<IPublisher>
             {
-                new MemberProxy(this, nameof(Document), SubscriptionMode.Sequential),
-                new MemberProxy(this, nameof(DocumentOwner), SubscriptionMode.Sequential)
+                new MemberProxy(this, nameof(Document), SubscriptionMode.Hard),
+                new MemberProxy(this, nameof(DocumentOwner), SubscriptionMode.Hard)
             };
 
             if (Document != null && DocumentOwner != null)
@@ -104,7 +104,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents
                 publishers.Add(DocumentOwner.Data);
             }
 
-            _subscriber.SetPublishers(publishers, SubscriptionMode.Sequential);
+            _subscriber.SetPublishers(publishers, SubscriptionMode.Hard);
         }
 
         /// <summary>

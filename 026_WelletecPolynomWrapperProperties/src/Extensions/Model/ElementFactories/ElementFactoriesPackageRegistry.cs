@@ -51,7 +51,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories
                 ["Id"] = id,
                 ["Group"] = group.Data
             };
-            ElementFactoryData data = _objectManager.Create<ElementFactoryData>(CoreObjectStorageType.Persisted, pars);
+            ElementFactoryData data = _objectManager.Create<ElementFactoryData>(CoreObjectStorageType.Persistent, pars);
 
             IElementFactory p = this.ModelObjectsFactory.CreateElementFactory(data);
             return p;
@@ -70,7 +70,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories
                 ["Prefix"] = prefix,
                 ["ElementFactory"] = elementFactory.Data
             };
-            ElementFactoryTableData data = _objectManager.Create<ElementFactoryTableData>(CoreObjectStorageType.Persisted, pars);
+            ElementFactoryTableData data = _objectManager.Create<ElementFactoryTableData>(CoreObjectStorageType.Persistent, pars);
 
             IElementFactoryTable p = this.ModelObjectsFactory.CreateElementFactoryTable(data);
             // The new table is told about the factory code right away, so anything it derives from
@@ -91,7 +91,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories
                 ["Id"] = id.Value,
                 ["ElementFactory"] = elementFactory.Data
             };
-            ViewpointTableDefinitionData data = _objectManager.Create<ViewpointTableDefinitionData>(CoreObjectStorageType.Persisted, pars);
+            ViewpointTableDefinitionData data = _objectManager.Create<ViewpointTableDefinitionData>(CoreObjectStorageType.Persistent, pars);
 
             IViewpointTableDefinition p = this.ModelObjectsFactory.CreateViewpointTableDefinition(data);
             return p;
@@ -105,7 +105,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories
                 ["Id"] = id,
                 ["ElementFactoryTable"] = elementFactoryTable.Data
             };
-            ElementFactoryTableRowData data = _objectManager.Create<ElementFactoryTableRowData>(CoreObjectStorageType.Persisted, pars);
+            ElementFactoryTableRowData data = _objectManager.Create<ElementFactoryTableRowData>(CoreObjectStorageType.Persistent, pars);
 
             IElementFactoryTableRow p = this.ModelObjectsFactory.CreateElementFactoryTableRow(data);
             return p;
@@ -123,7 +123,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories
                 ["Id"] = id,
                 ["ElementFactoryTableRow"] = elementFactoryTableRow.Data
             };
-            Viewpoint2dFactoryTableData data = _objectManager.Create<Viewpoint2dFactoryTableData>(CoreObjectStorageType.Persisted, pars);
+            Viewpoint2dFactoryTableData data = _objectManager.Create<Viewpoint2dFactoryTableData>(CoreObjectStorageType.Persistent, pars);
 
             IViewpointFactoryTable p = this.ModelObjectsFactory.CreateViewpoint2dFactoryTable(data);
             return p;
@@ -137,7 +137,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories
                 ["Id"] = id,
                 ["ElementFactoryTableRow"] = elementFactoryTableRow.Data
             };
-            Viewpoint3dFactoryTableData data = _objectManager.Create<Viewpoint3dFactoryTableData>(CoreObjectStorageType.Persisted, pars);
+            Viewpoint3dFactoryTableData data = _objectManager.Create<Viewpoint3dFactoryTableData>(CoreObjectStorageType.Persistent, pars);
 
             IViewpointFactoryTable p = this.ModelObjectsFactory.CreateViewpoint3dFactoryTable(data);
             return p;
@@ -152,7 +152,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories
                 ["Id"] = id,
                 ["ViewpointFactoryTable"] = viewpointFactoryTable.Data
             };
-            ViewpointFactoryTableRowData data = _objectManager.Create<ViewpointFactoryTableRowData>(CoreObjectStorageType.Persisted, pars);
+            ViewpointFactoryTableRowData data = _objectManager.Create<ViewpointFactoryTableRowData>(CoreObjectStorageType.Persistent, pars);
 
             IViewpointFactoryTableRow p = this.ModelObjectsFactory.CreateViewpointFactoryTableRow(data);
             // The row's code starts as the text of its new id, so each new row gets a distinct

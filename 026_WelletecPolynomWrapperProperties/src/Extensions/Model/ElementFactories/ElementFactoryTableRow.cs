@@ -390,7 +390,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories
         }
 
         public IElementFactoryTableRowData Data => (IElementFactoryTableRowData)base.Data;
-        ICustomPropertyValueOwnerData ICustomPropertyValueOwner.Data => Data;
+        ICustomPropertyValueOwnerData IPropertyValueOwner.Data => Data;
 
         public IElementFactoryTable ElementFactoryTable
             => (IElementFactoryTable)_registry.ModelObjectsFactory.Create(Data.ElementFactoryTable);
@@ -561,6 +561,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories
         /// </summary>
         private IList<IPublisher> SubscribeCoreProperties() => new IPublisher[] { ElementFactoryTable.CoreContractPropertySources };
         public LocationableObjectInfo LocationableObjectInfo { get; }
+        public string GetDefaultLocation() => _registry.CommonModelRegistry.ModelObjectsFactory.CreateLocateableApiObjectBehavior(this).GetDefaultLocation();
 
         #region ILinkable
 

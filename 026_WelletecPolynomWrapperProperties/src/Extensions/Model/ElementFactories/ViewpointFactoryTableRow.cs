@@ -414,7 +414,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories
         private bool ReverseDeriveCode(string value)
         {
             if (string.IsNullOrEmpty(value))
-                throw new CodificationException(StringResources.CodeableApiObjCodeValueCannotBeEmpty);
+                throw new CodificationException(Wrapper.Common.StringResources.CodeableApiObjCodeValueCannotBeEmpty);
             // InnerCode has to be set before the absolute code is rebuilt, because
             // UpdateAbsoluteCode reads Code, and Code derives from InnerCode.
             InnerCode = value;

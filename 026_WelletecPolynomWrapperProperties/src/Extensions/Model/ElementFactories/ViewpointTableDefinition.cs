@@ -31,7 +31,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories
 	/// </summary>
 	public class ViewpointTableDefinition : ModelObject, IViewpointTableDefinition
 	{
-		public ViewpointTableDefinition(ElementFactories.IViewpointTableDefinitionData data, ISubscriptionsManager subscriptionsManager, IPropertiesModelRegistry registry)
+		public ViewpointTableDefinition(IViewpointTableDefinitionData data, ISubscriptionsManager subscriptionsManager, IPropertiesModelRegistry registry)
 			: base(data, subscriptionsManager, registry)
 		{
 			_registry = registry;

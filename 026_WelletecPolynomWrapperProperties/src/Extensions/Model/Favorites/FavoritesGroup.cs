@@ -24,7 +24,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Favorites
 	/// <summary>
 	///     Группа избранных в каталоге избранных.
 	/// </summary>
-	public class FavoritesGroup : BaseGroup, IFavoritesGroup
+	public class FavoritesGroup : BaseGroup, IFavoritesGroup, IDeleteable
 	{
 		/// <summary>
 		///     Создает группу избранных.

@@ -47,7 +47,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Favorites
 				{ "Id", Guid.NewGuid() },
 				{ "UserOptions", userOptions.Data },
 			};
-			var favoritesCatalogData = _objectManager.Create<FavoritesCatalogData>(CoreObjectStorageType.DataStore, catalogObjectState);
+			var favoritesCatalogData = _objectManager.Create<FavoritesCatalogData>(CoreObjectStorageType.Persistent, catalogObjectState);
 			return _modelObjectsFactory.CreateFavoritesCatalog(favoritesCatalogData);
 		}
 
@@ -62,7 +62,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Favorites
 				{ "Catalog", catalog?.Data },
 				{ "ParentNode",  parentNode?.Data },
 			};
-			var favoritesGroupData = _objectManager.Create<FavoritesGroupData>(CoreObjectStorageType.DataStore, groupObjectState);
+			var favoritesGroupData = _objectManager.Create<FavoritesGroupData>(CoreObjectStorageType.Persistent, groupObjectState);
 			return _modelObjectsFactory.CreateFavoritesGroup(favoritesGroupData);
 		}
 

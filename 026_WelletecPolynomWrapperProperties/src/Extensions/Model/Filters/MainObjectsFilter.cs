@@ -211,7 +211,7 @@ public class MainObjectsFilter : IMainObjectsFilter
 
         IConcept concept = _propertiesModelRegistry.ConceptsPackageRegistry.ApplicabilityConcept;
         var propDef = _propertiesModelRegistry.PropertyDefinitionsPackageRegistry.ApplicabilityPropDef;
-        ISimpleCondition condition = _propertiesModelRegistry.SearchPackageRegistry.CreateSimpleCondition(concept, propDef, CoreObjectStorageType.Value);
+        ISimpleCondition condition = _propertiesModelRegistry.SearchPackageRegistry.CreateSimpleCondition(concept, propDef, CoreObjectStorageType.Transient);
         // Everything except Forbidden passes, so objects with any other applicability value stay
         // visible.
         condition.Operation = SimpleConditionOperation.NotEqual;

@@ -66,19 +66,19 @@ public class EvaluationPropertyInfo : IEvaluationPropertyInfo
     private MemberEventHandler HandlerAppointedFormula =>
         _handlerAppointedFormula ??= new MemberEventHandler(
             SubscriptionsManager,
-            new SubscriptionInfo(SubscriptionPriority.Calculation),
+            new SubscriptionInfo(SubscriptionPriority.BelowNormal),
             ResetCalculatedAppointedFormula);
 
     private MemberEventHandler HandlerFormula =>
         _handlerFormula ??= new MemberEventHandler(
             SubscriptionsManager,
-            new SubscriptionInfo(SubscriptionPriority.Calculation),
+            new SubscriptionInfo(SubscriptionPriority.BelowNormal),
             ResetCalculatedFormula);
 
     private MemberEventHandler HandlerUsePropertyValue =>
         _handlerUsePropertyValue ??= new MemberEventHandler(
             SubscriptionsManager,
-            new SubscriptionInfo(SubscriptionPriority.Calculation),
+            new SubscriptionInfo(SubscriptionPriority.BelowNormal),
             ResetCalculatedUsePropertyValue);
 
     #endregion
@@ -91,7 +91,7 @@ public class EvaluationPropertyInfo : IEvaluationPropertyInfo
 
     #region Implementation of IStoreable
 
-    public CoreObjectStorageType StorageType => CoreObjectStorageType.Outside;
+    public CoreObjectStorageType StorageType => CoreObjectStorageType.Persistent;
 
     #endregion
 
@@ -217,7 +217,7 @@ public class EvaluationPropertyInfo : IEvaluationPropertyInfo
         // The result is written with DefaultNoEvents; a null result from Evaluate is passed to
         // Assign as it is.
         _registry.OwnershipPackageRegistry.CreateProperty(PropertyOwner, Property.Qualifier, OwnerPropertyOptions.DefaultNoEvents)
-            .Assign(propertyValueCommon, null, CoreObjectStorageType.Inside);
+            .Assign(propertyValueCommon, null, CoreObjectStorageType.Persistent);
     }
 
     public IPropertyValueCommon? Evaluate(IFormula formula)
@@ -485,7 +485,7 @@ public class EvaluationPropertyInfo : IEvaluationPropertyInfo
         SubscriptionsManager?.EmitEvent(this, anEvent);
         // The event is emitted to subscribers first, and they are detached only after that, so
         // they still receive the deletion.
-        if (anEvent is StateChangedEvent stateChanged && stateChanged.NewState == ObjectState.Deleted)
+        if (anEvent is StateChangedEvent stateChanged && stateChanged.NewState == Engine.Common.Interfaces.ObjectState.Deleted)
         {
             this.UnSubscribeAllSubscribers();
         }

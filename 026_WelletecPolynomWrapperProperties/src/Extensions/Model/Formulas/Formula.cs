@@ -78,10 +78,10 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas
         private ICalculatedMember<string> CodeMember => _codeMember ??= MembersFactory.CreateCalculatedMember
         (
             owner: this,
-            deriveValueFunction: DeriveCode,
-            storageName: "Code",
-            innerNodesSubscriber: SubscribeCode,
-            reverseDerive: ReverseDeriveCode
+            getValueFunc: DeriveCode,
+            propertyName: "Code",
+            getPublisherFunc: SubscribeCode,
+            setValueFunc: ReverseDeriveCode
         );
 
         public string Code

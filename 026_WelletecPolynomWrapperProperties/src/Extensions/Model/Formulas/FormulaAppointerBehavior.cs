@@ -65,7 +65,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas
                 _formulaAppointer.AppointedFormulas,
 
                 new MemberProxy(_formulaAppointer, nameof(_formulaAppointer.SuperFormulaAppointer),
-                    SubscriptionMode.ByReference)
+                    SubscriptionMode.Hard)
             };
 
             var propertyOwner = _formulaAppointer.SuperFormulaAppointer;

@@ -87,7 +87,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas
         {
             // The catalog name is always set from resources when creation completes, replacing any
             // name it had.
-            Data.Name = StringResources.FormulaCatalog;
+            Data.Name = Wrapper.Properties.StringResources.FormulaCatalog;
         }
 
         #endregion

@@ -31,7 +31,7 @@ public class LinkedPropertyInfo : ILinkedPropertyInfo
         _checkLinkScopes = checkLinkScopes;
         _membersFactory = registry.CommonModelRegistry.MembersFactory;
     }
-    public CoreObjectStorageType StorageType => CoreObjectStorageType.RunTime;
+    public CoreObjectStorageType StorageType => CoreObjectStorageType.Transient;
     public IContractProperty Property { get; set; }
     public int ObjectId { get; }
     public short TypeId { get; }
@@ -77,7 +77,7 @@ public class LinkedPropertyInfo : ILinkedPropertyInfo
         // Линк/атрибут может быть пуст в случае, если текущая реализация расчётной роли некорректна. Например, удалена таб. часть с редактируемыми рёбрами.
         if (role != null)
         {
-            result.Add(new MemberProxy(role, "OriginImpl", SubscriptionMode.Local));
+            result.Add(new MemberProxy(role, "OriginImpl", SubscriptionMode.Hard));
         }
         //subscribe for links__owner and corresponding role
         result.Add(linkable.LinksIncludingEmptyAndUnordered);

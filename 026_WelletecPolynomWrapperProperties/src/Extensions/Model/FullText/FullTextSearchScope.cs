@@ -53,7 +53,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.FullText
 
         public short TypeId { get; }
 
-        public CoreObjectStorageType StorageType => CoreObjectStorageType.Full;
+        public CoreObjectStorageType StorageType => CoreObjectStorageType.Transient;
 
         public bool IsOrdered => true;
 

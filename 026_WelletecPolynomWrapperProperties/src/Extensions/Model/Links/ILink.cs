@@ -9,7 +9,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
     /// Link instance acting as a scope; it connects linkable items through a link definition end,
     /// with source and destination links.
     /// </summary>
-    public interface ILink : IOwnerScope, IPropertyOwnerScope
+    public interface ILink : IOwnerScope, IPropertyOwnerScope, IDeleteable
     {
         ILinkData Data { get; }
 

@@ -58,7 +58,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
 		void UpdateAbsoluteCode();
 		// Creates an end with a caller-supplied id; multiplicity and code may be left out and
 		// default to null.
-		Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILinkDefinitionEnd CreateLinkDefinitionEnd(System.Guid id, string name, System.Nullable<Links.LinkDefinitionEndMultiplicity> multiplicity = default(System.Nullable<Links.LinkDefinitionEndMultiplicity>), string code = null);
+		Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILinkDefinitionEnd CreateLinkDefinitionEnd(System.Guid id, string name, System.Nullable<LinkDefinitionEndMultiplicity> multiplicity = default(System.Nullable<LinkDefinitionEndMultiplicity>), string code = null);
 		// Creates a comparing condition; isMandatory marks whether it must be met.
 		Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search.IComparingConditionDefinition CreateComparingConditionDefinition(string name, string code, bool isMandatory);
 	}

@@ -154,7 +154,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
         /// scope.
         /// </summary>
         public int GetCount<TPropertyOwner>(ScopeTemporaryCacheInformation scopeTemporaryCacheInformation)
-            where TPropertyOwner : class, IPropertyOwner
+            where TPropertyOwner : IPropertyOwner
         {
             return -1;
         }
@@ -417,9 +417,9 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
                 // Factory table rows are tracked by AbsoluteCode; other items are tracked by their
                 // element's Name.
                 if (applicableLinkedItem is IElementFactoryTableRow)
-                    yield return new MemberProxy(applicableLinkedItem, nameof(ITableRow.AbsoluteCode),  SubscriptionMode.Custom);
+                    yield return new MemberProxy(applicableLinkedItem, nameof(ITableRow.AbsoluteCode),  SubscriptionMode.Hard);
                 else
-                    yield return new MemberProxy(linkedElement, nameof(IAbleToHaveName.Name),  SubscriptionMode.Custom);
+                    yield return new MemberProxy(linkedElement, nameof(IAbleToHaveName.Name),  SubscriptionMode.Hard);
             }
             
             foreach (var filterOptionsPublisher in _registry.MainObjectsFilter.GetFilterOptionsPublishers())
@@ -438,7 +438,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
             
             foreach (var modelObject in items)
             {
-                yield return new MemberProxy(modelObject, nameof(IAbleToDie.IsAlive),  SubscriptionMode.Custom);
+                yield return new MemberProxy(modelObject, nameof(IAbleToDie.IsAlive),  SubscriptionMode.Hard);
             }
         }
 
@@ -461,15 +461,15 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
             // whatever is present.
             if (LinkDefinitionEnd != null)
             {
-                publishers.Add(new MemberProxy(LinkDefinitionEnd, nameof(AbstractLink.Aggregate), SubscriptionMode.Custom));
+                publishers.Add(new MemberProxy(LinkDefinitionEnd, nameof(AbstractLink.Aggregate), SubscriptionMode.Hard));
             }
 
             if (SourceLinkedItem != null)
             {
-                publishers.Add(new MemberProxy(SourceLinkedItem, nameof(AbstractDataObject.IsAlive), SubscriptionMode.Custom));
+                publishers.Add(new MemberProxy(SourceLinkedItem, nameof(AbstractDataObject.IsAlive), SubscriptionMode.Hard));
             }
 
-            _subscriber.SetPublishers(publishers, SubscriptionMode.Custom);
+            _subscriber.SetPublishers(publishers, SubscriptionMode.Hard);
         }
 
         private void OnRightMustBeUpdated(IPublisher publisher, ISubscriber subscriber, SubscriptionInfo info, Event @event)

@@ -11,7 +11,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
 {
     /// <inheritdoc cref="ILinkDefGroup" />
     public class LinkDefGroup : DefinitionGroup,
-        ILinkDefGroup
+        ILinkDefGroup, IDeleteable
     {
         private readonly IPropertiesModelRegistry _registry;
 

@@ -359,7 +359,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
 		/// The statistic covers children and direct references with all delete-statistic options,
 		/// and it is rebuilt on every read.
 		/// </summary>
-		public IReadOnlyList<IStatisticItem> Statistic => this.GetStatistic(StatisticOptions.Children | StatisticOptions.DirectReferences, LinkDefinitionDeleteStatisticOptions.All, _registry.CommonModelRegistry.ObjectIdGenerator, _registry.CommonModelRegistry).Items;
+		public IReadOnlyList<IStatisticItem> Statistic => this.GetStatistic(StatisticOptions.Objects | StatisticOptions.Objects, LinkDefinitionDeleteStatisticOptions.All, _registry.CommonModelRegistry.ObjectIdGenerator, _registry.CommonModelRegistry).Items;
 
 		public CompatibilityDirection CompatibilityDirection
 		{

@@ -98,7 +98,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
                 { "Id", id },
                 { "OwnerNode", ownerNode.Data },
             };
-            LinkDefinitionData data = _objectManager.Create<LinkDefinitionData>(CoreObjectStorageType.Database, argList);
+            LinkDefinitionData data = _objectManager.Create<LinkDefinitionData>(CoreObjectStorageType.Persistent, argList);
             ILinkDefinition result = ModelObjectsFactory.CreateLinkDefinition(data);
 
             // A null code leaves the code unset, while an empty string is still assigned.
@@ -131,7 +131,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
                 { "Multiplicity", multiplicity ?? LinkDefinitionEndMultiplicity.ZeroOrMany },
                 { "JoinPointsCount", jpc },
             };
-            LinkDefinitionEndData data = _objectManager.Create<LinkDefinitionEndData>(argList);
+            LinkDefinitionEndData data = _objectManager.Create<LinkDefinitionEndData>(defaultParameters: argList);
             ILinkDefinitionEnd result = ModelObjectsFactory.CreateLinkDefinitionEnd(data);
 
             // The name is always assigned, even when null; the code is assigned only when
@@ -308,7 +308,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
                 { "LinkDefEnd", linkDefinitionEnd.Data },
             };
 
-            LinkData linkData = _objectManager.Create<LinkData>(argList);
+            LinkData linkData = _objectManager.Create<LinkData>(defaultParameters: argList);
             return ModelObjectsFactory.CreateLink(linkData);
         }
 
@@ -325,7 +325,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
             {
                 { "Id", PropertiesModelDeployer.Catalogs.AllLinkDefinitionsId },
             };
-            LinkDefCatalogData data = _objectManager.Create<LinkDefCatalogData>(argList);
+            LinkDefCatalogData data = _objectManager.Create<LinkDefCatalogData>(defaultParameters: argList);
             return ModelObjectsFactory.CreateLinkDefinitionCatalog(data);
         }
 

@@ -70,12 +70,12 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Mdm
             var oldType = propertyDefinition.Meta.PropertyDefinitionType;
             switch (oldType)
             {
-                case PropertyDefinitionType.EnumIntPropDefinition:
-                    return newType == PropertyDefinitionType.IntegerPropDefinition;
-                case PropertyDefinitionType.EnumDoublePropDefinition:
-                    return newType == PropertyDefinitionType.DoublePropDefinition;
-                case PropertyDefinitionType.EnumStringPropDefinition:
-                    return newType == PropertyDefinitionType.StringPropDefinition;
+                case PropertyDefinitionType.EnumInt:
+                    return newType == PropertyDefinitionType.Integer;
+                case PropertyDefinitionType.EnumDouble:
+                    return newType == PropertyDefinitionType.Double;
+                case PropertyDefinitionType.EnumString:
+                    return newType == PropertyDefinitionType.String;
             }
 
             return false;
@@ -95,16 +95,16 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Mdm
             var newType = newPropertyDefinition.Meta.PropertyDefinitionType;
             switch (oldType)
             {
-                case PropertyDefinitionType.EnumIntPropDefinition:
-                    if (newType == PropertyDefinitionType.IntegerPropDefinition)
+                case PropertyDefinitionType.EnumInt:
+                    if (newType == PropertyDefinitionType.Integer)
                     {
                         // The value passes through its proxy, so the new definition's storage type
                         // decides where the converted value is kept.
                         result = _registry.EnsurePropValue(newPropertyDefinition, newPropertyDefinition.StorageType, propertyValue.ToProxy());
                     }
                     break;
-                case PropertyDefinitionType.EnumDoublePropDefinition:
-                    if (newType == PropertyDefinitionType.DoublePropDefinition)
+                case PropertyDefinitionType.EnumDouble:
+                    if (newType == PropertyDefinitionType.Double)
                     {
                         result = _registry.EnsurePropValue(
                             newPropertyDefinition,
@@ -112,8 +112,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Mdm
                             propertyValue.ToProxy());
                     }
                     break;
-                case PropertyDefinitionType.EnumStringPropDefinition:
-                    if (newType == PropertyDefinitionType.StringPropDefinition)
+                case PropertyDefinitionType.EnumString:
+                    if (newType == PropertyDefinitionType.String)
                     {
                         result = _registry.EnsurePropValue(
                             newPropertyDefinition,
@@ -132,8 +132,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Mdm
             // Virtual definitions, a change to the null type and definitions that already hold
             // values are refused, so a type change never has to migrate stored values.
             return propertyDefinition != null
-                   && propertyDefinition.StorageType != Engine.Core.Entity.CoreObjectStorageType.Virtual
-                   && newType != PropertyDefinitionType.NullPropDefinition
+                   && propertyDefinition.StorageType != Engine.Core.Entity.CoreObjectStorageType.Transient
+                   && newType != PropertyDefinitionType.None
                    && !propertyDefinition.HasValues;
         }
 
@@ -235,7 +235,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Mdm
         private bool IsUniqueIdValidableProperty(IContractProperty property)
         {
             //ignore local properties
-            return property.PropertyValueOwner.StorageType != Engine.Core.Entity.CoreObjectStorageType.Local &&
+            return property.PropertyValueOwner.StorageType != Engine.Core.Entity.CoreObjectStorageType.Transient &&
                    property.Contract == _registry.ConceptsPackageRegistry.ElementConcept &&
                    property.Definition == _registry.PropertyDefinitionsPackageRegistry.UniqueIdPropDef;
         }

@@ -137,10 +137,10 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership
         private IList<IPublisher> SubscribeMeasureUnit()
         {
             List<IPublisher> publishers = [
-                new MemberProxy(this, nameof(PropertyValue), SubscriptionMode.WeakReference		)];
+                new MemberProxy(this, nameof(PropertyValue), SubscriptionMode.Weak		)];
             if (PropertyValue is IDoublePropertyValue dpv)
             {
-                publishers.Add(new MemberProxy(dpv, nameof(IDoublePropertyValue.MeasureUnit), SubscriptionMode.WeakReference		));
+                publishers.Add(new MemberProxy(dpv, nameof(IDoublePropertyValue.MeasureUnit), SubscriptionMode.Weak		));
             }
             return publishers;
         }
@@ -267,7 +267,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership
                 list.Add(PropOwner.Data);
             }
 
-            _subscriber.SetPublishers(list, SubscriptionMode.WeakReference);
+            _subscriber.SetPublishers(list, SubscriptionMode.Weak);
         }
 
         /// <summary>

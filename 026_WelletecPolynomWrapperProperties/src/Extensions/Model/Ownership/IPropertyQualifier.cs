@@ -8,7 +8,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 /// Qualifier ties a property definition to owners and table columns through role links. Each role
 /// exposes a collection plus an Ensure/Get/Remove triplet keyed by the partner object.
 /// </summary>
-public interface IPropertyQualifier : IAbleToHaveId, IAbleToDie
+public interface IPropertyQualifier : IAbleToHaveId, IAbleToDie, IModelObject
 {
     IPropertyQualifierData Data { get; }
     IModelCollection<IPropertyImplementation> PropertyImplementationData { get; }

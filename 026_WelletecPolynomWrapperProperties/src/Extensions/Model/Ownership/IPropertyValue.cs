@@ -7,7 +7,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 /// <summary>
 /// A property value that can be referenced both by contract values and by direct values of owners.
 /// </summary>
-public interface IPropertyValue : IAbleToDie, IPropertyValueCommon
+public interface IPropertyValue : IAbleToDie, IPropertyValueCommon, IModelObject
 {
     IPropValueData Data { get; }
     IModelCollection<IContractPropValue> ContractPropValues { get; }

@@ -9,7 +9,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 /// <summary>
 /// Owner of direct property values, linked to property definitions through the propDef role.
 /// </summary>
-public interface IPropertyValueOwner : IAbleToDie
+public interface IPropertyValueOwner : IAbleToDie, IModelObject
 {
     public ICustomPropertyValueOwnerData Data { get; }
     public IModelCollection<IDirectPropValue> DirectPropValueData { get; }

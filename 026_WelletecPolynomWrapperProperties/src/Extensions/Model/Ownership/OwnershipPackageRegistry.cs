@@ -367,27 +367,27 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership
                 // NotConcrete has no value class, so null is returned. Callers that dereference
                 // the result, such as RequestPropValuesByContractPropertySource, would fail for
                 // it.
-                case PropertyDefinitionType.NotConcrete:
+                case PropertyDefinitionType.None:
                     return null;
-                case PropertyDefinitionType.BinaryProperty:
+                case PropertyDefinitionType.Binary:
                     return BinaryPropertyValueData.RunTimeClass();
                 case PropertyDefinitionType.Boolean:
                     return BooleanPropertyValueData.RunTimeClass();
                 case PropertyDefinitionType.Color:
                     return ColorPropertyValueData.RunTimeClass();
-                case PropertyDefinitionType.DateTimeProperty:
+                case PropertyDefinitionType.DateTime:
                     return DateTimePropertyValueData.RunTimeClass();
-                case PropertyDefinitionType.EnumISOProperty:
+                case PropertyDefinitionType.Enum:
                     return EnumPropertyValueData.RunTimeClass();
                 case PropertyDefinitionType.Set:
                     return SetPropertyValueData.RunTimeClass();
-                case PropertyDefinitionType.ImagesProperty:
+                case PropertyDefinitionType.Image:
                     return ImagePropertyValueData.RunTimeClass();
                 case PropertyDefinitionType.Double:
                     return DoublePropertyValueData.RunTimeClass();
                 case PropertyDefinitionType.Integer:
                     return IntegerPropertyValueData.RunTimeClass();
-                case PropertyDefinitionType.Optic:
+                case PropertyDefinitionType.Optical:
                     return OpticPropertyValueData.RunTimeClass();
                 case PropertyDefinitionType.Rtf:
                     return RtfPropertyValueData.RunTimeClass();
@@ -841,15 +841,15 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership
                 byteStream.WriteBytes(BitConverter.GetBytes((int)formatType));
                 switch (formatType)
                 {
-                    case PropValueDoubleFormat.Int:
+                    case PropValueDoubleFormat.Simple:
                         byteStream.WriteBytes(BitConverter.GetBytes(value));
                         break;
                     case PropValueDoubleFormat.Range:
                         byteStream.WriteBytes(BitConverter.GetBytes(minValue));
                         byteStream.WriteBytes(BitConverter.GetBytes(maxValue));
                         break;
-                    case PropValueDoubleFormat.IntWithTolerance:
-                    case PropValueDoubleFormat.IntWithToleranceNominal:
+                    case PropValueDoubleFormat.Tolerance:
+                    case PropValueDoubleFormat.NumberInRange:
                         byteStream.WriteBytes(BitConverter.GetBytes(value));
                         byteStream.WriteBytes(BitConverter.GetBytes(minValue));
                         byteStream.WriteBytes(BitConverter.GetBytes(maxValue));

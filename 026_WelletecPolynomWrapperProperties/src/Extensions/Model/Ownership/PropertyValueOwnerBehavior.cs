@@ -963,7 +963,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership
             }
 
             property.Assign(contractPropertySource.GetPropDef().CreateDefaultPropertyValueProxy(),
-                contractPropertySource.InnerMeasureUnit, CoreObjectStorageType.Undefined);
+                contractPropertySource.InnerMeasureUnit, CoreObjectStorageType.Persistent);
         }
 
         public IContractRealization GetActualContractRealization(IContract contract)

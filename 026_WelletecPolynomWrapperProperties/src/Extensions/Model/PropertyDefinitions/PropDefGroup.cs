@@ -10,7 +10,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitio
     /// <summary>
     /// Group inside a property definition catalog that holds definitions and nested child groups.
     /// </summary>
-    public class PropDefGroup : DefinitionGroup, IPropDefGroup
+    public class PropDefGroup : DefinitionGroup, IPropDefGroup, IDeleteable
     {
         private readonly IPropertiesModelRegistry _registry;
         private WeakReference<IStoredCollectionMember<IPropertyDefinition>> _propertyDefinitionsMember;

@@ -162,7 +162,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitio
                 return
                     this.GetStatistic(
                             Registry,
-                            StatisticOptions.OnlyInNotDeletedKt,
+                            StatisticOptions.Objects,
                             PropertyDefinitionDeleteStatisticOptions.All,
                             Registry.CommonModelRegistry.ObjectIdGenerator)
                         .Items;

@@ -417,7 +417,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitio
                 case PropertyDefinitionType.Image:
                     clazz = ImagePropertyDefinitionData.RunTimeClass();
                     break;
-                case PropertyDefinitionType.Optic:
+                case PropertyDefinitionType.Optical:
                     clazz = OpticPropertyDefinitionData.RunTimeClass();
                     break;
                 case PropertyDefinitionType.Rtf:
@@ -445,7 +445,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitio
             Dictionary<string,object> propVal = new Dictionary<string, object> { { "Id", id } };
             // Stored as a user object. The cast assumes every mapped class derives from
             // PropertyDefinitionData.
-            var propDef = (PropertyDefinitionData) _objectManager.Create(clazz, CoreObjectStorageType.User, propVal);
+            var propDef = (PropertyDefinitionData) _objectManager.Create(clazz, CoreObjectStorageType.Persistent, propVal);
             var definition = ModelObjectsFactory.CreatePropertyDefinition(propDef);
             // The owner group is set before the name and code, so the definition already belongs
             // to its group when those values are written.
@@ -637,7 +637,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitio
                 { "Id", id },
                 { "PropertyDefinition", enumPropertyDefinition?.Data }
             };
-            var data = _objectManager.Create<EnumPropertyDefinitionItemData>(CoreObjectStorageType.User, propVal);
+            var data = _objectManager.Create<EnumPropertyDefinitionItemData>(CoreObjectStorageType.Persistent, propVal);
             var enumPropertyDefinitionItem = ModelObjectsFactory.CreateEnumPropertyDefinitionItem(data);
             ((ISimpleRowPropertyDefinitionItem)enumPropertyDefinitionItem).Value = item;
             return enumPropertyDefinitionItem;
@@ -659,7 +659,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitio
                 { "Id", id },
                 { "PropertyDefinition", setPropertyDefinition?.Data }
             };
-            var data = _objectManager.Create<SetPropertyDefinitionItemData>(CoreObjectStorageType.User, propVal);
+            var data = _objectManager.Create<SetPropertyDefinitionItemData>(CoreObjectStorageType.Persistent, propVal);
             var setPropertyDefinitionItem  = ModelObjectsFactory.CreateSetPropertyDefinitionItem(data);
             ((ISimpleRowPropertyDefinitionItem)setPropertyDefinitionItem).Value = item;
             return setPropertyDefinitionItem;
@@ -834,12 +834,12 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitio
         
         public ITablePropertyDefinition GetTablePropertyDefinition(Guid id)
         {
-            return (ITablePropertyDefinition) GetAbleToHaveIdObject(id, TablePropertyDefinitionData.RunTimeClass());
+            return (ITablePropertyDefinition) GetAbleToHaveIdObject(id, new[] { TablePropertyDefinitionData.RunTimeClass() });
         }
         
         public IPropDefGroup GetPropertyDefinitionCatalogNode(Guid id)
         {
-            return (IPropDefGroup) GetAbleToHaveIdObject(id, PropDefGroupData.RunTimeClass());
+            return (IPropDefGroup) GetAbleToHaveIdObject(id, new[] { PropDefGroupData.RunTimeClass() });
         }
         
         /// <summary>
@@ -857,67 +857,67 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitio
         /// </summary>
         public IStringPropertyDefinition GetStringPropertyDefinition(Guid id)
         {
-            return (IStringPropertyDefinition) GetAbleToHaveIdObject(id, StringPropertyDefinitionData.RunTimeClass());
+            return (IStringPropertyDefinition) GetAbleToHaveIdObject(id, new[] { StringPropertyDefinitionData.RunTimeClass() });
         }
         
         public IRtfPropertyDefinition GetRtfPropertyDefinition(Guid id)
         {
-            return (IRtfPropertyDefinition) GetAbleToHaveIdObject(id, RtfPropertyDefinitionData.RunTimeClass());
+            return (IRtfPropertyDefinition) GetAbleToHaveIdObject(id, new[] { RtfPropertyDefinitionData.RunTimeClass() });
         }
         
         public IDateTimePropertyDefinition GetDateTimePropertyDefinition(Guid id)
         {
-            return (IDateTimePropertyDefinition) GetAbleToHaveIdObject(id, DateTimePropertyDefinitionData.RunTimeClass());
+            return (IDateTimePropertyDefinition) GetAbleToHaveIdObject(id, new[] { DateTimePropertyDefinitionData.RunTimeClass() });
         }
         
         public IEnumPropertyDefinition GetEnumPropertyDefinition(Guid id)
         {
-            return (IEnumPropertyDefinition) GetAbleToHaveIdObject(id, EnumPropertyDefinitionData.RunTimeClass());
+            return (IEnumPropertyDefinition) GetAbleToHaveIdObject(id, new[] { EnumPropertyDefinitionData.RunTimeClass() });
         }
         
         public IEnumStringPropertyDefinition GetEnumStringPropertyDefinition(Guid id)
         {
-            return (IEnumStringPropertyDefinition) GetAbleToHaveIdObject(id, EnumStringPropertyDefinitionData.RunTimeClass());
+            return (IEnumStringPropertyDefinition) GetAbleToHaveIdObject(id, new[] { EnumStringPropertyDefinitionData.RunTimeClass() });
         }
         
         public IDoublePropertyDefinition GetDoublePropertyDefinition(Guid id)
         {
-            return (IDoublePropertyDefinition) GetAbleToHaveIdObject(id, DoublePropertyDefinitionData.RunTimeClass());
+            return (IDoublePropertyDefinition) GetAbleToHaveIdObject(id, new[] { DoublePropertyDefinitionData.RunTimeClass() });
         }
         
         public IImagePropertyDefinition GetImagePropertyDefinition(Guid id)
         {
-            return (IImagePropertyDefinition) GetAbleToHaveIdObject(id, ImagePropertyDefinitionData.RunTimeClass());
+            return (IImagePropertyDefinition) GetAbleToHaveIdObject(id, new[] { ImagePropertyDefinitionData.RunTimeClass() });
         }
         
         public IPropDefGroup GetPropDefGroup(Guid id)
         {
-            return (IPropDefGroup) GetAbleToHaveIdObject(id, PropDefGroupData.RunTimeClass());
+            return (IPropDefGroup) GetAbleToHaveIdObject(id, new[] { PropDefGroupData.RunTimeClass() });
         }
         
         public IIntegerPropertyDefinition GetIntegerPropertyDefinition(Guid id)
         {
-            return (IIntegerPropertyDefinition) GetAbleToHaveIdObject(id, IntegerPropertyDefinitionData.RunTimeClass());
+            return (IIntegerPropertyDefinition) GetAbleToHaveIdObject(id, new[] { IntegerPropertyDefinitionData.RunTimeClass() });
         }
         
         public IBooleanPropertyDefinition GetBooleanPropertyDefinition(Guid id)
         {
-            return (IBooleanPropertyDefinition) GetAbleToHaveIdObject(id, BooleanPropertyDefinitionData.RunTimeClass());
+            return (IBooleanPropertyDefinition) GetAbleToHaveIdObject(id, new[] { BooleanPropertyDefinitionData.RunTimeClass() });
         }
         
         public IColorPropertyDefinition GetColorPropertyDefinition(Guid id)
         {
-            return (IColorPropertyDefinition) GetAbleToHaveIdObject(id, ColorPropertyDefinitionData.RunTimeClass());
+            return (IColorPropertyDefinition) GetAbleToHaveIdObject(id, new[] { ColorPropertyDefinitionData.RunTimeClass() });
         }
         
         public IPropDefCatalog GetPropertyDefinitionCatalog(Guid id)
         {
-            return (IPropDefCatalog) GetAbleToHaveIdObject(id, PropDefCatalogData.RunTimeClass());
+            return (IPropDefCatalog) GetAbleToHaveIdObject(id, new[] { PropDefCatalogData.RunTimeClass() });
         }
         
         public IEnumBoolItem GetEnumBoolItem(Guid id)
         {
-            return (IEnumBoolItem) GetAbleToHaveIdObject(id, EnumBoolItemData.RunTimeClass());
+            return (IEnumBoolItem) GetAbleToHaveIdObject(id, new[] { EnumBoolItemData.RunTimeClass() });
         }
         
         public IEnumBoolItem GetEnumBoolItem(IEnumBoolItemData data)
@@ -927,7 +927,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitio
         
         public IEnumDoubleItem GetEnumDoubleItem(Guid id)
         {
-            return (IEnumDoubleItem) GetAbleToHaveIdObject(id, EnumDoubleItemData.RunTimeClass());
+            return (IEnumDoubleItem) GetAbleToHaveIdObject(id, new[] { EnumDoubleItemData.RunTimeClass() });
         }
         
         public IEnumDoubleItem GetEnumDoubleItem(IEnumDoubleItemData data)
@@ -937,7 +937,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitio
         
         public IEnumIntItem GetEnumIntItem(Guid id)
         {
-            return (IEnumIntItem) GetAbleToHaveIdObject(id, EnumIntItemData.RunTimeClass());
+            return (IEnumIntItem) GetAbleToHaveIdObject(id, new[] { EnumIntItemData.RunTimeClass() });
         }
         
         public IEnumIntItem GetEnumIntItem(IEnumIntItemData data)
@@ -947,7 +947,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitio
         
         public IEnumStringItem GetEnumStringItem(Guid id)
         {
-            return (IEnumStringItem) GetAbleToHaveIdObject(id, EnumStringItemData.RunTimeClass());
+            return (IEnumStringItem) GetAbleToHaveIdObject(id, new[] { EnumStringItemData.RunTimeClass() });
         }
         
         public IEnumStringItem GetEnumStringItem(IEnumStringItemData data)
@@ -969,7 +969,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitio
                 { "Value", newValue },
                 { "Description", newDescription }
             };
-            var data = _objectManager.Create<EnumBoolItemData>(CoreObjectStorageType.User, propVal);
+            var data = _objectManager.Create<EnumBoolItemData>(CoreObjectStorageType.Persistent, propVal);
             return ModelObjectsFactory.CreateEnumBoolItem(data);
         }
         
@@ -982,7 +982,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitio
                 { "Value", newValue },
                 { "Description", newDescription }
             };
-            var data = _objectManager.Create<EnumDoubleItemData>(CoreObjectStorageType.User, propVal);
+            var data = _objectManager.Create<EnumDoubleItemData>(CoreObjectStorageType.Persistent, propVal);
             return ModelObjectsFactory.CreateEnumDoubleItem(data);
         }
         
@@ -995,7 +995,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitio
                 { "Value", newValue },
                 { "Description", newDescription }
             };
-            var data = _objectManager.Create<EnumIntItemData>(CoreObjectStorageType.User, propVal);
+            var data = _objectManager.Create<EnumIntItemData>(CoreObjectStorageType.Persistent, propVal);
             return ModelObjectsFactory.CreateEnumIntItem(data);
         }
         
@@ -1008,7 +1008,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitio
                 { "Value", newValue },
                 { "Description", newDescription }
             };
-            var data = _objectManager.Create<EnumStringItemData>(CoreObjectStorageType.User, propVal);
+            var data = _objectManager.Create<EnumStringItemData>(CoreObjectStorageType.Persistent, propVal);
             return ModelObjectsFactory.CreateEnumStringItem(data);
         }
         
@@ -1024,7 +1024,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitio
                 { "PropertySource", propertySource.Data },
                 { "Contract", tablePropertyDefinition.Data }
             };
-            var data = _objectManager.Create<TablePropertyDefinitionColumnData>(CoreObjectStorageType.User, propVal);
+            var data = _objectManager.Create<TablePropertyDefinitionColumnData>(CoreObjectStorageType.Persistent, propVal);
             return ModelObjectsFactory.CreateTablePropertyDefinitionColumn(data);
         }
         
@@ -1090,7 +1090,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitio
             // candidates.
             var hash = Fnv1A.ComputeHash32(Encoding.UTF8.GetBytes(absoluteCode));
             var index = TablePropertyDefinitionColumnData.RunTimeClass().GetIndex(TablePropertyDefinitionColumnData.AttributeAbsCodeHash);
-            var ids = _objectManager.FindByIndex(index, hash);
+            var ids = _objectManager.FindByIndex(index, new object[] { hash });
             // Loads the candidates with attribute values and keeps only exact AbsoluteCode
             // matches, which removes hash collisions.
             var result = _objectManager.GetObjects(ids, DataObjectLoadType.AttributeValues)
@@ -1125,7 +1125,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitio
                 { "Id", id },
                 { "TablePropertyValue", tablePropertyValue?.Data },
             };
-            var data = _objectManager.Create<TablePropertyRowData>(CoreObjectStorageType.User, propVal);
+            var data = _objectManager.Create<TablePropertyRowData>(CoreObjectStorageType.Persistent, propVal);
             var tablePropertyRow  = ModelObjectsFactory.CreateTablePropertyRow(data);
             return tablePropertyRow;
         }
@@ -1137,7 +1137,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitio
         
         public ITablePropertyRow GetTablePropertyRow(Guid id)
         {
-            return (ITablePropertyRow) GetAbleToHaveIdObject(id, TablePropertyRowData.RunTimeClass());
+            return (ITablePropertyRow) GetAbleToHaveIdObject(id, new[] { TablePropertyRowData.RunTimeClass() });
         }
         
         public ITablePropertyRow GetTablePropertyRow(ITablePropertyRowData data)
@@ -1147,7 +1147,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitio
 
         public ITablePropertyDefinitionColumn GetTablePropertyDefinitionColumn(Guid id)
         {
-            return (ITablePropertyDefinitionColumn)GetAbleToHaveIdObject(id, TablePropertyDefinitionColumnData.RunTimeClass());
+            return (ITablePropertyDefinitionColumn)GetAbleToHaveIdObject(id, new[] { TablePropertyDefinitionColumnData.RunTimeClass() });
         }
 
         public ITablePropertyDefinitionColumn GetTablePropertyDefinitionColumn(ITablePropertyDefinitionColumnData data)
@@ -1166,7 +1166,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitio
             {
                 { "Id", PropertiesModelDeployer.Catalogs.AllPropertyDefinitionsId }
             };
-            var data = _objectManager.Create<PropDefCatalogData>(CoreObjectStorageType.User, propVal);
+            var data = _objectManager.Create<PropDefCatalogData>(CoreObjectStorageType.Persistent, propVal);
             return ModelObjectsFactory.CreatePropertyDefinitionCatalog(data);
         }
 

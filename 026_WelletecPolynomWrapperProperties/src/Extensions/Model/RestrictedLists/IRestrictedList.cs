@@ -10,7 +10,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.RestrictedLists
         , Common.Extensions.Model.Presentation.IAbleToHaveDescription
         , Common.Extensions.Model.Codification.ICodeableApiObject
         , Common.Extensions.Model.Codification.IHavingSiblings
-        , Security.Extensions.Model.IAwaiterOfRoleCreationEvent
+        , Wrapper.Security.Extensions.Model.IAwaiterOfRoleCreationEvent
         , Common.Extensions.Model.IObjectWithCalculatableRight
 		, Scopes.IPropertyOwnerScope
 	{

@@ -20,7 +20,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.RestrictedLists
 		/// <param name="restrictedList">Ограничивающий список.</param>
 		/// <param name="role">Роль.</param>
 		/// <returns><see cref="IRestrictedListRoleItem"/></returns>
-		IRestrictedListRoleItem CreateRestrictedListRoleItem(IRestrictedList restrictedList, Security.Extensions.Model.IRole role);
+		IRestrictedListRoleItem CreateRestrictedListRoleItem(IRestrictedList restrictedList, Wrapper.Security.Extensions.Model.IRole role);
 
 		/// <summary>
 		/// Создать элемент владельца ограничивающего списка.

@@ -21,7 +21,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.RestrictedLists
 		/// <summary>
 		/// Роль.
 		/// </summary>
-		Security.Extensions.Model.IRole Role { get; }
+		Wrapper.Security.Extensions.Model.IRole Role { get; }
 		#endregion
 		#region Value
 		/// <summary>

@@ -66,7 +66,7 @@ public sealed class RestrictedListGroupPropertyOwnerItem : IRestrictedListGroupP
 
     public short TypeId { get; }
 
-    public CoreObjectStorageType StorageType => CoreObjectStorageType.Composition;
+    public CoreObjectStorageType StorageType => CoreObjectStorageType.Persistent;
 
     public IRestrictedList RestrictedList { get; }
 

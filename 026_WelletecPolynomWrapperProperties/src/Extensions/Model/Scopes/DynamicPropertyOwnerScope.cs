@@ -52,7 +52,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes
 
     public short TypeId { get; }
 
-    public CoreObjectStorageType StorageType => CoreObjectStorageType.Memory;
+    public CoreObjectStorageType StorageType => CoreObjectStorageType.Transient;
 
     /// <summary>
     /// The combined scope counts as ordered when either operand is ordered.

@@ -30,7 +30,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes
 
     public short TypeId { get; }
 
-    public CoreObjectStorageType StorageType => CoreObjectStorageType.Memory;
+    public CoreObjectStorageType StorageType => CoreObjectStorageType.Transient;
 
     public bool IsOrdered { get; }
 

@@ -94,12 +94,12 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes
 
                     // For IsLinked one reached input item is enough, so the remaining links are
                     // not read.
-                    if (Options == LinkedWithOptions.IsLinked && items.Count < inputItems.Count)
+                    if (Options == LinkedWithOptions.Any && items.Count < inputItems.Count)
 						break;
                 }
 				// IsLinked needs at least one input item removed; All needs every input item
 				// removed.
-				if (Options == LinkedWithOptions.IsLinked && items.Count < inputItems.Count || Options == LinkedWithOptions.All && items.Count == 0)
+				if (Options == LinkedWithOptions.Any && items.Count < inputItems.Count || Options == LinkedWithOptions.All && items.Count == 0)
 				{
 					outScopeItems.Add(scopeItem);
 					yield return scopeItem;

@@ -23,7 +23,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes
 		public ManagedScopesManager(ISubscriptionsManager subscriptionsManager) : base(subscriptionsManager)
 		{
 			// Only tree children-changed events trigger a resync of the list.
-			_subscriber = new MemberEventHandler(subscriptionsManager, new SubscriptionInfo(SubscriptionPriority.Default, Tree.ChildrenChangedTag), EventProcessing);
+			_subscriber = new MemberEventHandler(subscriptionsManager, new SubscriptionInfo(SubscriptionPriority.Normal, Tree.ChildrenChangedTag), EventProcessing);
 		}
 
 		public ILinkDefinitionEnd LinkDefinitionEnd
@@ -37,7 +37,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes
 			    _subscriber.UnSubscribeAllPublishers();
 			    if (value != null)
 			    {
-			        _subscriber.SetPublishers(new List<IPublisher> {value.Scopes}, SubscriptionMode.None);
+			        _subscriber.SetPublishers(new List<IPublisher> {value.Scopes}, SubscriptionMode.Hard);
 			        // The flag lets Assign pass the CanModify check in Add, AddRange and Remove
 			        // while syncing.
 			        _viaSubscription = true;
@@ -61,7 +61,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes
 				{
 					// Follows the LinkableScopes member of the element, while the first fill uses
 					// its owner Scopes.
-					_subscriber.SetPublishers(new List<IPublisher> { new MemberProxy(value, nameof(IElement.LinkableScopes), SubscriptionMode.None) }, SubscriptionMode.None);
+					_subscriber.SetPublishers(new List<IPublisher> { new MemberProxy(value, nameof(IElement.LinkableScopes), SubscriptionMode.Hard) }, SubscriptionMode.Hard);
 					_viaSubscription = true;
 					Assign(((IPropertyOwner)value).Scopes);
 					_viaSubscription = false;

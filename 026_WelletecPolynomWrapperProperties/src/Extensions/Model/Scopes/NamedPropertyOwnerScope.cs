@@ -43,7 +43,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes
 
 		public short TypeId { get; }
 
-		public CoreObjectStorageType StorageType => CoreObjectStorageType.External;
+		public CoreObjectStorageType StorageType => CoreObjectStorageType.Persistent;
 
 		public bool IsOrdered => Scope.IsOrdered;
 

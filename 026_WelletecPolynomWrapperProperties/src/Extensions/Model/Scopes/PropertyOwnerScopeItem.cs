@@ -107,7 +107,7 @@ public class PropertyOwnerScopeItem : IPropertyOwnerScopeItem
         }
     }
 
-    public Polynom.Engine.Core.Entity.CoreObjectStorageType StorageType => Polynom.Engine.Core.Entity.CoreObjectStorageType.PropertyOwner;
+    public Polynom.Engine.Core.Entity.CoreObjectStorageType StorageType => Polynom.Engine.Core.Entity.CoreObjectStorageType.Persistent;
 
 
     #endregion

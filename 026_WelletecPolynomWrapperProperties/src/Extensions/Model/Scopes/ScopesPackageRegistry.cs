@@ -122,7 +122,7 @@ public class ScopesPackageRegistry : ModelRegistry, IScopesPackageRegistry
 	public IList<CoreObjectIdentifier> RequestPropertyValueOwnersWithConcept<TPropertyOwner>(IConcept concept) where TPropertyOwner : IPropertyOwner
 	{
 		List<ISearchQuery> list = new List<ISearchQuery>();
-		if (typeof(TPropertyOwner).IsAssignableFrom(typeof(File)))
+		if (typeof(TPropertyOwner).IsAssignableFrom(typeof(Documents.File)))
 		{
 			IEnumerable<ISearchQuery> realizersOfConceptQueries = RequestRealizersOfConceptQueries<FileData, ConceptData>(concept);
 			list.AddRange(realizersOfConceptQueries);
@@ -295,7 +295,7 @@ public class ScopesPackageRegistry : ModelRegistry, IScopesPackageRegistry
 	public int RequestCountOfContractRealizationForConceptAndAllSubConcepts<TPropertyOwner>(IConcept concept) where TPropertyOwner : IPropertyOwner
 	{
 		int num = 0;
-		if (typeof(TPropertyOwner).IsAssignableFrom(typeof(File)))
+		if (typeof(TPropertyOwner).IsAssignableFrom(typeof(Documents.File)))
 		{
 			num += _objectManager.SelectContractRealizers<FileData>(concept.SelfAndAllSubConcepts).Count();
 		}

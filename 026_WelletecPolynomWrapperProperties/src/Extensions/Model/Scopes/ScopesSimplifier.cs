@@ -51,7 +51,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes
         /// </summary>
         private static IPropertyOwnerScope RecreateSimplifiedScope(IExpressionNode<IPropertyOwnerScope> node, IPropertiesModelRegistry registry)
         {
-            if (node.Operation == SetExpressionOperation.Intersection)
+            if (node.Operation == SetExpressionOperation.Intersect)
             {
                 // Intersections are folded left to right into nested two-operand scopes; the first
                 // child seeds the result, and a node with no children gives null.
@@ -211,7 +211,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes
                     KnownSetOperationResult unionOperation = new KnownSetOperationResult(firstConcept, secondConcept, SetExpressionOperation.Union);
                     collectedKnownOperationResults.Add(unionOperation);
 
-                    KnownSetOperationResult intersectionOperation = new KnownSetOperationResult(firstConcept, secondConcept, SetExpressionOperation.Intersection);
+                    KnownSetOperationResult intersectionOperation = new KnownSetOperationResult(firstConcept, secondConcept, SetExpressionOperation.Intersect);
                     // Add returns false when this pair was already handled from the other
                     // iteration order, so the subset test runs once per unordered pair. Setting
                     // the result after Add is fine because equality and hash use only the operands
@@ -238,7 +238,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes
                     KnownSetOperationResult unionOperation = new KnownSetOperationResult(firstIterator, secondIterator, SetExpressionOperation.Union);
                     collectedKnownOperationResults.Add(unionOperation);
 
-                    KnownSetOperationResult intersectionOperation = new KnownSetOperationResult(firstIterator, secondIterator, SetExpressionOperation.Intersection);
+                    KnownSetOperationResult intersectionOperation = new KnownSetOperationResult(firstIterator, secondIterator, SetExpressionOperation.Intersect);
                     if (collectedKnownOperationResults.Add(intersectionOperation))
                     {
                         if (firstStructureItem.IsSubFor(secondStructureItem) || secondStructureItem.IsSubFor(firstStructureItem))
@@ -266,7 +266,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes
                     KnownSetOperationResult unionOperation = new KnownSetOperationResult(firstIterator, secondIterator, SetExpressionOperation.Union);
                     collectedKnownOperationResults.Add(unionOperation);
 
-                    KnownSetOperationResult intersectionOperation = new KnownSetOperationResult(firstIterator, secondIterator, SetExpressionOperation.Intersection);
+                    KnownSetOperationResult intersectionOperation = new KnownSetOperationResult(firstIterator, secondIterator, SetExpressionOperation.Intersect);
                     if (collectedKnownOperationResults.Add(intersectionOperation))
                     {
                         // If any concept appointed to the appointer is the concept or one of its

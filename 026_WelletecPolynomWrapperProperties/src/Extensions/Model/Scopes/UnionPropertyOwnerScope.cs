@@ -104,7 +104,7 @@ public class UnionPropertyOwnerScope : IUnionPropertyOwnerScope
 
     public MetaClassDataId TypeId { get; }
 
-    public CoreObjectStorageType StorageType => CoreObjectStorageType.Store;
+    public CoreObjectStorageType StorageType => CoreObjectStorageType.Persistent;
 
     public bool IsOrdered => _scopes.All(t => t.IsOrdered);
 

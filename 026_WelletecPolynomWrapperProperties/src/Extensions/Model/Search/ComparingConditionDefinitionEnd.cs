@@ -240,7 +240,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search
             var conditions = new List<ICustomCondition>();
             foreach (var qualifier in qualifiers)
             {
-                var condition = qualifier.GetPropDef().MakeConditionBy(CoreObjectStorageType.Management, qualifier,
+                var condition = qualifier.GetPropDef().MakeConditionBy(CoreObjectStorageType.Transient, qualifier,
                     Operation, ComparingConditionDefinition.Options, propertyValue);
 
                 if (condition != null)
@@ -252,7 +252,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search
             if (conditions.Count <= 1)
                 return conditions.FirstOrDefault();
 
-            var complexCondition = _registry.SearchPackageRegistry.CreateComplexCondition(CoreObjectStorageType.Management);
+            var complexCondition = _registry.SearchPackageRegistry.CreateComplexCondition(CoreObjectStorageType.Transient);
             // IntersectionType false joins the per-qualifier conditions so that matching any one
             // of them is enough.
             complexCondition.IntersectionType = false;

@@ -337,7 +337,7 @@ public class PropertyConditionScope : IDisposable
 		/* По значению свойства концепта находим все значения, которым оно назначено. */
 		var conceptualOwnerValues = _registry.FindConceptPropValues(
 			PropertyDefinition,
-			CoreObjectStorageType.Default,
+			CoreObjectStorageType.Persistent,
 			workCondition.ComparisonOperation,
 			workCondition.Options,
 			workCondition.Proxy,

@@ -17,7 +17,7 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes;
-using ISimpleConditionData = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search.SearchData.ISimpleConditionData;
+using ISimpleConditionData = Welletec.Polynom.Wrapper.Properties.ISimpleConditionData;
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search
 {
     /// <summary>

@@ -125,7 +125,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Security
         /// Explicit implementation so the base interface sees the same data as the typed property
         /// below.
         /// </summary>
-        IAdditionalUserOptionsData IAdditionalUserOptions.Data => Data;
+        ICoreObject IModelObject.Data => Data;
 
         #endregion
 

@@ -112,7 +112,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Security
 
         public CoreObjectStorageType StorageType
         {
-            get { return CoreObjectStorageType.Dynamic; }
+            get { return CoreObjectStorageType.Persistent; }
         }
 
         #endregion

@@ -161,7 +161,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.SerialNumbersPack
                 };
             }
             var publishers = new List<IPublisher> { this };
-            _subscriber.AssignPublishers(publishers, new SubscriptionInfo(SubscriptionPriority.Medium), SubscriptionMode.ReferenceStatic);
+            _subscriber.AssignPublishers(publishers, new SubscriptionInfo(SubscriptionPriority.Normal), SubscriptionMode.Hard);
         }
         /// <summary>
         /// The old right is read before the reset so that listeners get both the old and the new

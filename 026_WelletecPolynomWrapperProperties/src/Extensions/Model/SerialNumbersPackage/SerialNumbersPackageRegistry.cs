@@ -88,7 +88,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.SerialNumbersPack
             // The owner link is set when the record is created, so a new record is never without
             // an owner.
             var data = _objectManager.Create<SerialNumbersData>(
-                CoreObjectStorageType.Casual,
+                CoreObjectStorageType.Transient,
                 new Dictionary<string, object> { { nameof(ISerialNumbersData.SerialNumberOwner), serialNumberOwner.Data } });
 
             return ModelObjectsFactory.CreateSerialNumbers(data);

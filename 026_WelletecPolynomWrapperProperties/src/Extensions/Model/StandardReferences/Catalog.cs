@@ -384,7 +384,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
             // A concept is added only when the copy does not already hold an appointed concept for
             // that same concept. This keeps repeats from the source, and any concepts
             // CreateCatalog may already have added, from creating duplicates.
-            if (options.HasFlag(ClassificationCopyingOptions.Concepts))
+            if (options.HasFlag(ClassificationCopyingOptions.AppointedConcepts))
                 foreach (var appointedConcept in AllAppointedConcepts)
                 {
                     // если концепт не добавлен добавлем его
@@ -407,7 +407,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
             // Groups are copied last, after the concepts, class id and reference entry are settled
             // on the copy. Each group keeps its own name and receives the same options and
             // protection callback.
-            if (options.HasFlag(ClassificationCopyingOptions.Members))
+            if (options.HasFlag(ClassificationCopyingOptions.Structure))
                 // копируем все группы
                 foreach (var groupCopy in RootNodes)
                     groupCopy.CopyTo(standardReferenceCopy, groupCopy.Name, options, checkProtectionCallback);
@@ -592,7 +592,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
             }
         }
 
-        string IAbleToHaveChangeableName.Name { set => Name = value; }
+        string IAbleToHaveChangeableName.Name { get => Name; set => Name = value; }
 
         #endregion
 

@@ -68,7 +68,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
         private WeakReference<IStoredCollectionMember<IOwnedDocument>> _ownerDocumentsDataMember;
         private WeakReference<IStoredCollectionMember<IStringAttribute>> _stringAttributesMember;
         private ICalculatedMember<IProperty> _tileImageMember;
-        private OwnerProperties.OwnerProperties _tileImageProperties;
+        private Ownership.OwnerProperties.OwnerProperties _tileImageProperties;
         private WeakReference<IStoredCollectionMember<IViewpointItem>> _viewpointItemDataMember;
         private WeakReference<IStoredCollectionMember<IViewpoint>> _viewpointMember;
         private WeakReference<ICalculatedCollectionMember<IViewpoint>> _viewpointsMember;
@@ -325,7 +325,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
             _ableToHaveUniqueIdBehavior.RecalculateUniqueId();
         }
 
-        public OwnerProperties.OwnerProperties TileImageProperties
+        public Ownership.OwnerProperties.OwnerProperties TileImageProperties
         {
             get
             {

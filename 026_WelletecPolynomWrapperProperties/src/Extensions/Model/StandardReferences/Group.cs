@@ -305,7 +305,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
         /// The statistic includes this group itself and uses no delete-specific options.
         /// </summary>
         public override IReadOnlyList<IStatisticItem> Statistic => GroupStatisticExtensions
-            .GetStatistic(this, StatisticOptions.IncludeCurrentNode, GroupDeleteStatisticOptions.None,
+            .GetStatistic(this, StatisticOptions.Objects, GroupDeleteStatisticOptions.None,
                 _registry.CommonModelRegistry.ObjectIdGenerator, _registry.CommonModelRegistry).Items;
 
         /// <summary>
@@ -1452,12 +1452,12 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
             var copyOfTheGroup = (IGroup)copyOfTheBaseGroup;
             var catalogCopyReference = copyOfTheGroup.ParentCatalog.Reference;
 
-            if (options.HasFlag(ClassificationCopyingOptions.CatalogNodeClassIds))
+            if (options.HasFlag(ClassificationCopyingOptions.ClassId))
             {
                 copyOfTheGroup.ClassId = ClassId;
             }
 
-            if (options.HasFlag(ClassificationCopyingOptions.ClassifiedObjects))
+            if (options.HasFlag(ClassificationCopyingOptions.Elements))
             {
                 foreach (var element in GroupElements)
                 {
@@ -1465,7 +1465,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
                 }
             }
 
-            if (options.HasFlag(ClassificationCopyingOptions.CatalogNodeDocuments))
+            if (options.HasFlag(ClassificationCopyingOptions.GroupDocuments))
             {
                 foreach (var document in Documents)
                 {
@@ -1473,7 +1473,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
                 }
             }
 
-            if (options.HasFlag(ClassificationCopyingOptions.CatalogNodePropertyValues))
+            if (options.HasFlag(ClassificationCopyingOptions.OwnProperties))
             {
                 _propertyValueOwnerBehavior.CopyPropertyValues(copyOfTheGroup);
             }

@@ -9,7 +9,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
     /// An item that can be used as an entry into other references. It is switched on or off through
     /// IsEntry.
     /// </summary>
-    public interface IReferenceEntry : IModelObject
+    public interface IReferenceEntry : IModelObject, Wrapper.Common.Extensions.Model.Presentation.IAbleToHaveName
     {
         Welletec.Polynom.Wrapper.Properties.IReferenceEntryData Data { get; }
         /// <summary>

@@ -697,7 +697,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
                         
             // Document and viewpoint catalogs are copied only when StandardCatalogs is also set.
             // Those flags on their own copy nothing.
-            if (options.HasFlag(ClassificationCopyingOptions.StandardCatalogs))
+            if (options.HasFlag(ClassificationCopyingOptions.Structure))
             {
                 foreach (var c in Catalogs)
                 {
@@ -711,7 +711,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
                         c.CopyTo(result.DocumentCatalog, c.Name, options, checkProtectionCallback);
                     }
                     
-                    if (options.HasFlag(ClassificationCopyingOptions.ClassIds))
+                    if (options.HasFlag(ClassificationCopyingOptions.ClassId))
                     {
                         // The class id is copied only when ClassIds is set together with the
                         // catalog flag; otherwise the copy keeps the class id it got at creation.
@@ -726,7 +726,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
                         c.CopyTo(result.ViewpointCatalog, c.Name, options, checkProtectionCallback);
                     }
                     
-                    if (options.HasFlag(ClassificationCopyingOptions.ClassIds))
+                    if (options.HasFlag(ClassificationCopyingOptions.ClassId))
                     {
                         result.ViewpointCatalog.ClassId = ViewpointCatalog.ClassId;
                     }
@@ -739,7 +739,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
 
         #region InfoTableBinding
 
-        LocateableObjectInfo ILocateableApiObject.LocationableObjectInfo => new StandardReferenceLocationableObjectInfo(this);
+        LocationableObjectInfo ILocateableApiObject.LocationableObjectInfo => new StandardReferenceLocationableObjectInfo(this);
 
         public string GetDefaultLocation()
         {
@@ -776,7 +776,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
             // removed from Entries without any change to ReferenceEntryItemData.
             publishers.AddRange(ReferenceEntryItemData
                 .Where(item => item.Entry != null && item.Entry.IsAlive)
-                .Select(item => new MemberProxy(item.Entry, nameof(IAbleToDie.IsAlive), SubscriptionMode.Background)));
+                .Select(item => new MemberProxy(item.Entry, nameof(IAbleToDie.IsAlive), SubscriptionMode.Hard)));
             return publishers;
         }
 

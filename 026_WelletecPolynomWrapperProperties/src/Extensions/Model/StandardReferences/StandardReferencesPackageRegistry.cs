@@ -221,7 +221,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
 			};
 			// The owner node goes into the initial properties, so the element is bound to its
 			// group from the moment it is created.
-			var elementData = _objectManager.Create<ElementData>(CoreObjectStorageType.Default, props);
+			var elementData = _objectManager.Create<ElementData>(CoreObjectStorageType.Persistent, props);
 
 			var result = ModelObjectsFactory.CreateElement(elementData);
 			result.Name = name;
@@ -272,7 +272,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
 				{ "StandardReference", reference.Data },
 				{ "Name", catalogName }
 			};
-			var catalogData = _objectManager.Create<CatalogData>(CoreObjectStorageType.Default, props);
+			var catalogData = _objectManager.Create<CatalogData>(CoreObjectStorageType.Persistent, props);
 
 			var result = ModelObjectsFactory.CreateReferenceCatalog(catalogData);
 			// The catalog is added to the reference's role entries, so the reference lists it
@@ -311,7 +311,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
 				{ "Id", id },
 				{ "Name", name }
 			};
-			var referenceData = _objectManager.Create<ReferenceData>(CoreObjectStorageType.Default, props);
+			var referenceData = _objectManager.Create<ReferenceData>(CoreObjectStorageType.Persistent, props);
 
 			var result = ModelObjectsFactory.CreateStandardReference(referenceData);
 			// Unlike catalogs, groups and elements, a reference is passed to
@@ -467,7 +467,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
 				{ "Catalog", catalog?.Data },
 				{ "ParentNode", parentGroup?.Data }
 			};
-			var groupData = _objectManager.Create<GroupData>(CoreObjectStorageType.Default, props);
+			var groupData = _objectManager.Create<GroupData>(CoreObjectStorageType.Persistent, props);
 
 			var result = ModelObjectsFactory.CreateReferenceCatalogNode(groupData);
 			result.Init(name);

@@ -86,7 +86,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
 			if (parent != null)
 				publishers.Add(parent.AllParentStructureItems);
 
-			publishers.Add(new MemberProxy(_owner, nameof(IStructureItem.ParentStructureItem), SubscriptionMode.Normal));
+			publishers.Add(new MemberProxy(_owner, nameof(IStructureItem.ParentStructureItem), SubscriptionMode.Hard));
 
 			return publishers;
 		}

@@ -15,7 +15,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints;
 /// Интерфейс каталога точек зрения.
 /// </summary>
 public interface IViewpointCatalog
-    : IConceptAppointer
+    : IConceptAppointer, Wrapper.Common.Extensions.Model.BOSimpleProvider.ILocateableApiObject
     , IFormulaAppointer
     , IOwnerScope
     , IPropertyOwnerScope

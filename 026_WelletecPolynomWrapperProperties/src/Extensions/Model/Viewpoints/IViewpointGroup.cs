@@ -15,7 +15,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints;
 /// Интерфейс группы точки зрения.
 /// </summary>
 public interface IViewpointGroup
-    : IConceptAppointer
+    : IConceptAppointer, Wrapper.Common.Extensions.Model.BOSimpleProvider.ILocateableApiObject
     , IFormulaAppointer
     , IOwnerScope
     , IPropertyOwnerScope

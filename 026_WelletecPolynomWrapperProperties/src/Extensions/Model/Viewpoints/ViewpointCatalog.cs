@@ -614,7 +614,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints
 		/// </summary>
 		public void CompleteCreate()
         {
-            Name = StringResources.Views;
+            Name = Wrapper.Properties.StringResources.Views;
             ClassId = "VIEWPOINT";
 
             var tableSettings = _registry.OwnershipPackageRegistry.CreateInheritableTableSettings();
@@ -1275,6 +1275,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints
 		/// </summary>
 		string IAbleToHaveChangeableName.Name
 	    {
+			get { return base.Name; }
 			set { base.Name = value; }
 	    }
 

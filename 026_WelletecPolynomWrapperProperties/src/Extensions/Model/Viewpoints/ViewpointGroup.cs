@@ -34,7 +34,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints
     /// <summary>
     /// Группа точек зрения.
     /// </summary>
-    public class ViewpointGroup : BaseGroup, IViewpointGroup, ILocateableApiObject
+    public class ViewpointGroup : BaseGroup, IViewpointGroup, ILocateableApiObject, IDeleteable
     {
         private readonly IAbleToHaveClassIdBehavior _ableToHaveClassIdBehavior;
         private readonly IConceptAppointerBehavior _conceptAppointerBehavior;
@@ -1827,11 +1827,11 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints
             viewpointGroup.IconCode = IconCode;
             // The class identifier is copied only on request, and through the setter, so it passes
             // the same validation as any other assignment.
-            if (options.HasFlag(ClassificationCopyingOptions.CopyClassId))
+            if (options.HasFlag(ClassificationCopyingOptions.ClassId))
             {
                 viewpointGroup.ClassId = ClassId;
             }
-            if (options.HasFlag(ClassificationCopyingOptions.Concepts))
+            if (options.HasFlag(ClassificationCopyingOptions.AppointedConcepts))
             {
                 // Concepts are copied before IsReverseOrder, so the copied assignments already
                 // exist when the traversal order is set.

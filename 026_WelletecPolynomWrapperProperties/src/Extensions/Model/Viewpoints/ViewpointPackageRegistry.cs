@@ -47,7 +47,7 @@ public class ViewpointPackageRegistry : ModelRegistry, IViewpointPackageRegistry
             { "Id", id },
             { "StandardReference", reference.Data }
         };
-        IViewpointCatalogData data = _objectManager.Create<ViewpointCatalogData>(CoreObjectStorageType.ReadWrite, dictionary);
+        IViewpointCatalogData data = _objectManager.Create<ViewpointCatalogData>(CoreObjectStorageType.Persistent, dictionary);
         IViewpointCatalog imdl = ModelObjectsFactory.CreateViewpointCatalog(data);
         // Each new catalog gets a sequence keyed by its id; the catalog object already exists when
         // the sequence is created.
@@ -86,7 +86,7 @@ public class ViewpointPackageRegistry : ModelRegistry, IViewpointPackageRegistry
             { "Id", id },
             { "OwnerNode", node.Data }
         };
-        IViewpointData data = _objectManager.Create<ViewpointData>(CoreObjectStorageType.ReadWrite, dictionary);
+        IViewpointData data = _objectManager.Create<ViewpointData>(CoreObjectStorageType.Persistent, dictionary);
         IViewpoint viewpoint = ModelObjectsFactory.CreateViewpoint(data);
         // The name and serial numbers are set after creation rather than through the create
         // dictionary.
@@ -148,7 +148,7 @@ public class ViewpointPackageRegistry : ModelRegistry, IViewpointPackageRegistry
             { "Catalog", viewpointCatalog?.Data },
             { "ParentNode", parentNode?.Data }
         };
-        IViewpointGroupData data = _objectManager.Create<ViewpointGroupData>(CoreObjectStorageType.ReadWrite, dictionary);
+        IViewpointGroupData data = _objectManager.Create<ViewpointGroupData>(CoreObjectStorageType.Persistent, dictionary);
         IViewpointGroup imdl = ModelObjectsFactory.CreateViewpointCatalogNode(data);
         // The name goes into the create dictionary and is also passed to Init.
         imdl.Init(name);

@@ -69,7 +69,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Da
 			var query = GetDefaultSearchQuery();
 			switch (comparisonOperation)
 			{
-				case DateTimeComparisonOperation.IsEqual:
+				case DateTimeComparisonOperation.Equal:
 					if (useTime)
 						query.Where(typeof(DateTimePropertyValueData), "Value", ComparisonMethod.IsEqual, dateTime);
 					else
@@ -79,7 +79,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Da
 						query.Where(typeof(DateTimePropertyValueData), "Value", ComparisonMethod.IsLess, dateTime);
 					}
 					break;
-				case DateTimeComparisonOperation.IsNotEqual:
+				case DateTimeComparisonOperation.NotEqual:
 					// Successive Where calls narrow the query, as the two-sided day range shows. A
 					// whole-day "not equal" would need two alternatives, so it gets no quick
 					// query.
@@ -88,7 +88,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Da
 					else
 						return null;
 					break;
-				case DateTimeComparisonOperation.IsGreater:
+				case DateTimeComparisonOperation.Greater:
 					if (useTime)
 						query.Where(typeof(DateTimePropertyValueData), "Value", ComparisonMethod.IsGreater, dateTime);
 					else
@@ -97,12 +97,12 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Da
 						query.Where(typeof(DateTimePropertyValueData), "Value", ComparisonMethod.IsGreaterOrEqual, dateTime);
 					}
 					break;
-				case DateTimeComparisonOperation.IsGreaterOrEqual:
+				case DateTimeComparisonOperation.GreaterOrEqual:
 					// IsGreaterOrEqual and IsLess use the value unchanged, whether or not UseTime
 					// is set.
 					query.Where(typeof(DateTimePropertyValueData), "Value", ComparisonMethod.IsGreaterOrEqual, dateTime);
 					break;
-				case DateTimeComparisonOperation.IsLessOrEqual:
+				case DateTimeComparisonOperation.LessOrEqual:
 					if (useTime)
 						query.Where(typeof(DateTimePropertyValueData), "Value", ComparisonMethod.IsLessOrEqual, dateTime);
 					else
@@ -111,12 +111,12 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Da
 						query.Where(typeof(DateTimePropertyValueData), "Value", ComparisonMethod.IsLess, dateTime);
 					}
 					break;
-				case DateTimeComparisonOperation.IsLess:
+				case DateTimeComparisonOperation.Less:
 					query.Where(typeof(DateTimePropertyValueData), "Value", ComparisonMethod.IsLess, dateTime);
 					break;
 				case DateTimeComparisonOperation.None:
-				case DateTimeComparisonOperation.IsNull:
-				case DateTimeComparisonOperation.IsNotNull:
+				case DateTimeComparisonOperation.NullValue:
+				case DateTimeComparisonOperation.AnyValue:
 					return null;
 				default:
 					throw new ArgumentOutOfRangeException();

@@ -39,7 +39,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Op
     /// <summary>
     /// Fetched once and cached in Metadata; a null result is fetched again on the next get.
     /// </summary>
-    public override IPropertyDefinitionMetadata Meta => Metadata ?? (Metadata = Registry.CommonModelRegistry.FullMetaInformation.GetMetadata(PropertyDefinitionType.Optic));
+    public override IPropertyDefinitionMetadata Meta => Metadata ?? (Metadata = Registry.CommonModelRegistry.FullMetaInformation.GetMetadata(PropertyDefinitionType.Optical));
 
     public override IPropertyValueProxy CreateDefaultPropertyValueProxy()
     {

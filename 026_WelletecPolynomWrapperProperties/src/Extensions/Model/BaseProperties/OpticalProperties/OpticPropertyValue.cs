@@ -49,7 +49,7 @@ public class OpticPropertyValue : PropertyValue, IOpticPropertyValue
   /// <inheritdoc />
   public override PropertyDefinitionType GetPropertyValueType()
   {
-    return PropertyDefinitionType.Optic;
+    return PropertyDefinitionType.Optical;
   }
 
   /// <inheritdoc />

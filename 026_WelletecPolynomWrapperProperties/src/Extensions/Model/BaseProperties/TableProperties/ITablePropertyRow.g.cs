@@ -4,7 +4,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ta
     /// <summary>
     /// Строка сетки.
     /// </summary>
-    public partial interface ITablePropertyRow : Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IPropertyOwner
+    public partial interface ITablePropertyRow : Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IPropertyOwner, Welletec.Polynom.Wrapper.Common.Extensions.Model.IDeleteable
     {
         /// <summary>
         /// Данные данного объекта (для чтения).

@@ -78,7 +78,7 @@ public class TablePropertyDefinition : PropertyDefinition, ITablePropertyDefinit
     public IModelCollection<ITablePropertyDefinitionColumn> Columns => ((IBaseCollectionWrappingMember<ITablePropertyDefinitionColumn>)MembersFactory.EnsureStoredCollectionMember<IContractPropertySourceData, ITablePropertyDefinitionColumn>(ref _columnsMember, ((IContractData)Data).ContractPropertySources, this, "Columns")).Collection;
 
     /// <inheritdoc />
-    public override IPropertyDefinitionMetadata Meta => Metadata ??= Registry.CommonModelRegistry.FullMetaInformation.GetMetadata(PropertyDefinitionType.TableProperty);
+    public override IPropertyDefinitionMetadata Meta => Metadata ??= Registry.CommonModelRegistry.FullMetaInformation.GetMetadata(PropertyDefinitionType.Table);
 
     /// <inheritdoc />
     public override IPropertyValueProxy CreateDefaultPropertyValueProxy()

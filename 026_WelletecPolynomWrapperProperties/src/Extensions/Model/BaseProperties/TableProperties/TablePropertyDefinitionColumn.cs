@@ -87,7 +87,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ta
         protected override IList<IPublisher> SubscribeIsDefaultEnabled()
         {
             var publishers = base.SubscribeIsDefaultEnabled();
-            publishers.Add(new MemberProxy(this, nameof(IsUniqueInTable), SubscriptionMode.Default));
+            publishers.Add(new MemberProxy(this, nameof(IsUniqueInTable), SubscriptionMode.Hard));
             return publishers;
         }
 
@@ -158,7 +158,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ta
         /// The derived value depends only on Options.
         /// </summary>
         public virtual IPublisher SubscribeIsUniqueInTable() 
-            => new MemberProxy(this, nameof(Options), SubscriptionMode.Default);
+            => new MemberProxy(this, nameof(Options), SubscriptionMode.Hard);
 
         /// <summary>
         /// Gated on IsUniqueEnabled because per-table uniqueness is offered only where global

@@ -500,7 +500,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ta
             {
                 // Low priority keeps right updates behind other handlers. The handler is created
                 // once and later calls only replace its publishers.
-                _subscriber = new MemberEventHandler(SubscriptionsManager, new SubscriptionInfo(SubscriptionPriority.Low), OnRightMustBeUpdated);
+                _subscriber = new MemberEventHandler(SubscriptionsManager, new SubscriptionInfo(SubscriptionPriority.BelowNormal), OnRightMustBeUpdated);
             }
 
             // Without loaded table value data the previous publishers are kept, so a later change

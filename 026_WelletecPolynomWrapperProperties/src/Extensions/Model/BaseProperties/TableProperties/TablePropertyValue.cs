@@ -414,12 +414,12 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ta
         {
             if (_subscriber == null)
             {
-                _subscriber = new MemberEventHandler(SubscriptionsManager, new SubscriptionInfo(SubscriptionPriority.Low), this.OnRightMustBeUpdated);
+                _subscriber = new MemberEventHandler(SubscriptionsManager, new SubscriptionInfo(SubscriptionPriority.BelowNormal), this.OnRightMustBeUpdated);
             }
 
             // The Owner member is always watched, so switching owners rebuilds the publisher list
             // on the next right calculation.
-            var publishers = new List<IPublisher> {new MemberProxy(this, nameof(Owner), SubscriptionMode.Asynchronous)};
+            var publishers = new List<IPublisher> {new MemberProxy(this, nameof(Owner), SubscriptionMode.Hard)};
 
             // Security-boundary publishers take precedence. Owner.Data is watched directly only
             // when the owner has no ElementSecurity.

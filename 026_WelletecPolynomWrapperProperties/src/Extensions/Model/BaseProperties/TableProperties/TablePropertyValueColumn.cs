@@ -157,7 +157,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ta
       var formulaTarget = GetAppointedFormula();
       if (formulaTarget != null)
       {
-        publishers.Add(new MemberProxy(formulaTarget, "Formula", SubscriptionMode.Active));  // ReSharper disable once ExplicitCallerInfoArgument
+        publishers.Add(new MemberProxy(formulaTarget, "Formula", SubscriptionMode.Hard));  // ReSharper disable once ExplicitCallerInfoArgument
       }
       return publishers;
     }
@@ -414,7 +414,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ta
 
     #endregion
 
-    public CoreObjectStorageType StorageType => CoreObjectStorageType.IoAttachable;
+    public CoreObjectStorageType StorageType => CoreObjectStorageType.Persistent;
   }
 
   #endregion

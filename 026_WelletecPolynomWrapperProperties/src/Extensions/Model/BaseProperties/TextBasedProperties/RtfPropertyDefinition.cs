@@ -1,3 +1,4 @@
+using Polynom.Values;
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Common.Values;
@@ -253,7 +254,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Te
                         {
                             // With no matching item, a negated search becomes an IsNull condition
                             // on the set property rather than returning null.
-                            return registry.SearchPackageRegistry.CreateSimpleCondition(coreObjectStorageType, propertyDefinition, searchConditionTargetQualifier, (int)TextBasedComparisonOperation.IsNull, (int)options, new SetPropertyValueProxy((ICommonModelRegistry)null));
+                            return registry.SearchPackageRegistry.CreateSimpleCondition(coreObjectStorageType, propertyDefinition, searchConditionTargetQualifier, (int)TextBasedComparisonOperation.NullValue, (int)options, new SetPropertyValueProxy((ICommonModelRegistry)null));
                         }
                         else if (list.Count == 1)
 

@@ -1,3 +1,4 @@
+using Polynom.Values;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions;
 using System;
@@ -228,7 +229,7 @@ public partial class StringPropertyDefinition {
 				// condition with an empty proxy.
 				if (suitedItems.Count == 0) {
 					return registry.SearchPackageRegistry.CreateSimpleCondition(coreObjectStorageType, propertyDefinition,
-						searchConditionTargetQualifier, (int)TextBasedComparisonOperation.IsNull, (int)options,
+						searchConditionTargetQualifier, (int)TextBasedComparisonOperation.NullValue, (int)options,
 						new SetPropertyValueProxy((ICommonModelRegistry)null));
 				}
 

@@ -220,7 +220,7 @@ public class GroupRightStorable : ModelObject, IGroupRightStorable
             publishers.Add(new MemberProxy(
                 parentRight,
                 nameof(CreatingDeleting),
-                SubscriptionMode.NotSimple));
+                SubscriptionMode.Hard));
         }
 
         return publishers;
@@ -243,7 +243,7 @@ public class GroupRightStorable : ModelObject, IGroupRightStorable
             publishers.Add(new MemberProxy(
                 parentRight,
                 nameof(Read),
-                SubscriptionMode.NotSimple));
+                SubscriptionMode.Hard));
         }
 
         return publishers;
@@ -266,7 +266,7 @@ public class GroupRightStorable : ModelObject, IGroupRightStorable
             publishers.Add(new MemberProxy(
                 parentRight,
                 nameof(ReadWrite),
-                SubscriptionMode.NotSimple));
+                SubscriptionMode.Hard));
         }
 
         return publishers;
@@ -309,7 +309,7 @@ public class GroupRightStorable : ModelObject, IGroupRightStorable
         {
             // Names come from GroupRight because the data layer reports member names of that type;
             // Security is surfaced as SecurityStorable.
-            case nameof(GroupRight.BigHash):
+            case nameof(BigHash):
                 OnPropertyChanged(nameof(BigHash));
                 return;
 
@@ -317,7 +317,7 @@ public class GroupRightStorable : ModelObject, IGroupRightStorable
                 OnPropertyChanged(nameof(CreatingDeleting));
                 return;
 
-            case nameof(GroupRight.Hash):
+            case nameof(Hash):
                 OnPropertyChanged(nameof(Hash));
                 return;
 

@@ -403,5 +403,5 @@ public class StructureConceptRight : IStructureConceptRight, IPublisher, ISubscr
 	/// Session storage: these objects live only in the session and are not persisted themselves;
 	/// the stored record holds the persisted values.
 	/// </summary>
-	public CoreObjectStorageType StorageType => CoreObjectStorageType.Session;
+	public CoreObjectStorageType StorageType => CoreObjectStorageType.Transient;
 }

@@ -506,6 +506,6 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Se
     /// Тип хранения объекта базы данных
     /// </summary>
     public CoreObjectStorageType StorageType
-      => CoreObjectStorageType.Stored;
+      => CoreObjectStorageType.Persistent;
   }
 }

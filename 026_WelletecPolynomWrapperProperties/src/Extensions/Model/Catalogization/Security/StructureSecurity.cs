@@ -137,7 +137,7 @@ public abstract class StructureSecurity : IStructureSecurity
 
     public IStructureSecurityStorable? RealSecurityStorable => RealSecurityStorableMember.Value;
 
-    public CoreObjectStorageType StorageType => CoreObjectStorageType.Database;
+    public CoreObjectStorageType StorageType => CoreObjectStorageType.Persistent;
 
     public IModelCollection<IStructureRightStorable> RightsStorable => MembersFactory!.EnsureCalculatedCollectionMember(
         ref _rightsStorableMember,
@@ -151,7 +151,7 @@ public abstract class StructureSecurity : IStructureSecurity
             this,
             DeriveSecurityObject,
             nameof(StructureItem),
-            next: ReverseDeriveSecurityObject);
+            setValueFunc: ReverseDeriveSecurityObject);
 
     public IStructureItemWithSecurity? StructureItem
     {

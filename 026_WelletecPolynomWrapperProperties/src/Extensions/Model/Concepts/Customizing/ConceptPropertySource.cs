@@ -136,7 +136,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Customiz
 
         public IConcept Concept => _registry.ConceptsPackageRegistry.ModelObjectsFactory.CreateConcept(((IContractPropertySourceData)Data).Contract as IConceptData);
 
-        public IReadOnlyList<IStatisticItem> Statistic => this.GetStatistic(StatisticOptions.OverallDescription | StatisticOptions.Table | StatisticOptions.PluralItemsDescriptions, ConceptPropertySourceDeleteStatisticOptions.All, _registry).Items;
+        public IReadOnlyList<IStatisticItem> Statistic => this.GetStatistic(StatisticOptions.Objects | StatisticOptions.Objects | StatisticOptions.Objects, ConceptPropertySourceDeleteStatisticOptions.All, _registry).Items;
 
         public override void PrepareDelete()
         {

@@ -37,8 +37,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Customiz
         public override void DefineItems()
         {
             // The index of each item is the enum value, which the indexer above relies on.
-            AddItem((int)ConceptPropertySourceDeleteStatisticItem.PropertiesAreaWillNotBe, StringResources.ConceptsPropertySourceDeleteContainsThis);
-            AddItem((int)ConceptPropertySourceDeleteStatisticItem.ElementHaveProperty, StringResources.ConceptsPropertyElementsWillLoseProperty);
+            AddItem((int)ConceptPropertySourceDeleteStatisticItem.ConceptsContainsThis, StringResources.ConceptsPropertySourceDeleteContainsThis);
+            AddItem((int)ConceptPropertySourceDeleteStatisticItem.ElementsWillLoseProperty, StringResources.ConceptsPropertyElementsWillLoseProperty);
         }
         #endregion        
     }

@@ -34,7 +34,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Statisti
             if (result.Options.HasFlag(StatisticOptions.Count))
                 result[ConceptDeleteStatisticItem.PropertiesOfTheConcept].Count = concept.AllPropertySources.Count();
 
-            if (result.Options.HasFlag(StatisticOptions.List))
+            if (result.Options.HasFlag(StatisticOptions.Objects))
                 result[ConceptDeleteStatisticItem.PropertiesOfTheConcept]
                    .AddRange(concept.AllPropertySources);
 
@@ -50,7 +50,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Statisti
                 if (result.Options.HasFlag(StatisticOptions.Count))
                     result[ConceptDeleteStatisticItem.PropertiesThatChildConceptsWillLose].Count = propertySourcesOfSubconcept.Length;
 
-                if (result.Options.HasFlag(StatisticOptions.List))
+                if (result.Options.HasFlag(StatisticOptions.Objects))
                     result[ConceptDeleteStatisticItem.PropertiesThatChildConceptsWillLose]
                        .AddRange(propertySourcesOfSubconcept);
             }
@@ -72,7 +72,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Statisti
                 if (result.Options.HasFlag(StatisticOptions.Count))
                     result[ConceptDeleteStatisticItem.ElementsWillLoseProperty].Count = usingElements.Length;
 
-                if (result.Options.HasFlag(StatisticOptions.List))
+                if (result.Options.HasFlag(StatisticOptions.Objects))
                     result[ConceptDeleteStatisticItem.ElementsWillLoseProperty].AddRange(usingElements);
             }
 

@@ -143,7 +143,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.TreeView
       // false orders before true, so backup-storage sub-concepts come first, then every group is
       // ordered by name.
       result.AddRange(
-        concept.SubConcepts.OrderBy(subConcept => subConcept.StorageType != CoreObjectStorageType.BackupStorage).ThenBy(item => item.Name));
+        concept.SubConcepts.OrderBy(subConcept => subConcept.StorageType != CoreObjectStorageType.Permanent).ThenBy(item => item.Name));
       if (showScopeMembers)
       {
         result.AddRange(

@@ -38,7 +38,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.TreeView
         }
 
         // Same order as for sub-concepts: backup-storage items first, then by name.
-        children.AddRange(rootConcepts.OrderBy(concept => concept.StorageType != CoreObjectStorageType.BackupStorage).ThenBy(item => item.Name));
+        children.AddRange(rootConcepts.OrderBy(concept => concept.StorageType != CoreObjectStorageType.Permanent).ThenBy(item => item.Name));
       }
       else if (innerObject is IConcept concept)
       {

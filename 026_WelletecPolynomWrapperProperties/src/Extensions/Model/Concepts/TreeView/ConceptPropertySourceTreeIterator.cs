@@ -57,7 +57,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.TreeView
                     // Ordering by a bool puts false first, so system application package items
                     // come before all others, then by name.
                     children.AddRange(contracts
-                                     .OrderBy(contract => contract.StorageType != CoreObjectStorageType.SystemApplicationPackage)
+                                     .OrderBy(contract => contract.StorageType != CoreObjectStorageType.Permanent)
                                      .ThenBy(item => item.Name));
                     return;
                 }
@@ -65,7 +65,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.TreeView
                 // This branch sorts exactly like the list-view branch; the early return above only
                 // separates the two modes.
                 children.AddRange(contracts
-                                 .OrderBy(contract => contract.StorageType != CoreObjectStorageType.SystemApplicationPackage)
+                                 .OrderBy(contract => contract.StorageType != CoreObjectStorageType.Permanent)
                                  .ThenBy(item => item.Name));
                 return;
             }
@@ -80,12 +80,12 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.TreeView
                     // this concept are shown, so unsuitable branches are hidden.
                     if (_tree.FullMode)
                         children.AddRange(concept.SubConcepts
-                                                 .OrderBy(subConcept => subConcept.StorageType != CoreObjectStorageType.SystemApplicationPackage)
+                                                 .OrderBy(subConcept => subConcept.StorageType != CoreObjectStorageType.Permanent)
                                                  .ThenBy(subConcept => subConcept.Name));
                     else
                         children.AddRange(_tree.SuitableAndPartialContracts.Where(subConcept =>
                                                                                       subConcept is IConcept childConcept && childConcept.SuperConcept == concept)
-                                               .OrderBy(subConcept => subConcept.StorageType != CoreObjectStorageType.SystemApplicationPackage)
+                                               .OrderBy(subConcept => subConcept.StorageType != CoreObjectStorageType.Permanent)
                                                .ThenBy(item => item.Name));
                 }
 

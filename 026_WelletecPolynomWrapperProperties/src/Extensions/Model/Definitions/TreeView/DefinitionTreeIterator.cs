@@ -36,7 +36,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Definitions.TreeV
         // Catalog roots are listed as groups only; definitions are never added at this level, even
         // when the tree shows them.
         children.AddRange(definitionCatalog.RootNodes
-          .OrderBy(item => !(item.StorageType == Polynom.Engine.Core.Entity.CoreObjectStorageType.Memory))
+          .OrderBy(item => !(item.StorageType == Polynom.Engine.Core.Entity.CoreObjectStorageType.Transient))
           .ThenBy(item => item.Name));
         return;
       }
@@ -45,12 +45,12 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Definitions.TreeV
       {
         // Same order as the catalog roots: in-memory groups first, then by name.
         children.AddRange(definitionGroup.ChildNodes
-          .OrderBy(item => !(item.StorageType == Polynom.Engine.Core.Entity.CoreObjectStorageType.Memory))
+          .OrderBy(item => !(item.StorageType == Polynom.Engine.Core.Entity.CoreObjectStorageType.Transient))
           .ThenBy(item => item.Name));
         // Child groups are always listed before the group's own definitions, and each set is
         // sorted on its own.
         if (_tree.Definitions)
-          children.AddRange(definitionGroup.Definitions.OrderBy(item => !(item.StorageType == Polynom.Engine.Core.Entity.CoreObjectStorageType.Memory)).ThenBy(item => item.Name));
+          children.AddRange(definitionGroup.Definitions.OrderBy(item => !(item.StorageType == Polynom.Engine.Core.Entity.CoreObjectStorageType.Transient)).ThenBy(item => item.Name));
       }
     }
 

@@ -69,7 +69,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents.Statist
         private static void UpdateResult(IEnumerable<object> collection, DocumentGroupDeleteStatistic result,
             DocumentGroupDeleteStatisticItem statisticItem)
         {
-            var doList = result.Options.HasFlag(StatisticOptions.CheckObjects);
+            var doList = result.Options.HasFlag(StatisticOptions.Objects);
             var doCount = result.Options.HasFlag(StatisticOptions.Count);
             // The sequence is enumerated only once, and an existing array is reused without
             // copying.

@@ -208,15 +208,15 @@ internal static class EvaluatorExtensions
             case DoubleFormulaValue v:
                 switch (v.PropValueDoubleFormat)
                 {
-                    case DoubleValueKind.Double:
+                    case DoubleValueKind.Simple:
                         return v.Value.ToString(provider);
-                    case DoubleValueKind.Interval:
+                    case DoubleValueKind.Range:
                         // Interval renders as "min..max", e.g. "1.5..3"; the value-with-tolerance
                         // and value-with-interval kinds prefix "value:", e.g. "10:-0.1..0.2".
                         return v.MinValue.ToString(provider) + ".." + v.MaxValue.ToString(provider);
-                    case DoubleValueKind.ValueWithAbsoluteTolerance:
+                    case DoubleValueKind.Tolerance:
                         return v.Value.ToString(provider) + ":" + v.LowerTolerance.ToString(provider) + ".." + v.UpperTolerance.ToString(provider);
-                    case DoubleValueKind.ValueWithInterval:
+                    case DoubleValueKind.NumberInRange:
                         return v.Value.ToString(provider) + ":" + v.MinValue.ToString(provider) + ".." + v.MaxValue.ToString(provider);
                     default:
                         return v.Value.ToString(provider);
@@ -301,7 +301,7 @@ internal static class EvaluatorExtensions
             case DoubleFormulaValue v:
                 // An interval has no single value, so its lower bound stands in; other kinds use
                 // Value, even those carrying tolerances.
-                if (v.PropValueDoubleFormat == DoubleValueKind.Interval)
+                if (v.PropValueDoubleFormat == DoubleValueKind.Range)
                     return (int)v.MinValue;
                 return (int)v.Value;
             default:

@@ -26,7 +26,7 @@ internal class LinkDefClassificationTreeIterator(LinkDefClassificationTree tree)
    children.AddRange(definitionCatalog.RootNodes
     .OfType<IDefinitionGroup>()
     .Where(item => _tree.IsVisible(item))
-    .OrderBy(node => node.StorageType != CoreObjectStorageType.Virtual)
+    .OrderBy(node => node.StorageType != CoreObjectStorageType.Transient)
     .ThenBy(node => node.Name));
    return;
   }
@@ -36,7 +36,7 @@ internal class LinkDefClassificationTreeIterator(LinkDefClassificationTree tree)
    children.AddRange(definitionGroup.ChildNodes
     .OfType<IDefinitionGroup>()
     .Where(item => _tree.IsVisible(item))
-    .OrderBy(node => node.StorageType != CoreObjectStorageType.Virtual)
+    .OrderBy(node => node.StorageType != CoreObjectStorageType.Transient)
     .ThenBy(node => node.Name));
 
    // Definitions are listed after all subgroups and only when the tree is set to show them.
@@ -46,7 +46,7 @@ internal class LinkDefClassificationTreeIterator(LinkDefClassificationTree tree)
      .Where(item => _tree.IsVisible(item));
 
     children.AddRange(linkDefinitions
-     .OrderBy(node => node.StorageType != CoreObjectStorageType.Virtual)
+     .OrderBy(node => node.StorageType != CoreObjectStorageType.Transient)
      .ThenBy(definition => definition.Name));
    }
 

@@ -33,14 +33,14 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerPr
 
         private void SubscribeContractProperty(ICollection<IPublisher> publishers)
         {
-            publishers.Add(new MemberProxy(ContractPropertySource, nameof(ContractPropertySource.DisplayName), SubscriptionMode.Changed));
+            publishers.Add(new MemberProxy(ContractPropertySource, nameof(ContractPropertySource.DisplayName), SubscriptionMode.Hard));
 
             // With IgnoreValues set, only changes to the display name are tracked.
             if (IgnoreValues)
                 return;
 
             publishers.Add(PropertyOwner.PropDef);
-            publishers.Add(new MemberProxy(ContractPropertySource, nameof(ContractPropertySource.IsDefaultIfEmpty), SubscriptionMode.Changed));
+            publishers.Add(new MemberProxy(ContractPropertySource, nameof(ContractPropertySource.IsDefaultIfEmpty), SubscriptionMode.Hard));
             // The default property is watched only while IsDefaultIfEmpty is set, because only
             // then does it feed CalculateValue.
             if (ContractPropertySource.IsDefaultIfEmpty)
@@ -48,11 +48,11 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerPr
             publishers.Add(PropertyOwner.ContractPropValueData);
             if (AssignedContractPropValue != null)
             {
-                publishers.Add(new MemberProxy(AssignedContractPropValue, nameof(AssignedContractPropValue.PropertyValue), SubscriptionMode.Changed));
+                publishers.Add(new MemberProxy(AssignedContractPropValue, nameof(AssignedContractPropValue.PropertyValue), SubscriptionMode.Hard));
                 // The measure unit is watched only for doubles, matching its use in
                 // CalculateValue.
                 if (IsDouble)
-                    publishers.Add(new MemberProxy(AssignedContractPropValue, nameof(AssignedContractPropValue.MeasureUnit), SubscriptionMode.Changed));
+                    publishers.Add(new MemberProxy(AssignedContractPropValue, nameof(AssignedContractPropValue.MeasureUnit), SubscriptionMode.Hard));
             }
         }
         

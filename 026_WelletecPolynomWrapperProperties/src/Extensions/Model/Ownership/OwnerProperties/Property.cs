@@ -85,7 +85,7 @@ public abstract class Property: IProperty
 
     public short TypeId { get; }
 
-    public CoreObjectStorageType StorageType => CoreObjectStorageType.RuntimeModel;
+    public CoreObjectStorageType StorageType => CoreObjectStorageType.Transient;
 
     #endregion
 
@@ -253,8 +253,8 @@ public abstract class Property: IProperty
         //проверяем, связана ли сущность владельца и переданное значение свойства или они находятся в разных хранилищах -  тогда мы создаем новый объект,
         //копируем в него прокси и присваиваем этому свойству
         //например, когда мы в скриптах на cs в сущности, которая находится в runtimeModel вызываем присваивание результата свойству: order.Remark = orderQuery.Select(...)
-        var actualOwnerIsNotPermanent = PropertyValueOwner.StorageType == CoreObjectStorageType.RuntimeModel;
-        var passedValueIsNotPermanent = propertyValue.StorageType == CoreObjectStorageType.RuntimeModel;
+        var actualOwnerIsNotPermanent = PropertyValueOwner.StorageType == CoreObjectStorageType.Transient;
+        var passedValueIsNotPermanent = propertyValue.StorageType == CoreObjectStorageType.Transient;
         if (actualOwnerIsNotPermanent != passedValueIsNotPermanent)
         {
             // This recursion ends because the proxy overload never returns here.
@@ -295,7 +295,7 @@ public abstract class Property: IProperty
         }
 
         var propertyValue = Definition.EnsurePropValue(this,
-            PropertyValueOwner.StorageType == CoreObjectStorageType.RuntimeModel ? CoreObjectStorageType.RuntimeModel : storageType,
+            PropertyValueOwner.StorageType == CoreObjectStorageType.Transient ? CoreObjectStorageType.Transient : storageType,
             proxy);
         InnerAssign(propertyValue, measureUnit);
     }
@@ -375,7 +375,7 @@ public abstract class Property: IProperty
         }
 
         // The candidate is built in the runtime model only for comparison and is not assigned.
-        var propertyValue = Definition.EnsurePropValue(this, CoreObjectStorageType.RuntimeModel, proxy);
+        var propertyValue = Definition.EnsurePropValue(this, CoreObjectStorageType.Transient, proxy);
 
         // A value equal to the default used for empty properties is exempt from the uniqueness
         // check.
@@ -403,7 +403,7 @@ public abstract class Property: IProperty
     protected abstract void OnProcessWriteAccessChangedEvent(IPublisher publisher, ISubscriber subscriber,
         SubscriptionInfo info, Event anEvent);
 
-    protected abstract (IPropertyValue, IMeasureUnit) CalculateValue();
+    protected abstract (IPropertyValue Value, IMeasureUnit MeasureUnit) CalculateValue();
 
     protected abstract void InnerDeleteValue();
 

@@ -44,7 +44,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersT
             EventProcessing = OnEventProcessing;
 
             _propertiesEventHandler = new(SubscriptionsManager,
-                new(SubscriptionPriority.RowProperties),
+                new(SubscriptionPriority.AboveNormal),
                 OnPropertiesEventProcessing);
 
             // Columns are built once here; rows stay empty until Initialized is set and Refresh
@@ -452,7 +452,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersT
             }
         }
 
-        public CoreObjectStorageType StorageType => CoreObjectStorageType.Rel;
+        public CoreObjectStorageType StorageType => CoreObjectStorageType.Persistent;
     }
 
 }

@@ -72,6 +72,6 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersT
 
         public bool WriteAccess => true;
 
-        public CoreObjectStorageType StorageType => CoreObjectStorageType.Rel;
+        public CoreObjectStorageType StorageType => CoreObjectStorageType.Persistent;
     }
 }

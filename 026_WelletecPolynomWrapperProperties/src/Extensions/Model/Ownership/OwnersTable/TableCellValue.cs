@@ -25,7 +25,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersT
 
 		public short TypeId { get; }
 
-		public CoreObjectStorageType StorageType => CoreObjectStorageType.Model;
+		public CoreObjectStorageType StorageType => CoreObjectStorageType.Permanent;
 
 		public TableCellValue(IPropertyValue propertyValue, IPropertyDefinition propertyDefinition, IMeasureUnit measureUnit, IPropertiesModelRegistry registry)
 		{

@@ -191,6 +191,6 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersT
 			_values.UpdateUniqueValues(tableEvent);
 		}
 
-		public CoreObjectStorageType StorageType => CoreObjectStorageType.Model;
+		public CoreObjectStorageType StorageType => CoreObjectStorageType.Permanent;
 	}
 }

@@ -98,6 +98,6 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersT
 
 		public bool WriteAccess => true;
 
-		public CoreObjectStorageType StorageType => CoreObjectStorageType.Model;
+		public CoreObjectStorageType StorageType => CoreObjectStorageType.Permanent;
 	}
 }

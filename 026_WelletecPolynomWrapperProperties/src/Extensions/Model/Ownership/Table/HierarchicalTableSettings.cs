@@ -51,7 +51,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.Table
             MembersFactory.CreateCalculatedMember<bool>(this, DeriveInherit, nameof(Inherit),
                 SubscribeInherit, ReverseDeriveInherit);
 
-        public CoreObjectStorageType StorageType => CoreObjectStorageType.Global;
+        public CoreObjectStorageType StorageType => CoreObjectStorageType.Permanent;
 
         public bool Inherit
         {
@@ -247,18 +247,18 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.Table
         {
             var result = new List<IPublisher>
             {
-                new MemberProxy(this, nameof(TableColumnDefinitions), SubscriptionMode.Simple),
-                new MemberProxy(this, nameof(StructureItem), SubscriptionMode.Simple)
+                new MemberProxy(this, nameof(TableColumnDefinitions), SubscriptionMode.Hard),
+                new MemberProxy(this, nameof(StructureItem), SubscriptionMode.Hard)
             };
             // Concept subscriptions are captured for the concepts appointed at subscription time;
             // the AllAppointedConcepts proxy triggers a resubscribe when that set changes.
             if (StructureItem is IConceptAppointer conceptAppointer)
             {
                 result.Add(new MemberProxy(conceptAppointer, nameof(IConceptAppointer.AllAppointedConcepts),
-                    SubscriptionMode.Simple));
+                    SubscriptionMode.Hard));
                 result.AddRange(conceptAppointer.AllAppointedConcepts.Select(appointedConcept =>
                     new MemberProxy(appointedConcept.Concept, nameof(appointedConcept.Concept.ConceptPropertySources),
-                        SubscriptionMode.Simple)));
+                        SubscriptionMode.Hard)));
             }
 
             return result;
@@ -266,19 +266,19 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.Table
 
         private IPublisher SubscribeInherit()
         {
-            return new MemberProxy(this, nameof(StructureItemTableSettings), SubscriptionMode.Simple);
+            return new MemberProxy(this, nameof(StructureItemTableSettings), SubscriptionMode.Hard);
         }
 
         private IPublisher SubscribeIsOverridden()
         {
-            return new MemberProxy(StructureItem, nameof(StructureItem.TableSettingsStorable), SubscriptionMode.Simple);
+            return new MemberProxy(StructureItem, nameof(StructureItem.TableSettingsStorable), SubscriptionMode.Hard);
         }
 
         private IList<IPublisher> SubscribeStructureItemTableSettings()
         {
             var result = new List<IPublisher>
             {
-                new MemberProxy(this, nameof(StructureItem), SubscriptionMode.Simple)
+                new MemberProxy(this, nameof(StructureItem), SubscriptionMode.Hard)
             };
 
             var structureItem = StructureItem;
@@ -288,14 +288,14 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.Table
             while (structureItem != null)
             {
                 result.Add(new MemberProxy(structureItem, nameof(structureItem.TableSettingsStorable),
-                    SubscriptionMode.Simple));
+                    SubscriptionMode.Hard));
                 result.Add(new MemberProxy(structureItem, nameof(structureItem.ParentStructureItemWithTableSettings),
-                    SubscriptionMode.Simple));
+                    SubscriptionMode.Hard));
                 var tableSettings = structureItem.TableSettingsStorable;
                 if (tableSettings != null)
                 {
                     result.Add(new MemberProxy(tableSettings, nameof(IInheritableTableSettings.Inherit),
-                        SubscriptionMode.Simple));
+                        SubscriptionMode.Hard));
                 }
 
                 structureItem = structureItem.ParentStructureItemWithTableSettings;
@@ -313,7 +313,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.Table
 
             return new List<IPublisher>
             {
-                new MemberProxy(this, nameof(StructureItemTableSettings), SubscriptionMode.Simple),
+                new MemberProxy(this, nameof(StructureItemTableSettings), SubscriptionMode.Hard),
                 StructureItemTableSettings.TableColumnDefinitionData
             };
         }

@@ -98,7 +98,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.Table
 
         public IPublisher SubscribeTableSettingsAreOverriddenForCurrentUser()
         {
-            return new MemberProxy(_item, nameof(_item.TableSettingsForCurrentUser), SubscriptionMode.Simple);
+            return new MemberProxy(_item, nameof(_item.TableSettingsForCurrentUser), SubscriptionMode.Hard);
         }
 
         public IUserTableSettings DeriveTableSettingsForCurrentUser()

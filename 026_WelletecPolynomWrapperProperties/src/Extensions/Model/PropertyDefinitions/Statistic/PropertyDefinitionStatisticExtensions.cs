@@ -19,8 +19,8 @@ public static class PropertyDefinitionStatisticExtensions
 
         if (result.Options != StatisticOptions.None)
         {
-            bool includeSubConceptProperties = result.Options.HasFlag(StatisticOptions.IncludeSubConceptProperties);
-            bool countConceptProperties = result.Options.HasFlag(StatisticOptions.CountSubConceptProperties); 
+            bool includeSubConceptProperties = result.Options.HasFlag(StatisticOptions.Objects);
+            bool countConceptProperties = result.Options.HasFlag(StatisticOptions.Count); 
 
             // Fetched once and reused by all three sections below, so each section sees the same
             // set of sources.

@@ -132,7 +132,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitio
 			{
 				var colPd = colPdRef.PropertySource?.GetPropertyDefinition();
 				if (colPd != null)
-					element.SubscribeDisplayValue(new MemberProxy(colPd, nameof(IAbleToHaveChangeableName.Name), SubscriptionMode.AsSource));
+					element.SubscribeDisplayValue(new MemberProxy(colPd, nameof(IAbleToHaveChangeableName.Name), SubscriptionMode.Hard));
 			}
 
 			// Called for every element, columns included, so the base subscriptions are kept

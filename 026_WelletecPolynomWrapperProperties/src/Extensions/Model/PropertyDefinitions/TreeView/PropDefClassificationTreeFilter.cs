@@ -168,7 +168,7 @@ public class PropDefClassificationTreeFilter : CoreVirtualTreeFilter
         }
 
         // Same four-member mapping, applied to optic definitions.
-        if (tree.AllowedModelPropertyTypes.Contains(PropertyDefinitionType.Optic))
+        if (tree.AllowedModelPropertyTypes.Contains(PropertyDefinitionType.Optical))
         {
             SupportedTypesWithFilteringMemberNames.Add(
                 OpticPropertyDefinitionData.RunTimeClass(),

@@ -38,7 +38,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes.TreeView
 						IConceptManager conceptManager = _registry.ConceptsPackageRegistry.ConceptManager;
 						// False sorts before true, so remote concepts come first, then the rest by
 						// name.
-						children1.AddRange(conceptManager.RootConcepts.OrderBy(concept => concept.StorageType != Engine.Core.Entity.CoreObjectStorageType.Remote).ThenBy(item => item.Name));
+						children1.AddRange(conceptManager.RootConcepts.OrderBy(concept => concept.StorageType != Engine.Core.Entity.CoreObjectStorageType.Permanent).ThenBy(item => item.Name));
 						break;
 					case ScopesTreeViewKind.References:
 						IEnumerable<IReference> references = _registry.StandardReferencesPackageRegistry.AllStandardReferencesCollection.OrderBy(reference => reference.Name);
@@ -66,7 +66,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes.TreeView
 			{
 				// Non-concepts come before concepts, remote before local, then by name. Items
 				// without a name sort first because their key is null.
-				children1.AddRange(_tree.Manager.Scopes.Where(item => item.Data.TypeInfo == runTimeClassifierReflection.RunTimeClassifier).OrderBy(item => item is IConcept).ThenBy(item => item.StorageType != Engine.Core.Entity.CoreObjectStorageType.Remote).ThenBy(item => (item as IAbleToHaveName)?.Name));
+				children1.AddRange(_tree.Manager.Scopes.Where(item => item.Data.TypeInfo == runTimeClassifierReflection.RunTimeClassifier).OrderBy(item => item is IConcept).ThenBy(item => item.StorageType != Engine.Core.Entity.CoreObjectStorageType.Permanent).ThenBy(item => (item as IAbleToHaveName)?.Name));
 			}
 			else if (innerObject is IConcept concept)
 			{

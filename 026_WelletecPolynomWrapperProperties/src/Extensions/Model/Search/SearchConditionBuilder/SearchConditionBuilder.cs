@@ -18,7 +18,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search.SearchCond
         {
             _registry = registry;
             Intersection = true;
-            StorageType = CoreObjectStorageType.Runtime;
+            StorageType = CoreObjectStorageType.Transient;
         }
 
         public bool Intersection { get; }

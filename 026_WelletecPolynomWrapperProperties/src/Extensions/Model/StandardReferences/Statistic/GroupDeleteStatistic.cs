@@ -42,8 +42,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
             {
                 // The names are crossed over: CountAllAffectedItems fills the item lists and
                 // CountAffectedItemCounts sets only the counts.
-                var countingItemCounts = statistic.Options.HasFlag(StatisticOptions.CountAllAffectedItems);
-                var countingItemInformations = statistic.Options.HasFlag(StatisticOptions.CountAffectedItemCounts);
+                var countingItemCounts = statistic.Options.HasFlag(StatisticOptions.All);
+                var countingItemInformations = statistic.Options.HasFlag(StatisticOptions.Count);
                 if (countingItemCounts)
                 {
                     statistic[GroupDeleteStatisticItem.GroupsWillBeDeleted].AddRange(group.AllChildNodes);

@@ -103,14 +103,14 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Nu
             DoublePropertyValueProxy typedProxy = (DoublePropertyValueProxy)proxy;
             // Only Normal values can be searched. Other kinds, and operations not listed below,
             // give a null query.
-            if (typedProxy.Kind != DoubleValueKind.Normal)
+            if (typedProxy.Kind != DoubleValueKind.Simple)
                 return null;
 
             double value = typedProxy.Value;
 
             switch (doubleOperation)
             {
-                case DoubleComparisonOperation.LessThan:
+                case DoubleComparisonOperation.Less:
 
                     // Every branch filters on the Value column of the joined unmeasured value and
                     // differs only in the comparison.
@@ -118,17 +118,17 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Nu
                     .Join(typeof(UnmeasuredDoublePropertyValueData))
                     .On(typeof(DoublePropertyValueData), "UnmeasuredDoublePropertyValue")
                     .Where(typeof(UnmeasuredDoublePropertyValueData), "Value", ComparisonMethod.LessThan, value);
-                case DoubleComparisonOperation.LessThanOrEqual:
+                case DoubleComparisonOperation.LessOrEqual:
                     return GetDefaultSearchQuery()
                     .Join(typeof(UnmeasuredDoublePropertyValueData))
                     .On(typeof(DoublePropertyValueData), "UnmeasuredDoublePropertyValue")
                     .Where(typeof(UnmeasuredDoublePropertyValueData), "Value", ComparisonMethod.LessThanOrEqual, value);
-                case DoubleComparisonOperation.GreaterThan:
+                case DoubleComparisonOperation.Greater:
                     return GetDefaultSearchQuery()
                     .Join(typeof(UnmeasuredDoublePropertyValueData))
                     .On(typeof(DoublePropertyValueData), "UnmeasuredDoublePropertyValue")
                     .Where(typeof(UnmeasuredDoublePropertyValueData), "Value", ComparisonMethod.GreaterThan, value);
-                case DoubleComparisonOperation.GreaterThanOrEqual:
+                case DoubleComparisonOperation.GreaterOrEqual:
                     return GetDefaultSearchQuery()
                     .Join(typeof(UnmeasuredDoublePropertyValueData))
                     .On(typeof(DoublePropertyValueData), "UnmeasuredDoublePropertyValue")
@@ -138,7 +138,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Nu
                     .Join(typeof(UnmeasuredDoublePropertyValueData))
                     .On(typeof(DoublePropertyValueData), "UnmeasuredDoublePropertyValue")
                     .Where(typeof(UnmeasuredDoublePropertyValueData), "Value", ComparisonMethod.Equals, value);
-                case DoubleComparisonOperation.NotEquals:
+                case DoubleComparisonOperation.NotEqual:
                     return GetDefaultSearchQuery()
                     .Join(typeof(UnmeasuredDoublePropertyValueData))
                     .On(typeof(DoublePropertyValueData), "UnmeasuredDoublePropertyValue")
@@ -156,7 +156,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Nu
         /// <summary>
         /// Built once and cached in Metadata; later reads reuse it.
         /// </summary>
-        public override IPropertyDefinitionMetadata Meta => Metadata ?? (Metadata = Registry.CommonModelRegistry.FullMetaInformation.GetMetadata(PropertyDefinitionType.DoubleProperty));
+        public override IPropertyDefinitionMetadata Meta => Metadata ?? (Metadata = Registry.CommonModelRegistry.FullMetaInformation.GetMetadata(PropertyDefinitionType.Double));
 
         public override IPropertyValueProxy CreateDefaultPropertyValueProxy()
         {
@@ -307,28 +307,28 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Nu
         {
             var proxy = new DoublePropertyValueProxy(value, Registry.CommonModelRegistry, measureUnitId: measureUnit.Identifier);
 
-            return (IDoublePropertyValue)Registry.EnsurePropValue(this, CoreObjectStorageType.Regular, proxy);
+            return (IDoublePropertyValue)Registry.EnsurePropValue(this, CoreObjectStorageType.Persistent, proxy);
         }
 
         public IDoublePropertyValue CreateDoublePropertyValueRangeData(double minValue, double maxValue, IMeasureUnit measureUnit)
         {
             var proxy = new DoublePropertyValueProxy(minValue, maxValue, Registry.CommonModelRegistry, measureUnitId: measureUnit.Identifier);
 
-            return (IDoublePropertyValue)Registry.EnsurePropValue(this, CoreObjectStorageType.Regular, proxy);
+            return (IDoublePropertyValue)Registry.EnsurePropValue(this, CoreObjectStorageType.Persistent, proxy);
         }
 
         public IDoublePropertyValue CreateDoublePropertyValueToleranceData(double value, double lowerTolerance, double upperTolerance, IMeasureUnit measureUnit)
         {
             var proxy = new DoublePropertyValueProxy(value, lowerTolerance, upperTolerance, Registry.CommonModelRegistry, PropValueDoubleFormat.Tolerance, measureUnitId: measureUnit.Identifier);
 
-            return (IDoublePropertyValue)Registry.EnsurePropValue(this, CoreObjectStorageType.Regular, proxy);
+            return (IDoublePropertyValue)Registry.EnsurePropValue(this, CoreObjectStorageType.Persistent, proxy);
         }
 
         public IDoublePropertyValue CreateDoublePropertyValueNumberInRangeData(double value, double minValue, double maxValue, IMeasureUnit measureUnit)
         {
             var proxy = new DoublePropertyValueProxy(value, minValue, maxValue, Registry.CommonModelRegistry, PropValueDoubleFormat.Tolerance, measureUnitId: measureUnit.Identifier);
 
-            return (IDoublePropertyValue)Registry.EnsurePropValue(this, CoreObjectStorageType.Regular, proxy);
+            return (IDoublePropertyValue)Registry.EnsurePropValue(this, CoreObjectStorageType.Persistent, proxy);
         }
 
         /// <summary>

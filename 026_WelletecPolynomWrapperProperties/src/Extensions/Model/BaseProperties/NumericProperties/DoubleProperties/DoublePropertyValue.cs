@@ -38,7 +38,7 @@ public class DoublePropertyValue : PropertyValue, IDoublePropertyValue
   {
     // With no record attached, reads fall back to Standard and zero; the setters below have no
     // such fallback and need a record.
-    get => UnmeasuredDoublePropertyValue?.FormatType ?? PropValueDoubleFormat.Standard;
+    get => UnmeasuredDoublePropertyValue?.FormatType ?? PropValueDoubleFormat.Simple;
     set => UnmeasuredDoublePropertyValue.FormatType = value;
   }
 
@@ -58,7 +58,7 @@ public class DoublePropertyValue : PropertyValue, IDoublePropertyValue
   /// </summary>
   private void UpdateUnmeasuredDoublePropertyValue(IUnmeasuredDoublePropertyValue? value)
   {
-    var oldFormatType = PropValueDoubleFormat.Standard;
+    var oldFormatType = PropValueDoubleFormat.Simple;
     double oldValue = 0, oldMinValue = 0, oldMaxValue = 0;
     if (UnmeasuredDoublePropertyValue != null)
     {
@@ -73,7 +73,7 @@ public class DoublePropertyValue : PropertyValue, IDoublePropertyValue
 
     Data.UnmeasuredDoublePropertyValue = value?.Data;
 
-    var newFormatType = PropValueDoubleFormat.Standard;
+    var newFormatType = PropValueDoubleFormat.Simple;
     double newValue = 0, newMinValue = 0, newMaxValue = 0;
     if (UnmeasuredDoublePropertyValue != null)
     {
@@ -118,8 +118,8 @@ public class DoublePropertyValue : PropertyValue, IDoublePropertyValue
   {
     // In tolerance format the record's min and max slots hold the tolerances rather than the
     // limits. For example, Init(WithTolerance, 10, 0, 0, 0.1, 0.2, id) stores min 0.1 and max 0.2.
-    double min = formatType == PropValueDoubleFormat.WithTolerance ? lowerTolerance : minValue;
-    double max = formatType == PropValueDoubleFormat.WithTolerance ? upperTolerance : maxValue;
+    double min = formatType == PropValueDoubleFormat.Tolerance ? lowerTolerance : minValue;
+    double max = formatType == PropValueDoubleFormat.Tolerance ? upperTolerance : maxValue;
 
     // Records are shared: an existing record with the same format and numbers is reused, and a new
     // one is created only when none matches.
@@ -173,14 +173,14 @@ public class DoublePropertyValue : PropertyValue, IDoublePropertyValue
   {
     switch (FormatType)
     {
-      case PropValueDoubleFormat.Standard:
+      case PropValueDoubleFormat.Simple:
         return new DoublePropertyValueProxy(Value, _registry.CommonModelRegistry);
-      case PropValueDoubleFormat.RestrictedValue:
+      case PropValueDoubleFormat.Range:
         return new DoublePropertyValueProxy(MinValue, MaxValue, _registry.CommonModelRegistry);
-      case PropValueDoubleFormat.WithTolerance:
-        return new DoublePropertyValueProxy(PropValueDoubleFormat.WithTolerance, Value, MinValue, MaxValue,
+      case PropValueDoubleFormat.Tolerance:
+        return new DoublePropertyValueProxy(PropValueDoubleFormat.Tolerance, Value, MinValue, MaxValue,
           LowerTolerance, UpperTolerance, _registry.CommonModelRegistry);
-      case PropValueDoubleFormat.RestrictedTolerance:
+      case PropValueDoubleFormat.NumberInRange:
         return new DoublePropertyValueProxy(Value, MinValue, MaxValue, _registry.CommonModelRegistry, FormatType);
       default:
         // Any format outside the four handled ones cannot be turned into a proxy.

@@ -61,7 +61,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Nu
         /// <summary>
         /// Запрашивает метаданные, описывающие данное свойство.
         /// </summary>
-        public override IPropertyDefinitionMetadata Meta => Metadata ??= this.Registry.CommonModelRegistry.FullMetaInformation.GetMetadata(PropertyDefinitionType.IntegerType);
+        public override IPropertyDefinitionMetadata Meta => Metadata ??= this.Registry.CommonModelRegistry.FullMetaInformation.GetMetadata(PropertyDefinitionType.Integer);
 
 
         /// <summary>
@@ -132,7 +132,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Nu
             if (propertyValue is IDoubleValue doubleValue)
             {
                 searchValue = doubleValue.Value;
-                if (doubleValue.Kind == DoubleValueKind.Interval)
+                if (doubleValue.Kind == DoubleValueKind.Range)
                 {
                     double minSearchValue = doubleValue.MinValue;
                     if (intOperation == IntegerComparisonOperation.IntBetween || intOperation == IntegerComparisonOperation.IntInclusiveBetween)
@@ -147,14 +147,14 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Nu
 
                         if (intOperation == IntegerComparisonOperation.IntBetween)
                         {
-                            startOperation = IntegerComparisonOperation.IntLessOrEqualThan;
-                            endOperation = IntegerComparisonOperation.IntGreaterOrEqualThan;
+                            startOperation = IntegerComparisonOperation.LessOrEqual;
+                            endOperation = IntegerComparisonOperation.GreaterOrEqual;
                             isBetween = true;
                         }
                         else
                         {
-                            startOperation = IntegerComparisonOperation.IntGreaterThan;
-                            endOperation = IntegerComparisonOperation.IntLessThan;
+                            startOperation = IntegerComparisonOperation.Greater;
+                            endOperation = IntegerComparisonOperation.Less;
                             isBetween = false;
                         }
 
@@ -201,18 +201,18 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Nu
 
             if (areEqual)
                 operandValue = intMinBound;
-            else if (intOperation == IntegerComparisonOperation.IntLessThan || intOperation == IntegerComparisonOperation.IntLessOrEqualThan)
+            else if (intOperation == IntegerComparisonOperation.Less || intOperation == IntegerComparisonOperation.LessOrEqual)
             {
                 operandValue = (int)Math.Ceiling(searchValue);
 
-                if (intOperation == IntegerComparisonOperation.IntLessThan)
-                    searchOperation = IntegerComparisonOperation.IntLessOrEqualThan;
+                if (intOperation == IntegerComparisonOperation.Less)
+                    searchOperation = IntegerComparisonOperation.LessOrEqual;
             }
-            else if (intOperation == IntegerComparisonOperation.IntGreaterThan)
-                searchOperation = IntegerComparisonOperation.IntGreaterOrEqualThan;
-            else if (intOperation == IntegerComparisonOperation.IntEqual)
+            else if (intOperation == IntegerComparisonOperation.Greater)
+                searchOperation = IntegerComparisonOperation.GreaterOrEqual;
+            else if (intOperation == IntegerComparisonOperation.Equal)
                 return null;
-            else if (intOperation == IntegerComparisonOperation.IntNotEqual)
+            else if (intOperation == IntegerComparisonOperation.NotEqual)
                 searchOperation = IntegerComparisonOperation.IntEqualOrNull;
 
             // The operand is always a whole number at this point, whichever branch ran.

@@ -48,7 +48,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Nu
         /// <summary>
         /// Вид значения свойства
         /// </summary>
-        public override PropertyDefinitionType GetPropertyValueType() => PropertyDefinitionType.IntegerType;
+        public override PropertyDefinitionType GetPropertyValueType() => PropertyDefinitionType.Integer;
 
         /// <summary>
         /// Возвращает проекцию данного значения свойства

@@ -1,14 +1,14 @@
-namespace Welletec.Dorviren.Api.Service.Implementations.Objects
+namespace Welletec.Polynom.Api.Service.Implementations.Objects
 {
     internal class UserOptionsImpl : ModelObjectImpl, Api.Service.Implementations.Interfaces.IUserOptionsImpl
     {
-        internal UserOptionsImpl(Internal.ObjectManager objectManager, Wrapper.FullMdm.Interfaces.IUserOptions fullMdmUserOptions): 
+        internal UserOptionsImpl(Internal.ObjectManager objectManager, Welletec.Polynom.Api.IUserOptions fullMdmUserOptions): 
             base(objectManager, Metadata.Meta.Meta.UserOptions, fullMdmUserOptions, true)
         {
             UserOptions = fullMdmUserOptions;
         }
         
-        public Wrapper.FullMdm.Interfaces.IUserOptions UserOptions { get; }
+        public Welletec.Polynom.Api.IUserOptions UserOptions { get; }
 
         public override bool ExecuteOperation(Operations.SyncOverAsyncOperationImpl operationImpl, byte index)
         {
@@ -17,7 +17,7 @@ namespace Welletec.Dorviren.Api.Service.Implementations.Objects
             if (Metadata.Meta.Meta.UserOptions.GetFavoritesTreeByOptions.Match(index))
             {
                 int options = operationImpl.GetParam<int>(0);
-                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.UserOptions.GetFavoritesTree((Wrapper.FullMdm.Enums.FavoritesTreeOptions)options)));
+                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectData(this.UserOptions.GetFavoritesTree((Welletec.Polynom.Api.FavoritesTreeOptions)options)));
             }
             if (Metadata.Meta.Meta.UserOptions.CreateStoredConditionByNameAndComplexConditionAndOwnerScope.Match(index))
             {
@@ -387,7 +387,7 @@ namespace Welletec.Dorviren.Api.Service.Implementations.Objects
             if (Metadata.Meta.Meta.UserOptions.ImApplyColor.Match(index))
             {
                 var currentValue = this.UserOptions.ImApplyColor;
-                var newValue = (Wrapper.FullMdm.Enums.ApplyColor)value;
+                var newValue = (Welletec.Polynom.Api.ApplyColor)value;
                 if (currentValue != newValue)
                     this.UserOptions.ImApplyColor = newValue;
                 return true;
@@ -395,7 +395,7 @@ namespace Welletec.Dorviren.Api.Service.Implementations.Objects
             if (Metadata.Meta.Meta.UserOptions.ClientColorHighlight.Match(index))
             {
                 var currentValue = this.UserOptions.ClientColorHighlight;
-                var newValue = (Wrapper.FullMdm.Enums.ColorHighlight)value;
+                var newValue = (Welletec.Polynom.Api.ColorHighlight)value;
                 if (currentValue != newValue)
                     this.UserOptions.ClientColorHighlight = newValue;
                 return true;
@@ -403,7 +403,7 @@ namespace Welletec.Dorviren.Api.Service.Implementations.Objects
             if (Metadata.Meta.Meta.UserOptions.ClientColorTheme.Match(index))
             {
                 var currentValue = this.UserOptions.ClientColorTheme;
-                var newValue = (Wrapper.FullMdm.Enums.ColorTheme)value;
+                var newValue = (Welletec.Polynom.Api.ColorTheme)value;
                 if (currentValue != newValue)
                     this.UserOptions.ClientColorTheme = newValue;
                 return true;
@@ -411,7 +411,7 @@ namespace Welletec.Dorviren.Api.Service.Implementations.Objects
             if (Metadata.Meta.Meta.UserOptions.DefaultGroupDisplayMode.Match(index))
             {
                 var currentValue = this.UserOptions.DefaultGroupDisplayMode;
-                var newValue = (Wrapper.FullMdm.Enums.GroupDisplayMode)value;
+                var newValue = (Welletec.Polynom.Api.GroupDisplayMode)value;
                 if (currentValue != newValue)
                     this.UserOptions.DefaultGroupDisplayMode = newValue;
                 return true;

@@ -1,3 +1,4 @@
+using Polynom.Values;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -259,7 +260,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                     }
                     return complexCondition;
                 // ReSharper restore PossibleMultipleEnumeration
-                case TextBasedComparisonOperation.NotEquals:
+                case TextBasedComparisonOperation.NotEqual:
                 case TextBasedComparisonOperation.NotStartsWith:
                 case TextBasedComparisonOperation.NotEndsWith:
                     // With no matching item, a negated comparison cannot exclude anything. This

@@ -1,3 +1,4 @@
+using Polynom.Values;
 using System;
 using System.Linq;
 

@@ -1,3 +1,4 @@
+using Polynom.Values;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -138,14 +139,14 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                         return registry.SearchPackageRegistry.CreateSimpleCondition(coreObjectStorageType,
                             propertyDefinition,
                             searchConditionTargetQualifier,
-                            (int) TextBasedComparisonOperation.HasNoValue,
+                            (int) TextBasedComparisonOperation.NullValue,
                             (int) options, createProxyFunc(null)
                         );
                     if (requestedItems.Count == 0)
                         return registry.SearchPackageRegistry.CreateSimpleCondition(coreObjectStorageType,
                             propertyDefinition,
                             searchConditionTargetQualifier,
-                            (int) TextBasedComparisonOperation.HasNoValue,
+                            (int) TextBasedComparisonOperation.NullValue,
                             (int) options, createProxyFunc(null)
                         );
                     var patternItemForIsNotContained = requestedItems.First();
@@ -161,7 +162,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                         return registry.SearchPackageRegistry.CreateSimpleCondition(coreObjectStorageType,
                             propertyDefinition,
                             searchConditionTargetQualifier,
-                            (int) TextBasedComparisonOperation.HasNoValue,
+                            (int) TextBasedComparisonOperation.NullValue,
                             (int) options, createProxyFunc(null)
                         );
                     if (catalogItemMatch.Count == 1)
@@ -237,13 +238,13 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                 }
                 // DontContain negates Contains. An empty request maps to HasNoValue, and matched
                 // items become NotEqual children joined by intersection.
-                case TextBasedComparisonOperation.DontContain:
+                case TextBasedComparisonOperation.NotContains:
                 {
                     if (requestedItems.Count == 0)
                         return registry.SearchPackageRegistry.CreateSimpleCondition(coreObjectStorageType,
                             propertyDefinition,
                             searchConditionTargetQualifier,
-                            (int) TextBasedComparisonOperation.HasNoValue,
+                            (int) TextBasedComparisonOperation.NullValue,
                             (int) options,
                             createProxyFunc(null));
 
@@ -411,7 +412,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                         return registry.SearchPackageRegistry.CreateSimpleCondition(coreObjectStorageType,
                             propertyDefinition,
                             searchConditionTargetQualifier,
-                            (int) TextBasedComparisonOperation.HasNoValue,
+                            (int) TextBasedComparisonOperation.NullValue,
                             (int) options, new SetPropertyValueProxy((ICommonModelRegistry) null));
                     var constItemLines = new List<List<ISetPropertyDefinitionItem>>();
                     foreach (var keyValuePair in dic)
@@ -434,7 +435,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                         return registry.SearchPackageRegistry.CreateSimpleCondition(coreObjectStorageType,
                             propertyDefinition,
                             searchConditionTargetQualifier,
-                            (int) TextBasedComparisonOperation.HasNoValue,
+                            (int) TextBasedComparisonOperation.NullValue,
                             (int) options, new SetPropertyValueProxy((ICommonModelRegistry) null));
                     if (constItemLines.Count == 1)
                         return registry.SearchPackageRegistry
@@ -525,7 +526,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
 
                 // Unmatched requested values are dropped here too. When nothing matched, including
                 // an empty request, the result is HasNoValue.
-                case TextBasedComparisonOperation.DontContain:
+                case TextBasedComparisonOperation.NotContains:
                 {
                     var dic = new Dictionary<EnumItem, List<ISetPropertyDefinitionItem>>();
                     foreach (var enumItem in requestedItems)
@@ -563,13 +564,13 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                         return registry.SearchPackageRegistry.CreateSimpleCondition(coreObjectStorageType,
                             propertyDefinition,
                             searchConditionTargetQualifier,
-                            (int) TextBasedComparisonOperation.HasNoValue,
+                            (int) TextBasedComparisonOperation.NullValue,
                             (int) options, new SetPropertyValueProxy((ICommonModelRegistry) null));
                     if (constItemLines.Count == 1)
                         return registry.SearchPackageRegistry
                             .CreateSimpleCondition(coreObjectStorageType, propertyDefinition,
                                 searchConditionTargetQualifier,
-                                (int) TextBasedComparisonOperation.DontContain,
+                                (int) TextBasedComparisonOperation.NotContains,
                                 (int) options, new SetPropertyValueProxy(constItemLines.First()
                                     .Select(item => new EnumItem(item.Value))
                                     .ToList(), registry.CommonModelRegistry));
@@ -581,7 +582,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                         registry.SearchPackageRegistry
                             .CreateSimpleCondition(coreObjectStorageType, propertyDefinition,
                                 searchConditionTargetQualifier,
-                                (int) TextBasedComparisonOperation.DontContain,
+                                (int) TextBasedComparisonOperation.NotContains,
                                 (int) options, new SetPropertyValueProxy(constItemLine
                                     .Select(item => new EnumItem(item.Value))
                                     .ToList(), registry.CommonModelRegistry))
@@ -689,7 +690,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                         return registry.SearchPackageRegistry.CreateSimpleCondition(coreObjectStorageType,
                             propertyDefinition,
                             searchConditionTargetQualifier,
-                            (int) TextBasedComparisonOperation.HasNoValue,
+                            (int) TextBasedComparisonOperation.NullValue,
                             (int) options, new SetPropertyValueProxy((ICommonModelRegistry) null));
                     if (constItemLines.Count == 1)
                         return registry.SearchPackageRegistry
@@ -787,14 +788,14 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                         return registry.SearchPackageRegistry.CreateSimpleCondition(coreObjectStorageType,
                             propertyDefinition,
                             searchConditionTargetQualifier,
-                            (int) TextBasedComparisonOperation.HasNoValue,
+                            (int) TextBasedComparisonOperation.NullValue,
                             (int) options, createProxyFunc(null)
                         );
                     if (requestedItems.Count == 0)
                         return registry.SearchPackageRegistry.CreateSimpleCondition(coreObjectStorageType,
                             propertyDefinition,
                             searchConditionTargetQualifier,
-                            (int) TextBasedComparisonOperation.HasNoValue,
+                            (int) TextBasedComparisonOperation.NullValue,
                             (int) options, createProxyFunc(null)
                         );
                     var patternItemForIsNotContained = requestedItems.First();
@@ -809,7 +810,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                         return registry.SearchPackageRegistry.CreateSimpleCondition(coreObjectStorageType,
                             propertyDefinition,
                             searchConditionTargetQualifier,
-                            (int) TextBasedComparisonOperation.HasNoValue,
+                            (int) TextBasedComparisonOperation.NullValue,
                             (int) options, createProxyFunc(null)
                         );
                     if (catalogItemMatch.Count == 1)
@@ -874,13 +875,13 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                 }
                 // An empty request gives HasNoValue. One match gives NotEqual, otherwise an
                 // intersection of NotEqual children.
-                case TextBasedComparisonOperation.DontContain:
+                case TextBasedComparisonOperation.NotContains:
                 {
                     if (requestedItems.Count == 0)
                         return registry.SearchPackageRegistry.CreateSimpleCondition(coreObjectStorageType,
                             propertyDefinition,
                             searchConditionTargetQualifier,
-                            (int) TextBasedComparisonOperation.HasNoValue,
+                            (int) TextBasedComparisonOperation.NullValue,
                             (int) options,
                             createProxyFunc(null));
 
@@ -979,19 +980,19 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                         searchConditionTargetQualifier, (int) operation,
                         (int) options, createProxyFunc(requestedItems.First().Value));
                 case TextBasedComparisonOperation.NotEqual:
-                case TextBasedComparisonOperation.DontContain:
+                case TextBasedComparisonOperation.NotContains:
                     // Zero or several values give HasNoValue with a proxy built from null. One
                     // value keeps the requested operation.
                     if (requestedItems.Count > 1)
                         return registry.SearchPackageRegistry.CreateSimpleCondition(
                             coreObjectStorageType, propertyDefinition,
-                            searchConditionTargetQualifier, (int) TextBasedComparisonOperation.HasNoValue,
+                            searchConditionTargetQualifier, (int) TextBasedComparisonOperation.NullValue,
                             (int) options, createProxyFunc(null)
                         );
                     if (requestedItems.Count == 0)
                         return registry.SearchPackageRegistry.CreateSimpleCondition(
                             coreObjectStorageType, propertyDefinition,
-                            searchConditionTargetQualifier, (int) TextBasedComparisonOperation.HasNoValue,
+                            searchConditionTargetQualifier, (int) TextBasedComparisonOperation.NullValue,
                             (int) options, createProxyFunc(null)
                         );
                     return registry.SearchPackageRegistry.CreateSimpleCondition(
@@ -1033,7 +1034,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                             coreObjectStorageType,
                             propertyDefinition,
                             searchConditionTargetQualifier,
-                            (int) TextBasedComparisonOperation.HasNoValue,
+                            (int) TextBasedComparisonOperation.NullValue,
                             (int) options,
                             createProxyFunc(null));
                     if (requestedItems.Count == 1)

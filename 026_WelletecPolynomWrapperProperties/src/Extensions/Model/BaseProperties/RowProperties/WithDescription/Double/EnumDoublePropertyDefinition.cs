@@ -86,19 +86,19 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                         if (realOperation == EnumDoubleComparisonOperation.CompareSupIncInf)
                         {
                             startOperation = isStartValueEqual
-                                ? EnumDoubleComparisonOperation.CompareEqSup
-                                : EnumDoubleComparisonOperation.CompareSup;
+                                ? EnumDoubleComparisonOperation.GreaterOrEqual
+                                : EnumDoubleComparisonOperation.Greater;
                             endOperation = isEndValueEqual
-                                ? EnumDoubleComparisonOperation.CompareEqInf
-                                : EnumDoubleComparisonOperation.CompareInf;
+                                ? EnumDoubleComparisonOperation.LessOrEqual
+                                : EnumDoubleComparisonOperation.Less;
                             // The two conditions are joined with the true intersection flag for
                             // the inclusive range operation and with false for the other one.
                             intersectionType = true;
                         }
                         else
                         {
-                            startOperation = EnumDoubleComparisonOperation.CompareInf;
-                            endOperation = EnumDoubleComparisonOperation.CompareSup;
+                            startOperation = EnumDoubleComparisonOperation.Less;
+                            endOperation = EnumDoubleComparisonOperation.Greater;
                             intersectionType = false;
                         }
 
@@ -135,8 +135,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
             }
             IEnumDoubleItem item = null;
             var operationForNotFound = realOperation;
-            if (realOperation == EnumDoubleComparisonOperation.CompareSup ||
-                realOperation == EnumDoubleComparisonOperation.CompareEqSup)
+            if (realOperation == EnumDoubleComparisonOperation.Greater ||
+                realOperation == EnumDoubleComparisonOperation.GreaterOrEqual)
             {
                 // For a lower bound, the nearest entry at or above the value is used. If it is not
                 // equal to the value, a strict bound is relaxed to inclusive, because no entry
@@ -147,15 +147,15 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                 {
                     return null;
                 }
-                if (realOperation == EnumDoubleComparisonOperation.CompareSup
+                if (realOperation == EnumDoubleComparisonOperation.Greater
                     && !item.Value.AreAboutEqual(suitableValue))
                 {
-                    operationForNotFound = EnumDoubleComparisonOperation.CompareEqSup;
+                    operationForNotFound = EnumDoubleComparisonOperation.GreaterOrEqual;
                 }
             }
 
-            if (realOperation == EnumDoubleComparisonOperation.CompareInf ||
-                realOperation == EnumDoubleComparisonOperation.CompareEqInf)
+            if (realOperation == EnumDoubleComparisonOperation.Less ||
+                realOperation == EnumDoubleComparisonOperation.LessOrEqual)
             {
                 // This mirrors the lower-bound case: the nearest entry at or below the value is
                 // used, and a strict bound is relaxed when there is no exact match.
@@ -165,10 +165,10 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                 {
                     return null;
                 }
-                if (realOperation == EnumDoubleComparisonOperation.CompareInf
+                if (realOperation == EnumDoubleComparisonOperation.Less
                     && !item.Value.AreAboutEqual(suitableValue))
                 {
-                    operationForNotFound = EnumDoubleComparisonOperation.CompareEqInf;
+                    operationForNotFound = EnumDoubleComparisonOperation.LessOrEqual;
                 }
             }
 
@@ -185,7 +185,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                 return null;
             }
 
-            if (realOperation == EnumDoubleComparisonOperation.CompareEq
+            if (realOperation == EnumDoubleComparisonOperation.Equal
                 || realOperation == EnumDoubleComparisonOperation.CompareNotEq)
             {
                 // Equality operations look up an exact match only after the check above. The item
@@ -212,7 +212,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
         public override IPropertyDefinitionMetadata Meta => _metadata ??
                                                            (_metadata = Registry.CommonModelRegistry.FullMetaInformation
                                                                .GetMetadata(
-                                                                   PropertyDefinitionType.EnumWithDescriptionDouble));
+                                                                   PropertyDefinitionType.EnumDouble));
         public override IPropertyValueProxy CreateDefaultPropertyValueProxy()
         {
             // The default proxy holds a zero value with no description, not an entry taken from

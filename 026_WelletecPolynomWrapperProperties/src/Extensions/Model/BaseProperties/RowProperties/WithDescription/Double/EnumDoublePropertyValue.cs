@@ -34,7 +34,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
 
         public override PropertyDefinitionType GetPropertyValueType()
         {
-            return PropertyDefinitionType.EnumWithDescriptionDouble;
+            return PropertyDefinitionType.EnumDouble;
         }
 
         public override PropertyValueProxy ToProxy()

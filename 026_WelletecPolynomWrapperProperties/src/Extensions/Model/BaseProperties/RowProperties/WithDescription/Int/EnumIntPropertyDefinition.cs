@@ -61,7 +61,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
 
                     // An interval with Intersects or NotIntersects becomes two bound conditions
                     // joined in one complex condition.
-                    if (doubleDefinition == DoubleValueKind.Interval && (directOperation == EnumIntComparisonOperation.Intersects || directOperation == EnumIntComparisonOperation.NotIntersects))
+                    if (doubleDefinition == DoubleValueKind.Range && (directOperation == EnumIntComparisonOperation.Intersects || directOperation == EnumIntComparisonOperation.NotIntersects))
                     {
                         var doubleMinValue = doubleValue.MinValue;
                         var doubleMaxValue = doubleValue.MaxValue;
@@ -89,7 +89,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                             case EnumIntComparisonOperation.Intersects:
                                 // A bound is inclusive only when an item sits on it, e.g. [3, 4.5]
                                 // over items 1, 3, 5 gives >= 3 and < 3.
-                                firstOperation = minValueIsEqual ? EnumDoubleComparisonOperation.MoreOrEqual : EnumDoubleComparisonOperation.More;
+                                firstOperation = minValueIsEqual ? EnumDoubleComparisonOperation.GreaterOrEqual : EnumDoubleComparisonOperation.Greater;
                                 secondOperation = maxValueIsEqual ? EnumDoubleComparisonOperation.LessOrEqual : EnumDoubleComparisonOperation.Less;
                                 intersectionType = true;
                                 break;
@@ -97,7 +97,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                             // above the highest.
                             default:
                                 firstOperation = EnumDoubleComparisonOperation.Less;
-                                secondOperation = EnumDoubleComparisonOperation.More;
+                                secondOperation = EnumDoubleComparisonOperation.Greater;
                                 intersectionType = false;
                                 break;
                         }
@@ -137,8 +137,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
 
             switch (directOperation)
             {
-                case EnumIntComparisonOperation.More:
-                case EnumIntComparisonOperation.MoreOrEqual:
+                case EnumIntComparisonOperation.Greater:
+                case EnumIntComparisonOperation.GreaterOrEqual:
                 {
                     // Snaps up to the nearest item. When that item is above the searched number,
                     // More becomes MoreOrEqual so the item itself counts; e.g. More 2.5 over items
@@ -146,8 +146,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                     enumIntItem = Items.Where(item => item.Value >= suitableValue).OrderBy(item => item.Value).FirstOrDefault();
                     if (enumIntItem == null)
                         return null;
-                    if ((directOperation == EnumIntComparisonOperation.More) && !((double) enumIntItem.Value).AreAboutEqual(suitableValue))
-                        operationForSelect = EnumIntComparisonOperation.MoreOrEqual;
+                    if ((directOperation == EnumIntComparisonOperation.Greater) && !((double) enumIntItem.Value).AreAboutEqual(suitableValue))
+                        operationForSelect = EnumIntComparisonOperation.GreaterOrEqual;
                     break;
                 }
             }
@@ -188,7 +188,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                     // operation becomes Any and the proxy item stays null.
                     enumIntItem = Items.FirstOrDefault(item => ((double) item.Value).AreAboutEqual(suitableValue));
                     if (enumIntItem == null)
-                        operationForSelect = EnumIntComparisonOperation.Any;
+                        operationForSelect = EnumIntComparisonOperation.AnyValue;
                     break;
             }
 

@@ -42,7 +42,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
 
         public override PropertyDefinitionType GetPropertyValueType()
         {
-            return PropertyDefinitionType.IntWithEnum;
+            return PropertyDefinitionType.EnumInt;
         }
 
         public override PropertyValueProxy ToProxy()

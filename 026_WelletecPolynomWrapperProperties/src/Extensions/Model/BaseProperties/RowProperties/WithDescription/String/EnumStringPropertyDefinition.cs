@@ -1,3 +1,4 @@
+using Polynom.Values;
 using Welletec.Polynom.Common.Subscriptions;
 using System;
 using System.Collections.Generic;
@@ -104,7 +105,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
             {
                 // Metadata is looked up once and cached for the lifetime of this wrapper.
                 return _metadata ?? (_metadata = Registry.CommonModelRegistry.FullMetaInformation.GetMetadata(
-                           PropertyDefinitionType.EnumWithDescriptionStringProperty));
+                           PropertyDefinitionType.EnumString));
             }
         }
 

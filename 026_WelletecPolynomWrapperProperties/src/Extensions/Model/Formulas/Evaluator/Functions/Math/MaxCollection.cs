@@ -53,9 +53,9 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas.Evaluato
                     {
                         switch (doubleValue.PropValueDoubleFormat)
                         {
-                            case DoubleValueKind.Nominal
+                            case DoubleValueKind.Simple
                                 or DoubleValueKind.Tolerance
-                                or DoubleValueKind.List:
+                                or DoubleValueKind.Simple:
                                 return doubleValue.Value;
                             case DoubleValueKind.Range:
                                 return doubleValue.MaxValue;

@@ -37,25 +37,25 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas.Evaluato
                     if (property.Value is IDoublePropertyValue doublePropertyValue)
                     {
                         var value = doublePropertyValue.Value;
-                        var valueKind = DoubleValueKind.Value;
+                        var valueKind = DoubleValueKind.Simple;
 
                         // Formats not listed here are treated as a plain value.
                         switch (doublePropertyValue.FormatType)
                         {
-                            case Common.PropValueDoubleFormat.ValueLowerUpperTolerances:
-                                valueKind = DoubleValueKind.ValueLowerUpperTolerances;
+                            case Common.PropValueDoubleFormat.Tolerance:
+                                valueKind = DoubleValueKind.Tolerance;
                                 break;
 
-                            case Common.PropValueDoubleFormat.ValueRelativeLowerUpperTolerance:
-                                valueKind = DoubleValueKind.ValueRelativeLowerUpperTolerance;
+                            case Common.PropValueDoubleFormat.Range:
+                                valueKind = DoubleValueKind.Range;
                                 break;
 
-                            case Common.PropValueDoubleFormat.ValueTolerancesMaximumMinimum:
-                                valueKind = DoubleValueKind.ValueTolerancesMaximumMinimum;
+                            case Common.PropValueDoubleFormat.NumberInRange:
+                                valueKind = DoubleValueKind.NumberInRange;
                                 break;
 
-                            case Common.PropValueDoubleFormat.ValueRelativeTolerance:
-                                valueKind = DoubleValueKind.ValueRelativeTolerance;
+                            case Common.PropValueDoubleFormat.Simple:
+                                valueKind = DoubleValueKind.Simple;
                                 break;
                         }
                         // Without a unit, both parts of the identifier are zero.

@@ -90,7 +90,7 @@ internal sealed class GetDoublePropertyValueWithUnit : IEvaluatorWithOwnerFormul
 
                 // A single value with zero bounds and tolerances, carrying the given unit.
                 args.Result = new DoubleFormulaValue(
-                    DoubleValueKind.SingleValue,
+                    DoubleValueKind.Simple,
                     dblVal.Value,
                     0d,
                     0d,

@@ -53,7 +53,7 @@ internal sealed class GetDoubleRange : IEvaluatorWithRegistry
         // The value is 0, and both the bounds and the tolerances are set to from and to; for
         // example 2 and 8 give min 2, max 8, lower tolerance 2, upper 8.
         args.Result = new DoubleFormulaValue(
-            DoubleValueKind.RangeValue,
+            DoubleValueKind.Range,
             0d,
             from,
             to,

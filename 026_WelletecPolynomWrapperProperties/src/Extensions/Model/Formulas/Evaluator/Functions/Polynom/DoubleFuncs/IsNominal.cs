@@ -38,7 +38,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas.Evaluato
                 // Every other kind, Tolerance and Range among them, gives false.
                 switch (formulaValue.PropValueDoubleFormat)
                 {
-                    case DoubleValueKind.Nominal:
+                    case DoubleValueKind.Simple:
                         args.Result = true;
                         return;
 

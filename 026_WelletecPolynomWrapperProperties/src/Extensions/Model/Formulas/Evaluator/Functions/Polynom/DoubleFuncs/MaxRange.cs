@@ -51,7 +51,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas.Evaluato
                         args.Result = doubleValue.Value + doubleValue.UpperTolerance;
                         break;
 
-                    case DoubleValueKind.Nominal:
+                    case DoubleValueKind.Simple:
                         // A plain nominal has no spread, so its upper limit is the value itself.
                         args.Result = doubleValue.Value;
                         break;

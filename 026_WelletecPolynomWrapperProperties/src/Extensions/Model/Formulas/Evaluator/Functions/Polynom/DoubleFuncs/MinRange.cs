@@ -51,7 +51,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas.Evaluato
                         args.Result = doubleValue.Value + doubleValue.LowerTolerance;
                         break;
 
-                    case DoubleValueKind.Nominal:
+                    case DoubleValueKind.Simple:
                         // A plain nominal has no spread, so its lower limit is the value itself.
                         args.Result = doubleValue.Value;
                         break;

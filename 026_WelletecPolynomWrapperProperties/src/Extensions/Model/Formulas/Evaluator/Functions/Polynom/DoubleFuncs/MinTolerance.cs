@@ -51,7 +51,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas.Evaluato
                         args.Result = doubleValue.LowerTolerance;
                         break;
 
-                    case DoubleValueKind.Nominal:
+                    case DoubleValueKind.Simple:
                         // For a Nominal this returns the value itself, not zero.
                         args.Result = doubleValue.Value;
                         break;

@@ -52,7 +52,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas.Evaluato
                         args.Result = doubleValue.Value;
                         break;
 
-                    case DoubleValueKind.Nominal:
+                    case DoubleValueKind.Simple:
                         args.Result = doubleValue.Value;
                         break;
 

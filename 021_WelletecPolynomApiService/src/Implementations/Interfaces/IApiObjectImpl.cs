@@ -1,0 +1,10 @@
+using Welletec.Polynom.Api;
+
+namespace Welletec.Polynom.Api.Service.Implementations.Interfaces;
+
+/// <summary>
+/// Contract of the served object that wraps an in-process IApiObject.
+/// </summary>
+internal interface IApiObjectImpl : IObjectImpl
+{
+}
