@@ -16,6 +16,8 @@ namespace Welletec.GARVANEX.Updater_4_8
 
     // строка сообщения хоста DataHost
     public static string MonitorHost { get; set; } = string.Empty;
+    /// <summary>Порт HTTP-точки консоли для обновлений (HttpForUpdater)</summary>
+    public static int ConsolePort { get; set; } = 7184;
     /// <summary>Путь для временного размещения скачанных обновлений агента</summary>
     public static string DownloadedUpdatesPath {
       get 
@@ -51,6 +53,14 @@ namespace Welletec.GARVANEX.Updater_4_8
       // interactive run can resolve different paths.
       DownloadedUpdatesPath = Path.Combine(Path.GetTempPath(), "Updates");
       Logger.Info("DownloadedUpdatesPath: '" + DownloadedUpdatesPath + "'");
+      // updater.json beside the program: MonitorHost and ConsolePort
+      var settingsPath = Path.Combine(AppContext.BaseDirectory, "updater.json");
+      if (File.Exists(settingsPath))
+      {
+        var settings = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(settingsPath));
+        MonitorHost = (string)settings?["MonitorHost"] ?? MonitorHost;
+        ConsolePort = (int?)settings?["ConsolePort"] ?? ConsolePort;
+      }
 
       var exitCode = HostFactory.Run(x =>
       {                                        

@@ -3,6 +3,8 @@ using Microsoft.Extensions.Logging;
 using Proto;
 using System.Diagnostics;
 using WixToolset.Dtf.WindowsInstaller;
+using Installer = WixToolset.Dtf.WindowsInstaller.Installer;
+using Process = System.Diagnostics.Process;
 
 namespace Welletec.GARVANEX.LinuxUpdater.Actors
 {

@@ -75,19 +75,19 @@ namespace Welletec.GARVANEX.LinuxUpdater.Actors
                 {
                     Program.WriteLog($"Удаляем старую версию", LogLevel.Information);
                     _removeResult = LinuxExecuter.Remove("welletec-garvanex-agent", Program.Logger);
-                    Program.WriteLog($"\n\rКоманда: {_removeResult.Comand}\n\rРезультат: '{_removeResult.Result}'\n\rОшибки:{_removeResult.Error}", LogLevel.Information);
+                    Program.WriteLog($"\n\rКоманда: {_removeResult.Command}\n\rРезультат: '{_removeResult.Result}'\n\rОшибки:{_removeResult.Error}", LogLevel.Information);
                 }
 
                 // Установка пакета
                 _removeResult = LinuxExecuter.Install(_newAgentFilePath, Program.Logger);
                 if (_removeResult.IsError)
                 {
-                    Program.WriteLog($"Comand: {_removeResult.Comand}\n\rError: {_removeResult.Error}", LogLevel.Error);
+                    Program.WriteLog($"Comand: {_removeResult.Command}\n\rError: {_removeResult.Error}", LogLevel.Error);
                     _error = true;
                 }
                 else
                 {
-                    Program.WriteLog($"Команда: {_removeResult.Comand}\n\rРезультат: {_removeResult.Result}", LogLevel.Information);
+                    Program.WriteLog($"Команда: {_removeResult.Command}\n\rРезультат: {_removeResult.Result}", LogLevel.Information);
                 }
             }
             catch (Exception ex)

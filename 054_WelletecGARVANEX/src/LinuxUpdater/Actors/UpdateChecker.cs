@@ -66,12 +66,12 @@ namespace Welletec.GARVANEX.LinuxUpdater.Actors
         private bool GetVersion()
         {
             Program.WriteLog($"Активный монитор: '{Program.MonitorHost}'", LogLevel.Information);
-            string _url = $"http://{Program.MonitorHost}:5000/api/download/find/{_agentFileName}*{_ext.ToString()}";
+            string _url = $"http://{Program.MonitorHost}:{Program.ConsolePort}/api/download/find/{_agentFileName}*{_ext.ToString()}";
             Program.WriteLog($"Запрашиваемое расширени: '{_ext.ToString()}'", LogLevel.Information);
             Program.WriteLog($"Запрос: '{_url}'", LogLevel.Information);
             var _getMR = Task.Run(async () => await CommonFunc.GetHttpString(_url, 1500)).Result;
 
-            if (_getMR.isOk)
+            if (_getMR.result)
             {
                 try
                 {
@@ -102,7 +102,7 @@ namespace Welletec.GARVANEX.LinuxUpdater.Actors
             {
                 Program.WriteLog($"Не удалось получить информацию об обновлении: '{_url}'", LogLevel.Information);
             }
-            return false;
+            return _version != _zerroVersion;
         }
 
         private static bool CheckMonitorHost()

@@ -93,7 +93,7 @@ namespace Welletec.GARVANEX.LinuxUpdater.Actors
         //! Получение с web сервера
         async Task<(bool, string)> LoadFile(TellLoadFile file)
         {
-            var url = "http://" + Program.MonitorHost + ":5000/api/download/download/" + file.FileName;
+            var url = "http://" + Program.MonitorHost + ":" + Program.ConsolePort + "/api/download/download/" + file.FileName;
 
             Program.WriteLog($"Запрос файла по адресу " + url, LogLevel.Information);
 

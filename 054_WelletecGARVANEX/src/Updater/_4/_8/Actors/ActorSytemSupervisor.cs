@@ -154,7 +154,7 @@ namespace Welletec.GARVANEX.Updater._4._8.Actors
                 Props.Create(() => new SocketCommunicationClient(_logFactory, "MonitorConnect")),
                 "MonitorSocketCommunicationClient");
             SocketConnect(_agentSocketCommunication,   "localhost",      "SocketServerAgent");
-            SocketConnect(_monitorSocketCommunication, Program.MonitorHost, "SocketServerMonitor");
+            SocketConnect(_monitorSocketCommunication, Program.MonitorHost, "SocketServerConsole");
 
             // Поскольку от ActorSytemSupervisor'а зависит запуск Агента, он будет самым последним.
             // При этом связь с сервером при запуске не маловажна. Подвиснем на некоторое время, чтобы связь заработала.

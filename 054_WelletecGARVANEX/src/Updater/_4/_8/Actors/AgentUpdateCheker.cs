@@ -98,7 +98,7 @@ namespace Welletec.GARVANEX.Updater._4._8.Actors
         private bool GetVersion()
         {
             _logger.Info($"Активный монитор: '{Program.MonitorHost}'");
-            string url = $"http://{Program.MonitorHost}:5000/api/download/find/{_agentFileName}*.msi";
+            string url = $"http://{Program.MonitorHost}:{Program.ConsolePort}/api/download/find/{_agentFileName}*.msi";
             _logger.Info($"Запрос: '{url}'");
 
             (bool IsSucssess, string contentString) result =

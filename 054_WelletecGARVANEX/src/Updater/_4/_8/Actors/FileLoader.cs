@@ -92,7 +92,7 @@ namespace Welletec.GARVANEX.Updater._4._8.Actors
         private async Task<(bool success, string pathToFile)> LoadFile(DownloadFile file)
         {
             file.FileName = ChengeFileName(file.FileName);
-            var url = "http://" + Program.MonitorHost + ":5000/api/download/download/" + file.FileName;
+            var url = "http://" + Program.MonitorHost + ":" + Program.ConsolePort + "/api/download/download/" + file.FileName;
             _logger.Info("Запрос файла по адресу " + url);
             var (isFile, filePath, fileLen, errMsg) = GetSizeLoadedFile(file.FileName);
             var isLoad = false;

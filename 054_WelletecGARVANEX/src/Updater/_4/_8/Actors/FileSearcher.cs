@@ -44,7 +44,7 @@ namespace Welletec.GARVANEX.Updater._4._8.Actors
         {
             package = default;
             _logger.Info($"Активный монитор: '{Program.MonitorHost}'");
-            var url = $"http://" + Program.MonitorHost + ":5000/api/download/find/" + fileName;
+            var url = $"http://" + Program.MonitorHost + ":" + Program.ConsolePort + "/api/download/find/" + fileName;
             _logger.Info($"Запрос: '{url}'");
             var (success, content) = Task.Run(async () => await UpCommonFunc.GetHttpString(url, 1500)).Result;
             if (success)

@@ -192,7 +192,7 @@ namespace Welletec.GARVANEX.Updater._4._8.Actors
             if (!Timers.IsTimerActive("Reconnect"))
             {
                 Timers.StartPeriodicTimer("Reconnect", new Connect { Addres = _host, Ports = _ports, TargetServerName = _targetServerName },
-                    startAfter: TimeSpan.FromSeconds(startDelaySec), interval: TimeSpan.FromMinutes(10));
+                    initialDelay: TimeSpan.FromSeconds(startDelaySec), interval: TimeSpan.FromMinutes(10));
             }
         }
     }
