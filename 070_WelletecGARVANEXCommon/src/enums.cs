@@ -99,11 +99,11 @@ namespace Welletec.GARVANEX.Common
         another,
         script,
         Zip,
+        // Names the GARVANEX console (040) uses from other versions.
+        CONSOLESFILE,
         Deb = deb,
         Rpm = rpm,
         Binary = another,
-        // Names the GARVANEX console (040) uses from other versions.
-        CONSOLESFILE,
     }
 
     public enum WAIT_SUBJECT
