@@ -24,7 +24,7 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model
             // Subscribing to Name keeps the displayed text up to date when the object is renamed;
             // GetDisplayValue must read the same member.
             if (element.InnerObject is IAbleToHaveName p)
-                element.SubscribeDisplayValue(new MemberProxy(p, "Name", SubscriptionMode.CommonEvent));
+                element.SubscribeDisplayValue(new MemberProxy(p, "Name", SubscriptionMode.Hard));
             else
                 base.SubscribeDisplayValue(element);
         }
@@ -38,7 +38,7 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model
             // Subscribing to IconCode refreshes the icon when it changes; GetIconCode must read
             // the same member.
             if (element.InnerObject is IAbleToHaveIcon p)
-                element.SubscribeIconCode(new MemberProxy(p, "IconCode", SubscriptionMode.CommonEvent));
+                element.SubscribeIconCode(new MemberProxy(p, "IconCode", SubscriptionMode.Hard));
             else
                 base.SubscribeIconCode(element);
         }

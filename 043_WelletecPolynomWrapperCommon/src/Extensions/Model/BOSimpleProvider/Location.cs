@@ -25,6 +25,12 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.BOSimpleProvider
         public void AddContent(ILocateableApiObject item) => _content.Add(item);
 
         /// <summary>
+        /// The holders' display values joined with the delimiter.
+        /// </summary>
+        public static string GetPath(ILocationProducer producer, IEnumerable<ILocationableObjectHolder> holders, string delimiter) =>
+            string.Join(delimiter, holders.Select(producer.GetDisplayValue));
+
+        /// <summary>
         /// The located object's path: the ids from the outermost object down to it.
         /// </summary>
         public override string ToString() =>

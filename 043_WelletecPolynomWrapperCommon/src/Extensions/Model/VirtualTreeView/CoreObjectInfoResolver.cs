@@ -94,7 +94,7 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.VirtualTreeView
             if (ClassIdToTypeIdMap.TryGetValue(classId, out var dataRunTimeClassId))
             {
                 // Returns null when the registry object is not an ILocateableApiObject.
-                return ModelRegistry.GetAbleToHaveIdObject(id, dataRunTimeClassId) as ILocateableApiObject;
+                return ModelRegistry.GetAbleToHaveIdObject(id, new[] { dataRunTimeClassId }) as ILocateableApiObject;
             }
 
             return null;

@@ -75,7 +75,7 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.VirtualTreeView
         protected virtual bool ItemIsFilterSuitable(IModelObject modelObject, IRunTimeClass @class, string memberName)
         {
             @class.TryGetMember(memberName, out var member);
-            if (member is IRunTimePrimitiveAttribute primitiveAttribute && primitiveAttribute.DataType == RunTimePrimitiveDataType.Text)
+            if (member is IRunTimePrimitiveAttribute primitiveAttribute && primitiveAttribute.DataType == RunTimePrimitiveDataType.Rtf)
             {
                 var modelObjectType = modelObject.GetType();
                 var property = modelObjectType.GetProperty(memberName);
@@ -142,11 +142,11 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.VirtualTreeView
 
             // Assumes every known member here is a primitive attribute; any other member kind
             // makes the cast throw.
-            if (((IRunTimePrimitiveAttribute)member).DataType == RunTimePrimitiveDataType.Text)
+            if (((IRunTimePrimitiveAttribute)member).DataType == RunTimePrimitiveDataType.Rtf)
             {
                 var objects = GetObjectsByClass(@class);
                 // Loads the attribute for all objects in one batch before reading it per object.
-                ModelRegistry.FetchAttributes(objects.Select(t => t.Data), ((IRunTimePrimitiveAttribute)member));
+                ModelRegistry.FetchAttributes(objects.Select(t => t.Data), new[] { (IRunTimePrimitiveAttribute)member });
 
                 var foundedItemsByName = new HashSet<IModelObject>();
                 foreach (var obj in objects)
@@ -163,7 +163,7 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.VirtualTreeView
             {
                 var searchFromSrc = ModelRegistry.CreateSearchQuery(@class);
                 // Filter text is wrapped in % wildcards, e.g. "50%" becomes "%50[%]%".
-                var search = searchFromSrc.ConditionTree.Add(member, ComparisonMethod.Contains, "%" + GetEscapedForSqlString(FilterString) + "%");
+                var search = searchFromSrc.ConditionTree.Add(member, ComparisonMethod.Contains, "%" + GetEscapedForSqlString(FilterString) + "%", LogicalOperator.And);
                 search.IgnoreCase = true;
                 var filteredObjectIds = searchFromSrc.Execute();
                 return GetObjectsByClass(@class, filteredObjectIds);

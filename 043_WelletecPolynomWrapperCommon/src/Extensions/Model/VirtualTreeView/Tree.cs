@@ -46,7 +46,7 @@ public abstract class Tree : Publisher, ITree, ILocationProducer
 
     public short TypeId { get; }
 
-    public CoreObjectStorageType StorageType => CoreObjectStorageType.Virtual;
+    public CoreObjectStorageType StorageType => CoreObjectStorageType.Transient;
 
     public void OnFilterChanged()
     {
@@ -417,7 +417,7 @@ public abstract class Tree : Publisher, ITree, ILocationProducer
     /// </summary>
     public bool TreeElementCanAcceptEvent(TreeElement element, IPublisher publisher, SubscriptionInfo info, Event anEvent, out int eventTag)
     {
-        eventTag = info.Tag;
+        eventTag = info.Tag is int tag ? tag : 0;
         if (!(anEvent is ValueChangedEvent ||
             anEvent is CollectionChangedEvent ||
             anEvent is NeedCalculatePropertyEvent ||

@@ -15,4 +15,8 @@ public enum TreeFilterOptions
     AbsoluteCode = 1 << 3,
     ClassIdentifier = 1 << 4,
     Default = Name,
+    ByIdentities = Name,
+    FilterByName = Name,
+    FilterByDescription = Description,
+    FilterByCode = Code,
 }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 using Welletec.Polynom.Common.Subscriptions;
+using Welletec.Polynom.Engine.Core.Entity.Subscriptions;
 
 namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.VirtualTreeView
 {
@@ -20,6 +21,7 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.VirtualTreeView
         }
 
         public TreeElement Element { get; }
+        public new NotifyCollectionChangedEventArgs EventArgs { get; set; }
         public VirtualTreeViewEventReason Reason { get; }
         public IList<TreeElement> OldItems
         {

@@ -11,5 +11,6 @@ public enum VirtualTreeViewEventReason : uint
     IconCodeChanged,
     ChildrenChanged,
     ChildrenOrderChanged,
-    ChildMoved
+    ChildMoved,
+    HierarchyChanged
 }
