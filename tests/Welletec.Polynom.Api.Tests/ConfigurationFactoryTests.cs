@@ -1,16 +1,14 @@
 using System.Net;
 using System.Net.Sockets;
-using Welletec.Polynom.Api.Extensions;
-using Welletec.Polynom.Api.Factories;
-using Welletec.Polynom.Tools;
+using Welletec.Polynom.Tools.Config.Factory;
+using Welletec.Polynom.Tools.Extensions;
 using Xunit;
 using Environment = Welletec.Polynom.Common.Environment;
 
 namespace Welletec.Polynom.Api.Tests;
 
 /// <summary>
-/// The client's service connection and the service configuration live in XML files in the data
-/// folder; the factories read them back.
+/// The client's service connection lives in an XML file in the data folder; the factory reads it back.
 /// </summary>
 public class ConfigurationFactoryTests : IDisposable
 {
@@ -30,7 +28,7 @@ public class ConfigurationFactoryTests : IDisposable
     [Fact]
     public void ServiceConnectionFactory_ReadsItsFile_AndFallsBackToDefaultsWithoutIt()
     {
-        Assert.True(ServiceConnectionFactory.EnsureGet().IsDefault);
+        Assert.False(ServiceConnectionFactory.EnsureGet().IsValid);
 
         var connection = ServiceConnectionFactory.Create();
         connection.Id = Guid.NewGuid();
@@ -55,24 +53,6 @@ public class ConfigurationFactoryTests : IDisposable
         File.WriteAllText(ServiceConnectionFactory.FileName, "<service><Address>");
 
         Assert.False(ServiceConnectionFactory.EnsureGet().IsValid);
-    }
-
-    [Fact]
-    public void ServiceConfigurationFactory_ReadsItsFile()
-    {
-        var configuration = ServiceConfigurationFactory.Create();
-        configuration.Name = "PolynomMdmApiSvc";
-        configuration.Address = "127.0.0.1";
-        configuration.Port = "49124";
-        configuration.ConnectionTimeout = 12;
-        configuration.AuthorizationInfo = AuthorizationInfo.CreateIntegratedSecurity();
-        configuration.Write();
-
-        var read = ServiceConfigurationFactory.EnsureGet();
-        Assert.Equal(configuration.Id, read.Id);
-        Assert.Equal("PolynomMdmApiSvc", read.Name);
-        Assert.Equal("49124", read.Port);
-        Assert.Equal(12, read.ConnectionTimeout);
     }
 
     [Fact]

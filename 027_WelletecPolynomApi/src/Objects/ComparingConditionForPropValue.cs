@@ -1,6 +1,5 @@
 using System.Collections.Concurrent;
 using Welletec.Polynom.Api.Collections;
-using Welletec.Polynom.Api.Extensions;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
 using Welletec.Polynom.Api.Objects;
