@@ -25,8 +25,9 @@ namespace Welletec.Polynom.Common
         /// <summary>Version written into the service configuration files.</summary>
         public static Version ConfigVersion { get; } = new Version(3, 2, 0);
 
-        /// <summary>Storage schema version this build works with.</summary>
-        public static Version StorageVersion { get; } = new Version(3, 2, 0);
+        /// <summary>Storage version this build works with: the build version's first three parts, which a
+        /// fast migration writes into the storage.</summary>
+        public static Version StorageVersion { get; } = new Version(new Version(BuildVersion).ToString(3));
 
         public static string BuildVersion => typeof(Environment).Assembly.GetName().Version?.ToString() ?? "1.0.0.0";
 

@@ -7,7 +7,7 @@ public static class DoubleExtensions
     /// <summary>
     /// The tolerance scales with the larger magnitude. Two zeros compare equal.
     /// </summary>
-    public static bool AreAboutEqual(double x, double y)
+    public static bool AreAboutEqual(this double x, double y)
     {
         var tolerance = Math.Max(Math.Abs(x), Math.Abs(y)) * 1E-17;
         return Math.Abs(x - y) <= tolerance;

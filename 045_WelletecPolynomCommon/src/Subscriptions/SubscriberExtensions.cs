@@ -3,7 +3,7 @@ namespace Welletec.Polynom.Common.Subscriptions
     /// <summary>
     /// Subscription calls made on the member itself; each goes to its subscriptions manager.
     /// </summary>
-    public static class SubscriptionExtensions
+    public static class SubscriberExtensions
     {
         public static void SubscribeTo(this ISubscriber subscriber, IPublisher publisher, SubscriptionInfo info,
             SubscriptionMode mode = SubscriptionMode.Hard)
