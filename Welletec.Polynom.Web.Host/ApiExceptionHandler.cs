@@ -5,7 +5,7 @@ using Microsoft.AspNetCore.Diagnostics;
 namespace Welletec.Polynom.Web.Host;
 
 /// <summary>
-/// Answers the API's exceptions: an <see cref="ApiException"/> with its status, another
+/// Answers the API's exceptions: an <see cref="ApiException"/> with its status, a <see cref="NotFoundException"/> with 404, another
 /// <see cref="AppException"/> with 400, anything else with 500; the body carries the code and message.
 /// </summary>
 public class ApiExceptionHandler(ILogger<ApiExceptionHandler> logger) : IExceptionHandler
@@ -15,6 +15,7 @@ public class ApiExceptionHandler(ILogger<ApiExceptionHandler> logger) : IExcepti
         var status = exception switch
         {
             ApiException api => api.Status,
+            NotFoundException => HttpStatusCode.NotFound,
             AppException => HttpStatusCode.BadRequest,
             _ => HttpStatusCode.InternalServerError
         };

@@ -9,26 +9,35 @@ using Xunit;
 
 namespace Welletec.Polynom.Web.Host.Tests;
 
-/// <summary>The web host in-process, its sign-in data in a folder of its own.</summary>
+/// <summary>The web host in-process, its sign-in data and Polynom configuration files in a folder of its own.</summary>
 public sealed class HostFixture : IDisposable
 {
-    private readonly string _dataPath = Path.Combine(Path.GetTempPath(), "welletec_webhost_" + Guid.NewGuid().ToString("N"));
+    public string DataPath { get; } = Path.Combine(Path.GetTempPath(), "welletec_webhost_" + Guid.NewGuid().ToString("N"));
 
     public WebApplicationFactory<Program> Factory { get; }
 
     public HostFixture()
     {
-        Environment.SetEnvironmentVariable("WebDataPath", _dataPath);
+        Environment.SetEnvironmentVariable("WebDataPath", DataPath);
+        Welletec.Polynom.Common.Environment.DataPath = Path.Combine(DataPath, "Polynom");
+        // The web API's user database path is fixed at first use: point it at this host's folder.
+        Welletec.Polynom.Web.Api.Identity.Data.WebServerDbContext.DbPath =
+            Path.Combine(Directory.CreateDirectory(Path.Combine(DataPath, "Auth")).FullName, "WebServerData.db");
         Factory = new WebApplicationFactory<Program>().WithWebHostBuilder(b => b.UseEnvironment("Production"));
     }
 
     public void Dispose()
     {
         Factory.Dispose();
-        try { Directory.Delete(_dataPath, true); } catch (IOException) { }
+        try { Directory.Delete(DataPath, true); } catch (IOException) { }
     }
 }
 
+// The test classes share process-wide paths (environment variable, Polynom data folder): one at a time.
+[CollectionDefinition("WebHost")]
+public class WebHostCollection;
+
+[Collection("WebHost")]
 public class WebHostTests(HostFixture fixture) : IClassFixture<HostFixture>
 {
     private const string Admin = "api/administrator/";

@@ -40,7 +40,7 @@ namespace Welletec.Polynom.Web.Administrator.Api.Repositories
         /// <param name="configurationService">Сервис конфигурации.</param>
         /// <param name="polynomApiService">Сервис по работе с API Полином.</param>
         public StorageRepository(Microsoft.Extensions.Configuration.IConfiguration configuration, IConfigurationService configurationService,
-            IPolynomApiService polynomApiService) : base(configuration, configurationService)
+            IPolynomApiService polynomApiService = null) : base(configuration, configurationService)
         {
             // Kept for SignIn and SignOut, which create and drop API sessions through this
             // service.

@@ -21,10 +21,13 @@ namespace Welletec.Polynom.Web.Administrator.Api.Service
             return ServiceConnectionFactory.EnsureGet();
         }
 
+        private IConfiguration _storageConfiguration;
+
         /// <inheritdoc />
+        /// <remarks>Read once per request scope, so an entry changed by a caller is the one a later Write saves.</remarks>
         public IConfiguration GetStorageConfiguration()
         {
-            return ConfigurationFactory.EnsureGet();
+            return _storageConfiguration ??= ConfigurationFactory.EnsureGet();
         }
 
         #endregion

@@ -36,7 +36,7 @@ namespace Welletec.Polynom.Web.Administrator.Api.Service
 
 		#region Private methods
 
-		public PartLibService(IPolynomApiService polynomApiService, ILogger<PartLibService> logger)
+		public PartLibService(IPolynomApiService polynomApiService = null, ILogger<PartLibService> logger = null)
 		{
 			_polynomApiService = polynomApiService;
 			_logger = logger;

@@ -1,0 +1,178 @@
+using System.Data.Common;
+using System.Net;
+using System.Net.Http.Headers;
+using System.Net.Http.Json;
+using System.Text.Json;
+using Welletec.Polynom.StorageService;
+using Welletec.Polynom.Tools;
+using Welletec.Polynom.Tools.Config;
+using Xunit;
+
+namespace Welletec.Polynom.Web.Host.Tests;
+
+/// <summary>The administrator's storage jobs against the throwaway PostgreSQL (WELLETEC_TEST_PG).</summary>
+[Collection("WebHost")]
+public class StorageTests(HostFixture fixture) : IClassFixture<HostFixture>
+{
+    private const string Storage = "api/administrator/Storage/";
+
+    private static readonly DbConnectionStringBuilder Pg = new()
+    {
+        ConnectionString = Environment.GetEnvironmentVariable("WELLETEC_TEST_PG")
+                           ?? throw new InvalidOperationException("WELLETEC_TEST_PG is not set")
+    };
+
+    private static readonly string Host = (string)Pg["Host"], User = (string)Pg["Username"], Password = (string)Pg["Password"];
+    private static readonly int Port = int.Parse((string)Pg["Port"]);
+
+    /// <summary>A create, update or database-list request for the test server.</summary>
+    private static object Server(string name, string? id = null) =>
+        new { storageId = id, name, providerType = 1, dataSource = Host, port = Port, userName = User, password = Password };
+
+    /// <summary>Drops a test database through the engine (it ends the database's sessions first).</summary>
+    private static void Drop(string catalog)
+    {
+        try
+        {
+            DatabaseServiceFactory.Create(Database(catalog)).DropDatabase();
+        }
+        catch (Exception) { } // never created
+    }
+
+    /// <summary>The engine's own view of a database on the test server.</summary>
+    private static DatabaseConfiguration Database(string catalog) => new()
+    {
+        ProviderType = "PostgreSql", DataSource = Host, Port = Port, InitialCatalog = catalog, SchemaName = "POLYNOM",
+        AuthorizationInfo = AuthorizationInfo.Create(User, Password)
+    };
+
+    private static string NewCatalog() => "welletec_013_" + Guid.NewGuid().ToString("N");
+
+    private async Task<HttpClient> SignedIn()
+    {
+        var client = fixture.Factory.CreateClient();
+        var registered = JsonDocument.Parse(await client.GetStringAsync("api/administrator/Auth/Registered"));
+        if (!registered.RootElement.GetProperty("registered").GetBoolean())
+        {
+            var path = JsonDocument.Parse(await client.GetStringAsync("api/administrator/Auth/GetRegistrationPasswordPath"))
+                .RootElement.GetProperty("registrationPasswordPath").GetString()!;
+            (await client.PostAsJsonAsync("api/administrator/Auth/SignUp", new
+                { registrationPassword = await File.ReadAllTextAsync(path), password = "Secret-1", confirmPassword = "Secret-1" }))
+                .EnsureSuccessStatusCode();
+        }
+        var signIn = await client.PostAsJsonAsync("api/administrator/Auth/SignIn", new { password = "Secret-1" });
+        var token = JsonDocument.Parse(await signIn.Content.ReadAsStringAsync()).RootElement.GetProperty("token").GetString();
+        client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+        return client;
+    }
+
+    private static async Task<JsonElement> Post(HttpClient client, string action, object? body = null)
+    {
+        var response = body == null ? await client.PostAsync(Storage + action, null) : await client.PostAsJsonAsync(Storage + action, body);
+        var text = await response.Content.ReadAsStringAsync();
+        Assert.True(response.IsSuccessStatusCode, action + ": " + text);
+        return text.Length == 0 ? default : JsonDocument.Parse(text).RootElement;
+    }
+
+    private static async Task<string> CreateStorage(HttpClient client, string name) =>
+        (await Post(client, "Create", Server(name))).GetProperty("id").GetString()!;
+
+    [Fact]
+    public async Task StorageIsCreatedListedUpdatedRenamedAndDeleted()
+    {
+        var client = await SignedIn();
+        var name = "s_" + Guid.NewGuid().ToString("N");
+        var id = await CreateStorage(client, name);
+
+        // The same name again, or a server that cannot be reached, is refused and nothing is saved.
+        Assert.Equal(HttpStatusCode.BadRequest, (await client.PostAsJsonAsync(Storage + "Create", Server(name.ToUpperInvariant()))).StatusCode);
+        var unreachable = await client.PostAsJsonAsync(Storage + "Create",
+            new { name = name + "x", providerType = 1, dataSource = "127.0.0.1", port = 1, userName = "u", password = "p" });
+        Assert.Equal(HttpStatusCode.BadRequest, unreachable.StatusCode);
+        var all = (await Post(client, "GetAll")).EnumerateArray().Select(s => s.GetProperty("name").GetString()).ToList();
+        Assert.Contains(name, all);
+        Assert.DoesNotContain(name + "x", all);
+
+        await Post(client, "Update", Server(name + "u", id));
+        await Post(client, "Rename", new { storageId = id, name = name + "r" });
+        var storage = await Post(client, "GetById?storageId=" + id);
+        Assert.Equal(name + "r", storage.GetProperty("name").GetString());
+        Assert.Equal(User, storage.GetProperty("userName").GetString());
+
+        await Post(client, "Delete?storageId=" + id);
+        Assert.DoesNotContain((await Post(client, "GetAll")).EnumerateArray(), s => s.GetProperty("id").GetString() == id);
+        Assert.Equal(HttpStatusCode.NotFound, (await client.PostAsync(Storage + "Delete?storageId=" + id, null)).StatusCode);
+    }
+
+    [Fact]
+    public async Task BlankDatabaseIsCreatedCheckedAndRebuilt()
+    {
+        var client = await SignedIn();
+        var catalog = NewCatalog();
+        try
+        {
+            var id = await CreateStorage(client, catalog);
+            await Post(client, "CreateBlank", new { storageId = id, initialCatalog = catalog });
+
+            Assert.Contains(catalog, (await Post(client, "GetDatabases", Server(""))).EnumerateArray().Select(d => d.GetString()));
+            var info = await Post(client, "GetInfo?storageId=" + id);
+            Assert.Equal(catalog, info.GetProperty("initialCatalog").GetString());
+            Assert.True((await Post(client, "CheckStorageVersion?storageId=" + id)).GetProperty("areEqual").GetBoolean());
+            await Post(client, "TestConnection?storageId=" + id);
+            await Post(client, "TestConnectionServer?storageId=" + id);
+            await Post(client, "RebuildAllIndexes", new { storageId = id });
+            await Post(client, "RecreateBlank", new { storageId = id });
+            await Post(client, "MigrateStorage", new { storageId = id });
+            // The server trusts any password here; the new one is what the storage configuration keeps.
+            await Post(client, "ChangeAuthorizationInfo", new { storageId = id, userName = User, password = "changed-1", confirmPassword = "changed-1" });
+            Assert.Equal("changed-1", ConfigurationFactory.EnsureGet().GetStorage(Guid.Parse(id)).AuthorizationInfo.Password);
+
+            // A second storage is pointed at the existing database.
+            var second = await CreateStorage(client, catalog + "_2");
+            await Post(client, "SetExists", new { storageId = second, initialCatalog = catalog });
+            Assert.Equal(info.GetProperty("version").GetString(), (await Post(client, "GetInfo?storageId=" + second)).GetProperty("version").GetString());
+        }
+        finally
+        {
+            Drop(catalog);
+        }
+    }
+
+    [Fact]
+    public async Task StorageIsCreatedFromTemplate()
+    {
+        var client = await SignedIn();
+        string source = NewCatalog(), target = NewCatalog();
+        try
+        {
+            var sourceId = await CreateStorage(client, source);
+            await Post(client, "CreateBlank", new { storageId = sourceId, initialCatalog = source });
+            // The engine packs the database's backup into a template in the default backup folder.
+            var backupFolder = Path.Combine(Welletec.Polynom.Common.Environment.DataPath, "Backup");
+            Directory.CreateDirectory(backupFolder);
+            DatabaseServiceFactory.Create(Database(source)).CreateTemplateFromDatabase(Path.Combine(backupFolder, source + ".zip"), 100);
+
+            var template = (await Post(client, "GetTemplates?storageId=" + sourceId)).EnumerateArray()
+                .Single(t => t.GetProperty("name").GetString() == source);
+            var targetId = await CreateStorage(client, target);
+            await Post(client, "CreateFromTemplate", new { storageId = targetId, initialCatalog = target, databaseTemplate = template });
+
+            Assert.Equal(target, (await Post(client, "GetInfo?storageId=" + targetId)).GetProperty("initialCatalog").GetString());
+        }
+        finally
+        {
+            Drop(source);
+            Drop(target);
+        }
+    }
+
+    [Fact]
+    public async Task PartLibrariesAreListed()
+    {
+        var client = await SignedIn();
+        Directory.CreateDirectory(Path.Combine(fixture.DataPath, "PartLib", "lib1"));
+
+        var response = await client.PostAsync("api/administrator/PartLib/GetAll", null);
+        Assert.Equal(["lib1"], (await response.Content.ReadFromJsonAsync<string[]>())!);
+    }
+}
