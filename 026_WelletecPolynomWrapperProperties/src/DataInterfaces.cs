@@ -312,7 +312,7 @@ namespace Welletec.Polynom.Wrapper.Properties
     {
     }
 
-    public partial interface IComparingConditionForPropValueData : ICoreObject, Welletec.Polynom.Wrapper.Properties.ICustomPropertyValueOwnerData, Welletec.Polynom.Wrapper.Properties.ISinglePropertyValueOwnerData
+    public partial interface IComparingConditionForPropValueData : IComparingConditionData, Welletec.Polynom.Wrapper.Properties.ICustomPropertyValueOwnerData, Welletec.Polynom.Wrapper.Properties.ISinglePropertyValueOwnerData
     {
     }
 }

@@ -57,7 +57,7 @@ namespace Welletec.Polynom.Wrapper.Properties
         /// <summary>
         /// Protected constructor for COM to change implementation for current interface
         /// </summary>
-        protected MailNotificationSystemData(ICoreObjectManager objectManager, IRunTimeClass cls, Engine.DataLayer.DataObject dataObject, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Changed) : base(objectManager, cls, dataObject, storageType, state)
+        protected MailNotificationSystemData(ICoreObjectManager objectManager, IRunTimeClass cls, Engine.Common.Identificable.CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Changed) : base(objectManager, cls, identifier, storageType, state)
         {
         }
         /// <summary>

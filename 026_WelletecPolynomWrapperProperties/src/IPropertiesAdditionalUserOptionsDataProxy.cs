@@ -45,12 +45,12 @@ namespace Welletec.Polynom.Wrapper.Properties
     /// <summary>
     /// Class is purposed for convenient additional security parameters storage
     /// </summary>
-    public class PropertiesAdditionalUserOptionsData : CoreObject, IPropertiesAdditionalUserOptionsData
+    public class PropertiesAdditionalUserOptionsData : CoreObject, IPropertiesAdditionalUserOptionsData, IRestrictedListUserOptionsData
     {
         /// <summary>
         /// Protected constructor for COM to change implementation for current interface
         /// </summary>
-        protected PropertiesAdditionalUserOptionsData(ICoreObjectManager objectManager, IRunTimeClass cls, Engine.DataLayer.DataObject dataObject, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Changed) : base(objectManager, cls, dataObject, storageType, state)
+        protected PropertiesAdditionalUserOptionsData(ICoreObjectManager objectManager, IRunTimeClass cls, Engine.Common.Identificable.CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent, ObjectState state = ObjectState.Changed) : base(objectManager, cls, identifier, storageType, state)
         {
         }
         public void Delete()

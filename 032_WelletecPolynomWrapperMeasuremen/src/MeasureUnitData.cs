@@ -17,18 +17,18 @@ public class MeasureUnitData : MeasureElementData, IMeasureUnitData
 
     public static new IRunTimeClass RunTimeClass() { return (IRunTimeClass)RunTimeModelManagerFactory.GetRunTimeClassifier(typeof(MeasureUnitData)); }
     // Positions 0-3 are the element's Name, Description, Id and Code.
-    public static IRunTimeAttribute AttributeFromBasic => (IRunTimeAttribute)RunTimeClass().AllMembers[4];
-    public static IRunTimeAttribute AttributeFromBasicFactor => (IRunTimeAttribute)RunTimeClass().AllMembers[5];
-    public static IRunTimeAttribute AttributeFromBasicOffset => (IRunTimeAttribute)RunTimeClass().AllMembers[6];
-    public static IRunTimeAttribute AttributeToBasicFactor => (IRunTimeAttribute)RunTimeClass().AllMembers[7];
-    public static IRunTimeAttribute AttributeToBasicOffset => (IRunTimeAttribute)RunTimeClass().AllMembers[8];
-    public static IRunTimeAttribute AttributeDesignation => (IRunTimeAttribute)RunTimeClass().AllMembers[9];
-    public static IRunTimeAttribute AttributeDesignation_H1 => (IRunTimeAttribute)RunTimeClass().AllMembers[10];
-    public static IRunTimeAttribute AttributeDesignation_H2 => (IRunTimeAttribute)RunTimeClass().AllMembers[11];
+    public static IRunTimeAttribute AttributeFromBasic => (IRunTimeAttribute)RunTimeClass().AllMembers[11];
+    public static IRunTimeAttribute AttributeFromBasicFactor => (IRunTimeAttribute)RunTimeClass().AllMembers[7];
+    public static IRunTimeAttribute AttributeFromBasicOffset => (IRunTimeAttribute)RunTimeClass().AllMembers[8];
+    public static IRunTimeAttribute AttributeToBasicFactor => (IRunTimeAttribute)RunTimeClass().AllMembers[9];
+    public static IRunTimeAttribute AttributeToBasicOffset => (IRunTimeAttribute)RunTimeClass().AllMembers[10];
+    public static IRunTimeAttribute AttributeDesignation => (IRunTimeAttribute)RunTimeClass().AllMembers[4];
+    public static IRunTimeAttribute AttributeDesignation_H1 => (IRunTimeAttribute)RunTimeClass().AllMembers[5];
+    public static IRunTimeAttribute AttributeDesignation_H2 => (IRunTimeAttribute)RunTimeClass().AllMembers[6];
     public static IRunTimeAttribute AttributeCodeOkei => (IRunTimeAttribute)RunTimeClass().AllMembers[12];
     public static IRunTimeAttribute AttributeInternationalDesignationOkei => (IRunTimeAttribute)RunTimeClass().AllMembers[13];
-    public static IRunTimeAttribute AttributeInternationalLiteralDesignation => (IRunTimeAttribute)RunTimeClass().AllMembers[14];
-    public static IRunTimeAttribute AttributeLiteralDesignation => (IRunTimeAttribute)RunTimeClass().AllMembers[15];
+    public static IRunTimeAttribute AttributeInternationalLiteralDesignation => (IRunTimeAttribute)RunTimeClass().AllMembers[15];
+    public static IRunTimeAttribute AttributeLiteralDesignation => (IRunTimeAttribute)RunTimeClass().AllMembers[14];
     public static IRunTimeRole RoleMeasureEntity => (IRunTimeRole)RunTimeClass().AllMembers[16];
     public static IRunTimeRole RoleWhereBasicUnit => (IRunTimeRole)RunTimeClass().AllMembers[17];
 

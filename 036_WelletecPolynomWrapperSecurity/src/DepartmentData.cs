@@ -26,18 +26,18 @@ namespace Welletec.Polynom.Wrapper.Security
 		}
 
 		/// <summary>
-		/// Positions in the run-time class: the attributes first, then the roles, in this order.
+		/// Positions in the run-time class; 2 and 3 are the roles the Tickets model adds to ISecurityElementData.
 		/// </summary>
 		public static IRunTimeAttribute AttributeDescription => (IRunTimeAttribute)RunTimeClass().AllMembers[0];
 		public static IRunTimeAttribute AttributeCode => (IRunTimeAttribute)RunTimeClass().AllMembers[1];
-		public static IRunTimeAttribute AttributeName => (IRunTimeAttribute)RunTimeClass().AllMembers[2];
-		public static IRunTimeAttribute AttributeId => (IRunTimeAttribute)RunTimeClass().AllMembers[3];
-		public static IRunTimeAttribute AttributeExternalId => (IRunTimeAttribute)RunTimeClass().AllMembers[4];
-		public static IRunTimeAttribute AttributePhone => (IRunTimeAttribute)RunTimeClass().AllMembers[5];
-		public static IRunTimeAttribute AttributeWeb => (IRunTimeAttribute)RunTimeClass().AllMembers[6];
-		public static IRunTimeRole RolePositions => (IRunTimeRole)RunTimeClass().AllMembers[7];
-		public static IRunTimeRole RoleSubDepartments => (IRunTimeRole)RunTimeClass().AllMembers[8];
-		public static IRunTimeRole RoleSuperDepartment => (IRunTimeRole)RunTimeClass().AllMembers[9];
+		public static IRunTimeAttribute AttributeName => (IRunTimeAttribute)RunTimeClass().AllMembers[4];
+		public static IRunTimeAttribute AttributeId => (IRunTimeAttribute)RunTimeClass().AllMembers[5];
+		public static IRunTimeAttribute AttributeExternalId => (IRunTimeAttribute)RunTimeClass().AllMembers[6];
+		public static IRunTimeAttribute AttributePhone => (IRunTimeAttribute)RunTimeClass().AllMembers[7];
+		public static IRunTimeAttribute AttributeWeb => (IRunTimeAttribute)RunTimeClass().AllMembers[8];
+		public static IRunTimeRole RolePositions => (IRunTimeRole)RunTimeClass().AllMembers[9];
+		public static IRunTimeRole RoleSubDepartments => (IRunTimeRole)RunTimeClass().AllMembers[10];
+		public static IRunTimeRole RoleSuperDepartment => (IRunTimeRole)RunTimeClass().AllMembers[11];
 
 		public string Description
 		{

@@ -70,7 +70,7 @@ namespace Welletec.Polynom.Common
         /// </summary>
         /// <param name="text">Исходный текст</param>
         /// <returns>Возвращает тот же текст, если он уже в RTF</returns>
-        public static string ToRtf(string text)
+        public static string ToRtf(this string text)
         {
             if (text == null) return null;
             if (IsRtf(text)) return text;
@@ -126,7 +126,7 @@ namespace Welletec.Polynom.Common
         /// </summary>
         /// <param name="text">Текст в реч формате</param>
         /// <returns>Возвращает тот же текст, если он в не в RTF</returns>
-        public static string ToPlainText(string text)
+        public static string ToPlainText(this string text)
         {
             if (text == null) return null;
             return IsRtf(text) ? RtfToPlainText(text) : text;

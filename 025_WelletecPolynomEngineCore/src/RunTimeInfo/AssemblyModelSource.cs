@@ -177,6 +177,10 @@ namespace Welletec.Polynom.Engine.Core.RunTimeInfo
         /// </summary>
         public override void Open()
         {
+            // The system model every wrapper model uses ships with the engine.
+            var sys = new XmlModelLoader(ResourceExtractor.GetTextResource(typeof(AssemblyModelSource).Assembly, "Sys.xml")).ModelInfo;
+            ModelContentDictionary[sys.Id] = sys.Data;
+
             // With no model infos nothing is loaded and the dictionary stays as it is.
             if (ModelInfos.Count <= 0)
                 return;

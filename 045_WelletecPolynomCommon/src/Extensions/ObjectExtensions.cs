@@ -32,4 +32,13 @@ public static class ObjectExtensions
     {
         obj.GetType().GetMethod(methodName, flags)?.Invoke(obj, parameters);
     }
+
+    /// <summary>
+    /// Runs the action on the object and returns the object, so a call can stand in an expression.
+    /// </summary>
+    public static T Action<T>(this T obj, Action<T> action)
+    {
+        action(obj);
+        return obj;
+    }
 }

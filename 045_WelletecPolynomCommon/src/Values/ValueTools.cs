@@ -77,12 +77,14 @@ namespace Welletec.Polynom.Common.Values.Double
         };
 
         /// <summary>The stored bound where the kind has bounds, else the value itself.</summary>
-        public static double GetMinValue(IDoubleValue value, double bound) => HasBounds(value) ? bound : value.Value;
+        public static double GetMinValue(this IDoubleValue value, double bound) => HasBounds(value) ? bound : value.Value;
+
+        public static double GetMaxValue(this IDoubleValue value, double bound) => HasBounds(value) ? bound : value.Value;
 
         /// <summary>The stored deviation for a tolerance, else none.</summary>
-        public static double GetLowerTolerance(IDoubleValue value, double tolerance) => value.Kind == DoubleValueKind.Tolerance ? tolerance : 0d;
+        public static double GetLowerTolerance(this IDoubleValue value, double tolerance) => value.Kind == DoubleValueKind.Tolerance ? tolerance : 0d;
 
-        public static double GetUpperTolerance(IDoubleValue value, double tolerance) => value.Kind == DoubleValueKind.Tolerance ? tolerance : 0d;
+        public static double GetUpperTolerance(this IDoubleValue value, double tolerance) => value.Kind == DoubleValueKind.Tolerance ? tolerance : 0d;
 
         public static bool Equal(IDoubleValue left, IDoubleValue right)
         {
@@ -104,7 +106,7 @@ namespace Welletec.Polynom.Common.Values.Double
             return result != 0 ? result : left.Value.CompareTo(right.Value);
         }
 
-        public static byte[] GetBytes(IDoubleValue value)
+        public static byte[] GetBytes(this IDoubleValue value)
         {
             var range = GetRange(value);
             return new[] { (byte)value.Kind }

@@ -389,7 +389,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model
                         // When conceptPropertySourceIds is null every source is accepted.
                         // Otherwise only contract values whose source identifier is in the set are
                         // kept.
-                        conceptPropValues.AddRange(contractPropValueDataWindow.Where(t => conceptPropertySourceIds == null || conceptPropertySourceIds.Contains(t.ContractPropertySource.Identifier)).Select(data => OwnershipPackageRegistry.ModelObjectsFactory.CreateContractPropValue(data)));
+                        conceptPropValues.AddRange(contractPropValueDataWindow.Where(t => conceptPropertySourceIds == null || conceptPropertySourceIds.Contains(((IObjectIdentifier)t.ContractPropertySource).Identifier)).Select(data => OwnershipPackageRegistry.ModelObjectsFactory.CreateContractPropValue(data)));
 
                         // Once the buffer holds at least 50 items it is yielded and then cleared.
                         // The same list instance is reused afterwards, so a caller that keeps a
@@ -673,12 +673,12 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model
                     UniqueContractPropertyValueData uniqueContractPropertyValueDataFromCache = _objectManager.GetObjects(typeof(UniqueContractPropertyValueData), uniqueValueIds, 
                             CoreObjectStorageType.Permanent, DataObjectLoadType.Lightweight).Cast<UniqueContractPropertyValueData>()
                         .FirstOrDefault(t => (t.Hash == hash && t.Signature == signature) // proper exclusive values have the same hash and signature
-                            && t.CustomizedPropertySource.Identifier.Equals(conceptPropertySourceId)
+                            && ((IObjectIdentifier)t.CustomizedPropertySource).Identifier.Equals(conceptPropertySourceId)
                             && Equals(t.TablePropertyValue, tablePropertyValue?.Data));
 
                     // The cast to CoreObject makes the null check use CoreObject's comparison
                     // rather than the interface reference.
-                    if ((CoreObject)uniqueContractPropertyValueDataFromCache != null)
+                    if ((CoreObject)uniqueContractPropertyValueDataFromCache != (CoreObject)null)
                     {
                         return OwnershipPackageRegistry.ModelObjectsFactory.CreateUniqueContractPropertyValue(uniqueContractPropertyValueDataFromCache);
                     }
@@ -712,7 +712,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model
             // that case depends on CreateUniqueContractPropertyValue.
             return OwnershipPackageRegistry.ModelObjectsFactory.CreateUniqueContractPropertyValue(
                 uniqueContractPropertyValueDatas.FirstOrDefault(t => (t.Hash == hash && t.Signature == signature) // proper exclusive values have the same hash and signature
-                    && t.CustomizedPropertySource.Identifier.Equals(conceptPropertySourceId)
+                    && ((IObjectIdentifier)t.CustomizedPropertySource).Identifier.Equals(conceptPropertySourceId)
                     && Equals(t.TablePropertyValue, tablePropertyValue?.Data)));
         }
 
@@ -1182,7 +1182,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model
         /// <inheritdoc/>
         public IRestrictedListUserOptions CreateRestrictedListUserOptions()
         {
-            RestrictedListUserOptionsData data = _objectManager.Create<RestrictedListUserOptionsData>(CoreObjectStorageType.Permanent, null);
+            var data = _objectManager.Create<PropertiesAdditionalUserOptionsData>(CoreObjectStorageType.Permanent, null);
             return ModelObjectsFactory.CreateRestrictedListUserOptions(data);
         }
 

@@ -33,7 +33,7 @@ public static class QueriesExtensions
         return objectManager
             .Select(contractType)
             .Join(typeof(TPropertyValueOwnerData))
-            .On(contractType, nameof(ContractData.ContractRealizer));
+            .On(contractType, nameof(IContractData.ContractRealizer));
     }
 
     /// <summary>
@@ -83,7 +83,7 @@ public static class QueriesExtensions
     {
         return sourceQuery
             .Join(typeof(ReferenceData))
-            .On(typeof(CatalogData), nameof(BaseCatalogData.StandardReference));
+            .On(typeof(CatalogData), nameof(CatalogData.StandardReference));
     }
 
     /// <summary>
@@ -93,7 +93,7 @@ public static class QueriesExtensions
     {
         return sourceQuery
             .Join(typeof(ReferenceData))
-            .On(typeof(DocumentCatalogData), nameof(BaseCatalogData.StandardReference));
+            .On(typeof(DocumentCatalogData), nameof(CatalogData.StandardReference));
     }
 
     /// <summary>
@@ -103,7 +103,7 @@ public static class QueriesExtensions
     {
         return sourceQuery
             .Join(typeof(ReferenceData))
-            .On(typeof(ViewpointCatalogData), nameof(BaseCatalogData.StandardReference));
+            .On(typeof(ViewpointCatalogData), nameof(CatalogData.StandardReference));
     }
 
     /// <summary>
@@ -289,8 +289,8 @@ public static class QueriesExtensions
         return objectManager
             .Select(typeof(TRealizerData))
             .Join(typeof(ContractRealizationData))
-            .On(nameof(ContractData.ContractRealizer), typeof(TRealizerData), nameof(IModelObject.Identifier))
-            .Where(typeof(ContractRealizationData), nameof(IRealizationData.RealizedContract), ComparisonMethod.IsIn, MakeIdentifiersListBy(contracts));
+            .On(nameof(IContractData.ContractRealizer), typeof(TRealizerData), nameof(IModelObject.Identifier))
+            .Where(typeof(ContractRealizationData), nameof(IContractRealizationData.RealizedContract), ComparisonMethod.IsIn, MakeIdentifiersListBy(contracts));
     }
 
     /// <summary>

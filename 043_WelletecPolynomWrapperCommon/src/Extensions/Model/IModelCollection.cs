@@ -11,5 +11,10 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model
         /// Получить диапазон.
         /// </summary>
         IReadOnlyList<T> GetRange(int index, int count);
+
+        /// <summary>
+        /// Число элементов (одно имя для обеих базовых коллекций).
+        /// </summary>
+        new int Count { get; }
     }
 }

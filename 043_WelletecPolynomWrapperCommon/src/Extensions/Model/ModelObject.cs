@@ -69,6 +69,13 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model
             }
         }
 
+        /// <summary>
+        /// Listens to another publisher (a record or model object this one depends on).
+        /// </summary>
+        protected void SubscribeTo(IPublisher publisher) => this.SubscribeTo(publisher, DataSubscriptionInfo);
+
+        protected void UnsubscribeFrom(IPublisher publisher) => SubscriptionsManager.RemoveSubscriptions(this, publisher);
+
         protected void OnPropertyChanged(string propertyName) => EmitEvent(new PropertyChangedEvent(propertyName));
 
         public virtual void SignAllDerived()
@@ -119,6 +126,11 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model
                 return membersFactory;
             });
         }
+
+        /// <summary>
+        /// An empty collection for members the object never fills.
+        /// </summary>
+        protected IModelCollection<T> GetEmptyCollection<T>() => new ModelCollection<T>(SubscriptionsManager);
 
         public override string ToString() => $"{GetType().Name}({Identifier})";
     }

@@ -1,3 +1,5 @@
+using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Exceptions;
+using Welletec.Polynom.Engine.DataLayer;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Common.Interfaces;

@@ -41,7 +41,7 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
 
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts
 {
-    public class Concept : Definition, IConcept
+    public class Concept : Definition, IConcept, IContractInner
     {
         private readonly IAbsoluteCodeableApiObjectBehavior _absoluteCodeableApiObjectBehavior;
         private readonly ICodeableApiObjectBehavior _codeableApiObjectBehavior;
@@ -921,7 +921,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts
         {
             AbsoluteCode = _absoluteCodeableApiObjectBehavior.AggregateCodeQualifiers(
                 SuperConcept?.AbsoluteCode,
-                _codeableApiObjectBehavior.GetPrefixedCode(AbleToHaveCodeType.ThisObject));
+                _codeableApiObjectBehavior.GetPrefixedCode(AbleToHaveCodeType.Concept));
             foreach (var conceptPropertySource in ConceptPropertySources)
             {
                 if (conceptPropertySource.IsAlive)

@@ -971,7 +971,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts
 		/// <returns>Распаршенный список составляющих кода.</returns>
 		public IList<String> ParseConceptAbsoluteCode(String absoluteCode)
 		{
-			Char prefix = CodeableApiObjectBehavior.GetPrefixByTypeStatic(AbleToHaveCodeType.Concept);
+			var prefix = CodeableApiObjectBehavior.GetPrefixByTypeStatic(AbleToHaveCodeType.Concept);
 			// Components are split on "::", and empty parts from doubled or leading separators are
 			// dropped.
 			String[] components = absoluteCode.Split(new String[] { "::" }, StringSplitOptions.RemoveEmptyEntries);

@@ -355,7 +355,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts
                 PropertySourceState.SimpleProperty, storageType);
             // Registers the new source in the contract's ordered contract property sources, after
             // it has been created in the search registry.
-            _contract.CreateContractPropertySources(propertySource);
+            _contract.CreateContractPropertySources([propertySource]);
 
             return propertySource;
         }
@@ -374,7 +374,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts
 
             propertySource = _registry.SearchPackageRegistry.CreatePropertySource(_contract, linkedConceptPropertySource,
                 linkDefinitionEnd, PropertySourceState.LinkToConceptProperty, storageType);
-            _contract.CreateContractPropertySources(propertySource);
+            _contract.CreateContractPropertySources([propertySource]);
 
             return propertySource;
         }
@@ -393,7 +393,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts
 
             propertySource = _registry.SearchPackageRegistry.CreatePropertySource(_contract, propertyDefinition, linkDefinitionEnd,
                 PropertySourceState.LinkToOwnProperty, storageType);
-            _contract.CreateContractPropertySources(propertySource);
+            _contract.CreateContractPropertySources([propertySource]);
 
             return propertySource;
         }
@@ -443,7 +443,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts
             }
             // The contract entry is removed before the source itself is deleted, and listeners are
             // notified only after both steps have finished.
-            _contract.DeleteContractPropertySources(propertySource);
+            _contract.DeleteContractPropertySources([propertySource]);
             propertySource.Delete();
             _contract.OnPropertySourceDeleting();
 

@@ -12,7 +12,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Definitions
     public class DefinitionCatalogNodeLocationableObjectInfo : LocationableObjectInfo
     {
         internal IDefinitionGroup DefinitionGroup => (IDefinitionGroup)LocateableApiObject;
-        public override Location DefaultLocation => new Location(typeof(DefinitionsTree), new[] { DefinitionGroup });
+        public override Location DefaultLocation => new Location(typeof(DefinitionsTree), (ILocateableApiObject)DefinitionGroup);
 
         public DefinitionCatalogNodeLocationableObjectInfo(ILocateableApiObject locateableApiObject) : base(locateableApiObject)
         {

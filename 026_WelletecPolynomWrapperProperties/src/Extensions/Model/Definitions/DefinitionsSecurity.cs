@@ -66,7 +66,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Definitions
         /// </summary>
         private void AddedDefinitionRight(IDefinitionRight definitionRight)
         {
-            var criticalRight = new Right(read: true, write: true, execute: false);
+            var criticalRight = new Right(read: true, write: true, auto: false);
             var role = definitionRight.Subject;
             AccessControlManager.SetRight(role, Data, criticalRight);
             AccessControlManager.SetRight(role, _registry.MeasurementsModelRegistry.MeasureManager.Data, criticalRight);

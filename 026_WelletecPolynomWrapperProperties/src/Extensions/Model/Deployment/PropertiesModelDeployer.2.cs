@@ -916,11 +916,11 @@ public static partial class PropertiesModelDeployer
             commonLinkDefGroup.CreateLinkDefinition(Definitions.ProductManufacturerLinkId, "PRODUCTMANUFACTURERLINK");
         var manufacturerLinkEnd = producedByLinkDefinition.CreateLinkDefinitionEnd(
                                       new Guid("8930EEE5-6A5F-438D-9D1C-7920FC29DF89"), "Производитель",
-                                      name: "MANUFACTURERLINKEND");
+                                      code: "MANUFACTURERLINKEND");
         manufacturerLinkEnd.AddScope(manufacturerConcept);
         var productLinkEnd = producedByLinkDefinition.CreateLinkDefinitionEnd(
                                  new Guid("DB67F465-475B-49B2-B977-CDE7AEE4FB91"), "Продукция",
-                                 name: "PRODUCTLINKEND");
+                                 code: "PRODUCTLINKEND");
         productLinkEnd.AddScope(productManufacturerSupplierConcept);
         // A link end plus a property of the concept at the other end (the manufacturer logo)
         // becomes a property shown on the product concept. logoConformity must come from
@@ -1010,11 +1010,11 @@ public static partial class PropertiesModelDeployer
 
         var materialLinkDefinitionEnd = materialLinkDefinition.CreateLinkDefinitionEnd(
                                             new Guid("36ED6FE3-1061-45C0-8AFC-6B3A38684709"), "Материал",
-                                            name: "MATERIALLINKEND");
+                                            code: "MATERIALLINKEND");
         materialLinkDefinitionEnd.AddScope(materialConcept);
         materialLinkDefinitionEnd.AddScope(sortamentExConcept);
         var materialLinkDefinitionPartLibLinkDefinitionMemberEnd = materialLinkDefinition.CreateLinkDefinitionEnd(
-                    new Guid("9583B929-9198-4B2E-AE14-E4305D34F5AD"), "Изделие", name: "PARTLINKEND");
+                    new Guid("9583B929-9198-4B2E-AE14-E4305D34F5AD"), "Изделие", code: "PARTLINKEND");
         materialLinkDefinitionPartLibLinkDefinitionMemberEnd.AddScope(partLibComponentConcept);
         // The part end aggregates its material link.
         materialLinkDefinitionPartLibLinkDefinitionMemberEnd.Aggregate = true;

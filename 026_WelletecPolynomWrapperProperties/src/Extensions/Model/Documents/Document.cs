@@ -600,7 +600,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents
 
 					var query = _registry.CreateSearchQuery(DocumentData.RunTimeClass());
 					query.ConditionTree.Add(DocumentData.AttributeName, Engine.Common.Search.ComparisonMethod.Equal,
-						uniqueName);
+						uniqueName, Engine.Common.Search.LogicalOperator.And);
 					var dataList = query.Execute<IDocumentData>().ToList();
 					// The copy already carries the name it got from the base copy, so its own data
 					// is dropped from the hits; otherwise the plain name would always look taken

@@ -1,3 +1,4 @@
+using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.TableProperties;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Interfaces;

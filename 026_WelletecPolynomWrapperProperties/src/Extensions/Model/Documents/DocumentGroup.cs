@@ -176,7 +176,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents
             if (ownerType.IsInterface || ownerType.IsDocument)
             {
                 var documents = GetChildDocumentsForGetScopeItems()
-                    .Select(t => new PropertyOwnerScopeItem(t, ObjectIdGenerator)).Where(t => outScopeItems.Add(t)).ToList();
+                    .Select(t => new PropertyOwnerScopeItem(t, ObjectIdGenerator)).Where(t => outScopeItems.Add(t)).ToList<IPropertyOwnerScopeItem>();
                 if (documents.Count > 0)
                     yield return documents;
 
@@ -191,7 +191,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents
                 foreach (var files in GetChildFilesForGetScopeItems(GetChildDocumentsForGetScopeItems()))
                 {
                     var files1 = files
-                        .Select(t => new PropertyOwnerScopeItem(t, ObjectIdGenerator)).Where(t => outScopeItems.Add(t)).ToList();
+                        .Select(t => new PropertyOwnerScopeItem(t, ObjectIdGenerator)).Where(t => outScopeItems.Add(t)).ToList<IPropertyOwnerScopeItem>();
                     if (files1.Count > 0)
                         yield return files1;
                 }

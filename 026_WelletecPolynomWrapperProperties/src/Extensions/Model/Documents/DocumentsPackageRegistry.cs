@@ -53,7 +53,7 @@ public class DocumentsPackageRegistry : ModelRegistry, IDocumentsPackageRegistry
         file.Name = name;
         file.CreationDate = creationDate;
         file.ModificationDate = creationDate;
-        file.SetProtection(ProtectionTypeValues.DefaultValue);
+        file.SetProtection(default);
         file.InnerFile = innerFile;
 
         // Marks the owner as modified, because its file list changed.
@@ -118,7 +118,7 @@ public class DocumentsPackageRegistry : ModelRegistry, IDocumentsPackageRegistry
     }
 
     public IEnumerable<IFile> RequestDocumentFilesLazy(IDocument document)
-        => document.Data.Files.GetLazyObjects().Select(ModelObjectsFactory.CreateFile);
+        => document.Data.Files.GetLazyObjects<IFileData>().Select(ModelObjectsFactory.CreateFile);
 
     /// <summary>
     /// FNV-1a 32-bit hash; used only to narrow candidates, never as proof of equality.

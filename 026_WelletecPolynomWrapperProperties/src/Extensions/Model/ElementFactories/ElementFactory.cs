@@ -250,7 +250,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories
             IConceptPropertySource conceptPropertySourceCode =
                 conceptCode.GetConceptPropertySources(propDefCode)
                            .FirstOrDefault(f => !f.IsLinked);
-            String groupCode = ((IStringPropertyValue)Group.GetProperty(conceptPropertySourceCode)?.Value)?.Value;
+            String groupCode = ((IStringPropertyValue)Group.GetProperty(conceptPropertySourceCode, false)?.Value)?.Value;
             groupCode += ":" + this.Code;
             this.AbsoluteCode = _codeableApiObjectBehavior.GetPrefixedCode(AbleToHaveCodeType.ElementFactory, groupCode);
 

@@ -384,7 +384,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories
 		{
 			// A new wrapper is produced on every access from the factory reference in the data.
 			// Callers should not count on getting the same instance back.
-			get => _registry.ModelObjectsFactory.Create(Data.ElementFactory);
+			get => (IElementFactory)_registry.ModelObjectsFactory.Create(Data.ElementFactory);
 		}
 		/// <summary>
 		/// Hides the base Data with the concrete data type. The cast assumes the constructor was

@@ -214,7 +214,7 @@ public class MainObjectsFilter : IMainObjectsFilter
         ISimpleCondition condition = _propertiesModelRegistry.SearchPackageRegistry.CreateSimpleCondition(concept, propDef, CoreObjectStorageType.Transient);
         // Everything except Forbidden passes, so objects with any other applicability value stay
         // visible.
-        condition.Operation = SimpleConditionOperation.NotEqual;
+        condition.Operation = (int)Wrapper.Common.Extensions.Model.MetaInformation.Common.TextBasedComparisonOperation.NotEqual;
         condition.AssignPropertyValue(_applicabilityPackageRegistry.GetEnumPropertyValueProxy(
             ApplicabilityKind.Forbidden));
 

@@ -1,4 +1,5 @@
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas;
+using Welletec.Polynom.Common.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

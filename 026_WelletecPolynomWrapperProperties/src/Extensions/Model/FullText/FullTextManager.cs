@@ -159,8 +159,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.FullText
 
 		private void InnerObjectSpaceRefreshHandler(object sender, RefreshEventArgs args)
 		{
-			// A reset refresh carries no update package to inspect, so it is skipped.
-			if (args.Type == RefreshEventType.Reset) return;
+			// A refresh that carries no update package (a reset) has nothing to inspect, so it is skipped.
+			if (args.UpdatePackage == null) return;
 			var updatePackage = (CoreObjectUpdatePackage)args.UpdatePackage;
 
 			var modifiedOneEnds = updatePackage.ModifiedOneEnds
@@ -234,10 +234,10 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.FullText
 		{
 			switch (args.NewState)
 			{
-				case SessionState.Committed: break;
-				case SessionState.Failure:
-				case SessionState.RolledBack: Close(); break;
-				// Any session state besides committed, failure or rollback is rejected.
+				case SessionState.Active: break;
+				case SessionState.Faulted:
+				case SessionState.Disconnected: Close(); break;
+				// Any other session state is rejected.
 				default: throw new ArgumentOutOfRangeException();
 			}
 		}

@@ -13,6 +13,11 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
     {
         ILinkData Data { get; }
 
+        /// <summary>
+        /// The name of the link's definition.
+        /// </summary>
+        string Name { get; }
+
         IModelCollection<ILinkable> LinkedItems { get; }
 
         IModelCollection<ILink> DstLink { get; }

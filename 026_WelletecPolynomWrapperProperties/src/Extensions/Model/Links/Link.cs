@@ -137,7 +137,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
         public IEnumerable<ILinkable> GetLinkedItemsReferences()
         {
             var otherLinks = GetOtherLinks();
-            return _registry.LinksPackageRegistry.GetLinksLinkedItems(otherLinks);
+            return _registry.LinksPackageRegistry.GetLinksLinkedItems(otherLinks, DataObjectLoadType.Lazy);
         }
 
         public ILinkInstance GetLinkInstance(IElement linkedElement)
@@ -417,7 +417,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
                 // Factory table rows are tracked by AbsoluteCode; other items are tracked by their
                 // element's Name.
                 if (applicableLinkedItem is IElementFactoryTableRow)
-                    yield return new MemberProxy(applicableLinkedItem, nameof(ITableRow.AbsoluteCode),  SubscriptionMode.Hard);
+                    yield return new MemberProxy(applicableLinkedItem, nameof(IElementFactoryTableRow.AbsoluteCode),  SubscriptionMode.Hard);
                 else
                     yield return new MemberProxy(linkedElement, nameof(IAbleToHaveName.Name),  SubscriptionMode.Hard);
             }
@@ -461,12 +461,12 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
             // whatever is present.
             if (LinkDefinitionEnd != null)
             {
-                publishers.Add(new MemberProxy(LinkDefinitionEnd, nameof(AbstractLink.Aggregate), SubscriptionMode.Hard));
+                publishers.Add(new MemberProxy(LinkDefinitionEnd, nameof(ILinkDefinitionEnd.Aggregate), SubscriptionMode.Hard));
             }
 
             if (SourceLinkedItem != null)
             {
-                publishers.Add(new MemberProxy(SourceLinkedItem, nameof(AbstractDataObject.IsAlive), SubscriptionMode.Hard));
+                publishers.Add(new MemberProxy(SourceLinkedItem, nameof(IModelObject.IsAlive), SubscriptionMode.Hard));
             }
 
             _subscriber.SetPublishers(publishers, SubscriptionMode.Hard);

@@ -158,14 +158,14 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
         {
             // Root groups hang off the catalog and have no parent node; the overload below passes
             // a parent node and no catalog.
-            var data = _propertiesModelRegistry.DefinitionsPackageRegistry.CreateDefinitionCatalogNodeData<LinkDefGroupData>(id, catalogData: catalog, parentNodeData: null, name);
+            var data = _propertiesModelRegistry.DefinitionsPackageRegistry.CreateDefinitionCatalogNodeData<LinkDefGroupData>(id, catalog: catalog, parentNode: null, name);
             return ModelObjectsFactory.CreateLinkDefinitionCatalogNode((ILinkDefGroupData)data);
         }
 
         /// <inheritdoc/>
         public ILinkDefGroup CreateLinkDefinitionCatalogNode(Guid id, ILinkDefGroup parentNode, string name)
         {
-            var data = _propertiesModelRegistry.DefinitionsPackageRegistry.CreateDefinitionCatalogNodeData<LinkDefGroupData>(id, catalogData: null, parentNodeData: parentNode, name);
+            var data = _propertiesModelRegistry.DefinitionsPackageRegistry.CreateDefinitionCatalogNodeData<LinkDefGroupData>(id, catalog: null, parentNode: parentNode, name);
             return ModelObjectsFactory.CreateLinkDefinitionCatalogNode((ILinkDefGroupData)data);
         }
 

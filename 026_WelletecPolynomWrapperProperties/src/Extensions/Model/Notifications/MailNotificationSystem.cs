@@ -1,3 +1,4 @@
+using Welletec.Polynom.Tools.Log;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -260,7 +261,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Notifications
 
             stringBuilder.AppendLine(String.Format(StringResources.MailNotificationSystemBody, body));
 
-            _registry.EmailNotificationLogger.Info(stringBuilder.ToString());
+            Logger.Current.Info(stringBuilder.ToString());
         }
 
         /// <summary>

@@ -59,7 +59,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Notifications
         /// <summary>
         /// A new mail wrapper is created from the factory on each access.
         /// </summary>
-        public IMailNotificationSystem MailNotificationSystem => _registry.ModelObjectsFactory.CreateMailNotificationSystem(Data.MailNotificationSystem);
+        public IMailNotificationSystem MailNotificationSystem => (IMailNotificationSystem)_registry.ModelObjectsFactory.Create(Data.MailNotificationSystem);
 
         public NotificationTypes NotificationTypes
         {

@@ -21,6 +21,6 @@ public readonly struct Owners
 
         PersistentOwners = owners.Except(NonPersistentOwners).ToList();
 
-        PersistentOwnerIds = PersistentOwners.Select(t => t.Data.Identifier).ToList();
+        PersistentOwnerIds = PersistentOwners.Select(t => (object)t.Data.Identifier).ToList();
     }
 }

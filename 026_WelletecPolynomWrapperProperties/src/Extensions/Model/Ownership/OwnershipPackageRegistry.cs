@@ -114,7 +114,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership
 
                 _objectManager.FetchRoleObjects(
                     propValueOwnerDataList,
-                    runTimeClassifier.Roles["DirectPropValueData"],
+                    (IRunTimeRole)runTimeClassifier["DirectPropValueData"],
                     DataObjectLoadType.Unchanged);
 
                 // The callback is invoked between every fetch, giving the caller a point to switch
@@ -123,27 +123,27 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership
 
                 _objectManager.FetchRoleObjects(
                     propValueOwnerDataList,
-                    runTimeClassifier.Roles["ContractRealizationData"],
+                    (IRunTimeRole)runTimeClassifier["ContractRealizationData"],
                     DataObjectLoadType.Unchanged);
 
                 switchCallback?.Switch();
 
                 _objectManager.FetchRoleObjects(
                     propValueOwnerDataList,
-                    runTimeClassifier.Roles["PropDef"],
+                    (IRunTimeRole)runTimeClassifier["PropDef"],
                     DataObjectLoadType.Unchanged);
 
                 switchCallback?.Switch();
 
                 _objectManager.FetchRoleObjects(
     propValueOwnerDataList,
-    runTimeClassifier.Roles["OwnerFormulaData"],
+    (IRunTimeRole)runTimeClassifier["OwnerFormulaData"],
     DataObjectLoadType.Unchanged);
                 switchCallback?.Switch();
 
                 _objectManager.FetchRoleObjects(
                     propValueOwnerDataList,
-                    runTimeClassifier.Roles["ContractPropValueData"],
+                    (IRunTimeRole)runTimeClassifier["ContractPropValueData"],
                     DataObjectLoadType.Unchanged);
                 switchCallback?.Switch();
 
@@ -591,7 +591,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership
                 {
                     // The role is resolved per data type of the group, since role objects are
                     // defined per classifier.
-                    var role = RunTimeModelManagerFactory.GetRunTimeClassifier(item.Key)["RealizedContract"];
+                    var role = (IRunTimeRole)RunTimeModelManagerFactory.GetRunTimeClassifier(item.Key)["RealizedContract"];
                     _objectManager.FetchRoleObjects(ownersData.PersistentOwners.Select(owner => owner.Data), role, DataObjectLoadType.Unchanged);
                     foreach (IPropertyOwner owner in item)
                     {

@@ -493,7 +493,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership
 
             if (contractPropertySource.IsUnique)
                 return _registry.GetUniqueConceptPropertyValue(contractPropertySource.UniqueValuesAreaKeyId,
-                    hash, signature) == null;
+                    hash, signature, null) == null;
 
             // For table rows, a column unique within its table is checked only against rows of the
             // same owning value.
@@ -622,7 +622,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership
             // Unique registrations are updated only after the new value is stored, and before
             // listeners are told, so they see a consistent uniqueness state.
             if (contractPropertySource.IsUnique)
-                contractPropValue.UpdateUniqueValuesAssign(contractPropertySource, propertyValue);
+                contractPropValue.UpdateUniqueValuesAssign(contractPropertySource, propertyValue, null);
 
             if (_owner is ITablePropertyRow tablePropertyRow)
             {

@@ -17,13 +17,13 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership
 			// Distinct drops repeated sources, so a source listed twice appears once here and once
 			// in ContractPropertySourceIds.
 			ContractPropertySources = new List<IContractPropertySource>(qualifiers.OfType<IContractPropertySource>().Distinct());
-			ContractPropertySourceIds = new List<Object>(ContractPropertySources.Select(t => t.Identifier));
+			ContractPropertySourceIds = new List<Object>(ContractPropertySources.Select(t => (object)t.Identifier));
 
 
 			PropertyDefinitions = new List<IPropertyDefinition>(qualifiers.OfType<IPropertyDefinition>());
 			// Ids are taken from every qualifier, not only definitions, and without
 			// de-duplication, so this list can be longer than PropertyDefinitions.
-			PropertyDefinitionIds = new List<object>(qualifiers.Select(t => t.Identifier));
+			PropertyDefinitionIds = new List<object>(qualifiers.Select(t => (object)t.Identifier));
 		}
 
 		public List<IContractPropertySource> ContractPropertySources { get; }

@@ -547,7 +547,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitio
         /// </summary>
         private void UpdateAbsoluteCode()
         {
-            AbsoluteCode = _codeableApiObjectBehavior.GetPrefixedCode(AbleToHaveCodeType.PropDef);
+            AbsoluteCode = _codeableApiObjectBehavior.GetPrefixedCode(AbleToHaveCodeType.PropertyDefinition);
         }
 
         #endregion

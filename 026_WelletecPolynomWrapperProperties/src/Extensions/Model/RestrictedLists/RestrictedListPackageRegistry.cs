@@ -38,8 +38,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.RestrictedLists
         {
             var dictionary = new Dictionary<string, object>
             {
-                { PropertyNames.Name, name },
-                { PropertyNames.Code, code }
+                { nameof(RestrictedListData.Name), name },
+                { nameof(RestrictedListData.Code), code }
             };
             // The values are written at creation, so the stored object already carries its name
             // and code when it is wrapped.

@@ -91,19 +91,19 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes
             IEnumerable<IList<IPropertyOwnerScopeItem>> intersectScopeItems;
             if (this.BaseScope.IsOrdered)
             {
-                intersectScopeItems = this.Intersect<T>(this.BaseScope, this.InputScope, scopeTemporaryCacheInformation);
+                intersectScopeItems = Intersect<T>(this.BaseScope, this.InputScope, scopeTemporaryCacheInformation);
             }
             else if (this.InputScope.IsOrdered)
             {
-                intersectScopeItems = this.Intersect<T>(this.InputScope, this.BaseScope, scopeTemporaryCacheInformation);
+                intersectScopeItems = Intersect<T>(this.InputScope, this.BaseScope, scopeTemporaryCacheInformation);
             }
             else if (GetInnerScope(this.BaseScope) is FixedPropertyOwnerScope)
             {
-                intersectScopeItems = this.Intersect<T>(this.BaseScope, this.InputScope, scopeTemporaryCacheInformation);
+                intersectScopeItems = Intersect<T>(this.BaseScope, this.InputScope, scopeTemporaryCacheInformation);
             }
             else if (GetInnerScope(this.InputScope) is FixedPropertyOwnerScope)
             {
-                intersectScopeItems = this.Intersect<T>(this.InputScope, this.BaseScope, scopeTemporaryCacheInformation);
+                intersectScopeItems = Intersect<T>(this.InputScope, this.BaseScope, scopeTemporaryCacheInformation);
             }
             else
             {
@@ -118,7 +118,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes
                 }
 
                 // On equal counts the input scope drives.
-                intersectScopeItems = baseCount < inputCount ? this.Intersect<T>(this.BaseScope, this.InputScope, scopeTemporaryCacheInformation) : this.Intersect<T>(this.InputScope, this.BaseScope, scopeTemporaryCacheInformation);
+                intersectScopeItems = baseCount < inputCount ? Intersect<T>(this.BaseScope, this.InputScope, scopeTemporaryCacheInformation) : Intersect<T>(this.InputScope, this.BaseScope, scopeTemporaryCacheInformation);
             }
 
             foreach (IList<IPropertyOwnerScopeItem> scopeItems in intersectScopeItems)
@@ -367,7 +367,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes
                 }
 
                 List<IMultiGroup> validNodes = new List<IMultiGroup>();
-                List<Object> conceptIds = concept.SelfAndAllSubConcepts.Select(t => t.Id).ToList();
+                List<Object> conceptIds = concept.SelfAndAllSubConcepts.Select(t => (object)t.Id).ToList();
                 List<IMultiGroup> nodes = new List<IMultiGroup>();
 
                 // If the group itself holds matching items, only the group is queried. Otherwise

@@ -245,8 +245,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes
                         {
                             IStructureItem superConcept = firstStructureItem.IsSubFor(secondStructureItem) ? secondStructureItem : firstStructureItem;
                             IStructureItem subConcept = superConcept.Equals(firstStructureItem) ? secondStructureItem : firstStructureItem;
-                            unionOperation.SetResult(superConcept);
-                            intersectionOperation.SetResult(subConcept);
+                            unionOperation.SetResult((IPropertyOwnerScope)superConcept);
+                            intersectionOperation.SetResult((IPropertyOwnerScope)subConcept);
                         }
                     }
                 }
@@ -274,7 +274,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes
                         if (conceptAppointer.AllAppointedConcepts.Any(appointedConcept => appointedConcept.Concept.IsSubFor(concept) || appointedConcept.Concept == concept))
                         {
                             IPropertyOwnerScope superConcept = concept;
-                            IPropertyOwnerScope subConcept = conceptAppointer;
+                            IPropertyOwnerScope subConcept = (IPropertyOwnerScope)conceptAppointer;
                             unionOperation.SetResult(superConcept);
                             intersectionOperation.SetResult(subConcept);
                         }

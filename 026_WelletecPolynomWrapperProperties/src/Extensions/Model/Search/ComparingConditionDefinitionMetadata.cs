@@ -35,13 +35,13 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search
         {
             switch (_comparingConditionDefinition.CurrentType)
             {
-                // None and Verification return before binding, leaving both lists empty.
+                // None and Table return before binding, leaving both lists empty.
                 case PropertyDefinitionMixedComparisonType.None:
                     return;
                 case PropertyDefinitionMixedComparisonType.Binary:
                     FillForBinary();
                     break;
-                case PropertyDefinitionMixedComparisonType.Boolean:
+                case PropertyDefinitionMixedComparisonType.BooleanBased:
                     FillForBooleanBased();
                     break;
                 case PropertyDefinitionMixedComparisonType.Color:
@@ -50,7 +50,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search
                 case PropertyDefinitionMixedComparisonType.DateTime:
                     FillForDateTime();
                     break;
-                case PropertyDefinitionMixedComparisonType.String:
+                case PropertyDefinitionMixedComparisonType.TextBased:
                     FillForTextBased();
                     break;
                 case PropertyDefinitionMixedComparisonType.Image:
@@ -65,7 +65,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search
                 case PropertyDefinitionMixedComparisonType.Guid:
                     FillForGuid();
                     break;
-                case PropertyDefinitionMixedComparisonType.Verification:
+                case PropertyDefinitionMixedComparisonType.Table:
                     return;
                 default:
                     // A new comparison type must get its own case, otherwise constructing the

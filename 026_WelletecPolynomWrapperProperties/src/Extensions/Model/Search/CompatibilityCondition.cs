@@ -1,5 +1,6 @@
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search;
 
+using Welletec.Polynom.Engine.Core.Entity;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -94,7 +95,7 @@ public abstract class CompatibilityCondition : CustomCondition, ICompatibilityCo
         }
         else
         {
-            var complexCondition = Registry.SearchPackageRegistry.CreateComplexCondition();
+            var complexCondition = Registry.SearchPackageRegistry.CreateComplexCondition(CoreObjectStorageType.Transient);
             innerCondition = complexCondition;
             // Intersection means an object must satisfy every enabled rule, not any one of them.
             complexCondition.IntersectionType = true;

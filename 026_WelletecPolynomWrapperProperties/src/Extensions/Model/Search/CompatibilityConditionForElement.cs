@@ -50,7 +50,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search
             // The clone takes the same link end and element. First below throws
             // InvalidOperationException if the clone has no comparing condition with the same
             // definition.
-            ICompatibilityConditionForElement clone = Registry.SearchPackageRegistry.CreateCompatibilityConditionForElement(LinkDefinitionEnd, Element);
+            ICompatibilityConditionForElement clone = Registry.SearchPackageRegistry.CreateCompatibilityConditionForElement(LinkDefinitionEnd, Element, CoreObjectStorageType.Persistent);
             clone.Enabled = Enabled;
 
             foreach (IComparingCondition sourceComparingCondition in ComparingConditions)
@@ -92,7 +92,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search
             List<IPublisher> result = new List<IPublisher>();
 
             result.AddRange(GetPropertiesForConditionBy(comparingConditionDefinitionEnd.OppositeEnd.PropertyQualifiers)
-                .Select(property => new MemberProxy(property, nameof(IChangeableValueProperty.Value))));
+                .Select(property => new MemberProxy(property, nameof(IProperty.Value))));
 
             result.Add(comparingConditionDefinitionEnd.PropertyQualifiers);
 

@@ -78,7 +78,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search
 
         public override ICustomCondition MakePersistentClone()
         {
-            ICompatibilityConditionForPropValue clone = Registry.SearchPackageRegistry.CreateCompatibilityConditionForPropValue(LinkDefinitionEnd);
+            ICompatibilityConditionForPropValue clone = Registry.SearchPackageRegistry.CreateCompatibilityConditionForPropValue(LinkDefinitionEnd, CoreObjectStorageType.Persistent);
             clone.Enabled = Enabled;
 
             foreach (IComparingConditionForPropValue sourceComparingCondition in ComparingConditions)

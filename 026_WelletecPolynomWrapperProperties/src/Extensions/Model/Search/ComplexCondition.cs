@@ -49,7 +49,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search
         /// </summary>
         public override ICustomCondition MakePersistentClone()
         {
-            var copy = Registry.SearchPackageRegistry.CreateComplexCondition();
+            var copy = Registry.SearchPackageRegistry.CreateComplexCondition(CoreObjectStorageType.Persistent);
             copy.IntersectionType = IntersectionType;
             copy.Enabled = Enabled;
             foreach (var condition in Conditions)

@@ -731,7 +731,7 @@ public class PropertyConditionScope : IDisposable
 						 .Keys
 						 .Select(
 							 owner => new PropertyOwnerScopeItem(owner, ObjectIdGenerator))
-						 .ToList();
+						 .ToList<IPropertyOwnerScopeItem>();
 			IEnumerable<IPropertyOwnerScopeItem> scopeItemsForContractContainsFilteringResult;
 			if (isFastConceptPropertySourceFilteringAvailable && contract is IConcept concept)
 			{
@@ -749,7 +749,7 @@ public class PropertyConditionScope : IDisposable
 				IProperty ownerProperty = null;
 				// Owner properties are refreshed here so that values changed during the session
 				// are compared, not stale cached ones.
-				var ownerProperties = currentScopeItem.PropertyOwner.GetOwnerProperties(refresh: true);
+				var ownerProperties = currentScopeItem.PropertyOwner.GetOwnerProperties(ignoreEvents: false);
 				foreach (var propertyQualifier in propertyQualifiers)
 				{
 					ownerProperty = ownerProperties.GetProperty(propertyQualifier, true, true);

@@ -1,3 +1,4 @@
+using Welletec.Polynom.Engine.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
@@ -128,7 +129,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search
         /// </summary>
         public bool GetPropertySourceHasValues(IPropertySource propertySource)
         {
-            if (propertySource.Data.ContractPropertySources.GetLazyObjects().Any(cps => cps.ContractPropValueData.Any()))
+            if (propertySource.Data.ContractPropertySources.GetLazyObjects<IContractPropertySourceData>().Any(cps => cps.ContractPropValueData.Any()))
                 return true;
             return false;
         }
@@ -333,8 +334,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search
             var data = new Dictionary<string, object>
             {
                 { nameof(CompatibilityConditionForPropertyOwnerData.Id), id},
-                { nameof(ICompatibilityConditionForElementData.LinkDefinitionEnd), linkDefinitionEnd?.Data},
-                { nameof(ICompatibilityConditionForElementData.PropValueOwner), propertyOwner?.Data},
+                { nameof(ICompatibilityConditionForPropertyOwnerData.LinkDefinitionEnd), linkDefinitionEnd?.Data},
+                { nameof(ICompatibilityConditionForPropertyOwnerData.PropValueOwner), propertyOwner?.Data},
             };
             var dataObj = _objectManager.Create<CompatibilityConditionForPropertyOwnerData>(storageType, data);
             var wrapperObj = ModelObjectsFactory.CreateCompatibilityConditionForElement(dataObj);

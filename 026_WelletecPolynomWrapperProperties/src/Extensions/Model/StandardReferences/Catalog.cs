@@ -571,7 +571,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
                 case nameof(ICatalogData.ReverseHierarchy):
                     OnPropertyChanged(nameof(IsReverseOrder));
                     break;
-                case nameof(ICatalogData.ClassId):
+                case nameof(IMultiCatalogData.ClassId):
                     OnPropertyChanged(nameof(ClassId));
                     break;
                 case nameof(ICatalogData.Description):

@@ -98,7 +98,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
         {
             // Only linked properties are copied. The cast assumes that every linked property is
             // conceptual.
-            foreach (var property in GetOwnerProperties().Properties.Where(t => t.IsLinked).Cast<IConceptualProperty>())
+            foreach (var property in GetOwnerProperties(false).Properties.Where(t => t.IsLinked).Cast<IConceptualProperty>())
             {
                 var contractPropertySource = property.ContractPropertySource;
                 var contractPropertySourceDef = contractPropertySource.PropertySource;
@@ -332,7 +332,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
                 if (_tileImageProperties == null)
                 {
                     var checkProtectionCallback = _registry.GetCheckProtectionCallback();
-                    _tileImageProperties = new OwnerProperties.OwnerProperties(this, _registry, SubscriptionsManager,
+                    _tileImageProperties = new Ownership.OwnerProperties.OwnerProperties(this, _registry, SubscriptionsManager,
                         OwnerPropertiesOptions.Special, checkProtectionCallback);
                 }
 
@@ -881,7 +881,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
                 // concept is indexable. First() throws if that concept has no source for the name
                 // property.
                 var manager = concept.GetConceptPropertySources(prop).First().IsIndexable
-                    ? _registry.WrappersData.FullTextManager
+                    ? (FullText.FullTextManager)_registry.WrappersData.FullTextManager
                     : null;
                 string name = element.Name;
                 bool flag = false;
@@ -915,7 +915,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
                     else
                     {
                         var searchQuery = _registry.CreateSearchQuery(ElementData.RunTimeClass());
-                        searchQuery.ConditionTree.Add(ElementData.AttributeName, ComparisonMethod.StringUnconditionalEquals, checkingName);
+                        searchQuery.ConditionTree.Add(ElementData.AttributeName, ComparisonMethod.StringUnconditionalEquals, checkingName, LogicalOperator.And);
                         var resultNames = searchQuery.Execute<IElementData>().ToList();
                         // List.Remove drops only one occurrence of the copy's data. An empty
                         // result means the candidate name is free.

@@ -536,7 +536,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
 
 			// The unique id is checked again on each result, so a property owner that is not an
 			// element, or whose id differs, gives null instead of a wrong item.
-			return scope.Search<IElement>().Select(t => t.PropertyOwner).OfType<IElement>().FirstOrDefault(t => t.UniqueId == uniqueId);
+			return scope.Search<IElement>(new Scopes.ScopeTemporaryCacheInformation()).Select(t => t.PropertyOwner).OfType<IElement>().FirstOrDefault(t => t.UniqueId == uniqueId);
 		}
 	}
 }

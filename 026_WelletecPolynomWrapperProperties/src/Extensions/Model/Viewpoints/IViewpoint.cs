@@ -12,7 +12,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints;
 public interface IViewpoint
     : IPropertyOwner
     , IClassificationItem
-    , IAbleToHaveElementFactoryLocation, Wrapper.Common.Extensions.Model.Presentation.IAbleToHaveChangeableName, SerialNumbersPackage.ISerialNumberOwner, ClassIds.IAbleToHaveUniqueId, Wrapper.Common.Extensions.Model.BOSimpleProvider.ILocateableApiObject
+    , IAbleToHaveElementFactoryLocation, Wrapper.Common.Extensions.Model.Presentation.IAbleToHaveChangeableName, SerialNumbersPackage.ISerialNumberOwner, ClassIds.IAbleToHaveUniqueId, Wrapper.Common.Extensions.Model.BOSimpleProvider.ILocateableApiObject, Catalogization.Security.ISecuritableElement
 {
     /// <summary>
     /// Получает данные точки зрения.

@@ -1296,7 +1296,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints
                 // HashSet.Add returns false for an item already present, so the Where both records
                 // new items and discards duplicates in one pass.
                 List<IPropertyOwnerScopeItem> elements = viewpoints.Select(t => new PropertyOwnerScopeItem(t, _registry.CommonModelRegistry.ObjectIdGenerator)).Where(t => outScopeItems.Add(t))
-                    .ToList();
+                    .ToList<IPropertyOwnerScopeItem>();
                 // Empty batches are never yielded; a consumer can rely on every list it receives
                 // holding at least one item.
                 if (elements.Count > 0) yield return elements;

@@ -3,7 +3,7 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.BOSimpleProvider
     /// <summary>
     /// Любой локируемы объект
     /// </summary>
-    public interface ILocateableApiObject : IAbleToHaveId
+    public interface ILocateableApiObject : IAbleToHaveId, Welletec.Polynom.Engine.Common.Interfaces.IIdentificable
     {
        /// <summary>
        /// Динамическя информация об объекте

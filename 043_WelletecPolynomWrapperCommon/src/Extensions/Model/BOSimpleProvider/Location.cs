@@ -22,6 +22,11 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.BOSimpleProvider
 
         public bool IsEmpty => _content.Count == 0;
 
+        /// <summary>
+        /// The first object on the way that is of the given type, or null.
+        /// </summary>
+        public ILocateableApiObject this[Type type] => _content.FirstOrDefault(type.IsInstanceOfType);
+
         public void AddContent(ILocateableApiObject item) => _content.Add(item);
 
         /// <summary>

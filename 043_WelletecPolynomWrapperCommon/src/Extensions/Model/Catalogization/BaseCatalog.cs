@@ -38,7 +38,5 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization
                 node.Delete();
             base.Data.PrivateDelete();
         }
-
-        protected IModelCollection<T> GetEmptyCollection<T>() => new ModelCollection<T>(SubscriptionsManager);
     }
 }

@@ -204,7 +204,5 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization
             BaseParentGroup?.ExcludeOldChildFromAllChildNodesThroughoutHierarchy(this);
             base.Data.PrivateDelete();
         }
-
-        protected IModelCollection<T> GetEmptyCollection<T>() => new ModelCollection<T>(SubscriptionsManager);
     }
 }

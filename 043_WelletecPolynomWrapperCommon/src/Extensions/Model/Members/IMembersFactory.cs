@@ -46,6 +46,7 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.Members
         /// otherwise a new one is created and written back, so the owner keeps no strong reference.
         /// getPublishersFunc supplies the publishers whose changes recompute the items.
         /// </summary>
+        [OverloadResolutionPriority(1)] // calls that name no publisher func take this form
         ICalculatedCollectionMember<T> EnsureCalculatedCollectionMember<T>(ref WeakReference<ICalculatedCollectionMember<T>> weakReference, IPublisher owner, Func<IEnumerable<T>> getItemsFunc, Func<IList<IPublisher>> getPublishersFunc = null, [CallerMemberName] string propertyName = null);
         /// <summary>
         /// Same as the overload above, but with a single publisher. When the optional argument is
@@ -68,12 +69,14 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.Members
         /// List-of-publishers overload. Leaving the last argument out makes the call ambiguous with
         /// the single-publisher overload.
         /// </summary>
+        [OverloadResolutionPriority(1)] // calls that name no publisher func take this form
         ICalculatedMember<T> CreateCalculatedMemberWeakObject<T>(IPublisher owner, Func<T> getValueFunc, [CallerMemberName] string propertyName = null, Func<IList<IPublisher>> getPublishersFunc = null)
             where T : class;
         /// <summary>
         /// Only for model objects. setValueFunc lets the value be written back, and its bool result
         /// reports whether the write was taken.
         /// </summary>
+        [OverloadResolutionPriority(1)] // calls that name no publisher func take this form
         ICalculatedMember<T> CreateCalculatedMemberWeakModelObject<T>(IPublisher owner, Func<T> getValueFunc, Func<IList<IPublisher>> getPublishersFunc = null, [CallerMemberName] string propertyName = null, Func<T, bool> setValueFunc = null)
             where T : class, IModelObject;
         /// <summary>
@@ -85,6 +88,7 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.Members
         /// <summary>
         /// T has no constraint, so value types are allowed. This form is not weak.
         /// </summary>
+        [OverloadResolutionPriority(1)] // calls that name no publisher func take this form
         ICalculatedMember<T> CreateCalculatedMember<T>(IPublisher owner, Func<T> getValueFunc, [CallerMemberName] string propertyName = null, Func<IList<IPublisher>> getPublishersFunc = null, Func<T, bool> setValueFunc = null);
         /// <summary>
         /// Single-publisher form. Name the argument to keep it apart from the list overload.

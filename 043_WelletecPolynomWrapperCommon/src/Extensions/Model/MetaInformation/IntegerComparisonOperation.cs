@@ -16,6 +16,12 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation
         NotContains = 8,
         IsContained = 9,
         IsNotContained = 10,
+        // Operations the properties wrapper's integer search uses.
+        IntBetween = 11,
+        IntInclusiveBetween = 12,
+        IntBinaryAndEqualsZero = 13,
+        IntBinaryAndNotEqualsZero = 14,
+        IntEqualOrNull = 15,
         NullValue = 1024,
         AnyValue = 1025
     }

@@ -93,6 +93,8 @@ public class TreeElement : PublisherSubscriber, ILocationableObjectHolder, IIden
 
     public void SubscribeIconCode(IPublisher publisher) => Subscribe(publisher, IconCodeInfo);
 
+    // A model collection is both a publisher and a list of publishers: it is subscribed as a whole.
+    [System.Runtime.CompilerServices.OverloadResolutionPriority(1)]
     public void SubscribeChildren(IPublisher publisher) => Subscribe(publisher, ChildrenInfo);
 
     public void SubscribeChildren(IEnumerable<IPublisher> publishers)

@@ -19,4 +19,9 @@ public enum TreeFilterOptions
     FilterByName = Name,
     FilterByDescription = Description,
     FilterByCode = Code,
+    // Names the properties wrapper's tree filters use for the same options.
+    LocalCode = Code,
+    AbsCode = AbsoluteCode,
+    ClassId = ClassIdentifier,
+    ShowMembers = Name,
 }

@@ -1,3 +1,4 @@
+using Welletec.Polynom.Common.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

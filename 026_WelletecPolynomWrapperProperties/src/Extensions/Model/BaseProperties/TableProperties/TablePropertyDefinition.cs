@@ -39,7 +39,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ta
 /// <summary>
 /// Определение свойства типа "Таблица".
 /// </summary>
-public class TablePropertyDefinition : PropertyDefinition, ITablePropertyDefinition
+public class TablePropertyDefinition : PropertyDefinition, ITablePropertyDefinition, IContractInner
 {
     private readonly IContractBehavior _contractBehavior;
     private readonly IPropertyValueOwnersScopeBehavior _propertyValueOwnersScopeBehavior;
@@ -329,7 +329,7 @@ public class TablePropertyDefinition : PropertyDefinition, ITablePropertyDefinit
     /// <inheritdoc />
     public IEnumerable<IPropertyOwnerScopeItem> GetPropertyOwnerScopeItems<T>(bool simplify = false) where T : class, IPropertyOwner
     {
-        return GetPropertyOwnerScopeItems<T>(simplify, []);
+        return GetPropertyOwnerScopeItems<T>(simplify, new ScopeTemporaryCacheInformation());
     }
 
     /// <inheritdoc />
@@ -387,13 +387,13 @@ public class TablePropertyDefinition : PropertyDefinition, ITablePropertyDefinit
     public bool Contains(IPropertyOwner propertyOwner)
     {
         // An empty temporary cache is supplied, so nothing cached here outlives the call.
-        return Contains(propertyOwner, []);
+        return Contains(propertyOwner, new ScopeTemporaryCacheInformation());
     }
 
     /// <inheritdoc />
     public IEnumerable<T> GetEnumerable<T>() where T : class, IPropertyOwner
     {
-        return GetEnumerable<T>([]);
+        return GetEnumerable<T>(new ScopeTemporaryCacheInformation());
     }
 
     /// <inheritdoc />
@@ -643,7 +643,7 @@ public class TablePropertyDefinition : PropertyDefinition, ITablePropertyDefinit
 
         // When the owner has no value yet, it is created from an empty-row proxy, giving a table
         // with no rows.
-        return propValue ?? (ITablePropertyValue)propertyOwner.AssignPropertyValue(this, contract, new TablePropertyValueProxy([], Registry.CommonModelRegistry));
+        return propValue ?? (ITablePropertyValue)propertyOwner.AssignPropertyValue(this, contract, new TablePropertyValueProxy(Registry.CommonModelRegistry));
     }
 
     /// <inheritdoc />

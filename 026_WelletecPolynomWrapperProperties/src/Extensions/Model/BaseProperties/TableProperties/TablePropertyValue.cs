@@ -259,7 +259,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ta
                 var c = 0;
                 foreach (var columnProperty in properties)
                 {
-                    cellValues[c] = columnProperty.Value;
+                    cellValues[c] = (IAbstractValue)columnProperty.Value;
                     c++;
                 }
 
@@ -291,7 +291,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ta
                 {
                     if (!column.TablePropertyDefinitionColumn.IsUnique)
                     {
-                        var columnProperty = (IPropertyValue)row.GetProperty(column.TablePropertyDefinitionColumn)?.Value;
+                        var columnProperty = (IPropertyValue)row.GetProperty(column.TablePropertyDefinitionColumn, false)?.Value;
                         var columnValueProxy = columnProperty?.ToProxy();
                         
                         // Для числовых делаем конфигурированные единицы измерения с правильной точностью
@@ -320,7 +320,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ta
         private IList<IPublisher> SubscribeValue()
         {
             var publishers = new List<IPublisher> { Rows };
-            publishers.AddRange(Rows.Select(tablePropertyRow => tablePropertyRow.GetOwnerProperties()));
+            publishers.AddRange(Rows.Select(tablePropertyRow => tablePropertyRow.GetOwnerProperties(false)));
             return publishers;
         }
 

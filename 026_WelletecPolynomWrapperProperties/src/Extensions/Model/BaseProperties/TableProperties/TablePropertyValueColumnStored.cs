@@ -1,3 +1,4 @@
+using Welletec.Polynom.Common.Extensions;
 using System;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Concurrency.Package;

@@ -196,7 +196,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Te
 
             var value = propertyValue != null ? propertyValue.Value : null;
             var list = new List<ISetPropertyDefinitionItem>();
-            bool invariantCase = options.HasFlag(TextBasedComparisonOptions.InvariantCase);
+            bool invariantCase = options.HasFlag(TextBasedComparisonOptions.CaseSensitive);
             foreach (var item in propertyDefinition.Items)
             {
                 // Set items are chosen by whole-value equality for every operation, including

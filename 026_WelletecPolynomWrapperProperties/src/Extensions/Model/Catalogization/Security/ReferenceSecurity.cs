@@ -96,7 +96,7 @@ public class ReferenceSecurity : ModelObject, IReferenceSecurity
 		foreach (IReferenceRight right in Rights)
 		{
 			// Every right grants read and write on the Catalogs member but not show.
-			AccessControlManager.SetMemberRight(right.Subject, Reference.Data, "Catalogs", new Right(isRead: true, isWrite: true, isShow: false));
+			AccessControlManager.SetMemberRight(right.Subject, Reference.Data, "Catalogs", new Right(read: true, write: true, auto: false));
 		}
 		foreach (IStructureSecurity childrenCatalogSecurity in ChildrenCatalogSecurities)
 		{
@@ -134,7 +134,7 @@ public class ReferenceSecurity : ModelObject, IReferenceSecurity
 
 	private void AddedReferenceRight(IReferenceRight right)
 	{
-		AccessControlManager.SetMemberRight(right.Subject, Reference.Data, "Catalogs", new Right(isRead: true, isWrite: true, isShow: false));
+		AccessControlManager.SetMemberRight(right.Subject, Reference.Data, "Catalogs", new Right(read: true, write: true, auto: false));
 		foreach (IStructureSecurity childrenCatalogSecurity in ChildrenCatalogSecurities)
 		{
 			childrenCatalogSecurity.AddedReferenceRight(right);
@@ -157,7 +157,7 @@ public class ReferenceSecurity : ModelObject, IReferenceSecurity
 		ClearAllPermissions();
 		foreach (IReferenceRight right in Rights)
 		{
-			AccessControlManager.SetMemberRight(right.Subject, Reference.Data, "Catalogs", new Right(isRead: true, isWrite: true, isShow: false));
+			AccessControlManager.SetMemberRight(right.Subject, Reference.Data, "Catalogs", new Right(read: true, write: true, auto: false));
 		}
 	}
 

@@ -618,7 +618,7 @@ public abstract class StructureSecurity : IStructureSecurity
         foreach (var referenceRight in ReferenceSecurity!.Rights)
         {
             var accessRight = new Right(true, true, false);
-            AccessControlManager.SetRight(referenceRight.Subject!.Data!, right.Data, accessRight);
+            AccessControlManager.SetRight(referenceRight.Subject!, right.Data, accessRight);
         }
     }
 

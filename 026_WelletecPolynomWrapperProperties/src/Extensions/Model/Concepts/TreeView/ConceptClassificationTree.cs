@@ -1,3 +1,4 @@
+using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Interfaces;
@@ -147,7 +148,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.TreeView
       if (showScopeMembers)
       {
         result.AddRange(
-          concept.ContractRealizer.OrderBy(item => item.Name));
+          concept.ContractRealizer.OrderBy(item => (item as IAbleToHaveName)?.Name));
       }
     }
 

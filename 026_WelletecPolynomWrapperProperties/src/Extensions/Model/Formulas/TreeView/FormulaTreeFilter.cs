@@ -1,3 +1,4 @@
+using Welletec.Polynom.Wrapper.Common;
 using System.Collections.Generic;
 
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;

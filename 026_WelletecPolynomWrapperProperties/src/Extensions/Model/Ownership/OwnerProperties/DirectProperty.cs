@@ -143,7 +143,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerPr
 			// longer has.
 			foreach (var clone in propertiesQualifier.ClonedImpls)
 			{
-				clone.PropOwnerImpl.StaticDelete(clone.PropertyQualifier, null);
+				clone.PropOwnerImpl.StaticDelete((IContractPropertySource)clone.PropertyQualifier, null);
 			}
 		}
 
@@ -182,7 +182,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerPr
 
 			foreach (var clone in propertiesQualifier.ClonedImpls)
 			{
-				clone.PropOwnerImpl.StaticAssign(clone.PropertyQualifier, propertyValue, measureUnit, null);
+				clone.PropOwnerImpl.StaticAssign((IContractPropertySource)clone.PropertyQualifier, propertyValue, measureUnit, null);
 			}
 		}
 

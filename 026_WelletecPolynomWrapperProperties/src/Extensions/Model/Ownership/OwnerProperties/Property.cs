@@ -593,8 +593,8 @@ public abstract class Property: IProperty
 
     private void SubscribePublishers(IDictionary<SubscriptionInfo, List<IPublisher>> publishersDictionary)
     {
-        _= _defaultMemberEventHandler.SetPublishers(publishersDictionary[DefaultSubscriptionInfo]);
-        _= _writeAccessMemberEventHandler.SetPublishers(publishersDictionary[WriteAccessSubscriptionInfo]);
+        _defaultMemberEventHandler.SetPublishers(publishersDictionary[DefaultSubscriptionInfo]);
+        _writeAccessMemberEventHandler.SetPublishers(publishersDictionary[WriteAccessSubscriptionInfo]);
     }
 
     private void OnProcessDefaultEvent(IPublisher publisher, ISubscriber subscriber, SubscriptionInfo info, Event anEvent)

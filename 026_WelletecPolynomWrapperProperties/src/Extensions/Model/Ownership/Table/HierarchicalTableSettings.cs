@@ -204,7 +204,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.Table
         private IEnumerable<ITableColumnDefinition> DeriveTableColumnDefinitions()
         {
             var role = StructureItemTableSettings as ITableSettings;
-            return role?.TableColumnDefinitionData ?? Array.Empty<ITableColumnDefinition>();
+            return role?.TableColumnDefinitionData ?? (IEnumerable<ITableColumnDefinition>)Array.Empty<ITableColumnDefinition>();
         }
 
         private bool ReverseDeriveInherit(bool value)

@@ -29,7 +29,7 @@ public class ScopesTreeFilter : CoreVirtualTreeFilter
                 MultiCatalogedItemData.RunTimeClass(),
                 new Dictionary<TreeFilterOptions, IList<string>>
                 {
-                    {TreeFilterOptions.Name, new List<string> {nameof(MultiCatalogedItemData.Name)}}
+                    {TreeFilterOptions.Name, new List<string> {"Name"}}
                 }
             },
             {

@@ -278,14 +278,14 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
                 {
                     // Watching IsAlive lets the node appear once the catalog comes to exist; a
                     // null catalog is simply not watched until the node is subscribed again.
-                    list.Add(new MemberProxy(documentCatalog, nameof(IBaseInformationObject.IsAlive)));
+                    list.Add(new MemberProxy(documentCatalog, nameof(IModelObject.IsAlive)));
                 }
 
                 // Подписываемся на классификатор точек зрения: он доступен только после добавления хотя бы одной записи.
                 var viewpointCatalog = standardReference.ViewpointCatalog;
                 if (viewpointCatalog != null)
                 {
-                    list.Add(new MemberProxy(viewpointCatalog, nameof(IBaseInformationObject.IsAlive)));
+                    list.Add(new MemberProxy(viewpointCatalog, nameof(IModelObject.IsAlive)));
                 }
             }
             else
@@ -301,7 +301,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
                 var documentCatalog = standardReference.DocumentCatalog;
                 if (documentCatalog != null)
                 {
-                    list.Add(new MemberProxy(documentCatalog, nameof(IBaseInformationObject.IsAlive)));
+                    list.Add(new MemberProxy(documentCatalog, nameof(IModelObject.IsAlive)));
                 }
             }
 
@@ -311,7 +311,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
                 var viewpointCatalog = standardReference.ViewpointCatalog;
                 if (viewpointCatalog != null)
                 {
-                    list.Add(new MemberProxy(viewpointCatalog, nameof(IBaseInformationObject.IsAlive)));
+                    list.Add(new MemberProxy(viewpointCatalog, nameof(IModelObject.IsAlive)));
                 }
             }
 
@@ -830,7 +830,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
             if (innerObject is IMultiCatalogedItem item)
             {
                 location.AddContent(item.OwnerGroup);
-                location.AddContent(item.GroupPropertyOwner);
+                location.AddContent((ILocateableApiObject)item.GroupPropertyOwner);
             }
             
             // The nearest entry above the node is recorded so that paths can run through that

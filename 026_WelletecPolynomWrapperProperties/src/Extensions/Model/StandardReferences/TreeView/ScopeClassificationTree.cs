@@ -1,5 +1,6 @@
 namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.TreeView;
 
+using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;

@@ -1,3 +1,4 @@
+using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.VirtualTreeView;
@@ -11,6 +12,12 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
     internal class ScopeClassificationTreeIterator : ClassificationTreeIterator
     {
         private ScopeClassificationTree wd;
+
+        public ScopeClassificationTreeIterator(ScopeClassificationTree tree, IPropertiesModelRegistry registry)
+            : base(tree, registry)
+        {
+            wd = tree;
+        }
 
         /// <summary>
         /// Children are sorted by name at each level; dead references, catalogs and root nodes are
@@ -26,7 +33,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
 
             if (innerObject is IReference reference)
             {
-                children.AddRange(wd.GetCatalogs(reference).Where(node => node.IsAlive).OrderBy(item => item.Name));
+                children.AddRange(wd.GetCatalogs(reference).Where(node => node.IsAlive).OrderBy(item => (item as IAbleToHaveName)?.Name));
                 return;
             }
 
@@ -102,7 +109,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
                 {
                     var parentNode = baseGroup switch
                     {
-                        IMultiGroup multiGroup => multiGroup.ParentGroup,
+                        IMultiGroup multiGroup => (IIdentificable)multiGroup.ParentGroup,
                         IViewpointGroup viewpointGroup => viewpointGroup.ParentGroup,
                         _ => null
                     };
@@ -115,7 +122,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
                     {
                         var parentCatalog = baseGroup switch
                         {
-                            IMultiGroup multiGroup => multiGroup.ParentCatalog,
+                            IMultiGroup multiGroup => (IIdentificable)multiGroup.ParentCatalog,
                             IViewpointGroup viewpointGroup => viewpointGroup.ParentCatalog,
                             _ => null
                         };

@@ -15,6 +15,15 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Commo
         StartsWith = 7,
         EndsWith = 8,
         Match = 9,
+        // Operations the properties wrapper's string search uses.
+        Like = 10,
+        MatchNot = 11,
+        NotLike = 12,
+        IsNull = 13,
+        IsNullOrEmpty = 14,
+        IsUnassigned = 15,
+        SetContains = 16,
+        SetContainsAll = 17,
         Iso13399 = 13399,
         NullValue = 1024,
         AnyValue = 1025

@@ -16,6 +16,13 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.EnumW
         NotContains = 8,
         IsContained = 9,
         IsNotContained = 10,
+        // Operations the properties wrapper's enumerated-double search uses.
+        CompareSupInf = 11,
+        CompareSupIncInf = 12,
+        CompareEqNot = 13,
+        CompareNot = 14,
+        CompareNotEq = 15,
+        CompareEqup = 16,
         NullValue = 1024,
         AnyValue = 1025
     }

@@ -16,6 +16,9 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.EnumW
         NotContains = 8,
         IsContained = 9,
         IsNotContained = 10,
+        // A range of values that shares / shares no item with the enumeration.
+        Intersects = 11,
+        NotIntersects = 12,
         NullValue = 1024,
         AnyValue = 1025
     }

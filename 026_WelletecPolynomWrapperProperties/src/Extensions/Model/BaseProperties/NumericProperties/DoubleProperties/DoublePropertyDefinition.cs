@@ -133,7 +133,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Nu
                     .Join(typeof(UnmeasuredDoublePropertyValueData))
                     .On(typeof(DoublePropertyValueData), "UnmeasuredDoublePropertyValue")
                     .Where(typeof(UnmeasuredDoublePropertyValueData), "Value", ComparisonMethod.GreaterThanOrEqual, value);
-                case DoubleComparisonOperation.Equals:
+                case DoubleComparisonOperation.Equal:
                     return GetDefaultSearchQuery()
                     .Join(typeof(UnmeasuredDoublePropertyValueData))
                     .On(typeof(DoublePropertyValueData), "UnmeasuredDoublePropertyValue")

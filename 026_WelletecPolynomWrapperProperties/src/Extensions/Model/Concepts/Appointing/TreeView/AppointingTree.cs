@@ -22,7 +22,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Appointi
         /// The options start as Effective and have no setter, so every instance shows effective
         /// appointed concepts unless a derived constructor assigns the property.
         /// </summary>
-        public AppointingTree(IPropertiesModelRegistry registry, ISubscriptionsManager subscriptionsManager, IConceptAppointer conceptAppointer) : base(registry, subscriptionsManager, conceptAppointer, registry.CommonModelRegistry.ObjectIdGenerator, "AppointingTree")
+        public AppointingTree(IPropertiesModelRegistry registry, ISubscriptionsManager subscriptionsManager, IConceptAppointer conceptAppointer) : base(registry, subscriptionsManager, (IIdentificable)conceptAppointer, registry.CommonModelRegistry.ObjectIdGenerator, "AppointingTree")
         {
             Options = AppointingTreeViewOptions.Effective;
             CoreFilter = new AppointingTreeFilter(registry, this);

@@ -148,7 +148,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersT
                 // filtered.
                 if (!(_baseGroup is IElementFactoryTable))
                 {
-                    fromBaseDefinitionProperties = FilterConceptPropertySources(fromBaseDefinitionProperties);
+                    fromBaseDefinitionProperties = FilterConceptPropertySources(fromBaseDefinitionProperties).ToList();
                 }
 
                 properties.AddRange(fromBaseDefinitionProperties);

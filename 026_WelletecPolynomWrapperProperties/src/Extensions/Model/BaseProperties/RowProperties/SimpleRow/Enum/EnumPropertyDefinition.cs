@@ -190,7 +190,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                 // The comparison already ran in memory, so the query uses Equals with no options.
                 // The caller's options must not be reapplied here.
                 return registry.SearchPackageRegistry.CreateSimpleCondition(coreObjectStorageType, propertyDefinition, searchConditionTargetQualifier,
-                                                                            (int)TextBasedComparisonOperation.Equals, 0,
+                                                                            (int)TextBasedComparisonOperation.Equal, 0,
                                                                             new EnumPropertyValueProxy(new EnumItem(matchingItems.First().Value), registry.CommonModelRegistry));
             }
             var complexCondition = registry.SearchPackageRegistry.CreateComplexCondition(coreObjectStorageType);
@@ -200,7 +200,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
             foreach (var matchingItem in matchingItems)
             {
                 var condition = registry.SearchPackageRegistry.CreateSimpleCondition(coreObjectStorageType, propertyDefinition, searchConditionTargetQualifier,
-                                                                            (int)TextBasedComparisonOperation.Equals, 0,
+                                                                            (int)TextBasedComparisonOperation.Equal, 0,
                                                                             new EnumPropertyValueProxy(new EnumItem(matchingItem.Value), registry.CommonModelRegistry));
                 // A sub-condition joins the group only by having its ComplexCondition set. Without
                 // this line it would be created but left unused.
@@ -219,7 +219,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
         {
             var enumItemValueToCheckAgainstSetOfString = propertyValue?.Item?.Value;
             var matchingItems = new List<ISetPropertyDefinitionItem>();
-            var isIgnoreCaseOption = options.HasFlag(TextBasedComparisonOptions.IgnoreCasingBit);
+            var isIgnoreCaseOption = options.HasFlag(TextBasedComparisonOptions.CaseSensitive);
             foreach (var item in propertyDefinition.Items)
             {
                 if (string.Equals(enumItemValueToCheckAgainstSetOfString, item.Value, isIgnoreCaseOption ? StringComparison.InvariantCulture : StringComparison.InvariantCultureIgnoreCase))
@@ -233,7 +233,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
             switch (operation)
             {
                 // ReSharper disable PossibleMultipleEnumeration //matchingItems for Any semantic users
-                case TextBasedComparisonOperation.Equals:
+                case TextBasedComparisonOperation.Equal:
                 case TextBasedComparisonOperation.StartsWith:
                 case TextBasedComparisonOperation.EndsWith:
                     if (matchingItems.Count == 0)
@@ -324,7 +324,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
             if (matchingItems.Count == 1)
             {
                 return registry.SearchPackageRegistry.CreateSimpleCondition(coreObjectStorageType, propertyDefinition, searchConditionTargetQualifier,
-                                                                            (int)TextBasedComparisonOperation.Equals, 0,
+                                                                            (int)TextBasedComparisonOperation.Equal, 0,
                                                                             new EnumPropertyValueProxy(new EnumItem(matchingItems.First().Value), registry.CommonModelRegistry));
             }
             var complexCondition = registry.SearchPackageRegistry.CreateComplexCondition(coreObjectStorageType);
@@ -332,7 +332,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
             foreach (var matchingItem in matchingItems)
             {
                 var condition = registry.SearchPackageRegistry.CreateSimpleCondition(coreObjectStorageType, propertyDefinition, searchConditionTargetQualifier,
-                                                                            (int)TextBasedComparisonOperation.Equals, 0,
+                                                                            (int)TextBasedComparisonOperation.Equal, 0,
                                                                             new EnumPropertyValueStringProxy(matchingItem, registry.CommonModelRegistry));
                 condition.ComplexCondition = complexCondition;
             }

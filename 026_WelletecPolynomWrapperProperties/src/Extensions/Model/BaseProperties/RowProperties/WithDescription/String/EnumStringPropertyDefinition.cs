@@ -118,7 +118,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
         {
             // The default proxy holds an item with null value and description; on assignment it
             // resolves to the first allowed item, if any.
-            return new EnumPropertyValueStringProxy(new EnumStringItem(null, null), Registry.CommonModelRegistry);
+            return new EnumPropertyValueStringProxy(new Welletec.Polynom.Common.Values.EnumWithDescription.String.EnumStringItem(null, null), Registry.CommonModelRegistry);
         }
 
         /// <summary>

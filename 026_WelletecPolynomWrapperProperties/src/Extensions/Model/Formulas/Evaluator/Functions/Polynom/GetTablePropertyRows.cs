@@ -45,7 +45,7 @@ internal sealed class GetTablePropertyRows : IEvaluator
 
             // A missing owner, property or row list gives an empty array, so callers can iterate
             // without a null check.
-            args.Result = ((ITablePropertyValue)prop?.Value)?.Rows ?? Array.Empty<ITablePropertyRow>();
+            args.Result = ((ITablePropertyValue)prop?.Value)?.Rows ?? (System.Collections.Generic.IEnumerable<ITablePropertyRow>)Array.Empty<ITablePropertyRow>();
         }
     }
 }

@@ -64,7 +64,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas.Evaluato
 
             // Without a matched unit, both parts of the identifier are null values, so the result
             // carries no cover unit.
-            var coverUnitId = new MeasureUnitObjectIdentifier(coverUnit?.TypeId ?? ShortValue.NullValue, coverUnit?.ObjectId ?? ObjectId.NullValue);
+            var coverUnitId = new MeasureUnitObjectIdentifier(coverUnit?.TypeId ?? default, coverUnit?.ObjectId ?? default);
             // Each limit is the nominal plus its deviation, and the deviations are stored as
             // given, so the lower one is expected to carry its sign. For example, 10 with 0.006
             // and -0.006 gives limits 10.006 and 9.994.
