@@ -399,7 +399,7 @@ namespace Welletec.GARVANEX.Console.Components
             // The address goes to the clipboard before the request is made, so it is there even
             // when GetFileTo fails.
             await CopyToClipboard(url);
-            var result = await ConsoleFileRepo.GetFileTo(url, targetFolder);
+            (bool, string, string FileName, long RemoteSize, long CopySize, string) result = await ConsoleFileRepo.GetFileTo(url, targetFolder);
             if (result.Item1)
             {
                 // A size mismatch still counts as a received file. It is shown as a warning, not
@@ -440,7 +440,7 @@ namespace Welletec.GARVANEX.Console.Components
             // GetFile builds.
             string url = ConsoleFileRepo.GetAddress(RepoAddress(), file.RepoName, "bebebebebe.txt", file.FileSize);
 
-            var result = await ConsoleFileRepo.GetFileTo(url, targetFolder);
+            (bool, string, string FileName, long RemoteSize, long CopySize, string) result = await ConsoleFileRepo.GetFileTo(url, targetFolder);
             if (result.Item1)
             {
                 if (result.CopySize != result.RemoteSize)

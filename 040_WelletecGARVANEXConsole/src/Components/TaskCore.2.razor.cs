@@ -103,7 +103,7 @@ namespace Welletec.GARVANEX.Console.Components
 								param.ScenarioFilePath = string.Empty;
 								param.Description = selData.Package.Item.MsiName();
 								param.ProductCode = selData.Package.Item.ProductCode;
-								param.UpgradeCode = selData.Package.Item.UpgradeCode;
+								param.UpgradeCode = selData.Package.Item.UpgradeCode.ToString();
 								descMain = selData.Package.Item.MsiName() ?? "";
 
 								// ScenarioFilePath stays empty (set above) unless the scenario has
@@ -213,7 +213,9 @@ namespace Welletec.GARVANEX.Console.Components
 								param.ProductName = selData.Package.Item.Name;
 								param.ProductVersion = selData.Package.Item.Version?.ToString() ?? "";
 
+#if RECONFIGURE_INSTALLER // WinReconfigureProductParameter (041) has no Installer; the agent's reconfigure does not read one
 								param.Installer = (int)selData.Package.Item.Installer;
+#endif
 								param.Description = selData.Package.Item.InstalledProductName();
 								descMain = selData.Package.Item.InstalledProductName() ?? "";
 
@@ -258,7 +260,7 @@ namespace Welletec.GARVANEX.Console.Components
 								param.ProductName = selData.Package.Item.Name;
 								param.ProductVersion = selData.Package.Item.Version?.ToString() ?? "";
 
-								param.Installer = (int)selData.Package.Item.Installer;
+								param.Installer = (WinUninstallProductParameter.Types.Installer)(int)selData.Package.Item.Installer;
 								param.Description = descMain;
 
 								GetScript(selData.ScriptBefore.Item, param.BeforeScriptParameter, true, ref descComment);
@@ -328,8 +330,8 @@ namespace Welletec.GARVANEX.Console.Components
 								// With no Linux repository selected, the source and key lists are
 								// built for PackageFileType.Binary.
 								param.RepositorySourcesList = linRepoSrv.GetSourcesList(linRepo?.PackageFileType ?? PackageFileType.Binary);
-								param.RepositoryKeyURLsList = linRepoSrv.GetKeyURLsList(linRepo?.PackageFileType ?? PackageFileType.Binary);
-								param.PackageParameters = selData.GetParameters();
+								param.RepositoryKeyURLsList = linRepoSrv.GetKeyURLsList(linRepo?.PackageFileType ?? PackageFileType.Binary).ToList();
+								param.PackageParameters = selData.GetParameters().Select(p => p.Split('=', 2)).DistinctBy(p => p[0]).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "");
 								param.Description = descMain;
 
 								GetLinuxScript(param, param.BeforeScriptParameter, true, ref descComment);
@@ -385,7 +387,7 @@ namespace Welletec.GARVANEX.Console.Components
 								if (!param!.ScriptAddress.Empty())
 								{
 									var splitAddress = ConsoleFileRepo.GetRelativePathFromAddress(param!.ScriptAddress);
-									param.Description = splitAddress.relativePath + " Репозиторий " + splitAddress.repoName;
+									param.Description = splitAddress.Item2 + " Репозиторий " + splitAddress.Item1;
 								}
 								GetLinuxScript(null, param, null, ref descMain);
 								param.Description = descMain;

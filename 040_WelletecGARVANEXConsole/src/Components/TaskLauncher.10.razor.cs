@@ -115,7 +115,7 @@ namespace Welletec.GARVANEX.Console.Components
                             // composite one. Later steps keep the start time they inherited.
                             if (job.Composite == false || job.StepNum == 1) GetStartTime();
 
-                            job.task.Type = job.ConsoleCommandType.GetValueOrDefault();
+                            job.task.Type = (CommandType)(int)job.ConsoleCommandType.GetValueOrDefault();
                             job.task.Displayname = job.Displayname;
                             job.task.Parameters = job.Parameter == null ? "" : job.Parameter.Serialize();
                             await job.JustSaveAsync(false, con, false);

@@ -18,7 +18,7 @@ namespace Welletec.GARVANEX.Console.Components
         /// Async void event handler. It acts only on DataEventArgs that carry a ProductTask and
         /// ignores every other event.
         /// </summary>
-        async void DataHandler(object? sender, EventArgs eargs)
+        async void OnNeedTaskForProductNotify(object? sender, EventArgs eargs)
         {
             ProductTask? taskData;
             if (eargs is ConsoleCommon.DataEventArgs eData && eData.EventData is ProductTask && (taskData = (ProductTask)eData.EventData) != null)
@@ -59,10 +59,10 @@ namespace Welletec.GARVANEX.Console.Components
                         if (job.BoundedInstalledProducts) await selData.GetInstalledProducts(job, session.pgEngine);
                         if (taskData.Command == ConsoleCommandType.InstallProduct && job.Parameter is InstallProductParameter pip)
                         {
-                            var linSearch = linRepoSrv?.GetRepoItem(taskData.Name, taskData.LinuxPacket);
+                            var linSearch = linRepoSrv?.GetRepoItem(taskData.Name, (PackageFileType)taskData.LinuxPacket);
                             if (linSearch?.package != null)
                             {
-                                selData.Package.linRepo = linSearch?.repo;
+                                selData.Package.linRepo = linSearch?.repository;
                                 pip.PackageName = taskData.Name;
                             }
                             else Snackbar.Add($"Не найден в репозитории продукт {taskData.Name} ", Severity.Error);
@@ -145,7 +145,7 @@ namespace Welletec.GARVANEX.Console.Components
                                 await RefreshAsync("JustSave");
                                 if (job.StepNum <= 1) GetStartTime();
                                 // The start check is skipped while a task is being opened.
-                                if (core != null && !whenTaskOpening) await InvokeAsync(() => StartCheck());
+                                if (core != null && !whenTaskOpening) await InvokeAsync(() => ValidateTask());
                                 // A missing command type is stored as 0. Otherwise the numeric
                                 // value is carried across to CommandType unchanged.
                                 job.task.Type = (CommandType)(job.ConsoleCommandType == null ? 0 : (int)job.ConsoleCommandType.Value);

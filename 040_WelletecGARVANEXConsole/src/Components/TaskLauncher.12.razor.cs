@@ -1,4 +1,5 @@
 using Welletec.GARVANEX.Common;
+using Welletec.GARVANEX.Common.FileRepo;
 using Welletec.GARVANEX.Console.Data;
 using Welletec.GARVANEX.Grpc;
 using Microsoft.AspNetCore.Components;
@@ -6,8 +7,6 @@ using MudBlazor;
 
 namespace Welletec.GARVANEX.Console.Components
 {
-    [Route("/console/computers/tasks/launcher")]
-    [Route("/console/computers/tasks/launcher/{param}")]
     public partial class TaskLauncher : ComponentPlus, IDisposable
     {
         /// <summary>
@@ -101,9 +100,9 @@ namespace Welletec.GARVANEX.Console.Components
                                         // ignore case. A null Scenarios list yields null, and any
                                         // exception during the search is logged and treated as not
                                         // found.
-                                        scenario = selData.Package.Item.Scenarios?.ToList()?.Find(x => x.Id.Calc(param.ScenarioId)
-                                        || x.GetFullName().Equals(param.ScenarioFilePath, ignoreCase)
-                                        || !string.IsNullOrEmpty(x.ProductCode) && x.ProductCode.Equals(param.ScenarioName, ignoreCase));
+                                        scenario = selData.Package.Item.Scenarios?.ToList()?.Find(x => x.ShareFilePath.Equals(param.ScenarioFilePath, ignoreCase)
+                                        || x.FilePath.Equals(param.ScenarioFilePath, ignoreCase)
+                                        || x.ProductCode != Guid.Empty && x.ProductCode.ToString().Equals(param.ScenarioName, ignoreCase));
                                     }
                                     catch (Exception x)
                                     {
@@ -319,7 +318,7 @@ namespace Welletec.GARVANEX.Console.Components
                                 if (selData.Package.Item != null)
                                 { // анализируем продукт
                                     ProductInfo pi = new(selData.Package.Item);
-                                    ProductTreeItem tree_item = new(pi, InstallTreeIcon.Product, Checking: false);
+                                    ProductTreeItem tree_item = new(pi, InstallTreeIcon.Product, false);
                                     tree_item.GetFeatures(0, session.pgEngine, null);
                                     List<ProductTreeItem> fulllist = tree_item.GetFullList(null);
                                     if (param.ADDLOCAL.Count() > 0)
@@ -330,7 +329,7 @@ namespace Welletec.GARVANEX.Console.Components
                                             // its code, ignoring case. A name with no match is
                                             // dropped in edit mode and kept as a stub in view
                                             // mode. A name listed twice is added twice.
-                                            ProductTreeItem? value = fulllist.Find(x => x.Value is ProductFeature && (((ProductFeature)x.Value).StructName.Equals(s, ignoreCase) || ((ProductFeature)x.Value).Code.ToString().Equals(s, ignoreCase)));
+                                            ProductTreeItem? value = fulllist.Find(x => x.Value is ProductFeature && (((ProductFeature)x.Value).StructName.Equals(s, ignoreCase) || ((ProductFeature)x.Value).Name.Equals(s, ignoreCase)));
                                             if (value != null && value.Value is ProductFeature PF)
                                                 selData.ADDLOCAL.Add(PF);
                                             else if (ReadOnly)
@@ -341,7 +340,7 @@ namespace Welletec.GARVANEX.Console.Components
                                     {
                                         foreach (var s in param.REMOVE)
                                         {
-                                            ProductTreeItem? value = fulllist.Find(x => x.Value is ProductFeature && (((ProductFeature)x.Value).StructName.Equals(s, ignoreCase) || ((ProductFeature)x.Value).Code.ToString().Equals(s, ignoreCase)));
+                                            ProductTreeItem? value = fulllist.Find(x => x.Value is ProductFeature && (((ProductFeature)x.Value).StructName.Equals(s, ignoreCase) || ((ProductFeature)x.Value).Name.Equals(s, ignoreCase)));
                                             if (value != null && value.Value is ProductFeature PF)
                                                 selData.REMOVE.Add(PF);
                                             else if (ReadOnly)
@@ -413,7 +412,7 @@ namespace Welletec.GARVANEX.Console.Components
                             if (!param.ScriptAddress.Empty())
                             {
                                 // строим путь к скрипту на сервере
-                                var _par = FileRepo.ConsoleFileRepo.GetRelativePathFromAddress(param.ScriptAddress);
+                                var _par = ConsoleFileRepo.GetRelativePathFromAddress(param.ScriptAddress);
                             }
                         }
                     }
@@ -443,6 +442,7 @@ namespace Welletec.GARVANEX.Console.Components
             }
         }
 
+#if STEPS_COMPOSITE_DIALOG // another version: CompositeTaskStep.target/arg, WinRunExeArguments and DialogRun exist in no file; nothing calls it
         /// <summary>
         /// Shows one dialog per scenario step and follows the chosen next target recursively until
         /// a step is final or the user cancels. Each level awaits the next, so the first call
@@ -488,5 +488,6 @@ namespace Welletec.GARVANEX.Console.Components
                 await StepsCompositeDialog(step);
             }
         }
+#endif
     }
 }

@@ -4,7 +4,7 @@ using MudBlazor;
 
 namespace Welletec.GARVANEX.Console.Components {
     public partial class TaskLauncher {
-        private async Task ShowConditions(Common.CompositeTaskStep? step) {
+        private async Task ShowNextStepConditions(Common.CompositeTaskStep? step) {
             // Only composite jobs with a given step open the dialog.
             if (job != null && job.Composite && step != null) {
                 var prm = new DialogParameters();

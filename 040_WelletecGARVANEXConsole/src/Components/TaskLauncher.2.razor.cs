@@ -31,18 +31,18 @@ namespace Welletec.GARVANEX.Console.Components
       if (os != null)
       {
         var ecol = new EnumObservableCollection(); // типы заданий
-        ecol.ToObservableCollection<ConsoleCommandType>();
+        ecol.ToObservableCollection<ConsoleCommandType>("", false); // only Index is read (aliased values repeat): lowering the first letter of Nothing's empty name throws
 
         if (os.Unix)
         {
           // Unix gets only these command indexes, and Windows gets indexes 15 to 22 inclusive.
           // With a null OS the list is empty.
           var commandCodes = new List<int>() { 4, 5, 9, 13 };
-          foreach (var i in ecol.Items.Where(e => commandCodes.Contains(e.Index)).ToList())
+          foreach (var i in ecol.Items.Where(e => commandCodes.Contains(e.Index)).DistinctBy(e => e.Index).ToList())
             list.Add((ConsoleCommandType)i.Index);
         }
         else
-          foreach (var i in ecol.Items.Where(e => e.Index >= 15 && e.Index <= 22).ToList())
+          foreach (var i in ecol.Items.Where(e => e.Index >= 15 && e.Index <= 22).DistinctBy(e => e.Index).ToList())
             list.Add((ConsoleCommandType)i.Index);
       }
 
@@ -96,7 +96,7 @@ namespace Welletec.GARVANEX.Console.Components
       // every case.
       if (job != null && job.TaskId > 0)
       {
-        LogInfo(logger, "ReloadCompositeJob (" + source + ")");
+        CommonData.LogInfo(logger, "ReloadCompositeJob (" + source + ")");
         await job.GetTaskCommandStateAsync(session.pgEngine, con);
         job.GetComposite(con);
         var getter = new TaskGetter(session.pgEngine, logger);
@@ -275,16 +275,16 @@ namespace Welletec.GARVANEX.Console.Components
         // Autosave takes precedence over the installed-products pass. Both run in the background
         // without being awaited.
         if (Autosave)
-          _ = Task.Run(() => AutosaveJobAsync());
+          _ = Task.Run(() => AutosaveOnSelectCommandType());
         else if (job.BoundedInstalledProducts)
-          _ = Task.Run(() => BoundedInstalledProductsAsync());
+          _ = Task.Run(() => LoadInstalledProducts());
 
         job.Validate(selData);
       }
       catch (Exception ex)
       {
         if (logger != null)
-          LogError(logger, $"OnSelectCommandType({cmd}) error: {ex.Message}");
+          CommonData.LogError(logger, $"OnSelectCommandType({cmd}) error: {ex.Message}");
       }
       // Runs after errors too, since the catch does not rethrow.
       TaskCoreReload = false;

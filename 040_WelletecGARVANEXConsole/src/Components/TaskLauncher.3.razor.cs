@@ -145,7 +145,7 @@ namespace Welletec.GARVANEX.Console.Components
                     NoConnect();
                     return false;
                 }
-                return await Copy(con, full);
+                return await CopyJobAsync(con, full);
             }
         }
 
@@ -499,7 +499,7 @@ namespace Welletec.GARVANEX.Console.Components
                     if (job.Parameter is Grpc.RunScriptParameter p)
                         if (p != null)
                         {
-                            if (p.JustEmpty())
+                            if (p.Empty())
                                 return false;
                         }
                 }
@@ -735,7 +735,7 @@ namespace Welletec.GARVANEX.Console.Components
                         // its failure ends the send.
                         if (job.Sample)
                         {
-                            bool copyResult = await Copy(con, true);
+                            bool copyResult = await CopyJobAsync(con, true);
                             if (!copyResult)
                             {
                                 NoConnect();

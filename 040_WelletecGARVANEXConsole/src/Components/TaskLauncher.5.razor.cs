@@ -278,7 +278,7 @@ namespace Welletec.GARVANEX.Console.Components
 							}));
 							__builder6.CloseComponent();
 						}));
-						__builder5.AddComponentReferenceCapture(511, CaptureFilterPanelRender);
+						__builder5.AddComponentReferenceCapture(511, CaptureHostListRender);
 						__builder5.CloseComponent();
 						__builder5.AddMarkupContent(512, "\r\n\r\n\r\n\t\t\t\t");
 						__builder5.OpenComponent<MudItem>(513);
@@ -296,7 +296,7 @@ namespace Welletec.GARVANEX.Console.Components
 			{
 				__builder2.OpenComponent<MudDrawer>(1089);
 				__builder2.AddComponentParameter(1090, "Class", "mud-height-full");
-				__builder2.AddAttribute(1091, "ChildContent", (RenderFragment)BuildHostInfoDrawerContent);
+				__builder2.AddAttribute(1091, "ChildContent", (RenderFragment)BuildHostInfoDrawer);
 				__builder2.CloseComponent();
 			}
 		}

@@ -48,7 +48,7 @@ namespace Welletec.GARVANEX.Console.Components
                 __builder18.AddComponentParameter(823, "Editable", true);
                 // The picker gets a fresh nullable copy of job.StartTime on each render, so the
                 // job stays the source of the date and edits reach it only through DateChanged.
-                __builder18.AddComponentParameter(824, "Date", new DateTime?(job.StartTime));
+                __builder18.AddComponentParameter(824, "Date", job.StartTime);
                 // Creating the callback with this as receiver makes Blazor re-render this
                 // component after the handler runs, so the picker is redrawn from the updated job.
                 __builder18.AddComponentParameter(825, "DateChanged", EventCallback.Factory.Create<DateTime?>(this, new Action<DateTime?>((e) => OnDateChanged(e))));
@@ -171,7 +171,7 @@ namespace Welletec.GARVANEX.Console.Components
                 __builder11.OpenComponent<MudBlazor.MudItem>(1051);
                 __builder11.AddComponentParameter(1052, "xs", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(12));
                 __builder11.AddComponentParameter(1053, "Class", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>("d-flex align-top justify-top mud-width-full pl-5"));
-                __builder11.AddAttribute(1054, "ChildContent", (RenderFragment)(fgi));
+                __builder11.AddAttribute(1054, "ChildContent", (RenderFragment)(BuildAlerts));
                 __builder11.CloseComponent();
             }
         }
@@ -371,7 +371,7 @@ namespace Welletec.GARVANEX.Console.Components
                             if (job.Composite)
                             {
                                 __builder15.OpenComponent<MudBlazor.MudItem>(970);
-                                __builder15.AddAttribute(971, "ChildContent", (RenderFragment)(ffx));
+                                __builder15.AddAttribute(971, "ChildContent", (RenderFragment)(BuildCopyMenu));
                                 __builder15.CloseComponent();
                             }
                             else
@@ -380,7 +380,7 @@ namespace Welletec.GARVANEX.Console.Components
                                 __builder15.AddComponentParameter(999, "Delay", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<double>(0));
                                 __builder15.AddComponentParameter(1000, "Duration", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<double>(0));
                                 __builder15.AddComponentParameter(1001, "Text", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>("Создать копию задания"));
-                                __builder15.AddAttribute(1002, "ChildContent", (RenderFragment)(fgb));
+                                __builder15.AddAttribute(1002, "ChildContent", (RenderFragment)(BuildCopyFab));
                                 __builder15.CloseComponent();
                             }
                             // "Create new job" is shown to every user who is not read-only,
@@ -389,7 +389,7 @@ namespace Welletec.GARVANEX.Console.Components
                             __builder15.AddComponentParameter(1011, "Delay", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<double>(0));
                             __builder15.AddComponentParameter(1012, "Duration", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<double>(0));
                             __builder15.AddComponentParameter(1013, "Text", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>("Создать новое задание"));
-                            __builder15.AddAttribute(1014, "ChildContent", (RenderFragment)(fgd));
+                            __builder15.AddAttribute(1014, "ChildContent", (RenderFragment)(BuildNewTaskFab));
                             __builder15.CloseComponent();
                             __builder15.AddMarkupContent(1021, "\r\n\t\t\t\t\t\t\t\t\t\t\t\t\t\t\t\t");
                             // The spacer takes the remaining width so the buttons stay
@@ -405,7 +405,7 @@ namespace Welletec.GARVANEX.Console.Components
                             __builder14.AddComponentParameter(1024, "Delay", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<double>(0));
                             __builder14.AddComponentParameter(1025, "Duration", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<double>(0));
                             __builder14.AddComponentParameter(1026, "Text", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>("Остановить выполнение составного задания"));
-                            __builder14.AddAttribute(1027, "ChildContent", (RenderFragment)(fge));
+                            __builder14.AddAttribute(1027, "ChildContent", (RenderFragment)(BuildStopFab));
                             __builder14.CloseComponent();
                         }
                         else if (!job.Locked)
@@ -417,7 +417,7 @@ namespace Welletec.GARVANEX.Console.Components
                             // The tooltip is hidden when ButtonSendDesc is empty per Empty(), but
                             // the send button from fgg is still drawn inside it.
                             __builder14.AddComponentParameter(1040, "Visible", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(!ButtonSendDesc.Empty()));
-                            __builder14.AddAttribute(1041, "ChildContent", (RenderFragment)(fgg));
+                            __builder14.AddAttribute(1041, "ChildContent", (RenderFragment)(BuildSendFab));
                             __builder14.CloseComponent();
                         }
                     }));

@@ -1,4 +1,5 @@
 using System;
+using TASK_COPY = Welletec.GARVANEX.Console.Data.TASK_COPY;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection.Metadata.Ecma335;
@@ -211,7 +212,7 @@ namespace Welletec.GARVANEX.Console.Components
                         {
                             // A task that never ran (RunState none) is parsed like a copy, not as
                             // a saved run.
-                            bool blank = LookJob.TaskInfo.RunState is RunState.none;
+                            bool blank = LookJob.TaskInfo.RunState.NoStarted();
                             await ParseJob(!copy && !blank, true);
                             job.Validate(selData);
                             SubscribeOnJobEvents(job);
@@ -544,10 +545,10 @@ namespace Welletec.GARVANEX.Console.Components
                             if (anotherTask) // перешли к другой задаче составного задания -> сюда приходим или по StepClick или по GoToNextStep
                                 selData = new LauncherData(LimitedProductList, workSpace); // СОЗДАЕМ заново модель данных, для новой задачи ( при создании составного задания тоже необходимо создать новую модel ДАННЫХ)
                             else // приходим при загрузке страницы в задаче в которой состав задачи уже вьібран и какие-то параметры заполнены (выбранный ПК целей мы знаем - Redis и загрузка из БД)  
-                                selData = new LauncherData(LimitedProductList, workSpace, prev: selData); // ПРИ ЗАГРУЗКЕ СТРАНИЦЫ
+                                selData = new LauncherData(LimitedProductList, workSpace, source: selData); // ПРИ ЗАГРУЗКЕ СТРАНИЦЫ
                             job = LoadJob(lTask);
                             {
-                                await ParseJob(lTask.TaskInfo.RunState != RunState.none, anotherTask);
+                                await ParseJob(lTask.TaskInfo.RunState.Started(), anotherTask);
                                 job.Validate(selData);
                                 SubscribeOnJobEvents(job);
                                 job.OccupyHostsRequired = OccupyHostsAuto;
@@ -618,7 +619,7 @@ namespace Welletec.GARVANEX.Console.Components
                     {
                         if (step.TaskInfoResult is null)
                         {
-                            step.GetFromDB(con); // может вернуть null - если это последняя задача составного задания
+                            step.GetFromDB(); // может вернуть null - если это последняя задача составного задания
                         }
                         if (step.TaskInfoResult is not null)
                         {

@@ -29,7 +29,7 @@ namespace Welletec.GARVANEX.Console.Components
 				await CallAgent(context);
 			}));
 			__builder13.AddAttribute(226, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((RenderTreeBuilder __builder14) => {
-				__builder14.AddContent(227, context.Host);
+				__builder14.AddContent(227, context.HostName);
 			}
 			));
 			__builder13.CloseComponent();

@@ -74,7 +74,9 @@ public class HostBaseList : IDisposable
         this.workSpace.HostInsertNotify += OnHostStateChanged;
 
         MonitorNotificator.HostAgentIdChangeNotify += this.OnHostAgentIdChanged;
+        MonitorNotificator.HostStateChangeNotify += this.OnHostStateChanged;
         MonitorNotificator.HostGetSysInfoChangeNotify += this.OnHostNotify;
+        MonitorNotificator.HostGetSysInfoChangeNotify += this.OnGetSysInfoNotify;
         MonitorNotificator.HostGetNetInfoChangeNotify += this.OnHostNotify;
         MonitorNotificator.HostGetVideoInfoChangeNotify += this.OnHostNotify;
         MonitorNotificator.HostGetInstallationInfoChangeNotify += this.OnHostNotify;
@@ -98,7 +100,9 @@ public class HostBaseList : IDisposable
         this.workSpace.HostStateChangedNotify         -= this.OnHostStateChanged;
         this.workSpace.HostInsertNotify               -= this.OnHostStateChanged;
         MonitorNotificator.HostAgentIdChangeNotify -= this.OnHostAgentIdChanged;
+        MonitorNotificator.HostStateChangeNotify -= this.OnHostStateChanged;
         MonitorNotificator.HostGetSysInfoChangeNotify -= this.OnHostNotify;
+        MonitorNotificator.HostGetSysInfoChangeNotify -= this.OnGetSysInfoNotify;
         MonitorNotificator.HostGetNetInfoChangeNotify         -= this.OnHostNotify;
         MonitorNotificator.HostGetVideoInfoChangeNotify       -= this.OnHostNotify;
         MonitorNotificator.HostGetInstallationInfoChangeNotify-= this.OnHostNotify;

@@ -219,6 +219,11 @@ namespace Welletec.GARVANEX.Console.Data
             }
         }
 
+        /// <summary>
+        /// After a save the task's host list may have changed, so the installed products are read again.
+        /// </summary>
+        public Task GetInstalledProductsChanges(TaskModel job, ConsolePGSQLEngine pgEngine) => GetInstalledProducts(job, pgEngine);
+
         public async Task<StorageItem> GetInstalledProduct(WorkSpace workSpace, TaskModel job, string productCode, string productName, string productVersion, ConsolePGSQLEngine pgEngine)
         {
             var stopwatch = new Stopwatch();

@@ -60,31 +60,41 @@ namespace Welletec.GARVANEX.Console.Data
 					break;
 				case ConsoleCallbackType.ConsoleCallbackStateChange:
 					break;
+				case ConsoleCallbackType.HostUpdated:
+					CommonData.LogInfo($"Получен HostUpdated host {c.HostId}");
+					HostStateChangeNotify?.Invoke(c, new DataEventArgs(INTERNAL_EVENT.CONSOLECALLBACK, c.HostId, "MONITOR"));
+					break;
 				case ConsoleCallbackType.ConsoleCallbackAgentidChanged:
 					CommonData.ConsoleInfo($"Получен ConcoleCallbackAgentidChanged host {c.HostId}");
 					HostAgentIdChangeNotify?.Invoke(c, new DataEventArgs(INTERNAL_EVENT.CONSOLECALLBACK, c.HostId, "MONITOR"));
 					break;
 				case ConsoleCallbackType.ConsoleCallbackEvent:
+				case ConsoleCallbackType.EventRegistered:
 					CommonData.LogInfo($"Получен ConsoleCallbackEvent host {c.HostId}");
 					HostEventNotify?.Invoke(c, new DataEventArgs(INTERNAL_EVENT.CONSOLECALLBACK, c.HostId, "MONITOR"));
 					break;
 				case ConsoleCallbackType.ConsoleCallbackGetSysinfo:
+				case ConsoleCallbackType.SysSettingsUpdated:
 					CommonData.LogInfo($"Получен ConsoleCallbackGetSysinfo host {c.HostId}");
 					HostGetSysInfoChangeNotify?.Invoke(c, new DataEventArgs(INTERNAL_EVENT.CONSOLECALLBACK, c.HostId, "MONITOR"));
 					break;
 				case ConsoleCallbackType.ConsoleCallbackGetNetinfo:
+				case ConsoleCallbackType.NetSettingsUpdated:
 					CommonData.LogInfo($"Получен ConsoleCallbackGetNetinfo host {c.HostId}");
 					HostGetNetInfoChangeNotify?.Invoke(c, new DataEventArgs(INTERNAL_EVENT.CONSOLECALLBACK, c.HostId, "MONITOR"));
 					break;
 				case ConsoleCallbackType.ConsoleCallbackGetVideoinfo:
+				case ConsoleCallbackType.VideoSettingsUpdated:
 					CommonData.LogInfo($"Получен ConsoleCallbackGetVideoinfo host {c.HostId}");
 					HostGetVideoInfoChangeNotify?.Invoke(c, new DataEventArgs(INTERNAL_EVENT.CONSOLECALLBACK, c.HostId, "MONITOR"));
 					break;
 				case ConsoleCallbackType.ConsoleCallbackGetInstallationinfo:
+				case ConsoleCallbackType.InstalledProductsUpdated:
 					CommonData.LogInfo($"Получен ConsoleCallbackGetInstallationinfo host {c.HostId}");
 					HostGetInstallationInfoChangeNotify?.Invoke(c, new DataEventArgs(INTERNAL_EVENT.CONSOLECALLBACK, c.HostId, "MONITOR"));
 					break;
 				case ConsoleCallbackType.ConsoleCallbackCommand:
+				case ConsoleCallbackType.TaskUpdated:
 					CommonData.LogInfo($"Получен ConsoleCallbackCommand host {c.HostId}");
 					CommandCallbackNotify?.Invoke(c, new DataEventArgs(INTERNAL_EVENT.CONSOLECALLBACK, c.HostId, "MONITOR"));
 					break;

@@ -243,7 +243,7 @@ namespace Welletec.GARVANEX.Console.Data
             }
         }
 
-        public (WindowsRepo, StorageItem) GetRepoItem(string shareFilePath, StorageItemType itemType)
+        public (WindowsRepo repo, StorageItem item) GetRepoItem(string shareFilePath, StorageItemType itemType)
         {
             // The first used repo that holds the file wins. (null, null) is returned when none
             // does.

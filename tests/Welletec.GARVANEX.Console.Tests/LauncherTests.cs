@@ -1,0 +1,63 @@
+using System.Reflection;
+using Microsoft.AspNetCore.Components;
+using Welletec.GARVANEX.Common;
+using Welletec.GARVANEX.Console.ConsoleCommon;
+using Welletec.GARVANEX.Console.Components;
+using Welletec.GARVANEX.Console.Data;
+using Welletec.GARVANEX.Grpc;
+using Xunit;
+
+namespace Welletec.GARVANEX.Console.Tests;
+
+/// <summary>The task launcher in the build, and the monitor's callbacks reaching the console's handlers.</summary>
+public class LauncherTests
+{
+    [Fact]
+    public void Launcher_routes_stand_once_and_its_command_list_follows_the_OS()
+    {
+        var routes = typeof(Program).Assembly.GetTypes()
+            .SelectMany(t => t.GetCustomAttributes<RouteAttribute>(false).Select(r => r.Template)).ToList();
+        Assert.Empty(routes.GroupBy(r => r).Where(g => g.Count() > 1).Select(g => g.Key));
+        Assert.Equal(new[] { "/console/computers/tasks/launcher", "/console/computers/tasks/launcher/{param}" },
+            typeof(TaskLauncher).GetCustomAttributes<RouteAttribute>(false).Select(r => r.Template).Order());
+
+        var commandList = typeof(TaskLauncher).GetMethod("commandList", BindingFlags.NonPublic | BindingFlags.Instance)!;
+        var launcher = new TaskLauncher();
+        var linux = (List<ConsoleCommandType?>)commandList.Invoke(launcher, new object[] { OpSystem.Linux })!;
+        Assert.Equal(new ConsoleCommandType?[] { ConsoleCommandType.InstallProduct, ConsoleCommandType.UninstallProduct,
+            ConsoleCommandType.RunScript, ConsoleCommandType.SetConfigFile }, linux);
+        var windows = (List<ConsoleCommandType?>)commandList.Invoke(launcher, new object[] { OpSystem.Windows })!;
+        Assert.Equal(8, windows.Count);
+        Assert.Contains(ConsoleCommandType.WinRunScript, windows);
+    }
+
+    [Fact]
+    public void Monitor_callbacks_reach_the_host_and_task_handlers()
+    {
+        var got = new List<(string evt, ConsoleCallbackType type, object? data)>();
+        EventHandler On(string name) => (s, e) => got.Add((name, ((CONSOLECALLBACK)s!).Type, (e as DataEventArgs)?.EventData));
+        EventHandler state = On("state"), sys = On("sys"), inst = On("inst"), cmd = On("cmd"), evt = On("event");
+        MonitorNotificator.HostStateChangeNotify += state;
+        MonitorNotificator.HostGetSysInfoChangeNotify += sys;
+        MonitorNotificator.HostGetInstallationInfoChangeNotify += inst;
+        MonitorNotificator.CommandCallbackNotify += cmd;
+        MonitorNotificator.HostEventNotify += evt;
+        try
+        {
+            foreach (var type in new[] { ConsoleCallbackType.HostUpdated, ConsoleCallbackType.SysSettingsUpdated,
+                ConsoleCallbackType.InstalledProductsUpdated, ConsoleCallbackType.TaskUpdated, ConsoleCallbackType.EventRegistered })
+                MonitorNotificator.Notify(new CONSOLECALLBACK { Type = type, HostId = 77, SecondaryId = 5 });
+        }
+        finally
+        {
+            MonitorNotificator.HostStateChangeNotify -= state;
+            MonitorNotificator.HostGetSysInfoChangeNotify -= sys;
+            MonitorNotificator.HostGetInstallationInfoChangeNotify -= inst;
+            MonitorNotificator.CommandCallbackNotify -= cmd;
+            MonitorNotificator.HostEventNotify -= evt;
+        }
+        Assert.Equal(new[] { ("state", ConsoleCallbackType.HostUpdated), ("sys", ConsoleCallbackType.SysSettingsUpdated),
+            ("inst", ConsoleCallbackType.InstalledProductsUpdated), ("cmd", ConsoleCallbackType.TaskUpdated), ("event", ConsoleCallbackType.EventRegistered) },
+            got.Where(g => (int?)g.data == 77).Select(g => (g.evt, g.type)));
+    }
+}
