@@ -154,7 +154,11 @@ namespace Welletec.Polynom.Wrapper.Tickets
 		/// <summary>
 		/// Завершена.
 		/// </summary>
-		Completed
+		Completed,
+		/// <summary>
+		/// Завершена с опозданием.
+		/// </summary>
+		CompletedWithDelay
 	}
 	
 }

@@ -16,6 +16,7 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model
     public abstract class ModelObject : IModelObject
     {
         private static readonly SubscriptionInfo DataSubscriptionInfo = new(SubscriptionPriority.High);
+        private static readonly SubscriptionInfo DependencySubscriptionInfo = new(SubscriptionPriority.High, nameof(SubscribeTo));
         private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<IModelRegistry, IMembersFactory> MembersFactories = new();
 
         private readonly IModelRegistry _registry;
@@ -70,9 +71,10 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model
         }
 
         /// <summary>
-        /// Listens to another publisher (a record or model object this one depends on).
+        /// Listens to another publisher (a record or model object this one depends on). A member change
+        /// of such a record reaches ProcessMemberChangedEvent as one of Data does.
         /// </summary>
-        protected void SubscribeTo(IPublisher publisher) => this.SubscribeTo(publisher, DataSubscriptionInfo);
+        protected void SubscribeTo(IPublisher publisher) => this.SubscribeTo(publisher, DependencySubscriptionInfo);
 
         protected void UnsubscribeFrom(IPublisher publisher) => SubscriptionsManager.RemoveSubscriptions(this, publisher);
 
@@ -106,6 +108,10 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model
                         OnPropertyChanged(nameof(IsAlive));
                         break;
                 }
+            }
+            else if (@event is MemberEvent { Member: not null } dependencyEvent && Equals(info, DependencySubscriptionInfo))
+            {
+                ProcessMemberChangedEvent(dependencyEvent.Member.Name);
             }
 
             EventProcessingHandlerOverride(publisher, subscriber, @event);

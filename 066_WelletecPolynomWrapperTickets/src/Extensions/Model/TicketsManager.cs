@@ -139,6 +139,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
       {
         case TicketStatus.Canceled:
         case TicketStatus.Completed:
+        case TicketStatus.CompletedWithDelay:
           return true;
 
         default:

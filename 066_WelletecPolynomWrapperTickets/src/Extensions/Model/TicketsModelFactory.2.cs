@@ -152,7 +152,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
                 case ITableColumnDefinitionData tableColumnDefinitionData:
                     return CreateTableColumnDefinition(tableColumnDefinitionData);
                 case IUniqueContractPropertyValueData uniqueContractPropertyValueData:
-                    return CreateUniqueContractPropertyValue(uniqueContractPropertyValueData);
+                    return (IModelObject)CreateUniqueContractPropertyValue(uniqueContractPropertyValueData);
                 case IInheritableTableSettingsData inheritableTableSettingsData:
                     return CreateInheritableTableSettings(inheritableTableSettingsData);
                 case IUserTableSettingsData userTableSettingsData:
@@ -201,7 +201,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
                 case IDefinitionRightData definitionRight:
                     return CreateDefinitionRight(definitionRight);
                 case IDefinitionsSecurityData definitionSecurity:
-                    return CreateDefinitionsSecurity(definitionSecurity);
+                    return (IModelObject)CreateDefinitionsSecurity(definitionSecurity);
                 case IViewpointCatalogData viewpointCatalog:
                     return CreateViewpointCatalog(viewpointCatalog);
                 case IViewpointGroupData viewpointCatalogNode:
@@ -334,9 +334,9 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
                 // Notification transport settings, RabbitMQ and SSL, are created here too. They
                 // share this factory with the other model types.
                 case IRabbitMqConfigurationData rabbitMqConfiguration:
-                    return CreateRabbitMqConfiguration(rabbitMqConfiguration);
+                    return (IModelObject)CreateRabbitMqConfiguration(rabbitMqConfiguration);
                 case ISslConfigurationData sslConfiguration:
-                    return CreateSslConfiguration(sslConfiguration);
+                    return (IModelObject)CreateSslConfiguration(sslConfiguration);
                 case IUserNotificationOptionsData userNotificationOptions:
                     return CreateUserNotificationOptions(userNotificationOptions);
                 case IToastMessageData toastMessage:

@@ -1056,7 +1056,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
           path = @"\" + path;
         }
 
-        path = item.Name + path;
+        path = ((IAbleToHaveName)item).Name + path;
         item = item.ParentStructureItem;
       }
 
