@@ -30,6 +30,7 @@ namespace Welletec.Polynom.Api.Service.Implementations
     using Welletec.Polynom.Wrapper.EventLogRecords;
     using Welletec.Polynom.Wrapper.Security.Extensions.Model;
     using Resources = Welletec.Polynom.Api.Service.Resources;
+    using StringResources = Welletec.Polynom.Api.Service.Resources.StringResources;
     using Welletec.Polynom.Wrapper.Common;
     using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
     using Welletec.Polynom.Wrapper.Properties;
@@ -51,7 +52,7 @@ namespace Welletec.Polynom.Api.Service.Implementations
         {
             if (_sessionData == null)
             {
-                _sessionData = new SessionData((ConnectionOptions)options);
+                _sessionData = new SessionData(options);
             }
             return SetResponse(null, outStream);
         }
@@ -110,7 +111,7 @@ namespace Welletec.Polynom.Api.Service.Implementations
 
             _sessionData.Open(Database, _clientConnectionInfo, (SessionOptions)sessionOptions);
 
-            _sessionData.Identifier = new ApiObjectIdentifier(DataObjectTypes.Session, GlobalServiceData.ObjectIdGenerator.GetNextObjectId(DataObjectTypes.Session));
+            _sessionData.Identifier = new ApiObjectIdentifier(ObjectType.Session, GlobalServiceData.ObjectIdGenerator.GetNextObjectId((int)ObjectType.Session));
 
             var sessionImpl = SessionImpl.Create(_sessionData);
             var sessionData = sessionImpl.GetData(0);
@@ -208,7 +209,7 @@ namespace Welletec.Polynom.Api.Service.Implementations
                     GetStorageConfiguration(sessionDefinition).ToDatabaseConfiguration());
 
             _sessionData.Open(Database, _clientConnectionInfo, (SessionOptions)sessionOptionsInt);
-            _sessionData.Identifier = new ApiObjectIdentifier(DataObjectTypes.Session, GlobalServiceData.ObjectIdGenerator.GetNextObjectId(DataObjectTypes.Session));
+            _sessionData.Identifier = new ApiObjectIdentifier(ObjectType.Session, GlobalServiceData.ObjectIdGenerator.GetNextObjectId((int)ObjectType.Session));
 
             var securityManager = _sessionData.ObjectManager.PropertiesModelRegistry.SecurityModelRegistry.SecurityManager;
             return SetResponse(securityManager.CanLoginAnonymous(), outStream);
@@ -258,7 +259,7 @@ namespace Welletec.Polynom.Api.Service.Implementations
 
             IObjectSpace _objectSpace = _sessionData.ObjectSpace;
 
-            _sessionData.Identifier = new ApiObjectIdentifier(DataObjectTypes.Session, GlobalServiceData.ObjectIdGenerator.GetNextObjectId(DataObjectTypes.Session));
+            _sessionData.Identifier = new ApiObjectIdentifier(ObjectType.Session, GlobalServiceData.ObjectIdGenerator.GetNextObjectId((int)ObjectType.Session));
             var sessionImpl = SessionImpl.Create(_sessionData);
 
             _objectSpace.AccessControlManager.BeginAdministrationSession();

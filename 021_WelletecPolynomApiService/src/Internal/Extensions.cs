@@ -102,7 +102,7 @@ namespace Welletec.Polynom.Api.Service.Internal
             EnsureValidOrNull(entityImpl, formatStr, formatParams);
         }
 
-        public static void EnsureValidOrNull(this IEntityImpl? entityImpl, string formatStr, params object?[]? formatParams)
+        public static void EnsureValidOrNull(this IEntityImpl? entityImpl, [System.Runtime.CompilerServices.CallerArgumentExpression(nameof(entityImpl))] string formatStr = "", params object?[]? formatParams)
         {
             if (entityImpl == null)
             {
@@ -120,7 +120,7 @@ namespace Welletec.Polynom.Api.Service.Internal
             throw new FaultException<InvalidObjectFault>(new InvalidObjectFault(message), message);
         }
 
-        public static void EnsureValidOrNull(this IApiObject? fullMdmApiObject, string formatStr, params object?[]? formatParams)
+        public static void EnsureValidOrNull(this IApiObject? fullMdmApiObject, [System.Runtime.CompilerServices.CallerArgumentExpression(nameof(fullMdmApiObject))] string formatStr = "", params object?[]? formatParams)
         {
             if (fullMdmApiObject == null)
             {

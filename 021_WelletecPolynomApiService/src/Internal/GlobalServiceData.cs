@@ -118,7 +118,7 @@ namespace Welletec.Polynom.Api.Service.Internal
             SessionInfo session = SessionInfoFactory.Create(ConcurrencyMode.ExclusiveRead);
 
             session.UserName = "FullTextManager";
-            session.MachineName = Environment.MachineName;
+            session.MachineName = System.Environment.MachineName;
             session.ProcessName = Common.Environment.ProcessName;
 
             var objectModelManager = DatabaseServiceFactory.CreateFullModelManager();

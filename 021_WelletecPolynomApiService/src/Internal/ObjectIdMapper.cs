@@ -18,7 +18,7 @@ namespace Welletec.Polynom.Api.Service.Internal
     /// Two-way map between public ObjectType values and internal class numbers. Both maps are built
     /// once in the constructor and never changed afterwards, so lookups afterwards only read them.
     /// </summary>
-    internal class ObjectIdMapper
+    internal class ObjectIdMapper : Welletec.Polynom.Wrapper.FullMdm.Interfaces.IObjectIdMapper
     {
         /// <summary>
         /// Builds the public-to-internal map first, then derives the reverse map from it. The
@@ -27,6 +27,7 @@ namespace Welletec.Polynom.Api.Service.Internal
         /// </summary>
         public ObjectIdMapper(IObjectIdGenerator objectIdGenerator)
         {
+            _objectIdGenerator = objectIdGenerator;
             // Every public kind the API can expose needs an entry here. ToCoreIdentifier indexes
             // this map directly, so a kind left out throws KeyNotFoundException on the first
             // non-empty identifier of that kind, while TryGetShortClassId just returns false for
@@ -296,6 +297,39 @@ namespace Welletec.Polynom.Api.Service.Internal
                 : new ApiObjectIdentifier(_coreToApiDictionary[coreObjectIdentifier.TypeId], coreObjectIdentifier.ObjectId);
         }
 
+        /// <summary>
+        /// In-process API objects carry their identifier; a wrapper object (or an API object over
+        /// one) goes through its engine identifier; any other object, such as a collection, gets
+        /// an identifier of its API type numbered by the generator, kept while the object lives.
+        /// </summary>
+        public ApiObjectIdentifier GetFullMdmApiObjectIdentifier(object obj)
+        {
+            switch (obj)
+            {
+                case null:
+                    return ApiObjectIdentifier.Empty;
+                case IApiEntity apiEntity:
+                    return apiEntity.Identifier;
+                case IIdentificable identificable:
+                    return GetApiIdentifier(identificable);
+                case Welletec.Polynom.Wrapper.FullMdm.Interfaces.IWrapperHolder { Wrapper: IIdentificable wrapper }:
+                    return GetApiIdentifier(wrapper);
+            }
+
+            lock (_otherIds)
+            {
+                return (ApiObjectIdentifier)_otherIds.GetValue(obj, o =>
+                {
+                    var objectType = Welletec.Polynom.Wrapper.FullMdm.Base.ApiTypes.GetObjectType(o);
+                    return new ApiObjectIdentifier(objectType, _objectIdGenerator.GetNextObjectId((int)objectType));
+                });
+            }
+        }
+
+        public ApiObjectIdentifier ToFullMdmApiObjectIdentifier(CoreObjectIdentifier coreObjectIdentifier) => ToApiIdentifier(coreObjectIdentifier);
+
+        private readonly IObjectIdGenerator _objectIdGenerator;
+        private readonly System.Runtime.CompilerServices.ConditionalWeakTable<object, object> _otherIds = new();
         private readonly Dictionary<ObjectType, short> _apiToCoreDictionary;
         /// <summary>
         /// Keyed by int while the forward map stores short, because lookups arrive as

@@ -298,7 +298,7 @@ namespace Welletec.Polynom.Api.Service.Internal
 
       // The transaction manager and the registry refer to each other. The registry receives it
       // through SetTransactionManager because both cannot be passed in the constructors.
-      TransactionManager = new TransactionManager(fullMdmRegistry);
+      TransactionManager = new TransactionManager(this);
       fullMdmRegistry.SetTransactionManager(TransactionManager);
 
       // Factory-created API objects are cached for one minute per identifier.
@@ -570,10 +570,14 @@ namespace Welletec.Polynom.Api.Service.Internal
     /// A result of the wrong type becomes null for property owners but throws InvalidCastException
     /// for collections.
     /// </summary>
-    public T GetObjectImpl<T>(ApiObjectData objectData, bool forceCreate = true) where T : class, IEntityImpl
+    public T GetObjectImpl<T>(ApiObjectData objectData, bool forceCreate = true, bool strongType = false) where T : class, IEntityImpl
     {
       if (objectData == null)
         return null;
+
+      // With strongType an object of another type is an error instead of a null.
+      if (strongType && objectData.ObjectType != ObjectType.Collection)
+        return (T)(object)GetObjectImpl<IEntityImpl>(objectData, forceCreate);
 
       switch (objectData.ObjectType)
       {

@@ -69,7 +69,7 @@ namespace Welletec.Polynom.Api.Service.Internal
 			return EventLogRecordsModelRegistry.GetObjects(apiObjectIdentifiers.Select((ApiObjectIdentifier t) => ObjectIdMapper.ToCoreIdentifier(this.ApiObjectIdentifierConverter.CreateFullMdmApiObjectIdentifier(t))), DataObjectLoadType.Full);
 		}
 
-		public ApiObjectData GetObjectData<TObject, TImpl>(TObject obj) where TObject : IIdentificable where TImpl : ObjectImpl
+		public ApiObjectData GetObjectData<TObject, TImpl>(TObject obj) where TObject : class where TImpl : ObjectImpl
 		{
 			if (obj == null)
 			{

@@ -34,7 +34,7 @@ namespace Welletec.Polynom.Api.Service.Internal
         /// Null when the object manager has no object space. The callers use "!" and throw on null,
         /// except Dispose, which checks for it.
         /// </summary>
-        private ModelTransactionManager? Manager => _objectManager.ObjectSpace?.EnsureWrappersData().TransactionManager;
+        private ModelTransactionManager? Manager => _objectManager.ObjectSpace?.EnsureWrappersData(_objectManager.PropertiesModelRegistry).TransactionManager;
 
         /// <summary>
         /// Must run before any other method. It sets the logger that the others dereference with
@@ -126,8 +126,8 @@ namespace Welletec.Polynom.Api.Service.Internal
             var propertiesModelRegistry = _objectManager.PropertiesModelRegistry;
 
             //Ищем автозаполняемые свойства
-            var currentDateTimeStringPropertyValueProxy = new DateTimePropertyValueProxy(DateTime.Now, true);
-            var currentUserStringPropertyValueProxy = new StringPropertyValueProxy(GetUserInfo(propertiesModelRegistry.SecurityModelRegistry.SecurityManager.CurrentUser));
+            var currentDateTimeStringPropertyValueProxy = new DateTimePropertyValueProxy(DateTime.Now, true, propertiesModelRegistry.CommonModelRegistry);
+            var currentUserStringPropertyValueProxy = new StringPropertyValueProxy(GetUserInfo(propertiesModelRegistry.SecurityModelRegistry.SecurityManager.CurrentUser), propertiesModelRegistry.CommonModelRegistry);
             foreach (var autoModifiedObject in eventArgs.AutoModifiedObjectSet.OfType<IPropertyOwner>())
             {
                 if (!autoModifiedObject.IsAlive) continue; // если объект мертв

@@ -6,6 +6,7 @@ using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Api.Service.Internal.EventLog;
+using Meta = Welletec.Polynom.Api.Metadata.Meta;
 using IConceptAppointer = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Appointing.IConceptAppointer;
 using IAppointedConcept = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Appointing.IAppointedConcept;
 

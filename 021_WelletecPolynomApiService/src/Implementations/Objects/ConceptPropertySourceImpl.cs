@@ -11,6 +11,7 @@ using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Api;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
+using Meta = Welletec.Polynom.Api.Metadata.Meta;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 

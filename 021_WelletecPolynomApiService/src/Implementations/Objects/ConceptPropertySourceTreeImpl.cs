@@ -10,6 +10,7 @@ using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
+using Meta = Welletec.Polynom.Api.Metadata.Meta;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 

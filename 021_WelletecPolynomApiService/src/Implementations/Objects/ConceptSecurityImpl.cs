@@ -8,6 +8,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
     using Welletec.Polynom.Api.Service.Internal;
     using Welletec.Polynom.Wrapper.Common.Extensions.Model;
     using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security;
+    using Meta = Welletec.Polynom.Api.Metadata.Meta;
     #region Класс secu.объекта
 
     /// <summary>

@@ -12,6 +12,7 @@ using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Wrapper.Common.Extensions;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
+using Meta = Welletec.Polynom.Api.Metadata.Meta;
 using ObjectType = Welletec.Polynom.Api.ObjectType;
 namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 

@@ -5,6 +5,7 @@ using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Objects;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
+using Meta = Welletec.Polynom.Api.Metadata.Meta;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 

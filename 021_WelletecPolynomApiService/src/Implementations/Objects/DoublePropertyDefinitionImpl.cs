@@ -7,6 +7,7 @@ using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Api;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
+using Welletec.Polynom.Api.Service.Internal;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 

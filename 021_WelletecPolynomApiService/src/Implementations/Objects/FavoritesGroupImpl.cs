@@ -57,7 +57,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             if (base.ExecuteOperation(operationImpl, index))
                 return true;
 
-            if (Meta.Meta.IntfPropertyOwnerScope.GetEnumerableWithTypesT.Match(index))
+            if (Meta.IntfPropertyOwnerScope.GetEnumerableWithTypesT.Match(index))
             {
                 // The client sends the element type as an integer ObjectType code, which is mapped
                 // to a runtime type for the generic call.
@@ -79,14 +79,14 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 return operationImpl.ReturnResult(b);
             }
 
-            if (Meta.Meta.IntfPropertyOwnerScope.GetPropertyOwnerScopeItemsWithTypesTBySimplify.Match(index))
+            if (Meta.IntfPropertyOwnerScope.GetPropertyOwnerScopeItemsWithTypesTBySimplify.Match(index))
             {
                 var simplyfy = operationImpl.GetParam<bool>(0);
                 var result = FavoritesGroup.GetPropertyOwnerScopeItems<IPropertyOwner>(simplyfy);
                 return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(result));
             }
 
-            if (Meta.Meta.IntfPropertyOwnerScope.ExceptByScope.Match(index))
+            if (Meta.IntfPropertyOwnerScope.ExceptByScope.Match(index))
             {
                 // A null scope is passed on as null; only a supplied scope is validated, under the
                 // name reported back on failure.
@@ -98,7 +98,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(result));
             }
 
-            if (Meta.Meta.IntfPropertyOwnerScope.IntersectByScope.Match(index))
+            if (Meta.IntfPropertyOwnerScope.IntersectByScope.Match(index))
             {
                 var paramScope = operationImpl.GetParamImpl<IPropertyOwnerScopeImpl>(0);
                 if (paramScope != null)
@@ -108,7 +108,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(result));
             }
 
-            if (Meta.Meta.IntfPropertyOwnerScope.UnionByScope.Match(index))
+            if (Meta.IntfPropertyOwnerScope.UnionByScope.Match(index))
             {
                 var paramScope = operationImpl.GetParamImpl<IPropertyOwnerScopeImpl>(0);
                 if (paramScope != null)
@@ -118,7 +118,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(result));
             }
 
-            if (Meta.Meta.IntfPropertyOwnerScope.LinkedWithByScopeAndOptions.Match(index))
+            if (Meta.IntfPropertyOwnerScope.LinkedWithByScopeAndOptions.Match(index))
             {
                 var paramProperyOwnerScope = operationImpl.GetParamImpl<IPropertyOwnerScopeImpl>(0);
                 if (paramProperyOwnerScope != null)
@@ -133,7 +133,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(result));
             }
 
-            if (Meta.Meta.IntfFavoritesStructureItem.CreateFavoritesGroupByNameAndId.Match(index))
+            if (Meta.IntfFavoritesStructureItem.CreateFavoritesGroupByNameAndId.Match(index))
             {
                 var nameParam = operationImpl.GetParam<string>(0);
                 // A null id is passed through as null.
@@ -144,7 +144,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             }
 
 
-            if (Meta.Meta.IntfFavoritesStructureItem.AddFavoriteByAbleToBeFavorite.Match(index))
+            if (Meta.IntfFavoritesStructureItem.AddFavoriteByAbleToBeFavorite.Match(index))
             {
                 // Favourite operations take the item as an optional parameter; only a non-null one
                 // is validated before its wrapper is used.
@@ -156,7 +156,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 return operationImpl.ReturnResult(result);
             }
 
-            if (Meta.Meta.IntfFavoritesStructureItem.RemoveFavoriteByAbleToBeFavorite.Match(index))
+            if (Meta.IntfFavoritesStructureItem.RemoveFavoriteByAbleToBeFavorite.Match(index))
             {
                 var ableToBeFavoriteParam = operationImpl.GetParamImpl<IAbleToBeFavoriteImpl>(0);
                 if (ableToBeFavoriteParam != null)
@@ -166,7 +166,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 return operationImpl.ReturnResult(result);
             }
 
-            if (Meta.Meta.IntfFavoritesStructureItem.IsThereFavoriteHereOrBelowByAbleToBeFavorite.Match(index))
+            if (Meta.IntfFavoritesStructureItem.IsThereFavoriteHereOrBelowByAbleToBeFavorite.Match(index))
             {
                 var ableToBeFavoriteParam = operationImpl.GetParamImpl<IAbleToBeFavoriteImpl>(0);
                 if (ableToBeFavoriteParam != null)
@@ -176,7 +176,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 return operationImpl.ReturnResult(result);
             }
 
-            if (Meta.Meta.IntfFavoritesStructureItem.RemoveFavoriteHereOrBelowByAbleToBeFavorite.Match(index))
+            if (Meta.IntfFavoritesStructureItem.RemoveFavoriteHereOrBelowByAbleToBeFavorite.Match(index))
             {
                 var ableToBeFavoriteParam = operationImpl.GetParamImpl<IAbleToBeFavoriteImpl>(0);
                 if (ableToBeFavoriteParam != null)
@@ -186,14 +186,14 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 return operationImpl.ReturnResult(result);
             }
 
-            if (Meta.Meta.IntfDeleteableApiObject.Delete.Match(index))
+            if (Meta.IntfDeleteableApiObject.Delete.Match(index))
             {
                 // Delete returns nothing, so the client gets a void result.
                 FavoritesGroup.Delete();
                 return operationImpl.ReturnVoid();
             }
 
-            if (Meta.Meta.IntfPropertyOwnerScope.ContainsByPropertyOwner.Match(index))
+            if (Meta.IntfPropertyOwnerScope.ContainsByPropertyOwner.Match(index))
             {
                 var propertyOwnerParam = operationImpl.GetParamImpl<IPropertyOwnerImpl>(0);
                 if (propertyOwnerParam != null)
@@ -203,7 +203,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 return operationImpl.ReturnResult(result);
             }
 
-            if (Meta.Meta.FavoritesGroup.MoveToByTargetStructureItem.Match(index))
+            if (Meta.FavoritesGroup.MoveToByTargetStructureItem.Match(index))
             {
                 // A null target is forwarded to MoveTo as null.
                 var targetStructureItemParam = operationImpl.GetParamImpl<IFavoritesStructureItemImpl>(0);
@@ -215,7 +215,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 return operationImpl.ReturnVoid();
             }
 
-            if (Meta.Meta.FavoritesGroup.CanMoveToByTargetStructureItem.Match(index))
+            if (Meta.FavoritesGroup.CanMoveToByTargetStructureItem.Match(index))
             {
                 var targetStructureItemParam = operationImpl.GetParamImpl<IFavoritesStructureItemImpl>(0);
                 if (targetStructureItemParam != null)
@@ -225,7 +225,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 return operationImpl.ReturnResult(result);
             }
 
-            if (Meta.Meta.IntfPropertyOwnerScope.ToCollectionWithTypesT.Match(index))
+            if (Meta.IntfPropertyOwnerScope.ToCollectionWithTypesT.Match(index))
             { 
                 var typesFromParam = operationImpl.GetParam<int>(0);
                 var realType = ObjectManager.GetTypeFromObjectType(((ObjectType)typesFromParam));
@@ -254,13 +254,13 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             if (base.GetMemberCollection(operationImpl, index, collectionId))
                 return true;
 
-            if (Meta.Meta.IntfFavoritesStructureItem.FavoritesGroups.Match(index))
+            if (Meta.IntfFavoritesStructureItem.FavoritesGroups.Match(index))
             {
                 var collectionImpl = new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, FavoritesGroup.FavoritesGroups, collectionId);
                 return collectionImpl.IsAlive();
             }
 
-            if (Meta.Meta.IntfFavoritesStructureItem.Favorites.Match(index))
+            if (Meta.IntfFavoritesStructureItem.Favorites.Match(index))
             {
                 var collectionImpl = new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, FavoritesGroup.Favorites, collectionId);
                 return collectionImpl.IsAlive();
@@ -276,13 +276,13 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
             // This match also takes FavoritesGroup, as the property belongs to a shared interface
             // and its index is resolved for this type.
-            if (Meta.Meta.IntfFavoritesStructureItem.BelongsToCurrentUser.Match(Meta.Meta.FavoritesGroup, index))
+            if (Meta.IntfFavoritesStructureItem.BelongsToCurrentUser.Match(Meta.FavoritesGroup, index))
             {
                 value = FavoritesGroup.BelongsToCurrentUser;
                 return true;
             }
 
-            if (Meta.Meta.FavoritesGroup.ParentCatalog.Match(index))
+            if (Meta.FavoritesGroup.ParentCatalog.Match(index))
             {
                 // Object-valued properties go out as API object data rather than the wrapper
                 // itself.
@@ -290,7 +290,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 return true;
             }
 
-            if (Meta.Meta.FavoritesGroup.ParentGroup.Match(index))
+            if (Meta.FavoritesGroup.ParentGroup.Match(index))
             {
                 value = ObjectManager.GetApiObjectData(FavoritesGroup.ParentGroup);
                 return true;
@@ -308,7 +308,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
             // Name is a shared-interface property, so its index is resolved against
             // FavoritesGroup.
-            if (Meta.Meta.IntfAbleToHaveChangeableName.Name.Match(Meta.Meta.FavoritesGroup, index))
+            if (Meta.IntfAbleToHaveChangeableName.Name.Match(Meta.FavoritesGroup, index))
             {
                 var currentValue = FavoritesGroup.Name;
                 // A non-string value fails this cast with an invalid cast exception.
@@ -340,15 +340,15 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 case nameof(FavoritesGroup.BelongsToCurrentUser):
                     // The interface-level property needs the owning type to resolve its index,
                     // matching how GetValue reads it.
-                    EnqueuePropertyEvent(Meta.Meta.FavoritesGroup, Meta.Meta.IntfFavoritesStructureItem.BelongsToCurrentUser);
+                    EnqueuePropertyEvent(Meta.FavoritesGroup, Meta.IntfFavoritesStructureItem.BelongsToCurrentUser);
                     break;
 
                 case nameof(FavoritesGroup.ParentCatalog):
-                    EnqueuePropertyEvent(Meta.Meta.FavoritesGroup.ParentCatalog);
+                    EnqueuePropertyEvent(Meta.FavoritesGroup.ParentCatalog);
                     break;
 
                 case nameof(FavoritesGroup.ParentGroup):
-                    EnqueuePropertyEvent(Meta.Meta.FavoritesGroup.ParentGroup);
+                    EnqueuePropertyEvent(Meta.FavoritesGroup.ParentGroup);
                     break;
             }
 

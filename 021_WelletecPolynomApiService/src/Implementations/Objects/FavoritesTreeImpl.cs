@@ -32,7 +32,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             if (base.GetValue(index, out value))
                 return true;
 
-            if (Meta.Meta.FavoritesTree.Options.Match(index))
+            if (Meta.FavoritesTree.Options.Match(index))
             {
                 // Options is sent to the client as its integer value, not as the enum.
                 value = (int)FavoritesTree.Options;
@@ -64,7 +64,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             {
                 // Keeps the Options change event in step with the Options value read in GetValue.
                 case nameof(FavoritesTree.Options):
-                    EnqueuePropertyEvent(Meta.Meta.FavoritesTree.Options);
+                    EnqueuePropertyEvent(Meta.FavoritesTree.Options);
                     break;
             }
 

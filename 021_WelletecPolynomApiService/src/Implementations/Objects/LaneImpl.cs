@@ -6,6 +6,7 @@ using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Subscriptions;
+using Meta = Welletec.Polynom.Api.Metadata.Meta;
 
 using FullMdmWrapper = Welletec.Polynom.Api;
 

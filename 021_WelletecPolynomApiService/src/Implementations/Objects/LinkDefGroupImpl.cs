@@ -7,6 +7,7 @@ using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Api;
+using Meta = Welletec.Polynom.Api.Metadata.Meta;
 
 using FullMdmWrapper = Welletec.Polynom.Api;
 

@@ -10,6 +10,7 @@ using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Api;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
+using Meta = Welletec.Polynom.Api.Metadata.Meta;
 using IWrapperPropertyOwner = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IPropertyOwner;
 using IWrapperPropertyValueOwner = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IPropertyValueOwner;
 using IPropertyQualifier = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IPropertyQualifier;

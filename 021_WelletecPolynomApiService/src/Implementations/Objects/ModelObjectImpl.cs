@@ -31,7 +31,7 @@ internal abstract class ModelObjectImpl : ObjectImpl
         : base(objectManager, objectMeta, objectManager.ApiObjectIdentifierConverter.CreateApiObjectIdentifier(objectManager.ObjectIdMapper.GetFullMdmApiObjectIdentifier(modelObject)), acceptMessages)
     {
         ModelObject = modelObject;
-        SubscribeTo(ModelObject);
+        SubscribeTo(ModelObject.Publisher);
     }
 
     protected override bool GetValue(byte index, out object? value)
@@ -76,7 +76,7 @@ internal abstract class ModelObjectImpl : ObjectImpl
                     if (!ModelObject.IsAlive())
                         ProcessStateChanged(ApiObjectState.Deleted);
                     break;
-                case nameof(IApiObject.ObjectState):
+                case nameof(IModelObject.ObjectState):
                 case nameof(IApiObject.WriteAccess):
                     ProcessStateChanged();
                     break;

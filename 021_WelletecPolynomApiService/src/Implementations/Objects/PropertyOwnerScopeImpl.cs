@@ -19,6 +19,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
     using Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
     using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints;
     using IPropertyOwnerScope = Welletec.Polynom.Api.IPropertyOwnerScope;
+    using IUnionPropertyOwnerScope = Welletec.Polynom.Wrapper.FullMdm.Interfaces.IUnionPropertyOwnerScope;
     using LinkedWithOptions = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes.LinkedWithOptions;
 
     // ReSharper disable once CheckNamespace

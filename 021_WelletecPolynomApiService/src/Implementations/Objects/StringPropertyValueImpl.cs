@@ -9,6 +9,7 @@ using Welletec.Polynom.Wrapper.FullMdm;
 using Welletec.Polynom.Api;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Api;
+using Meta = Welletec.Polynom.Api.Metadata.Meta;
 
 #pragma warning disable CS0108 // Член скрывает унаследованный член: отсутствует новое ключевое слово.
 #pragma warning disable CS1591 // В связи с отсутствием комментария XML для открытого видимого типа или члена

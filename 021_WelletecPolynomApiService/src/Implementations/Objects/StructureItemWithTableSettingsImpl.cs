@@ -21,7 +21,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         )
         {
             var objManager = structureItemWithTableSettingsImpl.ObjectManager;
-            var impl = structureItemWithTableSettingsImpl.StructureItemWithTableSettingsSettings;
+            var impl = structureItemWithTableSettingsImpl.StructureItemWithTableSettings;
 
             if (Meta.IntfStructureItemWithTableSettings.TableSettings.Match(index))
             {
@@ -52,7 +52,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         )
         {
             var objManager = structureItemWithTableSettingsImpl.ObjectManager;
-            var impl = structureItemWithTableSettingsImpl.StructureItemWithTableSettingsSettings;
+            var impl = structureItemWithTableSettingsImpl.StructureItemWithTableSettings;
 
             if (Meta.IntfStructureItemWithTableSettings.TableSettingsAreOverriddenForCurrentUser.Match(index))
             {
@@ -82,7 +82,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var collection = new UserCollectionImpl( objManager
                                                        , objManager.PropertiesModelRegistry
                                                        , structureItem
-                                                       , structureItem.StructureItemWithTableSettingsSettings.UsersWithOwnTableSettings
+                                                       , structureItem.StructureItemWithTableSettings.UsersWithOwnTableSettings
                                                        , collectionId);
                 return collection.IsAlive();
             }
@@ -120,7 +120,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var userImpl = operationImpl.GetParamImpl<UserImpl>(0);
                 var user = userImpl.User;
                 var settings = structureItemWithTableSettingsImpl
-                    .StructureItemWithTableSettingsSettings
+                    .StructureItemWithTableSettings
                     .GetRoleUser(user: user);
 
                 var objManager = structureItemWithTableSettingsImpl.ObjectManager;
@@ -132,7 +132,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var userImpl = operationImpl.GetParamImpl<UserImpl>(0);
                 var user = userImpl.User;
                 var settings = structureItemWithTableSettingsImpl
-                    .StructureItemWithTableSettingsSettings
+                    .StructureItemWithTableSettings
                     .EnsureRoleUser(user: user);
 
                 var objManager = structureItemWithTableSettingsImpl.ObjectManager;

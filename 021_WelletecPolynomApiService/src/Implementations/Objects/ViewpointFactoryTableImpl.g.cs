@@ -28,6 +28,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
     using System.Collections.Generic;
     using System.Linq;
     using System.Linq.Expressions;
+    using Meta = Welletec.Polynom.Api.Metadata.Meta;
 
     internal abstract class ViewpointFactoryTableImpl : ModelObjectImpl, IViewpointFactoryTableImpl, IAbleToHaveIdImpl, IConceptAppointerImpl, IPropertyOwnerScopeImpl, IDeleteableApiObjectImpl
     {

@@ -92,7 +92,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Operations
             roleImpl.EnsureValid("Роль");
             var role = roleImpl.Role;
 
-            var asyncOperationImpl = new AddCatalogRightAsyncOperationImpl(objectManager, structureSecurityImpl.Security, role);
+            var asyncOperationImpl = new AddCatalogRightAsyncOperationImpl(objectManager, structureSecurityImpl.StructureSecurity, role);
             operationImpl.ReturnResult(asyncOperationImpl.GetData());
         }
     }

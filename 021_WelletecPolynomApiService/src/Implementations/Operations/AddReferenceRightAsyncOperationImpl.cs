@@ -93,7 +93,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Operations
             roleImpl.EnsureValid("Роль");
             var role = roleImpl.Role;
 
-            var asyncOperationImpl = new AddReferenceRightAsyncOperationImpl(objectManager, referenceSecurityImpl.Security, role);
+            var asyncOperationImpl = new AddReferenceRightAsyncOperationImpl(objectManager, referenceSecurityImpl.ReferenceSecurity, role);
             operationImpl.ReturnResult(asyncOperationImpl.GetData());
         }
     }

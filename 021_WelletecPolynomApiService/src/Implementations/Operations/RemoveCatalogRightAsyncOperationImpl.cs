@@ -82,7 +82,7 @@ internal class RemoveCatalogRightAsyncOperationImpl : AsyncOperationWithProcessi
 
         var role = roleImpl.Role;
 
-        var implementation = new RemoveCatalogRightAsyncOperationImpl(objectManager, securityImpl.Security, role);
+        var implementation = new RemoveCatalogRightAsyncOperationImpl(objectManager, securityImpl.StructureSecurity, role);
 
         operationImpl.ReturnResult(implementation.GetData());
     }

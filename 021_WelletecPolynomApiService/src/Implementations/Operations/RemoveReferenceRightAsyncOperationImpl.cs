@@ -122,7 +122,7 @@ internal class RemoveReferenceRightAsyncOperationImpl : AsyncOperationWithProces
 
         var role = roleImpl.Role;
 
-        var implementation = new RemoveReferenceRightAsyncOperationImpl(objectManager, securityImpl.Security, role);
+        var implementation = new RemoveReferenceRightAsyncOperationImpl(objectManager, securityImpl.ReferenceSecurity, role);
 
         operationImpl.ReturnResult(implementation.GetData());
     }

@@ -1,4 +1,3 @@
-using Welletec.Polynom.Api.Extensions;
 using System;
 
 namespace Welletec.Polynom.Api.Service.Internal.EventLog

@@ -1,4 +1,3 @@
-using Welletec.Polynom.Api.Extensions;
 using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization;
 using System;

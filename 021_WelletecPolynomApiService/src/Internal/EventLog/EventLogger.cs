@@ -399,14 +399,14 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
         /// <summary>
         /// Добавление записи в журнал об ошибке
         /// </summary>
-        /// <param name="eventKind">Событие</param>
-        /// <param name="messageArgs">Сообщение</param>
-        /// <param name="loggedObjectId">Id объекта</param>
-        /// <param name="loggedClassId">Id класса</param>
+        /// <param name="errorEventKind">Событие</param>
+        /// <param name="parameters">Сообщение</param>
+        /// <param name="objectId">Id объекта (0, если объекта нет)</param>
+        /// <param name="typeId">Id класса</param>
         /// <param name="referenceId">Id ссылки</param>
-        public void AddErrorRecord(EventKind eventKind, string[] messageArgs, int loggedObjectId, short loggedClassId, Guid referenceId)
+        public void AddErrorRecord(EventKind errorEventKind, string[] parameters, int objectId = 0, short typeId = 0, Guid referenceId = default)
         {
-            AddRecord(eventKind, messageArgs, loggedObjectId, loggedClassId, EventRecordTypes.Error, referenceId);
+            AddRecord(errorEventKind, parameters, objectId, typeId, EventRecordTypes.Error, referenceId);
         }
 
         /// <summary>

@@ -8,6 +8,9 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.SerialNumbersPackage;
 using Welletec.Polynom.Wrapper.Tickets.Extensions.Model;
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using Welletec.Polynom.Wrapper.Properties;
 
 namespace Welletec.Polynom.Api.Service.Repair.Wrappers.SerialNumbers;
 
@@ -57,6 +60,62 @@ internal class SerialNumbersScanner : IScanner
     {
         ModelManager.TryGetType(GetClass(qualifiedName), out var type);
         return type;
+    }
+
+    /// <summary>
+    /// A set is damaged when its owner is gone or when it repeats a number another set holds
+    /// within the same catalog, group, reference or vault.
+    /// </summary>
+    public IErrorCollection Scan()
+    {
+        OperationStarted?.Invoke($"{Name} scan begin");
+        try
+        {
+            using var tm = TicketsModelRegistry.Create(_objectSpace, _objectIdGenerator);
+            var registry = tm.PropertiesModelRegistry;
+            var result = new SerialNumbersErrorCollection(_objectSpace, registry);
+            if (GetClass(SerialNumbersClassifierQualifiedName) == null)
+            {
+                _done = true;
+                OperationFinished?.Invoke($"{Name} scan complete.\r{result.GetReport()}");
+                return result;
+            }
+
+            var serialNumbers = CoreObjectManager.AllInstances<ISerialNumbersData>()
+                .Select(x => registry.SerialNumbersPackageRegistry.ModelObjectsFactory.CreateSerialNumbers(x)).ToList();
+            _total = serialNumbers.Count;
+            _current = 0;
+            var used = new HashSet<(object, int, int)>();
+            foreach (var numbers in serialNumbers)
+            {
+                var damaged = numbers.SerialNumberOwner == null;
+                if (numbers.Catalog != null && numbers.CatalogNumber > 0)
+                    damaged |= !used.Add((numbers.Catalog, 1, numbers.CatalogNumber));
+                if (numbers.Group != null && numbers.GroupNumber > 0)
+                    damaged |= !used.Add((numbers.Group, 2, numbers.GroupNumber));
+                if (numbers.Reference != null && numbers.ReferenceNumber > 0)
+                    damaged |= !used.Add((numbers.Reference, 3, numbers.ReferenceNumber));
+                if (numbers.VaultNumber > 0)
+                    damaged |= !used.Add((string.Empty, 4, numbers.VaultNumber));
+                if (damaged)
+                {
+                    result.Add(numbers);
+                    ErrorFound?.Invoke(Name);
+                }
+
+                _current++;
+            }
+
+            _done = true;
+            OperationFinished?.Invoke($"{Name} scan complete.\r{result.GetReport()}");
+            return result;
+        }
+        catch (Exception e)
+        {
+            ExceptionThrown?.Invoke(e);
+            Console.WriteLine(e);
+            throw;
+        }
     }
 
     public string Name => "SerialNumbers";

@@ -1,3 +1,5 @@
+using Welletec.Polynom.Api.Service.Internal;
+
 namespace Welletec.Polynom.Api.Service.Implementations.Objects
 {
     internal class UserOptionsImpl : ModelObjectImpl, Api.Service.Implementations.Interfaces.IUserOptionsImpl

@@ -1,0 +1,212 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Welletec.Polynom.Api;
+using Welletec.Polynom.Api.Service.Internal;
+using Welletec.Polynom.Api.Service.Internal.EventLog;
+using Welletec.Polynom.Engine.Core.Entity.ObjectSpace;
+using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
+using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
+using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
+using Welletec.Polynom.Wrapper.Properties.Extensions.Model.FullText;
+using Welletec.Polynom.Wrapper.Tickets.Extensions.Model;
+
+namespace Welletec.Polynom.Wrapper.FullMdm.Registries
+{
+    /// <summary>
+    /// The in-process API of one session, over the session's wrapper registries: the static API
+    /// objects (session objects, security manager, full-text index) and the event loggers that
+    /// write to the session's event log space.
+    /// </summary>
+    internal sealed class FullMdmRegistry : IFullMdmRegistry
+    {
+        private readonly IEventLogRecordsModelRegistry _eventLogRecordsModelRegistryLogWriter;
+        private EventLoggersSource? _eventLoggersSource;
+
+        public FullMdmRegistry(IObjectSpace objectSpace, IObjectSpace eventLogRecordsObjectSpace, ITicketsModelRegistry ticketsModelRegistry,
+            IEventLogRecordsModelRegistry eventLogRecordsModelRegistry, IEventLogRecordsModelRegistry eventLogRecordsModelRegistryLogWriter,
+            IObjectIdMapper objectIdMapper, IOperationManager operationManager, IClientModeControl clientModeControl)
+        {
+            ObjectSpace = objectSpace;
+            EventLogRecordsObjectSpace = eventLogRecordsObjectSpace;
+            TicketsModelRegistry = ticketsModelRegistry;
+            EventLogRecordsModelRegistry = eventLogRecordsModelRegistry;
+            _eventLogRecordsModelRegistryLogWriter = eventLogRecordsModelRegistryLogWriter;
+            ObjectIdMapper = objectIdMapper;
+            OperationManager = operationManager;
+            ClientModeControl = clientModeControl;
+        }
+
+        public IObjectSpace ObjectSpace { get; }
+
+        public IObjectSpace EventLogRecordsObjectSpace { get; }
+
+        public ITicketsModelRegistry TicketsModelRegistry { get; }
+
+        public IPropertiesModelRegistry PropertiesModelRegistry => TicketsModelRegistry.PropertiesModelRegistry;
+
+        public IEventLogRecordsModelRegistry EventLogRecordsModelRegistry { get; }
+
+        public IObjectIdMapper ObjectIdMapper { get; }
+
+        public IOperationManager OperationManager { get; }
+
+        public IClientModeControl ClientModeControl { get; }
+
+        public TransactionManager? TransactionManager { get; private set; }
+
+        public IFullMdmFactory? Factory { get; private set; }
+
+        public CultureInfo CurrentCultureInfo { get; set; } = CultureInfo.CurrentCulture;
+
+        /// <summary>
+        /// Made on first use: the loggers read the own concept of the properties registry.
+        /// </summary>
+        public EventLoggersSource EventLoggersSource =>
+            _eventLoggersSource ??= new EventLoggersSource(_eventLogRecordsModelRegistryLogWriter, PropertiesModelRegistry);
+
+        public ISessionObjects SessionObjects { get; private set; } = null!;
+
+        public ISecurityManager SecurityManager { get; private set; } = null!;
+
+        public IFullTextIndex FullTextIndex { get; private set; } = null!;
+
+        public void SetTransactionManager(TransactionManager transactionManager)
+        {
+            TransactionManager = transactionManager;
+        }
+
+        /// <summary>
+        /// Takes the session's factory and session objects and makes the other static API
+        /// objects with that factory.
+        /// </summary>
+        public void Register(IFullMdmFactory factory, ISessionObjects sessionObjects)
+        {
+            Factory = factory;
+            SessionObjects = sessionObjects;
+            SecurityManager = (ISecurityManager)((FullMdmFactory)factory).Create(PropertiesModelRegistry.SecurityModelRegistry.SecurityManager, typeof(ISecurityManager));
+            FullTextIndex = (IFullTextIndex)((FullMdmFactory)factory).Create(new FullTextIndexSource(this), typeof(IFullTextIndex));
+        }
+
+        /// <summary>
+        /// The wrapper object an API identifier was given out for; null when it is unknown or gone.
+        /// </summary>
+        public IModelObject? GetModelObject(ApiObjectIdentifier identifier)
+        {
+            var coreIdentifier = ObjectIdMapper.ToCoreIdentifier(identifier);
+            return coreIdentifier.IsEmpty ? null : PropertiesModelRegistry.GetObjects(new[] { coreIdentifier }).FirstOrDefault();
+        }
+    }
+
+    /// <summary>
+    /// What the session's objects API reads: the catalogs and collections of the wrapper
+    /// registries and the objects by identifier.
+    /// </summary>
+    internal sealed class SessionObjectsSource
+    {
+        private readonly FullMdmRegistry _registry;
+
+        public SessionObjectsSource(FullMdmRegistry registry)
+        {
+            _registry = registry;
+        }
+
+        private IPropertiesModelRegistry Registry => _registry.PropertiesModelRegistry;
+
+        public object PropDefCatalog => Registry.PropertyDefinitionsPackageRegistry.AllPropDefsCatalog;
+
+        public object LinkDefCatalog => Registry.LinksPackageRegistry.LinkDefCatalog;
+
+        public object FormulaCatalog => Registry.FormulasPackageRegistry.FormulaCatalog;
+
+        public object AllConcepts => Registry.ConceptsPackageRegistry.AllConcepts;
+
+        public object AllPropertyDefinitions => Registry.PropertyDefinitionsPackageRegistry.AllPropertyDefinitions;
+
+        public object AllLinkDefinitions => Registry.LinksPackageRegistry.AllLinkDefinitions;
+
+        public object AllMeasureEntities => Registry.MeasurementsModelRegistry.AllMeasureEntities;
+
+        public object? Get(ApiObjectIdentifier objectIdentifier) => _registry.GetModelObject(objectIdentifier);
+
+        public IReadOnlyList<object> GetObjects(IEnumerable<ApiObjectIdentifier> objectIdentifiers) =>
+            objectIdentifiers.Select(_registry.GetModelObject).Where(o => o != null).Cast<object>().ToList();
+    }
+
+    /// <summary>
+    /// What the session API reads: the session's static API objects and its mode.
+    /// </summary>
+    internal sealed class SessionSource
+    {
+        private readonly FullMdmRegistry _registry;
+
+        public SessionSource(FullMdmRegistry registry, Guid sessionId)
+        {
+            _registry = registry;
+            SessionHash = sessionId;
+        }
+
+        public Guid SessionHash { get; }
+
+        public ClientType ClientType { get; set; }
+
+        public ISessionObjects Objects => _registry.SessionObjects;
+
+        public ISecurityManager SecurityManager => _registry.SecurityManager;
+
+        public IFullTextIndex FullTextIndex => _registry.FullTextIndex;
+
+        public bool IsActive => _registry.PropertiesModelRegistry.IsActive;
+
+        public bool IsExclusive
+        {
+            get => _registry.PropertiesModelRegistry.IsExclusiveMode;
+            set
+            {
+                if (value == IsExclusive)
+                    return;
+                if (value)
+                    _registry.ObjectSpace.BeginExclusiveMode();
+                else
+                    _registry.ObjectSpace.EndExclusiveMode();
+            }
+        }
+
+        public string Language
+        {
+            get => _registry.CurrentCultureInfo.Name;
+            set => _registry.CurrentCultureInfo = CultureInfo.GetCultureInfo(value);
+        }
+    }
+
+    /// <summary>
+    /// The full-text index of the session's storage, built by the wrappers' full-text manager.
+    /// </summary>
+    internal sealed class FullTextIndexSource
+    {
+        private readonly FullMdmRegistry _registry;
+
+        public FullTextIndexSource(FullMdmRegistry registry)
+        {
+            _registry = registry;
+        }
+
+        private FullTextManager? Manager => _registry.PropertiesModelRegistry.WrappersData.FullTextManager as FullTextManager;
+
+        public bool CheckIsLoaded() => Manager is { Initialized: true, Busy: false };
+
+        /// <summary>
+        /// The owners of the property values the search text is found in, each once.
+        /// </summary>
+        public IReadOnlyList<IModelObject> Search(string searchText)
+        {
+            var manager = Manager;
+            if (manager == null)
+                return Array.Empty<IModelObject>();
+            var owners = manager.Search(searchText).Select(pair => pair.Value).Distinct().ToList();
+            return _registry.PropertiesModelRegistry.GetObjects(owners).ToList();
+        }
+    }
+}
