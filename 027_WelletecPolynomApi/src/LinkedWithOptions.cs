@@ -12,6 +12,9 @@ namespace Welletec.Polynom.Api
         /// <summary>
         /// Linked with all objects
         /// </summary>
-        All
+        All,
+        // Members the application server's callers use.
+        None,
+        WithNested
     }
 }

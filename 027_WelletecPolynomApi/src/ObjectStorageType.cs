@@ -19,6 +19,11 @@ namespace Welletec.Polynom.Api
         /// Permanent storage, controlled by client application (so not working with batch scripts). Permanent objects may be created, edited and deleted in RAM on client side 
         /// and marshalled to data source not over using scripts and not over using explicit data controller from remote client application, but in technoligy ivisible to developer.
         /// </summary>
-        Permanent = 2
+        Permanent = 2,
+        // Members the application server's callers use.
+        New = 3,
+        RevisionObject = 4,
+        BinaryObject = 5,
+        Temporary = 6
     }
 }

@@ -81,5 +81,7 @@ namespace Welletec.Polynom.Api
         /// Таблица
         /// </summary>
         Table,
+        // Members the application server's callers use.
+        Raw,
     }
 }

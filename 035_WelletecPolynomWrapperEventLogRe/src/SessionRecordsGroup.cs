@@ -25,6 +25,9 @@ namespace Welletec.Polynom.Wrapper.EventLogRecords
     /// </summary>
     [CoreEnumerationMap("Ошибка при открытии сессии.")]
     Failed = 2,
+    // Members the application server's callers use.
+    [CoreEnumerationMap("Внутренняя ошибка.")]
+    InternalError = 3,
   }
 
   /// <summary>

@@ -18,6 +18,8 @@ namespace Welletec.Polynom.Wrapper.Security
 		/// <summary>
 		/// Уволен
 		/// </summary>
-		Dismissed = 2
+		Dismissed = 2,
+		// Members the application server's callers use.
+		External = 3
 	}
 }

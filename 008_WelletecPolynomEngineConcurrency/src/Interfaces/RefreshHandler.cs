@@ -8,6 +8,8 @@ namespace Welletec.Polynom.Engine.Concurrency.Interfaces
 	public enum RefreshEventType
 	{
 		Begin,
-		End
+		End,
+		// Members the application server's callers use.
+		WaitExpired
 	}
 }

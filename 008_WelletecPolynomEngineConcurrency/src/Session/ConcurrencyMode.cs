@@ -7,6 +7,10 @@ namespace Welletec.Polynom.Engine.Concurrency.Session
 	{
 		None,
 		ReadWrite,
-		Write
+		Write,
+		// Members the application server's callers use.
+		ExclusiveRead,
+		SnapshotIsolation,
+		Pessimistic
 	}
 }

@@ -15,7 +15,12 @@ namespace Welletec.Polynom.Engine.Concurrency.Session
 		/// </summary>
 		Disconnected,
 
-		Faulted
+		Faulted,
+		// Members the application server's callers use.
+		Deleting,
+		ConnectionChanging,
+		Locked,
+		WaitForSynchronization
 	}
 
 	/// <summary>

@@ -11,7 +11,10 @@ namespace Welletec.Polynom.Engine.Runtimemodel.Interfaces
     OneToMany,
     ManyToOne,
     ManyToMany,
-    ToAssociationClass
+    ToAssociationClass,
+    // Members the application server's callers use.
+    ZeroToOne,
+    Single
   }
 
   public interface IRunTimeAssociationEnd : IRunTimeElement

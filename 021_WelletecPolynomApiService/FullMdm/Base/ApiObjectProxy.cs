@@ -80,6 +80,8 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Base
                     return _identifier;
                 case "get_ObjectId" when targetMethod.DeclaringType == typeof(IApiEntity):
                     return _identifier.ObjectId;
+                case "get_Id" when targetMethod.DeclaringType == typeof(IAsyncOperation):
+                    return _identifier;
                 case "get_ObjectType" when targetMethod.DeclaringType == typeof(IApiEntity):
                     return _identifier.ObjectType;
                 case "IsValid" when targetMethod.DeclaringType == typeof(IApiEntity):

@@ -44,6 +44,14 @@ namespace Welletec.Polynom.Api.Service
                 fullTextIndex.CallWrapper<Welletec.Polynom.Api.IApiReadOnlyCollection<Welletec.Polynom.Api.IPropertyOwner>>(nameof(Search), searchText);
         }
 
+        extension(Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization.IBaseCatalog catalog)
+        {
+            /// <summary>
+            /// The catalog's name, kept in its data (the event log names catalogs by it).
+            /// </summary>
+            public string Name => catalog.Data.Name;
+        }
+
         extension(Welletec.Polynom.Api.IApiObject apiObject)
         {
             /// <summary>

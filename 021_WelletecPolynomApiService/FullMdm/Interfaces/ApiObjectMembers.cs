@@ -8,24 +8,9 @@ namespace Welletec.Polynom.Api.Service
     {
         extension(global::Welletec.Polynom.Api.IAbleToHaveClassId apiObject)
         {
-            public string ClassId
-            {
-                get => apiObject.GetWrapperValue<string>("ClassId");
-                set => apiObject.SetWrapperValue("ClassId", value);
-            }
-
             public string GetEffectiveClassId() => apiObject.CallWrapper<string>("GetEffectiveClassId");
 
             public void RecalculateUniqueIdForInheritors() => apiObject.CallWrapper<object>("RecalculateUniqueIdForInheritors");
-        }
-
-        extension(global::Welletec.Polynom.Api.IAbleToHaveDescription apiObject)
-        {
-            public string Description
-            {
-                get => apiObject.GetWrapperValue<string>("Description");
-                set => apiObject.SetWrapperValue("Description", value);
-            }
         }
 
         extension(global::Welletec.Polynom.Api.IAbleToHaveIcon apiObject)
@@ -37,46 +22,19 @@ namespace Welletec.Polynom.Api.Service
             }
         }
 
-        extension(global::Welletec.Polynom.Api.IAbsoluteCodeableApiObject apiObject)
-        {
-            public string AbsoluteCode
-            {
-                get => apiObject.GetWrapperValue<string>("AbsoluteCode");
-                set => apiObject.SetWrapperValue("AbsoluteCode", value);
-            }
-        }
-
         extension(global::Welletec.Polynom.Api.IAccountableSecurityElementsContainer apiObject)
         {
-            public global::Welletec.Polynom.Api.IAccountableSecurityElementsContainerOwner AccountableSecurityElementsContainerOwner
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IAccountableSecurityElementsContainerOwner>("AccountableSecurityElementsContainerOwner");
-            }
-
             public bool AddSecurityElement(global::Welletec.Polynom.Api.ISecurityElement securityElement) => apiObject.CallWrapper<bool>("AddSecurityElement", securityElement);
 
             public bool CanAddSecurityElement(global::Welletec.Polynom.Api.ISecurityElement securityElement) => apiObject.CallWrapper<bool>("CanAddSecurityElement", securityElement);
 
             public bool CanRemoveSecurityElement(global::Welletec.Polynom.Api.ISecurityElement securityElement) => apiObject.CallWrapper<bool>("CanRemoveSecurityElement", securityElement);
 
-            public bool IsReadOnly
-            {
-                get => apiObject.GetWrapperValue<bool>("IsReadOnly");
-            }
-
             public bool RemoveSecurityElement(global::Welletec.Polynom.Api.ISecurityElement securityElement) => apiObject.CallWrapper<bool>("RemoveSecurityElement", securityElement);
 
             public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.ISecurityElement> SecurityElements
             {
                 get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.ISecurityElement>>("SecurityElements");
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.IAccountableSecurityElementsContainerOwner apiObject)
-        {
-            public global::Welletec.Polynom.Api.IAccountableSecurityElementsContainer Container
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IAccountableSecurityElementsContainer>("Container");
             }
         }
 
@@ -109,21 +67,9 @@ namespace Welletec.Polynom.Api.Service
         {
             public void Delete() => apiObject.CallWrapper<object>("Delete");
 
-            public string Description
-            {
-                get => apiObject.GetWrapperValue<string>("Description");
-                set => apiObject.SetWrapperValue("Description", value);
-            }
-
             public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IGroup> Groups
             {
                 get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IGroup>>("Groups");
-            }
-
-            public int IconCode
-            {
-                get => apiObject.GetWrapperValue<int>("IconCode");
-                set => apiObject.SetWrapperValue("IconCode", value);
             }
 
             public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.ILinkDefinitionEnd> LinkDefinitionEnds
@@ -198,28 +144,11 @@ namespace Welletec.Polynom.Api.Service
         extension(global::Welletec.Polynom.Api.IDepartment apiObject)
         {
             public void Delete() => apiObject.CallWrapper<object>("Delete");
-
-            public string Name
-            {
-                get => apiObject.GetWrapperValue<string>("Name");
-                set => apiObject.SetWrapperValue("Name", value);
-            }
         }
 
         extension(global::Welletec.Polynom.Api.IDocument apiObject)
         {
-            public string Description
-            {
-                get => apiObject.GetWrapperValue<string>("Description");
-                set => apiObject.SetWrapperValue("Description", value);
-            }
-
             public string GetDefaultLocation() => apiObject.CallWrapper<string>("GetDefaultLocation");
-
-            public bool IsInFavorites
-            {
-                get => apiObject.GetWrapperValue<bool>("IsInFavorites");
-            }
 
             public bool IsInRestrictedList(global::Welletec.Polynom.Api.IRestrictedList restrictedList) => apiObject.CallWrapper<bool>("IsInRestrictedList", restrictedList);
 
@@ -255,12 +184,6 @@ namespace Welletec.Polynom.Api.Service
         {
             public void Delete() => apiObject.CallWrapper<object>("Delete");
 
-            public string Description
-            {
-                get => apiObject.GetWrapperValue<string>("Description");
-                set => apiObject.SetWrapperValue("Description", value);
-            }
-
             public string GetDefaultLocation() => apiObject.CallWrapper<string>("GetDefaultLocation");
 
             public string GetElementFactoryLocation() => apiObject.CallWrapper<string>("GetElementFactoryLocation");
@@ -271,17 +194,7 @@ namespace Welletec.Polynom.Api.Service
 
             public global::Welletec.Polynom.Api.ILinkInstance GetLinkInstance(global::Welletec.Polynom.Api.ILinkable otherLinkable, global::Welletec.Polynom.Api.ILinkDefinitionEnd linkDefinitionEnd) => apiObject.CallWrapper<global::Welletec.Polynom.Api.ILinkInstance>("GetLinkInstance", otherLinkable, linkDefinitionEnd);
 
-            public bool IsInFavorites
-            {
-                get => apiObject.GetWrapperValue<bool>("IsInFavorites");
-            }
-
             public bool IsInRestrictedList(global::Welletec.Polynom.Api.IRestrictedList restrictedList) => apiObject.CallWrapper<bool>("IsInRestrictedList", restrictedList);
-
-            public global::Welletec.Polynom.Api.IElement LinkedElement
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IElement>("LinkedElement");
-            }
 
             public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.ILink> Links
             {
@@ -296,21 +209,6 @@ namespace Welletec.Polynom.Api.Service
             public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IRestrictedListGroupPropertyOwnerItem> RestrictedListItems
             {
                 get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IRestrictedListGroupPropertyOwnerItem>>("RestrictedListItems");
-            }
-
-            public string UniqueId
-            {
-                get => apiObject.GetWrapperValue<string>("UniqueId");
-                set => apiObject.SetWrapperValue("UniqueId", value);
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.IElementFactory apiObject)
-        {
-            public string AbsoluteCode
-            {
-                get => apiObject.GetWrapperValue<string>("AbsoluteCode");
-                set => apiObject.SetWrapperValue("AbsoluteCode", value);
             }
         }
 
@@ -477,12 +375,6 @@ namespace Welletec.Polynom.Api.Service
                 get => apiObject.GetWrapperValue<string>("Name");
                 set => apiObject.SetWrapperValue("Name", value);
             }
-
-            public global::Welletec.Polynom.Api.IFormulaGroup ParentGroup
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IFormulaGroup>("ParentGroup");
-                set => apiObject.SetWrapperValue("ParentGroup", value);
-            }
         }
 
         extension(global::Welletec.Polynom.Api.IFormulaParameter apiObject)
@@ -510,22 +402,7 @@ namespace Welletec.Polynom.Api.Service
         {
             public global::Welletec.Polynom.Api.IAppointedFormula AddAppointedFormula(global::Welletec.Polynom.Api.IFormulaAppointer formulaAppointer, global::Welletec.Polynom.Api.IFormula formula) => apiObject.CallWrapper<global::Welletec.Polynom.Api.IAppointedFormula>("AddAppointedFormula", formulaAppointer, formula);
 
-            public global::Welletec.Polynom.Api.IContract Contract
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IContract>("Contract");
-            }
-
-            public string DisplayName
-            {
-                get => apiObject.GetWrapperValue<string>("DisplayName");
-            }
-
             public global::Welletec.Polynom.Api.IAppointedFormula GetAppointedFormula(global::Welletec.Polynom.Api.IFormulaAppointer formulaAppointer) => apiObject.CallWrapper<global::Welletec.Polynom.Api.IAppointedFormula>("GetAppointedFormula", formulaAppointer);
-
-            public bool IsLinked
-            {
-                get => apiObject.GetWrapperValue<bool>("IsLinked");
-            }
         }
 
         extension(global::Welletec.Polynom.Api.IFullMetaInformation apiObject)
@@ -547,37 +424,14 @@ namespace Welletec.Polynom.Api.Service
 
             public global::Welletec.Polynom.Api.IGroup CreateGroup(string name) => apiObject.CallWrapper<global::Welletec.Polynom.Api.IGroup>("CreateGroup", name);
 
-            public global::Welletec.Polynom.Api.IElementFactory ElementFactory
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IElementFactory>("ElementFactory");
-            }
-
             public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IElement> Elements
             {
                 get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IElement>>("Elements");
             }
 
-            public bool HasElementFactory
-            {
-                get => apiObject.GetWrapperValue<bool>("HasElementFactory");
-                set => apiObject.SetWrapperValue("HasElementFactory", value);
-            }
-
             public bool MoveTo(global::Welletec.Polynom.Api.ICatalog destinationCatalog) => apiObject.CallWrapper<bool>("MoveTo", destinationCatalog);
 
             public bool MoveTo(global::Welletec.Polynom.Api.IBaseGroup parentNode) => apiObject.CallWrapper<bool>("MoveTo", parentNode);
-
-            public global::Welletec.Polynom.Api.ICatalog ParentCatalog
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.ICatalog>("ParentCatalog");
-                set => apiObject.SetWrapperValue("ParentCatalog", value);
-            }
-
-            public global::Welletec.Polynom.Api.IGroup ParentGroup
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IGroup>("ParentGroup");
-                set => apiObject.SetWrapperValue("ParentGroup", value);
-            }
 
             public global::System.Collections.Generic.IReadOnlyList<global::Welletec.Polynom.Api.IStatisticItem> Statistic
             {
@@ -590,15 +444,6 @@ namespace Welletec.Polynom.Api.Service
             public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IGroup> Groups
             {
                 get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IGroup>>("Groups");
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.IGroupRight apiObject)
-        {
-            public bool IsOverridden
-            {
-                get => apiObject.GetWrapperValue<bool>("IsOverridden");
-                set => apiObject.SetWrapperValue("IsOverridden", value);
             }
         }
 
@@ -616,32 +461,6 @@ namespace Welletec.Polynom.Api.Service
             {
                 get => apiObject.GetWrapperValue<string>("Name");
                 set => apiObject.SetWrapperValue("Name", value);
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.IHierarchicalTableSettings apiObject)
-        {
-            public bool Inherit
-            {
-                get => apiObject.GetWrapperValue<bool>("Inherit");
-                set => apiObject.SetWrapperValue("Inherit", value);
-            }
-
-            public global::Welletec.Polynom.Api.IStructureItemWithTableSettings InheritedFrom
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IStructureItemWithTableSettings>("InheritedFrom");
-            }
-
-            public bool IsOverridden
-            {
-                get => apiObject.GetWrapperValue<bool>("IsOverridden");
-                set => apiObject.SetWrapperValue("IsOverridden", value);
-            }
-
-            public global::Welletec.Polynom.Api.IStructureItemWithTableSettings StructureItem
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IStructureItemWithTableSettings>("StructureItem");
-                set => apiObject.SetWrapperValue("StructureItem", value);
             }
         }
 
@@ -721,17 +540,6 @@ namespace Welletec.Polynom.Api.Service
             {
                 get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IBusinessProcessItem>>("BusinessProcessItems");
             }
-
-            public global::Welletec.Polynom.Api.ILaneDefinition Definition
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.ILaneDefinition>("Definition");
-            }
-
-            public global::Welletec.Polynom.Api.IUser? User
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IUser?>("User");
-                set => apiObject.SetWrapperValue("User", value);
-            }
         }
 
         extension(global::Welletec.Polynom.Api.ILaneDefinition apiObject)
@@ -781,11 +589,6 @@ namespace Welletec.Polynom.Api.Service
 
         extension(global::Welletec.Polynom.Api.ILinkable apiObject)
         {
-            public global::Welletec.Polynom.Api.IElement LinkedElement
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IElement>("LinkedElement");
-            }
-
             public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.ILink> Links
             {
                 get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.ILink>>("Links");
@@ -811,12 +614,6 @@ namespace Welletec.Polynom.Api.Service
             }
 
             public bool MoveTo(global::Welletec.Polynom.Api.IBaseGroup parentNode) => apiObject.CallWrapper<bool>("MoveTo", parentNode);
-
-            public global::Welletec.Polynom.Api.ILinkDefGroup ParentGroup
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.ILinkDefGroup>("ParentGroup");
-                set => apiObject.SetWrapperValue("ParentGroup", value);
-            }
         }
 
         extension(global::Welletec.Polynom.Api.ILinkDefGroupOwner apiObject)
@@ -894,19 +691,7 @@ namespace Welletec.Polynom.Api.Service
 
         extension(global::Welletec.Polynom.Api.ILinkDefinitionEnd apiObject)
         {
-            public string AbsoluteCode
-            {
-                get => apiObject.GetWrapperValue<string>("AbsoluteCode");
-                set => apiObject.SetWrapperValue("AbsoluteCode", value);
-            }
-
             public bool AddScope(global::Welletec.Polynom.Api.ILinkScope linkScope) => apiObject.CallWrapper<bool>("AddScope", linkScope);
-
-            public bool Aggregate
-            {
-                get => apiObject.GetWrapperValue<bool>("Aggregate");
-                set => apiObject.SetWrapperValue("Aggregate", value);
-            }
 
             public bool CanAddScope(global::Welletec.Polynom.Api.ILinkScope linkScope) => apiObject.CallWrapper<bool>("CanAddScope", linkScope);
 
@@ -916,73 +701,19 @@ namespace Welletec.Polynom.Api.Service
 
             public bool CanRemoveScope(global::Welletec.Polynom.Api.ILinkScope linkScope) => apiObject.CallWrapper<bool>("CanRemoveScope", linkScope);
 
-            public global::Welletec.Polynom.Api.IComplexCondition ComplexConditionForScopesRestriction
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IComplexCondition>("ComplexConditionForScopesRestriction");
-            }
-
             public global::Welletec.Polynom.Api.ILinkInstance CreateLinkInstance(global::Welletec.Polynom.Api.ILinkable otherEndLinkable, global::Welletec.Polynom.Api.ILinkable thisEndLinkable, global::Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes.ScopeTemporaryCacheInformation scopeTemporaryCacheInformation, bool checkScopes = true) => apiObject.CallWrapper<global::Welletec.Polynom.Api.ILinkInstance>("CreateLinkInstance", otherEndLinkable, thisEndLinkable, scopeTemporaryCacheInformation, checkScopes);
 
             public void CreateLinkInstances(global::Welletec.Polynom.Api.ILinkable otherEndElement, global::System.Collections.Generic.IEnumerable<global::Welletec.Polynom.Api.ILinkable> fewThisEndElements, bool checkScopes = true) => apiObject.CallWrapper<object>("CreateLinkInstances", otherEndElement, fewThisEndElements, checkScopes);
-
-            public global::Welletec.Polynom.Api.ILinkDefinition Definition
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.ILinkDefinition>("Definition");
-                set => apiObject.SetWrapperValue("Definition", value);
-            }
 
             public void DeleteLinkInstance(global::Welletec.Polynom.Api.ILinkable otherEndLinkableItem, global::Welletec.Polynom.Api.ILinkable thisEndElement) => apiObject.CallWrapper<object>("DeleteLinkInstance", otherEndLinkableItem, thisEndElement);
 
             public void DeleteLinkInstances(global::Welletec.Polynom.Api.ILinkable otherEndLinkableItem, global::System.Collections.Generic.IEnumerable<global::Welletec.Polynom.Api.ILinkable> thisEndLinkableItems) => apiObject.CallWrapper<object>("DeleteLinkInstances", otherEndLinkableItem, thisEndLinkableItems);
 
-            public string Description
-            {
-                get => apiObject.GetWrapperValue<string>("Description");
-                set => apiObject.SetWrapperValue("Description", value);
-            }
-
-            public global::Welletec.Polynom.Api.IPropertyOwnerScope FinalScope
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IPropertyOwnerScope>("FinalScope");
-            }
-
-            public string FullName
-            {
-                get => apiObject.GetWrapperValue<string>("FullName");
-            }
-
             public global::Welletec.Polynom.Api.ILink GetLink(global::Welletec.Polynom.Api.IElement element) => apiObject.CallWrapper<global::Welletec.Polynom.Api.ILink>("GetLink", element);
-
-            public bool IsMultiple
-            {
-                get => apiObject.GetWrapperValue<bool>("IsMultiple");
-            }
-
-            public global::Welletec.Polynom.Api.IJoinPointsCount JoinPointsCount
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IJoinPointsCount>("JoinPointsCount");
-            }
 
             public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.ILink> Links
             {
                 get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.ILink>>("Links");
-            }
-
-            public global::Welletec.Polynom.Wrapper.Properties.LinkDefinitionEndMultiplicity Multiplicity
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Wrapper.Properties.LinkDefinitionEndMultiplicity>("Multiplicity");
-                set => apiObject.SetWrapperValue("Multiplicity", value);
-            }
-
-            public global::Welletec.Polynom.Api.ILinkDefinitionEnd OtherEnd
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.ILinkDefinitionEnd>("OtherEnd");
-            }
-
-            public string RefersAs
-            {
-                get => apiObject.GetWrapperValue<string>("RefersAs");
-                set => apiObject.SetWrapperValue("RefersAs", value);
             }
 
             public bool RemoveScope(global::Welletec.Polynom.Api.ILinkScope linkScope) => apiObject.CallWrapper<bool>("RemoveScope", linkScope);
@@ -990,11 +721,6 @@ namespace Welletec.Polynom.Api.Service
             public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.ILinkScope> Scopes
             {
                 get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.ILinkScope>>("Scopes");
-            }
-
-            public string ShortName
-            {
-                get => apiObject.GetWrapperValue<string>("ShortName");
             }
         }
 
@@ -1052,60 +778,6 @@ namespace Welletec.Polynom.Api.Service
 
         extension(global::Welletec.Polynom.Api.IMailNotificationSystem apiObject)
         {
-            public global::Welletec.Polynom.Api.MailAuthenticationMechanism AuthenticationMechanism
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.MailAuthenticationMechanism>("AuthenticationMechanism");
-                set => apiObject.SetWrapperValue("AuthenticationMechanism", value);
-            }
-
-            public global::Welletec.Polynom.Api.MailBodyEncoding BodyEncoding
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.MailBodyEncoding>("BodyEncoding");
-                set => apiObject.SetWrapperValue("BodyEncoding", value);
-            }
-
-            public string From
-            {
-                get => apiObject.GetWrapperValue<string>("From");
-                set => apiObject.SetWrapperValue("From", value);
-            }
-
-            public string Host
-            {
-                get => apiObject.GetWrapperValue<string>("Host");
-                set => apiObject.SetWrapperValue("Host", value);
-            }
-
-            public string Login
-            {
-                get => apiObject.GetWrapperValue<string>("Login");
-                set => apiObject.SetWrapperValue("Login", value);
-            }
-
-            public string Password
-            {
-                get => apiObject.GetWrapperValue<string>("Password");
-                set => apiObject.SetWrapperValue("Password", value);
-            }
-
-            public int Port
-            {
-                get => apiObject.GetWrapperValue<int>("Port");
-                set => apiObject.SetWrapperValue("Port", value);
-            }
-
-            public global::Welletec.Polynom.Api.MailSecureSocketOptions SecureSocketOptions
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.MailSecureSocketOptions>("SecureSocketOptions");
-                set => apiObject.SetWrapperValue("SecureSocketOptions", value);
-            }
-
-            public global::System.Security.Authentication.SslProtocols SslProtocols
-            {
-                get => apiObject.GetWrapperValue<global::System.Security.Authentication.SslProtocols>("SslProtocols");
-                set => apiObject.SetWrapperValue("SslProtocols", value);
-            }
-
             public void TestConnection() => apiObject.CallWrapper<object>("TestConnection");
         }
 
@@ -1117,75 +789,9 @@ namespace Welletec.Polynom.Api.Service
 
             public global::Welletec.Polynom.Api.IMeasureUnit CreateMeasureUnit(string name) => apiObject.CallWrapper<global::Welletec.Polynom.Api.IMeasureUnit>("CreateMeasureUnit", name);
 
-            public string Description
-            {
-                get => apiObject.GetWrapperValue<string>("Description");
-                set => apiObject.SetWrapperValue("Description", value);
-            }
-
             public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IMeasureUnit> Units
             {
                 get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IMeasureUnit>>("Units");
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.IMeasureUnit apiObject)
-        {
-            public string CodeOkei
-            {
-                get => apiObject.GetWrapperValue<string>("CodeOkei");
-                set => apiObject.SetWrapperValue("CodeOkei", value);
-            }
-
-            public string Description
-            {
-                get => apiObject.GetWrapperValue<string>("Description");
-                set => apiObject.SetWrapperValue("Description", value);
-            }
-
-            public string Designation
-            {
-                get => apiObject.GetWrapperValue<string>("Designation");
-                set => apiObject.SetWrapperValue("Designation", value);
-            }
-
-            public double FromBasicFactor
-            {
-                get => apiObject.GetWrapperValue<double>("FromBasicFactor");
-                set => apiObject.SetWrapperValue("FromBasicFactor", value);
-            }
-
-            public double FromBasicOffset
-            {
-                get => apiObject.GetWrapperValue<double>("FromBasicOffset");
-                set => apiObject.SetWrapperValue("FromBasicOffset", value);
-            }
-
-            public string InternationalDesignationOkei
-            {
-                get => apiObject.GetWrapperValue<string>("InternationalDesignationOkei");
-                set => apiObject.SetWrapperValue("InternationalDesignationOkei", value);
-            }
-
-            public string InternationalLiteralDesignation
-            {
-                get => apiObject.GetWrapperValue<string>("InternationalLiteralDesignation");
-                set => apiObject.SetWrapperValue("InternationalLiteralDesignation", value);
-            }
-
-            public string LiteralDesignation
-            {
-                get => apiObject.GetWrapperValue<string>("LiteralDesignation");
-                set => apiObject.SetWrapperValue("LiteralDesignation", value);
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.IMultiCatalog apiObject)
-        {
-            public global::Welletec.Polynom.Api.IReference Reference
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IReference>("Reference");
-                set => apiObject.SetWrapperValue("Reference", value);
             }
         }
 
@@ -1201,39 +807,12 @@ namespace Welletec.Polynom.Api.Service
 
             public global::Welletec.Polynom.Api.ILinkInstance GetLinkInstance(global::Welletec.Polynom.Api.ILinkable otherLinkable, global::Welletec.Polynom.Api.ILinkDefinitionEnd linkDefinitionEnd) => apiObject.CallWrapper<global::Welletec.Polynom.Api.ILinkInstance>("GetLinkInstance", otherLinkable, linkDefinitionEnd);
 
-            public global::Welletec.Polynom.Api.IGroupPropertyOwner GroupPropertyOwner
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IGroupPropertyOwner>("GroupPropertyOwner");
-                set => apiObject.SetWrapperValue("GroupPropertyOwner", value);
-            }
-
-            public bool IsInFavorites
-            {
-                get => apiObject.GetWrapperValue<bool>("IsInFavorites");
-            }
-
-            public global::Welletec.Polynom.Api.IElement LinkedElement
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IElement>("LinkedElement");
-            }
-
             public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.ILink> Links
             {
                 get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.ILink>>("Links");
             }
 
             public void MoveTo(global::Welletec.Polynom.Api.IFavoritesStructureItem favoritesStructureItem) => apiObject.CallWrapper<object>("MoveTo", favoritesStructureItem);
-
-            public global::Welletec.Polynom.Api.IMultiGroup MultiGroup
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IMultiGroup>("MultiGroup");
-                set => apiObject.SetWrapperValue("MultiGroup", value);
-            }
-
-            public global::Welletec.Polynom.Api.IGroup OwnerGroup
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IGroup>("OwnerGroup");
-            }
         }
 
         extension(global::Welletec.Polynom.Api.IMultiGroup apiObject)
@@ -1252,19 +831,7 @@ namespace Welletec.Polynom.Api.Service
 
             public bool CanAddAppointedFormula(global::Welletec.Polynom.Api.IFormulaTargetQualifier formulaTargetQualifier, global::Welletec.Polynom.Api.IFormula formula) => apiObject.CallWrapper<bool>("CanAddAppointedFormula", formulaTargetQualifier, formula);
 
-            public string ClassId
-            {
-                get => apiObject.GetWrapperValue<string>("ClassId");
-                set => apiObject.SetWrapperValue("ClassId", value);
-            }
-
             public string GetEffectiveClassId() => apiObject.CallWrapper<string>("GetEffectiveClassId");
-
-            public int IconCode
-            {
-                get => apiObject.GetWrapperValue<int>("IconCode");
-                set => apiObject.SetWrapperValue("IconCode", value);
-            }
 
             public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IMultiCatalogedItem> MultiCatalogedItems
             {
@@ -1372,49 +939,8 @@ namespace Welletec.Polynom.Api.Service
             }
         }
 
-        extension(global::Welletec.Polynom.Api.IOverlappedAppointedConcept apiObject)
-        {
-            public global::Welletec.Polynom.Api.IAppointedConcept AppointedConcept
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IAppointedConcept>("AppointedConcept");
-                set => apiObject.SetWrapperValue("AppointedConcept", value);
-            }
-
-            public global::Welletec.Polynom.Api.IConceptAppointer ConceptAppointer
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IConceptAppointer>("ConceptAppointer");
-                set => apiObject.SetWrapperValue("ConceptAppointer", value);
-            }
-
-            public bool IsDisabled
-            {
-                get => apiObject.GetWrapperValue<bool>("IsDisabled");
-                set => apiObject.SetWrapperValue("IsDisabled", value);
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.IOwnedDocument apiObject)
-        {
-            public global::Welletec.Polynom.Api.IDocument Document
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IDocument>("Document");
-                set => apiObject.SetWrapperValue("Document", value);
-            }
-
-            public global::Welletec.Polynom.Api.IDocumentOwner DocumentOwner
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IDocumentOwner>("DocumentOwner");
-                set => apiObject.SetWrapperValue("DocumentOwner", value);
-            }
-        }
-
         extension(global::Welletec.Polynom.Api.IPermission apiObject)
         {
-            public bool CurrentUserHasPermission
-            {
-                get => apiObject.GetWrapperValue<bool>("CurrentUserHasPermission");
-            }
-
             public string Description
             {
                 get => apiObject.GetWrapperValue<string>("Description");
@@ -1427,25 +953,6 @@ namespace Welletec.Polynom.Api.Service
             }
         }
 
-        extension(global::Welletec.Polynom.Api.IPermissionItem apiObject)
-        {
-            public global::Welletec.Polynom.Api.IPermission Permission
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IPermission>("Permission");
-            }
-
-            public global::Welletec.Polynom.Api.IRole Role
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IRole>("Role");
-            }
-
-            public bool Value
-            {
-                get => apiObject.GetWrapperValue<bool>("Value");
-                set => apiObject.SetWrapperValue("Value", value);
-            }
-        }
-
         extension(global::Welletec.Polynom.Api.IPosition apiObject)
         {
             public void AddRole(global::Welletec.Polynom.Api.IRole role) => apiObject.CallWrapper<object>("AddRole", role);
@@ -1453,11 +960,6 @@ namespace Welletec.Polynom.Api.Service
             public void AddUser(global::Welletec.Polynom.Api.IUser user) => apiObject.CallWrapper<object>("AddUser", user);
 
             public bool CanMoveTo(global::Welletec.Polynom.Api.IDepartment targetDepartment) => apiObject.CallWrapper<bool>("CanMoveTo", targetDepartment);
-
-            public global::Welletec.Polynom.Api.IDepartment Department
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IDepartment>("Department");
-            }
 
             public void MoveTo(global::Welletec.Polynom.Api.IDepartment department) => apiObject.CallWrapper<object>("MoveTo", department);
 
@@ -1482,38 +984,6 @@ namespace Welletec.Polynom.Api.Service
             {
                 get => apiObject.GetWrapperValue<string>("Name");
                 set => apiObject.SetWrapperValue("Name", value);
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.IPropertyDefinition apiObject)
-        {
-            public string AbsoluteCode
-            {
-                get => apiObject.GetWrapperValue<string>("AbsoluteCode");
-                set => apiObject.SetWrapperValue("AbsoluteCode", value);
-            }
-
-            public string Description
-            {
-                get => apiObject.GetWrapperValue<string>("Description");
-                set => apiObject.SetWrapperValue("Description", value);
-            }
-
-            public global::System.Guid Id
-            {
-                get => apiObject.GetWrapperValue<global::System.Guid>("Id");
-            }
-
-            public string Name
-            {
-                get => apiObject.GetWrapperValue<string>("Name");
-                set => apiObject.SetWrapperValue("Name", value);
-            }
-
-            public global::Welletec.Polynom.Api.IBaseGroup OwnerBaseGroup
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IBaseGroup>("OwnerBaseGroup");
-                set => apiObject.SetWrapperValue("OwnerBaseGroup", value);
             }
         }
 
@@ -1555,39 +1025,7 @@ namespace Welletec.Polynom.Api.Service
         {
             public void Delete() => apiObject.CallWrapper<object>("Delete");
 
-            public string Description
-            {
-                get => apiObject.GetWrapperValue<string>("Description");
-                set => apiObject.SetWrapperValue("Description", value);
-            }
-
             public string GetDefaultLocation() => apiObject.CallWrapper<string>("GetDefaultLocation");
-
-            public int IconCode
-            {
-                get => apiObject.GetWrapperValue<int>("IconCode");
-                set => apiObject.SetWrapperValue("IconCode", value);
-            }
-
-            public global::System.Guid Id
-            {
-                get => apiObject.GetWrapperValue<global::System.Guid>("Id");
-            }
-
-            public string Name
-            {
-                get => apiObject.GetWrapperValue<string>("Name");
-                set => apiObject.SetWrapperValue("Name", value);
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.IRestrictedList apiObject)
-        {
-            public string Description
-            {
-                get => apiObject.GetWrapperValue<string>("Description");
-                set => apiObject.SetWrapperValue("Description", value);
-            }
         }
 
         extension(global::Welletec.Polynom.Api.IRole apiObject)
@@ -1616,21 +1054,6 @@ namespace Welletec.Polynom.Api.Service
             {
                 get => apiObject.GetWrapperValue<string>("Name");
                 set => apiObject.SetWrapperValue("Name", value);
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.ISecurityElement apiObject)
-        {
-            public string Description
-            {
-                get => apiObject.GetWrapperValue<string>("Description");
-                set => apiObject.SetWrapperValue("Description", value);
-            }
-
-            public global::System.Guid ExternalId
-            {
-                get => apiObject.GetWrapperValue<global::System.Guid>("ExternalId");
-                set => apiObject.SetWrapperValue("ExternalId", value);
             }
         }
 
@@ -1667,38 +1090,6 @@ namespace Welletec.Polynom.Api.Service
             {
                 get => apiObject.GetWrapperValue<string>("Description");
                 set => apiObject.SetWrapperValue("Description", value);
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.ITicketsManager apiObject)
-        {
-            public global::Welletec.Polynom.Api.INumerator Numerator
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.INumerator>("Numerator");
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.ITicketStructureItemContextStorage apiObject)
-        {
-            public global::Welletec.Polynom.Api.IAccountableSecurityElementsContainer Container
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IAccountableSecurityElementsContainer>("Container");
-            }
-
-            public global::System.Guid Id
-            {
-                get => apiObject.GetWrapperValue<global::System.Guid>("Id");
-            }
-
-            public bool IsReverseOrder
-            {
-                get => apiObject.GetWrapperValue<bool>("IsReverseOrder");
-                set => apiObject.SetWrapperValue("IsReverseOrder", value);
-            }
-
-            public global::Welletec.Polynom.Api.IConceptAppointer SuperAppointer
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IConceptAppointer>("SuperAppointer");
             }
         }
 
@@ -1743,12 +1134,6 @@ namespace Welletec.Polynom.Api.Service
 
             public bool CanAddAppointedFormula(global::Welletec.Polynom.Api.IFormulaTargetQualifier formulaTargetQualifier, global::Welletec.Polynom.Api.IFormula formula) => apiObject.CallWrapper<bool>("CanAddAppointedFormula", formulaTargetQualifier, formula);
 
-            public string ClassId
-            {
-                get => apiObject.GetWrapperValue<string>("ClassId");
-                set => apiObject.SetWrapperValue("ClassId", value);
-            }
-
             public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IConcept> Concepts
             {
                 get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IConcept>>("Concepts");
@@ -1769,47 +1154,15 @@ namespace Welletec.Polynom.Api.Service
 
             public global::Welletec.Polynom.Api.IPropertyOwnerScope Intersect(global::Welletec.Polynom.Api.IPropertyOwnerScope inputScope) => apiObject.CallWrapper<global::Welletec.Polynom.Api.IPropertyOwnerScope>("Intersect", inputScope);
 
-            public bool IsReverseOrder
-            {
-                get => apiObject.GetWrapperValue<bool>("IsReverseOrder");
-                set => apiObject.SetWrapperValue("IsReverseOrder", value);
-            }
-
             public global::Welletec.Polynom.Api.IPropertyOwnerScope LinkedWith(global::Welletec.Polynom.Api.IPropertyOwnerScope inputScope, global::Welletec.Polynom.Api.LinkedWithOptions options) => apiObject.CallWrapper<global::Welletec.Polynom.Api.IPropertyOwnerScope>("LinkedWith", inputScope, options);
 
             public void RecalculateUniqueIdForInheritors() => apiObject.CallWrapper<object>("RecalculateUniqueIdForInheritors");
 
             public bool RemoveConceptAndItsOwnRealizations(global::Welletec.Polynom.Api.IConcept concept) => apiObject.CallWrapper<bool>("RemoveConceptAndItsOwnRealizations", concept);
 
-            public global::Welletec.Polynom.Api.ICatalogSecurity Security
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.ICatalogSecurity>("Security");
-            }
-
             public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IConceptAppointer> SubAppointers
             {
                 get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IConceptAppointer>>("SubAppointers");
-            }
-
-            public global::Welletec.Polynom.Api.IConceptAppointer SuperAppointer
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IConceptAppointer>("SuperAppointer");
-            }
-
-            public global::Welletec.Polynom.Api.IHierarchicalTableSettings TableSettings
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IHierarchicalTableSettings>("TableSettings");
-            }
-
-            public bool TableSettingsAreOverriddenForCurrentUser
-            {
-                get => apiObject.GetWrapperValue<bool>("TableSettingsAreOverriddenForCurrentUser");
-                set => apiObject.SetWrapperValue("TableSettingsAreOverriddenForCurrentUser", value);
-            }
-
-            public global::Welletec.Polynom.Api.IUserTableSettings TableSettingsForCurrentUser
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IUserTableSettings>("TableSettingsForCurrentUser");
             }
 
             public global::Welletec.Polynom.Api.IPropertyOwnerScope Union(global::Welletec.Polynom.Api.IPropertyOwnerScope inputScope) => apiObject.CallWrapper<global::Welletec.Polynom.Api.IPropertyOwnerScope>("Union", inputScope);

@@ -287,7 +287,7 @@ namespace Welletec.Polynom.Api.Service.Implementations
                         user.IsAdministrator = true;
 
                         this.Login(new UserAccount() { UserName = user.Login, PasswordHash = new PasswordHash(user.PasswordSalt, (PasswordHashAlgorithmType)user.PasswordAlgorithm, user.PasswordIterationsCount){Hash = user.PasswordHash} }, new MemoryStream());
-                        _sessionData.ObjectManager.EventLoggersSource.AddRecord(String.Format(Resources.EventLogStrings.ResourceManager.GetString("EventLog_CreateUserDirectly", _sessionData.ObjectManager.CurrentCultureInfo), user.Login), EventRecordTypes.Information);
+                        _sessionData.ObjectManager.EventLoggersSource.AddRecord(String.Format(Resources.EventLogStrings.ResourceManager.GetString("EventLog_CreateUserDirectly", _sessionData.ObjectManager.CurrentCultureInfo), user.Login), EventRecordTypes.Event);
                     }
                     else
                     {
@@ -296,7 +296,7 @@ namespace Welletec.Polynom.Api.Service.Implementations
                         user.IsAdministrator = true;
 
                         this.Login(new UserAccount() { UserName = user.Login, PasswordHash = new PasswordHash(user.PasswordSalt, (PasswordHashAlgorithmType)user.PasswordAlgorithm, user.PasswordIterationsCount) { Hash = user.PasswordHash } }, new MemoryStream());
-                        _sessionData.ObjectManager.EventLoggersSource.AddRecord(String.Format(Resources.EventLogStrings.ResourceManager.GetString("EventLog_CreateUserDirectly", _sessionData.ObjectManager.CurrentCultureInfo), user.Login), EventRecordTypes.Information);
+                        _sessionData.ObjectManager.EventLoggersSource.AddRecord(String.Format(Resources.EventLogStrings.ResourceManager.GetString("EventLog_CreateUserDirectly", _sessionData.ObjectManager.CurrentCultureInfo), user.Login), EventRecordTypes.Event);
                     }
                 }
                 else
@@ -307,7 +307,7 @@ namespace Welletec.Polynom.Api.Service.Implementations
                     this.Login(new UserAccount() { IntegratedSecurity = true, UserName = user.Login }, new MemoryStream());
                     if (creatingUserLoginUser == null)
                     {
-                        _sessionData.ObjectManager.EventLoggersSource.AddRecord(String.Format(Resources.EventLogStrings.ResourceManager.GetString("EventLog_CreateUserDirectly", _sessionData.ObjectManager.CurrentCultureInfo), user.Login), EventRecordTypes.Information);
+                        _sessionData.ObjectManager.EventLoggersSource.AddRecord(String.Format(Resources.EventLogStrings.ResourceManager.GetString("EventLog_CreateUserDirectly", _sessionData.ObjectManager.CurrentCultureInfo), user.Login), EventRecordTypes.Event);
                     }
                 }
 
@@ -486,19 +486,19 @@ namespace Welletec.Polynom.Api.Service.Implementations
                 var serialNumbersPackageRegistry = _sessionData.ObjectManager.PropertiesModelRegistry.SerialNumbersPackageRegistry;
                 if (uniquenessWriteCoreException.Members.Contains(serialNumbersExceptionClass["VaultNumber"]))
                 {
-                    numberDisplayName = serialNumbersPackageRegistry.GetNumberDisplayName(SerialNumberFlags.VaultNumber);
+                    numberDisplayName = serialNumbersPackageRegistry.GetNumberDisplayName(SerialNumberFlags.Vault);
                 }
                 else if (uniquenessWriteCoreException.Members.Contains(serialNumbersExceptionClass["ReferenceNumber"]))
                 {
-                    numberDisplayName = serialNumbersPackageRegistry.GetNumberDisplayName(SerialNumberFlags.ReferenceNumber);
+                    numberDisplayName = serialNumbersPackageRegistry.GetNumberDisplayName(SerialNumberFlags.Reference);
                 }
                 else if (uniquenessWriteCoreException.Members.Contains(serialNumbersExceptionClass["CatalogNumber"]))
                 {
-                    numberDisplayName = serialNumbersPackageRegistry.GetNumberDisplayName(SerialNumberFlags.CatalogNumber);
+                    numberDisplayName = serialNumbersPackageRegistry.GetNumberDisplayName(SerialNumberFlags.Catalog);
                 }
                 else if (uniquenessWriteCoreException.Members.Contains(serialNumbersExceptionClass["GroupNumber"]))
                 {
-                    numberDisplayName = serialNumbersPackageRegistry.GetNumberDisplayName(SerialNumberFlags.GroupNumber);
+                    numberDisplayName = serialNumbersPackageRegistry.GetNumberDisplayName(SerialNumberFlags.Group);
                 }
 
                 message = string.Format(Resources.ErrorStrings.UniqueNumberViolationInContext, numberDisplayName);

@@ -120,6 +120,15 @@ namespace Welletec.Polynom.Api.Service.Internal
             throw new FaultException<InvalidObjectFault>(new InvalidObjectFault(message), message);
         }
 
+        /// <summary>
+        /// Checks the implementation like the overload above and hands it back for further use.
+        /// </summary>
+        public static T? EnsureValidOrNull<T>(this T? entityImpl, string formatStr) where T : class, IEntityImpl
+        {
+            EnsureValidOrNull((IEntityImpl?)entityImpl, formatStr);
+            return entityImpl;
+        }
+
         public static void EnsureValidOrNull(this IApiObject? fullMdmApiObject, [System.Runtime.CompilerServices.CallerArgumentExpression(nameof(fullMdmApiObject))] string formatStr = "", params object?[]? formatParams)
         {
             if (fullMdmApiObject == null)

@@ -322,14 +322,10 @@ namespace Welletec.Polynom.Api.Service.Internal
                 case ObjectType.PropertyValue:
                     return typeof(PropertyValueImpl);
 					
-				// Class names do not always follow the enum names. For example, LinkEnd maps to
-				// LinkDefinitionEndImpl, Link maps to LinkDefinitionImpl, and Link2 maps to
-				// LinkImpl. This means the type cannot be derived from the enum name by
-				// convention.
-				case ObjectType.LinkEnd:
+				case ObjectType.LinkDefinitionEnd:
                     return typeof (LinkDefinitionEndImpl);
                                                 
-                case ObjectType.Link:
+                case ObjectType.LinkDefinition:
                     return typeof (LinkDefinitionImpl);
                                                 
                 case ObjectType.Concept:
@@ -341,9 +337,7 @@ namespace Welletec.Polynom.Api.Service.Internal
                 case ObjectType.Catalog:
                     return typeof (CatalogImpl);
                                                 
-                // ClassificationTreeNode maps to the generic TreeNodeImpl, not to a class named
-                // after the node kind.
-                case ObjectType.ClassificationTreeNode:
+                case ObjectType.TreeNode:
                     return typeof (TreeNodeImpl);
                                                 
                 case ObjectType.ClassificationTree:
@@ -367,7 +361,7 @@ namespace Welletec.Polynom.Api.Service.Internal
                 case ObjectType.Reference:
                     return typeof (ReferenceImpl);
                                                 
-                case ObjectType.Link2:
+                case ObjectType.Link:
                     return typeof (LinkImpl);
                                                 
                 case ObjectType.LinkDefGroup:
@@ -379,9 +373,7 @@ namespace Welletec.Polynom.Api.Service.Internal
                 case ObjectType.ComplexCondition:
                     return typeof (ComplexConditionImpl);
                                                 
-                // PropertySourceOwner maps to PropertySourceImpl. The "Owner" suffix does not
-                // appear in the class name.
-                case ObjectType.PropertySourceOwner:
+                case ObjectType.PropertySource:
                     return typeof (PropertySourceImpl);
                                                 
                 case ObjectType.ConceptPropertySource:
@@ -489,10 +481,7 @@ namespace Welletec.Polynom.Api.Service.Internal
                 case ObjectType.StructureConceptSecurity:
                     return typeof (StructureConceptSecurityImpl);
                                                 
-                // The enum member is spelled SturctureConceptRight. It must be written exactly
-                // like this to match ObjectType, even though the class is
-                // StructureConceptRightImpl.
-                case ObjectType.SturctureConceptRight:
+                case ObjectType.StructureConceptRight:
                     return typeof (StructureConceptRightImpl);
                                                 
                 case ObjectType.OwnedDocument:
@@ -564,27 +553,25 @@ namespace Welletec.Polynom.Api.Service.Internal
                 case ObjectType.EnumBoolPropertyDefinition:
                     return typeof (EnumBoolPropertyDefinitionImpl);
                                                    
-                // The Enum*PropertyDefinitionItem members map to the shorter Enum*ItemImpl
-                // classes.
-                case ObjectType.EnumBoolPropertyDefinitionItem:
+                case ObjectType.EnumBoolItem:
                     return typeof (EnumBoolItemImpl);
                                                    
                 case ObjectType.EnumDoublePropertyDefinition:
                     return typeof (EnumDoublePropertyDefinitionImpl);
                                                    
-                case ObjectType.EnumDoublePropertyDefinitionItem:
+                case ObjectType.EnumDoubleItem:
                     return typeof (EnumDoubleItemImpl);
 
                 case ObjectType.EnumIntPropertyDefinition:
                     return typeof (EnumIntPropertyDefinitionImpl);
                                                    
-                case ObjectType.EnumIntPropertyDefinitionItem:
+                case ObjectType.EnumIntItem:
                     return typeof (EnumIntItemImpl);
                                                    
                 case ObjectType.EnumStringPropertyDefinition:
                     return typeof (EnumStringPropertyDefinitionImpl);
                                                    
-                case ObjectType.EnumStringPropertyDefinitionItem:
+                case ObjectType.EnumStringItem:
                     return typeof (EnumStringItemImpl);
                                                    
                 case ObjectType.HierarchicalTableSettings:

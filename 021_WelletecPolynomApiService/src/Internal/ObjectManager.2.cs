@@ -683,7 +683,7 @@ namespace Welletec.Polynom.Api.Service.Internal
              // returns its GetData(0). It sits last, so any type above that an object also
              // implements takes precedence over it.
              if (obj is IPropertyOwnerScope o)
-                return EnsureObjectImpl<PropertyOwnerScopeImpl>(o, Meta.PropertyOwnerScope, o, ApiObjectIdentifierConverter.CreateApiObjectIdentifier(o.Identifier))
+                return EnsureObjectImpl<PropertyOwnerScopeImpl>((Welletec.Polynom.Engine.Common.Interfaces.IIdentificable)o, Meta.PropertyOwnerScope, o, ApiObjectIdentifierConverter.CreateApiObjectIdentifier(o.Identifier))
                     .GetData(0);
 
              // Anything that matched no test above comes back as the same reference, not wrapped.

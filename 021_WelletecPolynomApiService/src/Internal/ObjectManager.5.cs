@@ -347,19 +347,19 @@ namespace Welletec.Polynom.Api.Service.Internal
 		{
 			StartSyncOverAsyncOperation(syncOverAsyncOpImpl, _defaultWaitTimeSpan);
 			ApiObjectData cook;
-			// The operation only waits for the default time span. If it is still Waiting or
-			// Running, the caller gets StateOk with the current state data and must call
+			// The operation only waits for the default time span. If it is still Unknown or
+			// Started, the caller gets StateOk with the current state data and must call
 			// ResumeSyncOverAsyncOperation later. Response is read before Release, because after
 			// Release the operation is gone.
 			switch (syncOverAsyncOpImpl.TryGetOperationState(out cook))
 			{
-			case AsyncOperationState.Waiting:
-			case AsyncOperationState.Running:
+			case AsyncOperationState.Unknown:
+			case AsyncOperationState.Started:
 				return new ApiResponse(ApiResponse.StateOk, syncOverAsyncOpImpl.GetApiEvents(), cook);
 			case AsyncOperationState.Failed:
 				return new ApiResponse(ApiResponse.OperationError, syncOverAsyncOpImpl.GetApiEvents(), cook);
-			case AsyncOperationState.Canceled:
-			case AsyncOperationState.Succeed:
+			case AsyncOperationState.Aborted:
+			case AsyncOperationState.SuccessfullyFinished:
 			{
 				ApiResponse response = syncOverAsyncOpImpl.Response;
 				syncOverAsyncOpImpl.Release();
@@ -383,13 +383,13 @@ namespace Welletec.Polynom.Api.Service.Internal
 			syncOverAsyncOperationImpl.Resume();
 			switch (syncOverAsyncOperationImpl.OperationState)
 			{
-			case AsyncOperationState.Waiting:
-			case AsyncOperationState.Running:
+			case AsyncOperationState.Unknown:
+			case AsyncOperationState.Started:
 				return new ApiResponse(ApiResponse.StateOk, syncOverAsyncOperationImpl.GetApiEvents());
 			case AsyncOperationState.Failed:
 				return new ApiResponse(ApiResponse.OperationError, syncOverAsyncOperationImpl.GetApiEvents());
-			case AsyncOperationState.Canceled:
-			case AsyncOperationState.Succeed:
+			case AsyncOperationState.Aborted:
+			case AsyncOperationState.SuccessfullyFinished:
 			{
 				ApiResponse response = syncOverAsyncOperationImpl.Response;
 				syncOverAsyncOperationImpl.Release();
@@ -403,13 +403,13 @@ namespace Welletec.Polynom.Api.Service.Internal
 		public void StartSyncOverAsyncOperationSync(SyncOverAsyncOperationImpl syncOverAsyncOpImpl)
 		{
 			// A direct start runs the operation on the calling thread. A failed operation is
-			// released first and then its stored exception is thrown. Waiting and Running are left
+			// released first and then its stored exception is thrown. Unknown and Started are left
 			// registered and are not released.
 			syncOverAsyncOpImpl.StartDirect();
 			switch (syncOverAsyncOpImpl.OperationState)
 			{
-			case AsyncOperationState.Canceled:
-			case AsyncOperationState.Succeed:
+			case AsyncOperationState.Aborted:
+			case AsyncOperationState.SuccessfullyFinished:
 				syncOverAsyncOpImpl.Release();
 				break;
 			case AsyncOperationState.Failed:
@@ -417,8 +417,8 @@ namespace Welletec.Polynom.Api.Service.Internal
 				throw syncOverAsyncOpImpl.Exception;
 			default:
 				throw new ArgumentOutOfRangeException();
-			case AsyncOperationState.Waiting:
-			case AsyncOperationState.Running:
+			case AsyncOperationState.Unknown:
+			case AsyncOperationState.Started:
 				break;
 			}
 		}
@@ -461,7 +461,7 @@ namespace Welletec.Polynom.Api.Service.Internal
 					{
 						INamedPropertyOwnerScope namedPropertyOwnerScope = PropertiesModelRegistry.ScopesPackageRegistry.CreateNamedPropertyOwnerScope(propertyOwnerScopeImpl.PropertyOwnerScope.WrapperPropertyOwnerScope, name, namedScopeId);
 						object arg = FullMdmFactory.Create(namedPropertyOwnerScope);
-						scopeImpl = this.EnsureObjectImpl<NamedPropertyOwnerScopeImpl>(namedPropertyOwnerScope, arg);
+						scopeImpl = this.EnsureObjectImpl<NamedPropertyOwnerScopeImpl>((Welletec.Polynom.Engine.Common.Interfaces.IIdentificable)namedPropertyOwnerScope, arg);
 						// Clients learn about the new scope only through this event. Every branch
 						// that creates a scope must enqueue it.
 						EnqueueEvent(new ObjectStateApiEvent(scopeId, ObjectState.New));
@@ -497,16 +497,16 @@ namespace Welletec.Polynom.Api.Service.Internal
 				IPropertyOwnerScope arg3;
 				switch (objectType)
 				{
-				case ObjectType.ScopeIntersection:
+				case ObjectType.IntersectPropertyOwnerScope:
 					arg3 = wrapperPropertyOwnerScope.Intersect(wrapperPropertyOwnerScope2);
 					break;
-				case ObjectType.ScopeExcept:
+				case ObjectType.ExceptPropertyOwnerScope:
 					arg3 = wrapperPropertyOwnerScope.Except(wrapperPropertyOwnerScope2);
 					break;
-				case ObjectType.ScopeUnion:
+				case ObjectType.UnionPropertyOwnerScope:
 					arg3 = wrapperPropertyOwnerScope.Union(wrapperPropertyOwnerScope2);
 					break;
-				case ObjectType.ScopeLinkedWith:
+				case ObjectType.LinkedWithPropertyOwnerScope:
 					arg3 = wrapperPropertyOwnerScope.LinkedWith(wrapperPropertyOwnerScope2, PropertyOwnerScopeImpl.GetOptions(linkedWithOptions));
 					break;
 				default:

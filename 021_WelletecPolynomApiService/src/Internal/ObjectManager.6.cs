@@ -97,14 +97,14 @@ internal partial class ObjectManager : ICheckProtectionCallback, IDisposable, IO
         // to all implementors of IAbleToHaveId.
         runTimeClasses ??= objectType switch
         {
-            ObjectType.FormulaAppointer => IFormulaAppointerDataProxy.RunTimeInterface().Implementors,
+            ObjectType.InterfaceFormulaAppointer => IFormulaAppointerDataProxy.RunTimeInterface().Implementors,
             ObjectType.Contractor => ILocationableObjectDataProxy.RunTimeInterface().Implementors,
             ObjectType.ApiPropertyAppointer => IApplicableApiObjectDataProxy.RunTimeInterface().Implementors,
-            ObjectType.ConceptAppointer => IConceptAppointerDataProxy.RunTimeInterface().Implementors,
-            ObjectType.DocumentOwner => IDocumentOwnerDataProxy.RunTimeInterface().Implementors,
-            ObjectType.AbleToHaveUniqueId => IAbleToHaveUniqueIdDataProxy.RunTimeInterface().Implementors,
-            ObjectType.AbleToHaveId => IAbleToHaveIdDataProxy.RunTimeInterface().Implementors,
-            ObjectType.Contract => IContractDataProxy.RunTimeInterface().Implementors,
+            ObjectType.InterfaceConceptAppointer => IConceptAppointerDataProxy.RunTimeInterface().Implementors,
+            ObjectType.InterfaceDocumentOwner => IDocumentOwnerDataProxy.RunTimeInterface().Implementors,
+            ObjectType.InterfaceAbleToHaveUniqueId => IAbleToHaveUniqueIdDataProxy.RunTimeInterface().Implementors,
+            ObjectType.InterfaceAbleToHaveId => IAbleToHaveIdDataProxy.RunTimeInterface().Implementors,
+            ObjectType.InterfaceContract => IContractDataProxy.RunTimeInterface().Implementors,
             ObjectType.PropertyOwnerGroup => IGroupPropertyOwnerDataProxy.RunTimeInterface().Implementors,
             _ => IAbleToHaveIdDataProxy.RunTimeInterface().Implementors
         };
@@ -206,7 +206,7 @@ internal partial class ObjectManager : ICheckProtectionCallback, IDisposable, IO
     {
         return propertyValue switch
         {
-            IBooleanValue => PropertyType.Bool,
+            IBooleanValue => PropertyType.Boolean,
             IColorValue => PropertyType.Color,
             IDateTimeValue => PropertyType.DateTime,
             IDoubleValue => PropertyType.Double,
@@ -244,7 +244,7 @@ internal partial class ObjectManager : ICheckProtectionCallback, IDisposable, IO
                         Mode = DoubleValueMode.Simple,
                         Value = unit?.ConvertFromBasicUnit(doubleValue.Value) ?? doubleValue.Value
                     },
-                    DoubleValueKind.Interval => new DoubleValueData
+                    DoubleValueKind.Range => new DoubleValueData
                     {
                         Mode = DoubleValueMode.Interval,
                         MinValue = unit?.ConvertFromBasicUnit(doubleValue.MinValue) ?? doubleValue.MinValue,
@@ -259,7 +259,7 @@ internal partial class ObjectManager : ICheckProtectionCallback, IDisposable, IO
                         MaxValue = unit?.ConvertFromBasicUnit(doubleValue.UpperTolerance) ??
                                    doubleValue.UpperTolerance
                     },
-                    DoubleValueKind.ToleranceInterval => new DoubleValueData
+                    DoubleValueKind.NumberInRange => new DoubleValueData
                     {
                         Mode = DoubleValueMode.ToleranceInterval,
                         Value = unit?.ConvertFromBasicUnit(doubleValue.Value) ?? doubleValue.Value,
@@ -271,7 +271,7 @@ internal partial class ObjectManager : ICheckProtectionCallback, IDisposable, IO
             }
             case PropertyType.String:
                 return ((IStringValue)propertyValue).Value;
-            case PropertyType.Bool:
+            case PropertyType.Boolean:
                 return ((IBooleanValue)propertyValue).Value;
             case PropertyType.Color:
                 return ((IColorValue)propertyValue).Color;
@@ -415,7 +415,7 @@ internal partial class ObjectManager : ICheckProtectionCallback, IDisposable, IO
     {
         return objectType switch
         {
-            ObjectType.PropertyOwnerScopeEnumerator => typeof(Welletec.Polynom.Api.IPropertyOwnerScope),
+            ObjectType.ScopeEnumerator => typeof(Welletec.Polynom.Api.IPropertyOwnerScope),
             _ => GetTypeFromObjectTypeInner(objectType)
         };
     }

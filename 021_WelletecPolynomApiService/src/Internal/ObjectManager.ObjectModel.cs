@@ -15,7 +15,7 @@ internal partial class ObjectManager
 		// List.Remove drops only the first matching element and returns false when the value is
 		// absent, so listing a kind twice or removing one that is already gone neither throws nor
 		// changes the result.
-		types.Remove(ObjectType.Undefined);
+		types.Remove(ObjectType.None);
 		types.Remove(ObjectType.AbstractInformationElement);
 		types.Remove(ObjectType.ASTElement);
 		// The BLOB kinds are storage containers and are never offered to callers.

@@ -43,7 +43,7 @@ namespace Welletec.Polynom.Api.Service.Remote
                     {
                         switch (operation)
                         {
-                            case RemoteOperation.Unknown:
+                            case RemoteOperation.None:
                                 throw new InvalidOperationException();
                             case RemoteOperation.HandShake:
                                 HandShake(requestStream, responseStream);
@@ -120,13 +120,13 @@ namespace Welletec.Polynom.Api.Service.Remote
                             case RemoteOperation.CreateBlankDatabase:
                                 CreateBlankDatabase(requestStream, responseStream);
                                 break;
-                            case RemoteOperation.DropScheme:
+                            case RemoteOperation.DropSchema:
                                 DropSchemeStorageTool(requestStream, responseStream);
                                 break;
                             case RemoteOperation.DisposeStorageTool:
                                 DisposeStorageTool(responseStream);
                                 break;
-                            case RemoteOperation.CreateStorageToolOperation:
+                            case RemoteOperation.MakeStorageToolOperation:
                                 CreateStorageToolOperation(requestStream, responseStream);
                                 break;
                             default:

@@ -7,6 +7,8 @@ namespace Welletec.Polynom.Engine.Core.Entity
     {
         Persistent,
         Transient,
-        Permanent
+        Permanent,
+        // Members the application server's callers use.
+        New
     }
 }

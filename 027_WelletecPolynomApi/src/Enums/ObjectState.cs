@@ -11,6 +11,16 @@ namespace Welletec.Polynom.Api.Enums
 		Modified = 5,
 		Deleted = 7,
 		Disconnected = 9,
-		PermissionDenied = 10
+		PermissionDenied = 10,
+		// Members the application server's callers use (ObjectInfo packs a state in four bits, so unused codes up to 15).
+		Transient = 11,
+		Detached = 12,
+		New = 13,
+		Editing = 14,
+		ReadOnly = 15,
+		ToBeDeleted = 1,
+		Inconsistent = 3,
+		Normal = 6,
+		Loaded = 8
 	}
 }

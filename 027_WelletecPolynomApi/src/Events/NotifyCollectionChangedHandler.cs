@@ -12,6 +12,8 @@ namespace Welletec.Polynom.Api.Events
 		Replace,
 		Move,
 		Reset,
-		Create
+		Create,
+		// Members the application server's callers use.
+		Composite
 	}
 }

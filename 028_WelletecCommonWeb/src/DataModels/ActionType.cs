@@ -252,4 +252,18 @@ public enum ActionType
 
     CreateModelEmpty = 823,
 
+    // Members the application server's callers use.
+    InsertUserWithAction = 824,
+    UpdateUserWithAction = 825,
+    DeleteUserWithAction = 826,
+    CreateAccount = 827,
+    InsertRoleWithAction = 828,
+    UpdateRoleWithAction = 829,
+    DeleteRoleWithAction = 830,
+    InsertUnitWithAction = 831,
+    UpdateUnitWithAction = 832,
+    DeleteUnitWithAction = 833,
+    InsertPostWithAction = 834,
+    UpdatePostWithAction = 835,
+    DeletePostWithAction = 836,
 }

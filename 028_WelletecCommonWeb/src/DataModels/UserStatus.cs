@@ -19,4 +19,6 @@ public enum UserStatus
     /// The user is dismissed.
     /// </summary>
     Dismissed = 2,
+    // Members the application server's callers use.
+    External = 3,
 }

@@ -11,6 +11,8 @@ namespace Welletec.Polynom.Common.Security
         PgNotHashed,
         PgSqlScramSha256, // SCRAM
         Oracle,
-        Cas
+        Cas,
+        // Members the application server's callers use.
+        Polynom1
     }
 }

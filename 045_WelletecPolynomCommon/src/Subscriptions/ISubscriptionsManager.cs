@@ -8,7 +8,9 @@ namespace Welletec.Polynom.Common.Subscriptions
 	/// <summary>
 	/// Hard is the default mode for every subscribe method below.
 	/// </summary>
-	public enum SubscriptionMode { Hard, Weak, SubscribeValue = Hard }
+	public enum SubscriptionMode { Hard, Weak, SubscribeValue = Hard,
+		// Members the application server's callers use.
+		All = 2, Normal = 3, OnApply = 4 }
 
 	public interface ISubscriptionsManager : IDisposable
 	{

@@ -18,6 +18,10 @@ namespace Welletec.Polynom.Common.Subscriptions
         High = AboveNormal,
         HightSubscribe = AboveNormal,
         Third = BelowNormal,
-        OwnerProperty = AboveNormal
+        OwnerProperty = AboveNormal,
+        // Members the application server's callers use.
+        Critical = 32,
+        Object = 64,
+        NeedMax = 128
     }
 }

@@ -32,7 +32,7 @@ internal sealed class MessageBrokerHandler(
             var authorizationIntegration = externalAuthorizationModelRegistry.ExternalAuthorization;
             // Every message except Synchronize must carry the previous timestamp equal to the
             // stored one. On a mismatch it gets code 5, yet the action still runs.
-            if (actionType != ActionType.Synchronize && !Equals(authorizationIntegration.LastTimestamp,
+            if (actionType != ActionType.SynchronizeAll && !Equals(authorizationIntegration.LastTimestamp,
                     messageDto.PrevTimestamp))
             {
                 handleResult.SetErrorCode(5);
@@ -61,7 +61,7 @@ internal sealed class MessageBrokerHandler(
             {
                 action = new PostExternalAuthorizationAction(actionType, securityModelRegistry, data);
             }
-            else if (actionType == ActionType.Synchronize)
+            else if (actionType == ActionType.SynchronizeAll)
             {
                 action = new SynchronizeAllAction(actionType, securityModelRegistry, data);
             }
@@ -187,7 +187,7 @@ internal sealed class MessageBrokerHandler(
 
     private static bool IsUser(ActionType actionType)
     {
-        return actionType is ActionType.InsertUser
+        return actionType is ActionType.AddUser
             or ActionType.UpdateUser
             or ActionType.DeleteUser
             or ActionType.InsertUserWithAction
@@ -198,9 +198,9 @@ internal sealed class MessageBrokerHandler(
 
     private static bool IsRole(ActionType actionType)
     {
-        return actionType is ActionType.AddUserToRole
-            or ActionType.RemoveUserFromRole
-            or ActionType.InsertRole
+        return actionType is ActionType.LinkUserWithRole
+            or ActionType.UnlinkUserWithRole
+            or ActionType.AddRole
             or ActionType.UpdateRole
             or ActionType.InsertRoleWithAction
             or ActionType.UpdateRoleWithAction
@@ -210,7 +210,7 @@ internal sealed class MessageBrokerHandler(
 
     private static bool IsUnit(ActionType actionType)
     {
-        return actionType is ActionType.InsertUnit
+        return actionType is ActionType.AddUnit
             or ActionType.UpdateUnit
             or ActionType.DeleteUnit
             or ActionType.InsertUnitWithAction
@@ -220,16 +220,16 @@ internal sealed class MessageBrokerHandler(
 
     private static bool IsPost(ActionType actionType)
     {
-        return actionType is ActionType.ChangeUserPost
-            or ActionType.InsertPost
-            or ActionType.UpdatePost
-            or ActionType.DeletePost
+        return actionType is ActionType.UpdateUserPrimaryPost
+            or ActionType.AddUnitPost
+            or ActionType.UpdateUnitPost
+            or ActionType.DeleteUnitPost
             or ActionType.InsertPostWithAction
             or ActionType.UpdatePostWithAction
             or ActionType.DeletePostWithAction
-            or ActionType.AddUserToPost
-            or ActionType.RemoveUserFromPost
-            or ActionType.AddRoleToPost
-            or ActionType.RemoveRoleFromPost;
+            or ActionType.LinkUserWithPost
+            or ActionType.UnlinkUserWithPost
+            or ActionType.LinkPostWithRole
+            or ActionType.UnlinkPostWithRole;
     }
 }

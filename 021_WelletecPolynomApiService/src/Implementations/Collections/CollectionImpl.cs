@@ -201,7 +201,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Collections
 		}
 
 		public override ObjectState GetState()
-			=> OwnerImpl?.GetState() ?? ObjectState.Unknown;
+			=> OwnerImpl?.GetState() ?? ObjectState.None;
 
 		/// <summary>
 		/// Null is rejected. Dropping the wrapper makes the next access rebuild it from the new

@@ -24,8 +24,8 @@ namespace Welletec.Polynom.Api.Service.Implementations.Enumerators
         public CollectionEnumeratorImpl(ObjectManager objectManager,
             CollectionImpl collectionImpl)
             : base(objectManager,
-            new ApiObjectIdentifier(ObjectType.Enumerator, objectManager.PropertiesModelRegistry.CommonModelRegistry.
-                                    ObjectIdGenerator.GetNextObjectId((int)ObjectType.Enumerator)))
+            new ApiObjectIdentifier(ObjectType.CollectionEnumerator, objectManager.PropertiesModelRegistry.CommonModelRegistry.
+                                    ObjectIdGenerator.GetNextObjectId((int)ObjectType.CollectionEnumerator)))
         {
             // Each enumerator gets a new id from the shared generator for the Enumerator type.
             _collectionImpl = collectionImpl;

@@ -26,8 +26,8 @@ namespace Welletec.Polynom.Api.Service.Implementations.Enumerators
             Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes.IPropertyOwnerScope scope, IEnumerable<T> enumerable, 
             ObjectManager objectManager)
             : base(objectManager, new ApiObjectIdentifier(
-                ObjectType.PropertyOwnerScopeEnumerator, objectManager.PropertiesModelRegistry.CommonModelRegistry.
-                    ObjectIdGenerator.GetNextObjectId((int)ObjectType.PropertyOwnerScopeEnumerator)))
+                ObjectType.ScopeEnumerator, objectManager.PropertiesModelRegistry.CommonModelRegistry.
+                    ObjectIdGenerator.GetNextObjectId((int)ObjectType.ScopeEnumerator)))
         {
             _enumerable = enumerable;
             _enumerator = _enumerable.GetEnumerator();

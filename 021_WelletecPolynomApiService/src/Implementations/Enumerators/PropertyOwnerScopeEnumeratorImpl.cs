@@ -27,8 +27,8 @@ namespace Welletec.Polynom.Api.Service.Implementations.Enumerators
         public PropertyOwnerScopeEnumeratorImpl(
             Welletec.Polynom.Api.IPropertyOwnerScope scope, ObjectManager objectManager)
             : base(objectManager, new ApiObjectIdentifier(
-                ObjectType.PropertyOwnerScopeEnumerator, objectManager.PropertiesModelRegistry.CommonModelRegistry.
-                    ObjectIdGenerator.GetNextObjectId((int)ObjectType.PropertyOwnerScopeEnumerator)))
+                ObjectType.ScopeEnumerator, objectManager.PropertiesModelRegistry.CommonModelRegistry.
+                    ObjectIdGenerator.GetNextObjectId((int)ObjectType.ScopeEnumerator)))
         {
             var scopeResult = scope.WrapperPropertyOwnerScope;
             // Scope items arrive as lists and are flattened into single items. The cache

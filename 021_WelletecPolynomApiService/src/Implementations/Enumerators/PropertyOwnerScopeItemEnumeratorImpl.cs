@@ -14,7 +14,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Enumerators;
 /// Enumerates the items of a property-owner scope, each wrapped through the full MDM factory, for
 /// paging to a remote client in batches.
 /// </summary>
-internal class PropertyOwnerScopeItemEnumeratorImpl<T> : DirectEnumeratorImpl where T : class, IPropertyOwner
+internal class PropertyOwnerScopeItemEnumeratorImpl<T> : DirectEnumeratorImpl where T : class, Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IPropertyOwner
 {
     private IEnumerable<IPropertyOwnerScopeItem> _enumerable;
 
@@ -22,7 +22,7 @@ internal class PropertyOwnerScopeItemEnumeratorImpl<T> : DirectEnumeratorImpl wh
     
     private readonly bool _canExpandBuffer;
 
-    public PropertyOwnerScopeItemEnumeratorImpl(IPropertyOwnerScope scope, bool simplify, ObjectManager objectManager) : base(objectManager, new ApiObjectIdentifier(ObjectType.PropertyOwnerScopeItemEnumeratorImpl, objectManager.PropertiesModelRegistry.CommonModelRegistry.ObjectIdGenerator.GetNextObjectId((int)ObjectType.PropertyOwnerScopeItemEnumeratorImpl)))
+    public PropertyOwnerScopeItemEnumeratorImpl(Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes.IPropertyOwnerScope scope, bool simplify, ObjectManager objectManager) : base(objectManager, new ApiObjectIdentifier(ObjectType.ScopeItemEnumerator, objectManager.PropertiesModelRegistry.CommonModelRegistry.ObjectIdGenerator.GetNextObjectId((int)ObjectType.ScopeItemEnumerator)))
     {
         // With simplify set, the scope is first reduced by ScopesSimplifier; the items come from
         // the simplified scope and its FastContains decides buffer expansion.

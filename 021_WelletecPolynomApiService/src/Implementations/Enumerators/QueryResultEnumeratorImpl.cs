@@ -18,7 +18,7 @@ internal class QueryResultEnumeratorImpl : DirectEnumeratorImpl
 
     public override int MaxBufferSize { get; }
 
-    public QueryResultEnumeratorImpl(ObjectManager objectManager, IEnumerable<object> enumerable, int maxBufferSize = 256) : base(objectManager, new ApiObjectIdentifier(ObjectType.QueryResultEnumeratorImpl, objectManager.PropertiesModelRegistry.CommonModelRegistry.ObjectIdGenerator.GetNextObjectId((int)ObjectType.QueryResultEnumeratorImpl)))
+    public QueryResultEnumeratorImpl(ObjectManager objectManager, IEnumerable<object> enumerable, int maxBufferSize = 256) : base(objectManager, new ApiObjectIdentifier(ObjectType.QueryResultEnumerator, objectManager.PropertiesModelRegistry.CommonModelRegistry.ObjectIdGenerator.GetNextObjectId((int)ObjectType.QueryResultEnumerator)))
     {
         _enumerable = enumerable;
         MaxBufferSize = maxBufferSize;

@@ -18,7 +18,7 @@ internal class QueryResultGroupingEnumeratorImpl : DirectEnumeratorImpl
 
     public override int MaxBufferSize { get; }
 
-    public QueryResultGroupingEnumeratorImpl(ObjectManager objectManager, IEnumerable<IGrouping<object, object>> enumerable, int maxBufferSize = 256) : base(objectManager, new ApiObjectIdentifier(ObjectType.QueryResultGroupingEnumeratorImpl, objectManager.PropertiesModelRegistry.CommonModelRegistry.ObjectIdGenerator.GetNextObjectId((int)ObjectType.QueryResultGroupingEnumeratorImpl)))
+    public QueryResultGroupingEnumeratorImpl(ObjectManager objectManager, IEnumerable<IGrouping<object, object>> enumerable, int maxBufferSize = 256) : base(objectManager, new ApiObjectIdentifier(ObjectType.QueryResultGroupingEnumerator, objectManager.PropertiesModelRegistry.CommonModelRegistry.ObjectIdGenerator.GetNextObjectId((int)ObjectType.QueryResultGroupingEnumerator)))
     {
         _enumerable = enumerable;
         MaxBufferSize = maxBufferSize;

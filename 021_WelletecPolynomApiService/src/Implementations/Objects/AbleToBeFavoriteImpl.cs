@@ -29,7 +29,7 @@ internal static class AbleToBeFavoriteImpl
             // A null group is accepted and means the default target. A group that is given must be
             // valid.
             favoritesGroupImpl.EnsureValidOrNull("Группа избранного");
-            IFavoritesStructureItem? favoritesStructureItem = favoritesGroupImpl?.FavoritesStructureItem;
+            IFavoritesStructureItem? favoritesStructureItem = (favoritesGroupImpl?.FavoritesStructureItem).GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Favorites.IFavoritesStructureItem>();
             if (favoritesStructureItem is null)
             {
                 favoritesStructureItem = operationImpl.ObjectManager.PropertiesModelRegistry.SecurityModelRegistry
@@ -51,7 +51,7 @@ internal static class AbleToBeFavoriteImpl
         {
             FavoritesGroupImpl? favoritesGroupImpl = operationImpl.GetParamImpl<FavoritesGroupImpl>(0);
             favoritesGroupImpl.EnsureValidOrNull("Группа избранного");
-            IFavoritesStructureItem? favoritesStructureItem = favoritesGroupImpl?.FavoritesStructureItem;
+            IFavoritesStructureItem? favoritesStructureItem = (favoritesGroupImpl?.FavoritesStructureItem).GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Favorites.IFavoritesStructureItem>();
             if (favoritesStructureItem is null)
             {
                 favoritesStructureItem = operationImpl.ObjectManager.PropertiesModelRegistry.SecurityModelRegistry

@@ -11,12 +11,12 @@ internal static class ApplicableImpl
     {
         switch (coreElementApplicability)
         {
-            case CApplicabilityKind.Applicable:
-                return Applicability.Applicable;
-            case CApplicabilityKind.Possibly:
-                return Applicability.Possibly;
-            case CApplicabilityKind.NotApplicable:
-                return Applicability.NotApplicable;
+            case CApplicabilityKind.Allowed:
+                return Applicability.Allowed;
+            case CApplicabilityKind.PartiallyAllowed:
+                return Applicability.PartiallyAllowed;
+            case CApplicabilityKind.Forbidden:
+                return Applicability.Forbidden;
             default:
                 // A core value with no API counterpart throws instead of falling back to a
                 // default, so new enum members surface at once.
@@ -28,12 +28,12 @@ internal static class ApplicableImpl
     {
         switch (applicability)
         {
-            case Applicability.Applicable:
-                return CApplicabilityKind.Applicable;
-            case Applicability.Possibly:
-                return CApplicabilityKind.Possibly;
-            case Applicability.NotApplicable:
-                return CApplicabilityKind.NotApplicable;
+            case Applicability.Allowed:
+                return CApplicabilityKind.Allowed;
+            case Applicability.PartiallyAllowed:
+                return CApplicabilityKind.PartiallyAllowed;
+            case Applicability.Forbidden:
+                return CApplicabilityKind.Forbidden;
             default:
                 // An API value outside the three known members throws rather than being mapped
                 // silently.

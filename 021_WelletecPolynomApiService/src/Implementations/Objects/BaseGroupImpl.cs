@@ -22,10 +22,10 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
 		public IBaseGroup BaseGroup { get; }
 
-		public IAbleToHaveChangeableName AbleToHaveChangeableName => BaseGroup;
-		public IAbleToHaveDescription AbleToHaveDescription => BaseGroup;
-		public IAbleToHaveId AbleToHaveId => BaseGroup;
-		public IAbleToHaveName AbleToHaveName => BaseGroup;
+		public IAbleToHaveChangeableName AbleToHaveChangeableName => (Welletec.Polynom.Api.IAbleToHaveChangeableName)BaseGroup;
+		public IAbleToHaveDescription AbleToHaveDescription => (Welletec.Polynom.Api.IAbleToHaveDescription)BaseGroup;
+		public IAbleToHaveId AbleToHaveId => (Welletec.Polynom.Api.IAbleToHaveId)BaseGroup;
+		public IAbleToHaveName AbleToHaveName => (Welletec.Polynom.Api.IAbleToHaveName)BaseGroup;
 		public ILocateableApiObject LocateableApiObject => BaseGroup;
 
 		public override bool ExecuteOperation(SyncOverAsyncOperationImpl operationImpl, byte index)

@@ -35,7 +35,7 @@ internal class CatalogImpl : MultiCatalogImpl, ICatalogImpl
     {
         get
         {
-            return Catalog;
+            return (Welletec.Polynom.Api.ILinkScope)Catalog;
         }
     }
 
@@ -43,7 +43,7 @@ internal class CatalogImpl : MultiCatalogImpl, ICatalogImpl
     {
         get
         {
-            return Catalog;
+            return (Welletec.Polynom.Api.IAbleToHaveChangeableName)Catalog;
         }
     }
 
@@ -51,7 +51,7 @@ internal class CatalogImpl : MultiCatalogImpl, ICatalogImpl
     {
         get
         {
-            return Catalog;
+            return (Welletec.Polynom.Api.IAbleToHaveDescription)Catalog;
         }
     }
 
@@ -59,7 +59,7 @@ internal class CatalogImpl : MultiCatalogImpl, ICatalogImpl
     {
         get
         {
-            return Catalog;
+            return (Welletec.Polynom.Api.IAbleToHaveIcon)Catalog;
         }
     }
 
@@ -67,7 +67,7 @@ internal class CatalogImpl : MultiCatalogImpl, ICatalogImpl
     {
         get
         {
-            return Catalog;
+            return (Welletec.Polynom.Api.IBaseGroupOwner)Catalog;
         }
     }
 
@@ -75,7 +75,7 @@ internal class CatalogImpl : MultiCatalogImpl, ICatalogImpl
     {
         get
         {
-            return Catalog;
+            return (Welletec.Polynom.Api.IDeleteableApiObject)Catalog;
         }
     }
 
@@ -83,7 +83,7 @@ internal class CatalogImpl : MultiCatalogImpl, ICatalogImpl
     {
         get
         {
-            return Catalog;
+            return (Welletec.Polynom.Api.IGroupOwner)Catalog;
         }
     }
 
@@ -91,7 +91,7 @@ internal class CatalogImpl : MultiCatalogImpl, ICatalogImpl
     {
         get
         {
-            return Catalog;
+            return (Welletec.Polynom.Api.IStructureItem)Catalog;
         }
     }
 

@@ -195,7 +195,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects {
             var overlappedAppointedConcept = appointerImpl.Appointer.GetOverlappedAppointedConcept(appointedConcept);
             // This early return keeps a null from being passed to EnsureObjectImpl.
             if (overlappedAppointedConcept == null) return null;
-            return objectManager.EnsureObjectImpl<OverlappedAppointedConceptImpl>(overlappedAppointedConcept, overlappedAppointedConcept);
+            return objectManager.EnsureObjectImpl<OverlappedAppointedConceptImpl>((Welletec.Polynom.Engine.Common.Interfaces.IIdentificable)overlappedAppointedConcept, overlappedAppointedConcept);
         }
     }
     #endregion

@@ -34,12 +34,12 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         /// Each interface view returns the same concept instance. These properties only narrow its
         /// static type for callers that work against a single capability.
         /// </summary>
-        public IAbleToHaveChangeableName AbleToHaveChangeableName => Concept;
-        public IAbleToHaveDescription AbleToHaveDescription => Concept;
-        public IAbleToHaveId AbleToHaveId => Concept;
-        public IAbleToHaveName AbleToHaveName => Concept;
+        public IAbleToHaveChangeableName AbleToHaveChangeableName => (Welletec.Polynom.Api.IAbleToHaveChangeableName)Concept;
+        public IAbleToHaveDescription AbleToHaveDescription => (Welletec.Polynom.Api.IAbleToHaveDescription)Concept;
+        public IAbleToHaveId AbleToHaveId => (Welletec.Polynom.Api.IAbleToHaveId)Concept;
+        public IAbleToHaveName AbleToHaveName => (Welletec.Polynom.Api.IAbleToHaveName)Concept;
         public IAbsoluteCodeableApiObject AbsoluteCodeableApiObject => Concept;
-        public ICodeableApiObject CodeableApiObject => Concept;
+        public ICodeableApiObject CodeableApiObject => (Welletec.Polynom.Api.ICodeableApiObject)Concept;
         public IContract Contract => Concept;
         public IDeleteableApiObject DeleteableApiObject => Concept;
 

@@ -43,7 +43,7 @@ internal abstract class ConditionImpl : ModelObjectImpl, IConditionImpl
     public ICondition Condition { get; }
 
     /// <inheritdoc />
-    public IAbleToHaveId AbleToHaveId => Condition;
+    public IAbleToHaveId AbleToHaveId => (Welletec.Polynom.Api.IAbleToHaveId)Condition;
 
     /// <inheritdoc />
     public IDeleteableApiObject DeleteableApiObject => Condition;

@@ -32,7 +32,7 @@ internal abstract class ContractPropertySourceImpl : ModelObjectImpl, IContractP
 	/// These properties expose the single stored source through each interface it implements; they
 	/// add no state and cannot diverge from ContractPropertySource.
 	/// </summary>
-	public Welletec.Polynom.Api.IAbleToHaveId AbleToHaveId => ContractPropertySource;
+	public Welletec.Polynom.Api.IAbleToHaveId AbleToHaveId => (Welletec.Polynom.Api.IAbleToHaveId)ContractPropertySource;
 
 	public Welletec.Polynom.Api.IAbsoluteCodeableApiObject AbsoluteCodeableApiObject => ContractPropertySource;
 

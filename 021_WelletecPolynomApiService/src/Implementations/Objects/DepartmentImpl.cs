@@ -32,7 +32,7 @@ internal class DepartmentImpl : SecurityElementImpl, IDepartmentImpl, ISecurityE
 
   public IAbleToHaveChangeableName AbleToHaveChangeableName
   {
-    get { return Department; }
+    get { return (Welletec.Polynom.Api.IAbleToHaveChangeableName)Department; }
   }
 
   public IAbleToHaveId AbleToHaveId
@@ -42,12 +42,12 @@ internal class DepartmentImpl : SecurityElementImpl, IDepartmentImpl, ISecurityE
 
   public IAbleToHaveName AbleToHaveName
   {
-    get { return Department; }
+    get { return (Welletec.Polynom.Api.IAbleToHaveName)Department; }
   }
 
   public IDeleteableApiObject DeleteableApiObject
   {
-    get { return Department; }
+    get { return (Welletec.Polynom.Api.IDeleteableApiObject)Department; }
   }
 
   public IDepartmentOwner DepartmentOwner

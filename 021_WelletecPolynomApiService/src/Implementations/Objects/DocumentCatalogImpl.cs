@@ -32,22 +32,22 @@ internal class DocumentCatalogImpl : MultiCatalogImpl, IDocumentCatalogImpl, IMu
   public IDocumentCatalog DocumentCatalog { get; }
   public IAbleToHaveChangeableName AbleToHaveChangeableName
   {
-    get { return DocumentCatalog; }
+    get { return (Welletec.Polynom.Api.IAbleToHaveChangeableName)DocumentCatalog; }
   }
 
   public IBaseGroupOwner BaseGroupOwner
   {
-    get { return DocumentCatalog; }
+    get { return (Welletec.Polynom.Api.IBaseGroupOwner)DocumentCatalog; }
   }
 
   public IDocumentGroupOwner DocumentGroupOwner
   {
-    get { return DocumentCatalog; }
+    get { return (Welletec.Polynom.Api.IDocumentGroupOwner)DocumentCatalog; }
   }
 
   public IStructureItem StructureItem
   {
-    get { return DocumentCatalog; }
+    get { return (Welletec.Polynom.Api.IStructureItem)DocumentCatalog; }
   }
 
   public override bool ExecuteOperation(SyncOverAsyncOperationImpl operationImpl, byte index)

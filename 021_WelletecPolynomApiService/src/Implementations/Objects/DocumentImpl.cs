@@ -223,7 +223,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             {
                 IContractImpl contractImpl = operationImpl.GetParamImpl<IContractImpl>(0);
                 if (contractImpl != null) contractImpl.EnsureValidOrNull("contract");
-                IPropertyValueData result = Document.RealizeContract(contractImpl?.Contract);
+                IPropertyValueData result = (Welletec.Polynom.Api.IPropertyValueData)Document.RealizeContract(contractImpl?.Contract);
                 return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(result));
             }
             if (((MemberMeta)Meta.IntfPropertyOwner.DerealizeContractByContract).Match(index))
@@ -361,7 +361,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 IFavoritesStructureItemImpl targetStructureItemImpl = operationImpl.GetParamImpl<IFavoritesStructureItemImpl>(0);
                 if (targetStructureItemImpl != null) targetStructureItemImpl.EnsureValidOrNull("targetStructureItem");
                 IFavoritesStructureItem targetStructureItem = targetStructureItemImpl?.FavoritesStructureItem;
-                Document.MoveTo(targetStructureItem);
+                Document.MoveTo((Welletec.Polynom.Api.IDocumentGroup)targetStructureItem);
                 return operationImpl.ReturnVoid();
             }
             if (((MemberMeta)Meta.IntfAbleToBeFavorite.CanMoveToByTargetStructureItem).Match(index))
@@ -369,7 +369,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 IFavoritesStructureItemImpl targetStructureItemImpl = operationImpl.GetParamImpl<IFavoritesStructureItemImpl>(0);
                 if (targetStructureItemImpl != null) targetStructureItemImpl.EnsureValidOrNull("targetStructureItem");
                 IFavoritesStructureItem targetStructureItem = targetStructureItemImpl?.FavoritesStructureItem;
-                bool result = Document.CanMoveTo(targetStructureItem);
+                bool result = Document.CanMoveTo((Welletec.Polynom.Api.IDocumentGroup)targetStructureItem);
                 return operationImpl.ReturnResult(result);
             }
             

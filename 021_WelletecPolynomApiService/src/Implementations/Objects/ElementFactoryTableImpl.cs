@@ -30,11 +30,11 @@ internal class ElementFactoryTableImpl : ModelObjectImpl, IElementFactoryTableIm
 
     public IElementFactoryTable ElementFactoryTable { get; }
 
-    public IAbleToHaveChangeableName AbleToHaveChangeableName => ElementFactoryTable;
+    public IAbleToHaveChangeableName AbleToHaveChangeableName => (Welletec.Polynom.Api.IAbleToHaveChangeableName)ElementFactoryTable;
 
     public IAbleToHaveId AbleToHaveId => ElementFactoryTable;
 
-    public IAbleToHaveName AbleToHaveName => ElementFactoryTable;
+    public IAbleToHaveName AbleToHaveName => (Welletec.Polynom.Api.IAbleToHaveName)ElementFactoryTable;
 
     public IAbsoluteCodeableApiObject AbsoluteCodeableApiObject => ElementFactoryTable;
 

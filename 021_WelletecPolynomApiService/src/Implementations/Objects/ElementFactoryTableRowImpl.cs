@@ -94,7 +94,7 @@ internal class ElementFactoryTableRowImpl :
     {
         get
         {
-            return this.ElementFactoryTableRow;
+            return (Welletec.Polynom.Api.ILocateableApiObject)this.ElementFactoryTableRow;
         }
     }
 

@@ -52,13 +52,13 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
         public IAbleToHaveName AbleToHaveName => Element;
 
-        public IAbleToHaveUniqueId AbleToHaveUniqueId => Element;
+        public IAbleToHaveUniqueId AbleToHaveUniqueId => (Welletec.Polynom.Api.IAbleToHaveUniqueId)Element;
 
         public IApplicableApiObject ApplicableApiObject => Element;
 
         public IBaseGroupMember BaseGroupMember => Element;
 
-        public IDeleteableApiObject DeleteableApiObject => Element;
+        public IDeleteableApiObject DeleteableApiObject => (Welletec.Polynom.Api.IDeleteableApiObject)Element;
 
         public IDocumentOwner DocumentOwner => Element;
 
@@ -70,7 +70,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
         public ILinkable Linkable => Element;
 
-        public ILocateableApiObject LocateableApiObject => Element;
+        public ILocateableApiObject LocateableApiObject => (Welletec.Polynom.Api.ILocateableApiObject)Element;
 
         public ISerialNumberOwner SerialNumberOwner => Element;
 
@@ -635,7 +635,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
                 IFavoritesStructureItem targetStructureItem = targetStructureItemImpl?.FavoritesStructureItem;
 
-                Element.MoveTo(targetStructureItem);
+                Element.MoveTo((Welletec.Polynom.Api.IGroup)targetStructureItem);
 
                 return operationImpl.ReturnVoid();
             }
@@ -650,7 +650,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
                 IFavoritesStructureItem targetStructureItem = targetStructureItemImpl?.FavoritesStructureItem;
 
-                return operationImpl.ReturnResult(Element.CanMoveTo(targetStructureItem));
+                return operationImpl.ReturnResult(Element.CanMoveTo((Welletec.Polynom.Api.IGroup)targetStructureItem));
             }
 
             if (Meta.IntfLinkable.GetLinkByLinkDefinitionEnd.Match(index))

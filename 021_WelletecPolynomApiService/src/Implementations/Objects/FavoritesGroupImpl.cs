@@ -28,7 +28,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         /// </summary>
         public IBaseGroupOwner BaseGroupOwner => FavoritesGroup;
         
-        public IDeleteableApiObject DeleteableApiObject => FavoritesGroup;
+        public IDeleteableApiObject DeleteableApiObject => (Welletec.Polynom.Api.IDeleteableApiObject)FavoritesGroup;
 
         public IFavoritesStructureItem FavoritesStructureItem => FavoritesGroup;
 

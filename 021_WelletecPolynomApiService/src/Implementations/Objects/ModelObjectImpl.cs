@@ -20,9 +20,9 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 internal abstract class ModelObjectImpl : ObjectImpl
 {
     /// <summary>
-    /// Starts Undefined so the first real state change is always reported.
+    /// Starts None so the first real state change is always reported.
     /// </summary>
-    private ApiObjectState _state = ApiObjectState.Undefined;
+    private ApiObjectState _state = ApiObjectState.None;
 
     public override object InnerObject => ModelObject;
     public IApiObject ModelObject { get; }
@@ -32,6 +32,17 @@ internal abstract class ModelObjectImpl : ObjectImpl
     {
         ModelObject = modelObject;
         SubscribeTo(ModelObject.Publisher);
+    }
+
+    /// <summary>
+    /// Model objects that take no messages of their own. The flags say how the object stands (under a
+    /// parent, a metadata object, an identifier made on the server); the identifier mapper gives every
+    /// wrapper object its identifier, so none of them changes how the object is built.
+    /// </summary>
+    protected ModelObjectImpl(ObjectManager objectManager, ApiObjectMeta objectMeta, IApiObject modelObject,
+        bool hasParent = false, bool isMetadataObject = false, bool internallyGeneratedId = false)
+        : this(objectManager, objectMeta, modelObject, false)
+    {
     }
 
     protected override bool GetValue(byte index, out object? value)
@@ -111,8 +122,8 @@ internal abstract class ModelObjectImpl : ObjectImpl
 
     private void ProcessStateChanged(ApiObjectState newState)
     {
-        // Undefined or repeated states are ignored, so each state is announced once.
-        if (newState == ApiObjectState.Undefined || newState == _state)
+        // None or repeated states are ignored, so each state is announced once.
+        if (newState == ApiObjectState.None || newState == _state)
             return;
 
         _state = newState;
@@ -135,7 +146,7 @@ internal abstract class ModelObjectImpl : ObjectImpl
             return ApiObjectState.Detached;
         if (!ModelObject.IsAlive())
             return ApiObjectState.Deleted;
-        return ApiObjectState.Exists;
+        return ApiObjectState.Current;
     }
 
     public override ApiObjectState GetState()

@@ -423,7 +423,7 @@ internal abstract class ObjectImpl : EntityImpl, IObjectImpl, ISubscriber
     /// Функция добавления события об изменении атрибута объекта в очередь обработки событий
     /// </summary>
     /// <param name="attributeMeta">Метаданные атрибута</param>
-    public void EnqueuePropertyEvent(AttributeMeta attributeMeta)
+    public void EnqueuePropertyEvent(MemberMeta attributeMeta)
     {
         // The event is queued before the cached value is evicted, and the per-client mask is reset
         // after that.
@@ -441,7 +441,7 @@ internal abstract class ObjectImpl : EntityImpl, IObjectImpl, ISubscriber
     /// </summary>
     /// <param name="classMeta">Метаданные класса содержащего атрибут</param>
     /// <param name="attributeMeta">Метаданные атрибута</param>
-    public void EnqueuePropertyEvent(ClassMeta classMeta, AttributeMeta attributeMeta)
+    public void EnqueuePropertyEvent(ClassMeta classMeta, MemberMeta attributeMeta)
     {
         ObjectManager.EnqueueEvent(new PropertyApiEvent(Identifier, attributeMeta.Uid));
 

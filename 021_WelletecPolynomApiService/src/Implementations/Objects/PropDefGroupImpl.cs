@@ -35,7 +35,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
     public IBaseGroupOwner BaseGroupOwner => PropDefGroup;
 
-    public IDeleteableApiObject DeleteableApiObject => PropDefGroup;
+    public IDeleteableApiObject DeleteableApiObject => (Welletec.Polynom.Api.IDeleteableApiObject)PropDefGroup;
 
     public IPropDefGroupOwner PropDefGroupOwner => PropDefGroup;
 

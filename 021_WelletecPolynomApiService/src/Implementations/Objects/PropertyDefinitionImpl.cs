@@ -43,17 +43,17 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
     #region Интерфейсы
 
-    public IAbleToHaveChangeableName AbleToHaveChangeableName => PropertyDefinition;
+    public IAbleToHaveChangeableName AbleToHaveChangeableName => (Welletec.Polynom.Api.IAbleToHaveChangeableName)PropertyDefinition;
 
-    public IAbleToHaveDescription AbleToHaveDescription => PropertyDefinition;
+    public IAbleToHaveDescription AbleToHaveDescription => (Welletec.Polynom.Api.IAbleToHaveDescription)PropertyDefinition;
 
-    public IAbleToHaveId AbleToHaveId => PropertyDefinition;
+    public IAbleToHaveId AbleToHaveId => (Welletec.Polynom.Api.IAbleToHaveId)PropertyDefinition;
 
-    public IAbleToHaveName AbleToHaveName => PropertyDefinition;
+    public IAbleToHaveName AbleToHaveName => (Welletec.Polynom.Api.IAbleToHaveName)PropertyDefinition;
 
-    public IAbsoluteCodeableApiObject AbsoluteCodeableApiObject => PropertyDefinition;
+    public IAbsoluteCodeableApiObject AbsoluteCodeableApiObject => (Welletec.Polynom.Api.IAbsoluteCodeableApiObject)PropertyDefinition;
 
-    public IBaseGroupMember BaseGroupMember => PropertyDefinition;
+    public IBaseGroupMember BaseGroupMember => (Welletec.Polynom.Api.IBaseGroupMember)PropertyDefinition;
 
     public ICodeableApiObject CodeableApiObject => PropertyDefinition;
 

@@ -67,7 +67,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                     // The proxy is built against the wrapper property's own definition, so the
                     // incoming data is read by this property's definition and not by any
                     // definition the client supplies.
-                    var propValueProxy = PropertyValueImpl.CreatePropertyValueProxy(ObjectManager, GetWrapperPropertyDefinition(operationImpl), param);
+                    var propValueProxy = PropertyValueImpl.CreatePropertyValueProxy(ObjectManager, GetWrapperPropertyDefinition(operationImpl).GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions.IPropertyDefinition>(), param);
                     // The second argument is true only when the client sent ValueData; Hash and
                     // Signature are read from param.Hash without a null check, so a parameter
                     // without a hash fails here.

@@ -62,7 +62,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 // With a logger the realization runs inside the logging call so the change is
                 // recorded; without one it runs directly with the same effect.
                 var realizedContract = logger != null
-                    ? logger.LogRealizingOwnContract((processingPropertyOwner, processingContract) => processingPropertyOwner.RealizeContract(processingContract), propertyOwner, contract)
+                    ? logger.LogRealizingOwnContract((processingPropertyOwner, processingContract) => processingPropertyOwner.RealizeContract(processingContract), propertyOwner.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IPropertyOwner>(), contract.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts.IContract>())
                     : propertyOwner.RealizeContract(contract);
 
                 return operationImpl.ReturnResult(ownerImpl.ObjectManager.GetApiObjectData(realizedContract));
@@ -77,7 +77,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 // Same logging rule as realizing: the logger wraps the actual call rather than
                 // recording afterwards.
                 var result = logger != null
-                    ? logger.LogDerealizingOwnContract((processingPropertyOwner, processingContract) => processingPropertyOwner.DerealizeContract(processingContract), propertyOwner, contract)
+                    ? logger.LogDerealizingOwnContract((processingPropertyOwner, processingContract) => processingPropertyOwner.DerealizeContract(processingContract), propertyOwner.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IPropertyOwner>(), contract.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts.IContract>())
                     : propertyOwner.DerealizeContract(contract);
 
                 return operationImpl.ReturnResult(result);
@@ -153,8 +153,8 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 operationImpl.ObjectManager.EventLoggersSource.PropertyOwnerLogger.LogAddDynamicProperty(
                     (innerPropertyOwner, innerContractPropertySource) =>
                         { propertyOwner.AddDynamicProperty(contractPropertySource); },
-                    propertyOwner,
-                    contractPropertySource);
+                    propertyOwner.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IPropertyOwner>(),
+                    contractPropertySource.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts.IContractPropertySource>());
                 return operationImpl.ReturnVoid();
             }
             if (Meta.IntfPropertyOwner.GetContractRealization.Match(index))
@@ -185,7 +185,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         /// The access check runs first; the owner's liveness is read only if access is granted.
         /// </summary>
         private static bool CanEvaluateFormula(IPropertyOwner propertyOwner, Wrapper.Common.Extensions.Model.ICheckProtectionCallback callback)
-            => callback.CheckAccess(propertyOwner) && propertyOwner.IsAlive;
+            => callback.CheckAccess(propertyOwner.GetWrapper<Welletec.Polynom.Wrapper.Common.Extensions.Model.IModelObject>()) && propertyOwner.IsAlive;
 
         #endregion
 

@@ -85,7 +85,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                     return new PropertyOwnerScopeEnumeratorImpl<IGroup>(scopeImpl.PropertyOwnerScope, objectManager); 
                 case ObjectType.LinkInstance:
                     return new PropertyOwnerScopeEnumeratorImpl<ILinkInstance>(scopeImpl.PropertyOwnerScope, objectManager); 
-                case ObjectType.PropertyOwner:
+                case ObjectType.InterfacePropertyOwner:
                     return new PropertyOwnerScopeEnumeratorImpl<IPropertyOwner>(scopeImpl.PropertyOwnerScope, objectManager); 
                 case ObjectType.Viewpoint:
                     return new PropertyOwnerScopeEnumeratorImpl<IViewpoint>(scopeImpl.PropertyOwnerScope, objectManager); 
@@ -135,7 +135,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 case ObjectType.LinkInstance:
                     collection = new ScopeCollectionImpl<ILinkInstance>(objectManager, objectManager.PropertiesModelRegistry, scopeImpl, new DynamicEnumerable<ILinkInstance>(scopeImpl.PropertyOwnerScope.WrapperPropertyOwnerScope.GetScopeItems<ILinkInstance>(scopeTemporaryCacheInformation).SelectMany(t => t)), collectionId); 
                     break;
-                case ObjectType.PropertyOwner:
+                case ObjectType.InterfacePropertyOwner:
                     collection = new ScopeCollectionImpl<IPropertyOwner>(objectManager, objectManager.PropertiesModelRegistry, scopeImpl, new DynamicEnumerable<IPropertyOwner>(scopeImpl.PropertyOwnerScope.WrapperPropertyOwnerScope.GetScopeItems<IPropertyOwner>(scopeTemporaryCacheInformation).SelectMany(t => t)), collectionId); 
                     break;
                 default:
@@ -170,13 +170,13 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                     return new PropertyOwnerScopeItemEnumeratorImpl<IGroup>(propertyOwnerScope, simplify, objectManager);
                 case ObjectType.LinkInstance:
                     return new PropertyOwnerScopeItemEnumeratorImpl<ILinkInstance>(propertyOwnerScope, simplify, objectManager);
-                case ObjectType.PropertyOwner:
+                case ObjectType.InterfacePropertyOwner:
                     return new PropertyOwnerScopeItemEnumeratorImpl<IPropertyOwner>(propertyOwnerScope, simplify, objectManager);
                 case ObjectType.Viewpoint:
                     return new PropertyOwnerScopeItemEnumeratorImpl<IViewpoint>(propertyOwnerScope, simplify, objectManager); 
-                case ObjectType.PropertyRow:
+                case ObjectType.TablePropertyRow:
                     return new PropertyOwnerScopeItemEnumeratorImpl<ITablePropertyRow>(propertyOwnerScope, simplify, objectManager);
-                case ObjectType.GroupPropertyOwner:
+                case ObjectType.InterfaceGroupPropertyOwner:
                     return new PropertyOwnerScopeItemEnumeratorImpl<IGroupPropertyOwner>(propertyOwnerScope, simplify, objectManager);
                 default:
                     throw new ArgumentOutOfRangeException();

@@ -30,17 +30,17 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
     #region Interface implementations
 
-    public Welletec.Polynom.Api.IAbleToHaveChangeableName AbleToHaveChangeableName => this.Reference;
+    public Welletec.Polynom.Api.IAbleToHaveChangeableName AbleToHaveChangeableName => (Welletec.Polynom.Api.IAbleToHaveChangeableName)this.Reference;
 
-    public Welletec.Polynom.Api.IAbleToHaveDescription AbleToHaveDescription => this.Reference;
+    public Welletec.Polynom.Api.IAbleToHaveDescription AbleToHaveDescription => (Welletec.Polynom.Api.IAbleToHaveDescription)this.Reference;
 
-    public Welletec.Polynom.Api.IAbleToHaveIcon AbleToHaveIcon => this.Reference;
+    public Welletec.Polynom.Api.IAbleToHaveIcon AbleToHaveIcon => (Welletec.Polynom.Api.IAbleToHaveIcon)this.Reference;
 
-    public Welletec.Polynom.Api.IAbleToHaveId AbleToHaveId => this.Reference;
+    public Welletec.Polynom.Api.IAbleToHaveId AbleToHaveId => (Welletec.Polynom.Api.IAbleToHaveId)this.Reference;
 
-    public Welletec.Polynom.Api.IAbleToHaveName AbleToHaveName => this.Reference;
+    public Welletec.Polynom.Api.IAbleToHaveName AbleToHaveName => (Welletec.Polynom.Api.IAbleToHaveName)this.Reference;
 
-    public Welletec.Polynom.Api.IDeleteableApiObject DeleteableApiObject => this.Reference;
+    public Welletec.Polynom.Api.IDeleteableApiObject DeleteableApiObject => (Welletec.Polynom.Api.IDeleteableApiObject)this.Reference;
 
     public Welletec.Polynom.Api.ILocateableApiObject LocateableApiObject => this.Reference;
 

@@ -2,7 +2,7 @@ using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
-using Meta = Welletec.Polynom.Api.Metadata.Meta;
+using Meta = Welletec.Polynom.Api.Metadata.Meta.Meta;
 namespace Welletec.Polynom.Api.Service.Implementations.Objects
 {
     /// <summary>

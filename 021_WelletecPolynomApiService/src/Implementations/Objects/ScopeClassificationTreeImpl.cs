@@ -1,7 +1,7 @@
 using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
-using Meta = Welletec.Polynom.Api.Metadata.Meta;
+using Meta = Welletec.Polynom.Api.Metadata.Meta.Meta;
 namespace Welletec.Polynom.Api.Service.Implementations.Objects
 {
     /// <summary>

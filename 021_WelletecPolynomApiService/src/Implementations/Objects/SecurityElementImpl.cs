@@ -4,7 +4,7 @@ using Welletec.Polynom.Api.Metadata.Metas;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Common.Subscriptions;
-using Meta = Welletec.Polynom.Api.Metadata.Meta;
+using Meta = Welletec.Polynom.Api.Metadata.Meta.Meta;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Objects
 {

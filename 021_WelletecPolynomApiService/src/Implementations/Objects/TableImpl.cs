@@ -149,8 +149,8 @@ internal class TableImpl : ModelObjectImpl, ITableImpl
 
         switch (tableEvent.Reason)
         {
-            case Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersTable.TableEventReason.Sort:
-            case Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersTable.TableEventReason.Filter:
+            case Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersTable.TableEventReason.SortOrderChanged:
+            case Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersTable.TableEventReason.FiltersChanged:
                 this.ProcessRowsEvents(tableEvent);
                 break;
             case Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersTable.TableEventReason.Add:
@@ -209,7 +209,7 @@ internal class TableImpl : ModelObjectImpl, ITableImpl
             return;
 
         rowsImpl.SetRows(this.CreateFullMdmTableRows(this.Table.WrapperTable.VisibleRows));
-        ObjectManager.EnqueueEvent(new CollectionApiEvent(rowsImpl.Identifier, NotifyCollectionChangedActionEnum.Insert, addedRows.Select(t => this.ObjectManager.GetApiObjectData(t)).ToArray(), Array.Empty<ApiObjectData>()));
+        ObjectManager.EnqueueEvent(new CollectionApiEvent(rowsImpl.Identifier, NotifyCollectionChangedActionEnum.Add, addedRows.Select(t => this.ObjectManager.GetApiObjectData(t)).ToArray(), Array.Empty<ApiObjectData>()));
     }
 
     public PropertyQualifierCollectionImpl GetDefaultColumnsPropertyQualifiersCollectionImpl(ApiObjectIdentifier collectionId)

@@ -57,7 +57,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
         public ITicketMessagesOwner TicketMessagesOwner => Ticket;
 
-        public IToastPublisher ToastPublisher => Ticket;
+        public IToastPublisher ToastPublisher => (Welletec.Polynom.Api.IToastPublisher)Ticket;
 
         /// <summary>
         /// Dispatches a remote call by its operation index. The base class is tried first, so

@@ -32,7 +32,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         #endregion
 
         #region IAbleToHaveIdImpl
-        public IAbleToHaveId AbleToHaveId { get { return TicketStructureItemContextStorage; } }
+        public IAbleToHaveId AbleToHaveId { get { return (Welletec.Polynom.Api.IAbleToHaveId)TicketStructureItemContextStorage; } }
         #endregion
 
         #region IAccountableSecurityElementsContainerOwnerImpl
@@ -40,7 +40,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         #endregion
 
         #region IConceptAppointerImpl
-        public IConceptAppointer ConceptAppointer { get { return TicketStructureItemContextStorage; } }
+        public IConceptAppointer ConceptAppointer { get { return (Welletec.Polynom.Api.IConceptAppointer)TicketStructureItemContextStorage; } }
 
         /// <summary>
         /// This property has no setter body and is never assigned in this class, so it stays at its

@@ -162,10 +162,10 @@ internal abstract class TreeImpl : ModelObjectImpl, ITreeImpl
             : ObjectManager.GetObjectImpl<TreeNodeImpl>(ObjectManager.ApiObjectIdentifierConverter.CreateApiObjectIdentifier(ObjectManager.ObjectIdMapper.GetFullMdmApiObjectIdentifier(vtvEvent.Element)));
         switch (vtvEvent.Reason)
         {
-            case VirtualTreeViewEventReason.CaptionChanged:
+            case VirtualTreeViewEventReason.DisplayValueChanged:
                 treeNodeImpl?.EnqueuePropertyEvent(Meta.TreeNode.DisplayName);
                 break;
-            case VirtualTreeViewEventReason.ImageIndexChanged:
+            case VirtualTreeViewEventReason.IconCodeChanged:
                 treeNodeImpl?.EnqueuePropertyEvent(Meta.TreeNode.IconCode);
                 break;
             case VirtualTreeViewEventReason.ItemsInsertion:

@@ -25,29 +25,29 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
     public IViewpointCatalog ViewpointCatalog { get; }
 
-    public IAbleToHaveChangeableName AbleToHaveChangeableName { get { return ViewpointCatalog; } }
+    public IAbleToHaveChangeableName AbleToHaveChangeableName { get { return (Welletec.Polynom.Api.IAbleToHaveChangeableName)ViewpointCatalog; } }
 
-    public IAbleToHaveClassId AbleToHaveClassId { get { return ViewpointCatalog; } }
+    public IAbleToHaveClassId AbleToHaveClassId { get { return (Welletec.Polynom.Api.IAbleToHaveClassId)ViewpointCatalog; } }
 
-    public IBaseGroupOwner BaseGroupOwner { get { return ViewpointCatalog; } }
+    public IBaseGroupOwner BaseGroupOwner { get { return (Welletec.Polynom.Api.IBaseGroupOwner)ViewpointCatalog; } }
 
-    public ICatalogWithSecurity CatalogWithSecurity { get { return ViewpointCatalog; } }
+    public ICatalogWithSecurity CatalogWithSecurity { get { return (Welletec.Polynom.Api.ICatalogWithSecurity)ViewpointCatalog; } }
 
-    public IConceptAppointer ConceptAppointer { get { return ViewpointCatalog; } }
+    public IConceptAppointer ConceptAppointer { get { return (Welletec.Polynom.Api.IConceptAppointer)ViewpointCatalog; } }
 
     public Wrapper.Properties.Extensions.Model.Concepts.Appointing.IConceptAppointer ModelConceptAppointer { get; }
 
-    public IFormulaAppointer FormulaAppointer { get { return ViewpointCatalog; } }
+    public IFormulaAppointer FormulaAppointer { get { return (Welletec.Polynom.Api.IFormulaAppointer)ViewpointCatalog; } }
 
     public Wrapper.Properties.Extensions.Model.Formulas.IFormulaAppointer ModelFormulaAppointer { get; }
 
-    public IStructureItem StructureItem { get { return ViewpointCatalog; } }
+    public IStructureItem StructureItem { get { return (Welletec.Polynom.Api.IStructureItem)ViewpointCatalog; } }
 
-    public IStructureItemWithSecurity StructureItemWithSecurity { get { return ViewpointCatalog; } }
+    public IStructureItemWithSecurity StructureItemWithSecurity { get { return (Welletec.Polynom.Api.IStructureItemWithSecurity)ViewpointCatalog; } }
 
-    public IStructureItemWithTableSettings StructureItemWithTableSettings { get { return ViewpointCatalog; } }
+    public IStructureItemWithTableSettings StructureItemWithTableSettings { get { return (Welletec.Polynom.Api.IStructureItemWithTableSettings)ViewpointCatalog; } }
 
-    public IViewpointGroupOwner ViewpointGroupOwner { get { return ViewpointCatalog; } }
+    public IViewpointGroupOwner ViewpointGroupOwner { get { return (Welletec.Polynom.Api.IViewpointGroupOwner)ViewpointCatalog; } }
 
     /// <summary>
     /// Tries the base catalog operations first; each later branch matches one operation index from
@@ -484,6 +484,6 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
       }
     }
 
-    public IPropertyOwnerScope PropertyOwnerScope { get { return ViewpointCatalog; } }
+    public IPropertyOwnerScope PropertyOwnerScope { get { return (Welletec.Polynom.Api.IPropertyOwnerScope)ViewpointCatalog; } }
   } // class ViewpointCatalogImpl
 } //namespace Welletec.Polynom.Api.Service.Implementations.Objects

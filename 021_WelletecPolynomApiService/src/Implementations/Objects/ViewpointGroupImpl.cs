@@ -42,12 +42,12 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
         public IAbleToHaveClassId AbleToHaveClassId
         {
-            get { return ViewpointGroup; }
+            get { return (Welletec.Polynom.Api.IAbleToHaveClassId)ViewpointGroup; }
         }
 
         public IAbleToHaveIcon AbleToHaveIcon
         {
-            get { return ViewpointGroup; }
+            get { return (Welletec.Polynom.Api.IAbleToHaveIcon)ViewpointGroup; }
         }
 
         public IBaseGroupOwner BaseGroupOwner
@@ -57,7 +57,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
         public IConceptAppointer ConceptAppointer
         {
-            get { return ViewpointGroup; }
+            get { return (Welletec.Polynom.Api.IConceptAppointer)ViewpointGroup; }
         }
 
         /// <summary>
@@ -69,24 +69,24 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
         public IDeleteableApiObject DeleteableApiObject
         {
-            get { return ViewpointGroup; }
+            get { return (Welletec.Polynom.Api.IDeleteableApiObject)ViewpointGroup; }
         }
 
         public IFormulaAppointer FormulaAppointer
         {
-            get { return ViewpointGroup; }
+            get { return (Welletec.Polynom.Api.IFormulaAppointer)ViewpointGroup; }
         }
 
         public C::Formulas.IFormulaAppointer ModelFormulaAppointer { get; }
 
         public IGroupWithSecurity GroupWithSecurity
         {
-            get { return ViewpointGroup; }
+            get { return (Welletec.Polynom.Api.IGroupWithSecurity)ViewpointGroup; }
         }
 
         public IStructureItem StructureItem
         {
-            get { return ViewpointGroup; }
+            get { return (Welletec.Polynom.Api.IStructureItem)ViewpointGroup; }
         }
 
         public IStructureItemWithSecurity StructureItemWithSecurity
@@ -96,7 +96,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
         public IStructureItemWithTableSettings StructureItemWithTableSettings
         {
-            get { return ViewpointGroup; }
+            get { return (Welletec.Polynom.Api.IStructureItemWithTableSettings)ViewpointGroup; }
         }
 
         public IViewpointGroupOwner ViewpointGroupOwner

@@ -92,7 +92,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Operations
             roleImpl.EnsureValid("Роль");
             var role = roleImpl.Role;
 
-            var asyncOperationImpl = new AddCatalogRightAsyncOperationImpl(objectManager, structureSecurityImpl.StructureSecurity, role);
+            var asyncOperationImpl = new AddCatalogRightAsyncOperationImpl(objectManager, structureSecurityImpl.StructureSecurity.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security.IStructureSecurity>(), role.GetWrapper<Welletec.Polynom.Wrapper.Security.Extensions.Model.IRole>());
             operationImpl.ReturnResult(asyncOperationImpl.GetData());
         }
     }

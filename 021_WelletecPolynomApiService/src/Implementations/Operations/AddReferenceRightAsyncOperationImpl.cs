@@ -93,7 +93,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Operations
             roleImpl.EnsureValid("Роль");
             var role = roleImpl.Role;
 
-            var asyncOperationImpl = new AddReferenceRightAsyncOperationImpl(objectManager, referenceSecurityImpl.ReferenceSecurity, role);
+            var asyncOperationImpl = new AddReferenceRightAsyncOperationImpl(objectManager, referenceSecurityImpl.ReferenceSecurity.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security.IReferenceSecurity>(), role.GetWrapper<Welletec.Polynom.Wrapper.Security.Extensions.Model.IRole>());
             operationImpl.ReturnResult(asyncOperationImpl.GetData());
         }
     }

@@ -69,7 +69,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Operations
             measureUnitImpl.EnsureValid("Единица измерения");
             var measureUnit = measureUnitImpl.MeasureUnit;
 
-            var asyncOperationImpl = new ChangeMeasureEntityOfPropertyDefinitionAsyncOperationImpl(objectManager, doublePropertyDefinition, measureEntity, measureUnit);
+            var asyncOperationImpl = new ChangeMeasureEntityOfPropertyDefinitionAsyncOperationImpl(objectManager, doublePropertyDefinition, measureEntity.GetWrapper<Welletec.Polynom.Wrapper.Measurements.Extensions.Model.IMeasureEntity>(), measureUnit.GetWrapper<Welletec.Polynom.Wrapper.Measurements.Extensions.Model.IMeasureUnit>());
             operationImpl.ReturnResult(asyncOperationImpl.GetData());
         }
     }

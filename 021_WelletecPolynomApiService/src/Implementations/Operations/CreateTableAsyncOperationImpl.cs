@@ -131,7 +131,7 @@ internal class CreateTableAsyncOperationImpl : RealAsyncOperationImpl
         impl.EnsureValid(groupImpl != null ? "Группа" : "Таблица фабрики элементов");
         var conceptAppointer = impl.TableOwnerAppointer;
         var getCollectionFunc = impl.Items;
-        CreateTableAsyncOperation(operationImpl, conceptAppointer, getCollectionFunc);
+        CreateTableAsyncOperation(operationImpl, conceptAppointer.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Appointing.IConceptAppointer>(), getCollectionFunc);
     }
 
     public static bool CreateTableAsyncOperation(SyncOverAsyncOperationImpl operationImpl,

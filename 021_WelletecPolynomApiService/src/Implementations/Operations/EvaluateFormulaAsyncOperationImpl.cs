@@ -33,7 +33,7 @@ internal class EvaluateFormulaAsyncOperationImpl : RealAsyncOperationImpl
     {
         var formulaData = (ApiObjectData)objectData.Parameters[0];
         var operation = sessionData.ObjectManager.GetObjectImpl<FormulaImpl>(formulaData);
-        var implementation = new EvaluateFormulaAsyncOperationImpl(sessionData.ObjectManager, operation.Formula);
+        var implementation = new EvaluateFormulaAsyncOperationImpl(sessionData.ObjectManager, operation.Formula.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas.IFormula>());
 
         operationImpl.ReturnResult(implementation.GetData());
     }

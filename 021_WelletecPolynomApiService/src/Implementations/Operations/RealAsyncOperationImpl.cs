@@ -39,6 +39,39 @@ namespace Welletec.Polynom.Api.Service.Implementations.Operations
         }
 
         /// <summary>
+        /// An operation the server runs itself, with no in-process operation behind it: its identifier
+        /// is a new one of the meta's object type, and its progress is Current out of Max.
+        /// </summary>
+        public RealAsyncOperationImpl(ObjectManager objectManager, Welletec.Polynom.Api.Metadata.Metas.ApiObjectMeta objectMeta, bool isSafe,
+            bool canSwitchOnCurrentChanging = true, bool acceptMessages = false)
+            : base(objectManager, new ApiObjectIdentifier(objectMeta.ObjectType,
+                    objectManager.PropertiesModelRegistry.CommonModelRegistry.ObjectIdGenerator.GetNextObjectId((int)objectMeta.ObjectType)),
+                canSwitchOnCurrentChanging, acceptMessages)
+        {
+            _objectManager = objectManager;
+            NeedEvents = true;
+            objectManager.AddOperation(this);
+        }
+
+        private int _current;
+        private int _max;
+
+        /// <summary>
+        /// Progress of an operation the server runs itself; each change is reported to the clients.
+        /// </summary>
+        protected int Current
+        {
+            get => _current;
+            set { _current = value; AsyncOperationOnPercentChanged(); }
+        }
+
+        protected int Max
+        {
+            get => _max;
+            set { _max = value; AsyncOperationOnPercentChanged(); }
+        }
+
+        /// <summary>
         /// Получен ли лок
         /// </summary>
         public bool ExternLockAcqured { get; set; }
@@ -108,6 +141,8 @@ namespace Welletec.Polynom.Api.Service.Implementations.Operations
         /// <inheritdoc />
         public override void OnRelease()
         {
+            if (_asyncOperation == null)
+                return;
             _asyncOperation.PercentChanged -= AsyncOperationOnPercentChanged;
             _asyncOperation.SwitchChanged -= AsyncOperationOnSwitchChanged;
             _asyncOperation.SubscribeToChanged -= AsyncOperationOnSubscribeToChanged;
@@ -115,7 +150,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Operations
             _asyncOperation.ResultChanged -= AsyncOperationResultChanged;
         }
 
-        protected override int Percent => _asyncOperation.Percent;
+        protected override int Percent => _asyncOperation?.Percent ?? (Max > 0 ? Current * 100 / Max : 0);
 
         /// <summary>
         /// Returning Empty means Start marks no operation as active while this one runs.

@@ -82,7 +82,7 @@ internal class RemoveCatalogRightAsyncOperationImpl : AsyncOperationWithProcessi
 
         var role = roleImpl.Role;
 
-        var implementation = new RemoveCatalogRightAsyncOperationImpl(objectManager, securityImpl.StructureSecurity, role);
+        var implementation = new RemoveCatalogRightAsyncOperationImpl(objectManager, securityImpl.StructureSecurity.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security.IStructureSecurity>(), role.GetWrapper<Welletec.Polynom.Wrapper.Security.Extensions.Model.IRole>());
 
         operationImpl.ReturnResult(implementation.GetData());
     }

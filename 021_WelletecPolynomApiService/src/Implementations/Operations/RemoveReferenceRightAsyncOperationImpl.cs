@@ -122,7 +122,7 @@ internal class RemoveReferenceRightAsyncOperationImpl : AsyncOperationWithProces
 
         var role = roleImpl.Role;
 
-        var implementation = new RemoveReferenceRightAsyncOperationImpl(objectManager, securityImpl.ReferenceSecurity, role);
+        var implementation = new RemoveReferenceRightAsyncOperationImpl(objectManager, securityImpl.ReferenceSecurity.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security.IReferenceSecurity>(), role.GetWrapper<Welletec.Polynom.Wrapper.Security.Extensions.Model.IRole>());
 
         operationImpl.ReturnResult(implementation.GetData());
     }

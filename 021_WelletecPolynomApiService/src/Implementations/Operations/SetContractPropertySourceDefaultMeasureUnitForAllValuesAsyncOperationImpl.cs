@@ -68,7 +68,7 @@ internal class SetContractPropertySourceDefaultMeasureUnitForAllValuesAsyncOpera
         implContractPropertySource.EnsureValid("Источник свойства контракта");
         
         var contractPropertySource = implContractPropertySource.ContractPropertySource;
-        var operation = new SetContractPropertySourceDefaultMeasureUnitForAllValuesAsyncOperationImpl(objectManager, contractPropertySource);
+        var operation = new SetContractPropertySourceDefaultMeasureUnitForAllValuesAsyncOperationImpl(objectManager, contractPropertySource.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts.IContractPropertySource>());
         
         operationImpl.ReturnResult(operation.GetData());
     }

@@ -21,7 +21,7 @@ internal class UpdateTableAsyncOperationImpl : RealAsyncOperationImpl
 
     public override void Execute()
     {
-        ITable table = _tableImpl.Table;
+        ITable table = _tableImpl.Table.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersTable.ITable>();
         // A table that has not been initialized is left as it is. Refresh is called only on
         // initialized tables.
         if (!table.Initialized)

@@ -48,7 +48,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
 
                 _logger.AddEventRecord(
                     EventKind.DocumentCreationResult_Success,
-                    args: new[]
+                    parameters: new[]
                     {
                         document.Name
                     },
@@ -62,7 +62,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
                 // the group reference id identifies the target.
                 _logger.AddErrorRecord(
                     EventKind.DocumentCreationResult_Error,
-                    args: new[]
+                    parameters: new[]
                     {
                         ex.Message
                     },
@@ -94,7 +94,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
 
                 _logger.AddEventRecord(
                     EventKind.DocumentPropertyEditingResult_Success,
-                    args: new[]
+                    parameters: new[]
                     {
                         displayPropertyName,
                         documentName,
@@ -107,7 +107,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
             {
                 _logger.AddErrorRecord(
                     EventKind.DocumentPropertyEditingResult_Error,
-                    args: new[]
+                    parameters: new[]
                     {
                         displayPropertyName,
                         documentName,
@@ -141,7 +141,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
 
                 _logger.AddEventRecord(
                     EventKind.DocumentPropertyEditingWithoutValuesResult_Success,
-                    args: new[]
+                    parameters: new[]
                     {
                         displayPropertyName,
                         documentName
@@ -152,7 +152,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
             {
                 _logger.AddErrorRecord(
                     EventKind.DocumentPropertyEditingWithoutValuesResult_Error,
-                    args: new[]
+                    parameters: new[]
                     {
                         displayPropertyName,
                         documentName,
@@ -179,7 +179,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
 
                 _logger.AddEventRecord(
                     EventKind.DocumentDeletingResult_Success,
-                    args: new[]
+                    parameters: new[]
                     {
                         documentName
                     },
@@ -189,7 +189,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
             {
                 _logger.AddErrorRecord(
                     EventKind.DocumentDeletingResult_Error,
-                    args: new[]
+                    parameters: new[]
                     {
                         documentName,
                         ex.Message
@@ -215,7 +215,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
 
                 _logger.AddEventRecord(
                     EventKind.DocumentMovingResult_Success,
-                    args: new[]
+                    parameters: new[]
                     {
                         documentName,
                         oldParentName,
@@ -229,7 +229,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
                 // returns normally to the caller.
                 _logger.AddErrorRecord(
                     EventKind.DocumentMovingResult_Error,
-                    args: new[]
+                    parameters: new[]
                     {
                         documentName,
                         oldParentName,
@@ -257,7 +257,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
 
                 _logger.AddEventRecord(
                     EventKind.DocumentCopying_Success,
-                    args: new[]
+                    parameters: new[]
                     {
                         sourceDocumentName,
                         copyDocument.Name
@@ -269,8 +269,8 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
             catch (Exception ex)
             {
                 _logger.AddErrorRecord(
-                    EventKind.DocumentCopying_Error,
-                    args: new[]
+                    EventKind.DocumentCopyingError,
+                    parameters: new[]
                     {
                         sourceDocumentName,
                         ex.Message
@@ -371,7 +371,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
                 var docName = document.Name;
                 _logger.AddErrorRecord(
                     EventKind.DocumentPropertyValueEvaluate_Error,
-                    args: new[]
+                    parameters: new[]
                     {
                         propertyNameDisplay,
                         contractPartDisplay,
@@ -420,7 +420,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
 
                 _logger.AddEventRecord(
                     EventKind.DocumentSetFormulaToProperty_Success,
-                    args: new[]
+                    parameters: new[]
                     {
                         docName,
                         propName,
@@ -434,7 +434,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
             {
                 _logger.AddErrorRecord(
                     EventKind.DocumentSetFormulaToProperty_Error,
-                    args: new[]
+                    parameters: new[]
                     {
                         docName,
                         propName,
@@ -472,7 +472,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
                 settingAction(document, contractPropertySource, newUsePropertyValue);
                 _logger.AddEventRecord(
                     EventKind.DocumentSetUsePropertyValueForEvaluationOfProperty_Success,
-                    args: new[]
+                    parameters: new[]
                     {
                         docName,
                         propName,
@@ -486,7 +486,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
             {
                 _logger.AddErrorRecord(
                     EventKind.DocumentSetUsePropertyValueForEvaluationOfProperty_Error,
-                    args: new[]
+                    parameters: new[]
                     {
                         docName,
                         propName,
@@ -536,7 +536,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
 
                 _logger.AddEventRecord(
                     EventKind.DocumentRealizingOwnContract_Success,
-                    args: new[]
+                    parameters: new[]
                     {
                         docName,
                         contractName
@@ -551,7 +551,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
                 // most other methods here.
                 _logger.AddEventRecord(
                     EventKind.DocumentRealizingOwnContract_Error,
-                    args: new[]
+                    parameters: new[]
                     {
                         docName,
                         contractName,
@@ -587,7 +587,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
 
                 _logger.AddEventRecord(
                     EventKind.DocumentDerealizingOwnContract_Success,
-                    args: new[]
+                    parameters: new[]
                     {
                         docName,
                         contractName
@@ -601,7 +601,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
                 // Written with AddEventRecord, the same as the realizing error path.
                 _logger.AddEventRecord(
                     EventKind.DocumentDerealizingOwnContract_Error,
-                    args: new[]
+                    parameters: new[]
                     {
                         docName,
                         contractName,
@@ -632,7 +632,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
                 addDynamicPropertyAction(document, contractPropertySource);
                 _logger.AddEventRecord(
                     EventKind.DocumentAddingDynamicProperty_Success,
-                    args: new[]
+                    parameters: new[]
                     {
                         docName,
                         propName,
@@ -644,8 +644,8 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
             {
                 // Written with AddEventRecord, the same as the contract error paths.
                 _logger.AddEventRecord(
-                    EventKind.DocumentAddingDynamicProperty_Error,
-                    args: new[]
+                    EventKind.DocumentAddingDynamicPropertyError,
+                    parameters: new[]
                     {
                         docName,
                         propName,

@@ -32,7 +32,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
 
                 _logger.AddEventRecord(
                     EventKind.ElementFactoryCreationResult_Success,
-                    args: new[]
+                    parameters: new[]
                     {
                         groupName
                     },
@@ -45,7 +45,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
                 // No factory exists on failure, so object and type ids are logged as 0.
                 _logger.AddErrorRecord(
                     EventKind.ElementFactoryCreationResult_Error,
-                    args: new[]
+                    parameters: new[]
                     {
                         groupName,
                         ex.Message
@@ -69,7 +69,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
 
                 _logger.AddEventRecord(
                     EventKind.ElementFactoryDeletingResult_Success,
-                    args: new[]
+                    parameters: new[]
                     {
                         groupName
                     },
@@ -79,7 +79,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
             {
                 _logger.AddErrorRecord(
                     EventKind.ElementFactoryDeletingResult_Error,
-                    args: new[]
+                    parameters: new[]
                     {
                         groupName,
                         ex.Message

@@ -116,7 +116,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
                                                 parentObject: parentGroup, 
                                                 startDateTime: GetCurrentTime(),
                                                 closingDateTime: default,
-                                                transactionResult: TransactionResultTypes.NotDefined
+                                                transactionResult: TransactionResultTypes.Undefined
                                             );
                     // Becomes the current group, so later records nest under this transaction
                     // until commit or rollback pops it.
@@ -163,7 +163,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
                     }
                     else
                     {
-                        transactionRecordsGroup.TransactionResult = TransactionResultTypes.Committed;
+                        transactionRecordsGroup.TransactionResult = TransactionResultTypes.Commited;
                         transactionRecordsGroup.ClosingDateTime = GetCurrentTime();
                     }
                 });
@@ -230,7 +230,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
                              !activeSessions.Contains(sessionRecordsGroup.SessionId)))
                 {
                     sessionRecordsGroup.ClosingDateTime = DateTime.Now;
-                    sessionRecordsGroup.SessionResult = SessionResultTypes.SessionFailed;
+                    sessionRecordsGroup.SessionResult = SessionResultTypes.Failed;
                 }
             }
             catch (Exception exception)
@@ -269,7 +269,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
                                                     sessionId: _propertiesModelRegistry.SessionId,
                                                     startDateTime: GetCurrentTime(),
                                                     closingDateTime: DateTime.MinValue, 
-                                                    sessionResult: SessionResultTypes.InProgress
+                                                    sessionResult: SessionResultTypes.Opened
                                                 );
                     // Эксклюзивный доступ происходит без патча
                     if (_propertiesModelRegistry.IsExclusiveMode)
@@ -375,7 +375,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
                                 _propertiesModelRegistry.SecurityModelRegistry?.SecurityManager?.CurrentUser?.DisplayName);
 
                         _recordsGroupsStack.Pop();
-                        sessionRecordsGroup.SessionResult = SessionResultTypes.Normal;
+                        sessionRecordsGroup.SessionResult = SessionResultTypes.Closed;
                         sessionRecordsGroup.ClosingDateTime = GetCurrentTime();
                     }
                     else throw new ArgumentOutOfRangeException();
@@ -387,13 +387,13 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
         /// Добавление записи в журнал
         /// </summary>
         /// <param name="eventKind">Событие</param>
-        /// <param name="messageArgs">Сообщение</param>
-        /// <param name="loggedObjectId">Id объекта</param>
-        /// <param name="loggedTypeId">Id типа</param>
+        /// <param name="parameters">Сообщение</param>
+        /// <param name="objectId">Id объекта</param>
+        /// <param name="typeId">Id типа</param>
         /// <param name="referenceId">Id ссылки</param>
-        public void AddEventRecord(EventKind eventKind, string[] messageArgs, int loggedObjectId, short loggedTypeId, Guid referenceId)
+        public void AddEventRecord(EventKind eventKind, string[] parameters, int objectId = 0, short typeId = 0, Guid referenceId = default)
         {
-            AddRecord(eventKind, messageArgs, loggedObjectId, loggedTypeId, EventRecordTypes.Event, referenceId);
+            AddRecord(eventKind, parameters, objectId, typeId, EventRecordTypes.Event, referenceId);
         }
 
         /// <summary>

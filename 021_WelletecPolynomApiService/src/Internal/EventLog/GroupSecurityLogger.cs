@@ -42,7 +42,7 @@ public class GroupSecurityLogger
 		}
 		catch (Exception e)
 		{
-			_logger.AddErrorRecord(EventKind.EditingGroupSecurityRightWithError, errorMessage: new[]
+			_logger.AddErrorRecord(EventKind.EditingGroupSecurityRightWithError, parameters: new[]
 			{
 					roleName, rightLevelString, groupName, e.Message
 			}, group.ObjectId, group.TypeId, groupId);
@@ -71,7 +71,7 @@ public class GroupSecurityLogger
 		{
 			_logger.AddErrorRecord(
 					newValue ? EventKind.EnablingGroupSecurityRight : EventKind.DisablingGroupSecurityRight,
-					errorMessage:
+					parameters:
 					new[]
 					{
 							roleName, changedName, e.Message
@@ -97,7 +97,7 @@ public class GroupSecurityLogger
 		{
 			// The error arguments start with the concept and the success arguments with the group.
 			// Each message template has to match its own order.
-			_logger.AddErrorRecord(EventKind.AddingRightForConceptToGroupWithError, errorMessage:
+			_logger.AddErrorRecord(EventKind.AddingRightForConceptToGroupWithError, parameters:
 					new[]
 					{
 							conceptName, groupName, e.Message
@@ -121,7 +121,7 @@ public class GroupSecurityLogger
 		}
 		catch (Exception e)
 		{
-			_logger.AddErrorRecord(EventKind.RemovingRightForConceptFromGroupWithError, errorMessage:
+			_logger.AddErrorRecord(EventKind.RemovingRightForConceptFromGroupWithError, parameters:
 					new[]
 					{
 							conceptName, groupName, e.Message
@@ -153,7 +153,7 @@ public class GroupSecurityLogger
 			_logger.AddErrorRecord(
 					newValue
 							? EventKind.EnableConceptSecurityRightForGroupWithError
-							: EventKind.DisableConceptSecurityRightForGroupWithError, errorMessage: new[]
+							: EventKind.DisableConceptSecurityRightForGroupWithError, parameters: new[]
 					{
 							roleName, conceptName, groupName, e.Message
 					},
@@ -182,7 +182,7 @@ public class GroupSecurityLogger
 			// Five arguments in this order: role, level, concept, group and message. The template
 			// for this kind must expect them in the same order.
 			_logger.AddErrorRecord(EventKind.SetConceptSecurityRightForGroupWithError,
-					errorMessage: new[]
+					parameters: new[]
 					{
 							roleName, rightLevelString, conceptName, groupName, e.Message
 					}, group.ObjectId, group.TypeId, groupId);

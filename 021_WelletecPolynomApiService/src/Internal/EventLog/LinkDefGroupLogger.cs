@@ -35,7 +35,7 @@ public class LinkDefGroupLogger : IBaseGroupLogger
 		}
 		catch (Exception e)
 		{
-			_logger.AddErrorRecord(EventKind.EditingCatalogItemPropertyWithError, errorMessage: new[]
+			_logger.AddErrorRecord(EventKind.EditingCatalogItemPropertyWithError, parameters: new[]
 			{
 					displayPropertyName, catalogNodeName, oldValue?.ToString(), newValue?.ToString(), e.Message
 			}, catalogNode.ObjectId, catalogNode.TypeId, Guid.Empty);
@@ -61,7 +61,7 @@ public class LinkDefGroupLogger : IBaseGroupLogger
 		}
 		catch (Exception e)
 		{
-			_logger.AddErrorRecord(EventKind.EditingCatalogItemWithError, errorMessage: new[]
+			_logger.AddErrorRecord(EventKind.EditingCatalogItemWithError, parameters: new[]
 			{
 					displayPropertyName, catalogNodeName, e.Message
 			}, catalogNode.ObjectId, catalogNode.TypeId, Guid.Empty);
@@ -84,7 +84,7 @@ public class LinkDefGroupLogger : IBaseGroupLogger
 		}
 		catch (Exception e)
 		{
-			_logger.AddErrorRecord(EventKind.RemovingCatalogItemWithError, errorMessage: new[]
+			_logger.AddErrorRecord(EventKind.RemovingCatalogItemWithError, parameters: new[]
 			{
 					name, e.Message
 			}, baseGroup.ObjectId, baseGroup.TypeId, Guid.Empty);
@@ -109,7 +109,7 @@ public class LinkDefGroupLogger : IBaseGroupLogger
 		}
 		catch (Exception e)
 		{
-			_logger.AddErrorRecord(EventKind.MovingCatalogItemToParentWithError, errorMessage: new[]
+			_logger.AddErrorRecord(EventKind.MovingCatalogItemToParentWithError, parameters: new[]
 			{
 					catalogNodeName, oldParentName, newParentName, e.Message
 			}, catalogNode.ObjectId, catalogNode.TypeId, Guid.Empty);
@@ -134,7 +134,7 @@ public class LinkDefGroupLogger : IBaseGroupLogger
 		}
 		catch (Exception e)
 		{
-			_logger.AddErrorRecord(EventKind.CreatingCatalogItemWithError, errorMessage: new[]
+			_logger.AddErrorRecord(EventKind.CreatingCatalogItemWithError, parameters: new[]
 			{
 					e.Message
 			}, 0, 0, Guid.Empty);
@@ -156,7 +156,7 @@ public class LinkDefGroupLogger : IBaseGroupLogger
 		}
 		catch (Exception e)
 		{
-			_logger.AddErrorRecord(EventKind.CopyingCatalogItemWithError, errorMessage: new[]
+			_logger.AddErrorRecord(EventKind.CopyingCatalogItemWithError, parameters: new[]
 			{
 					baseGroup.Name, e.Message
 			}, baseGroup.ObjectId, baseGroup.TypeId, Guid.Empty);

@@ -37,7 +37,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
                 // Name and ids are read from the created object, so a null result from
                 // creatingFunc throws NullReferenceException here. That lands in the catch, which
                 // writes a creation-failed record even though creatingFunc returned.
-                _ = _logger.AddEventRecord(
+                _logger.AddEventRecord(
                     EventKind.MeasureEntityCreatedSucceed,
                     new[]
                     {
@@ -51,7 +51,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
             {
                 // The failure record has no object ids because no entity exists yet; only the
                 // exception message is stored.
-                _ = _logger.AddErrorRecord(EventKind.MeasureEntityCreatedFailed, new[] { ex.Message });
+                _logger.AddErrorRecord(EventKind.MeasureEntityCreatedFailed, new[] { ex.Message });
                 throw;
             }
         }
@@ -90,7 +90,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
                 // The action receives both old and new values; the old value is not read from the
                 // entity, and the caller is responsible for its accuracy.
                 propertyEditingAction(measureEntity, oldValue, newValue);
-                _ = _logger.AddEventRecord(
+                _logger.AddEventRecord(
                     EventKind.MeasureEntityPropertyChangedSucceed,
                     new[]
                     {
@@ -104,7 +104,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
             }
             catch (Exception ex)
             {
-                _ = _logger.AddErrorRecord(
+                _logger.AddErrorRecord(
                     EventKind.MeasureEntityPropertyChangedFailed,
                     new[]
                     {
@@ -153,7 +153,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
                 // use this for values that should not appear in the log. The values are still
                 // passed to the action.
                 propertyEditingAction(measureEntity, oldValue, newValue);
-                _ = _logger.AddEventRecord(
+                _logger.AddEventRecord(
                     EventKind.MeasureEntityPropertyChangedSucceedWithoutValues,
                     new[]
                     {
@@ -165,7 +165,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
             }
             catch (Exception ex)
             {
-                _ = _logger.AddErrorRecord(
+                _logger.AddErrorRecord(
                     EventKind.MeasureEntityPropertyChangedFailedWithoutValues,
                     new[]
                     {
@@ -197,7 +197,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
             try
             {
                 deletingAction();
-                _ = _logger.AddEventRecord(
+                _logger.AddEventRecord(
                     EventKind.MeasureEntityDeletedSucceed,
                     new[]
                     {
@@ -208,7 +208,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
             }
             catch (Exception ex)
             {
-                _ = _logger.AddErrorRecord(
+                _logger.AddErrorRecord(
                     EventKind.MeasureEntityDeletedFailed,
                     new[]
                     {

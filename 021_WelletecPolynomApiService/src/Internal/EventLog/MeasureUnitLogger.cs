@@ -36,7 +36,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
                 // A null result throws when Name is read, and that exception is logged as a
                 // creation failure and rethrown, even though creatingFunc itself succeeded.
                 var result = creatingFunc();
-                _ = _logger.AddEventRecord(
+                _logger.AddEventRecord(
                     EventKind.MeasureUnitCreatedSucceed,
                     new[]
                     {
@@ -50,7 +50,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
             {
                 // No ids are attached, because there is no unit to identify; the record holds only
                 // the exception message.
-                _ = _logger.AddErrorRecord(EventKind.MeasureUnitCreatedFailed, new[] { ex.Message });
+                _logger.AddErrorRecord(EventKind.MeasureUnitCreatedFailed, new[] { ex.Message });
                 throw;
             }
         }
@@ -87,7 +87,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
             try
             {
                 propertyEditingAction(measureUnit, oldValue, newValue);
-                _ = _logger.AddEventRecord(
+                _logger.AddEventRecord(
                     EventKind.MeasureUnitPropertyChangedSucceed,
                     new[]
                     {
@@ -101,7 +101,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
             }
             catch (Exception ex)
             {
-                _ = _logger.AddErrorRecord(
+                _logger.AddErrorRecord(
                     EventKind.MeasureUnitPropertyChangedFailed,
                     new[]
                     {
@@ -149,7 +149,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
                 // The values are passed to the action but are kept out of both the success and the
                 // failure records.
                 propertyEditingAction(measureUnit, oldValue, newValue);
-                _ = _logger.AddEventRecord(
+                _logger.AddEventRecord(
                     EventKind.MeasureUnitPropertyChangedSucceedWithoutValues,
                     new[]
                     {
@@ -161,7 +161,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
             }
             catch (Exception ex)
             {
-                _ = _logger.AddErrorRecord(
+                _logger.AddErrorRecord(
                     EventKind.MeasureUnitPropertyChangedFailedWithoutValues,
                     new[]
                     {
@@ -192,7 +192,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
             try
             {
                 deletingAction();
-                _ = _logger.AddEventRecord(
+                _logger.AddEventRecord(
                     EventKind.MeasureUnitDeletedSucceed,
                     new[]
                     {
@@ -203,7 +203,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
             }
             catch (Exception ex)
             {
-                _ = _logger.AddErrorRecord(
+                _logger.AddErrorRecord(
                     EventKind.MeasureUnitDeletedFailed,
                     new[]
                     {

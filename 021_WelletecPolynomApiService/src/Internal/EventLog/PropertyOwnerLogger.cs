@@ -533,7 +533,7 @@ public class PropertyOwnerLogger
         // without old and new values.
         switch (value.PropertyDefinitionType)
         {
-            case PropertyDefinitionType.EnumValue:
+            case PropertyDefinitionType.Enum:
             case PropertyDefinitionType.Money:
             case PropertyDefinitionType.Text:
             case PropertyDefinitionType.Money2:

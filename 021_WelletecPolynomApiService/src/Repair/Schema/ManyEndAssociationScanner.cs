@@ -6,6 +6,7 @@ using Welletec.Polynom.Engine.Orm.Interfaces;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 
 namespace Welletec.Polynom.Api.Service.Repair.Schema {
+    using ITable = Welletec.Polynom.Engine.Orm.Interfaces.ITable;
     /// <summary>
     /// Checks rows of an association table whose two ends are both multiple. A row is an error when
     /// either end points at an object that cannot be found. The identifier cache is shared with the

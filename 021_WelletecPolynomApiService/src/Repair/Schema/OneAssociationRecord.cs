@@ -2,6 +2,7 @@ using System.Text;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 
 namespace Welletec.Polynom.Api.Service.Repair.Schema {
+    using IRunTimeClassifier = Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeClassifier;
     /// <summary>
     /// One row of an owner table whose foreign-key column points along a single-valued end. It also
     /// carries the position of that row when the opposite end is ordered.

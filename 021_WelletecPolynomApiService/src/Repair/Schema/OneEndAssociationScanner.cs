@@ -6,6 +6,7 @@ using System.Linq;
 using Welletec.Polynom.Engine.Orm.Interfaces;
 
 namespace Welletec.Polynom.Api.Service.Repair.Schema {
+    using ITable = Welletec.Polynom.Engine.Orm.Interfaces.ITable;
     /// <summary>
     /// Checks foreign-key columns in the tables of objects that hold a single-valued end. It
     /// collects ordered rows on the way for the position check done later.

@@ -16,6 +16,7 @@ using Welletec.Polynom.Wrapper.EventLogRecords;
 
 namespace Welletec.Polynom.Api.Service.Repair.Schema
 {
+    using ITable = Welletec.Polynom.Engine.Orm.Interfaces.ITable;
     /// <summary>
     /// Collects broken links found by a scan, grouped by association, and repairs them in one pass.
     /// The Add methods lock, so several scanners may fill it at once.

@@ -43,7 +43,7 @@ namespace Welletec.Polynom.Api.Service.ExternalAuthorization.MessageBroker.Actio
             {
                 foreach (var user in organization.Users)
                 {
-                    new UserExternalAuthorizationAction(ActionType.ImportUser, SecurityModelRegistry,
+                    new UserExternalAuthorizationAction(ActionType.AddUser, SecurityModelRegistry,
                         GetJsonStringFromModel(user)).Execute();
                     roles.Add(user.Id, user.Roles);
                     users.Add(user.Id, user.Posts);
@@ -56,7 +56,7 @@ namespace Welletec.Polynom.Api.Service.ExternalAuthorization.MessageBroker.Actio
             {
                 foreach (var role in organization.Roles)
                 {
-                    new RoleExternalAuthorizationAction(ActionType.ImportRole, SecurityModelRegistry,
+                    new RoleExternalAuthorizationAction(ActionType.AddRole, SecurityModelRegistry,
                         GetJsonStringFromModel(role)).Execute();
                 }
 
@@ -67,7 +67,7 @@ namespace Welletec.Polynom.Api.Service.ExternalAuthorization.MessageBroker.Actio
             {
                 foreach (var unit in organization.Units)
                 {
-                    new UnitExternalAuthorizationAction(ActionType.ImportDepartment, SecurityModelRegistry,
+                    new UnitExternalAuthorizationAction(ActionType.AddUnit, SecurityModelRegistry,
                         GetJsonStringFromModel(unit)).Execute();
                 }
 
@@ -78,7 +78,7 @@ namespace Welletec.Polynom.Api.Service.ExternalAuthorization.MessageBroker.Actio
             {
                 foreach (var position in organization.Posts)
                 {
-                    new PostExternalAuthorizationAction(ActionType.ImportPost, SecurityModelRegistry,
+                    new PostExternalAuthorizationAction(ActionType.AddUnitPost, SecurityModelRegistry,
                         GetJsonStringFromModel(position)).Execute();
                     positions.Add(position.Id, position.Roles);
                 }
@@ -93,7 +93,7 @@ namespace Welletec.Polynom.Api.Service.ExternalAuthorization.MessageBroker.Actio
                 foreach (var value in values)
                 {
                     model.RoleId = Guid.Parse(value);
-                    new RoleExternalAuthorizationAction(ActionType.ImportRoleUserLink, SecurityModelRegistry,
+                    new RoleExternalAuthorizationAction(ActionType.LinkUserWithRole, SecurityModelRegistry,
                         GetJsonStringFromModel(model)).Execute();
                 }
             }
@@ -105,7 +105,7 @@ namespace Welletec.Polynom.Api.Service.ExternalAuthorization.MessageBroker.Actio
                 foreach (var value in values)
                 {
                     model.RoleId = Guid.Parse(value);
-                    new RoleExternalAuthorizationAction(ActionType.ImportPostRoleLink,
+                    new RoleExternalAuthorizationAction(ActionType.LinkPostWithRole,
                         SecurityModelRegistry,
                         GetJsonStringFromModel(model)).Execute();
                 }
@@ -118,7 +118,7 @@ namespace Welletec.Polynom.Api.Service.ExternalAuthorization.MessageBroker.Actio
                 foreach (var value in values)
                 {
                     model.PostId = Guid.Parse(value);
-                    new PostExternalAuthorizationAction(ActionType.ImportUserPostLink,
+                    new PostExternalAuthorizationAction(ActionType.LinkUserWithPost,
                         SecurityModelRegistry,
                         GetJsonStringFromModel(model)).Execute();
                 }

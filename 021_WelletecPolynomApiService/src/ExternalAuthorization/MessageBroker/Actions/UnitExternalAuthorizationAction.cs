@@ -29,22 +29,22 @@ namespace Welletec.Polynom.Api.Service.ExternalAuthorization.MessageBroker.Actio
         {
             switch (ActionType)
             {
-                case ActionType.ImportDepartment:
+                case ActionType.AddUnit:
                     AddUnit();
                     break;
-                case ActionType.DeleteDepartment:
+                case ActionType.DeleteUnit:
                     DeleteUnit();
                     break;
-                case ActionType.UpdateDepartment:
+                case ActionType.UpdateUnit:
                     UpdateUnit();
                     break;
-                case ActionType.UpdateAttributeDepartment:
+                case ActionType.SetUnitAttributes:
                     SetUnitAttributes();
                     break;
-                case ActionType.MoveDepartment:
+                case ActionType.MoveUnit:
                     MoveUnit();
                     break;
-                case ActionType.CopyDepartment:
+                case ActionType.CopyUnit:
                     CopyUnit();
                     break;
             }

@@ -33,7 +33,7 @@ namespace Welletec.Polynom.Api.Service.ExternalAuthorization.MessageBroker.Actio
         {
             switch (ActionType)
             {
-                case ActionType.ImportUser:
+                case ActionType.AddUser:
                     AddUser();
                     break;
                 case ActionType.DeleteUser:
@@ -42,16 +42,16 @@ namespace Welletec.Polynom.Api.Service.ExternalAuthorization.MessageBroker.Actio
                 case ActionType.UpdateUser:
                     UpdateUser();
                     break;
-                case ActionType.UpdateAttributeUser:
+                case ActionType.UpdateUserAttributes:
                     UpdateUserAttributes();
                     break;
-                case ActionType.UpdatePasswordUser:
+                case ActionType.UpdateUserPassword:
                     UpdateUserPassword();
                     break;
-                case ActionType.UpdateStatusUser:
+                case ActionType.UpdateUserStatus:
                     UpdateUserStatus();
                     break;
-                case ActionType.UpdatePhoto:
+                case ActionType.UpdateUserPhoto:
                     UpdateUserPhoto();
                     break;
             }
@@ -232,8 +232,8 @@ namespace Welletec.Polynom.Api.Service.ExternalAuthorization.MessageBroker.Actio
         {
             switch (modelStatus)
             {
-                case Welletec.Common.Web.DataModels.UserStatus.Active:
-                    return UserStatus.Active;
+                case Welletec.Common.Web.DataModels.UserStatus.Normal:
+                    return UserStatus.Normal;
 
                 case Welletec.Common.Web.DataModels.UserStatus.Blocked:
                     return UserStatus.Blocked;

@@ -1,5 +1,7 @@
 namespace Welletec.Polynom.Api.Service.Repair.Wrappers.SerialNumbers;
 
+using Welletec.Polynom.Engine.Extensions;
+
 using Welletec.Polynom.Api.Service.Repair.Common;
 using Welletec.Polynom.Engine.Core.Entity.ObjectSpace;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model;

@@ -17,7 +17,10 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes
         /// <para lang="en"> All </para>
         /// <para lang="ru"> Все </para>
         /// </summary>
-        All = 0x001
+        All = 0x001,
+        // Members the application server's callers use.
+        None = 0x002,
+        WithNested = 0x004
     }
 }
 #pragma warning restore 1591

@@ -12,5 +12,11 @@ public enum VirtualTreeViewEventReason : uint
     ChildrenChanged,
     ChildrenOrderChanged,
     ChildMoved,
-    HierarchyChanged
+    HierarchyChanged,
+    // Members the application server's callers use.
+    ItemsInsertion,
+    ItemsRemoving,
+    ContentChanged,
+    FilteringThresholdReached,
+    SelectionChanged
 }

@@ -47,7 +47,11 @@ public enum OwnerPropertiesOptions : uint
     /// <summary>
     /// 0xE000|0x01|0x02 = 0xE003: concept properties without values and without events.
     /// </summary>
-    OnlyPropertySources = ConceptProperties | IgnorePropertyValues | IgnoreEvents
+    OnlyPropertySources = ConceptProperties | IgnorePropertyValues | IgnoreEvents,
+    // Members the application server's callers use.
+    OutputGroups = 0x80000u,
+    InputGroups = 0x100000u,
+    Inheritance = 0x200000u
 }
 
 [Flags]
@@ -62,4 +66,6 @@ public enum OwnerPropertyOptions
     /// 0x20000000|0x02 = 0x20000002.
     /// </summary>
     DefaultNoEvents = Default | IgnoreEvents,
+    // Members the application server's callers use.
+    NoSubordinatedPropertiesRequired = 1 << 30,
 }

@@ -40,6 +40,11 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersT
     /// <summary>
     /// Изменилась видимость столбца
     /// </summary>
-    ColumnVisibilityChanged = 6
+    ColumnVisibilityChanged = 6,
+    // Members the application server's callers use.
+    Add = 7,
+    Update = 8,
+    SetUniqueCellsValue = 9,
+    ResetUniqueCellsValue = 10
   }
 }

@@ -27,6 +27,10 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Commo
         EnumDouble = 15,
         EnumInt = 16,
         EnumString = 17,
-        Table = 18
+        Table = 18,
+        // Members the application server's callers use.
+        Money = 19,
+        Text = 20,
+        Money2 = 21
     }
 }
