@@ -206,7 +206,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model
   /// <summary>
   /// The factory is disposable, so whoever creates it is responsible for disposing it.
   /// </summary>
-  public interface IPropertiesModelFactory : Welletec.Polynom.Wrapper.Common.Extensions.Model.IModelObjectsFactory, System.IDisposable
+  public interface IPropertiesModelFactory : Welletec.Polynom.Wrapper.Common.Extensions.Model.IModelObjectsFactory, Welletec.Polynom.Wrapper.Properties.Extensions.Model.Applicability.IApplicabilityPackageFactory, System.IDisposable
   {
     Welletec.Polynom.Wrapper.Properties.Extensions.Model.Security.IRestrictedListUserOptions CreateRestrictedListUserOptions(IRestrictedListUserOptionsData data);
     /// <summary>

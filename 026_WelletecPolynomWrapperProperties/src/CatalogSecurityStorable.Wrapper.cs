@@ -13,6 +13,9 @@ namespace Welletec.Polynom.Wrapper.Properties
     /// </summary>
     public class CatalogSecurityStorableData : CoreObject, ICatalogSecurityStorableData
     {
+        // Model member names, for rules set by member name.
+        public const string SecuritableCatalogRTEName = "SecuritableCatalog";
+
         protected CatalogSecurityStorableData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent,
             Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Normal) : base(objectManager, cls, identifier, storageType, state)
         {

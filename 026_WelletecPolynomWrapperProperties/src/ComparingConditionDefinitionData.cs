@@ -14,6 +14,9 @@ namespace Welletec.Polynom.Wrapper.Properties
 	/// </summary>
 	public class ComparingConditionDefinitionData : CoreObject, IComparingConditionDefinitionData
 	{
+		// Model member names, for rules set by member name.
+		public const string ComparingConditionRTEName = "ComparingCondition";
+
         /// <summary>Code, read and written by the member name (the class has no positional Code attribute).</summary>
         public string Code { get => (string)GetMemberValue("Code"); set => SetMemberValue("Code", value); }
 		/// <summary>

@@ -19,6 +19,11 @@ namespace Welletec.Polynom.Wrapper.Properties
 	/// </summary>
 	public  class ConceptData : DefinitionData, Welletec.Polynom.Wrapper.Properties.IConceptData, Welletec.Polynom.Wrapper.Common.IAbleToHaveNameData, Welletec.Polynom.Wrapper.Common.IAbleToHaveDescriptionData, Welletec.Polynom.Wrapper.Common.IAbleToHaveCodeData, Welletec.Polynom.Wrapper.Common.IAbleToHaveAbsoluteCodeData
 	{
+		// Model member names, for rules set by member name.
+		public const string ClonedConceptImplsRTEName = "ClonedConceptImpls";
+		public const string ConceptAppointingRTEName = "ConceptAppointing";
+		public const string StructureSecurityRTEName = "StructureSecurity";
+
         /// <summary>Code, read and written by the member name (the class has no positional Code attribute).</summary>
         public string Code { get => (string)GetMemberValue("Code"); set => SetMemberValue("Code", value); }
 

@@ -21,6 +21,11 @@ namespace Welletec.Polynom.Wrapper.Properties
 	/// </summary>
 	public class ContractRealizationData : CoreObject, IContractRealizationData
 	{
+		// Model member names, for rules set by member name.
+		public const string ContractRealizerRTEName = "ContractRealizer";
+		public const string OptionsRTEName = "Options";
+		public const string RealizedContractRTEName = "RealizedContract";
+
 		/// <summary>
 		/// Protected, so outside code cannot create this wrapper with new. By default it is a
 		/// persisted object in the actual state.

@@ -44,6 +44,13 @@ namespace Welletec.Polynom.Wrapper.Properties
     IAbleToBeFavoriteData,
     IClassificationItemData
     {
+        // Model member names, for rules set by member name.
+        public const string ContractRealizationDataRTEName = "ContractRealizationData";
+        public const string DocumentOwnerRTEName = "DocumentOwner";
+        public const string HashRTEName = "Hash";
+        public const string RestrictedListsRTEName = "RestrictedLists";
+        public const string SerialNumbersRTEName = "SerialNumbers";
+
         #region constructors
 
         /// <summary>

@@ -25,6 +25,14 @@ using Welletec.Polynom.Wrapper.Storage;
 /// </summary>
 public class ElementData : global::Welletec.Polynom.Wrapper.Properties.GroupPropertyOwnerData, global::Welletec.Polynom.Wrapper.Properties.IElementData
 {
+    // Model member names, for rules set by member name.
+    public const string CompatibilityConditionsRTEName = "CompatibilityConditions";
+    public const string ContractRealizationDataRTEName = "ContractRealizationData";
+    public const string HashRTEName = "Hash";
+    public const string LinksRTEName = "Links";
+    public const string RestrictedListsRTEName = "RestrictedLists";
+    public const string SerialNumbersRTEName = "SerialNumbers";
+
     /// <summary>
     /// Protected, so only derived types can construct it. The defaults treat the object as already
     /// stored with default storage.

@@ -29,6 +29,10 @@ namespace Welletec.Polynom.Wrapper.Properties
 	/// </summary>
 	public class FileData : CoreObject, IFileData, ILocationableObjectData
 	{
+		// Model member names, for rules set by member name.
+		public const string ContractRealizationDataRTEName = "ContractRealizationData";
+		public const string HashRTEName = "Hash";
+
 		#region Constructor
 
 		/// <summary>

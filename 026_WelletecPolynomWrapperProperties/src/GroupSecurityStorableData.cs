@@ -19,6 +19,9 @@ namespace Welletec.Polynom.Wrapper.Properties
     /// <sealed-class-generator>false</sealed-class-generator>
     public class GroupSecurityStorableData : global::Welletec.Polynom.Engine.Core.Entity.Object.CoreObject, global::Welletec.Polynom.Wrapper.Properties.IGroupSecurityStorableData
     {
+        // Model member names, for rules set by member name.
+        public const string SecuritableCatalogNodeRTEName = "SecuritableCatalogNode";
+
         /// <summary>
         /// Initializes a new instance of the Welletec.Polynom.Wrapper.Properties.GroupSecurityStorableData class.
         /// </summary>

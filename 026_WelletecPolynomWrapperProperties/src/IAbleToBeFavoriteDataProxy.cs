@@ -3,6 +3,9 @@ namespace Welletec.Polynom.Wrapper.Properties {
    /// Прокси-класс для IAbleToBeFavoriteData
    /// </summary>
    public static class IAbleToBeFavoriteDataProxy {
+       // Model member names, for rules set by member name.
+       public const string FavoritesStructureItemRTEName = "FavoritesStructureItem";
+
       /// <summary>
       /// Модель времени выполнения
       /// </summary>

@@ -5,6 +5,11 @@ namespace Welletec.Polynom.Wrapper.Properties {
 	/// silently or with a cast failure.
 	/// </summary>
 	public static class IContractDataProxy {
+		// Model member names, for rules set by member name.
+		public const string ContractRealizationDataRTEName = "ContractRealizationData";
+		public const string ContractRealizerRTEName = "ContractRealizer";
+		public const string InSearchConditionRTEName = "InSearchCondition";
+
         public static Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeInterface RunTimeInterface() {
             // The identifier is parsed on every call; the lookup result is not cached here.
             return Welletec.Polynom.Engine.Runtimemodel.Classes.RunTimeModelManagerFactory.GetRunTimeInterface(System.Guid.Parse("da7ca377-a72c-43b2-b4a3-fb2b8e778142"));

@@ -4,6 +4,14 @@ namespace Welletec.Polynom.Wrapper.Properties {
 	/// the casts depend on that split.
 	/// </summary>
 	public static class IContractPropertySourceDataProxy {
+		// Model member names, for rules set by member name.
+		public const string FormulaAppointerRTEName = "FormulaAppointer";
+		public const string FormulaOwnerRTEName = "FormulaOwner";
+		public const string InPropertyConditionsRTEName = "InPropertyConditions";
+		public const string PropValueOwnerImplRTEName = "PropValueOwnerImpl";
+		public const string PropValueOwnerRTEName = "PropValueOwner";
+		public const string UniqueValuesRTEName = "UniqueValues";
+
         public static Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeInterface RunTimeInterface() {
             return Welletec.Polynom.Engine.Runtimemodel.Classes.RunTimeModelManagerFactory.GetRunTimeInterface(System.Guid.Parse("aae08d40-5b31-5f64-8492-84e5009d6126"));
         }

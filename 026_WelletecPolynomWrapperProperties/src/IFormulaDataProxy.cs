@@ -18,6 +18,10 @@ namespace Welletec.Polynom.Wrapper.Properties
     /// </summary>
     static public class IFormulaDataProxy
     {
+        // Model member names, for rules set by member name.
+        public const string AppointedFormulasRTEName = "AppointedFormulas";
+        public const string InOwnerFormulasRTEName = "InOwnerFormulas";
+
         #region TargetClassifier
         static public Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeInterface RunTimeInterface ()
         {

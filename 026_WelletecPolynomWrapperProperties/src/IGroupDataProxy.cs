@@ -10,6 +10,9 @@ namespace Welletec.Polynom.Wrapper.Properties
     /// </summary>
     public static class IGroupDataProxy
     {
+        // Model member names, for rules set by member name.
+        public const string SecurityRTEName = "Security";
+
         public static IRunTimeInterface RunTimeInterface()
         {
             return RunTimeModelManagerFactory.GetRunTimeInterface(Guid.Parse("65d09969-144c-ac2d-f711-c03760f2add6"));//IGroupData

@@ -14,6 +14,9 @@ namespace Welletec.Polynom.Wrapper.Properties
     /// </summary>
     public static class IRestrictedListDataProxy
     {       
+        // Model member names, for rules set by member name.
+        public const string GroupPropertyOwnersRTEName = "GroupPropertyOwners";
+        public const string RestrictedListGroupPropertyOwnerDataRTEName = "RestrictedListGroupPropertyOwnerData";
         public static IRunTimeInterface RunTimeInterface()
         {
             // Resolved anew on every call, including once per property read. Nothing is cached,

@@ -25,6 +25,10 @@ namespace Welletec.Polynom.Wrapper.Properties
     ILocationableObjectData,
     IAbleToHaveIdData
   {
+      // Model member names, for rules set by member name.
+      public const string CompatibilityConditionsRTEName = "CompatibilityConditions";
+      public const string LinksRTEName = "Links";
+
         /// <summary>Code, read and written by the member name (the class has no positional Code attribute).</summary>
         public string Code { get => (string)GetMemberValue("Code"); set => SetMemberValue("Code", value); }
     /// <summary>

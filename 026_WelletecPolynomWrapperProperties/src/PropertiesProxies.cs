@@ -31,6 +31,9 @@ namespace Welletec.Polynom.Wrapper.Properties
     }
     public static class ITablePropertyDefinitionColumnDataProxy
     {
+        // Model member names, for rules set by member name.
+        public const string TablePropertyValueRTEName = "TablePropertyValue";
+
         public static Welletec.Polynom.Engine.Runtimemodel.Interfaces.IRunTimeInterface RunTimeInterface() => Welletec.Polynom.Engine.Runtimemodel.Classes.RunTimeModelManagerFactory.GetRunTimeInterface(System.Guid.Parse("1c3e8321-9197-f5af-3ecb-04ce6571c2c2"));
         /// <summary>
         /// Indices 37 and 38 count members in the full AllMembers list of this interface, so a

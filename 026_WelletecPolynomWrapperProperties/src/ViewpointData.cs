@@ -24,6 +24,12 @@ namespace Welletec.Polynom.Wrapper.Properties
     /// </summary>
     public class ViewpointData: CoreObject, IViewpointData
     {
+        // Model member names, for rules set by member name.
+        public const string ContractRealizationDataRTEName = "ContractRealizationData";
+        public const string ElementsRTEName = "Elements";
+        public const string HashRTEName = "Hash";
+        public const string SerialNumbersRTEName = "SerialNumbers";
+
 		/// <summary>
 		/// Passing true pauses change notifications for ContractRealizationData until
 		/// EnableNotificationsContractRealization passes false.

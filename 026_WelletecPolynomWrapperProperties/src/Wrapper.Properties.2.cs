@@ -13,6 +13,9 @@ namespace Welletec.Polynom.Wrapper.Properties
 	/// </summary>
 	public static class IPropertyDefinitionDataProxy
 	{
+		// Model member names, for rules set by member name.
+		public const string StructureItemTableSettingsRTEName = "StructureItemTableSettings";
+
 		public static IRunTimeInterface RunTimeInterface()
 		{			
 			return RunTimeModelManagerFactory.GetRunTimeInterface(new Guid("73a2d9f7-105a-7d5c-7b9f-d2a0bf0880d4"));;

@@ -10,6 +10,9 @@ namespace Welletec.Polynom.Wrapper.Security
     /// </summary>
     public static class IAbleToBeRecentDataProxy
     {
+        // Model member names, for rules set by member name.
+        public const string UserOptionsRTEName = "UserOptions";
+
         /// <summary>
         /// Возвращает рантаймовый интерфейс.
         /// </summary>

@@ -20,6 +20,6 @@ namespace Welletec.Polynom.Wrapper.Security
 	public static class IAwaiterOfRoleCreationEventDataProxy
 	{
 		public static IRunTimeInterface RunTimeInterface() =>
-			RunTimeModelManagerFactory.GetRunTimeInterface(typeof(IAwaiterOfRoleCreationEventData).FullName);
+			RunTimeModelManagerFactory.GetRunTimeInterface($"Security.{nameof(IAwaiterOfRoleCreationEventData)}");
 	}
 }

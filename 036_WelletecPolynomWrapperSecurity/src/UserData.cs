@@ -9,6 +9,9 @@ namespace Welletec.Polynom.Wrapper.Security
 {
 	public class UserData : CoreObject, IUserData, Welletec.Polynom.Wrapper.Common.Extensions.IAbleToHaveConflictData, ISecurityAccessSubjectData, ISecurityElementData, IAbleToHaveDescriptionData, ICoreObject, IAccessControlObject, Engine.Common.Interfaces.IAccessable, Engine.Common.Interfaces.IObjectIdentifier, Engine.Common.Interfaces.IIdentificable, System.IEquatable<Engine.Common.Interfaces.IIdentificable>, Engine.Common.Interfaces.IStateOwnership, Welletec.Polynom.Common.Subscriptions.IPublisher, Welletec.Polynom.Common.Subscriptions.ISubscriptionMember, IAbleToHaveIdData, IAbleToHaveExternalIdData, IPersistentSubscriberData, IToastOwnerData
 	{
+		// Model member names, for rules set by member name.
+		public const string ToastMessagesRTEName = "ToastMessages";
+
 		protected UserData(
 			ICoreObjectManager objectManager,
 			IRunTimeClass cls,

@@ -13,6 +13,12 @@ namespace Welletec.Polynom.Wrapper.Notifications.Extensions.Model
 
         /// <summary>Sends notifications to their owners.</summary>
         INotificationSystem NotificationSystem { get; }
+
+        /// <summary>Creates the mail notification system of the given notification system.</summary>
+        IMailNotificationSystem CreateMailNotificationSystem(INotificationSystem notificationSystem);
+
+        /// <summary>Creates the pop-up notification system of the given notification system.</summary>
+        IToastNotificationSystem CreateToastNotificationSystem(INotificationSystem notificationSystem);
     }
 
     /// <summary>
@@ -21,13 +27,40 @@ namespace Welletec.Polynom.Wrapper.Notifications.Extensions.Model
     public interface INotificationsModelFactory : IModelObjectsFactory
     {
         IToastMessage CreateToastMessage(IToastMessageData data);
+
+        INotificationSystem CreateNotificationSystem(INotificationSystemData data);
+
+        IMailNotificationSystem CreateMailNotificationSystem(IMailNotificationSystemData data);
+
+        IToastNotificationSystem CreateToastNotificationSystem(IToastNotificationSystemData data);
     }
 
     /// <summary>
     /// Delivers a notification to an owner in each way the owner has enabled.
     /// </summary>
-    public interface INotificationSystem
+    public interface INotificationSystem : IModelObject
     {
+        INotificationSystemData Data { get; }
+
+        /// <summary> система оповещения электронной почты</summary>
+        IMailNotificationSystem MailNotificationSystem { get; }
+
+        /// <summary> система всплывающих оповещений</summary>
+        IToastNotificationSystem ToastNotificationSystem { get; }
+
+        /// <summary> общие типы оповещения</summary>
+        NotificationTypes NotificationTypes { get; set; }
+
+        void Notify(NotificationMessage message, INotificationOwner owner, IToastMessagesPublisher publisher);
+    }
+
+    /// <summary>
+    /// Delivers a notification as a stored pop-up message.
+    /// </summary>
+    public interface IToastNotificationSystem : IModelObject
+    {
+        IToastNotificationSystemData Data { get; }
+
         void Notify(NotificationMessage message, INotificationOwner owner, IToastMessagesPublisher publisher);
     }
 
@@ -36,6 +69,8 @@ namespace Welletec.Polynom.Wrapper.Notifications.Extensions.Model
     /// </summary>
     public interface INotificationOwner
     {
+        string DisplayName { get; }
+
         string EmailForNotifications { get; }
 
         bool IsEmailNotificationEnabled { get; }

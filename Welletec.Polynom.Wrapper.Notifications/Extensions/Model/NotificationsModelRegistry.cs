@@ -1,6 +1,7 @@
+using Welletec.Polynom.Engine.Extensions;
+using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Notifications.Extensions.Model.Notifiers;
 
 namespace Welletec.Polynom.Wrapper.Notifications.Extensions.Model
 {
@@ -12,13 +13,29 @@ namespace Welletec.Polynom.Wrapper.Notifications.Extensions.Model
         {
             ModelObjectsFactory = factory;
             CommonModelRegistry = commonModelRegistry;
-            NotificationSystem = new ToastNotifier();
         }
 
         public new INotificationsModelFactory ModelObjectsFactory { get; }
 
         public ICommonModelRegistry CommonModelRegistry { get; }
 
-        public INotificationSystem NotificationSystem { get; }
+        /// <summary>
+        /// The one notification system of the storage (a singleton, made on first use).
+        /// </summary>
+        public INotificationSystem NotificationSystem => ModelObjectsFactory.CreateNotificationSystem(_objectManager.Instance<NotificationSystemData>());
+
+        public IMailNotificationSystem CreateMailNotificationSystem(INotificationSystem notificationSystem)
+        {
+            var data = _objectManager.Create<MailNotificationSystemData>(CoreObjectStorageType.Persistent);
+            data.NotificationSystem = notificationSystem.Data;
+            return ModelObjectsFactory.CreateMailNotificationSystem(data);
+        }
+
+        public IToastNotificationSystem CreateToastNotificationSystem(INotificationSystem notificationSystem)
+        {
+            var data = _objectManager.Create<ToastNotificationSystemData>(CoreObjectStorageType.Persistent);
+            data.NotificationSystem = notificationSystem.Data;
+            return ModelObjectsFactory.CreateToastNotificationSystem(data);
+        }
     }
 }

@@ -245,10 +245,20 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
             return Ensure(data, () => new PropDefGroup(data, _propertiesModelRegistry, _subscriptionsManager));
         }
 
-        // Abstract kind: the type switch in Create builds the concrete one (also below).
+        // Abstract kind (Create's switch sends every item here): built as its concrete kind.
         public IRowPropertyDefinitionItem CreateRowPropertyDefinitionItem(IRowPropertyDefinitionItemData data)
         {
-            return (IRowPropertyDefinitionItem)Create(data);
+            return data switch
+            {
+                null => null,
+                IEnumBoolItemData item => CreateEnumBoolItem(item),
+                IEnumDoubleItemData item => CreateEnumDoubleItem(item),
+                IEnumIntItemData item => CreateEnumIntItem(item),
+                IEnumStringItemData item => CreateEnumStringItem(item),
+                IEnumPropertyDefinitionItemData item => CreateEnumPropertyDefinitionItem(item),
+                ISetPropertyDefinitionItemData item => CreateSetPropertyDefinitionItem(item),
+                _ => throw new NotSupportedException(data.GetType().FullName)
+            };
         }
 
         public IRtfPropertyDefinition CreateRtfPropertyDefinition(IRtfPropertyDefinitionData data)
@@ -396,9 +406,32 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
             return Ensure(data, () => new BooleanPropertyDefinition(data, _propertiesModelRegistry, _subscriptionsManager));
         }
 
+        // Abstract kind (Create's switch sends every definition here): built as its concrete kind.
         public IPropertyDefinition CreatePropertyDefinition(IPropertyDefinitionData data)
         {
-            return (IPropertyDefinition)Create(data);
+            return data switch
+            {
+                null => null,
+                IEnumBoolPropertyDefinitionData d => CreateEnumBoolPropertyDefinition(d),
+                IEnumDoublePropertyDefinitionData d => CreateEnumDoublePropertyDefinition(d),
+                IEnumIntPropertyDefinitionData d => CreateEnumIntPropertyDefinition(d),
+                IEnumStringPropertyDefinitionData d => CreateEnumStringPropertyDefinition(d),
+                IEnumPropertyDefinitionData d => CreateEnumPropertyDefinition(d),
+                ISetPropertyDefinitionData d => CreateSetPropertyDefinition(d),
+                IRtfPropertyDefinitionData d => CreateRtfPropertyDefinition(d),
+                IStringPropertyDefinitionData d => CreateStringPropertyDefinition(d),
+                IBinaryPropertyDefinitionData d => CreateBinaryPropertyDefinition(d),
+                IBooleanPropertyDefinitionData d => CreateBooleanPropertyDefinition(d),
+                IColorPropertyDefinitionData d => CreateColorPropertyDefinition(d),
+                IDateTimePropertyDefinitionData d => CreateDateTimePropertyDefinition(d),
+                IDoublePropertyDefinitionData d => CreateDoublePropertyDefinition(d),
+                IGuidPropertyDefinitionData d => CreateGuidPropertyDefinition(d),
+                IImagePropertyDefinitionData d => CreateImagePropertyDefinition(d),
+                IIntegerPropertyDefinitionData d => CreateIntegerPropertyDefinition(d),
+                IOpticPropertyDefinitionData d => CreateOpticPropertyDefinition(d),
+                ITablePropertyDefinitionData d => CreateTablePropertyDefinition(d),
+                _ => throw new NotSupportedException(data.GetType().FullName)
+            };
         }
 
         public IEnumWithDescriptionItem CreateEnumWithDescriptionItem(IEnumWithDescriptionItemData data)

@@ -1323,7 +1323,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
     /// <param name="objectIdGenerator">Генератор объектных идентификаторов.</param>
     /// <param name="getCheckLinkScopesFunc">Признак необходимости проверки ключей доступа при загрузке ссылочных связей.</param>
     /// <returns>Коллекция моделей.</returns>
-    public static ITicketsModelRegistry Create(IObjectSpace objectSpace, IObjectIdGenerator objectIdGenerator, Func<bool> getCheckLinkScopesFunc)
+    public static ITicketsModelRegistry Create(IObjectSpace objectSpace, IObjectIdGenerator objectIdGenerator, Func<bool> getCheckLinkScopesFunc = null)
     {
       // All three caches share a one-minute expiry. An entry is rebuilt through its factory
       // delegate after it expires, so cached wrappers live at most about that long.

@@ -4,9 +4,8 @@ namespace Welletec.Polynom.Wrapper.Notifications.Extensions.Model.Notifiers
 {
     /// <summary>
     /// Delivers a notification as a stored pop-up message to an owner who has toasts enabled.
-    /// E-mail delivery needs the mail settings of the notification system, which no file holds.
     /// </summary>
-    public class ToastNotifier : INotificationSystem
+    public class ToastNotifier
     {
         public void Notify(NotificationMessage message, INotificationOwner owner, IToastMessagesPublisher publisher)
         {

@@ -1,3 +1,5 @@
+using Welletec.Polynom.Wrapper.Common;
+
 namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.BOSimpleProvider
 {
     /// <summary>
@@ -12,9 +14,29 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.BOSimpleProvider
         {
             LocationProducer = locationProducer;
             _content = content.ToList();
+            TargetObject = BaseObject;
+        }
+
+        /// <summary>
+        /// A location read back from the text <see cref="ToString"/> writes ("id/…/id", the
+        /// located object last); its objects are found through the registry by their ids.
+        /// </summary>
+        public Location(string location, IModelRegistry registry)
+        {
+            var objects = location.Split('/', StringSplitOptions.RemoveEmptyEntries)
+                .Select(id => registry.GetAbleToHaveIdObject(Guid.Parse(id), IAbleToHaveIdDataProxy.RunTimeInterface().Implementors))
+                .ToList();
+            TargetObject = objects.LastOrDefault();
+            objects.Reverse();
+            _content = objects.OfType<ILocateableApiObject>().ToList();
         }
 
         public Type LocationProducer { get; }
+
+        /// <summary>
+        /// The located object (the last id of the text the location was read from).
+        /// </summary>
+        public IAbleToHaveId TargetObject { get; }
 
         public IReadOnlyList<ILocateableApiObject> Content => _content;
 

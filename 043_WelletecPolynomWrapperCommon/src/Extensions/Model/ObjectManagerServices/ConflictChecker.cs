@@ -31,8 +31,8 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.ObjectManagerServices
 
             foreach (var type in assemblies)
             {
-                var runTimeClassinfo = (Engine.Runtimemodel.Interfaces.IRunTimeClass)RunTimeModelManagerFactory.GetRunTimeClassifier(type);
-                // Types with no runtime class are skipped.
+                var runTimeClassinfo = RunTimeModelManagerFactory.GetRunTimeClassifier(type) as Engine.Runtimemodel.Interfaces.IRunTimeClass;
+                // Types with no runtime class (interfaces among them) are skipped.
                 if (runTimeClassinfo == null)
                     continue;
                 typesOfAbleToDelayMergeClasses.Add((int)runTimeClassinfo.TypeId);

@@ -14,6 +14,7 @@ public enum TreeFilterOptions
     Code = 1 << 2,
     AbsoluteCode = 1 << 3,
     ClassIdentifier = 1 << 4,
+    StartsWith = 1 << 5,
     Default = Name,
     ByIdentities = Name,
     FilterByName = Name,
