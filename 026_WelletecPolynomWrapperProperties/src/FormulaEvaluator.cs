@@ -119,8 +119,10 @@ namespace Welletec.Polynom.Wrapper.Properties
             {
                 // Names are qualified with the formula identifier, so two formulas may use the
                 // same parameter name without clashing. A repeated name within one formula throws
-                // before it is added.
+                // before it is added; a formula used again registers nothing new.
                 var qualifiedParamName = this.GetQualifiedParamName(formula.Identifier, param.Name);
+                if (this._parameters.TryGetValue(qualifiedParamName, out var known) && Equals(known, param))
+                    continue;
                 if (this._parameters.ContainsKey(qualifiedParamName))
                 {
                     this.RaiseException(string.Format(StringResources.FormulaDuplicatedParameterName, param.Name));

@@ -35,9 +35,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas.Evaluato
 
                 result = FormulaEvaluator.InnerEvaluate(param, expr);
 
-                // The cache receives the expression, not the computed result, under the qualified
-                // parameter name.
-                FormulaEvaluator.AddCachedParamValue(fullFormulaParamName, expr);
+                // The cache receives the computed result under the qualified parameter name.
+                FormulaEvaluator.AddCachedParamValue(fullFormulaParamName, result);
             }
 
             args.Result = result;

@@ -70,7 +70,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas.Evaluato
             // and -0.006 gives limits 10.006 and 9.994.
             args.Result = new DoubleFormulaValue(
                 DoubleValueKind.Tolerance,
-                value, value + upperDiv, value + lowerDiv, upperDiv, lowerDiv, coverUnitId);
+                value, value + lowerDiv, value + upperDiv, lowerDiv, upperDiv, coverUnitId);
         }
 
         public IPropertiesModelRegistry Registry { get; set; }
