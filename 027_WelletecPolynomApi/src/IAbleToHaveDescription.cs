@@ -2,5 +2,7 @@ namespace Welletec.Polynom.Api
 {
     public interface IAbleToHaveDescription : IApiObject
     {
+        // Read by the application server on its in-process objects (the wrapper member of the same name).
+        string Description { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
     }
 }

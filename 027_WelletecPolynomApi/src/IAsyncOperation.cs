@@ -7,6 +7,15 @@ namespace Welletec.Polynom.Api
     /// </summary>
     public interface IAsyncOperation : IApiObject
     {
+        // The application server's in-process operations: their identifier, their run and the changes
+        // the server passes on to its clients.
+        ApiObjectIdentifier Id { get => throw new NotSupportedException(); }
+        void Execute() => throw new NotSupportedException();
+        event Action ResultChanged { add => throw new NotSupportedException(); remove => throw new NotSupportedException(); }
+        event Action PercentChanged { add => throw new NotSupportedException(); remove => throw new NotSupportedException(); }
+        event Action SwitchChanged { add => throw new NotSupportedException(); remove => throw new NotSupportedException(); }
+        event Action UnsubscribeEventsChanged { add => throw new NotSupportedException(); remove => throw new NotSupportedException(); }
+        event Action<global::Welletec.Polynom.Common.Subscriptions.IPublisher> SubscribeToChanged { add => throw new NotSupportedException(); remove => throw new NotSupportedException(); }
         /// <summary>
         /// Состояние выполнения операции
         /// </summary>

@@ -5,6 +5,10 @@ namespace Welletec.Polynom.Api
     /// </summary>
     public interface ICatalog : IMultiCatalog, IBaseCatalog, ICatalogWithSecurity, IFormulaAppointer, IConceptAppointer, IPropertyOwnerScope
     {
+        // Read by the application server on its in-process objects (the wrapper member of the same name).
+        new string Name { get => ((IAbleToHaveName)this).Name; set => throw new NotSupportedException(); }
+        string Description { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+        int IconCode { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
         /// <summary>
         /// Создает группу классификации, которая будет принадлежать текущему каталогу (не в примонтированном пространстве имен)
         /// </summary>

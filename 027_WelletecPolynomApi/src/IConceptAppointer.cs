@@ -5,6 +5,10 @@ namespace Welletec.Polynom.Api
     /// </summary>
     public interface IConceptAppointer : IAbleToHaveId
     {
+        // Read by the application server on its in-process objects (the wrapper member of the same name).
+        IAppointedConcept AddConcept(IConcept concept) => throw new NotSupportedException();
+        bool RemoveConcept(IConcept concept) => throw new NotSupportedException();
+        IAppointedConcept GetRoleConcept(IConcept concept) => throw new NotSupportedException();
         /// <summary>
         /// Назначенные владельцу понятия
         /// </summary>

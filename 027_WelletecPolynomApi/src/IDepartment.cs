@@ -7,6 +7,8 @@ namespace Welletec.Polynom.Api
     /// </summary>
     public interface IDepartment : ISecurityElement, IAbleToHaveDescription, IDepartmentOwner, IAbleToHaveId
     {
+        // Read by the application server on its in-process objects (the wrapper member of the same name).
+        string Name { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
         /// <summary>
         /// Номер телефона
         /// </summary>

@@ -5,6 +5,10 @@ namespace Welletec.Polynom.Api
     /// </summary>
     public interface IDocument : IGroupPropertyOwner, IPropertyValueOwner, IAbleToHaveId, IBaseGroupMember, IDeleteableApiObject, ILocateableApiObject, ISerialNumberOwner, IApplicableApiObject, IAbleToHaveUniqueId, IAbleToBeFavorite, IFilesOwner, IAbleToBeRecent
     {
+        // Read by the application server on its in-process objects (the wrapper member of the same name).
+        string Description { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+        bool IsInFavorites { get => throw new NotSupportedException(); }
+        string UniqueId { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
         /// <summary>
         /// Обозначение
         /// </summary>

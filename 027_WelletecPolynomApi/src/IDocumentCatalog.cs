@@ -5,6 +5,8 @@ namespace Welletec.Polynom.Api
     /// </summary>
     public interface IDocumentCatalog : IMultiCatalog, IBaseCatalog, ICatalogWithSecurity, IPropertyOwnerScope, IFormulaAppointer, IConceptAppointer
     {
+        // Read by the application server on its in-process objects (the wrapper member of the same name).
+        new string Name { get => ((IAbleToHaveName)this).Name; set => throw new NotSupportedException(); }
         /// <summary>
         /// Создает группу документов, которая будет принадлежать текущему каталогу (не в примонтированном пространстве имен)
         /// </summary>

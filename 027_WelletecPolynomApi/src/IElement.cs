@@ -14,6 +14,13 @@ public interface IElement : IGroupPropertyOwner
     , ILinkable
     , IAbleToHaveElementFactoryLocation
 {
+    // Read by the application server on its in-process objects (the wrapper member of the same name).
+    string Description { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+    bool IsInFavorites { get => throw new NotSupportedException(); }
+    global::Welletec.Polynom.Api.IElement LinkedElement { get => throw new NotSupportedException(); }
+    string UniqueId { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+    global::Welletec.Polynom.Api.ILinkableEndsTree CreateLinkableEndsTree(global::Welletec.Polynom.Api.LinkDefClassificationTreeOptions options = (global::Welletec.Polynom.Api.LinkDefClassificationTreeOptions)0, global::System.Collections.Generic.ISet<global::Welletec.Polynom.Api.LinkEndMultiplicity> showMultiplicities = default) => throw new NotSupportedException();
+    global::Welletec.Polynom.Api.IElementLinksTree CreateLinksTree(global::Welletec.Polynom.Api.ElementLinksTreeOptions options = (global::Welletec.Polynom.Api.ElementLinksTreeOptions)0) => throw new NotSupportedException();
     IApiReadOnlyCollection<IViewpoint> Viewpoints { get; }
     IApiReadOnlyCollection<IStringAttribute> ExtraLocations { get; }
     /// <summary>

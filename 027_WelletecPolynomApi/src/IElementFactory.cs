@@ -9,6 +9,8 @@ namespace Welletec.Polynom.Api;
 /// </summary>
 public interface IElementFactory : IDeleteableApiObject, ICodeableApiObject, IAbsoluteCodeableApiObject
 {
+    // Read by the application server on its in-process objects (the wrapper member of the same name).
+    string AbsoluteCode { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
     IGroup Group { get; }
     IApiReadOnlyCollection<IElementFactoryTable> ElementFactoryTables { get; }
     IApiReadOnlyCollection<IViewpointTableDefinition> TemplateViewpointTableDefinitions { get; }

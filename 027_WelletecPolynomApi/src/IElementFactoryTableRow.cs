@@ -8,6 +8,8 @@ namespace Welletec.Polynom.Api;
 /// </summary>
 public interface IElementFactoryTableRow : IPropertyOwner, IDeleteableApiObject, IAbsoluteCodeableApiObject, ILinkable
 {
+    // Read by the application server on its in-process objects (the wrapper member of the same name).
+    global::Welletec.Polynom.Api.IElementLinksTree CreateLinksTree(global::Welletec.Polynom.Api.ElementLinksTreeOptions options = (global::Welletec.Polynom.Api.ElementLinksTreeOptions)0) => throw new NotSupportedException();
     IElementFactoryTable ElementFactoryTable { get; }
     IViewpoint2dFactoryTable? Viewpoint2dFactoryTable { get; }
     IViewpoint3dFactoryTable? Viewpoint3dFactoryTable { get; }

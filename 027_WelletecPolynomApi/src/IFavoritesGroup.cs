@@ -5,6 +5,8 @@ namespace Welletec.Polynom.Api;
 /// </summary>
 public interface IFavoritesGroup : IBaseGroup, IFavoritesStructureItem, IPropertyOwnerScope, ILocateableApiObject
 {
+    // Read by the application server on its in-process objects (the wrapper member of the same name).
+    void Delete() => throw new NotSupportedException();
     IFavoritesCatalog? ParentCatalog { get; }
     IFavoritesGroup? ParentGroup { get; }
     /// <summary>

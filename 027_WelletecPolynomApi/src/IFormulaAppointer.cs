@@ -2,5 +2,7 @@ namespace Welletec.Polynom.Api
 {
     public interface IFormulaAppointer : IApiObject
     {
+        // Read by the application server on its in-process objects (the wrapper member of the same name).
+        global::Welletec.Polynom.Api.IAsyncOperation EvaluateFormulasAsync() => throw new NotSupportedException();
     }
 }

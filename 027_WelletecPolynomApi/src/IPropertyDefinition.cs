@@ -7,6 +7,12 @@ namespace Welletec.Polynom.Api
   /// </summary>
   public interface IPropertyDefinition : IDeleteableApiObject, ICodeableApiObject, IPropertyQualifier
   {
+      // Read by the application server on its in-process objects (the wrapper member of the same name).
+      string AbsoluteCode { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+      string Description { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+      global::System.Guid Id { get => throw new NotSupportedException(); }
+      string Name { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+      global::Welletec.Polynom.Api.IBaseGroup OwnerBaseGroup { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
     /// <summary>
     /// Property definition default property value. Access is available for external storage.
     /// </summary>

@@ -7,6 +7,11 @@ namespace Welletec.Polynom.Api
   /// </summary>
   public interface IReference : IPropertyOwnerScope, ILocateableApiObject, IStructureItem
   {
+      // Read by the application server on its in-process objects (the wrapper member of the same name).
+      string Description { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+      int IconCode { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+      global::System.Guid Id { get => throw new NotSupportedException(); }
+      string Name { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
     /// <summary>
     /// Reference entries
     /// </summary>

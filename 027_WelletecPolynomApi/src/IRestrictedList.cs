@@ -7,6 +7,8 @@ namespace Welletec.Polynom.Api
   /// </summary>
   public interface IRestrictedList : IAbleToHaveChangeableName, IAbleToHaveDescription, ICodeableApiObject, IDeleteableApiObject
   {
+      // Read by the application server on its in-process objects (the wrapper member of the same name).
+      string Description { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
     /// <summary>
     /// The collection of <see cref="IRestrictedListRole"/> instances associated with the restricted list instance on the server.
     /// </summary>

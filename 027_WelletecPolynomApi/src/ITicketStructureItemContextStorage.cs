@@ -5,6 +5,11 @@ namespace Welletec.Polynom.Api
     /// </summary>
     public interface ITicketStructureItemContextStorage : IAccountableSecurityElementsContainerOwner
     {
+        // Read by the application server on its in-process objects (the wrapper member of the same name).
+        global::Welletec.Polynom.Api.IAccountableSecurityElementsContainer Container { get => throw new NotSupportedException(); }
+        global::System.Guid Id { get => throw new NotSupportedException(); }
+        bool IsReverseOrder { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+        global::Welletec.Polynom.Api.IConceptAppointer SuperAppointer { get => throw new NotSupportedException(); }
         /// <summary>
         /// Creates approvement stage
         /// </summary>

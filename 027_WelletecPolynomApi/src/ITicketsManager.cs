@@ -5,6 +5,8 @@ namespace Welletec.Polynom.Api
     /// </summary>
     public interface ITicketsManager : INumeratorOwner
     {
+        // Read by the application server on its in-process objects (the wrapper member of the same name).
+        global::Welletec.Polynom.Api.INumerator Numerator { get => throw new NotSupportedException(); }
         /// <summary>
         /// Contains all tickets
         /// </summary>

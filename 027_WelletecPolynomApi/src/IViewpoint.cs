@@ -6,6 +6,10 @@ namespace Welletec.Polynom.Api
     public interface IViewpoint : IDeleteableApiObject, IPropertyOwner, IPropertyValueOwner, IAbleToHaveId, IBaseGroupMember, ILocateableApiObject,
         ISerialNumberOwner, IAbleToHaveUniqueId, IAbleToHaveChangeableName, IAbleToHaveName, IAbleToHaveDescription, IAbleToBeFavorite, IAbleToHaveElementFactoryLocation, IAbleToBeRecent
     {
+        // Read by the application server on its in-process objects (the wrapper member of the same name).
+        bool CanMoveTo(global::Welletec.Polynom.Api.IFavoritesStructureItem targetStructureItem) => throw new NotSupportedException();
+        bool IsInFavorites { get => throw new NotSupportedException(); }
+        void MoveTo(global::Welletec.Polynom.Api.IFavoritesStructureItem targetStructureItem) => throw new NotSupportedException();
         /// <summary>
         /// Returns the viewpoint group which owns the viewpoint
         /// </summary>

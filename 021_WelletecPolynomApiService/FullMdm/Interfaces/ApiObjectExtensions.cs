@@ -44,6 +44,23 @@ namespace Welletec.Polynom.Api.Service
                 fullTextIndex.CallWrapper<Welletec.Polynom.Api.IApiReadOnlyCollection<Welletec.Polynom.Api.IPropertyOwner>>(nameof(Search), searchText);
         }
 
+        /// <summary>
+        /// The wrapper's kind of property definition for an API property type: the kind of the same
+        /// name (Null is None, Optic is Optical).
+        /// </summary>
+        public static Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common.PropertyDefinitionType FromPropertyType(this Welletec.Polynom.Api.PropertyType type) => type switch
+        {
+            Welletec.Polynom.Api.PropertyType.Null => Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common.PropertyDefinitionType.None,
+            Welletec.Polynom.Api.PropertyType.Optic => Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common.PropertyDefinitionType.Optical,
+            _ => Enum.Parse<Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common.PropertyDefinitionType>(type.ToString())
+        };
+
+        /// <summary>
+        /// The wrapper's options for reading an owner's properties: the flags of the same names.
+        /// </summary>
+        public static Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties.OwnerPropertiesOptions FromPropertyCollectionOptions(this Welletec.Polynom.Api.PropertyCollectionOptions options) =>
+            Enum.Parse<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties.OwnerPropertiesOptions>(options.ToString());
+
         extension(Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization.IBaseCatalog catalog)
         {
             /// <summary>

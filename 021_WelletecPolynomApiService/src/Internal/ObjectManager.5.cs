@@ -26,12 +26,13 @@ using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes;
-using INamedPropertyOwnerScope = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes.INamedPropertyOwnerScope;
-using IPropertyOwnerScope = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes.IPropertyOwnerScope;
-using NamedPropertyOwnerScope = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes.NamedPropertyOwnerScope;
 
 namespace Welletec.Polynom.Api.Service.Internal
 {
+	using INamedPropertyOwnerScope = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes.INamedPropertyOwnerScope;
+	using IPropertyOwnerScope = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes.IPropertyOwnerScope;
+	using NamedPropertyOwnerScope = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes.NamedPropertyOwnerScope;
+	using ObjectState = Welletec.Polynom.Api.Enums.ObjectState;
 	internal partial class ObjectManager : ICheckProtectionCallback, IDisposable, IOperationManager, IClientModeControl
 	{
 
@@ -96,11 +97,11 @@ namespace Welletec.Polynom.Api.Service.Internal
 			// else goes through the general path.
 			if (obj is IAllStandardReferencesScope allStandardReferencesScope)
 			{
-				return this.EnsureObjectImpl<AllStandardReferencesScopeImpl>(allStandardReferencesScope, Meta.AllStandardReferences, allStandardReferencesScope, this.ApiObjectIdentifierConverter.CreateApiObjectIdentifier(((IApiEntity)allStandardReferencesScope).Identifier)).GetData();
+				return this.EnsureObjectImpl<AllStandardReferencesScopeImpl>((IIdentificable)allStandardReferencesScope, Meta.AllStandardReferences, allStandardReferencesScope, this.ApiObjectIdentifierConverter.CreateApiObjectIdentifier(((IApiEntity)allStandardReferencesScope).Identifier)).GetData();
 			}
 			if (obj is IFullTextSearchScope objScope)
 			{
-				return this.EnsureObjectImpl<PropertyOwnerScopeImpl>(objScope, Meta.PropertyOwnerScope, objScope, this.ApiObjectIdentifierConverter.CreateApiObjectIdentifier(((IApiEntity)objScope).Identifier)).GetData();
+				return this.EnsureObjectImpl<PropertyOwnerScopeImpl>((IIdentificable)objScope, Meta.PropertyOwnerScope, objScope, this.ApiObjectIdentifierConverter.CreateApiObjectIdentifier(((IApiEntity)objScope).Identifier)).GetData();
 			}
 			return GetDataObjectDataInner(obj);
 		}
@@ -173,7 +174,7 @@ namespace Welletec.Polynom.Api.Service.Internal
 				ObjectType objectType = apiObjectIdentifier.ObjectType;
 				ApiObjectIdentifier identifier = apiObjectIdentifier;
 				byte? b = ApiObjectData.GetObjectInfo(ObjectStorageType.Temporary, ObjectState.Loaded);
-				return new ApiObjectData(objectType, identifier, null, null, null, null, b);
+				return new ApiObjectData(objectType, identifier, null, 0, 0, null, b ?? 0);
 			}
 			case IPropertyOwnerScopeItem scopeItem:
 				return GetObjectData<IPropertyOwnerScopeItem, PropertyOwnerScopeItemImpl>(scopeItem);
@@ -464,20 +465,20 @@ namespace Welletec.Polynom.Api.Service.Internal
 						scopeImpl = this.EnsureObjectImpl<NamedPropertyOwnerScopeImpl>((Welletec.Polynom.Engine.Common.Interfaces.IIdentificable)namedPropertyOwnerScope, arg);
 						// Clients learn about the new scope only through this event. Every branch
 						// that creates a scope must enqueue it.
-						EnqueueEvent(new ObjectStateApiEvent(scopeId, ObjectState.New));
+						EnqueueEvent(new ObjectStateApiEvent(scopeId, (int)ObjectState.New));
 						return scopeImpl;
 					}
 					// Each owner must already have an implementation, otherwise the call throws.
 					// Owners that are no longer alive are dropped, so the scope may end up with
 					// fewer members than were sent, or with none.
 					List<IPropertyOwner> list = ((IReadOnlyCollection<ApiObjectData>)objectData.Parameters[2])
-						.Select((ApiObjectData id) => GetObjectImpl<IPropertyOwnerImpl>(id, throwOnError: true).ModelPropertyOwner)
+						.Select((ApiObjectData id) => GetObjectImpl<IPropertyOwnerImpl>(id, strongType: true).ModelPropertyOwner)
 						.Where((IPropertyOwner t) => t.IsAlive())
 						.ToList();
 					NamedPropertyOwnerScope namedPropertyOwnerScope2 = new NamedPropertyOwnerScope(PropertiesModelRegistry, list, name, namedScopeId, false);
 					Welletec.Polynom.Api.INamedPropertyOwnerScope arg2 = (Welletec.Polynom.Api.INamedPropertyOwnerScope)FullMdmFactory.Create(namedPropertyOwnerScope2);
 					scopeImpl = this.EnsureObjectImpl<NamedPropertyOwnerScopeImpl>(namedPropertyOwnerScope2, arg2);
-					EnqueueEvent(new ObjectStateApiEvent(scopeId, ObjectState.New));
+					EnqueueEvent(new ObjectStateApiEvent(scopeId, (int)ObjectState.New));
 					return scopeImpl;
 				}
 				if (objectData.Parameters.Count != 4)
@@ -521,7 +522,7 @@ namespace Welletec.Polynom.Api.Service.Internal
 					return scopeImpl;
 				}
 				scopeImpl = this.CreateObjectImpl<PropertyOwnerScopeImpl>(Meta.PropertyOwnerScope, FullMdmFactory.Create(arg3), scopeId);
-				EnqueueEvent(new ObjectStateApiEvent(scopeId, ObjectState.New));
+				EnqueueEvent(new ObjectStateApiEvent(scopeId, (int)ObjectState.New));
 				return scopeImpl;
 			});
 		}
@@ -533,7 +534,7 @@ namespace Welletec.Polynom.Api.Service.Internal
 
 		public void SubscribeApiEntity(ApiObjectData objectData)
 		{
-			EntityImpl objectImpl = GetObjectImpl<EntityImpl>(objectData, throwOnError: true);
+			EntityImpl objectImpl = GetObjectImpl<EntityImpl>(objectData, strongType: true);
 			if (objectImpl != null)
 			{
 				objectImpl.Subscribe();

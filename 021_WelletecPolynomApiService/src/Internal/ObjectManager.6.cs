@@ -10,6 +10,7 @@ using Welletec.Polynom.Api.DataContract.Struct;
 using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Metadata;
 using Welletec.Polynom.Api.Objects;
+using ComparingConditionDefinitionMetadata = Welletec.Polynom.Api.Objects.ComparingConditionDefinitionMetadata;
 using Welletec.Polynom.Api.Service.Implementations;
 using Welletec.Polynom.Api.Service.Implementations.Enumerators;
 using Welletec.Polynom.Api.Service.Implementations.Objects;

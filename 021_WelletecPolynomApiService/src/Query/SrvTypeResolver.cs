@@ -337,7 +337,7 @@ namespace Welletec.Polynom.Api.Service.Query
 			{ "IStartEventDefinition", typeof(FullMdmInterfaces.IStartEventDefinition) },
 			{ "IUserTask", typeof(FullMdmInterfaces.IUserTask) },
 			{ "IUserTaskDefinition", typeof(FullMdmInterfaces.IUserTaskDefinition) },
-			{ "BusinessProcessItemDefinitionOptions", typeof(FullMdmEnums.BusinessProcessItemDefinitionOptions) },
+			{ "BusinessProcessItemDefinitionOptions", typeof(Welletec.Polynom.Wrapper.Tickets.BusinessProcessItemDefinitionOptions) },
 			{ "LaneDefinitionType", typeof(FullMdmEnums.LaneDefinitionType) },
 			{ "LanePermissions", typeof(FullMdmEnums.LanePermissions) },
 			{ "IBusinessProcessContext", typeof(FullMdmInterfaces.IBusinessProcessContext) },

@@ -6,9 +6,16 @@ namespace Welletec.Polynom.Api.Query
     /// Resolves type and method names of queries on the client: API types by their name, other
     /// types by their full name.
     /// </summary>
-    internal sealed class ClientTypeResolver : ITypeResolver
+    public sealed class ClientTypeResolver : ITypeResolver
     {
         public static ClientTypeResolver Instance { get; } = new();
+
+        /// <summary>
+        /// API members the client evaluates by itself, with no member of the server's model behind them.
+        /// </summary>
+        public static HashSet<MemberInfo> LocalOnlyMemberInfos { get; } = new();
+
+        public static HashSet<MethodInfo> LocalOnlyMethodInfos { get; } = new();
 
         private ClientTypeResolver()
         {

@@ -1,6 +1,7 @@
 namespace Welletec.Polynom.Api.Service.Implementations.Collections
 {
     using System.Collections;
+    using Welletec.Polynom.Engine.Core.Entity.Subscriptions;
     using System.Collections.Specialized;
     using System.Linq.Expressions;
     using System.Reflection;

@@ -12,9 +12,11 @@ using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
 
 using WrapperTypes = Welletec.Polynom.Wrapper.Common;
-using IProperty = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties.IProperty;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Collections;
+
+using IProperty = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties.IProperty;
+
 /// <summary>
 /// Класс реализующий работу коллекции свойств.
 /// </summary>
@@ -34,7 +36,7 @@ internal class PropertyCollectionImpl : CollectionImpl
         IObjectImpl ownerImpl,
         IPropertyOwner propertyOwner,
         ApiObjectIdentifier collectionIdentifier
-        ) : this(objectManager, ownerImpl, propertyOwner, propertyOwner.WrapperPropertyOwner.GetOwnerProperties(), collectionIdentifier)
+        ) : this(objectManager, ownerImpl, propertyOwner, propertyOwner.WrapperPropertyOwner.GetOwnerProperties(false), collectionIdentifier)
     {
     }
 
@@ -125,7 +127,7 @@ internal class PropertyCollectionImpl : CollectionImpl
                 ObjectManager.EnqueueEvent(new CollectionApiEvent(
                     Identifier,
                     NotifyCollectionChangedActionEnum.Add,
-                    modifiedProperties.AddedProperties.Select(t => ObjectManager.GetApiObjectData(CreateProperty(t))).ToArray())
+                    modifiedProperties.AddedProperties.Select(t => ObjectManager.GetApiObjectData(CreateProperty(t))).ToArray(), null)
                 );
             }
             // Удалены свойства
@@ -174,7 +176,7 @@ internal class PropertyCollectionImpl : CollectionImpl
             var fullMdmId = ObjectManager.ObjectIdMapper.ToFullMdmApiObjectIdentifier(objectIdentifier);
             var wrapperId = ObjectManager.ApiObjectIdentifierConverter.CreateApiObjectIdentifier(fullMdmId);
             var propertyImpl = ObjectManager.GetObjectImpl<PropertyImpl>(wrapperId);
-            propertyImpl?.Property.EmitPropertyEvents(diff);
+            propertyImpl?.EmitPropertyEvents(diff);
         }
     }
 }

@@ -9,6 +9,7 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersTable;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using Welletec.Polynom.Engine.Core.Entity.Subscriptions;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Collections;
 

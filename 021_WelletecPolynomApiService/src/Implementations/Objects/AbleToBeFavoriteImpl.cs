@@ -23,7 +23,7 @@ internal static class AbleToBeFavoriteImpl
     {
         // MoveTo and CanMoveTo use the same target rule. An explicit group in parameter 0 is used
         // first, and without one the current user's favourites catalogue is the target.
-        if (Meta.IntfAbleToBeFavorite.MoveTo.Match(index))
+        if (Meta.IntfAbleToBeFavorite.MoveToByTargetStructureItem.Match(index))
         {
             FavoritesGroupImpl? favoritesGroupImpl = operationImpl.GetParamImpl<FavoritesGroupImpl>(0);
             // A null group is accepted and means the default target. A group that is given must be
@@ -47,7 +47,7 @@ internal static class AbleToBeFavoriteImpl
             return operationImpl.ReturnVoid();
         }
 
-        if (Meta.IntfAbleToBeFavorite.CanMoveTo.Match(index))
+        if (Meta.IntfAbleToBeFavorite.CanMoveToByTargetStructureItem.Match(index))
         {
             FavoritesGroupImpl? favoritesGroupImpl = operationImpl.GetParamImpl<FavoritesGroupImpl>(0);
             favoritesGroupImpl.EnsureValidOrNull("Группа избранного");

@@ -3,6 +3,7 @@ using Welletec.Polynom.Api.Service.Implementations.Interfaces;
 using Welletec.Polynom.Api.Service.Implementations.Operations;
 using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
+using Welletec.Polynom.Api.DataContract.Objects;
 using Meta = Welletec.Polynom.Api.Metadata.Meta;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Objects

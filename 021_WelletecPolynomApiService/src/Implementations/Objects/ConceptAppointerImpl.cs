@@ -27,7 +27,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects {
         /// <returns>Возвращает <see langword="true"/>, если операция выполнена и результат сохранен; иначе - <see langword="false"/>.</returns>
         internal static bool ExecuteOperation(IConceptAppointerImpl appointerImpl, SyncOverAsyncOperationImpl operationImpl, byte index) {
             //Мета операции
-            if (Meta.Meta.IntfConceptAppointer.AddAppointedConcept.Match(index)) {
+            if (Meta.Meta.IntfConceptAppointer.AddAppointedConceptByConcept.Match(index)) {
                 // Parameter 0 is the concept to add; it is validated before the appointer is
                 // touched, so an invalid concept fails here and nothing is logged or added.
                 var conceptImpl = operationImpl.GetParamImpl<ConceptImpl>(0);
@@ -36,12 +36,12 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects {
             }
             // Each branch matches one operation index from the interface meta; an index that
             // matches none falls through to false so the caller can try other handlers.
-            if (Meta.Meta.IntfConceptAppointer.RemoveAppointedConcept.Match(index)) {
+            if (Meta.Meta.IntfConceptAppointer.RemoveAppointedConceptByConcept.Match(index)) {
                 var conceptImpl = operationImpl.GetParamImpl<ConceptImpl>(0);
                 conceptImpl.EnsureValid("Понятие");
                 return operationImpl.ReturnResult(RemoveAppointedConcept(appointerImpl, conceptImpl));
             }
-            if (Meta.Meta.IntfConceptAppointer.GetAppointedConcept.Match(index)) {
+            if (Meta.Meta.IntfConceptAppointer.GetAppointedConceptByConcept.Match(index)) {
                 // Reading the role also validates the concept first, the same as add and remove,
                 // so all three operations reject the same inputs.
                 var conceptImpl = operationImpl.GetParamImpl<ConceptImpl>(0);

@@ -233,7 +233,7 @@ internal class DoublePropertyDefinitionImpl : PropertyDefinitionImpl, IDoublePro
             var dataApiObjectData = operationImpl.GetParam<ApiObjectData>(2);
             // entityCreateIfNecessary lets a value object the server does not yet hold be built
             // from the incoming data instead of coming back null.
-            var data = ObjectManager.GetObjectImpl<DoublePropertyValueImpl>(dataApiObjectData, entityCreateIfNecessary: true)?.DoublePropertyValue;
+            var data = ObjectManager.GetObjectImpl<DoublePropertyValueImpl>(dataApiObjectData, forceCreate: true)?.DoublePropertyValue;
             (data as IApiObject)?.EnsureValidOrNull(nameof(data));
 
             return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(DoublePropertyDefinition.AssignDoublePropertyValue(ownerImpl?.PropertyValueOwner, contractImpl?.Contract, data)));

@@ -120,7 +120,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             if (Meta.IntfPropertyOwnerScope.GetEnumerableWithTypesT.Match(index))
             {
                 var type = operationImpl.GetParam<int>(0);
-                var systemType = ObjectManager.GetTypeFromObjectType((Object.ObjectType)type);
+                var systemType = ObjectManager.GetTypeFromObjectType((ObjectType)type);
                 var enumerableProperty =
                     ((IBaseGroup)Group).GetType().GetMethods().First(x => x.Name == "GetEnumerable").MakeGenericMethod(systemType).Invoke(Group, new object[] { });
                 // The result is the first MoveNext of a new scope enumerator, so the caller gets
@@ -143,7 +143,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             if (Meta.IntfPropertyOwnerScope.ToCollectionWithTypesT.Match(index))
             {
                 var type = operationImpl.GetParam<int>(0);
-                var systemType = ObjectManager.GetTypeFromObjectType((Object.ObjectType)type);
+                var systemType = ObjectManager.GetTypeFromObjectType((ObjectType)type);
 
                 var collection =
                     ((IBaseGroup)Group).GetType().GetMethods().First(x => x.Name == "ToCollection").MakeGenericMethod(systemType).Invoke(Group, new object[] { });

@@ -67,7 +67,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                     // The proxy is built against the wrapper property's own definition, so the
                     // incoming data is read by this property's definition and not by any
                     // definition the client supplies.
-                    var propValueProxy = PropertyValueImpl.CreatePropertyValueProxy(ObjectManager, GetWrapperPropertyDefinition(operationImpl).GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions.IPropertyDefinition>(), param);
+                    var propValueProxy = PropertyValueImpl.CreatePropertyValueProxy(ObjectManager, GetWrapperPropertyDefinition(operationImpl), param);
                     // The second argument is true only when the client sent ValueData; Hash and
                     // Signature are read from param.Hash without a null check, so a parameter
                     // without a hash fails here.
@@ -189,6 +189,19 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             return false;
         }
         /// <summary>
+        /// Sends the client the fields a change of the property's snapshot touched.
+        /// </summary>
+        public void EmitPropertyEvents(Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties.PropertyValueDifference difference)
+        {
+            if ((difference & Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties.PropertyValueDifference.DisplayName) != 0)
+                EnqueuePropertyEvent(Meta.Property.DisplayName);
+            if ((difference & Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties.PropertyValueDifference.PropertyDefinition) != 0)
+                EnqueuePropertyEvent(Meta.Property.Definition);
+            if ((difference & (Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties.PropertyValueDifference.PropValue | Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties.PropertyValueDifference.MeasureUnit)) != 0)
+                EnqueuePropertyEvent(Meta.Property.Value);
+        }
+
+        /// <summary>
         /// Maps a wrapper property-change name to its metadata field, so subscribers are notified
         /// about the field they read through GetValue. A name with no case is ignored, so a new
         /// field also needs a case here to raise events.
@@ -247,7 +260,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         /// The operation argument is not used; the definition always comes from the wrapped
         /// property.
         /// </summary>
-        IPropertyDefinition GetWrapperPropertyDefinition(SyncOverAsyncOperationImpl operationImpl)
+        Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions.IPropertyDefinition GetWrapperPropertyDefinition(SyncOverAsyncOperationImpl operationImpl)
         {
             return Property.WrapperProperty.Definition;
         }

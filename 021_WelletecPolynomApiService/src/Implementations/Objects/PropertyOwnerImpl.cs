@@ -6,10 +6,10 @@ using Welletec.Polynom.Api.Service.Internal;
 using Welletec.Polynom.Api.Service.Internal.EventLog;
 using System;
 using System.Linq;
-using IPropertyOwner = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IPropertyOwner;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Objects
 {
+    using IPropertyOwner = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IPropertyOwner;
     /// <summary>
     /// Dispatches remote operations on a property owner by operation index; each handler checks one
     /// index and returns false when the index belongs to none of its operations, so callers can try
@@ -44,14 +44,14 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             PropertyOwnerLogger logger
         )
         {
-            if (Meta.IntfPropertyOwner.GetProperties.Match(index))
+            if (Meta.IntfPropertyOwner.GetPropertiesByContextGroupAndOptions.Match(index))
             {
                 var baseGroupImpl = operationImpl.GetParamImpl<BaseGroupImpl>(0);
                 var options = operationImpl.GetParam<PropertyCollectionOptions>(1);
                 var collectionId = operationImpl.GetParam<ApiObjectIdentifier>(2);
                 return operationImpl.ReturnResult(GetProperties(ownerImpl, baseGroupImpl, options, ownerImpl.ObjectManager, collectionId));
             }
-            if (Meta.IntfPropertyOwner.RealizeContract.Match(index))
+            if (Meta.IntfPropertyOwner.RealizeContractByContract.Match(index))
             {
                 var contractImpl = operationImpl.GetParamImpl<IContractImpl>(0);
                 // The contract must be valid here, unlike Realizes, which accepts null.
@@ -62,12 +62,12 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 // With a logger the realization runs inside the logging call so the change is
                 // recorded; without one it runs directly with the same effect.
                 var realizedContract = logger != null
-                    ? logger.LogRealizingOwnContract((processingPropertyOwner, processingContract) => processingPropertyOwner.RealizeContract(processingContract), propertyOwner.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IPropertyOwner>(), contract.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts.IContract>())
+                    ? (object)logger.LogRealizingOwnContract((processingPropertyOwner, processingContract) => processingPropertyOwner.RealizeContract(processingContract), propertyOwner.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IPropertyOwner>(), contract.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts.IContract>())
                     : propertyOwner.RealizeContract(contract);
 
                 return operationImpl.ReturnResult(ownerImpl.ObjectManager.GetApiObjectData(realizedContract));
             }
-            if (Meta.IntfPropertyOwner.DerealizeContract.Match(index))
+            if (Meta.IntfPropertyOwner.DerealizeContractByContract.Match(index))
             {
                 var contractImpl = operationImpl.GetParamImpl<IContractImpl>(0);
                 contractImpl.EnsureValid("Контракт");
@@ -82,37 +82,37 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
                 return operationImpl.ReturnResult(result);
             }
-            if (Meta.IntfPropertyOwner.DeleteOwnProperty.Match(index))
+            if (Meta.IntfPropertyOwner.DeleteOwnPropertyByPropertyDefinition.Match(index))
             {
                 var propDefImpl = operationImpl.GetParamImpl<PropertyDefinitionImpl>(0);
                 propDefImpl.EnsureValid("Свойство");
                 return operationImpl.ReturnResult(DeleteOwnProperty(ownerImpl, propDefImpl));
             }
-            if (Meta.IntfPropertyOwner.CanRealizeContract.Match(index))
+            if (Meta.IntfPropertyOwner.CanRealizeContractByContract.Match(index))
             {
                 var contractImpl = operationImpl.GetParamImpl<IContractImpl>(0);
                 contractImpl.EnsureValid("Контракт");
                 return operationImpl.ReturnResult(ownerImpl.PropertyOwner.CanRealizeContract(contractImpl.Contract));
             }
-            if (Meta.IntfPropertyOwner.CanDerealizeContract.Match(index))
+            if (Meta.IntfPropertyOwner.CanDerealizeContractByContract.Match(index))
             {
                 var contractImpl = operationImpl.GetParamImpl<IContractImpl>(0);
                 contractImpl.EnsureValid("Контракт");
                 return operationImpl.ReturnResult(ownerImpl.PropertyOwner.CanDerealizeContract(contractImpl.Contract));
             }
-            if (Meta.IntfPropertyOwner.GetPropertyValueByCode.Match(index))
+            if (Meta.IntfPropertyOwner.GetPropertyValueByPropDefCode.Match(index))
             {
                 var propDefCode = operationImpl.GetParam<string>(0);
                 return operationImpl.ReturnResult(GetPropertyValueByPropDefCode(ownerImpl, propDefCode));
             }
-            if (Meta.IntfPropertyOwner.Realizes.Match(index))
+            if (Meta.IntfPropertyOwner.RealizesByContract.Match(index))
             {
                 var contractImpl = operationImpl.GetParamImpl<IContractImpl>(0);
                 // A null contract is allowed here and passed through as null to Realizes.
                 contractImpl.EnsureValidOrNull("Понятие");
                 return operationImpl.ReturnResult(ownerImpl.PropertyOwner.Realizes(contractImpl?.Contract));
             }
-            if (Meta.IntfPropertyOwner.CreateOwnProperties.Match(index))
+            if (Meta.IntfPropertyOwner.CreateOwnPropertiesByPropertyDefinitions.Match(index))
             {
                 // Every definition is validated before any property is created, so one invalid
                 // definition stops the whole batch before anything is changed.
@@ -124,7 +124,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 CreateOwnProperties(ownerImpl, propDefImpl);
                 return operationImpl.ReturnVoid();
             }
-            if (Meta.IntfPropertyOwner.GetPropertyByPropDefCode.Match(index))
+            if (Meta.IntfPropertyOwner.GetPropertyByPropDefCodeAndContractAndIgnoreEvents.Match(index))
             {
                 var id = operationImpl.GetParam<string>(0);
                 // The owning contract is optional; a null parameter passes a null contract to the
@@ -133,14 +133,14 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var deep = operationImpl.GetParam<bool>(2);
                 return operationImpl.ReturnResult(ownerImpl.ObjectManager.GetApiObjectData(ownerImpl.PropertyOwner.GetProperty(id, owner?.Contract, deep)));
             }
-            if (Meta.IntfPropertyOwner.GetPropertyByQualifier.Match(index))
+            if (Meta.IntfPropertyOwner.GetPropertyByPropertyQualifierAndIgnoreEvents.Match(index))
             {
                 var propertyQualifierImpl = operationImpl.GetParamImpl<IPropertyQualifierImpl>(0);
                 var deep = operationImpl.GetParam<bool>(1);
                 // A null qualifier parameter is passed through as a null qualifier.
                 return operationImpl.ReturnResult(ownerImpl.ObjectManager.GetApiObjectData(ownerImpl.PropertyOwner.GetProperty(propertyQualifierImpl?.PropertyQualifier, deep)));
             }
-            if (Meta.IntfPropertyOwner.AddDynamicProperty.Match(index))
+            if (Meta.IntfPropertyOwner.AddDynamicPropertyByContractPropertySource.Match(index))
             {
                 var contractPropertySourceImpl = operationImpl.GetParamImpl<ContractPropertySourceImpl>(0);
                 contractPropertySourceImpl.EnsureValid("Источник свойства");
@@ -157,7 +157,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                     contractPropertySource.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts.IContractPropertySource>());
                 return operationImpl.ReturnVoid();
             }
-            if (Meta.IntfPropertyOwner.GetContractRealization.Match(index))
+            if (Meta.IntfPropertyOwner.GetContractRealizationByContract.Match(index))
             {
                 var contractImpl = operationImpl.GetParamImpl<IContractImpl>(0);
                 // The contract parameter is not validated here, so a null parameter fails on
@@ -171,7 +171,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             if (Meta.IntfPropertyOwner.Evaluate.Match(index))
             {
                 // The object manager serves as the protection callback for the access check.
-                EvaluateFormulas(ownerImpl.PropertyOwner, ownerImpl.ObjectManager, logger: logger);
+                EvaluateFormulas(ownerImpl.ModelPropertyOwner, ownerImpl.ObjectManager, logger: logger);
                 return operationImpl.ReturnVoid();
             }
             return false;
@@ -185,7 +185,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         /// The access check runs first; the owner's liveness is read only if access is granted.
         /// </summary>
         private static bool CanEvaluateFormula(IPropertyOwner propertyOwner, Wrapper.Common.Extensions.Model.ICheckProtectionCallback callback)
-            => callback.CheckAccess(propertyOwner.GetWrapper<Welletec.Polynom.Wrapper.Common.Extensions.Model.IModelObject>()) && propertyOwner.IsAlive;
+            => callback.CheckAccess(propertyOwner) && propertyOwner.IsAlive;
 
         #endregion
 

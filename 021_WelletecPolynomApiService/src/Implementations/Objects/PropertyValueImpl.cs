@@ -67,7 +67,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 {
                     // The comparison value is interpreted through this value's own wrapper
                     // definition, so both sides are compared under the same definition.
-                    var propValueProxy = CreatePropertyValueProxy(ObjectManager, GetWrapperPropertyDefinition(operationImpl).GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions.IPropertyDefinition>(), param0);
+                    var propValueProxy = CreatePropertyValueProxy(ObjectManager, GetWrapperPropertyDefinition(operationImpl), param0);
                     param0PropertyValueData = ObjectManager.FullMdmFactory.CreatePropertyValueData(propValueProxy, param0.ValueData != null, param0.Hash.Hash, param0.Hash.Signature);
                 }
                 // The SameAs result is returned to the client as a plain value; it is not wrapped
@@ -142,7 +142,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
         #region Private Methods
 
-        IPropertyDefinition GetWrapperPropertyDefinition(SyncOverAsyncOperationImpl operationImp)
+        Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions.IPropertyDefinition GetWrapperPropertyDefinition(SyncOverAsyncOperationImpl operationImp)
         {
             return PropertyValue.WrapperPropertyValue.Definition;
         }

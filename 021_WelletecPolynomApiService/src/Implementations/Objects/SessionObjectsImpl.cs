@@ -102,7 +102,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
                 int objectType = operationImpl.GetParam<int>(1);
 
-                Type convetedTypeObjectType = this.ObjectManager.GetTypeFromObjectType((DataContractObjects.ObjectType)objectType);
+                Type convetedTypeObjectType = this.ObjectManager.GetTypeFromObjectType((ObjectType)objectType);
 
                 // The interface exposes several generic "Get" overloads, so reflection chooses the
                 // one with a Guid parameter by type name and closes it over the CLR type mapped
@@ -124,7 +124,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
                 int objectType = operationImpl.GetParam<int>(1);
 
-                Type convetedTypeObjectType = this.ObjectManager.GetTypeFromObjectType((DataContractObjects.ObjectType)objectType);
+                Type convetedTypeObjectType = this.ObjectManager.GetTypeFromObjectType((ObjectType)objectType);
 
                 // The match is on the parameter type's simple name, lowercased, so this binds to
                 // the overload taking the wrapper ApiObjectIdentifier, not the data-contract one.
@@ -156,7 +156,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
                 int objectType = operationImpl.GetParam<int>(1);
 
-                Type convetedTypeObjectType = this.ObjectManager.GetTypeFromObjectType((DataContractObjects.ObjectType)objectType);
+                Type convetedTypeObjectType = this.ObjectManager.GetTypeFromObjectType((ObjectType)objectType);
 
                 // Two GetObjects overloads take IEnumerable<T>. This one is chosen by its generic
                 // argument being Guid, and the one below by string. The check reads the
@@ -176,7 +176,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
                 int objectType = operationImpl.GetParam<int>(1);
 
-                Type convetedTypeObjectType = this.ObjectManager.GetTypeFromObjectType((DataContractObjects.ObjectType)objectType);
+                Type convetedTypeObjectType = this.ObjectManager.GetTypeFromObjectType((ObjectType)objectType);
 
                 var generic = ((object)SessionObjects).GetType().GetMethods().First(x => x.Name == "GetObjects"
                     && x.GetParameters().ToList().Any(p => p.ParameterType.Name == "IEnumerable`1"
@@ -192,7 +192,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
                 int objectType = operationImpl.GetParam<int>(1);
 
-                Type convetedTypeObjectType = this.ObjectManager.GetTypeFromObjectType((DataContractObjects.ObjectType)objectType);
+                Type convetedTypeObjectType = this.ObjectManager.GetTypeFromObjectType((ObjectType)objectType);
 
                 // This matches any "Get" overload with a string-named parameter. If more than one
                 // exists, First takes whichever reflection lists first, and that order is not
@@ -210,7 +210,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
                 int objectType = operationImpl.GetParam<int>(1);
 
-                Type convetedTypeObjectType = this.ObjectManager.GetTypeFromObjectType((DataContractObjects.ObjectType)objectType);
+                Type convetedTypeObjectType = this.ObjectManager.GetTypeFromObjectType((ObjectType)objectType);
 
                 var generic = ((object)SessionObjects).GetType().GetMethods().First(x => x.Name == "GetByCode"
                     && x.GetParameters().ToList().Any(p => p.ParameterType.Name.ToLower() == "string")).MakeGenericMethod(convetedTypeObjectType);
@@ -617,7 +617,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
                 int objectType = operationImpl.GetParam<int>(1);
 
-                Type convetedTypeObjectType = this.ObjectManager.GetTypeFromObjectType((DataContractObjects.ObjectType)objectType);
+                Type convetedTypeObjectType = this.ObjectManager.GetTypeFromObjectType((ObjectType)objectType);
 
                 var generic = ((object)SessionObjects).GetType().GetMethods().First(x => x.Name == "ToCollectionFromEnumerable"
                     && x.GetParameters().ToList().Any(p => p.ParameterType.Name == "IEnumerable`1"

@@ -113,7 +113,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         {
             // Get only looks up the user's settings, while Create ensures they exist, creating
             // them when needed.
-            if (Meta.IntfStructureItemWithTableSettings.GetTableSettingsForUser.Match(index))
+            if (Meta.IntfStructureItemWithTableSettings.GetTableSettingsForUserByUser.Match(index))
             {
                 // The user parameter is dereferenced without validation, so a null user fails
                 // here.
@@ -127,7 +127,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
                 return operationImpl.ReturnResult(objManager.GetApiObjectData(settings));
             }
-            else if (Meta.IntfStructureItemWithTableSettings.CreateTableSettingsForUser.Match(index))
+            else if (Meta.IntfStructureItemWithTableSettings.CreateTableSettingsForUserByUser.Match(index))
             {
                 var userImpl = operationImpl.GetParamImpl<UserImpl>(0);
                 var user = userImpl.User;

@@ -202,7 +202,7 @@ internal class TableImpl : ModelObjectImpl, ITableImpl
     /// The whole visible row list is set again, but the insert notification lists only the added
     /// rows, with an empty removed list.
     /// </summary>
-    private void UpdateRows(IList<ITableRow> addedRows)
+    internal void UpdateRows(IList<ITableRow> addedRows)
     {
         // Nothing happens if no client has asked for the rows collection yet.
         if (!this.TryGetRowsImpl(out var rowsImpl))

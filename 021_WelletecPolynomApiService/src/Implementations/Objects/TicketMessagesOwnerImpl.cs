@@ -18,7 +18,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             var objectManager = operationImpl.ObjectManager;
             // Creates a comment from the given text and returns its data; the text is passed
             // unchecked, so null or empty handling rests with CreateComment.
-            if (Meta.IntfTicketMessagesOwner.CreateComment.Match(index))
+            if (Meta.IntfTicketMessagesOwner.CreateCommentByBody.Match(index))
             {
                 var text = operationImpl.GetParam<string>(0);
 

@@ -87,7 +87,7 @@ internal class TicketStructureItemContextImpl : BusinessProcessContextImpl, ITic
 
 	protected override bool SetValue(byte index, dynamic value)
 	{
-		if (base.SetValue(index, value))
+		if (base.SetValue(index, (object)value))
 		{
 			return true;
 		}

@@ -74,7 +74,7 @@ internal class TicketsLogImpl : ModelObjectImpl, ITicketsLogImpl
 
 	protected override bool SetValue(byte index, dynamic value)
 	{
-		if (base.SetValue(index, value))
+		if (base.SetValue(index, (object)value))
 		{
 			return true;
 		}

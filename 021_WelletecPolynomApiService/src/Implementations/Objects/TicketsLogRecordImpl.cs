@@ -95,7 +95,7 @@ internal class TicketsLogRecordImpl : ModelObjectImpl, ITicketsLogRecordImpl
 	/// </summary>
 	protected override bool SetValue(byte index, dynamic value)
 	{
-		if (base.SetValue(index, value))
+		if (base.SetValue(index, (object)value))
 		{
 			return true;
 		}

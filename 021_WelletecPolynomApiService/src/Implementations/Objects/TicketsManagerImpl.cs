@@ -270,7 +270,7 @@ internal class TicketsManagerImpl : ModelObjectImpl, ITicketsManagerImpl
 
 	protected override bool SetValue(byte index, dynamic value)
 	{
-		if (base.SetValue(index, value))
+		if (base.SetValue(index, (object)value))
 		{
 			return true;
 		}

@@ -14,6 +14,7 @@ using Welletec.Polynom.Wrapper.FullMdm.Collections;
 using Welletec.Polynom.Wrapper.FullMdm.DataServices;
 using Welletec.Polynom.Api;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
+using Welletec.Polynom.Engine.Core.Entity.Subscriptions;
 
 namespace Welletec.Polynom.Api.Service.Implementations.Objects;
 

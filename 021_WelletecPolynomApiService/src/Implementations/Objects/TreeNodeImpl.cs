@@ -1,3 +1,4 @@
+using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Enums;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Service.Implementations.Collections;
@@ -61,7 +62,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 modelObjectImpl.EnsureValidOrNull("modelObject");
                 dataObjectImpl.EnsureValidOrNull("dataObject");
                 IApiObject? o = ((object?)modelObjectImpl?.ModelObject ?? dataObjectImpl?.DataObject) as IApiObject;
-                List<IApiObjectData?>? result = ObjectManager.GetApiObjectDataList<ITreeNode>(TreeNode.FindNodeRecursive(o!));
+                IReadOnlyList<ApiObjectData>? result = ObjectManager.GetApiObjectDataList<ITreeNode>(TreeNode.FindNodeRecursive(o!));
                 return operationImpl.ReturnResult(result);
             }
             return false;

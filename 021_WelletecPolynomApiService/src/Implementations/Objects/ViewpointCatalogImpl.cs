@@ -67,7 +67,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         UserImpl userImpl = operationImpl.GetParamImpl<UserImpl>(0);
         userImpl.EnsureValidOrNull(nameof(userImpl));
         IUser user = userImpl?.User;
-        return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(ViewpointCatalog.GetTableSettingsForUser(user)));
+        return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(StructureItemWithTableSettings.GetTableSettingsForUser(user)));
       }
 
       if (Meta.IntfStructureItemWithTableSettings.CreateTableSettingsForUserByUser.Match(index))
@@ -75,12 +75,12 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         UserImpl userImpl = operationImpl.GetParamImpl<UserImpl>(0);
         userImpl.EnsureValidOrNull(nameof(userImpl));
         IUser user = userImpl?.User;
-        return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(ViewpointCatalog.CreateTableSettingsForUser(user)));
+        return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(StructureItemWithTableSettings.CreateTableSettingsForUser(user)));
       }
 
       if (Meta.IntfFormulaAppointer.EvaluateFormulasAsync.Match(index))
       {
-        return operationImpl.ReturnResult(ObjectManager.GetData(ViewpointCatalog.EvaluateFormulasAsync()));
+        return operationImpl.ReturnResult(ObjectManager.GetData(FormulaAppointer.EvaluateFormulasAsync()));
       }
 
       if (Meta.IntfConceptAppointer.AddAppointedConceptByConcept.Match(index))
@@ -88,7 +88,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         ConceptImpl conceptImpl = operationImpl.GetParamImpl<ConceptImpl>(0);
         conceptImpl.EnsureValidOrNull(nameof(conceptImpl));
         IConcept concept = conceptImpl?.Concept;
-        return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(ViewpointCatalog.AddAppointedConcept(concept)));
+        return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(ConceptAppointer.AddAppointedConcept(concept)));
       }
 
       if (Meta.IntfConceptAppointer.RemoveAppointedConceptByConcept.Match(index))
@@ -96,7 +96,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         ConceptImpl conceptImpl = operationImpl.GetParamImpl<ConceptImpl>(0);
         conceptImpl.EnsureValidOrNull(nameof(conceptImpl));
         IConcept concept = conceptImpl?.Concept;
-        return operationImpl.ReturnResult(ViewpointCatalog.RemoveAppointedConcept(concept));
+        return operationImpl.ReturnResult(ConceptAppointer.RemoveAppointedConcept(concept));
       }
 
       if (Meta.IntfConceptAppointer.RemoveConceptAndItsOwnRealizationsByConcept.Match(index))
@@ -121,7 +121,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
       if (Meta.IntfPropertyOwnerScope.GetPropertyOwnerScopeItemsWithTypesTBySimplify.Match(index))
       {
         bool simplify = operationImpl.GetParam<bool>(0);
-        return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(ViewpointCatalog.GetPropertyOwnerScopeItems<IPropertyOwner>(simplify)));
+        return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(PropertyOwnerScope.GetPropertyOwnerScopeItems<IPropertyOwner>(simplify)));
       }
 
       if (Meta.IntfPropertyOwnerScope.ExceptByScope.Match(index))

@@ -331,7 +331,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Operations
         protected ApiObjectData GetData()
         {
             return new ApiObjectData(this.Id.ObjectType, this.Id,
-                privateObjectInfo: ApiObjectData.GetObjectInfo(
+                objectInfo: ApiObjectData.GetObjectInfo(
                     ObjectStorageType.BinaryObject, ObjectState.Normal));
         }
 

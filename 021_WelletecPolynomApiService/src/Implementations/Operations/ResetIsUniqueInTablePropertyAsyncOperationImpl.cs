@@ -22,6 +22,17 @@ internal class ResetIsUniqueInTablePropertyAsyncOperationImpl : RealAsyncOperati
     private readonly IResetIsUniquePropertyAsyncOperation _modelAsyncOperation;
     private readonly CancellationTokenSource _cancellationTokenSource;
 
+    public ResetIsUniqueInTablePropertyAsyncOperationImpl(ObjectManager objectManager, Welletec.Polynom.Api.ITablePropertyDefinitionColumn tablePropertyDefinitionColumn)
+        : base(objectManager, Meta.ResetIsUniquePropertyAsyncOperation, false)
+    {
+        _tablePropertyDefinitionColumn = tablePropertyDefinitionColumn.GetWrapper<ITablePropertyDefinitionColumn>()!;
+        _modelAsyncOperation = objectManager.PropertiesModelRegistry.ContractsPackageRegistry.CreateResetIsUniquePropertyAsyncOperation(
+            _tablePropertyDefinitionColumn, GetIsUniqueInTable, _tablePropertyDefinitionColumn.SetIsUniqueInTableDirectly);
+        _cancellationTokenSource = new CancellationTokenSource();
+        SubscribeTo(_modelAsyncOperation);
+        Max = _modelAsyncOperation.Max;
+    }
+
     protected override void OnEventProcessing(IPublisher publisher, ISubscriber subscriber, SubscriptionInfo info, Event anEvent)
     {
         base.OnEventProcessing(publisher, subscriber, info, anEvent);

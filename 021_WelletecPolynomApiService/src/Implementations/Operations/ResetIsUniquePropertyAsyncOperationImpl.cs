@@ -21,6 +21,17 @@ internal partial class ResetIsUniquePropertyAsyncOperationImpl : RealAsyncOperat
     private readonly IResetIsUniquePropertyAsyncOperation _modelAsyncOperation;
     private readonly CancellationTokenSource _cancellationTokenSource;
 
+    public ResetIsUniquePropertyAsyncOperationImpl(ObjectManager objectManager, Welletec.Polynom.Api.IContractPropertySource contractPropertySource)
+        : base(objectManager, Meta.ResetIsUniquePropertyAsyncOperation, false)
+    {
+        _contractPropertySource = contractPropertySource.WrapperContractPropertySource!;
+        _modelAsyncOperation = objectManager.PropertiesModelRegistry.ContractsPackageRegistry.CreateResetIsUniquePropertyAsyncOperation(
+            _contractPropertySource, () => _contractPropertySource.IsUnique, _contractPropertySource.SetIsUniqueDirectly);
+        _cancellationTokenSource = new CancellationTokenSource();
+        SubscribeTo(_modelAsyncOperation);
+        Max = _modelAsyncOperation.Max;
+    }
+
     /// <summary>
     /// Copies the model operation's progress onto this API operation so clients see it. Events from
     /// any other publisher are ignored.
@@ -83,7 +94,7 @@ internal partial class ResetIsUniquePropertyAsyncOperationImpl : RealAsyncOperat
     {
         // Parameter 0 must identify a contract property source in this session's object manager.
         var implContractPropertySource =
-            sessionData.ObjectManager.GetObjectImpl<ContractPropertySourceImpl>(objectData.Parameters[0]);
+            sessionData.ObjectManager.GetObjectImpl<ContractPropertySourceImpl>((ApiObjectData)objectData.Parameters[0]);
 
         var operation = new ResetIsUniquePropertyAsyncOperationImpl(
             sessionData.ObjectManager, 

@@ -59,7 +59,7 @@ internal class SetContractPropertySourceDefaultMeasureUnitForAllValuesAsyncOpera
     {
         // Parameter 0 identifies the contract property source. It is checked before the operation
         // is built, so an invalid source fails here rather than during execution.
-        ApiObjectData thisObjectData = objectData.Parameters[0];
+        ApiObjectData thisObjectData = (ApiObjectData)objectData.Parameters[0];
         ObjectManager objectManager = sessionData.ObjectManager;
 
         var implContractPropertySource = 

@@ -25,6 +25,27 @@ internal partial class SetIsUniqueInTablePropertyAsyncOperationImpl : RealAsyncO
     private readonly IResetIsUniquePropertyAsyncOperation? _resetIsUniqueModelAsyncOperation;
     private readonly CancellationTokenSource _cancellationTokenSource;
 
+    /// <summary>
+    /// Builds the model's set step for the column, preceded by a reset of the column's uniqueness
+    /// in the contract where it holds it.
+    /// </summary>
+    public SetIsUniqueInTablePropertyAsyncOperationImpl(ObjectManager objectManager, Welletec.Polynom.Api.ITablePropertyDefinitionColumn tablePropertyDefinitionColumn)
+        : base(objectManager, Meta.SetIsUniqueInTablePropertyAsyncOperation, false)
+    {
+        var column = tablePropertyDefinitionColumn.GetWrapper<ITablePropertyDefinitionColumn>()!;
+        var registry = objectManager.PropertiesModelRegistry.ContractsPackageRegistry;
+        _setIsUniqueInTableModelAsyncOperation = registry.CreateSetIsUniquePropertyAsyncOperation(column,
+            () => column.IsUniqueInTable, column.SetIsUniqueInTableDirectly);
+        if (column.IsUnique)
+            _resetIsUniqueModelAsyncOperation = registry.CreateResetIsUniquePropertyAsyncOperation(column,
+                () => column.IsUnique, column.SetIsUniqueDirectly);
+        _cancellationTokenSource = new CancellationTokenSource();
+        SubscribeTo(_setIsUniqueInTableModelAsyncOperation);
+        if (_resetIsUniqueModelAsyncOperation != null)
+            SubscribeTo(_resetIsUniqueModelAsyncOperation);
+        UpdateMax();
+    }
+
     protected override void OnEventProcessing(IPublisher publisher, ISubscriber subscriber, SubscriptionInfo info,
         Event anEvent)
     {
@@ -104,7 +125,7 @@ internal partial class SetIsUniqueInTablePropertyAsyncOperationImpl : RealAsyncO
     {
         // Parameter 0 must identify a table property definition column.
         var implTablePropertyDefinitionColumn =
-            sessionData.ObjectManager.GetObjectImpl<TablePropertyDefinitionColumnImpl>(objectData.Parameters[0]);
+            sessionData.ObjectManager.GetObjectImpl<TablePropertyDefinitionColumnImpl>((ApiObjectData)objectData.Parameters[0]);
 
         var operation = new SetIsUniqueInTablePropertyAsyncOperationImpl(
             sessionData.ObjectManager,

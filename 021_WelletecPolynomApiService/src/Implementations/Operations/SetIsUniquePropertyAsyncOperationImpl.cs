@@ -25,6 +25,27 @@ internal partial class SetIsUniquePropertyAsyncOperationImpl : RealAsyncOperatio
     private readonly IResetIsUniquePropertyAsyncOperation? _resetIsUniqueInTableModelAsyncOperation;
     private readonly CancellationTokenSource _cancellationTokenSource;
 
+    /// <summary>
+    /// Builds the model's set step, preceded by a reset of the column's uniqueness in its table
+    /// where the source is a table column that holds it.
+    /// </summary>
+    public SetIsUniquePropertyAsyncOperationImpl(ObjectManager objectManager, Welletec.Polynom.Api.IContractPropertySource contractPropertySource)
+        : base(objectManager, Meta.SetIsUniquePropertyAsyncOperation, false)
+    {
+        _contractPropertySource = contractPropertySource.WrapperContractPropertySource!;
+        var registry = objectManager.PropertiesModelRegistry.ContractsPackageRegistry;
+        _setIsUniqueModelAsyncOperation = registry.CreateSetIsUniquePropertyAsyncOperation(_contractPropertySource,
+            () => _contractPropertySource.IsUnique, _contractPropertySource.SetIsUniqueDirectly);
+        if (_contractPropertySource is Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.TableProperties.ITablePropertyDefinitionColumn { IsUniqueInTable: true } column)
+            _resetIsUniqueInTableModelAsyncOperation = registry.CreateResetIsUniquePropertyAsyncOperation(column,
+                () => column.IsUniqueInTable, column.SetIsUniqueInTableDirectly);
+        _cancellationTokenSource = new CancellationTokenSource();
+        SubscribeTo(_setIsUniqueModelAsyncOperation);
+        if (_resetIsUniqueInTableModelAsyncOperation != null)
+            SubscribeTo(_resetIsUniqueInTableModelAsyncOperation);
+        UpdateMax();
+    }
+
     protected override void OnEventProcessing(IPublisher publisher, ISubscriber subscriber, SubscriptionInfo info,
         Event anEvent)
     {
@@ -118,7 +139,7 @@ internal partial class SetIsUniquePropertyAsyncOperationImpl : RealAsyncOperatio
     {
         // Parameter 0 must identify a contract property source.
         var implContractPropertySource =
-            sessionData.ObjectManager.GetObjectImpl<ContractPropertySourceImpl>(objectData.Parameters[0]);
+            sessionData.ObjectManager.GetObjectImpl<ContractPropertySourceImpl>((ApiObjectData)objectData.Parameters[0]);
 
         var operation = new SetIsUniquePropertyAsyncOperationImpl(
             sessionData.ObjectManager, 

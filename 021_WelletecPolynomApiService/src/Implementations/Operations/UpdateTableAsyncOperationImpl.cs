@@ -39,7 +39,7 @@ internal class UpdateTableAsyncOperationImpl : RealAsyncOperationImpl
     public static void Create(SessionData sessionData, ApiObjectData objectData, SyncOverAsyncOperationImpl operationImpl)
     {
         // Parameter 0 must identify a table in this session.
-        var tableData = objectData.Parameters[0];
+        var tableData = (ApiObjectData)objectData.Parameters[0];
         var operation = new UpdateTableAsyncOperationImpl(sessionData.ObjectManager.GetObjectImpl<TableImpl>(tableData));
         operationImpl.ReturnResult(operation.GetData());
     }

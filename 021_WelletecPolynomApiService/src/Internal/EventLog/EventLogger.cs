@@ -113,10 +113,10 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
                 {
                     var parentGroup = GetCurrentRecordsGroup();
                     var transactionRecordsGroup = _eventLogRecordsModelRegistryLogWriter.CreateTransactionRecordsGroup(
-                                                parentObject: parentGroup, 
-                                                startDateTime: GetCurrentTime(),
-                                                closingDateTime: default,
-                                                transactionResult: TransactionResultTypes.Undefined
+                                                parentGroup, 
+                                                GetCurrentTime(),
+                                                default,
+                                                TransactionResultTypes.Undefined
                                             );
                     // Becomes the current group, so later records nest under this transaction
                     // until commit or rollback pops it.
@@ -262,14 +262,14 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
 
                     var activeUser = _propertiesModelRegistry.SecurityModelRegistry.SecurityManager.CurrentUser;
                     var sessionRecordsGroup = _eventLogRecordsModelRegistryLogWriter.CreateSessionRecordsGroup(
-                                                    parentObject: parentGroup, 
-                                                    moduleName: moduleName, 
-                                                    machineName: machineName, 
-                                                    userId: activeUser?.ObjectId ?? 0, 
-                                                    sessionId: _propertiesModelRegistry.SessionId,
-                                                    startDateTime: GetCurrentTime(),
-                                                    closingDateTime: DateTime.MinValue, 
-                                                    sessionResult: SessionResultTypes.Opened
+                                                    parentGroup, 
+                                                    moduleName, 
+                                                    machineName, 
+                                                    activeUser?.ObjectId ?? 0, 
+                                                    _propertiesModelRegistry.SessionId,
+                                                    GetCurrentTime(),
+                                                    DateTime.MinValue, 
+                                                    SessionResultTypes.Opened
                                                 );
                     // Эксклюзивный доступ происходит без патча
                     if (_propertiesModelRegistry.IsExclusiveMode)

@@ -35,6 +35,8 @@ namespace Welletec.Polynom.Api.DataContract.Objects
 
         public ApiObjectIdentifier Identifier { get; }
 
+        public int Id => Identifier.ObjectId;
+
         public IReadOnlyList<object> Parameters { get; }
 
         public byte OperationIndex { get; }
@@ -45,7 +47,12 @@ namespace Welletec.Polynom.Api.DataContract.Objects
 
         public ObjectState State => GetObjectState(ObjectInfo);
 
-        internal IReadOnlyList<ApiObjectAttribute> InnerAttributes { get; }
+        public IReadOnlyList<ApiObjectAttribute> InnerAttributes { get; set; }
+
+        /// <summary>
+        /// The mask of the attributes the data holds.
+        /// </summary>
+        public ulong Mask => Attributes.Where(attribute => !attribute.IsEmpty).Aggregate(0ul, (mask, attribute) => mask | attribute.Mask);
 
         public IEnumerable<ApiObjectAttribute> Attributes => InnerAttributes ?? NoAttributes;
 
