@@ -31,7 +31,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Common
       {
          switch (valueData.Mode)
          {
-            case DoubleValueMode.Value:
+            case DoubleValueMode.Simple:
             {
                if (valueData.Value.HasValue)
                {
@@ -103,7 +103,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Common
                            
                // A value without a unit goes through with a null unit and is not rejected.
                if (doubleValueData.MeasureUnit != null)
-                  measureUnit = session.Objects.Get<IMeasureUnit>(doubleValueData.MeasureUnit.ObjectId.CreateIdentifier(IdentifiableObjectType.IMeasureUnit));
+                  measureUnit = session.Objects.Get<IMeasureUnit>(doubleValueData.MeasureUnit.ObjectId.CreateIdentifier(IdentifiableObjectType.MeasureUnit));
                   
                return CreateDoublePropertyValueData(
                   doublePropertyDefinition,
@@ -280,12 +280,12 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Common
       public static string GetTemporaryFileName(AblePropertyValues values, IdentifiableObjectType? propertyDefinitionTypeId, int? propertyValueObjectId)
       {
          var fileName = string.Empty;
-         if (propertyDefinitionTypeId == IdentifiableObjectType.IImagePropertyDefinition)
+         if (propertyDefinitionTypeId == IdentifiableObjectType.ImagePropertyDefinition)
          {
             fileName = values.ImageProperties.Single(x => x.ObjectId == propertyValueObjectId).Value;
          }
 
-         if (propertyDefinitionTypeId == IdentifiableObjectType.IBinaryPropertyDefinition)
+         if (propertyDefinitionTypeId == IdentifiableObjectType.BinaryPropertyDefinition)
          {
             fileName = values.BinaryProperties.Single(x => x.ObjectId == propertyValueObjectId).Value;
          }

@@ -165,7 +165,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Common
                             var apiMeasureUnit = doublePropertyData?.MeasureUnit;
                             if (apiMeasureUnit != null)
                             {
-                                measureUnit = session.Objects.Get<IMeasureUnit>(ApiObjectIdentifier.Create(apiMeasureUnit.ObjectId, apiMeasureUnit.TypeId));
+                                measureUnit = session.Objects.Get<IMeasureUnit>(ApiObjectIdentifier.Create(apiMeasureUnit.ObjectId, (int)apiMeasureUnit.TypeId));
                             }
                         }
 
@@ -248,9 +248,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Common
                 throw DataNotFoundException.LinkDefinitionEnd();
             }
 
-            // The element id is always resolved with the ElementProperty object type, whatever
+            // The element id is always resolved with the Element object type, whatever
             // kind the request refers to.
-            var apiElement = session.Objects.Get<IElement>(compatibilityCondition.ElementId.CreateIdentifier(Data.Base.IdentifiableObjectType.ElementProperty));
+            var apiElement = session.Objects.Get<IElement>(compatibilityCondition.ElementId.CreateIdentifier(Data.Base.IdentifiableObjectType.Element));
             if (apiElement == null)
             {
                 throw DataNotFoundException.Element();

@@ -14,7 +14,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions
         /// <param name="objectId">Идентификатор объекта.</param>
         /// <param name="typeId">Тип объекта.</param>
         /// <returns>Идентификатор объекта API.</returns>
-        public static ApiObjectIdentifier CreateIdentifier(int objectId, IdentifiableObjectType typeId)
+        public static ApiObjectIdentifier CreateIdentifier(this int objectId, IdentifiableObjectType typeId)
         {
             // The enum is passed as its underlying integer, so identifiers built from the enum and
             // from the raw integer overload match for the same kind.
@@ -27,7 +27,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions
         /// <param name="objectId">Идентификатор объекта.</param>
         /// <param name="typeId">Тип объекта.</param>
         /// <returns>Идентификатор объекта API.</returns>
-        public static ApiObjectIdentifier CreateIdentifier(int objectId, int typeId)
+        public static ApiObjectIdentifier CreateIdentifier(this int objectId, int typeId)
         {
             // The integer is forwarded unchecked, so a value with no matching kind still produces
             // an identifier.
@@ -40,7 +40,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions
         /// <param name="objectId">Идентификатор объекта.</param>
         /// <param name="typeId">Тип объекта.</param>
         /// <returns>Идентификатор объекта API.</returns>
-        public static ApiObjectIdentifier CreateIdentifier(int objectId, ObjectType typeId)
+        public static ApiObjectIdentifier CreateIdentifier(this int objectId, ObjectType typeId)
         {
             // This overload takes the API's own object type rather than the catalogue's kind enum
             // and hands it to the factory unchanged.

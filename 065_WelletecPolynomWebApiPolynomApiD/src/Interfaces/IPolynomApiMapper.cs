@@ -9,8 +9,6 @@ using Welletec.Polynom.Web.Api.Data.TableViewGroup;
 using Welletec.Polynom.Web.Api.Data.ValueData;
 using Welletec.Polynom.Web.Api.Data.ValueData.Table;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
-using Welletec.Polynom.Web.Api.PolynomApiDataSource.Icons;
-using Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile;
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Common.Values;
 using Welletec.Polynom.Tools;

@@ -169,8 +169,8 @@ public class TableRepository : Repository<Api.Data.TableViewGroup.Table>, ITable
                 // Any order type other than ascending or descending means no ordering.
                 column.OrderType = sort.OrderType switch
                 {
-                    Api.Data.TableViewGroup.OrderType.Ascending => Polynom.Api.OrderType.Ascending,
-                    Api.Data.TableViewGroup.OrderType.Descending => Polynom.Api.OrderType.Descending,
+                    Api.Data.TableViewGroup.OrderType.Asc => Polynom.Api.OrderType.Asc,
+                    Api.Data.TableViewGroup.OrderType.Desc => Polynom.Api.OrderType.Desc,
                     _ => Polynom.Api.OrderType.None
                 };
             }

@@ -1,6 +1,6 @@
 using FluentValidation;
 using Welletec.Polynom.Web.Localization;
-using Welletec.Polynom.Web.Api.Models.ConceptPropertySource;
+using Welletec.Polynom.Web.Api.Data.Requests.ConceptPropertySource;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.ConceptPropertySource
 {
@@ -8,7 +8,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.ConceptProper
 	/// Validates the request for editing a property source; only the referenced property source is
 	/// checked, and the flag, position and default fields carry display names alone.
 	/// </summary>
-	public class EditConceptPropertySourceRequestValidator : AbstractValidator<EditConceptPropertySourceRequest>
+	public class EditConceptPropertySourceRequestValidator : AbstractValidator<UpdateConceptPropertySourceRequest>
 	{
 		public EditConceptPropertySourceRequestValidator ()
 		{
@@ -27,34 +27,34 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.ConceptProper
 				.NotNull()
 				.IsInEnum()
 				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_ALIAS_TYPE_ID);
-			// Rules with only WithName add no checks; they just set the display name used in
+			// Rules with only a display name add no checks; they just set the display name used in
 			// messages for these fields.
 			RuleFor(x => x.DefaultMeasureUnit)
-				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_EDIT_DEFAULT_MEASURE_UNIT);
+				.Configure(r => r.SetDisplayName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_EDIT_DEFAULT_MEASURE_UNIT));
 			RuleFor(x => x.DefaultPropertyValue)
-				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_EDIT_DEFAULT_VALUE);
+				.Configure(r => r.SetDisplayName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_EDIT_DEFAULT_VALUE));
 			RuleFor(x => x.IsDefaultIfEmpty)
-				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_EDIT_IS_DEFAULT_IF_EMPTY);
+				.Configure(r => r.SetDisplayName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_EDIT_IS_DEFAULT_IF_EMPTY));
 			RuleFor(x => x.IsDisplayedForSelection)
-				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_EDIT_IS_DISPLAYED_FOR_SELECTION);
+				.Configure(r => r.SetDisplayName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_EDIT_IS_DISPLAYED_FOR_SELECTION));
 			RuleFor(x => x.IsDynamic)
-				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_EDIT_IS_DYNAMIC);
-			RuleFor(x => x.IsHidden).WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_EDIT_IS_HIDDEN);
+				.Configure(r => r.SetDisplayName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_EDIT_IS_DYNAMIC));
+			RuleFor(x => x.IsHidden).Configure(r => r.SetDisplayName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_EDIT_IS_HIDDEN));
 			RuleFor(x => x.IsIndexable)
-				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_EDIT_IS_INDEXABLE);
+				.Configure(r => r.SetDisplayName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_EDIT_IS_INDEXABLE));
 			RuleFor(x => x.IsMandatory)
-				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_EDIT_IS_MANDATORY);
+				.Configure(r => r.SetDisplayName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_EDIT_IS_MANDATORY));
 			RuleFor(x => x.IsNameManuallySet)
-				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_EDIT_IS_NAME_MANUALLY_SET);
+				.Configure(r => r.SetDisplayName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_EDIT_IS_NAME_MANUALLY_SET));
 			RuleFor(x => x.IsReadOnly)
-				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_EDIT_IS_READ_ONLY);
+				.Configure(r => r.SetDisplayName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_EDIT_IS_READ_ONLY));
 			RuleFor(x => x.IsSetBeforeApplying)
-				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_EDIT_IS_SET_BEFORE_APPLYING);
+				.Configure(r => r.SetDisplayName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_EDIT_IS_SET_BEFORE_APPLYING));
 			RuleFor(x => x.IsSpecial)
-				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_EDIT_IS_SPECIAL);
-			RuleFor(x => x.IsUnique).WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_IS_UNIQUE);
+				.Configure(r => r.SetDisplayName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_EDIT_IS_SPECIAL));
+			RuleFor(x => x.IsUnique).Configure(r => r.SetDisplayName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_IS_UNIQUE));
 			RuleFor(x => x.Position)
-				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_EDIT_POSITION);
+				.Configure(r => r.SetDisplayName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_EDIT_POSITION));
 		}
 	}
 }

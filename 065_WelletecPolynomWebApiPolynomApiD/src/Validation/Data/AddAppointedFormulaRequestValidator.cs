@@ -14,20 +14,20 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Data
     {
         public AddAppointedFormulaRequestValidator()
         {
-            RuleFor(x => x.FormulaAppointerIdentifier).NotEmpty();
+            RuleFor(x => x.FormulaAppointer).NotEmpty();
 
-            RuleFor(x => x.FormulaAppointerIdentifier.ObjectId).NotEmpty().GreaterThan(0);
+            RuleFor(x => x.FormulaAppointer.ObjectId).NotEmpty().GreaterThan(0);
 
             // IsInEnum fails any number that is not a defined member of the type enum.
-            RuleFor(x => x.FormulaAppointerIdentifier.TypeId).NotNull().IsInEnum();
+            RuleFor(x => x.FormulaAppointer.TypeId).NotNull().IsInEnum();
 
-            RuleFor(x => x.FormulaTargetQualifierIdentifier).NotEmpty();
+            RuleFor(x => x.FormulaTargetQualifier).NotEmpty();
 
-            RuleFor(x => x.FormulaTargetQualifierIdentifier.ObjectId).NotEmpty().GreaterThan(0);
+            RuleFor(x => x.FormulaTargetQualifier.ObjectId).NotEmpty().GreaterThan(0);
 
-            RuleFor(x => x.FormulaTargetQualifierIdentifier.TypeId).NotNull().IsInEnum();
+            RuleFor(x => x.FormulaTargetQualifier.TypeId).NotNull().IsInEnum();
 
-            RuleFor(x => x.FormulaId).NotEmpty().GreaterThan(0);
+            RuleFor(x => x.Formula.ObjectId).NotEmpty().GreaterThan(0);
         }
     }
 }

@@ -7,11 +7,11 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Data
     {
         public AppointedConceptsOrderRequestValidator()
         {
-            RuleFor(x => x.AppointedConceptsIdentifiers).NotNull();
+            RuleFor(x => x.AppointedConcepts).NotNull();
 
             // The list may be empty, but every entry must be 1 or more; duplicates are not
             // checked.
-            RuleForEach(x => x.AppointedConceptsIdentifiers).GreaterThan(0);
+            RuleForEach(x => x.AppointedConcepts).GreaterThan(0);
 
             RuleFor(x => x.ObjectId).NotEmpty().GreaterThan(0);
         }

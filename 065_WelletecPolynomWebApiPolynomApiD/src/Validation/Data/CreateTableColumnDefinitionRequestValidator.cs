@@ -12,14 +12,14 @@ public class CreateTableColumnDefinitionRequestValidator : AbstractValidator<Cre
 {
     public CreateTableColumnDefinitionRequestValidator()
     {
-        RuleFor(x => x.StructureItemIdentifier).NotEmpty();
+        RuleFor(x => x.StructureItem).NotEmpty();
 
-        RuleFor(x => x.StructureItemIdentifier.ObjectId).NotEmpty().GreaterThan(0);
-        RuleFor(x => x.StructureItemIdentifier.TypeId).IsInEnum();
+        RuleFor(x => x.StructureItem.ObjectId).NotEmpty().GreaterThan(0);
+        RuleFor(x => x.StructureItem.TypeId).IsInEnum();
 
-        RuleFor(x => x.PropertyQualifierIdentifier).NotEmpty();
+        RuleFor(x => x.TableColumnDefinition).NotEmpty();
 
-        RuleFor(x => x.PropertyQualifierIdentifier.ObjectId).NotEmpty().GreaterThan(0);
-        RuleFor(x => x.PropertyQualifierIdentifier.TypeId).IsInEnum();
+        RuleFor(x => x.TableColumnDefinition.ObjectId).NotEmpty().GreaterThan(0);
+        RuleFor(x => x.TableColumnDefinition.TypeId).IsInEnum();
     }
 }

@@ -8,7 +8,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Document
         public CreateDocumentRequestValidator()
         {
             // The group id must be 1 or more; 0 and negative values fail.
-            RuleFor(x => x.GroupId).NotEmpty().GreaterThan(0);
+            RuleFor(x => x.ParentGroup.ObjectId).NotEmpty().GreaterThan(0);
 
             RuleFor(x => x.Name);
         }

@@ -8,7 +8,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.DocumentOwner
 /// Both ends of the link must be present, with a positive id and a defined type, before the unlink
 /// runs.
 /// </summary>
-public class UnlinkDocumentRequestValidator : AbstractValidator<UnlinkDocumentRequest>
+public class UnlinkDocumentRequestValidator : AbstractValidator<Welletec.Polynom.Web.Api.Data.Requests.DocumentOwner.UnlinkDocumentsRequest>
 {
     public UnlinkDocumentRequestValidator()
     {
@@ -18,9 +18,9 @@ public class UnlinkDocumentRequestValidator : AbstractValidator<UnlinkDocumentRe
         RuleFor(x => x.DocumentOwnerObject.ObjectId).NotEmpty().GreaterThan(0);
         RuleFor(x => x.DocumentOwnerObject.TypeId).NotNull().IsInEnum();
 
-        RuleFor(x => x.DocumentObject).NotEmpty();
+        RuleFor(x => x.DocumentObjects).NotEmpty();
 
-        RuleFor(x => x.DocumentObject.ObjectId).NotEmpty().GreaterThan(0);
-        RuleFor(x => x.DocumentObject.TypeId).NotNull().IsInEnum();
+        RuleForEach(x => x.DocumentObjects).ChildRules(item => { item.RuleFor(i => i.ObjectId).NotEmpty().GreaterThan(0);
+        item.RuleFor(i => i.TypeId).NotNull().IsInEnum(); });
     }
 }

@@ -12,8 +12,8 @@ public class DeleteManyRequestValidator : AbstractValidator<DeleteManyRequest>
     public DeleteManyRequestValidator()
     {
         // Null is rejected, yet an empty list passes, since RuleForEach has no items to check.
-        RuleFor(x => x.ElementIds).NotNull();
+        RuleFor(x => x.Identifiers).NotNull();
         // Every id in the list must be positive.
-        RuleForEach(x => x.ElementIds).NotEmpty().GreaterThan(0);
+        RuleForEach(x => x.Identifiers).NotEmpty().ChildRules(id => id.RuleFor(i => i.ObjectId).GreaterThan(0));
     }
 }

@@ -55,7 +55,7 @@ public class EventLogClearJob : Job
                 // An unset closing time counts as open; only groups that are closed and not in
                 // progress are deleted.
                 bool closed = sessionRecordsGroup.ClosingDateTime != default;
-                bool canDelete = sessionRecordsGroup.SessionResult != SessionResult.InProgress && closed;
+                bool canDelete = sessionRecordsGroup.SessionResult != SessionRecordsGroupResult.Opened && closed;
 
                 if (canDelete)
                 {
