@@ -9,8 +9,8 @@ public class ModelTests
     [Fact]
     public void Wrapper_accessors_find_their_members_in_the_models()
     {
-        // Every built wrapper's model is found in its assembly and loaded (Tickets and EventLogRecords are not built yet).
-        Assert.Equal(["Common", "Measurements", "Notifications", "Properties", "Security", "Storage", "Sys"], Storage.Models.Models.Select(m => m.Name).Order());
+        // Every built wrapper's model is found in its assembly and loaded.
+        Assert.Equal(["Common", "EventLogRecords", "Measurements", "Notifications", "Properties", "Security", "Storage", "Sys", "Tickets"], Storage.Models.Models.Select(m => m.Name).Order());
         var wrong = new List<string>();
         foreach (var assembly in new[] { typeof(Wrapper.Common.NumeratorData), typeof(Wrapper.Notifications.ToastMessageData),
                      typeof(Wrapper.Security.UserData), typeof(Wrapper.Storage.StorageData), typeof(Wrapper.Measurements.MeasureUnitData) }.Select(t => t.Assembly))
@@ -18,13 +18,12 @@ public class ModelTests
         foreach (var property in type.GetProperties(BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly))
         {
             var prefix = property.PropertyType == typeof(IRunTimeAttribute) ? "Attribute" : property.PropertyType == typeof(IRunTimeRole) ? "Role" : null;
-            // Users, roles, positions, departments count the two roles the Tickets model (066, not built yet) adds to ISecurityElementData.
-            if (prefix == null || !property.Name.StartsWith(prefix) || typeof(Wrapper.Security.ISecurityElementData).IsAssignableFrom(type))
+            if (prefix == null || !property.Name.StartsWith(prefix))
                 continue;
             string found;
             try { found = ((IRunTimeClassifierMember)property.GetValue(null))?.Name; }
             catch (Exception e) { found = (e.InnerException ?? e).GetType().Name; }
-            // Roles the Properties and Tickets models (026, 066, not built yet) append after a class's own members.
+            // Roles the Properties and Tickets models append after a class's own members.
             if (found != property.Name[prefix.Length..] && found != nameof(ArgumentOutOfRangeException))
                 wrong.Add($"{type.Name}.{property.Name} -> {found}");
         }

@@ -48,7 +48,8 @@ public sealed class Storage : IDisposable
 
         DatabaseServiceFactory.Create(Configuration).GetDatabaseTools(true).CreateDatabase(name, null, null);
         Driver = DatabaseServiceFactory.CreateDriver(Configuration);
-        ObjectSpaceFactory.CreateStorage(Driver, Models);
+        try { ObjectSpaceFactory.CreateStorage(Driver, Models); }
+        catch { Dispose(); throw; }
     }
 
     public DatabaseConfiguration Configuration { get; }

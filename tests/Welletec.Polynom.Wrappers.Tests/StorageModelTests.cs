@@ -17,15 +17,8 @@ public class StorageModelTests
     [Fact]
     public void The_storage_model_deploys_its_settings_and_similar_characters()
     {
+        // A new storage runs the deployers of every model (the tickets deployer deploys the storage model).
         using var storage = new Storage();
-        var writer = new Registries(storage);
-        using (writer.Space)
-        using (var transaction = writer.Space.BeginTransaction())
-        {
-            Open(writer).Deploy();
-            transaction.Commit();
-        }
-
         var reader = new Registries(storage);
         using (reader.Space)
         {

@@ -171,7 +171,8 @@ namespace Welletec.Polynom.Engine.DataLayer
             if (associationClass == null)
                 return result;
 
-            var end = role.AssociationEnd;
+            // A role toward the association class reads its items through the far end of the association.
+            var end = role.Kind == MultiplicityKind.ToAssociationClass ? role.AssociationClassInfo.TargetEnd : role.AssociationEnd;
             var ownerEnd = end.OtherEnd;
             var orderBy = role.IsOrdered ? IndexColumnName(end) : null;
             var targets = new List<CoreObjectIdentifier>();
@@ -247,7 +248,10 @@ namespace Welletec.Polynom.Engine.DataLayer
                 }
                 else if (ordinals.TryGetValue(member.PersistentName, out var ordinal))
                 {
-                    dataObject.SetValue(member, reader.IsDBNull(ordinal) ? null : Driver.GetValue(reader, ordinal));
+                    // A Guid is stored as NULL when empty (the driver's ConvertToGuid reads it back).
+                    dataObject.SetValue(member, member is IRunTimePrimitiveAttribute { DataType: RunTimePrimitiveDataType.Guid }
+                        ? Driver.ConvertToGuid(reader.GetValue(ordinal))
+                        : reader.IsDBNull(ordinal) ? null : Driver.GetValue(reader, ordinal));
                 }
             }
 

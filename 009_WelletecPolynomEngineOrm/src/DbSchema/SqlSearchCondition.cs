@@ -76,11 +76,11 @@ internal abstract partial class SqlSearchCondition : SqlCommandBuilder, ISqlSear
     }
 
     /// <summary>
-    /// For ANY and ALL the left column is not written, so the output starts with the operator.
+    /// For ANY, ALL and EXISTS the left column is not written, so the output starts with the operator.
     /// </summary>
     protected void SetLeftString(StringBuilder commandText)
     {
-        if (ComparisonMethod != ComparisonMethod.All && ComparisonMethod != ComparisonMethod.Any)
+        if (ComparisonMethod != ComparisonMethod.All && ComparisonMethod != ComparisonMethod.Any && ComparisonMethod != ComparisonMethod.Exist)
             FormatIgnoreCase(commandText, LeftColumnInfo.FullName);
     }
 
@@ -140,6 +140,7 @@ internal abstract partial class SqlSearchCondition : SqlCommandBuilder, ISqlSear
             // precedence over a literal list. With neither, the call throws.
             case ComparisonMethod.Any:
             case ComparisonMethod.All:
+            case ComparisonMethod.Exist:
             case ComparisonMethod.In:
             case ComparisonMethod.NotIn:
                 commandText.Append(Dialect.OpenParen);

@@ -502,10 +502,10 @@ internal abstract class RunTimeClassifier : RunTimeElement, IRunTimeClassifier
         // Создаем отдельный индекс lt даже если сформированный индекс с таким же составом свойств уже есть 
         // из-за необходимости максимально точного сравнения для копирования
         var members = AllMembers.Where(m => m.PersistentIsIndexed);
-        // Members are grouped by their index group. The index is unique only if every member in
-        // the group is marked unique. It is built even when an index on the same members already
-        // exists.
-        foreach (var groupedMembers in members.GroupBy(m => m.PersistentIndexGroup))
+        // Members are grouped by their index group; a member with no group (0) gets an index of
+        // its own. The index is unique only if every member in the group is marked unique. It is
+        // built even when an index on the same members already exists.
+        foreach (var groupedMembers in members.GroupBy(m => m.PersistentIndexGroup == 0 ? (object)m : m.PersistentIndexGroup))
         {
             var membersList = groupedMembers.OrderBy(m => m.PersistentIndexGroupPosition).ToList();
             var isUnique = membersList.All(m => m.PersistentIsUnique);

@@ -66,6 +66,8 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Base
 
         internal T CallWrapper<T>(string name, object?[] args) => WrapperCalls.Call<T>(_factory, _wrapper, name, args);
 
+        internal FullMdmFactory Factory => _factory;
+
         internal void RaisePropertyChanged(string propertyName) =>
             _propertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 

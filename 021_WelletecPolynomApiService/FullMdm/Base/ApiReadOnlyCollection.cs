@@ -14,7 +14,8 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Base
     /// on every enumeration and shown as API objects; a change of the wrapper collection is passed
     /// on as a reset.
     /// </summary>
-    public sealed class ApiReadOnlyCollection<T> : IApiReadOnlyCollection<T>, IList<T>, IWrapperHolder where T : IApiObject
+    public sealed class ApiReadOnlyCollection<T> : IApiReadOnlyCollection<T>, IList<T>, IWrapperHolder,
+        Welletec.Polynom.Wrapper.Common.Extensions.Model.IModelCollection<T> where T : IApiObject
     {
         private readonly Func<IEnumerable<T>> _items;
 
@@ -77,5 +78,20 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Base
         public bool Remove(T item) => throw new NotSupportedException();
 
         public void RemoveAt(int index) => throw new NotSupportedException();
+
+        // The collection's events are the wrapper collection's: subscribers are held by it.
+        private Welletec.Polynom.Common.Subscriptions.IPublisher Publisher => (Welletec.Polynom.Common.Subscriptions.IPublisher)Wrapper;
+
+        public bool CanEmit => Publisher.CanEmit;
+
+        public void EmitEvent(Welletec.Polynom.Common.Subscriptions.Event anEvent) => Publisher.EmitEvent(anEvent);
+
+        public IEnumerable<Welletec.Polynom.Common.Subscriptions.ISubscriber> Subscribers
+        {
+            get => Publisher.Subscribers;
+            set => Publisher.Subscribers = value;
+        }
+
+        public Welletec.Polynom.Common.Subscriptions.ISubscriptionsManager SubscriptionsManager => Publisher.SubscriptionsManager;
     }
 }

@@ -27,6 +27,12 @@ namespace Welletec.Polynom.Api.Service
         internal static T CallWrapper<T>(this object apiObject, string name, params object?[] args) =>
             AsProxy(apiObject).CallWrapper<T>(name, args);
 
+        /// <summary>
+        /// The protection check the server's session gives the wrappers' copy operations.
+        /// </summary>
+        internal static Welletec.Polynom.Wrapper.Common.Extensions.Model.ICheckProtectionCallback CheckProtectionCallback(this object apiObject) =>
+            AsProxy(apiObject).Factory.CheckProtectionCallbackFunc();
+
         private static ApiObjectProxy AsProxy(object apiObject) =>
             apiObject as ApiObjectProxy ?? throw new NotSupportedException($"{apiObject?.GetType().Name ?? "null"} is not an in-process API object.");
 
@@ -60,6 +66,17 @@ namespace Welletec.Polynom.Api.Service
         /// </summary>
         public static Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties.OwnerPropertiesOptions FromPropertyCollectionOptions(this Welletec.Polynom.Api.PropertyCollectionOptions options) =>
             Enum.Parse<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties.OwnerPropertiesOptions>(options.ToString());
+
+        /// <summary>
+        /// The API's code of a wrapper comparison operation: the wrapper's and the API's codes
+        /// are numbered alike for every property type.
+        /// </summary>
+        public static int GetApiCompareOperation(this int operation, object propertyType) => operation;
+
+        /// <summary>
+        /// The API's flags of wrapper comparison options, numbered alike as the operations are.
+        /// </summary>
+        public static int GetApiCompareOptions(this int options, object propertyType) => options;
 
         extension(Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization.IBaseCatalog catalog)
         {

@@ -407,7 +407,7 @@ namespace Welletec.Polynom.Api.Service
 
         extension(global::Welletec.Polynom.Api.IFullMetaInformation apiObject)
         {
-            public global::System.Collections.Generic.ISet<global::Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common.PropertyDefinitionType> GetAvailableForMixedComparingTypes(global::Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common.PropertyDefinitionMixedComparisonType mixedComparisonType) => apiObject.CallWrapper<global::System.Collections.Generic.ISet<global::Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common.PropertyDefinitionType>>("GetAvailableForMixedComparingTypes", mixedComparisonType);
+            public global::System.Collections.Generic.ISet<global::Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common.PropertyDefinitionType> GetAvailableForMixedComparingTypes(global::Welletec.Polynom.Api.PropertyMixedComparisonType mixedComparisonType) => apiObject.CallWrapper<global::System.Collections.Generic.ISet<global::Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common.PropertyDefinitionType>>("GetAvailableForMixedComparingTypes", mixedComparisonType);
         }
 
         extension(global::Welletec.Polynom.Api.IGroup apiObject)

@@ -150,6 +150,11 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Registries
 
         public Guid SessionHash { get; }
 
+        /// <summary>
+        /// A session is known by its session identifier.
+        /// </summary>
+        public Guid Id => SessionHash;
+
         public ClientType ClientType { get; set; }
 
         public ISessionObjects Objects => _registry.SessionObjects;
@@ -157,6 +162,11 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Registries
         public ISecurityManager SecurityManager => _registry.SecurityManager;
 
         public IFullTextIndex FullTextIndex => _registry.FullTextIndex;
+
+        /// <summary>
+        /// The storage's own options object (version, creation date, settings).
+        /// </summary>
+        public object Storage => _registry.PropertiesModelRegistry.StorageModelRegistry.StorageOptions;
 
         public bool IsActive => _registry.PropertiesModelRegistry.IsActive;
 

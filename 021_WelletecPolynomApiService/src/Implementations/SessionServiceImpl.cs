@@ -442,6 +442,19 @@ namespace Welletec.Polynom.Api.Service.Implementations
             return _sessionData?.ObjectManager?.PropertiesModelRegistry?.ContractsPackageRegistry?.GetContractPropertySource(CoreObjectIdentifier.Create(typeId, objectId));
         }
 
+        /// <summary>
+        /// The key values of a uniqueness violation, read from the storage's detail text
+        /// "Key (a, b)=(1, 2) already exists.".
+        /// </summary>
+        private static string[] UniquenessValues(string detail)
+        {
+            var start = detail?.IndexOf(")=(", StringComparison.Ordinal) ?? -1;
+            if (start < 0)
+                return [detail ?? string.Empty];
+            var end = detail.LastIndexOf(')');
+            return detail.Substring(start + 3, Math.Max(0, end - start - 3)).Split(", ");
+        }
+
         public bool ProcessUniquenessException(Engine.Core.Exceptions.UniquenessWriteCoreException uniquenessWriteCoreException, out string message)
         {
             message = null;
@@ -456,8 +469,8 @@ namespace Welletec.Polynom.Api.Service.Implementations
 
             if (Equals(uniquenessExceptionClass, UniqueContractPropertyValueData.RunTimeClass()))
             {
-                short objectTypeId = short.Parse(uniquenessWriteCoreException.Value[3]);
-                int objectId = int.Parse(uniquenessWriteCoreException.Value[2]);
+                short objectTypeId = short.Parse(UniquenessValues(uniquenessWriteCoreException.Value)[3]);
+                int objectId = int.Parse(UniquenessValues(uniquenessWriteCoreException.Value)[2]);
                 var contractPropertySourceName = GetContractPropertySourceName(objectTypeId, objectId);
                 if (contractPropertySourceName is Wrapper.Properties.Extensions.Model.BaseProperties.TableProperties.ITablePropertyDefinitionColumn tablePropertyDefinitionColumn)
                 {
@@ -507,7 +520,7 @@ namespace Welletec.Polynom.Api.Service.Implementations
 
             if (Equals(uniquenessExceptionClass, StringAttributeData.RunTimeClass()))
             {
-                var textValueStringsIndexerClassName = uniquenessWriteCoreException.Value[0].Split('[').FirstOrDefault();
+                var textValueStringsIndexerClassName = UniquenessValues(uniquenessWriteCoreException.Value)[0].Split('[').FirstOrDefault();
                 message = string.Format(Resources.ErrorStrings.AttributeUniquenessViolation, textValueStringsIndexerClassName);
                 return true;
             }

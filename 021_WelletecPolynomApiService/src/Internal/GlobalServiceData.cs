@@ -106,6 +106,17 @@ namespace Welletec.Polynom.Api.Service.Internal
         }
 
         /// <summary>
+        /// The storage's full-text manager, over an object space and model registry of its own.
+        /// </summary>
+        public static Welletec.Polynom.Wrapper.Properties.Extensions.Model.FullText.FullTextManager LoadFullTextManager(
+            Welletec.Polynom.Engine.Core.Interfaces.ICoreObjectManager coreObjectManager)
+        {
+            var objectSpace = CreateObjectSpaceFullText(coreObjectManager.Driver, ObjectIdGenerator);
+            var registry = Welletec.Polynom.Wrapper.Tickets.Extensions.Model.TicketsModelRegistry.Create(objectSpace, ObjectIdGenerator);
+            return new(registry.PropertiesModelRegistry, objectSpace.SubscriptionsManager, registry);
+        }
+
+        /// <summary>
         /// Builds an object space for the "FullTextManager" identity with an ExclusiveRead session
         /// and the full object model. It returns the space with an administration session already
         /// begun, so the caller owns ending that session.

@@ -471,9 +471,9 @@ namespace Welletec.Polynom.Api.Service.Internal
 					// Each owner must already have an implementation, otherwise the call throws.
 					// Owners that are no longer alive are dropped, so the scope may end up with
 					// fewer members than were sent, or with none.
-					List<IPropertyOwner> list = ((IReadOnlyCollection<ApiObjectData>)objectData.Parameters[2])
+					List<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IPropertyOwner> list = ((IReadOnlyCollection<ApiObjectData>)objectData.Parameters[2])
 						.Select((ApiObjectData id) => GetObjectImpl<IPropertyOwnerImpl>(id, strongType: true).ModelPropertyOwner)
-						.Where((IPropertyOwner t) => t.IsAlive())
+						.Where(t => t.IsAlive)
 						.ToList();
 					NamedPropertyOwnerScope namedPropertyOwnerScope2 = new NamedPropertyOwnerScope(PropertiesModelRegistry, list, name, namedScopeId, false);
 					Welletec.Polynom.Api.INamedPropertyOwnerScope arg2 = (Welletec.Polynom.Api.INamedPropertyOwnerScope)FullMdmFactory.Create(namedPropertyOwnerScope2);
@@ -521,7 +521,7 @@ namespace Welletec.Polynom.Api.Service.Internal
 				{
 					return scopeImpl;
 				}
-				scopeImpl = this.CreateObjectImpl<PropertyOwnerScopeImpl>(Meta.PropertyOwnerScope, FullMdmFactory.Create(arg3), scopeId);
+				scopeImpl = this.CreateObjectImpl<PropertyOwnerScopeImpl>(new object[] { Meta.PropertyOwnerScope, FullMdmFactory.Create(arg3), scopeId });
 				EnqueueEvent(new ObjectStateApiEvent(scopeId, (int)ObjectState.New));
 				return scopeImpl;
 			});

@@ -11,6 +11,7 @@ using Welletec.Polynom.Api.DataContract.Objects;
 using Welletec.Polynom.Api.Metadata;
 using Welletec.Polynom.Api.Objects;
 using ComparingConditionDefinitionMetadata = Welletec.Polynom.Api.Objects.ComparingConditionDefinitionMetadata;
+using PropertyDefinitionMetadata = Welletec.Polynom.Api.Metadata.Metas.PropertyDefinitionMetadata;
 using Welletec.Polynom.Api.Service.Implementations;
 using Welletec.Polynom.Api.Service.Implementations.Enumerators;
 using Welletec.Polynom.Api.Service.Implementations.Objects;
@@ -179,12 +180,12 @@ internal partial class ObjectManager : ICheckProtectionCallback, IDisposable, IO
         return definitionMetadata.ToXml();
     }
 
-    public ApiPropValueData? GetApiPropValueData(IPropertyValueData propertyValueData,
+    public ApiPropValueData? GetApiPropValueData(IPropertyValueCommon propertyValueData,
         Welletec.Polynom.Api.IPropertyDefinition propertyDefinition)
     {
         if (propertyValueData == null)
             return null;
-        var propertyValue = propertyValueData.Proxy;
+        IPropertyValueProxy propertyValue = propertyValueData as IPropertyValueProxy ?? ((Wrapper.Properties.Extensions.Model.Ownership.IPropertyValue)propertyValueData).ToProxy();
         // Only double values carry a unit id; every other type gets a null unit and is sent
         // unconverted.
         var unitId = (propertyValue as DoublePropertyValueProxy)?.MeasureUnitId;

@@ -78,12 +78,12 @@ internal class ModelCollectionWrapperImpl<T> : CollectionWrapperImpl where T : I
     /// </summary>
     public override void Subscribe(ISubscriber subscriber, SubscriptionInfo subscriptionInfo)
     {
-        _modelCollection.AddSubscriber(subscriber, subscriptionInfo);
+        subscriber.SubscribeTo(_modelCollection, subscriptionInfo);
     }
 
     public override void Unsubscribe(ISubscriber subscriber, SubscriptionInfo subscriptionInfo)
     {
-        _modelCollection.RemoveSubscriber(subscriber, subscriptionInfo);
+        _modelCollection.SubscriptionsManager.RemoveSubscription(subscriber, _modelCollection, subscriptionInfo);
     }
 
     public override IEnumerator<IIdentificable> GetEnumerator()

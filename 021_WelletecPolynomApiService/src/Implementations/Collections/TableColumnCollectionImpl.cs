@@ -30,7 +30,7 @@ internal class TableColumnCollectionImpl : CollectionImpl
             // With equal counts, any current column whose identifier is missing from the new list
             // means the membership changed, even if the order did not.
             var set = new HashSet<Engine.Common.Identificable.CoreObjectIdentifier>(Implementation.Select(Engine.Common.Identificable.CoreObjectIdentifier.Create));
-            set.ExceptWith(columns.Select(Engine.Common.Identificable.CoreObjectIdentifier.Create));
+            set.ExceptWith(columns.Select(t => Engine.Common.Identificable.CoreObjectIdentifier.Create((Engine.Common.Interfaces.IIdentificable)t)));
             added = set.Count > 0;
         }
 

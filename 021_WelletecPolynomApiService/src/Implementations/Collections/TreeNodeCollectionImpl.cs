@@ -15,12 +15,13 @@ internal class TreeNodeCollectionImpl : CollectionImpl
     private readonly ITreeNode _treeElement;
 
     public TreeNodeCollectionImpl(ObjectManager objectManager, IModelRegistry registry, IObjectImpl ownerImpl, ITreeNode treeElement, ApiObjectIdentifier collectionIdentifier)
-        : base(objectManager, registry, ownerImpl, new Lazy<IModelCollection<ITreeNode>>(() => treeElement.Children), collectionIdentifier)
+        : base(objectManager, registry, ownerImpl, new Lazy<IModelCollection<ITreeNode>>(() => (IModelCollection<ITreeNode>)treeElement.Children), collectionIdentifier)
     {
         _treeElement = treeElement;
         // The node itself is subscribed at once, while its children are subscribed only in
         // Subscribe.
-        treeElement.WrapperTreeNode.Subscribe();
+        treeElement.WrapperTreeNode!.Tree.SubscribeDisplayValue(treeElement.WrapperTreeNode);
+        treeElement.WrapperTreeNode.Tree.SubscribeIconCode(treeElement.WrapperTreeNode);
     }
 
     public void SetChildren(IModelCollection<ITreeNode> children)
@@ -39,6 +40,7 @@ internal class TreeNodeCollectionImpl : CollectionImpl
         }
 
         Subscribed = true;
-        _treeElement.WrapperTreeNode.SubscribeChildren();
+        // Reading the children builds them and subscribes the node to their changes.
+        _ = _treeElement.WrapperTreeNode!.Children;
     }
 }

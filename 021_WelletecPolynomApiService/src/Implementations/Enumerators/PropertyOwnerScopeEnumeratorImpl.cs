@@ -34,7 +34,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Enumerators
             // Scope items arrive as lists and are flattened into single items. The cache
             // information object is created once and shared by every pass after Reset.
             _enumerable = new DynamicEnumerable<T>(scopeResult.GetScopeItems<T>(new ScopeTemporaryCacheInformation())
-                .SelectMany<IList<IPropertyOwnerScopeItem>, IPropertyOwnerScopeItem>(t => t));
+                .SelectMany(t => t));
             _enumerator = _enumerable.GetEnumerator();
 
             // Read once at construction from the wrapped scope, not from the FullMdm scope passed

@@ -36,7 +36,7 @@ internal static class AbleToBeFavoriteImpl
                     .SecurityManager
                     .CurrentUser?
                     .Options?
-                    .FavoritesCatalog;
+                    .FavoritesCatalog as IFavoritesStructureItem;
                 // If there is no current user, no options or no catalogue, the move is skipped and
                 // the call still succeeds with no result.
                 if (favoritesStructureItem is null)
@@ -58,7 +58,7 @@ internal static class AbleToBeFavoriteImpl
                     .SecurityManager
                     .CurrentUser?
                     .Options?
-                    .FavoritesCatalog;
+                    .FavoritesCatalog as IFavoritesStructureItem;
                 // When there is no target, CanMoveTo reports false and does not fail.
                 if (favoritesStructureItem is null)
                     return operationImpl.ReturnResult(false);

@@ -210,7 +210,7 @@ internal class CatalogImpl : MultiCatalogImpl, ICatalogImpl
             var result = Catalog.GetType().GetMethods().First(x => x.Name == "ToCollection").MakeGenericMethod(type).Invoke(Catalog, Array.Empty<object>());
 
             var collectionId = operationImpl.GetParam<ApiObjectIdentifier?>(1);
-            return operationImpl.ReturnResult(ObjectManager.GetModelCollection((Wrapper.Common.Extensions.Model.IModelCollection)result, collectionId, this));
+            return operationImpl.ReturnResult(ObjectManager.GetModelCollection((Wrapper.Common.Extensions.Model.IModelCollection)result, collectionId.GetValueOrDefault(), this));
         }
 
         return false;

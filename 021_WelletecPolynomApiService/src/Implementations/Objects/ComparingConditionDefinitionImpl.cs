@@ -261,7 +261,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
             if (Meta.ComparingConditionDefinition.Metadata.Match(index))
             {
-                value = ObjectManager.GetApiComparingConditionDefinitionMeta(ComparingConditionDefinition.WrapperComparingConditionDefinition);
+                value = ObjectManager.GetApiComparingConditionDefinitionMeta(ComparingConditionDefinition);
                 return true;
             }
             #endregion

@@ -53,7 +53,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 ApiPropValueData propValueData = operationImpl.GetParam<ApiPropValueData>(3);
                 if (propValueData != null)
                 {
-                    var propertyValueProxy = PropertyValueImpl.CreatePropertyValueProxy(ObjectManager, GetWrapperPropertyDefinition(operationImpl), propValueData);
+                    var propertyValueProxy = PropertyValueImpl.CreatePropertyValueProxy(ObjectManager, definitionImpl?.PropertyDefinition.WrapperPropertyDefinition, propValueData);
                     // The second argument is true only when the client sent actual value data.
                     // Hash and signature are passed through unchanged.
                     data = ObjectManager.FullMdmFactory.CreatePropertyValueData(propertyValueProxy, propValueData.ValueData != null, propValueData.Hash.Hash, propValueData.Hash.Signature);
@@ -83,7 +83,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 ApiPropValueData propValueData = operationImpl.GetParam<ApiPropValueData>(2);
                 if (propValueData != null)
                 {
-                    var propertyValueProxy = PropertyValueImpl.CreatePropertyValueProxy(ObjectManager, GetWrapperPropertyDefinition(operationImpl), propValueData);
+                    var propertyValueProxy = PropertyValueImpl.CreatePropertyValueProxy(ObjectManager, searchConditionTargetQualifierImpl?.SearchConditionTargetQualifier.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.ISinglePropertyValueOwner>()?.GetPropertyDefinition(), propValueData);
                     data = ObjectManager.FullMdmFactory.CreatePropertyValueData(propertyValueProxy, propValueData.ValueData != null, propValueData.Hash.Hash, propValueData.Hash.Signature);
                 }
                 var options = operationImpl.GetParam<int>(3);

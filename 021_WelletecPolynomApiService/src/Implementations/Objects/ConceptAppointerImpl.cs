@@ -68,7 +68,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects {
             IAppointedConcept? result = null;
             // The add runs inside the logger call so the event is recorded together with the
             // appointer and concept involved.
-            logger.LogAddAppointedConcept(() => { result = appointer.AddConcept(concept); }, appointer, concept);
+            logger.LogAddAppointedConcept(() => { result = appointer.AddConcept(concept); }, appointer.WrapperConceptAppointer, concept.WrapperConcept);
             // The captured result is converted only after logging returns, so a failing add never
             // reaches this conversion.
             return conceptAppointerImpl.ObjectManager.GetApiObjectData(result);
@@ -85,7 +85,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects {
             var concept = conceptImpl.Concept;
             // The removal runs through the logger, and its boolean result is passed straight back
             // as the operation result.
-            return conceptAppointerImpl.ObjectManager.EventLoggersSource.ConceptAppointerLogger.LogRemoveAppointedConcept(() => appointer.RemoveConcept(concept), appointer, concept);
+            return conceptAppointerImpl.ObjectManager.EventLoggersSource.ConceptAppointerLogger.LogRemoveAppointedConcept(() => appointer.RemoveConcept(concept), appointer.WrapperConceptAppointer, concept.WrapperConcept);
         }
 
         /// <summary>

@@ -28,7 +28,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         /// <param name="objectManager">Менеджер.</param>
         /// <param name="security">Безопасность концепции структуры.</param>
         protected ConceptSecurityImpl(ObjectManager objectManager, IStructureConceptSecurity security)
-            : base(objectManager, Meta.Meta.StructureConceptSecurity, security, true)
+            : base(objectManager, Meta.Meta.StructureConceptSecurity, objectManager.FullMdmFactory.Create(security), true)
         {
             // The security object is kept typed here; the base class receives it as a general
             // model object.

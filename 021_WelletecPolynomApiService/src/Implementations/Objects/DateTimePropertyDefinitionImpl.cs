@@ -78,7 +78,7 @@ internal class DateTimePropertyDefinitionImpl : PropertyDefinitionImpl, Interfac
             var useTime = operationImpl.GetParam<bool>(4);
 
             // The created value is discarded; this signature returns void to the client.
-            _ = DateTimePropertyDefinition.AssignDateTimePropertyValue(operation, owner?.PropertyValueOwner, contract?.Contract,
+            DateTimePropertyDefinition.AssignDateTimePropertyValue(operation, owner?.PropertyValueOwner, contract?.Contract,
                 value,
                 useTime);
             return operationImpl.ReturnVoid();

@@ -99,7 +99,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var propertyImpl = operationImpl.GetParamImpl<PropertyImpl>(0);
                 propertyImpl.EnsureValidOrNull(nameof(propertyImpl));
                 var property = propertyImpl?.Property;
-                var formulaResult = this.Formula.Evaluate(property);
+                var formulaResult = this.Formula.GetWrapper<Wrapper.Properties.Extensions.Model.Formulas.IFormula>()!.Evaluate(property.GetWrapper<Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties.IContractProperty>()!);
                 var apiData = this.ObjectManager.GetApiPropValueData(formulaResult, property.Definition);
                 return operationImpl.ReturnResult(apiData);
             }

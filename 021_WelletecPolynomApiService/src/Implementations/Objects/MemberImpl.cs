@@ -33,7 +33,7 @@ internal class MemberImpl : ICalculateableImpl, IEquatable<ICalculateableImpl>
         // Dead objects are skipped so no reads or events happen on them.
         if (_publisher is IAbleToDie needDieObject && !needDieObject.IsAlive)
             return;
-        var properies = _publisher.GetType().GetProperties(_propertyName);
+        var properies = _publisher.GetType().GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Where(p => p.Name == _propertyName || p.Name.EndsWith("." + _propertyName));
         foreach (var property in properies)
         {
             // Reading the property triggers its calculation; the value itself is discarded.

@@ -31,7 +31,9 @@ internal abstract class ModelObjectImpl : ObjectImpl
         : base(objectManager, objectMeta, objectManager.ApiObjectIdentifierConverter.CreateApiObjectIdentifier(objectManager.ObjectIdMapper.GetFullMdmApiObjectIdentifier(modelObject)), acceptMessages)
     {
         ModelObject = modelObject;
-        SubscribeTo(ModelObject.Publisher);
+        // Objects written for the API alone (session objects, full-text index) raise no events.
+        if (ModelObject.Publisher is { } publisher)
+            SubscribeTo(publisher);
     }
 
     /// <summary>

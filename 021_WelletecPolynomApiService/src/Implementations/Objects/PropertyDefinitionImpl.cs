@@ -87,7 +87,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         // hash.
         var hash = operationImpl.GetParam<int>(0);
         var bigHash = operationImpl.GetParam<Guid>(1);
-        var result = PropertyDefinition.CheckPropValueExists(hash, bigHash);
+        var result = ObjectManager.PropertiesModelRegistry.CheckPropValueExists(PropertyDefinition.WrapperPropertyDefinition, hash, bigHash);
         return operationImpl.ReturnResult(result);
       }
 
@@ -140,7 +140,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
       if (Meta.PropertyDefinition.CheckHasValues.Match(index))
       {
-        return operationImpl.ReturnResult(PropertyDefinition.CheckHasValues());
+        return operationImpl.ReturnResult(PropertyDefinition.WrapperPropertyDefinition.HasValues);
       }
 
       if (Meta.IntfDeleteableApiObject.Delete.Match(index))

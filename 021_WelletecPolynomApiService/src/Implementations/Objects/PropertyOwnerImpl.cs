@@ -270,24 +270,18 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             ApiObjectIdentifier collectionId
         )
         {
-            return ownerImpl
-                .GetPropertyOwnerPropertyCollectionImpl(
-                    baseGroupImpl?.BaseGroup as Wrapper.Properties.Extensions.Model.Concepts.Appointing.IConceptAppointer,
-                    PropertyCollectionImpl.GetPropertyExplorerOptions(options),
-                    checkProtectionCallback,
-                    collectionId
-                )
-                .Identifier;
+            // Adapted to this version: the collection is built by PropertyCollectionHelper, which
+            // takes the session's own protection check.
+            return PropertyCollectionHelper.GetProperties((ObjectImpl)ownerImpl, ownerImpl.PropertyOwner, ownerImpl.ObjectManager,
+                collectionId, baseGroupImpl?.BaseGroup, options);
         }
 
         public static bool DeleteOwnProperty(IPropertyOwnerImpl ownerImpl, PropertyDefinitionImpl propDefImpl)
         {
             // Deletion is delegated to the object manager of the property definition, not that of
             // the owner.
-            return propDefImpl.ObjectManager.DeleteOwnProperty(
-                ownerImpl.PropertyOwner,
-                propDefImpl.PropertyDefinition
-            );
+            // Adapted to this version: the owner deletes its own property itself.
+            return ownerImpl.PropertyOwner.DeleteOwnProperty(propDefImpl.PropertyDefinition);
         }
 
         public static DataContract.Objects.ApiObjectData GetPropertyValueByPropDefCode(IPropertyOwnerImpl ownerImpl, string propDefCode)
@@ -298,7 +292,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             // A code with no value on this owner yields null rather than an error.
             return propertyValue == null
                 ? null
-                : objManager.GetPropertyValueData(propertyValue, propertyValue.Definition);
+                : objManager.GetApiObjectData(propertyValue);
         }
 
         /// <summary>
@@ -307,20 +301,9 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         /// </summary>
         public static void CreateOwnProperties(IPropertyOwnerImpl ownerImpl, System.Collections.Generic.IEnumerable<PropertyDefinitionImpl> propDefImpls)
         {
-            var objManager = ownerImpl.ObjectManager;
-            foreach (var propDefImpl in propDefImpls)
-            {
-                var defaultPropValue = propDefImpl.DefaultPropValue;
-                var defaultMeasureUnit = propDefImpl.DefaultMeasureUnit;
-
-                objManager.AssignPropertyValue(
-                    ownerImpl.PropertyOwner,
-                    propDefImpl.PropertyDefinition,
-                    defaultPropValue,
-                    defaultMeasureUnit,
-                    out _
-                );
-            }
+            // Adapted to this version: the owner creates the properties with their definitions'
+            // default values itself.
+            ownerImpl.PropertyOwner.CreateOwnProperties(propDefImpls.Select(propDefImpl => propDefImpl.PropertyDefinition).ToList());
         }
 
         #endregion Полезные функции

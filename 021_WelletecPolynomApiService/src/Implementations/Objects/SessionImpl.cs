@@ -282,6 +282,14 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             return operationImpl.ReturnResult(enumerator.MoveNext());
         }
 
+        private bool ScopeContains(SyncOverAsyncOperationImpl operationImpl)
+        {
+            var scope = ObjectManager.EnsurePropertyOwnerScope(operationImpl.GetParam<ApiObjectData>(0), true);
+            var ownerImpl = ObjectManager.GetObjectImpl<IPropertyOwnerImpl>(operationImpl.GetParam<ApiObjectData>(1), strongType: true);
+            var wrapperScope = scope.PropertyOwnerScope.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes.IPropertyOwnerScope>()!;
+            return operationImpl.ReturnResult(ownerImpl != null && wrapperScope.Contains(ownerImpl.ModelPropertyOwner));
+        }
+
         private bool SubscribeApiCollection(SyncOverAsyncOperationImpl operationImpl)
         {
             var operationData = operationImpl.GetParam<ApiObjectData>(0);

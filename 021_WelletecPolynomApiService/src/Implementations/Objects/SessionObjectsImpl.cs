@@ -555,7 +555,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 // This handles the generic path. ExecuteOperationManualRealization also handles
                 // GetSqlLogins through ToUserFromSqlData, so which branch runs depends on the
                 // caller's dispatch order.
-                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectDataList<Welletec.Polynom.Api.UserFromSqlData>(
+                return operationImpl.ReturnResult(this.ObjectManager.GetApiObjectDataList<Welletec.Polynom.Api.DataContract.Struct.UserFromSqlData>(
                     this.SessionObjects.GetSqlLogins()));
             }
             else if (Metadata.SessionObjects.SplitTcsLocationByLocation.Match(index))
@@ -872,8 +872,8 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             TablePropertyDefinitionColumnImpl? tableColumnImpl = this.ObjectManager.GetObjectImpl<TablePropertyDefinitionColumnImpl>(qualifier, strongType: true);
             Welletec.Polynom.Api.ISearchConditionTargetQualifier? qualifierWrapper = (conceptPropertySourceImpl?.ConceptPropertySource as Welletec.Polynom.Api.ISearchConditionTargetQualifier)
                 ?? contractPropertySourceImpl?.ContractPropertySource
-                ?? nestedWrapperImpl?.NestedContractPropertySourceWrapper
-                ?? tableColumnImpl?.TablePropertyDefinitionColumn;
+                ?? nestedWrapperImpl?.NestedContractPropertySourceWrapper as Welletec.Polynom.Api.ISearchConditionTargetQualifier
+                ?? tableColumnImpl?.TablePropertyDefinitionColumn as Welletec.Polynom.Api.ISearchConditionTargetQualifier;
 
             Wrapper.Properties.Extensions.Model.PropertyDefinitions.IPropertyDefinition? wrapperPropertyDefinition = (qualifierWrapper?.WrapperSearchConditionTargetQualifier as Wrapper.Properties.Extensions.Model.Contracts.IContractPropertySource)?.GetPropertyDefinition();
             if (wrapperPropertyDefinition is null)
@@ -909,7 +909,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
             if (Metadata.SessionObjects.GetSqlLogins.Match(index))
             {
-                return operationImpl.ReturnResult(this.ObjectManager.ToUserFromSqlData(this.SessionObjects.GetSqlLogins()));
+                return operationImpl.ReturnResult(this.ObjectManager.ToUserFromSqlData(this.SessionObjects.CallWrapper<IReadOnlyList<Wrapper.FullMdm.Classes.UserFromSqlData>>("GetSqlLogins")));
             }
             else if (Metadata.SessionObjects.GetPropertyDefinitionMetadataByPropertyType.Match(index))
             {

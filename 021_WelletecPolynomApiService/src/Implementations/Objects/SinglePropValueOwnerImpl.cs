@@ -18,7 +18,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             , byte index
         )
         {
-            if (Meta.IntfSinglePropertyOwner.GetPropertyDefinition.Match(index))
+            if (Meta.IntfSinglePropertyValueOwner.GetPropertyDefinition.Match(index))
             {
                 return operationImpl.ReturnResult(ownerImpl.ObjectManager.GetApiObjectData(ownerImpl.GetPropertyDefinition()));
             }

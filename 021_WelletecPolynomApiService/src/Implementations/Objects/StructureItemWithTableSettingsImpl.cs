@@ -82,7 +82,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var collection = new UserCollectionImpl( objManager
                                                        , objManager.PropertiesModelRegistry
                                                        , structureItem
-                                                       , structureItem.StructureItemWithTableSettings.UsersWithOwnTableSettings
+                                                       , (Welletec.Polynom.Common.Subscriptions.IPublisher)structureItem.StructureItemWithTableSettings.UsersWithOwnTableSettings
                                                        , collectionId);
                 return collection.IsAlive();
             }
@@ -121,7 +121,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var user = userImpl.User;
                 var settings = structureItemWithTableSettingsImpl
                     .StructureItemWithTableSettings
-                    .GetRoleUser(user: user);
+                    .CallWrapper<object>("GetRoleUser", user);
 
                 var objManager = structureItemWithTableSettingsImpl.ObjectManager;
 
@@ -133,7 +133,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var user = userImpl.User;
                 var settings = structureItemWithTableSettingsImpl
                     .StructureItemWithTableSettings
-                    .EnsureRoleUser(user: user);
+                    .CallWrapper<object>("EnsureRoleUser", user);
 
                 var objManager = structureItemWithTableSettingsImpl.ObjectManager;
 

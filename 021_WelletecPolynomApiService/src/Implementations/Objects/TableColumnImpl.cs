@@ -201,7 +201,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         /// whatever id they pass.
         /// </summary>
         public TableCellValueCollectionImpl GetColumnUniqueCells(ApiObjectIdentifier collectionId) =>
-            _uniqueCellValuesCollectionImpl ?? (_uniqueCellValuesCollectionImpl = new TableCellValueCollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, TableColumn.UniqueCellValues, collectionId));
+            _uniqueCellValuesCollectionImpl ?? (_uniqueCellValuesCollectionImpl = new TableCellValueCollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, (Welletec.Polynom.Wrapper.Common.Extensions.Model.IModelCollection<ITableCellValue>)TableColumn.UniqueCellValues, collectionId));
 
         /// <summary>
         /// The base class is released first, then the cached unique-values collection, if one was

@@ -220,7 +220,7 @@ internal class TableImpl : ModelObjectImpl, ITableImpl
 
         // A null qualifier list from the table becomes an empty list so the collection is never
         // built on null.
-        return new PropertyQualifierCollectionImpl(this.ObjectManager, this.ObjectManager.PropertiesModelRegistry, this, this.Table.DefaultColumnsPropertyQualifiers ?? new List<IPropertyQualifier>(), collectionId);
+        return new PropertyQualifierCollectionImpl(this.ObjectManager, this.ObjectManager.PropertiesModelRegistry, this, (object)this.Table.DefaultColumnsPropertyQualifiers ?? new List<IPropertyQualifier>(), collectionId);
     }
 
     public TableRowsCollectionImpl GetRowsCollectionImpl(ApiObjectIdentifier collectionId)
@@ -254,7 +254,7 @@ internal class TableImpl : ModelObjectImpl, ITableImpl
         if (!TryGetColumnsImpl(out var collectionImpl))
             return;
 
-        collectionImpl.SetColumns(this.Table.Columns);
+        collectionImpl.SetColumns((Welletec.Polynom.Wrapper.Common.Extensions.Model.IModelCollection<ITableColumn>)this.Table.Columns);
     }
 
     private bool TryGetColumnsImpl(out TableColumnCollectionImpl collectionImpl)
@@ -276,7 +276,7 @@ internal class TableImpl : ModelObjectImpl, ITableImpl
             return collectionImpl;
 
         this._columnsIdentifier = collectionId;
-        return new TableColumnCollectionImpl(this.ObjectManager, this.ObjectManager.PropertiesModelRegistry, this, this.Table.Columns, collectionId);
+        return new TableColumnCollectionImpl(this.ObjectManager, this.ObjectManager.PropertiesModelRegistry, this, (Welletec.Polynom.Wrapper.Common.Extensions.Model.IModelCollection<ITableColumn>)this.Table.Columns, collectionId);
     }
 
     private void ProcessRowsEvents(Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersTable.TableEvent tableEvent)
@@ -320,7 +320,7 @@ internal class TableImpl : ModelObjectImpl, ITableImpl
             // Cells of a changed row are refreshed only when both the row adapter and its cell
             // collection adapter exist.
             if (impl is not null)
-                this.ObjectManager.GetObjectImpl<TableCellCollectionImpl>(impl.CellsId)?.SetCells(impl.TableRow.Cells);
+                this.ObjectManager.GetObjectImpl<TableCellCollectionImpl>(impl.CellsId)?.SetCells((Welletec.Polynom.Wrapper.Common.Extensions.Model.IModelCollection<ITableCell>)impl.TableRow.Cells);
         }
     }
 }

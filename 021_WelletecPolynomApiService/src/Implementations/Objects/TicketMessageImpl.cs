@@ -179,7 +179,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
             if (Meta.TicketMessage.Body.Match(index))
             {
-                value = this.TicketMessage.Body;
+                value = this.TicketMessage.GetWrapperValue<string>("Body");
                 return true;
             }
 
@@ -232,13 +232,13 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             // false.
             if (Meta.TicketMessage.Body.Match(index))
             {
-                var oldval = this.TicketMessage.Body;
+                var oldval = this.TicketMessage.GetWrapperValue<string>("Body");
                 var newval = (string) value;
 
                 // Assigns only when the text differs, so an unchanged value does not touch the
                 // wrapped object.
                 if (oldval != newval)
-                    this.TicketMessage.Body = newval;
+                    this.TicketMessage.SetWrapperValue("Body", newval);
 
                 return true;
             }

@@ -46,7 +46,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var collection = new TicketMessageCollectionImpl(objectManager
                                                                , objectManager.PropertiesModelRegistry
                                                                , ticketMessagesOwnerImpl
-                                                               , ticketMessagesOwnerImpl.TicketMessagesOwner.Messages
+                                                               , (Welletec.Polynom.Common.Subscriptions.IPublisher)ticketMessagesOwnerImpl.TicketMessagesOwner.Messages
                                                                , collectionId);
                 return collection.IsAlive();
             }

@@ -172,7 +172,7 @@ internal abstract class TreeImpl : ModelObjectImpl, ITreeImpl
             case VirtualTreeViewEventReason.ItemsInsertion:
             case VirtualTreeViewEventReason.ItemsRemoving:
             case VirtualTreeViewEventReason.ContentChanged:
-                treeNodeImpl?.OnChildrenChanged(Tree, new CollectionChangedEvent(GetEventArgs(vtvEvent)));
+                treeNodeImpl?.OnChildrenChanged(Tree.GetWrapper<ISubscriptionMember>()!, new CollectionChangedEvent(GetEventArgs(vtvEvent)));
                 break;
             // These reasons are recognised and deliberately produce no client event; any reason
             // not listed throws, so new reasons must be added here.

@@ -177,7 +177,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         {
             if (_children == null)
                 return;
-            _children.SetChildren(TreeNode.Children);
+            _children.SetChildren((Welletec.Polynom.Wrapper.Common.Extensions.Model.IModelCollection<ITreeNode>)TreeNode.Children);
             _children.OnProcessMessage(anEvent);
         }
 

@@ -707,8 +707,8 @@ internal class ViewpointImpl : ModelObjectImpl, IViewpointImpl
             registry.SearchPackageRegistry.SearchObjects(
                 registry.ConceptsPackageRegistry.ViewpointConcept, 
                 registry.PropertyDefinitionsPackageRegistry.NamePropDef, null, 
-                searchDepth: 1, MatchKindType.Equal,
-                new Wrapper.Common.Extensions.Model.MetaInformation.StringPropertyValueProxy(name, ObjectManager.PropertiesModelRegistry.CommonModelRegistry, null));
+                (int)Welletec.Polynom.Api.StringCompareOperation.Equal, 0,
+                new Wrapper.Common.Extensions.Model.MetaInformation.StringPropertyValueProxy(name, ObjectManager.PropertiesModelRegistry.CommonModelRegistry, null), false);
 
         // The search scope is disposed when the check finishes, whether it returns or throws.
         using (searchScope)

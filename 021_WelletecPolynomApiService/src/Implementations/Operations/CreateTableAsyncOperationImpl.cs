@@ -88,7 +88,7 @@ internal class CreateTableAsyncOperationImpl : RealAsyncOperationImpl
             // is still running.
             if (removeRows.Count > 0)
             {
-                tableImpl.UpdateRows(_table, removeRows);
+                tableImpl.UpdateRows(removeRows.Select(row => ObjectManager.FullMdmFactory.CreateTableRow(row)).ToList());
                 removeRows.Clear();
             }
 
@@ -102,7 +102,7 @@ internal class CreateTableAsyncOperationImpl : RealAsyncOperationImpl
         // per-batch flush.
         if (removeRows.Count > 0)
         {
-            tableImpl.UpdateRows(_table, removeRows);
+            tableImpl.UpdateRows(removeRows.Select(row => ObjectManager.FullMdmFactory.CreateTableRow(row)).ToList());
             removeRows.Clear();
         }
 
@@ -142,7 +142,7 @@ internal class CreateTableAsyncOperationImpl : RealAsyncOperationImpl
         ISubscriptionsManager mgr = objectManager.ObjectSpace.SubscriptionsManager;
         IOwnersTableRowSource rowSource = new OwnersTableMemberRowSource(mgr, conceptAppointer, getCollectionFunc);
 
-        IOwnersTableColumnSource columnSource = new OwnersTableBaseGroupColumnSource(mgr, conceptAppointer, options);
+        IOwnersTableColumnSource columnSource = new OwnersTableBaseGroupColumnSource(mgr, conceptAppointer, null, options);
 
         // The table uses the same subscriptions manager as its row and column sources.
         var table = new Table(objectManager.PropertiesModelRegistry, mgr, rowSource, columnSource,

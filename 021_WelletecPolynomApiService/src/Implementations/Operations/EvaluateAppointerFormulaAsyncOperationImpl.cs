@@ -37,7 +37,7 @@ internal class EvaluateAppointerFormulaAsyncOperationImpl : RealAsyncOperationIm
         var idParam = (ApiObjectData)objectData.Parameters[0];
         var impl = sessionData.ObjectManager.GetObjectImpl<IFormulaAppointerImpl>(idParam);
         var evaluateAppointerFormulaAsyncOperationImpl =
-            new EvaluateAppointerFormulaAsyncOperationImpl(sessionData.ObjectManager, impl.Appointer);
+            new EvaluateAppointerFormulaAsyncOperationImpl(sessionData.ObjectManager, impl.Appointer.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas.IFormulaAppointer>());
         operationImpl.ReturnResult(evaluateAppointerFormulaAsyncOperationImpl.GetData());
     }
 
@@ -88,12 +88,12 @@ internal class EvaluateAppointerFormulaAsyncOperationImpl : RealAsyncOperationIm
                     // reads RealizedContracts and OwnerFormulaData.
                     var runTimeRole = (IRunTimeRole)ownerModelClassifier["ContractRealizationData"];
                     objectManager.PropertiesModelRegistry
-                        .FetchRoleObjects(grouping, runTimeRole, CoreObjectLoadType.AllProperties);
+                        .FetchRoleObjects(grouping, runTimeRole, Welletec.Polynom.Engine.DataLayer.DataObjectLoadType.AllFields);
 
                     runTimeRole = (IRunTimeRole)ownerModelClassifier["OwnerFormulaData"];
                     objectManager.PropertiesModelRegistry
-                        .FetchRoleObjects(grouping, runTimeRole, CoreObjectLoadType.AllProperties);
-                    operationImpl.Switch();
+                        .FetchRoleObjects(grouping, runTimeRole, Welletec.Polynom.Engine.DataLayer.DataObjectLoadType.AllFields);
+                    (operationImpl as Welletec.Polynom.Wrapper.Common.Extensions.Model.ISwitchCallback)?.Switch();
                 }
             }
 
@@ -169,9 +169,13 @@ internal class EvaluateAppointerFormulaAsyncOperationImpl : RealAsyncOperationIm
     {
         // Returns null when the appointer is not a group, and also when the group impl has no
         // logger.
-        return _formulaAppointer is IBaseGroup formulaAppointerBaseGroup
-            ? ObjectManager.EnsureObjectImpl<BaseGroupImpl>(ObjectManager.ObjectIdMapper.GetApiIdentifier(
-                formulaAppointerBaseGroup))?.Logger
-            : null;
+        // The group's logger is the event log's logger of its kind of group.
+        return _formulaAppointer switch
+        {
+            Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.IGroup => ObjectManager.EventLoggersSource.GroupLogger,
+            Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents.IDocumentGroup => ObjectManager.EventLoggersSource.DocumentGroupLogger,
+            Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints.IViewpointGroup => ObjectManager.EventLoggersSource.ViewpointGroupLogger,
+            _ => null
+        };
     }
 }

@@ -96,7 +96,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
 
             // Both display strings are built before the function runs, so a formatting failure
             // throws before the change and is not journaled.
-            var contractDisplayString = PropertyOwnerLogger.FormatContractPart(propertyQualifier);
+            var contractDisplayString = PropertyOwnerLogger.FormatContractPart(propertyQualifier, null);
 
             var conceptPropertiesDisplayString = PropertyOwnerLogger.FormatPropertyDisplayName(propertyQualifier);
 
@@ -130,7 +130,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
             var comparingConditionDefinitionName = comparingConditionDefinitionEnd.ComparingConditionDefinition.Name;
             var definitionName = comparingConditionDefinitionEnd.LinkDefinitionEnd.Definition.Name;
 
-            var contractDisplayString = PropertyOwnerLogger.FormatContractPart(propertyQualifier);
+            var contractDisplayString = PropertyOwnerLogger.FormatContractPart(propertyQualifier, null);
 
             var conceptPropertiesDisplayString = PropertyOwnerLogger.FormatPropertyDisplayName(propertyQualifier);
 

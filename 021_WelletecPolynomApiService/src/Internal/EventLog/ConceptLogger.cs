@@ -293,7 +293,7 @@ public class ConceptLogger
                 EventKind.ConceptPropertyDefaultValueChangingFailed,
                 EventKind.ConceptMultiplePropertyDefaultValueChanging
             },
-            _logger);
+            _logger, concept, false);
     }
     
     /// <summary>

@@ -472,7 +472,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
 
                 // Looks up the message template for the kind and fills it with the arguments
                 // through string.Format; a kind missing from the mapper throws.
-                var stubStringFoundation = EventKindToMessagesMapper.EventByKindMessageFoundations[eventKind];
+                var stubStringFoundation = _eventLogRecordsModelRegistryLogWriter.EventKindToMessagesMapper.EventByKindMessageFoundations[eventKind];
                 // The strings are copied into an object array so each becomes a separate format
                 // argument.
                 var messageArgsObjects = new object[messageArgs.Length];

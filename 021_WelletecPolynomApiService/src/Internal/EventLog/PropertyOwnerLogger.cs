@@ -504,7 +504,8 @@ public class PropertyOwnerLogger
                 // formatting stays the same while the magnitude changes.
                 valuePart = new DoublePropertyValueProxy(
                         propertyValue.FormatType, converedPropertyValue,
-                        convertedPropertyMinValue, convertedPropertyMaxValue)
+                        convertedPropertyMinValue, convertedPropertyMaxValue,
+                        propertyValue.LowerTolerance, propertyValue.UpperTolerance, null!)
                     .AsString() + measureUnitDesignationPart;
             }
             else

@@ -265,26 +265,26 @@ public class ViewpointLogger
     {
         var viewpointName = viewpoint.Name;
         PropertyOwnerLogger.LogPropertyValueChanging(
-            action: changingAction,
+            changingAction,
             viewpoint,
             propertyQualifier,
             oldValue,
             oldMeasureUnit,
             newValue,
             newMeasureUnit,
-            referenceId: GetReferenceId(viewpoint),
-            viewpointName: viewpointName,
-            viewpoint: viewpoint,
-            eventKinds: new[]
+            GetReferenceId(viewpoint),
+            viewpointName,
+            viewpoint,
+            new[]
             {
                 EventKind.ViewpointPropertyValueChanged,
                 EventKind.ViewpointPropertyValueMeasureUnitChanged,
                 EventKind.ViewpointPropertyValueChangingError,
                 EventKind.ViewpointPropertyValueMeasureUnitChangingError
             },
-            logger: _logger,
-            ownConcept: _ownConcept,
-            logOldAndNewPropertyValue: true);
+            _logger,
+            _ownConcept,
+            true);
     }
 
     /// <summary>

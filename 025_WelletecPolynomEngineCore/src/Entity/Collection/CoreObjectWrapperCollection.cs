@@ -16,7 +16,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Collection
     /// Represents a collection of CoreObjectWrapper instances.
     /// </summary>
     /// <typeparam name="TCoreObject">The type of the core object that must be either a class and implement the <see cref="ICoreObject"/> interface.</typeparam>
-    public class CoreObjectWrapperCollection<TCoreObject> : ICoreObjectWrapperCollection<TCoreObject>
+    public class CoreObjectWrapperCollection<TCoreObject> : ICoreObjectWrapperCollection<TCoreObject>, ISubscriber
         where TCoreObject : class, ICoreObject
     {
         private readonly object _locker = new object();

@@ -176,6 +176,11 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object
         /// <exception cref="ArgumentOutOfRangeException">Недопустимый аргумент state.</exception>
         public void SetState(ObjectState state)
         {
+            // The steps the manager passes through (a committed delete's Nonexistent before Deleted,
+            // a failed creation's DoCreate and OnCreationFail) have no bit of their own.
+            if (state is ObjectState.Nonexistent or ObjectState.DoCreate or ObjectState.OnCreationFail)
+                return;
+
             // Clearing first keeps exactly one state bit set; without it, bits would pile up and
             // State would report the highest-priority leftover.
             ResetState();

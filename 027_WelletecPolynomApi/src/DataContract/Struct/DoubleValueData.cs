@@ -13,4 +13,15 @@ namespace Welletec.Polynom.Api.DataContract.Struct
         public double MaxValue;
         public ApiObjectIdentifier MeasureUnitGuid;
     }
+
+    /// <summary>
+    /// The forms of <see cref="DoubleValueData.Mode"/>, numbered as <see cref="DoublePropertyMode"/>.
+    /// </summary>
+    public static class DoubleValueMode
+    {
+        public const int Simple = (int)DoublePropertyMode.Simple;
+        public const int Interval = (int)DoublePropertyMode.Range;
+        public const int Tolerance = (int)DoublePropertyMode.Tolerance;
+        public const int ToleranceInterval = (int)DoublePropertyMode.NumberInRange;
+    }
 }

@@ -84,7 +84,7 @@ internal sealed class RabbitMqConsumer : IMessageBrokerConsumer, IDisposable
 		_memberEventHandler = new MemberEventHandler(_objectManager.ExternalAuthorizationObjectSpace!.SubscriptionsManager, new SubscriptionInfo(SubscriptionPriority.Lowest), EventProcessing);
 		_memberEventHandler.SetPublishers(new List<IPublisher>
 			                                       {
-				                                       new MemberProxy(externalAuthorization,nameof(externalAuthorization.Usage), SubscriptionMode.All)
+				                                       new MemberProxy((IPublisher)externalAuthorization,nameof(externalAuthorization.Usage), SubscriptionMode.All)
 			                                       }, SubscriptionMode.All);
 
 		// ModelBasicAction reuses this consumer while the channel is open, so it must exist before

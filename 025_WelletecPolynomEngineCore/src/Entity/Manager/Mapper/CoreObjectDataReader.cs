@@ -153,7 +153,7 @@ internal class CoreObjectDataReader : BulkCopyReader
                 {
                     // A role missing from the map leaves index at its default of 0.
                     collectionOrderIndex.TryGetValue(roleInfo.TypeInfo, out var index);
-                    var columnIndex = Table.Columns.IndexOf(roleInfo.TypeInfo.IndexColumnName());
+                    var columnIndex = Table.Columns.IndexOf(roleInfo.TypeInfo.AssociationClassInfo.SourceEnd.IndexColumnName());
                     CurrentRecord[columnIndex] = index;
                 }
             }

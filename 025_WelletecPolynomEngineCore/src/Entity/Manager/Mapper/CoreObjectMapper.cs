@@ -390,7 +390,7 @@ internal class CoreObjectMapper : CoreObjectMapperAbstract
                 var role = (IRunTimeRole)member;
                 // A role whose multiplicity is Many is switched to its to-many end role, so the
                 // ordered flag and order column come from that association end.
-                if (role.Kind == MultiplicityKind.ManyToMany)
+                if (role.Kind == MultiplicityKind.ToAssociationClass)
                 {
                     role = role.GetToManyEndRole();
                 }

@@ -158,7 +158,7 @@ public abstract class MultiGroup : BaseGroup, IMultiGroup, ILocateableApiObject
 
     public IReference? StructureItemReference => Reference;
 
-    public string? ChildSecuritableElementsMemberName => null;
+    public string? ChildSecuritableElementsMemberName => nameof(ChildNodes);
 
     IGroupWithSecurityData IGroupWithSecurity.Data => Data;
 

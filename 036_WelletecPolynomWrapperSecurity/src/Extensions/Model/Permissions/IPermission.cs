@@ -8,7 +8,7 @@ namespace Welletec.Polynom.Wrapper.Security.Extensions.Model.Permissions;
 /// A named permission; each item gives one role's value for it.
 /// </summary>
 public interface IPermission : ICodeableApiObject, IModelObject, IStoreable, IAbleToDie, IHavingSiblings, IAbleToHaveChangeableName,
-    IAbleToHaveDescription, IAwaiterOfRoleCreationEvent
+    IAbleToHaveDescription, IAwaiterOfRoleCreationEvent, IAbleToHaveId
 {
     IPermissionData Data { get; }
 

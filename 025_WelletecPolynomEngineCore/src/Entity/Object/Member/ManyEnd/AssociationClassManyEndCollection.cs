@@ -104,7 +104,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object.Member.ManyEnd
             {
                 // Only the identifier is read under the lock; the object is resolved after the
                 // lock is released.
-                id = Collection[index];
+                id = Collection.GetPair(index).Value;
             }
             return ((ManyEndMember)Owner)?.ObjectCache.GetCoreObject(id.Identifier, Manager);
         }
@@ -324,7 +324,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object.Member.ManyEnd
             {
                 // Loads the objects for all stored identifiers in collection order, through the
                 // owner's cache.
-                return ((ManyEndMember)Owner)?.ObjectCache.SetCoreObjects(Collection.Select(t => t.Identifier), Manager, loadType);
+                return ((ManyEndMember)Owner)?.ObjectCache.SetCoreObjects(Collection.AsKeyValuePairs().Select(t => t.Value.Identifier), Manager, loadType);
             }
         }
         private IReadOnlyList<ICoreObject> GetItems(DataObjectLoadType loadType = DataObjectLoadType.Interaction)
@@ -336,7 +336,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object.Member.ManyEnd
         {
             lock (_lock)
             {
-                return ((ManyEndMember)Owner)?.ObjectCache.SetCoreObjects(Collection.Select(t => t.Identifier), Manager, loadType);
+                return ((ManyEndMember)Owner)?.ObjectCache.SetCoreObjects(Collection.AsKeyValuePairs().Select(t => t.Value.Identifier), Manager, loadType);
             }
         }
 

@@ -1,0 +1,129 @@
+using System;
+using Welletec.Polynom.Common.Helpers;
+
+namespace Welletec.Polynom.Api.Service
+{
+    /// <summary>
+    /// The server's create, copy and move calls in the form the operations send them: each is the
+    /// wrapper's call followed by setting the values the wrapper's call does not take. The wrappers
+    /// create objects with their own storage type, so the storage type sent is not used.
+    /// </summary>
+    public static class ApiObjectCreateMembers
+    {
+        /// <summary>
+        /// Writes the member the getter reads (named by the getter's text, as in x => x.Name) only
+        /// when the value differs from the current one.
+        /// </summary>
+        public static void SetValueIfChanged<T, TValue>(this T apiObject, Func<T, TValue> getter, TValue value,
+            [System.Runtime.CompilerServices.CallerArgumentExpression(nameof(getter))] string getterText = "") where T : class
+        {
+            if (System.Collections.Generic.EqualityComparer<TValue>.Default.Equals(getter(apiObject), value))
+                return;
+            apiObject.SetWrapperValue(getterText.Substring(getterText.LastIndexOf('.') + 1).Trim(), value);
+        }
+
+        extension(IFormulaCatalog apiObject)
+        {
+            public IFormulaGroup CreateFormulaGroup(string name, Guid? id, ObjectStorageType storageType) =>
+                id.HasValue ? apiObject.CreateFormulaGroup(id.Value, name) : apiObject.CreateFormulaGroup(name);
+        }
+
+        extension(IFormulaGroup apiObject)
+        {
+            public IFormulaGroup CreateFormulaGroup(string name, Guid? id, ObjectStorageType storageType) =>
+                id.HasValue ? apiObject.CreateFormulaGroup(id.Value, name) : apiObject.CreateFormulaGroup(name);
+
+            /// <summary>
+            /// Moves the group under another group, or to the top of a catalog.
+            /// </summary>
+            public void MoveTo(IFormulaGroupOwner? owner)
+            {
+                if (owner is IBaseGroup group)
+                {
+                    apiObject.MoveTo(group);
+                    return;
+                }
+                apiObject.SetWrapperValue("ParentGroup", null);
+                apiObject.SetWrapperValue("Catalog", owner);
+            }
+
+            public bool CanMoveTo(IFormulaGroupOwner? owner) =>
+                owner is IBaseGroup group ? apiObject.CanMoveTo(group) : owner is IFormulaCatalog;
+        }
+
+        extension(IFormula apiObject)
+        {
+            public IFormula CopyTo(IFormulaGroup formulaGroup, string nameOfCopy) =>
+                apiObject.CallWrapper<IFormula>("CopyTo", formulaGroup, nameOfCopy);
+        }
+
+        extension(IGroup apiObject)
+        {
+            public IGroup CopyTo(IGroupOwner? groupOwner, string nameOfCopy, ClassificationCopyingOptions options) =>
+                apiObject.CallWrapper<IGroup>("CopyTo", groupOwner, nameOfCopy, options, apiObject.CheckProtectionCallback());
+
+            public IGroup CreateGroup(string name, bool? isEntry, int? iconCode, Guid? id, ObjectStorageType storageType)
+            {
+                var group = id.HasValue ? apiObject.CreateGroup(id.Value, name) : apiObject.CreateGroup(name);
+                if (isEntry.HasValue)
+                    group.SetWrapperValue("IsEntry", isEntry.Value);
+                if (iconCode.HasValue)
+                    group.SetWrapperValue("IconCode", iconCode.Value);
+                return group;
+            }
+
+            public IElement CreateElement(string name, Guid? id, ObjectStorageType storageType, Protection protection) =>
+                id.HasValue ? apiObject.CreateElement(id.Value, name, (byte)protection) : apiObject.CreateElement(name, (byte)protection);
+        }
+
+        extension(ILinkDefGroup apiObject)
+        {
+            /// <summary>
+            /// A new link definition with its source end and its destination end.
+            /// </summary>
+            public ILinkDefinition CreateLinkDefinition(string sourceName, string destinationName,
+                LinkEndMultiplicity? sourceMultiplicity, LinkEndMultiplicity? destinationMultiplicity, Guid? id,
+                ObjectStorageType storageType, Guid? sourceEndId, Guid? destinationEndId)
+            {
+                var linkDefinition = id.HasValue ? apiObject.CreateLinkDefinition(id.Value) : apiObject.CreateLinkDefinition();
+                linkDefinition.CallWrapper<object>("CreateLinkDefinitionEnd", sourceEndId ?? CombGuidHelper.NewGuid(), sourceName, sourceMultiplicity, null);
+                linkDefinition.CallWrapper<object>("CreateLinkDefinitionEnd", destinationEndId ?? CombGuidHelper.NewGuid(), destinationName, destinationMultiplicity, null);
+                return linkDefinition;
+            }
+        }
+
+        extension(IMeasureEntity apiObject)
+        {
+            public IMeasureUnit CreateMeasureUnit(string name, double fromBasicFactor, double fromBasicOffset,
+                string designation, string code, Guid? id, ObjectStorageType storageType)
+            {
+                var unit = id.HasValue ? apiObject.CreateMeasureUnit(id.Value, name) : apiObject.CreateMeasureUnit(name);
+                unit.SetWrapperValue("FromBasicFactor", fromBasicFactor);
+                unit.SetWrapperValue("FromBasicOffset", fromBasicOffset);
+                unit.SetWrapperValue("Designation", designation);
+                unit.SetWrapperValue("CodeOkei", code);
+                return unit;
+            }
+        }
+    
+        extension(ILinkDefinitionEnd apiObject)
+        {
+            /// <summary>
+            /// Deletes the links of the other end's item with every item of this end.
+            /// </summary>
+            public void DeleteLinkInstances(ILinkable otherEndLinkableItem)
+            {
+                var end = apiObject.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILinkDefinitionEnd>()!;
+                var other = otherEndLinkableItem.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.ILinkable>();
+                end.DeleteLinkInstances(other, end.OtherEnd.GetSources(other));
+            }
+
+            public bool Contains(IConcept concept) => apiObject.CallWrapper<bool>("Contains", concept);
+        }
+
+        extension(IViewpointCatalog apiObject)
+        {
+            public bool Contains(IPropertyOwner propertyOwner) => apiObject.CallWrapper<bool>("Contains", propertyOwner);
+        }
+    }
+}

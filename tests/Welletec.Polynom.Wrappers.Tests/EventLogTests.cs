@@ -1,0 +1,37 @@
+using Welletec.Polynom.Common.Extensions;
+using Welletec.Polynom.Wrapper.EventLogRecords;
+using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
+using Welletec.Polynom.Wrapper.Tickets.Extensions.Model;
+
+namespace Welletec.Polynom.Wrappers.Tests;
+
+public class EventLogTests
+{
+    [Fact]
+    public void Session_transaction_and_event_records_are_written_and_read_back()
+    {
+        using var storage = new Storage();
+        var start = new DateTime(2026, 1, 2, 3, 4, 5);
+        using (var space = SecurityTests.OpenSpace(storage))
+        using (var tickets = TicketsModelRegistry.Create(space, new ObjectIdGenerator()))
+        {
+            var log = EventLogRecordsModelRegistry.Create(space, tickets);
+            using var transaction = log.BeginTransaction();
+            var session = log.CreateSessionRecordsGroup(log.EventLogRoot, "Tests", "host", 0, 7, start, start.AddHours(1), SessionResultTypes.Closed);
+            var group = log.CreateTransactionRecordsGroup(session, start, start.AddMinutes(1), TransactionResultTypes.Commited);
+            log.CreateEventRecord(group, "Element created", start, 0, 0, EventRecordTypes.Event, Guid.Empty);
+            transaction.Commit();
+        }
+
+        using (var space = SecurityTests.OpenSpace(storage))
+        using (var tickets = TicketsModelRegistry.Create(space, new ObjectIdGenerator()))
+        {
+            var log = EventLogRecordsModelRegistry.Create(space, tickets);
+            var session = Assert.IsAssignableFrom<ISessionRecordsGroup>(Assert.Single(log.EventLogRoot.Children));
+            var group = Assert.IsAssignableFrom<ITransactionRecordsGroup>(Assert.Single(session.Children));
+            var record = Assert.Single(group.EventRecords);
+            Assert.Equal(("Element created", start), (record.Message, record.DateTime));
+            Assert.Same(record, Assert.Single(log.FindEventRecordsContainsMessage("created")));
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using Welletec.Polynom.Common.Extensions;
+using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
+using Welletec.Polynom.Wrapper.Tickets;
+using Welletec.Polynom.Wrapper.Tickets.Extensions.Model;
+
+namespace Welletec.Polynom.Wrappers.Tests;
+
+public class TicketsTests
+{
+    private static void Run(ITicket ticket, params string[] commands)
+    {
+        foreach (var name in commands)
+            ticket.Commands.Single(command => command.Name == name && command.CanExecute).Execute(name);
+    }
+
+    [Fact]
+    public void Tickets_are_created_commented_approved_and_rejected()
+    {
+        using var storage = new Storage();
+        Guid approvedId, rejectedId;
+        using (var space = SecurityTests.OpenSpace(storage))
+        using (var registry = TicketsModelRegistry.Create(space, new ObjectIdGenerator()))
+        using (var transaction = space.EnsureWrappersData(registry.PropertiesModelRegistry).TransactionManager.StartTransaction())
+        {
+            registry.PropertiesModelRegistry.SecurityModelRegistry.SecurityManager.LoginAnonymous();
+            var approved = registry.TicketsManager.CreateTicket("Parts/Bolts");
+            registry.TicketsManager.CreateTicketMessage(approved, TicketMessageType.None, "Check the thread", "Thread", DateTime.Now, false, null);
+            // Accepted, taken into work and the stage confirmed: the ticket completes.
+            Run(approved, "Принять", "Взять в работу", "Подтвердить");
+            Assert.Equal(TicketStatus.Completed, approved.Status);
+
+            var rejected = registry.TicketsManager.CreateTicket("Parts/Bolts");
+            Run(rejected, "Принять", "Взять в работу", "Отклонить");
+            Assert.Equal(TicketStatus.Rejected, rejected.Status);
+            (approvedId, rejectedId) = (approved.Id, rejected.Id);
+            transaction.Commit();
+        }
+
+        using (var space = SecurityTests.OpenSpace(storage))
+        using (var registry = TicketsModelRegistry.Create(space, new ObjectIdGenerator()))
+        {
+            var tickets = registry.TicketsManager.AllTickets;
+            var approved = tickets.Single(ticket => ticket.Id == approvedId);
+            Assert.Equal(TicketStatus.Completed, approved.Status);
+            Assert.Equal(["Check the thread"], approved.Comments.Select(message => message.Body));
+            Assert.Equal(TicketStatus.Rejected, tickets.Single(ticket => ticket.Id == rejectedId).Status);
+        }
+    }
+}
