@@ -14,16 +14,21 @@ public class TicketsTests
     }
 
     [Fact]
-    public void Tickets_are_created_commented_approved_and_rejected()
+    public void Tickets_are_created_commented_approved_rejected_and_logged()
     {
         using var storage = new Storage();
-        Guid approvedId, rejectedId;
+        Guid approvedId, rejectedId, elementId;
         using (var space = SecurityTests.OpenSpace(storage))
         using (var registry = TicketsModelRegistry.Create(space, new ObjectIdGenerator()))
         using (var transaction = space.EnsureWrappersData(registry.PropertiesModelRegistry).TransactionManager.StartTransaction())
         {
             registry.PropertiesModelRegistry.SecurityModelRegistry.SecurityManager.LoginAnonymous();
+            var references = registry.PropertiesModelRegistry.StandardReferencesPackageRegistry;
+            var element = references.CreateElement(references.CreateGroup(references.CreateCatalog(references.CreateReference("Parts"), "Main"), "Bolts"), "M8", 0);
+            elementId = element.Id;
             var approved = registry.TicketsManager.CreateTicket("Parts/Bolts");
+            // A completed ticket goes into the tickets log of the object it names.
+            approved.SetObjectLocation(element.Id.ToString(), "M8");
             registry.TicketsManager.CreateTicketMessage(approved, TicketMessageType.None, "Check the thread", "Thread", DateTime.Now, false, null);
             // Accepted, taken into work and the stage confirmed: the ticket completes.
             Run(approved, "Принять", "Взять в работу", "Подтвердить");
@@ -44,6 +49,8 @@ public class TicketsTests
             Assert.Equal(TicketStatus.Completed, approved.Status);
             Assert.Equal(["Check the thread"], approved.Comments.Select(message => message.Body));
             Assert.Equal(TicketStatus.Rejected, tickets.Single(ticket => ticket.Id == rejectedId).Status);
+            var element = registry.PropertiesModelRegistry.StandardReferencesPackageRegistry.GetClassificationItem(elementId);
+            Assert.Same(approved, Assert.Single(registry.TicketsManager.GetTicketsLog(element).CompletedTicketRecords).Ticket);
         }
     }
 }

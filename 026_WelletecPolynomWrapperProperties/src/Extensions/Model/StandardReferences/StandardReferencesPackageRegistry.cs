@@ -465,6 +465,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
 			{
 				{ "Id", id },
 				{ "Catalog", catalog?.Data },
+				// A root group is also its catalog's root node (Element.GetRealCatalog reads WhereRootNode).
+				{ "WhereRootNode", catalog?.Data },
 				{ "ParentNode", parentGroup?.Data }
 			};
 			var groupData = _objectManager.Create<GroupData>(CoreObjectStorageType.Persistent, props);
