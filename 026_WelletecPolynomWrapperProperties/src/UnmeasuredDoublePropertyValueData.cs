@@ -102,9 +102,8 @@ public class UnmeasuredDoublePropertyValueData : CoreObject, IUnmeasuredDoublePr
 
     public PropValueDoubleFormat FormatType
     {
-        // The stored value is an Int32; unboxing it straight into the enum works only while
-        // PropValueDoubleFormat has Int32 as its underlying type.
-        get { return (PropValueDoubleFormat)GetMemberValue( AttributeFormatType ); }
+        // The stored value is an Int32, unboxed as such before the conversion to the (UInt32) enum.
+        get { return (PropValueDoubleFormat)(Int32)GetMemberValue( AttributeFormatType ); }
         // Written as Int32 so the stored type matches what the getter unboxes; for example, a
         // format with numeric value 2 is stored as the Int32 2.
         set { SetMemberValue( AttributeFormatType, (Int32)value ); }

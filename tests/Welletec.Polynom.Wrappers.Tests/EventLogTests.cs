@@ -1,6 +1,7 @@
 using Welletec.Polynom.Common.Extensions;
 using Welletec.Polynom.Wrapper.EventLogRecords;
 using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model;
+using Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model.TreeView;
 using Welletec.Polynom.Wrapper.Tickets.Extensions.Model;
 
 namespace Welletec.Polynom.Wrappers.Tests;
@@ -32,6 +33,18 @@ public class EventLogTests
             var record = Assert.Single(group.EventRecords);
             Assert.Equal(("Element created", start), (record.Message, record.DateTime));
             Assert.Same(record, Assert.Single(log.FindEventRecordsContainsMessage("created")));
+
+            // The event log tree lists sessions under the root, then transactions, then records (captioned by message).
+            // Filtered by text, it keeps the matching record and its groups, and nothing for text no record starts with.
+            EventLogTree Tree(string text)
+            {
+                var tree = new EventLogTree(log, space.SubscriptionsManager, tickets.PropertiesModelRegistry);
+                tree.EventLogFilter.Filter(new EventLogTreeViewFilterInformation { Text = text });
+                return tree;
+            }
+            var node = Assert.Single(Assert.Single(Assert.Single(Tree("Element").RootNode.Children).Children).Children);
+            Assert.Equal((record, "Element created"), (node.InnerObject as IEventRecord, node.DisplayName));
+            Assert.Empty(Tree("Missing").RootNode.Children);
         }
     }
 }

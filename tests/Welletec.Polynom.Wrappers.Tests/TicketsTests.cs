@@ -1,4 +1,6 @@
 using Welletec.Polynom.Common.Extensions;
+using Welletec.Polynom.Common.Security;
+using Welletec.Polynom.Engine.Core.AccessControl.Exceptions;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
 using Welletec.Polynom.Wrapper.Tickets;
 using Welletec.Polynom.Wrapper.Tickets.Extensions.Model;
@@ -51,6 +53,39 @@ public class TicketsTests
             Assert.Equal(TicketStatus.Rejected, tickets.Single(ticket => ticket.Id == rejectedId).Status);
             var element = registry.PropertiesModelRegistry.StandardReferencesPackageRegistry.GetClassificationItem(elementId);
             Assert.Same(approved, Assert.Single(registry.TicketsManager.GetTicketsLog(element).CompletedTicketRecords).Ticket);
+        }
+    }
+
+    [Fact]
+    public void A_ticket_edit_the_rights_deny_is_refused_with_an_access_control_error()
+    {
+        using var storage = new Storage();
+        var hash = new PasswordHash("secret");
+        Guid ticketId;
+        using (var space = SecurityTests.OpenSpace(storage))
+        using (var registry = TicketsModelRegistry.Create(space, new ObjectIdGenerator()))
+        using (var transaction = space.EnsureWrappersData(registry.PropertiesModelRegistry).TransactionManager.StartTransaction())
+        {
+            var security = registry.PropertiesModelRegistry.SecurityModelRegistry;
+            security.SecurityManager.LoginAnonymous();
+            security.CreateUser("admin");
+            security.CreateRole("Engineers").Data.EnsureRoleUsers(security.CreateUser(Guid.NewGuid(), "ivan", hash).Data);
+            var ticket = registry.TicketsManager.CreateTicket("Parts/Bolts");
+            ticket.Name = "Check the thread";
+            ticketId = ticket.Id;
+            transaction.Commit();
+        }
+
+        using (var space = SecurityTests.OpenSpace(storage))
+        using (var registry = TicketsModelRegistry.Create(space, new ObjectIdGenerator()))
+        {
+            // Ivan is neither a tickets administrator nor the owner of the ticket's current lane.
+            registry.PropertiesModelRegistry.SecurityModelRegistry.SecurityManager.Login("ivan", hash);
+            var ticket = registry.TicketsManager.AllTickets.Single(t => t.Id == ticketId);
+            Assert.False(ticket.CanComment);
+            Assert.Throws<AccessControlException>(() => ticket.Name = "Renamed");
+            Assert.Throws<AccessControlException>(() => ticket.Priority = TicketPriority.High);
+            Assert.Equal("Check the thread", ticket.Name);
         }
     }
 }
