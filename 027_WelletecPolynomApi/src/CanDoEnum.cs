@@ -1,6 +1,6 @@
 namespace Welletec.Polynom.Api
 {
-    public enum CanDoEnum : uint
+    public enum CanDoEnum : byte
     {
         Yes = 0,
         No = 1,

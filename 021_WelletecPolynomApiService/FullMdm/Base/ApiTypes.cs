@@ -70,7 +70,7 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Base
                 name = name.Substring(0, tick);
             if (type.IsInterface && name.Length > 1 && name[0] == 'I' && char.IsUpper(name[1]))
                 name = name.Substring(1);
-            foreach (var suffix in new[] { "Impl", "Data", "Proxy" })
+            foreach (var suffix in new[] { "Impl", "Data", "Proxy", "Source" })
                 if (name.EndsWith(suffix, StringComparison.Ordinal) && Enum.IsDefined(typeof(ObjectType), name) == false)
                     name = name.Substring(0, name.Length - suffix.Length);
             return Enum.TryParse<ObjectType>(name, out var objectType) ? objectType : ObjectType.None;

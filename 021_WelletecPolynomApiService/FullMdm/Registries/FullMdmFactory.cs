@@ -68,6 +68,8 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Registries
 
         public ISessionObjects CreateSessionObjects(ApiObjectIdentifier identifier)
         {
+            // The registry's identifier stands for its session objects on the client.
+            identifier = ApiObjectIdentifier.Create(identifier.ObjectId, (int)ObjectType.SessionObjects);
             var sessionObjects = (ISessionObjects)NewApiObject(new SessionObjectsSource(_registry), typeof(ISessionObjects), identifier);
             _cache.Set(identifier, sessionObjects);
             return sessionObjects;

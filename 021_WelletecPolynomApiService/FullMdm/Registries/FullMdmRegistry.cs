@@ -133,6 +133,21 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Registries
 
         public IReadOnlyList<object> GetObjects(IEnumerable<ApiObjectIdentifier> objectIdentifiers) =>
             objectIdentifiers.Select(_registry.GetModelObject).Where(o => o != null).Cast<object>().ToList();
+
+        public object StartTransaction() => _registry.TransactionManager!.StartTransaction().Transaction;
+
+        public object CreateConcept(string name, string? code, Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.IConcept? superConcept,
+            string? description, Guid? id, ObjectStorageType storageType)
+        {
+            var concepts = Registry.ConceptsPackageRegistry;
+            var concept = superConcept == null ? concepts.CreateRootConcept(name)
+                : id is { } guid ? concepts.CreateConcept(superConcept, guid, name, code) : concepts.CreateConcept(superConcept, name, code);
+            if (superConcept == null && code != null)
+                concept.Code = code;
+            if (description != null)
+                concept.Description = description;
+            return concept;
+        }
     }
 
     /// <summary>

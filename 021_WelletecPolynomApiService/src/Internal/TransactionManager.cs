@@ -54,7 +54,7 @@ namespace Welletec.Polynom.Api.Service.Internal
             lock (_syncObj)
             {
                 // The new transaction is registered under the empty API identifier.
-                var res = _objectManager.EnsureObjectImpl<TransactionImpl>(ApiObjectIdentifier.Empty, Manager!.StartTransaction());
+                var res = _objectManager.EnsureObjectImpl<TransactionImpl>(ApiObjectIdentifier.Empty, _objectManager.FullMdmFactory.Create(Manager!.StartTransaction()));
                 _transactionLogger!.LogTransactionBeginning();
                 return res;
             }

@@ -122,11 +122,12 @@ namespace Welletec.Polynom.Api.Objects
                 return false;
             }
 
-            // Only Created, Modified and Deleted count as valid; every other state, including a
-            // default state, is invalid.
+            // Only Created, Current, Modified and Deleted count as valid; every other state,
+            // including a default state, is invalid.
             switch(InnerState)
             {
                 case ObjectState.Created:
+                case ObjectState.Current:
                 case ObjectState.Modified:
                 case ObjectState.Deleted:
                     return true;

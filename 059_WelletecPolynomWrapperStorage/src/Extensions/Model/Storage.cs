@@ -91,6 +91,46 @@ namespace Welletec.Polynom.Wrapper.Storage.Extensions.Model
 			}
 		}
 
+		/// <summary>
+		/// The component library of the API is the product model library.
+		/// </summary>
+		public string ComponentLibrary
+		{
+			get => ProductModelLibrary;
+			set => ProductModelLibrary = value;
+		}
+
+		public CanDoEnum AllowDuplicateNames
+		{
+			get => CanCreateClassificationItemDuplicate;
+			set => CanCreateClassificationItemDuplicate = value;
+		}
+
+		public CanDoEnum AllowPropertyDefinitionDuplicateNames
+		{
+			get => CanCreatePropertyDefinitionDuplicate;
+			set => CanCreatePropertyDefinitionDuplicate = value;
+		}
+
+		public bool RecalculateDoubleAfterMeasureUnitChanged
+		{
+			get => DoRecalculateDoubleAfterMeasureUnitChanged;
+			set => DoRecalculateDoubleAfterMeasureUnitChanged = value;
+		}
+
+		/// <summary>
+		/// Where the storage lives, from the driver of its object space.
+		/// </summary>
+		public string Server => Data.ObjectManager.ObjectSpace().Driver.DataSource;
+
+		public int Port => Data.ObjectManager.ObjectSpace().Driver.Port;
+
+		public string Database => Data.ObjectManager.ObjectSpace().Driver.InitialCatalog;
+
+		public string DbmsType => Data.ObjectManager.ObjectSpace().Driver.ProviderType.ToString();
+
+		public SimilarCharacters.ISimilarCharactersTable SimilarCharactersTable => _registry.SimilarCharactersTable;
+
 		public string ElementFactoryConnectionSettings
 		{
 			get => Data.ElementFactoryConnectionSettings;

@@ -1,0 +1,57 @@
+using Xunit;
+using Welletec.Polynom.Tools.Config;
+using Welletec.Polynom.Tools.Config.Factory;
+using Welletec.Polynom.Tools.User;
+
+namespace Welletec.Polynom.Api.Service.Tests;
+
+/// <summary>
+/// Sessions through 027's SessionFactory against the application server on loopback.
+/// </summary>
+public class SessionTests
+{
+    private static IServiceConnection Connect(Server server)
+    {
+        var connection = ServiceConnectionFactory.Create();
+        connection.Address = "127.0.0.1";
+        connection.Port = server.Port.ToString();
+        return connection;
+    }
+
+    [Fact]
+    public void Server_lists_its_storage_and_allows_anonymous_sessions()
+    {
+        using var server = new Server();
+        var definition = server.Definition(Connect(server));
+
+        Assert.True(SessionFactory.CanCreateAnonymous(definition, new SessionOptions()));
+    }
+
+    [Fact]
+    public void Unknown_user_is_refused_with_the_servers_error()
+    {
+        using var server = new Server();
+        var definition = server.Definition(Connect(server));
+
+        var error = Assert.Throws<FaultException>(() => SessionFactory.Create(UserAccount.Create("nobody", "wrong"), definition,
+            new SessionOptions(), ClientType.Client, false, SessionFactory.GetClientConnectionInfo()));
+        Assert.Contains("nobody", error.Message);
+    }
+
+    [Fact]
+    public void Anonymous_session_creates_two_concepts_and_reads_them_back()
+    {
+        using var server = new Server();
+        using var session = SessionFactory.CreateAnonymous(server.Definition(Connect(server)), new SessionOptions(), ClientType.Client, false);
+        var objects = session.Objects;
+
+        var transaction = objects.StartTransaction();
+        var pump = objects.CreateConcept("Pump", "P1");
+        var valve = objects.CreateConcept("Valve", "V1");
+        transaction.Commit();
+
+        Assert.Same(pump, objects.Get(pump.Identifier));
+        Assert.Same(valve, objects.Get(valve.Identifier));
+        Assert.NotEqual(pump.Identifier, valve.Identifier);
+    }
+}
