@@ -3,10 +3,13 @@
 #   ./build.sh          build Welletec.slnx
 #   ./build.sh test     build, start a throwaway PostgreSQL 15 on 127.0.0.1 (unless WELLETEC_TEST_PG is set), run all tests
 #   ./build.sh pg       only start the throwaway PostgreSQL and print its connection string (stop: ./build.sh pgstop)
+#   ./build.sh mq       only start the throwaway RabbitMQ broker on 127.0.0.1 and print its address (stop: ./build.sh mqstop)
 set -euo pipefail
 cd "$(dirname "$0")"
 PGPORT_TEST=${PGPORT_TEST:-55432}
 PGDIR=${PGDIR:-/tmp/welletec-pg}
+MQPORT_TEST=${MQPORT_TEST:-55682}
+MQDIR=${MQDIR:-/tmp/welletec-mq}
 
 pg_start() {
   local bin; bin=$(ls -d /usr/lib/postgresql/*/bin | sort -V | tail -n1)
@@ -23,12 +26,36 @@ pg_stop() {
   [ -d "$PGDIR/data" ] && "${run[@]}" "$bin/pg_ctl" -D "$PGDIR/data" -m fast stop >/dev/null 2>&1 || true
 }
 
+mq_env() {
+  export RABBITMQ_NODE_IP_ADDRESS=127.0.0.1 RABBITMQ_NODE_PORT=$MQPORT_TEST RABBITMQ_DIST_PORT=$((MQPORT_TEST + 1)) \
+    RABBITMQ_NODENAME=welletec$MQPORT_TEST@localhost RABBITMQ_MNESIA_BASE=$MQDIR/mnesia RABBITMQ_LOG_BASE=$MQDIR/log \
+    RABBITMQ_ENABLED_PLUGINS_FILE=$MQDIR/plugins ERL_EPMD_ADDRESS=127.0.0.1 HOME=$MQDIR \
+    RABBITMQ_SERVER_ADDITIONAL_ERL_ARGS="-kernel inet_dist_use_interface {127,0,0,1}"
+}
+mq_start() {
+  command -v rabbitmq-server >/dev/null || return 0
+  rm -rf "$MQDIR"; mkdir -p "$MQDIR/mnesia" "$MQDIR/log"; echo "[]." > "$MQDIR/plugins"
+  if [ "$(id -u)" = 0 ]; then chown -R rabbitmq: "$MQDIR"; fi
+  ( mq_env; setsid rabbitmq-server > "$MQDIR/server.log" 2>&1 & )
+  for _ in $(seq 60); do (exec 3<>/dev/tcp/127.0.0.1/$MQPORT_TEST) 2>/dev/null && break; sleep 1; done
+  export WELLETEC_TEST_RABBITMQ="amqp://guest:guest@127.0.0.1:$MQPORT_TEST/"
+}
+mq_stop() {
+  command -v rabbitmqctl >/dev/null || return 0
+  ( mq_env; rabbitmqctl -n "$RABBITMQ_NODENAME" stop >/dev/null 2>&1 ) || true
+}
+
 case "${1:-build}" in
   build) dotnet build Welletec.slnx -nologo -v:q ;;
   pg) pg_start; echo "$WELLETEC_TEST_PG" ;;
   pgstop) pg_stop ;;
+  mq) mq_start; echo "${WELLETEC_TEST_RABBITMQ:-}" ;;
+  mqstop) mq_stop ;;
   test)
-    if [ -z "${WELLETEC_TEST_PG:-}" ]; then pg_start; trap pg_stop EXIT; fi
+    stops=()
+    if [ -z "${WELLETEC_TEST_PG:-}" ]; then pg_start; stops+=(pg_stop); fi
+    if [ -z "${WELLETEC_TEST_RABBITMQ:-}" ]; then mq_start; stops+=(mq_stop); fi
+    trap 'for s in "${stops[@]}"; do $s; done' EXIT
     dotnet build Welletec.slnx -nologo -v:q
     log=$(mktemp); rc=0
     dotnet test Welletec.slnx --no-build -nologo -v:q -m:1 --logger "console;verbosity=minimal" 2>&1 | tee "$log" || rc=$?
