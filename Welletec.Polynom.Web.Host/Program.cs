@@ -29,7 +29,11 @@ if (!string.IsNullOrEmpty(configuration["WebDataPath"]))
 Welletec.Polynom.Common.Environment.FilesPath.EnsureDirectory();
 ApiServerConfiguration.Configure(configuration);
 
-builder.Services.AddControllers(options => options.InputFormatters.Add(new TextPlainInputFormatter()))
+builder.Services.AddControllers(options =>
+    {
+        options.InputFormatters.Add(new TextPlainInputFormatter());
+        options.ModelBinderProviders.Insert(0, new RequestInterfaceModelBinderProvider());
+    })
     .AddApplicationPart(typeof(RootController).Assembly)
     .AddApplicationPart(typeof(WebApiPluginController).Assembly)
     .AddApplicationPart(typeof(AuthController).Assembly)

@@ -1,6 +1,7 @@
 using System.Reflection;
 using System.Text.Json;
 using System.Text.Json.Serialization;
+using Microsoft.AspNetCore.Mvc.ModelBinding;
 
 namespace Welletec.Polynom.Web.Host;
 
@@ -22,7 +23,7 @@ public class RequestInterfaceConverterFactory : JsonConverterFactory
         (JsonConverter)Activator.CreateInstance(
             typeof(InterfaceConverter<>).MakeGenericType(typeToConvert), FindImplementation(typeToConvert))!;
 
-    private static Type FindImplementation(Type type)
+    internal static Type FindImplementation(Type type)
     {
         lock (Implementations)
         {
@@ -54,5 +55,36 @@ public class RequestInterfaceConverterFactory : JsonConverterFactory
 
         public override void Write(Utf8JsonWriter writer, T value, JsonSerializerOptions options) =>
             JsonSerializer.Serialize(writer, value, value.GetType(), options);
+    }
+}
+
+/// <summary>
+/// Binds an action parameter declared as one of the API's interfaces from the query string (the
+/// [FromQuery] requests) as the class the JSON reader takes for it.
+/// </summary>
+public class RequestInterfaceModelBinderProvider : IModelBinderProvider
+{
+    public IModelBinder GetBinder(ModelBinderProviderContext context)
+    {
+        var type = context.Metadata.ModelType;
+        if (context.BindingInfo.BindingSource != BindingSource.Query || !type.IsInterface
+            || type.Namespace?.StartsWith("Welletec.") != true || RequestInterfaceConverterFactory.FindImplementation(type) is not { } implementation)
+            return null;
+        var metadata = context.MetadataProvider.GetMetadataForType(implementation);
+        return new Binder(context.CreateBinder(metadata), metadata);
+    }
+
+    private sealed class Binder(IModelBinder inner, ModelMetadata metadata) : IModelBinder
+    {
+        public async Task BindModelAsync(ModelBindingContext bindingContext)
+        {
+            ModelBindingResult result;
+            using (bindingContext.EnterNestedScope(metadata, bindingContext.FieldName, bindingContext.ModelName, null))
+            {
+                await inner.BindModelAsync(bindingContext);
+                result = bindingContext.Result;
+            }
+            bindingContext.Result = result;
+        }
     }
 }

@@ -94,7 +94,8 @@ namespace Welletec.GARVANEX.MonitorService
 
             var writerProps = Props.FromFunc(ctx =>
             {
-                if (ctx.Message is Google.Protobuf.IMessage message)
+                // Terminated (a child writer has stopped) is a protobuf message too: it starts no writer.
+                if (ctx.Message is Google.Protobuf.IMessage message and not Terminated)
                 {
                     string name = message switch { REGISTER r => r.HostName, EVENT e => e.HostName, SYS_SETTINGS s => s.HostName, NETS_SETTINGS n => n.HostName, VIDEOS_SETTINGS v => v.HostName, INSTALLED_PRODUCTS i => i.HostName, _ => "" };
                     ctx.Spawn(Props.FromProducer(() => new MonitorMessageWriter(message, name, _loggerFactory)));
@@ -126,7 +127,17 @@ namespace Welletec.GARVANEX.MonitorService
             foreach (var (hostId, _) in Program._dbengine.GetAllSheduled())
                 _system.Root.Spawn(Props.FromProducer(() => new MonitorSheduleTaskSender(hostId, _loggerFactory)));
 
-            try { await Task.Delay(Timeout.Infinite, stoppingToken); }
+            // The console's ConsoleMonitorChecker counts the monitor as working while a MONITORCHECK reaches it between its
+            // 10-second checks.
+            var consoleChecker = PID.FromAddress(MonitorConsoleCallbackSender.ConsoleAddress, "$1/ConsoleMonitorChecker");
+            try
+            {
+                while (true)
+                {
+                    _system.Root.Send(consoleChecker, new MONITORCHECK());
+                    await Task.Delay(TimeSpan.FromSeconds(5), stoppingToken);
+                }
+            }
             catch (OperationCanceledException) { }
             await _system.Remote().ShutdownAsync();
             Program._dbengine.Dispose();

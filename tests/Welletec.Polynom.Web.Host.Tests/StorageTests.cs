@@ -3,9 +3,13 @@ using System.Net;
 using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Text.Json;
+using Welletec.Polynom.Api;
+using Welletec.Polynom.Engine.Concurrency.Session;
 using Welletec.Polynom.StorageService;
 using Welletec.Polynom.Tools;
 using Welletec.Polynom.Tools.Config;
+using Welletec.Polynom.Tools.Config.Factory;
+using Welletec.Polynom.Tools.User;
 using Xunit;
 
 namespace Welletec.Polynom.Web.Host.Tests;
@@ -163,6 +167,73 @@ public class StorageTests(HostFixture fixture) : IClassFixture<HostFixture>
         {
             Drop(source);
             Drop(target);
+        }
+    }
+
+    /// <summary>A client of the application server on the host's AppServer port, as 027's SessionFactory connects.</summary>
+    private SessionDefinition Definition(string storageId)
+    {
+        var connection = ServiceConnectionFactory.Create();
+        connection.Address = "127.0.0.1";
+        connection.Port = fixture.AppServerPort.ToString();
+        return SessionFactory.GetSessionDefinitions(connection).Single(d => d.StorageId == Guid.Parse(storageId));
+    }
+
+    [Fact]
+    public async Task ClientSessionsAreListedAndKilled()
+    {
+        var client = await SignedIn();
+        var catalog = NewCatalog();
+        try
+        {
+            var id = await CreateStorage(client, catalog);
+            await Post(client, "CreateBlank", new { storageId = id, initialCatalog = catalog });
+            const string sessions = "api/administrator/Session/";
+            async Task<JsonElement[]> All() =>
+                (await (await client.PostAsync(sessions + "GetAll?storageId=" + id, null)).Content.ReadFromJsonAsync<JsonElement[]>())!;
+
+            // A client logs in through the application server: the server's engine session on the storage is listed.
+            using var session = SessionFactory.CreateAnonymous(Definition(id), new SessionOptions(), ClientType.Client, false);
+            var sessionId = Assert.Single(await All()).GetProperty("id").GetString();
+            var byId = await client.PostAsync(sessions + $"GetById?storageId={id}&sessionId={sessionId}", null);
+            Assert.Equal(Environment.MachineName, (await byId.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("machineName").GetString());
+
+            (await client.PostAsync(sessions + $"Delete?storageId={id}&sessionId={sessionId}", null)).EnsureSuccessStatusCode();
+            Assert.Empty(await All());
+            Assert.Equal(HttpStatusCode.NotFound, (await client.PostAsync(sessions + $"GetById?storageId={id}&sessionId={sessionId}", null)).StatusCode);
+
+            // Sessions of processes that work on the storage directly: kill all ends them.
+            var direct = new SessionInfoRepository(DatabaseServiceFactory.CreateDriver(Database(catalog)));
+            direct.Open(SessionInfoFactory.Create(ConcurrencyMode.ReadWrite, "first"));
+            direct.Open(SessionInfoFactory.Create(ConcurrencyMode.ReadWrite, "second"));
+            Assert.Equal(2, (await All()).Length);
+            (await client.PostAsync(sessions + "DeleteAll?storageId=" + id, null)).EnsureSuccessStatusCode();
+            Assert.Empty(await All());
+        }
+        finally
+        {
+            Drop(catalog);
+        }
+    }
+
+    [Fact]
+    public async Task PolynomUserIsCreatedAndLogsIn()
+    {
+        var client = await SignedIn();
+        var catalog = NewCatalog();
+        try
+        {
+            var id = await CreateStorage(client, catalog);
+            await Post(client, "CreateBlank", new { storageId = id, initialCatalog = catalog });
+            await Post(client, "CreatePolynomUser", new { storageId = id, userName = "admin1", password = "Secret-2", confirmPassword = "Secret-2" });
+
+            using var session = SessionFactory.Create(UserAccount.Create("admin1", "Secret-2"), Definition(id), new SessionOptions(),
+                ClientType.Client, false, SessionFactory.GetClientConnectionInfo());
+            Assert.True(session.SecurityManager.CurrentUser.IsAdministrator);
+        }
+        finally
+        {
+            Drop(catalog);
         }
     }
 

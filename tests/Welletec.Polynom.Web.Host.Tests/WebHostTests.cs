@@ -1,20 +1,31 @@
 using System.Net;
+using System.Net.Sockets;
 using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Text;
 using System.Text.Json;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Welletec.Polynom.Api.Service.Remote;
+using Welletec.Polynom.Remote.Client.Tcp;
 using Xunit;
 
 namespace Welletec.Polynom.Web.Host.Tests;
 
-/// <summary>The web host in-process, its sign-in data and Polynom configuration files in a folder of its own.</summary>
+/// <summary>
+/// The web host in-process, its sign-in data and Polynom configuration files in a folder of its own, and the
+/// application server (021) on a free loopback port, which the host's AppServer setting names.
+/// </summary>
 public sealed class HostFixture : IDisposable
 {
+    private readonly CancellationTokenSource _stop = new();
+    private readonly TcpRpcServer _appServer;
+
     public string DataPath { get; } = Path.Combine(Path.GetTempPath(), "welletec_webhost_" + Guid.NewGuid().ToString("N"));
 
     public WebApplicationFactory<Program> Factory { get; }
+
+    public int AppServerPort { get; }
 
     public HostFixture()
     {
@@ -23,11 +34,24 @@ public sealed class HostFixture : IDisposable
         // The web API's user database path is fixed at first use: point it at this host's folder.
         Welletec.Polynom.Web.Api.Identity.Data.WebServerDbContext.DbPath =
             Path.Combine(Directory.CreateDirectory(Path.Combine(DataPath, "Auth")).FullName, "WebServerData.db");
-        Factory = new WebApplicationFactory<Program>().WithWebHostBuilder(b => b.UseEnvironment("Production"));
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        AppServerPort = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        _appServer = TcpRpcServer.Create("127.0.0.1", AppServerPort.ToString(), new ApiServersideClientFactory());
+        Task.Run(async () =>
+        {
+            while (!_stop.IsCancellationRequested)
+                await _appServer.ProcessConnection(_stop.Token);
+        });
+        Factory = new WebApplicationFactory<Program>().WithWebHostBuilder(b => b.UseEnvironment("Production")
+            .UseSetting("AppServer:Address", "127.0.0.1").UseSetting("AppServer:Port", AppServerPort.ToString()));
     }
 
     public void Dispose()
     {
+        _stop.Cancel();
+        _appServer.Dispose();
         Factory.Dispose();
         try { Directory.Delete(DataPath, true); } catch (IOException) { }
     }

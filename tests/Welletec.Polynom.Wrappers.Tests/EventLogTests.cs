@@ -47,4 +47,16 @@ public class EventLogTests
             Assert.Empty(Tree("Missing").RootNode.Children);
         }
     }
+
+    [Fact]
+    public void The_kinds_the_application_server_appended_have_message_texts()
+    {
+        // The application server formats a record's message from the kind's text; a kind without one throws.
+        var texts = new EventKindToMessagesMapper().EventByKindMessageFoundations;
+        Assert.All(Enum.GetValues<EventKind>().Where(kind => kind > EventKind.SimilarCharactersTablePropertyEditingError),
+            kind => Assert.True(texts.ContainsKey(kind), kind.ToString()));
+        Assert.Equal("Добавлен указанный концепт Part в группу Bolts", string.Format(texts[EventKind.AddAppointedConcept], "Bolts", "Part"));
+        Assert.Equal("Изменено свойство Name у схожих символов с a на b",
+            string.Format(texts[EventKind.SimilarCharactersPropertyEditing], "Name", "a", "b"));
+    }
 }

@@ -57,6 +57,40 @@ public class TicketsTests
     }
 
     [Fact]
+    public void Business_process_commands_return_resume_approve_and_cancel()
+    {
+        using var storage = new Storage();
+        using var space = SecurityTests.OpenSpace(storage);
+        using var registry = TicketsModelRegistry.Create(space, new ObjectIdGenerator());
+        using var transaction = space.EnsureWrappersData(registry.PropertiesModelRegistry).TransactionManager.StartTransaction();
+        registry.PropertiesModelRegistry.SecurityModelRegistry.SecurityManager.LoginAnonymous();
+        var ticket = registry.TicketsManager.CreateTicket("Parts/Bolts");
+        ticket.BusinessProcess.AddApprovementStage();
+        Assert.Equal(["Принять", "Отменить"], ticket.Commands.Select(command => command.Name));
+        Run(ticket, "Принять", "Взять в работу");
+
+        // A return (user task) keeps its comment; the initiator's confirm (a sequence flow) drops it and resumes the work.
+        Run(ticket, "Возврат");
+        Assert.Equal((TicketStatus.Returned, "Возврат"), (ticket.Status, ticket.SystemEvents.Last().Body.Split(Environment.NewLine).Last()));
+        Run(ticket, "Подтвердить");
+        Assert.Equal((TicketStatus.Active, "Подтвердить/Возврат/Отклонить"), (ticket.Status, string.Join("/", ticket.Commands.Select(command => command.Name))));
+        Assert.DoesNotContain("Подтвердить", ticket.SystemEvents.Last().Body);
+
+        // Into the added approval stage, returned from it to the executor, confirmed back (a sequence flow) and completed (a finish event).
+        Run(ticket, "Подтвердить", "Взять в работу", "Возврат");
+        Assert.Equal((TicketStatus.Returned, "Подтвердить/Возврат/Отклонить"), (ticket.Status, string.Join("/", ticket.Commands.Select(command => command.Name))));
+        Run(ticket, "Подтвердить");
+        Assert.Equal((TicketStatus.Active, "Подтвердить/Возврат"), (ticket.Status, string.Join("/", ticket.Commands.Select(command => command.Name))));
+        Run(ticket, "Подтвердить");
+        Assert.Equal(TicketStatus.Completed, ticket.Status);
+        Assert.Empty(ticket.Commands);
+
+        var canceled = registry.TicketsManager.CreateTicket("Parts/Bolts");
+        Run(canceled, "Отменить");
+        Assert.Equal(TicketStatus.Canceled, canceled.Status);
+    }
+
+    [Fact]
     public void A_ticket_edit_the_rights_deny_is_refused_with_an_access_control_error()
     {
         using var storage = new Storage();
@@ -83,6 +117,7 @@ public class TicketsTests
             registry.PropertiesModelRegistry.SecurityModelRegistry.SecurityManager.Login("ivan", hash);
             var ticket = registry.TicketsManager.AllTickets.Single(t => t.Id == ticketId);
             Assert.False(ticket.CanComment);
+            Assert.Equal([false, false], ticket.Commands.Select(command => command.CanExecute));
             Assert.Throws<AccessControlException>(() => ticket.Name = "Renamed");
             Assert.Throws<AccessControlException>(() => ticket.Priority = TicketPriority.High);
             Assert.Equal("Check the thread", ticket.Name);

@@ -46,6 +46,10 @@ public class ConsoleSupervisor : IActor
                         WithSenderMiddleware(ConsoleWorker.PropagateHeaders);
                     context.SpawnNamed(gssCheckerProps, "GSSCheckerSheduler");
 
+                    var monitorCheckerProps = Props.FromProducer(() => new ConsoleMonitorChecker(_workSpace, _loggerFactory)).
+                        WithChildSupervisorStrategy(new OneForOneStrategy(ConsoleMonitorCheckerStrategy.Decide, 0, null));
+                    context.SpawnNamed(monitorCheckerProps, "ConsoleMonitorChecker");
+
                     var agentProps = Props.FromProducer(() => new AgentSayMonitorActor()).
                             WithSenderMiddleware(ConsoleWorker.PropagateHeaders).
                             WithChildSupervisorStrategy(new OneForOneStrategy(ConsoleMessageDispatherStrategy.Decide, 0, null));

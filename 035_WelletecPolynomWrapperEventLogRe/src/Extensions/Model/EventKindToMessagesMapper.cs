@@ -31,6 +31,8 @@ namespace Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model
             // Gives the default kind an entry as well, so a record whose kind was never set can
             // still be looked up.
             _eventByKindMessageFoundations[EventKind.None] = EventLogRecordResources.None;
+            // A record written as plain text (the application server's own messages) is its one argument.
+            _eventByKindMessageFoundations[EventKind.EventUndefined] = "{0}";
             // Each session-mode change comes as a success/error pair, so a failed switch gets its
             // own message.
             _eventByKindMessageFoundations[EventKind.ExclusiveModeStart] = EventLogRecordResources.SessionSwitchedToExclusiveMode;
@@ -809,6 +811,13 @@ namespace Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model
             _eventByKindMessageFoundations[EventKind.SimilarCharactersTableCreatingError] = EventLogRecordResources.SimilarCharactersTableCreatingError;
             _eventByKindMessageFoundations[EventKind.SimilarCharactersTablePropertyEditing] = EventLogRecordResources.SimilarCharactersTablePropertyEditing;
             _eventByKindMessageFoundations[EventKind.SimilarCharactersTablePropertyEditingError] = EventLogRecordResources.SimilarCharactersTablePropertyEditingError;
+            // Every other kind that has a resource of its own name gets that text.
+            foreach (var kind in Enum.GetValues<EventKind>())
+            {
+                var text = EventLogRecordResources.ResourceManager.GetString(kind.ToString(), EventLogRecordResources.Culture);
+                if (text != null)
+                    _eventByKindMessageFoundations.TryAdd(kind, text);
+            }
         }
     }
 }

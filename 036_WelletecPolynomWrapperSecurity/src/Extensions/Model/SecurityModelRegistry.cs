@@ -250,9 +250,9 @@ namespace Welletec.Polynom.Wrapper.Security.Extensions.Model
         /// <inheritdoc />
         public IEnumerable<IUser> GetAllPersistentAdmins()
         {
-            // Only permanent users count as administrators here; users with another storage type
-            // are ignored even if IsAdministrator is set.
-            return AllUsers.Where(user => user.StorageType == CoreObjectStorageType.Permanent && user.IsAdministrator);
+            // Only persistent users (as CreateUser makes them) count as administrators here; users
+            // with another storage type are ignored even if IsAdministrator is set.
+            return AllUsers.Where(user => user.StorageType == CoreObjectStorageType.Persistent && user.IsAdministrator);
         }
 
         /// <inheritdoc />
@@ -640,13 +640,15 @@ namespace Welletec.Polynom.Wrapper.Security.Extensions.Model
         }
 
         /// <summary>
-        /// Creates the permanent user record and attaches exactly three additional option sets,
+        /// Creates the persistent user record and attaches exactly three additional option sets,
         /// notification, restricted list and ticket, in that order. Each creator builds its own
         /// option object; only its Data is added to the user's options.
         /// </summary>
         private IUser CreateUserBy(Dictionary<string, object> defaultParameters)
         {
-            var user = _objectManager.Create<UserData>(CoreObjectStorageType.Permanent, defaultParameters);
+            // Persistent, not Permanent: the engine refuses any change to a current permanent object, and
+            // roles, positions and the external sync treat permanent users as built-in accounts.
+            var user = _objectManager.Create<UserData>(CoreObjectStorageType.Persistent, defaultParameters);
             // These three Add calls assume the user data already has Options created with it; any
             // new kind of additional options must be added here too or new users will lack it.
             user.Options.AdditionalUserOptions.Add(_userNotificationOptionsCreator.CreateAdditionalUserOptions().Data);
@@ -672,15 +674,15 @@ namespace Welletec.Polynom.Wrapper.Security.Extensions.Model
 
         /// <summary>
         /// Decides the administrator flag for a new user: the user becomes an administrator only
-        /// when no permanent user with IsAdministrator set exists yet, so the first persisted login
+        /// when no persistent user with IsAdministrator set exists yet, so the first persisted login
         /// gets full rights and every later one starts as an ordinary user. The check reads
-        /// AllUsers, so a user created earlier in the same unit of work but not yet permanent may
+        /// AllUsers, so a user created earlier in the same unit of work but not yet in it may
         /// not count here.
         /// </summary>
         private Dictionary<string, object> GetDefaultParametersForUserCreation(Guid userId, string login)
         {
             var isAdmin = false;
-            // Any() over GetAllPersistentAdmins means one existing permanent administrator is
+            // Any() over GetAllPersistentAdmins means one existing persistent administrator is
             // enough to turn this off; deleting or demoting every administrator turns it back on
             // for the next created user.
             if (GetAllPersistentAdmins().Any() == false)
