@@ -35,10 +35,13 @@ namespace Welletec.Polynom.Engine.DataLayer
             return end != null && role.Owner.TryGetRole(end, out var toAssociationClass) ? toAssociationClass : role;
         }
 
-        /// <summary> A row fills these members: stored attributes and roles with their own OID/CID columns. </summary>
+        /// <summary>
+        /// A row fills these members: stored attributes and roles with their own OID/CID columns (an association
+        /// class's own end roles have them; a role toward the association class has not).
+        /// </summary>
         private static bool HasColumn(IRunTimeClassifierMember member) =>
             member.IsPersistent && !member.IsDerived &&
-            (member is not IRunTimeRole role || (!role.IsMultiple && role.AssociationClassInfo == null));
+            (member is not IRunTimeRole role || (!role.IsMultiple && (role.AssociationClassInfo == null || role.Kind != MultiplicityKind.ToAssociationClass)));
 
         /// <summary> The members a load of the class reads, with the extra members the caller asks for. </summary>
         public IEnumerable<IRunTimeClassifierMember> GetMembersForFullLoad(DataObjectLoadType loadType, IRunTimeClass cls,

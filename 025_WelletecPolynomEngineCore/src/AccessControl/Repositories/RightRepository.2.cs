@@ -424,8 +424,11 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Repositories
             {
                 Fetch(subjectId, obj.TypeId);
             }
-            
-            return SetRight(subjectId, obj.Identifier, right);
+
+            // A right the subject did not hold yet is new: it is recorded for saving.
+            var isNew = !_collection.TryGetRight(subjectId, obj.Identifier, out _);
+            var action = SetRight(subjectId, obj.Identifier, right);
+            return isNew && !right.IsAuto ? RepositoryTransactionAction.Creating : action;
         }
 
         #region Remove

@@ -1,0 +1,2 @@
+global using Welletec.Polynom.Engine;
+global using Welletec.Polynom.Tools.Extensions;
