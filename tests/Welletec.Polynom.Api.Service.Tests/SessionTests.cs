@@ -39,6 +39,26 @@ public class SessionTests
     }
 
     [Fact]
+    public void Password_login_after_the_user_is_created_and_wrong_password_refused()
+    {
+        using var server = new Server();
+        var definition = server.Definition(Connect(server));
+        // A blank storage has no users: the first one is created directly, as its administrator.
+        DirectlyUserCreationFactory.CreateUser("ivan", false, "secret", definition, "ivan", false, "secret");
+
+        using (var session = SessionFactory.Create(UserAccount.Create("ivan", "secret"), definition, new SessionOptions(),
+                   ClientType.Client, false, SessionFactory.GetClientConnectionInfo()))
+            Assert.Equal("ivan", session.SecurityManager.CurrentUser.Login);
+
+        var error = Assert.Throws<FaultException>(() => SessionFactory.Create(UserAccount.Create("ivan", "wrong"), definition,
+            new SessionOptions(), ClientType.Client, false, SessionFactory.GetClientConnectionInfo()));
+        // The wrapper's own refusal, as the server sends it.
+        var wrapperTexts = new System.Resources.ResourceManager("Welletec.Polynom.Wrapper.Security.Resources.StringResources",
+            typeof(Welletec.Polynom.Wrapper.Security.Extensions.Model.Exceptions.LoginOrPasswordAreIncorrectException).Assembly);
+        Assert.Equal(wrapperTexts.GetString("SecurityLoginOrPasswordAreIncorrectException"), error.Message);
+    }
+
+    [Fact]
     public void Anonymous_session_creates_two_concepts_and_reads_them_back()
     {
         using var server = new Server();

@@ -125,7 +125,7 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Base
                     return null;
             }
 
-            return WrapperCalls.Invoke(_factory, _wrapper, targetMethod, args);
+            return WrapperCalls.Invoke(_factory, _wrapper, targetMethod, args, this);
         }
 
         public override string ToString() => $"{ApiInterface.Name} {_identifier} over {_wrapper}";

@@ -3,6 +3,8 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
+using System.Threading;
 using Welletec.Polynom.Api;
 using Welletec.Polynom.Wrapper.FullMdm.Interfaces;
 
@@ -17,13 +19,46 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Base
     {
         private static readonly Assembly ApiAssembly = typeof(IApiObject).Assembly;
 
+        // With the server's own API interfaces of the scopes (IFullTextSearchScope...).
         private static readonly Dictionary<string, Type> ApiInterfaces = ApiAssembly.GetExportedTypes()
             .Where(t => t.IsInterface && t.Namespace == typeof(IApiObject).Namespace)
+            .Concat(typeof(IFullTextSearchScope).Assembly.GetExportedTypes().Where(t => t.IsInterface && t.Namespace == typeof(IFullTextSearchScope).Namespace && typeof(IApiObject).IsAssignableFrom(t)))
             .GroupBy(t => t.Name)
             .ToDictionary(g => g.Key, g => g.First());
 
         private static readonly ConcurrentDictionary<(Type, Type), Type?> ApiInterfaceCache = new();
         private static readonly ConcurrentDictionary<(Type, string), Type?> WrapperInterfaceCache = new();
+
+        private static readonly ModuleBuilder ViewModule = AssemblyBuilder
+            .DefineDynamicAssembly(new AssemblyName("Welletec.Polynom.Wrapper.FullMdm.Views"), AssemblyBuilderAccess.Run).DefineDynamicModule("Views");
+        private static readonly ConcurrentDictionary<(Type, Type), Type> ProxyInterfaceCache = new();
+        private static int _viewCount;
+
+        /// <summary>
+        /// The interface an API object's proxy implements: its API interface with the API mixins
+        /// (IAbleToHaveChangeableName, IAbleToHaveDescription...) that the wrapper carries by name and
+        /// the API interface lacks, which the server's implementation objects cast to.
+        /// </summary>
+        public static Type GetProxyInterface(Type wrapperType, Type apiInterface) =>
+            ProxyInterfaceCache.GetOrAdd((wrapperType, apiInterface), key =>
+            {
+                var mixins = key.Item1.GetInterfaces()
+                    .Select(t => t.Name.StartsWith("IAbleTo", StringComparison.Ordinal) && ApiInterfaces.TryGetValue(t.Name, out var api) ? api : null)
+                    .Where(t => t != null && !t.IsAssignableFrom(key.Item2))
+                    .Distinct()
+                    .ToList();
+                if (mixins.Count == 0)
+                    return key.Item2;
+                lock (ViewModule)
+                {
+                    var view = ViewModule.DefineType($"{key.Item2.Name}View{Interlocked.Increment(ref _viewCount)}",
+                        TypeAttributes.Public | TypeAttributes.Interface | TypeAttributes.Abstract);
+                    view.AddInterfaceImplementation(key.Item2);
+                    foreach (var mixin in mixins)
+                        view.AddInterfaceImplementation(mixin!);
+                    return view.CreateType();
+                }
+            });
 
         public static bool IsApiType(Type type) => type.Assembly == ApiAssembly;
 

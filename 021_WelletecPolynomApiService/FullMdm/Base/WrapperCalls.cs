@@ -22,7 +22,10 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Base
 
         private static readonly ConcurrentDictionary<(Type, string), MemberInfo[]> Members = new();
 
-        public static object? Invoke(FullMdmFactory factory, object target, MethodInfo apiMethod, object?[]? args)
+        // The wrapper's own exceptions reach the caller as they are thrown.
+        private const BindingFlags Unwrapped = BindingFlags.DoNotWrapExceptions;
+
+        public static object? Invoke(FullMdmFactory factory, object target, MethodInfo apiMethod, object?[]? args, object? apiObject = null)
         {
             args ??= Array.Empty<object?>();
             var name = apiMethod.Name;
@@ -36,17 +39,22 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Base
             if (apiMethod.IsSpecialName && (name.StartsWith("get_", StringComparison.Ordinal) || name.StartsWith("set_", StringComparison.Ordinal)))
             {
                 var property = FindProperty(target.GetType(), name.Substring(4), args.Length - (name[0] == 's' ? 1 : 0));
+                if (property == null && apiObject != null && FindServerForm(apiMethod) is { } serverAccessor)
+                    return serverAccessor.Invoke(null, Unwrapped, null, args.Prepend(apiObject).ToArray(), null);
                 if (property == null)
                     throw new NotSupportedException($"{target.GetType().Name} has no property {name.Substring(4)}.");
                 if (name[0] == 'g')
-                    return ToApi(factory, property.GetValue(target, ConvertArguments(property.GetIndexParameters(), args)), apiMethod.ReturnType);
+                    return ToApi(factory, property.GetValue(target, Unwrapped, null, ConvertArguments(property.GetIndexParameters(), args), null), apiMethod.ReturnType);
 
                 var indexArgs = args.Take(args.Length - 1).ToArray();
-                property.SetValue(target, ToWrapper(args[^1], property.PropertyType), ConvertArguments(property.GetIndexParameters(), indexArgs));
+                property.SetValue(target, ToWrapper(args[^1], property.PropertyType), Unwrapped, null, ConvertArguments(property.GetIndexParameters(), indexArgs), null);
                 return null;
             }
 
             var method = FindMethod(target.GetType(), apiMethod, args);
+            // A call the wrapper takes in another form goes through the server's form of it.
+            if (method == null && apiObject != null && FindServerForm(apiMethod) is { } serverForm)
+                return serverForm.Invoke(null, Unwrapped, null, args.Prepend(apiObject).ToArray(), null);
             if (method == null)
                 throw new NotSupportedException($"{target.GetType().Name} has no method {name} taking {args.Length} argument(s).");
 
@@ -55,7 +63,7 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Base
             for (var i = 0; i < parameters.Length; i++)
                 wrapperArgs[i] = i < args.Length ? ToWrapper(args[i], parameters[i].ParameterType) : parameters[i].DefaultValue;
 
-            var result = method.Invoke(target, wrapperArgs);
+            var result = method.Invoke(target, Unwrapped, null, wrapperArgs, null);
 
             // Out and ref results go back to the caller's array in API form.
             var apiParameters = apiMethod.GetParameters();
@@ -73,7 +81,7 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Base
         {
             var property = FindProperty(target.GetType(), name, 0)
                            ?? throw new NotSupportedException($"{target.GetType().Name} has no property {name}.");
-            return (T)ToApi(factory, property.GetValue(target), typeof(T))!;
+            return (T)ToApi(factory, property.GetValue(target, Unwrapped, null, null, null), typeof(T))!;
         }
 
         /// <summary>
@@ -83,7 +91,7 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Base
         {
             var property = FindProperty(target.GetType(), name, 0)
                            ?? throw new NotSupportedException($"{target.GetType().Name} has no property {name}.");
-            property.SetValue(target, ToWrapper(value, property.PropertyType));
+            property.SetValue(target, ToWrapper(value, property.PropertyType), Unwrapped, null, null, null);
         }
 
         /// <summary>
@@ -97,7 +105,7 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Base
                              .FirstOrDefault()
                          ?? throw new NotSupportedException($"{target.GetType().Name} has no method {name} taking {args.Length} argument(s).");
             var parameters = method.GetParameters();
-            var result = method.Invoke(target, args.Select((a, i) => ToWrapper(a, parameters[i].ParameterType)).ToArray());
+            var result = method.Invoke(target, Unwrapped, null, args.Select((a, i) => ToWrapper(a, parameters[i].ParameterType)).ToArray(), null);
             return method.ReturnType == typeof(void) ? default! : (T)ToApi(factory, result, typeof(T))!;
         }
 
@@ -106,6 +114,16 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Base
                 new[] { key.Item1 }.Concat(key.Item1.GetInterfaces())
                     .SelectMany(t => t.GetMember(key.Item2, InstanceMembers))
                     .ToArray());
+
+        /// <summary>
+        /// The member of <see cref="Welletec.Polynom.Api.Service.ApiObjectCreateMembers"/> taking the API
+        /// method's arguments after the API object.
+        /// </summary>
+        private static MethodInfo? FindServerForm(MethodInfo apiMethod) =>
+            typeof(Welletec.Polynom.Api.Service.ApiObjectCreateMembers).GetMethods(BindingFlags.Public | BindingFlags.Static)
+                .FirstOrDefault(m => m.Name == apiMethod.Name && m.GetParameters() is { } parameters &&
+                                     parameters[0].ParameterType.IsAssignableFrom(apiMethod.DeclaringType) &&
+                                     parameters.Skip(1).Select(p => p.ParameterType).SequenceEqual(apiMethod.GetParameters().Select(p => p.ParameterType)));
 
         private static PropertyInfo? FindProperty(Type type, string name, int indexCount) =>
             GetMembers(type, name).OfType<PropertyInfo>()
@@ -152,7 +170,7 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Base
                     var value = ToWrapperValue(args[i]);
                     if (value == null || parameterType.IsInstanceOfType(value))
                         score += 2;
-                    else if (parameterType.IsEnum && value is Enum || IsConvertible(value, parameterType) || value is IEnumerable)
+                    else if (parameterType.IsEnum && value is Enum || IsConvertible(value, parameterType) || value is IEnumerable and not string)
                         score += 1;
                     else
                     {

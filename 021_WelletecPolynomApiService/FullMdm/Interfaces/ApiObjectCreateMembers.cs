@@ -8,7 +8,7 @@ namespace Welletec.Polynom.Api.Service
     /// wrapper's call followed by setting the values the wrapper's call does not take. The wrappers
     /// create objects with their own storage type, so the storage type sent is not used.
     /// </summary>
-    public static class ApiObjectCreateMembers
+    public static partial class ApiObjectCreateMembers
     {
         /// <summary>
         /// Writes the member the getter reads (named by the getter's text, as in x => x.Name) only
@@ -20,6 +20,40 @@ namespace Welletec.Polynom.Api.Service
             if (System.Collections.Generic.EqualityComparer<TValue>.Default.Equals(getter(apiObject), value))
                 return;
             apiObject.SetWrapperValue(getterText.Substring(getterText.LastIndexOf('.') + 1).Trim(), value);
+        }
+
+        extension(IConcept apiObject)
+        {
+            public IConcept CreateSubConcept(string name, string code, string description, Guid? id, ObjectStorageType storageType)
+            {
+                var concept = id.HasValue ? apiObject.CallWrapper<IConcept>("CreateSubConcept", id.Value, name, code)
+                    : apiObject.CallWrapper<IConcept>("CreateSubConcept", name, code);
+                if (description != null)
+                    concept.SetWrapperValue("Description", description);
+                return concept;
+            }
+        }
+
+        extension(IPropDefGroupOwner apiObject)
+        {
+            public IPropDefGroup CreatePropDefGroup(string name, Guid? id, ObjectStorageType storageType) =>
+                id.HasValue ? apiObject.CallWrapper<IPropDefGroup>("CreatePropertyDefinitionCatalogNode", id.Value, name)
+                    : apiObject.CallWrapper<IPropDefGroup>("CreatePropertyDefinitionCatalogNode", name);
+        }
+
+        extension(IPropDefGroup apiObject)
+        {
+            /// <summary>
+            /// Property definitions are made by the wrappers' registry, in the group given.
+            /// </summary>
+            public IStringPropertyDefinition CreateStringPropertyDefinition(string name, string code, string description, Guid? id, ObjectStorageType storageType)
+            {
+                var definition = apiObject.GetRegistry().PropertyDefinitionsPackageRegistry.CreateStringPropertyDefinition(id ?? CombGuidHelper.NewGuid(),
+                    apiObject.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions.IPropDefGroup>(), name, code);
+                if (description != null)
+                    definition.Description = description;
+                return apiObject.ToApiObject<IStringPropertyDefinition>(definition);
+            }
         }
 
         extension(IFormulaCatalog apiObject)
@@ -55,6 +89,57 @@ namespace Welletec.Polynom.Api.Service
         {
             public IFormula CopyTo(IFormulaGroup formulaGroup, string nameOfCopy) =>
                 apiObject.CallWrapper<IFormula>("CopyTo", formulaGroup, nameOfCopy);
+        }
+
+        extension(IContract apiObject)
+        {
+            /// <summary>
+            /// The wrapper gives the new source an identifier of its own.
+            /// </summary>
+            public IPropertySource CreatePropertySource(IPropertyDefinition definition, Guid? id, ObjectStorageType storageType) =>
+                apiObject.CallWrapper<IPropertySource>("CreatePropertySource", definition, storageType);
+        }
+
+        extension(IPropertyValueData apiObject)
+        {
+            public PropertyType Type => apiObject.CallWrapper<PropertyType>("GetPropertyValueType");
+
+            public bool IsNull => apiObject.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IPropertyValue>()?.ToProxy().IsNull ?? true;
+        }
+
+        extension(IPropertyDefinition apiObject)
+        {
+            /// <summary>
+            /// The owner's wrapper assigns values; a null contract is the owner's own concept.
+            /// </summary>
+            public IPropertyValue AssignPropertyValue(IPropertyValueOwner owner, IContract contract, IPropertyValueData data) =>
+                owner.CallWrapper<IPropertyValue>("AssignPropertyValue", apiObject, contract, data);
+        }
+
+        extension(IReference apiObject)
+        {
+            public ICatalog CreateCatalog(string name, int? iconCode, bool? isEntry, Guid? id, ObjectStorageType storageType)
+            {
+                var catalog = id.HasValue ? apiObject.CallWrapper<ICatalog>("CreateCatalog", id.Value, name) : apiObject.CallWrapper<ICatalog>("CreateCatalog", name);
+                if (iconCode.HasValue)
+                    catalog.SetWrapperValue("IconCode", iconCode.Value);
+                if (isEntry.HasValue)
+                    catalog.SetWrapperValue("IsEntry", isEntry.Value);
+                return catalog;
+            }
+        }
+
+        extension(ICatalog apiObject)
+        {
+            public IGroup CreateGroup(string name, bool? isEntry, int? iconCode, Guid? id, ObjectStorageType storageType)
+            {
+                var group = id.HasValue ? apiObject.CallWrapper<IGroup>("CreateGroup", id.Value, name) : apiObject.CallWrapper<IGroup>("CreateGroup", name);
+                if (isEntry.HasValue)
+                    group.SetWrapperValue("IsEntry", isEntry.Value);
+                if (iconCode.HasValue)
+                    group.SetWrapperValue("IconCode", iconCode.Value);
+                return group;
+            }
         }
 
         extension(IGroup apiObject)

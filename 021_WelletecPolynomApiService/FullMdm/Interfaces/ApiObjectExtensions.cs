@@ -28,6 +28,18 @@ namespace Welletec.Polynom.Api.Service
             AsProxy(apiObject).CallWrapper<T>(name, args);
 
         /// <summary>
+        /// The wrappers' registry of the session the in-process API object belongs to.
+        /// </summary>
+        internal static Welletec.Polynom.Wrapper.Properties.Extensions.Model.IPropertiesModelRegistry GetRegistry(this object apiObject) =>
+            AsProxy(apiObject).Factory.Registry.PropertiesModelRegistry;
+
+        /// <summary>
+        /// The API object of the same session for a wrapper object.
+        /// </summary>
+        internal static T ToApiObject<T>(this object apiObject, object? wrapper) =>
+            wrapper == null ? default! : (T)AsProxy(apiObject).Factory.Create(wrapper, typeof(T));
+
+        /// <summary>
         /// The protection check the server's session gives the wrappers' copy operations.
         /// </summary>
         internal static Welletec.Polynom.Wrapper.Common.Extensions.Model.ICheckProtectionCallback CheckProtectionCallback(this object apiObject) =>

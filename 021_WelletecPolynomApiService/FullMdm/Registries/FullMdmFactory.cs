@@ -37,6 +37,8 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Registries
             _cache = cache;
         }
 
+        internal FullMdmRegistry Registry => _registry;
+
         public Func<bool> GetCheckLinkScopesFunc { get; set; } = () => true;
 
         public Func<ICheckProtectionCallback> CheckProtectionCallbackFunc { get; set; } = () => null!;
@@ -61,7 +63,7 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Registries
 
         private IApiObject NewApiObject(object wrapper, Type apiInterface, ApiObjectIdentifier identifier)
         {
-            var apiObject = (ApiObjectProxy)DispatchProxy.Create(apiInterface, typeof(ApiObjectProxy));
+            var apiObject = (ApiObjectProxy)DispatchProxy.Create(ApiTypes.GetProxyInterface(wrapper.GetType(), apiInterface), typeof(ApiObjectProxy));
             apiObject.Init(this, wrapper, apiInterface, identifier);
             return (IApiObject)apiObject;
         }

@@ -104,7 +104,7 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Registries
     /// What the session's objects API reads: the catalogs and collections of the wrapper
     /// registries and the objects by identifier.
     /// </summary>
-    internal sealed class SessionObjectsSource
+    internal sealed partial class SessionObjectsSource
     {
         private readonly FullMdmRegistry _registry;
 
@@ -123,13 +123,45 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Registries
 
         public object AllConcepts => Registry.ConceptsPackageRegistry.AllConcepts;
 
+        public object RootConcepts => Registry.ConceptsPackageRegistry.ConceptManager.RootConcepts;
+
         public object AllPropertyDefinitions => Registry.PropertyDefinitionsPackageRegistry.AllPropertyDefinitions;
 
         public object AllLinkDefinitions => Registry.LinksPackageRegistry.AllLinkDefinitions;
 
         public object AllMeasureEntities => Registry.MeasurementsModelRegistry.AllMeasureEntities;
 
+        public object AllReferences => Registry.StandardReferencesPackageRegistry.AllStandardReferencesCollection;
+
         public object? Get(ApiObjectIdentifier objectIdentifier) => _registry.GetModelObject(objectIdentifier);
+
+        /// <summary>
+        /// The object of the identifier among every kind of object that has one.
+        /// </summary>
+        public object? Get<T>(Guid objectId) =>
+            Registry.GetAbleToHaveIdObject(objectId, Welletec.Polynom.Wrapper.Common.IAbleToHaveIdDataProxy.RunTimeInterface().Implementors);
+
+        /// <summary>
+        /// The owners of the property values the text is found in, from the full-text index the session
+        /// loaded (LoadFullTextIndexAsync); none before it is loaded.
+        /// </summary>
+        public object Search(string searchText) =>
+            (_registry.OperationManager as ObjectManager)?.SearchEngineImpl is { } searchEngine
+                ? searchEngine.GetFullTextSearchScope(searchText)
+                : new FullTextSearchScope(Registry, Array.Empty<KeyValuePair<Welletec.Polynom.Engine.Common.Identificable.CoreObjectIdentifier, Welletec.Polynom.Engine.Common.Identificable.CoreObjectIdentifier>>());
+
+        public object CreateReference(string name, int? iconCode, Guid? id, ObjectStorageType storageType, Guid? documentCatalogId, Guid? viewpointCatalogId)
+        {
+            var references = Registry.StandardReferencesPackageRegistry;
+            var reference = id is { } guid ? references.CreateReference(guid, name) : references.CreateReference(name);
+            if (iconCode.HasValue)
+                reference.IconCode = iconCode.Value;
+            if (documentCatalogId is { } documentCatalog)
+                reference.CreateDocumentCatalog(documentCatalog);
+            if (viewpointCatalogId is { } viewpointCatalog)
+                reference.CreateViewpointCatalog(viewpointCatalog);
+            return reference;
+        }
 
         public IReadOnlyList<object> GetObjects(IEnumerable<ApiObjectIdentifier> objectIdentifiers) =>
             objectIdentifiers.Select(_registry.GetModelObject).Where(o => o != null).Cast<object>().ToList();
@@ -173,6 +205,12 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Registries
         public ClientType ClientType { get; set; }
 
         public ISessionObjects Objects => _registry.SessionObjects;
+
+        /// <summary>
+        /// The server's own load of the full-text index, run when the client starts the operation.
+        /// </summary>
+        public object LoadFullTextIndexAsync() =>
+            new Welletec.Polynom.Api.Service.Implementations.Operations.LoadFullTextIndexAsyncOperationImpl((ObjectManager)_registry.OperationManager);
 
         public ISecurityManager SecurityManager => _registry.SecurityManager;
 

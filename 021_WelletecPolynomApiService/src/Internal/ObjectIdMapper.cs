@@ -310,6 +310,8 @@ namespace Welletec.Polynom.Api.Service.Internal
                     return ApiObjectIdentifier.Empty;
                 case IApiEntity apiEntity:
                     return apiEntity.Identifier;
+                case Implementations.Operations.AsyncOperationImpl operation:
+                    return operation.Id;
                 case IIdentificable identificable:
                     return GetApiIdentifier(identificable);
                 case Welletec.Polynom.Wrapper.FullMdm.Interfaces.IWrapperHolder { Wrapper: IIdentificable wrapper }:

@@ -13,7 +13,9 @@ namespace Welletec.Polynom.Api.Enums
 		Disconnected = 9,
 		PermissionDenied = 10,
 		// Members the application server's callers use (ObjectInfo packs a state in four bits, so unused codes up to 15).
-		Transient = 11,
+		// The server's data objects (scopes, trees, conditions): current for the client, which takes only
+		// Created, Current, Modified and Deleted objects as valid.
+		Transient = Current,
 		Detached = 12,
 		New = 13,
 		Editing = 14,

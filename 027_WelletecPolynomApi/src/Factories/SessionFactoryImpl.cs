@@ -69,11 +69,10 @@ namespace Welletec.Polynom.Api.Factories
         {
             var definition = new SessionDefinition(sessionDefinition);
             using var proxyClient = CreateProxyClient(definition.Connection);
-            // The creating user's password is sent only as a hash made with the server's parameters.
+            // The creating user's password is sent only as a new salted hash: the server sets it as that user's password.
             var creatingUserPasswordHash = creatingUserIsWindowsAuthorization
                 ? new PasswordHash()
-                : UserAccount.CreateSafeCopy(UserAccount.Create(creatingUserLogin, creatingUserPassword),
-                    proxyClient.GetPasswordHashInfo(creatingUserLogin)).PasswordHash;
+                : new PasswordHash(creatingUserPassword);
             proxyClient.CreateUserDirectly(GetClientConnectionInfo(), login, isWindowsAuthorization, password, definition,
                 creatingUserLogin, creatingUserIsWindowsAuthorization, creatingUserPasswordHash);
         }

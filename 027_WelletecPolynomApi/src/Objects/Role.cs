@@ -7,7 +7,7 @@ namespace Welletec.Polynom.Api.Objects
     /// Proxy for a role. Name, users and positions are fetched on demand, and membership changes go
     /// to the server as remote calls.
     /// </summary>
-    internal class Role : SecurityAccessSubject, IRole
+    internal class Role : SecurityAccessSubject, IRole, IAbleToHaveChangeableName, IAbleToHaveName
     {
         private string _name;
         private ManagedApiCollection _users;

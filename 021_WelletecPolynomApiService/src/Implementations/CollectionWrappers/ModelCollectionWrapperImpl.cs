@@ -26,7 +26,8 @@ internal struct ItemsRange
 /// Wraps a model collection; every read first calls Invalidate, so a derived collection is
 /// recalculated before it is read.
 /// </summary>
-internal class ModelCollectionWrapperImpl<T> : CollectionWrapperImpl where T : IIdentificable
+// The items of the in-process API's collections are API objects, identificable at run time only.
+internal class ModelCollectionWrapperImpl<T> : CollectionWrapperImpl where T : class
 {
     private readonly IModelCollection<T> _modelCollection;
 
@@ -49,7 +50,7 @@ internal class ModelCollectionWrapperImpl<T> : CollectionWrapperImpl where T : I
     public override bool Contains(CoreObjectIdentifier objectId)
     {
         Invalidate();
-        return _modelCollection.Any(o => CoreObjectIdentifier.Create(o).Equals(objectId));
+        return _modelCollection.OfType<IIdentificable>().Any(o => CoreObjectIdentifier.Create(o).Equals(objectId));
     }
 
     public override bool Any()

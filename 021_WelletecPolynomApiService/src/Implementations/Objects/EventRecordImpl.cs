@@ -195,7 +195,10 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
             if (Meta.EventRecord.LoggedObjectId.Match(index))
             {
-                value = this.ObjectManager.ApiObjectIdentifierConverter.CreateApiObjectIdentifier(this.EventRecord.LoggedObjectId);
+                // The wrapper record keeps the logged object's class and object numbers.
+                var record = this.EventRecord.GetWrapper<Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model.IEventRecord>();
+                value = this.ObjectManager.ApiObjectIdentifierConverter.CreateApiObjectIdentifier(this.ObjectManager.ObjectIdMapper.ToFullMdmApiObjectIdentifier(
+                    Welletec.Polynom.Engine.Common.Identificable.CoreObjectIdentifier.Create(record.LoggedTypeId, record.LoggedObjectId)));
 
                 return true;
             }

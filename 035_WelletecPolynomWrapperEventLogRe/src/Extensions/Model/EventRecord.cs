@@ -46,7 +46,8 @@ public class EventRecord : ModelObject, IEventRecord
 
     public int UserId => UserIdMember.Value;
 
-    public IUser User => _registry.TicketsModelRegistry.PropertiesModelRegistry.SecurityModelRegistry.GetUser(UserId);
+    // An anonymous session's records carry no user (id 0).
+    public IUser User => UserId == 0 ? null : _registry.TicketsModelRegistry.PropertiesModelRegistry.SecurityModelRegistry.GetUser(UserId);
 
     public DateTime DateTime
     {

@@ -29,7 +29,8 @@ public abstract class TimedRecordsGroup : RecordsGroup, ITimedRecordsGroup
 
     public int UserId => UserIdMember.Value;
 
-    public IUser User => Registry.TicketsModelRegistry.PropertiesModelRegistry.SecurityModelRegistry.GetUser(UserId);
+    // An anonymous session's records carry no user (id 0).
+    public IUser User => UserId == 0 ? null : Registry.TicketsModelRegistry.PropertiesModelRegistry.SecurityModelRegistry.GetUser(UserId);
 
     protected abstract int DeriveUserId();
 

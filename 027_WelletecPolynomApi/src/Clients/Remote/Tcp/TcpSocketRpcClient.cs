@@ -37,5 +37,11 @@ namespace Welletec.Polynom.Api.Clients.Remote.Tcp
 
             SetSocket(socket);
         }
+
+        /// <summary>
+        /// A connection the server has closed (readable with nothing to read) counts as dropped, so the
+        /// pool discards it instead of sending the next request into it.
+        /// </summary>
+        public override bool Connected => base.Connected && !(ExternSocket.Poll(0, SelectMode.SelectRead) && ExternSocket.Available == 0);
     }
 }

@@ -1,0 +1,70 @@
+using Xunit;
+using Welletec.Polynom.Tools.Config.Factory;
+
+namespace Welletec.Polynom.Api.Service.Tests;
+
+/// <summary>
+/// Tickets and the event log through 027's SessionFactory against the application server on loopback.
+/// </summary>
+public class TicketsEventLogTests
+{
+    private static ISession Open(Server server)
+    {
+        var connection = ServiceConnectionFactory.Create();
+        connection.Address = "127.0.0.1";
+        connection.Port = server.Port.ToString();
+        return SessionFactory.CreateAnonymous(server.Definition(connection), new SessionOptions(), ClientType.Client, false);
+    }
+
+    [Fact]
+    public void Ticket_on_an_element_is_commented_completed_and_read_from_its_tickets_log()
+    {
+        using var server = new Server();
+        using var session = Open(server);
+        var objects = session.Objects;
+        var tickets = objects.TicketsManager;
+        var transaction = objects.StartTransaction();
+        var element = objects.CreateReference("Parts").CreateCatalog("Main").CreateGroup("Bolts").CreateElement("M8");
+        var ticket = tickets.CreateTicket("Parts/Bolts");
+        ticket.Name = "Check the thread";
+        ticket.SetObjectLocation(element.Id.ToString(), "M8");
+        tickets.CreateTicketMessage(ticket, TicketMessageType.None, "The thread is worn", "Thread", DateTime.Now, false, null);
+        // Accepted, taken into work and confirmed: the ticket's business process completes.
+        foreach (var name in new[] { "Принять", "Взять в работу", "Подтвердить" })
+            ticket.Commands.Single(command => command.Name == name).Execute(name);
+        transaction.Commit();
+
+        Assert.Equal(TicketStatus.Completed, ticket.Status);
+        Assert.Equal(["The thread is worn"], ticket.Comments.ToList().Select(message => message.Body.Value));
+        Assert.Contains(ticket, tickets.AllTickets.ToList());
+        var record = Assert.Single(tickets.GetTicketsLog(element).CompletedTicketRecords.ToList());
+        Assert.Equal((ticket, "Check the thread"), (record.Ticket, record.TicketName));
+    }
+
+    [Fact]
+    public void Event_log_holds_each_sessions_transactions_and_records()
+    {
+        using var server = new Server();
+        ApiObjectIdentifier pump;
+        using (var first = Open(server))
+        {
+            var transaction = first.Objects.StartTransaction();
+            var concept = first.Objects.CreateConcept("Pump", "P1");
+            first.Objects.EventLogRoot.AddRecord("Pump checked", EventRecordType.Event, concept);
+            transaction.Commit();
+            pump = concept.Identifier;
+        }
+
+        using var session = Open(server);
+        var root = session.Objects.EventLogRoot;
+        // The server's event logger keeps a group for each session (the first one closed) and one for
+        // the first session's transaction, which holds the record of the concept.
+        var sessions = root.SessionRecordsGroups.ToList();
+        Assert.Equal(2, sessions.Count);
+        Assert.Contains(sessions, group => group.SessionResult == SessionRecordsGroupResult.Opened);
+        var closed = Assert.Single(sessions, group => group.SessionResult == SessionRecordsGroupResult.Closed);
+        var record = Assert.Single(Assert.Single(closed.TransactionRecordsGroups.ToList()).EventRecords.ToList());
+        Assert.Equal(("Pump checked", EventRecordType.Event, pump), (record.Message, record.Type, record.LoggedObjectId));
+        Assert.Same(record, Assert.Single(root.FindEventRecordsContainsMessage("Pump").ToList()));
+    }
+}
