@@ -24,7 +24,14 @@ public class TicketsEventLogTests
         var objects = session.Objects;
         var tickets = objects.TicketsManager;
         var transaction = objects.StartTransaction();
-        var element = objects.CreateReference("Parts").CreateCatalog("Main").CreateGroup("Bolts").CreateElement("M8");
+        var group = objects.CreateReference("Parts").CreateCatalog("Main").CreateGroup("Bolts");
+        var element = group.CreateElement("M8");
+        // The group's own accountable-users settings, with an approvement stage.
+        var settings = tickets.GetAccountableUsersSettingsFor(group);
+        settings.IsOverriden = true;
+        settings.CreateApprovementStage("Review");
+        Assert.True(settings.IsOverriden);
+        Assert.Equal(["Review"], settings.ApprovementStages.ToList().Select(stage => stage.Name));
         var ticket = tickets.CreateTicket("Parts/Bolts");
         ticket.Name = "Check the thread";
         ticket.SetObjectLocation(element.Id.ToString(), "M8");
@@ -36,7 +43,7 @@ public class TicketsEventLogTests
 
         Assert.Equal(TicketStatus.Completed, ticket.Status);
         Assert.Equal(["The thread is worn"], ticket.Comments.ToList().Select(message => message.Body.Value));
-        Assert.Contains(ticket, tickets.AllTickets.ToList());
+        Assert.Contains(ticket, tickets.AllTicketsCategory.Tickets.ToList());
         var record = Assert.Single(tickets.GetTicketsLog(element).CompletedTicketRecords.ToList());
         Assert.Equal((ticket, "Check the thread"), (record.Ticket, record.TicketName));
     }
@@ -63,8 +70,23 @@ public class TicketsEventLogTests
         Assert.Equal(2, sessions.Count);
         Assert.Contains(sessions, group => group.SessionResult == SessionRecordsGroupResult.Opened);
         var closed = Assert.Single(sessions, group => group.SessionResult == SessionRecordsGroupResult.Closed);
-        var record = Assert.Single(Assert.Single(closed.TransactionRecordsGroups.ToList()).EventRecords.ToList());
+        var transactionGroup = Assert.Single(closed.TransactionRecordsGroups.ToList());
+        Assert.Equal(TransactionRecordsGroupResult.Commited, transactionGroup.TransactionResult);
+        var record = Assert.Single(transactionGroup.EventRecords.ToList());
         Assert.Equal(("Pump checked", EventRecordType.Event, pump), (record.Message, record.Type, record.LoggedObjectId));
         Assert.Same(record, Assert.Single(root.FindEventRecordsContainsMessage("Pump").ToList()));
+
+        // The event log tree shows the sessions, their transactions and the records.
+        var tree = session.Objects.CreateEventLogTree();
+        var sessionNode = Assert.Single(tree.RootNode.Children.ToList(), node => ReferenceEquals(node.NodeObject, closed));
+        var transactionNode = Assert.Single(sessionNode.Children.ToList());
+        var recordNode = Assert.Single(transactionNode.Children.ToList());
+        Assert.Equal(("Pump checked", 0), (recordNode.DisplayName, recordNode.GetIndex()));
+        Assert.Same(recordNode, transactionNode.FindNode(record));
+
+        // Logging is switched off once the session's transaction is over.
+        session.Objects.StartTransaction().Commit();
+        root.IsLoggingEnabled = false;
+        Assert.False(root.IsLoggingEnabled);
     }
 }

@@ -36,14 +36,14 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Base
 
         /// <summary>
         /// The interface an API object's proxy implements: its API interface with the API mixins
-        /// (IAbleToHaveChangeableName, IAbleToHaveDescription...) that the wrapper carries by name and
+        /// (IAbleToHaveChangeableName, IAbleToHaveDescription..., IConceptAppointer) that the wrapper carries by name and
         /// the API interface lacks, which the server's implementation objects cast to.
         /// </summary>
         public static Type GetProxyInterface(Type wrapperType, Type apiInterface) =>
             ProxyInterfaceCache.GetOrAdd((wrapperType, apiInterface), key =>
             {
                 var mixins = key.Item1.GetInterfaces()
-                    .Select(t => t.Name.StartsWith("IAbleTo", StringComparison.Ordinal) && ApiInterfaces.TryGetValue(t.Name, out var api) ? api : null)
+                    .Select(t => (t.Name.StartsWith("IAbleTo", StringComparison.Ordinal) || t.Name == "IConceptAppointer") && ApiInterfaces.TryGetValue(t.Name, out var api) ? api : null)
                     .Where(t => t != null && !t.IsAssignableFrom(key.Item2))
                     .Distinct()
                     .ToList();

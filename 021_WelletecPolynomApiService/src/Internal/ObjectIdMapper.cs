@@ -71,7 +71,7 @@ namespace Welletec.Polynom.Api.Service.Internal
                 { ObjectType.Concept, ConceptData.RunTimeClass().ShortClassId },
                 { ObjectType.Group, GroupData.RunTimeClass().ShortClassId },
                 { ObjectType.Catalog, CatalogData.RunTimeClass().ShortClassId },
-                { ObjectType.TreeNode, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.TreeNode)) },
+                { ObjectType.TreeNode, objectIdGenerator.EnsureTypeId("TreeElement") },
                 { ObjectType.ClassificationTree, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.ClassificationTree)) },
                 { ObjectType.PropDefClassificationTree, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.PropDefClassificationTree) ) },
                 { ObjectType.LinkDefClassificationTree, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.LinkDefClassificationTree)) },
@@ -230,6 +230,8 @@ namespace Welletec.Polynom.Api.Service.Internal
                 { ObjectType.TicketConceptAppointer, TicketConceptAppointerData.RunTimeClass().ShortClassId },
                 { ObjectType.TicketsLog, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.TicketsLog)) },
                 { ObjectType.TicketsLogRecord, TicketsLogRecordData.RunTimeClass().ShortClassId },
+                { ObjectType.TicketsCategory, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.TicketsCategory)) },
+                { ObjectType.TicketMigrationManager, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.TicketMigrationManager)) },
 
                 { ObjectType.SimilarCharactersTable, SimilarCharactersTableData.RunTimeClass().ShortClassId },
                 { ObjectType.SimilarCharacters, SimilarCharactersData.RunTimeClass().ShortClassId },

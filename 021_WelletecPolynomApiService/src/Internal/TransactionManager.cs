@@ -54,7 +54,8 @@ namespace Welletec.Polynom.Api.Service.Internal
             lock (_syncObj)
             {
                 // The new transaction is registered under the empty API identifier.
-                var res = _objectManager.EnsureObjectImpl<TransactionImpl>(ApiObjectIdentifier.Empty, _objectManager.FullMdmFactory.Create(Manager!.StartTransaction()));
+                var res = _objectManager.EnsureObjectImpl<TransactionImpl>(ApiObjectIdentifier.Empty, ((Welletec.Polynom.Wrapper.FullMdm.Registries.FullMdmFactory)_objectManager.FullMdmFactory).Create(
+                    new Welletec.Polynom.Wrapper.FullMdm.Registries.TransactionSource((Welletec.Polynom.Wrapper.FullMdm.Registries.FullMdmRegistry)_objectManager.FullMdmRegistry, Manager!.StartTransaction()), typeof(ITransaction)));
                 _transactionLogger!.LogTransactionBeginning();
                 return res;
             }

@@ -6,7 +6,8 @@ namespace Welletec.Polynom.Engine.Core.Entity
 {
     /// <summary>
     /// Lays out the tables of the model's persistent classes: one table per class named after its
-    /// persistent name, keyed by OID, with a column per persistent attribute, an OID/CID pair per
+    /// persistent name, keyed by OID, then ISPERMANENT (column 1 in every table, as the object
+    /// select and the bulk insert expect), a column per persistent attribute, an OID/CID pair per
     /// single-valued role and an INDEX column per ordered end; an association class table holds
     /// the OID/CID pairs of both ends.
     /// </summary>
@@ -30,14 +31,11 @@ namespace Welletec.Polynom.Engine.Core.Entity
 
                 var table = schema.CreateTable(cls.PersistentName);
                 table.CreatePrimaryKey(table.CreateColumn("OID", DbType.Int32, false));
+                table.CreateColumn("ISPERMANENT", DbType.Boolean, false);
                 if (cls.IsAssociation && cls.Association != null)
                 {
                     AddEnd(table, cls.Association.EndA);
                     AddEnd(table, cls.Association.EndB);
-                }
-                else
-                {
-                    table.CreateColumn("ISPERMANENT", DbType.Boolean, false);
                 }
 
                 foreach (var member in cls.AllMembers.Where(m => m.IsPersistent && !m.IsDerived))

@@ -15,7 +15,7 @@ namespace Welletec.Polynom.Api.Objects
 	/// call RequestData and setters call SendData with the same field by ref. SetValue and GetValue
 	/// map metadata indexes onto those fields.
 	/// </summary>
-	internal class Concept: ApiObject, IConcept
+	internal class Concept: ApiObject, IConcept, IAbleToHaveChangeableName, IAbleToHaveId
 	{
 		private string _name;
 		private string _code;

@@ -13,7 +13,7 @@ namespace Welletec.Polynom.Api.Objects
 	/// Abstract proxy for a filter condition that also acts as a property-owner scope. Subclasses
 	/// add their own members on top of Enabled and Id.
 	/// </summary>
-	internal abstract class Condition: ApiObject, ICondition
+	internal abstract class Condition: ApiObject, ICondition, IAbleToHaveId
 	{
 		private bool _enabled;
 		private Guid _id;

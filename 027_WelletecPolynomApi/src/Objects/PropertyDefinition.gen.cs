@@ -12,7 +12,7 @@ namespace Welletec.Polynom.Api.Objects
     /// <summary>
     /// Определение свойства объектов в справочнике
     /// </summary>
-    internal abstract class PropertyDefinition: ApiObject, IPropertyDefinition
+    internal abstract class PropertyDefinition: ApiObject, IPropertyDefinition, IAbleToHaveChangeableName, IAbleToHaveId
     {
         //ВНИМАНИЕ! Этот код сгенерирован автоматически! Не редактируйте его вручную. Щелкните правой кнопкой в файле модели на диаграмме и выберите свойство "Generate code..."
         

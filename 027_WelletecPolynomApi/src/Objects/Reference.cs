@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace Welletec.Polynom.Api.Objects
 {
-    internal class Reference : ApiObject, IReference
+    internal class Reference : ApiObject, IReference, IAbleToHaveId
     {
         #region Members
 

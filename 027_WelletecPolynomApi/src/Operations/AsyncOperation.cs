@@ -27,6 +27,9 @@ namespace Welletec.Polynom.Api.Operations
 
         public event NotifyAsyncOperationEventHandler Finish;
 
+        /// <summary>An operation's data carries no object state: it is valid while it has its client.</summary>
+        public override bool IsValid() => InnerProxyClient != null;
+
         public static bool OperationIsDone(AsyncOperationState state)
         {
             return state is AsyncOperationState.Aborted or AsyncOperationState.SuccessfullyFinished or AsyncOperationState.Error;

@@ -352,6 +352,14 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
         }
 
         /// <summary>
+        /// A column of a table the select joins is named by the join's alias, as its FROM entry is.
+        /// </summary>
+        private static ColumnInfo ColumnOf(ISqlSelectBuilder selectBuilder, IColumn column) =>
+            selectBuilder.Joins.FirstOrDefault(join => ReferenceEquals(join.JoinedTable, column.Table)) is { } joined
+                ? joined.GetColumnInfo(column.Name)
+                : new ColumnInfo(column);
+
+        /// <summary>
         /// Построить условия поискового запроса (WHERE)
         /// </summary>
         /// <param name="command">Команда, в которую будут помещены параметры</param>
@@ -429,11 +437,11 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
                         // These conditions are added to the outer select's WHERE with And, not to
                         // sqlSearchConditionTree with logicalOperator.
                         selectBuilder.Where.ConditionTree
-                            .Add(LogicalOperator.And, new ColumnInfo(oidColumn), ComparisonMethod.Inside)
+                            .Add(LogicalOperator.And, ColumnOf(selectBuilder, oidColumn), ComparisonMethod.Inside)
                             .Value = identifiersList.Select(t => (object)t.ObjectId).ToList();
 
                         selectBuilder.Where.ConditionTree
-                            .Add(LogicalOperator.And, new ColumnInfo(cidColumn), ComparisonMethod.Inside)
+                            .Add(LogicalOperator.And, ColumnOf(selectBuilder, cidColumn), ComparisonMethod.Inside)
                             .Value = new List<object>(){identifiersList.First().TypeId};
                     }
                     else
@@ -446,9 +454,9 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
                         _virtualTables.Add(virtualTable);
 
                         var oidTableId = selectBuilder.Joins.Add(virtualTable, JoinType.Inner);
-                        oidTableId.ConditionTree.Add(LogicalOperator.And, new ColumnInfo(oidColumn),
+                        oidTableId.ConditionTree.Add(LogicalOperator.And, ColumnOf(selectBuilder, oidColumn),
                             ComparisonMethod.Equal, new ColumnInfo(virtualTable.GetColumnInfo(oidColumn.Name).Column));
-                        oidTableId.ConditionTree.Add(LogicalOperator.And, new ColumnInfo(cidColumn),
+                        oidTableId.ConditionTree.Add(LogicalOperator.And, ColumnOf(selectBuilder, cidColumn),
                             ComparisonMethod.Equal, new ColumnInfo(virtualTable.GetColumnInfo(cidColumn.Name).Column));
 
                         // The table is filled through the command's connection and transaction
@@ -463,7 +471,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
                     // and only a CoreObjectIdentifier value is accepted.
                     var oidKey = oidColumn.Name + parameterIndex;
 
-                    var conditionOid = sqlSearchConditionTree.Add(logicalOperator, new ColumnInfo(oidColumn),
+                    var conditionOid = sqlSearchConditionTree.Add(logicalOperator, ColumnOf(selectBuilder, oidColumn),
                         condition.ComparisonMethod, oidKey);
                     conditionOid.IgnoreCase = condition.IgnoreCase;
 
@@ -475,7 +483,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
 
                     var cidKey = cidColumn.Name + parameterIndex;
 
-                    var conditionCid = sqlSearchConditionTree.Add(logicalOperator, new ColumnInfo(cidColumn),
+                    var conditionCid = sqlSearchConditionTree.Add(logicalOperator, ColumnOf(selectBuilder, cidColumn),
                         condition.ComparisonMethod, cidKey);
                     conditionCid.IgnoreCase = condition.IgnoreCase;
                     conditionCid.Value = value.TypeId;
@@ -504,7 +512,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
                         // column name.
                         var key = oidColumn.Name + parameterIndex;
 
-                        var conditionOid = sqlSearchConditionTree.Add(LogicalOperator.And, new ColumnInfo(oidColumn),
+                        var conditionOid = sqlSearchConditionTree.Add(LogicalOperator.And, ColumnOf(selectBuilder, oidColumn),
                             condition.ComparisonMethod, key);
                         conditionOid.IgnoreCase = condition.IgnoreCase;
                         conditionOid.Value = CoreObject.CalculateHash(hashAttr, bytes);
@@ -516,7 +524,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
                     // Binding happens later in SetParameterCondition.
                     oidColumn = table.Columns[runTimeAttribute.PersistentName];
                     var key = oidColumn.Name + parameterIndex;
-                    var condition1 = sqlSearchConditionTree.Add(logicalOperator, new ColumnInfo(oidColumn),
+                    var condition1 = sqlSearchConditionTree.Add(logicalOperator, ColumnOf(selectBuilder, oidColumn),
                         condition.ComparisonMethod, key);
                     condition1.IgnoreCase = condition.IgnoreCase;
                     condition1.Value = condition.Value;

@@ -141,9 +141,10 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager.Mapper
                         case IRunTimeAttribute attribute:
                         {
                             // Always-fetch attributes are included in every load type. Other
-                            // attributes are included only on a Normal load, and only when they
-                            // are not delayed-fetch.
-                            if (!attribute.IsAlwaysFetch && (loadType != DataObjectLoadType.Normal || attribute.IsDelayedFetch))
+                            // attributes are included only on a Normal load (Unchanged reads the
+                            // stored row as it is, for the callers that read values off the data),
+                            // and only when they are not delayed-fetch.
+                            if (!attribute.IsAlwaysFetch && (loadType is not (DataObjectLoadType.Normal or DataObjectLoadType.Unchanged) || attribute.IsDelayedFetch))
                             {
                                 break;
                             }
