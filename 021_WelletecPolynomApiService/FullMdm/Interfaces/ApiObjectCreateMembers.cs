@@ -1,5 +1,6 @@
 using System;
 using Welletec.Polynom.Common.Helpers;
+using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
 
 namespace Welletec.Polynom.Api.Service
 {
@@ -53,6 +54,103 @@ namespace Welletec.Polynom.Api.Service
                 if (description != null)
                     definition.Description = description;
                 return apiObject.ToApiObject<IStringPropertyDefinition>(definition);
+            }
+
+            public IIntegerPropertyDefinition CreateIntegerPropertyDefinition(string name, string code, string description, Guid? id, ObjectStorageType storageType) => apiObject.CreatePropertyDefinition<IIntegerPropertyDefinition>(PropertyDefinitionType.Integer, name, code, description, id);
+
+            public IDoublePropertyDefinition CreateDoublePropertyDefinition(string name, string code, IMeasureEntity measureEntity, string description, Guid? id, ObjectStorageType storageType)
+            {
+                var definition = apiObject.CreatePropertyDefinition<IDoublePropertyDefinition>(PropertyDefinitionType.Double, name, code, description, id);
+                if (measureEntity != null)
+                    definition.SetWrapperValue("MeasureEntity", measureEntity);
+                return definition;
+            }
+
+            public IBooleanPropertyDefinition CreateBooleanPropertyDefinition(string name, string code, string description, Guid? id, ObjectStorageType storageType) => apiObject.CreatePropertyDefinition<IBooleanPropertyDefinition>(PropertyDefinitionType.Boolean, name, code, description, id);
+
+            public IColorPropertyDefinition CreateColorPropertyDefinition(string name, string code, string description, Guid? id, ObjectStorageType storageType) => apiObject.CreatePropertyDefinition<IColorPropertyDefinition>(PropertyDefinitionType.Color, name, code, description, id);
+
+            public IOpticPropertyDefinition CreateOpticPropertyDefinition(string name, string code, string description, Guid? id, ObjectStorageType storageType) => apiObject.CreatePropertyDefinition<IOpticPropertyDefinition>(PropertyDefinitionType.Optical, name, code, description, id);
+
+            public IBinaryPropertyDefinition CreateBinaryPropertyDefinition(string name, string code, string description, Guid? id, ObjectStorageType storageType) => apiObject.CreatePropertyDefinition<IBinaryPropertyDefinition>(PropertyDefinitionType.Binary, name, code, description, id);
+
+            public IImagePropertyDefinition CreateImagePropertyDefinition(string name, string code, string description, Guid? id, ObjectStorageType storageType) => apiObject.CreatePropertyDefinition<IImagePropertyDefinition>(PropertyDefinitionType.Image, name, code, description, id);
+
+            public IRtfPropertyDefinition CreateRtfPropertyDefinition(string name, string code, string description, Guid? id, ObjectStorageType storageType) => apiObject.CreatePropertyDefinition<IRtfPropertyDefinition>(PropertyDefinitionType.Rtf, name, code, description, id);
+
+            public IDateTimePropertyDefinition CreateDateTimePropertyDefinition(string name, string code, string description, Guid? id, ObjectStorageType storageType) => apiObject.CreatePropertyDefinition<IDateTimePropertyDefinition>(PropertyDefinitionType.DateTime, name, code, description, id);
+
+            public IGuidPropertyDefinition CreateGuidPropertyDefinition(string name, string code, string description, Guid? id, ObjectStorageType storageType) => apiObject.CreatePropertyDefinition<IGuidPropertyDefinition>(PropertyDefinitionType.Guid, name, code, description, id);
+
+            public IEnumBoolPropertyDefinition CreateEnumBoolPropertyDefinition(string name, string code, string description, Guid? id, ObjectStorageType storageType) => apiObject.CreatePropertyDefinition<IEnumBoolPropertyDefinition>(PropertyDefinitionType.EnumBool, name, code, description, id);
+
+            public IEnumDoublePropertyDefinition CreateEnumDoublePropertyDefinition(string name, string code, string description, Guid? id, ObjectStorageType storageType) => apiObject.CreatePropertyDefinition<IEnumDoublePropertyDefinition>(PropertyDefinitionType.EnumDouble, name, code, description, id);
+
+            public IEnumIntPropertyDefinition CreateEnumIntPropertyDefinition(string name, string code, string description, Guid? id, ObjectStorageType storageType) => apiObject.CreatePropertyDefinition<IEnumIntPropertyDefinition>(PropertyDefinitionType.EnumInt, name, code, description, id);
+
+            public IEnumStringPropertyDefinition CreateEnumStringPropertyDefinition(string name, string code, string description, Guid? id, ObjectStorageType storageType) => apiObject.CreatePropertyDefinition<IEnumStringPropertyDefinition>(PropertyDefinitionType.EnumString, name, code, description, id);
+
+            public ITablePropertyDefinition CreateTablePropertyDefinition(string name, string code, string description, Guid? id, ObjectStorageType storageType) => apiObject.CreatePropertyDefinition<ITablePropertyDefinition>(PropertyDefinitionType.Table, name, code, description, id);
+
+            /// <summary>
+            /// Enum and set definitions get their items in the order given.
+            /// </summary>
+            public IEnumPropertyDefinition CreateEnumPropertyDefinition(string name, string code, string description, System.Collections.Generic.IEnumerable<string> items, Guid? id, ObjectStorageType storageType) =>
+                AddItems(apiObject.CreatePropertyDefinition<IEnumPropertyDefinition>(PropertyDefinitionType.Enum, name, code, description, id), items);
+
+            public ISetPropertyDefinition CreateSetPropertyDefinition(string name, string code, string description, System.Collections.Generic.IEnumerable<string> items, Guid? id, ObjectStorageType storageType) =>
+                AddItems(apiObject.CreatePropertyDefinition<ISetPropertyDefinition>(PropertyDefinitionType.Set, name, code, description, id), items);
+
+            /// <summary>
+            /// A definition of the given kind made by the wrappers' registry in the group, as the API object T.
+            /// </summary>
+            private T CreatePropertyDefinition<T>(PropertyDefinitionType type, string name, string code, string description, Guid? id)
+            {
+                var definition = apiObject.GetRegistry().PropertyDefinitionsPackageRegistry.CreatePropertyDefinition(id ?? CombGuidHelper.NewGuid(),
+                    apiObject.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitions.IPropDefGroup>(), type, name, code);
+                if (description != null)
+                    definition.Description = description;
+                return apiObject.ToApiObject<T>(definition);
+            }
+        }
+
+        private static T AddItems<T>(T definition, System.Collections.Generic.IEnumerable<string>? items) where T : class
+        {
+            foreach (var item in items ?? [])
+                definition.CallWrapper<object>("AddItem", item);
+            return definition;
+        }
+
+        extension(IProperty apiObject)
+        {
+            /// <summary>
+            /// The wrapper's property is not stored: its session identifier (type and number) makes its Id.
+            /// </summary>
+            public Guid Id => apiObject.GetWrapper<Welletec.Polynom.Engine.Common.Interfaces.IIdentificable>() is { } property
+                ? new Guid(property.ObjectId, property.TypeId, 0, new byte[8]) : Guid.Empty;
+        }
+
+        extension(IDoublePropertyValueData apiObject)
+        {
+            /// <summary>
+            /// The wrapper's kind of double value: the mode of the same name.
+            /// </summary>
+            public DoublePropertyMode Mode => apiObject.GetWrapperValue<DoublePropertyMode>("Kind");
+        }
+
+        extension(IPropertyOwner apiObject)
+        {
+            /// <summary>
+            /// An own property is the owner's value under the own concept: the definition's default value.
+            /// </summary>
+            public void CreateOwnProperty(IPropertyDefinition propertyDefinition) =>
+                apiObject.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IPropertyValueOwner>()!.AssignPropertyValue(propertyDefinition.WrapperPropertyDefinition, null,
+                    propertyDefinition.WrapperPropertyDefinition!.CreateDefaultPropertyValueProxy());
+
+            public void CreateOwnProperties(System.Collections.Generic.IEnumerable<IPropertyDefinition> propertyDefinitions)
+            {
+                foreach (var propertyDefinition in propertyDefinitions)
+                    apiObject.CreateOwnProperty(propertyDefinition);
             }
         }
 

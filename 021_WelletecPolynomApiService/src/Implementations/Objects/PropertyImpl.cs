@@ -189,6 +189,16 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             return false;
         }
         /// <summary>
+        /// The wrapper's property tells of a new value only as a change of the whole property.
+        /// </summary>
+        protected override void OnEventProcessing(IPublisher publisher, ISubscriber subscriber, SubscriptionInfo info, Event anEvent)
+        {
+            base.OnEventProcessing(publisher, subscriber, info, anEvent);
+            if (anEvent is Wrapper.Common.Extensions.Model.Events.ObjectChangedEvent)
+                EmitPropertyEvents(Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties.PropertyValueDifference.PropValue);
+        }
+
+        /// <summary>
         /// Sends the client the fields a change of the property's snapshot touched.
         /// </summary>
         public void EmitPropertyEvents(Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties.PropertyValueDifference difference)

@@ -101,7 +101,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
 
         public ISetPropertyDefinitionItem AddItem(string item)
         {
-            return ((ISetPropertyDefinition) this).AddItem(item);
+            return (ISetPropertyDefinitionItem) base.AddItem(item);
         }
 
         /// <summary>
