@@ -711,7 +711,8 @@ namespace Welletec.Polynom.Engine.Concurrency
             {
                 ReadUpdatePackages(false);
 
-                var concurrencyItems = GetObjectSpaces(ConcurrencyMode.ReadWrite);
+                // An ExclusiveRead space (the full-text index) only reads, and is refreshed with them.
+                var concurrencyItems = GetObjectSpaces(ConcurrencyMode.ReadWrite).Concat(GetObjectSpaces(ConcurrencyMode.ExclusiveRead)).ToList();
                 Parallel.ForEach(concurrencyItems, concurrencyItem =>
                 {
                     try
@@ -820,7 +821,7 @@ namespace Welletec.Polynom.Engine.Concurrency
         /// <param name="item">Элемент управления конкурентностью.</param>
         public void Update(IConcurrencyItem item)
         {
-            if (!item.IsReadWrite || IsExclusiveMode)
+            if ((!item.IsReadWrite && item.ConcurrencyMode != ConcurrencyMode.ExclusiveRead) || IsExclusiveMode)
             {
                 return;
             }
@@ -1172,6 +1173,8 @@ namespace Welletec.Polynom.Engine.Concurrency
                 var sessions = concurrencyMode == ConcurrencyMode.ReadWrite
                     ? SessionInfoRepository.GetActiveSessions(info => info.ConcurrencyMode == concurrencyMode)
                     : GetObjectSpaces(concurrencyMode).Select(t => t.SessionInfo).ToList();
+                // An ExclusiveRead space applies the packages of every mode, so it holds back their clearing too.
+                sessions.AddRange(GetObjectSpaces(ConcurrencyMode.ExclusiveRead).Select(t => t.SessionInfo));
 
                 sessionIds = new HashSet<Guid>(sessions.Select(t => t.Id));
                 if (sessions.Count == 0)

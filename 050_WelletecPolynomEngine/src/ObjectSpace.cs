@@ -177,12 +177,13 @@ namespace Welletec.Polynom.Engine
         /// <inheritdoc />
         public override bool Update(UpdatePackage? updatePackage, bool force)
         {
-            // Returns false (not applied) when the space is disposed, read-only or in exclusive
-            // mode; a null package counts as applied and returns true.
+            // Returns false (not applied) when the space is disposed, read-only (an ExclusiveRead
+            // space, which only reads, is still refreshed) or in exclusive mode; a null package
+            // counts as applied and returns true.
             if (IsDisposed)
                 return false;
 
-            if (!IsReadWrite)
+            if (!IsReadWrite && ConcurrencyMode != ConcurrencyMode.ExclusiveRead)
                 return false;
 
             if (IsExclusiveMode)

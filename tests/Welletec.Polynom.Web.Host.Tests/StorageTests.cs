@@ -192,21 +192,38 @@ public class StorageTests(HostFixture fixture) : IClassFixture<HostFixture>
             async Task<JsonElement[]> All() =>
                 (await (await client.PostAsync(sessions + "GetAll?storageId=" + id, null)).Content.ReadFromJsonAsync<JsonElement[]>())!;
 
-            // A client logs in through the application server: the server's engine session on the storage is listed.
+            // Two clients log in through the application server: each client session is listed under its own id.
             using var session = SessionFactory.CreateAnonymous(Definition(id), new SessionOptions(), ClientType.Client, false);
-            var sessionId = Assert.Single(await All()).GetProperty("id").GetString();
+            using var other = SessionFactory.CreateAnonymous(Definition(id), new SessionOptions(), ClientType.Client, false);
+            var ids = (await All()).Select(s => Guid.Parse(s.GetProperty("id").GetString()!)).ToList();
+            Assert.Contains(session.Id, ids);
+            Assert.Contains(other.Id, ids);
+            var sessionId = session.Id.ToString();
             var byId = await client.PostAsync(sessions + $"GetById?storageId={id}&sessionId={sessionId}", null);
             Assert.Equal(Environment.MachineName, (await byId.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("machineName").GetString());
 
+            // A killed client session is gone from the list, and the server's heartbeat ends it: the client's next call fails.
+            var faulted = 0;
+            session.Faulted += (_, _) => faulted++;
             (await client.PostAsync(sessions + $"Delete?storageId={id}&sessionId={sessionId}", null)).EnsureSuccessStatusCode();
-            Assert.Empty(await All());
+            Assert.DoesNotContain(await All(), s => s.GetProperty("id").GetString() == sessionId);
             Assert.Equal(HttpStatusCode.NotFound, (await client.PostAsync(sessions + $"GetById?storageId={id}&sessionId={sessionId}", null)).StatusCode);
+            Exception? error = null;
+            for (var i = 0; i < 100 && error == null; i++)
+            {
+                error = Record.Exception(() => session.Objects.StartTransaction());
+                await Task.Delay(100);
+            }
+            Assert.IsType<FaultException<SessionDisconnectedFault>>(error);
+            Assert.Equal(1, faulted);
+            Assert.Contains(await All(), s => s.GetProperty("id").GetString() == other.Id.ToString());
 
             // Sessions of processes that work on the storage directly: kill all ends them.
             var direct = new SessionInfoRepository(DatabaseServiceFactory.CreateDriver(Database(catalog)));
+            var count = (await All()).Length;
             direct.Open(SessionInfoFactory.Create(ConcurrencyMode.ReadWrite, "first"));
             direct.Open(SessionInfoFactory.Create(ConcurrencyMode.ReadWrite, "second"));
-            Assert.Equal(2, (await All()).Length);
+            Assert.Equal(count + 2, (await All()).Length);
             (await client.PostAsync(sessions + "DeleteAll?storageId=" + id, null)).EnsureSuccessStatusCode();
             Assert.Empty(await All());
         }

@@ -157,6 +157,14 @@ internal class UpdatePackageManager : IDisposable
     {
         lock (_lock)
         {
+            if (item is IConcurrencyItem { ConcurrencyMode: ConcurrencyMode.ExclusiveRead })
+            {
+                // A space that only reads (the full-text index) follows the packages of every mode.
+                var all = _updatePackageDatas.Keys.ToList().SelectMany(mode => InnerGetUpdatePackages(mode, item)).ToList();
+                SortPackages(all);
+                return all;
+            }
+
             if (item is IConcurrencyItem cItem)
             {
                 return InnerGetUpdatePackages(cItem.ConcurrencyMode, item);

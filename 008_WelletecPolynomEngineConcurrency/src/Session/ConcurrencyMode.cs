@@ -11,6 +11,8 @@ namespace Welletec.Polynom.Engine.Concurrency.Session
 		// Members the application server's callers use.
 		ExclusiveRead,
 		SnapshotIsolation,
-		Pessimistic
+		// The application server's client sessions read and write: they are registered and
+		// checked like ReadWrite ones.
+		Pessimistic = ReadWrite
 	}
 }

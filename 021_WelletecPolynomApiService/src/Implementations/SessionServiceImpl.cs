@@ -64,7 +64,7 @@ namespace Welletec.Polynom.Api.Service.Implementations
         {
             if (!_sessionData.IsAlive())
             {
-                throw new FaultException<SessionDisconnectedFault>(new SessionDisconnectedFault(Resources.ErrorStrings.SessionEnded), Resources.ErrorStrings.SessionEnded);
+                throw new Welletec.Polynom.Api.FaultException<SessionDisconnectedFault>(new SessionDisconnectedFault(Resources.ErrorStrings.SessionEnded), Resources.ErrorStrings.SessionEnded);
             }
         }
 
