@@ -57,7 +57,7 @@ public class ClientTests
     {
         using var server = new Server();
         var info = SessionFactory.GetClientConnectionInfo();
-        var session = SessionFactory.Create((UserAccount)null, server.Definition(Connect(server.Port)), new SessionOptions(), ClientType.Client, false, info);
+        var session = SessionFactory.Create((UserAccount)null, server.Definition(server.Connection()), new SessionOptions(), ClientType.Client, false, info);
         var closed = 0;
         var faulted = 0;
         session.Closed += (_, _) => closed++;
@@ -163,7 +163,7 @@ public class ClientTests
             externalAuthorization.Usage = true;
             externalAuthorization.Url = $"http://127.0.0.1:{port}/";
         });
-        var definition = server.Definition(Connect(server.Port));
+        var definition = server.Definition(server.Connection());
 
         using (var session = SessionFactory.Create("good-token", definition, new SessionOptions(), ClientType.Client, null))
             Assert.Equal("ivan", session.SecurityManager.CurrentUser.Login);
@@ -249,7 +249,7 @@ public class ClientTests
     public void Security_manager_lists_users_and_roles_and_creates_a_user()
     {
         using var server = new Server();
-        var definition = server.Definition(Connect(server.Port));
+        var definition = server.Definition(server.Connection());
         DirectlyUserCreationFactory.CreateUser("ivan", false, "secret", definition, "ivan", false, "secret");
         // With a user in the storage, anonymous sessions are no longer allowed.
         Assert.False(SessionFactory.CanCreateAnonymous(definition, new SessionOptions()));
@@ -289,7 +289,7 @@ public class ClientTests
     public void Security_manager_finds_edits_and_deletes_security_objects()
     {
         using var server = new Server();
-        var definition = server.Definition(Connect(server.Port));
+        var definition = server.Definition(server.Connection());
         DirectlyUserCreationFactory.CreateUser("ivan", false, "secret", definition, "ivan", false, "secret");
         ISession Login(string login, string password) =>
             SessionFactory.Create(UserAccount.Create(login, password), definition, new SessionOptions(), ClientType.Client, false, null);
@@ -352,7 +352,7 @@ public class ClientTests
     public void Session_metadata_describes_a_property_type()
     {
         using var server = new Server();
-        using var session = SessionFactory.CreateAnonymous(server.Definition(Connect(server.Port)), new SessionOptions(), ClientType.Client, false);
+        using var session = server.Open();
         var metadata = session.Metadata.GetPropertyDefinitionMetadata(PropertyType.String);
         Assert.Equal(PropertyType.String, metadata.PropertyType);
         Assert.True(metadata.IsComparable);

@@ -1,5 +1,4 @@
 using Xunit;
-using Welletec.Polynom.Tools.Config.Factory;
 using Welletec.Polynom.Tools.Config;
 
 namespace Welletec.Polynom.Api.Service.Tests;
@@ -9,19 +8,11 @@ namespace Welletec.Polynom.Api.Service.Tests;
 /// </summary>
 public class ObjectsTests
 {
-    private static ISession Open(Server server)
-    {
-        var connection = ServiceConnectionFactory.Create();
-        connection.Address = "127.0.0.1";
-        connection.Port = server.Port.ToString();
-        return SessionFactory.CreateAnonymous(server.Definition(connection), new SessionOptions(), ClientType.Client, false);
-    }
-
     [Fact]
     public void Collections_are_listed_with_their_names()
     {
         using var server = new Server();
-        using var session = Open(server);
+        using var session = server.Open();
         var objects = session.Objects;
         var transaction = objects.StartTransaction();
         var pump = objects.CreateConcept("Pump", "P1");
@@ -45,7 +36,7 @@ public class ObjectsTests
     public void Elements_are_created_changed_with_properties_browsed_and_searched()
     {
         using var server = new Server();
-        using var session = Open(server);
+        using var session = server.Open();
         var objects = session.Objects;
         var transaction = objects.StartTransaction();
         var definitions = objects.PropDefCatalog.CreatePropDefGroup("Pumps");
@@ -82,7 +73,7 @@ public class ObjectsTests
     public void Storage_info_names_the_database_and_version()
     {
         using var server = new Server();
-        using var session = Open(server);
+        using var session = server.Open();
         var configured = ConfigurationFactory.EnsureGet().GetStorage(server.StorageId);
 
         var storage = session.Storage;

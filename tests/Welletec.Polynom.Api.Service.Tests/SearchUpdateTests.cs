@@ -1,5 +1,4 @@
 using Xunit;
-using Welletec.Polynom.Tools.Config.Factory;
 
 namespace Welletec.Polynom.Api.Service.Tests;
 
@@ -12,10 +11,7 @@ public class SearchUpdateTests
     public void A_value_committed_after_loading_is_found()
     {
         using var server = new Server();
-        var connection = ServiceConnectionFactory.Create();
-        connection.Address = "127.0.0.1";
-        connection.Port = server.Port.ToString();
-        using var session = SessionFactory.CreateAnonymous(server.Definition(connection), new SessionOptions(), ClientType.Client, false);
+        using var session = server.Open();
         var objects = session.Objects;
         var transaction = objects.StartTransaction();
         var power = objects.PropDefCatalog.CreatePropDefGroup("Pumps").CreateStringPropertyDefinition("Power", "POWER");

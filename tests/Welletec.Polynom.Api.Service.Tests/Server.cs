@@ -67,6 +67,19 @@ public sealed class Server : IDisposable
     public SessionDefinition Definition(IServiceConnection connection) =>
         SessionFactory.GetSessionDefinitions(connection).Single(d => d.StorageId == StorageId);
 
+    /// <summary>The client's connection to this server.</summary>
+    public IServiceConnection Connection()
+    {
+        var connection = Welletec.Polynom.Tools.Config.Factory.ServiceConnectionFactory.Create();
+        connection.Address = "127.0.0.1";
+        connection.Port = Port.ToString();
+        return connection;
+    }
+
+    /// <summary>An anonymous client session on this server's storage.</summary>
+    public ISession Open() =>
+        SessionFactory.CreateAnonymous(Definition(Connection()), new SessionOptions(), ClientType.Client, false);
+
     public void Dispose()
     {
         _stop.Cancel();

@@ -1,6 +1,5 @@
 using Xunit;
 using Welletec.Polynom.Tools.Config;
-using Welletec.Polynom.Tools.Config.Factory;
 using Welletec.Polynom.Tools.User;
 
 namespace Welletec.Polynom.Api.Service.Tests;
@@ -10,19 +9,11 @@ namespace Welletec.Polynom.Api.Service.Tests;
 /// </summary>
 public class SessionTests
 {
-    private static IServiceConnection Connect(Server server)
-    {
-        var connection = ServiceConnectionFactory.Create();
-        connection.Address = "127.0.0.1";
-        connection.Port = server.Port.ToString();
-        return connection;
-    }
-
     [Fact]
     public void Server_lists_its_storage_and_allows_anonymous_sessions()
     {
         using var server = new Server();
-        var definition = server.Definition(Connect(server));
+        var definition = server.Definition(server.Connection());
 
         Assert.True(SessionFactory.CanCreateAnonymous(definition, new SessionOptions()));
     }
@@ -31,7 +22,7 @@ public class SessionTests
     public void Unknown_user_is_refused_with_the_servers_error()
     {
         using var server = new Server();
-        var definition = server.Definition(Connect(server));
+        var definition = server.Definition(server.Connection());
 
         var error = Assert.Throws<FaultException>(() => SessionFactory.Create(UserAccount.Create("nobody", "wrong"), definition,
             new SessionOptions(), ClientType.Client, false, SessionFactory.GetClientConnectionInfo()));
@@ -42,7 +33,7 @@ public class SessionTests
     public void Password_login_after_the_user_is_created_and_wrong_password_refused()
     {
         using var server = new Server();
-        var definition = server.Definition(Connect(server));
+        var definition = server.Definition(server.Connection());
         // A blank storage has no users: the first one is created directly, as its administrator.
         DirectlyUserCreationFactory.CreateUser("ivan", false, "secret", definition, "ivan", false, "secret");
 
@@ -62,7 +53,7 @@ public class SessionTests
     public void Anonymous_session_creates_two_concepts_and_reads_them_back()
     {
         using var server = new Server();
-        using var session = SessionFactory.CreateAnonymous(server.Definition(Connect(server)), new SessionOptions(), ClientType.Client, false);
+        using var session = server.Open();
         var objects = session.Objects;
 
         var transaction = objects.StartTransaction();

@@ -1,5 +1,4 @@
 using Xunit;
-using Welletec.Polynom.Tools.Config.Factory;
 
 namespace Welletec.Polynom.Api.Service.Tests;
 
@@ -8,19 +7,11 @@ namespace Welletec.Polynom.Api.Service.Tests;
 /// </summary>
 public class TicketsEventLogTests
 {
-    private static ISession Open(Server server)
-    {
-        var connection = ServiceConnectionFactory.Create();
-        connection.Address = "127.0.0.1";
-        connection.Port = server.Port.ToString();
-        return SessionFactory.CreateAnonymous(server.Definition(connection), new SessionOptions(), ClientType.Client, false);
-    }
-
     [Fact]
     public void Ticket_on_an_element_is_commented_completed_and_read_from_its_tickets_log()
     {
         using var server = new Server();
-        using var session = Open(server);
+        using var session = server.Open();
         var objects = session.Objects;
         var tickets = objects.TicketsManager;
         var transaction = objects.StartTransaction();
@@ -53,7 +44,7 @@ public class TicketsEventLogTests
     {
         using var server = new Server();
         ApiObjectIdentifier pump;
-        using (var first = Open(server))
+        using (var first = server.Open())
         {
             var transaction = first.Objects.StartTransaction();
             var concept = first.Objects.CreateConcept("Pump", "P1");
@@ -62,7 +53,7 @@ public class TicketsEventLogTests
             pump = concept.Identifier;
         }
 
-        using var session = Open(server);
+        using var session = server.Open();
         var root = session.Objects.EventLogRoot;
         // The server's event logger keeps a group for each session (the first one closed) and one for
         // the first session's transaction, which holds the record of the concept.

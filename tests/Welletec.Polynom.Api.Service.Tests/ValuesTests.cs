@@ -1,5 +1,4 @@
 using Xunit;
-using Welletec.Polynom.Tools.Config.Factory;
 
 namespace Welletec.Polynom.Api.Service.Tests;
 
@@ -8,19 +7,11 @@ namespace Welletec.Polynom.Api.Service.Tests;
 /// </summary>
 public class ValuesTests
 {
-    private static ISession Open(Server server)
-    {
-        var connection = ServiceConnectionFactory.Create();
-        connection.Address = "127.0.0.1";
-        connection.Port = server.Port.ToString();
-        return SessionFactory.CreateAnonymous(server.Definition(connection), new SessionOptions(), ClientType.Client, false);
-    }
-
     [Fact]
     public void Own_properties_of_other_kinds_are_created_set_and_changed()
     {
         using var server = new Server();
-        using var session = Open(server);
+        using var session = server.Open();
         var objects = session.Objects;
         var transaction = objects.StartTransaction();
         var definitions = objects.PropDefCatalog.CreatePropDefGroup("Pumps");

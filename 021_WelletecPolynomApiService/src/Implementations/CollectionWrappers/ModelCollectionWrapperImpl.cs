@@ -66,10 +66,16 @@ internal class ModelCollectionWrapperImpl<T> : CollectionWrapperImpl where T : c
         return _modelCollection.GetRange(index, count).OfType<object>().ToList();
     }
 
+    /// <summary>
+    /// An in-process API collection holds the wrapper collection; its recalculation and change
+    /// events are the wrapper collection's.
+    /// </summary>
+    private object Source => (_modelCollection as Welletec.Polynom.Wrapper.FullMdm.Interfaces.IWrapperHolder)?.Wrapper ?? _modelCollection;
+
     public override void Invalidate()
     {
         // Only derived collections need recalculation; stored collections are already current.
-        if (_modelCollection is IDerivedModelCollection<T> derivedModelCollection)
+        if (Source is IDerivedModelCollection<object> derivedModelCollection)
             derivedModelCollection.Calculate();
     }
 
@@ -79,12 +85,12 @@ internal class ModelCollectionWrapperImpl<T> : CollectionWrapperImpl where T : c
     /// </summary>
     public override void Subscribe(ISubscriber subscriber, SubscriptionInfo subscriptionInfo)
     {
-        subscriber.SubscribeTo(_modelCollection, subscriptionInfo);
+        subscriber.SubscribeTo(Source as IPublisher ?? _modelCollection, subscriptionInfo);
     }
 
     public override void Unsubscribe(ISubscriber subscriber, SubscriptionInfo subscriptionInfo)
     {
-        _modelCollection.SubscriptionsManager.RemoveSubscription(subscriber, _modelCollection, subscriptionInfo);
+        _modelCollection.SubscriptionsManager.RemoveSubscription(subscriber, Source as IPublisher ?? _modelCollection, subscriptionInfo);
     }
 
     public override IEnumerator<IIdentificable> GetEnumerator()

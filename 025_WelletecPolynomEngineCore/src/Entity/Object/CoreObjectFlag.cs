@@ -177,8 +177,10 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object
         public void SetState(ObjectState state)
         {
             // The steps the manager passes through (a committed delete's Nonexistent before Deleted,
-            // a failed creation's DoCreate and OnCreationFail) have no bit of their own.
-            if (state is ObjectState.Nonexistent or ObjectState.DoCreate or ObjectState.OnCreationFail)
+            // a failed creation's DoCreate and OnCreationFail, a rolled-back creation's ForDelete
+            // and Destroyed around Deleted) have no bit of their own.
+            if (state is ObjectState.Nonexistent or ObjectState.DoCreate or ObjectState.OnCreationFail
+                or ObjectState.ForDelete or ObjectState.Destroyed)
                 return;
 
             // Clearing first keeps exactly one state bit set; without it, bits would pile up and

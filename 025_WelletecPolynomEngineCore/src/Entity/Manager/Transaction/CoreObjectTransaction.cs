@@ -197,8 +197,8 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager.Transaction
             }
             _commitHelper = new TransactionCommitHelper(this);
             _commitHelper.Commit(scope);
-            // The objects take their committed states once their rows are written.
-            UpdateObjectStatesAfterCommit();
+            // The objects take their committed states in Dispose, once the object space has put
+            // the update package into the vault, so fetched collections are refreshed with it.
         }
 
         /// <summary>
@@ -228,6 +228,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager.Transaction
 
         public override void Dispose()
         {
+            UpdateObjectStatesAfterCommit();
         }
     }
 }
