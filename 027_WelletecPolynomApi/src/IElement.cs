@@ -11,7 +11,7 @@ public interface IElement : IGroupPropertyOwner
     , IDocumentOwner
     , ISerialNumberOwner
     , IApplicableApiObject, IAbleToBeRecent, IAbleToBeFavorite
-    , ILinkable
+    , ILinkable, ILocateableApiObject
     , IAbleToHaveElementFactoryLocation
 {
     // Read by the application server on its in-process objects (the wrapper member of the same name).

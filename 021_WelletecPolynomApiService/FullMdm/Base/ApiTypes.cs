@@ -43,7 +43,7 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Base
             ProxyInterfaceCache.GetOrAdd((wrapperType, apiInterface), key =>
             {
                 var mixins = key.Item1.GetInterfaces()
-                    .Select(t => (t.Name.StartsWith("IAbleTo", StringComparison.Ordinal) || t.Name == "IConceptAppointer") && ApiInterfaces.TryGetValue(t.Name, out var api) ? api : null)
+                    .Select(t => (t.Name.StartsWith("IAbleTo", StringComparison.Ordinal) || t.Name is "IConceptAppointer" or "ILocateableApiObject") && ApiInterfaces.TryGetValue(t.Name, out var api) ? api : null)
                     .Where(t => t != null && !t.IsAssignableFrom(key.Item2))
                     .Distinct()
                     .ToList();
