@@ -6,7 +6,7 @@ namespace Welletec.Polynom.Web.Host;
 
 /// <summary>
 /// Answers the API's exceptions: an <see cref="ApiException"/> with its status, a <see cref="NotFoundException"/> with 404, another
-/// <see cref="AppException"/> with 400, anything else with 500; the body carries the code and message.
+/// <see cref="AppException"/> or a request that failed its validator (<see cref="ArgumentException"/>) with 400, anything else with 500; the body carries the code and message.
 /// </summary>
 public class ApiExceptionHandler(ILogger<ApiExceptionHandler> logger) : IExceptionHandler
 {
@@ -16,7 +16,7 @@ public class ApiExceptionHandler(ILogger<ApiExceptionHandler> logger) : IExcepti
         {
             ApiException api => api.Status,
             NotFoundException => HttpStatusCode.NotFound,
-            AppException => HttpStatusCode.BadRequest,
+            AppException or ArgumentException => HttpStatusCode.BadRequest,
             _ => HttpStatusCode.InternalServerError
         };
         if (status == HttpStatusCode.InternalServerError)

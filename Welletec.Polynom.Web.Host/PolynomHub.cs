@@ -26,9 +26,8 @@ public class PolynomHub : Hub<IPolynomHub>
 /// </summary>
 public class PolynomApiEventsHub(IHubContext<PolynomHub, IPolynomHub> hub, IHttpContextService httpContextService) : IPolynomApiEventsHub
 {
-    private readonly string _sessionId = httpContextService.SessionId;
-
-    private IPolynomHub Session => hub.Clients.Group(_sessionId ?? string.Empty);
+    // Read at each send: one instance serves every session (the API service, a singleton, takes it).
+    private IPolynomHub Session => hub.Clients.Group(httpContextService.SessionId ?? string.Empty);
 
     public Task CheckClientActive(string connectionId) => hub.Clients.Client(connectionId).CheckClientActive();
 

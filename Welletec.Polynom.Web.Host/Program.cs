@@ -33,6 +33,8 @@ builder.Services.AddControllers(options =>
     {
         options.InputFormatters.Add(new TextPlainInputFormatter());
         options.ModelBinderProviders.Insert(0, new RequestInterfaceModelBinderProvider());
+        // The request models leave optional strings non-nullable (nullable annotations only): they are not required.
+        options.SuppressImplicitRequiredAttributeForNonNullableReferenceTypes = true;
     })
     .AddApplicationPart(typeof(RootController).Assembly)
     .AddApplicationPart(typeof(WebApiPluginController).Assembly)
@@ -65,11 +67,12 @@ builder.Services.AddHttpContextAccessor();
 builder.Services.AddScoped<IHttpContextService, HttpContextService>();
 builder.Services.AddScoped<IPolynomApiEventsHub, PolynomApiEventsHub>();
 builder.Services.AddSingleton<IWorkerService, WorkerService>();
-builder.Services.AddSingleton<IFileManagerService, FileManagerService>();
+builder.Services.ConfigurePolynomApi();
 builder.Services.AddWebServerDbContext();
 builder.Services.ConfigureIdentity();
 builder.Services.AddWebAdministratorDbContext();
 builder.Services.ConfigureAdministratorApi();
+builder.Services.AddHostedService<PolynomApiCleanService>();
 builder.Services.AddHostedService<StaticFilesCleanService>();
 builder.Services.AddHostedService<RefreshTokenCleanupBackgroundService>();
 

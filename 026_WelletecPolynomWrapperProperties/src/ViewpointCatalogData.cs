@@ -8,7 +8,7 @@ using Welletec.Polynom.Wrapper.Common;
 using Welletec.Polynom.Wrapper.Security;
 
 namespace Welletec.Polynom.Wrapper.Properties {
-	public class ViewpointCatalogData : BaseCatalogData, IViewpointCatalogData {
+	public class ViewpointCatalogData : BaseCatalogData, IViewpointCatalogData, IAbleToHaveClassIdData {
 		/// <summary>
 		/// Unless the caller passes other values, the object is persistent and starts in the
 		/// virtual state.

@@ -11,7 +11,7 @@ namespace Welletec.Polynom.Wrapper.Properties
     /// <summary>
     /// Объект реализует интерфейс IViewpointGroupData.
     /// </summary>
-    public class ViewpointGroupData : BaseGroupData, IViewpointGroupData
+    public class ViewpointGroupData : BaseGroupData, IViewpointGroupData, IAbleToHaveClassIdData
     {
         /// <summary>
         /// The defaults describe an object that is already stored and committed; other storage

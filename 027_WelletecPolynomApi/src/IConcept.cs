@@ -7,7 +7,7 @@ namespace Welletec.Polynom.Api
     /// <summary>
     /// Описывает понятие классификации
     /// </summary>
-    public interface IConcept : IContract, IAbsoluteCodeableApiObject, ILinkScope, IPropertyOwnerScope, IDeleteableApiObject
+    public interface IConcept : IContract, IAbsoluteCodeableApiObject, ILinkScope, IPropertyOwnerScope, IDeleteableApiObject, ICodeableApiObject, IAbleToHaveChangeableName, IAbleToHaveDescription
     {
         /// <summary>
         /// Источники свойств понятия

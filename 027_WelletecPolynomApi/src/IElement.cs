@@ -21,6 +21,7 @@ public interface IElement : IGroupPropertyOwner
     string UniqueId { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
     global::Welletec.Polynom.Api.ILinkableEndsTree CreateLinkableEndsTree(global::Welletec.Polynom.Api.LinkDefClassificationTreeOptions options = (global::Welletec.Polynom.Api.LinkDefClassificationTreeOptions)0, global::System.Collections.Generic.ISet<global::Welletec.Polynom.Api.LinkEndMultiplicity> showMultiplicities = default) => throw new NotSupportedException();
     global::Welletec.Polynom.Api.IElementLinksTree CreateLinksTree(global::Welletec.Polynom.Api.ElementLinksTreeOptions options = (global::Welletec.Polynom.Api.ElementLinksTreeOptions)0) => throw new NotSupportedException();
+    IApiReadOnlyCollection<ILink> Links { get; }
     IApiReadOnlyCollection<IViewpoint> Viewpoints { get; }
     IApiReadOnlyCollection<IStringAttribute> ExtraLocations { get; }
     /// <summary>

@@ -3,7 +3,7 @@ namespace Welletec.Polynom.Api;
 /// <summary>
 /// Both parents can be null.
 /// </summary>
-public interface IFavoritesGroup : IBaseGroup, IFavoritesStructureItem, IPropertyOwnerScope, ILocateableApiObject
+public interface IFavoritesGroup : IBaseGroup, IFavoritesStructureItem, IPropertyOwnerScope, ILocateableApiObject, IAbleToHaveChangeableName, IAbleToHaveId
 {
     // Read by the application server on its in-process objects (the wrapper member of the same name).
     void Delete() => throw new NotSupportedException();

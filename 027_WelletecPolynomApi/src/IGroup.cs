@@ -13,6 +13,7 @@ namespace Welletec.Polynom.Api
         bool CanMoveTo(global::Welletec.Polynom.Api.IGroupOwner groupOwner) => throw new NotSupportedException();
         bool MoveTo(global::Welletec.Polynom.Api.IGroupOwner groupOwner) => throw new NotSupportedException();
         bool RemoveElement(global::Welletec.Polynom.Api.IElement element) => throw new NotSupportedException();
+        IApiReadOnlyCollection<IElement> Elements { get; }
         IElement CreateElement(string name, System.Guid? id = null, ObjectStorageType storageType = ObjectStorageType.Persistent, Protection protection = Protection.None);
     }
 }

@@ -4,5 +4,11 @@ namespace Welletec.Polynom.Api
     {
         // Read by the application server on its in-process objects (the wrapper member of the same name).
         global::Welletec.Polynom.Api.ILinkInstance GetLinkInstance(global::Welletec.Polynom.Api.ILinkable linkable) => throw new NotSupportedException();
+
+        ILinkDefinitionEnd LinkDefinitionEnd { get; }
+
+        IApiReadOnlyCollection<ILinkable> LinkedItems { get; }
+
+        ILinkable SourceLinkedItem { get; }
     }
 }

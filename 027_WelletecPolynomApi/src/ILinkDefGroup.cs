@@ -7,5 +7,9 @@ namespace Welletec.Polynom.Api
         bool CanMoveTo(global::Welletec.Polynom.Api.ILinkDefGroupOwner destinationGroupOwner) => throw new NotSupportedException();
         global::Welletec.Polynom.Api.ILinkDefGroup CreateLinkDefGroup(string name, global::System.Guid? id = default, global::Welletec.Polynom.Api.ObjectStorageType storageType = (global::Welletec.Polynom.Api.ObjectStorageType)0) => throw new NotSupportedException();
         void MoveTo(global::Welletec.Polynom.Api.ILinkDefGroupOwner destinationGroupOwner) => throw new NotSupportedException();
+
+        ILinkDefinition CreateLinkDefinition(string sourceName, string destinationName, LinkEndMultiplicity? sourceMultiplicity = null,
+            LinkEndMultiplicity? destinationMultiplicity = null, System.Guid? id = null, ObjectStorageType storageType = ObjectStorageType.Persistent,
+            System.Guid? sourceEndId = null, System.Guid? destinationEndId = null);
     }
 }

@@ -21,5 +21,7 @@ namespace Welletec.Polynom.Api
         void DeleteLink(global::Welletec.Polynom.Api.ILinkable otherEndLinkableItem, global::Welletec.Polynom.Api.ILinkable thisEndLinkableItem) => throw new NotSupportedException();
         void DeleteLinks(global::Welletec.Polynom.Api.ILinkable otherEndLinkableItem) => throw new NotSupportedException();
         global::Welletec.Polynom.Api.ILink GetLink(global::Welletec.Polynom.Api.ILinkable linkableItem) => throw new NotSupportedException();
+
+        bool AddScope(ILinkScope linkScope);
     }
 }

@@ -2,5 +2,6 @@ namespace Welletec.Polynom.Api
 {
     public interface ILocateableApiObject : IApiObject
     {
+        string GetDefaultLocation();
     }
 }

@@ -2,5 +2,6 @@ namespace Welletec.Polynom.Api
 {
     public interface INestedContractPropertySourceWrapper : IApiObject, IFormulaTargetQualifier, ISearchConditionTargetQualifier
     {
+        IContractPropertySource NestedItem { get; }
     }
 }

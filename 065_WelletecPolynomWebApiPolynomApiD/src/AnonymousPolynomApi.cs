@@ -24,9 +24,9 @@ public class AnonymousPolynomApi : IAnonymousPolynomApi
     private bool disposed;
     private readonly object _locker = new();
 
-    private IAnonymousMeasureEntityRepository? _measureEntityRepository;
-    private IAnonymousMeasureUnitRepository? _measureUnitRepository;
-    private IAnonymousMeasureRepository? _measureRepository;
+    private IAnonymousMeasureEntityDataService? _measureEntityRepository;
+    private IAnonymousMeasureUnitDataService? _measureUnitRepository;
+    private IAnonymousMeasureDataService? _measureRepository;
 
 
     public bool HasSession => session != null;
@@ -92,7 +92,7 @@ public class AnonymousPolynomApi : IAnonymousPolynomApi
     }
 
     /// <inheritdoc/>
-    public IAnonymousMeasureEntityRepository GetMeasureEntityRepository()
+    public IAnonymousMeasureEntityDataService GetMeasureEntityRepository()
     {
         // Created lazily on first call and cached; each repository gets its own measurement
         // session from the same definition. No locking, so concurrent first calls can each create
@@ -109,7 +109,7 @@ public class AnonymousPolynomApi : IAnonymousPolynomApi
     }
 
     /// <inheritdoc/>
-    public IAnonymousMeasureUnitRepository GetMeasureUnitRepository()
+    public IAnonymousMeasureUnitDataService GetMeasureUnitRepository()
     {
         if (_measureUnitRepository == null)
         {
@@ -123,7 +123,7 @@ public class AnonymousPolynomApi : IAnonymousPolynomApi
     }
 
     /// <inheritdoc/>
-    public IAnonymousMeasureRepository GetMeasureRepository()
+    public IAnonymousMeasureDataService GetMeasureRepository()
     {
         if (_measureRepository == null)
         {
@@ -173,7 +173,7 @@ public class AnonymousPolynomApi : IAnonymousPolynomApi
         }
     }
 
-    private ILogger<T> GetLogger<T>() where T : IRepository
+    private ILogger<T> GetLogger<T>()
     {
         // Throws if no logger for the repository type is registered.
         return services.GetRequiredService<ILogger<T>>();

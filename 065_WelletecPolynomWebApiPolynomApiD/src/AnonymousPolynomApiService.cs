@@ -30,6 +30,17 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
             this.logger = logger;
         }
 
+        /// <summary>
+        /// Анонимный API хранилища с указанным отображаемым именем.
+        /// </summary>
+        public IAnonymousPolynomApi GetApi(string storageName)
+        {
+            var storageId = PolynomApi.GetStorageDefinitionsAsync(CancellationToken.None).GetAwaiter().GetResult()
+                .FirstOrDefault(c => string.Equals(c.DisplayName, storageName, StringComparison.OrdinalIgnoreCase))
+                ?.StorageId ?? throw new BadRequestException(ErrorStrings.StorageNotFound);
+            return GetApi(storageId).GetAwaiter().GetResult();
+        }
+
         public async Task<IAnonymousPolynomApi> GetApi(Guid? storageId, CancellationToken cancellationToken = default)
         {
             try

@@ -1,6 +1,19 @@
 using System.Reflection;
 
 using Welletec.Polynom.Web.Api.Core.Interfaces;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
+using Welletec.Polynom.Web.Api.Data.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Requests.Concept;
+using Welletec.Polynom.Web.Api.Data.Requests.ConceptPropertySource;
+using Welletec.Polynom.Web.Api.Data.Requests.Data;
+using Welletec.Polynom.Web.Api.Data.Requests.Document;
+using Welletec.Polynom.Web.Api.Data.Requests.DocumentOwner;
+using Welletec.Polynom.Web.Api.Data.Requests.Element;
+using Welletec.Polynom.Web.Api.Data.Requests.EventLog;
+using Welletec.Polynom.Web.Api.Data.Requests.Formula;
+using Welletec.Polynom.Web.Api.Data.Requests.Search;
+using Welletec.Polynom.Web.Api.Data.Requests.Table;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository;
 using Welletec.Polynom.Web.Api.Models.Common;
 using Welletec.Polynom.Web.Api.Models.Favorites;
 using Welletec.Polynom.Web.Api.Models.File;
@@ -47,6 +60,11 @@ using Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.User;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.UserOptions;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Viewpoint;
 
+using PaginatedRequest = Welletec.Polynom.Web.Api.Models.Common.PaginatedRequest;
+using DeleteDuplicatesRequest = Welletec.Polynom.Web.Api.Models.Search.DeleteDuplicatesRequest;
+using ReplaceDuplicatesRequest = Welletec.Polynom.Web.Api.Models.Search.ReplaceDuplicatesRequest;
+using SearchRequest = Welletec.Polynom.Web.Api.Models.Tickets.SearchRequest;
+using PropertySearchNodeChildrenRequest = Welletec.Polynom.Web.Api.Models.Tree.PropertySearchNodeChildrenRequest;
 using FluentValidation;
 
 using Microsoft.Extensions.DependencyInjection;
@@ -80,6 +98,8 @@ public static class ConfigurePolynomApiExtensions
         // The file handling service is a singleton too, so the same rule about per-request state
         // applies.
         services.AddSingleton<IFileManagerService, FileManagerService>();
+        // What the API tells without a session (about, application server, plugins).
+        services.AddSingleton<ICommonDataService, CommonDataService>();
 
         // Validators are registered after the services, but order between the two groups does not
         // matter to the container; it only matters among registrations of the same service type.
@@ -98,7 +118,6 @@ public static class ConfigurePolynomApiExtensions
         // whether that request is then rejected or passes unchecked depends on the consumer. When
         // one service type is registered twice, a single resolve returns the last registration,
         // while resolving the whole set returns all of them.
-        services.AddScoped<IValidator<ByLocationRequest>, ByLocationRequestValidator>();
         services.AddScoped<IValidator<IdentifiableObjectRequest>, IdentifiableObjectRequestValidator>();
         services.AddScoped<IValidator<PaginatedRequest>, PaginatedRequestValidator>();
 
@@ -109,8 +128,7 @@ public static class ConfigurePolynomApiExtensions
         // Registrations are grouped by request namespace, in the same order as the using
         // directives above, which makes a missing pair easier to spot when a request is added.
         services.AddScoped<IValidator<CreateConceptPropertySourceRequest>, CreateConceptPropertySourceRequestValidator>();
-        services.AddScoped<IValidator<EditConceptPropertySourceRequest>, EditConceptPropertySourceRequestValidator>();
-        services.AddScoped<IValidator<ResetIsUniqueConceptPropertySourceRequest>, ResetIsUniqueConceptPropertySourceRequestValidator>();
+        services.AddScoped<IValidator<UpdateConceptPropertySourceRequest>, EditConceptPropertySourceRequestValidator>();
         services.AddScoped<IValidator<SetDefaultMeasureUnitForAllValuesConceptPropertySourceRequest>, SetDefaultMeasureUnitForAllValuesConceptPropertySourceRequestValidator>();
         services.AddScoped<IValidator<SetDisplayNameConceptPropertySourceRequest>, SetDisplayNameConceptPropertySourceRequestValidator>();
         services.AddScoped<IValidator<SetFormulaConceptPropertySourceRequest>, SetFormulaConceptPropertySourceRequestValidator>();
@@ -122,25 +140,21 @@ public static class ConfigurePolynomApiExtensions
         services.AddScoped<IValidator<AddAppointedFormulaRequest>, AddAppointedFormulaRequestValidator>();
         services.AddScoped<IValidator<AppointedConceptsOrderRequest>, AppointedConceptsOrderRequestValidator>();
         services.AddScoped<IValidator<CreateTableColumnDefinitionRequest>, CreateTableColumnDefinitionRequestValidator>();
-        services.AddScoped<IValidator<DuplicatesJoinRequest>, DuplicatesJoinRequestValidator>();
-        services.AddScoped<IValidator<DuplicatesSearchRequest>, DuplicatesSearchRequestValidator>();
-        services.AddScoped<IValidator<ElementsPageRequest>, ElementsPageRequestValidator>();
-        services.AddScoped<IValidator<PropertyRequest>, PropertyRequestValidator>();
+        services.AddScoped<IValidator<JoinDuplicatesRequest>, DuplicatesJoinRequestValidator>();
+        services.AddScoped<IValidator<GetDuplicatesRequest>, DuplicatesSearchRequestValidator>();
         services.AddScoped<IValidator<PropertySearchRequest>, PropertySearchRequestValidator>();
-        services.AddScoped<IValidator<PropertySearchSaveRequest>, PropertySearchSaveRequestValidator>();
 
         // Document requests are validated by their own types, separate from the element delete
         // requests further down, even where their names look alike.
         services.AddScoped<IValidator<CreateDocumentRequest>, CreateDocumentRequestValidator>();
-        services.AddScoped<IValidator<DeleteManyDocumentsRequest>, DeleteManyDocumentsRequestValidator>();
 
-        services.AddScoped<IValidator<LinkDocumentRequest>, LinkDocumentRequestValidator>();
-        services.AddScoped<IValidator<UnlinkDocumentRequest>, UnlinkDocumentRequestValidator>();
+        services.AddScoped<IValidator<LinkDocumentsRequest>, LinkDocumentRequestValidator>();
+        services.AddScoped<IValidator<UnlinkDocumentsRequest>, UnlinkDocumentRequestValidator>();
 
         services.AddScoped<IValidator<CreateElementRequest>, CreateElementRequestValidator>();
         services.AddScoped<IValidator<DeleteManyRequest>, DeleteManyRequestValidator>();
         services.AddScoped<IValidator<LinkElementsToViewpointRequest>, LinkElementsToViewpointRequestValidator>();
-        services.AddScoped<IValidator<UnlinkElementRequest>, UnlinkElementRequestValidator>();
+        services.AddScoped<IValidator<UnlinkElementsFromViewpointRequest>, UnlinkElementRequestValidator>();
 
         services.AddScoped<IValidator<EventLogUpdateSettingsRequest>, EventLogUpdateSettingsRequestValidator>();
 
@@ -269,7 +283,7 @@ public static class ConfigurePolynomApiExtensions
         services.AddScoped<IValidator<OwnConceptPropertySourceRequest>, OwnConceptPropertySourceRequestValidator>();
         services.AddScoped<IValidator<PropDefClassificationTreeNodeChildrenRequest>, PropDefClassificationTreeNodeChildrenRequestValidator>();
         services.AddScoped<IValidator<PropDefClassificationTreeRequest>, PropDefClassificationTreeRequestValidator>();
-        services.AddScoped<IValidator<PropertySearchNodeChildrenRequest>, PropertySearchRequestValidator>();
+        services.AddScoped<IValidator<PropertySearchNodeChildrenRequest>, PropertySearchNodeChildrenRequestValidator>();
         services.AddScoped<IValidator<SecurityTreeNodeChildrenRequest>, SecurityTreeNodeChildrenRequestValidator>();
         services.AddScoped<IValidator<SecurityTreeRequest>, SecurityTreeRequestValidator>();
         services.AddScoped<IValidator<ViewpointTreeNodeRequest>, ViewpointTreeNodeRequestValidator>();

@@ -45,6 +45,15 @@ public class PolynomApiService : IPolynomApiService
 		}
 	}
 
+	public bool Contains(string sessionId)
+	{
+		if (string.IsNullOrEmpty(sessionId)) return false;
+		lock (_locker)
+		{
+			return _items.ContainsKey(sessionId);
+		}
+	}
+
 	public bool TryGet(string sessionId, out IPolynomApi api)
 	{
 		api = null;

@@ -1,7 +1,6 @@
 using System.Collections.Concurrent;
 using AutoMapper;
 using Welletec.Polynom.Api;
-using Welletec.Polynom.Api.Measurement;
 using Welletec.Polynom.Tools.Config.Factory;
 using Welletec.Polynom.Tools.User;
 using Welletec.Polynom.Web.Api.Core;
@@ -28,6 +27,10 @@ using ISession = Welletec.Polynom.Api.ISession;
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Tools;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Sessions;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Repository.Assortment;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.PartSizes;
+using IUser = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Security.IUser;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
 {
@@ -74,82 +77,86 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         private SearchService? _searchService;
         private IBackgroundTaskService? _backgroundTaskService;
 
-        private IClassificationObjectRepository? _classifiableObjectRepository;
+        private IClassificationObjectDataService? _classifiableObjectRepository;
         private ReferenceRepository? _referenceRepository;
 
-        private IElementCatalogRepository? _elementCatalogRepository;
-        private IElementGroupRepository? _elementGroupRepository;
-        private IElementRepository? _elementRepository;
+        private IElementCatalogDataService? _elementCatalogRepository;
+        private IElementGroupDataService? _elementGroupRepository;
+        private IElementDataService? _elementRepository;
 
-        private IDocumentCatalogRepository? _documentCatalogRepository;
-        private IDocumentGroupRepository? _documentGroupRepository;
-        private IDocumentRepository? _documentRepository;
-        private IOwnedDocumentRepository? _ownedDocumentRepository;
-        private IDocumentOwnerRepository? _documentOwnerRepository;
+        private IDocumentCatalogDataService? _documentCatalogRepository;
+        private IDocumentGroupDataService? _documentGroupRepository;
+        private IDocumentDataService? _documentRepository;
+        private IOwnedDocumentDataService? _ownedDocumentRepository;
+        private IDocumentOwnerDataService? _documentOwnerRepository;
 
-        private IViewpointCatalogRepository? _viewpointCatalogRepository;
-        private IViewpointGroupRepository? _viewpointGroupRepository;
-        private IViewpointRepository? _viewpointRepository;
+        private IViewpointCatalogDataService? _viewpointCatalogRepository;
+        private IViewpointGroupDataService? _viewpointGroupRepository;
+        private IViewpointDataService? _viewpointRepository;
 
-        private IFileRepository? _fileRepository;
-        private IContractRepository? _contractRepository;
+        private IFileDataService? _fileRepository;
+        private ContractRepository? _contractRepository;
 
-        private IPropertyOwnerRepository? _propertyOwnerRepository;
-        private ILinkRepository? _linkRepository;
-        private ILinkInstanceRepository? _linkInstanceRepository;
-        private ILinkDefinitionRepository? _linkDefinitionRepository;
+        private IPropertyOwnerDataService? _propertyOwnerRepository;
+        private ILinkDataService? _linkRepository;
+        private ILinkInstanceDataService? _linkInstanceRepository;
+        private ILinkDefinitionDataService? _linkDefinitionRepository;
 
-        private IFavoritesRepository? _favoritesRepository;
-        private IFavoritesGroupRepository? _favoritesGroupRepository;
-        private IFavoritesCatalogRepository? _favoritesCatalogRepository;
-        private IRecentItemRepository? _recentItemRepository;
-        private IPropDefClassificationTreeRepository? _propDefClassificationTreeRepository;
-        private IMeasureTreeRepository? _measureTreeRepository;
-        private IClassificationTreeRepository? _classificationTreeRepository;
-        private IEventLogTreeRepository? _eventLogTreeRepository;
-        private IViewpointTreeRepository? _viewpointTreeRepository;
-        private IFormulaTreeRepository? _formulaTreeRepository;
-        private IConceptTreeRepository? _conceptTreeRepository;
-        private IOwnConceptPropertySourceTreeRepository? _ownConceptPropertySourceTreeRepository;
-        private IFavoritesTreeRepository? _favoritesTreeRepository;
-        private ILinkScopesTreeRepository? _linkScopesTreeRepository;
-        private IScopeClassificationTreeRepository? _scopeClassificationTreeRepository;
-        private IElementLinksTreeRepository? _elementLinksTreeRepository;
-        private ISearchTreeRepository? _searchTreeRepository;
-        private ISecurityTreeRepository? _securityTreeRepository;
+        private IFavoritesDataService? _favoritesRepository;
+        private IFavoritesGroupDataService? _favoritesGroupRepository;
+        private IFavoritesCatalogDataService? _favoritesCatalogRepository;
+        private IRecentItemDataService? _recentItemRepository;
+        private IPropDefClassificationTreeDataService? _propDefClassificationTreeRepository;
+        private IMeasureTreeDataService? _measureTreeRepository;
+        private IClassificationTreeDataService? _classificationTreeRepository;
+        private IEventLogTreeDataService? _eventLogTreeRepository;
+        private IViewpointTreeDataService? _viewpointTreeRepository;
+        private IFormulaTreeDataService? _formulaTreeRepository;
+        private IConceptTreeDataService? _conceptTreeRepository;
+        private IOwnConceptPropertySourceTreeDataService? _ownConceptPropertySourceTreeRepository;
+        private IFavoritesTreeDataService? _favoritesTreeRepository;
+        private ILinkScopesTreeDataService? _linkScopesTreeRepository;
+        private IScopeClassificationTreeDataService? _scopeClassificationTreeRepository;
+        private IElementLinksTreeDataService? _elementLinksTreeRepository;
+        private ISearchTreeDataService? _searchTreeRepository;
+        private ISecurityTreeDataService? _securityTreeRepository;
 
-        private ITableRepository? _tableRepository;
-        private ITicketRepository? _ticketRepository;
-        private IPropertySearchRepository? _propertySearchRepository;
-        private ICommonRepository? _commonRepository;
+        private ITableDataService? _tableRepository;
+        private ITicketDataService? _ticketRepository;
+        private IPropertySearchDataService? _propertySearchRepository;
+        private ICommonDataService? _commonRepository;
 
-        private IRoleRepository? _roleRepository;
-        private IUserRepository? _userRepository;
-        private ISecurityRepository? _securityRepository;
+        private IRoleDataService? _roleRepository;
+        private IUserDataService? _userRepository;
+        private ISecurityDataService? _securityRepository;
 
-        private IPropertyRepository? _propertyRepository;
-        private IPropertyDefinitionCatalogRepository? _propertyDefinitionCatalogRepository;
-        private IPropertyDefinitionGroupRepository? _propertyDefinitionGroupRepository;
-        private IPropertyDefinitionRepository? _propertyDefinitionRepository;
-        private IPermissionRepository? _permissionRepository;
+        private IPropertyDataService? _propertyRepository;
+        private IPropertyDefinitionCatalogDataService? _propertyDefinitionCatalogRepository;
+        private IPropertyDefinitionGroupDataService? _propertyDefinitionGroupRepository;
+        private IPropertyDefinitionDataService? _propertyDefinitionRepository;
+        private IPermissionDataService? _permissionRepository;
 
-        private IMeasureEntityRepository? _measureEntityRepository;
-        private IMeasureUnitRepository? _measureUnitRepository;
-        private IMeasureRepository? _measureRepository;
+        private IMeasureEntityDataService? _measureEntityRepository;
+        private IMeasureUnitDataService? _measureUnitRepository;
+        private IMeasureDataService? _measureRepository;
 
-        private IDuplicateRepository? _duplicateRepository;
+        private IDuplicateDataService? _duplicateRepository;
 
-        private IConceptRepository? _conceptRepository;
-        private IFormulaRepository? _formulaRepository;
-        private IEventLogRepository? _eventLogRepository;
-        private IConceptPropertySourceRepository? _conceptPropertySourceRepository;
+        private IConceptDataService? _conceptRepository;
+        private IFormulaDataService? _formulaRepository;
+        private IEventLogDataService? _eventLogRepository;
+        private IConceptPropertySourceDataService? _conceptPropertySourceRepository;
 
-        private IUserOptionsRepository? _userOptionsRepository;
-        private ILicenseRepository? _licenseRepository;
+        private IUserOptionsDataService? _userOptionsRepository;
+        private ILicenseDataService? _licenseRepository;
 
-        private IRestrictedListRepository? _restrictedListRepository;
+        private IRestrictedListDataService? _restrictedListRepository;
 
-        private IExternalAuthorizationRepository? _externalAuthorizationRepository;
+        private IExternalAuthorizationDataService? _externalAuthorizationRepository;
+
+        private IStorageDataService? _storageRepository;
+        private PartLibraryRepository? _partLibraryRepository;
+        private readonly IMaterialsLocalizationDataService _materialsLocalizationRepository = new MaterialsLocalizationRepository();
 
         public PolynomApi(Guid sessionId, IMapper mapper, IServiceProvider services,
             IPolynomApiEventsHub eventsHub)
@@ -182,7 +189,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// <summary>
         /// Описание текущего юзер'а.
         /// </summary>
-        public User? CurrentUser
+        public IUser CurrentUser
         {
             get
             {
@@ -192,11 +199,11 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
                     throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
 
                 var userDomain = PolynomSession.SecurityManager.CurrentUser;
-                return Mapper.Map<User>(userDomain);
+                return Mapper.Map<Welletec.Polynom.Web.Api.Data.Models.Security.User>(userDomain);
             }
         }
 
-        public string StorageId
+        public Guid StorageId
         {
             get
             {
@@ -205,7 +212,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
 
                 // The storage id is returned in "D" format, 36 characters with hyphens. This is
                 // not the same form as SessionId.
-                return PolynomSession.SessionDefinition.StorageId.ToString("D");
+                return PolynomSession.SessionDefinition.StorageId;
             }
         }
 
@@ -213,6 +220,27 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// Идентификатор текущей сессии.
         /// </summary>
         public string SessionId { get; private set; }
+
+        /// <summary>
+        /// Информация о выбранной базе данных.
+        /// </summary>
+        public IStorageInfo StorageInfo
+        {
+            get
+            {
+                if (PolynomSession == null)
+                    throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
+
+                var storage = PolynomSession.Storage;
+                return new Welletec.Polynom.Web.Api.Data.Models.Sessions.StorageInfo
+                {
+                    StorageId = PolynomSession.SessionDefinition.StorageId,
+                    Name = PolynomSession.SessionDefinition.DisplayName,
+                    DateOfCreation = storage.DateOfCreation,
+                    Version = storage.Version
+                };
+            }
+        }
 
 
         /// <summary>
@@ -283,7 +311,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <typeparam name="T">Тип репозитория.</typeparam>
         /// <returns>Логгер.</returns>
-        private ILogger<T> GetLogger<T>() where T : IRepository
+        private ILogger<T> GetLogger<T>()
         {
             // Each repository gets a logger categorised by its own type, resolved from the
             // container.
@@ -346,8 +374,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
                 // Api.ClientType sharing underlying values.
                 var clientTypeInner = clientType switch
                 {
-                    ClientTypes.CentralServerNoReplication
-                        or null => Welletec.Polynom.Api.ClientType.CentralServerNoReplication,
+                    null => Welletec.Polynom.Api.ClientType.CentralServerNoReplication,
                     _ => (Welletec.Polynom.Api.ClientType)clientType.Value
                 };
 
@@ -392,15 +419,32 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// <param name="cancellationToken">Токен отмены запроса.</param>
         /// <exception cref="ArgumentNullException">Аргументы пусты.</exception>
         /// <exception cref="UnauthorizedException">Ошибка авторизации.</exception>
-        public async Task LoginAsync(string storageId, string userName, string password, bool rememberMe = true,
+        public async Task LoginAsync(Guid storageId, string userName, string password, bool rememberMe = true,
             ClientTypes? clientType = null, string? moduleName = null, bool isWindowsAuthorization = false,
             CancellationToken cancellationToken = default)
         {
             // Login runs on a thread-pool thread. The token only prevents the work from starting;
             // a login that has begun is not interrupted.
             await Task.Run(
-                () => { Login(storageId, userName, password, rememberMe, clientType, moduleName, isWindowsAuthorization); },
+                () => { Login(storageId.ToString(), userName, password, rememberMe, clientType, moduleName, isWindowsAuthorization); },
                 cancellationToken);
+        }
+
+        /// <summary>
+        /// Авторизует клиента в системе; вход разрешён только администратору хранилища.
+        /// </summary>
+        /// <exception cref="UnauthorizedException">Ошибка авторизации или пользователь не администратор.</exception>
+        public async Task LoginWithAdminCheckAsync(Guid storageId, string userName, string password,
+            bool rememberMe = true, ClientTypes? clientType = null, string? moduleName = null,
+            bool isWindowsAuthorization = false, CancellationToken cancellationToken = default)
+        {
+            await LoginAsync(storageId, userName, password, rememberMe, clientType, moduleName, isWindowsAuthorization,
+                cancellationToken);
+            if (!PolynomSession!.SecurityManager.CurrentUser.IsAdministrator)
+            {
+                Logout();
+                throw new UnauthorizedException(string.Format(ErrorStrings.UserIsNotAdministrator, userName));
+            }
         }
 
         /// <summary>
@@ -436,8 +480,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
                 // type, and other values are cast numerically.
                 var clientTypeInner = clientType switch
                 {
-                    ClientTypes.CentralServerNoReplication
-                        or null => Welletec.Polynom.Api.ClientType.CentralServerNoReplication,
+                    null => Welletec.Polynom.Api.ClientType.CentralServerNoReplication,
                     _ => (Welletec.Polynom.Api.ClientType)clientType.Value
                 };
 
@@ -473,13 +516,13 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// <param name="cancellationToken">Токен отмены запроса.</param>
         /// <exception cref="ArgumentNullException">Аргументы пусты.</exception>
         /// <exception cref="UnauthorizedException">Ошибка авторизации.</exception>
-        public async Task LoginAsync(string storageId, string accessToken, ClientTypes? clientType = null,
+        public async Task LoginAsync(Guid storageId, string accessToken, ClientTypes? clientType = null,
             string? moduleName = null,
             CancellationToken cancellationToken = default)
         {
             // As with the password overload, cancellation only takes effect before the work is
             // scheduled.
-            await Task.Run(() => { Login(storageId, accessToken, clientType, moduleName); }, cancellationToken);
+            await Task.Run(() => { Login(storageId.ToString(), accessToken, clientType, moduleName); }, cancellationToken);
         }
 
         /// <summary>
@@ -575,6 +618,11 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         }
 
         /// <summary>
+        ///     Поиск заявок полинома (тот же сервис полнотекстового поиска сессии).
+        /// </summary>
+        public ITicketSearchService TicketSearchService => (ITicketSearchService)SearchService;
+
+        /// <summary>
         /// Закрывает сессию.
         /// </summary>
         public void Logout()
@@ -623,7 +671,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с классифицированными объектами.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IClassificationObjectRepository GetClassificationObjectRepository()
+        public IClassificationObjectDataService GetClassificationObjectDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -633,7 +681,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
             // share the same instance.
             if (_classifiableObjectRepository == null)
                 _classifiableObjectRepository = new ClassificationObjectRepository(
-                    GetLogger<ClassificationObjectRepository>(), _mapper, GetClassificationTreeRepository(),
+                    GetLogger<ClassificationObjectRepository>(), _mapper, GetClassificationTreeDataService(),
                     PolynomSession);
 
             return _classifiableObjectRepository;
@@ -644,7 +692,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с классификаторами.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IReferenceRepository GetReferenceRepository()
+        public IReferenceDataService GetReferenceDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -660,7 +708,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с каталогами объектов.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IElementCatalogRepository GetElementCatalogRepository()
+        public IElementCatalogDataService GetElementCatalogDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -677,7 +725,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с группами объектов.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IElementGroupRepository GetElementGroupRepository()
+        public IElementGroupDataService GetElementGroupDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -696,14 +744,14 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с объектами.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IElementRepository GetElementRepository()
+        public IElementDataService GetElementDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
 
             if (_elementRepository == null)
                 _elementRepository =
-                    new ElementRepository(GetLogger<ElementRepository>(), _mapper, PolynomSession);
+                    new ElementRepository(GetLogger<ElementRepository>(), _mapper, PolynomSession, GetPropertyOwnerDataService());
 
             return _elementRepository;
         }
@@ -713,7 +761,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с каталогами документов.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IDocumentCatalogRepository GetDocumentCatalogRepository()
+        public IDocumentCatalogDataService GetDocumentCatalogDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -731,7 +779,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с группами документов.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IDocumentGroupRepository GetDocumentGroupRepository()
+        public IDocumentGroupDataService GetDocumentGroupDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -748,7 +796,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с документами.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IDocumentRepository GetDocumentRepository()
+        public IDocumentDataService GetDocumentDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -765,7 +813,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с документами.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IOwnedDocumentRepository GetOwnedDocumentRepository()
+        public IOwnedDocumentDataService GetOwnedDocumentDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -782,7 +830,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с типизированными владельцами документов.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IDocumentOwnerRepository GetDocumentOwnerRepository()
+        public IDocumentOwnerDataService GetDocumentOwnerDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -799,7 +847,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с каталогами точек зрения.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IViewpointCatalogRepository GetViewpointCatalogRepository()
+        public IViewpointCatalogDataService GetViewpointCatalogDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -816,7 +864,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с группами точек зрения.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IViewpointGroupRepository GetViewpointGroupRepository()
+        public IViewpointGroupDataService GetViewpointGroupDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -833,7 +881,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с точками зрения.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IViewpointRepository GetViewpointRepository()
+        public IViewpointDataService GetViewpointDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -850,7 +898,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с файлами.</returns>
         /// <exception cref="UnauthorizedException">Not authorized.</exception>
-        public IFileRepository GetFileRepository()
+        public IFileDataService GetFileDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -867,7 +915,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// Возвращает репозиторий для работы с контрактами.
         /// </summary>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        private IContractRepository EnsureContractRepositoryImpl()
+        private ContractRepository EnsureContractRepositoryImpl()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -882,7 +930,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// The public getter delegates to the private method, which performs the session check and
         /// the caching.
         /// </summary>
-        public IContractRepository GetContractRepository()
+        public ContractRepository GetContractRepository()
         {
             return EnsureContractRepositoryImpl();
         }
@@ -892,7 +940,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с владельцами свойств.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IPropertyOwnerRepository GetPropertyOwnerRepository()
+        public IPropertyOwnerDataService GetPropertyOwnerDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -901,7 +949,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
             // repositories, creating them if needed. Each of these performs its own session check.
             if (_propertyOwnerRepository == null)
                 _propertyOwnerRepository = new PropertyOwnerRepository(GetLogger<PropertyOwnerRepository>(), _mapper,
-                    PolynomSession, GetPropertyRepository(), GetRecentItemRepository(),
+                    PolynomSession, GetPropertyDataService(), GetRecentItemDataService(),
                     Services.GetRequiredService<IFileManagerService>());
 
             return _propertyOwnerRepository;
@@ -912,7 +960,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы со связями.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public ILinkRepository GetLinkRepository()
+        public ILinkDataService GetLinkDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -928,7 +976,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с экземплярами связей.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public ILinkInstanceRepository GetLinkInstanceRepository()
+        public ILinkInstanceDataService GetLinkInstanceDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -945,7 +993,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с описаниями связей.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public ILinkDefinitionRepository GetLinkDefinitionRepository()
+        public ILinkDefinitionDataService GetLinkDefinitionDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -962,7 +1010,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с избранным.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IFavoritesRepository GetFavoritesRepository()
+        public IFavoritesDataService GetFavoritesDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -978,7 +1026,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с избранными группами.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IFavoritesGroupRepository GetFavoritesGroupRepository()
+        public IFavoritesGroupDataService GetFavoritesGroupDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -995,7 +1043,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с избранными каталогами.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IFavoritesCatalogRepository GetFavoritesCatalogRepository()
+        public IFavoritesCatalogDataService GetFavoritesCatalogDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1013,7 +1061,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с недавно использованными объектами.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IRecentItemRepository GetRecentItemRepository()
+        public IRecentItemDataService GetRecentItemDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1030,7 +1078,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с классификаторами свойств.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IPropDefClassificationTreeRepository GetPropDefClassificationTreeRepository()
+        public IPropDefClassificationTreeDataService GetPropDefClassificationTreeDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1048,7 +1096,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с классификаторами единиц измерений.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IMeasureTreeRepository GetMeasureTreeRepository()
+        public IMeasureTreeDataService GetMeasureTreeDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1065,7 +1113,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с классификаторами объектов.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IClassificationTreeRepository GetClassificationTreeRepository()
+        public IClassificationTreeDataService GetClassificationTreeDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1085,7 +1133,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с классификаторами журналов.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IEventLogTreeRepository GetEventTreeRepository()
+        public IEventLogTreeDataService GetEventTreeDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1104,7 +1152,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с классификаторами точек зрения.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IViewpointTreeRepository GetViewpointTreeRepository()
+        public IViewpointTreeDataService GetViewpointTreeDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1121,7 +1169,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с классификаторами формул.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IFormulaTreeRepository GetFormulaTreeRepository()
+        public IFormulaTreeDataService GetFormulaTreeDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1138,7 +1186,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с классификаторами концептов.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IConceptTreeRepository GetConceptTreeRepository()
+        public IConceptTreeDataService GetConceptTreeDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1157,7 +1205,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// <returns>Репозиторий для работы с классификаторами собственных источников
         /// определений концептов.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IOwnConceptPropertySourceTreeRepository GetOwnConceptPropertySourceTreeRepository()
+        public IOwnConceptPropertySourceTreeDataService GetOwnConceptPropertySourceTreeDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1175,7 +1223,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с классификаторами избранного.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IFavoritesTreeRepository GetFavoritesTreeRepository()
+        public IFavoritesTreeDataService GetFavoritesTreeDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1192,7 +1240,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с классификаторами областей действия связей.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public ILinkScopesTreeRepository GetLinkScopesTreeRepository()
+        public ILinkScopesTreeDataService GetLinkScopesTreeDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1209,7 +1257,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с классификаторами областей поиска.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IScopeClassificationTreeRepository GetScopeClassificationTreeRepository()
+        public IScopeClassificationTreeDataService GetScopeClassificationTreeDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1227,7 +1275,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с древовидными представлениями.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IElementLinksTreeRepository GetElementLinksTreeRepository()
+        public IElementLinksTreeDataService GetElementLinksTreeDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1244,7 +1292,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с классификаторами поиска.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public ISearchTreeRepository GetSearchTreeRepository()
+        public ISearchTreeDataService GetSearchTreeDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1261,7 +1309,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с классификаторами безопасности.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public ISecurityTreeRepository GetSecurityTreeRepository()
+        public ISecurityTreeDataService GetSecurityTreeDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1278,7 +1326,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с таблицами.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public ITableRepository GetTableRepository()
+        public ITableDataService GetTableSource()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1294,7 +1342,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с талонами.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public ITicketRepository GetTicketRepository()
+        public ITicketDataService GetTicketDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1302,7 +1350,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
             // The ticket repository shares the cached property repository instance.
             if (_ticketRepository == null)
                 _ticketRepository = new TicketRepository(GetLogger<TicketRepository>(), _mapper, PolynomSession,
-                    GetPropertyRepository(), Services.GetRequiredService<IFileManagerService>());
+                    GetPropertyDataService(), Services.GetRequiredService<IFileManagerService>());
 
             return _ticketRepository;
         }
@@ -1312,7 +1360,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для поиска объектов по свойствам.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IPropertySearchRepository GetPropertySearchRepository()
+        public IPropertySearchDataService GetPropertySearchDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1328,7 +1376,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// Возвращает репозиторий для методов общего назначения.
         /// </summary>
         /// <returns>Репозиторий для методов общего назначения.</returns>
-        public ICommonRepository GetCommonRepository()
+        public ICommonDataService GetCommonDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1343,7 +1391,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// Возвращает репозиторий для работы с ролями.
         /// </summary>
         /// <returns>Репозиторий для работы с ролями.</returns>
-        public IRoleRepository GetRoleRepository()
+        public IRoleDataService GetRoleDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1358,7 +1406,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// Возвращает репозиторий для работы с пользователями.
         /// </summary>
         /// <returns>Репозиторий для работы с пользователями.</returns>
-        public IUserRepository GetUserRepository()
+        public IUserDataService GetUserDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1373,7 +1421,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// Возвращает репозиторий для работы с безопасностью для объекта. 
         /// </summary>
         /// <returns>Репозиторий для работы с безопасностью для объекта. </returns>
-        public ISecurityRepository GetSecurityRepository()
+        public ISecurityDataService GetSecurityDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1388,7 +1436,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// Возвращает репозиторий для работы со свойствами.
         /// </summary>
         /// <returns>Репозиторий для работы со свойствами.</returns>
-        public IPropertyRepository GetPropertyRepository()
+        public IPropertyDataService GetPropertyDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1404,7 +1452,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// Возвращает репозиторий для работы с каталогами определений свойств.
         /// </summary>
         /// <returns>Репозиторий для работы с каталогами определений свойств.</returns>
-        public IPropertyDefinitionCatalogRepository GetPropertyDefinitionCatalogRepository()
+        public IPropertyDefinitionCatalogDataService GetPropertyDefinitionCatalogDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1422,7 +1470,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с группами определений свойств.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IPropertyDefinitionGroupRepository GetPropertyDefinitionGroupRepository()
+        public IPropertyDefinitionGroupDataService GetPropertyDefinitionGroupDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1440,7 +1488,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с определениями свойств.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IPropertyDefinitionRepository GetPropertyDefinitionRepository()
+        public IPropertyDefinitionDataService GetPropertyDefinitionDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1458,7 +1506,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// </summary>
         /// <returns>Репозиторий для работы с разрешениями.</returns>
         /// <exception cref="UnauthorizedException">When not authorized.</exception>
-        public IPermissionRepository GetPermissionRepository()
+        public IPermissionDataService GetPermissionDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1474,7 +1522,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// Возвращает репозиторий для работы с хранилищами размерностей.
         /// </summary>
         /// <returns>Репозиторий для работы с хранилищами размерностей.</returns>
-        public IMeasureEntityRepository GetMeasureEntityRepository()
+        public IMeasureEntityDataService GetMeasureEntityDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1487,7 +1535,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// Возвращает репозиторий для работы с единицами измерения.
         /// </summary>
         /// <returns>Репозиторий для работы с единицами измерения.</returns>
-        public IMeasureUnitRepository GetMeasureUnitRepository()
+        public IMeasureUnitDataService GetMeasureUnitDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1500,7 +1548,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// Возвращает репозиторий для работы с измерениями.
         /// </summary>
         /// <returns>Репозиторий для работы с измерениями.</returns>
-        public IMeasureRepository GetMeasureRepository()
+        public IMeasureDataService GetMeasureDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1513,7 +1561,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// Возвращает репозиторий для работы с идентичными объектами.
         /// </summary>
         /// <returns>Репозиторий для работы с идентичными объектами.</returns>
-        public IDuplicateRepository GetDuplicateRepository()
+        public IDuplicateDataService GetDuplicateDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1521,14 +1569,14 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
             // The duplicate repository shares the cached property repository, creating it if
             // needed.
             return _duplicateRepository ??= new DuplicateRepository(GetLogger<DuplicateRepository>(), _mapper,
-                PolynomSession, GetPropertyRepository());
+                PolynomSession, GetPropertyDataService());
         }
 
         /// <summary>
         /// Возвращает репозиторий для работы с концептами.
         /// </summary>
         /// <returns>Репозиторий для работы с концептами.</returns>
-        public IConceptRepository GetConceptRepository()
+        public IConceptDataService GetConceptDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1540,7 +1588,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// Возвращает репозиторий для работы с формулами.
         /// </summary>
         /// <returns>Репозиторий для работы с формулами.</returns>
-        public IFormulaRepository GetFormulaRepository()
+        public IFormulaDataService GetFormulaDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1552,7 +1600,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// Возвращает репозиторий для работы с журналом событий системы.
         /// </summary>
         /// <returns>Репозиторий для работы с журналом событий системы.</returns>
-        public IEventLogRepository GetEventLogRepository()
+        public IEventLogDataService GetEventLogDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1565,7 +1613,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// Возвращает репозиторий для работы с собственными источниками определений концептов.
         /// </summary>
         /// <returns>Репозиторий для работы с собственными источниками определений концептов.</returns>
-        public IConceptPropertySourceRepository GetConceptPropertySourceRepository()
+        public IConceptPropertySourceDataService GetConceptPropertySourceDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
@@ -1579,7 +1627,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// Возвращает репозиторий для работы с опциями пользователя в репозитории.
         /// </summary>
         /// <returns>Репозиторий для работы с опциями пользователя в репозитории.</returns>
-        public IUserOptionsRepository GetUserOptionsRepository()
+        public IUserOptionsDataService GetUserOptionsDataService()
         {
             // This getter, and the three after it, throw UnauthorizedAccessException rather than
             // UnauthorizedException. Callers must catch that type for these repositories.
@@ -1594,7 +1642,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// Возвращает репозиторий для работы с данными о лицензии сервера.
         /// </summary>
         /// <returns>Репозиторий для работы с данными о лицензии сервера.</returns>
-        public ILicenseRepository GetLicenseRepository()
+        public ILicenseDataService GetLicenseDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedAccessException(ErrorStrings.UserNotUnauthorized);
@@ -1607,7 +1655,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// Возвращает репозиторий для работы с ограниченными списками.
         /// </summary>
         /// <returns>Репозиторий для работы с ограниченными списками.</returns>
-        public IRestrictedListRepository GetRestrictedListRepository()
+        public IRestrictedListDataService GetRestrictedListDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedAccessException(ErrorStrings.UserNotUnauthorized);
@@ -1620,7 +1668,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         /// Возвращает репозиторий для работы с данными для внешней авторизации.
         /// </summary>
         /// <returns>Репозиторий для работы с данными для внешней авторизации.</returns>
-        public IExternalAuthorizationRepository GetExternalAuthorizationRepository()
+        public IExternalAuthorizationDataService GetExternalAuthorizationDataService()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedAccessException(ErrorStrings.UserNotUnauthorized);
@@ -1628,6 +1676,41 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
             return _externalAuthorizationRepository ??=
                 new ExternalAuthorizationRepository(_mapper, PolynomSession);
         }
+
+        /// <summary>
+        /// Возвращает сервис настроек хранилища.
+        /// </summary>
+        /// <exception cref="UnauthorizedException">When not authorized.</exception>
+        public IStorageDataService GetStorageDataService()
+        {
+            if (PolynomSession == null)
+                throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
+
+            return _storageRepository ??= new StorageRepository(GetLogger<StorageRepository>(), _mapper, PolynomSession);
+        }
+
+        /// <summary>
+        /// Библиотека деталей: типоразмеры, сортаменты, их экземпляры и материалы.
+        /// </summary>
+        private PartLibraryRepository GetPartLibraryRepository()
+        {
+            if (PolynomSession == null)
+                throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
+
+            return _partLibraryRepository ??= new PartLibraryRepository();
+        }
+
+        public IAllPartSizesDataService GetAllPartSizesDataService() => GetPartLibraryRepository();
+
+        public IStandardSizesDataService GetStandardSizesDataService() => GetPartLibraryRepository();
+
+        public IAssortmentDataService GetAssortmentDataService() => GetPartLibraryRepository();
+
+        public IAssortmentInstancesDataService GetAssortmentInstancesDataService() => GetPartLibraryRepository();
+
+        public IMaterialDataService GetMaterialDataService() => GetPartLibraryRepository();
+
+        public IMaterialsLocalizationDataService GetMaterialsLocalizationDataService() => _materialsLocalizationRepository;
 
         #endregion
     }

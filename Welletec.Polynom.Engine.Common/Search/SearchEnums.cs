@@ -5,7 +5,8 @@ namespace Welletec.Polynom.Engine.Common.Search
     /// <summary>
     /// How a search condition compares a column with its value. The Description of each member is
     /// its SQL operator text (read with GetDescription); members that share an operator are the
-    /// other names callers use for it, each a value of its own so they can stand in one switch.
+    /// other names callers use for it, each a value of its own so they can stand in one switch -
+    /// except the names of IN and NOT IN, which are one value (the SQL builders know only In/NotIn).
     /// </summary>
     public enum ComparisonMethod
     {
@@ -100,22 +101,22 @@ namespace Welletec.Polynom.Engine.Common.Search
         In,
 
         [Description("IN")]
-        IsIn,
+        IsIn = In,
 
         [Description("IN")]
-        Inside,
+        Inside = In,
 
         [Description("IN")]
-        InSubQuery,
+        InSubQuery = In,
 
         [Description("IN")]
-        InIdentifier,
+        InIdentifier = In,
 
         [Description("NOT IN")]
         NotIn,
 
         [Description("NOT IN")]
-        NotInIdentifier,
+        NotInIdentifier = NotIn,
 
         [Description("IS NULL")]
         Null,
@@ -138,10 +139,10 @@ namespace Welletec.Polynom.Engine.Common.Search
         [Description("EXISTS")]
         Exist,
 
-        [Description("NOT")]
+        [Description("<>")]
         OperatorNot,
 
-        [Description("")]
+        [Description("=")]
         Operator,
 
         [Description("")]

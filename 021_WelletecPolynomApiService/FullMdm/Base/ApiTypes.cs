@@ -26,6 +26,9 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Base
             .GroupBy(t => t.Name)
             .ToDictionary(g => g.Key, g => g.First());
 
+        // The wrappers' scope of every standard reference is shown as the server's scope of that kind.
+        static ApiTypes() => ApiInterfaces["IAllStandardReferences"] = typeof(IAllStandardReferencesScope);
+
         private static readonly ConcurrentDictionary<(Type, Type), Type?> ApiInterfaceCache = new();
         private static readonly ConcurrentDictionary<(Type, string), Type?> WrapperInterfaceCache = new();
 
@@ -43,7 +46,7 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Base
             ProxyInterfaceCache.GetOrAdd((wrapperType, apiInterface), key =>
             {
                 var mixins = key.Item1.GetInterfaces()
-                    .Select(t => (t.Name.StartsWith("IAbleTo", StringComparison.Ordinal) || t.Name is "IConceptAppointer" or "ILocateableApiObject") && ApiInterfaces.TryGetValue(t.Name, out var api) ? api : null)
+                    .Select(t => (t.Name.StartsWith("IAbleTo", StringComparison.Ordinal) || t.Name is "IConceptAppointer" or "ILocateableApiObject" or "IGroupWithSecurity") && ApiInterfaces.TryGetValue(t.Name, out var api) ? api : null)
                     .Where(t => t != null && !t.IsAssignableFrom(key.Item2))
                     .Distinct()
                     .ToList();

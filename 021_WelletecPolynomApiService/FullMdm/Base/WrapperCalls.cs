@@ -231,7 +231,8 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Base
                 return null;
 
             var type = Nullable.GetUnderlyingType(targetType) ?? targetType;
-            if (type.IsEnum && value is Enum)
+            // A wrapper's flag or number shown as an API enum (a complex condition's intersection: true is And).
+            if (type.IsEnum && (value is Enum || value is IConvertible && value is not string))
                 return ConvertEnum(value, type);
 
             if (value is not string && value is IEnumerable items && GetItemType(type) is { } itemType && !type.IsInstanceOfType(value))
@@ -245,8 +246,9 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Base
             if (type.IsInstanceOfType(value) && !(type == typeof(object) && ApiTypes.GetApiInterface(value.GetType(), typeof(IApiObject)) != null && value is not IApiObject))
                 return value;
 
-            if (ApiTypes.GetApiInterface(value.GetType(), type.IsInterface ? type : typeof(IApiObject)) != null)
-                return factory.Create(value, type.IsInterface ? type : typeof(IApiObject));
+            if (ApiTypes.GetApiInterface(value.GetType(), type.IsInterface ? type : typeof(IApiObject)) is { } apiInterface)
+                // A wrapper object the API has no kind of (the concept tree's root, the concept manager) is shown as none.
+                return apiInterface == typeof(IApiObject) && !factory.HasApiType(value) ? null : factory.Create(value, type.IsInterface ? type : typeof(IApiObject));
 
             if (value is IConvertible && type.IsPrimitive)
                 return Convert.ChangeType(value, type);

@@ -34,6 +34,12 @@ namespace Welletec.Polynom.Api.Service
             AsProxy(apiObject).Factory.Registry.PropertiesModelRegistry;
 
         /// <summary>
+        /// The session objects of the session the in-process API object belongs to, over the session's source.
+        /// </summary>
+        internal static Welletec.Polynom.Wrapper.FullMdm.Registries.SessionObjectsSource GetSessionObjectsSource(this object apiObject) =>
+            AsProxy(apiObject).Factory.Registry.SessionObjects.GetWrapper<Welletec.Polynom.Wrapper.FullMdm.Registries.SessionObjectsSource>()!;
+
+        /// <summary>
         /// The API object of the same session for a wrapper object.
         /// </summary>
         internal static T ToApiObject<T>(this object apiObject, object? wrapper) =>
@@ -56,10 +62,10 @@ namespace Welletec.Polynom.Api.Service
             public bool CheckIsLoaded() => fullTextIndex.CallWrapper<bool>(nameof(CheckIsLoaded));
 
             /// <summary>
-            /// The owners of the values the text is found in.
+            /// The owners of the values the text is found in, as the scope the client reads.
             /// </summary>
-            public Welletec.Polynom.Api.IApiReadOnlyCollection<Welletec.Polynom.Api.IPropertyOwner> Search(string searchText) =>
-                fullTextIndex.CallWrapper<Welletec.Polynom.Api.IApiReadOnlyCollection<Welletec.Polynom.Api.IPropertyOwner>>(nameof(Search), searchText);
+            public Welletec.Polynom.Api.IPropertyOwnerScope Search(string searchText) =>
+                fullTextIndex.ToApiObject<Welletec.Polynom.Api.IPropertyOwnerScope>(fullTextIndex.GetSessionObjectsSource().Search(searchText));
         }
 
         /// <summary>

@@ -36,5 +36,8 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Interfaces
         /// The model class id of the API object type, if the type has one.
         /// </summary>
         bool TryGetShortClassId(ObjectType objectType, out short classId);
+
+        /// <summary>True when the engine class of that number has an API object type.</summary>
+        bool IsMapped(short typeId);
     }
 }

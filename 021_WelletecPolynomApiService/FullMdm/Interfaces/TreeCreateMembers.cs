@@ -51,6 +51,41 @@ namespace Welletec.Polynom.Api.Service
                 apiObject.ToApiObject<ITreeNode>(((CoreTree)Tree(apiObject)).CoreFilter.GetPreviousFilterSuitableTreeNode(treeNode.WrapperTreeNode!));
         }
 
+        /// <summary>
+        /// The link trees of an object that links (element, multi-cataloged item, factory table row): the
+        /// session's trees over a scope of that object alone.
+        /// </summary>
+        extension(IApiObject apiObject)
+        {
+            public ILinkableEndsTree CreateLinkableEndsTree(LinkDefClassificationTreeOptions options, ISet<LinkEndMultiplicity> showMultiplicities) =>
+                apiObject.ToApiObject<ILinkableEndsTree>(apiObject.GetSessionObjectsSource().CreateLinkableEndsTree(OwnScope(apiObject), options, showMultiplicities));
+
+            public IElementLinksTree CreateLinksTree(ElementLinksTreeOptions options) =>
+                apiObject.ToApiObject<IElementLinksTree>(apiObject.GetSessionObjectsSource().CreateLinksTree(OwnScope(apiObject), null, options));
+        }
+
+        private static Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes.IPropertyOwnerScope[] OwnScope(IApiObject apiObject) =>
+            [apiObject.GetRegistry().ScopesPackageRegistry.CreateFixedPropertyOwnerScope(
+                [apiObject.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IPropertyOwner>()!], false)];
+
+        /// <summary>
+        /// The link definition trees keep their options as the wrapper's switches and hidden multiplicities.
+        /// </summary>
+        extension(ILinkDefClassificationTree apiObject)
+        {
+            public LinkDefClassificationTreeOptions Options => LinkDefTree(apiObject) is var tree &&
+                tree.ShowLinkDefinitionEnds ? LinkDefClassificationTreeOptions.ShowLinkDefinitionEnds | OnlyWithConditions(tree) : OnlyWithConditions(tree);
+
+            public ISet<LinkEndMultiplicity> ShowMultiplicities =>
+                Enum.GetValues<LinkEndMultiplicity>().Where(m => m != LinkEndMultiplicity.None && ((uint)LinkDefTree(apiObject).HideMultiplicity & (uint)m) == 0).ToHashSet();
+        }
+
+        private static Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.TreeView.LinkDefClassificationTree LinkDefTree(ILinkDefClassificationTree apiObject) =>
+            apiObject.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.TreeView.LinkDefClassificationTree>()!;
+
+        private static LinkDefClassificationTreeOptions OnlyWithConditions(Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.TreeView.LinkDefClassificationTree tree) =>
+            tree.ShowOnlyLinksWithCompatibilityConditions ? LinkDefClassificationTreeOptions.ShowOnlyLinksWithCompatibilityConditions : LinkDefClassificationTreeOptions.None;
+
         private static Tree Tree(ITree apiObject) => apiObject.GetWrapper<Tree>()!;
 
         // The nodes under the element, at any depth, that show the object.

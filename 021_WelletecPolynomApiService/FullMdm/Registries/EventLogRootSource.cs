@@ -13,9 +13,10 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Registries
     /// <summary>
     /// The event log root of the session's objects API: the stored root of the event log
     /// registry, with the session's own logging switch and records written through the
-    /// session's event logger (into its current session or transaction group).
+    /// session's event logger (into its current session or transaction group). It carries the
+    /// stored root's identifier, so the stored root (the event log tree's root node) is shown as it.
     /// </summary>
-    internal sealed class EventLogRootSource
+    internal sealed class EventLogRootSource : IIdentificable
     {
         private readonly FullMdmRegistry _registry;
 
@@ -25,6 +26,10 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Registries
         }
 
         private WrapperEventLogRoot Root => _registry.EventLogRecordsModelRegistry.EventLogRoot;
+
+        public short TypeId => Root.TypeId;
+
+        public int ObjectId => Root.ObjectId;
 
         public object Children => Root.Children;
 

@@ -61,6 +61,12 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Registries
             return _cache.GetOrCreate(identifier, () => NewApiObject(wrapper, apiInterface, identifier));
         }
 
+        /// <summary>
+        /// False for a wrapper object whose engine class the API has no object type for.
+        /// </summary>
+        internal bool HasApiType(object wrapper) =>
+            wrapper is not Welletec.Polynom.Engine.Common.Interfaces.IIdentificable identificable || _objectIdMapper.IsMapped(identificable.TypeId);
+
         private IApiObject NewApiObject(object wrapper, Type apiInterface, ApiObjectIdentifier identifier)
         {
             var apiObject = (ApiObjectProxy)DispatchProxy.Create(ApiTypes.GetProxyInterface(wrapper.GetType(), apiInterface), typeof(ApiObjectProxy));

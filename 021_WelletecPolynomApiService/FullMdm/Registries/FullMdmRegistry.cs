@@ -142,6 +142,23 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Registries
             Registry.GetAbleToHaveIdObject(objectId, Welletec.Polynom.Wrapper.Common.IAbleToHaveIdDataProxy.RunTimeInterface().Implementors);
 
         /// <summary>
+        /// The object of the code in the registry of the asked kind (the API interface the server closes T on);
+        /// null for another kind of object or a kind without codes.
+        /// </summary>
+        public object? GetByCode<T>(string code) => (typeof(T).Name switch
+        {
+            var name when name.EndsWith("PropertyDefinition", StringComparison.Ordinal) => Registry.PropertyDefinitionsPackageRegistry.GetPropertyDefinitionByCode(code),
+            "ILinkDefinition" => Registry.LinksPackageRegistry.GetLinkDefinitionByCode(code),
+            "ILinkDefinitionEnd" => Registry.LinksPackageRegistry.GetLinkDefinitionEndByCode(code),
+            "IConcept" => Registry.ConceptsPackageRegistry.GetConceptByCode(code),
+            "IFormula" => Registry.FormulasPackageRegistry.GetFormulaByCode(code),
+            "IMeasureEntity" => Registry.MeasurementsModelRegistry.GetMeasureEntityByCode(code),
+            "IMeasureUnit" => Registry.MeasurementsModelRegistry.GetMeasureUnitByCode(code),
+            "IRestrictedList" => Registry.RestrictedListPackageRegistry.GetRestrictedListByCode(code),
+            _ => (object?)null
+        }) is { } found && Base.ApiTypes.GetApiInterface(found.GetType(), typeof(T)) != null ? found : null;
+
+        /// <summary>
         /// The owners of the property values the text is found in, from the full-text index the session
         /// loaded (LoadFullTextIndexAsync); none before it is loaded.
         /// </summary>
@@ -245,7 +262,8 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Registries
     }
 
     /// <summary>
-    /// The full-text index of the session's storage, built by the wrappers' full-text manager.
+    /// The full-text index of the session's storage: the full-text manager the session's load
+    /// (LoadFullTextIndexAsync) built.
     /// </summary>
     internal sealed class FullTextIndexSource
     {
@@ -256,7 +274,7 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Registries
             _registry = registry;
         }
 
-        private FullTextManager? Manager => _registry.PropertiesModelRegistry.WrappersData.FullTextManager as FullTextManager;
+        private FullTextManager? Manager => (_registry.OperationManager as ObjectManager)?.SearchEngineImpl?.FullTextManager;
 
         public bool CheckIsLoaded() => Manager is { Initialized: true, Busy: false };
 

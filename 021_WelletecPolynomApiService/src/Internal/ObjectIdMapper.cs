@@ -223,6 +223,7 @@ namespace Welletec.Polynom.Api.Service.Internal
                 { ObjectType.RestrictedListRole, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.RestrictedListRole)) },
                 { ObjectType.RestrictedListGroupPropertyOwnerItem, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.RestrictedListGroupPropertyOwnerItem)) },
                 { ObjectType.AdditionalUserOptions, PropertiesAdditionalUserOptionsData.RunTimeClass().ShortClassId },
+                { ObjectType.UserNotificationOptions, Welletec.Polynom.Wrapper.Security.UserNotificationOptionsData.RunTimeClass().ShortClassId },
                 { ObjectType.UserOptionsForRestrictedList, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.UserOptionsForRestrictedList)) },
 
                 { ObjectType.NotificationSystem, NotificationSystemData.RunTimeClass().ShortClassId },
@@ -331,6 +332,8 @@ namespace Welletec.Polynom.Api.Service.Internal
         }
 
         public ApiObjectIdentifier ToFullMdmApiObjectIdentifier(CoreObjectIdentifier coreObjectIdentifier) => ToApiIdentifier(coreObjectIdentifier);
+
+        public bool IsMapped(short typeId) => _coreToApiDictionary.ContainsKey(typeId);
 
         private readonly IObjectIdGenerator _objectIdGenerator;
         private readonly System.Runtime.CompilerServices.ConditionalWeakTable<object, object> _otherIds = new();

@@ -178,6 +178,9 @@ namespace Welletec.Polynom.Api.Service.Internal
 			}
 			case IPropertyOwnerScopeItem scopeItem:
 				return GetObjectData<IPropertyOwnerScopeItem, PropertyOwnerScopeItemImpl>(scopeItem);
+			// An operation's result kept as its implementation (a table's) is that implementation's data.
+			case ObjectImpl objectImpl:
+				return objectImpl.GetData();
 			default:
 				return GetDataObjectData(obj);
 			}

@@ -65,6 +65,13 @@ namespace Welletec.Polynom.Api.Objects
 			}
 		}
 
+		// The description's text as IAbleToHaveDescription gives it: the rich text's value.
+		string IAbleToHaveDescription.Description
+		{
+			get => Description.Value;
+			set => Description.Value = value;
+		}
+
 		public IReadOnlyList<IStatisticItem> Statistic
 		{
 			// Requested through ProxyClient on every get.

@@ -292,7 +292,7 @@ internal class LinkDefinition : ApiObject, ILinkDefinition
 
         if (Metadata.Meta.Meta.LinkDefinition.CompatibilityDirection.Match(index))
         {
-            _compatibilityDirection = (CompatibilityDirection)value!;
+            _compatibilityDirection = (CompatibilityDirection)(int)value!;
             return true;
         }
 

@@ -186,10 +186,8 @@ internal class SessionObjects : ApiObject, ISessionObjects
     [CompatibleWithTypeRootCollectionItem]
     public T Get<T>(ApiObjectIdentifier objectIdenitifier) where T : class, IApiObject
     {
-        // Same as the Guid overload: the type of T travels as a numeric id alongside the
-        // identifier.
-        var typeId = (int)ProxyClient.GetApiObjectType(typeof(T));
-        return ProxyClient.Execute<T, ISessionObjects>(this, Meta.SessionObjects.GetWithTypesTByObjectIdenitifier, objectIdenitifier, typeId);
+        // The identifier names the object's type: the object is read as it is and given only when it is a T.
+        return Get(objectIdenitifier) as T;
     }
 
     [FeatureVersion(ProductFeature.TCS, "24.0.0.3000")]

@@ -444,29 +444,27 @@ namespace Welletec.Polynom.Api.Objects
 
             if (Meta.UserOptions.ImApplyColor.Match(index))
             {
-                // The value is unboxed straight to the enum type. It must arrive boxed as
-                // ApplyColor or as its exact underlying integer type, or the cast throws
-                // InvalidCastException. The same rule applies to the other three enum options
-                // below.
-                _imApplyColor = (ApplyColor)value;
+                // The server sends enum values boxed as Int32: unbox that first, here and for the
+                // other three enum options below.
+                _imApplyColor = (ApplyColor)(int)value;
                 return true;
             }
 
             if (Meta.UserOptions.ClientColorHighlight.Match(index))
             {
-                _clientColorHighlight = (ColorHighlight)value;
+                _clientColorHighlight = (ColorHighlight)(int)value;
                 return true;
             }
 
             if (Meta.UserOptions.ClientColorTheme.Match(index))
             {
-                _clientColorTheme = (ColorTheme)value;
+                _clientColorTheme = (ColorTheme)(int)value;
                 return true;
             }
 
             if (Meta.UserOptions.DefaultGroupDisplayMode.Match(index))
             {
-                _defaultGroupDisplayMode = (GroupDisplayMode)value;
+                _defaultGroupDisplayMode = (GroupDisplayMode)(int)value;
                 return true;
             }
 

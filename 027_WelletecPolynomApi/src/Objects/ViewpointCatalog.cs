@@ -10,8 +10,42 @@ internal class ViewpointCatalog(ApiObjectMeta apiObjectMeta, int objectId)
     : BaseCatalog(apiObjectMeta, objectId), IViewpointCatalog
 {
     private IReference _reference;
+    private ICatalogSecurity _security;
+    private string _classId;
+    private IConceptAppointer _superAppointer;
+    private bool _isReverseOrder;
+    private IHierarchicalTableSettings _tableSettings;
+    private bool _tableSettingsAreOverriddenForCurrentUser;
+    private IUserTableSettings _tableSettingsForCurrentUser;
 
     public IReference Reference => RequestData(Meta.ViewpointCatalog.Reference, ref _reference);
+
+    // The members the server sends for a viewpoint catalog (ViewpointCatalogImpl.GetValue).
+    public ICatalogSecurity Security => RequestData(Meta.ViewpointCatalog, Meta.IntfCatalogWithSecurity.Security, ref _security);
+
+    public string ClassId
+    {
+        get => RequestData(Meta.ViewpointCatalog, Meta.IntfAbleToHaveClassId.ClassId, ref _classId);
+        set => SendData(Meta.ViewpointCatalog, Meta.IntfAbleToHaveClassId.ClassId, ref _classId, value);
+    }
+
+    public IConceptAppointer SuperAppointer => RequestData(Meta.ViewpointCatalog, Meta.IntfConceptAppointer.SuperAppointer, ref _superAppointer);
+
+    public bool IsReverseOrder
+    {
+        get => RequestData(Meta.ViewpointCatalog, Meta.IntfConceptAppointer.IsReverseOrder, ref _isReverseOrder);
+        set => SendData(Meta.ViewpointCatalog, Meta.IntfConceptAppointer.IsReverseOrder, ref _isReverseOrder, value);
+    }
+
+    public IHierarchicalTableSettings TableSettings => RequestData(Meta.ViewpointCatalog, Meta.IntfStructureItemWithTableSettings.TableSettings, ref _tableSettings);
+
+    public bool TableSettingsAreOverriddenForCurrentUser
+    {
+        get => RequestData(Meta.ViewpointCatalog, Meta.IntfStructureItemWithTableSettings.TableSettingsAreOverriddenForCurrentUser, ref _tableSettingsAreOverriddenForCurrentUser);
+        set => SendData(Meta.ViewpointCatalog, Meta.IntfStructureItemWithTableSettings.TableSettingsAreOverriddenForCurrentUser, ref _tableSettingsAreOverriddenForCurrentUser, value);
+    }
+
+    public IUserTableSettings TableSettingsForCurrentUser => RequestData(Meta.ViewpointCatalog, Meta.IntfStructureItemWithTableSettings.TableSettingsForCurrentUser, ref _tableSettingsForCurrentUser);
 
     public IViewpointGroup CreateViewpointGroup(string name, int? iconCode = null, Guid? id = null,
         ObjectStorageType storageType = ObjectStorageType.Persistent)
@@ -32,6 +66,41 @@ internal class ViewpointCatalog(ApiObjectMeta apiObjectMeta, int objectId)
             return true;
         }
 
-        return false;
+        if (Meta.IntfCatalogWithSecurity.Security.Match(Meta.ViewpointCatalog, index))
+            _security = (ICatalogSecurity)value;
+        else if (Meta.IntfAbleToHaveClassId.ClassId.Match(Meta.ViewpointCatalog, index))
+            _classId = (string)value;
+        else if (Meta.IntfConceptAppointer.SuperAppointer.Match(Meta.ViewpointCatalog, index))
+            _superAppointer = (IConceptAppointer)value;
+        else if (Meta.IntfConceptAppointer.IsReverseOrder.Match(Meta.ViewpointCatalog, index))
+            _isReverseOrder = (bool)value;
+        else if (Meta.IntfStructureItemWithTableSettings.TableSettings.Match(Meta.ViewpointCatalog, index))
+            _tableSettings = (IHierarchicalTableSettings)value;
+        else if (Meta.IntfStructureItemWithTableSettings.TableSettingsAreOverriddenForCurrentUser.Match(Meta.ViewpointCatalog, index))
+            _tableSettingsAreOverriddenForCurrentUser = (bool)value;
+        else if (Meta.IntfStructureItemWithTableSettings.TableSettingsForCurrentUser.Match(Meta.ViewpointCatalog, index))
+            _tableSettingsForCurrentUser = (IUserTableSettings)value;
+        else
+            return false;
+        return true;
+    }
+
+    /// <summary>
+    /// The settable members, read back when they are sent to the server.
+    /// </summary>
+    protected override bool GetValue(byte index, out object value)
+    {
+        if (base.GetValue(index, out value))
+            return true;
+
+        if (Meta.IntfAbleToHaveClassId.ClassId.Match(Meta.ViewpointCatalog, index))
+            value = _classId;
+        else if (Meta.IntfConceptAppointer.IsReverseOrder.Match(Meta.ViewpointCatalog, index))
+            value = _isReverseOrder;
+        else if (Meta.IntfStructureItemWithTableSettings.TableSettingsAreOverriddenForCurrentUser.Match(Meta.ViewpointCatalog, index))
+            value = _tableSettingsAreOverriddenForCurrentUser;
+        else
+            return false;
+        return true;
     }
 }

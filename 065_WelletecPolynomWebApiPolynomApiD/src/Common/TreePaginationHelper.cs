@@ -271,7 +271,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Common
             // endIndex counts items consumed before this page. Example: page 3 with size 20 starts
             // at 40. The first call handles the current item without MoveNext.
             var endIndex = pageSize * (pageNumber - 1);
-            processTreeNode(_enumerator, mappedNodes, _tree?.FilterString, _tree?.FilterOptions ?? TreeFilterOptions.System, ref endIndex);
+            processTreeNode(_enumerator, mappedNodes, _tree?.FilterString, _tree?.FilterOptions ?? TreeFilterOptions.Default, ref endIndex);
 
             // A page number or page size of zero or less means no paging: every remaining item is
             // read.
@@ -281,14 +281,14 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Common
                 while (endIndex < pageSize * pageNumber
                        && _enumerator.MoveNext())
                 {
-                    processTreeNode(_enumerator, mappedNodes, _tree?.FilterString, _tree?.FilterOptions ?? TreeFilterOptions.System, ref endIndex);
+                    processTreeNode(_enumerator, mappedNodes, _tree?.FilterString, _tree?.FilterOptions ?? TreeFilterOptions.Default, ref endIndex);
                 }
             }
             else
             {
                 while (_enumerator.MoveNext())
                 {
-                    processTreeNode(_enumerator, mappedNodes, _tree?.FilterString, _tree?.FilterOptions ?? TreeFilterOptions.System, ref endIndex);
+                    processTreeNode(_enumerator, mappedNodes, _tree?.FilterString, _tree?.FilterOptions ?? TreeFilterOptions.Default, ref endIndex);
                 }
             }
 
@@ -320,7 +320,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Common
                     {
                         // Фильтры дерева
                         if (isFilterStringEquals
-                            && filterOptions.Equals(_tree?.FilterOptions ?? TreeFilterOptions.System))
+                            && filterOptions.Equals(_tree?.FilterOptions ?? TreeFilterOptions.Default))
                         {
                             // Условия соблюдены - не нужно заново создавать объект Enumerator, он сохранился с прошлой страницы
                             return true;
@@ -377,7 +377,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Common
                 : filterString.Equals(_tree?.FilterString);
             // When either options value is null, the options count as equal.
             var areOptionsEquals = options is null || _options is null || options.Equals(_options);
-            var isFilterOptionsEquals = filterOptions == (_tree?.FilterOptions ?? TreeFilterOptions.System);
+            var isFilterOptionsEquals = filterOptions == (_tree?.FilterOptions ?? TreeFilterOptions.Default);
             var isObjectsEquals = (nodeObject ?? new IdentifiableObject()).Equals(_nodeObject ?? new IdentifiableObject());
 
             // Если запрашивается не начальная страница (1) и начальная страница сохранена,
@@ -413,7 +413,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Common
                 ? string.IsNullOrEmpty(filterString) && string.IsNullOrEmpty(_tree?.FilterString)
                 : filterString.Equals(_tree?.FilterString);
             var areOptionsEquals = options is null || _options is null || options.Equals(_options);
-            var isFilterOptionsEquals = filterOptions == (_tree?.FilterOptions ?? TreeFilterOptions.System);
+            var isFilterOptionsEquals = filterOptions == (_tree?.FilterOptions ?? TreeFilterOptions.Default);
             var isObjectsEquals = (nodeObject ?? new IdentifiableObject()).Equals(_nodeObject ?? new IdentifiableObject());
 
             // Если запрашивается не начальная страница (1) и начальная страница сохранена,
@@ -501,7 +501,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Common
                 ? string.IsNullOrEmpty(filterString)
                   && string.IsNullOrEmpty(_tree?.FilterString)
                 : filterString.Equals(_tree?.FilterString);
-            var isFilterOptionsEquals = filterOptions == (_tree?.FilterOptions ?? TreeFilterOptions.System);
+            var isFilterOptionsEquals = filterOptions == (_tree?.FilterOptions ?? TreeFilterOptions.Default);
             var isObjectsEquals = (nodeObject ?? new IdentifiableObject()).Equals(_nodeObject ?? new IdentifiableObject());
 
             // Если запрашивается не начальная страница (1) и начальная страница сохранена,

@@ -1,3 +1,4 @@
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
 using System.Threading;
 using System.Threading.Tasks;
 using Welletec.Polynom.Api;
@@ -6,11 +7,12 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
 using Microsoft.Extensions.Logging;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Common;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
 {
-    /// <inheritdoc cref="ICommonRepository"/>
-    public class CommonRepository : Repository<ClassifiableObject>, ICommonRepository
+    /// <inheritdoc cref="ICommonDataService"/>
+    public class CommonRepository : Repository<ClassifiableObject>, ICommonDataService
     {
         /// <inheritdoc />
         public CommonRepository(ILogger<CommonRepository> logger, IPolynomApiMapper mapper, ISession session)
@@ -19,7 +21,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
         }
         
         /// <inheritdoc />
-        public async Task ChangeClassId(Data.Base.IdentifiableObject classifiableObjectId, string classId, bool changeIdsForExistObjects, CancellationToken cancellationToken)
+        public async Task ChangeClassId(Welletec.Polynom.Web.Api.Data.Base.IdentifiableObject classifiableObjectId, string classId, bool changeIdsForExistObjects, CancellationToken cancellationToken)
         {
             // Runs the lookup and the change off the calling thread; a missing object is reported
             // before any transaction is opened.
@@ -36,10 +38,21 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
                     apiClassifiableObject.ClassId = classId;
                     if (changeIdsForExistObjects)
                     {
-                        apiClassifiableObject.RecalculateUniqueIdForInheritors();
+                        apiClassifiableObject.CallMember<object>("RecalculateUniqueIdForInheritors");
                     }
                 });
             }, cancellationToken);
         }
+    
+        private readonly CommonDataService _common = new();
+
+        /// <inheritdoc />
+        public Task<IAboutResponse> About(CancellationToken cancellationToken) => _common.About(cancellationToken);
+
+        /// <inheritdoc />
+        public Task<IAppServerConfiguration> GetAppServerConfiguration(CancellationToken cancellationToken) => _common.GetAppServerConfiguration(cancellationToken);
+
+        /// <inheritdoc />
+        public Task<List<IPluginInfoResponse>> GetPluginsList(CancellationToken cancellationToken) => _common.GetPluginsList(cancellationToken);
     }
 }

@@ -1,3 +1,4 @@
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
 using Welletec.Polynom.Api;
 using Welletec.Polynom.Tools;
 using Welletec.Polynom.Web.Api.Data;
@@ -13,6 +14,14 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile;
+using IWebIdentifiable = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
+using IWebAblePropertyValues = Welletec.Polynom.Web.Api.Data.Interfaces.Models.PropertyOwners.IAblePropertyValues;
+using IDuplicateObjectItem = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Search.IDuplicateObjectItem;
+using IJoinPropertyItem = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Search.IJoinPropertyItem;
+using IJoinLinkItem = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Search.IJoinLinkItem;
+using ISearchDuplicateItem = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Search.ISearchDuplicateItem;
+using WebSearchDuplicateItem = Welletec.Polynom.Web.Api.Data.Models.Search.SearchDuplicateItem;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
 {
@@ -20,14 +29,15 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
     /// Finds elements whose display name equals that of a source element inside a search area, and
     /// replaces, merges or deletes the duplicates. Each change runs inside one session transaction.
     /// </summary>
-    public class DuplicateRepository : Repository<IdentifiableObject>, IDuplicateRepository
+    public class DuplicateRepository : Repository<IdentifiableObject>, IDuplicateDataService
     {
         private bool _viewApplicableOnly;
-        public IPropertyRepository PropertyRepository { get; }
+        public Data.PropertyRepository PropertyRepository { get; }
 
-        public DuplicateRepository(ILogger<IDuplicateRepository> logger, IPolynomApiMapper mapper, ISession session, IPropertyRepository propertyRepository) : base(mapper, session)
+        public DuplicateRepository(ILogger<DuplicateRepository> logger, IPolynomApiMapper mapper, ISession session, IPropertyDataService propertyRepository) : base(mapper, session)
         {
-            PropertyRepository = propertyRepository;
+            // Property values are written through the property repository's own (model) overload.
+            PropertyRepository = (Data.PropertyRepository)propertyRepository;
         }
 
         public async Task<List<SearchDuplicateItem>> GetDuplicateSearchResultAsync(IdentifiableObject requestSearchArea, IdentifiableObject requestSourceElement, CancellationToken cancellationToken = default)
@@ -46,7 +56,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
 
                 var elementConcept = Session.Objects.GetKnownConcept(KnownConceptKind.Element);
 
-                var displayNamePropDef = Session.Objects.GetKnownPropertyDefinition(KnownPropertyDefinitionKind.ElementDisplayName);
+                var displayNamePropDef = Session.Objects.GetKnownPropertyDefinition(KnownPropertyDefinitionKind.Name);
 
                 // Throws when the Element concept has no property source for the display name
                 // definition.
@@ -55,8 +65,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
                 var displayNameConceptPropertySource = elementConcept.GetConceptPropertySource(displayPropertySource);
 
                 // The match is an exact equality on the display name of the source element,
-                // limited to the chosen search area.
-                var conditionSearchArea = ConditionSearch(searchArea, sourceElement, displayNamePropDef, displayNameConceptPropertySource);
+                // limited to the chosen search area. The server records even a transient condition's
+                // creation in the session's transaction, so it is made inside one.
+                var conditionSearchArea = Transaction(Session, () => ConditionSearch(searchArea, sourceElement, displayNamePropDef, displayNameConceptPropertySource));
 
                 return GetSearchDuplicateItems(conditionSearchArea, sourceElement);
             }, cancellationToken);
@@ -124,7 +135,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
             {
                 IElement child = Session.Objects.Get<IElement>(CreateIdentifier(element.ObjectId, element.TypeId))
                                  ?? throw DataNotFoundException.Element();
-                originalElement?.CreateExtraLocation(child.GetDefaultLocation());
+                originalElement?.CreateExtraLocation(child.CallMember<string>("GetDefaultLocation"));
 
                 // Blank extra location names are skipped, so empty strings never become locations
                 // on the original.
@@ -155,7 +166,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
             {
                 // A duplicate that can no longer be found is skipped rather than reported, so an
                 // item that is already gone does not stop the rest.
-                Session.Objects.Get<IElement>(CreateIdentifier(element.ObjectId, element.TypeId))?.Delete();
+                Session.Objects.Get<IElement>(CreateIdentifier(element.ObjectId, element.TypeId))?.CallMember<object>("Delete");
             }
         }
 
@@ -324,9 +335,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
                 // Owners that are not elements are left out of the result.
                 if (propertyOwner is IElement element)
                 {
-                    // With the view-applicable-only option on, elements marked NotApplicable are
+                    // With the view-applicable-only option on, elements marked Forbidden (not applicable) are
                     // hidden; with it off, every element is returned.
-                    if (!_viewApplicableOnly || element.Applicability != Applicability.NotApplicable)
+                    if (!_viewApplicableOnly || element.Applicability != Applicability.Forbidden)
                     {
                         var item = MapSearchDuplicateItem(sourceElement, element);
                         result.Add(item);
@@ -350,7 +361,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
             // A definition that is not a string definition gives a null comparison value.
             IStringPropertyValueData? propertyValueData = (elementDisplayNamePropDef as IStringPropertyDefinition)?.CreateStringPropertyValueData(sourceElement?.Name);
 
-            IPropertyOwnerScope result = ((IPropertyOwnerScope)Session.Objects.CreateSimpleCondition(displayNameConceptPropertySource, CompareOperator.Equal, propertyValueData))
+            IPropertyOwnerScope result = ((IPropertyOwnerScope)Session.Objects.CreateSimpleCondition(displayNameConceptPropertySource, (int)StringCompareOperation.Equal, propertyValueData))
                 .Intersect(searchArea);
             return result;
         }
@@ -365,5 +376,42 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
             element.IsOriginal = elementInstance.ObjectId == sourceElement.ObjectId;
             return element;
         }
+    
+        /// <inheritdoc />
+        public async Task<List<ISearchDuplicateItem>> GetDuplicateSearchResultAsync(IWebIdentifiable ownerScope, IWebIdentifiable sourceElement, CancellationToken cancellationToken = default)
+            => (await GetDuplicateSearchResultAsync(OldId(ownerScope), OldId(sourceElement), cancellationToken))
+                .Select(item => (ISearchDuplicateItem)Map<SearchDuplicateItem, WebSearchDuplicateItem>(item)).ToList();
+
+        /// <inheritdoc />
+        public Task ReplaceDuplicatesAsync(List<IDuplicateObjectItem> items, CancellationToken cancellationToken = default)
+            => ReplaceDuplicatesAsync(OldItems(items), cancellationToken);
+
+        /// <inheritdoc />
+        public Task JoinDuplicatesAsync(IWebAblePropertyValues values, List<IDuplicateObjectItem> elements, List<IJoinPropertyItem> properties,
+            List<IDuplicateObjectItem> documents, List<IJoinLinkItem> links, List<IDuplicateObjectItem> viewPoints, CancellationToken cancellationToken = default)
+            => JoinDuplicatesAsync(PropertyModels.ToOldValues(values), OldItems(elements),
+                (properties ?? new List<IJoinPropertyItem>()).Select(p => new JoinPropertyItem
+                {
+                    IsChecked = p.IsChecked, Value = OldId(p.Value), Contract = OldId(p.Contract), Definition = OldId(p.Definition)
+                }).ToList(),
+                OldItems(documents),
+                (links ?? new List<IJoinLinkItem>()).Select(l => new JoinLinkItem
+                {
+                    LinkDefinitionEnd = OldId(l.LinkDefinitionEnd), IsOriginal = l.IsOriginal, IsChecked = l.IsChecked, LinkedElements = OldItems(l.LinkedElements)
+                }).ToList(),
+                OldItems(viewPoints), cancellationToken);
+
+        /// <inheritdoc />
+        public Task DeleteDuplicatesAsync(List<IDuplicateObjectItem> items, CancellationToken cancellationToken = default)
+            => DeleteDuplicatesAsync(OldItems(items), cancellationToken);
+
+        private static IdentifiableObject OldId(IWebIdentifiable? identifier) =>
+            identifier is null ? null : IdentifiableObject.Create(identifier.ObjectId, (IdentifiableObjectType)(int)identifier.TypeId);
+
+        private static List<DuplicateObjectItem> OldItems(List<IDuplicateObjectItem>? items) =>
+            (items ?? new List<IDuplicateObjectItem>()).Select(item => new DuplicateObjectItem
+            {
+                ObjectId = item.ObjectId, TypeId = (IdentifiableObjectType)(int)item.TypeId, IsOriginal = item.IsOriginal, IsChecked = item.IsChecked
+            }).ToList();
     }
 }

@@ -1,5 +1,6 @@
 using Welletec.Polynom.Api;
 using Welletec.Polynom.Web.Api.Data.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
@@ -11,9 +12,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository;
 /// Base for repositories whose entities can also be looked up by a location string as well as by
 /// identifier.
 /// </summary>
-public abstract class LocateableObjectRepository<TEntity> : BaseRepository<TEntity>,
-    ILocateableRepository<TEntity>
-    where TEntity : Data.Interfaces.Base.ILocateableObject
+public abstract class LocateableObjectRepository<TEntity> : BaseRepository<TEntity>
+    where TEntity : Welletec.Polynom.Web.Api.Data.Interfaces.Base.ILocateableObject
 {
     protected LocateableObjectRepository(IPolynomApiMapper mapper, ISession session) : base(mapper, session)
     {
@@ -68,7 +68,7 @@ public abstract class LocateableObjectRepository<TEntity> : BaseRepository<TEnti
                 .Get<ILocateableApiObject>(CreateIdentifier(identifier));
             if (apiObject == null)
                 throw DataNotFoundException.ApiObject();
-            return apiObject.GetDefaultLocation();
+            return apiObject.CallMember<string>("GetDefaultLocation");
         }, cancellationToken);
     }
     

@@ -225,6 +225,14 @@ public abstract class Repository : IRepository
         return PolynomApiExtensions.CreateIdentifier(identifiable.ObjectId, identifiable.TypeId);
     }
 
+    /// <summary>
+    /// The identifier of an object the data services' models and requests name.
+    /// </summary>
+    protected ApiObjectIdentifier CreateIdentifier(Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject identifiable)
+    {
+        return PolynomApiExtensions.CreateIdentifier(identifiable.ObjectId, (int)identifiable.TypeId);
+    }
+
     protected ApiObjectIdentifier CreateIdentifier(int objectId, IdentifiableObjectType typeId)
     {
         return PolynomApiExtensions.CreateIdentifier(objectId, (int)typeId);

@@ -10,21 +10,39 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
     using System.Threading;
     using System.Threading.Tasks;
     using Welletec.Polynom.Web.Api.Data;
-    using Welletec.Polynom.Web.Api.Data.Base;
-    using Welletec.Polynom.Web.Api.Data.Definition;
+    using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+    using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+    using IdentifiableObjectType = Welletec.Polynom.Web.Api.Data.Base.IdentifiableObjectType;
+    using Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
+    using Concept = Welletec.Polynom.Web.Api.Data.Models.Properties.Concept;
+    using IWebConcept = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties.IConcept;
+    using IWebRole = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Security.IRole;
+    using IWebStructureRight = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Security.IStructureRight;
+    using IWebGroupStructureRight = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Security.IGroupStructureRight;
+    using IWebConceptStructureRight = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Security.IConceptStructureRight;
+    using IWebGroupSecurity = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Security.IGroupSecurity;
+    using IWebConceptStructureSecurity = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Security.IConceptStructureSecurity;
     using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
-    using Welletec.Polynom.Web.Api.Data.Security;
+    using Welletec.Polynom.Web.Api.Data.Models.Security;
     using Welletec.Polynom.Web.Exceptions;
-    using Role = Welletec.Polynom.Web.Api.Data.Security.Role;
+    using Role = Welletec.Polynom.Web.Api.Data.Models.Security.Role;
+    using GroupRight = Welletec.Polynom.Web.Api.Data.Models.Security.GroupStructureRight;
+    using StructureConceptSecurity = Welletec.Polynom.Web.Api.Data.Models.Security.ConceptStructureSecurity;
+    using StructureConceptRight = Welletec.Polynom.Web.Api.Data.Models.Security.ConceptStructureRight;
 
-    public class SecurityRepository : Repository<IdentifiableObject>, ISecurityRepository
+    public class SecurityRepository : Repository, ISecurityDataService
     {
         public SecurityRepository(
-            ILogger<ISecurityRepository> logger,
+            ILogger<SecurityRepository> logger,
             IPolynomApiMapper mapper,
             ISession session) : base(mapper, session)
         {
         }
+
+        /// <summary>
+        /// The group's security settings: the client groups hold them, though 027's IGroupWithSecurity does not declare them.
+        /// </summary>
+        private static IGroupSecurity SecurityOf(IGroupWithSecurity group) => ApiStorage.Member<IGroupSecurity>(group, "Security");
 
         private void ExecuteAsyncOperation(Func<IAsyncOperation> asyncFunc)
         {
@@ -49,18 +67,18 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
             }
         }
 
-        public async Task AddRight(IdentifiableObject structureItem, IdentifiableObject accessSubject, CancellationToken cancellationToken)
+        public async Task AddRight(IIdentifiableObject structureItem, IIdentifiableObject accessSubject, CancellationToken cancellationToken)
         {
             var objectId = structureItem.ObjectId;
             var refType = structureItem.TypeId;
 
-            var refToStructure = this.Session.Objects.Get<IReference>(this.CreateIdentifier(objectId, refType));
+            var refToStructure = this.Session.Objects.Get<IReference>(this.CreateIdentifier(objectId, (int)refType));
             if (refToStructure == null)
             {
                 throw DataNotFoundException.Reference();
             }
 
-            var apiAccessSubject = this.Session.Objects.Get<IRole>(this.CreateIdentifier(accessSubject.ObjectId, accessSubject.TypeId));
+            var apiAccessSubject = this.Session.Objects.Get<IRole>(this.CreateIdentifier(accessSubject.ObjectId, (int)accessSubject.TypeId));
             if (apiAccessSubject == null)
             {
                 throw DataNotFoundException.Role();
@@ -74,18 +92,18 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
                 });
         }
 
-        public async Task RemoveRight(IdentifiableObject structureItem, IdentifiableObject accessSubject, CancellationToken cancellationToken)
+        public async Task RemoveRight(IIdentifiableObject structureItem, IIdentifiableObject accessSubject, CancellationToken cancellationToken)
         {
             var objectId = structureItem.ObjectId;
             var refType = structureItem.TypeId;
 
-            var refToStructure = this.Session.Objects.Get<IReference>(this.CreateIdentifier(objectId, refType));
+            var refToStructure = this.Session.Objects.Get<IReference>(this.CreateIdentifier(objectId, (int)refType));
             if (refToStructure == null)
             {
                 throw DataNotFoundException.Reference();
             }
 
-            var apiAccessSubject = this.Session.Objects.Get<IRole>(this.CreateIdentifier(accessSubject.ObjectId, accessSubject.TypeId));
+            var apiAccessSubject = this.Session.Objects.Get<IRole>(this.CreateIdentifier(accessSubject.ObjectId, (int)accessSubject.TypeId));
             if (apiAccessSubject == null)
             {
                 throw DataNotFoundException.Role();
@@ -99,15 +117,15 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
                 });
         }
 
-        public async Task<IReadOnlyList<Role>> GetRolesAsync(int referenceId, CancellationToken cancellationToken = default)
+        public async Task<List<IWebRole>> GetRolesAsync(IIdentifierRequest request, CancellationToken cancellationToken = default)
         {
-            var tt = Session.Objects.Get<IReference>(CreateIdentifier(referenceId, Data.Base.IdentifiableObjectType.Reference));
+            var tt = Session.Objects.Get<IReference>(CreateIdentifier(request.ObjectId, IdentifiableObjectType.Reference));
             if (tt == null)
             {
                 throw DataNotFoundException.Reference();
             }
 
-            var result = new List<Role>();
+            var result = new List<IWebRole>();
 
             foreach (var right in tt.Security.Rights)
             {
@@ -118,7 +136,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
                 }
 
                 var role = this.Map<IRole, Role>(apiSubj);
-                role.IsSystemObject = apiSubj.StorageType == ObjectStorageType.System;
+                role.IsSystemObject = ApiStorage.IsSystemObject(apiSubj);
 
                 result.Add(role);
             }
@@ -126,15 +144,15 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
             return result;
         }
 
-        public async Task<IReadOnlyList<StructureRight>> GetCatalogSecurityRights(IdentifiableObject catalog, CancellationToken cancellationToken = default)
+        public async Task<List<IWebStructureRight>> GetCatalogSecurityRights(IIdentifierRequest catalog, CancellationToken cancellationToken = default)
         {
-            var cat = Session.Objects.Get<ICatalogWithSecurity>(CreateIdentifier(catalog.ObjectId, catalog.TypeId));
+            var cat = Session.Objects.Get<ICatalogWithSecurity>(CreateIdentifier(catalog.ObjectId, (int)catalog.TypeId));
             if (cat == null)
             {
                 throw DataNotFoundException.CatalogWithSecurity();
             }
 
-            var result = new List<StructureRight>();
+            var result = new List<IWebStructureRight>();
 
             foreach (var right in cat.Security.Rights)
             {
@@ -145,7 +163,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
                 }
 
                 var role = this.Map<IRole, Role>(apiSubj);
-                role.IsSystemObject = apiSubj.StorageType == ObjectStorageType.System;
+                role.IsSystemObject = ApiStorage.IsSystemObject(apiSubj);
 
                 var structureRight = this.Map<IStructureRight, StructureRight>(right);
                 structureRight.Subject = role;
@@ -156,15 +174,15 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
             return result;
         }
 
-        public async Task AddCatalogRight(IdentifiableObject catalog, IdentifiableObject accessSubject, CancellationToken cancellationToken)
+        public async Task AddCatalogRight(IIdentifiableObject catalog, IIdentifiableObject accessSubject, CancellationToken cancellationToken)
         {
-            var apiCatalog = Session.Objects.Get<ICatalogWithSecurity>(CreateIdentifier(catalog.ObjectId, catalog.TypeId));
+            var apiCatalog = Session.Objects.Get<ICatalogWithSecurity>(CreateIdentifier(catalog.ObjectId, (int)catalog.TypeId));
             if (apiCatalog == null)
             {
                 throw DataNotFoundException.CatalogWithSecurity();
             }
 
-            var apiAccessSubject = Session.Objects.Get<IRole>(this.CreateIdentifier(accessSubject.ObjectId, accessSubject.TypeId));
+            var apiAccessSubject = Session.Objects.Get<IRole>(this.CreateIdentifier(accessSubject.ObjectId, (int)accessSubject.TypeId));
             if (apiAccessSubject == null)
             {
                 throw DataNotFoundException.Role();
@@ -178,15 +196,15 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
                 });
         }
 
-        public async Task RemoveCatalogRight(IdentifiableObject catalog, IdentifiableObject accessSubject, CancellationToken cancellationToken)
+        public async Task RemoveCatalogRight(IIdentifiableObject catalog, IIdentifiableObject accessSubject, CancellationToken cancellationToken)
         {
-            var apiCatalog = Session.Objects.Get<ICatalogWithSecurity>(CreateIdentifier(catalog.ObjectId, catalog.TypeId));
+            var apiCatalog = Session.Objects.Get<ICatalogWithSecurity>(CreateIdentifier(catalog.ObjectId, (int)catalog.TypeId));
             if (apiCatalog == null)
             {
                 throw DataNotFoundException.CatalogWithSecurity();
             }
 
-            var apiAccessSubject = Session.Objects.Get<IRole >(this.CreateIdentifier(accessSubject.ObjectId, accessSubject.TypeId));
+            var apiAccessSubject = Session.Objects.Get<IRole >(this.CreateIdentifier(accessSubject.ObjectId, (int)accessSubject.TypeId));
             if (apiAccessSubject == null)
             {
                 throw DataNotFoundException.Role();
@@ -200,9 +218,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
                 });
         }
 
-        public async Task EditCatalogRightSettings(IdentifiableObject catalog, StructureRight right, CancellationToken cancellationToken)
+        public async Task EditCatalogRightSettings(IIdentifiableObject catalog, IWebStructureRight right, CancellationToken cancellationToken)
         {
-            var apiCatalog = Session.Objects.Get<ICatalogWithSecurity>(CreateIdentifier(catalog.ObjectId, catalog.TypeId));
+            var apiCatalog = Session.Objects.Get<ICatalogWithSecurity>(CreateIdentifier(catalog.ObjectId, (int)catalog.TypeId));
             if (apiCatalog == null)
             {
                 throw DataNotFoundException.CatalogWithSecurity();
@@ -241,22 +259,22 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
         }
 
         public async Task EditGroupRightSettings(
-            IdentifiableObject group, 
-            GroupRight right,
+            IIdentifiableObject group, 
+            IWebGroupStructureRight right,
             CancellationToken cancellationToken)
         {
-            var apiGroup = Session.Objects.Get<IGroupWithSecurity>(CreateIdentifier(group.ObjectId, group.TypeId));
+            var apiGroup = Session.Objects.Get<IGroupWithSecurity>(CreateIdentifier(group.ObjectId, (int)group.TypeId));
             if (apiGroup == null)
             {
                 throw DataNotFoundException.CatalogWithSecurity();
             }
 
-            if (!apiGroup.Security.CurrentUserCanEditSecuritySettings)
+            if (!SecurityOf(apiGroup).CurrentUserCanEditSecuritySettings)
             {
                 throw new Exception("У вас недостаточно прав для выполнения данной операции");
             }
 
-            var apiRight = apiGroup.Security.Rights.FirstOrDefault(x => x.Subject.ObjectId == right.Subject.ObjectId && x.Subject.ObjectType == (ObjectType)right.Subject.TypeId);
+            var apiRight = (IGroupRight?)SecurityOf(apiGroup).Rights.FirstOrDefault(x => x.Subject.ObjectId == right.Subject.ObjectId && x.Subject.ObjectType == (ObjectType)right.Subject.TypeId);
             if (apiRight == null)
             {
                 throw new Exception("Право на каталог для указанной роли не найдено");
@@ -289,18 +307,18 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
                 });
         }
 
-        public async Task<GroupSecurity> GetGroupSecurityRights(IdentifiableObject group, CancellationToken cancellationToken = default)
+        public async Task<IWebGroupSecurity?> GetGroupSecurityRights(IIdentifierRequest group, CancellationToken cancellationToken = default)
         {
-            var apiGroup = Session.Objects.Get<IGroupWithSecurity>(CreateIdentifier(group.ObjectId, group.TypeId));
+            var apiGroup = Session.Objects.Get<IGroupWithSecurity>(CreateIdentifier(group.ObjectId, (int)group.TypeId));
 
             if (apiGroup == null)
             {
                 throw DataNotFoundException.CatalogWithSecurity();
             }
 
-            var resultGroupSecurity = new List<GroupRight>();
+            var resultGroupSecurity = new List<IWebGroupStructureRight>();
 
-            foreach (var right in apiGroup.Security.Rights)
+            foreach (var right in SecurityOf(apiGroup).Rights)
             {
                 var apiSubj = Session.Objects.Get<IRole>(CreateIdentifier(right.Subject.ObjectId, right.Subject.ObjectType));
 
@@ -310,21 +328,21 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
                 }
 
                 var role = this.Map<IRole, Role>(apiSubj);
-                role.IsSystemObject = apiSubj.StorageType == ObjectStorageType.System;
+                role.IsSystemObject = ApiStorage.IsSystemObject(apiSubj);
 
-                var groupRight = this.Map<IGroupRight, GroupRight>(right);
+                var groupRight = this.Map<IGroupRight, GroupRight>((IGroupRight)right);
                 groupRight.Subject = role;
 
                 resultGroupSecurity.Add(groupRight);
             }
 
-            var resultSecurityConcepts = new List<StructureConceptSecurity>();
-            foreach (var concept in apiGroup.Security.SecurityConcepts)
+            var resultSecurityConcepts = new List<IWebConceptStructureSecurity>();
+            foreach (var concept in SecurityOf(apiGroup).SecurityConcepts)
             {
                 var structureConceptSecurity = new StructureConceptSecurity()
                 {
                     Concept = Mapper.Map<IConcept, Concept>(concept.Concept),
-                    Rights = new List<StructureConceptRight>()
+                    Rights = new List<IWebConceptStructureRight>()
                 };
                 foreach (var structureConceptRight in concept.Rights)
                 {
@@ -336,7 +354,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
                     }
 
                     var role = this.Map<IRole, Role>(apiSubj);
-                    role.IsSystemObject = apiSubj.StorageType == ObjectStorageType.System;
+                    role.IsSystemObject = ApiStorage.IsSystemObject(apiSubj);
 
                     var structureConcepttRight = Mapper.Map<IStructureConceptRight, StructureConceptRight>(structureConceptRight);
                     structureConcepttRight.Subject = role;
@@ -353,20 +371,20 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
             };
         }
 
-        public async Task<Concept> AddSecurityForConcept(IdentifiableObject group, int conceptId, CancellationToken cancellationToken)
+        public async Task<IWebConcept> AddSecurityForConcept(IIdentifiableObject group, int conceptId, CancellationToken cancellationToken)
         {
-            var apiGroup = Session.Objects.Get<IGroupWithSecurity>(this.CreateIdentifier(group.ObjectId, group.TypeId));
+            var apiGroup = Session.Objects.Get<IGroupWithSecurity>(this.CreateIdentifier(group.ObjectId, (int)group.TypeId));
             if (apiGroup == null)
             {
                 throw DataNotFoundException.CatalogWithSecurity();
             }
 
-            if (!apiGroup.Security.CurrentUserCanEditSecuritySettings)
+            if (!SecurityOf(apiGroup).CurrentUserCanEditSecuritySettings)
             {
                 throw new Exception("У вас недостаточно прав для выполнения данной операции");
             }
 
-            var apiConcept = Session.Objects.Get<IConcept>(this.CreateIdentifier(conceptId, Data.Base.IdentifiableObjectType.Concept));
+            var apiConcept = Session.Objects.Get<IConcept>(this.CreateIdentifier(conceptId, IdentifiableObjectType.Concept));
             if (apiConcept == null)
             {
                 throw DataNotFoundException.Concept();
@@ -376,26 +394,26 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
                 Session,
                 () =>
                 {
-                    apiGroup.Security.AddSecurityFor(apiConcept);
+                    SecurityOf(apiGroup).AddSecurityFor(apiConcept);
                 });
 
             return Mapper.Map<IConcept, Concept>(apiConcept);
         }
 
-        public async Task RemoveSecurityForConcept(IdentifiableObject group, int conceptId, CancellationToken cancellationToken)
+        public async Task RemoveSecurityForConcept(IIdentifiableObject group, int conceptId, CancellationToken cancellationToken)
         {
-            var apiGroup = Session.Objects.Get<IGroupWithSecurity>(CreateIdentifier(group.ObjectId, group.TypeId));
+            var apiGroup = Session.Objects.Get<IGroupWithSecurity>(CreateIdentifier(group.ObjectId, (int)group.TypeId));
             if (apiGroup == null)
             {
                 throw DataNotFoundException.CatalogWithSecurity();
             }
 
-            if (!apiGroup.Security.CurrentUserCanEditSecuritySettings)
+            if (!SecurityOf(apiGroup).CurrentUserCanEditSecuritySettings)
             {
                 throw new Exception("У вас недостаточно прав для выполнения данной операции");
             }
 
-            var securityConcept = apiGroup.Security.SecurityConcepts.FirstOrDefault(x => x.Concept.ObjectId == conceptId);
+            var securityConcept = SecurityOf(apiGroup).SecurityConcepts.FirstOrDefault(x => x.Concept.ObjectId == conceptId);
             if (securityConcept == null)
             {
                 throw new Exception("Указанное понятие на группе не найдено");
@@ -405,29 +423,29 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
                 Session,
                 () =>
                 {
-                    apiGroup.Security.RemoveSecurityFor(securityConcept.Concept);
+                    SecurityOf(apiGroup).RemoveSecurityFor(securityConcept.Concept);
                 });
         }
 
         public async Task EditConceptRightSettings(
-            IdentifiableObject group, 
+            IIdentifiableObject group, 
             int conceptId, 
-            StructureConceptRight right,
+            IWebConceptStructureRight right,
             CancellationToken cancellationToken)
         {
-            var apiGroup = Session.Objects.Get<IGroupWithSecurity>(CreateIdentifier(group.ObjectId, group.TypeId));
+            var apiGroup = Session.Objects.Get<IGroupWithSecurity>(CreateIdentifier(group.ObjectId, (int)group.TypeId));
             if (apiGroup == null)
             {
                 throw DataNotFoundException.CatalogWithSecurity();
             }
 
-            var conceptSecurity = apiGroup.Security.SecurityConcepts.FirstOrDefault(x => x.Concept.ObjectId == conceptId);
+            var conceptSecurity = SecurityOf(apiGroup).SecurityConcepts.FirstOrDefault(x => x.Concept.ObjectId == conceptId);
             if (conceptSecurity == null)
             {
                 throw new Exception("Указанное понятие на группе не найдено");
             }
 
-            if (!apiGroup.Security.CurrentUserCanEditSecuritySettings)
+            if (!SecurityOf(apiGroup).CurrentUserCanEditSecuritySettings)
             {
                 throw new Exception("У вас недостаточно прав для выполнения данной операции");
             }
@@ -475,7 +493,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
                 switch (apiObject)
                 {
                     case IElement apiElement:
-                        apiGroup = apiElement.OwnerGroup;
+                        apiGroup = (IGroupWithSecurity)apiElement.OwnerGroup;
                         break;
                     case IDocument _:
                         return true;
@@ -487,12 +505,12 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
                         return false;
                 }
 
-                var canReadForGroup = apiGroup.Security.Rights.Any(x => x.Read == true || x.ReadWrite == true);
+                var canReadForGroup = SecurityOf(apiGroup).Rights.Any(x => x.Read == true || x.ReadWrite == true);
 
                 var canReadForConcept = true;
                 if (conceptId > 0)
                 {
-                    var conceptSecurity = apiGroup.Security.SecurityConcepts.FirstOrDefault(x => x.Concept.ObjectId == conceptId);
+                    var conceptSecurity = SecurityOf(apiGroup).SecurityConcepts.FirstOrDefault(x => x.Concept.ObjectId == conceptId);
                     canReadForConcept = conceptSecurity?.Rights.Any(x => x.Read == true || x.ReadWrite == true) ?? true;
                 }
 

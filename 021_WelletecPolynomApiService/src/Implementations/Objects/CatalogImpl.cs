@@ -204,13 +204,10 @@ internal class CatalogImpl : MultiCatalogImpl, ICatalogImpl
         if (Metadata.Meta.Meta.IntfPropertyOwnerScope.ToCollectionWithTypesT.Match(index))
         {
             var objectType = operationImpl.GetParam<int>(0);
-            var type = ObjectManager.GetTypeFromObjectType((ObjectType)objectType);
-            // Same reflective closing as for GetEnumerable. The result is assumed to implement
-            // IModelCollection, and the cast throws if it does not.
-            var result = Catalog.GetType().GetMethods().First(x => x.Name == "ToCollection").MakeGenericMethod(type).Invoke(Catalog, Array.Empty<object>());
-
+            // The scope's items are collected as any scope's (a generic ToCollection bound by reflection
+            // on the in-process object fails to load, its type's constraint missing).
             var collectionId = operationImpl.GetParam<ApiObjectIdentifier?>(1);
-            return operationImpl.ReturnResult(ObjectManager.GetModelCollection((Wrapper.Common.Extensions.Model.IModelCollection)result, collectionId.GetValueOrDefault(), this));
+            return operationImpl.ReturnResult(PropertyOwnerScopeImpl.CreateScopeCollection(this, (ObjectType)objectType, collectionId.GetValueOrDefault()));
         }
 
         return false;

@@ -264,21 +264,16 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 return operationImpl.ReturnResult(ObjectManager.GetApiObjectData
                     (Concept.GetContractPropertySource(propertySourceImpl?.PropertySource)));
             }
-            // This works like GetEnumerable but builds a model collection of the run-time type.
+            // This builds a collection of the requested type.
             // The collection identifier is read as parameter 1, after the type number in parameter
             // 0.
             if (Meta.IntfPropertyOwnerScope.ToCollectionWithTypesT.Match(index))
             {
                 var objectType = operationImpl.GetParam<int>(0);
-                var objectTypeT = ObjectManager.GetTypeFromObjectType((ObjectType)objectType);
-                // This also relies on the first public method named ToCollection being the
-                // generic, parameterless one.
-                var itemsColletction = Concept.GetType().GetMethods().First(x => x.Name == "ToCollection")
-                    .MakeGenericMethod(objectTypeT).Invoke(Concept, new object[] { });
+                // The scope's items are collected as any scope's (a generic ToCollection bound by reflection
+                // on the in-process object fails to load, its type's constraint missing).
                 var id = operationImpl.GetParam<ApiObjectIdentifier>(1);
-                // The resulting collection is registered under the client-supplied identifier,
-                // with this adapter as its owner.
-                return operationImpl.ReturnResult(ObjectManager.GetModelCollection((IModelCollection)itemsColletction, id, this));
+                return operationImpl.ReturnResult(PropertyOwnerScopeImpl.CreateScopeCollection(this, (ObjectType)objectType, id));
             }
 
             return false;

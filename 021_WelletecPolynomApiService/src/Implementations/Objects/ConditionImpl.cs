@@ -137,20 +137,12 @@ internal abstract class ConditionImpl : ModelObjectImpl, IConditionImpl
         if (Meta.Meta.IntfPropertyOwnerScope.ToCollectionWithTypesT.Match(index))
         {
             var typeT = (ObjectType)operationImpl.GetParam<int>(0);
-            Type type = ObjectManager.GetTypeFromObjectType(typeT);
 
-            // As with GetEnumerable, the first public method named ToCollection is bound to the
-            // requested type, and its result must be a model collection.
-            var genericMethod = Condition.GetType()
-                .GetMethods()
-                .First(x => x.Name == "ToCollection")
-                .MakeGenericMethod(type);
-            object? O = genericMethod.Invoke(Condition, Array.Empty<object>());
-
-            // The second parameter identifies the collection for the client; this object is also
-            // passed to GetModelCollection.
+            // The second parameter identifies the collection for the client. The condition's items
+            // are collected as any scope's (the in-process condition's ToCollection is declared
+            // without its type's constraint, so it cannot be bound to the requested type).
             var apiObjectIdentifier = operationImpl.GetParam<ApiObjectIdentifier>(1);
-            return operationImpl.ReturnResult(ObjectManager.GetModelCollection((IModelCollection)O, apiObjectIdentifier, this));
+            return operationImpl.ReturnResult(PropertyOwnerScopeImpl.CreateScopeCollection(this, typeT, apiObjectIdentifier));
         }
         return false;
     }

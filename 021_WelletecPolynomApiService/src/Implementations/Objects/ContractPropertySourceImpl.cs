@@ -87,7 +87,7 @@ internal abstract class ContractPropertySourceImpl : ModelObjectImpl, IContractP
 
 		if(Meta.Meta.ContractPropertySource.SetDefaultMeasureUnitForAllValues.Match(index))
 		{
-			// These three calls start work on the wrapper and hand its returned object to GetData,
+			// This call starts work on the wrapper and hands its returned object to GetData,
 			// so the client receives whatever the wrapper returns, not a completion of the work
 			// itself.
 			return operationImpl.ReturnResult(ObjectManager.GetData(ContractPropertySource.SetDefaultMeasureUnitForAllValues()));
@@ -95,12 +95,12 @@ internal abstract class ContractPropertySourceImpl : ModelObjectImpl, IContractP
 
 		if(Meta.Meta.ContractPropertySource.SetIsUniqueAsync.Match(index))
 		{
-			return operationImpl.ReturnResult(ObjectManager.GetData(ContractPropertySource.SetIsUniqueAsync()));
+			return operationImpl.ReturnResult(new SetIsUniquePropertyAsyncOperationImpl(ObjectManager, ContractPropertySource).GetData());
 		}
 
 		if(Meta.Meta.ContractPropertySource.ResetIsUniqueAsync.Match(index))
 		{
-			return operationImpl.ReturnResult(ObjectManager.GetData(ContractPropertySource.ResetIsUniqueAsync()));
+			return operationImpl.ReturnResult(new ResetIsUniquePropertyAsyncOperationImpl(ObjectManager, ContractPropertySource).GetData());
 		}
 
 		if(Meta.Meta.ContractPropertySource.SetFormulaByPropertyOwnerAndFormula.Match(index))

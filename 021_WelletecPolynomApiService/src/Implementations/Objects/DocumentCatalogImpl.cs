@@ -137,14 +137,10 @@ internal class DocumentCatalogImpl : MultiCatalogImpl, IDocumentCatalogImpl, IMu
     if (Meta.IntfPropertyOwnerScope.ToCollectionWithTypesT.Match(index))
     {
       var propertyOwnerType = operationImpl.GetParam<int>(0);
-      var type =  ObjectManager.GetTypeFromObjectType((ObjectType)propertyOwnerType);
-      // Same reflection lookup as GetEnumerable. The collection id is read as the second parameter
-      // only after the type has been resolved from the first.
-      var collection = ((object)DocumentCatalog).GetType().GetMethods().First(x => x.Name == "ToCollection")
-        .MakeGenericMethod(type).Invoke(DocumentCatalog, Array.Empty<object>());
+      // The scope's items are collected as any scope's (a generic ToCollection bound by reflection
+      // on the in-process object fails to load, its type's constraint missing).
       var collectionId = operationImpl.GetParam<ApiObjectIdentifier>(1);
-      // The result must implement IModelCollection, or the cast throws.
-      return operationImpl.ReturnResult(ObjectManager.GetModelCollection((IModelCollection)collection, collectionId, this));
+      return operationImpl.ReturnResult(PropertyOwnerScopeImpl.CreateScopeCollection(this, (ObjectType)propertyOwnerType, collectionId));
     }
 
     return false;

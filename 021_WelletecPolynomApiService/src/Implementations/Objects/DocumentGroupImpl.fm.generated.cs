@@ -211,15 +211,10 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             if (Meta.IntfPropertyOwnerScope.ToCollectionWithTypesT.Match(index))
             {
                 var adapteeTypeParam = operationImpl.GetParam<int>(0);
-                var adapteeType = ObjectManager.GetTypeFromObjectType((ObjectType)adapteeTypeParam);
-                // Same name-based lookup as GetEnumerable: the first public ToCollection is closed
-                // over the requested adaptee type and invoked with no arguments, and its result
-                // must implement IModelCollection or the cast below throws.
-                var result = DocumentGroup.GetType().GetMethods().First(x => x.Name == "ToCollection").MakeGenericMethod(adapteeType).Invoke(DocumentGroup, new object[]{ });
+                // The scope's items are collected as any scope's (a generic ToCollection bound by reflection
+                // on the in-process object fails to load, its type's constraint missing).
                 var collectionIdParam = operationImpl.GetParam<ApiObjectIdentifier>(1);
-                // The client-supplied collection identifier names the server-side collection,
-                // which is tied to this object as owner.
-                return operationImpl.ReturnResult(ObjectManager.GetModelCollection((IModelCollection)result, collectionIdParam, this));
+                return operationImpl.ReturnResult(PropertyOwnerScopeImpl.CreateScopeCollection(this, (ObjectType)adapteeTypeParam, collectionIdParam));
             }
             return false;
         }

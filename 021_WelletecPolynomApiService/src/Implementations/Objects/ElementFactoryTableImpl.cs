@@ -120,16 +120,10 @@ internal class ElementFactoryTableImpl : ModelObjectImpl, IElementFactoryTableIm
         if (Meta.IntfPropertyOwnerScope.ToCollectionWithTypesT.Match(index))
         {
             var objectType = operationImpl.GetParam<int>(0);
-            var type = ObjectManager.GetTypeFromObjectType((ObjectType) objectType);
-            // Same first-by-name reflection lookup as for GetEnumerable; the result must implement
-            // IModelCollection or the cast below throws.
-            var a = ((object) ElementFactoryTable).GetType().GetMethods().First(x => x.Name == "ToCollection")
-                  .MakeGenericMethod(type).Invoke(ElementFactoryTable, Array.Empty<object>());
-            // The second parameter is the identifier the client chose for the new collection, so
-            // the client can address it in later calls.
+            // The scope's items are collected as any scope's (a generic ToCollection bound by reflection
+            // on the in-process object fails to load, its type's constraint missing).
             var idBaseContainer = operationImpl.GetParam<ApiObjectIdentifier>(1);
-            var modelCollection = ObjectManager.GetModelCollection((IModelCollection) a, idBaseContainer, this);
-            return operationImpl.ReturnResult(modelCollection);
+            return operationImpl.ReturnResult(PropertyOwnerScopeImpl.CreateScopeCollection(this, (ObjectType)objectType, idBaseContainer));
         }
         if (Meta.IntfPropertyOwnerScope.GetPropertyOwnerScopeItemsWithTypesTBySimplify.Match(index))
         {

@@ -170,17 +170,10 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             if (Meta.IntfPropertyOwnerScope.ToCollectionWithTypesT.Match(index))
             {
                 var entityType = operationImpl.GetParam<int>(0);
-
-                var type = ObjectManager.GetTypeFromObjectType((ObjectType)entityType);
-
-                // Uses the same first-by-name reflection as GetEnumerable, here for
-                // "ToCollection". The result must implement IModelCollection or the cast below
-                // throws.
-                var modelCollection = FavoritesCatalog.GetType().GetMethods().First(x => x.Name == "ToCollection").MakeGenericMethod(type).Invoke(FavoritesCatalog, new object[] { });
-
+                // The scope's items are collected as any scope's (a generic ToCollection bound by reflection
+                // on the in-process object fails to load, its type's constraint missing).
                 var collectionId = operationImpl.GetParam<ApiObjectIdentifier>(1);
-
-                return operationImpl.ReturnResult(ObjectManager.GetModelCollection((IModelCollection)modelCollection, collectionId, this));
+                return operationImpl.ReturnResult(PropertyOwnerScopeImpl.CreateScopeCollection(this, (ObjectType)entityType, collectionId));
             }
 
             return false;

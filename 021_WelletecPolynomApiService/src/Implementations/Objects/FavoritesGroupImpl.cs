@@ -228,18 +228,10 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             if (Meta.IntfPropertyOwnerScope.ToCollectionWithTypesT.Match(index))
             { 
                 var typesFromParam = operationImpl.GetParam<int>(0);
-                var realType = ObjectManager.GetTypeFromObjectType(((ObjectType)typesFromParam));
-
-                // ToCollection is closed over the client's type by reflection like GetEnumerable,
-                // and its result must be an IModelCollection or the cast throws.
-                var modelCollection = (global::Welletec.Polynom.Wrapper.Common.Extensions.Model.IModelCollection)FavoritesGroup.GetType().GetMethods().First(x => x.Name == nameof(FavoritesGroup.ToCollection)).MakeGenericMethod(realType).Invoke(FavoritesGroup, new object[0]);
-                // The second parameter is the identifier under which the new collection is
-                // registered for the client.
+                // The scope's items are collected as any scope's (a generic ToCollection bound by reflection
+                // on the in-process object fails to load, its type's constraint missing).
                 var collectionId = operationImpl.GetParam<ApiObjectIdentifier>(1);
-
-                var result = ObjectManager.GetModelCollection(modelCollection, collectionId, (IObjectImpl)this);
-
-                return operationImpl.ReturnResult(result);
+                return operationImpl.ReturnResult(PropertyOwnerScopeImpl.CreateScopeCollection(this, (ObjectType)typesFromParam, collectionId));
             }
 
             return false;

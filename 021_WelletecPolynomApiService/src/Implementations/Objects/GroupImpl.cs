@@ -138,19 +138,13 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 return operationImpl.ReturnResult((byte)((IPropertyOwner)Group).GetProtection());
             }
 
-            // Same reflection step as GetEnumerable, but for ToCollection. The closed collection
-            // is then bound to the caller's identifier as a model collection owned by this group.
             if (Meta.IntfPropertyOwnerScope.ToCollectionWithTypesT.Match(index))
             {
                 var type = operationImpl.GetParam<int>(0);
-                var systemType = ObjectManager.GetTypeFromObjectType((ObjectType)type);
-
-                var collection =
-                    ((IBaseGroup)Group).GetType().GetMethods().First(x => x.Name == "ToCollection").MakeGenericMethod(systemType).Invoke(Group, new object[] { });
-
+                // The scope's items are collected as any scope's (a generic ToCollection bound by reflection
+                // on the in-process object fails to load, its type's constraint missing).
                 var id = operationImpl.GetParam<ApiObjectIdentifier>(1);
-
-                return operationImpl.ReturnResult(ObjectManager.GetModelCollection((IModelCollection)collection, id, this));
+                return operationImpl.ReturnResult(PropertyOwnerScopeImpl.CreateScopeCollection(this, (ObjectType)type, id));
             }
 
             // Only the simplify flag is read from the call. The item type is fixed to

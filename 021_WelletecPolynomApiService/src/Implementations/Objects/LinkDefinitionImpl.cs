@@ -268,9 +268,9 @@ internal class LinkDefinitionImpl : ModelObjectImpl, ILinkDefinitionImpl
         if (base.SetValue(index, value))
             return true;
 
-        // The client sends the enum as its underlying value. Unboxing to LinkDefinitionDirection
-        // works only if the boxed value's underlying type matches the enum's underlying type.
-        if (Meta.LinkDefinition.Direction.Match(index)) { if (LinkDefinition.Direction != (Wrapper.Properties.LinkDefDirection)(LinkDefinitionDirection)value) LinkDefinition.Direction = (Wrapper.Properties.LinkDefDirection)(LinkDefinitionDirection)value; return true; }
+        // The client sends the enum as its underlying value (a boxed Int32), unboxed as int before
+        // the cast.
+        if (Meta.LinkDefinition.Direction.Match(index)) { if (LinkDefinition.Direction != (LinkDefinitionDirection)(int)value) LinkDefinition.Direction = (LinkDefinitionDirection)(int)value; return true; }
         if (Meta.LinkDefinition.UseForFiltering.Match(index)) { if (LinkDefinition.UseForFiltering != (bool)value) LinkDefinition.UseForFiltering = (bool)value; return true; }
         if (Meta.IntfCodeableApiObject.Code.Match(Meta.LinkDefinition, index)) { if (LinkDefinition.Code != (string)value) LinkDefinition.Code = (string)value; return true; }
         if (Meta.IntfAbleToHaveDescription.Description.Match(Meta.LinkDefinition, index)) { if (LinkDefinition.Description != (string)value) LinkDefinition.Description = (string)value; return true; }

@@ -128,14 +128,10 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             if (Meta.IntfPropertyOwnerScope.ToCollectionWithTypesT.Match(index))
             {
                 int objType = operationImpl.GetParam<int>(0);
-                Type type = ObjectManager.GetTypeFromObjectType((ObjectType)objType);
-                // Same reflective lookup as GetEnumerable; the result is expected to implement
-                // IModelCollection, otherwise the cast throws.
-                object items = Link.GetType().GetMethods().First(x => x.Name == nameof(IPropertyOwnerScope.ToCollection)).MakeGenericMethod([type]).Invoke(Link, []);
-                // The second parameter identifies the collection object created on the API side
-                // for the result.
+                // The scope's items are collected as any scope's (a generic ToCollection bound by reflection
+                // on the in-process object fails to load, its type's constraint missing).
                 var by = operationImpl.GetParam<ApiObjectIdentifier>(1);
-                return operationImpl.ReturnResult(ObjectManager.GetModelCollection((IModelCollection)items, by, this));
+                return operationImpl.ReturnResult(PropertyOwnerScopeImpl.CreateScopeCollection(this, (ObjectType)objType, by));
             }
             return false;
         }

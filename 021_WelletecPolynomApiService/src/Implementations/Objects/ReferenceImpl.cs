@@ -130,23 +130,10 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
       if (Metadata.Meta.Meta.IntfPropertyOwnerScope.ToCollectionWithTypesT.Match(index))
       {
         int typeEnumValue = operationImpl.GetParam<int>(0);
-
-        Type type = this.ObjectManager.GetTypeFromObjectType((ObjectType)typeEnumValue);
-
-        // Вызываем generic метод ToCollection<type>
-        object nativeModelCollection = 
-          this.Reference.GetType()
-            .GetMethods()
-            .First(x => x.Name == "ToCollection")
-            .MakeGenericMethod(type)
-            .Invoke(this.Reference, new object[] { });
-
+        // The scope's items are collected as any scope's (a generic ToCollection bound by reflection
+        // on the in-process object fails to load, its type's constraint missing).
         ApiObjectIdentifier idContext = operationImpl.GetParam<ApiObjectIdentifier>(1);
-
-        // The collection is registered under the client-supplied identifier, and this object is
-        // its owner.
-        return operationImpl.ReturnResult(
-          this.ObjectManager.GetModelCollection((IModelCollection)nativeModelCollection, idContext, this));
+        return operationImpl.ReturnResult(PropertyOwnerScopeImpl.CreateScopeCollection(this, (ObjectType)typeEnumValue, idContext));
       }
 
       if (Metadata.Meta.Meta.IntfPropertyOwnerScope.GetPropertyOwnerScopeItemsWithTypesTBySimplify.Match(index))

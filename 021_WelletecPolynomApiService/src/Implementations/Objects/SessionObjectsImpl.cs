@@ -866,10 +866,10 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             // This fallback assumes parameter 0 is object data. A client that sends null here
             // reaches the lookups with a null value.
             DataContractObjects.ApiObjectData qualifier = operationImpl.GetParam<DataContractObjects.ApiObjectData>(0);
-            ConceptPropertySourceImpl? conceptPropertySourceImpl = this.ObjectManager.GetObjectImpl<ConceptPropertySourceImpl>(qualifier, strongType: true);
-            ContractPropertySourceImpl? contractPropertySourceImpl = this.ObjectManager.GetObjectImpl<ContractPropertySourceImpl>(qualifier, strongType: true);
-            NestedContractPropertySourceWrapperImpl? nestedWrapperImpl = this.ObjectManager.GetObjectImpl<NestedContractPropertySourceWrapperImpl>(qualifier, strongType: true);
-            TablePropertyDefinitionColumnImpl? tableColumnImpl = this.ObjectManager.GetObjectImpl<TablePropertyDefinitionColumnImpl>(qualifier, strongType: true);
+            ConceptPropertySourceImpl? conceptPropertySourceImpl = this.ObjectManager.GetObjectImpl<ConceptPropertySourceImpl>(qualifier);
+            ContractPropertySourceImpl? contractPropertySourceImpl = this.ObjectManager.GetObjectImpl<ContractPropertySourceImpl>(qualifier);
+            NestedContractPropertySourceWrapperImpl? nestedWrapperImpl = this.ObjectManager.GetObjectImpl<NestedContractPropertySourceWrapperImpl>(qualifier);
+            TablePropertyDefinitionColumnImpl? tableColumnImpl = this.ObjectManager.GetObjectImpl<TablePropertyDefinitionColumnImpl>(qualifier);
             Welletec.Polynom.Api.ISearchConditionTargetQualifier? qualifierWrapper = (conceptPropertySourceImpl?.ConceptPropertySource as Welletec.Polynom.Api.ISearchConditionTargetQualifier)
                 ?? contractPropertySourceImpl?.ContractPropertySource
                 ?? nestedWrapperImpl?.NestedContractPropertySourceWrapper as Welletec.Polynom.Api.ISearchConditionTargetQualifier

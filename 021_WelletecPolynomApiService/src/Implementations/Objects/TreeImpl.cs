@@ -172,6 +172,12 @@ internal abstract class TreeImpl : ModelObjectImpl, ITreeImpl
             case VirtualTreeViewEventReason.ItemsInsertion:
             case VirtualTreeViewEventReason.ItemsRemoving:
             case VirtualTreeViewEventReason.ContentChanged:
+            // The reasons the wrappers' trees raise for the same change of a node's children.
+            case VirtualTreeViewEventReason.Reset:
+            case VirtualTreeViewEventReason.ChildrenChanged:
+            case VirtualTreeViewEventReason.ChildrenOrderChanged:
+            case VirtualTreeViewEventReason.ChildMoved:
+            case VirtualTreeViewEventReason.HierarchyChanged:
                 treeNodeImpl?.OnChildrenChanged(Tree.GetWrapper<ISubscriptionMember>()!, new CollectionChangedEvent(GetEventArgs(vtvEvent)));
                 break;
             // These reasons are recognised and deliberately produce no client event; any reason

@@ -236,20 +236,10 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
       if(Meta.IntfPropertyOwnerScope.ToCollectionWithTypesT.Match(index))
       {
         int type = operationImpl.GetParam<int>(0);
-        Type realType = ObjectManager.GetTypeFromObjectType((ObjectType)type);
-        // Same reflection lookup as for GetEnumerable, here on ToCollection; the result is cast to
-        // the wrapper's model collection interface below, so the bound method must return that
-        // type or the cast throws.
-        object modelCollection = ViewpointCatalog.GetType()
-          .GetMethods()
-          .First(x => x.Name == "ToCollection")
-          .MakeGenericMethod(realType)
-          .Invoke(ViewpointCatalog, Array.Empty<object>());
-        // The collection id is read after the reflective call, so a failure in that call stops the
-        // handler before the second parameter is read.
+        // The scope's items are collected as any scope's (a generic ToCollection bound by reflection
+        // on the in-process object fails to load, its type's constraint missing).
         ApiObjectIdentifier collectionId = operationImpl.GetParam<ApiObjectIdentifier>(1);
-        // The collection is registered under the client-supplied id with this object as its owner.
-        return operationImpl.ReturnResult(ObjectManager.GetModelCollection((Wrapper.Common.Extensions.Model.IModelCollection)modelCollection, collectionId, this));
+        return operationImpl.ReturnResult(PropertyOwnerScopeImpl.CreateScopeCollection(this, (ObjectType)type, collectionId));
       }
 
       return false;

@@ -139,10 +139,10 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             if (Meta.Meta.IntfPropertyOwnerScope.ToCollectionWithTypesT.Match(index))
             {
                 Int32 objectTypeInt32 = operationImpl.GetParam<Int32>(0);
-                var type = this.ObjectManager.GetTypeFromObjectType((ObjectType)objectTypeInt32);
-                var localVariable0 = this.ViewpointFactoryTable.GetType().GetMethods().First(x => x.Name == "ToCollection").MakeGenericMethod(type).Invoke(this.ViewpointFactoryTable, new object[0]);
+                // The scope's items are collected as any scope's (a generic ToCollection bound by reflection
+                // on the in-process object fails to load, its type's constraint missing).
                 var relationId = operationImpl.GetParam<ApiObjectIdentifier>(1);
-                return operationImpl.ReturnResult(this.ObjectManager.GetModelCollection((IModelCollection)localVariable0, relationId, this));
+                return operationImpl.ReturnResult(PropertyOwnerScopeImpl.CreateScopeCollection(this, (ObjectType)objectTypeInt32, relationId));
             }
 
             if (Meta.Meta.IntfPropertyOwnerScope.GetPropertyOwnerScopeItemsWithTypesTBySimplify.Match(index))

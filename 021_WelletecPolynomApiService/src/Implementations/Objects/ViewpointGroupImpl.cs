@@ -323,27 +323,15 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                         PropertyOwnerScope.LinkedWith(scopeImpl?.PropertyOwnerScope,
                             (LinkedWithOptions)linkedWithOptions)));
             }
-            // The same reflection lookup as GetEnumerable, here for ToCollection. The client also
-            // sends the identifier under which the resulting model collection is registered, with
-            // this object as its owner.
+            // The client also sends the identifier under which the resulting collection is
+            // registered.
             if (Meta.IntfPropertyOwnerScope.ToCollectionWithTypesT.Match(index))
             {
                 var objectType = operationImpl.GetParam<int>(0);
-                var type = ObjectManager.GetTypeFromObjectType((ObjectType)objectType);
-                var getPropertyOwnerScopeItemsWithTypesTMethod =
-                    ViewpointGroup
-                        .GetType()
-                        .GetMethods()
-                        .First(x => x.Name == "ToCollection")
-                        .MakeGenericMethod(type);
-                var wrapCollection = getPropertyOwnerScopeItemsWithTypesTMethod.Invoke(ViewpointGroup,
-                    new object[] { });
+                // The scope's items are collected as any scope's (a generic ToCollection bound by reflection
+                // on the in-process object fails to load, its type's constraint missing).
                 var id = operationImpl.GetParam<ApiObjectIdentifier>(1);
-
-                // This cast throws InvalidCastException if the generic ToCollection result does
-                // not implement IModelCollection.
-                return operationImpl.ReturnResult(
-                    ObjectManager.GetModelCollection((IModelCollection)wrapCollection, id, this));
+                return operationImpl.ReturnResult(PropertyOwnerScopeImpl.CreateScopeCollection(this, (ObjectType)objectType, id));
             }
             if (Meta.IntfPropertyOwnerScope.UnionByScope.Match(index))
             {

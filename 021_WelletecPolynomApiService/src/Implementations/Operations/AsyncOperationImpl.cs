@@ -328,7 +328,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Operations
         /// <summary>
         /// Получить информацию о себе
         /// </summary>
-        protected ApiObjectData GetData()
+        protected internal ApiObjectData GetData()
         {
             return new ApiObjectData(this.Id.ObjectType, this.Id,
                 objectInfo: ApiObjectData.GetObjectInfo(

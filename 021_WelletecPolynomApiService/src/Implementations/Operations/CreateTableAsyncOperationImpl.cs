@@ -138,7 +138,15 @@ internal class CreateTableAsyncOperationImpl : RealAsyncOperationImpl
         IConceptAppointer conceptAppointer,
         Func<IModelCollection<IModelObject>> getCollectionFunc, TableOptions options = default)
     {
-        var objectManager = operationImpl.ObjectManager;
+        return operationImpl.ReturnResult(Create(operationImpl.ObjectManager, conceptAppointer, getCollectionFunc, options).GetData());
+    }
+
+    /// <summary>
+    /// The operation building the table of the appointer's members, over the table's API object.
+    /// </summary>
+    public static CreateTableAsyncOperationImpl Create(ObjectManager objectManager, IConceptAppointer conceptAppointer,
+        Func<IModelCollection<IModelObject>> getCollectionFunc, TableOptions options = default)
+    {
         ISubscriptionsManager mgr = objectManager.ObjectSpace.SubscriptionsManager;
         IOwnersTableRowSource rowSource = new OwnersTableMemberRowSource(mgr, conceptAppointer, getCollectionFunc);
 
@@ -148,10 +156,7 @@ internal class CreateTableAsyncOperationImpl : RealAsyncOperationImpl
         var table = new Table(objectManager.PropertiesModelRegistry, mgr, rowSource, columnSource,
             objectManager);
 
-        var createTableOperationImpl =
-            new CreateTableAsyncOperationImpl(objectManager.EnsureObjectImpl<TableImpl>(table, table), table,
-                rowSource);
-
-        return operationImpl.ReturnResult(createTableOperationImpl.GetData());
+        return new CreateTableAsyncOperationImpl(objectManager.EnsureObjectImpl<TableImpl>(table,
+                objectManager.FullMdmFactory.Create(table)), table, rowSource);
     }
 }

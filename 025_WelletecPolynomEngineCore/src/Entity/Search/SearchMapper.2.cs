@@ -359,6 +359,11 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
                 ? joined.GetColumnInfo(column.Name)
                 : new ColumnInfo(column);
 
+        /// <summary> A table the select joins (and does not select FROM) is named by its first join's alias in ON clauses. </summary>
+        private static IColumnSource SourceOf(ISqlSelectBuilder select, ITable table) =>
+            ReferenceEquals(select.From.Table, table) ? table
+                : select.Joins.FirstOrDefault(join => ReferenceEquals(join.JoinedTable, table)) ?? (IColumnSource)table;
+
         /// <summary>
         /// Построить условия поискового запроса (WHERE)
         /// </summary>
@@ -572,7 +577,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
                             {
                                 case RunTimeAssociationType.Normal:
                                 {
-                                    var roleTable = GetTable(runTimeRole.Owner.PersistentName);
+                                    var roleTable = SourceOf(select, GetTable(runTimeRole.Owner.PersistentName));
                                     // With an association class, its table is joined once and
                                     // linked to the owner by the other end's OID and CID. If the
                                     // table is already joined, that join is reused.
@@ -604,9 +609,9 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
                                         }
                                         else
                                         {
-                                            TOidColumn = roleType.GetColumnInfo(
+                                            TOidColumn = SourceOf(select, roleType).GetColumnInfo(
                                                 StorageBuilder.DerivedNames.AssociationColumnNameOid(runTimeRole));
-                                            TCidColumn = roleType.GetColumnInfo(
+                                            TCidColumn = SourceOf(select, roleType).GetColumnInfo(
                                                 StorageBuilder.DerivedNames.AssociationColumnNameCid(runTimeRole));
                                         }
 
@@ -649,11 +654,11 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
                                         throw new ArgumentException("PersistentName");
 
                                     TOidColumn =
-                                        ownerTable.GetColumnInfo(
+                                        SourceOf(select, ownerTable).GetColumnInfo(
                                             StorageBuilder.DerivedNames.AssociationColumnNameOid(runTimeRole));
 
                                     TCidColumn =
-                                        ownerTable.GetColumnInfo(
+                                        SourceOf(select, ownerTable).GetColumnInfo(
                                             StorageBuilder.DerivedNames.AssociationColumnNameCid(runTimeRole));
 
                                     checkMultiTypeId = true;
@@ -676,8 +681,8 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
                             typeId = runTimeAttribute.Owner.TypeId;
 
                             TOidColumn = checkMultiTypeId
-                                ? attrOwnerTable.GetColumnInfo("OID")
-                                : attrOwnerTable.GetColumnInfo(runTimeAttribute.PersistentName);
+                                ? SourceOf(select, attrOwnerTable).GetColumnInfo("OID")
+                                : SourceOf(select, attrOwnerTable).GetColumnInfo(runTimeAttribute.PersistentName);
 
                             break;
                         }

@@ -220,7 +220,7 @@ namespace Welletec.Polynom.Wrapper.Security.Extensions.Model
         /// <inheritdoc/>
         public IUserOptions CreateUserOptions()
         {
-            var data = _objectManager.Create<UserOptionsData>(CoreObjectStorageType.Permanent, null);
+            var data = _objectManager.Create<UserOptionsData>(CoreObjectStorageType.Persistent, null);
             return ModelObjectsFactory.CreateUserOptions(data);
         }
 

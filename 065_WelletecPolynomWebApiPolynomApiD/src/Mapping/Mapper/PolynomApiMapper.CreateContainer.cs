@@ -1,3 +1,4 @@
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
 using Welletec.Polynom.Api;
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.Classification;
@@ -34,9 +35,8 @@ partial class PolynomApiMapper
             result.Add(Map(contractPropertySource, values, definitions, measureEntities, measureUnits));
         }
 
-        // Description is dereferenced without a null check, so a contract with no description
-        // throws here.
-        result.Description = source.Description!.ToPlainText();
+        // The description comes as plain text (the client's contracts carry it on their classes).
+        result.Description = source.GetDescription();
 
         return result;
     }
@@ -60,7 +60,7 @@ partial class PolynomApiMapper
         }
 
         result.Add(Map(contractPropertySource, values, definitions, measureEntities, measureUnits));
-        result.Description = source.Description!.ToPlainText();
+        result.Description = source.GetDescription();
 
         return result;
     }

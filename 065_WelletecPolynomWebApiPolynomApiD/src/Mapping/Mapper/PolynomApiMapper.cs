@@ -9,7 +9,7 @@ using Welletec.Polynom.Web.Api.Data.TableViewGroup;
 using Welletec.Polynom.Web.Api.Data.ValueData;
 using Welletec.Polynom.Web.Api.Data.ValueData.Table;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
-using Welletec.Polynom.Web.Api.PolynomApiDataSource.Icons;
+using Welletec.Polynom.Web.Api.Data.Icons;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile;
 using Welletec.Polynom.Common;
@@ -47,7 +47,7 @@ public partial class PolynomApiMapper : IPolynomApiMapper
 
     public IdentifiableObjectType Map(ObjectType type)
     {
-        return type;
+        return (IdentifiableObjectType)type;
     }
 
     /// <inheritdoc/>
@@ -146,8 +146,8 @@ public partial class PolynomApiMapper : IPolynomApiMapper
         // An explicit icon comes first, so viewpoints and multi-cataloged items that also carry
         // icons never reach the checks below.
         if (source is IAbleToHaveIcon ableToHaveIcon)
-            return ableToHaveIcon.IconCode != 0
-                ? ableToHaveIcon.IconCode
+            return ableToHaveIcon.GetMember<int>("IconCode") != 0
+                ? ableToHaveIcon.GetMember<int>("IconCode")
                 : IconTools.GetIconCode((int)source.ObjectType);
 
         if (source is IViewpoint viewpoint)
@@ -173,7 +173,7 @@ public partial class PolynomApiMapper : IPolynomApiMapper
         // Applicability is found by walking through multi-cataloged owners and tree nodes until an
         // applicable object is reached; anything else counts as applicable.
         if (source is IApplicableApiObject apiObject)
-            return apiObject.Applicability;
+            return (Applicability)apiObject.Applicability;
 
         if (source is IMultiCatalogedItem item)
             return MapApplicability(item.GroupPropertyOwner);
@@ -181,7 +181,7 @@ public partial class PolynomApiMapper : IPolynomApiMapper
         if (source is ITreeNode node)
             return MapApplicability(node.NodeObject!);
 
-        return Applicability.Applicable;
+        return Applicability.Allowed;
     }
 
     /// <inheritdoc/>
@@ -210,7 +210,7 @@ public partial class PolynomApiMapper : IPolynomApiMapper
         // Only rows whose owner is marked not applicable are dropped; rows with other owners are
         // always kept.
         if (viewApplicableOnly && row.Owner is IApplicableApiObject ap &&
-            ap.Applicability == Welletec.Polynom.Api.Applicability.NotApplicable)
+            ap.Applicability == Welletec.Polynom.Api.Applicability.Forbidden)
         {
             return null;
         }
@@ -299,7 +299,7 @@ public partial class PolynomApiMapper : IPolynomApiMapper
 
                 // Each column maps its own definition and default value, so column definitions and
                 // values go into the same shared collections.
-                var resultCast = result.OfType<TablePropertyDefinition>();
+                var resultCast = (TablePropertyDefinition)result;
                 foreach (var column in definition.Columns)
                 {
                     resultCast.Add(Map(column, values, definitions, measureEntities, measureUnits));
@@ -342,7 +342,7 @@ public partial class PolynomApiMapper : IPolynomApiMapper
 
                 // The "@Own" code marks the owner's own contract; those attach to the owner, and
                 // all others are shared in the container.
-                if (contract.Code == "@Own")
+                if (contract.GetCode() == "@Own")
                 {
                     propertyOwnerRef.SelfContracts.Add(contractRef);
                 }
@@ -356,15 +356,15 @@ public partial class PolynomApiMapper : IPolynomApiMapper
             {
                 var propertyRef = Map(property, result);
 
-                // Both checks can pass; the expression check runs second, so a property with both
-                // a formula and an appointed formula ends up as Expression.
+                // Both checks can pass; the own-formula check runs second, so a property with both
+                // a formula and an appointed formula ends up as Single (an appointed formula gives Group).
                 if (property.EvaluationPropertyInfo?.AppointedFormula != null && property.EvaluationPropertyInfo?.UsePropertyValue == false)
                 {
-                    propertyRef.EvaluationMode = EvaluationMode.FormulaCmd;
+                    propertyRef.EvaluationMode = EvaluationMode.Group;
                 }
                 if (property.EvaluationPropertyInfo?.Formula != null && property.EvaluationPropertyInfo?.UsePropertyValue == false)
                 {
-                    propertyRef.EvaluationMode = EvaluationMode.Expression;
+                    propertyRef.EvaluationMode = EvaluationMode.Single;
                 }
 
                 propertyOwnerRef.Add(propertyRef);
@@ -393,7 +393,7 @@ public partial class PolynomApiMapper : IPolynomApiMapper
 
         var contract = property.Contract;
         var contractContainer = Map(contract, result.Values, result.Definitions, result.MeasureEntities, result.MeasureUnits, propertyDefinitionIdentifier);
-        if (contract.Code == "@Own")
+        if (contract.GetCode() == "@Own")
         {
             propertyOwnerRef.SelfContracts.Add(contractContainer);
         }
@@ -407,11 +407,11 @@ public partial class PolynomApiMapper : IPolynomApiMapper
         propertyOwnerRef.Add(contractProperty);
         if (property.EvaluationPropertyInfo?.AppointedFormula != null && property.EvaluationPropertyInfo?.UsePropertyValue == false)
         {
-            contractProperty.EvaluationMode = EvaluationMode.FormulaCmd;
+            contractProperty.EvaluationMode = EvaluationMode.Group;
         }
         if (property.EvaluationPropertyInfo?.Formula != null && property.EvaluationPropertyInfo?.UsePropertyValue == false)
         {
-            contractProperty.EvaluationMode = EvaluationMode.Expression;
+            contractProperty.EvaluationMode = EvaluationMode.Single;
         }
 
         return result;
@@ -449,7 +449,7 @@ public partial class PolynomApiMapper : IPolynomApiMapper
         {
             var contractContainer = Map(concept, result.Values, result.Definitions, result.MeasureEntities, result.MeasureUnits);
 
-            if (concept.Code == "@Own")
+            if (concept.GetCode() == "@Own")
             {
                 propertyOwnerRef.SelfContracts.Add(contractContainer);
             }
@@ -462,10 +462,10 @@ public partial class PolynomApiMapper : IPolynomApiMapper
             {
                 var dto = new PropertyRef
                 {
-                    DataType = conceptProperty.PropertySource.Definition.Type,
-                    Contract = IdentifiableObject.Create(concept.ObjectId, concept.ObjectType),
-                    ContractProperty = IdentifiableObject.Create(conceptProperty.ObjectId, conceptProperty.ObjectType),
-                    Definition = IdentifiableObject.Create(conceptProperty.PropertySource.Definition.ObjectId, conceptProperty.PropertySource.Definition.ObjectType),
+                    DataType = (PropertyDataType)conceptProperty.PropertySource.Definition.Type,
+                    Contract = IdentifiableObject.Create(concept.ObjectId, (IdentifiableObjectType)concept.ObjectType),
+                    ContractProperty = IdentifiableObject.Create(conceptProperty.ObjectId, (IdentifiableObjectType)conceptProperty.ObjectType),
+                    Definition = IdentifiableObject.Create(conceptProperty.PropertySource.Definition.ObjectId, (IdentifiableObjectType)conceptProperty.PropertySource.Definition.ObjectType),
                     ValueData = null,
                 };
 
@@ -488,7 +488,7 @@ public partial class PolynomApiMapper : IPolynomApiMapper
         {
             var contractRef = Map(contract, result.Values, result.Definitions, result.MeasureEntities, result.MeasureUnits);
 
-            if (contract.Code == "@Own")
+            if (contract.GetCode() == "@Own")
             {
                 propertyOwnerRef.SelfContracts.Add(contractRef);
             }
@@ -501,17 +501,17 @@ public partial class PolynomApiMapper : IPolynomApiMapper
         // Properties of the excluded concept and all table properties are skipped, which keeps
         // table values out of this container.
         foreach (var property in propertyOwner.GetProperties().Where(property => !property.Contract.Equals(concept)
-                                                                                  && property.Definition is not ITablePropertyDefinition))
+                                                                                  && !(property.Definition is ITablePropertyDefinition)))
         {
             var propertyRef = Map(property, result);
 
             if (property.EvaluationPropertyInfo?.AppointedFormula != null && property.EvaluationPropertyInfo?.UsePropertyValue == false)
             {
-                propertyRef.EvaluationMode = EvaluationMode.FormulaCmd;
+                propertyRef.EvaluationMode = EvaluationMode.Group;
             }
             if (property.EvaluationPropertyInfo?.Formula != null && property.EvaluationPropertyInfo?.UsePropertyValue == false)
             {
-                propertyRef.EvaluationMode = EvaluationMode.Expression;
+                propertyRef.EvaluationMode = EvaluationMode.Single;
             }
 
             propertyOwnerRef.Add(propertyRef);

@@ -1,3 +1,4 @@
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
 using System;
 
 using Welletec.Polynom.Api;
@@ -38,7 +39,7 @@ public partial class AutoMappingProfile : AutoMapper.Profile
         // Description is flattened with ToPlainText so the transfer object carries plain text;
         // counts, icons, path and parent catalog are filled elsewhere, so they are ignored.
         CreateDefaultMap<IPropDefGroup, PropertyDefinitionGroup>()
-            .ForMember(dest => dest.Description, opt => opt.MapFrom(src => src.Description.ToPlainText()))
+            .ForMember(dest => dest.Description, opt => opt.MapFrom(src => src.GetDescription()))
             .ForMember(dest => dest.Count, opt => opt.Ignore())
             .ForMember(dest => dest.HasObjects, opt => opt.Ignore())
             .ForMember(dest => dest.IconColor, opt => opt.Ignore())

@@ -11,6 +11,14 @@ using Welletec.Polynom.Common.Values.EnumWithDescription.String;
 using Welletec.Polynom.Web.Api.Data.Definition;
 using Welletec.Polynom.Web.Api.Data.Classification;
 using Welletec.Polynom.Web.Api.Data.ValueData.Table;
+using IEnumBoolItem = Welletec.Polynom.Api.IEnumBoolItem;
+using IEnumDoubleItem = Welletec.Polynom.Api.IEnumDoubleItem;
+using IEnumIntItem = Welletec.Polynom.Api.IEnumIntItem;
+using IEnumStringItem = Welletec.Polynom.Api.IEnumStringItem;
+using EnumBoolItem = Welletec.Polynom.Web.Api.Data.Definition.EnumBoolItem;
+using EnumDoubleItem = Welletec.Polynom.Web.Api.Data.Definition.EnumDoubleItem;
+using EnumIntItem = Welletec.Polynom.Web.Api.Data.Definition.EnumIntItem;
+using EnumStringItem = Welletec.Polynom.Web.Api.Data.Definition.EnumStringItem;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
 {
@@ -46,13 +54,12 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
             where TSource : IPropertyValue
             where TDestination : PropertyValueData
         {
-            // Every value map stamps the same fixed ObjectId, TypeId and DataType from
-            // PropertyValueData's static members, so these three fields never come from the source
-            // value.
+            // Every value map stamps ObjectId, TypeId and DataType from the value itself (its
+            // object and its kind).
             return base.CreateMap<TSource, TDestination>()
-               .ForMember(dest => dest.ObjectId, opt => opt.MapFrom(src => PropertyValueData.MainPropertyID))
-               .ForMember(dest => dest.TypeId, opt => opt.MapFrom(src => new IdentifiableObjectType(PropertyValueData.MainObjectType, PropertyValueData.MainPropertyID)))
-               .ForMember(dest => dest.DataType, opt => opt.MapFrom(src => PropertyValueData.MainDataType));
+               .ForMember(dest => dest.ObjectId, opt => opt.MapFrom(src => src.ObjectId))
+               .ForMember(dest => dest.TypeId, opt => opt.MapFrom(src => (IdentifiableObjectType)src.ObjectType))
+               .ForMember(dest => dest.DataType, opt => opt.MapFrom(src => (PropertyDataType)src.Type));
         }
 
         /// <summary>

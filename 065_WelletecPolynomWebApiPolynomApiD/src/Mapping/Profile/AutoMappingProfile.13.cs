@@ -1,3 +1,4 @@
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
 {
     using Welletec.Polynom.Api;
@@ -31,7 +32,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
             // Description is converted with ToPlainText so the Reference carries plain text rather
             // than the source's description value.
             this.CreateDefaultMap<IReference, Reference>()
-                .ForMember(dest => dest.Description, opt => opt.MapFrom(src => src.Description.ToPlainText()))
+                .ForMember(dest => dest.Description, opt => opt.MapFrom(src => src.GetDescription()))
                 .ForMember(dest => dest.IconColor, opt => opt.Ignore())
                 .ForMember(dest => dest.Path, opt => opt.Ignore())
                 ;
@@ -61,7 +62,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
         public void RestrictedListMapping()
         {
             this.CreateDefaultMap<IRestrictedList, RestrictedList>()
-                .ForMember(dest => dest.Description, opt => opt.MapFrom(src => src.Description.ToPlainText()));
+                .ForMember(dest => dest.Description, opt => opt.MapFrom(src => src.GetDescription()));
 
             this.CreateDefaultMap<IRestrictedListGroupPropertyOwnerItem, RestrictedListGroupPropertyOwnerItem>();
 

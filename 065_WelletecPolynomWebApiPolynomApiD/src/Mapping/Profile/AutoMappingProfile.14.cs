@@ -1,3 +1,4 @@
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
 using AutoMapper;
 using Welletec.Polynom.Api;
 using Welletec.Polynom.Api.Metadata;
@@ -20,7 +21,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
         {
             // Из API напрямую
             CreateDefaultMap<ITicket, Ticket>()
-                .ForMember(dest => dest.Description, opt => opt.MapFrom(src => src.Description.ToPlainText()))
+                .ForMember(dest => dest.Description, opt => opt.MapFrom(src => src.GetDescription()))
                 .ForMember(dest => dest.TicketObject, opt => opt.Ignore())
                 .ForMember(dest => dest.StructureItem, opt => opt.Ignore())
                 .ForMember(dest => dest.DateOfStart, opt => DefaultDateMap(opt))

@@ -1,3 +1,4 @@
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
 using Welletec.Polynom.Api;
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.Classification;
@@ -21,7 +22,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
             // Description is mapped through ToPlainText, so the web model only ever receives plain
             // text, never the source's formatted description.
             this.CreateDefaultMap<IViewpointGroup, ViewpointGroup>()
-                .ForMember(dest => dest.Description, opt => opt.MapFrom(src => src.Description.ToPlainText()))
+                .ForMember(dest => dest.Description, opt => opt.MapFrom(src => src.GetDescription()))
                 .ForMember(dest => dest.Count, opt => opt.Ignore())
                 .ForMember(dest => dest.HasObjects, opt => opt.Ignore())
                 .ForMember(dest => dest.IconColor, opt => opt.Ignore())

@@ -1,3 +1,4 @@
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile;
 
 using Welletec.Polynom.Api;
@@ -21,7 +22,7 @@ public partial class AutoMappingProfile : Profile
         // inherited and system flags are not taken from the source and are left to be set outside
         // this map.
         this.CreateDefaultMap<IAppointedConcept, AppointedConcept>()
-            .ForMember(dest => dest.ConceptName, opt => opt.MapFrom(src => src.Concept.Name))
+            .ForMember(dest => dest.ConceptName, opt => opt.MapFrom(src => src.Concept.GetName()))
             .ForMember(
                 dest => dest.ConceptAppointerName,
                 opt => opt.Ignore())
@@ -36,15 +37,15 @@ public partial class AutoMappingProfile : Profile
             .ForMember(d => d.AllFormulas, opt => opt.MapFrom(src => src.AllFormulas))
             .ForMember(d => d.NestedContractPropertySourceWrappers, opt => opt.MapFrom(src => src.NestedContractPropertySourceWrappers));
 
-        // Only concepts stored on the file system are flagged as system objects; every other
+        // Only built-in (permanent) concepts are flagged as system objects; every other
         // storage type maps to false.
         this.CreateDefaultMap<IConcept, Concept>()
             .ForMember(
                 dest => dest.Description,
-                opt => opt.MapFrom(src => src.Description.ToPlainText()))
+                opt => opt.MapFrom(src => src.GetDescription()))
             .ForMember(
                 dest => dest.IsSystemObject,
-                opt => opt.MapFrom(src => src.StorageType == ConceptStorageType.FileSystem))
+                opt => opt.MapFrom(src => src.StorageType == ObjectStorageType.Permanent))
             .ForMember(
                 dest => dest.SuperConcept,
                 opt => opt.MapFrom(src => src.SuperConcept));

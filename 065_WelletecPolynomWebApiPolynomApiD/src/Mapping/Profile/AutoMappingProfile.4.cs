@@ -1,3 +1,4 @@
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
 using Welletec.Polynom.Api;
 using Welletec.Polynom.Web.Api.Data.Search;
 using Welletec.Polynom.Web.Api.Data.Base;
@@ -17,7 +18,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
             // does not reach the web object. Ignored members stay at their defaults after mapping
             // and are skipped when AutoMapper checks the configuration for unmapped members.
             this.CreateDefaultMap<IDocumentGroup, Polynom.Web.Api.Data.Classification.DocumentGroup>()
-            .ForMember(dest => dest.Description, opt => opt.MapFrom(src => src.Description.ToPlainText()))
+            .ForMember(dest => dest.Description, opt => opt.MapFrom(src => src.GetDescription()))
                 .ForMember(dest => dest.IconColor, opt => opt.Ignore())
                 .ForMember(dest => dest.Count, opt => opt.Ignore())
                 .ForMember(dest => dest.HasObjects, opt => opt.Ignore())

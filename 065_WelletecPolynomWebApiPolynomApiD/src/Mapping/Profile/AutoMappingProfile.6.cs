@@ -1,3 +1,4 @@
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
 using System;
 using AutoMapper;
 using Welletec.Polynom.Api;
@@ -22,7 +23,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
       CreateDefaultMap<ICatalog, ElementCatalog>()
         .ForMember(
           dest => dest.Description,
-          opt => { opt.MapFrom(src => src.Description.ToPlainText()); })
+          opt => { opt.MapFrom(src => src.GetDescription()); })
         .ForMember(
           dest => dest.Count,
           opt => opt.Ignore())
@@ -70,7 +71,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
       CreateDefaultMap<IGroup, ElementGroup>()
         .ForMember(
           dest => dest.Description,
-          opt => { opt.MapFrom(src => src.Description.ToPlainText()); })
+          opt => { opt.MapFrom(src => src.GetDescription()); })
         .ForMember(
           dest => dest.Count,
           opt => opt.Ignore())
@@ -88,7 +89,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
           opt => opt.Ignore())
         .ForMember(
           dest => dest.IsAllPartSizesTab,
-          opt => opt.MapFrom(src => src.IsAutoCreatable && src.GetChildren().Count == 0 && (CatalogType)src.Type == CatalogType.PIPE));
+          opt => opt.MapFrom(src => false)); // the client API holds no part library (no all-part-sizes tabs)
 
       CreateIdentifiableObjectMap<IGroup>();
 

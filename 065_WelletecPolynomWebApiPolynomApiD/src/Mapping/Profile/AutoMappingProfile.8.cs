@@ -1,3 +1,4 @@
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
 using System.Collections.Generic;
 using System.Linq;
 using Welletec.Polynom.Api;
@@ -10,6 +11,8 @@ using Welletec.Polynom.Web.Api.Data.Search;
 using Welletec.Polynom.Web.Api.Data.Settings;
 using AutoMapper;
 using License = Welletec.Polynom.Web.Api.Data.Settings.License;
+using Applicability = Welletec.Polynom.Web.Api.Data.Interfaces.Base.Applicability;
+using File = Welletec.Polynom.Web.Api.Data.Classification.File;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
 {
@@ -21,7 +24,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
             // rather than the catalogue object's formatted description.
             CreateDefaultMap<IFavoritesGroup, FavoritesGroup>().ForMember(dest => dest.Description, delegate (IMemberConfigurationExpression<IFavoritesGroup, FavoritesGroup, string> opt)
             {
-                opt.MapFrom(src => src.Description.ToPlainText());
+                opt.MapFrom(src => src.GetDescription());
             }).ForMember(dest => dest.Count, delegate (IMemberConfigurationExpression<IFavoritesGroup, FavoritesGroup, int> opt)
             {
                 // Count, IconColor, Path, IsEntry and IconCode are ignored here and are left for
@@ -127,9 +130,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
             });
             CreateDefaultMap<IContract, ContractAppointedFormulas>().ForMember(dest => dest.IsSystemObject, delegate (IMemberConfigurationExpression<IContract, ContractAppointedFormulas, bool?> opt)
             {
-                // IsSystemObject is true only for System storage; every other storage type gives
+                // IsSystemObject is true only for built-in (permanent) storage; every other storage type gives
                 // false, never null, despite the nullable target.
-                opt.MapFrom(src => src.StorageType == StorageType.System);
+                opt.MapFrom(src => src.StorageType == ObjectStorageType.Permanent);
             }).ForMember(dest => dest.AppointedFormulas, delegate (IMemberConfigurationExpression<IContract, ContractAppointedFormulas, List<AppointedFormula>> opt)
             {
                 // AppointedFormulas and NestedItems are not mapped from the contract, so they

@@ -34,6 +34,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
         public AutoMappingProfile()
         {
             Common();
+            ModelMaps();
             ClassificationObjectMapping();
             ReferenceMapping();
             CatalogMapping();
@@ -93,6 +94,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
 
         private void Common()
         {
+            ApiObjectMembers();
+
             // IApiObject
             CreateIdentifiableObjectMap<IApiObject>();
 
@@ -109,7 +112,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
             where TDestination : IIdentifiableObject
         {
             return CreateMap<TSource, TDestination>()
-                .ForMember(dest => dest.TypeId, opt => opt.MapFrom(dest => dest.TypeId));
+                .ForMember(dest => dest.TypeId, opt => opt.MapFrom(dest => (IdentifiableObjectType)dest.ObjectType));
         }
 
         /// <summary>
@@ -140,10 +143,11 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
         }
 
         /// <summary>
-        /// The source only has to be able to carry a name. The target is always a NamedObject.
+        /// The source only has to be able to carry a name (the client API's objects carry it on their
+        /// classes, read by ApiObjectMembers). The target is always a NamedObject.
         /// </summary>
         private IMappingExpression<TSource, NamedObject> CreateNamedObjectMap<TSource>()
-            where TSource : IAbleToHaveName
+            where TSource : IApiObject
         {
             return CreateDefaultMap<TSource, NamedObject>();
         }

@@ -1,3 +1,4 @@
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
 using Welletec.Polynom.Api;
 using Welletec.Polynom.Api.Events;
 using Welletec.Polynom.Web.Api.Core.Interfaces;
@@ -5,6 +6,8 @@ using Welletec.Polynom.Web.Api.Data.BackgroundTask;
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Infrastructure.Worker;
 using Welletec.Polynom.Web.Localization.Resources;
+
+using IdentifiableObject = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.BackgroundTask
 {
@@ -55,7 +58,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.BackgroundTas
                 return;
             }
 
-            BackgroundTaskName = $"Добавить новое право <{role.Name}> для справочника <{reference.Name}>";
+            BackgroundTaskName = $"Добавить новое право <{role.GetName()}> для справочника <{reference.Name}>";
             _polynomApiEventsHub.BackgroundTaskProgress($"Операция начата: {BackgroundTaskName}");
             // The transaction result becomes the final status; the grant runs inside it so a
             // failure surfaces through Transaction.

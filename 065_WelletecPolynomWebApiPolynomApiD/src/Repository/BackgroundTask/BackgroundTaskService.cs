@@ -3,6 +3,8 @@ using Welletec.Polynom.Web.Api.Core.Interfaces;
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Infrastructure.Worker;
 
+using IdentifiableObject = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
+
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.BackgroundTask
 {
     /// <summary>

@@ -8,11 +8,24 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
 using Microsoft.Extensions.Logging;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.ClassificationObject;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Responses.ClassificationObject;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Links;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Security;
+using IWebClassificationObject = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification.IClassificationObject;
+using IWebClassifiableObject = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification.IClassifiableObject;
+using IWebIdentifiable = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
+using IWebNamedObject = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.INamedObject;
+using IWebLocateableObject = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.ILocateableObject;
+using IdentifiableObject = Welletec.Polynom.Web.Api.Data.Base.IdentifiableObject;
+using IdentifiableObjectType = Welletec.Polynom.Web.Api.Data.Base.IdentifiableObjectType;
+using ModelMaps = Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile.AutoMappingProfile;
 
 /// <summary>
 /// Репозиторий <inheritdoc cref="ClassificationObject" path="/summary"/>.
 /// </summary>
-public class ClassificationObjectRepository : BaseRepository<ClassificationObject>, IClassificationObjectRepository
+public class ClassificationObjectRepository : BaseRepository<ClassificationObject>, IClassificationObjectDataService
 {
     /// <summary>
     /// Логгер.
@@ -22,13 +35,13 @@ public class ClassificationObjectRepository : BaseRepository<ClassificationObjec
     /// <summary>
     /// Репозиторий <inheritdoc cref="ClassificationTree" path="/summary"/>.
     /// </summary>
-    public IClassificationTreeRepository ClassificationTreeRepository { get; }
+    public IClassificationTreeDataService ClassificationTreeRepository { get; }
 
     /// <inheritdoc cref="ClassificationObjectRepository"/> 
     public ClassificationObjectRepository(
         ILogger<ClassificationObjectRepository> logger,
         IPolynomApiMapper mapper,
-        IClassificationTreeRepository classificationTreeRepository,
+        IClassificationTreeDataService classificationTreeRepository,
         ISession session) : base(mapper, session)
     {
         Logger = logger;
@@ -186,9 +199,7 @@ public class ClassificationObjectRepository : BaseRepository<ClassificationObjec
             // The tree holds only catalogs, groups and elements, so objects of other kinds are not
             // found here and end as DataNotFoundException.
             var classificationTree = Session.Objects.CreateClassificationTree(ClassificationTreeOptions.None
-                | ClassificationTreeOptions.WithCatalogs
-                | ClassificationTreeOptions.WithGroups
-                | ClassificationTreeOptions.WithElements);
+                | ClassificationTreeOptions.ShowElements);
             // Only the first matching node is used when the object appears in several places in
             // the tree.
             IReadOnlyList<ITreeNode> nodes = classificationTree.FindNodeRecursive(Session.Objects.Get(CreateIdentifier(identifier)));
@@ -241,4 +252,119 @@ public class ClassificationObjectRepository : BaseRepository<ClassificationObjec
             return result;
         }, cancellationToken);
     }
+
+    #region IClassificationObjectDataService
+
+    private IWebClassificationObject ToModel(ClassificationObject classificationObject)
+        => Map<ClassificationObject, Web.Api.Data.Models.Classification.ClassificationObject>(classificationObject);
+
+    private static IdentifiableObject ToIdentifier(IWebIdentifiable identifier)
+        => IdentifiableObject.Create(identifier.ObjectId, (IdentifiableObjectType)identifier.TypeId);
+
+    private IApiObject GetApiObject(IWebIdentifiable identifier)
+        => Session.Objects.Get(CreateIdentifier(identifier.ObjectId, (int)identifier.TypeId))
+           ?? throw new DataNotFoundException();
+
+    async Task<IWebClassificationObject> IBaseDataService<IWebClassificationObject>.GetByIdAsync(IGetByIdRequest request,
+        CancellationToken cancellationToken)
+        => ToModel(await GetByIdAsync(ToIdentifier(request), cancellationToken));
+
+    async Task<IWebClassificationObject> IClassificationObjectDataService.GetByLocationAsync(string location,
+        CancellationToken cancellationToken)
+        => ToModel(await GetByLocationAsync(location, cancellationToken));
+
+    async Task<IWebClassificationObject> IClassificationObjectDataService.GetByUidAsync(string uid,
+        CancellationToken cancellationToken)
+        => ToModel(await GetByUidAsync(uid, cancellationToken));
+
+    Task<string> IClassificationObjectDataService.GetLocationAsync(IWebIdentifiable identifier,
+        CancellationToken cancellationToken)
+        => GetLocationAsync(ToIdentifier(identifier), cancellationToken);
+
+    /// <summary>
+    /// The default location of each object asked for.
+    /// </summary>
+    Task<IGetLocationsResponse> IClassificationObjectDataService.GetLocationsAsync(IGetLocationsRequest request,
+        CancellationToken cancellationToken)
+        => Run<IGetLocationsResponse>(() => new Web.Api.Data.Responses.ClassificationObject.GetLocationsResponse
+        {
+            Objects = request.Identifiers.Select(identifier =>
+            {
+                var apiObject = GetApiObject(identifier);
+                return (IWebLocateableObject)new Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base.LocateableObject
+                {
+                    ObjectId = identifier.ObjectId,
+                    TypeId = identifier.TypeId,
+                    Location = apiObject is ILocateableApiObject locateable ? locateable.GetDefaultLocation() : string.Empty,
+                    Applicability = (Web.Api.Data.Interfaces.Enums.Applicability)(int)Mapper.MapApplicability(apiObject)
+                };
+            }).ToList()
+        }, cancellationToken);
+
+    async Task<List<IWebClassificationObject>> IClassificationObjectDataService.GetParentGroupsAsync(
+        IWebIdentifiable identifier, CancellationToken cancellationToken)
+        => (await GetParentGroupsAsync(ToIdentifier(identifier), cancellationToken)).Select(ToModel).ToList();
+
+    /// <summary>
+    /// One path per group the object is classified in: the group's own path followed by the group.
+    /// </summary>
+    async Task<List<List<IWebNamedObject>>> IClassificationObjectDataService.GetMultiClassificationPathsAsync(
+        IIdentifierRequest request, CancellationToken cancellationToken)
+        => (await GetParentGroupsAsync(ToIdentifier(request), cancellationToken))
+            .Select(group =>
+            {
+                var path = ModelMaps.ToNamedList(group.Path);
+                path.Add(ModelMaps.ToNamed(group.Entity is { ObjectId: not 0 } ? new NamedObject
+                {
+                    ObjectId = group.Entity.ObjectId, TypeId = group.Entity.TypeId, Name = group.Name
+                } : group)!);
+                return path;
+            })
+            .ToList();
+
+    /// <summary>
+    /// The element with the groups it is classified in besides its own.
+    /// </summary>
+    async Task<ILinkedElement> IClassificationObjectDataService.GetMultiClassificationElementsAsync(
+        IIdentifierRequest request, CancellationToken cancellationToken)
+    {
+        var element = await GetByIdAsync(ToIdentifier(request), cancellationToken);
+        var groups = await GetParentGroupsAsync(ToIdentifier(request), cancellationToken);
+        var result = Map<ClassificationObject, Web.Api.Data.Models.Links.LinkedElement>(element);
+        result.MultiCatalogedItems = groups
+            .Select(IWebClassifiableObject (group) => Map<ClassificationObject, Web.Api.Data.Models.Classification.ClassificationObject>(group))
+            .ToList();
+        return result;
+    }
+
+    /// <summary>
+    /// The current user's rights on each object: write when the object may be written, read otherwise.
+    /// </summary>
+    Task<List<IClassificationAccessRight>> IClassificationObjectDataService.GetAccessRightsAsync(IAccessRightsRequest request,
+        CancellationToken cancellationToken)
+        => Run(() => request.Identifiers.Select(IClassificationAccessRight (identifier) =>
+        {
+            var apiObject = GetApiObject(identifier);
+            return new Web.Api.Data.Models.Security.ClassificationAccessRight
+            {
+                ObjectId = identifier.ObjectId,
+                TypeId = identifier.TypeId,
+                AccessRight = apiObject.WriteAccess
+                    ? Web.Api.Data.Interfaces.Enums.AccessRights.Write
+                    : Web.Api.Data.Interfaces.Enums.AccessRights.Read
+            };
+        }).ToList(), cancellationToken);
+
+    /// <summary>
+    /// Sets the class id of a catalog or group.
+    /// </summary>
+    Task IClassificationObjectDataService.UpdateClassId(IUpdateClassIdRequest request, CancellationToken cancellationToken)
+        => Run(() =>
+        {
+            if (GetApiObject(request) is not IAbleToHaveClassId classIdOwner)
+                throw DataNotFoundException.InvalidType();
+            Repository.Transaction(Session, () => classIdOwner.ClassId = request.ClassId);
+        }, cancellationToken);
+
+    #endregion
 }

@@ -10,6 +10,10 @@ using IMeasureUnit = Welletec.Polynom.Api.IMeasureUnit;
 using IPropertyOwner = Welletec.Polynom.Api.IPropertyOwner;
 using IPropertyValue = Welletec.Polynom.Api.IPropertyValue;
 using ISession = Welletec.Polynom.Api.ISession;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.ConceptPropertySource;
+using ICps = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties.IConceptPropertySource;
+using NewCps = Welletec.Polynom.Web.Api.Data.Models.Properties.ConceptPropertySource;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
 
@@ -18,7 +22,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
 /// through Run, and every change also goes through Transaction on the shared Session. A missing
 /// object is reported as a DataNotFoundException, never as a null result.
 /// </summary>
-public class ConceptPropertySourceRepository : Welletec.Polynom.Web.Api.Data.Repository<ConceptPropertySource>, IConceptPropertySourceRepository
+public class ConceptPropertySourceRepository : Repository<ConceptPropertySource>, IConceptPropertySourceDataService
 {
     #region Private fields
     private readonly ILogger<ConceptPropertySourceRepository> _logger;
@@ -38,12 +42,13 @@ public class ConceptPropertySourceRepository : Welletec.Polynom.Web.Api.Data.Rep
     #endregion
 
     #region Repository members
-    public async Task<ConceptPropertySource> CreateAsync( int conceptId, int propertyDefinitionId, int propertyDefinitionType, CancellationToken cancellationToken = default ) 
+    public async Task<ICps> CreateAsync( ICreateConceptPropertySourceRequest request, CancellationToken cancellationToken = default ) 
         => await Run( () => 
         {
+            int conceptId = request.Concept.ObjectId, propertyDefinitionId = request.PropertyDefinition.ObjectId, propertyDefinitionType = (int)request.PropertyDefinition.TypeId;
             // Assigned inside the transaction lambda and read after it returns. The null-forgiving
             // return relies on the lambda having reached the Map call.
-            ConceptPropertySource? conceptPropertySourceModel = null;
+            NewCps? conceptPropertySourceModel = null;
             Transaction( Session, () => 
             {
                 var concept = Session.Objects.Get<IConcept>( ApiObjectIdentifier.Create( conceptId, ObjectType.Concept ) );
@@ -60,15 +65,16 @@ public class ConceptPropertySourceRepository : Welletec.Polynom.Web.Api.Data.Rep
                 if( cps == null ) throw Exceptions.DataNotFoundException.ConceptPropertySource();
                 // Mapping happens inside the transaction, so the model is built from the session
                 // objects while the transaction is still open.
-                conceptPropertySourceModel = Mapper.Map<ConceptPropertySource>( cps );
+                conceptPropertySourceModel = Mapper.Map<IConceptPropertySource, NewCps>( cps );
             } );
             return conceptPropertySourceModel!;
         }
         ,cancellationToken );
 
-    public async Task DeleteAsync( int conceptpropertySourceId, CancellationToken cancellationToken = default ) 
+    public async Task DeleteAsync( IDeleteRequest request, CancellationToken cancellationToken = default ) 
         => await Run( () => 
             {
+                var conceptpropertySourceId = request.ObjectId;
                 // The link is resolved outside the transaction only to read the ids of its concept
                 // and property source. A missing link fails here, before any transaction starts.
                 var conceptPropertySource = Session.Objects.Get<IConceptPropertySource>( ApiObjectIdentifier.Create( conceptpropertySourceId, ObjectType.ConceptPropertySource ) );
@@ -92,11 +98,11 @@ public class ConceptPropertySourceRepository : Welletec.Polynom.Web.Api.Data.Rep
     /// Every argument is nullable: null means "leave unchanged". A value can therefore be set here
     /// but never cleared to null.
     /// </summary>
-    public async Task<ConceptPropertySource> EditAsync( int conceptPropertySourceId, bool? isMandatory, bool? isHidden, bool? isSpecial, bool? isUnique, bool? isIndexable,bool? isDynamic,
-        bool? isDisplayedForSelection, bool? isSetBeforeApplying, bool? isReadOnly, int? position, bool? isDefaultIfEmpty, int? defaultMeasureUnitId, int? DefaultPropertyValueId,bool? isNameManuallySet,CancellationToken cancellationToken = default ) 
+    public async Task<ICps> EditAsync( int conceptPropertySourceId, bool? isMandatory, bool? isHidden, bool? isSpecial, bool? isUnique, bool? isIndexable,bool? isDynamic,
+        bool? isDisplayedForSelection, bool? isSetBeforeApplying, bool? isReadOnly, int? position, bool? isDefaultIfEmpty, int? defaultMeasureUnitId, int? DefaultPropertyValueId,bool? isNameManuallySet,bool? isUsedInModelFamiliesDefault,CancellationToken cancellationToken = default ) 
         => await Run( () => 
         {
-            ConceptPropertySource? conceptPropertySource = null;
+            NewCps? conceptPropertySource = null;
             Transaction( Session, () => 
             {
                 var oConceptPropertySource = Session.Objects.Get<IConceptPropertySource>( ApiObjectIdentifier.Create( conceptPropertySourceId, ObjectType.ConceptPropertySource ) );
@@ -136,27 +142,41 @@ public class ConceptPropertySourceRepository : Welletec.Polynom.Web.Api.Data.Rep
                 // No *Enabled guard applies here either.
                 if( isNameManuallySet != null )
                     oConceptPropertySource.IsNameManuallySet = isNameManuallySet.Value;
+                if( oConceptPropertySource.IsUsedInModelFamiliesDefaultEnabled && isUsedInModelFamiliesDefault != null )
+                    oConceptPropertySource.IsUsedInModelFamiliesDefault = isUsedInModelFamiliesDefault.Value;
                 // The map is taken after all assignments, so the result shows the state as left by
                 // this call within the transaction.
-                conceptPropertySource = Mapper.Map<ConceptPropertySource>( oConceptPropertySource );
+                conceptPropertySource = Mapper.Map<IConceptPropertySource, NewCps>( oConceptPropertySource );
                         } );
             return conceptPropertySource!;
             }
         , cancellationToken );
 
-    public async Task<ConceptPropertySource> GetConceptPropertySourceByAbsoluteCodeAsync( string absoluteCode, CancellationToken cancellationToken = default ) 
+    public Task<ICps> UpdateAsync( IUpdateConceptPropertySourceRequest request, CancellationToken cancellationToken = default )
+        => EditAsync( request.ConceptPropertySource.ObjectId, Nullable( request.IsMandatory ), Nullable( request.IsHidden ), Nullable( request.IsSpecial ),
+            Nullable( request.IsUnique ), Nullable( request.IsIndexable ), Nullable( request.IsDynamic ), Nullable( request.IsDisplayedForSelection ),
+            Nullable( request.IsSetBeforeApplying ), Nullable( request.IsReadOnly ), Nullable( request.Position ), Nullable( request.IsDefaultIfEmpty ),
+            request.DefaultMeasureUnit.HasValue ? request.DefaultMeasureUnit.Value?.ObjectId : null,
+            request.DefaultPropertyValue.HasValue ? request.DefaultPropertyValue.Value?.ObjectId : null,
+            Nullable( request.IsNameManuallySet ), Nullable( request.IsUsedInModelFamiliesDefault ), cancellationToken );
+
+    private static T? Nullable<T>( Optional<T> value ) where T : struct => value.HasValue ? value.Value : null;
+
+    public async Task<ICps> GetConceptPropertySourceByAbsoluteCodeAsync( IGetByAbsoluteCodeRequest request, CancellationToken cancellationToken = default ) 
         => await Run( () => 
         {
+            var absoluteCode = request.AbsoluteCode;
             // Looks the link up by its absolute code string instead of by numeric id.
             IConceptPropertySource? conceptPropertySource = Session.Objects.Get<IConceptPropertySource>( absoluteCode );
             if( conceptPropertySource == null )
                 throw Exceptions.DataNotFoundException.ConceptPropertySource();
-            return Mapper.Map<ConceptPropertySource>( conceptPropertySource! );
+            return Mapper.Map<IConceptPropertySource, NewCps>( conceptPropertySource! );
         }
         , cancellationToken: cancellationToken );
-    public async Task<ConceptPropertySource> GetConceptPropertySourceByCodeAsync( int conceptId, string propDefCode, CancellationToken cancellationToken = default ) 
+    public async Task<ICps> GetConceptPropertySourceByCodeAsync( IGetByCodeConceptPropertySourceRequest request, CancellationToken cancellationToken = default ) 
         => await Run( () => 
         {
+            int conceptId = request.Concept.ObjectId; string propDefCode = request.Code;
             var concept = Session.Objects.Get<IConcept>( ApiObjectIdentifier.Create( conceptId, ObjectType.Concept ) );
             if( concept == null ) 
                 throw Exceptions.DataNotFoundException.Concept();
@@ -165,32 +185,34 @@ public class ConceptPropertySourceRepository : Welletec.Polynom.Web.Api.Data.Rep
             // another concept gives a different link.
             IConceptPropertySource? conceptPropertySource = concept.GetConceptPropertySource( propDefCode );
             if( conceptPropertySource != null ) 
-                return Mapper.Map<ConceptPropertySource>( conceptPropertySource! );
+                return Mapper.Map<IConceptPropertySource, NewCps>( conceptPropertySource! );
             // Unlike the other lookups, this throws the base DataNotFoundException without the
             // ConceptPropertySource-specific factory.
             throw new Welletec.Polynom.Web.Exceptions.DataNotFoundException();
         }
         , cancellationToken );
 
-    public async Task<ConceptPropertySource> GetConceptPropertySourceByUidAsync( string uid, CancellationToken cancellationToken = default ) 
+    public async Task<ICps> GetConceptPropertySourceByUidAsync( IGetByUidRequest request, CancellationToken cancellationToken = default ) 
         => await Run( () => 
         {
+            var uid = request.Id;
             // Guid.Parse throws FormatException for a malformed string and ArgumentNullException
             // for null. Neither is turned into DataNotFoundException here.
             Guid guid = Guid.Parse( uid );
-            IConceptPropertySource? oConceptPropertySource = Session.Objects.Get<IConceptPropertySource>( guid );
+            IConceptPropertySource? oConceptPropertySource = Session.Objects.Get<IAbleToHaveId>( guid ) as IConceptPropertySource;
             if( oConceptPropertySource == null )
                 throw Exceptions.DataNotFoundException.ConceptPropertySource();
-            return Mapper.Map<ConceptPropertySource>( oConceptPropertySource );
+            return Mapper.Map<IConceptPropertySource, NewCps>( oConceptPropertySource );
         }
         , cancellationToken );
 
-    public async Task<ConceptPropertySource> GetConceptPropertySourceByIdAsync( int conceptPropertySourceId, CancellationToken cancellationToken = default ) 
+    public async Task<ICps> GetConceptPropertySourceByIdAsync( IGetByIdRequest request, CancellationToken cancellationToken = default ) 
         => await Run( () => 
         {
+            var conceptPropertySourceId = request.ObjectId;
             var concPropertySource = Session.Objects.Get<IConceptPropertySource>( ApiObjectIdentifier.Create( conceptPropertySourceId, ObjectType.ConceptPropertySource ) );
             if( concPropertySource == null ) throw Exceptions.DataNotFoundException.ConceptPropertySource();
-            return Mapper.Map<ConceptPropertySource>( concPropertySource );
+            return Mapper.Map<IConceptPropertySource, NewCps>( concPropertySource );
         }
         ,cancellationToken );
 
@@ -198,14 +220,13 @@ public class ConceptPropertySourceRepository : Welletec.Polynom.Web.Api.Data.Rep
     /// Read-only lookup with no transaction. It returns an empty sequence when the concept has no
     /// links.
     /// </summary>
-    public async Task<IEnumerable<ConceptPropertySource>> GetConceptPropertySourcesByConceptIdAsync( int conceptId, CancellationToken cancellationToken = default ) 
+    public async Task<List<ICps>> GetConceptPropertySourcesByConceptIdAsync( IIdentifierRequest request, CancellationToken cancellationToken = default ) 
         => await Run( () => 
         {
+            var conceptId = request.ObjectId;
             var concept = Session.Objects.Get<IConcept>( ApiObjectIdentifier.Create( conceptId, ObjectType.Concept ) );
             if( concept == null ) throw Exceptions.DataNotFoundException.Concept();
-            // Select is lazy, so each Mapper.Map call runs when the caller enumerates the result,
-            // after Run has returned, not inside it.
-            return concept.ConceptPropertySources.Select( c => Mapper.Map<ConceptPropertySource>( c ) );
+            return concept.ConceptPropertySources.Select( c => (ICps)Mapper.Map<IConceptPropertySource, NewCps>( c ) ).ToList();
         }
         , cancellationToken );
 
@@ -213,19 +234,21 @@ public class ConceptPropertySourceRepository : Welletec.Polynom.Web.Api.Data.Rep
     /// Read-only and outside any transaction. It returns the name the link would generate, and this
     /// method changes nothing.
     /// </summary>
-    public async Task<string> GetAutoGeneratedNamePreviewAsync( int conceptPropertySourceId, CancellationToken cancellationToken = default ) 
+    public async Task<string> GetAutoGeneratedNamePreviewAsync( IIdentifierRequest request, CancellationToken cancellationToken = default ) 
         => await Run( () => 
         {
+            var conceptPropertySourceId = request.ObjectId;
             var model = Session.Objects.Get<IConceptPropertySource>( ApiObjectIdentifier.Create( conceptPropertySourceId, ObjectType.ConceptPropertySource ) );
             if( model == null ) throw Exceptions.DataNotFoundException.ConceptPropertySource();
             return model.GetAutoGeneratedNamePreview();
         }
         , cancellationToken );
 
-    public async Task<ConceptPropertySource> SetDisplayNameAsync( int conceptPropertySourceId, string newDisplayName, CancellationToken cancellationToken = default ) 
+    public async Task<ICps> SetDisplayNameAsync( ISetDisplayNameConceptPropertySourceRequest request, CancellationToken cancellationToken = default ) 
         => await Run( () => 
         {
-            ConceptPropertySource? conceptPropertySource = null;
+            int conceptPropertySourceId = request.ConceptPropertySource.ObjectId; string newDisplayName = request.NewDisplayName;
+            NewCps? conceptPropertySource = null;
             Transaction( Session, () => 
             {
                 var oConceptPropertySource = Session.Objects.Get<IConceptPropertySource>( ApiObjectIdentifier.Create( conceptPropertySourceId, ObjectType.ConceptPropertySource ) );
@@ -233,16 +256,17 @@ public class ConceptPropertySourceRepository : Welletec.Polynom.Web.Api.Data.Rep
                 // The display name is passed through unchanged. Any rules on empty or duplicate
                 // names belong to SetDisplayName.
                 oConceptPropertySource.SetDisplayName( newDisplayName );
-                conceptPropertySource = Mapper.Map<ConceptPropertySource>( oConceptPropertySource );
+                conceptPropertySource = Mapper.Map<IConceptPropertySource, NewCps>( oConceptPropertySource );
                         } );
             return conceptPropertySource!;
             }
         , cancellationToken );
 
-        public async Task<ConceptPropertySource> SetDefaultMeasureUnitForAllValuesAsync( int conceptPropertySourceId, CancellationToken cancellationToken = default ) 
+        public async Task<ICps> SetDefaultMeasureUnitForAllValuesAsync( ISetDefaultMeasureUnitForAllValuesConceptPropertySourceRequest request, CancellationToken cancellationToken = default ) 
         => await Run( () => 
             {
-                ConceptPropertySource? conceptPropertySource = null;
+                var conceptPropertySourceId = request.ConceptPropertySource.ObjectId;
+                NewCps? conceptPropertySource = null;
                 Transaction( Session, () => 
                 {
                     var oConceptPropertySource = Session.Objects.Get<IConceptPropertySource>( ApiObjectIdentifier.Create( conceptPropertySourceId, ObjectType.ConceptPropertySource ) );
@@ -250,7 +274,7 @@ public class ConceptPropertySourceRepository : Welletec.Polynom.Web.Api.Data.Rep
                     // Takes no arguments beyond the link id. The unit applied comes from the
                     // link's own state.
                     oConceptPropertySource.SetDefaultMeasureUnitForAllValues();
-                    conceptPropertySource = Mapper.Map<ConceptPropertySource>( oConceptPropertySource );
+                    conceptPropertySource = Mapper.Map<IConceptPropertySource, NewCps>( oConceptPropertySource );
                             } );
                 return conceptPropertySource!;
             }
@@ -260,10 +284,12 @@ public class ConceptPropertySourceRepository : Welletec.Polynom.Web.Api.Data.Rep
     /// The owner's object type is a raw int from the caller, as with the property definition type
     /// in CreateAsync.
     /// </summary>
-    public async Task<ConceptPropertySource> SetFormulaAsync( int conceptPropertySourceId, int propertyOwnerId, int propertyOwnerType, int formulaId, CancellationToken cancellationToken = default ) 
+    public async Task<ICps> SetFormulaAsync( ISetFormulaConceptPropertySourceRequest request, CancellationToken cancellationToken = default ) 
         => await Run( () => 
             {
-                ConceptPropertySource? conceptPropertySource = null;
+                int conceptPropertySourceId = request.ConceptPropertySource.ObjectId, propertyOwnerId = request.PropertyOwner.ObjectId,
+                    propertyOwnerType = (int)request.PropertyOwner.TypeId, formulaId = request.Formula.ObjectId;
+                NewCps? conceptPropertySource = null;
                 Transaction( Session, () => 
                 {
                     var oConceptPropertySource = Session.Objects.Get<IConceptPropertySource>( ApiObjectIdentifier.Create( conceptPropertySourceId, ObjectType.ConceptPropertySource ) );
@@ -275,7 +301,7 @@ public class ConceptPropertySourceRepository : Welletec.Polynom.Web.Api.Data.Rep
                     var formula = Session.Objects.Get<IFormula>( ApiObjectIdentifier.Create( formulaId, ObjectType.Formula ) );        
                     if( formula == null ) throw Exceptions.DataNotFoundException.Formula();
                     oConceptPropertySource.SetFormula( propertyOwner, formula );                
-                    conceptPropertySource = Mapper.Map<ConceptPropertySource>( oConceptPropertySource );
+                    conceptPropertySource = Mapper.Map<IConceptPropertySource, NewCps>( oConceptPropertySource );
                             } );
                 return conceptPropertySource!;
             }
@@ -286,34 +312,36 @@ public class ConceptPropertySourceRepository : Welletec.Polynom.Web.Api.Data.Rep
     /// clears uniqueness, unlike the IsUnique flag in EditAsync, which is guarded by
     /// IsUniqueEnabled.
     /// </summary>
-    public async Task<ConceptPropertySource> SetIsUniqueAsync( int conceptPropertySourceId, CancellationToken cancellationToken = default ) 
+    public async Task<ICps> SetIsUniqueAsync( ISetIsUniqueConceptPropertySourceRequest request, CancellationToken cancellationToken = default ) 
         => await Run( () => 
             {
-                ConceptPropertySource? conceptPropertySource = null;
+                var conceptPropertySourceId = request.ConceptPropertySource.ObjectId;
+                NewCps? conceptPropertySource = null;
                 Transaction( Session, () => 
                 {
                     var oConceptPropertySource = Session.Objects.Get<IConceptPropertySource>( ApiObjectIdentifier.Create( conceptPropertySourceId, ObjectType.ConceptPropertySource ) );
                     if( oConceptPropertySource == null ) throw Exceptions.DataNotFoundException.ConceptPropertySource();
                     // Called synchronously inside the transaction, and its return value is not
-                    // used.
-                    oConceptPropertySource.SetIsUniqueAsync();
-                    conceptPropertySource = Mapper.Map<ConceptPropertySource>( oConceptPropertySource );
+                    // used. A request for a non-unique source resets the uniqueness.
+                    if( request.IsUnique ) oConceptPropertySource.SetIsUniqueAsync();
+                    else oConceptPropertySource.ResetIsUniqueAsync();
+                    conceptPropertySource = Mapper.Map<IConceptPropertySource, NewCps>( oConceptPropertySource );
                             } );
                 return conceptPropertySource!;
             }
             , cancellationToken );
 
-    public async Task<ConceptPropertySource> ResetIsUniqueAsync( int conceptPropertySourceId, CancellationToken cancellationToken = default ) 
+    public async Task<ICps> ResetIsUniqueAsync( int conceptPropertySourceId, CancellationToken cancellationToken = default ) 
         => await Run( () => 
             {
-                ConceptPropertySource? conceptPropertySource = null;
+                NewCps? conceptPropertySource = null;
                 Transaction( Session, () => 
                 {
                     var oConceptPropertySource = Session.Objects.Get<IConceptPropertySource>( ApiObjectIdentifier.Create( conceptPropertySourceId, ObjectType.ConceptPropertySource ) );
                     if( oConceptPropertySource == null ) throw Exceptions.DataNotFoundException.ConceptPropertySource();
                     // Same synchronous call pattern as SetIsUniqueAsync above.
                     oConceptPropertySource.ResetIsUniqueAsync();
-                    conceptPropertySource = Mapper.Map<ConceptPropertySource>( oConceptPropertySource );
+                    conceptPropertySource = Mapper.Map<IConceptPropertySource, NewCps>( oConceptPropertySource );
                             } );
                 return conceptPropertySource!;
             }

@@ -9,10 +9,21 @@ using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
 using Welletec.Polynom.Web.Localization.Resources;
 using System.Diagnostics.CodeAnalysis;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Concept;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Responses;
+using ConceptClassificationTreeOptions = Welletec.Polynom.Web.Api.Data.Tree.ConceptClassificationTreeOptions;
+using ContractsBase = Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base;
+using IContractsId = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
+using IConceptModel = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties.IConcept;
+using IAppointedConceptModel = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties.IAppointedConcept;
+using NewConcept = Welletec.Polynom.Web.Api.Data.Models.Properties.Concept;
+using NewAppointedConcept = Welletec.Polynom.Web.Api.Data.Models.Properties.AppointedConcept;
+using NewCps = Welletec.Polynom.Web.Api.Data.Models.Properties.ConceptPropertySource;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 {
-    public class ConceptRepository: BaseRepository<Concept>, IConceptRepository
+    public class ConceptRepository: BaseRepository<Concept>, IConceptDataService
     {
         public ILogger<ConceptRepository> Logger { get; }
         public ConceptRepository(ILogger<ConceptRepository> logger, IPolynomApiMapper mapper, ISession session) : base(mapper, session)
@@ -24,49 +35,52 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         {
             // The mapping callback does nothing, so the base helper's own mapping produces the
             // result.
-            return await GetByIdentifierAsync<IElement>(identifier, (_, _) => { }, cancellationToken);
+            return await GetByIdentifierAsync<IConcept>(identifier, (_, _) => { }, cancellationToken);
         }
 
 
         [SuppressMessage("ReSharper", "AsyncConverter.AwaitMayBeElided")]
-        public async Task<Concept> GetByUidAsync([NotNull] string uid, CancellationToken cancellationToken = default)
+        public async Task<IConceptModel> GetByUidAsync([NotNull] IGetByUidRequest request, CancellationToken cancellationToken = default)
         {
+            var uid = request.Id;
             return await Run(
                 () => {
                                              // Guid.Parse throws FormatException for a malformed
                                              // uid. That exception is raised inside Run rather
                                              // than as a not-found error.
                                              Guid guid = Guid.Parse(uid);
-                                             var concept = Session.Objects.Get<IConcept>(guid);
+                                             var concept = Session.Objects.Get<IAbleToHaveId>(guid) as IConcept;
 
                                              if (concept == null)
                                              {
                                                  throw new DataNotFoundException();
                                              }
 
-                                             return Map<IConcept, Concept>(concept);
+                                             return Map<IConcept, NewConcept>(concept);
                                         }, cancellationToken);
         }
 
         [SuppressMessage("ReSharper", "AsyncConverter.AwaitMayBeElided")]
-        public async Task<Concept> GetByCodeAsync([NotNull] string code, CancellationToken cancellationToken = default)
+        public async Task<IConceptModel> GetByCodeAsync([NotNull] IGetByCodeRequest request, CancellationToken cancellationToken = default)
         {
+            var code = request.Code;
             return await Run(
                                              () => {
-                                                            var concept = Session.Objects.GetByCode<IConcept>(code);
+                                                            var concept = Session.Objects.AllConcepts.FirstOrDefault(c => c.Code == code);
 
                                                             if (concept == null)
                                                             {
                                                                 throw new DataNotFoundException();
                                                             }
 
-                                                            return Map<IConcept, Concept>(concept);
+                                                            return Map<IConcept, NewConcept>(concept);
                                                    }, cancellationToken);
         }
 
         [SuppressMessage("ReSharper", "AsyncConverter.AwaitMayBeElided")]
-        public async Task<PaginatedList<Concept>> GetAllAsync(string? filterString, int pageNumber, int pageSize, CancellationToken cancellationToken = default)
+        public async Task<ContractsBase.PaginatedList<IConceptModel>> GetAllAsync(IGetAllConceptsRequest request, CancellationToken cancellationToken = default)
         {
+            string? filterString = request.FilterString; int pageNumber = request.PageNumber, pageSize = request.PageSize;
             return await Run(
                                              () => {
                                                        var items = Session.Objects.AllConcepts.AsEnumerable();
@@ -86,7 +100,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                                                        if (pageNumber > 0 && pageSize > 0)
                                                            items = items.Skip((pageNumber - 1) * pageSize).Take(pageSize);
 
-                                                       return new PaginatedList<Concept>(items.Select(x => Mapper.Map<IConcept, Concept>(x)).ToList(), totalCount, pageNumber, pageSize);
+                                                       return new ContractsBase.PaginatedList<IConceptModel>(items.Select(x => (IConceptModel)Mapper.Map<IConcept, NewConcept>(x)).ToList(), totalCount, pageNumber, pageSize);
                                                    }, cancellationToken);
         }
 
@@ -105,8 +119,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         }
 
         [SuppressMessage("ReSharper", "AsyncConverter.AwaitMayBeElided")]
-        public async Task<Concept> CreateAsync(int? parentId, string name, CancellationToken cancellationToken = default)
+        public async Task<IConceptModel> CreateAsync(ICreateConceptRequest request, CancellationToken cancellationToken = default)
         {
+            int? parentId = request.Parent?.ObjectId; var name = request.Name;
             // A null or zero parent id creates a root concept. Any other value creates a
             // sub-concept under that parent.
             if (!parentId.HasValue || parentId == 0)
@@ -114,13 +129,13 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 return await Run(
                                                  () => {
                                                                 var concept = Repository.Transaction(Session, () => Session.Objects.CreateConcept(name));
-                                                                return Map<IConcept, Concept>(concept);
+                                                                return Map<IConcept, NewConcept>(concept);
                                                        }, cancellationToken);
             }
 
             // The parent is looked up before Run and outside it, so a missing parent throws
             // synchronously, before any task is awaited.
-            var parentConcept = Session.Objects.Get<IConcept>(CreateIdentifier(parentId.Value, IdentifiableObjectType.Scheme));
+            var parentConcept = Session.Objects.Get<IConcept>(CreateIdentifier(parentId.Value, IdentifiableObjectType.Concept));
 
             if (parentConcept == null)
             {
@@ -131,15 +146,15 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                                              () => {
                                                         var concept = Repository.Transaction(Session, () => parentConcept.CreateSubConcept(name));
 
-                                                        return Map<IConcept, Concept>(concept);
+                                                        return Map<IConcept, NewConcept>(concept);
                                                    }, cancellationToken);
         }
 
         [SuppressMessage("ReSharper", "AsyncConverter.AwaitMayBeElided")]
-        public async Task<IReadOnlyList<AppointedConcept>> GetByConceptAppointerAsync(IdentifiableObject conceptAppointer, CancellationToken cancellationToken = default)
+        public async Task<IAppointedConceptsResponse> GetByConceptAppointerAsync(IIdentifierRequest conceptAppointer, CancellationToken cancellationToken = default)
         {
-            return await Run(() => {
-                                             var api = Session.Objects.Get<IConceptAppointer>(CreateIdentifier(conceptAppointer.ObjectId, conceptAppointer.TypeId));
+            return await Run<IAppointedConceptsResponse>(() => {
+                                             var api = Session.Objects.Get<IConceptAppointer>(CreateIdentifier(conceptAppointer.ObjectId, (int)conceptAppointer.TypeId));
 
                                              if (api == null)
                                              {
@@ -151,11 +166,11 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         }
 
         [SuppressMessage("ReSharper", "AsyncConverter.AwaitMayBeElided")]
-        public async Task<bool> GetOrderDirectionAsync(IdentifiableObject conceptAppointer, CancellationToken cancellationToken = default)
+        public async Task<bool> GetOrderDirectionAsync(IIdentifierRequest conceptAppointer, CancellationToken cancellationToken = default)
         {
             return await Run(
                                              () => {
-                                                        var api = Session.Objects.Get<IConceptAppointer>(CreateIdentifier(conceptAppointer.ObjectId, conceptAppointer.TypeId));
+                                                        var api = Session.Objects.Get<IConceptAppointer>(CreateIdentifier(conceptAppointer.ObjectId, (int)conceptAppointer.TypeId));
 
                                                         if (api == null)
                                                         {
@@ -167,11 +182,12 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         }
 
         [SuppressMessage("ReSharper", "AsyncConverter.AwaitMayBeElided")]
-        public async Task<IReadOnlyList<AppointedConcept>> ChangeOrderDirectionAsync(IdentifiableObject conceptAppointer, bool isReverseOrder, CancellationToken cancellationToken = default)
+        public async Task<IAppointedConceptsResponse> SetOrderDirectionAsync(ISetOrderDirectionConceptRequest request, CancellationToken cancellationToken = default)
         {
-            return await Run(
+            var conceptAppointer = request.ConceptAppointer; var isReverseOrder = request.IsReverseOrder;
+            return await Run<IAppointedConceptsResponse>(
                                              () => {
-                                                        var apiConceptAppointer = Session.Objects.Get<IConceptAppointer>(CreateIdentifier(conceptAppointer.ObjectId, conceptAppointer.TypeId));
+                                                        var apiConceptAppointer = Session.Objects.Get<IConceptAppointer>(CreateIdentifier(conceptAppointer.ObjectId, (int)conceptAppointer.TypeId));
 
                                                         if (apiConceptAppointer == null)
                                                         {
@@ -186,17 +202,18 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         }
 
         [SuppressMessage("ReSharper", "AsyncConverter.AwaitMayBeElided")]
-        public async Task RemoveAppointedConceptAsync(IdentifiableObject conceptAppointer, int conceptId, CancellationToken cancellationToken = default)
+        public async Task RemoveAppointedConceptAsync(IRemoveAppointedConceptRequest request, CancellationToken cancellationToken = default)
         {
+            var conceptAppointer = request.ConceptAppointer; var conceptId = request.Concept.ObjectId;
             await Run( () => {
-                                                        var apiConceptAppointer = Session.Objects.Get<IConceptAppointer>(CreateIdentifier(conceptAppointer.ObjectId, conceptAppointer.TypeId));
+                                                        var apiConceptAppointer = Session.Objects.Get<IConceptAppointer>(CreateIdentifier(conceptAppointer.ObjectId, (int)conceptAppointer.TypeId));
 
                                                         if (apiConceptAppointer == null)
                                                         {
                                                             throw DataNotFoundException.ConceptAppointer();
                                                         }
 
-                                                        var apiConcept = Session.Objects.Get<IConcept>(CreateIdentifier(conceptId, IdentifiableObjectType.Scheme));
+                                                        var apiConcept = Session.Objects.Get<IConcept>(CreateIdentifier(conceptId, IdentifiableObjectType.Concept));
 
                                                         if (apiConcept == null)
                                                         {
@@ -217,18 +234,19 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         }
 
         [SuppressMessage("ReSharper", "AsyncConverter.AwaitMayBeElided")]
-        public async Task<IReadOnlyList<AppointedConcept>> AddAppointedConcept(IdentifiableObject conceptAppointer, int conceptId, CancellationToken cancellationToken = default)
+        public async Task<IAppointedConceptsResponse> AddAppointedConceptAsync(IAddAppointedConceptRequest request, CancellationToken cancellationToken = default)
         {
-            return await Run(
+            var conceptAppointer = request.ConceptAppointer; var conceptId = request.Concept.ObjectId;
+            return await Run<IAppointedConceptsResponse>(
                                              () => {
-                                                        var apiConceptAppointer = Session.Objects.Get<IConceptAppointer>(CreateIdentifier(conceptAppointer.ObjectId, conceptAppointer.TypeId));
+                                                        var apiConceptAppointer = Session.Objects.Get<IConceptAppointer>(CreateIdentifier(conceptAppointer.ObjectId, (int)conceptAppointer.TypeId));
 
                                                         if (apiConceptAppointer == null)
                                                         {
                                                             throw DataNotFoundException.ConceptAppointer();
                                                         }
 
-                                                        var apiConcept = Session.Objects.Get<IConcept>(CreateIdentifier(conceptId, IdentifiableObjectType.Scheme));
+                                                        var apiConcept = Session.Objects.Get<IConcept>(CreateIdentifier(conceptId, IdentifiableObjectType.Concept));
 
                                                         if (apiConcept == null)
                                                         {
@@ -249,8 +267,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         }
 
         [SuppressMessage("ReSharper", "AsyncConverter.AwaitMayBeElided")]
-        public async Task SetAsInheritableAsync(int appointedConceptId, bool isInheritable, CancellationToken cancellationToken = default)
+        public async Task SetInheritableAsync(ISetInheritableConceptRequest request, CancellationToken cancellationToken = default)
         {
+            var appointedConceptId = request.AppointedConcept.ObjectId; var isInheritable = request.IsInheritable;
             await Run(
                                              () => {
                                                         var appointedConcept = Session.Objects.Get<IAppointedConcept>(CreateIdentifier(appointedConceptId, IdentifiableObjectType.AppointedConcept));
@@ -265,8 +284,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         }
 
         [SuppressMessage("ReSharper", "AsyncConverter.AwaitMayBeElided")]
-        public async Task SetAsMandatoryAsync(int appointedConceptId, bool isMandatory, CancellationToken cancellationToken = default)
+        public async Task SetMandatoryAsync(ISetMandatoryConceptRequest request, CancellationToken cancellationToken = default)
         {
+            var appointedConceptId = request.AppointedConcept.ObjectId; var isMandatory = request.IsMandatory;
             await Run(
                                              () => {
                                                         var appointedConcept = Session.Objects.Get<IAppointedConcept>(CreateIdentifier(appointedConceptId, IdentifiableObjectType.AppointedConcept));
@@ -281,10 +301,11 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         }
 
         [SuppressMessage("ReSharper", "AsyncConverter.AwaitMayBeElided")]
-        public async Task SetAsDisabledAsync(IdentifiableObject conceptAppointerIdentifier, int appointedConceptId, bool isDisabled, CancellationToken cancellationToken = default)
+        public async Task SetDisabledAsync(ISetDisabledConceptRequest request, CancellationToken cancellationToken = default)
         {
+            var conceptAppointerIdentifier = request.ConceptAppointer; var appointedConceptId = request.AppointedConcept.ObjectId; var isDisabled = request.IsDisabled;
             await Run(() => {
-                                                        var conceptAppointer = Session.Objects.Get<IConceptAppointer>(CreateIdentifier(conceptAppointerIdentifier.ObjectId, conceptAppointerIdentifier.TypeId));
+                                                        var conceptAppointer = Session.Objects.Get<IConceptAppointer>(CreateIdentifier(conceptAppointerIdentifier.ObjectId, (int)conceptAppointerIdentifier.TypeId));
 
                                                         if (conceptAppointer == null)
                                                         {
@@ -307,36 +328,25 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         }
 
         [SuppressMessage("ReSharper", "AsyncConverter.AwaitMayBeElided")]
-        public async Task<IReadOnlyList<ConceptPropertySource>> GetConceptPropertySourcesAsync(int conceptId, CancellationToken cancellationToken = default)
+        public async Task<List<IContractsId>> GetConceptPropertySourcesAsync(IIdentifierRequest request, CancellationToken cancellationToken = default)
         {
+            var conceptId = request.ObjectId;
             return await Run(
                                              () => {
-                                                        var concept = Session.Objects.Get<IConcept>(CreateIdentifier(conceptId, IdentifiableObjectType.Scheme));
+                                                        var concept = Session.Objects.Get<IConcept>(CreateIdentifier(conceptId, IdentifiableObjectType.Concept));
 
                                                         if (concept == null)
                                                         {
                                                             throw DataNotFoundException.Concept();
                                                         }
 
-                                                        var conceptPropertySources = new List<ConceptPropertySource>();
+                                                        var conceptPropertySources = new List<IContractsId>();
 
                                                         foreach (var propertySource in concept.ConceptPropertySources)
                                                         {
-                                                            var conceptPropertySource = Mapper.Map<IConceptPropertySource, ConceptPropertySource>(propertySource);
-
-                                                            // The owner name is resolved only for inherited
-                                                            // sources, and the link end name only for linked
-                                                            // ones. Each relies on its object being present in
-                                                            // exactly that case.
-                                                            if (conceptPropertySource.IsInherited)
-                                                            {
-                                                                conceptPropertySource.PropertySource.OwnerContractName = ((IAbleToHaveChangeableName)propertySource.PropertySource.OwnerContract).Name;
-                                                            }
-
-                                                            if (conceptPropertySource.PropertySource.IsLinked)
-                                                            {
-                                                                conceptPropertySource.PropertySource.LinkDefinitionEndName = ((IAbleToHaveChangeableName)propertySource.PropertySource.LinkDefinitionEnd).Name;
-                                                            }
+                                                            // The mapped property source carries its owner contract and,
+                                                            // for a linked source, its link end, each with its name.
+                                                            var conceptPropertySource = Mapper.Map<IConceptPropertySource, NewCps>(propertySource);
 
                                                             conceptPropertySources.Add(conceptPropertySource);
                                                         }
@@ -346,11 +356,12 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         }
 
         [SuppressMessage("ReSharper", "AsyncConverter.AwaitMayBeElided")]
-        public async Task EditPositions(IdentifiableObject conceptAppointerIdentifier, List<int> appointedConceptsIdentifiers, CancellationToken cancellationToken = default)
+        public async Task UpdatePositionsAsync(IAppointedConceptsOrderRequest request, CancellationToken cancellationToken = default)
         {
+            var conceptAppointerIdentifier = request; var appointedConceptsIdentifiers = request.AppointedConcepts;
             await Run(
                                              () => {
-                                                        var conceptAppointer = Session.Objects.Get<IConceptAppointer>(CreateIdentifier(conceptAppointerIdentifier.ObjectId, conceptAppointerIdentifier.TypeId));
+                                                        var conceptAppointer = Session.Objects.Get<IConceptAppointer>(CreateIdentifier(conceptAppointerIdentifier.ObjectId, (int)conceptAppointerIdentifier.TypeId));
 
                                                         if (conceptAppointer == null)
                                                         {
@@ -401,7 +412,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         {
             return await Run(
                                              () => {
-                                                        var concept = Session.Objects.Get<IConcept>(CreateIdentifier(conceptId, IdentifiableObjectType.Scheme));
+                                                        var concept = Session.Objects.Get<IConcept>(CreateIdentifier(conceptId, IdentifiableObjectType.Concept));
 
                                                         if (concept == null)
                                                         {
@@ -419,16 +430,83 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                                                    }, cancellationToken);
         }
 
-        private List<AppointedConcept> MapAppointedConcepts(IConceptAppointer conceptAppointer)
+        /// <inheritdoc />
+        public Task<IConceptModel> GetByIdAsync(IGetByIdRequest request, CancellationToken cancellationToken = default)
+            => GetConceptByIdAsync(request, cancellationToken);
+
+        /// <inheritdoc />
+        public Task<IConceptModel> GetConceptByIdAsync(IGetByIdRequest request, CancellationToken cancellationToken)
+            => Run(() => (IConceptModel)Map<IConcept, NewConcept>(GetConcept(request)), cancellationToken);
+
+        /// <inheritdoc />
+        public Task<IConceptModel> GetByAbsoluteCodeAsync(IGetByAbsoluteCodeRequest request, CancellationToken cancellationToken)
+            => Run(() => (IConceptModel)Map<IConcept, NewConcept>(Session.Objects.Get<IConcept>(request.AbsoluteCode) ?? throw DataNotFoundException.Concept()),
+                cancellationToken);
+
+        /// <inheritdoc />
+        public Task<List<IContractsId>> GetPropertySourcesAsync(IIdentifierRequest request, CancellationToken cancellationToken)
+            => Run(() => Identifiers(GetConcept(request).PropertySources), cancellationToken);
+
+        /// <inheritdoc />
+        public Task<List<IContractsId>> GetAppointersAsync(IIdentifierRequest request, CancellationToken cancellationToken)
+            => Run(() => Identifiers(GetConcept(request).Appointers.Cast<IApiObject>()), cancellationToken);
+
+        /// <inheritdoc />
+        public Task<List<IContractsId>> GetSubConceptsAsync(IIdentifierRequest request, CancellationToken cancellationToken)
+            => Run(() => Identifiers(GetConcept(request).SubConcepts), cancellationToken);
+
+        /// <inheritdoc />
+        public Task<List<IContractsId>> GetAllSuperConceptsAsync(IIdentifierRequest request, CancellationToken cancellationToken)
+            => Run(() => Identifiers(GetConcept(request).AllSuperConcepts), cancellationToken);
+
+        /// <inheritdoc />
+        public Task<List<IContractsId>> GetAllSubConceptsAsync(IIdentifierRequest request, CancellationToken cancellationToken)
+            => Run(() => Identifiers(GetConcept(request).AllSubConcepts), cancellationToken);
+
+        /// <inheritdoc />
+        public Task<List<IContractsId>> GetStatisticAsync(IIdentifierRequest request, CancellationToken cancellationToken)
+            => Run(() => GetConcept(request).Statistic
+                .Select(item => (IContractsId)new ContractsBase.NamedObject
+                {
+                    ObjectId = item.ObjectId, TypeId = (Web.Api.Data.Interfaces.Enums.IdentifiableObjectType)(int)item.ObjectType, Name = item.Message
+                })
+                .ToList(), cancellationToken);
+
+        /// <inheritdoc />
+        public Task<IConceptModel> GetConceptAsOwnAsync(IGetConceptAsOwnRequest request, CancellationToken cancellationToken)
+            => Run(() =>
+            {
+                var concept = GetConcept(request.Concept);
+                var conceptAppointer = Session.Objects.Get<IConceptAppointer>(CreateIdentifier(request.ConceptAppointer.ObjectId, (int)request.ConceptAppointer.TypeId))
+                                       ?? throw DataNotFoundException.ConceptAppointer();
+                // The concept as the appointer holds it: only a concept the appointer has, with its property sources.
+                if (conceptAppointer.GetAppointedConcept(concept) == null)
+                    throw new BadRequestException(ErrorStrings.ConceptIsNotAppointed);
+
+                var result = Map<IConcept, NewConcept>(concept);
+                result.ConceptPropertySources = concept.ConceptPropertySources
+                    .Select(source => (Web.Api.Data.Interfaces.Models.Properties.IConceptPropertySource)Map<IConceptPropertySource, NewCps>(source))
+                    .ToList();
+                return (IConceptModel)result;
+            }, cancellationToken);
+
+        private IConcept GetConcept(IContractsId identifier)
+            => Session.Objects.Get<IConcept>(CreateIdentifier(identifier.ObjectId, IdentifiableObjectType.Concept)) ?? throw DataNotFoundException.Concept();
+
+        private static List<IContractsId> Identifiers(IEnumerable<IApiObject> apiObjects)
+            => apiObjects.Select(o => (IContractsId)ContractsBase.IdentifiableObject.Create(o.ObjectId,
+                (Web.Api.Data.Interfaces.Enums.IdentifiableObjectType)(int)o.ObjectType)).ToList();
+
+        private AppointedConceptsResponse MapAppointedConcepts(IConceptAppointer conceptAppointer)
         {
-            var appointedConcepts = new List<AppointedConcept>();
+            var appointedConcepts = new List<IAppointedConceptModel>();
 
             // Includes entries inherited from other appointers as well as this appointer's own.
             foreach (var ac in conceptAppointer.AllAppointedConcepts)
             {
-                var concept = Mapper.Map<IAppointedConcept, AppointedConcept>(ac);
-                // Only the PolymodelAndProspector storage type marks a concept as a system object.
-                concept.IsSystemObject = ac.Concept.StorageType == ObjectStorageType.PolymodelAndProspector;
+                var concept = Mapper.Map<IAppointedConcept, NewAppointedConcept>(ac);
+                // Only the built-in (Permanent) storage type marks a concept as a system object.
+                concept.IsSystemObject = ac.Concept.StorageType == ObjectStorageType.Permanent;
                 // The disabled state is read from the entry that overlaps this appointer, so the
                 // same inherited concept can be disabled in one appointer and enabled in another.
                 concept.IsDisabled = ac.GetOverlappedAppointedConcept(conceptAppointer).IsDisabled;
@@ -438,13 +516,26 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 
                 if (concept.IsInherited)
                 {
-                    concept.ConceptAppointerName = (ac.ConceptAppointer as IAbleToHaveName)?.Name;
+                    concept.ConceptAppointer = new ContractsBase.NamedObject
+                    {
+                        ObjectId = ((IApiObject)ac.ConceptAppointer).ObjectId,
+                        TypeId = (Web.Api.Data.Interfaces.Enums.IdentifiableObjectType)(int)((IApiObject)ac.ConceptAppointer).ObjectType,
+                        Name = (ac.ConceptAppointer as IAbleToHaveName)?.Name ?? string.Empty
+                    };
                 }
 
                 appointedConcepts.Add(concept);
             }
 
-            return appointedConcepts;
+            return new AppointedConceptsResponse { AppointedConcepts = appointedConcepts };
         }
+    }
+
+    /// <summary>
+    /// The appointed concepts of one appointer, its own and inherited ones.
+    /// </summary>
+    public class AppointedConceptsResponse : IAppointedConceptsResponse
+    {
+        public List<IAppointedConceptModel> AppointedConcepts { get; set; } = new();
     }
 }

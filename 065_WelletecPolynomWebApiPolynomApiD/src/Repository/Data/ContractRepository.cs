@@ -8,7 +8,7 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 {
-    public class ContractRepository: BaseRepository<Contract>, IContractRepository
+    public class ContractRepository: BaseRepository<Contract>
     {
         public ILogger<ContractRepository> Logger { get; }
         public ContractRepository(ILogger<ContractRepository> logger, IPolynomApiMapper mapper, ISession session) : base(mapper, session)

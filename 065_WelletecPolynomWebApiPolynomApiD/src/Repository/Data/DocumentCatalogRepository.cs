@@ -7,13 +7,22 @@ using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
 using APISession = Welletec.Polynom.Api.ISession;
 using APIDocumentCatalog = Welletec.Polynom.Api.IDocumentCatalog;
+using Microsoft.Extensions.Logging;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Document;
+using DocumentCatalog = Welletec.Polynom.Web.Api.Data.Classification.DocumentCatalog;
+using IdentifiableObject = Welletec.Polynom.Web.Api.Data.Base.IdentifiableObject;
+using IdentifiableObjectType = Welletec.Polynom.Web.Api.Data.Base.IdentifiableObjectType;
+using NamedObject = Welletec.Polynom.Web.Api.Data.Base.NamedObject;
+using IWebDocumentCatalog = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification.IDocumentCatalog;
+using IWebIdentifiable = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
 
 /// <summary>
 /// Репозиторий справочика
 /// </summary>
-public class DocumentCatalogRepository : LocateableObjectRepository<DocumentCatalog>, IDocumentCatalogRepository
+public class DocumentCatalogRepository : LocateableObjectRepository<DocumentCatalog>, IDocumentCatalogDataService
 {
     /// <summary>
     /// Logger stays exposed as a property even though no method of this class writes to it.
@@ -147,7 +156,7 @@ public class DocumentCatalogRepository : LocateableObjectRepository<DocumentCata
         IIdentifiableObject identifier,
         CancellationToken cancellationToken = default)
     {
-        return await GetByIdentifierAsync(
+        return await GetByIdentifierAsync<APIDocumentCatalog>(
             identifier, Map, cancellationToken);
     }
 
@@ -200,4 +209,44 @@ public class DocumentCatalogRepository : LocateableObjectRepository<DocumentCata
 
         }, cancellationToken);
     }
+
+    #region IDocumentCatalogDataService
+
+    private IWebDocumentCatalog ToModel(DocumentCatalog catalog) => Map<DocumentCatalog, Web.Api.Data.Models.Classification.DocumentCatalog>(catalog);
+
+    private static IdentifiableObject ToIdentifier(IWebIdentifiable identifier)
+        => IdentifiableObject.Create(identifier.ObjectId, (IdentifiableObjectType)identifier.TypeId);
+
+    async Task<IWebDocumentCatalog> ILocateableDataService<IWebDocumentCatalog>.GetByLocationAsync(string location,
+        CancellationToken cancellationToken)
+        => ToModel(await GetByLocationAsync(location, cancellationToken));
+
+    Task<string> ILocateableDataService<IWebDocumentCatalog>.GetDefaultLocationAsync(IWebIdentifiable identifier,
+        CancellationToken cancellationToken)
+        => Run(() => ClientApiMembers.DefaultLocationOf(Session.Objects.Get<Welletec.Polynom.Api.ILocateableApiObject>(
+                CreateIdentifier(identifier.ObjectId, (int)identifier.TypeId))
+            ?? throw DataNotFoundException.ApiObject()), cancellationToken);
+
+    async Task<IWebDocumentCatalog> IBaseDataService<IWebDocumentCatalog>.GetByIdAsync(IGetByIdRequest request,
+        CancellationToken cancellationToken)
+        => ToModel(await GetByIdAsync(ToIdentifier(request), cancellationToken));
+
+    async Task<IWebDocumentCatalog> IDocumentCatalogDataService.GetByUidAsync(string uid, CancellationToken cancellationToken)
+        => ToModel(await GetByUidAsync(uid, cancellationToken));
+
+    async Task<IWebDocumentCatalog> IDocumentCatalogDataService.GetByReferenceAsync(IIdentifierRequest request,
+        CancellationToken cancellationToken)
+        => ToModel(await GetByReferenceAsync(request.ObjectId, cancellationToken));
+
+    async Task<IWebDocumentCatalog> IDocumentCatalogDataService.UpdateAsync(IUpdateDocumentCatalogRequest request,
+        CancellationToken cancellationToken)
+        => ToModel(await EditAsync(new DocumentCatalog
+        {
+            ObjectId = request.ObjectId,
+            TypeId = IdentifiableObjectType.DocumentCatalog,
+            Name = request.Name.GetValueOrDefault(null!),
+            IsEntry = request.IsEntry.HasValue ? request.IsEntry.Value : null
+        }, cancellationToken));
+
+    #endregion
 }

@@ -3,18 +3,33 @@ using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.Classification;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
+using Welletec.Polynom.Api;
 using Welletec.Polynom.Web.Exceptions;
 using APIDocumentGroup = Welletec.Polynom.Api.IDocumentGroup;
 using APIDocumentCatalog = Welletec.Polynom.Api.IDocumentCatalog;
 using APISession = Welletec.Polynom.Api.ISession;
+using Microsoft.Extensions.Logging;
+using Welletec.Polynom.Web.Localization.Resources;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Statistics;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Document;
+using DocumentGroup = Welletec.Polynom.Web.Api.Data.Classification.DocumentGroup;
+using GroupStatistics = Welletec.Polynom.Web.Api.Data.Classification.GroupStatistics;
+using IdentifiableObject = Welletec.Polynom.Web.Api.Data.Base.IdentifiableObject;
+using IdentifiableObjectType = Welletec.Polynom.Web.Api.Data.Base.IdentifiableObjectType;
+using NamedObject = Welletec.Polynom.Web.Api.Data.Base.NamedObject;
+using IWebDocumentGroup = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification.IDocumentGroup;
+using IWebIdentifiable = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
+using IWebNamedObject = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.INamedObject;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
 
 /// <summary>
 /// Репозиторий группы документов
 /// </summary>
-public class DocumentGroupRepository : LocateableObjectRepository<DocumentGroup>, IDocumentGroupRepository
+public class DocumentGroupRepository : LocateableObjectRepository<DocumentGroup>, IDocumentGroupDataService
 {
     public ILogger<DocumentGroupRepository> Logger { get; }
 
@@ -134,7 +149,7 @@ public class DocumentGroupRepository : LocateableObjectRepository<DocumentGroup>
     public override async Task<DocumentGroup> GetByIdAsync(
         IIdentifiableObject identifier, CancellationToken cancellationToken = default)
     {
-        return await GetByIdentifierAsync(
+        return await GetByIdentifierAsync<APIDocumentGroup>(
             identifier, Map, cancellationToken);
     }
 
@@ -190,7 +205,7 @@ public class DocumentGroupRepository : LocateableObjectRepository<DocumentGroup>
                 return new List<DocumentGroup>();
             }
 
-            return documentCatalog.DocumentGroups.Select(Map).ToList();
+            return documentCatalog.GetMember<IApiReadOnlyCollection<APIDocumentGroup>>("DocumentGroups").Select(Map).ToList();
 
         }, cancellationToken);
     }
@@ -347,13 +362,13 @@ public class DocumentGroupRepository : LocateableObjectRepository<DocumentGroup>
                 // Unlike the catalog edit, an empty name is skipped here as well as a null one.
                 if (!string.IsNullOrEmpty(documentGroup.Name))
                 {
-                    apiDocumentGroup.Name = documentGroup.Name;
+                    apiDocumentGroup.GetType().GetProperty("Name")!.SetValue(apiDocumentGroup, documentGroup.Name);
                 }
 
                 // Null leaves the description unchanged. An empty string is written and clears it.
                 if (documentGroup.Description != null)
                 {
-                    apiDocumentGroup.Description.Value = documentGroup.Description;
+                    ((IRtfString)apiDocumentGroup.GetType().GetProperty("Description")!.GetValue(apiDocumentGroup)!).Value = documentGroup.Description;
                 }
 
                 // IconCode 0 is read as "not sent", so an icon code of 0 can never be set through
@@ -375,4 +390,79 @@ public class DocumentGroupRepository : LocateableObjectRepository<DocumentGroup>
 
         }, cancellationToken);
     }
+
+    #region IDocumentGroupDataService
+
+    private IWebDocumentGroup ToModel(DocumentGroup group) => Map<DocumentGroup, Web.Api.Data.Models.Classification.DocumentGroup>(group);
+
+    private static IdentifiableObject ToIdentifier(IWebIdentifiable identifier)
+        => IdentifiableObject.Create(identifier.ObjectId, (IdentifiableObjectType)identifier.TypeId);
+
+    async Task<IWebDocumentGroup> ILocateableDataService<IWebDocumentGroup>.GetByLocationAsync(string location,
+        CancellationToken cancellationToken)
+        => ToModel(await GetByLocationAsync(location, cancellationToken));
+
+    Task<string> ILocateableDataService<IWebDocumentGroup>.GetDefaultLocationAsync(IWebIdentifiable identifier,
+        CancellationToken cancellationToken)
+        => Run(() => ClientApiMembers.DefaultLocationOf(Session.Objects.Get<Welletec.Polynom.Api.ILocateableApiObject>(
+                CreateIdentifier(identifier.ObjectId, (int)identifier.TypeId))
+            ?? throw DataNotFoundException.ApiObject()), cancellationToken);
+
+    async Task<IWebDocumentGroup> IBaseDataService<IWebDocumentGroup>.GetByIdAsync(IGetByIdRequest request,
+        CancellationToken cancellationToken)
+        => ToModel(await GetByIdAsync(ToIdentifier(request), cancellationToken));
+
+    async Task<IWebDocumentGroup> IDocumentGroupDataService.GetByUidAsync(string uid, CancellationToken cancellationToken)
+        => ToModel(await GetByUidAsync(uid, cancellationToken));
+
+    async Task<List<IWebDocumentGroup>> IDocumentGroupDataService.GetByGroupAsync(IIdentifierRequest request,
+        CancellationToken cancellationToken)
+        => (await GetByGroupAsync(request.ObjectId, cancellationToken)).Select(ToModel).ToList();
+
+    async Task<List<IWebDocumentGroup>> IDocumentGroupDataService.GetByCatalogAsync(IIdentifierRequest request,
+        CancellationToken cancellationToken)
+        => (await GetByCatalogAsync(request.ObjectId, cancellationToken)).Select(ToModel).ToList();
+
+    async Task<IGroupStatistics> IDocumentGroupDataService.GetStatisticsAsync(IIdentifierRequest request,
+        CancellationToken cancellationToken)
+        => Map<GroupStatistics, Web.Api.Data.Models.Statistics.GroupStatistics>(
+            await GetStatisticsAsync(request.ObjectId, cancellationToken));
+
+    /// <summary>
+    /// No part library backs the client API here: the library's document paths are not found.
+    /// </summary>
+    Task<List<IWebNamedObject>> IDocumentGroupDataService.GetAssortmentsDocumentsPathAsync(
+        CancellationToken cancellationToken)
+        => Task.FromException<List<IWebNamedObject>>(new NotFoundException(ErrorStrings.ComponentLibraryNotFound));
+
+    /// <inheritdoc cref="IDocumentGroupDataService.GetAssortmentsDocumentsPathAsync"/>
+    Task<List<IWebNamedObject>> IDocumentGroupDataService.GetMaterialsDocumentsPathAsync(
+        CancellationToken cancellationToken)
+        => Task.FromException<List<IWebNamedObject>>(new NotFoundException(ErrorStrings.ComponentLibraryNotFound));
+
+    /// <inheritdoc cref="IDocumentGroupDataService.GetAssortmentsDocumentsPathAsync"/>
+    Task<List<IWebNamedObject>> IDocumentGroupDataService.GetMaterialsAssortmentsDocumentsPathAsync(
+        CancellationToken cancellationToken)
+        => Task.FromException<List<IWebNamedObject>>(new NotFoundException(ErrorStrings.ComponentLibraryNotFound));
+
+    async Task<IWebDocumentGroup> IDocumentGroupDataService.CreateAsync(ICreateDocumentGroupRequest request,
+        CancellationToken cancellationToken)
+        => ToModel(await CreateAsync(ToIdentifier(request.ParentGroup), request.Name, cancellationToken));
+
+    async Task<IWebDocumentGroup> IDocumentGroupDataService.UpdateAsync(IUpdateDocumentGroupRequest request,
+        CancellationToken cancellationToken)
+        => ToModel(await EditAsync(new DocumentGroup
+        {
+            ObjectId = request.ObjectId,
+            TypeId = IdentifiableObjectType.DocumentGroup,
+            Name = request.Name.GetValueOrDefault(null!),
+            Description = request.Description.GetValueOrDefault(null!),
+            IconCode = request.IconCode.GetValueOrDefault(0),
+            IsEntry = request.IsEntry.HasValue ? request.IsEntry.Value : null
+        }, cancellationToken));
+
+    Task IDocumentGroupDataService.DeleteAsync(IDeleteRequest request, CancellationToken cancellationToken)
+        => DeleteAsync(request.ObjectId, cancellationToken);
+
+    #endregion
 }

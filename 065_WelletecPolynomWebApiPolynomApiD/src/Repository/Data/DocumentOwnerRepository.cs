@@ -3,13 +3,18 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
 using APISession = Welletec.Polynom.Api.ISession;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Logging.Abstractions;
+using IWebOwnedDocument = Welletec.Polynom.Web.Api.Data.Interfaces.Models.DocumentOwners.IOwnedDocument;
+using IWebIdentifiable = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
+using IdentifiableObjectType = Welletec.Polynom.Web.Api.Data.Base.IdentifiableObjectType;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
 
 /// <summary>
 /// Реализация управления объектами, к которым можно привязать документы, с помощью <see cref="IRepository"/>
 /// </summary>
-public class DocumentOwnerRepository : Repository<IdentifiableObject>, IDocumentOwnerRepository
+public class DocumentOwnerRepository : Repository<IdentifiableObject>, IDocumentOwnerDataService
 {
     public ILogger<DocumentOwnerRepository> Logger { get; }
 
@@ -99,4 +104,47 @@ public class DocumentOwnerRepository : Repository<IdentifiableObject>, IDocument
             });
         }, cancellationToken);
     }
+
+    #region IDocumentOwnerDataService
+
+    private static IdentifiableObject ToIdentifier(IWebIdentifiable identifier)
+        => IdentifiableObject.Create(identifier.ObjectId, (IdentifiableObjectType)identifier.TypeId);
+
+    public async Task<IEnumerable<IWebOwnedDocument>> LinkDocumentsAsync(IWebIdentifiable documentOwnerObject,
+        IEnumerable<IWebIdentifiable> documentObjects, CancellationToken cancellationToken = default)
+    {
+        foreach (var documentObject in documentObjects)
+            await LinkDocumentAsync(ToIdentifier(documentOwnerObject), ToIdentifier(documentObject), cancellationToken);
+        return await GetOwnedDocumentsAsync(documentOwnerObject, documentObjects, cancellationToken);
+    }
+
+    public async Task<IEnumerable<IWebOwnedDocument>> UnlinkDocumentsAsync(IWebIdentifiable documentOwnerObject,
+        IEnumerable<IWebIdentifiable> documentObjects, CancellationToken cancellationToken = default)
+    {
+        foreach (var documentObject in documentObjects)
+            await UnlinkDocumentAsync(ToIdentifier(documentOwnerObject), ToIdentifier(documentObject), cancellationToken);
+        return await GetOwnedDocumentsAsync(documentOwnerObject, documentObjects, cancellationToken);
+    }
+
+    /// <summary>
+    /// The owner's documents (its own and those it inherits) among the given ones, as the owned
+    /// document service lists them.
+    /// </summary>
+    private async Task<IEnumerable<IWebOwnedDocument>> GetOwnedDocumentsAsync(IWebIdentifiable documentOwnerObject,
+        IEnumerable<IWebIdentifiable> documentObjects, CancellationToken cancellationToken)
+    {
+        IOwnedDocumentDataService ownedDocuments =
+            new OwnedDocumentRepository(NullLogger<OwnedDocumentRepository>.Instance, Mapper, Session);
+        var request = new Welletec.Polynom.Web.Api.Data.Requests.Base.IdentifierRequest
+        {
+            ObjectId = documentOwnerObject.ObjectId,
+            TypeId = documentOwnerObject.TypeId
+        };
+        var all = documentOwnerObject.TypeId == Welletec.Polynom.Web.Api.Data.Interfaces.Enums.IdentifiableObjectType.Element
+            ? await ownedDocuments.GetByElementAsync(request, cancellationToken)
+            : await ownedDocuments.GetByElementGroupAsync(request, cancellationToken);
+        return all.Where(owned => documentObjects.Any(d => d.ObjectId == owned.Document.ObjectId)).ToList();
+    }
+
+    #endregion
 }

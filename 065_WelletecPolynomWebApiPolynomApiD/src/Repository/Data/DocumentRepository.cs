@@ -8,20 +8,37 @@ using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.Classification;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
 using Microsoft.Extensions.Logging;
 using ApiObjectApplicability = Welletec.Polynom.Api.Applicability;
 using Applicability = Welletec.Polynom.Web.Api.Data.Interfaces.Base.Applicability;
 using IApplicableObject = Welletec.Polynom.Web.Api.Data.Interfaces.Base.IApplicableObject;
+using IClassificationObject = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification.IClassificationObject;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.PropertyOwners;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Document;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Identifiers;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Responses;
+using IDocument = Welletec.Polynom.Api.IDocument;
+using IDocumentOwner = Welletec.Polynom.Api.IDocumentOwner;
+using IDocumentGroup = Welletec.Polynom.Api.IDocumentGroup;
+using IWebDocument = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification.IDocument;
+using IWebIdentifiable = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
+using Document = Welletec.Polynom.Web.Api.Data.Classification.Document;
+using IdentifiableObject = Welletec.Polynom.Web.Api.Data.Base.IdentifiableObject;
+using IdentifiableObjectType = Welletec.Polynom.Web.Api.Data.Base.IdentifiableObjectType;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 {
+    using Data = Welletec.Polynom.Web.Api.Data;
+
     /// <summary>
     /// Repository for documents in the classification API session. Each read maps the API object to
     /// a Document, then fills icon, owner-group path, applicability and file extensions.
     /// </summary>
-    public class DocumentRepository : LocateableObjectRepository<Document>, IDocumentRepository
+    public class DocumentRepository : LocateableObjectRepository<Document>, IDocumentDataService
     {
         /// <summary>
         /// Shared instance field written by two list queries. It is set again at the start of each
@@ -99,7 +116,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     // With the option off every document is kept. With it on only NotApplicable
                     // ones are dropped, so documents with any other applicability value still
                     // appear.
-                    if ((!_viewApplicableOnly || item.Applicability != ApiObjectApplicability.NotApplicable))
+                    if ((!_viewApplicableOnly || item.Applicability != ApiObjectApplicability.Forbidden))
                     {
                         var document = Map<IDocument, Document>(item);
                         Map(item, document);
@@ -147,7 +164,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 _viewApplicableOnly = Session.SecurityManager.CurrentUser.Options.ViewApplicableOnly;
                 var documents = new List<Document>();
                 var elementGroup = Session.Objects.Get<IGroup>(
-                    CreateIdentifier(elementGroupId, Data.Base.IdentifiableObjectType.ElementGroup));
+                    CreateIdentifier(elementGroupId, Data.Base.IdentifiableObjectType.Group));
 
                 if (elementGroup == null) return documents;
 
@@ -155,7 +172,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 // filtering and mapping.
                 foreach (var item in from document in elementGroup.AllDocuments select document.Document)
                 {
-                    if ((!_viewApplicableOnly || item.Applicability != ApiObjectApplicability.NotApplicable))
+                    if ((!_viewApplicableOnly || item.Applicability != ApiObjectApplicability.Forbidden))
                     {
                         var document = Map<IDocument, Document>(item);
                         Map(item, document);
@@ -188,7 +205,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 {
                     // Only items that implement IApplicableObject can be filtered out. Other
                     // owners are always kept.
-                    if (viewApplicableOnly && item is IApplicableObject { Applicability: Applicability.NotApplicable })
+                    if (viewApplicableOnly && item is IApplicableObject { Applicability: Applicability.Forbidden })
                         continue;
                     var docOwner = Map<IDocumentOwner, Data.Base.ApplicableObject>(item);
                     // Elements and groups take their own Name. Any other owner keeps the name
@@ -196,7 +213,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     docOwner.Name = item switch
                     {
                         IElement element => element.Name,
-                        IGroup group => group.Name,
+                        IGroup group => group.GetName(),
                         _ => docOwner.Name
                     };
                     docOwner.Applicability = Mapper.MapApplicability(item);
@@ -204,11 +221,11 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 }
 
                 var parentGroups = new List<Data.Base.ApplicableObject>();
-                foreach (var item in document.ParentGroups)
+                foreach (var item in document.GetMember<IApiReadOnlyCollection<IBaseGroup>>("ParentGroups") ?? Enumerable.Empty<IBaseGroup>())
                 {
                     // The document's own base group is left out, so it is not reported as a usage.
                     if (item == document.OwnerBaseGroup) continue;
-                    if (viewApplicableOnly && item is IApplicableObject { Applicability: Applicability.NotApplicable })
+                    if (viewApplicableOnly && item is IApplicableObject { Applicability: Applicability.Forbidden })
                         continue;
                     var parentGroup = Map<IBaseGroup, Data.Base.ApplicableObject>(item);
                     parentGroup.Applicability = Mapper.MapApplicability(item);
@@ -274,5 +291,166 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     }
                 });
             }, cancellationToken);
+    
+        #region IDocumentDataService
+
+        private IWebDocument ToModel(Document document) => Map<Document, Data.Models.Classification.Document>(document);
+
+        private static IdentifiableObject ToIdentifier(IWebIdentifiable identifier)
+            => IdentifiableObject.Create(identifier.ObjectId, (IdentifiableObjectType)identifier.TypeId);
+
+        async Task<IWebDocument> ILocateableDataService<IWebDocument>.GetByLocationAsync(string location,
+            CancellationToken cancellationToken)
+            => ToModel(await GetByLocationAsync(location, cancellationToken));
+
+        Task<string> ILocateableDataService<IWebDocument>.GetDefaultLocationAsync(IWebIdentifiable identifier,
+            CancellationToken cancellationToken)
+            => Run(() => ClientApiMembers.DefaultLocationOf(Session.Objects.Get<Welletec.Polynom.Api.ILocateableApiObject>(
+                CreateIdentifier(identifier.ObjectId, (int)identifier.TypeId))
+            ?? throw DataNotFoundException.ApiObject()), cancellationToken);
+
+        async Task<IWebDocument> IBaseDataService<IWebDocument>.GetByIdAsync(IGetByIdRequest request,
+            CancellationToken cancellationToken)
+            => ToModel(await GetByIdAsync(ToIdentifier(request), cancellationToken));
+
+        /// <summary>
+        /// The template of a new document in the group: the properties its concepts give, with their
+        /// default values.
+        /// </summary>
+        Task<IPropertyOwnerResponse> IDocumentDataService.GetTemplateAsync(IIdentifierRequest request,
+            CancellationToken cancellationToken)
+            => Run(() =>
+            {
+                var group = Session.Objects.Get<IDocumentGroup>(
+                    CreateIdentifier(request.ObjectId, (int)request.TypeId));
+                if (group == null) throw DataNotFoundException.DocumentGroup();
+                return (IPropertyOwnerResponse)Map<Web.Api.Data.PropertyContainer.PropertyOwnerContainer,
+                    Web.Api.Data.Responses.PropertyOwnerResponse>(Mapper.Map(group.Concepts));
+            }, cancellationToken);
+
+        async Task<IWebDocument> IDocumentDataService.GetByUidAsync(string uid, CancellationToken cancellationToken)
+            => ToModel(await GetByUidAsync(uid, cancellationToken));
+
+        Task<ISerialNumbersResponse> IDocumentDataService.GetSerialNumbers(IWebIdentifiable identifier,
+            CancellationToken cancellationToken)
+            => Run<ISerialNumbersResponse>(() =>
+            {
+                var document = Session.Objects.Get<IDocument>(
+                    CreateIdentifier(identifier.ObjectId, (int)identifier.TypeId));
+                if (document == null) throw DataNotFoundException.Document();
+                return SerialNumbersResponse.From(document.SerialNumbers);
+            }, cancellationToken);
+
+        Task IDocumentDataService.UpdateSerialNumbers(IUpdateSerialNumbersRequest request,
+            CancellationToken cancellationToken)
+            => Run(() =>
+            {
+                var document = Session.Objects.Get<IDocument>(
+                    CreateIdentifier(request.Identifier!.ObjectId, (int)request.Identifier.TypeId));
+                if (document == null) throw DataNotFoundException.Document();
+                var numbers = request.SerialNumbers!;
+                Repository.Transaction(Session, () => document.DirectSetSerialNumbers(numbers.VaultNumber,
+                    numbers.ReferenceNumber, numbers.CatalogNumber, numbers.GroupNumber));
+            }, cancellationToken);
+
+        async Task<List<IWebDocument>> IDocumentDataService.GetByDocumentGroupAsync(IIdentifierRequest request,
+            CancellationToken cancellationToken)
+            => (await GetByDocumentGroupAsync(request.ObjectId, cancellationToken)).Select(ToModel).ToList();
+
+        async Task<List<IWebDocument>> IDocumentDataService.GetByElementGroupAsync(IIdentifierRequest request,
+            CancellationToken cancellationToken)
+            => (await GetByElementGroupAsync(request.ObjectId, cancellationToken)).Select(ToModel).ToList();
+
+        async Task<List<IWebDocument>> IDocumentDataService.GetByElementAsync(IIdentifierRequest request,
+            CancellationToken cancellationToken)
+            => (await GetByElementAsync(request.ObjectId, cancellationToken)).Select(ToModel).ToList();
+
+        async Task<List<IClassificationObject>> IDocumentDataService.GetUsagesAsync(IIdentifierRequest request,
+            CancellationToken cancellationToken)
+            => (await GetUsages(request.ObjectId, cancellationToken))
+                .Select(IClassificationObject (usage) => Map<ApplicableObject, Data.Models.Classification.ClassificationObject>(usage))
+                .ToList();
+
+        async Task<IWebDocument> IDocumentDataService.CreateAsync(ICreateDocumentRequest request,
+            CancellationToken cancellationToken)
+            => ToModel(await CreateAsync(request.ParentGroup.ObjectId, request.Name, cancellationToken));
+
+        /// <summary>
+        /// Values are set through the property owner data service; this service does not create with them.
+        /// </summary>
+        Task<IWebDocument> IDocumentDataService.CreateWithValuesAsync(ICreateDocumentWithValuesRequest request,
+            CancellationToken cancellationToken)
+            => throw new NotImplementedException();
+
+        Task<IWebDocument> IDocumentDataService.UpdateAsync(IUpdateDocumentRequest request,
+            CancellationToken cancellationToken)
+            => Run(() =>
+            {
+                var document = Session.Objects.Get<IDocument>(
+                    CreateIdentifier(request.ObjectId, (int)request.TypeId));
+                if (document == null) throw DataNotFoundException.Document();
+
+                Repository.Transaction(Session, () =>
+                {
+                    if (request.Name.HasValue && !string.IsNullOrEmpty(request.Name.Value))
+                        document.Name = request.Name.Value;
+                });
+
+                var result = Map<IDocument, Document>(document);
+                Map(document, result);
+                return ToModel(result);
+            }, cancellationToken);
+
+        Task<List<IClassificationObject>> IDocumentDataService.LinkDocumentOwnersAsync(
+            ILinkDocumentOwnersRequest request, CancellationToken cancellationToken)
+            => ChangeDocumentOwnersAsync(request.Document, request.DocumentOwners, true, cancellationToken);
+
+        Task<List<IClassificationObject>> IDocumentDataService.UnlinkDocumentOwnersAsync(
+            IUnlinkDocumentOwnersRequest request, CancellationToken cancellationToken)
+            => ChangeDocumentOwnersAsync(request.Document, request.DocumentOwners, false, cancellationToken);
+
+        /// <summary>
+        /// Links (or unlinks) the document to each owner in one transaction and gives back the owners.
+        /// </summary>
+        private Task<List<IClassificationObject>> ChangeDocumentOwnersAsync(IWebIdentifiable documentId,
+            List<IWebIdentifiable> ownerIds, bool link, CancellationToken cancellationToken)
+            => Run(() =>
+            {
+                var document = Session.Objects.Get<IDocument>(
+                    CreateIdentifier(documentId.ObjectId, (int)documentId.TypeId));
+                if (document == null) throw DataNotFoundException.Document();
+
+                var owners = ownerIds.Select(ownerId => Session.Objects.Get<IDocumentOwner>(
+                        CreateIdentifier(ownerId.ObjectId, (int)ownerId.TypeId)) ?? throw DataNotFoundException.ApiObject())
+                    .ToList();
+                Repository.Transaction(Session, () =>
+                {
+                    foreach (var owner in owners)
+                    {
+                        if (link) document.LinkDocumentOwner(owner);
+                        else document.UnlinkDocumentOwner(owner);
+                    }
+                });
+
+                return owners.Select(IClassificationObject (owner) =>
+                {
+                    var updated = Map<IDocumentOwner, Data.Base.ApplicableObject>(owner);
+                    updated.Name = owner.GetName();
+                    updated.Applicability = Mapper.MapApplicability(owner);
+                    return Map<Data.Base.ApplicableObject, Data.Models.Classification.ClassificationObject>(updated);
+                }).ToList();
+            }, cancellationToken);
+
+        Task IDocumentDataService.DeleteAsync(IDeleteRequest request, CancellationToken cancellationToken)
+            => DeleteAsync(request.ObjectId, cancellationToken);
+
+        async Task<IDeleteManyResponse> IDocumentDataService.DeleteManyAsync(IDeleteManyRequest request,
+            CancellationToken cancellationToken)
+        {
+            await DeleteManyAsync(request.Identifiers.Select(id => id.ObjectId).ToList(), cancellationToken);
+            return new DeleteManyResponse { Deleted = request.Identifiers };
+        }
+
+        #endregion
     }
 }

@@ -10,13 +10,19 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
 using Microsoft.Extensions.Logging;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Element;
+using IWebElementCatalog = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification.IElementCatalog;
+using IWebIdentifiable = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
+using IdentifiableObject = Welletec.Polynom.Web.Api.Data.Base.IdentifiableObject;
+using IdentifiableObjectType = Welletec.Polynom.Web.Api.Data.Base.IdentifiableObjectType;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 {
     /// <summary>
     /// Repository for element catalogs. A catalog's path is a single entry: its owning reference.
     /// </summary>
-    public class ElementCatalogRepository : LocateableObjectRepository<ElementCatalog>, IElementCatalogRepository
+    public class ElementCatalogRepository : LocateableObjectRepository<ElementCatalog>, IElementCatalogDataService
     {
         public ILogger<ElementCatalogRepository> Logger { get; }
 
@@ -25,7 +31,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         {
             Logger = logger;
         }
-        public static List<Data.Base.NamedObject> GetPath(ICatalog catalog, IPolynomApiMapper mapper)
+        public static List<Web.Api.Data.Base.NamedObject> GetPath(ICatalog catalog, IPolynomApiMapper mapper)
             => mapper.Map(new List<IApiObject>
             {
                 catalog.Reference
@@ -71,7 +77,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             => await Run(() =>
             {
                 var refer = Session.Objects.Get<IReference>(
-                    CreateIdentifier(referenceId, Data.Base.IdentifiableObjectType.Reference));
+                    CreateIdentifier(referenceId, Web.Api.Data.Base.IdentifiableObjectType.Reference));
                 if (refer == null) throw DataNotFoundException.Reference();
                 // A null Catalogs collection is treated as an empty result, while a missing
                 // reference throws.
@@ -84,7 +90,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             => await Run(() =>
             {
                 var reference = Session.Objects.Get<IReference>(CreateIdentifier(referenceId,
-                    Data.Base.IdentifiableObjectType.Reference));
+                    Web.Api.Data.Base.IdentifiableObjectType.Reference));
 
                 if (reference == null) throw DataNotFoundException.Reference();
 
@@ -100,7 +106,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             {
                 var elementCatalogToDelete =
                     Session.Objects.Get<ICatalog>(CreateIdentifier(elementCatalogId,
-                        Data.Base.IdentifiableObjectType.ElementCatalog));
+                        Web.Api.Data.Base.IdentifiableObjectType.Catalog));
 
                 // The existence check runs before the transaction is opened, so a missing catalog
                 // throws without starting one.
@@ -115,7 +121,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             {
                 var apiElementCatalog =
                     Session.Objects.Get<ICatalog>(CreateIdentifier(elementCatalog.ObjectId,
-                        Data.Base.IdentifiableObjectType.ElementCatalog));
+                        Web.Api.Data.Base.IdentifiableObjectType.Catalog));
 
                 if (apiElementCatalog == null) throw DataNotFoundException.ElementCatalog();
 
@@ -129,7 +135,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     // An empty Description string is not null, so it is written through and clears
                     // the value.
                     if (elementCatalog.Description != null)
-                        apiElementCatalog.Description.Value = elementCatalog.Description;
+                        ApiObjectMembers.SetDescription(apiElementCatalog, elementCatalog.Description);
                     if (elementCatalog.IconCode != 0)
                         apiElementCatalog.IconCode = elementCatalog.IconCode;
                     if (elementCatalog.IsEntry.HasValue)
@@ -141,5 +147,55 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 // state, not the input object.
                 return Map(apiElementCatalog);
             }, cancellationToken);
+
+        #region IElementCatalogDataService
+
+        private IWebElementCatalog ToModel(ElementCatalog catalog) => Map<ElementCatalog, Web.Api.Data.Models.Classification.ElementCatalog>(catalog);
+
+        private static IdentifiableObject ToIdentifier(IWebIdentifiable identifier)
+            => IdentifiableObject.Create(identifier.ObjectId, (IdentifiableObjectType)identifier.TypeId);
+
+        async Task<IWebElementCatalog> ILocateableDataService<IWebElementCatalog>.GetByLocationAsync(string location,
+            CancellationToken cancellationToken)
+            => ToModel(await GetByLocationAsync(location, cancellationToken));
+
+        Task<string> ILocateableDataService<IWebElementCatalog>.GetDefaultLocationAsync(IWebIdentifiable identifier,
+            CancellationToken cancellationToken)
+            => GetDefaultLocationAsync(ToIdentifier(identifier), cancellationToken);
+
+        async Task<IWebElementCatalog> IBaseDataService<IWebElementCatalog>.GetByIdAsync(IGetByIdRequest request,
+            CancellationToken cancellationToken)
+            => ToModel(await GetByIdAsync(ToIdentifier(request), cancellationToken));
+
+        async Task<IWebElementCatalog> IElementCatalogDataService.GetByUidAsync(string uid, CancellationToken cancellationToken)
+            => ToModel(await GetByUidAsync(uid, cancellationToken));
+
+        async Task<List<IWebElementCatalog>> IElementCatalogDataService.GetByReferenceAsync(IIdentifierRequest request,
+            CancellationToken cancellationToken)
+            => (await GetByReferenceAsync(request.ObjectId, cancellationToken)).Select(ToModel).ToList();
+
+        async Task<IWebElementCatalog> IElementCatalogDataService.CreateAsync(ICreateElementCatalogRequest request,
+            CancellationToken cancellationToken)
+            => ToModel(await CreateAsync(request.Reference.ObjectId, request.Name, cancellationToken));
+
+        /// <summary>
+        /// The fields the request sets are written as EditAsync writes them; an unset field keeps its value.
+        /// </summary>
+        async Task<IWebElementCatalog> IElementCatalogDataService.UpdateAsync(IUpdateElementCatalogRequest request,
+            CancellationToken cancellationToken)
+            => ToModel(await EditAsync(new ElementCatalog
+            {
+                ObjectId = request.ObjectId,
+                TypeId = (IdentifiableObjectType)request.TypeId,
+                Name = request.Name.GetValueOrDefault() ?? string.Empty,
+                Description = request.Description.HasValue ? request.Description.Value ?? string.Empty : null,
+                IconCode = request.IconCode.GetValueOrDefault(),
+                IsEntry = request.IsEntry.HasValue ? request.IsEntry.Value : null
+            }, cancellationToken));
+
+        Task IElementCatalogDataService.DeleteAsync(IDeleteRequest request, CancellationToken cancellationToken)
+            => DeleteAsync(request.ObjectId, cancellationToken);
+
+        #endregion
     }
 }

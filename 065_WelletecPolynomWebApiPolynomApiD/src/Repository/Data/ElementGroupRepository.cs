@@ -6,10 +6,17 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Microsoft.Extensions.Logging;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Statistics;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Element;
+using IWebElementGroup = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification.IElementGroup;
+using IWebIdentifiable = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
+using IdentifiableObject = Welletec.Polynom.Web.Api.Data.Base.IdentifiableObject;
+using IdentifiableObjectType = Welletec.Polynom.Web.Api.Data.Base.IdentifiableObjectType;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 {
-    public class ElementGroupRepository : LocateableObjectRepository<ElementGroup>, IElementGroupRepository
+    public class ElementGroupRepository : LocateableObjectRepository<ElementGroup>, IElementGroupDataService
     {
         public ILogger<ElementGroupRepository> Logger { get; }
 
@@ -107,7 +114,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         {
             return await Run(() =>
             {
-                var @group = Session.Objects.Get<IGroup>(CreateIdentifier(elementGroupId, IdentifiableObjectType.ElementGroup));
+                var @group = Session.Objects.Get<IGroup>(CreateIdentifier(elementGroupId, IdentifiableObjectType.Group));
                 if (@group == null)
                 {
                     throw Web.Exceptions.DataNotFoundException.ElementGroup();
@@ -128,7 +135,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         {
             return await Run(() =>
             {
-                var catalog = Session.Objects.Get<ICatalog>(CreateIdentifier(elementCatalogId, IdentifiableObjectType.ElementCatalog));
+                var catalog = Session.Objects.Get<ICatalog>(CreateIdentifier(elementCatalogId, IdentifiableObjectType.Catalog));
                 if (catalog == null)
                 {
                     throw Web.Exceptions.DataNotFoundException.ElementCatalog();
@@ -147,7 +154,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         {
             return await Run(() =>
             {
-                var @group = Session.Objects.Get<IGroup>(CreateIdentifier(elementGroupId, IdentifiableObjectType.ElementGroup));
+                var @group = Session.Objects.Get<IGroup>(CreateIdentifier(elementGroupId, IdentifiableObjectType.Group));
 
                 if (@group == null)
                 {
@@ -195,7 +202,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         {
             await Run(() =>
             {
-                var elementGroupToDelete = Session.Objects.Get<IGroup>(CreateIdentifier(elementGroupId, IdentifiableObjectType.ElementGroup));
+                var elementGroupToDelete = Session.Objects.Get<IGroup>(CreateIdentifier(elementGroupId, IdentifiableObjectType.Group));
                 if (elementGroupToDelete == null)
                 {
                     throw Web.Exceptions.DataNotFoundException.ElementGroup();
@@ -228,7 +235,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         {
             return await Run(() =>
             {
-                var @group = Session.Objects.Get<IGroup>(CreateIdentifier(elementGroupId, IdentifiableObjectType.ElementGroup));
+                var @group = Session.Objects.Get<IGroup>(CreateIdentifier(elementGroupId, IdentifiableObjectType.Group));
                 if (@group == null)
                 {
                     throw Web.Exceptions.DataNotFoundException.ElementGroup();
@@ -253,7 +260,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         {
             return await Run(() =>
             {
-                var apiElementGroup = Session.Objects.Get<IGroup>(CreateIdentifier(elementGroup.ObjectId, IdentifiableObjectType.ElementGroup));
+                var apiElementGroup = Session.Objects.Get<IGroup>(CreateIdentifier(elementGroup.ObjectId, IdentifiableObjectType.Group));
                 if (apiElementGroup == null)
                 {
                     throw Web.Exceptions.DataNotFoundException.ElementGroup();
@@ -273,7 +280,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     // An empty description string is applied, unlike an empty name.
                     if (elementGroup.Description != null)
                     {
-                        apiElementGroup.Description.Value = elementGroup.Description;
+                        ApiObjectMembers.SetDescription(apiElementGroup, elementGroup.Description);
                     }
                     if (elementGroup.IconCode != 0)
                     {
@@ -290,5 +297,67 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 return Map(apiElementGroup);
             }, cancellationToken);
         }
+
+        #region IElementGroupDataService
+
+        private IWebElementGroup ToModel(ElementGroup group) => Map<ElementGroup, Web.Api.Data.Models.Classification.ElementGroup>(group);
+
+        private static IdentifiableObject ToIdentifier(IWebIdentifiable identifier)
+            => IdentifiableObject.Create(identifier.ObjectId, (IdentifiableObjectType)identifier.TypeId);
+
+        async Task<IWebElementGroup> ILocateableDataService<IWebElementGroup>.GetByLocationAsync(string location,
+            CancellationToken cancellationToken)
+            => ToModel(await GetByLocationAsync(location, cancellationToken));
+
+        Task<string> ILocateableDataService<IWebElementGroup>.GetDefaultLocationAsync(IWebIdentifiable identifier,
+            CancellationToken cancellationToken)
+            => GetDefaultLocationAsync(ToIdentifier(identifier), cancellationToken);
+
+        async Task<IWebElementGroup> IBaseDataService<IWebElementGroup>.GetByIdAsync(IGetByIdRequest request,
+            CancellationToken cancellationToken)
+            => ToModel(await GetByIdAsync(ToIdentifier(request), cancellationToken));
+
+        async Task<IWebElementGroup> IElementGroupDataService.GetByUidAsync(string uid, CancellationToken cancellationToken)
+            => ToModel(await GetByUidAsync(uid, cancellationToken));
+
+        async Task<List<IWebElementGroup>> IElementGroupDataService.GetByGroupAsync(IIdentifierRequest request,
+            CancellationToken cancellationToken)
+            => (await GetByGroupAsync(request.ObjectId, cancellationToken)).Select(ToModel).ToList();
+
+        async Task<List<IWebElementGroup>> IElementGroupDataService.GetByCatalogAsync(IIdentifierRequest request,
+            CancellationToken cancellationToken)
+            => (await GetByCatalogAsync(request.ObjectId, cancellationToken)).Select(ToModel).ToList();
+
+        Task<int> IElementGroupDataService.GetElementsCount(IIdentifierRequest request, CancellationToken cancellationToken)
+            => GetElementsCount(request.ObjectId, cancellationToken);
+
+        async Task<IGroupStatistics> IElementGroupDataService.GetStatisticsAsync(IIdentifierRequest request,
+            CancellationToken cancellationToken)
+            => Map<GroupStatistics, Web.Api.Data.Models.Statistics.GroupStatistics>(
+                await GetStatisticsAsync(request.ObjectId, cancellationToken));
+
+        async Task<IWebElementGroup> IElementGroupDataService.CreateAsync(ICreateElementGroupRequest request,
+            CancellationToken cancellationToken)
+            => ToModel(await CreateAsync(ToIdentifier(request.ParentGroup), request.Name, cancellationToken));
+
+        /// <summary>
+        /// The fields the request sets are written as EditAsync writes them; an unset field keeps its value.
+        /// </summary>
+        async Task<IWebElementGroup> IElementGroupDataService.UpdateAsync(IUpdateElementGroupRequest request,
+            CancellationToken cancellationToken)
+            => ToModel(await EditAsync(new ElementGroup
+            {
+                ObjectId = request.ObjectId,
+                TypeId = (IdentifiableObjectType)request.TypeId,
+                Name = request.Name.GetValueOrDefault() ?? string.Empty,
+                Description = request.Description.HasValue ? request.Description.Value ?? string.Empty : null,
+                IconCode = request.IconCode.GetValueOrDefault(),
+                IsEntry = request.IsEntry.HasValue ? request.IsEntry.Value : null
+            }, cancellationToken));
+
+        Task IElementGroupDataService.DeleteAsync(IDeleteRequest request, CancellationToken cancellationToken)
+            => DeleteAsync(request.ObjectId, cancellationToken);
+
+        #endregion
     }
 }

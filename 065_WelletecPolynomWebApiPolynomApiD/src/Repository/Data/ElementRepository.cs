@@ -14,13 +14,26 @@ using Welletec.Polynom.Web.Api.PolynomApiDataSource.Common;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
 using Microsoft.Extensions.Logging;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.PropertyOwners;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Element;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Identifiers;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Responses;
+using IElement = Welletec.Polynom.Api.IElement;
+using Applicability = Welletec.Polynom.Api.Applicability;
+using IWebElement = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification.IElement;
+using IWebIdentifiable = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
+using IWebLinkDefinitionEnd = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Links.ILinkDefinitionEnd;
+using IGetExtraLocationsResponse = Welletec.Polynom.Web.Api.Data.Interfaces.Responses.Identifiers.IGetExtraLocationsResponse;
+using IDeleteManyElementsResponse = Welletec.Polynom.Web.Api.Data.Interfaces.Responses.Identifiers.IDeleteManyElementsResponse;
+using IdentifiableObject = Welletec.Polynom.Web.Api.Data.Base.IdentifiableObject;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 {
     /// <summary>
     /// Репозиторий с набором методов запросов, специфичных для данных типа "Элемент"
     /// </summary>
-    public class ElementRepository : LocateableObjectRepository<Element>, IElementRepository
+    public class ElementRepository : LocateableObjectRepository<Element>, IElementDataService
     {
         private bool _viewApplicableOnly;
 
@@ -53,6 +66,23 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         }
 
         /// <summary>
+        /// Конструктор со службой значений свойств (создание элемента со значениями)
+        /// </summary>
+        public ElementRepository(
+            ILogger<ElementRepository> logger,
+            IPolynomApiMapper mapper,
+            ISession session,
+            IPropertyOwnerDataService propertyOwnerDataService) : this(logger, mapper, session)
+        {
+            PropertyOwnerDataService = propertyOwnerDataService;
+        }
+
+        /// <summary>
+        /// The service that writes the property values of a new element (CreateWithValues).
+        /// </summary>
+        public IPropertyOwnerDataService? PropertyOwnerDataService { get; set; }
+
+        /// <summary>
         /// Получить путь
         /// </summary>
         public static List<NamedObject> GetPath(IElement element, IPolynomApiMapper mapper)
@@ -77,7 +107,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 
             // An element counts as an owner of assortment instances when it realises either the
             // material concept or the concept with the "Sortaments" code.
-            var materialConcept = Session.Objects.GetKnownConcept(KnownConceptKind.Material);
+            var materialConcept = Session.Objects.GetKnownConcept(KnownConceptKind.Materials);
             var ownerConcept = Session.Objects.GetByCode<IConcept>("Sortaments");
 
             destination.IsMaterial = source.Realizes(materialConcept);
@@ -128,7 +158,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     _viewApplicableOnly = Session.SecurityManager.CurrentUser.Options.ViewApplicableOnly;
                     var elements = new List<Element>();
                     var elementGroup = Session.Objects.Get<IGroup>(CreateIdentifier(elementGroupId,
-                        IdentifiableObjectType.ElementGroup));
+                        IdentifiableObjectType.Group));
                     if (elementGroup == null)
                         throw DataNotFoundException.ElementGroup();
 
@@ -139,7 +169,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     foreach (var element in elementGroup.Elements)
                     {
                         // When the user option is set, elements marked Inapplicable are left out.
-                        if (!_viewApplicableOnly || element.Applicability != Applicability.Inapplicable)
+                        if (!_viewApplicableOnly || element.Applicability != Applicability.Forbidden)
                         {
                             var elementApi = Map<IElement, Element>(element);
                             Map(element, elementApi);
@@ -236,7 +266,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                             var element = linkedItem.LinkedElement;
                             if (element != null)
                             {
-                                if (!_viewApplicableOnly || element.Applicability != Applicability.Inapplicable)
+                                if (!_viewApplicableOnly || element.Applicability != Applicability.Forbidden)
                                 {
                                     var elementApi = Map<IElement, Element>(element);
                                     MapMaterialInfo(element, elementApi);
@@ -498,7 +528,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             if (element == null)
                 return;
 
-            if (!_viewApplicableOnly || element.Applicability != Applicability.Inapplicable)
+            if (!_viewApplicableOnly || element.Applicability != Applicability.Forbidden)
             {
                 // An empty filter keeps every applicable item.
                 if (!string.IsNullOrEmpty(_filterStringStandardSizes))
@@ -506,7 +536,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     var match = false;
                     switch (_filterModeStandardSizes)
                     {
-                        case FilterMode.StartsWith:
+                        case FilterMode.StartWith:
                             // Case-insensitive match that depends on the current culture.
                             // StartsWith means the filter is found at position 0.
                             match = currentCulture.CompareInfo.IndexOf(element.Name, _filterStringStandardSizes,
@@ -518,7 +548,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                                         CompareOptions.IgnoreCase) >=
                                     0;
                             break;
-                        case FilterMode.Equals:
+                        case FilterMode.MatchText:
                             // Exact match uses invariant culture rules, unlike the two
                             // culture-dependent modes above.
                             match = string.Equals(element.Name, _filterStringStandardSizes,
@@ -616,7 +646,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     foreach (var element in standardToAssortmentsLink.Intersect(materialToAssortmentsLink)
                                  .GetEnumerable<IElement>())
                     {
-                        if (!_viewApplicableOnly || element.Applicability != Applicability.Inapplicable)
+                        if (!_viewApplicableOnly || element.Applicability != Applicability.Forbidden)
                         {
                             var assortmentApi = Map<IElement, Assortment>(element);
                             ParseDesignation(assortmentApi, element);
@@ -636,7 +666,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             var createdElement = await Run(() =>
                 {
                     var group = Session.Objects.Get<IGroup>(CreateIdentifier(groupId,
-                        IdentifiableObjectType.ElementGroup));
+                        IdentifiableObjectType.Group));
                     if (group == null)
                         throw DataNotFoundException.ElementGroup();
 
@@ -652,8 +682,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             return result;
         }
 
-        private void Delete(int elementId)
+        private List<IWebIdentifiable> Delete(int elementId, bool deleteWithViewpoints = true)
         {
+            var deleted = new List<IWebIdentifiable>();
             var element = Session.Objects.Get<IElement>(CreateIdentifier(elementId, IdentifiableObjectType.Element));
             if (element == null)
                 throw DataNotFoundException.Element();
@@ -663,18 +694,23 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 // Viewpoints are captured before deletion so they are still known once the element
                 // is removed.
                 var viewpoints = element.Viewpoints.GetRange(0, int.MaxValue);
+                deleted.Add(ToWebIdentifier(element));
                 element.Delete();
-                if (viewpoints != null && viewpoints.Any())
+                if (deleteWithViewpoints && viewpoints != null && viewpoints.Any())
                 {
                     foreach (var viewpoint in viewpoints)
                     {
                         // A viewpoint left with no elements after the deletion is deleted as well,
                         // within the same transaction.
                         if (!viewpoint.Elements.Any())
+                        {
+                            deleted.Add(ToWebIdentifier(viewpoint));
                             viewpoint.Delete();
+                        }
                     }
                 }
             });
+            return deleted;
         }
 
         /// <inheritdoc />
@@ -745,5 +781,266 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             // Returns the viewpoint's elements as they are after unlinking.
             return await GetByViewpointAsync(viewpointId.ObjectId, cancellationToken);
         }
+    
+        #region IElementDataService
+
+        private IWebElement ToModel(Element element) => Map<Element, Web.Api.Data.Models.Classification.Element>(element);
+
+        private static IdentifiableObject ToIdentifier(IWebIdentifiable identifier)
+            => IdentifiableObject.Create(identifier.ObjectId, (IdentifiableObjectType)identifier.TypeId);
+
+        private static IWebIdentifiable ToWebIdentifier(IApiObject apiObject)
+            => Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base.IdentifiableObject.Create(apiObject.ObjectId,
+                (Web.Api.Data.Interfaces.Enums.IdentifiableObjectType)(int)apiObject.ObjectType);
+
+        private IElement GetElement(IWebIdentifiable identifier)
+            => Session.Objects.Get<IElement>(CreateIdentifier(identifier.ObjectId, (int)identifier.TypeId))
+               ?? throw DataNotFoundException.Element();
+
+        async Task<IWebElement> ILocateableDataService<IWebElement>.GetByLocationAsync(string location,
+            CancellationToken cancellationToken)
+            => ToModel(await GetByLocationAsync(location, cancellationToken));
+
+        Task<string> ILocateableDataService<IWebElement>.GetDefaultLocationAsync(IWebIdentifiable identifier,
+            CancellationToken cancellationToken)
+            => GetDefaultLocationAsync(ToIdentifier(identifier), cancellationToken);
+
+        async Task<IWebElement> IBaseDataService<IWebElement>.GetByIdAsync(IGetByIdRequest request,
+            CancellationToken cancellationToken)
+            => ToModel(await GetByIdAsync(ToIdentifier(request), cancellationToken));
+
+        /// <summary>
+        /// The template of a new element in the group: the properties its concepts give, with their
+        /// default values.
+        /// </summary>
+        Task<IPropertyOwnerResponse> IElementDataService.GetTemplateAsync(IGetTemplateRequest request,
+            CancellationToken cancellationToken)
+            => Run(() =>
+            {
+                var group = Session.Objects.Get<IGroup>(CreateIdentifier(request.ObjectId, (int)request.TypeId));
+                if (group == null) throw DataNotFoundException.ElementGroup();
+                return (IPropertyOwnerResponse)Map<Web.Api.Data.PropertyContainer.PropertyOwnerContainer,
+                    Web.Api.Data.Responses.PropertyOwnerResponse>(Mapper.Map(group.Concepts));
+            }, cancellationToken);
+
+        async Task<IWebElement> IElementDataService.GetByUidAsync(string uid, CancellationToken cancellationToken)
+            => ToModel(await GetByUidAsync(uid, cancellationToken));
+
+        Task<IGetExtraLocationsResponse> IElementDataService.GetExtraLocationsAsync(IWebIdentifiable identifier,
+            CancellationToken cancellationToken)
+            => Run<IGetExtraLocationsResponse>(() => new Web.Api.Data.Responses.Identifiers.GetExtraLocationsResponse
+            {
+                ExtraLocations = GetElement(identifier).ExtraLocations.Select(x => x.Value).ToList()
+            }, cancellationToken);
+
+        /// <summary>
+        /// Makes the element's extra locations the given list: those no longer listed are deleted,
+        /// new ones created, in one transaction.
+        /// </summary>
+        Task IElementDataService.UpdateExtraLocations(IUpdateExtraLocationsRequest request,
+            CancellationToken cancellationToken)
+            => Run(() =>
+            {
+                var element = GetElement(request.Identifier ?? throw new RequestNullException());
+                var wanted = request.ExtraLocations ?? new List<string>();
+                Repository.Transaction(Session, () =>
+                {
+                    var existing = element.ExtraLocations.ToList();
+                    foreach (var location in existing.Where(x => !wanted.Contains(x.Value)))
+                        location.Delete();
+                    foreach (var location in wanted.Distinct().Where(x => existing.All(e => e.Value != x)))
+                        element.CreateExtraLocation(location);
+                });
+            }, cancellationToken);
+
+        Task<string> IElementDataService.GetBoLocationAsync(IWebIdentifiable identifier,
+            CancellationToken cancellationToken)
+            => Run(() => GetElement(identifier).GetBOSimpleLocation() ?? string.Empty, cancellationToken);
+
+        /// <summary>
+        /// The element's location in the catalogue of its reference: the default location the
+        /// element's classifier gives.
+        /// </summary>
+        Task<string> IElementDataService.GetKkLocationAsync(IWebIdentifiable identifier,
+            CancellationToken cancellationToken)
+            => GetDefaultLocationAsync(ToIdentifier(identifier), cancellationToken);
+
+        Task<ISerialNumbersResponse> IElementDataService.GetSerialNumbers(IWebIdentifiable identifier,
+            CancellationToken cancellationToken)
+            => Run<ISerialNumbersResponse>(() => SerialNumbersResponse.From(GetElement(identifier).SerialNumbers),
+                cancellationToken);
+
+        Task IElementDataService.UpdateSerialNumbers(IUpdateSerialNumbersRequest request,
+            CancellationToken cancellationToken)
+            => Run(() =>
+            {
+                var element = GetElement(request.Identifier ?? throw new RequestNullException());
+                var numbers = request.SerialNumbers ?? throw new RequestNullException();
+                Repository.Transaction(Session, () => element.DirectSetSerialNumbers(numbers.VaultNumber,
+                    numbers.ReferenceNumber, numbers.CatalogNumber, numbers.GroupNumber));
+            }, cancellationToken);
+
+        async Task<List<IWebElement>> IElementDataService.GetByGroupAsync(IIdentifierRequest request,
+            CancellationToken cancellationToken)
+            => (await GetByGroupAsync(request.ObjectId, cancellationToken)).Select(ToModel).ToList();
+
+        async Task<List<IWebElement>> IElementDataService.GetByDocumentAsync(IIdentifierRequest request,
+            CancellationToken cancellationToken)
+            => (await GetByDocumentAsync(request.ObjectId, cancellationToken)).Select(ToModel).ToList();
+
+        async Task<List<IWebElement>> IElementDataService.GetByViewpointAsync(IWebIdentifiable viewpointId,
+            CancellationToken cancellationToken)
+            => (await GetByViewpointAsync(viewpointId.ObjectId, cancellationToken)).Select(ToModel).ToList();
+
+        /// <summary>
+        /// The link definition end that sorts the element's materials: the material end of the
+        /// assortment-material link when the element is an assortment owner, else none.
+        /// </summary>
+        Task<IWebLinkDefinitionEnd> IElementDataService.GetLinkDefEndForSortMat(IIdentifierRequest request,
+            CancellationToken cancellationToken)
+            => Run(() =>
+            {
+                var element = GetElement(request);
+                var end = Session.Objects.Get<ILinkDefinitionEnd>("ld:ExSortMatLinkCode::lde:Destination");
+                if (end == null || element.GetLink(end) == null)
+                    return null!;
+                return Mapper.Map<IWebLinkDefinitionEnd>(end);
+            }, cancellationToken);
+
+        async Task<List<IWebElement>> IElementDataService.LinkElementsToViewpointAsync(
+            ILinkElementsToViewpointRequest request, CancellationToken cancellationToken)
+            => (await LinkElementsToViewpointAsync(request.Elements.Select(ToIdentifier).ToList(),
+                ToIdentifier(request.Viewpoint ?? throw new RequestNullException()), cancellationToken))
+                .Select(ToModel).ToList();
+
+        async Task<List<IWebElement>> IElementDataService.UnlinkElementFromViewpointAsync(
+            IUnlinkElementsFromViewpointRequest request, CancellationToken cancellationToken)
+        {
+            var viewpoint = ToIdentifier(request.Viewpoint ?? throw new RequestNullException());
+            IReadOnlyList<Element> result = new List<Element>();
+            foreach (var element in request.Elements)
+                result = await UnlinkElementFromViewpointAsync(ToIdentifier(element), viewpoint, cancellationToken);
+            return result.Select(ToModel).ToList();
+        }
+
+        async Task<IWebElement> IElementDataService.CreateAsync(ICreateElementRequest request,
+            CancellationToken cancellationToken)
+            => ToModel(await CreateAsync(request.ParentGroup.ObjectId, request.Name, cancellationToken));
+
+        /// <summary>
+        /// Creates the element in the group under the name its Name property value gives, then writes the
+        /// values and own concepts through the property owner service; when they fail, the new element is
+        /// deleted again.
+        /// </summary>
+        async Task<IWebElement> IElementDataService.CreateWithValuesAsync(ICreateElementWithValuesRequest request,
+            CancellationToken cancellationToken)
+        {
+            var propertyOwnerDataService = PropertyOwnerDataService
+                ?? throw new InvalidOperationException("No property owner data service");
+            var created = await CreateAsync(request.ElementGroup.ObjectId, GetNameValue(request), cancellationToken);
+            try
+            {
+                await propertyOwnerDataService.SetPropertyValuesAsync(
+                    new Web.Api.Data.Requests.PropertyOwner.SetPropertyValuesRequest
+                    {
+                        Owner = Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base.IdentifiableObject.Create(
+                            created.ObjectId, Web.Api.Data.Interfaces.Enums.IdentifiableObjectType.Element),
+                        Values = request.Values,
+                        Properties = request.Properties ?? new(),
+                        AddedOwnConcepts = request.AddedOwnConcepts ?? new(),
+                        DeletedOwnConcepts = new(),
+                        DeletedOwnProperties = new(),
+                        DeletedDynamicProperties = new()
+                    }, cancellationToken);
+            }
+            catch
+            {
+                await Run(() => Delete(created.ObjectId), CancellationToken.None);
+                throw;
+            }
+
+            return ToModel(await GetByIdentifierAsync<IElement>(IdentifiableObject.Create(created.ObjectId,
+                IdentifiableObjectType.Element), MapMaterialInfo, cancellationToken));
+        }
+
+        /// <summary>
+        /// The string value the request gives to the Name property definition (empty when none).
+        /// </summary>
+        private string GetNameValue(ICreateElementWithValuesRequest request)
+        {
+            var nameDefinition = Session.Objects.GetKnownPropertyDefinition(KnownPropertyDefinitionKind.Name);
+            var item = request.Properties?.FirstOrDefault(p => p.Definition != null && p.Value != null
+                && p.Definition.ObjectId == nameDefinition.ObjectId
+                && (int)p.Definition.TypeId == (int)nameDefinition.ObjectType);
+            var strings = request.Values?.StringProperties.GetValueOrDefault();
+            return strings?.FirstOrDefault(v => v.ObjectId == item?.Value!.ObjectId && v.TypeId == item.Value.TypeId)?.Value
+                   ?? string.Empty;
+        }
+
+        Task<IWebElement> IElementDataService.UpdateAsync(IUpdateElementRequest request,
+            CancellationToken cancellationToken)
+            => Run(() =>
+            {
+                var element = GetElement(request);
+                Repository.Transaction(Session, () =>
+                {
+                    if (request.Name.HasValue && !string.IsNullOrEmpty(request.Name.Value))
+                        element.Name = request.Name.Value;
+                });
+                var result = Map<IElement, Element>(element);
+                MapMaterialInfo(element, result);
+                return ToModel(result);
+            }, cancellationToken);
+
+        Task<List<IWebIdentifiable>> IElementDataService.DeleteAsync(IDeleteElementRequest request,
+            CancellationToken cancellationToken)
+            => Run(() => Delete(request.ObjectId, request.DeleteWithViewpoints), cancellationToken);
+
+        async Task<IDeleteManyElementsResponse> IElementDataService.DeleteManyAsync(IDeleteManyElementsRequest request,
+            CancellationToken cancellationToken)
+            => await Run(() =>
+            {
+                var response = new DeleteManyElementsResponse();
+                foreach (var elementId in request.Identifiers)
+                    response.Deleted.AddRange(Delete(elementId.ObjectId, request.DeleteWithViewpoints));
+                return response;
+            }, cancellationToken);
+
+        /// <summary>
+        /// The default locations of the elements linked to the located element through the link
+        /// definition with the given code (either end).
+        /// </summary>
+        Task<List<string>> IElementDataService.GetLinkedElementsLocationsAsync(IGetLinkedElementsLocationsRequest request,
+            CancellationToken cancellationToken)
+            => Run(() =>
+            {
+                if (Session.Objects.Locate(request.ElementLocation) is not IElement element)
+                    throw DataNotFoundException.Element();
+                var locations = new List<string>();
+                foreach (var end in new[] { "Source", "Destination" })
+                {
+                    var definitionEnd = Session.Objects.Get<ILinkDefinitionEnd>($"ld:{request.LinkDefCode}::lde:{end}");
+                    var link = definitionEnd == null ? null : element.GetLink(definitionEnd);
+                    if (link == null) continue;
+                    locations.AddRange(link.LinkedItems
+                        .Select(x => x.LinkedElement)
+                        .Where(x => x != null)
+                        .Select(x => x.GetDefaultLocation())
+                        .Where(x => !string.IsNullOrEmpty(x))!);
+                }
+
+                return locations;
+            }, cancellationToken);
+
+        #endregion
+    }
+
+    /// <summary>
+    /// The answer of DeleteMany for elements: every object deleted (the elements and the viewpoints
+    /// left empty).
+    /// </summary>
+    public class DeleteManyElementsResponse : IDeleteManyElementsResponse
+    {
+        public List<IWebIdentifiable> Deleted { get; set; } = [];
     }
 }

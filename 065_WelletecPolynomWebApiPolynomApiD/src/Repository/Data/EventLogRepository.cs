@@ -3,21 +3,23 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Welletec.Polynom.Api;
-using Welletec.Polynom.Web.Api.Data.Base;
-using Welletec.Polynom.Web.Api.Data.EventLog;
+using Welletec.Polynom.Web.Api.Data.Models.EventLog;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
-using Welletec.Polynom.Web.Api.PolynomApiDataSource.Icons;
+using Welletec.Polynom.Web.Api.Data.Icons;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Microsoft.Extensions.Logging;
 using IEventLogRoot = Welletec.Polynom.Api.IEventLogRoot;
+using IdentifiableObjectType = Welletec.Polynom.Web.Api.Data.Interfaces.Enums.IdentifiableObjectType;
+using IIdentifiableObject = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
+using M = Welletec.Polynom.Web.Api.Data.Interfaces.Models.EventLog;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 {
     /// <summary>
     /// Репозиторий EventLog
     /// </summary>
-    public class EventLogRepository : Repository, IEventLogRepository
+    public class EventLogRepository : Repository, IEventLogDataService
     {
         /// <summary>
         /// Логгер
@@ -34,30 +36,32 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             Logger = logger;
         }
 
+        private ApiObjectIdentifier CreateIdentifier(IIdentifiableObject identifier) => CreateIdentifier(identifier.ObjectId, (int)identifier.TypeId);
+
         /// <inheritdoc />
-        public Task<EventLogRoot> Root(CancellationToken cancellationToken)
+        public Task<M.IEventLogRoot> Root(CancellationToken cancellationToken)
         {
             // Every read and write goes through Run with the caller's token, so each call uses the
             // shared Session in the same way as the rest of the repositories.
             return Run(() =>
             {
                 var apiRoot = Session.Objects.EventLogRoot;
-                return Map<IEventLogRoot, EventLogRoot>(apiRoot);
+                return (M.IEventLogRoot)Map<IEventLogRoot, EventLogRoot>(apiRoot);
             }, cancellationToken);
         }
         
         /// <inheritdoc />
-        public Task<EventLogSettings> Settings(CancellationToken cancellationToken)
+        public Task<M.IEventLogSettings> Settings(CancellationToken cancellationToken)
         {
             return Run(() =>
             {
                 var apiRoot = Session.Objects.EventLogRoot;
-                return Map<IEventLogRoot, EventLogSettings>(apiRoot);
+                return (M.IEventLogSettings)Map<IEventLogRoot, EventLogSettings>(apiRoot);
             }, cancellationToken);
         }
         
         /// <inheritdoc />
-        public Task<EventLogSettings> UpdateSettings(EventLogSettings request, CancellationToken cancellationToken)
+        public Task<M.IEventLogSettings> UpdateSettings(M.IEventLogSettings request, CancellationToken cancellationToken)
         {
             return Run(() =>
             {
@@ -93,43 +97,43 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 
                 // The result is mapped from the live root after the transaction, so the caller
                 // sees stored values, including the ones it did not send.
-                return Map<IEventLogRoot, EventLogSettings>(apiRoot);
+                return (M.IEventLogSettings)Map<IEventLogRoot, EventLogSettings>(apiRoot);
             }, cancellationToken);
         }
 
         /// <inheritdoc />
-        public Task<SessionRecordGroup> GetSessionRecordGroup(IdentifiableObject identifier,
+        public Task<M.ISessionRecordsGroup> GetSessionRecordGroup(IIdentifiableObject identifier,
             CancellationToken cancellationToken)
         {
             return Run(() =>
             {
                 var apiSessionRecordsGroup = Session.Objects.Get<ISessionRecordsGroup>(CreateIdentifier(identifier));
-                var sessionRecordGroup = Map<ISessionRecordsGroup, SessionRecordGroup>(apiSessionRecordsGroup);
+                var sessionRecordGroup = Map<ISessionRecordsGroup, SessionRecordsGroup>(apiSessionRecordsGroup);
 
                 // The icon comes from the type id first, and then the colour is set only for the
                 // three known session results; any other result keeps the colour the mapper gave.
                 sessionRecordGroup.IconCode = IconTools.GetIconCode(sessionRecordGroup.TypeId);
                 switch (apiSessionRecordsGroup.SessionResult)
                 {
-                    case SessionRecordsGroupResult.Done:
+                    case SessionRecordsGroupResult.Closed:
                         // Colours are packed as 0xRRGGBB integers, for example 0x388E3C gives red
                         // 0x38, green 0x8E and blue 0x3C.
                         sessionRecordGroup.IconColor = 0x388E3C;
                         break;
-                    case SessionRecordsGroupResult.Error:
+                    case SessionRecordsGroupResult.Failed:
                         sessionRecordGroup.IconColor = 0xF44336;
                         break;
-                    case SessionRecordsGroupResult.Undone:
+                    case SessionRecordsGroupResult.Opened:
                         sessionRecordGroup.IconColor = 0xBDBDBD;
                         break;
                 }
 
-                return sessionRecordGroup;
+                return (M.ISessionRecordsGroup)sessionRecordGroup;
             }, cancellationToken);
         }
 
         /// <inheritdoc />
-        public Task<TransactionRecordGroup> GetTransactionRecordGroup(IdentifiableObject identifier,
+        public Task<M.ITransactionRecordsGroup> GetTransactionRecordGroup(IIdentifiableObject identifier,
             CancellationToken cancellationToken)
         {
             return Run(() =>
@@ -137,18 +141,18 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 var apiTransactionRecordsGroup =
                     Session.Objects.Get<ITransactionRecordsGroup>(CreateIdentifier(identifier));
                 var transactionRecordGroup =
-                    Map<ITransactionRecordsGroup, TransactionRecordGroup>(apiTransactionRecordsGroup);
+                    Map<ITransactionRecordsGroup, TransactionRecordsGroup>(apiTransactionRecordsGroup);
 
                 transactionRecordGroup.IconCode = IconTools.GetIconCode(transactionRecordGroup.TypeId);
                 // An undone transaction replaces the type icon with a fixed icon and colour, the
                 // same pair an undone event record gets in MapEventRecord.
-                if (apiTransactionRecordsGroup.TransactionResult == TransactionRecordsGroupResult.Undone)
+                if (apiTransactionRecordsGroup.TransactionResult == TransactionRecordsGroupResult.RolledBack)
                 {
                     transactionRecordGroup.IconCode = 0xE20C;
                     transactionRecordGroup.IconColor = 0xFFC107;
                 }
 
-                return transactionRecordGroup;
+                return (M.ITransactionRecordsGroup)transactionRecordGroup;
             }, cancellationToken);
         }
 
@@ -166,7 +170,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 eventRecord.IconCode = 0xF6C6;
                 eventRecord.IconColor = 0xF44336;
             }
-            else if (apiEventRecord.Result == TransactionRecordsGroupResult.Undone)
+            else if (apiEventRecord.Result == TransactionRecordsGroupResult.RolledBack)
             {
                 eventRecord.Name = "Отменено";
                 eventRecord.IconCode = 0xE20C;
@@ -212,27 +216,27 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         }
 
         /// <inheritdoc />
-        public Task<EventRecord> GetEventRecord(IdentifiableObject identifier, CancellationToken cancellationToken)
+        public Task<M.IEventRecord> GetEventRecord(IIdentifiableObject identifier, CancellationToken cancellationToken)
         {
             return Run(() =>
             {
                 var apiEventRecord = Session.Objects.Get<IEventRecord>(CreateIdentifier(identifier));
-                return MapEventRecord(apiEventRecord);
+                return (M.IEventRecord)MapEventRecord(apiEventRecord);
             }, cancellationToken);
         }
 
         /// <inheritdoc />
-        public Task<List<SessionRecordGroup>> SessionRecords(CancellationToken cancellationToken)
+        public Task<List<M.ISessionRecordsGroup>> SessionRecords(CancellationToken cancellationToken)
         {
             return Run(() =>
             {
                 var apiEventLog = Session.Objects.EventLogRoot;
-                var result = new List<SessionRecordGroup>();
+                var result = new List<M.ISessionRecordsGroup>();
                 // Session groups come back with the mapper's output only; unlike
                 // GetSessionRecordGroup, no icon or result colour is added here.
                 foreach (var sessionRecordGroup in apiEventLog.SessionRecordsGroups)
                 {
-                    result.Add(Map<ISessionRecordsGroup, SessionRecordGroup>(sessionRecordGroup));
+                    result.Add(Map<ISessionRecordsGroup, SessionRecordsGroup>(sessionRecordGroup));
                 }
 
                 return result;
@@ -240,7 +244,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         }
 
         /// <inheritdoc />
-        public Task<List<TransactionRecordGroup>> TransactionRecords(IdentifiableObject parent, CancellationToken cancellationToken)
+        public Task<List<M.ITransactionRecordsGroup>> TransactionRecords(IIdentifiableObject parent, CancellationToken cancellationToken)
         {
             return Run(() =>
             {
@@ -267,15 +271,15 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 
                 if (transactionRecords == null)
                 {
-                    return new List<TransactionRecordGroup>();
+                    return new List<M.ITransactionRecordsGroup>();
                 }
 
-                var result = new List<TransactionRecordGroup>();
+                var result = new List<M.ITransactionRecordsGroup>();
                 foreach (var transactionRecordsGroup in transactionRecords)
                 {
                     // Child groups are mapped without the undone icon override that
                     // GetTransactionRecordGroup applies.
-                    result.Add(Map<ITransactionRecordsGroup, TransactionRecordGroup>(transactionRecordsGroup));
+                    result.Add(Map<ITransactionRecordsGroup, TransactionRecordsGroup>(transactionRecordsGroup));
                 }
 
                 return result;
@@ -284,7 +288,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         }
         
         /// <inheritdoc />
-        public Task<List<EventRecord>> EventRecords(IdentifiableObject parent, CancellationToken cancellationToken)
+        public Task<List<M.IEventRecord>> EventRecords(IIdentifiableObject parent, CancellationToken cancellationToken)
         {
             return Run(() =>
             {
@@ -311,10 +315,10 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 
                 if (eventRecords == null)
                 {
-                    return new List<EventRecord>();
+                    return new List<M.IEventRecord>();
                 }
 
-                var result = new List<EventRecord>();
+                var result = new List<M.IEventRecord>();
                 foreach (var eventRecordsGroup in eventRecords)
                 {
                     // Each record goes through MapEventRecord, so list items get the same names,

@@ -2,7 +2,14 @@ using System.Threading;
 using System.Threading.Tasks;
 using Welletec.Polynom.Api;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
-using Welletec.Polynom.Web.Api.Data.Security.ExternalAuthorizations;
+using Welletec.Polynom.Web.Api.Data;
+using Welletec.Polynom.Web.Api.Data.Models.Sso;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Responses.Sso;
+using IExternalAuthorization = Welletec.Polynom.Api.IExternalAuthorization;
+using IRabbitMqConfiguration = Welletec.Polynom.Api.IRabbitMqConfiguration;
+using ISslConfiguration = Welletec.Polynom.Api.ISslConfiguration;
+using IWebExternalAuthorization = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Sso.IExternalAuthorization;
+using IWebRabbitMqConfiguration = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Sso.IRabbitMqConfiguration;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
@@ -10,7 +17,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
     /// <summary>
     /// Репозиторий для работы с внешней авторизацией
     /// </summary>
-    public class ExternalAuthorizationRepository : Repository<ExternalAuthorization>, IExternalAuthorizationRepository
+    public class ExternalAuthorizationRepository : Repository, IExternalAuthorizationDataService
     {
         public ExternalAuthorizationRepository(IPolynomApiMapper mapper, ISession session) : base(mapper, session)
         {
@@ -51,12 +58,12 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         }
         
         /// <inheritdoc />
-        public async Task<ExternalAuthorization> Get(CancellationToken cancellationToken = default)
+        public async Task<IWebExternalAuthorization> Get(CancellationToken cancellationToken = default)
         {
             return await Run(() =>
             {
                 IExternalAuthorization apiExternalAuthorization = Session.SecurityManager.ExternalAuthorization;
-                return Mapper.Map<ExternalAuthorization>(apiExternalAuthorization);
+                return (IWebExternalAuthorization)Mapper.Map<ExternalAuthorization>(apiExternalAuthorization);
             }, cancellationToken);
         }
         
@@ -222,5 +229,44 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 });
             }, cancellationToken);
         }
+
+        public async Task<IWebExternalAuthorization> Update(Optional<string> url, Optional<bool?> usage, CancellationToken cancellationToken = default)
+        {
+            if (url.HasValue)
+                await Edit(url.Value, cancellationToken);
+            if (usage.HasValue && usage.Value.HasValue)
+                await Usage(usage.Value.Value, cancellationToken);
+            return await Get(cancellationToken);
+        }
+
+        public async Task<IWebRabbitMqConfiguration> GetRabbitMq(CancellationToken cancellationToken = default)
+            => await GetRabbitMQ(cancellationToken);
+
+        public async Task<IWebRabbitMqConfiguration> UpdateRabbitMq(Optional<string> virtualHost, Optional<string> host,
+            Optional<string> login, Optional<string> password, Optional<int?> port, Optional<string> certificatePath,
+            Optional<string> certificatePassphrase, Optional<string> serverName, Optional<bool?> useSsl,
+            CancellationToken cancellationToken = default)
+        {
+            await RabbitMqEdit(virtualHost.GetValueOrDefault(), host.GetValueOrDefault(), login.GetValueOrDefault(),
+                password.GetValueOrDefault(), port.GetValueOrDefault(), null, cancellationToken);
+            await SslEdit(certificatePath.GetValueOrDefault(), certificatePassphrase.GetValueOrDefault(),
+                serverName.GetValueOrDefault(), null, cancellationToken);
+            if (useSsl.HasValue && useSsl.Value.HasValue)
+                await UseSsl(useSsl.Value.Value, cancellationToken);
+            return await GetRabbitMq(cancellationToken);
+        }
+
+        public Task<IGetConsumerResponse> GetConsumer(CancellationToken cancellationToken = default)
+            => throw new NotImplementedException();
+
+        public Task UseConsumer(bool useServerForConsume, CancellationToken cancellationToken = default)
+            => throw new NotImplementedException();
+
+        public Task<IRefreshConsumerResponse> RefreshConsumer(CancellationToken cancellationToken = default)
+            => throw new NotImplementedException();
+
+        public Task<string> GetExportFile(string name, string login, string password, bool integratedSecurity,
+            CancellationToken cancellationToken = default)
+            => throw new NotImplementedException();
     }
-}    
+}

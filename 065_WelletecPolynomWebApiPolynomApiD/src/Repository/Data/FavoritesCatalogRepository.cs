@@ -12,7 +12,12 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using System.Threading.Tasks;
 using Welletec.Polynom.Web.Exceptions;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees;
 using Welletec.Polynom.Web.Api.Data.Favorites;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Responses;
+using WebFav = Welletec.Polynom.Web.Api.Data.Models.Favorites;
+using IWebFavoritesCatalog = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Favorites.IFavoritesCatalog;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
 
@@ -20,7 +25,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
 /// Repository for the current user's favourites root: lookup by id, the mapped root, and a round
 /// trip of the favourites tree through XML.
 /// </summary>
-public class FavoritesCatalogRepository : Repository<NamedObject>, IFavoritesCatalogRepository
+public class FavoritesCatalogRepository : Repository<NamedObject>, IFavoritesCatalogDataService
 {
     /// <summary>
     /// Group and item child tags share the same strings, so export writes one set of names and
@@ -119,7 +124,7 @@ public class FavoritesCatalogRepository : Repository<NamedObject>, IFavoritesCat
     /// <returns>Результат импорта</returns>
     public async Task<ImportFavoritesResponse> ImportFromXmlAsync(byte[] xmlBytes, CancellationToken cancellationToken)
     {
-        ImportFavoritesResponse importResult = new ImportFavoritesResponse();
+        ImportFavoritesResponse importResult = new FavoritesImportResponse();
 
         await Task.Run(() =>
         {
@@ -384,7 +389,7 @@ public class FavoritesCatalogRepository : Repository<NamedObject>, IFavoritesCat
             }
 
             // если объект уже есть в текущей группе
-            if (fav.Any(childItem => (childItem as ILocateableApiObject)?.GetDefaultLocation() == itemLocation))
+            if (fav.AsEnumerable().Any(childItem => (childItem as ILocateableApiObject)?.GetDefaultLocation() == itemLocation))
             {
                 return;
             }
@@ -392,7 +397,7 @@ public class FavoritesCatalogRepository : Repository<NamedObject>, IFavoritesCat
             if (locateableObjectToAdd is IAbleToBeFavorite favoriteAble)
             {
                 // IsInFavorites blocks an object favourited anywhere else, not just in this group.
-                if (favoriteAble.IsInFavorites)
+                if (Session.SecurityManager.CurrentUser.Options.FavoritesCatalog.IsThereFavoriteHereOrBelow(favoriteAble))
                 {
                     importResult.ImportMessages.Add("Не удалось добавить объект " + itemName + ". Объект уже находится в избранном.");
                     return;
@@ -437,4 +442,32 @@ public class FavoritesCatalogRepository : Repository<NamedObject>, IFavoritesCat
     }
 
     #endregion
+
+    private IWebFavoritesCatalog ToWeb(FavoritesCatalog catalog) => Mapper.Map<FavoritesCatalog, WebFav.FavoritesCatalog>(catalog);
+
+    /// <summary>
+    /// Каталог избранного по идентификатору.
+    /// </summary>
+    public async Task<IWebFavoritesCatalog> GetByIdAsync(IGetByIdRequest request, CancellationToken cancellationToken = default)
+    {
+        return await Run(
+            () =>
+            {
+                var favoritesCatalog = Session.Objects.Get<IFavoritesCatalog>(CreateIdentifier(request.ObjectId, IdentifiableObjectType.FavoritesCatalog))
+                    ?? throw new DataNotFoundException();
+                FavoritesCatalog catalog = Map<IFavoritesCatalog, FavoritesCatalog>(favoritesCatalog);
+                catalog.IconCode = Mapper.MapIconCode(favoritesCatalog);
+                return ToWeb(catalog);
+            },
+            cancellationToken);
+    }
+
+    async Task<IWebFavoritesCatalog> IFavoritesCatalogDataService.GetByUidAsync(string uid, CancellationToken cancellationToken)
+        => ToWeb(await GetByUidAsync(uid, cancellationToken));
+
+    async Task<IWebFavoritesCatalog> IFavoritesCatalogDataService.GetAsync(CancellationToken cancellationToken)
+        => ToWeb(await GetAsync(cancellationToken));
+
+    async Task<IImportFavoritesResponse> IFavoritesCatalogDataService.ImportFromXmlAsync(byte[] xmlBytes, CancellationToken cancellationToken)
+        => (FavoritesImportResponse)await ImportFromXmlAsync(xmlBytes, cancellationToken);
 }

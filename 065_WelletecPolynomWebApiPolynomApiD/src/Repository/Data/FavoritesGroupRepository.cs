@@ -9,6 +9,11 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using System.Threading.Tasks;
 using Welletec.Polynom.Web.Exceptions;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Favorites;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees;
+using WebFav = Welletec.Polynom.Web.Api.Data.Models.Favorites;
+using IWebFavoritesGroup = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Favorites.IFavoritesGroup;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
 
@@ -16,7 +21,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
 /// Repository for favourites groups: reading, creating, renaming and deleting groups, with each
 /// change made inside a session transaction.
 /// </summary>
-public class FavoritesGroupRepository : Repository<NamedObject>, IFavoritesGroupRepository
+public class FavoritesGroupRepository : Repository<NamedObject>, IFavoritesGroupDataService
 {
     private static readonly string DefaultFavGroupName = "Новая группа избранного";
 
@@ -45,7 +50,7 @@ public class FavoritesGroupRepository : Repository<NamedObject>, IFavoritesGroup
             () =>
             {
                 Guid id = Guid.Parse(uid);
-                var favoriteGroup = Session.Objects.Get<IFavoritesGroup>(id);
+                var favoriteGroup = Session.Objects.Get<IAbleToHaveId>(id) as IFavoritesGroup;
                 if (favoriteGroup == null)
                 {
                     throw new DataNotFoundException();
@@ -252,4 +257,60 @@ public class FavoritesGroupRepository : Repository<NamedObject>, IFavoritesGroup
             }, cancellationToken);
         }, cancellationToken);
     }
+
+    private IWebFavoritesGroup ToWeb(FavoritesGroup group) => Mapper.Map<FavoritesGroup, WebFav.FavoritesGroup>(group);
+
+    /// <summary>
+    /// Группа избранного по идентификатору.
+    /// </summary>
+    public async Task<IWebFavoritesGroup> GetByIdAsync(IGetByIdRequest request, CancellationToken cancellationToken = default)
+    {
+        return await Run(
+            () =>
+            {
+                var favoriteGroup = Session.Objects.Get<IFavoritesGroup>(CreateIdentifier(request.ObjectId, IdentifiableObjectType.FavoritesGroup))
+                    ?? throw DataNotFoundException.FavoritesGroup();
+                FavoritesGroup group = Map<IFavoritesGroup, FavoritesGroup>(favoriteGroup);
+                group.IconCode = Mapper.MapIconCode(favoriteGroup);
+                return ToWeb(group);
+            },
+            cancellationToken);
+    }
+
+    async Task<IWebFavoritesGroup> IFavoritesGroupDataService.GetByUidAsync(IGetByUidRequest request, CancellationToken cancellationToken)
+        => ToWeb(await GetByUidAsync(request.Id, cancellationToken));
+
+    async Task<List<IWebFavoritesGroup>> IFavoritesGroupDataService.GetAllAsync(CancellationToken cancellationToken)
+        => (await GetAllInCatalogAsync(cancellationToken)).Select(ToWeb).ToList();
+
+    /// <summary>
+    /// Without a group id (no request, or id 0) gives all groups of the catalogue.
+    /// </summary>
+    async Task<List<IWebFavoritesGroup>> IFavoritesGroupDataService.GetByGroupAsync(IIdentifierRequest request, CancellationToken cancellationToken)
+        => (request is null || request.ObjectId == 0
+            ? await GetAllInCatalogAsync(cancellationToken)
+            : await GetByGroupAsync(request.ObjectId, cancellationToken)).Select(ToWeb).ToList();
+
+    /// <summary>
+    /// Without a parent the group is created in the current user's favourites catalogue.
+    /// </summary>
+    async Task<IWebFavoritesGroup> IFavoritesGroupDataService.CreateAsync(ICreateFavoritesGroupRequest request, CancellationToken cancellationToken)
+    {
+        var parent = request.Parent.ToOld();
+        if (parent is null)
+        {
+            var catalog = Session.SecurityManager.CurrentUser.Options.FavoritesCatalog;
+            parent = IdentifiableObject.Create(catalog.ObjectId, Mapper.Map(catalog.ObjectType));
+        }
+        return ToWeb(await CreateGroupAsync(parent, request.Name, cancellationToken));
+    }
+
+    async Task<IWebFavoritesGroup> IFavoritesGroupDataService.UpdateAsync(IUpdateFavoritesGroupRequest request, CancellationToken cancellationToken)
+        => ToWeb(await UpdateGroupAsync(request.ObjectId, (int)request.TypeId, request.Name, cancellationToken));
+
+    Task IFavoritesGroupDataService.DeleteAsync(IDeleteRequest request, CancellationToken cancellationToken)
+        => DeleteGroupAsync(request.ObjectId, cancellationToken);
+
+    Task IFavoritesGroupDataService.DeleteManyAsync(IDeleteManyRequest request, CancellationToken cancellationToken)
+        => DeleteManyGroupsAsync(request.Identifiers.Select(x => x.ObjectId).ToList(), cancellationToken);
 }

@@ -5,10 +5,15 @@ using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 using Microsoft.Extensions.Logging;
 using Welletec.Polynom.Web.Exceptions;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees;
+using IClassifiableObject = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification.IClassifiableObject;
+using IFavoritesItem = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Favorites.IFavoritesItem;
+using WebFav = Welletec.Polynom.Web.Api.Data.Models.Favorites;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 {
-    public class FavoritesRepository : Repository<NamedObject>, IFavoritesRepository
+    public class FavoritesRepository : Repository<NamedObject>, IFavoritesDataService
     {
         public FavoritesRepository(ILogger<FavoritesRepository> logger, 
             IPolynomApiMapper mapper, ISession session) : base(mapper, session)
@@ -111,7 +116,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 
             // Removal starts at the user's catalogue and searches below it, so the caller need not
             // know which group holds the favourite.
-            if (favorite.IsInFavorites)
+            if (IsInFavorites(favorite))
             {
                 var catalog = Session.SecurityManager.CurrentUser.Options.FavoritesCatalog;
                 item = catalog as IFavoritesStructureItem;
@@ -248,9 +253,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 }
                 // An object that exists but is not in favourites is left where it is, and no error
                 // is raised.
-                if (objectToMove is IAbleToBeFavorite ableToBeFavorite && ableToBeFavorite.IsInFavorites)
+                if (objectToMove is IAbleToBeFavorite ableToBeFavorite && IsInFavorites(ableToBeFavorite))
                 {
-                    ableToBeFavorite.MoveTo(owner);
+                    MoveFavorite(ableToBeFavorite, owner);
                 }
             }), cancellationToken);
         }
@@ -265,7 +270,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     throw DataNotFoundException.AbleToBeFavorite();
                 }
 
-                return obj.IsInFavorites;
+                return IsInFavorites(obj);
             }, cancellationToken);
         }
 
@@ -282,12 +287,72 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             {
                 var favoritesItem = Map<IAbleToBeFavorite, FavoritesItem>(favorite);
                 favoritesItem.IconCode = Mapper.MapIconCode(favorite);
-                favoritesItem.OwnerGroup = IdentifiableObject.Create(favoritesCatalog.ObjectId, favoritesCatalog.ObjectType);
+                favoritesItem.OwnerGroup = IdentifiableObject.Create(favoritesCatalog.ObjectId, Mapper.Map(favoritesCatalog.ObjectType));
                 favoritesItem.Path = GetPath(favoritesCatalog, Mapper);
                 favoritesItem.Applicability = Mapper.MapApplicability(favorite);
                 result.Add(favoritesItem);
             }
             return result;
         }
+
+        /// <summary>
+        /// Находится ли объект в избранном текущего пользователя (в его каталоге или ниже).
+        /// </summary>
+        private bool IsInFavorites(IAbleToBeFavorite favorite)
+            => Session.SecurityManager.CurrentUser.Options.FavoritesCatalog.IsThereFavoriteHereOrBelow(favorite);
+
+        /// <summary>
+        /// Переносит объект избранного текущего пользователя в другую группу (или в каталог).
+        /// </summary>
+        private void MoveFavorite(IAbleToBeFavorite favorite, IFavoritesStructureItem owner)
+        {
+            Session.SecurityManager.CurrentUser.Options.FavoritesCatalog.RemoveFavoriteHereOrBelow(favorite);
+            owner.AddFavorite(favorite);
+        }
+
+        private IFavoritesItem ToWeb(FavoritesItem item) => Mapper.Map<FavoritesItem, WebFav.FavoritesItem>(item);
+
+        /// <summary>
+        /// Объект избранного по идентификатору: the favourite object itself, with its icon and applicability.
+        /// </summary>
+        public async Task<IClassifiableObject> GetByIdAsync(IGetByIdRequest request, CancellationToken cancellationToken = default)
+        {
+            return await Run(() =>
+            {
+                var favorite = Session.Objects.Get<IAbleToBeFavorite>(CreateIdentifier(request.ToOld()));
+                if (favorite == null)
+                {
+                    throw DataNotFoundException.FavoritesItem();
+                }
+                var favoritesItem = Map<IAbleToBeFavorite, FavoritesItem>(favorite);
+                favoritesItem.IconCode = Mapper.MapIconCode(favorite);
+                favoritesItem.Applicability = Mapper.MapApplicability(favorite);
+                return (IClassifiableObject)ToWeb(favoritesItem);
+            }, cancellationToken);
+        }
+
+        async Task<List<IFavoritesItem>> IFavoritesDataService.GetByGroupAsync(IIdentifierRequest request, CancellationToken cancellationToken)
+            => (await GetByGroupAsync(request.ObjectId, cancellationToken)).Select(ToWeb).ToList();
+
+        async Task<List<IFavoritesItem>> IFavoritesDataService.GetByCatalogAsync(CancellationToken cancellationToken)
+            => (await GetByCatalogAsync(cancellationToken)).Select(ToWeb).ToList();
+
+        async Task<IFavoritesItem> IFavoritesDataService.AddAsync(IAddToRequest request, CancellationToken cancellationToken)
+            => ToWeb(await AddToFavoritesAsync(request.Item.ToOld(), request.Owner.ToOld(), cancellationToken));
+
+        async Task<List<IFavoritesItem>> IFavoritesDataService.AddManyAsync(IAddManyToRequest request, CancellationToken cancellationToken)
+            => (await AddManyToFavoritesAsync(request.Items.Select(x => x.ToOld()).ToList(), request.Owner.ToOld(), cancellationToken)).Select(ToWeb).ToList();
+
+        Task IFavoritesDataService.RemoveAsync(IIdentifierRequest request, CancellationToken cancellationToken)
+            => DeleteAsync(request.ToOld(), cancellationToken);
+
+        Task IFavoritesDataService.RemoveManyAsync(IRemoveManyRequest request, CancellationToken cancellationToken)
+            => DeleteManyAsync(request.Identifiers.Select(x => x.ToOld()).ToList(), cancellationToken);
+
+        Task IFavoritesDataService.MoveToGroupAsync(IMoveToRequest request, CancellationToken cancellationToken)
+            => MoveToGroupAsync(request.Item.ToOld(), request.Owner.ToOld(), cancellationToken);
+
+        Task<bool> IFavoritesDataService.IsInFavoritesAsync(IIdentifierRequest request, CancellationToken cancellationToken)
+            => IsInFavoritesAsync(request.ToOld(), cancellationToken);
     }
 }

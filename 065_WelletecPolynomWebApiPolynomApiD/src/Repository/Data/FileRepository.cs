@@ -8,12 +8,23 @@ using Welletec.Polynom.Web.Exceptions;
 using Welletec.Polynom.Common;
 using Welletec.Polynom.Web.Api.Core.Interfaces;
 using File = Welletec.Polynom.Web.Api.Data.Classification.File;
+using Welletec.Polynom.Web.Api.Data.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.File;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Services;
+using IWebFile = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Files.IFile;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 {
-    public class FileRepository : BaseRepository<File>, IFileRepository
+    public class FileRepository : BaseRepository<File>, IFileDataService
     {
         private readonly IFileManagerService _fileManagerService;
+
+        /// <summary>
+        /// The download names of stored files (Get/SetDownloadFileNameAsync) are kept by the file
+        /// manager service itself, not by the interface it is registered under.
+        /// </summary>
+        private FileManagerService FileManager => (FileManagerService)_fileManagerService;
         /// <summary>
         /// Read once per repository instance from the shared environment setting.
         /// </summary>
@@ -111,7 +122,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 throw DataNotFoundException.File();
             }
 
-            return await _fileManagerService.GetDownloadFileNameAsync(file, cancellationToken);
+            return await FileManager.GetDownloadFileNameAsync(file, cancellationToken);
         }
 
         /// <summary>
@@ -147,7 +158,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 cancellationToken);
             }, cancellationToken);
 
-            await _fileManagerService.SetDownloadFileNameAsync(file, temporaryFileName, cancellationToken);
+            await FileManager.SetDownloadFileNameAsync(file, temporaryFileName, cancellationToken);
         }
 
         public async Task RenameFileAsync(int fileId, string fileName, CancellationToken cancellationToken)
@@ -196,7 +207,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 Repository.Transaction(Session, () => file.Body = fileBody, cancellationToken);
             }, cancellationToken);
 
-            await _fileManagerService.SetDownloadFileNameAsync(file, temporaryFileName, cancellationToken);
+            await FileManager.SetDownloadFileNameAsync(file, temporaryFileName, cancellationToken);
         }
 
         public async Task DeleteFileAsync(int fileId, CancellationToken cancellationToken)
@@ -234,7 +245,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 Repository.Transaction(Session, () => file = ticket.CreateFile(fileName, fileBody), cancellationToken);
             }, cancellationToken);
 
-            await _fileManagerService.SetDownloadFileNameAsync(file, temporaryFileName, cancellationToken);
+            await FileManager.SetDownloadFileNameAsync(file, temporaryFileName, cancellationToken);
         }
 
         public async Task<IReadOnlyList<File>> GetByTicketAsync(int ticketId, CancellationToken cancellationToken = default)
@@ -262,5 +273,47 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 return files;
             }, cancellationToken);
         }
+    
+        #region IFileDataService
+
+        private IWebFile ToModel(File file) => Map<File, IWebFile>(file);
+
+        async Task<IWebFile> IBaseDataService<IWebFile>.GetByIdAsync(IGetByIdRequest request,
+            CancellationToken cancellationToken)
+            => ToModel(await GetByIdAsync(IdentifiableObject.Create(request.ObjectId,
+                (IdentifiableObjectType)request.TypeId), cancellationToken));
+
+        async Task<IWebFile> IFileDataService.GetByUidAsync(IGetByUidRequest request, CancellationToken cancellationToken)
+            => ToModel(await GetByUidAsync(request.Id, cancellationToken));
+
+        async Task<List<IWebFile>> IFileDataService.GetByDocumentAsync(IIdentifierRequest request,
+            CancellationToken cancellationToken)
+            => (await GetByDocumentAsync(request.ObjectId, cancellationToken)).Select(ToModel).ToList();
+
+        async Task<List<IWebFile>> IFileDataService.GetByTicketAsync(IIdentifierRequest request,
+            CancellationToken cancellationToken)
+            => (await GetByTicketAsync(request.ObjectId, cancellationToken)).Select(ToModel).ToList();
+
+        Task<string> IFileDataService.GetNameByIdAsync(IGetByIdRequest request, CancellationToken cancellationToken)
+            => GetFileNameByIdAsync(request.ObjectId, cancellationToken);
+
+        Task IFileDataService.AddToDocumentAsync(IAddToDocumentRequest request, CancellationToken cancellationToken)
+            => CreateDocumentFileAsync((request.Document ?? request).ObjectId, request.FileName,
+                request.TemporaryFileName, request.CreationDate, request.ModificationDate, cancellationToken);
+
+        Task IFileDataService.AddToTicketAsync(IAddToTicketRequest request, CancellationToken cancellationToken)
+            => CreateTicketFileAsync((request.Ticket ?? request).ObjectId, request.FileName, request.TemporaryFileName,
+                cancellationToken);
+
+        Task IFileDataService.RenameAsync(IRenameFileRequest request, CancellationToken cancellationToken)
+            => RenameFileAsync(request.File!.ObjectId, request.FileName, cancellationToken);
+
+        Task IFileDataService.ReplaceAsync(IReplaceRequest request, CancellationToken cancellationToken)
+            => ReplaceFileAsync(request.File!.ObjectId, request.TemporaryFileName, cancellationToken);
+
+        Task IFileDataService.DeleteAsync(IDeleteRequest request, CancellationToken cancellationToken)
+            => DeleteFileAsync(request.ObjectId, cancellationToken);
+
+        #endregion
     }
 }

@@ -8,17 +8,25 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
 using Microsoft.Extensions.Logging;
-using static Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Base.Repository;
+using static Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Repository;
 using Welletec.Polynom.Web.Api.Data.Classification;
 using Welletec.Polynom.Web.Api.Data.Interfaces;
 using Welletec.Polynom.Web.Localization.Resources;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Formula;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile;
+using IWebFormula = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Formulas.IFormula;
+using IWebContractAppointedFormula = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Formulas.IContractAppointedFormula;
+using IWebIdentifiable = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
+using IWebNamedObject = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.INamedObject;
+using IWebPaginatedList = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IPaginatedList<Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.INamedObject>;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 {
 	/// <summary>
 	/// Репозиторий по работе с формулами
 	/// </summary>
-	public class FormulaRepository : BaseRepository<Formula>, IFormulaRepository
+	public class FormulaRepository : BaseRepository<Formula>, IFormulaDataService
 	{
 		/// <summary>
 		/// Конструктор
@@ -45,7 +53,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 		public override async Task<Formula> GetByIdAsync(IIdentifiableObject identifier, CancellationToken cancellationToken = default)
 		{
 			// No extra mapping is needed after the base lookup, so the callback is empty.
-			return await GetByIdentifierAsync<IFile>(identifier, (source, destination) =>
+			return await GetByIdentifierAsync<Welletec.Polynom.Api.IFormula>(identifier, (source, destination) =>
 			{
 			}, cancellationToken);
 		}
@@ -154,14 +162,14 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 							{
 								Name = nestedFormula.ContainingItem.DisplayName,
 								ObjectId = nestedFormula.ContainingItem.ObjectId,
-								TypeId = nestedFormula.ContainingItem.ObjectType,
-								Type = nestedFormula.ContainingItem.PropertySource.Definition.Type
+								TypeId = (IdentifiableObjectType)nestedFormula.ContainingItem.ObjectType,
+								Type = (PropertyDataType)nestedFormula.ContainingItem.PropertySource.Definition.Type
 							};
 							contractAppointedFormula.NestedItems.Add(nestedItem);
 						}
 						// The type is taken from the nested item's definition, since the mapped
 						// qualifier alone does not give it.
-						appointedFormulaToAdd.FormulaTargetQualifier.Type = nestedFormula.NestedItem.PropertySource.Definition.Type;
+						appointedFormulaToAdd.FormulaTargetQualifier.Type = (PropertyDataType)nestedFormula.NestedItem.PropertySource.Definition.Type;
 
 						nestedItem.AppointedFormulas.Add(appointedFormulaToAdd);
 					}
@@ -246,7 +254,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 				// this contract.
 				var appointedPropertyFormula =
 					contractAppointedFormulas.AppointedFormulas.SingleOrDefault(x => x.FormulaTargetQualifier.ObjectId == source.ObjectId
-						 && x.FormulaTargetQualifier.TypeId == source.ObjectType);
+						 && x.FormulaTargetQualifier.TypeId == (IdentifiableObjectType)source.ObjectType);
 				if (appointedPropertyFormula != null)
 				{
 					appointedPropertyFormula.Position = position;
@@ -254,7 +262,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 					continue;
 				}
 				var nestedProperty = contractAppointedFormulas.NestedItems?.SingleOrDefault(x => x.ObjectId == source.ObjectId
-					&& x.TypeId == source.ObjectType);
+					&& x.TypeId == (IdentifiableObjectType)source.ObjectType);
 
 				if (nestedProperty != null)
 				{
@@ -266,7 +274,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 					{
 						var appointedNestedFormula = nestedProperty.AppointedFormulas
 							.SingleOrDefault(x => x.FormulaTargetQualifier.ObjectId == nestedWrapper.ObjectId
-								 && x.FormulaTargetQualifier.TypeId == nestedWrapper.ObjectType);
+								 && x.FormulaTargetQualifier.TypeId == (IdentifiableObjectType)nestedWrapper.ObjectType);
 						if (appointedNestedFormula != null)
 						{
 							appointedNestedFormula.Position = nestedWrapper.NestedItem.Position;
@@ -391,5 +399,95 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 			}, cancellationToken);
 		}
 
-	}
+	
+		#region IFormulaDataService
+
+		private static IdentifiableObject ToIdentifier(IWebIdentifiable? identifier)
+			=> IdentifiableObject.Create(identifier?.ObjectId ?? 0, (IdentifiableObjectType)(identifier?.TypeId ?? 0));
+
+		private static List<IWebContractAppointedFormula> ToModels(IReadOnlyList<ContractAppointedFormulas> formulas)
+			=> formulas.Select(PropertyModels.ToContractAppointedFormula).ToList();
+
+		/// <inheritdoc />
+		public async Task<IWebFormula> GetByIdAsync(IGetByIdRequest request, CancellationToken cancellationToken = default)
+			=> PropertyModels.ToFormula(await GetByIdAsync(ToIdentifier(request), cancellationToken));
+
+		/// <inheritdoc />
+		public async Task<IWebFormula> GetByUidAsync(IGetByUidRequest request, CancellationToken cancellationToken = default)
+			=> PropertyModels.ToFormula(await GetByUidAsync(request.Id, cancellationToken));
+
+		/// <inheritdoc />
+		public async Task<IWebFormula> GetByCodeAsync(IGetByCodeRequest request, CancellationToken cancellationToken = default)
+			=> PropertyModels.ToFormula(await GetByCodeAsync(request.Code, cancellationToken));
+
+		/// <inheritdoc />
+		public async Task<List<IWebContractAppointedFormula>> GetByFormulaAppointerAsync(IIdentifierRequest request, CancellationToken cancellationToken = default)
+			=> ToModels(await GetByFormulaAppointerAsync(ToIdentifier(request), cancellationToken));
+
+		/// <inheritdoc />
+		public async Task<List<IWebContractAppointedFormula>> AddToFormulaAppointerAsync(IAddAppointedFormulaRequest request, CancellationToken cancellationToken = default)
+			=> ToModels(await AddAppointedFormulaAsync(ToIdentifier(request.FormulaAppointer), ToIdentifier(request.FormulaTargetQualifier), request.Formula?.ObjectId ?? 0, cancellationToken));
+
+		/// <inheritdoc />
+		public async Task<List<IWebFormula>> GetRecent(IIdentifierRequest request, CancellationToken cancellationToken = default)
+			=> (await RecentFormulas(ToIdentifier(request), cancellationToken)).Select(PropertyModels.ToFormula).ToList();
+
+		/// <inheritdoc />
+		public async Task<IWebPaginatedList> GetRecentListAsync(IGetRecentPaginatedRequest request, CancellationToken cancellationToken = default)
+		{
+			var formulas = (await RecentFormulas(ToIdentifier(request.EvaluatedAttribute), cancellationToken))
+				.Where(f => string.IsNullOrEmpty(request.FilterString) || (f.Name ?? string.Empty).Contains(request.FilterString, StringComparison.InvariantCultureIgnoreCase))
+				.ToList();
+			var page = request.PageSize > 0 && request.PageNumber > 0
+				? formulas.Skip(request.PageSize * (request.PageNumber - 1)).Take(request.PageSize)
+				: formulas;
+			var items = page.Select(f => (IWebNamedObject)PropertyModels.ToNamed(f)!).ToList();
+			return new Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base.PaginatedList<IWebNamedObject>(items, formulas.Count, request.PageNumber, request.PageSize);
+		}
+
+		/// <inheritdoc />
+		public async Task DeleteAsync(IDeleteRequest request, CancellationToken cancellationToken = default)
+		{
+			// An appointed formula is taken off its appointer; a formula itself is deleted.
+			if ((IdentifiableObjectType)request.TypeId == IdentifiableObjectType.AppointedFormula)
+			{
+				await RemoveAppointedFormulaAsync(request.ObjectId, cancellationToken);
+				return;
+			}
+
+			await Run(() =>
+			{
+				var apiFormula = Session.Objects.Get<Welletec.Polynom.Api.IFormula>(CreateIdentifier(request.ObjectId, IdentifiableObjectType.Formula)) ?? throw DataNotFoundException.Formula();
+				Transaction(Session, apiFormula.Delete);
+			}, cancellationToken);
+		}
+
+		/// <inheritdoc />
+		public async Task<string> EvaluatePropertyAsync(IEvaluatePropertyFormulaRequest request, CancellationToken cancellationToken)
+		{
+			return await Run(() =>
+			{
+				var owner = Session.Objects.Get<IPropertyOwner>(CreateIdentifier(request.PropertyOwner?.ObjectId ?? 0, (int)(request.PropertyOwner?.TypeId ?? 0))) ?? throw DataNotFoundException.PropertyOwner();
+				var source = Session.Objects.Get<IApiObject>(CreateIdentifier(request.ConceptPropertySource?.ObjectId ?? 0, (int)(request.ConceptPropertySource?.TypeId ?? 0))) ?? throw DataNotFoundException.FormulaTargetQualifier();
+				var apiFormula = Session.Objects.Get<Welletec.Polynom.Api.IFormula>(CreateIdentifier(request.Formula?.ObjectId ?? 0, (int)(request.Formula?.TypeId ?? 0))) ?? throw DataNotFoundException.Formula();
+				var property = owner.Properties.FirstOrDefault(p => Equals(p.ContractPropertySource, source)) ?? throw DataNotFoundException.Property();
+
+				// The value the formula gives is read and the change undone: the formula is not kept on the property.
+				var transaction = Session.Objects.StartTransaction();
+				try
+				{
+					property.EvaluationPropertyInfo.Formula = apiFormula;
+					property.EvaluationPropertyInfo.UsePropertyValue = false;
+					property.Evaluate();
+					return property.Value?.ToString() ?? string.Empty;
+				}
+				finally
+				{
+					transaction.Rollback();
+				}
+			}, cancellationToken);
+		}
+
+		#endregion
+}
 }

@@ -1,9 +1,11 @@
 using Welletec.Polynom.Api.Collections;
-using Welletec.Polynom.Web.Api.Data.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using IdentifiableObjectType = Welletec.Polynom.Web.Api.Data.Base.IdentifiableObjectType;
+using IWebLicense = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Settings.ILicense;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 using Microsoft.Extensions.Logging;
-using Welletec.Polynom.Web.Api.Data.Settings;
+using Welletec.Polynom.Web.Api.Data.Models.Settings;
 using Welletec.Polynom.Api;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
@@ -11,7 +13,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 	/// <summary>
 	/// Репозиторий для работы с лицензиями
 	/// </summary>
-	public class LicenseRepository : Base.Repository<License>, ILicenseRepository
+	public class LicenseRepository : Repository, ILicenseDataService
 	{
 		/// <summary>
 		/// Конструктор
@@ -33,14 +35,14 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 		/// Получает список лицензий
 		/// </summary>
 		/// <param name="cancellationToken"></param>
-		public async Task<List<License>> GetAsync(CancellationToken cancellationToken = default)
+		public async Task<List<IWebLicense>> GetAsync(CancellationToken cancellationToken = default)
 		{
 			return await Run(() =>
 			{
 				ILicenseCollection apiLicenses = Session.Licenses;
 				// The whole session licence collection is mapped in one call, so the list reflects
 				// the licences at the moment of the request.
-				return Mapper.Map<ILicenseCollection, List<License>>(apiLicenses);
+				return apiLicenses.Select(l => (IWebLicense)Mapper.Map<ILicense, License>(l)).ToList();
 			}, cancellationToken);
 		}
 
@@ -50,18 +52,18 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 		/// <param name="licenseId"></param>
 		/// <param name="cancellationToken"></param>
 		/// <returns></returns>
-		public async Task ReleaseAsync(int licenseId, CancellationToken cancellationToken = default)
+		public async Task ReleaseAsync(IDeleteRequest request, CancellationToken cancellationToken = default)
 		{
 			await Run(() =>
 			{
 				// Lookup uses the licence object type, so an id belonging to another kind of
 				// object does not match a licence.
-				var license = Session.Objects.Get<ILicense>(CreateIdentifier(licenseId, IdentifiableObjectType.License));
+				var license = Session.Objects.Get<ILicense>(CreateIdentifier(request.ObjectId, IdentifiableObjectType.License));
 				// Licences that cannot be released are skipped quietly, so a release call on them
 				// succeeds without any change.
-				if (license.CanReleased)
+				if (ApiStorage.Member<bool>(license, "CanReleased"))
 				{
-					license.Release();
+					license.GetType().GetMethod("Release")!.Invoke(license, null);
 				}
 			}, cancellationToken);
 		}

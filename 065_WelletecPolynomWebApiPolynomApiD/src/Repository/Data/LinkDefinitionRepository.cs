@@ -7,13 +7,20 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 using Welletec.Polynom.Web.Api.Data.Search;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Microsoft.Extensions.Logging;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.LinkDefinition;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile;
+using IIdentifiableObject = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
+using INamedObject = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.INamedObject;
+using ModelIf = Welletec.Polynom.Web.Api.Data.Interfaces.Models;
+using WebModels = Welletec.Polynom.Web.Api.Data.Models;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
 
 /// <summary>
 ///     TT Репозиторий определений связей
 /// </summary>
-public class LinkDefinitionRepository : Repository<Api.Data.Classification.Link>, ILinkDefinitionRepository
+public class LinkDefinitionRepository : Repository<Api.Data.Classification.Link>, ILinkDefinitionDataService
 {
     /// <summary>
     ///     Имя вновь созданной группы по умолчанию
@@ -55,7 +62,7 @@ public class LinkDefinitionRepository : Repository<Api.Data.Classification.Link>
     public ILogger<LinkDefinitionRepository> Logger { get; }
     
     /// <inheritdoc />
-    public async Task<LinkDefinition> GetByUidAsync(string uid, CancellationToken cancellationToken = default)
+    public async Task<ModelIf.Links.ILinkDefinition> GetByUidAsync(string uid, CancellationToken cancellationToken = default)
     {
         return await Run(() =>
         {
@@ -69,12 +76,12 @@ public class LinkDefinitionRepository : Repository<Api.Data.Classification.Link>
                 throw Exceptions.DataNotFoundException.LinkDefinition();
             }
 
-            return Map<ILinkDefinition, LinkDefinition>(link);
+            return Map<ILinkDefinition, WebModels.Links.LinkDefinition>(link);
         }, cancellationToken);
     }
     
     /// <inheritdoc />
-    public async Task<LinkDefinition> GetByCodeAsync(string code, CancellationToken cancellationToken = default)
+    public async Task<ModelIf.Links.ILinkDefinition> GetByCodeAsync(string code, CancellationToken cancellationToken = default)
     {
         return await Run(() =>
         {
@@ -87,7 +94,7 @@ public class LinkDefinitionRepository : Repository<Api.Data.Classification.Link>
                 throw Exceptions.DataNotFoundException.LinkDefinition();
             }
 
-            return Map<ILinkDefinition, LinkDefinition>(link);
+            return Map<ILinkDefinition, WebModels.Links.LinkDefinition>(link);
         }, cancellationToken);
     }
 
@@ -114,9 +121,9 @@ public class LinkDefinitionRepository : Repository<Api.Data.Classification.Link>
     }
 
     /// <inheritdoc />
-    public async Task<ClassifiableObject> CreateLinkDefGroupAsync(
+    public async Task<ModelIf.Classification.IClassifiableObject> CreateLinkDefGroupAsync(
         string name,
-        int parentLinkDefGroupId,
+        IIdentifiableObject parentLinkDefGroup,
         CancellationToken cancellationToken = default)
     {
         return await Run(() =>
@@ -132,39 +139,39 @@ public class LinkDefinitionRepository : Repository<Api.Data.Classification.Link>
 
             // An id of zero means the group is created at the root of the catalog rather than
             // under another group.
-            if (parentLinkDefGroupId == 0)
+            if (parentLinkDefGroup == null || parentLinkDefGroup.ObjectId == 0)
             {
                 linkDefGroup = Repository.Transaction(Session,
                     () => Session.Objects.LinkDefCatalog.CreateLinkDefGroup(name));
             }
             else
             {
-                var parentLinkDefGroup = Session.Objects.Get<ILinkDefGroup>(
-                    CreateIdentifier(parentLinkDefGroupId, IdentifiableObjectType.LinkDefGroup));
+                var parentGroup = Session.Objects.Get<ILinkDefGroup>(
+                    CreateIdentifier(parentLinkDefGroup.ObjectId, IdentifiableObjectType.LinkDefGroup));
                 
-                if (parentLinkDefGroup == null)
+                if (parentGroup == null)
                 {
                     throw Exceptions.DataNotFoundException.LinkDefGroup();
                 }
             
-                linkDefGroup = Repository.Transaction(Session, () => parentLinkDefGroup.CreateLinkDefGroup(name));
+                linkDefGroup = Repository.Transaction(Session, () => parentGroup.CreateLinkDefGroup(name));
             }
             
             // The icon code and path are set after mapping and replace whatever the mapper put
             // there. The path is built from the group's parent chain.
-            var mappedLinkDefGroup = Map<ILinkDefGroup, ClassifiableObject>(linkDefGroup);
+            var mappedLinkDefGroup = Map<ILinkDefGroup, WebModels.Classification.ClassifiableObject>(linkDefGroup);
             mappedLinkDefGroup.IconCode = Mapper.MapIconCode(linkDefGroup);
-            mappedLinkDefGroup.Path = GetPath(linkDefGroup, Session.Objects.LinkDefCatalog, Mapper);
+            mappedLinkDefGroup.Path = NamedList(GetPath(linkDefGroup, Session.Objects.LinkDefCatalog, Mapper));
             
             return mappedLinkDefGroup;
         }, cancellationToken);
     }
 
     /// <inheritdoc />
-    public async Task<LinkDefinition> CreateLinkDefinitionAsync(
+    public async Task<ModelIf.Links.ILinkDefinition> CreateLinkDefinitionAsync(
         string sourceName,
         string destinationName,
-        int parentLinkDefGroupId,
+        IIdentifiableObject parentLinkDefGroup,
         CancellationToken cancellationToken = default)
     {
         return await Run(() =>
@@ -172,7 +179,7 @@ public class LinkDefinitionRepository : Repository<Api.Data.Classification.Link>
             // The group is looked up before defaults are applied, so a missing group is reported
             // even when both names are empty.
             var linkDefGroup = Session.Objects.Get<ILinkDefGroup>(
-                CreateIdentifier(parentLinkDefGroupId, IdentifiableObjectType.LinkDefGroup));
+                CreateIdentifier(parentLinkDefGroup.ObjectId, IdentifiableObjectType.LinkDefGroup));
 
             if (linkDefGroup == null)
             {
@@ -191,19 +198,20 @@ public class LinkDefinitionRepository : Repository<Api.Data.Classification.Link>
 
             // Both ends are named before the transaction. The definition is created under the
             // group inside it.
-            var linkDefinition = Repository.Transaction(Session, () => linkDefGroup.CreateLinkDefinition(sourceName, destinationName));
+            var linkDefinition = Repository.Transaction(Session, () => linkDefGroup.CreateLinkDefinition(
+                sourceName, destinationName, null, null, null, ObjectStorageType.Persistent, null, null));
 
-            return Map<ILinkDefinition, LinkDefinition>(linkDefinition);
+            return Map<ILinkDefinition, WebModels.Links.LinkDefinition>(linkDefinition);
         }, cancellationToken);
     }
 
     /// <inheritdoc />
-    public async Task DeleteLinkDefinitionAsync(int linkDefinitionId, CancellationToken cancellationToken = default)
+    public async Task DeleteLinkDefinitionAsync(IIdentifierRequest request, CancellationToken cancellationToken = default)
     {
         await Run(() =>
         {
             var linkDefinition = Session.Objects.Get<ILinkDefinition>(
-                CreateIdentifier(linkDefinitionId, IdentifiableObjectType.LinkDefinition));
+                CreateIdentifier(request.ObjectId, IdentifiableObjectType.LinkDefinition));
 
             if (linkDefinition == null)
             {
@@ -217,14 +225,14 @@ public class LinkDefinitionRepository : Repository<Api.Data.Classification.Link>
     }
     
     /// <inheritdoc />
-    public async Task<LinkDefinition> GetByLinkDefinitionEndAsync(
-        int linkDefinitionEndId,
+    public async Task<ModelIf.Links.ILinkDefinition> GetByLinkDefinitionEndAsync(
+        IIdentifierRequest request,
         CancellationToken cancellationToken = default)
     {
         return await Run(() =>
         {
             var linkDefinitionEnd = Session.Objects.Get<ILinkDefinitionEnd>(
-                CreateIdentifier(linkDefinitionEndId, IdentifiableObjectType.LinkDefinitionEnd));
+                CreateIdentifier(request.ObjectId, IdentifiableObjectType.LinkDefinitionEnd));
             
             if (linkDefinitionEnd == null)
             {
@@ -232,7 +240,7 @@ public class LinkDefinitionRepository : Repository<Api.Data.Classification.Link>
             }
             
             // The definition that owns the end is returned, not the end itself.
-            return Map<ILinkDefinition, LinkDefinition>(linkDefinitionEnd.Definition);
+            return Map<ILinkDefinition, WebModels.Links.LinkDefinition>(linkDefinitionEnd.Definition);
         }, cancellationToken);
     }
 
@@ -241,51 +249,51 @@ public class LinkDefinitionRepository : Repository<Api.Data.Classification.Link>
     ///     квалификаторы свойств
     /// </summary>
     /// <param name="comparingConditionDefinitionEnd">ОСУ</param>
-    private void MapPropertyQualifiers(ComparingConditionDefinitionEnd comparingConditionDefinitionEnd)
+    private void MapPropertyQualifiers(ModelIf.Search.IComparingConditionDefinitionEnd comparingConditionDefinitionEnd)
     {
         // The qualifiers arrive from the mapper with only their identifiers. Each one is looked up
         // again by ObjectId and TypeId to attach its full description.
         foreach (var propertyQualifier in comparingConditionDefinitionEnd.PropertyQualifiers)
         {
             var source = Session.Objects.Get<IPropertyQualifier>(
-                CreateIdentifier(propertyQualifier.ObjectId, propertyQualifier.TypeId));
+                CreateIdentifier(propertyQualifier.ObjectId, (int)propertyQualifier.TypeId));
 
             // Because of the else-if, a source implementing both interfaces gets only
             // PropertyDefinition filled. A qualifier that cannot be found leaves both parts unset
             // instead of failing.
             if (source is IPropertyDefinition propertyDefinition)
             {
-                propertyQualifier.PropertyDefinition = Map<IPropertyDefinition, PropertyDefinition>(propertyDefinition);
+                propertyQualifier.PropertyDefinition = AutoMappingProfile.ToPropertyDefinition(propertyDefinition);
             }
             else if (source is IConceptPropertySource conceptPropertySource)
             {
                 propertyQualifier.ConceptPropertySource =
-                    Map<IConceptPropertySource, ConceptPropertySource>(conceptPropertySource);
+                    Map<IConceptPropertySource, WebModels.Properties.ConceptPropertySource>(conceptPropertySource);
             }
         }
     }
 
     /// <inheritdoc />
-    public async Task<List<ComparingConditionDefinition>> GetComparingConditionDefinitionsAsync(
-        int linkDefinitionId,
+    public async Task<List<ModelIf.Search.IComparingConditionDefinition>> GetComparingConditionDefinitionsAsync(
+        IIdentifierRequest request,
         CancellationToken cancellationToken = default)
     {
         return await Run(() =>
         {
             var linkDefinition = Session.Objects.Get<ILinkDefinition>(
-                CreateIdentifier(linkDefinitionId, IdentifiableObjectType.LinkDefinition));
+                CreateIdentifier(request.ObjectId, IdentifiableObjectType.LinkDefinition));
 
             if (linkDefinition == null)
             {
                 throw Exceptions.DataNotFoundException.LinkDefinition();
             }
 
-            var mappedComparingConditionDefinitions = new List<ComparingConditionDefinition>();
+            var mappedComparingConditionDefinitions = new List<ModelIf.Search.IComparingConditionDefinition>();
 
             foreach (var comparingConditionDefinition in linkDefinition.ComparingConditionDefinitions)
             {
                 var mappedComparingConditionDefinition =
-                    Map<IComparingConditionDefinition, ComparingConditionDefinition>(comparingConditionDefinition);
+                    Map<IComparingConditionDefinition, WebModels.Search.ComparingConditionDefinition>(comparingConditionDefinition);
 
                 // Both ends are filled separately because each end holds its own list of
                 // qualifiers.
@@ -300,15 +308,15 @@ public class LinkDefinitionRepository : Repository<Api.Data.Classification.Link>
     }
 
     /// <inheritdoc />
-    public async Task<ComparingConditionDefinition> CreateComparingConditionDefinitionAsync(
-        int linkDefinitionId,
+    public async Task<ModelIf.Search.IComparingConditionDefinition> CreateComparingConditionDefinitionAsync(
+        IIdentifiableObject request,
         string name,
         CancellationToken cancellationToken = default)
     {
         return await Run(() =>
         {
             var linkDefinition = Session.Objects.Get<ILinkDefinition>(
-                CreateIdentifier(linkDefinitionId, IdentifiableObjectType.LinkDefinition));
+                CreateIdentifier(request.ObjectId, IdentifiableObjectType.LinkDefinition));
 
             if (linkDefinition == null)
             {
@@ -320,7 +328,7 @@ public class LinkDefinitionRepository : Repository<Api.Data.Classification.Link>
                 name = DefaultComparingConditionDefinitionName;
             }
 
-            var mappedComparingConditionDefinition = new ComparingConditionDefinition();
+            ModelIf.Search.IComparingConditionDefinition mappedComparingConditionDefinition = new WebModels.Search.ComparingConditionDefinition();
             // The result starts as an empty object and is replaced inside the transaction, so the
             // caller gets the mapping of the condition just created, taken before the transaction
             // closes. If the lambda never assigns it, the empty object is returned.
@@ -332,7 +340,7 @@ public class LinkDefinitionRepository : Repository<Api.Data.Classification.Link>
                     // arguments are passed as fixed values here and are not taken from the caller.
                     var comparingConditionDefinition = linkDefinition.CreateComparingConditionDefinition(name, null, true);
                     mappedComparingConditionDefinition =
-                        Map<IComparingConditionDefinition, ComparingConditionDefinition>(comparingConditionDefinition);
+                        Map<IComparingConditionDefinition, WebModels.Search.ComparingConditionDefinition>(comparingConditionDefinition);
                 });
             
             return mappedComparingConditionDefinition;
@@ -340,8 +348,8 @@ public class LinkDefinitionRepository : Repository<Api.Data.Classification.Link>
     }
 
     /// <inheritdoc />
-    public async Task<ComparingConditionDefinition> EditComparingConditionDefinitionAsync(
-        int comparingConditionDefinitionId,
+    public async Task<ModelIf.Search.IComparingConditionDefinition> EditComparingConditionDefinitionAsync(
+        IIdentifiableObject comparingConditionDefinitionIdentifier,
         string name,
         string code,
         bool isMandatory,
@@ -352,14 +360,14 @@ public class LinkDefinitionRepository : Repository<Api.Data.Classification.Link>
         return await Run(() =>
         {
             var comparingConditionDefinition = Session.Objects.Get<IComparingConditionDefinition>(
-                CreateIdentifier(comparingConditionDefinitionId, IdentifiableObjectType.ComparingConditionDefinition));
+                CreateIdentifier(comparingConditionDefinitionIdentifier.ObjectId, IdentifiableObjectType.ComparingConditionDefinition));
 
             if (comparingConditionDefinition == null)
             {
                 throw Exceptions.DataNotFoundException.ComparingConditionDefinition();
             }
             
-            var mappedComparingConditionDefinition = new ComparingConditionDefinition();
+            ModelIf.Search.IComparingConditionDefinition mappedComparingConditionDefinition = new WebModels.Search.ComparingConditionDefinition();
             // All five fields are assigned before mapping inside one transaction. The returned
             // object therefore shows the condition after every change, not a partly edited state.
             Repository.Transaction(
@@ -373,7 +381,7 @@ public class LinkDefinitionRepository : Repository<Api.Data.Classification.Link>
                     comparingConditionDefinition.Options = options;
                     
                     mappedComparingConditionDefinition =
-                        Map<IComparingConditionDefinition, ComparingConditionDefinition>(comparingConditionDefinition);
+                        Map<IComparingConditionDefinition, WebModels.Search.ComparingConditionDefinition>(comparingConditionDefinition);
                 });
 
             return mappedComparingConditionDefinition;
@@ -381,9 +389,9 @@ public class LinkDefinitionRepository : Repository<Api.Data.Classification.Link>
     }
 
     /// <inheritdoc />
-    public async Task<PropertyQualifier> AddPropertyQualifierAsync(
+    public async Task<ModelIf.Search.ISearchPropertyQualifier> AddPropertyQualifierAsync(
         int comparingConditionDefinitionEndId,
-        IdentifiableObject propertyQualifierIdentifier,
+        IIdentifiableObject propertyQualifierIdentifier,
         CancellationToken cancellationToken = default)
     {
         return await Run(() =>
@@ -397,7 +405,7 @@ public class LinkDefinitionRepository : Repository<Api.Data.Classification.Link>
             }
 
             var propertyQualifier = Session.Objects.Get<IPropertyQualifier>(
-                CreateIdentifier(propertyQualifierIdentifier.ObjectId, propertyQualifierIdentifier.TypeId));
+                CreateIdentifier(propertyQualifierIdentifier.ObjectId, (int)propertyQualifierIdentifier.TypeId));
 
             if (propertyQualifier == null)
             {
@@ -421,18 +429,23 @@ public class LinkDefinitionRepository : Repository<Api.Data.Classification.Link>
             // Mapping happens after the transaction, from the looked-up qualifier rather than from
             // the end. The two type checks below are independent, so a qualifier implementing both
             // interfaces gets both parts filled.
-            var mappedPropertyQualifier = Map<IPropertyQualifier, PropertyQualifier>(propertyQualifier);
+            var mappedPropertyQualifier = new WebModels.Search.SearchPropertyQualifier
+            {
+                ObjectId = propertyQualifier.ObjectId,
+                TypeId = (Web.Api.Data.Interfaces.Enums.IdentifiableObjectType)(int)propertyQualifier.ObjectType,
+                Id = (propertyQualifier as IAbleToHaveId)?.Id.ToString()
+            };
 
             if (propertyQualifier is IPropertyDefinition propertyDefinition)
             {
                 mappedPropertyQualifier.PropertyDefinition =
-                    Map<IPropertyDefinition, PropertyDefinition>(propertyDefinition);
+                    AutoMappingProfile.ToPropertyDefinition(propertyDefinition);
             }
 
             if (propertyQualifier is IConceptPropertySource conceptPropertySource)
             {
                 mappedPropertyQualifier.ConceptPropertySource =
-                    Map<IConceptPropertySource, ConceptPropertySource>(conceptPropertySource);
+                    Map<IConceptPropertySource, WebModels.Properties.ConceptPropertySource>(conceptPropertySource);
             }
             
             return mappedPropertyQualifier;
@@ -442,7 +455,7 @@ public class LinkDefinitionRepository : Repository<Api.Data.Classification.Link>
     /// <inheritdoc />
     public async Task RemovePropertyQualifierAsync(
         int comparingConditionDefinitionEndId,
-        IdentifiableObject propertyQualifierIdentifier,
+        IIdentifiableObject propertyQualifierIdentifier,
         CancellationToken cancellationToken = default)
     {
         await Run(() =>
@@ -456,7 +469,7 @@ public class LinkDefinitionRepository : Repository<Api.Data.Classification.Link>
             }
 
             var propertyQualifier = Session.Objects.Get<IPropertyQualifier>(
-                CreateIdentifier(propertyQualifierIdentifier.ObjectId, propertyQualifierIdentifier.TypeId));
+                CreateIdentifier(propertyQualifierIdentifier.ObjectId, (int)propertyQualifierIdentifier.TypeId));
 
             if (propertyQualifier == null)
             {
@@ -483,36 +496,39 @@ public class LinkDefinitionRepository : Repository<Api.Data.Classification.Link>
     }
 
     /// <inheritdoc />
-    public async Task<List<CompareOperationMetadata>> GetCompareOperationsMetadataAsync(
-        int comparingConditionDefinitionId,
+    public async Task<List<ModelIf.Metadata.ICompareOperationMetadata>> GetCompareOperationsMetadataAsync(
+        IIdentifierRequest request,
         CancellationToken cancellationToken = default)
     {
         return await Run(() =>
         {
             var comparingConditionDefinition = Session.Objects.Get<IComparingConditionDefinition>(
-                CreateIdentifier(comparingConditionDefinitionId, IdentifiableObjectType.ComparingConditionDefinition));
+                CreateIdentifier(request.ObjectId, IdentifiableObjectType.ComparingConditionDefinition));
 
             if (comparingConditionDefinition == null)
             {
                 throw Exceptions.DataNotFoundException.ComparingConditionDefinition();
             }
             
-            var compareOperationsMetadata = new List<CompareOperationMetadata>();
+            var compareOperationsMetadata = new List<ModelIf.Metadata.ICompareOperationMetadata>();
 
             // The operations come from the condition's metadata, not from its current settings.
             // The list is the same whichever operation the condition has chosen.
             foreach (var compareOperation in comparingConditionDefinition.Metadata.CompareOperationsMetadata)
             {
-                var mappedCompareOperationMetadata = Map<ICompareOperationMetadata, CompareOperationMetadata>(compareOperation);
+                var mappedCompareOperationMetadata = new CompareOperationModel
+                {
+                    Operation = compareOperation.Operation, IsNullValue = compareOperation.IsNullValue, DisplayName = compareOperation.DisplayName
+                };
 
                 // The option list is set to a new list, so it holds only the options added by the
                 // loop below, in the order the metadata gives them.
-                mappedCompareOperationMetadata.CompareOptionsMetadata = new List<CompareOptionMetadata>();
+                mappedCompareOperationMetadata.CompareOptionsMetadata = new List<ModelIf.Metadata.ICompareOptionMetadata>();
                 
                 foreach (var compareOption in compareOperation.CompareOptionsMetadata)
                 {
                     var mappedCompareOptionMetadata =
-                        Map<ICompareOptionMetadata, CompareOptionMetadata>(compareOption);
+                        new CompareOptionModel { Option = compareOption.Option, DisplayName = compareOption.DisplayName };
                     
                     mappedCompareOperationMetadata.CompareOptionsMetadata.Add(mappedCompareOptionMetadata);
                 }
@@ -526,13 +542,13 @@ public class LinkDefinitionRepository : Repository<Api.Data.Classification.Link>
 
     /// <inheritdoc />
     public async Task RemoveComparingConditionDefinitionAsync(
-        int comparingConditionDefinitionId,
+        IIdentifierRequest request,
         CancellationToken cancellationToken = default)
     {
         await Run(() =>
         {
             var comparingConditionDefinition = Session.Objects.Get<IComparingConditionDefinition>(
-                CreateIdentifier(comparingConditionDefinitionId, IdentifiableObjectType.ComparingConditionDefinition));
+                CreateIdentifier(request.ObjectId, IdentifiableObjectType.ComparingConditionDefinition));
 
             if (comparingConditionDefinition == null)
             {
@@ -543,5 +559,75 @@ public class LinkDefinitionRepository : Repository<Api.Data.Classification.Link>
             // transactional.
             Repository.Transaction(Session, () => comparingConditionDefinition.Delete());
         }, cancellationToken);
+    }
+
+    /// <inheritdoc />
+    public Task<ModelIf.Links.ILinkDefinition> GetByIdAsync(IGetByIdRequest request, CancellationToken cancellationToken = default)
+        => Run(() => (ModelIf.Links.ILinkDefinition)Map<ILinkDefinition, WebModels.Links.LinkDefinition>(
+            Session.Objects.Get<ILinkDefinition>(CreateIdentifier(request.ObjectId, IdentifiableObjectType.LinkDefinition))
+            ?? throw Exceptions.DataNotFoundException.LinkDefinition()), cancellationToken);
+
+    /// <inheritdoc />
+    public Task<ModelIf.Links.ILinkDefinition> GetByAbsoluteCodeAsync(IGetByAbsoluteCodeRequest request, CancellationToken cancellationToken)
+        => Run(() => (ModelIf.Links.ILinkDefinition)Map<ILinkDefinition, WebModels.Links.LinkDefinition>(
+            Session.Objects.Get<ILinkDefinition>(request.AbsoluteCode) ?? throw Exceptions.DataNotFoundException.LinkDefinition()), cancellationToken);
+
+    /// <inheritdoc />
+    public Task<bool> CheckElementExistInScopeAsync(ICheckElementExistInScopeRequest request, CancellationToken cancellationToken)
+        => Run(() =>
+        {
+            var linkDefinitionEnd = Session.Objects.Get<ILinkDefinitionEnd>(
+                                        CreateIdentifier(request.LinkDefinitionEnd!.ObjectId, IdentifiableObjectType.LinkDefinitionEnd))
+                                    ?? throw Exceptions.DataNotFoundException.LinkDefinitionEnd();
+            var propertyOwner = Session.Objects.Get<IPropertyOwner>(CreateIdentifier(request.PropertyOwner!.ObjectId, (int)request.PropertyOwner.TypeId))
+                                ?? throw Exceptions.DataNotFoundException.PropertyOwner();
+            return linkDefinitionEnd.FinalScope.Contains(propertyOwner);
+        }, cancellationToken);
+
+    /// <inheritdoc />
+    public Task<List<INamedObject>> GetLinkDefinitionPathAsync(IIdentifierRequest request, CancellationToken cancellationToken = default)
+        => Run(() =>
+        {
+            var linkDefinition = Session.Objects.Get<ILinkDefinition>(CreateIdentifier(request.ObjectId, IdentifiableObjectType.LinkDefinition))
+                                 ?? throw Exceptions.DataNotFoundException.LinkDefinition();
+            // The definition's group and the groups above it, up to the catalog.
+            var group = (ILinkDefGroup)linkDefinition.OwnerBaseGroup;
+            var path = GetPath(group, Session.Objects.LinkDefCatalog, Mapper);
+            path.Add(Mapper.Map(new List<IApiObject> { group }).Single());
+            return NamedList(path);
+        }, cancellationToken);
+
+    /// <inheritdoc />
+    public Task<List<INamedObject>> GetCompabilityConditionsByCodeAsync(string code, CancellationToken cancellationToken = default)
+        => Run(() =>
+        {
+            var linkDefinition = Session.Objects.GetByCode<ILinkDefinition>(code) ?? throw Exceptions.DataNotFoundException.LinkDefinition();
+            return linkDefinition.ComparingConditionDefinitions
+                .Select(c => (INamedObject)new Plugins.Contracts.Models.Base.NamedObject
+                {
+                    ObjectId = c.ObjectId, TypeId = Web.Api.Data.Interfaces.Enums.IdentifiableObjectType.ComparingConditionDefinition, Name = c.Name
+                })
+                .ToList();
+        }, cancellationToken);
+
+    private static List<INamedObject> NamedList(IEnumerable<NamedObject> path) => path
+        .Select(p => (INamedObject)new Plugins.Contracts.Models.Base.NamedObject
+        {
+            ObjectId = p.ObjectId, TypeId = (Web.Api.Data.Interfaces.Enums.IdentifiableObjectType)(int)p.TypeId, Name = p.Name
+        })
+        .ToList();
+
+    private sealed class CompareOperationModel : ModelIf.Metadata.ICompareOperationMetadata
+    {
+        public int Operation { get; set; }
+        public bool IsNullValue { get; set; }
+        public string DisplayName { get; set; } = string.Empty;
+        public List<ModelIf.Metadata.ICompareOptionMetadata> CompareOptionsMetadata { get; set; } = new();
+    }
+
+    private sealed class CompareOptionModel : ModelIf.Metadata.ICompareOptionMetadata
+    {
+        public int Option { get; set; }
+        public string DisplayName { get; set; } = string.Empty;
     }
 }

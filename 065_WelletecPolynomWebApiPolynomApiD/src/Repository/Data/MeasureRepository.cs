@@ -4,13 +4,14 @@ using Welletec.Polynom.Web.Api.Data.Measurement.All;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 using Microsoft.Extensions.Logging;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Repository.Base;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
 
 /// <summary>
 /// Lists measurement quantities for the catalogue; reads only, so no transaction is opened.
 /// </summary>
-public class MeasureRepository(ILogger<MeasureRepository> logger, IPolynomApiMapper mapper, ISession session) : Web.Api.Data.Repository.Repository<NamedObject>(mapper, session), IMeasureRepository
+public class MeasureRepository(ILogger<MeasureRepository> logger, IPolynomApiMapper mapper, ISession session) : Repository<NamedObject>(mapper, session), IMeasureDataService
 {
     private readonly ILogger<MeasureRepository> _logger = logger;
 
@@ -25,4 +26,18 @@ public class MeasureRepository(ILogger<MeasureRepository> logger, IPolynomApiMap
                 .OrderBy(c => c.Name);
         }, cancellationToken);
     }
+
+    /// <inheritdoc />
+    async Task<string> IBaseMeasureDataService.GetAllAsync(CancellationToken cancellationToken)
+        => MeasureJson.Serialize(await GetAllAsync(cancellationToken));
+}
+
+/// <summary>
+/// All measure entities with their units as the measure service hands them out: JSON text.
+/// </summary>
+internal static class MeasureJson
+{
+    private static readonly System.Text.Json.JsonSerializerOptions Options = new(System.Text.Json.JsonSerializerDefaults.Web);
+
+    public static string Serialize(IEnumerable<AllMeasureEntity> entities) => System.Text.Json.JsonSerializer.Serialize(entities.ToList(), Options);
 }

@@ -1,3 +1,4 @@
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
 using Welletec.Polynom.Api;
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.Measurement;
@@ -5,6 +6,11 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 using Welletec.Polynom.Web.Exceptions;
 using Microsoft.Extensions.Logging;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Repository.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.MeasureUnit;
+using IWebMeasureUnit = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Measurements.IMeasureUnit;
+using WebMeasureUnit = Welletec.Polynom.Web.Api.Data.Models.Measurements.MeasureUnit;
+using WebIdentifiableObjectType = Welletec.Polynom.Web.Api.Data.Interfaces.Enums.IdentifiableObjectType;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
 
@@ -12,7 +18,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
 /// Reads, creates, updates and deletes units of measure; every change runs inside Transaction so a
 /// thrown lookup failure leaves nothing half-written.
 /// </summary>
-public class MeasureUnitRepository(ILogger<MeasureUnitRepository> logger, IPolynomApiMapper mapper, ISession session) : Web.Api.Data.Repository.Repository<NamedObject>(mapper, session), IMeasureUnitRepository
+public class MeasureUnitRepository(ILogger<MeasureUnitRepository> logger, IPolynomApiMapper mapper, ISession session) : Repository<NamedObject>(mapper, session), IMeasureUnitDataService
 {
     private readonly ILogger<MeasureUnitRepository> logger = logger;
 
@@ -45,7 +51,7 @@ public class MeasureUnitRepository(ILogger<MeasureUnitRepository> logger, IPolyn
             // A missing quantity throws the unit not-found error, not a quantity-specific one.
             var entity = Session.Objects.Get<IMeasureEntity>(ApiObjectIdentifier.Create(id, ObjectType.MeasureEntity))
                          ?? throw DataNotFoundException.MeasureUnit();
-            return entity.Units
+            return entity.GetMember<IApiReadOnlyCollection<IMeasureUnit>>("Units")
                 .Select(c => Map<IMeasureUnit, MeasureUnit>(c))
                 .OrderBy(c => c.Name);
         }, cancellationToken);
@@ -65,7 +71,7 @@ public class MeasureUnitRepository(ILogger<MeasureUnitRepository> logger, IPolyn
                 var entity = Session.Objects.Get<IMeasureEntity>(CreateIdentifier(entityId, ObjectType.MeasureEntity))
                              ?? throw DataNotFoundException.MeasureUnit();
 
-                measureUnit = entity.CreateMeasureUnit();
+                measureUnit = entity.CallMember<IMeasureUnit>("CreateMeasureUnit", string.Empty);
             });
             // Unlike the other methods, the cancellation token is not passed to Run here.
             return Map<IMeasureUnit, MeasureUnit>(measureUnit);
@@ -147,5 +153,40 @@ public class MeasureUnitRepository(ILogger<MeasureUnitRepository> logger, IPolyn
             });
             return measureUnit;
         }, cancellationToken);
+    }
+
+    private IWebMeasureUnit ToModel(MeasureUnit measureUnit) => measureUnit == null ? null : Map<MeasureUnit, WebMeasureUnit>(measureUnit);
+
+    /// <inheritdoc />
+    async Task<IWebMeasureUnit> IBaseMeasureUnitDataService.GetByIdAsync(int objectId, WebIdentifiableObjectType typeId, CancellationToken cancellationToken)
+        => ToModel(await GetByIdAsync(objectId, cancellationToken));
+
+    /// <inheritdoc />
+    async Task<IWebMeasureUnit> IBaseMeasureUnitDataService.GetByCodeAsync(string code, CancellationToken cancellationToken)
+        => ToModel(await GetByCodeAsync(code, cancellationToken));
+
+    /// <inheritdoc />
+    async Task<List<IWebMeasureUnit>> IBaseMeasureUnitDataService.GetUnitsByEntityIdAsync(int id, CancellationToken cancellationToken)
+        => (await GetUnitsByEntityIdAsync(id, cancellationToken)).Select(ToModel).ToList();
+
+    /// <inheritdoc />
+    async Task<IWebMeasureUnit?> IMeasureUnitDataService.CreateAsync(int entityId, CancellationToken cancellationToken)
+        => ToModel(await CreateAsync(entityId, cancellationToken));
+
+    /// <inheritdoc />
+    public async Task<IWebMeasureUnit> UpdateAsync(IUpdateMeasureUnitRequest request, CancellationToken cancellationToken = default)
+    {
+        // Only the fields the request carries are changed (see the overload above).
+        return ToModel(await UpdateAsync(request.ObjectId,
+            request.Name.HasValue ? request.Name.Value : null,
+            request.Code.HasValue ? request.Code.Value : null,
+            request.Designation.HasValue ? request.Designation.Value : null,
+            request.FromBasicFactor.HasValue ? request.FromBasicFactor.Value : null,
+            request.FromBasicOffset,
+            request.CodeOkei.HasValue ? request.CodeOkei.Value : null,
+            request.InternationalDesignationOkei.HasValue ? request.InternationalDesignationOkei.Value : null,
+            request.InternationalLiteralDesignation.HasValue ? request.InternationalLiteralDesignation.Value : null,
+            request.LiteralDesignation.HasValue ? request.LiteralDesignation.Value : null,
+            cancellationToken));
     }
 }

@@ -10,8 +10,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
 /// Repository over classifiable objects that adds no members beyond the base class and the logger.
 /// </summary>
 public class MultiCatalogedItemRepository(ILogger<MultiCatalogedItemRepository> logger, IPolynomApiMapper mapper, ISession session) :
-    Web.Api.Data.Repository.Repository<ClassifiableObject>(mapper, session),
-    IMultiCatalogedItemRepository
+    Repository<ClassifiableObject>(mapper, session)
 {
     /// <summary>
     /// Exposed so callers and derived code can log under this repository's category.

@@ -7,6 +7,11 @@ using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Localization.Resources;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Api;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using IOwnedDocument = Welletec.Polynom.Api.IOwnedDocument;
+using IWebOwnedDocument = Welletec.Polynom.Web.Api.Data.Interfaces.Models.DocumentOwners.IOwnedDocument;
+using OwnedDocument = Welletec.Polynom.Web.Api.Data.Classification.OwnedDocument;
+using Applicability = Welletec.Polynom.Api.Applicability;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
 
@@ -15,7 +20,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
 /// owner as inherited.
 /// </summary>
 public class OwnedDocumentRepository(ILogger<OwnedDocumentRepository> logger, IPolynomApiMapper mapper, ISession session) :
-    Web.Api.Data.Repository.BaseRepository<OwnedDocument>(mapper, session), IOwnedDocumentRepository
+    BaseRepository<OwnedDocument>(mapper, session), IOwnedDocumentDataService
 {
     public ILogger<OwnedDocumentRepository> Logger { get; } = logger;
 
@@ -65,7 +70,7 @@ public class OwnedDocumentRepository(ILogger<OwnedDocumentRepository> logger, IP
         return await Run(() =>
         {
             var result = new List<OwnedDocument>();
-            var elementGroup = Session.Objects.Get<IGroup>(CreateIdentifier(groupId, IdentifiableObjectType.ElementGroup));
+            var elementGroup = Session.Objects.Get<IGroup>(CreateIdentifier(groupId, IdentifiableObjectType.Group));
             if (elementGroup is null)
             {
                 throw DataNotFoundException.ElementGroup();
@@ -77,12 +82,12 @@ public class OwnedDocumentRepository(ILogger<OwnedDocumentRepository> logger, IP
                 return result;
             }
 
-            // The current user's option decides whether documents with Applicability.None are
+            // The current user's option decides whether documents with Applicability.Forbidden are
             // skipped.
             var viewApplicableOnly = Session.SecurityManager.CurrentUser.Options.ViewApplicableOnly;
             foreach (var groupOwnedDocument in elementGroup.AllDocuments)
             {
-                if (viewApplicableOnly && groupOwnedDocument.Document.Applicability == Applicability.None)
+                if (viewApplicableOnly && groupOwnedDocument.Document.Applicability == Applicability.Forbidden)
                 {
                     continue;
                 }
@@ -91,7 +96,7 @@ public class OwnedDocumentRepository(ILogger<OwnedDocumentRepository> logger, IP
                 Map(groupOwnedDocument, documentEntity);
                 // A document counts as inherited unless its owner is this exact group: both the id
                 // and the type must match, since an element may share the id.
-                documentEntity.IsInherited = documentEntity.DocumentOwner.ObjectId != groupId || documentEntity.DocumentOwner.TypeId != IdentifiableObjectType.ElementGroup;
+                documentEntity.IsInherited = documentEntity.DocumentOwner.ObjectId != groupId || documentEntity.DocumentOwner.TypeId != IdentifiableObjectType.Group;
                 result.Add(documentEntity);
             }
             return result;
@@ -117,7 +122,7 @@ public class OwnedDocumentRepository(ILogger<OwnedDocumentRepository> logger, IP
             var result = new List<OwnedDocument>();
             foreach (var groupOwnedDocument in element.AllDocuments)
             {
-                if (viewApplicableOnly && groupOwnedDocument.Document.Applicability == Applicability.None)
+                if (viewApplicableOnly && groupOwnedDocument.Document.Applicability == Applicability.Forbidden)
                 {
                     continue;
                 }
@@ -132,4 +137,19 @@ public class OwnedDocumentRepository(ILogger<OwnedDocumentRepository> logger, IP
             return result;
         }, cancellationToken);
     }
+
+    #region IOwnedDocumentDataService
+
+    private IWebOwnedDocument ToModel(OwnedDocument ownedDocument)
+        => Map<OwnedDocument, Web.Api.Data.Models.DocumentOwners.OwnedDocument>(ownedDocument);
+
+    async Task<List<IWebOwnedDocument>> IOwnedDocumentDataService.GetByElementGroupAsync(IIdentifierRequest request,
+        CancellationToken cancellationToken)
+        => (await GetByElementGroupAsync(request.ObjectId, cancellationToken)).Select(ToModel).ToList();
+
+    async Task<List<IWebOwnedDocument>> IOwnedDocumentDataService.GetByElementAsync(IIdentifierRequest request,
+        CancellationToken cancellationToken)
+        => (await GetByElementAsync(request.ObjectId, cancellationToken)).Select(ToModel).ToList();
+
+    #endregion
 }

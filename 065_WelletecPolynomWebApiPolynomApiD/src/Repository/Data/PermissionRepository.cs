@@ -17,6 +17,12 @@ using PPermissionItem = Welletec.Polynom.Web.Api.Data.Security.PermissionItem;
 using Welletec.Polynom.Web.Exceptions;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Security;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile;
+using IWebPermission = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Security.IPermission;
+using IWebPermissionItem = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Security.IPermissionItem;
+using WebIdentifiableObjectType = Welletec.Polynom.Web.Api.Data.Interfaces.Enums.IdentifiableObjectType;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 {
@@ -24,7 +30,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
     /// <summary>
     /// Репозиторий Polynom API для разрешений.
     /// </summary>
-    public class PermissionRepository : Repository<PPermission>, IPermissionRepository
+    public class PermissionRepository : Repository<PPermission>, IPermissionDataService
     {
         /// <summary>
         /// Создает новый экземпляр класса <see cref="PermissionRepository"/>
@@ -118,7 +124,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 //сначала берется вся коллекция полномочий, для каждого из них проверяются права для ролей
                 //далее в ней остаются только те полномочия, у которых одна из ролей находится в коллекции ролей пользователя
                 //итоговая коллекция маппится на коллекцию для Rest
-                IQueryable<PPermission> query = Session.SecurityManager.AllPermissions
+                IEnumerable<PPermission> query = Session.SecurityManager.AllPermissions.AsEnumerable()
                                                         .SelectMany(c => c.PermissionItems)
                                                         .Where(c => user.Roles.Contains(c.Role) && c.Value)
                                                         .Select(c => c.Permission).Distinct()
@@ -163,7 +169,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     var changedName = permission.Name;
                     if (!string.IsNullOrEmpty(description))
                     {
-                        permission.Description.Value = description;
+                        permission.Description = description;
                     }
 
                     if (!string.IsNullOrEmpty(code))
@@ -220,5 +226,44 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         /// Логгер.
         /// </summary>
         private readonly ILogger<PermissionRepository> logger;
+
+        #region IPermissionDataService
+
+        private static List<IWebPermission> ToModels(IEnumerable<PPermission> permissions)
+            => permissions.Select(PropertyModels.ToPermission).ToList();
+
+        /// <inheritdoc />
+        public async Task<IWebPermission> GetByIdAsync(IGetByIdRequest request, CancellationToken cancellationToken = default)
+            => PropertyModels.ToPermission(await GetByIdAsync(request.ObjectId, cancellationToken));
+
+        async Task<List<IWebPermission>> IPermissionDataService.GetAllAsync(CancellationToken cancellationToken)
+            => ToModels(await GetAllAsync(cancellationToken));
+
+        async Task<List<IWebPermission>> IPermissionDataService.GetByLoginAsync(CancellationToken cancellationToken)
+            => ToModels(await GetByLoginAsync(cancellationToken));
+
+        /// <inheritdoc />
+        public async Task<List<IWebPermissionItem>> GetItemsById(int permissionId, WebIdentifiableObjectType typeId, CancellationToken cancellationToken = default)
+        {
+            var permission = new Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base.IdentifiableObject { ObjectId = permissionId, TypeId = typeId };
+            return (await GetItemsById(permissionId, cancellationToken)).Select(i => PropertyModels.ToPermissionItem(i, permission)).ToList();
+        }
+
+        async Task<IWebPermission?> IPermissionDataService.CreateAsync(CancellationToken cancellationToken)
+            => PropertyModels.ToPermission(await CreateAsync(cancellationToken));
+
+        /// <inheritdoc />
+        public async Task<IWebPermission> UpdateAsync(IUpdatePermissionRequest request, CancellationToken cancellationToken = default)
+        {
+            // Items carry only their id and value; a field left out of the request keeps its stored value.
+            var items = request.PermissionItems.HasValue
+                ? request.PermissionItems.Value?.Select(i => new PPermissionItem { ObjectId = i.ObjectId, TypeId = (IdentifiableObjectType)i.TypeId, Value = i.Value }).ToList()
+                : null;
+            return PropertyModels.ToPermission(await UpdateAsync(request.ObjectId,
+                request.Name.GetValueOrDefault(null!), request.Description.GetValueOrDefault(null!), request.Code.GetValueOrDefault(null!),
+                items!, cancellationToken));
+        }
+
+        #endregion
     }
 }

@@ -7,7 +7,11 @@ using Microsoft.Extensions.Logging;
 using Welletec.Polynom.Api;
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.Classification;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties.Definition;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile;
+using PropertyDefinitionCatalog = Welletec.Polynom.Web.Api.Data.Classification.PropertyDefinitionCatalog;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
 
@@ -16,7 +20,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
     /// <summary>
     /// Репозиторий Polynom API для каталога определений свойств.
     /// </summary>
-    public class PropertyDefinitionCatalogRepository : Repository<NamedObject>, IPropertyDefinitionCatalogRepository
+    public class PropertyDefinitionCatalogRepository : Repository<NamedObject>, IPropertyDefinitionCatalogDataService
     {
         /// <summary>
         /// Логгер.
@@ -39,7 +43,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         //
 
         /// <inheritdoc cref="IPropertyDefinitionCatalogRepository.GetByUidAsync"/>
-        public async Task<PropertyDefinitionCatalog> GetByUidAsync(string uid, CancellationToken cancellationToken = default)
+        public async Task<IPropertyDefinitionCatalog?> GetByUidAsync(string uid, CancellationToken cancellationToken = default)
         {
             PropertyDefinitionCatalog result = null;
 
@@ -60,9 +64,24 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 return Map<IPropDefCatalog, PropertyDefinitionCatalog>(propertyDefinitionCatalog);
             }, cancellationToken);
 
-            return result;
+            return PropertyModels.ToCatalog(result);
         }
-        public async Task<PropertyDefinitionCatalog> GetAsync(CancellationToken cancellationToken = default)
+
+        /// <inheritdoc />
+        public async Task<IPropertyDefinitionCatalog> GetByIdAsync(IGetByIdRequest request, CancellationToken cancellationToken = default)
+        {
+            var result = await Run(() =>
+            {
+                var catalog = Session.Objects.Get<IPropDefCatalog>(CreateIdentifier(request.ObjectId, (int)request.TypeId)) ?? throw new DataNotFoundException();
+                var mappedCatalog = Map<IPropDefCatalog, PropertyDefinitionCatalog>(catalog);
+                mappedCatalog.IconCode = Mapper.MapIconCode(catalog);
+                return mappedCatalog;
+            }, cancellationToken);
+
+            return PropertyModels.ToCatalog(result);
+        }
+
+        public async Task<IPropertyDefinitionCatalog?> GetAsync(CancellationToken cancellationToken = default)
         {
             PropertyDefinitionCatalog result = null;
 
@@ -78,7 +97,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 return mappedCatalog;
             }, cancellationToken);
 
-            return result;
+            return PropertyModels.ToCatalog(result);
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Collections.Generic;
+using System.Linq;
 
 using Microsoft.Extensions.Logging;
 
@@ -9,6 +10,11 @@ using Welletec.Polynom.Api;
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.Classification;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.PropertyDefinitionGroup;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile;
+using IWebPropertyDefinitionGroup = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties.Definition.IPropertyDefinitionGroup;
+using IWebIdentifiable = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
 using Welletec.Polynom.Web.Localization.Resources;
@@ -18,7 +24,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
     /// <summary>
     /// Репозиторий Polynom API для групп определений свойств.
     /// </summary>
-    public class PropertyDefinitionGroupRepository : Repository<NamedObject>, IPropertyDefinitionGroupRepository
+    public class PropertyDefinitionGroupRepository : Repository<NamedObject>, IPropertyDefinitionGroupDataService
     {
         /// <summary>
         /// Логгер.
@@ -49,7 +55,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             {
                 // A malformed or null uid throws from Guid.Parse before any lookup.
                 Guid uidGuid = Guid.Parse(uid);
-                IPropDefGroup propertyDefinitionCatalog = Session.Objects.Get<IPropDefGroup>(uidGuid);
+                IPropDefGroup propertyDefinitionCatalog = Session.Objects.Get<IAbleToHaveId>(uidGuid) as IPropDefGroup;
 
                 if (propertyDefinitionCatalog == null)
                 {
@@ -90,7 +96,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             List<PropertyDefinitionGroup> result = null;
             result = await Run(() =>
             {
-                IPropDefGroup group = Session.Objects.Get<IPropDefGroup>(CreateIdentifier(propertyDefinitionGroupId, IdentifiableObjectType.PropertyDefinitionGroup)) ?? throw DataNotFoundException.PropertyDefinitionGroup();
+                IPropDefGroup group = Session.Objects.Get<IPropDefGroup>(CreateIdentifier(propertyDefinitionGroupId, IdentifiableObjectType.PropDefGroup)) ?? throw DataNotFoundException.PropertyDefinitionGroup();
                 List<PropertyDefinitionGroup> propertyDefinitionGroups = new List<PropertyDefinitionGroup>();
 
                 // Only the direct child groups of the given group are returned.
@@ -185,7 +191,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         /// </summary>
         private void DeletePropertyDefinitionGroup(int groupId)
         {
-            var identificator = CreateIdentifier(groupId, IdentifiableObjectType.PropertyDefinitionGroup);
+            var identificator = CreateIdentifier(groupId, IdentifiableObjectType.PropDefGroup);
             var propertyDefinitionGroup = Session.Objects.Get<IPropDefGroup>(identificator) ?? throw DataNotFoundException.PropertyDefinitionGroup();
             propertyDefinitionGroup.Delete();
         }
@@ -218,5 +224,45 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         /// Название группы по умолчанию.
         /// </summary>
         private static readonly string DefaultGroupName = "Новая группа";
+
+        #region IPropertyDefinitionGroupDataService
+
+        private static List<IWebPropertyDefinitionGroup> ToModels(List<PropertyDefinitionGroup> groups)
+            => groups.Select(g => (IWebPropertyDefinitionGroup)PropertyModels.ToGroup(g)).ToList();
+
+        /// <inheritdoc />
+        public async Task<IWebPropertyDefinitionGroup> GetByIdAsync(IGetByIdRequest request, CancellationToken cancellationToken = default)
+            => PropertyModels.ToGroup(await Run(() =>
+            {
+                var group = Session.Objects.Get<IPropDefGroup>(CreateIdentifier(request.ObjectId, (int)request.TypeId)) ?? throw DataNotFoundException.PropertyDefinitionGroup();
+                var mappedGroup = Map<IPropDefGroup, PropertyDefinitionGroup>(group);
+                mappedGroup.IconCode = Mapper.MapIconCode(group);
+                return mappedGroup;
+            }, cancellationToken));
+
+        async Task<IWebPropertyDefinitionGroup> IPropertyDefinitionGroupDataService.GetByUidAsync(string uid, CancellationToken cancellationToken)
+            => PropertyModels.ToGroup(await GetByUidAsync(uid, cancellationToken));
+
+        async Task<List<IWebPropertyDefinitionGroup>> IPropertyDefinitionGroupDataService.GetAllInCatalogAsync(CancellationToken cancellationToken)
+            => ToModels(await GetAllInCatalogAsync(cancellationToken));
+
+        async Task<List<IWebPropertyDefinitionGroup>> IPropertyDefinitionGroupDataService.GetByGroupAsync(int propertyDefinitionGroupId, CancellationToken cancellationToken)
+            => ToModels(await GetByGroupAsync(propertyDefinitionGroupId, cancellationToken));
+
+        async Task<IWebPropertyDefinitionGroup> IPropertyDefinitionGroupDataService.CreateAsync(IWebIdentifiable parentObject, string groupName, CancellationToken cancellationToken)
+            => PropertyModels.ToGroup(await CreateAsync(IdentifiableObject.Create(parentObject.ObjectId, (IdentifiableObjectType)parentObject.TypeId), groupName, cancellationToken));
+
+        /// <inheritdoc />
+        public async Task<IWebPropertyDefinitionGroup> UpdateGroupAsync(IUpdatePropertyDefinitionGroupRequest request, CancellationToken cancellationToken)
+        {
+            // A field the request leaves out keeps its stored value.
+            var group = Session.Objects.Get<IPropDefGroup>(CreateIdentifier(request.ObjectId, (int)request.TypeId)) ?? throw DataNotFoundException.PropertyDefinitionGroup();
+            return PropertyModels.ToGroup(await UpdateGroupAsync(request.ObjectId, (int)request.TypeId,
+                request.Name.HasValue ? request.Name.Value : group.Name,
+                request.Description.HasValue ? request.Description.Value : group.Description.ToPlainText(),
+                cancellationToken));
+        }
+
+        #endregion
     }
 }

@@ -13,11 +13,22 @@ using System.Threading;
 using System.Threading.Tasks;
 using Welletec.Polynom.Web.Api.Core.Interfaces;
 using IPropertyDefinitionRepository = Welletec.Polynom.Web.Api.Data.Interfaces.Repository.IPropertyDefinitionRepository;
+using System.Linq;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.PropertyDefinition;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile;
+using IWebPropertyDefinition = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties.Definition.IPropertyDefinition;
+using IWebPropertyDefinitionWithItems = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Search.IPropertyDefinitionWithItems;
+using IWebPropertyDefinitionUsage = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties.Definition.IPropertyDefinitionUsage;
+using IWebIdentifiable = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
+using WebIdentifiableObjectType = Welletec.Polynom.Web.Api.Data.Interfaces.Enums.IdentifiableObjectType;
+using WebPropertyType = Welletec.Polynom.Web.Api.Data.Interfaces.Enums.PropertyType;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 {
     /// <see cref="IPropertyDefinitionRepository"/>
-    public class PropertyDefinitionRepository : Repository<NamedObject>, IPropertyDefinitionRepository
+    public class PropertyDefinitionRepository : Repository<NamedObject>, IPropertyDefinitionDataService
     {
         private readonly IFileManagerService _fileManagerService;
 
@@ -43,7 +54,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 // Guid.Parse throws a FormatException for a uid that is not a well-formed GUID,
                 // before any lookup takes place.
                 var guid = Guid.Parse(uid);
-                var propertyDefinition = Session.Objects.Get<IPropertyDefinition>(guid)
+                var propertyDefinition = Session.Objects.Get<IAbleToHaveId>(guid) as IPropertyDefinition
                                          ?? throw new DataNotFoundException();
                 return Map<IPropertyDefinition, PropertyDefinition>(propertyDefinition);
             }, cancellationToken);
@@ -63,7 +74,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             {
                 // The numeric id is tagged with the group object type, so the identifier only
                 // resolves to groups.
-                var propertyDefinitionGroup = Session.Objects.Get<IPropDefGroup>(CreateIdentifier(propertyDefinitionGroupId, IdentifiableObjectType.PropertyDefinitionGroup))
+                var propertyDefinitionGroup = Session.Objects.Get<IPropDefGroup>(CreateIdentifier(propertyDefinitionGroupId, IdentifiableObjectType.PropDefGroup))
                                               ?? throw DataNotFoundException.PropertyDefinitionGroup();
 
                 var propertyDefinitions = new List<PropertyDefinition>();
@@ -91,7 +102,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             CancellationToken cancellationToken) =>
              await Run(() =>
              {
-                 var propertyDefinitionGroup = Session.Objects.Get<IPropDefGroup>(CreateIdentifier(groupId, IdentifiableObjectType.PropertyDefinitionGroup))
+                 var propertyDefinitionGroup = Session.Objects.Get<IPropDefGroup>(CreateIdentifier(groupId, IdentifiableObjectType.PropDefGroup))
                                                ?? throw DataNotFoundException.PropertyDefinitionGroup();
                  IPropertyDefinition propertyDefinition;
 
@@ -100,64 +111,64 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                  // rejected as a bad request, and nothing is written.
                  switch (typeId)
                  {
-                     case IdentifiableObjectType.PropertyDefinitionString:
+                     case IdentifiableObjectType.StringPropertyDefinition:
                          propertyDefinition = Transaction(Session, () => propertyDefinitionGroup.CreateStringPropertyDefinition(name, code, description));
                          break;
-                     case IdentifiableObjectType.PropertyDefinitionInteger:
+                     case IdentifiableObjectType.IntegerPropertyDefinition:
                          propertyDefinition = Transaction(Session, () => propertyDefinitionGroup.CreateIntegerPropertyDefinition(name, code, description));
                          break;
-                     case IdentifiableObjectType.PropertyDefinitionRtf:
+                     case IdentifiableObjectType.RtfPropertyDefinition:
                          propertyDefinition = Transaction(Session, () => propertyDefinitionGroup.CreateRtfPropertyDefinition(name, code, description));
                          break;
-                     case IdentifiableObjectType.PropertyDefinitionBoolean:
+                     case IdentifiableObjectType.BooleanPropertyDefinition:
                          propertyDefinition = Transaction(Session, () => propertyDefinitionGroup.CreateBooleanPropertyDefinition(name, code, description));
                          break;
-                     case IdentifiableObjectType.PropertyDefinitionDateTime:
+                     case IdentifiableObjectType.DateTimePropertyDefinition:
                          propertyDefinition = Transaction(Session, () => propertyDefinitionGroup.CreateDateTimePropertyDefinition(name, code, description));
                          break;
-                     case IdentifiableObjectType.PropertyDefinitionImage:
+                     case IdentifiableObjectType.ImagePropertyDefinition:
                          propertyDefinition = Transaction(Session, () => propertyDefinitionGroup.CreateImagePropertyDefinition(name, code, description));
                         break;
-                    case IdentifiableObjectType.PropertyDefinitionBinary:
+                    case IdentifiableObjectType.BinaryPropertyDefinition:
                         propertyDefinition = Transaction(Session, () => propertyDefinitionGroup.CreateBinaryPropertyDefinition(name, code, description));
                         break;
-                    case IdentifiableObjectType.PropertyDefinitionColor:
+                    case IdentifiableObjectType.ColorPropertyDefinition:
                          propertyDefinition = Transaction(Session, () => propertyDefinitionGroup.CreateColorPropertyDefinition(name, code, description));
                          break;
-                     case IdentifiableObjectType.PropertyDefinitionGuid:
+                     case IdentifiableObjectType.GuidPropertyDefinition:
                          propertyDefinition = Transaction(Session, () => propertyDefinitionGroup.CreateGuidPropertyDefinition(name, code, description));
                          break;
-                     case IdentifiableObjectType.PropertyDefinitionOptic:
+                     case IdentifiableObjectType.OpticPropertyDefinition:
                          propertyDefinition = Transaction(Session, () => propertyDefinitionGroup.CreateOpticPropertyDefinition(name, code, description));
                          break;
-                     case IdentifiableObjectType.PropertyDefinitionEnum:
+                     case IdentifiableObjectType.EnumPropertyDefinition:
                          propertyDefinition = Transaction(Session, () => propertyDefinitionGroup.CreateEnumPropertyDefinition(name, code, description));
                          break;
-                     case IdentifiableObjectType.PropertyDefinitionSet:
+                     case IdentifiableObjectType.SetPropertyDefinition:
                          propertyDefinition = Transaction(Session, () => propertyDefinitionGroup.CreateSetPropertyDefinition(name, code, description));
                          break;
-                     case IdentifiableObjectType.PropertyDefinitionEnumString:
+                     case IdentifiableObjectType.EnumStringPropertyDefinition:
                          propertyDefinition = Transaction(Session, () => propertyDefinitionGroup.CreateEnumStringPropertyDefinition(name, code, description));
                          break;
-                     case IdentifiableObjectType.PropertyDefinitionEnumInteger:
+                     case IdentifiableObjectType.EnumIntPropertyDefinition:
                          propertyDefinition = Transaction(Session, () => propertyDefinitionGroup.CreateEnumIntPropertyDefinition(name, code, description));
                          break;
-                     case IdentifiableObjectType.PropertyDefinitionEnumDouble:
+                     case IdentifiableObjectType.EnumDoublePropertyDefinition:
                          propertyDefinition = Transaction(Session, () => propertyDefinitionGroup.CreateEnumDoublePropertyDefinition(name, code, description));
                          break;
-                     case IdentifiableObjectType.PropertyDefinitionEnumBoolean:
+                     case IdentifiableObjectType.EnumBoolPropertyDefinition:
                          propertyDefinition = Transaction(Session, () => propertyDefinitionGroup.CreateEnumBoolPropertyDefinition(name, code, description));
                          break;
-                     case IdentifiableObjectType.PropertyDefinitionDouble:
+                     case IdentifiableObjectType.DoublePropertyDefinition:
                          // A missing measureEntityId is turned into 0, so the lookup fails and the
                          // caller gets the dimension not-found error. The double definition must
                          // have a measure entity. The lookup happens before the transaction, so
                          // nothing is created when it fails.
                          var measureEntity = Session.Objects.Get<IMeasureEntity>(CreateIdentifier(measureEntityId ?? 0, IdentifiableObjectType.MeasureEntity))
-                                             ?? throw DataNotFoundException.Dimension();
+                                             ?? throw DataNotFoundException.MeasureEntity();
                          propertyDefinition = Transaction(Session, () => propertyDefinitionGroup.CreateDoublePropertyDefinition(name, code, measureEntity, description));
                          break;
-                     case IdentifiableObjectType.PropertyDefinitionTable:
+                     case IdentifiableObjectType.TablePropertyDefinition:
                          propertyDefinition = Transaction(Session, () => propertyDefinitionGroup.CreateTablePropertyDefinition(name, code, description));
                          break;
                      default:
@@ -190,7 +201,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     // code therefore cannot be cleared to an empty value through this method.
                     if (!string.IsNullOrEmpty(description))
                     {
-                        propertyDefinition.Description.Value = description;
+                        propertyDefinition.Description = description;
                     }
 
                     if (!string.IsNullOrEmpty(name))
@@ -204,7 +215,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     }
 
                     // PropertyDataType and the definition's Type are compared through their
-                    // integer values, and the value is then cast to ObjectPropDefType. This relies
+                    // integer values, and the value is then cast to PropertyType. This relies
                     // on the same numbers standing for the same types in all three enumerations.
                     // If the requested type equals the current one, no retype is attempted.
                     if (type.HasValue && (int)type.Value != (int)propertyDefinition.Type)
@@ -213,13 +224,13 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                         // BadRequestException. Because this throws inside the transaction, the
                         // name, code and description edits made above in the same call are not
                         // committed with it.
-                        if (propertyDefinition.CanChangeType((ObjectPropDefType)type.Value))
+                        if (propertyDefinition.CanChangeType((PropertyType)type.Value))
                         {
                             // ChangeType hands back the retyped definition, so the variable is
                             // replaced here. The measure entity step below and the final mapping
                             // must work on the new object, or they would act on and report the old
                             // type.
-                            propertyDefinition = propertyDefinition.ChangeType((ObjectPropDefType)type.Value);
+                            propertyDefinition = propertyDefinition.ChangeType((PropertyType)type.Value);
                         }
                         else
                         {
@@ -502,7 +513,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 {
                     // Both lookups run inside the transaction, so a not-found error aborts it
                     // before any check is made.
-                    var propertyDefinitionGroup = Session.Objects.Get<IPropDefGroup>(CreateIdentifier(groupId, IdentifiableObjectType.PropertyDefinitionGroup))
+                    var propertyDefinitionGroup = Session.Objects.Get<IPropDefGroup>(CreateIdentifier(groupId, IdentifiableObjectType.PropDefGroup))
                                                   ?? throw DataNotFoundException.PropertyDefinitionGroup();
 
                     var apiObject = Session.Objects.Get<IApiObject>(CreateIdentifier(objectIdentifier))
@@ -530,7 +541,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             {
                 Transaction(Session, () =>
                 {
-                    var propertyDefinitionGroup = Session.Objects.Get<IPropDefGroup>(CreateIdentifier(groupId, IdentifiableObjectType.PropertyDefinitionGroup))
+                    var propertyDefinitionGroup = Session.Objects.Get<IPropDefGroup>(CreateIdentifier(groupId, IdentifiableObjectType.PropDefGroup))
                                                   ?? throw DataNotFoundException.PropertyDefinitionGroup();
 
                     var apiObject = Session.Objects.Get<IApiObject>(CreateIdentifier(objectIdentifier))
@@ -580,5 +591,152 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 
                 return propertyDefinitionUsage;
             }, cancellationToken);
-    }
+    
+        #region IPropertyDefinitionDataService
+
+        private static IdentifiableObject ToIdentifier(IWebIdentifiable identifier)
+            => IdentifiableObject.Create(identifier.ObjectId, (IdentifiableObjectType)identifier.TypeId);
+
+        /// <summary>
+        /// The definition with the items of its kind, read from the API object (the older map leaves the kind and the items out).
+        /// </summary>
+        private IWebPropertyDefinitionWithItems ToModel(IPropertyDefinition propertyDefinition)
+        {
+            var definition = Map<IPropertyDefinition, PropertyDefinitionWithItems>(propertyDefinition);
+            definition.DataType = (PropertyDataType)(int)propertyDefinition.Type;
+            switch (propertyDefinition)
+            {
+                case IEnumPropertyDefinition e:
+                    definition.EnumItems = e.Items.Select(i => Mapper.Map<IEnumPropertyDefinitionItem, EnumPropertyDefinitionItem>(i)).ToList();
+                    break;
+                case IEnumStringPropertyDefinition e:
+                    definition.EnumStringItems = e.Items.Select(i => Mapper.Map<IEnumStringItem, EnumStringItem>(i)).ToList();
+                    break;
+                case IEnumBoolPropertyDefinition e:
+                    definition.EnumBoolItems = e.Items.Select(i => Mapper.Map<IEnumBoolItem, EnumBoolItem>(i)).ToList();
+                    break;
+                case IEnumIntPropertyDefinition e:
+                    definition.EnumIntItems = e.Items.Select(i => Mapper.Map<IEnumIntItem, EnumIntItem>(i)).ToList();
+                    break;
+                case IEnumDoublePropertyDefinition e:
+                    definition.EnumDoubleItems = e.Items.Select(i => Mapper.Map<IEnumDoubleItem, EnumDoubleItem>(i)).ToList();
+                    break;
+                case ISetPropertyDefinition e:
+                    definition.SetItems = e.Items.Select(i => Mapper.Map<ISetPropertyDefinitionItem, SetPropertyDefinitionItem>(i)).ToList();
+                    break;
+            }
+
+            var result = PropertyModels.ToDefinitionWithItems(definition);
+            if (propertyDefinition.OwnerBaseGroup is IApiObject group)
+            {
+                result.OwnerGroup = new Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base.IdentifiableObject
+                {
+                    ObjectId = group.ObjectId, TypeId = (WebIdentifiableObjectType)(int)group.ObjectType
+                };
+                result.OwnerBaseGroup = result.OwnerGroup;
+            }
+            return result;
+        }
+
+        private Task<IWebPropertyDefinitionWithItems> ToModelAsync(IdentifiableObject identifier, CancellationToken cancellationToken)
+            => Run(() => ToModel(Session.Objects.Get<IPropertyDefinition>(CreateIdentifier(identifier)) ?? throw DataNotFoundException.PropertyDefinition()), cancellationToken);
+
+        /// <inheritdoc />
+        public async Task<IWebPropertyDefinitionWithItems> GetByIdAsync(IGetByIdRequest request, CancellationToken cancellationToken = default)
+            => await ToModelAsync(ToIdentifier(request), cancellationToken);
+
+        async Task<IWebPropertyDefinitionWithItems?> IPropertyDefinitionDataService.GetByUidAsync(string uid, CancellationToken cancellationToken)
+            => await ToModelAsync(await GetByUidAsync(uid, cancellationToken), cancellationToken);
+
+        async Task<IWebPropertyDefinitionWithItems?> IPropertyDefinitionDataService.GetByCodeAsync(string code, CancellationToken cancellationToken)
+            => await ToModelAsync(await GetByCodeAsync(code, cancellationToken), cancellationToken);
+
+        async Task<List<IWebPropertyDefinition>> IPropertyDefinitionDataService.GetByGroupAsync(int propertyDefinitionGroupId, CancellationToken cancellationToken)
+        {
+            var definitions = new List<IWebPropertyDefinition>();
+            foreach (var definition in await GetByGroupAsync(propertyDefinitionGroupId, cancellationToken))
+            {
+                definitions.Add(await ToModelAsync(definition, cancellationToken));
+            }
+            return definitions;
+        }
+
+        async Task<IWebPropertyDefinition?> IPropertyDefinitionDataService.CreateAsync(int groupId, WebIdentifiableObjectType typeId, string name, string description,
+            string code, int? measureEntityId, CancellationToken cancellationToken)
+            => await ToModelAsync(await CreateAsync(groupId, (IdentifiableObjectType)typeId, name, description, code, measureEntityId, cancellationToken), cancellationToken);
+
+        async Task<IWebPropertyDefinition?> IPropertyDefinitionDataService.UpdateAsync(int objectId, WebIdentifiableObjectType typeId, WebPropertyType? type, string name,
+            string description, string code, int? measureEntityId, CancellationToken cancellationToken)
+            => await ToModelAsync(await UpdateAsync(objectId, (IdentifiableObjectType)typeId,
+                type is null or WebPropertyType.Undefined ? null : (PropertyDataType)(int)type.Value, name, description, code, measureEntityId, cancellationToken), cancellationToken);
+
+        Task IPropertyDefinitionDataService.DeleteAsync(IWebIdentifiable propertyDefinitionId, CancellationToken cancellationToken)
+            => DeleteAsync(ToIdentifier(propertyDefinitionId), cancellationToken);
+
+        Task IPropertyDefinitionDataService.AddItemAsync(IWebIdentifiable identifier, string? stringValue, int? integerValue, double? doubleValue, bool? boolValue,
+            string? description, CancellationToken cancellationToken)
+            => AddItemAsync(ToIdentifier(identifier), stringValue, integerValue, doubleValue, boolValue, description, cancellationToken);
+
+        Task IPropertyDefinitionDataService.RemoveItemAsync(IWebIdentifiable identifier, string? stringValue, int? integerValue, double? doubleValue, bool? boolValue,
+            CancellationToken cancellationToken)
+            => RemoveItemAsync(ToIdentifier(identifier), stringValue, integerValue, doubleValue, boolValue, cancellationToken);
+
+        Task IPropertyDefinitionDataService.AddColumnAsync(IWebIdentifiable identifier, IWebIdentifiable columnIdentifier, CancellationToken cancellationToken)
+            => AddColumnAsync(ToIdentifier(identifier), ToIdentifier(columnIdentifier), cancellationToken);
+
+        Task IPropertyDefinitionDataService.RemoveColumnAsync(IWebIdentifiable identifier, IWebIdentifiable columnIdentifier, CancellationToken cancellationToken)
+            => RemoveColumnAsync(ToIdentifier(identifier), ToIdentifier(columnIdentifier), cancellationToken);
+
+        /// <inheritdoc />
+        public Task UpdateColumnAsync(IUpdateColumnRequest request, CancellationToken cancellationToken)
+        {
+            static bool? Value(Welletec.Polynom.Web.Api.Data.Optional<bool> option) => option.HasValue ? option.Value : null;
+
+            return UpdateColumnAsync(ToIdentifier(request.Identifier), ToIdentifier(request.ColumnIdentifier),
+                request.NameInTable.GetValueOrDefault(null!), request.Values.HasValue ? PropertyModels.ToOldValues(request.Values.Value) : null,
+                Value(request.IsDefaultIfEmpty), Value(request.IsMandatory), Value(request.IsUnique), Value(request.IsUniqueInTable),
+                Value(request.IsDynamic), Value(request.IsIndexable), Value(request.IsHidden), Value(request.IsReadOnly), cancellationToken);
+        }
+
+        Task<bool> IPropertyDefinitionDataService.CanMoveToGroupAsync(IWebIdentifiable objectIdentifier, int groupId, CancellationToken cancellationToken)
+            => CanMoveToGroupAsync(ToIdentifier(objectIdentifier), groupId, cancellationToken);
+
+        Task IPropertyDefinitionDataService.MoveToGroupAsync(IWebIdentifiable objectIdentifier, int groupId, CancellationToken cancellationToken)
+            => MoveToGroupAsync(ToIdentifier(objectIdentifier), groupId, cancellationToken);
+
+        async Task<IWebPropertyDefinitionUsage> IPropertyDefinitionDataService.GetPropertyDefinitionUsageAsync(int objectId, WebIdentifiableObjectType typeId, CancellationToken cancellationToken)
+        {
+            var usage = await GetPropertyDefinitionUsageAsync(objectId, (int)typeId, cancellationToken);
+            return new Welletec.Polynom.Web.Api.Data.Models.Properties.Definition.PropertyDefinitionUsage
+            {
+                HasValues = usage.HasValues,
+                Contracts = usage.Contracts.Select(c =>
+                {
+                    var contract = PropertyModels.Fill(new Welletec.Polynom.Web.Api.Data.Models.Properties.Contract(), c);
+                    contract.Code = c.Code;
+                    contract.AbsoluteCode = c.AbsoluteCode;
+                    contract.Description = c.Description;
+                    return (Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties.IContract)contract;
+                }).ToList()
+            };
+        }
+
+        /// <inheritdoc />
+        public Task<IWebPropertyDefinition?> GetByAbsoluteCodeAsync(IGetByAbsoluteCodeRequest request, CancellationToken cancellationToken)
+            => Run<IWebPropertyDefinition?>(() => ToModel(Session.Objects.AllPropertyDefinitions.FirstOrDefault(d => d.AbsoluteCode == request.AbsoluteCode) ?? throw DataNotFoundException.PropertyDefinition()), cancellationToken);
+
+        /// <inheritdoc />
+        public Task<IWebPropertyDefinitionWithItems?> GetByNameAsync(IGetByNameRequest request, CancellationToken cancellationToken)
+            => Run<IWebPropertyDefinitionWithItems?>(() =>
+            {
+                // A strict search takes the whole name; otherwise the first definition whose name holds the text.
+                var propertyDefinition = Session.Objects.AllPropertyDefinitions.FirstOrDefault(d => request.UseStrictMatchSearch
+                                             ? string.Equals(d.Name, request.Name, StringComparison.InvariantCultureIgnoreCase)
+                                             : (d.Name ?? string.Empty).Contains(request.Name ?? string.Empty, StringComparison.InvariantCultureIgnoreCase))
+                                         ?? throw DataNotFoundException.PropertyDefinition();
+                return ToModel(propertyDefinition);
+            }, cancellationToken);
+
+        #endregion
+}
 }

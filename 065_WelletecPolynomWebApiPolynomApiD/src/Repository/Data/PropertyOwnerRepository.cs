@@ -2,7 +2,15 @@ using Welletec.Polynom.Api;
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.ValueData;
 using Welletec.Polynom.Common.Extensions;
-using Welletec.Polynom.Web.Api.Core.Common;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.PropertyOwner;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Responses.PropertyOwner;
+using IPropertyOwnerResponse = Welletec.Polynom.Web.Api.Data.Interfaces.Models.PropertyOwners.IPropertyOwnerResponse;
+using PropertyOwnerResponse = Welletec.Polynom.Web.Api.Data.Responses.PropertyOwnerResponse;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.PropertyOwners.Container;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Services;
+using IWebIdentifiable = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
 using Welletec.Polynom.Web.Api.Data.Classification;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 using Welletec.Polynom.Web.Api.Data.PropertyContainer;
@@ -16,7 +24,7 @@ using Welletec.Polynom.Web.Api.Core.Interfaces;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
 
-public class PropertyOwnerRepository : Repository<Property>, IPropertyOwnerRepository
+public class PropertyOwnerRepository : Repository<Property>, IPropertyOwnerDataService
 {
     #region Fields
 
@@ -27,9 +35,9 @@ public class PropertyOwnerRepository : Repository<Property>, IPropertyOwnerRepos
     #region Properties
 
     public ILogger<PropertyOwnerRepository> Logger { get; }
-    public IPropertyRepository PropertyRepository { get; }
+    public PropertyRepository PropertyRepository { get; }
 
-    public IRecentItemRepository RecentItemRepository { get; }
+    public IRecentItemDataService RecentItemRepository { get; }
 
     #endregion
 
@@ -38,13 +46,13 @@ public class PropertyOwnerRepository : Repository<Property>, IPropertyOwnerRepos
     public PropertyOwnerRepository(ILogger<PropertyOwnerRepository> logger,
                                    IPolynomApiMapper mapper,
                                    ISession session,
-                                   IPropertyRepository propertyRepository,
-                                   IRecentItemRepository recentItemRepository,
+                                   IPropertyDataService propertyRepository,
+                                   IRecentItemDataService recentItemRepository,
                                    IFileManagerService fileManagerService)
         : base(mapper, session)
     {
         Logger = logger;
-        PropertyRepository = propertyRepository;
+        PropertyRepository = (PropertyRepository)propertyRepository;
         _fileManagerService = fileManagerService;
         RecentItemRepository = recentItemRepository;
     }
@@ -134,7 +142,7 @@ public class PropertyOwnerRepository : Repository<Property>, IPropertyOwnerRepos
 
             if (obj is IMultiCatalogedItem multiCatalogedItem)
             {
-                return Mapper.Map(multiCatalogedItem.GroupPropertyOwner, CreateIdentifier(propertyDefinition));
+                return Mapper.Map((IPropertyOwner)multiCatalogedItem.GroupPropertyOwner, CreateIdentifier(propertyDefinition));
             }
 
             return Mapper.Map(obj, CreateIdentifier(propertyDefinition));
@@ -211,16 +219,16 @@ public class PropertyOwnerRepository : Repository<Property>, IPropertyOwnerRepos
         ValidateGroupApplicability(values, properties, propertyOwnerObj);
 
         // Every value assignment and the recent-item entry commit together, or none of them do.
-        using var transaction = Session.Objects.StartTransaction();
+        var transaction = Session.Objects.StartTransaction();
 
         try
         {
             foreach (var item in properties)
             {
-                await PropertyRepository.AssignPropertyValue(values, propertyOwner, item.Definition!, item.Value, item.Contract, asrtIgnoreExecutionLimit: true);
+                await PropertyRepository.AssignPropertyValue(values, propertyOwner, item.Definition!, item.Value, item.Contract, true);
             }
 
-            await RecentItemRepository.AddRecentItem(propertyOwner, cancellationToken);
+            await RecentItemRepository.AddRecentItem(PropertyModels.ToId(propertyOwner)!, cancellationToken);
 
             transaction.Commit();
         }
@@ -256,7 +264,7 @@ public class PropertyOwnerRepository : Repository<Property>, IPropertyOwnerRepos
                 continue;
             }
 
-            await _fileManagerService.SetDownloadPropertyNameAsync(property!, name, cancellationToken);
+            await ((FileManagerService)_fileManagerService).SetDownloadPropertyNameAsync(property!, name, cancellationToken);
         }
     }
 
@@ -276,7 +284,7 @@ public class PropertyOwnerRepository : Repository<Property>, IPropertyOwnerRepos
                 // to preview.
                 var definition = ((ISinglePropertyValueOwner)linkProperty.ContractPropertySource).GetPropertyDefinition();
 
-                linkedElementPropertyDefinition = IdentifiableObject.Create(definition.ObjectId, definition.ObjectType);
+                linkedElementPropertyDefinition = IdentifiableObject.Create(definition.ObjectId, (IdentifiableObjectType)definition.ObjectType);
             }, cancellationToken);
         }, cancellationToken);
 
@@ -297,7 +305,7 @@ public class PropertyOwnerRepository : Repository<Property>, IPropertyOwnerRepos
                     PropertyRepository.AssignLinkedPropertyValue(property.LinkedProperty, propertyOwner, property.Definition!, property.Contract);
                 }
 
-                RecentItemRepository.AddRecentItem(propertyOwner, cancellationToken);
+                RecentItemRepository.AddRecentItem(PropertyModels.ToId(propertyOwner)!, cancellationToken);
 
             }, cancellationToken);
         }, cancellationToken);
@@ -316,7 +324,7 @@ public class PropertyOwnerRepository : Repository<Property>, IPropertyOwnerRepos
 
                 var owner = Session.Objects.Get<IPropertyOwner>(CreateIdentifier(propertyOwner));
 
-                RecentItemRepository.AddRecentItem(propertyOwner, cancellationToken);
+                RecentItemRepository.AddRecentItem(PropertyModels.ToId(propertyOwner)!, cancellationToken);
                 // Evaluate runs after every formula in the list is assigned, so formulas that
                 // refer to one another all see the new values.
                 owner.Evaluate();
@@ -406,8 +414,8 @@ public class PropertyOwnerRepository : Repository<Property>, IPropertyOwnerRepos
             return;
         }
 
-        var applicableDefinition = Session.Objects.GetKnownPropertyDefinition(KnownPropertyDefinitionKind.Applicable);
-        var applicabilityMethodConcept = Session.Objects.GetKnownConcept(KnownConceptKind.ApplicabilityMethod);
+        var applicableDefinition = Session.Objects.GetKnownPropertyDefinition(KnownPropertyDefinitionKind.Applicability);
+        var applicabilityMethodConcept = Session.Objects.GetKnownConcept(KnownConceptKind.Applicability);
 
         foreach (var propertyValueItem in properties)
         {
@@ -457,10 +465,8 @@ public class PropertyOwnerRepository : Repository<Property>, IPropertyOwnerRepos
 
             switch (propertyOwnerIdentifier.TypeId)
             {
-                case IdentifiableObjectType.DevelopmentItem:
+                case IdentifiableObjectType.Element:
                 case IdentifiableObjectType.Group:
-                case IdentifiableObjectType.Material:
-                case IdentifiableObjectType.ProductionItem:
                 {
                     var owner = Session.Objects.Get<IPropertyOwner>(CreateIdentifier(propertyOwnerIdentifier.ObjectId, propertyOwnerIdentifier.TypeId));
 
@@ -472,7 +478,7 @@ public class PropertyOwnerRepository : Repository<Property>, IPropertyOwnerRepos
                     image = owner.TileImage;
                     break;
                 }
-                case IdentifiableObjectType.IdentifierElementCatalogItem:
+                case IdentifiableObjectType.MultiCatalogedItem:
                 {
                     var elem = Session.Objects.Get<IMultiCatalogedItem>(CreateIdentifier(propertyOwnerIdentifier.ObjectId, propertyOwnerIdentifier.TypeId));
 
@@ -524,15 +530,273 @@ public class PropertyOwnerRepository : Repository<Property>, IPropertyOwnerRepos
         // The Full option includes properties that the plain Properties collection may leave out.
         // Definitions are compared by reference, which relies on the session returning the same
         // instance.
-        var property = objPropertyOwner.GetProperties(PropertyCollectionOptions.Full).FirstOrDefault(x => x.Definition == sourcePropertyDefinition);
+        var property = objPropertyOwner.GetProperties(PropertyCollectionOptions.Default | PropertyCollectionOptions.DynamicProperties).FirstOrDefault(x => x.Definition == sourcePropertyDefinition);
 
         if (property is null)
         {
             throw DataNotFoundException.Property();
         }
 
-        return await _fileManagerService.GetDownloadPropertyNameAsync(property, cancellationToken);
+        return await ((FileManagerService)_fileManagerService).GetDownloadPropertyNameAsync(property, cancellationToken);
     }
+
+    #endregion
+
+    #region IPropertyOwnerDataService
+
+    private static IdentifiableObject ToIdentifier(IWebIdentifiable? identifier) => PropertyModels.ToOldId(identifier) ?? new IdentifiableObject();
+
+    private static PropertyOwnerResponse ToResponse(PropertyOwnerContainer container) => PropertyModels.ToResponse(container);
+
+    /// <inheritdoc />
+    public async Task<IPropertyOwnerResponse> GetByIdAsync(IGetByIdRequest request, CancellationToken cancellationToken = default)
+        => ToResponse(await GetPropertiesAsync(ToIdentifier(request), cancellationToken));
+
+    /// <inheritdoc />
+    public async Task<IPropertyOwnerResponse> GetByUidAsync(IGetByUidRequest request, CancellationToken cancellationToken = default)
+        => ToResponse(await GetByUidAsync(request.Id, cancellationToken));
+
+    async Task<IPropertyOwnerResponse> IPropertyOwnerDataService.GetByLocationAsync(string location, CancellationToken cancellationToken)
+        => ToResponse(await GetByLocationAsync(location, cancellationToken));
+
+    /// <inheritdoc />
+    public async Task<IPropertyResponse> GetPropertyAsync(IGetPropertyRequest request, CancellationToken cancellationToken = default)
+        => PropertyModels.Fill(new PropertyResponse(), await GetPropertyAsync(ToIdentifier(request.Owner), ToIdentifier(request.Definition), cancellationToken));
+
+    /// <inheritdoc />
+    public async Task<IPropertyOwnerResponse> GetPropertiesAsync(IGetPropertiesRequest request, CancellationToken cancellationToken = default)
+        => ToResponse(await GetPropertiesAsync(ToIdentifier(request.Owner), cancellationToken));
+
+    /// <inheritdoc />
+    public async Task<IGetPropertiesByGroupResponse> GetByGroupAsync(IGetPropertiesByGroupRequest request, CancellationToken cancellationToken = default)
+    {
+        var page = await GetPageElementsAsync(request.ParentGroup.ObjectId, request.PageNumber, request.PageSize, cancellationToken);
+
+        // The owners of the page share one set of contracts, values and definitions.
+        var merged = new PropertyOwnerContainer();
+        foreach (var container in page.Items ?? [])
+        {
+            merged.Items.AddRange(container.Items);
+            merged.Contracts.AddRange(container.Contracts.Where(c => merged.Contracts.All(m => !m.Identifier.Equals(c.Identifier))));
+            foreach (var value in AllOf<PropertyValueData>(container.Values))
+                merged.Values.Add(value);
+            foreach (var definition in AllOf<Welletec.Polynom.Web.Api.Data.Definition.PropertyDefinition>(container.Definitions))
+                merged.Definitions.Add(definition);
+            foreach (var entity in container.MeasureEntities.Entities)
+                merged.MeasureEntities.Add(entity);
+            merged.MeasureUnits.Units.AddRange(container.MeasureUnits.Units.Where(u => merged.MeasureUnits.Units.All(m => !m.Identifier.Equals(u.Identifier))));
+        }
+
+        var response = ToResponse(merged);
+        return new GetPropertiesByGroupResponse
+        {
+            Items = merged.Items.Select(PropertyModels.ToOwnerRef).ToList(),
+            AllContracts = response.AllContracts,
+            Values = response.Values,
+            Definitions = response.Definitions,
+            MeasureEntities = response.MeasureEntities,
+            MeasureUnits = response.MeasureUnits,
+            PageNumber = page.PageNumber,
+            PageSize = page.PageSize,
+            TotalCount = page.TotalCount,
+            TotalPages = page.TotalPages
+        };
+    }
+
+    private static IEnumerable<T> AllOf<T>(object source)
+        => source.GetType().GetProperties()
+            .Where(p => typeof(IEnumerable<T>).IsAssignableFrom(p.PropertyType))
+            .SelectMany(p => (IEnumerable<T>?)p.GetValue(source) ?? []);
+
+    /// <inheritdoc />
+    public async Task Realizes(IRealizesRequest request, CancellationToken cancellationToken)
+        => await AddManyOwnConceptsAsync(request.Owner,
+            request.Concepts.Where(c => c.Identifier.HasValue).Select(c => c.Identifier.Value), cancellationToken);
+
+    /// <inheritdoc />
+    public async Task<IPropertyValueContainer> GetLinkedPropertyPreviewAsync(IGetLinkedPropertyRequest request, CancellationToken cancellationToken = default)
+        => ToResponse(await GetLinkedPropertyPreviewAsync(ToIdentifier(request.Owner), ToIdentifier(request.LinkedElement), ToIdentifier(request.Definition), cancellationToken));
+
+    /// <inheritdoc />
+    public async Task<string> GetTileImage(IIdentifierRequest request, CancellationToken cancellationToken = default)
+        => (await GetTileImage(ToIdentifier(request), cancellationToken))!;
+
+    /// <inheritdoc />
+    public async Task<string> GetBinaryContentFileNameAsync(IGetPropertyRequest request, CancellationToken cancellationToken = default)
+        => (await GetBinaryContentFileNameAsync(ToIdentifier(request.Owner), ToIdentifier(request.Definition), cancellationToken))!;
+
+    /// <inheritdoc />
+    public Task ReevaluateGroupFormulasAsync(IIdentifierRequest request, CancellationToken cancellationToken = default)
+        => ReevaluateGroupFormulasAsync(ToIdentifier(request), cancellationToken);
+
+    /// <inheritdoc />
+    public async Task<IPropertyOwnerResponse> ReevaluateElementFormulasAsync(IIdentifierRequest request, CancellationToken cancellationToken = default)
+        => ToResponse(await ReevaluateElementFormulasAsync(ToIdentifier(request), cancellationToken));
+
+    /// <summary>
+    /// The table value of the owner's property of the given definition.
+    /// </summary>
+    private ITablePropertyValue GetTableValue(IWebIdentifiable owner, IWebIdentifiable definition)
+    {
+        var propertyOwner = Session.Objects.Get<IPropertyOwner>(CreateIdentifier(ToIdentifier(owner))) ?? throw DataNotFoundException.PropertyOwner();
+        var propertyDefinition = Session.Objects.Get<IPropertyDefinition>(CreateIdentifier(ToIdentifier(definition))) ?? throw DataNotFoundException.PropertyDefinition();
+        var property = propertyOwner.Properties.FirstOrDefault(p => p.Definition == propertyDefinition) ?? throw DataNotFoundException.Property();
+        return property.Value as ITablePropertyValue ?? throw BadRequestException.IncorrectPropertyDefinitionType();
+    }
+
+    /// <inheritdoc />
+    public Task AddTableRowAsync(IAddTablePropertyRowRequest request, CancellationToken cancellationToken = default)
+        => Run(() => Repository.Transaction(Session, () => { GetTableValue(request.Owner, request.Definition).AddRow(); }), cancellationToken);
+
+    /// <inheritdoc />
+    public Task RemoveTableRowAsync(IRemoveTablePropertyRowRequest request, CancellationToken cancellationToken = default)
+        => Run(() => Repository.Transaction(Session, () =>
+        {
+            var row = GetTableValue(request.Owner, request.Definition).Rows.ElementAtOrDefault(request.TargetRow) ?? throw DataNotFoundException.Property();
+            row.Delete();
+        }), cancellationToken);
+
+    /// <inheritdoc />
+    public Task ReplaceTableRowAsync(IReplaceTablePropertyRowRequest request, CancellationToken cancellationToken = default)
+        => Run(() => Repository.Transaction(Session, () =>
+        {
+            var row = GetTableValue(request.Owner, request.Definition).Rows.ElementAtOrDefault(request.TargetRow) ?? throw DataNotFoundException.Property();
+            row.Position = request.NewPosition;
+        }), cancellationToken);
+
+    /// <inheritdoc />
+    public async Task<ISetPropertyValuesResponse> SetPropertyValuesAsync(ISetPropertyValuesRequest request, CancellationToken cancellationToken = default)
+    {
+        var owner = ToIdentifier(request.Owner);
+
+        if (request.AddedOwnConcepts?.Count > 0)
+            await AddManyOwnConceptsAsync(request.Owner, request.AddedOwnConcepts, cancellationToken);
+        if (request.DeletedOwnConcepts?.Count > 0)
+            await RemoveManyOwnConceptsAsync(request.Owner, request.DeletedOwnConcepts, cancellationToken);
+        var deletedProperties = (request.DeletedOwnProperties ?? []).Concat(request.DeletedDynamicProperties ?? []).ToList();
+        if (deletedProperties.Count > 0)
+            await RemoveManyOwnPropertiesAsync(request.Owner, deletedProperties, cancellationToken);
+
+        var properties = (request.Properties ?? []).Select(p => new PropertyValueItem
+        {
+            Value = PropertyModels.ToOldId(p.Value)!,
+            Contract = PropertyModels.ToOldId(p.Contract)!,
+            Definition = PropertyModels.ToOldId(p.Definition)!
+        }).ToList();
+        var values = PropertyModels.ToOldValues(request.Values);
+        foreach (var item in properties)
+            PropertyRepository.CompleteEnumItems(values, item.Definition, item.Value);
+        await SetPropertyValuesAsync(values, properties, owner, cancellationToken);
+
+        return PropertyModels.Fill(new SetPropertyValuesResponse(), await GetPropertiesAsync(owner, cancellationToken));
+    }
+
+    /// <inheritdoc />
+    public async Task SetTablePropertyValuesAsync(ISetTablePropertyValuesRequest request, CancellationToken cancellationToken = default)
+    {
+        var values = PropertyModels.ToOldValues(request.Values);
+        var owner = ToIdentifier(request.Owner);
+        var definition = ToIdentifier(request.Definition);
+        var concept = PropertyModels.ToOldId(request.Concept)!;
+
+        await Run(() => Repository.Transaction(Session, () =>
+        {
+            var table = GetTableValue(request.Owner, request.Definition);
+            var columns = table.Columns.ToList();
+            var rows = table.Rows.ToList();
+
+            // Each cell is the property of its row whose definition is the column's.
+            foreach (var cell in request.Cells ?? [])
+            {
+                var row = rows.ElementAtOrDefault(cell.Row) ?? throw DataNotFoundException.Property();
+                var column = columns.ElementAtOrDefault(cell.Column) ?? throw DataNotFoundException.Property();
+                var cellDefinition = ((ISinglePropertyValueOwner)column.TablePropertyDefinitionColumn).GetPropertyDefinition();
+                PropertyRepository.AssignPropertyValue(values, IdentifiableObject.Create(row.ObjectId, (IdentifiableObjectType)row.ObjectType),
+                    IdentifiableObject.Create(cellDefinition.ObjectId, (IdentifiableObjectType)cellDefinition.ObjectType),
+                    PropertyModels.ToOldId(cell.Value), concept, false).GetAwaiter().GetResult();
+            }
+        }), cancellationToken);
+
+        await RecentItemRepository.AddRecentItem(PropertyModels.ToId(owner)!, cancellationToken);
+        _ = definition;
+    }
+
+    /// <inheritdoc />
+    public Task SetLinkedPropertyValuesAsync(ISetLinkedPropertyValuesRequest request, CancellationToken cancellationToken = default)
+        => SetLinkedPropertyValuesAsync((request.Properties ?? []).Select(p => new LinkedPropertyValueItem
+        {
+            LinkedProperty = PropertyModels.ToOldId(p.LinkedProperty)!,
+            Contract = PropertyModels.ToOldId(p.Contract)!,
+            Definition = PropertyModels.ToOldId(p.Definition)!
+        }).ToList(), ToIdentifier(request.Owner), cancellationToken);
+
+    /// <inheritdoc />
+    public Task SetFormulaPropertyValuesAsync(ISetFormulaPropertyValueRequest request, CancellationToken cancellationToken = default)
+        => SetFormulaPropertyValuesAsync((request.Properties ?? []).Select(p => new FormulaPropertyValueItem
+        {
+            PropertyFormulaInfo = PropertyRepository.ToFormulaInfo(p.PropertyFormulaInfo),
+            Contract = PropertyModels.ToOldId(p.Contract)!,
+            Definition = PropertyModels.ToOldId(p.Definition)!
+        }).ToList(), ToIdentifier(request.Owner), cancellationToken);
+
+    /// <inheritdoc />
+    public async Task<IPropertyResponse> SetExternalFormulaAsync(ISetExternalFormulaRequest request, CancellationToken cancellationToken = default)
+        => PropertyModels.Fill(new PropertyResponse(), await SetExternalFormulaAsync(ToIdentifier(request.Definition), ToIdentifier(request.Owner), cancellationToken));
+
+    /// <inheritdoc />
+    public Task RemoveManyOwnPropertiesAsync(IRemoveManyOwnPropertiesRequest request, CancellationToken cancellationToken)
+        => RemoveManyOwnPropertiesAsync(request.Owner, request.Identifiers, cancellationToken);
+
+    /// <inheritdoc />
+    public Task AddManyOwnPropertiesAsync(IAddManyToRequest request, CancellationToken cancellationToken)
+        => Run(() => Repository.Transaction(Session, () =>
+        {
+            var owner = Session.Objects.Get<IPropertyOwner>(CreateIdentifier(ToIdentifier(request.Owner))) ?? throw DataNotFoundException.PropertyOwner();
+            owner.CreateOwnProperties((request.Items ?? []).Select(i =>
+                Session.Objects.Get<IPropertyDefinition>(CreateIdentifier(ToIdentifier(i))) ?? throw DataNotFoundException.PropertyDefinition()).ToList());
+        }), cancellationToken);
+
+    /// <inheritdoc />
+    public Task RemoveManyOwnConceptsAsync(IRemoveManyOwnConceptsRequest request, CancellationToken cancellationToken)
+        => RemoveManyOwnConceptsAsync(request.Owner, request.Identifiers, cancellationToken);
+
+    /// <inheritdoc />
+    public Task AddManyOwnConceptsAsync(IAddManyToRequest request, CancellationToken cancellationToken)
+        => AddManyOwnConceptsAsync(request.Owner, request.Items, cancellationToken);
+
+    private Task RemoveManyOwnPropertiesAsync(IWebIdentifiable ownerId, IEnumerable<IWebIdentifiable>? definitions, CancellationToken cancellationToken)
+        => Run(() => Repository.Transaction(Session, () =>
+        {
+            var owner = Session.Objects.Get<IPropertyOwner>(CreateIdentifier(ToIdentifier(ownerId))) ?? throw DataNotFoundException.PropertyOwner();
+            foreach (var item in definitions ?? [])
+            {
+                var definition = Session.Objects.Get<IPropertyDefinition>(CreateIdentifier(ToIdentifier(item))) ?? throw DataNotFoundException.PropertyDefinition();
+                owner.DeleteOwnProperty(definition);
+            }
+        }), cancellationToken);
+
+    private Task AddManyOwnConceptsAsync(IWebIdentifiable ownerId, IEnumerable<IWebIdentifiable>? concepts, CancellationToken cancellationToken)
+        => Run(() => Repository.Transaction(Session, () =>
+        {
+            var owner = Session.Objects.Get<IPropertyOwner>(CreateIdentifier(ToIdentifier(ownerId))) ?? throw DataNotFoundException.PropertyOwner();
+            foreach (var item in concepts ?? [])
+            {
+                var contract = Session.Objects.Get<IContract>(CreateIdentifier(ToIdentifier(item))) ?? throw DataNotFoundException.Concept();
+                if (!owner.Realizes(contract))
+                    owner.RealizeContract(contract);
+            }
+        }), cancellationToken);
+
+    private Task RemoveManyOwnConceptsAsync(IWebIdentifiable ownerId, IEnumerable<IWebIdentifiable>? concepts, CancellationToken cancellationToken)
+        => Run(() => Repository.Transaction(Session, () =>
+        {
+            var owner = Session.Objects.Get<IPropertyOwner>(CreateIdentifier(ToIdentifier(ownerId))) ?? throw DataNotFoundException.PropertyOwner();
+            foreach (var item in concepts ?? [])
+            {
+                var contract = Session.Objects.Get<IContract>(CreateIdentifier(ToIdentifier(item))) ?? throw DataNotFoundException.Concept();
+                owner.DerealizeContract(contract);
+            }
+        }), cancellationToken);
 
     #endregion
 }

@@ -13,6 +13,11 @@ using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
 using Welletec.Polynom.Web.Localization.Resources;
 using Welletec.Polynom.Web.Api.Core.Interfaces;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile;
+using IWebIdentifiable = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
+using IWebAblePropertyValues = Welletec.Polynom.Web.Api.Data.Interfaces.Models.PropertyOwners.IAblePropertyValues;
+using IWebAblePropertyValuesRequest = Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base.IAblePropertyValuesRequest;
+using IWebPropertyFormulaInfo = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Formulas.IPropertyFormulaInfo;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
 
@@ -20,7 +25,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
 /// <summary>
 /// Репозиторий свойств
 /// </summary>
-public class PropertyRepository : Repository<IdentifiableObject>, IPropertyRepository
+public class PropertyRepository : Repository<IdentifiableObject>, IPropertyDataService
 {
     /// <summary>
     /// Логгер
@@ -138,25 +143,25 @@ public class PropertyRepository : Repository<IdentifiableObject>, IPropertyRepos
         // Fixed order of checks: the four system-maintained stamps are rejected first, then write
         // access, applicability permission, contract read-only state and finally inheritance of
         // values from the contract realization.
-        var modifiedUtcPropertyKind = Session.Objects.GetKnownPropertyDefinition(KnownPropertyDefinitionKind.ModifiedUtc).AbsoluteCode;
+        var modifiedUtcPropertyKind = Session.Objects.GetKnownPropertyDefinition(KnownPropertyDefinitionKind.ModificationDate).AbsoluteCode;
         if (propertyDefinition.AbsoluteCode == modifiedUtcPropertyKind)
         {
             throw new BadRequestException(ErrorStrings.LastModifiedAutomaticallySet);
         }
 
-        var createdUtcPropertyKind = Session.Objects.GetKnownPropertyDefinition(KnownPropertyDefinitionKind.CreatedUtc).AbsoluteCode;
+        var createdUtcPropertyKind = Session.Objects.GetKnownPropertyDefinition(KnownPropertyDefinitionKind.CreationDate).AbsoluteCode;
         if (propertyDefinition.AbsoluteCode == createdUtcPropertyKind)
         {
             throw new BadRequestException(ErrorStrings.DateCreationAutomaticallySet);
         }
 
-        var createdByPropertyKind = Session.Objects.GetKnownPropertyDefinition(KnownPropertyDefinitionKind.CreatedBy).AbsoluteCode;
+        var createdByPropertyKind = Session.Objects.GetKnownPropertyDefinition(KnownPropertyDefinitionKind.Creator).AbsoluteCode;
         if (propertyDefinition.AbsoluteCode == createdByPropertyKind)
         {
             throw new BadRequestException(ErrorStrings.CreatedByAutomaticallySet);
         }
 
-        var modifiedByPropertyKind = Session.Objects.GetKnownPropertyDefinition(KnownPropertyDefinitionKind.ModifiedBy).AbsoluteCode;
+        var modifiedByPropertyKind = Session.Objects.GetKnownPropertyDefinition(KnownPropertyDefinitionKind.Editor).AbsoluteCode;
         if (propertyDefinition.AbsoluteCode == modifiedByPropertyKind)
         {
             throw new BadRequestException(ErrorStrings.UpdatedByAutomaticallySet);
@@ -166,7 +171,7 @@ public class PropertyRepository : Repository<IdentifiableObject>, IPropertyRepos
         // reachable under another name still has its write access checked. A definition with no
         // such property on the owner fails here with a not-found error.
         var property = propertyOwner
-            .GetProperties(PropertyCollectionOptions.OwnOrInheritedBySameOrDifferentPropertyName)
+            .GetProperties(PropertyCollectionOptions.Default)
             .FirstOrDefault(x => x.Definition.Code == propertyDefinition.Code)
             ?? throw DataNotFoundException.Property();
 
@@ -177,7 +182,7 @@ public class PropertyRepository : Repository<IdentifiableObject>, IPropertyRepos
 
         // Read once before the applicability test, even for properties that are not applicability
         // ones.
-        var permissions = Session.Objects.GetKnownPermission(KnownPermissionKind.Read).CurrentUserHasPermission;
+        var permissions = Session.Objects.GetKnownPermission(KnownPermissionKind.EditApplicability).CurrentUserHasPermission;
         // Substring match, so any definition whose absolute code contains this marker is treated
         // as an applicability property.
         if (propertyDefinition.AbsoluteCode.Contains("pd:@Applicability") && !permissions)
@@ -253,7 +258,7 @@ public class PropertyRepository : Repository<IdentifiableObject>, IPropertyRepos
             var tablePropertyColumnDefinition = ((ISinglePropertyValueOwner)tablePropertyColumn.TablePropertyDefinitionColumn).GetPropertyDefinition();
             var tablePropertyRow = tableProperty.Rows
                 .ToArray()[propertyFormulaInfo.TablePropertyRowFormula?.RowNumber ?? 0];
-            var tablePropertyRowProperties = tablePropertyRow.GetProperties(PropertyCollectionOptions.OwnOrInheritedBySameOrDifferentPropertyName);
+            var tablePropertyRowProperties = tablePropertyRow.GetProperties(PropertyCollectionOptions.Default);
 
             // The cell is the row property whose definition equals the chosen column's definition.
             var tablePropertyRowProperty = tablePropertyRowProperties.FirstOrDefault(p => p.Definition.Equals(tablePropertyColumnDefinition)) ?? throw DataNotFoundException.Property();
@@ -280,7 +285,7 @@ public class PropertyRepository : Repository<IdentifiableObject>, IPropertyRepos
                 // formula target is the nested source wrapper of the column.
                 if (property.ContractPropertySource != null)
                 {
-                    var nestedWrapper = property.ContractPropertySource.NestedContractPropertySourceWrappers
+                    var nestedWrapper = property.ContractPropertySource.NestedContractPropertySourceWrappers.AsEnumerable()
                         .FirstOrDefault(wrapper => wrapper.NestedItem == column.TablePropertyDefinitionColumn);
 
                     if (column.OwnerValue.Owner is IBaseGroupMember { OwnerBaseGroup: IFormulaAppointer formulaAppointer })
@@ -297,4 +302,76 @@ public class PropertyRepository : Repository<IdentifiableObject>, IPropertyRepos
 
         return isEvaluated || isTablePropertyCellEvaluated;
     }
+
+    #region IPropertyDataService
+
+    private static IdentifiableObject ToIdentifier(IWebIdentifiable? identifier) => PropertyModels.ToOldId(identifier)!;
+
+    /// <summary>
+    /// The formula info of a request as the older model the formula assignment reads.
+    /// </summary>
+    internal static PropertyFormulaInfo ToFormulaInfo(IWebPropertyFormulaInfo? info) => new()
+    {
+        FormulaInfo = PropertyModels.ToOldId(info?.FormulaInfo)!,
+        TablePropertyColumnFormula = info?.TablePropertyColumnFormula is { } column
+            ? new Welletec.Polynom.Web.Api.Data.ValueData.Table.TablePropertyColumnFormula { Formula = ToIdentifier(column.Formula), PropertyDefinition = ToIdentifier(column.PropertyDefinition) }
+            : null!,
+        TablePropertyRowFormula = info?.TablePropertyRowFormula is { } row
+            ? new Welletec.Polynom.Web.Api.Data.ValueData.Table.TablePropertyRowFormula { Formula = ToIdentifier(row.Formula), ColumnNumber = row.ColumnNumber, RowNumber = row.RowNumber }
+            : null!
+    };
+
+    Task IPropertyDataService.AssignPropertyValue(IWebAblePropertyValues values, IWebIdentifiable propertyOwnerId, IWebIdentifiable propertyDefinitionId,
+        IWebIdentifiable propertyValue, IWebIdentifiable currentConceptId, bool checkReadonly)
+        => AssignPropertyValue(PropertyModels.ToOldValues(values), ToIdentifier(propertyOwnerId), ToIdentifier(propertyDefinitionId),
+            PropertyModels.ToOldId(propertyValue), PropertyModels.ToOldId(currentConceptId)!, checkReadonly);
+
+    Task IPropertyDataService.AssignPropertyValue(IWebAblePropertyValuesRequest values, IWebIdentifiable propertyOwnerId, IWebIdentifiable propertyDefinitionId,
+        IWebIdentifiable propertyValue, IWebIdentifiable currentConceptId, bool checkReadonly)
+    {
+        var oldValues = PropertyModels.ToOldValues(values);
+        CompleteEnumItems(oldValues, ToIdentifier(propertyDefinitionId), PropertyModels.ToOldId(propertyValue));
+        return AssignPropertyValue(oldValues, ToIdentifier(propertyOwnerId), ToIdentifier(propertyDefinitionId),
+            PropertyModels.ToOldId(propertyValue), PropertyModels.ToOldId(currentConceptId)!, checkReadonly);
+    }
+
+    /// <summary>
+    /// A request's enumeration value carries the item's value only; the assignment matches the item by value and
+    /// description, so the description is taken from the definition's item of that value.
+    /// </summary>
+    internal void CompleteEnumItems(AblePropertyValues values, IdentifiableObject? definitionId, IdentifiableObject? valueId)
+    {
+        if (definitionId is null || valueId is null)
+            return;
+
+        switch (Session.Objects.Get<IPropertyDefinition>(CreateIdentifier(definitionId)))
+        {
+            case IEnumBoolPropertyDefinition d:
+                foreach (var v in values.EnumBoolProperties.Where(x => x.ObjectId == valueId.ObjectId && x.Value != null))
+                    v.Value.Description ??= d.Items.FirstOrDefault(i => i.Value == v.Value.Value)?.Description!;
+                break;
+            case IEnumDoublePropertyDefinition d:
+                foreach (var v in values.EnumDoubleProperties.Where(x => x.ObjectId == valueId.ObjectId && x.Value != null))
+                    v.Value.Description ??= d.Items.FirstOrDefault(i => i.Value.Equals(v.Value.Value))?.Description!;
+                break;
+            case IEnumIntPropertyDefinition d:
+                foreach (var v in values.EnumIntProperties.Where(x => x.ObjectId == valueId.ObjectId && x.Value != null))
+                    v.Value.Description ??= d.Items.FirstOrDefault(i => i.Value == v.Value.Value)?.Description!;
+                break;
+            case IEnumStringPropertyDefinition d:
+                foreach (var v in values.EnumStringProperties.Where(x => x.ObjectId == valueId.ObjectId && x.Value != null))
+                    v.Value.Description ??= d.Items.FirstOrDefault(i => i.Value == v.Value.Value)?.Description!;
+                break;
+        }
+    }
+
+    void IPropertyDataService.AssignLinkedPropertyValue(IWebIdentifiable linkedProperty, IWebIdentifiable propertyOwnerId, IWebIdentifiable propertyDefinitionId,
+        IWebIdentifiable currentConceptId)
+        => AssignLinkedPropertyValue(ToIdentifier(linkedProperty), ToIdentifier(propertyOwnerId), ToIdentifier(propertyDefinitionId), PropertyModels.ToOldId(currentConceptId)!);
+
+    void IPropertyDataService.AssignFormulaPropertyValue(IWebPropertyFormulaInfo propertyFormulaInfo, IWebIdentifiable propertyOwnerId, IWebIdentifiable propertyDefinitionId,
+        IWebIdentifiable currentConceptId)
+        => AssignFormulaPropertyValue(ToFormulaInfo(propertyFormulaInfo), ToIdentifier(propertyOwnerId), ToIdentifier(propertyDefinitionId), PropertyModels.ToOldId(currentConceptId)!);
+
+    #endregion
 }

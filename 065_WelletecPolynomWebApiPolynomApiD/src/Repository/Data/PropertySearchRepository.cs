@@ -19,13 +19,21 @@ using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
 using Microsoft.Extensions.Logging;
 using Welletec.Polynom.Web.Api.Core.Interfaces;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Search;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile;
+using IIdentifiableObject = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
+using INamedObject = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.INamedObject;
+using IPaginatedList = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IPaginatedList<Welletec.Polynom.Web.Api.Data.Interfaces.Models.Search.IPropertySearchResultObject>;
+using IGroupedPropertyOwnerScope = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Search.IGroupedPropertyOwnerScope;
+using M = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Search;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 {
     /// <summary>
     /// Репозиторий списка свойств.
     /// </summary>
-    public class PropertySearchRepository : Repository<IdentifiableObject>, IPropertySearchRepository
+    public class PropertySearchRepository : Repository<IdentifiableObject>, IPropertySearchDataService
     {
         private readonly IFileManagerService _fileManagerService;
         private IPropertyOwnerScope _requestSearchArea;
@@ -51,11 +59,23 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         public ILogger<PropertySearchRepository> Logger { get; }
 
         /// <inheritdoc/>
-        public async Task<SearchCondition> GetDefaultSearchConditionAsync(CancellationToken cancellationToken = default)
+        public async Task<M.ISearchCondition> GetDefaultSearchConditionAsync(CancellationToken cancellationToken = default)
         {
             // The default condition searches by the classification item name property.
             var nameAndDescription = Session.Objects.Get<IConceptPropertySource>("c:@NameAndDescription::c:@ClassificationItem::pd:@Name");
-            return await GetSearchConditionAsync(nameAndDescription.ObjectId, (int)nameAndDescription.ObjectType, cancellationToken);
+            return TicketModels.ToSearchCondition(await GetSearchConditionAsync(nameAndDescription.ObjectId, (int)nameAndDescription.ObjectType, cancellationToken));
+        }
+
+        /// <inheritdoc/>
+        public async Task<M.ISearchCondition> GetSearchConditionAsync(IIdentifierRequest request, CancellationToken cancellationToken = default)
+        {
+            return TicketModels.ToSearchCondition(await GetSearchConditionAsync(request.ObjectId, (int)request.TypeId, cancellationToken));
+        }
+
+        /// <inheritdoc/>
+        public async Task<List<M.IComparingCondition>> GetComparingConditions(IIdentifierRequest request, CancellationToken cancellationToken = default)
+        {
+            return (await GetComparingConditions(request.ObjectId, cancellationToken)).Select(TicketModels.ToComparingCondition).ToList();
         }
 
         private void MapPropertyDefinitionInfo(SearchCondition searchCondition, IPropertyDefinition propertyDefinition, IPropertyDefinitionMetadata metaData)
@@ -90,7 +110,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                                 MapPropertyDefinitionInfo(result, propertyDefinition, metaData);
                                 result.SearchConditionTargetQualifier = Mapper.Map<IConceptPropertySource, IdentifiableObject>(source);
                                 result.PropertyName = source.DisplayName;
-                                result.ConceptName = concept.Name;
+                                result.ConceptName = concept.GetName();
                                 result.IsConceptedProperty = true;
                                 break;
                             }
@@ -105,12 +125,12 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                             }
                         case INestedContractPropertySourceWrapper nestedPropertySource:
                             {
-                                var propertyDefinition = nestedPropertySource.NestedItem.GetPropertyDefinition();
+                                var propertyDefinition = TicketModels.MemberOf<IContractPropertySource>(nestedPropertySource, "NestedItem")!.GetPropertyDefinition();
                                 var metaData = Session.Metadata.GetPropertyDefinitionMetadata(propertyDefinition.Type);
                                 MapPropertyDefinitionInfo(result, propertyDefinition, metaData);
                                 result.SearchConditionTargetQualifier = Mapper.Map<INestedContractPropertySourceWrapper, IdentifiableObject>(nestedPropertySource);
-                                result.PropertyName = nestedPropertySource.Contract.Name + ": " + nestedPropertySource.NestedItem.DisplayName;
-                                result.ConceptName = nestedPropertySource.ContainingItem.Contract.Name;
+                                result.PropertyName = nestedPropertySource.Contract.GetName() + ": " + TicketModels.MemberOf<IContractPropertySource>(nestedPropertySource, "NestedItem")!.DisplayName;
+                                result.ConceptName = TicketModels.MemberOf<IContractPropertySource>(nestedPropertySource, "ContainingItem")!.Contract.GetName();
                                 result.IsConceptedProperty = true;
                                 break;
                             }
@@ -120,7 +140,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                                 var metaData = Session.Metadata.GetPropertyDefinitionMetadata(propertyDefinition.Type);
                                 MapPropertyDefinitionInfo(result, propertyDefinition, metaData);
                                 result.SearchConditionTargetQualifier = Mapper.Map<ITablePropertyDefinitionColumn, IdentifiableObject>(columnSource);
-                                result.PropertyName = columnSource.Contract.Name + ": " + columnSource.DisplayName;
+                                result.PropertyName = columnSource.Contract.GetName() + ": " + columnSource.DisplayName;
                                 result.ConceptName = string.Empty;
                                 result.IsConceptedProperty = false;
                                 break;
@@ -141,14 +161,14 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         {
             return await Run(() =>
             {
-                var linkDefinitionEnd = Session.Objects.Get<ILinkDefinitionEnd>(CreateIdentifier(linkDefinitionEndId, Data.Base.IdentifiableObjectType.ContractLinkDefinitionEnd));
+                var linkDefinitionEnd = Session.Objects.Get<ILinkDefinitionEnd>(CreateIdentifier(linkDefinitionEndId, IdentifiableObjectType.LinkDefinitionEnd));
                 if (linkDefinitionEnd == null)
                 {
                     throw DataNotFoundException.LinkDefinitionEnd();
                 }
 
                 var result = new List<ComparingCondition>();
-                foreach (var compCondDef in linkDefinitionEnd.Definition.ComparingConditionDefinitions)
+                foreach (var compCondDef in TicketModels.MemberOf<IApiReadOnlyCollection<IComparingConditionDefinition>>(linkDefinitionEnd.Definition, "ComparingConditionDefinitions")!)
                 {
                     // A comparing condition definition joins two ends. The side that matches the
                     // requested end is taken, and every other case falls to Destination.
@@ -186,23 +206,37 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         }
 
         /// <inheritdoc/>
-        public async Task<PaginatedList<PropertySearchResultObject>> GetSearchResultAsync(IdentifiableObject requestSearchArea, ComplexCondition requestCondition, AblePropertyValues values, int pageNumber, int pageSize, CancellationToken cancellationToken = default)
+        public async Task<IPaginatedList> GetSearchResultAsync(IIdentifiableObject requestSearchArea, IComplexConditionRequest requestCondition, IAblePropertyValuesRequest values, int pageNumber, int pageSize, bool fastSearch = false, CancellationToken cancellationToken = default)
         {
             // When no search area is given, the search runs over the object with identifier 1 of
-            // type SecurableObject, which is the same default scope used for stored conditions
+            // type AllStandardReferences, which is the same default scope used for stored conditions
             // that have no owner scope.
             var ownerScope = requestSearchArea != null ?
-                              Session.Objects.Get<IPropertyOwnerScope>(requestSearchArea.ObjectId.CreateIdentifier(requestSearchArea.TypeId)) ?? throw DataNotFoundException.PropertyOwnerScope() :
-                              Session.Objects.Get<IPropertyOwnerScope>(1.CreateIdentifier(Api.ObjectType.SecurableObject));
+                              Session.Objects.Get<IPropertyOwnerScope>(requestSearchArea.ObjectId.CreateIdentifier((int)requestSearchArea.TypeId)) ?? throw DataNotFoundException.PropertyOwnerScope() :
+                              Session.Objects.Get<IPropertyOwnerScope>(1.CreateIdentifier(Welletec.Polynom.Api.ObjectType.AllStandardReferences));
 
-            return await ProcessSearch(ownerScope, requestCondition, values, pageNumber, pageSize);
+            return TicketModels.ToSearchResults(await ProcessSearch(ownerScope, TicketModels.ToComplexCondition(requestCondition), PropertyModels.ToOldValues(values), pageNumber, pageSize));
         }
 
         /// <inheritdoc/>
-        public async Task<PaginatedList<PropertySearchResultObject>> GetComplexOwnerScopeSearchResultAsync(GroupedPropertyOwnerScope groupedOwnerScope, ComplexCondition requestCondition, AblePropertyValues values, int pageNumber, int pageSize, CancellationToken cancellationToken = default)
+        public async Task<IPaginatedList> GetComplexOwnerScopeSearchResultAsync(IGroupedPropertyOwnerScope groupedOwnerScope, IComplexConditionRequest requestCondition, IAblePropertyValuesRequest values, int pageNumber, int pageSize, bool fastSearch = false, CancellationToken cancellationToken = default)
         {
-            var ownerScope = ProcessComplexOwnerScope(groupedOwnerScope);
-            return await ProcessSearch(ownerScope, requestCondition, values, pageNumber, pageSize);
+            var ownerScope = ProcessComplexOwnerScope(TicketModels.ToGroupedOwnerScope(groupedOwnerScope));
+            return TicketModels.ToSearchResults(await ProcessSearch(ownerScope, TicketModels.ToComplexCondition(requestCondition), PropertyModels.ToOldValues(values), pageNumber, pageSize));
+        }
+
+        /// <inheritdoc/>
+        public async Task<M.IPropertySearchResultObject> GetSearchResultItemAsync(IIdentifierRequest request, CancellationToken cancellationToken = default)
+        {
+            return await Run(() =>
+            {
+                // One object is shown the way a search result page shows it.
+                var propertyOwner = Session.Objects.Get<IPropertyOwner>(CreateIdentifier(request.ObjectId, (int)request.TypeId)) ?? throw DataNotFoundException.PropertyOwner();
+                var items = new List<PropertySearchResultObject>();
+                var index = 0;
+                ProcessSearchResultItem(items, propertyOwner, ref index, Session.SecurityManager.CurrentUser.Options.ViewApplicableOnly);
+                return items.Count == 0 ? throw DataNotFoundException.PropertyOwner() : TicketModels.ToSearchResult(items[0]);
+            }, cancellationToken);
         }
 
         private async Task<PaginatedList<PropertySearchResultObject>> ProcessSearch(IPropertyOwnerScope ownerScope, ComplexCondition requestCondition, AblePropertyValues values, int pageNumber, int pageSize, CancellationToken cancellationToken = default)
@@ -327,21 +361,23 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         /// positioned on a valid item.
         /// </summary>
         private void ProcessSearchResultItem(List<PropertySearchResultObject> items, ref int endIndex, bool viewApplicableOnly)
+            => ProcessSearchResultItem(items, _searchResultEnumerator.Current.PropertyOwner, ref endIndex, viewApplicableOnly);
+
+        private void ProcessSearchResultItem(List<PropertySearchResultObject> items, IPropertyOwner propertyOwner, ref int endIndex, bool viewApplicableOnly)
         {
-            var propertyOwner = _searchResultEnumerator.Current.PropertyOwner;
             if (propertyOwner == null)
             {
                 throw DataNotFoundException.PropertyOwner();
             }
 
             // When the user's option to view applicable objects only is on, objects whose
-            // Applicability is None are skipped. Objects that have no applicability always pass
+            // Applicability is Forbidden are skipped. Objects that have no applicability always pass
             // this check.
-            if (!viewApplicableOnly || propertyOwner is not IApplicableApiObject applicableObject || applicableObject.Applicability != Api.Applicability.None)
+            if (!viewApplicableOnly || propertyOwner is not IApplicableApiObject applicableObject || applicableObject.Applicability != Welletec.Polynom.Api.Applicability.Forbidden)
             {
                 // Applicability nodes never appear in the results, but they still use up a slot in
                 // the index.
-                if (propertyOwner.ObjectType != Api.ObjectType.ApplicabilityNode)
+                if (propertyOwner.ObjectType.ToString() != "ApplicabilityNode")
                 {
                     PropertySearchResultObject result;
                     // Обрабатываем связь.
@@ -352,15 +388,15 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                         // are listed as inner objects, source first and destination second.
                         result.Path = null;
                         result.InnerObjects = new List<ClassifiableObject>();
-                        var innerObject = Mapper.Map<IElement, ClassifiableObject>(objectInstance.SourceLinkableItem.LinkedElement);
-                        innerObject.Path = ClassificationObjectRepository.GetPath(objectInstance.SourceLinkableItem.LinkedElement, Mapper);
+                        var innerObject = Mapper.Map<IElement, ClassifiableObject>(TicketModels.MemberOf<ILinkable>(objectInstance, "SourceLinkableItem")!.LinkedElement);
+                        innerObject.Path = ClassificationObjectRepository.GetPath(TicketModels.MemberOf<ILinkable>(objectInstance, "SourceLinkableItem")!.LinkedElement, Mapper);
                         result.InnerObjects.Add(innerObject);
 
-                        innerObject = Mapper.Map<IElement, ClassifiableObject>(objectInstance.DestinationLinkableItem.LinkedElement);
-                        innerObject.Path = ClassificationObjectRepository.GetPath(objectInstance.DestinationLinkableItem.LinkedElement, Mapper);
+                        innerObject = Mapper.Map<IElement, ClassifiableObject>(TicketModels.MemberOf<ILinkable>(objectInstance, "DestinationLinkableItem")!.LinkedElement);
+                        innerObject.Path = ClassificationObjectRepository.GetPath(TicketModels.MemberOf<ILinkable>(objectInstance, "DestinationLinkableItem")!.LinkedElement, Mapper);
                         result.InnerObjects.Add(innerObject);
-                        result.IconCode = (int)LinkRepository.GetIconForLink(objectInstance.SourceLink.LinkDefinitionEnd);
-                        result.Applicability = Data.Interfaces.Base.Applicability.None;
+                        result.IconCode = (int)LinkRepository.GetIconForLink(TicketModels.MemberOf<ILinkDefinitionEnd>(TicketModels.MemberOf<ILink>(objectInstance, "SourceLink"), "LinkDefinitionEnd")!);
+                        result.Applicability = Welletec.Polynom.Web.Api.Data.Interfaces.Base.Applicability.Forbidden;
                     }
                     else
                     {
@@ -385,7 +421,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                         }
                         if (propertyOwner is IApplicableApiObject applicableApiObject)
                         {
-                            result.Applicability = applicableApiObject.Applicability;
+                            result.Applicability = (Welletec.Polynom.Web.Api.Data.Interfaces.Base.Applicability)(int)applicableApiObject.Applicability;
                         }
 
                         result.Path = ClassificationObjectRepository.GetPath(propertyOwner, Mapper);
@@ -414,11 +450,13 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         }
 
         /// <inheritdoc/>
-        public async Task SaveSearchConditionsAsync(string name, IdentifiableObject ownerScope, ComplexCondition requestCondition, AblePropertyValues values, CancellationToken cancellationToken = default)
+        public async Task SaveSearchConditionsAsync(string name, IIdentifiableObject ownerScope, IComplexConditionRequest condition, IAblePropertyValuesRequest valuesRequest, CancellationToken cancellationToken = default)
         {
+            var requestCondition = TicketModels.ToComplexCondition(condition);
+            var values = PropertyModels.ToOldValues(valuesRequest);
             await Task.Run(() =>
             {
-                var apiOwnerScope = Session.Objects.Get<IPropertyOwnerScope>(ownerScope.ObjectId.CreateIdentifier(ownerScope.TypeId)) ?? throw DataNotFoundException.PropertyOwnerScope();
+                var apiOwnerScope = Session.Objects.Get<IPropertyOwnerScope>(ownerScope.ObjectId.CreateIdentifier((int)ownerScope.TypeId)) ?? throw DataNotFoundException.PropertyOwnerScope();
                 var conditions = new List<ICondition>();
                 foreach (var condition in requestCondition.Conditions)
                 {
@@ -441,7 +479,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                         }
                         // Nested groups are always stored as an intersection, whatever the request
                         // asked for. Conditions with no kind set are dropped without notice.
-                        var apiComplexCondition = Session.Objects.CreateComplexCondition(Api.IntersectionType.Intersection, simpleConditions);
+                        var apiComplexCondition = Session.Objects.CreateComplexCondition(Welletec.Polynom.Api.IntersectionType.And, simpleConditions);
                         apiComplexCondition.Enabled = condition.Enabled;
                         conditions.Add(apiComplexCondition);
                     }
@@ -459,7 +497,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     }
                 }
 
-                var apiRequestCondition = Session.Objects.CreateComplexCondition(requestCondition.IntersectionType ? Api.IntersectionType.Intersection : Api.IntersectionType.Union, conditions);
+                var apiRequestCondition = Session.Objects.CreateComplexCondition(requestCondition.IntersectionType ? Welletec.Polynom.Api.IntersectionType.And : Welletec.Polynom.Api.IntersectionType.Or, conditions);
 
                 var user = Session.SecurityManager.CurrentUser.Options;
                 var transaction = Session.Objects.StartTransaction();
@@ -471,7 +509,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     var storedCondition = GetStoredConditionsListAsync(cancellationToken).Result.Find(storedCondition => storedCondition.Name == name);
                     if (storedCondition != null)
                     {
-                        Session.Objects.Get<IStoredCondition>(CreateIdentifier(storedCondition.ObjectId, storedCondition.TypeId)).Delete();
+                        Session.Objects.Get<IStoredCondition>(CreateIdentifier(storedCondition.ObjectId, (int)storedCondition.TypeId)).Delete();
                     }
                     user.CreateStoredCondition(name, apiRequestCondition, apiOwnerScope);
                     transaction.Commit();
@@ -486,17 +524,17 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         }
 
         /// <inheritdoc/>
-        public async Task<List<NamedObject>> GetStoredConditionsListAsync(CancellationToken cancellationToken = default)
+        public async Task<List<INamedObject>> GetStoredConditionsListAsync(CancellationToken cancellationToken = default)
         {
             return await Task.Run(() =>
             {
-                var retVal = new List<NamedObject>();
+                var retVal = new List<INamedObject>();
 
                 foreach (var storedCondition in Session.SecurityManager.CurrentUser.Options.StoredConditions)
                 {
                     var storedConditionInfo = Mapper.Map<IStoredCondition, NamedObject>(storedCondition);
 
-                    retVal.Add(storedConditionInfo);
+                    retVal.Add(TicketModels.ToNamed(storedConditionInfo));
                 }
 
                 return retVal;
@@ -507,7 +545,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         {
             var retVal = new ComplexCondition()
             {
-                IntersectionType = apiComplexCondition.IntersectionType == Api.IntersectionType.Intersection ? true : false,
+                IntersectionType = apiComplexCondition.IntersectionType == Welletec.Polynom.Api.IntersectionType.And ? true : false,
                 Conditions = new List<Condition>()
             };
             foreach (var apiCondition in apiComplexCondition.Conditions)
@@ -519,7 +557,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                         var simpleCondition = Mapper.Map<ISimpleCondition, SimpleCondition>(apiSimpleCondition);
                         // The mapper records values it meets in the shared values collection,
                         // which is handed back together with the condition.
-                        simpleCondition.Value = (IdentifiableObject)Mapper.Map(apiSimpleCondition.Value, values: values);
+                        simpleCondition.Value = (IdentifiableObject)Mapper.Map(apiSimpleCondition.Value, values, null, null);
                         if (apiSimpleCondition.SearchConditionTargetQualifier != null)
                             simpleCondition.SearchConditionTargetQualifier = Mapper.Map<IApiObject, IdentifiableObject>(apiSimpleCondition.SearchConditionTargetQualifier);
                         else
@@ -537,7 +575,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                         foreach (var apiPropValue in apiCompatibilityCondition.ComparingConditions)
                         {
                             var comparingCondition = Mapper.Map<IComparingConditionForPropValue, ComparingConditionForPropValue>(apiPropValue);
-                            comparingCondition.PropertyValue = (IdentifiableObject)Mapper.Map(apiPropValue.PropertyValue, values: values);
+                            comparingCondition.PropertyValue = (IdentifiableObject)Mapper.Map(apiPropValue.PropertyValue, values, null, null);
                             compatibilityCondition.ComparingConditions.Add(comparingCondition);
                         }
                         condition.CompatibilityConditionForPropValue = compatibilityCondition;
@@ -554,11 +592,12 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         }
 
         /// <inheritdoc/>
-        public async Task<StoredCondition> GetStoredConditionAsync(int storedConditionId, CancellationToken cancellationToken = default)
+        public async Task<M.IStoredCondition> GetStoredConditionAsync(IIdentifierRequest request, CancellationToken cancellationToken = default)
         {
-            return await Task.Run(() =>
+            var storedConditionId = request.ObjectId;
+            return TicketModels.ToStoredCondition(await Task.Run(() =>
             {
-                var apiStoredCondition = Session.Objects.Get<IStoredCondition>(CreateIdentifier(storedConditionId, Data.Base.IdentifiableObjectType.StoredCondition));
+                var apiStoredCondition = Session.Objects.Get<IStoredCondition>(CreateIdentifier(storedConditionId, IdentifiableObjectType.StoredCondition));
                 if (apiStoredCondition == null)
                 {
                     throw new DataNotFoundException();
@@ -576,25 +615,26 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 retVal.Condition = GetComplexCondition(apiComplexCondition, retVal.Values);
                 var ownerScope = apiStoredCondition.OwnerScope;
                 // A stored condition without a scope falls back to the default scope of object 1,
-                // type SecurableObject.
+                // type AllStandardReferences.
                 if (ownerScope == null)
                 {
-                    retVal.OwnerScope = new IdentifiableObject() { ObjectId = 1, TypeId = Data.Base.IdentifiableObjectType.SecurableObject };
+                    retVal.OwnerScope = new IdentifiableObject() { ObjectId = 1, TypeId = IdentifiableObjectType.AllStandardReferences };
                 }
                 else
                 {
                     retVal.OwnerScope = Mapper.Map<IApiObject, IdentifiableObject>(ownerScope);
                 }
                 return retVal;
-            }, cancellationToken);
+            }, cancellationToken));
         }
 
         /// <inheritdoc/>
-        public async Task DeleteStoredConditionAsync(int storedConditionId, CancellationToken cancellationToken = default)
+        public async Task DeleteStoredConditionAsync(IIdentifierRequest request, CancellationToken cancellationToken = default)
         {
+            var storedConditionId = request.ObjectId;
             await Task.Run(() =>
             {
-                var storedCondition = Session.Objects.Get<IStoredCondition>(CreateIdentifier(storedConditionId, Data.Base.IdentifiableObjectType.StoredCondition));
+                var storedCondition = Session.Objects.Get<IStoredCondition>(CreateIdentifier(storedConditionId, IdentifiableObjectType.StoredCondition));
                 if (storedCondition == null)
                 {
                     throw new DataNotFoundException();
@@ -605,13 +645,13 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         }
 
         /// <inheritdoc/>
-        public async Task<PaginatedList<PropertySearchResultObject>> GetCompabilityElementsAsync(int elementId, int linkDefinitionEndId, int pageNumber, int pageSize, CancellationToken cancellationToken = default)
+        public async Task<IPaginatedList> GetCompabilityElementsAsync(int elementId, int linkDefinitionEndId, int pageNumber, int pageSize, CancellationToken cancellationToken = default)
         {
-            return await Run(() =>
+            return TicketModels.ToSearchResults(await Run(() =>
             {
                 // Compatible elements are always searched over the default scope, using a single
                 // enabled element-compatibility condition.
-                var apiOwnerScope = Session.Objects.Get<IPropertyOwnerScope>(CreateIdentifier(1, Data.Base.IdentifiableObjectType.SecurableObject));
+                var apiOwnerScope = Session.Objects.Get<IPropertyOwnerScope>(CreateIdentifier(1, IdentifiableObjectType.AllStandardReferences));
                 var apiCompabilityCondition =  new ComplexCondition
                 {
                     Conditions = new List<Condition>
@@ -625,14 +665,14 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                                 LinkDefinitionEnd = new IdentifiableObject
                                 {
                                     ObjectId = linkDefinitionEndId,
-                                    TypeId = Data.Base.IdentifiableObjectType.ContractLinkDefinitionEnd,
+                                    TypeId = IdentifiableObjectType.LinkDefinitionEnd,
                                 }
                             },
                         },
                     },
                 };
                 return ProcessSearch(apiOwnerScope, apiCompabilityCondition, new AblePropertyValues(), pageNumber, pageSize, cancellationToken).Result;
-            }, cancellationToken);
+            }, cancellationToken));
         }
     }
 }

@@ -5,11 +5,15 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
 using Microsoft.Extensions.Logging;
+using IWebIdentifiable = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
+using IRecentItem = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification.IRecentItem;
+using RecentItem = Welletec.Polynom.Web.Api.Data.Models.Classification.RecentItem;
+using AccessRights = Welletec.Polynom.Web.Api.Data.Interfaces.Enums.AccessRights;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
 
-/// <inheritdoc cref="IRecentItemRepository"/>
-public class RecentItemRepository : Repository<NamedObject>, IRecentItemRepository
+/// <inheritdoc cref="IRecentItemDataService"/>
+public class RecentItemRepository : Repository<NamedObject>, IRecentItemDataService
 {
     /// <summary>
     /// Инициализирует новый экземпляр <see cref="RecentItemRepository"/>.
@@ -86,4 +90,25 @@ public class RecentItemRepository : Repository<NamedObject>, IRecentItemReposito
             Transaction(Session, () => { Session.SecurityManager.CurrentUser.Options.RemoveRecent(recentItem); }, cancellationToken);
         }, cancellationToken);
     }
+
+    /// <inheritdoc/>
+    async Task<List<IRecentItem>> IRecentItemDataService.GetRecentItems(CancellationToken cancellationToken)
+    {
+        var items = await GetRecentItems(cancellationToken);
+        return await Run(() => items.Select(item =>
+        {
+            var recentItem = Map<Element, RecentItem>(item);
+            recentItem.WriteAccess = Session.Objects.Get<IApiObject>(CreateIdentifier(item))?.WriteAccess == true;
+            recentItem.AccessRight = recentItem.WriteAccess ? AccessRights.Write : AccessRights.Read;
+            return (IRecentItem)recentItem;
+        }).ToList(), cancellationToken);
+    }
+
+    /// <inheritdoc/>
+    public Task AddRecentItem(IWebIdentifiable identifier, CancellationToken cancellationToken = default)
+        => AddRecentItem(IdentifiableObject.Create(identifier.ObjectId, (IdentifiableObjectType)identifier.TypeId), cancellationToken);
+
+    /// <inheritdoc/>
+    public Task RemoveRecentItem(IWebIdentifiable identifier, CancellationToken cancellationToken = default)
+        => RemoveRecentItem(IdentifiableObject.Create(identifier.ObjectId, (IdentifiableObjectType)identifier.TypeId), cancellationToken);
 }

@@ -6,12 +6,19 @@ using Welletec.Polynom.Api;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
 using Microsoft.Extensions.Logging;
-using Welletec.Polynom.Api.Objects;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Reference;
+using Reference = Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data.ReferenceModel;
+using IWebReference = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification.IReference;
+using IWebClassifiableObject = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification.IClassifiableObject;
+using IContractsId = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
+using WebClassifiableObject = Welletec.Polynom.Web.Api.Data.Models.Classification.ClassifiableObject;
+using ModelMaps = Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile.AutoMappingProfile;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
 
 /// <inheritdoc cref="IReferenceRepository"/>
-public class ReferenceRepository : LocateableObjectRepository<Reference>, IReferenceRepository
+public class ReferenceRepository : Repository, IReferenceDataService
 {
     /// <summary>
     /// Инициализирует новый экземпляр <see cref="ReferenceRepository"/>.
@@ -46,7 +53,7 @@ public class ReferenceRepository : LocateableObjectRepository<Reference>, IRefer
 
         // The path is the single-item list made of the reference itself, and both nested catalogs
         // share this one list instance.
-        var path = Mapper.Map(new List<IApiObject> { source });
+        var path = ModelMaps.ToNamedList(Mapper.Map(new List<IApiObject> { source }));
 
         // The nested catalogs are filled only when the mapping produced them; a null catalog on
         // the destination is left null.
@@ -114,26 +121,40 @@ public class ReferenceRepository : LocateableObjectRepository<Reference>, IRefer
     }
 
     /// <inheritdoc/>
-    public override async Task<Reference?> GetByLocationAsync(string location, CancellationToken cancellationToken = default)
+    public async Task<IWebReference> GetByLocationAsync(string location, CancellationToken cancellationToken = default)
     {
-        return await GetLocateableObjectAsync<IReference>(location, Map, cancellationToken);
+        return await Run(() => Session.Objects.Locate(location) is IReference reference
+            ? Map(reference)
+            : throw DataNotFoundException.ApiObject(), cancellationToken);
     }
 
     /// <inheritdoc/>
-    public override async Task<Reference?> GetByIdAsync(IIdentifiableObject identifier, CancellationToken cancellationToken = default)
+    public async Task<IWebReference> GetByIdAsync(IGetByIdRequest identifier, CancellationToken cancellationToken = default)
     {
-        return await GetByIdentifierAsync<IReference>(identifier, Map, cancellationToken);
+        return await Run(() => Map(GetReference(identifier)), cancellationToken);
     }
 
     /// <inheritdoc/>
-    public async Task<Reference?> GetByUidAsync(string uid, CancellationToken cancellationToken = default)
+    public Task<string> GetDefaultLocationAsync(IContractsId identifier, CancellationToken cancellationToken = default)
+    {
+        return Run(() => GetReference(identifier).GetDefaultLocation(), cancellationToken);
+    }
+
+    private IReference GetReference(IContractsId identifier)
+    {
+        return Session.Objects.Get<IReference>(CreateIdentifier(identifier.ObjectId, (int)identifier.TypeId))
+            ?? throw DataNotFoundException.Reference();
+    }
+
+    /// <inheritdoc/>
+    public async Task<IWebReference> GetByUidAsync(IGetByUidRequest request, CancellationToken cancellationToken = default)
     {
         return await Run(() =>
         {
             // Guid.Parse throws on a malformed uid, so bad input fails with a format error rather
             // than not found.
-            var guid = Guid.Parse(uid);
-            var reference = Session.Objects.Get<IReference>(guid);
+            var guid = Guid.Parse(request.Id);
+            var reference = Session.Objects.Get<IAbleToHaveId>(guid) as IReference;
 
             // Unlike the other getters, this uses the plain mapping, so icon codes and catalog
             // paths are not filled.
@@ -142,11 +163,11 @@ public class ReferenceRepository : LocateableObjectRepository<Reference>, IRefer
     }
 
     /// <inheritdoc/>
-    public async Task<IReadOnlyList<Reference>> GetAllAsync(CancellationToken cancellationToken = default)
+    public async Task<List<IWebReference>> GetAllAsync(CancellationToken cancellationToken = default)
     {
         return await Run(() =>
         {
-            List<Reference> result = new();
+            List<IWebReference> result = new();
             var allReferences = Session.Objects.AllReferences;
             if (allReferences is null)
             {
@@ -171,12 +192,12 @@ public class ReferenceRepository : LocateableObjectRepository<Reference>, IRefer
     }
 
     /// <inheritdoc/>
-    public async Task<IReadOnlyList<ClassifiableObject>> GetReferenceEntriesAsync(int referenceId, CancellationToken cancellationToken = default)
+    public async Task<List<IWebClassifiableObject>> GetEntriesAsync(IIdentifierRequest request, CancellationToken cancellationToken = default)
     {
         return await Run(() =>
         {
-            List<ClassifiableObject> result = new();
-            var reference = Session.Objects.Get<IReference>(CreateIdentifier(referenceId, IdentifiableObjectType.Reference));
+            List<IWebClassifiableObject> result = new();
+            var reference = Session.Objects.Get<IReference>(CreateIdentifier(request.ObjectId, (int)request.TypeId));
             if (reference is null)
             {
                 throw DataNotFoundException.Reference();
@@ -190,7 +211,7 @@ public class ReferenceRepository : LocateableObjectRepository<Reference>, IRefer
                 return result;
             }
 
-            result.AddRange(referenceEntries.Select(MapReferenceEntry));
+            result.AddRange(referenceEntries.Select(MapReferenceEntry).Select(Mapper.Map<WebClassifiableObject>));
 
             return result;
         }, cancellationToken);
@@ -205,23 +226,37 @@ public class ReferenceRepository : LocateableObjectRepository<Reference>, IRefer
     }
 
     /// <inheritdoc/>
-    public async Task<Reference> CreateAsync(string name, CancellationToken cancellationToken = default)
+    public async Task<IWebReference> GetOwnerReferenceAsync(IIdentifierRequest request, CancellationToken cancellationToken = default)
+    {
+        return await Run(() =>
+        {
+            var entry = Session.Objects.Get(CreateIdentifier(request.ObjectId, (int)request.TypeId))
+                ?? throw DataNotFoundException.ApiObject();
+            // The reference that holds the object among its entries.
+            var owner = Session.Objects.AllReferences.FirstOrDefault(r =>
+                r.Entries.Any(e => e.ObjectId == entry.ObjectId && e.ObjectType == entry.ObjectType));
+            return owner is null ? throw DataNotFoundException.Reference() : Map(owner);
+        }, cancellationToken);
+    }
+
+    /// <inheritdoc/>
+    public async Task<IWebReference> CreateAsync(ICreateReferenceRequest request, CancellationToken cancellationToken = default)
     {
         return await Run(() =>
         {
             // Creation runs in a transaction; mapping happens after commit so the result reflects
             // the stored reference.
-            var newReference = Transaction(Session, () => Session.Objects.CreateReference(name));
+            var newReference = Transaction(Session, () => Session.Objects.CreateReference(request.Name));
             return Map(newReference);
         }, cancellationToken);
     }
 
     /// <inheritdoc/>
-    public async Task DeleteAsync(int referenceId, CancellationToken cancellationToken = default)
+    public async Task DeleteAsync(IDeleteRequest request, CancellationToken cancellationToken = default)
     {
         await Run(() =>
         {
-            var referenceToDelete = Session.Objects.Get<IReference>(CreateIdentifier(referenceId, IdentifiableObjectType.Reference));
+            var referenceToDelete = Session.Objects.Get<IReference>(CreateIdentifier(request.ObjectId, (int)request.TypeId));
             if (referenceToDelete is null)
             {
                 throw DataNotFoundException.Reference();
@@ -232,12 +267,12 @@ public class ReferenceRepository : LocateableObjectRepository<Reference>, IRefer
     }
 
     /// <inheritdoc/>
-    public async Task<Reference> EditAsync(Reference reference, CancellationToken cancellationToken = default)
+    public async Task<IWebReference> UpdateAsync(IUpdateReferenceRequest reference, CancellationToken cancellationToken = default)
     {
         return await Run(
             () =>
             {
-                var apiReference = Session.Objects.Get<IReference>(CreateIdentifier(reference.ObjectId, IdentifiableObjectType.Reference));
+                var apiReference = Session.Objects.Get<IReference>(CreateIdentifier(reference.ObjectId, (int)reference.TypeId));
                 if (apiReference is null)
                 {
                     throw DataNotFoundException.Reference();
@@ -250,19 +285,19 @@ public class ReferenceRepository : LocateableObjectRepository<Reference>, IRefer
                         // Edits are partial: an empty name, a null description and an icon code of
                         // zero leave the stored value unchanged, so none of them can be set
                         // through this call.
-                        if (!string.IsNullOrEmpty(reference.Name))
+                        if (!string.IsNullOrEmpty(reference.Name.GetValueOrDefault()))
                         {
-                            apiReference.Name = reference.Name;
+                            apiReference.Name = reference.Name.Value;
                         }
 
-                        if (reference.Description is not null)
+                        if (reference.Description.GetValueOrDefault() is not null)
                         {
-                            apiReference.Description.Value = reference.Description;
+                            ApiObjectMembers.SetDescription(apiReference, reference.Description.Value);
                         }
 
-                        if (reference.IconCode != 0)
+                        if (reference.IconCode.GetValueOrDefault() != 0)
                         {
-                            apiReference.IconCode = reference.IconCode;
+                            apiReference.IconCode = reference.IconCode.Value;
                         }
                      },
                     cancellationToken);

@@ -10,6 +10,19 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 using Welletec.Polynom.Web.Api.Data.RestrictedLists;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.RestrictedLists;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using IWebRestrictedList = Welletec.Polynom.Web.Api.Data.Interfaces.Models.RestrictedLists.IRestrictedList;
+using IWebRestrictedListRole = Welletec.Polynom.Web.Api.Data.Interfaces.Models.RestrictedLists.IRestrictedListRole;
+using IWebRestrictedListItem = Welletec.Polynom.Web.Api.Data.Interfaces.Models.RestrictedLists.IRestrictedListGroupPropertyOwnerItem;
+using IWebIdentifiable = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
+using IdentifiableObject = Welletec.Polynom.Web.Api.Data.Base.IdentifiableObject;
+using IdentifiableObjectType = Welletec.Polynom.Web.Api.Data.Base.IdentifiableObjectType;
+using IRestrictedList = Welletec.Polynom.Api.IRestrictedList;
+using IRestrictedListRole = Welletec.Polynom.Api.IRestrictedListRole;
+using IRestrictedListGroupPropertyOwnerItem = Welletec.Polynom.Api.IRestrictedListGroupPropertyOwnerItem;
+using ModelMaps = Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile.AutoMappingProfile;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 {
@@ -17,7 +30,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
     /// Repository for restricted lists. Writes run inside Transaction on the shared Session, and
     /// reads map session objects to API models with Mapper.
     /// </summary>
-    public class RestrictedListRepository : Repository<RestrictedList>, IRestrictedListRepository
+    public class RestrictedListRepository : Repository<RestrictedList>, IRestrictedListDataService
     {
         public RestrictedListRepository(IPolynomApiMapper mapper, ISession session) 
             : base(mapper, session)
@@ -105,7 +118,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         {
             return await Run(() =>
             {
-                var list = Session.Objects.GetByCode<IRestrictedList>(code) ?? throw DataNotFoundException.RestrictedList();
+                // The session's by-code cache can still hold a list deleted since: that one is not found either.
+                var list = Session.Objects.GetByCode<IRestrictedList>(code) is { State: not Welletec.Polynom.Api.Enums.ObjectState.Deleted } found ? found : throw DataNotFoundException.RestrictedList();
                 return Mapper.Map<IRestrictedList, RestrictedList>(list);
             },
             cancellationToken);
@@ -187,7 +201,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 // not-found error.
                 var role = (Session.Objects.Get<IRestrictedList>(CreateIdentifier(listId)) ??
                     throw DataNotFoundException.RestrictedList()).RestrictedListRoleItems.FirstOrDefault(c => c.ObjectId == roleId)
-                    ?? throw DataNotFoundException.RestrictedListRole();
+                    ?? throw DataNotFoundException.RestrictedListRoleItem();
                 return Mapper.Map<RestrictedListRole>(role);
             },
             cancellationToken);
@@ -274,7 +288,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 
                     if (!string.IsNullOrEmpty(description))
                     {
-                        list.Description.Value = description;
+                        ApiObjectMembers.SetDescription(list, description);
                     }
 
                     if (!string.IsNullOrEmpty(code))
@@ -302,7 +316,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 {
                     var role = (Session.Objects.Get<IRestrictedList>(CreateIdentifier(listId)) ?? 
                         throw DataNotFoundException.RestrictedList()).RestrictedListRoleItems.FirstOrDefault(c => c.ObjectId == roleId)
-                        ?? throw DataNotFoundException.RestrictedListRole();
+                        ?? throw DataNotFoundException.RestrictedListRoleItem();
                     // A null value leaves the role unchanged and returns its current state.
                     if (value is not null)
                     {
@@ -314,5 +328,92 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             },
             cancellationToken);
         }
+
+        #region IRestrictedListDataService
+
+        /// <summary>The identifier of the restricted list with this id.</summary>
+        private ApiObjectIdentifier CreateIdentifier(int objectId) => CreateIdentifier(objectId, IdentifiableObjectType.RestrictedList);
+
+        private IWebRestrictedList ToModel(RestrictedList list) => Map<RestrictedList, Web.Api.Data.Models.RestrictedLists.RestrictedList>(list);
+
+        private IPaginatedList<IWebRestrictedList> ToModel(PaginatedList<RestrictedList> page)
+            => new Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base.PaginatedList<IWebRestrictedList>(
+                page.Items.Select(ToModel).ToList(), page.TotalCount, page.PageNumber, page.PageSize);
+
+        private static List<IWebIdentifiable> ToModel(IEnumerable<IdentifiableObject> identifiers)
+            => identifiers.Select(ModelMaps.ToIdentifier).ToList()!;
+
+        async Task<IWebRestrictedList> IRestrictedListDataService.GetByIdAsync(IGetByIdRequest request, CancellationToken cancellationToken)
+            => ToModel(await GetByIdAsync(request.ObjectId, cancellationToken));
+
+        async Task<IWebRestrictedList> IRestrictedListDataService.GetByCodeAsync(IGetByCodeRequest request, CancellationToken cancellationToken)
+            => ToModel(await GetByCodeAsync(request.Code, cancellationToken));
+
+        async Task<IPaginatedList<IWebRestrictedList>> IRestrictedListDataService.GetAllAsync(IGetAllRestrictedListRequest request,
+            CancellationToken cancellationToken)
+            => ToModel(await GetAllAsync(request.PageNumber, request.PageSize, request.FilterString, cancellationToken));
+
+        async Task<IPaginatedList<IWebRestrictedList>> IRestrictedListDataService.GetByUserAsync(IGetByUserRestrictedListRequest request,
+            CancellationToken cancellationToken)
+            => ToModel(await GetByUserAsync(request.PageNumber, request.PageSize, request.FilterString, cancellationToken));
+
+        async Task<List<IWebIdentifiable>> IRestrictedListDataService.GetRoleItemsAsync(IIdentifierRequest request,
+            CancellationToken cancellationToken)
+            => ToModel(await GetRoleItemsAsync(request.ObjectId, cancellationToken));
+
+        async Task<IWebRestrictedListRole> IRestrictedListDataService.GetRoleItemAsync(IGetRoleItemRestrictedListRequest request,
+            CancellationToken cancellationToken)
+            => Map<RestrictedListRole, Web.Api.Data.Models.RestrictedLists.RestrictedListRole>(
+                await GetRoleAsync(request.List.ObjectId, request.RoleItem.ObjectId, cancellationToken));
+
+        async Task<List<IWebIdentifiable>> IRestrictedListDataService.GetOwnersAsync(IIdentifierRequest request,
+            CancellationToken cancellationToken)
+            => ToModel(await GetOwnersAsync(request.ObjectId, cancellationToken));
+
+        async Task<List<IWebIdentifiable>> IRestrictedListDataService.GetStatisticsAsync(IIdentifierRequest request,
+            CancellationToken cancellationToken)
+            => ToModel(await GetStatisticsAsync(request.ObjectId, cancellationToken));
+
+        /// <summary>
+        /// The restricted list items of the group property owner, switched on or off.
+        /// </summary>
+        Task<List<IWebRestrictedListItem>> IRestrictedListDataService.GetByPropertyOwnerAsync(IIdentifierRequest request,
+            CancellationToken cancellationToken)
+            => Run(() => (Session.Objects.Get<IGroupPropertyOwner>(CreateIdentifier(request.ObjectId, (int)request.TypeId)) ??
+                    throw DataNotFoundException.GroupPropertyOwner()).RestrictedListItems
+                .Select(c => (IWebRestrictedListItem)Map<RestrictedListGroupPropertyOwnerItem, Web.Api.Data.Models.RestrictedLists.RestrictedListGroupPropertyOwnerItem>(
+                    Mapper.Map<RestrictedListGroupPropertyOwnerItem>(c)))
+                .ToList(), cancellationToken);
+
+        async Task<IWebRestrictedList> IRestrictedListDataService.CreateAsync(CancellationToken cancellationToken)
+            => ToModel(await CreateAsync(cancellationToken));
+
+        async Task<IWebRestrictedList> IRestrictedListDataService.UpdateAsync(IUpdateRestrictedListRequest request,
+            CancellationToken cancellationToken)
+            => ToModel(await UpdateAsync(request.ObjectId, request.Name.GetValueOrDefault(), request.Description.GetValueOrDefault(),
+                request.Code.GetValueOrDefault(), request.IsMandatory.HasValue ? request.IsMandatory.Value : null, cancellationToken));
+
+        Task IRestrictedListDataService.AddOwnerAsync(IAddOwnerRestrictedListRequest request, CancellationToken cancellationToken)
+            => AddOwnerAsync(request.ObjectId, request.Owner.ObjectId, (IdentifiableObjectType)request.Owner.TypeId, cancellationToken);
+
+        Task IRestrictedListDataService.RemoveOwnerAsync(IRemoveOwnerRestrictedListRequest request, CancellationToken cancellationToken)
+            => RemoveOwnerAsync(request.ObjectId, request.Owner.ObjectId, (IdentifiableObjectType)request.Owner.TypeId, cancellationToken);
+
+        async Task<IWebRestrictedListRole> IRestrictedListDataService.UpdateRoleItemAsync(IUpdateRoleRestrictedListRequest request,
+            CancellationToken cancellationToken)
+            => Map<RestrictedListRole, Web.Api.Data.Models.RestrictedLists.RestrictedListRole>(
+                await UpdateRoleAsync(request.ObjectId, request.RoleItem.ObjectId,
+                    request.Value.HasValue ? request.Value.Value : null, cancellationToken));
+
+        Task IRestrictedListDataService.DeleteAsync(IDeleteRequest request, CancellationToken cancellationToken)
+            => DeleteAsync(request.ObjectId, cancellationToken);
+
+        async Task<IWebRestrictedListItem> IRestrictedListDataService.SetItemAsync(ISetItemRestrictedListRequest request,
+            CancellationToken cancellationToken)
+            => Map<RestrictedListGroupPropertyOwnerItem, Web.Api.Data.Models.RestrictedLists.RestrictedListGroupPropertyOwnerItem>(
+                await SwitchItemAsync(request.Owner.ObjectId, (IdentifiableObjectType)request.Owner.TypeId, request.ObjectId,
+                    request.Value.HasValue ? request.Value.Value : null, cancellationToken));
+
+        #endregion
     }
 }

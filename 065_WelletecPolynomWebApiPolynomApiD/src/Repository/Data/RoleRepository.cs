@@ -1,5 +1,7 @@
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
-using Welletec.Polynom.Web.Api.Data.Security;
+using Welletec.Polynom.Web.Api.Data.Models.Security;
+using IWebRole = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Security.IRole;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
 using System;
@@ -12,7 +14,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
     /// <summary>
     /// Репозиторий для <see cref="Role"/>
     /// </summary>
-    public class RoleRepository : Repository<Role>, IRoleRepository
+    public class RoleRepository : Repository, IRoleDataService
     {
         /// <inheritdoc/>
         public Microsoft.Extensions.Logging.ILogger<RoleRepository> Logger { get; }
@@ -27,7 +29,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         }
 
         /// <inheritdoc/>
-        public async Task<Role> GetByUidAsync(string uid, CancellationToken cancellationToken = default)
+        public async Task<IWebRole> GetByUidAsync(string uid, CancellationToken cancellationToken = default)
             => await Run(() =>
             {
                 // Throws FormatException for a string that is not a GUID and ArgumentNullException
@@ -41,14 +43,14 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     throw new DataNotFoundException();
                 }
 
-                return Map<Welletec.Polynom.Api.IRole, Role>(role);
+                return (IWebRole)Map<Welletec.Polynom.Api.IRole, Role>(role);
             }, cancellationToken);
 
         /// <inheritdoc/>
-        public async Task<IReadOnlyList<Role>> GetAllAsync(CancellationToken cancellationToken = default)
+        public async Task<List<IWebRole>> GetAllAsync(CancellationToken cancellationToken = default)
             => await Run(() =>
             {
-                var roles = new List<Role>();
+                var roles = new List<IWebRole>();
 
                 var allroles = Session.SecurityManager.AllRoles;
                 // A null role collection yields an empty list rather than an error, so callers
@@ -64,11 +66,40 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     // Set after mapping so this value replaces whatever the mapper produced. The
                     // cast throws InvalidCastException for a role that does not implement
                     // IApiObject.
-                    roleToAdd.IsSystemObject = ((Welletec.Polynom.Api.IApiObject)role).StorageType == Welletec.Polynom.Api.ObjectStorageType.System;
+                    roleToAdd.IsSystemObject = ApiStorage.IsSystemObject((Welletec.Polynom.Api.IApiObject)role);
                     roles.Add(roleToAdd);
                 }
 
                 return roles;
             }, cancellationToken);
+
+        public async Task<IWebRole> GetByIdAsync(IGetByIdRequest request, CancellationToken cancellationToken = default)
+            => await Run(() =>
+            {
+                var role = Session.Objects.Get<Welletec.Polynom.Api.IRole>(CreateIdentifier(request.ObjectId, (int)request.TypeId))
+                           ?? throw DataNotFoundException.Role();
+                var result = Map<Welletec.Polynom.Api.IRole, Role>(role);
+                result.IsSystemObject = ApiStorage.IsSystemObject((Welletec.Polynom.Api.IApiObject)role);
+                return (IWebRole)result;
+            }, cancellationToken);
+    }
+}
+
+namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
+{
+    internal static class ApiStorage
+    {
+        /// <summary>
+        /// Whether the object is one of the storage's own (system) objects. 027's ObjectStorageType names no
+        /// system storage kind, so through the client API no object reads as a system one.
+        /// </summary>
+        public static bool IsSystemObject(Welletec.Polynom.Api.IApiObject apiObject) => false;
+
+        /// <summary>
+        /// A public member of the client object that its 027 interface does not declare.
+        /// </summary>
+        public static T Member<T>(object apiObject, string name) =>
+            (T)apiObject.GetType().GetProperty(name, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance)!
+                .GetValue(apiObject)!;
     }
 }

@@ -9,7 +9,7 @@ using Welletec.Polynom.Web.Api.Data.Tickets;
 using Welletec.Polynom.Web.Api.Data.ValueData;
 using Welletec.Polynom.Web.Api.Infrastructure.Services;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Common;
-using Welletec.Polynom.Web.Api.PolynomApiDataSource.Icons;
+using Welletec.Polynom.Web.Api.Data.Icons;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
 using Welletec.Polynom.Web.Localization.Resources;
@@ -20,12 +20,32 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Welletec.Polynom.Web.Api.Core.Interfaces;
+using IPropertyOwnerResponse = Welletec.Polynom.Web.Api.Data.Interfaces.Models.PropertyOwners.IPropertyOwnerResponse;
+using IAblePropertyValues = Welletec.Polynom.Web.Api.Data.Interfaces.Models.PropertyOwners.IAblePropertyValues;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Services;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.PropertyOwners.Container;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.TableView;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties.Values;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Tickets;
+using E = Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
+using M = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Tickets;
+using TM = Welletec.Polynom.Web.Api.Data.Models.Tickets;
+using IClassificationObjectModel = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification.IClassificationObject;
+using IIdentifiableObject = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
+using ITable = Welletec.Polynom.Api.ITable;
+using ITableModel = Welletec.Polynom.Web.Api.Data.Interfaces.Models.TableView.ITable;
+using ITableColumn = Welletec.Polynom.Api.ITableColumn;
+using ITableCellValue = Welletec.Polynom.Api.ITableCellValue;
+using TicketTableType = Welletec.Polynom.Web.Api.Data.Interfaces.Enums.TicketTableType;
+using TicketMessageType = Welletec.Polynom.Api.TicketMessageType;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 {
     /// <inheritdoc cref="ITicketRepository"/>
     public class TicketRepository
-        : Repository<Api.Data.Tickets.Ticket>, ITicketRepository
+        : Repository<Api.Data.Tickets.Ticket>, ITicketDataService
     {
         #region Поля
 
@@ -33,6 +53,12 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         /// Сервис для работы с файлами
         /// </summary>
         private readonly IFileManagerService _fileManagerService;
+
+        /// <summary>
+        /// Полное дерево классификации, в котором ищутся объекты и элементы структуры заданий.
+        /// </summary>
+        private const ClassificationTreeOptions FullTreeOptions = ClassificationTreeOptions.ShowElements | ClassificationTreeOptions.ShowDocumentCatalog
+            | ClassificationTreeOptions.ShowDocuments | ClassificationTreeOptions.ShowFiles | ClassificationTreeOptions.ShowViewpointCatalog | ClassificationTreeOptions.ShowViewpoints;
 
         /// <summary>
         /// Тип таблицы заданий
@@ -47,12 +73,12 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         /// <summary>
         /// Фильтры, примененные к таблице заданий
         /// </summary>
-        private List<ColumnFilterData> _filters = new();
+        private List<IColumnFilterData> _filters = new();
 
         /// <summary>
         /// Сортировки, примененные к таблице заданий
         /// </summary>
-        private List<ColumnSortData> _sorts = new();
+        private List<IColumnOrderData> _sorts = new();
 
         /// <summary>
         /// The last search text and its results are kept between calls, so later pages of the same
@@ -69,7 +95,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         public TicketRepository(ILogger<TicketRepository> logger,
             IPolynomApiMapper mapper,
             ISession session,
-            Web.Api.Data.Interfaces.Repository.IPropertyRepository propertyRepository,
+            IPropertyDataService propertyRepository,
             IFileManagerService fileManagerService)
             : base(mapper, session)
         {
@@ -86,55 +112,59 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         public Microsoft.Extensions.Logging.ILogger<TicketRepository> Logger { get; }
 
         /// <inheritdoc cref="ITicketRepository"/>
-        public IPropertyRepository PropertyRepository { get; }
+        public IPropertyDataService PropertyRepository { get; }
+
+        private ApiObjectIdentifier CreateIdentifier(IIdentifiableObject identifier) => CreateIdentifier(identifier.ObjectId, (int)identifier.TypeId);
+
+        private bool IdentifierEquals(IApiObject? src, IIdentifiableObject? dst) => IdentifierEquals(src, dst is null ? null : IdentifiableObject.Create(dst.ObjectId, (IdentifiableObjectType)(int)dst.TypeId));
 
         #endregion Свойства
 
         /// <inheritdoc/>
-        public async Task<PropertyOwnerContainer> GetTemplateAsync(CancellationToken cancellationToken = default)
+        public async Task<IPropertyOwnerResponse> GetTemplateAsync(CancellationToken cancellationToken = default)
         {
             return await Run(() =>
             {
-                IConcept ticketConcept = Session.Objects.GetKnownConcept(KnownConceptKind.TicketConcept);
+                IConcept ticketConcept = Session.Objects.GetKnownConcept(KnownConceptKind.Ticket);
                 IApiReadOnlyCollection<IConcept> conceptAppointerConcepts = Session.Objects.TicketsManager.ConceptAppointer.Concepts;
                 // The base ticket concept is left out, so the template offers only the additional
                 // concepts that can be assigned to a ticket.
                 IQueryable<IConcept> concepts = conceptAppointerConcepts.Where(x => !x.Equals(ticketConcept));
-                return Mapper.Map(concepts);
+                return Mapper.Map<IPropertyOwnerResponse>(Mapper.Map(concepts));
             }, cancellationToken);
         }
 
         /// <inheritdoc/>
-        public async Task<Api.Data.Tickets.Ticket> GetByIdAsync(int ticketId, CancellationToken cancellationToken = default)
+        public async Task<M.ITicket> GetByIdAsync(int ticketId, E.IdentifiableObjectType typeId, CancellationToken cancellationToken = default)
         {
             return await Run(() =>
             {
-                ITicket ticketApiObject = Session.Objects.Get<ITicket>(CreateIdentifier(ticketId, IdentifiableObjectType.Ticket));
+                ITicket ticketApiObject = Session.Objects.Get<ITicket>(CreateIdentifier(ticketId, (int)typeId));
                 if (ticketApiObject == null)
                 {
                     throw DataNotFoundException.Ticket();
                 }
 
-                Web.Api.Data.Tickets.Ticket result = Mapper.Map<ITicket, Web.Api.Data.Tickets.Ticket>(ticketApiObject);
+                TM.Ticket result = Mapper.Map<ITicket, TM.Ticket>(ticketApiObject);
 
                 if (!string.IsNullOrEmpty(ticketApiObject.ObjectLocation))
                 {
                     // The object location is resolved with no locate options, while the structure
                     // item location below uses the default overload.
-                    result.TicketObject = ClassificationObjectRepository.Map(Session.Objects.Locate(ticketApiObject.ObjectLocation, LocateOptions.None), Mapper);
+                    result.TicketObject = Mapper.Map<Web.Api.Data.Models.Classification.ClassificationObject>(ClassificationObjectRepository.Map(Session.Objects.Locate(ticketApiObject.ObjectLocation, LocateOptions.None), Mapper));
                 }
 
                 if (!string.IsNullOrEmpty(ticketApiObject.StructureItemLocation))
                 {
-                    result.StructureItem = ClassificationObjectRepository.Map(Session.Objects.Locate(ticketApiObject.StructureItemLocation), Mapper);
+                    result.StructureItem = Mapper.Map<Web.Api.Data.Models.Classification.ClassificationObject>(ClassificationObjectRepository.Map(Session.Objects.Locate(ticketApiObject.StructureItemLocation), Mapper));
                 }
 
-                return result;
+                return (M.ITicket)result;
             }, cancellationToken);
         }
 
         /// <inheritdoc/>
-        public async Task<PropertyOwnerContainer> GetAdditionalPropertiesAsync(int ticketId, CancellationToken cancellationToken = default)
+        public async Task<IPropertyOwnerResponse?> GetAdditionalPropertiesAsync(int ticketId, CancellationToken cancellationToken = default)
         {
             return await Run(() =>
            {
@@ -146,13 +176,13 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 
                // Additional properties are mapped against the base ticket concept, which sets them
                // apart from the ticket's standard fields.
-               IConcept ticketConcept = Session.Objects.GetKnownConcept(KnownConceptKind.TicketConcept);
-               return Mapper.Map(propertyOwner, ticketConcept);
+               IConcept ticketConcept = Session.Objects.GetKnownConcept(KnownConceptKind.Ticket);
+               return Mapper.Map<IPropertyOwnerResponse>(Mapper.Map(propertyOwner, ticketConcept));
            }, cancellationToken);
         }
 
         /// <inheritdoc/>
-        public async Task<List<BusinessProcessDisplayItem>> GetBusinessProcessDisplayItemsAsync(int ticketId, CancellationToken cancellationToken = default)
+        public async Task<List<M.IBusinessProcessDisplayItem>> GetBusinessProcessDisplayItemsAsync(int ticketId, CancellationToken cancellationToken = default)
         {
             return await Run(() =>
             {
@@ -162,7 +192,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     throw DataNotFoundException.Ticket();
                 }
 
-                List<BusinessProcessDisplayItem> result = new();
+                List<M.IBusinessProcessDisplayItem> result = new();
 
                 // Stages are listed only for tickets that have a structure item location. Tickets
                 // without one always return an empty list.
@@ -170,7 +200,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 {
                     foreach (IBusinessProcessDisplayItem businessProcessDisplayItem in ticketApiObject.BusinessProcessDisplayItems)
                     {
-                        result.Add(Mapper.Map<IBusinessProcessDisplayItem, BusinessProcessDisplayItem>(businessProcessDisplayItem));
+                        result.Add(Mapper.Map<IBusinessProcessDisplayItem, TM.BusinessProcessDisplayItem>(businessProcessDisplayItem));
                     }
                 }
 
@@ -179,7 +209,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         }
 
         /// <inheritdoc/>
-        public async Task<List<BusinessProcessCommand>> BusinessProcessCommandsAsync(int ticketId, CancellationToken cancellationToken = default)
+        public async Task<List<M.IBusinessProcessCommand>> BusinessProcessCommandsAsync(int ticketId, CancellationToken cancellationToken = default)
         {
             return await Run(() =>
             {
@@ -189,11 +219,11 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     throw DataNotFoundException.Ticket();
                 }
 
-                List<BusinessProcessCommand> result = new();
+                List<M.IBusinessProcessCommand> result = new();
 
                 foreach (IBusinessProcessCommand businessProcessCommand in ticketApiObject.Commands)
                 {
-                    result.Add(Mapper.Map<IBusinessProcessCommand, BusinessProcessCommand>(businessProcessCommand));
+                    result.Add(Mapper.Map<IBusinessProcessCommand, TM.BusinessProcessCommand>(businessProcessCommand));
                 }
 
                 if (ticketApiObject.CanEditCurrentAccountableUser)
@@ -203,13 +233,13 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     // ExecuteBusinessProcessCommandAsync relies on this to route that number to
                     // handing the ticket over to another user instead of running a workflow
                     // command.
-                    BusinessProcessCommand userMoveBusinessProcessCommand = new()
+                    TM.BusinessProcessCommand userMoveBusinessProcessCommand = new()
                     {
                         IconCode = 0xE540,
                         Name = "Передать задачу",
                         IsUserCommentNeeded = true,
                         ObjectId = result.Count + 1,
-                        TypeId = IdentifiableObjectType.BusinessProcessCommandOnUMoveTicket,
+                        TypeId = E.IdentifiableObjectType.BusinessProcessCommand,
                         IsUserChangeNeeded = true,
                     };
                     result.Add(userMoveBusinessProcessCommand);
@@ -321,7 +351,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         }
 
         /// <inheritdoc/>
-        public async Task<Web.Api.Data.TableViewGroup.Table> GetTableAsync(List<ColumnFilterData> filters, List<ColumnSortData> sorts, TicketTableType type, int pageNumber, int pageSize, CancellationToken cancellationToken = default)
+        public async Task<ITableModel> GetTableAsync(List<IColumnFilterData>? filters, List<IColumnOrderData>? sorts, TicketTableType type, int pageNumber, int pageSize, CancellationToken cancellationToken = default)
         {
             bool applyFilters = false;
             bool applySort = false;
@@ -331,6 +361,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             if (_ticketTableType != type || _ticketTable == null)
             {
                 _ticketTable = await GetTicketTable(type, cancellationToken);
+                _ticketTableType = type;
                 applyFilters = true;
                 applySort = true;
             }
@@ -341,7 +372,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 
             // Filters are matched by column and value, ignoring order. If any requested filter is
             // not already applied, the whole filter set is reapplied.
-            foreach (ColumnFilterData filter in filters)
+            foreach (IColumnFilterData filter in filters)
             {
                 if (_filters.FirstOrDefault(x => x.PropertyQualifier.Equals(filter.PropertyQualifier) && Equals(x.Value, filter.Value)) == null)
                 {
@@ -364,7 +395,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 // loses its filter.
                 _ticketTable.ResetFilters();
 
-                foreach (ColumnFilterData filter in filters)
+                foreach (IColumnFilterData filter in filters)
                 {
                     ITableColumn stageColumn = _ticketTable.Columns.FirstOrDefault(x => IdentifierEquals(x.PropertyQualifier, filter.PropertyQualifier));
 
@@ -400,7 +431,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 
             sorts ??= new();
 
-            foreach (ColumnSortData sort in sorts)
+            foreach (IColumnOrderData sort in sorts)
             {
                 // Sorts are matched by column and order type. A changed direction on an already
                 // sorted column counts as a difference.
@@ -421,7 +452,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 // Only columns named in the request get an order type. Columns sorted by an
                 // earlier call keep their order unless they are sent again, for example with
                 // NonOrder.
-                foreach (ColumnSortData sort in sorts)
+                foreach (IColumnOrderData sort in sorts)
                 {
                     ITableColumn column = _ticketTable.Columns.FirstOrDefault(x => IdentifierEquals(x.PropertyQualifier, sort.PropertyQualifier));
                     if (column != null)
@@ -429,10 +460,10 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                         // Any order type value outside the three known ones maps to no ordering.
                         column.OrderType = sort.OrderType switch
                         {
-                            Web.Api.Data.TableViewGroup.OrderType.NonOrder => Welletec.Polynom.Api.OrderType.NonOrder,
-                            Web.Api.Data.TableViewGroup.OrderType.UpOrder => Welletec.Polynom.Api.OrderType.UpOrder,
-                            Web.Api.Data.TableViewGroup.OrderType.DownOrder => Welletec.Polynom.Api.OrderType.DownOrder,
-                            _ => Welletec.Polynom.Api.OrderType.NonOrder
+                            E.OrderType.None => Welletec.Polynom.Api.OrderType.None,
+                            E.OrderType.Asc => Welletec.Polynom.Api.OrderType.Asc,
+                            E.OrderType.Desc => Welletec.Polynom.Api.OrderType.Desc,
+                            _ => Welletec.Polynom.Api.OrderType.None
                         };
                     }
                 }
@@ -445,7 +476,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             // already filtered and sorted table.
             Web.Api.Data.TableViewGroup.Table result = Mapper.Map(_ticketTable, pageNumber, pageSize, false);
 
-            return result;
+            return TicketModels.ToTable(result, Mapper.Mapper);
         }
 
         /// <summary>
@@ -458,22 +489,22 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             IAsyncOperation<ITable> ticketOperation;
             switch (type)
             {
-                case TicketTableType.MyInactiveTickets:
+                case TicketTableType.Inactive:
                     ticketOperation = Session.Objects.TicketsManager.CreateMyInactiveTicketsTableAsync();
                     break;
-                case TicketTableType.MyOutgoingTickets:
+                case TicketTableType.OutBox:
                     ticketOperation = Session.Objects.TicketsManager.CreateMyOutgoingTicketsTableAsync();
                     break;
-                case TicketTableType.MyFinishedTickets:
+                case TicketTableType.Finished:
                     ticketOperation = Session.Objects.TicketsManager.CreateMyFinishedTicketsTableAsync();
                     break;
-                case TicketTableType.MyIncomingTickets:
+                case TicketTableType.InBox:
                     ticketOperation = Session.Objects.TicketsManager.CreateMyIncomingTicketsTableAsync();
                     break;
-                case TicketTableType.MyProcessedTickets:
+                case TicketTableType.Completed:
                     ticketOperation = Session.Objects.TicketsManager.CreateMyProcessedTicketsTableAsync();
                     break;
-                case TicketTableType.AllTickets:
+                case TicketTableType.All:
                     // Only the all-tickets table needs an access check. The other tables are
                     // limited to the current user's own tickets.
                     AccessibilityChecker.CheckTicketAccessibility(Session);
@@ -497,9 +528,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         }
 
         /// <inheritdoc/>
-        public async Task<AblePropertyValues> GetUniqueCellValuesAsync(IdentifiableObject propertyQualifierId, CancellationToken cancellationToken = default)
+        public async Task<IAblePropertyValues> GetUniqueCellValuesAsync(IIdentifiableObject propertyQualifierId, CancellationToken cancellationToken = default)
         {
-            return await Run(() =>
+            return PropertyModels.ToValues(await Run(() =>
             {
                 AblePropertyValues result = new();
                 // Without a table built by an earlier GetTableAsync call, no values are offered
@@ -520,12 +551,22 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 }
 
                 return result;
-            }, cancellationToken);
+            }, cancellationToken));
         }
 
         /// <inheritdoc/>
-        public async Task<Api.Data.Tickets.Ticket> CreateAsync(string name, string description, IdentifiableObject structureItem, IdentifiableObject ticketObject, TicketNature? nature, TicketPriority? priority, DateTime? plannedDateOfCompletion, AblePropertyValues values, List<PropertyValueItem> properties, List<TicketFileNameInfo> fileNames, CancellationToken cancellationToken = default)
+        public async Task<M.ITicket> CreateAsync(ICreateTicketRequest request, CancellationToken cancellationToken = default)
         {
+            string name = request.Name;
+            string description = request.Description;
+            IIdentifiableObject structureItem = request.StructureItem;
+            IIdentifiableObject ticketObject = request.TicketObject;
+            E.TicketNature? nature = request.Nature;
+            E.TicketPriority? priority = request.Priority;
+            DateTime? plannedDateOfCompletion = request.PlannedDateOfCompletion;
+            IAblePropertyValuesRequest values = request.Values;
+            List<IPropertyValueItem> properties = request.Properties ?? new();
+            List<M.ITicketFileNameInfo> fileNames = request.FileNames ?? new();
             // The transaction is opened outside Run and must be either committed or rolled back on
             // every path. Any exception, including one thrown after the commit, reaches the
             // rollback in the catch block.
@@ -533,7 +574,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             try
             {
                 string itemLocation = null;
-                IClassificationTree ticketsClassificationTree = Session.Objects.CreateClassificationTree(ClassificationTreeOptions.Full);
+                IClassificationTree ticketsClassificationTree = Session.Objects.CreateClassificationTree(FullTreeOptions);
                 // Without a structure item the ticket is created with a null location.
                 if (structureItem is not null)
                 {
@@ -551,15 +592,15 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 
                 ITicket ticket = Session.Objects.TicketsManager.CreateTicket(itemLocation);
                 ticket.Name = name;
-                ticket.Description.Value = description;
+                TicketModels.DescriptionOf(ticket)!.Value = description;
                 if (nature.HasValue)
                 {
-                    ticket.Nature = nature.Value;
+                    ticket.Nature = (Welletec.Polynom.Api.TicketNature)nature.Value;
                 }
 
                 if (priority.HasValue)
                 {
-                    ticket.Priority = priority.Value;
+                    ticket.Priority = (Welletec.Polynom.Api.TicketPriority)priority.Value;
                 }
 
                 if (plannedDateOfCompletion.HasValue)
@@ -580,19 +621,20 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     ticket.SetObjectLocation(classificationTreeNodes[0].Location, string.Empty);
                 }
 
-                foreach (PropertyValueItem propertyValueItem in properties)
+                foreach (IPropertyValueItem propertyValueItem in properties)
                 {
                     await PropertyRepository.AssignPropertyValue(values,
-                    IdentifiableObject.Create(ticket.ObjectId, ticket.ObjectType),
+                    Plugins.Contracts.Models.Base.IdentifiableObject.Create(ticket.ObjectId, (E.IdentifiableObjectType)(int)ticket.ObjectType),
                     propertyValueItem.Definition,
                     propertyValueItem.Value,
-                    propertyValueItem.Contract);
+                    propertyValueItem.Contract,
+                    false);
                 }
 
                 List<(IFile, string)> temporaryFileNames = new();
                 // Uploaded files are read from temporary storage. A missing temporary file is
                 // skipped without an error, so the ticket is created without it.
-                foreach (TicketFileNameInfo fileInfo in fileNames)
+                foreach (M.ITicketFileNameInfo fileInfo in fileNames)
                 {
                     byte[] fileContent = await _fileManagerService.GetAsync(fileInfo.TemporaryFileName, cancellationToken);
                     if (fileContent is not null)
@@ -608,32 +650,32 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 // below are set on objects that already exist.
                 transaction.Commit();
 
-                // Only memo and text properties can carry a temporary file, so other property
+                // Only image and binary properties can carry a temporary file, so other property
                 // types are left out here.
-                foreach (PropertyValueItem propertyValueItem in properties.Where(x => x.Definition?.TypeId == IdentifiableObjectType.MemoProperty || x.Definition?.TypeId == IdentifiableObjectType.TextProperty))
+                foreach (IPropertyValueItem propertyValueItem in properties.Where(x => x.Definition?.TypeId == E.IdentifiableObjectType.ImagePropertyDefinition || x.Definition?.TypeId == E.IdentifiableObjectType.BinaryPropertyDefinition))
                 {
-                    string temporaryFileName = AblePropertyHelper.GetTemporaryFileName(values, propertyValueItem.Definition?.TypeId, propertyValueItem.Value?.ObjectId);
+                    string temporaryFileName = GetTemporaryFileName(values, propertyValueItem.Definition?.TypeId, propertyValueItem.Value?.ObjectId);
 
-                    IPropertyDefinition propertyDefinition = Session.Objects.Get<IPropertyDefinition>(CreateIdentifier(propertyValueItem.Definition ?? new()));
+                    IPropertyDefinition propertyDefinition = Session.Objects.Get<IPropertyDefinition>(CreateIdentifier(propertyValueItem.Definition ?? Plugins.Contracts.Models.Base.IdentifiableObject.DefaultObject));
                     IProperty property = ticket.Properties.FirstOrDefault(p => p.Definition == propertyDefinition);
 
-                    IConcept container = Session.Objects.Get<IConcept>(CreateIdentifier(propertyValueItem.Contract ?? new()));
+                    IConcept container = Session.Objects.Get<IConcept>(CreateIdentifier(propertyValueItem.Contract ?? Plugins.Contracts.Models.Base.IdentifiableObject.DefaultObject));
 
                     // A property with no temporary file keeps its default download name.
                     if (!string.IsNullOrEmpty(temporaryFileName))
                     {
-                        await _fileManagerService.SetDownloadPropertyNameAsync(property, temporaryFileName, cancellationToken);
+                        await ((FileManagerService)_fileManagerService).SetDownloadPropertyNameAsync(property, temporaryFileName, cancellationToken);
                     }
                 }
 
                 foreach ((IFile, string) fileInfo in temporaryFileNames)
                 {
-                    await _fileManagerService.SetDownloadFileNameAsync(fileInfo.Item1, fileInfo.Item2, cancellationToken);
+                    await ((FileManagerService)_fileManagerService).SetDownloadFileNameAsync(fileInfo.Item1, fileInfo.Item2, cancellationToken);
                 }
 
                 // The ticket is read back through GetByIdAsync, so the result holds the same
                 // mapped locations as a normal read.
-                return await GetByIdAsync(ticket.ObjectId, cancellationToken);
+                return await GetByIdAsync(ticket.ObjectId, E.IdentifiableObjectType.Ticket, cancellationToken);
             }
             catch (Exception)
             {
@@ -642,9 +684,33 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             }
         }
 
-        /// <inheritdoc/>
-        public async Task<Api.Data.Tickets.Ticket> UpdateAsync(IdentifiableObject ticketIdentifier, Optional<string> name, Optional<string> number, Optional<string> description, Optional<IdentifiableObject> structureItem, Optional<string> structureItemLocationNote, Optional<bool?> isNeededToResetExecutors, Optional<bool?> isNeededToResetApprovers, Optional<IdentifiableObject> ticketObject, Optional<string> objectLocationNote, Optional<TicketNature?> nature, Optional<TicketPriority?> priority, Optional<DateTime?> plannedDateOfCompletion, AblePropertyValues values, List<PropertyValueItem> properties, CancellationToken cancellationToken = default)
+        /// <summary>
+        /// Имя временного файла значения-изображения или двоичного значения из запроса (как AblePropertyHelper.GetTemporaryFileName).
+        /// </summary>
+        private static string GetTemporaryFileName(IAblePropertyValuesRequest values, E.IdentifiableObjectType? propertyDefinitionTypeId, int? propertyValueObjectId)
         {
+            return propertyDefinitionTypeId switch
+            {
+                E.IdentifiableObjectType.ImagePropertyDefinition => values.ImageProperties.Value.Single(x => x.ObjectId == propertyValueObjectId).Value,
+                E.IdentifiableObjectType.BinaryPropertyDefinition => values.BinaryProperties.Value.Single(x => x.ObjectId == propertyValueObjectId).Value,
+                _ => string.Empty
+            };
+        }
+
+        /// <inheritdoc/>
+        public async Task<M.ITicket> UpdateAsync(IUpdateTicketRequest request, CancellationToken cancellationToken = default)
+        {
+            IIdentifiableObject ticketIdentifier = request;
+            Optional<string> name = request.Name, number = request.Number, description = request.Description;
+            Optional<IIdentifiableObject> structureItem = request.StructureItem, ticketObject = request.TicketObject;
+            Optional<string> structureItemLocationNote = request.StructureItemLocationNote, objectLocationNote = request.ObjectLocationNote;
+            Optional<bool?> isNeededToResetExecutors = request.IsNeededToResetExecutors.HasValue ? request.IsNeededToResetExecutors.Value : default(Optional<bool?>);
+            Optional<bool?> isNeededToResetApprovers = request.IsNeededToResetApprovers.HasValue ? request.IsNeededToResetApprovers.Value : default(Optional<bool?>);
+            Optional<E.TicketNature?> nature = request.Nature.HasValue ? request.Nature.Value : default(Optional<E.TicketNature?>);
+            Optional<E.TicketPriority?> priority = request.Priority.HasValue ? request.Priority.Value : default(Optional<E.TicketPriority?>);
+            Optional<DateTime?> plannedDateOfCompletion = request.PlannedDateOfCompletion.HasValue ? request.PlannedDateOfCompletion.Value : default(Optional<DateTime?>);
+            IAblePropertyValuesRequest values = request.Values;
+            List<IPropertyValueItem> properties = request.Properties ?? new();
             // Every change below is made in one transaction, so a failure in any step, including a
             // property assignment, undoes all the earlier steps.
             ITransaction transaction = Session.Objects.StartTransaction();
@@ -672,19 +738,19 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 
                 if (ticketApiObject.CanEditDescription && description.HasValue)
                 {
-                    ticketApiObject.Description.Value = description.Value;
+                    TicketModels.DescriptionOf(ticketApiObject)!.Value = description.Value;
                 }
 
                 if (ticketApiObject.CanEditNature && nature.HasValue)
                 {
                     // A supplied null nature or priority becomes the enum's default value instead
                     // of being ignored.
-                    ticketApiObject.Nature = nature.Value.GetValueOrDefault();
+                    ticketApiObject.Nature = (Welletec.Polynom.Api.TicketNature)nature.Value.GetValueOrDefault();
                 }
 
                 if (ticketApiObject.CanEditPriority && priority.HasValue)
                 {
-                    ticketApiObject.Priority = priority.Value.GetValueOrDefault();
+                    ticketApiObject.Priority = (Welletec.Polynom.Api.TicketPriority)priority.Value.GetValueOrDefault();
                 }
 
                 if (ticketApiObject.CanEditPlannedDateOfCompletion && plannedDateOfCompletion.HasValue)
@@ -697,7 +763,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     }
                 }
 
-                IClassificationTree classificationTree = Session.Objects.CreateClassificationTree(ClassificationTreeOptions.Full);
+                IClassificationTree classificationTree = Session.Objects.CreateClassificationTree(FullTreeOptions);
                 if (ticketApiObject.CanEditStructureItemLocation && structureItem.HasValue)
                 {
                     if (structureItem.Value is not null)
@@ -712,9 +778,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                         // false. An omitted flag is treated the same as true.
                         ticketApiObject.SetStructureItemLocation(
                             classificationtreeNodes[0].Location,
-                            structureItemLocationNote.Value,
-                            isNeededToResetExecutors.Value ?? true,
-                            isNeededToResetApprovers.Value ?? true);
+                            structureItemLocationNote.GetValueOrDefault(),
+                            isNeededToResetExecutors.GetValueOrDefault() ?? true,
+                            isNeededToResetApprovers.GetValueOrDefault() ?? true);
                     }
                     else
                     {
@@ -734,22 +800,23 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                             throw new DataNotFoundException();
                         }
 
-                        ticketApiObject.SetObjectLocation(nodes[0].Location, objectLocationNote.Value);
+                        ticketApiObject.SetObjectLocation(nodes[0].Location, objectLocationNote.GetValueOrDefault());
                     }
                     else
                     {
                         // A supplied null object clears the ticket's object location.
-                        ticketApiObject.SetObjectLocation(null);
+                        ticketApiObject.SetObjectLocation(null, objectLocationNote.GetValueOrDefault());
                     }
                 }
 
-                foreach (PropertyValueItem propertyValueItem in properties)
+                foreach (IPropertyValueItem propertyValueItem in properties)
                 {
                     await PropertyRepository.AssignPropertyValue(values,
-                        IdentifiableObject.Create(ticketApiObject.ObjectId, ticketApiObject.ObjectType),
+                        Plugins.Contracts.Models.Base.IdentifiableObject.Create(ticketApiObject.ObjectId, (E.IdentifiableObjectType)(int)ticketApiObject.ObjectType),
                         propertyValueItem.Definition,
                         propertyValueItem.Value,
-                        propertyValueItem.Contract);
+                        propertyValueItem.Contract,
+                        false);
                 }
 
                 transaction.Commit();
@@ -762,7 +829,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 
             // The ticket is read back after the commit, outside the transaction, so the result
             // reflects the stored state.
-            return await GetByIdAsync(ticketApiObject.ObjectId, cancellationToken);
+            return await GetByIdAsync(ticketApiObject.ObjectId, E.IdentifiableObjectType.Ticket, cancellationToken);
         }
 
         /// <inheritdoc/>
@@ -789,7 +856,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         }
 
         /// <inheritdoc/>
-        public async Task<Api.Data.Tickets.Ticket> AddApprovementStageAsync(int ticketId, CancellationToken cancellationToken = default)
+        public async Task<M.ITicket> AddApprovementStageAsync(int ticketId, CancellationToken cancellationToken = default)
         {
             return await Run(() =>
             {
@@ -813,19 +880,19 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     throw new BadRequestException(ErrorStrings.UpdateIsRestricted);
                 }
 
-                Web.Api.Data.Tickets.Ticket result = Mapper.Map<ITicket, Web.Api.Data.Tickets.Ticket>(ticket);
+                TM.Ticket result = Mapper.Map<ITicket, TM.Ticket>(ticket);
 
                 if (ticket.ObjectLocation is not null)
                 {
-                    result.TicketObject = ClassificationObjectRepository.Map(Session.Objects.Locate(ticket.ObjectLocation), Mapper);
+                    result.TicketObject = Mapper.Map<Web.Api.Data.Models.Classification.ClassificationObject>(ClassificationObjectRepository.Map(Session.Objects.Locate(ticket.ObjectLocation), Mapper));
                 }
 
                 if (ticket.StructureItemLocation is not null)
                 {
-                    result.StructureItem = ClassificationObjectRepository.Map(Session.Objects.Locate(ticket.StructureItemLocation), Mapper);
+                    result.StructureItem = Mapper.Map<Web.Api.Data.Models.Classification.ClassificationObject>(ClassificationObjectRepository.Map(Session.Objects.Locate(ticket.StructureItemLocation), Mapper));
                 }
 
-                return result;
+                return (M.ITicket)result;
             }, cancellationToken);
         }
 
@@ -940,9 +1007,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         /// Maps a ticket's messages to the data model recursively and keeps only the kinds selected
         /// by the flags.
         /// </summary>
-        private List<TicketMessage> GetMappedMessages(IApiReadOnlyCollection<ITicketMessage> messages, bool systemEvents = true, bool usersComments = true)
+        private List<M.ITicketMessage> GetMappedMessages(IApiReadOnlyCollection<ITicketMessage> messages, bool systemEvents = true, bool usersComments = true)
         {
-            List<TicketMessage> result = new();
+            List<M.ITicketMessage> result = new();
             foreach (ITicketMessage ticketMessage in messages)
             {
                 switch (ticketMessage.MessageType)
@@ -953,7 +1020,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                             break;
                         }
 
-                        TicketMessage ticketMessageItem = Mapper.Map<ITicketMessage, TicketMessage>(ticketMessage);
+                        TM.TicketMessage ticketMessageItem = Mapper.Map<ITicketMessage, TM.TicketMessage>(ticketMessage);
                         if (ticketMessage.Messages is not null)
                         {
                             // Nested replies are mapped with both kinds of message included, so
@@ -963,13 +1030,13 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 
                         result.Add(ticketMessageItem);
                         break;
-                    case TicketMessageType.UserComment:
+                    case TicketMessageType.Comment:
                         if (!usersComments)
                         {
                             break;
                         }
 
-                        TicketMessage userCommentItem = Mapper.Map<ITicketMessage, TicketMessage>(ticketMessage);
+                        TM.TicketMessage userCommentItem = Mapper.Map<ITicketMessage, TM.TicketMessage>(ticketMessage);
                         if (ticketMessage.Messages is not null)
                         {
                             userCommentItem.Messages = GetMappedMessages(ticketMessage.Messages);
@@ -992,7 +1059,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         }
 
         /// <inheritdoc/>
-        public async Task<List<TicketMessage>> GetTicketHistoryAsync(int ticketId, bool systemEvents, bool usersComments, CancellationToken cancellationToken = default)
+        public async Task<List<M.ITicketMessage>> GetTicketHistoryAsync(int ticketId, bool systemEvents, bool usersComments, CancellationToken cancellationToken = default)
         {
             return await Run(() =>
             {
@@ -1009,14 +1076,14 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 
         #region Найти задания
         /// <inheritdoc />
-        public async Task<List<TicketBaseInfo>> SearchAsync(string searchText, int pageNumber, int pageSize, CancellationToken cancellationToken = default)
+        public async Task<List<M.ITicketBaseInfo>> SearchAsync(string searchText, int pageNumber, int pageSize, CancellationToken cancellationToken = default)
         {
             return await Run(() =>
             {
                 // An empty search text returns no results and leaves the cached search untouched.
                 if (string.IsNullOrEmpty(searchText))
                 {
-                    return new List<TicketBaseInfo>();
+                    return new List<M.ITicketBaseInfo>();
                 }
 
                 // The search is run again only when the text changes. Later pages of the same text
@@ -1026,7 +1093,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     IPropertyOwnerScope propertyOwnerScope = Session.Objects.Search(searchText);
                     if (propertyOwnerScope != null)
                     {
-                        IConcept ticketConcept = Session.Objects.GetKnownConcept(KnownConceptKind.TicketConcept);
+                        IConcept ticketConcept = Session.Objects.GetKnownConcept(KnownConceptKind.Ticket);
                         IPropertyOwnerScope filteredScope = propertyOwnerScope.Intersect(ticketConcept);
                         _searchResults = filteredScope.GetPropertyOwnerScopeItems<IPropertyOwner>().ToList();
                     }
@@ -1034,7 +1101,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     _searchText = searchText;
                 }
 
-                List<TicketBaseInfo> result = new();
+                List<M.ITicketBaseInfo> result = new();
                 // Pages are 1-based. The check passes when the page's start offset equals the
                 // result count, and that page is then empty. For example, with 20 results and a
                 // page size of 10, page 3 starts at offset 20 and returns no items.
@@ -1053,7 +1120,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 
                 foreach (IPropertyOwnerScopeItem itemScope in _searchResults.GetRange((pageNumber - 1) * pageSize, numberPart))
                 {
-                    TicketBaseInfo searchResult = Mapper.Map<IPropertyOwner, TicketBaseInfo>(itemScope.PropertyOwner);
+                    TM.TicketBaseInfo searchResult = Mapper.Map<IPropertyOwner, TM.TicketBaseInfo>(itemScope.PropertyOwner);
                     searchResult.IconCode = IconTools.GetIconCode(searchResult);
                     result.Add(searchResult);
                 }
@@ -1066,7 +1133,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         #region Комментарии
 
         /// <inheritdoc/>
-        public async Task<TicketMessage> CreateCommentAsync(IdentifiableObject source, string text, CancellationToken cancellationToken = default)
+        public async Task<M.ITicketMessage> CreateCommentAsync(IIdentifiableObject source, string text, CancellationToken cancellationToken = default)
         {
             return await Run(() =>
             {
@@ -1076,7 +1143,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 // Any other source type is rejected.
                 switch (source.TypeId)
                 {
-                    case IdentifiableObjectType.Ticket:
+                    case E.IdentifiableObjectType.Ticket:
                         ITicket ticketApiObject = Session.Objects.Get<ITicket>(this.CreateIdentifier(source.ObjectId, IdentifiableObjectType.Ticket));
                         if (ticketApiObject == null)
                         {
@@ -1096,7 +1163,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                         }
 
                         break;
-                    case IdentifiableObjectType.TicketMessage:
+                    case E.IdentifiableObjectType.TicketMessage:
                         ITicketMessage ticketMessage = Session.Objects.Get<ITicketMessage>(this.CreateIdentifier(source.ObjectId, IdentifiableObjectType.TicketMessage));
                         if (ticketMessage == null)
                         {
@@ -1122,12 +1189,12 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                         throw new InvalidObjectTypeException(ErrorStrings.InvalidTypeNotFound);
                 }
 
-                return Mapper.Map<ITicketMessage, TicketMessage>(ticketMessageApiObject);
+                return (M.ITicketMessage)Mapper.Map<ITicketMessage, TM.TicketMessage>(ticketMessageApiObject);
             }, cancellationToken);
         }
 
         /// <inheritdoc/>
-        public async Task<TicketMessage> EditCommentAsync(IdentifiableObject ticketMessageIdentifier, string text, CancellationToken cancellationToken = default)
+        public async Task<M.ITicketMessage> EditCommentAsync(IIdentifiableObject ticketMessageIdentifier, string text, CancellationToken cancellationToken = default)
         {
             return await Run(() =>
             {
@@ -1150,7 +1217,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 // The message is fetched again after the commit, so the returned comment reflects
                 // the stored body.
                 ITicketMessage ticketMessage = Session.Objects.Get<ITicketMessage>(CreateIdentifier(ticketMessageIdentifier.ObjectId, IdentifiableObjectType.TicketMessage));
-                return Mapper.Map<ITicketMessage, TicketMessage>(ticketMessage);
+                return (M.ITicketMessage)Mapper.Map<ITicketMessage, TM.TicketMessage>(ticketMessage);
             }, cancellationToken);
         }
 

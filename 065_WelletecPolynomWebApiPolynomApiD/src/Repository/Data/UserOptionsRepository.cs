@@ -8,6 +8,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.UserOptions;
+using IWebUserOptions = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Security.IUserOptions;
+using IWebUserOptionsForRestrictedList = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Security.IUserOptionsForRestrictedList;
+using IUserNotificationsOptions = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Security.IUserNotificationsOptions;
+using WebModels = Welletec.Polynom.Web.Api.Data.Models;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
 
@@ -15,7 +21,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
 /// Repository over the current session user's options. Every read and edit acts on whoever is
 /// signed in to the session, never on an arbitrary user.
 /// </summary>
-public class UserOptionsRepository : Repository<UserOptions>, IUserOptionsRepository
+public class UserOptionsRepository : Repository<UserOptions>, IUserOptionsDataService
 {
     public UserOptionsRepository(IPolynomApiMapper mapper, ISession session)
         : base(mapper, session) { }
@@ -118,4 +124,44 @@ public class UserOptionsRepository : Repository<UserOptions>, IUserOptionsReposi
                 return Mapper.Map<UserOptionsForRestrictedList>(userOptionsForRestrictedList);
             }
         );
+
+    private IWebUserOptions ToModel(UserOptions userOptions) => Mapper.Map<UserOptions, WebModels.Security.UserOptions>(userOptions);
+
+    /// <inheritdoc />
+    async Task<IWebUserOptions> IUserOptionsDataService.GetAsync(CancellationToken cancellationToken)
+        => ToModel(await GetAsync(cancellationToken));
+
+    /// <inheritdoc />
+    public async Task<IWebUserOptionsForRestrictedList> GetUserOptionsForRestrictedListAsync(IIdentifierRequest request,
+        CancellationToken cancellationToken = default)
+        => Mapper.Map<UserOptionsForRestrictedList, WebModels.Security.UserOptionsForRestrictedList>(
+            await GetUserOptionsForRestrictedListAsync(request.ObjectId, cancellationToken));
+
+    /// <summary>
+    /// The update request (030) carries no fields, so nothing is changed: the current options come back.
+    /// </summary>
+    public async Task<IWebUserOptions> UpdateAsync(IUpdateUserOptionsRequest request, CancellationToken cancellationToken = default)
+        => ToModel(await EditAsync(null, null, null, null, null, cancellationToken));
+
+    /// <summary>
+    /// Pop-up (toast) and e-mail notifications of ticket events, from the user's notification options.
+    /// </summary>
+    public Task<IUserNotificationsOptions> GetUserNotificationsOptions(CancellationToken cancellationToken = default) =>
+        Run<IUserNotificationsOptions>(() =>
+        {
+            var options = (Session.SecurityManager.CurrentUser ?? throw DataNotFoundException.User()).Options.UserNotificationOptions;
+            var types = options?.NotificationTypes ?? NotificationTypes.None;
+            return new WebModels.Security.UserNotificationsOptions
+            {
+                ObjectId = options?.ObjectId ?? 0,
+                RecievePopupTicketEvents = types.HasFlag(NotificationTypes.Toast),
+                RecieveEmailTicketEvents = types.HasFlag(NotificationTypes.Email)
+            };
+        }, cancellationToken);
+
+    /// <summary>
+    /// The request (030) carries no fields, so the notification options stay as they are.
+    /// </summary>
+    public Task SetUserNotificationsOptions(IUpdateUserNotificationsOptionsRequest request, CancellationToken cancellationToken = default)
+        => Task.CompletedTask;
 }

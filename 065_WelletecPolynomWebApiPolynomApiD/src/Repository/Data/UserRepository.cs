@@ -1,8 +1,14 @@
 using Welletec.Polynom.Api;
-using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
-using Welletec.Polynom.Web.Api.Data.Response;
-using Welletec.Polynom.Web.Api.Data.Security;
+using Welletec.Polynom.Web.Api.Data.Models.Security;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base;
+using IdentifiableObjectType = Welletec.Polynom.Web.Api.Data.Base.IdentifiableObjectType;
+using IUser = Welletec.Polynom.Api.IUser;
+using IRole = Welletec.Polynom.Api.IRole;
+using IPosition = Welletec.Polynom.Api.IPosition;
+using IWebUser = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Security.IUser;
+using IUserBaseInfo = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Security.IUserBaseInfo;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
 using Welletec.Polynom.Web.Localization.Resources;
@@ -20,7 +26,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
 /// runs in a session transaction and reports a missing user, role or position as
 /// DataNotFoundException.
 /// </summary>
-public class UserRepository : Repository<Role>, IUserRepository
+public class UserRepository : Repository, IUserDataService
 {
     public ILogger<UserRepository> Logger { get; }
 
@@ -30,7 +36,7 @@ public class UserRepository : Repository<Role>, IUserRepository
         Logger = logger;
     }
 
-    public async Task<User> GetByUidAsync(string uid, CancellationToken cancellationToken = default) =>
+    public async Task<IWebUser?> GetByUidAsync(string uid, CancellationToken cancellationToken = default) =>
         await Run(
             () =>
             {
@@ -42,20 +48,20 @@ public class UserRepository : Repository<Role>, IUserRepository
                 if (apiUser == null)
                     throw new DataNotFoundException();
 
-                return Map<IUser, User>(apiUser);
+                return (IWebUser)Map<IUser, User>(apiUser);
             },
             cancellationToken
         );
 
-    public async Task<User> GetByIdAsync(int userId, CancellationToken cancellationToken = default) =>
+    public async Task<IWebUser?> GetByIdAsync(int userId, Welletec.Polynom.Web.Api.Data.Interfaces.Enums.IdentifiableObjectType typeId, CancellationToken cancellationToken = default) =>
         await Task.Run(
             () =>
             {
                 var apiUser =
-                    Session.Objects.Get<IUser>(CreateIdentifier(userId, IdentifiableObjectType.UserObject))
+                    Session.Objects.Get<IUser>(CreateIdentifier(userId, (int)typeId))
                     ?? throw DataNotFoundException.User();
 
-                return Mapper.Map<IUser, User>(apiUser);
+                return (IWebUser)Mapper.Map<IUser, User>(apiUser);
             },
             cancellationToken: cancellationToken
         );
@@ -64,7 +70,7 @@ public class UserRepository : Repository<Role>, IUserRepository
     /// Login and password are checked for null or empty before the transaction opens. Any other
     /// rule on them is left to CreateUser.
     /// </summary>
-    public async Task<User> CreateAsync(
+    public async Task<IWebUser> CreateAsync(
         string login,
         string password,
         CancellationToken cancellationToken = default
@@ -80,10 +86,10 @@ public class UserRepository : Repository<Role>, IUserRepository
 
                 var apiUser = Transaction(
                     Session,
-                    () => Session.SecurityManager.CreateUser(login, password)
+                    () => Session.SecurityManager.CreateUser(login, password, false)
                 );
 
-                return Mapper.Map<IUser, User>(apiUser);
+                return (IWebUser)Mapper.Map<IUser, User>(apiUser);
             },
             cancellationToken
         );
@@ -92,8 +98,8 @@ public class UserRepository : Repository<Role>, IUserRepository
     /// Null arguments mean "leave unchanged", so a field cannot be cleared to null through this
     /// method. An empty string, however, is written.
     /// </summary>
-    public async Task<User> UpdateAsync(
-        IdentifiableObject identifier,
+    public async Task<IWebUser> UpdateAsync(
+        IIdentifiableObject identifier,
         string? firstName,
         string? patronymic,
         string? lastName,
@@ -113,7 +119,7 @@ public class UserRepository : Repository<Role>, IUserRepository
                     () =>
                     {
                         var apiUser =
-                            Session.Objects.Get<IUser>(CreateIdentifier(identifier))
+                            Session.Objects.Get<IUser>(CreateIdentifier(identifier.ObjectId, (int)identifier.TypeId))
                             ?? throw DataNotFoundException.User();
 
                         if (firstName != null)
@@ -134,7 +140,7 @@ public class UserRepository : Repository<Role>, IUserRepository
                             apiUser.Web = web;
                         if (isAdministrator.HasValue)
                             apiUser.IsAdministrator = isAdministrator.GetValueOrDefault();
-                        return Mapper.Map<IUser, User>(apiUser);
+                        return (IWebUser)Mapper.Map<IUser, User>(apiUser);
                     }
                 );
             },
@@ -150,7 +156,7 @@ public class UserRepository : Repository<Role>, IUserRepository
                     () =>
                     {
                         var apiUser =
-                            Session.Objects.Get<IUser>(CreateIdentifier(userId, IdentifiableObjectType.UserObject))
+                            Session.Objects.Get<IUser>(CreateIdentifier(userId, IdentifiableObjectType.User))
                             ?? throw DataNotFoundException.User();
 
                         apiUser.Delete();
@@ -165,7 +171,7 @@ public class UserRepository : Repository<Role>, IUserRepository
     /// SetPassword as given.
     /// </summary>
     public async Task ChangePasswordAsync(
-        IdentifiableObject identifier,
+        IIdentifiableObject identifier,
         string password,
         CancellationToken cancellationToken = default
     ) =>
@@ -177,7 +183,7 @@ public class UserRepository : Repository<Role>, IUserRepository
                     () =>
                     {
                         var apiUser =
-                            Session.Objects.Get<IUser>(CreateIdentifier(identifier))
+                            Session.Objects.Get<IUser>(CreateIdentifier(identifier.ObjectId, (int)identifier.TypeId))
                             ?? throw DataNotFoundException.User();
 
                         apiUser.SetPassword(password);
@@ -192,8 +198,8 @@ public class UserRepository : Repository<Role>, IUserRepository
     /// name treated as empty. Paging applies only when both pageNumber and pageSize are positive,
     /// otherwise every match is returned. For example, page 3 with size 20 skips 40 and takes 20.
     /// </summary>
-    public async Task<PaginatedList<UserBaseInfo>> GetAllAsync(
-        string? filterString,
+    public async Task<IPaginatedList<IUserBaseInfo>> GetAllAsync(
+        string filterString,
         int pageNumber,
         int pageSize,
         CancellationToken cancellationToken = default
@@ -211,13 +217,13 @@ public class UserRepository : Repository<Role>, IUserRepository
                 if (pageNumber > 0 && pageSize > 0)
                     users = users.Skip((pageNumber - 1) * pageSize).Take(pageSize);
 
-                var items = users.Select(x => Mapper.Map<IUser, UserBaseInfo>(x)).ToList();
+                var items = users.Select(x => (IUserBaseInfo)Mapper.Map<IUser, UserBaseInfo>(x)).ToList();
 
                 // The count is taken over all users, not over the filtered set, so with a filter
                 // the total can exceed the number of matches.
                 var count = Session.SecurityManager.AllUsers.Count();
 
-                return new PaginatedList<UserBaseInfo>(items, count, pageNumber, pageSize);
+                return (IPaginatedList<IUserBaseInfo>)new PaginatedList<IUserBaseInfo>(items, count, pageNumber, pageSize);
             },
             cancellationToken
         );
@@ -234,7 +240,7 @@ public class UserRepository : Repository<Role>, IUserRepository
                     () =>
                     {
                         var apiUser =
-                            Session.Objects.Get<IUser>(CreateIdentifier(userId, IdentifiableObjectType.UserObject))
+                            Session.Objects.Get<IUser>(CreateIdentifier(userId, IdentifiableObjectType.User))
                             ?? throw DataNotFoundException.User();
 
                         apiUser.Photo = fileBody;
@@ -248,12 +254,12 @@ public class UserRepository : Repository<Role>, IUserRepository
     /// Получает фотографию пользователя
     /// </summary>
     /// <returns>Массив байт фотографии пользователя</returns>
-    public async Task<byte[]> GetPhotoAsync(int userId, CancellationToken cancellationToken = default) =>
+    public async Task<byte[]?> GetPhotoAsync(int userId, CancellationToken cancellationToken = default) =>
         await Task.Run(
             () =>
             {
                 var apiUser =
-                    Session.Objects.Get<IUser>(CreateIdentifier(userId, IdentifiableObjectType.UserObject))
+                    Session.Objects.Get<IUser>(CreateIdentifier(userId, IdentifiableObjectType.User))
                     ?? throw DataNotFoundException.User();
 
                 return apiUser.Photo;
@@ -273,7 +279,7 @@ public class UserRepository : Repository<Role>, IUserRepository
                     () =>
                     {
                         var apiUser =
-                            Session.Objects.Get<IUser>(CreateIdentifier(userId, IdentifiableObjectType.UserObject))
+                            Session.Objects.Get<IUser>(CreateIdentifier(userId, IdentifiableObjectType.User))
                             ?? throw DataNotFoundException.User();
 
                         apiUser.Photo = null;
@@ -284,8 +290,8 @@ public class UserRepository : Repository<Role>, IUserRepository
         );
 
     public async Task AddRoleAsync(
-        IdentifiableObject identifier,
-        IdentifiableObject roleIdentifier,
+        IIdentifiableObject identifier,
+        IIdentifiableObject roleIdentifier,
         CancellationToken cancellationToken = default
     ) =>
         await Task.Run(
@@ -296,10 +302,10 @@ public class UserRepository : Repository<Role>, IUserRepository
                     () =>
                     {
                         var apiUser =
-                            Session.Objects.Get<IUser>(CreateIdentifier(identifier))
+                            Session.Objects.Get<IUser>(CreateIdentifier(identifier.ObjectId, (int)identifier.TypeId))
                             ?? throw DataNotFoundException.User();
                         var role =
-                            Session.Objects.Get<IRole>(CreateIdentifier(roleIdentifier))
+                            Session.Objects.Get<IRole>(CreateIdentifier(roleIdentifier.ObjectId, (int)roleIdentifier.TypeId))
                             ?? throw DataNotFoundException.Role();
 
                         apiUser.AddRole(role);
@@ -318,7 +324,7 @@ public class UserRepository : Repository<Role>, IUserRepository
                     () =>
                     {
                         var apiUser =
-                            Session.Objects.Get<IUser>(CreateIdentifier(userId, IdentifiableObjectType.UserObject))
+                            Session.Objects.Get<IUser>(CreateIdentifier(userId, IdentifiableObjectType.User))
                             ?? throw DataNotFoundException.User();
 
                         var role =
@@ -336,8 +342,8 @@ public class UserRepository : Repository<Role>, IUserRepository
     /// The parameter named roleIdentifier is resolved as a position here.
     /// </summary>
     public async Task AddPositionAsync(
-        IdentifiableObject identifier,
-        IdentifiableObject roleIdentifier,
+        IIdentifiableObject identifier,
+        IIdentifiableObject roleIdentifier,
         CancellationToken cancellationToken = default
     ) =>
         await Task.Run(
@@ -348,11 +354,11 @@ public class UserRepository : Repository<Role>, IUserRepository
                     () =>
                     {
                         var apiUser =
-                            Session.Objects.Get<IUser>(CreateIdentifier(identifier))
+                            Session.Objects.Get<IUser>(CreateIdentifier(identifier.ObjectId, (int)identifier.TypeId))
                             ?? throw DataNotFoundException.User();
 
                         var apiPosition =
-                            Session.Objects.Get<IPosition>(CreateIdentifier(roleIdentifier))
+                            Session.Objects.Get<IPosition>(CreateIdentifier(roleIdentifier.ObjectId, (int)roleIdentifier.TypeId))
                             ?? throw DataNotFoundException.Position();
 
                         apiUser.AddPosition(apiPosition);
@@ -371,7 +377,7 @@ public class UserRepository : Repository<Role>, IUserRepository
                     () =>
                     {
                         var apiUser =
-                            Session.Objects.Get<IUser>(CreateIdentifier(userId, IdentifiableObjectType.UserObject))
+                            Session.Objects.Get<IUser>(CreateIdentifier(userId, IdentifiableObjectType.User))
                             ?? throw DataNotFoundException.User();
 
                         var apiPosition =

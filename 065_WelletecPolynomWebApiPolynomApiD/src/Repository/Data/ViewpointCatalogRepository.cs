@@ -9,6 +9,11 @@ using Microsoft.Extensions.Logging;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Repository.Assortment;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Viewpoint;
+using IWebViewpointCatalog = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification.IViewpointCatalog;
+using IWebIdentifiable = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
 
@@ -16,7 +21,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
 /// Repository for viewpoint catalogs. Reads by location or id go through the base lookups with Map,
 /// which fills in Path and IconCode.
 /// </summary>
-public class ViewpointCatalogRepository : LocateableObjectRepository<ViewpointCatalog>, IViewpointCatalogRepository
+public class ViewpointCatalogRepository : LocateableObjectRepository<ViewpointCatalog>, IViewpointCatalogDataService
 {
     public ILogger<ViewpointCatalogRepository> Logger { get; }
 
@@ -48,7 +53,7 @@ public class ViewpointCatalogRepository : LocateableObjectRepository<ViewpointCa
     ) =>
         await GetLocateableObjectAsync<IViewpointCatalog>(
             location,
-            action: Map,
+            initialization: Map,
             cancellationToken: cancellationToken
         );
 
@@ -58,7 +63,7 @@ public class ViewpointCatalogRepository : LocateableObjectRepository<ViewpointCa
     ) =>
         await GetByIdentifierAsync<IViewpointCatalog>(
             identifier,
-            action: Map,
+            initialization: Map,
             cancellationToken: cancellationToken
         );
 
@@ -132,4 +137,41 @@ public class ViewpointCatalogRepository : LocateableObjectRepository<ViewpointCa
             },
             cancellationToken
         );
+
+    #region IViewpointCatalogDataService
+
+    private IWebViewpointCatalog ToModel(ViewpointCatalog catalog)
+        => Map<ViewpointCatalog, Web.Api.Data.Models.Classification.ViewpointCatalog>(catalog);
+
+    async Task<IWebViewpointCatalog> ILocateableDataService<IWebViewpointCatalog>.GetByLocationAsync(string location,
+        CancellationToken cancellationToken)
+        => ToModel(await GetByLocationAsync(location, cancellationToken));
+
+    Task<string> ILocateableDataService<IWebViewpointCatalog>.GetDefaultLocationAsync(IWebIdentifiable identifier,
+        CancellationToken cancellationToken)
+        => Run(() => ClientApiMembers.DefaultLocationOf(Session.Objects.Get<ILocateableApiObject>(
+                CreateIdentifier(identifier.ObjectId, (int)identifier.TypeId))
+            ?? throw DataNotFoundException.ApiObject()), cancellationToken);
+
+    async Task<IWebViewpointCatalog> IBaseDataService<IWebViewpointCatalog>.GetByIdAsync(IGetByIdRequest request,
+        CancellationToken cancellationToken)
+        => ToModel(await GetByIdAsync(IdentifiableObject.Create(request.ObjectId,
+            (IdentifiableObjectType)request.TypeId), cancellationToken));
+
+    async Task<IWebViewpointCatalog> IViewpointCatalogDataService.GetByUidAsync(string uid,
+        CancellationToken cancellationToken)
+        => ToModel(await GetByUidAsync(uid, cancellationToken));
+
+    async Task<IWebViewpointCatalog> IViewpointCatalogDataService.GetByReferenceAsync(IIdentifierRequest request,
+        CancellationToken cancellationToken)
+        => ToModel(await GetByReferenceAsync(request.ObjectId, cancellationToken));
+
+    /// <summary>
+    /// The update request (030's IUpdateViewpointCatalogRequest) carries no catalog and no values.
+    /// </summary>
+    Task<IWebViewpointCatalog> IViewpointCatalogDataService.UpdateAsync(IUpdateViewpointCatalogRequest request,
+        CancellationToken cancellationToken)
+        => throw new NotImplementedException();
+
+    #endregion
 }

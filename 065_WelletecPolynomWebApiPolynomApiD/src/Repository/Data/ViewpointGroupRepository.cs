@@ -10,10 +10,16 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
 using Microsoft.Extensions.Logging;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Statistics;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Viewpoint;
+using IWebViewpointGroup = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification.IViewpointGroup;
+using IWebIdentifiable = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 {
-	public class ViewpointGroupRepository : LocateableObjectRepository<ViewpointGroup>, IViewpointGroupRepository
+	public class ViewpointGroupRepository : LocateableObjectRepository<ViewpointGroup>, IViewpointGroupDataService
 	{
 		public ILogger<ViewpointGroupRepository> Logger { get; }
 
@@ -69,17 +75,17 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 
 		public override async Task<ViewpointGroup> GetByLocationAsync(string location, CancellationToken cancellationToken = default)
 		{
-			return await GetLocateableObjectAsync(location, Map, cancellationToken);
+			return await GetLocateableObjectAsync<IViewpointGroup>(location, Map, cancellationToken);
 		}
 
         public override async Task<ViewpointGroup> GetByIdAsync(IIdentifiableObject identifier, CancellationToken cancellationToken = default)
         {
-            return await GetByIdentifierAsync(identifier, Map, cancellationToken);
+            return await GetByIdentifierAsync<IViewpointGroup>(identifier, Map, cancellationToken);
         }
 
         public async Task<ViewpointGroup?> GetByUidAsync(string uid, CancellationToken cancellationToken = default)
         {
-            return await GetByGuidAsync(uid, DataNotFoundException.ViewpointGroup(), Map, cancellationToken);
+            return await GetByGuidAsync<IViewpointGroup>(uid, DataNotFoundException.ViewpointGroup(), Map, cancellationToken);
         }
 
         public async Task<IReadOnlyList<ViewpointGroup>> GetByGroupAsync(int groupId, CancellationToken cancellationToken = default)
@@ -110,10 +116,11 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 
                     // Same rule as for groups: a catalog with no groups returns an empty list,
                     // while an unknown catalog id throws.
-                    if (catalog.ViewpointGroups == null || catalog.ViewpointGroups?.Count == 0)
+                    var viewpointGroups = catalog.GetMember<IApiReadOnlyCollection<IViewpointGroup>>("ViewpointGroups");
+                    if (viewpointGroups == null || viewpointGroups?.Count == 0)
                         return new List<ViewpointGroup>();
 
-                    return catalog.ViewpointGroups.Select(Map).ToList();
+                    return viewpointGroups.Select(Map).ToList();
                 },
                 cancellationToken);
         }
@@ -163,7 +170,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 
 				// Deletion runs in a transaction after the group is confirmed to exist, so an
 				// unknown id fails before any change is attempted.
-				Transaction(Session, () => viewpointGroupToDelete.Delete());
+				Transaction(Session, () => ((IDeleteableApiObject)viewpointGroupToDelete).Delete());
 			}, cancellationToken);
 		}
 
@@ -224,9 +231,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     {
                         // Null means "leave unchanged" for description and name; IconCode below is
                         // always overwritten, even with a null or default value.
-                        if (viewpointGroup.Description != null) apiViewpointGroup.Description.Value = viewpointGroup.Description;
-                        if (viewpointGroup.Name != null) apiViewpointGroup.Name = viewpointGroup.Name;
-                        apiViewpointGroup.IconCode = viewpointGroup.IconCode;
+                        if (viewpointGroup.Description != null) ((IRtfString)apiViewpointGroup.GetType().GetProperty("Description")!.GetValue(apiViewpointGroup)!).Value = viewpointGroup.Description;
+                        if (viewpointGroup.Name != null) apiViewpointGroup.GetType().GetProperty("Name")!.SetValue(apiViewpointGroup, viewpointGroup.Name);
+                        apiViewpointGroup.GetType().GetProperty("IconCode")!.SetValue(apiViewpointGroup, viewpointGroup.IconCode);
                     });
 
                     // The plain mapper is used here instead of Map, so Path, Count, HasObjects and
@@ -235,5 +242,60 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 },
                 cancellationToken);
         }
-    }
+    
+        #region IViewpointGroupDataService
+
+        private IWebViewpointGroup ToModel(ViewpointGroup group) => Map<ViewpointGroup, ViewpointGroupModel>(group);
+
+        async Task<IWebViewpointGroup> ILocateableDataService<IWebViewpointGroup>.GetByLocationAsync(string location,
+            CancellationToken cancellationToken)
+            => ToModel(await GetByLocationAsync(location, cancellationToken));
+
+        Task<string> ILocateableDataService<IWebViewpointGroup>.GetDefaultLocationAsync(IWebIdentifiable identifier,
+            CancellationToken cancellationToken)
+            => Run(() => ClientApiMembers.DefaultLocationOf(Session.Objects.Get<ILocateableApiObject>(
+                    CreateIdentifier(identifier.ObjectId, (int)identifier.TypeId))
+                ?? throw DataNotFoundException.ApiObject()), cancellationToken);
+
+        async Task<IWebViewpointGroup> IBaseDataService<IWebViewpointGroup>.GetByIdAsync(IGetByIdRequest request,
+            CancellationToken cancellationToken)
+            => ToModel(await GetByIdAsync(IdentifiableObject.Create(request.ObjectId,
+                (IdentifiableObjectType)request.TypeId), cancellationToken));
+
+        async Task<IWebViewpointGroup> IViewpointGroupDataService.GetByUidAsync(string uid,
+            CancellationToken cancellationToken)
+            => ToModel(await GetByUidAsync(uid, cancellationToken));
+
+        async Task<List<IWebViewpointGroup>> IViewpointGroupDataService.GetByGroupAsync(IIdentifierRequest request,
+            CancellationToken cancellationToken)
+            => (await GetByGroupAsync(request.ObjectId, cancellationToken)).Select(ToModel).ToList();
+
+        async Task<List<IWebViewpointGroup>> IViewpointGroupDataService.GetByCatalogAsync(IIdentifierRequest request,
+            CancellationToken cancellationToken)
+            => (await GetByCatalogAsync(request.ObjectId, cancellationToken)).Select(ToModel).ToList();
+
+        async Task<IGroupStatistics> IViewpointGroupDataService.GetStatisticsAsync(IIdentifierRequest request,
+            CancellationToken cancellationToken)
+            => Map<GroupStatistics, Web.Api.Data.Models.Statistics.GroupStatistics>(
+                await GetStatisticsAsync(request.ObjectId, cancellationToken));
+
+        /// <summary>
+        /// The create request (030's ICreateViewpointGroupRequest) carries no parent and no name.
+        /// </summary>
+        Task<IWebViewpointGroup> IViewpointGroupDataService.CreateAsync(ICreateViewpointGroupRequest request,
+            CancellationToken cancellationToken)
+            => throw new NotImplementedException();
+
+        /// <summary>
+        /// The update request (030's IUpdateViewpointGroupRequest) carries no group and no values.
+        /// </summary>
+        Task<IWebViewpointGroup> IViewpointGroupDataService.UpdateAsync(IUpdateViewpointGroupRequest request,
+            CancellationToken cancellationToken)
+            => throw new NotImplementedException();
+
+        Task IViewpointGroupDataService.DeleteAsync(IDeleteRequest request, CancellationToken cancellationToken)
+            => DeleteAsync(request.ObjectId, cancellationToken);
+
+        #endregion
+}
 }

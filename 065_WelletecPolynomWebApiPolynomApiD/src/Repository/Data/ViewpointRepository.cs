@@ -8,6 +8,14 @@ using Welletec.Polynom.Web.Api.Data.Classification;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Microsoft.Extensions.Logging;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Repository.Assortment;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.PropertyOwners;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Identifiers;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Responses;
+using IWebViewpoint = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification.IViewpoint;
+using IWebClassificationObject = Welletec.Polynom.Web.Api.Data.Interfaces.Models.Classification.IClassificationObject;
+using IWebIdentifiable = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 {
@@ -24,7 +32,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 
     /// <summary>Репозиторий точек зрения.</summary>
     public class ViewpointRepository : LocateableObjectRepository<global::Welletec.Polynom.Web.Api.Data.Classification.Viewpoint>,
-        IViewpointRepository
+        IViewpointDataService
     {
         public ILogger<ViewpointRepository> Logger { get; }
 
@@ -104,7 +112,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 List<Viewpoint> result = new List<Viewpoint>();
 
                 IViewpointGroup group =
-                    Session.Objects.Get<IViewpointGroup>(CreateIdentifier(groupId, IdentifiableObjectType.VIEWPOINT_GROUP));
+                    Session.Objects.Get<IViewpointGroup>(CreateIdentifier(groupId, IdentifiableObjectType.ViewpointGroup));
 
                 if (group == null)
                 {
@@ -143,7 +151,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 List<Viewpoint> result = new List<Viewpoint>();
 
                 IElement element =
-                    Session.Objects.Get<IElement>(CreateIdentifier(elementId, IdentifiableObjectType.ELEMENT));
+                    Session.Objects.Get<IElement>(CreateIdentifier(elementId, IdentifiableObjectType.Element));
 
                 if (element == null)
                 {
@@ -178,7 +186,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 List<ClassificationObject> result = new List<ClassificationObject>();
 
                 IViewpoint viewpoint =
-                    Session.Objects.Get<IViewpoint>(CreateIdentifier(viewpointId, IdentifiableObjectType.VIEWPOINT));
+                    Session.Objects.Get<IViewpoint>(CreateIdentifier(viewpointId, IdentifiableObjectType.Viewpoint));
 
                 if (viewpoint == null)
                 {
@@ -195,7 +203,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 bool viewApplicableOnly = Session.SecurityManager.CurrentUser.Options.ViewApplicableOnly;
                 foreach (IElement apiObject in viewpoint.Elements)
                 {
-                    if (viewApplicableOnly && apiObject.Applicability == Applicability.NOT_APPLICABLE)
+                    if (viewApplicableOnly && apiObject.Applicability == Welletec.Polynom.Api.Applicability.Forbidden)
                     {
                         continue;
                     }
@@ -217,7 +225,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         {
             // The group lookup runs on the calling thread and outside the transaction. Only the
             // creation itself is wrapped in a transaction.
-            var group = Session.Objects.Get<IViewpointGroup>(CreateIdentifier(groupId, IdentifiableObjectType.VIEWPOINT_GROUP));
+            var group = Session.Objects.Get<IViewpointGroup>(CreateIdentifier(groupId, IdentifiableObjectType.ViewpointGroup));
 
             if (group == null)
             {
@@ -231,7 +239,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             // The new viewpoint is read back by its ObjectId so the result goes through Map and
             // carries Path and IconCode.
             return await GetByIdentifierAsync<IViewpoint>(
-                IdentifiableObject.Create(newApiViewpoint.ObjectId, IdentifiableObjectType.VIEWPOINT), Map, cancellationToken);
+                IdentifiableObject.Create(newApiViewpoint.ObjectId, IdentifiableObjectType.Viewpoint), Map, cancellationToken);
         }
 
         /// <summary>
@@ -240,7 +248,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         /// </summary>
         private void Delete(int viewpointId)
         {
-            var viewpoint = Session.Objects.Get<IViewpoint>(CreateIdentifier(viewpointId, IdentifiableObjectType.VIEWPOINT));
+            var viewpoint = Session.Objects.Get<IViewpoint>(CreateIdentifier(viewpointId, IdentifiableObjectType.Viewpoint));
             
             if (viewpoint == null)
             {
@@ -336,5 +344,132 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             // Returns the element's viewpoints as they are after the unlink.
             return await GetByElementAsync(elementId.ObjectId, cancellationToken);
         }
-    }
+    
+        #region IViewpointDataService
+
+        private IWebViewpoint ToModel(Viewpoint viewpoint)
+            => Map<Viewpoint, global::Welletec.Polynom.Web.Api.Data.Models.Classification.Viewpoint>(viewpoint);
+
+        private IViewpoint GetViewpoint(IWebIdentifiable identifier)
+            => Session.Objects.Get<IViewpoint>(CreateIdentifier(identifier.ObjectId, (int)identifier.TypeId))
+               ?? throw DataNotFoundException.Viewpoint();
+
+        async Task<IWebViewpoint> ILocateableDataService<IWebViewpoint>.GetByLocationAsync(string location,
+            CancellationToken cancellationToken)
+            => ToModel(await GetByLocationAsync(location, cancellationToken));
+
+        Task<string> ILocateableDataService<IWebViewpoint>.GetDefaultLocationAsync(IWebIdentifiable identifier,
+            CancellationToken cancellationToken)
+            => Run(() => ClientApiMembers.DefaultLocationOf(Session.Objects.Get<ILocateableApiObject>(
+                    CreateIdentifier(identifier.ObjectId, (int)identifier.TypeId))
+                ?? throw DataNotFoundException.ApiObject()), cancellationToken);
+
+        async Task<IWebViewpoint> IBaseDataService<IWebViewpoint>.GetByIdAsync(IGetByIdRequest request,
+            CancellationToken cancellationToken)
+            => ToModel(await GetByIdAsync(IdentifiableObject.Create(request.ObjectId,
+                (IdentifiableObjectType)request.TypeId), cancellationToken));
+
+        /// <summary>
+        /// The template of a new viewpoint: the properties of the viewpoint concept.
+        /// </summary>
+        Task<IPropertyOwnerResponse> IViewpointDataService.GetTemplateAsync(IIdentifierRequest request,
+            CancellationToken cancellationToken)
+            => Run(() =>
+            {
+                var concepts = new[] { Session.Objects.GetKnownConcept(KnownConceptKind.Viewpoint) }.AsQueryable();
+                return (IPropertyOwnerResponse)Map<global::Welletec.Polynom.Web.Api.Data.PropertyContainer.PropertyOwnerContainer,
+                    global::Welletec.Polynom.Web.Api.Data.Responses.PropertyOwnerResponse>(Mapper.Map(concepts));
+            }, cancellationToken);
+
+        async Task<IWebViewpoint> IViewpointDataService.GetByUidAsync(string uid, CancellationToken cancellationToken)
+            => ToModel(await GetByUidAsync(uid, cancellationToken));
+
+        /// <summary>
+        /// The viewpoint's location in the element factory (GetElementFactoryLocation of the client object).
+        /// </summary>
+        Task<string?> IViewpointDataService.GetKkLocationAsync(IWebIdentifiable identifier,
+            CancellationToken cancellationToken)
+            => Run(() =>
+            {
+                var viewpoint = GetViewpoint(identifier);
+                return (string?)viewpoint.GetType().GetMethod("GetElementFactoryLocation", Type.EmptyTypes)?.Invoke(viewpoint, null);
+            }, cancellationToken);
+
+        Task<ISerialNumbersResponse> IViewpointDataService.GetSerialNumbers(IWebIdentifiable identifier,
+            CancellationToken cancellationToken)
+            => Run<ISerialNumbersResponse>(() => SerialNumbersResponse.From(GetViewpoint(identifier).SerialNumbers),
+                cancellationToken);
+
+        Task IViewpointDataService.UpdateSerialNumbers(IUpdateSerialNumbersRequest request,
+            CancellationToken cancellationToken)
+            => Run(() =>
+            {
+                var viewpoint = GetViewpoint(request.Identifier!);
+                var numbers = request.SerialNumbers!;
+                Repository.Transaction(Session, () => viewpoint.DirectSetSerialNumbers(numbers.VaultNumber,
+                    numbers.ReferenceNumber, numbers.CatalogNumber, numbers.GroupNumber));
+            }, cancellationToken);
+
+        async Task<List<IWebViewpoint>> IViewpointDataService.GetByGroupAsync(IIdentifierRequest request,
+            CancellationToken cancellationToken)
+            => (await GetByGroupAsync(request.ObjectId, cancellationToken)).Select(ToModel).ToList();
+
+        async Task<List<IWebViewpoint>> IViewpointDataService.GetByElementAsync(IIdentifierRequest request,
+            CancellationToken cancellationToken)
+            => (await GetByElementAsync(request.ObjectId, cancellationToken)).Select(ToModel).ToList();
+
+        async Task<List<IWebClassificationObject>> IViewpointDataService.GetUsages(IIdentifierRequest request,
+            CancellationToken cancellationToken)
+            => (await GetUsages(request.ObjectId, cancellationToken))
+                .Select(IWebClassificationObject (usage) => Map<ClassificationObject,
+                    global::Welletec.Polynom.Web.Api.Data.Models.Classification.ClassificationObject>(usage))
+                .ToList();
+
+        /// <summary>
+        /// The link request (030's ILinkViewpointsToElementRequest) names no viewpoints and no element.
+        /// </summary>
+        Task<List<IWebViewpoint>> IViewpointDataService.LinkViewpointsToElementAsync(
+            ILinkViewpointsToElementRequest request, CancellationToken cancellationToken)
+            => throw new NotImplementedException();
+
+        /// <summary>
+        /// The unlink request (030's IUnlinkViewpointsFromElementRequest) names no viewpoints and no element.
+        /// </summary>
+        Task<List<IWebViewpoint>> IViewpointDataService.UnlinkViewpointsFromElementAsync(
+            IUnlinkViewpointsFromElementRequest request, CancellationToken cancellationToken)
+            => throw new NotImplementedException();
+
+        /// <summary>
+        /// The create request (030's ICreateViewpointRequest) names no group and no name.
+        /// </summary>
+        Task<IWebViewpoint> IViewpointDataService.CreateAsync(ICreateViewpointRequest request,
+            CancellationToken cancellationToken)
+            => throw new NotImplementedException();
+
+        /// <summary>
+        /// The create request (030's ICreateViewpointWithValuesRequest) names no group and no values.
+        /// </summary>
+        Task<IWebViewpoint> IViewpointDataService.CreateWithValuesAsync(ICreateViewpointWithValuesRequest request,
+            CancellationToken cancellationToken)
+            => throw new NotImplementedException();
+
+        /// <summary>
+        /// The update request (030's IUpdateViewpointRequest) names no viewpoint and no values.
+        /// </summary>
+        Task<IWebViewpoint> IViewpointDataService.UpdateAsync(IUpdateViewpointRequest request,
+            CancellationToken cancellationToken)
+            => throw new NotImplementedException();
+
+        Task IViewpointDataService.DeleteAsync(IDeleteRequest request, CancellationToken cancellationToken)
+            => DeleteAsync(request.ObjectId, cancellationToken);
+
+        async Task<IDeleteManyResponse> IViewpointDataService.DeleteManyAsync(IDeleteManyRequest request,
+            CancellationToken cancellationToken)
+        {
+            await DeleteManyAsync(request.Identifiers.Select(id => id.ObjectId).ToList(), cancellationToken);
+            return new DeleteManyResponse { Deleted = request.Identifiers };
+        }
+
+        #endregion
+}
 }

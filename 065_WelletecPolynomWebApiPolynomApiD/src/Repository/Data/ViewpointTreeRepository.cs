@@ -7,7 +7,11 @@ using Welletec.Polynom.Api;
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
-using Welletec.Polynom.Web.Api.Data.Tree;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees;
+using ClassificationTreeNode = Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees.ClassificationTreeNode;
+using IClassificationTreeNode = Welletec.Polynom.Web.Api.Data.Interfaces.Models.TreeView.IClassificationTreeNode;
+using IWebIdentifiable = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
+using IPaginatedList = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IPaginatedList<Welletec.Polynom.Web.Api.Data.Interfaces.Models.TreeView.IClassificationTreeNode>;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
 using Microsoft.Extensions.Logging;
@@ -15,8 +19,8 @@ using Microsoft.Extensions.Logging;
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 {
     /// <summary>Дерево точек зрения.</summary>
-    public class ViewpointTreeRepository : Data.Repository<TreeNode>,
-        IViewpointTreeRepository
+    public class ViewpointTreeRepository : Repository,
+        IViewpointTreeDataService
     {
         /// <summary>
         /// These fields hold paging state between calls. Successive page requests on the same
@@ -41,7 +45,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             if (_classificationTree == null)
             {
                 _classificationTree = Session.Objects.CreateClassificationTree(
-                    ClassificationTreeOptions.WITHOUT_SUBORDINATE_OBJECTS
+                    ClassificationTreeOptions.ShowViewpointCatalog | ClassificationTreeOptions.ShowViewpoints
                 );
             }
 
@@ -55,7 +59,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 }
                 else
                 {
-                    _classificationTree.Filter(filterString, TreeFilterOptions.CASE_INSESISTIVE);
+                    _classificationTree.Filter(filterString, TreeFilterOptions.Name);
                 }
             }
         }
@@ -171,5 +175,10 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     nextPageExists);
             }, cancellationToken);
         }
+    
+        async Task<IPaginatedList> IViewpointTreeDataService.GetViewpointNodeAsync(IWebIdentifiable nodeObject,
+            int pageNumber, int pageSize, string filterString, CancellationToken cancellationToken)
+            => (await GetViewpointNodeAsync(nodeObject.ToOld()!, pageNumber, pageSize, filterString, cancellationToken))
+                .ToWeb<ClassificationTreeNode, IClassificationTreeNode>();
     }
 }

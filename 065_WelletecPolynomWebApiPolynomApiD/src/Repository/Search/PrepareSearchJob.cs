@@ -1,3 +1,4 @@
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
 using Welletec.Polynom.Api;
 using Welletec.Polynom.Web.Api.Core.Interfaces;
 using Welletec.Polynom.Web.Api.Infrastructure.Worker;
@@ -33,7 +34,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Search
         {
             // An index that is already loaded is reported as done at once, so the caller's
             // progress handling still sees completion.
-            if (_session.FullTextIndex.CheckIsLoaded())
+            if (_session.FullTextIndex.CallMember<bool>("CheckIsLoaded"))
             {
                 OnReportInProcess(100);
                 return;

@@ -15,7 +15,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Search
     /// <summary>
     /// Полнотекстовый поиск.
     /// </summary>
-    public class SearchService : ISearchService
+    public class SearchService : ISearchService, ITicketSearchService
     {
         /// <summary>
         /// The service keeps one live enumerator per search kind, so it holds per-user state and is
@@ -78,7 +78,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Search
         /// <returns>Статус конкурентной задачи.</returns>
         public SearchStatusEnum GetStatus()
         {
-            return Session.FullTextIndex.CheckIsLoaded()
+            return Session.FullTextIndex.CallMember<bool>("CheckIsLoaded")
                 ? SearchStatusEnum.Ready
                 : SearchStatusEnum.None;
         }
@@ -111,22 +111,22 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Search
         }
 
         /// <inheritdoc />
-        public async Task<Plugins.Contracts.Interfaces.Models.Base.IPaginatedList<Data.Interfaces.Models.Search.ISearchResultItem>> SearchAsync(
-            Data.Interfaces.Requests.Search.ISearchRequest request, CancellationToken cancellationToken)
+        public async Task<Plugins.Contracts.Interfaces.Models.Base.IPaginatedList<Welletec.Polynom.Web.Api.Data.Interfaces.Models.Search.ISearchResultItem>> SearchAsync(
+            Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Search.ISearchRequest request, CancellationToken cancellationToken)
         {
-            var scopes = (request.Scopes ?? []).Select(i => IdentifiableObject.Create(i.ObjectId, i.TypeId)).ToList();
+            var scopes = (request.Scopes ?? []).Select(i => IdentifiableObject.Create(i.ObjectId, (IdentifiableObjectType)(int)i.TypeId)).ToList();
             var page = await SearchAsync(request.SearchText, scopes, request.PageNumber, request.PageSize, cancellationToken);
-            var items = page.Items.Select(i => (Data.Interfaces.Models.Search.ISearchResultItem)new Data.Models.Search.SearchResultItem
+            var items = page.Items.Select(i => (Welletec.Polynom.Web.Api.Data.Interfaces.Models.Search.ISearchResultItem)new Welletec.Polynom.Web.Api.Data.Models.Search.SearchResultItem
             {
                 ObjectId = i.ObjectId,
-                TypeId = i.TypeId,
+                TypeId = (Welletec.Polynom.Web.Api.Data.Interfaces.Enums.IdentifiableObjectType)(int)i.TypeId,
                 Name = i.Name,
                 IconCode = i.IconCode,
                 IconColor = i.IconColor,
                 Path = i.Path.Select(n => (Plugins.Contracts.Interfaces.Models.Base.INamedObject)new Plugins.Contracts.Models.Base.NamedObject
-                    { ObjectId = n.ObjectId, TypeId = n.TypeId, Name = n.Name }).ToList()
+                    { ObjectId = n.ObjectId, TypeId = (Welletec.Polynom.Web.Api.Data.Interfaces.Enums.IdentifiableObjectType)(int)n.TypeId, Name = n.Name }).ToList()
             }).ToList();
-            return new Plugins.Contracts.Models.Base.PaginatedList<Data.Interfaces.Models.Search.ISearchResultItem>(
+            return new Plugins.Contracts.Models.Base.PaginatedList<Welletec.Polynom.Web.Api.Data.Interfaces.Models.Search.ISearchResultItem>(
                 items, page.TotalCount, page.PageNumber, page.PageSize);
         }
 
@@ -154,12 +154,12 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Search
                         // search and skips ahead.
                         if (pageNumber == 1 || pageNumber != _pageNumberSearch + 1 || !isSameSearchText || !isSameScopes)
                         {
-                            if (!Session.FullTextIndex.CheckIsLoaded())
+                            if (!Session.FullTextIndex.CallMember<bool>("CheckIsLoaded"))
                             {
                                 throw new Exception("Модуль быстрого поиска ещё не загружен");
                             }
 
-                            var searchResult = Session.FullTextIndex.Search(searchText);
+                            var searchResult = Session.FullTextIndex.CallMember<IPropertyOwnerScope>("Search", searchText);
                             if (searchResult is null)
                             {
                                 throw new Exception("Результат поиска null");
@@ -185,7 +185,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Search
                                 searchResult = intersectUnion;
                             }
 
-                            IEnumerable<IPropertyOwnerScopeItem> fullProjectTree = searchResult!.GetPropertyOwnerScopeItems<IPropertyOwner>(reverseOrder: false);
+                            IEnumerable<IPropertyOwnerScopeItem> fullProjectTree = searchResult!.GetPropertyOwnerScopeItems<IPropertyOwner>();
                             _searchResultEnumerator = fullProjectTree.GetEnumerator();
                             _searchText = searchText;
                             _scopes = scopes;
@@ -265,9 +265,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Search
             }
 
             var propertyOwner = fullProjectTreeItem.PropertyOwner;
-            // With the applicable-only filter on, objects whose applicability is Work are left out
+            // With the applicable-only filter on, objects whose applicability is Forbidden are left out
             // of the page.
-            if (_viewApplicableOnly && propertyOwner is IApplicableApiObject applicableObject && applicableObject.Applicability == Applicability.Work)
+            if (_viewApplicableOnly && propertyOwner is IApplicableApiObject applicableObject && applicableObject.Applicability == Applicability.Forbidden)
             {
                 return;
             }
@@ -313,20 +313,20 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Search
                         // and is limited to the tickets concept.
                         if (pageNumber == 1 || pageNumber != _pageNumberTicketSearch + 1 || !isSameSearchText)
                         {
-                            if (!Session.FullTextIndex.CheckIsLoaded())
+                            if (!Session.FullTextIndex.CallMember<bool>("CheckIsLoaded"))
                             {
                                 throw new Exception("Модуль быстрого поиска ещё не загружен");
                             }
 
-                            var searchResult = Session.FullTextIndex.Search(ticketSearchText);
+                            var searchResult = Session.FullTextIndex.CallMember<IPropertyOwnerScope>("Search", ticketSearchText);
                             if (searchResult is null)
                             {
                                 throw new Exception("Результат поиска null");
                             }
 
                             // Фильтруем результаты по пространству "Карточки":
-                            var concept = Session.Objects.GetKnownConcept(KnownConceptKind.Tickets);
-                            IEnumerable<IPropertyOwnerScopeItem> fullProjectTree = searchResult.Intersect(concept).GetPropertyOwnerScopeItems<IPropertyOwner>(reverseOrder: false);
+                            var concept = Session.Objects.GetKnownConcept(KnownConceptKind.Ticket);
+                            IEnumerable<IPropertyOwnerScopeItem> fullProjectTree = searchResult.Intersect(concept).GetPropertyOwnerScopeItems<IPropertyOwner>();
                             _ticketSearchResultEnumerator = fullProjectTree.GetEnumerator();
                             _ticketSearchText = ticketSearchText;
                             // Same skip as in SearchAsync: the first MoveNext plus
@@ -397,6 +397,24 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Search
             // The position is counted after the visibility check, so hidden and non-ticket items
             // also advance it.
             endIndex++;
+        }
+    
+        /// <inheritdoc />
+        async Task<Plugins.Contracts.Interfaces.Models.Base.IPaginatedList<Welletec.Polynom.Web.Api.Data.Interfaces.Models.Search.ISearchResultTicket>> ITicketSearchService.SearchAsync(
+            string searchText, int pageNumber, int pageSize, CancellationToken cancellationToken)
+        {
+            var page = await TicketSearchAsync(searchText, pageNumber, pageSize, cancellationToken);
+            var items = page.Items.Select(i => (Welletec.Polynom.Web.Api.Data.Interfaces.Models.Search.ISearchResultTicket)new Welletec.Polynom.Web.Api.Data.Models.Search.SearchResultTicket
+            {
+                ObjectId = i.ObjectId,
+                TypeId = (Welletec.Polynom.Web.Api.Data.Interfaces.Enums.IdentifiableObjectType)(int)i.TypeId,
+                Name = i.Name,
+                Number = i.Number,
+                IconCode = i.IconCode,
+                IconColor = i.IconColor
+            }).ToList();
+            return new Plugins.Contracts.Models.Base.PaginatedList<Welletec.Polynom.Web.Api.Data.Interfaces.Models.Search.ISearchResultTicket>(
+                items, page.TotalCount, page.PageNumber, page.PageSize);
         }
     }
 }

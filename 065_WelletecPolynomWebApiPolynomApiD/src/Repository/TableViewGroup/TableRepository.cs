@@ -6,9 +6,16 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 using Welletec.Polynom.Web.Api.Data.PropertyContainer;
 using Welletec.Polynom.Web.Api.Data.TableViewGroup;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
 using Welletec.Polynom.Web.Exceptions;
 using Welletec.Polynom.Web.Localization.Resources;
 using Microsoft.Extensions.Logging;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Table;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Responses.Table;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile;
+using IPropertyValueContainer = Welletec.Polynom.Web.Api.Data.Interfaces.Models.PropertyOwners.Container.IPropertyValueContainer;
+using ITableModel = Welletec.Polynom.Web.Api.Data.Interfaces.Models.TableView.ITable;
+using IHierarchicalTableSettingsModel = Welletec.Polynom.Web.Api.Data.Interfaces.Models.TableView.IHierarchicalTableSettings;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.TableViewGroup;
 
@@ -17,7 +24,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.TableViewGrou
 /// so later calls (unique cell values, paging) work on that same table until a settings change
 /// drops it.
 /// </summary>
-public class TableRepository : Repository<Api.Data.TableViewGroup.Table>, ITableRepository
+public class TableRepository : Repository<Api.Data.TableViewGroup.Table>, ITableDataService
 {
     public TableRepository(ILogger<TableRepository> logger, IPolynomApiMapper mapper, ISession session)
         : base(mapper, session)
@@ -26,6 +33,62 @@ public class TableRepository : Repository<Api.Data.TableViewGroup.Table>, ITable
     }
 
     public ILogger<TableRepository> Logger { get; }
+
+    #region ITableDataService: the requests go to the methods below
+
+    /// <inheritdoc/>
+    public async Task<ITableModel> GetTableAsync(IGetTableRequest request, CancellationToken cancellationToken = default)
+        => TicketModels.ToTable(await GetAsync(TicketModels.ToOldId(request.StructureItem)!, request.Filters?.Select(TicketModels.ToFilter).ToList(), request.Sorting?.Select(TicketModels.ToSort).ToList(), request.PageNumber, request.PageSize, cancellationToken), Mapper.Mapper);
+
+    /// <inheritdoc/>
+    public async Task<IPropertyValueContainer> GetFilterValues(IGetFilterValuesRequest request, CancellationToken cancellationToken = default)
+        => new Welletec.Polynom.Web.Api.Data.Models.PropertyOwners.Container.PropertyValueContainer { Values = PropertyModels.ToValues(await GetUniqueCellValuesAsync(TicketModels.ToOldId(request.PropertyQualifier)!, cancellationToken) ?? new AblePropertyValues()) };
+
+    /// <inheritdoc/>
+    public async Task<IGetColumnsInfoResponse> GetColumnsInfoAsync(IGetColumnsInfoRequest request, CancellationToken cancellationToken = default)
+        => new Welletec.Polynom.Web.Api.Data.Responses.Table.GetColumnsInfoResponse { Contracts = (await GetContractsAsync(TicketModels.ToOldId(request.Group)!, cancellationToken)).Select(TicketModels.ToContract).ToList() };
+
+    /// <inheritdoc/>
+    public Task ResetUserSettingsAsync(IResetSettingsForUserRequest request, CancellationToken cancellationToken = default)
+        => ResetUserSettingsAsync(TicketModels.ToOldId(request.StructureItem)!, cancellationToken);
+
+    /// <inheritdoc/>
+    public async Task<IHierarchicalTableSettingsModel> GetSettingsAsync(IGetTableSettingsRequest request, CancellationToken cancellationToken = default)
+        => TicketModels.ToSettings(await GetSettingsAsync(TicketModels.ToOldId(request.StructureItem)!, cancellationToken));
+
+    /// <inheritdoc/>
+    public Task UpdateColumnsForUserAsync(IUpdateColumnsForUserRequest request, CancellationToken cancellationToken = default)
+        => EditColumnsForCurrentUserAsync(TicketModels.ToOldId(request.StructureItem)!, request.TableColumnDefinitions.Select(x => TicketModels.ToOldId(x)!).ToList(), cancellationToken);
+
+    /// <inheritdoc/>
+    public async Task<IHierarchicalTableSettingsModel> SetOverrideTableSettingsAsync(ISetOverrideSettingRequest request, CancellationToken cancellationToken = default)
+        => TicketModels.ToSettings(await SetTableSettingsOverrideAsync(TicketModels.ToOldId(request.StructureItem)!, request.IsOverridden, cancellationToken));
+
+    /// <inheritdoc/>
+    public Task SetTableSettingsInheritanceAsync(ISetInheritanceSettings request, CancellationToken cancellationToken = default)
+        => SetTableSettingsInheritanceAsync(TicketModels.ToOldId(request.StructureItem)!, request.Inherit, cancellationToken);
+
+    /// <inheritdoc/>
+    public async Task<IHierarchicalTableSettingsModel> CreateTableColumnDefinitionAsync(ICreateTableColumnDefinitionRequest request, CancellationToken cancellationToken = default)
+        => TicketModels.ToSettings(await CreateTableColumnDefinitionAsync(TicketModels.ToOldId(request.StructureItem)!, TicketModels.ToOldId(request.TableColumnDefinition)!, cancellationToken));
+
+    /// <inheritdoc/>
+    public Task DeleteTableColumnDefinitionAsync(IDeleteTableColumnDefinitionRequest request, CancellationToken cancellationToken = default)
+        => DeleteTableColumnDefinitionAsync(TicketModels.ToOldId(request.StructureItem)!, request.TableColumnDefinition.ObjectId, cancellationToken);
+
+    /// <inheritdoc/>
+    public Task UpdatePositionOfColumnsAsync(IUpdatePositionOfColumnsRequest request, CancellationToken cancellationToken = default)
+        => EditColumnPositionsAsync(TicketModels.ToOldId(request.StructureItem)!, request.TableColumnDefinitions.Select(x => x.ObjectId).ToList(), cancellationToken);
+
+    /// <inheritdoc/>
+    public Task UpdatePositionOfColumnsForUserAsync(IUpdatePositionOfColumnsRequest request, CancellationToken cancellationToken = default)
+        => EditColumnsPositionsForCurrentUserAsync(TicketModels.ToOldId(request.StructureItem)!, request.TableColumnDefinitions.Select(x => TicketModels.ToOldId(x)!).ToList(), cancellationToken);
+
+    /// <inheritdoc/>
+    public Task UpdateMeasureUnitOfColumnAsync(IUpdateMeasureUnitOfColumnRequest request, CancellationToken cancellationToken = default)
+        => EditMeasureUnitForColumnAsync(request.TableColumnDefinition.ObjectId, request.MeasureUnit.ObjectId, cancellationToken);
+
+    #endregion
 
     /// <summary>
     /// Last group requested, starting with zero ids; the values are copied rather than holding the
@@ -474,7 +537,7 @@ public class TableRepository : Repository<Api.Data.TableViewGroup.Table>, ITable
                         // property.
                         if (propertySourceType.IsInherited)
                         {
-                            propertySourceType.PropertySource.OwnerContractName = ((IContractPropertySource)propertySource).PropertySource.OwnerContract.Name;
+                            propertySourceType.PropertySource.OwnerContractName = ((IContractPropertySource)propertySource).PropertySource.OwnerContract.GetName();
                         }
 
                         // Linked sources also carry the name of the link end.
@@ -492,7 +555,7 @@ public class TableRepository : Repository<Api.Data.TableViewGroup.Table>, ITable
                     // One entity is added per column that has a unit, so an entity shared by two
                     // columns is listed twice.
                     var measureEntity = Session.Objects.Get<IMeasureEntity>(CreateIdentifier(tableSettingsTableColumnDefinition.MeasureUnit.MeasureEntity.ObjectId, IdentifiableObjectType.MeasureEntity));
-                    var measureEntityType = Map<IMeasureEntity, Data.Measurement.MeasureEntity>(measureEntity);
+                    var measureEntityType = Map<IMeasureEntity, Welletec.Polynom.Web.Api.Data.Measurement.MeasureEntity>(measureEntity);
                     tableSettings.MeasureEntities.Add(measureEntityType);
                 }
             }

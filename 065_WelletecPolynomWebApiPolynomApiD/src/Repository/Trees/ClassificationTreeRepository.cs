@@ -4,8 +4,13 @@ using Welletec.Polynom.Web.Api.Core.Interfaces;
 using Welletec.Polynom.Web.Api.Data;
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
-using Welletec.Polynom.Web.Api.Data.Tree;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using WebEnums = Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
+using WebTree = Welletec.Polynom.Web.Api.Data.Interfaces.Models.TreeView;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Common;
+using Welletec.Polynom.Common;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,7 +23,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
 	using Microsoft.Extensions.Logging;
 	using PolynomApiDataSource.Repository.BackgroundTask;
 
-	public class ClassificationTreeRepository : Repository<TreeNode>, IClassificationTreeRepository
+	public class ClassificationTreeRepository : Repository, IClassificationTreeDataService
 	{
 		private TreePaginationHelper<ClassificationTreeNode, ClassificationTreeOptions, ITreeNode> _paginationHelper;
 		private readonly object _locker = new();
@@ -87,7 +92,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
 					}
 				}
 
-				if (filterOptions.HasFlag (TreeFilterOptions.ClassId)) {
+				if (filterOptions.HasFlag (TreeFilterOptions.ClassIdentifier)) {
 					string classId = (node.NodeObject as IAbleToHaveClassId)?.ClassId;
 					if (classId != null && classId.Contains (filterString, StringComparison.InvariantCultureIgnoreCase)) {
 						mappedNode.FilterConditionApply = true;
@@ -111,7 +116,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
 				// A node is kept when its object has no applicability, when the user sees all
 				// items, or when its applicability is anything other than None.
 				if (!(node.NodeObject is IApplicableApiObject obj)
-					|| !_viewApplicableOnly || obj.Applicability != Applicability.None) {
+					|| !_viewApplicableOnly || obj.Applicability != Applicability.Forbidden) {
 					var mappedNode = MapNode (node, filterString, filterOptions);
 
 					mappedNodes.Add (mappedNode);
@@ -122,10 +127,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
 		}
 
 		public async Task<ClassificationTreeNode> GetClassificationTreeAsync (
-			ClassificationTreeOptions options = ClassificationTreeOptions.AddRootNode
-				| ClassificationTreeOptions.AddGroupsFromClassificationTree
-				| ClassificationTreeOptions.WithDocuments
-				| ClassificationTreeOptions.WithViewpoints,
+			ClassificationTreeOptions options = ClassificationTreeOptions.ShowElements
+				| ClassificationTreeOptions.ShowDocumentCatalog | ClassificationTreeOptions.ShowDocuments
+				| ClassificationTreeOptions.ShowViewpointCatalog | ClassificationTreeOptions.ShowViewpoints,
 			string filterString = "",
 			TreeFilterOptions filterOptions = TreeFilterOptions.Name,
 			CancellationToken cancellationToken = default)
@@ -149,9 +153,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
 
 				ITreeNode? node = null;
 
-				var Options = ClassificationTreeOptions.WithDocuments
-							 | ClassificationTreeOptions.WithViewpoints
-							 | ClassificationTreeOptions.AddGroupsFromClassificationTree | ClassificationTreeOptions.AddRootNode | ClassificationTreeOptions.IntermediateNodesOnly;
+				var Options = ClassificationTreeOptions.ShowDocumentCatalog | ClassificationTreeOptions.ShowDocuments
+							 | ClassificationTreeOptions.ShowViewpointCatalog | ClassificationTreeOptions.ShowViewpoints
+							 | ClassificationTreeOptions.ShowElements;
 
 
 				// Runs without _locker, unlike the tree and children methods, while still using
@@ -183,17 +187,16 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
 			IdentifiableObject nodeObject,
 			int pageNumber,
 			int pageSize,
-			ClassificationTreeOptions options = ClassificationTreeOptions.AddRootNode
-				| ClassificationTreeOptions.AddGroupsFromClassificationTree
-				| ClassificationTreeOptions.WithDocuments
-				| ClassificationTreeOptions.WithViewpoints,
+			ClassificationTreeOptions options = ClassificationTreeOptions.ShowElements
+				| ClassificationTreeOptions.ShowDocumentCatalog | ClassificationTreeOptions.ShowDocuments
+				| ClassificationTreeOptions.ShowViewpointCatalog | ClassificationTreeOptions.ShowViewpoints,
 			string filterString = "",
 			TreeFilterOptions filterOptions = TreeFilterOptions.Name,
 			CancellationToken cancellationToken = default)
 		{
 			// The subscription job is awaited before paging starts, so paging only begins after it
 			// has completed.
-			await new SubscribeOnStructureItemJob (Session, nodeObject, PolynomApiEventsHub).RunAsync (cancellationToken);
+			await new SubscribeOnStructureItemJob (Session, nodeObject.ToWeb (), PolynomApiEventsHub).RunAsync (cancellationToken);
 
 			return await Task.Run (() => {
 				lock (_locker) {
@@ -212,9 +215,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
 		public async Task<ClassificationTreeNode> FindNodeAsync (IdentifiableObject parentObject, IdentifiableObject originalObject, CancellationToken cancellationToken = default)
 		{
 			return await Run (() => {
-				var requiredRootNode = _paginationHelper.EnsureTree (string.Empty, TreeFilterOptions.Name, ClassificationTreeOptions.WithDocuments
-							 | ClassificationTreeOptions.WithViewpoints
-							 | ClassificationTreeOptions.AddGroupsFromClassificationTree | ClassificationTreeOptions.AddRootNode, new TreePaginationHelper<ClassificationTreeNode, ClassificationTreeOptions, ITreeNode>.GetTree (GetClassificationTree)).FindNodeRecursive (Session.Objects.Get (CreateIdentifier (parentObject))).FirstOrDefault ();
+				var requiredRootNode = _paginationHelper.EnsureTree (string.Empty, TreeFilterOptions.Name, ClassificationTreeOptions.ShowDocumentCatalog | ClassificationTreeOptions.ShowDocuments
+							 | ClassificationTreeOptions.ShowViewpointCatalog | ClassificationTreeOptions.ShowViewpoints
+							 | ClassificationTreeOptions.ShowElements, new TreePaginationHelper<ClassificationTreeNode, ClassificationTreeOptions, ITreeNode>.GetTree (GetClassificationTree)).FindNodeRecursive (Session.Objects.Get (CreateIdentifier (parentObject))).FirstOrDefault ();
 				if (requiredRootNode == null)
 					throw DataNotFoundException.TreeItem ();
 
@@ -240,5 +243,24 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
 				return new ClassificationTreeNode ();
 			}, cancellationToken);
 		}
+
+		async Task<IPaginatedList<WebTree.IClassificationTreeNode>> IClassificationTreeDataService.GetClassificationTreeAsync (WebEnums.ClassificationTreeOptions options, string filterString, WebEnums.TreeFilterOptions filterOptions, CancellationToken cancellationToken)
+			=> ((WebTree.IClassificationTreeNode) await GetClassificationTreeAsync ((ClassificationTreeOptions) options, filterString, filterOptions.ToApi (), cancellationToken)).ToPage ();
+
+		/// <summary>
+		/// The tree below a reference (the object that locates catalogues): the reference's children in the
+		/// classification tree, page by page.
+		/// </summary>
+		Task<IPaginatedList<WebTree.IClassificationTreeNode>> IClassificationTreeDataService.GetClassificationReferenceAsync (IIdentifiableObject referenceId, int pageNumber, int pageSize, WebEnums.ClassificationTreeOptions options, string filterString, WebEnums.TreeFilterOptions filterOptions, CancellationToken cancellationToken)
+			=> ((IClassificationTreeDataService) this).GetClassificationNodeChildrenAsync (referenceId, pageNumber, pageSize, 0, 0, options, filterString, filterOptions, cancellationToken);
+
+		async Task<WebTree.IClassificationTreeNode> IClassificationTreeDataService.GetClassificationNodeAsync (IGetByIdRequest request, CancellationToken cancellationToken)
+			=> await GetClassificationNodeAsync (request.ToOld (), cancellationToken);
+
+		async Task<IPaginatedList<WebTree.IClassificationTreeNode>> IClassificationTreeDataService.GetClassificationNodeChildrenAsync (IIdentifiableObject nodeObject, int pageNumber, int pageSize, int startIndex, int endIndex, WebEnums.ClassificationTreeOptions options, string filterString, WebEnums.TreeFilterOptions filterOptions, CancellationToken cancellationToken)
+			=> (await GetClassificationNodeChildrenAsync (nodeObject.ToOld (), pageNumber, pageSize, (ClassificationTreeOptions) options, filterString, filterOptions.ToApi (), cancellationToken)).ToWeb<ClassificationTreeNode, WebTree.IClassificationTreeNode> ();
+
+		async Task<WebTree.IClassificationTreeNode> IClassificationTreeDataService.FindNodeAsync (IIdentifiableObject parentObject, IIdentifiableObject originalObject, CancellationToken cancellationToken)
+			=> await FindNodeAsync (parentObject.ToOld (), originalObject.ToOld (), cancellationToken);
 	}
 }

@@ -10,9 +10,14 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
     using Welletec.Polynom.Api;
     using Welletec.Polynom.Tools;
     using Welletec.Polynom.Web.Api.Data.Base;
-    using Welletec.Polynom.Web.Api.Data.Definition;
+    using Welletec.Polynom.Web.Api.Data.Models.Properties;
+    using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
     using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
-    using Welletec.Polynom.Web.Api.Data.Tree;
+    using Welletec.Polynom.Common;
+    using Welletec.Polynom.Web.Api.Data.Models.TreeView;
+    using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+    using WebEnums = Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
+    using WebTree = Welletec.Polynom.Web.Api.Data.Interfaces.Models.TreeView;
     using Welletec.Polynom.Web.Api.PolynomApiDataSource.Common;
     using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
     using Welletec.Polynom.Web.Exceptions;
@@ -21,14 +26,14 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
     /// Repository for the two concept trees, classification and property sources, each served
     /// through its own pagination helper.
     /// </summary>
-    public class ConceptTreeRepository : Repository<TreeNode>, IConceptTreeRepository
+    public class ConceptTreeRepository : Repository, IConceptTreeDataService
     {
         /// <summary>
         /// One helper per tree kind, because the option types differ and the two trees must not
         /// share state.
         /// </summary>
-        private readonly TreePaginationHelper<ConceptsTreeNode, ConceptPropertySourcesTreeOptions, ITreeNode> _paginationHelperPropertySources;
-        private readonly TreePaginationHelper<ConceptsTreeNode, ConceptClassificationTreeOptions, ITreeNode> _paginationHelperClassification;
+        private readonly TreePaginationHelper<ConceptTreeNode, ConceptPropertySourcesTreeOptions, ITreeNode> _paginationHelperPropertySources;
+        private readonly TreePaginationHelper<ConceptTreeNode, ConceptClassificationTreeOptions, ITreeNode> _paginationHelperClassification;
 
         public ILogger<ConceptTreeRepository> Logger { get; }
 
@@ -36,8 +41,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
             : base(mapper, session)
         {
             Logger = logger;
-            _paginationHelperPropertySources = new TreePaginationHelper<ConceptsTreeNode, ConceptPropertySourcesTreeOptions, ITreeNode>();
-            _paginationHelperClassification = new TreePaginationHelper<ConceptsTreeNode, ConceptClassificationTreeOptions, ITreeNode>();
+            _paginationHelperPropertySources = new TreePaginationHelper<ConceptTreeNode, ConceptPropertySourcesTreeOptions, ITreeNode>();
+            _paginationHelperClassification = new TreePaginationHelper<ConceptTreeNode, ConceptClassificationTreeOptions, ITreeNode>();
         }
 
         /// <summary>
@@ -63,7 +68,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
         /// </summary>
         public void ProcessConceptsTreeNode(
             IEnumerator<ITreeNode> enumerator,
-            List<ConceptsTreeNode> mappedNodes,
+            List<ConceptTreeNode> mappedNodes,
             string filterString,
             TreeFilterOptions filterOptions,
             ref int endIndex)
@@ -78,12 +83,12 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
         /// Maps one tree node for the client and marks it when the filter string matches. Matching
         /// is case-insensitive substring search, and any single match is enough.
         /// </summary>
-        private ConceptsTreeNode MapConceptsTreeNode(
+        private ConceptTreeNode MapConceptsTreeNode(
             ITreeNode currentItem,
             string filterString,
-            TreeFilterOptions filterOptions = TreeFilterOptions.FilterByName)
+            TreeFilterOptions filterOptions = TreeFilterOptions.Name)
         {
-            var mappedItem = Mapper.Map<ITreeNode, ConceptsTreeNode>(currentItem);
+            var mappedItem = Mapper.Map<ITreeNode, ConceptTreeNode>(currentItem);
             // A node counts as a leaf only when it has no children in the tree as built.
             mappedItem.Leaf = currentItem.Children.Count == 0;
 
@@ -98,7 +103,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                     mappedItem.FilterConditionApply = true;
                 }
 
-                if (filterOptions.HasFlag(TreeFilterOptions.FilterByDescription))
+                if (filterOptions.HasFlag(TreeFilterOptions.Description))
                 {
                     // Node objects that do not have a description are skipped. The description is
                     // compared as plain text.
@@ -109,7 +114,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                     }
                 }
 
-                if (filterOptions.HasFlag(TreeFilterOptions.FilterByCode))
+                if (filterOptions.HasFlag(TreeFilterOptions.Code))
                 {
                     // Node objects that are not codeable give a null term and cannot match by
                     // code.
@@ -120,7 +125,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                     }
                 }
 
-                if (filterOptions.HasFlag(TreeFilterOptions.FilterByAbsoluteCode))
+                if (filterOptions.HasFlag(TreeFilterOptions.AbsoluteCode))
                 {
                     var filterTerm = (currentItem.NodeObject as IAbsoluteCodeableApiObject)?.AbsoluteCode;
                     if (filterTerm != null && filterTerm.Contains(filterString, System.StringComparison.InvariantCultureIgnoreCase))
@@ -131,7 +136,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
             }
 
             // A node with no NodeObject is reported as not a system object.
-            mappedItem.IsSystemObject = currentItem.NodeObject?.StorageType == ObjectStorageType.System;
+            mappedItem.IsSystemObject = currentItem.NodeObject?.StorageType == ObjectStorageType.Permanent;
 
             if (currentItem.NodeObject is IConceptPropertySource conceptPropertySource)
             {
@@ -139,9 +144,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                 
                 // Only inherited sources get the owner contract name, read from the unmapped
                 // source object.
-                if (mappedConceptPropertySource.IsInherited)
+                if (mappedConceptPropertySource.IsInherited && mappedConceptPropertySource.PropertySource?.OwnerContract is { } ownerContract)
                 { 
-                    mappedConceptPropertySource.PropertySource.OwnerContractName = conceptPropertySource.PropertySource.OwnerContract.Name;
+                    ownerContract.Name = conceptPropertySource.PropertySource.OwnerContract.GetName();
                 }
 
                 mappedItem.ConceptPropertySource = mappedConceptPropertySource;
@@ -150,7 +155,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
             {
                 var conceptPropertySourceTemp = new ConceptPropertySource
                 {
-                    PropertySource = Mapper.Map<IPropertySource, PropertySource>(nestedContractPropertySourceWrapper.NestedItem.PropertySource)
+                    PropertySource = Mapper.Map<IPropertySource, PropertySource>(nestedContractPropertySourceWrapper.NestedItem?.PropertySource)
                 };
 
                 mappedItem.ConceptPropertySource = conceptPropertySourceTemp;
@@ -159,7 +164,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
             return mappedItem;
         }
 
-        public async Task<PaginatedList<ConceptsTreeNode>> GetConceptClassificationTreeAsync(
+        public async Task<PaginatedList<ConceptTreeNode>> GetConceptClassificationTreeAsync(
             int pageNumber,
             int pageSize,
             ConceptClassificationTreeOptions options,
@@ -187,13 +192,13 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
         /// A null nodeObject pages the root level, as in GetConceptClassificationTreeAsync.
         /// Otherwise the children of the given node are paged.
         /// </summary>
-        public async Task<PaginatedList<ConceptsTreeNode>> GetConceptClassificationTreeNodeChildrenAsync(
+        public async Task<PaginatedList<ConceptTreeNode>> GetConceptClassificationTreeNodeChildrenAsync(
             IdentifiableObject nodeObject,
             int pageNumber,
             int pageSize,
-            ConceptClassificationTreeOptions options = ConceptClassificationTreeOptions.ShowConceptDefinitions,
+            ConceptClassificationTreeOptions options = ConceptClassificationTreeOptions.ShowNameAndDescription,
             string filterString = "",
-            TreeFilterOptions filterOptions = TreeFilterOptions.FilterByName,
+            TreeFilterOptions filterOptions = TreeFilterOptions.Name,
             CancellationToken cancellationToken = default)
         {
             return await Task.Run(() =>
@@ -210,7 +215,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                 ), cancellationToken);
         }
 
-        public async Task<ConceptsTreeNode> GetConceptClassificationTreeNodeAsync(
+        public async Task<ConceptTreeNode> GetConceptClassificationTreeNodeAsync(
             IdentifiableObject nodeObject,
             CancellationToken cancellationToken = default)
         {
@@ -221,8 +226,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                 // only under other options is therefore reported as not found.
                 var cachedTree = _paginationHelperClassification.EnsureTree(
                     string.Empty,
-                    TreeFilterOptions.FilterByName,
-                    ConceptClassificationTreeOptions.ShowConceptDefinitions,
+                    TreeFilterOptions.Name,
+                    ConceptClassificationTreeOptions.ShowNameAndDescription,
                     GetConceptClassificationTree
                     );
                 var apiObject = Session.Objects.Get(CreateIdentifier(nodeObject));
@@ -244,12 +249,12 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
             }, cancellationToken);
         }
 
-        public async Task<PaginatedList<ConceptsTreeNode>> GetConceptPropertySourceTreeAsync(
+        public async Task<PaginatedList<ConceptTreeNode>> GetConceptPropertySourceTreeAsync(
             int pageNumber,
             int pageSize,
-            ConceptPropertySourcesTreeOptions options = ConceptPropertySourcesTreeOptions.ShowConceptDefinitions,
+            ConceptPropertySourcesTreeOptions options = ConceptPropertySourcesTreeOptions.None,
             string filterString = "",
-            TreeFilterOptions filterOptions = TreeFilterOptions.FilterByName,
+            TreeFilterOptions filterOptions = TreeFilterOptions.Name,
             CancellationToken cancellationToken = default)
         {
             return await Task.Run(() =>
@@ -266,13 +271,13 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                 ), cancellationToken);
         }
 
-        public async Task<PaginatedList<ConceptsTreeNode>> GetConceptPropertySourceTreeNodeChildrenAsync(
+        public async Task<PaginatedList<ConceptTreeNode>> GetConceptPropertySourceTreeNodeChildrenAsync(
             IdentifiableObject nodeObject,
             int pageNumber,
             int pageSize,
-            ConceptPropertySourcesTreeOptions options = ConceptPropertySourcesTreeOptions.ShowConceptDefinitions,
+            ConceptPropertySourcesTreeOptions options = ConceptPropertySourcesTreeOptions.None,
             string filterString = "",
-            TreeFilterOptions filterOptions = TreeFilterOptions.FilterByName,
+            TreeFilterOptions filterOptions = TreeFilterOptions.Name,
             CancellationToken cancellationToken = default)
         {
             return await Task.Run(() =>
@@ -289,7 +294,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                 ), cancellationToken);
         }
 
-        public async Task<ConceptsTreeNode> GetConceptPropertySourceTreeNodeAsync(
+        public async Task<ConceptTreeNode> GetConceptPropertySourceTreeNodeAsync(
             IdentifiableObject nodeObject,
             CancellationToken cancellationToken = default)
         {
@@ -299,8 +304,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                 // ShowConceptDefinitions.
                 var cachedTree = _paginationHelperPropertySources.EnsureTree(
                     string.Empty,
-                    TreeFilterOptions.FilterByName,
-                    ConceptPropertySourcesTreeOptions.ShowConceptDefinitions,
+                    TreeFilterOptions.Name,
+                    ConceptPropertySourcesTreeOptions.None,
                     GetConceptPropertySourceTree);
                 var apiObject = Session.Objects.Get(CreateIdentifier(nodeObject));
                 // Takes the first match. A null tree or no match leads to the not-found error
@@ -317,5 +322,23 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                 }
             }, cancellationToken);
         }
+
+        async Task<IPaginatedList<WebTree.IConceptTreeNode>> IConceptTreeDataService.GetConceptClassificationTreeAsync(int pageNumber, int pageSize, WebEnums.ConceptClassificationTreeOptions options, string filterString, WebEnums.TreeFilterOptions filterOptions, CancellationToken cancellationToken)
+            => (await GetConceptClassificationTreeAsync(pageNumber, pageSize, (ConceptClassificationTreeOptions)options, filterString, filterOptions.ToApi(), cancellationToken)).ToWeb<ConceptTreeNode, WebTree.IConceptTreeNode>();
+
+        async Task<IPaginatedList<WebTree.IConceptTreeNode>> IConceptTreeDataService.GetConceptPropertySourceTreeAsync(int pageNumber, int pageSize, WebEnums.ConceptPropertySourcesTreeOptions options, string filterString, WebEnums.TreeFilterOptions filterOptions, CancellationToken cancellationToken)
+            => (await GetConceptPropertySourceTreeAsync(pageNumber, pageSize, (ConceptPropertySourcesTreeOptions)options, filterString, filterOptions.ToApi(), cancellationToken)).ToWeb<ConceptTreeNode, WebTree.IConceptTreeNode>();
+
+        async Task<WebTree.IConceptTreeNode> IConceptTreeDataService.GetConceptClassificationTreeNodeAsync(IIdentifiableObject nodeObject, CancellationToken cancellationToken)
+            => await GetConceptClassificationTreeNodeAsync(nodeObject.ToOld(), cancellationToken);
+
+        async Task<WebTree.IConceptTreeNode> IConceptTreeDataService.GetConceptPropertySourceTreeNodeAsync(IIdentifiableObject nodeObject, CancellationToken cancellationToken)
+            => await GetConceptPropertySourceTreeNodeAsync(nodeObject.ToOld(), cancellationToken);
+
+        async Task<IPaginatedList<WebTree.IConceptTreeNode>> IConceptTreeDataService.GetConceptClassificationTreeNodeChildrenAsync(IIdentifiableObject nodeObject, int pageNumber, int pageSize, WebEnums.ConceptClassificationTreeOptions options, string filterString, WebEnums.TreeFilterOptions filterOptions, CancellationToken cancellationToken)
+            => (await GetConceptClassificationTreeNodeChildrenAsync(nodeObject.ToOld(), pageNumber, pageSize, (ConceptClassificationTreeOptions)options, filterString, filterOptions.ToApi(), cancellationToken)).ToWeb<ConceptTreeNode, WebTree.IConceptTreeNode>();
+
+        async Task<IPaginatedList<WebTree.IConceptTreeNode>> IConceptTreeDataService.GetConceptPropertySourceTreeNodeChildrenAsync(IIdentifiableObject nodeObject, int pageNumber, int pageSize, WebEnums.ConceptPropertySourcesTreeOptions options, string filterString, WebEnums.TreeFilterOptions filterOptions, CancellationToken cancellationToken)
+            => (await GetConceptPropertySourceTreeNodeChildrenAsync(nodeObject.ToOld(), pageNumber, pageSize, (ConceptPropertySourcesTreeOptions)options, filterString, filterOptions.ToApi(), cancellationToken)).ToWeb<ConceptTreeNode, WebTree.IConceptTreeNode>();
     }
 }

@@ -8,15 +8,23 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
     using Welletec.Polynom.Api;
     using Welletec.Polynom.Web.Api.Data.Base;
     using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
-    using Welletec.Polynom.Web.Api.Data.Tree;
+    using Welletec.Polynom.Common;
+    using Welletec.Polynom.Web.Api.Data.Models.TreeView;
+    using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+    using WebEnums = Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
+    using WebTree = Welletec.Polynom.Web.Api.Data.Interfaces.Models.TreeView;
+    using IIdentifiableObject = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
     using Welletec.Polynom.Web.Api.PolynomApiDataSource.Common;
     using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
     using Microsoft.Extensions.Logging;
+    using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
+    using IconCodes = Welletec.Polynom.Web.Api.Data.Icons.IconCodes;
+    using NewModels = Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base;
 
     /// <summary>
     /// Репозиторий для работы с деревом связей объекта.
     /// </summary>
-    public class ElementLinksTreeRepository : Repository<TreeNode>, IElementLinksTreeRepository
+    public class ElementLinksTreeRepository : Repository, IElementLinksTreeDataService
     {
         /// <summary>
         /// Serialises the page requests of this instance, because they write the shared fields
@@ -103,7 +111,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
             // Applicability is taken from the node object, while the icon and extra fields below
             // depend on the kind of object the node holds.
             var mappedNode = Map<ITreeNode, LinkTreeNode>(currentItem);
-            mappedNode.Applicability = Mapper.MapApplicability(currentItem.NodeObject);
+            mappedNode.Applicability = (WebEnums.Applicability)Mapper.MapApplicability(currentItem.NodeObject);
             // Count, Leaf and TotalElementsCount are set only for nodes with children, so a
             // childless node keeps whatever the mapper gave it.
             if (currentItem.Children.Any())
@@ -118,7 +126,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
             if (currentItem.NodeObject is IElement element)
             {
                 mappedNode.IconCode = Mapper.MapIconCode(element);
-                mappedNode.Path = GetPath(element, Mapper);
+                mappedNode.Path = GetPath(element, Mapper).ToWeb();
                 // The element and link definition end are read from fields set by the children
                 // request, so an element node is only mapped correctly after that request has
                 // stored them.
@@ -137,12 +145,12 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                 // Finds the link of the stored element along the given end, then the instance of
                 // that link that points to this element, so the node can refer to the concrete
                 // link.
-                var link = elementLinkable.GetLink(linkDefinitionEnd);
-                var linkInstance = element.GetLinkInstance(link);
-                mappedNode.LinkInstance = new IdentifiableObject
+                var link = linkDefinitionEnd.GetLink(elementLinkable);
+                var linkInstance = link.GetLinkInstance(element);
+                mappedNode.LinkInstance = new NewModels.IdentifiableObject
                 {
                     ObjectId = linkInstance.ObjectId,
-                    TypeId = IdentifiableObjectType.LinkInstance,
+                    TypeId = WebEnums.IdentifiableObjectType.LinkInstance,
                 };
             }
             else if (currentItem.NodeObject is ILinkDefinitionEnd linkDefinitionEnd)
@@ -150,19 +158,19 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                 // For a definition end the icon is picked from the multiplicities of both ends,
                 // and the multiplicity shown is that of the opposite end.
                 mappedNode.IconCode = (int)GetIconForLink(linkDefinitionEnd);
-                mappedNode.Multiplicity = linkDefinitionEnd.OtherEnd.Multiplicity;
-                mappedNode.Link = new Polynom.Web.Api.Data.Classification.Link
+                mappedNode.Multiplicity = (WebEnums.LinkEndMultiplicity)(int)linkDefinitionEnd.OtherEnd.Multiplicity;
+                mappedNode.Link = new Polynom.Web.Api.Data.Models.Links.Link
                 {
-                    LinkDefinitionEnd = new Polynom.Web.Api.Data.Definition.LinkDefinitionEnd
+                    LinkDefinitionEnd = new NewModels.IdentifiableObject
                     {
                         ObjectId = linkDefinitionEnd.ObjectId,
-                        TypeId = IdentifiableObjectType.LinkDefinitionEnd,
+                        TypeId = WebEnums.IdentifiableObjectType.LinkDefinitionEnd,
                     },
                 };
             }
             else if (currentItem.NodeObject is ILink link)
             {
-                mappedNode.Link = Mapper.Map<ILink, Polynom.Web.Api.Data.Classification.Link>(link);
+                mappedNode.Link = Mapper.Map<ILink, Polynom.Web.Api.Data.Models.Links.Link>(link);
                 mappedNode.IconCode = (int)GetIconForLink(link.LinkDefinitionEnd);
                 // A link node is shown under the full name of its definition end, not under the
                 // name given by the mapper.
@@ -222,7 +230,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
             string filterString,
             int pageNumber,
             int pageSize,
-            ElementLinksTreeOptions options = ElementLinksTreeOptions.ShowForAllLinkDefinitionEnds,
+            ElementLinksTreeOptions options = ElementLinksTreeOptions.None,
             TreeFilterOptions filterOptions = TreeFilterOptions.Name,
             CancellationToken cancellationToken = default)
         {
@@ -276,7 +284,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
             IdentifiableObject nodeObject,
             int pageNumber,
             int pageSize,
-            ElementLinksTreeOptions options = ElementLinksTreeOptions.ShowForAllLinkDefinitionEnds,
+            ElementLinksTreeOptions options = ElementLinksTreeOptions.None,
             TreeFilterOptions filterOptions = TreeFilterOptions.Name,
             CancellationToken cancellationToken = default)
         {
@@ -293,7 +301,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                         IdentifiableObject defaultParentNode = null;
                         // With every definition end shown, children are paged under the given end
                         // by default; other options have no default parent.
-                        if (options == ElementLinksTreeOptions.ShowForAllLinkDefinitionEnds)
+                        if (options == ElementLinksTreeOptions.None)
                         {
                             defaultParentNode = new IdentifiableObject()
                             {
@@ -346,7 +354,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                         elementId,
                         string.Empty,
                         TreeFilterOptions.Name,
-                        ElementLinksTreeOptions.ShowForAllLinkDefinitionEnds,
+                        ElementLinksTreeOptions.None,
                         new TreePaginationHelper<LinkTreeNode, ElementLinksTreeOptions, ITreeNode>.GetObjectRootTree(GetElementLinksTree));
 
                     var apiObject = Session.Objects.Get(CreateIdentifier(objectId, typeId));
@@ -394,16 +402,16 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
         private static bool MultiplicityIsOne(ILinkDefinitionEnd linkDefinitionEnd)
         {
             var multiplicity = linkDefinitionEnd.Multiplicity;
-            return multiplicity == LinkEndMultiplicity.ZeroToOne || multiplicity == LinkEndMultiplicity.OneToOne;
+            return multiplicity == LinkEndMultiplicity.ZeroOrOne || multiplicity == LinkEndMultiplicity.One;
         }
 
-        private static Polynom.Web.Api.PolynomApiDataSource.Icons.IconCodes GetIconForLink(ILinkDefinitionEnd thisEnd)
+        private static IconCodes GetIconForLink(ILinkDefinitionEnd thisEnd)
         {
             var oppositEnd = thisEnd.OtherEnd;
             // If either end has no multiplicity, no icon is shown.
             if (thisEnd.Multiplicity == LinkEndMultiplicity.None || oppositEnd.Multiplicity == LinkEndMultiplicity.None)
             {
-                return Polynom.Web.Api.PolynomApiDataSource.Icons.IconCodes.None;
+                return IconCodes.None;
             }
 
             // ZeroToOne and OneToOne count as "one" and all other values as "many". For example,
@@ -411,13 +419,13 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
             if (MultiplicityIsOne(thisEnd))
             {
                 return MultiplicityIsOne(oppositEnd)
-                    ? Polynom.Web.Api.PolynomApiDataSource.Icons.IconCodes.IconOneToOne
-                    : Polynom.Web.Api.PolynomApiDataSource.Icons.IconCodes.IconManyToOne;
+                    ? IconCodes.IconOneToOne
+                    : IconCodes.IconManyToOne;
             }
 
             return MultiplicityIsOne(oppositEnd)
-                ? Polynom.Web.Api.PolynomApiDataSource.Icons.IconCodes.IconOneToMany
-                : Polynom.Web.Api.PolynomApiDataSource.Icons.IconCodes.IconManyToMany;
+                ? IconCodes.IconOneToMany
+                : IconCodes.IconManyToMany;
         }
 
         private static List<NamedObject> GetPath(IElement element, IPolynomApiMapper mapper)
@@ -427,5 +435,21 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
             var path = element.OwnerGroup.GetPath();
             return mapper.Map(path);
         }
+
+        async Task<IPaginatedList<WebTree.ILinkTreeNode>> IElementLinksTreeDataService.GetElementLinksTreeAsync(int elementId, string filterString, int pageNumber, int pageSize, global::ElementLinksTreeOptions options, WebEnums.TreeFilterOptions filterOptions, CancellationToken cancellationToken)
+            => (await GetElementLinksTreeAsync(elementId, filterString, pageNumber, pageSize, (ElementLinksTreeOptions)options, filterOptions.ToApi(), cancellationToken)).ToWeb<LinkTreeNode, WebTree.ILinkTreeNode>();
+
+        /// <summary>
+        /// The node of an element's links tree; the link definition end is the one an element node is linked along.
+        /// </summary>
+        async Task<WebTree.ILinkTreeNode> IElementLinksTreeDataService.GetElementLinksTreeNodeAsync(int objectId, WebEnums.IdentifiableObjectType typeId, int elementId, int linkDefinitionEndId, CancellationToken cancellationToken)
+        {
+            _elementId = elementId;
+            _linkDefinitionEndId = linkDefinitionEndId;
+            return await GetElementLinksTreeNodeAsync(objectId, (IdentifiableObjectType)(int)typeId, elementId, cancellationToken);
+        }
+
+        async Task<IPaginatedList<WebTree.ILinkTreeNode>> IElementLinksTreeDataService.GetElementLinksTreeNodeChildrenAsync(int elementId, int linkDefinitionEndId, string filterString, IIdentifiableObject nodeObject, int pageNumber, int pageSize, global::ElementLinksTreeOptions options, WebEnums.TreeFilterOptions filterOptions, CancellationToken cancellationToken)
+            => (await GetElementLinksTreeNodeChildrenAsync(elementId, linkDefinitionEndId, filterString, nodeObject.ToOld(), pageNumber, pageSize, (ElementLinksTreeOptions)options, filterOptions.ToApi(), cancellationToken)).ToWeb<LinkTreeNode, WebTree.ILinkTreeNode>();
     }
 }

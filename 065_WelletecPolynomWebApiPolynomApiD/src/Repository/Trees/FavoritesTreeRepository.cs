@@ -8,7 +8,11 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
     using Welletec.Polynom.Api;
     using Welletec.Polynom.Web.Api.Data.Base;
     using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
-    using Welletec.Polynom.Web.Api.Data.Tree;
+    using Welletec.Polynom.Common;
+    using Welletec.Polynom.Web.Api.Data.Models.TreeView;
+    using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+    using WebEnums = Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
+    using WebTree = Welletec.Polynom.Web.Api.Data.Interfaces.Models.TreeView;
     using Welletec.Polynom.Web.Api.PolynomApiDataSource.Common;
     using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
     using Microsoft.Extensions.Logging;
@@ -16,7 +20,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
     /// <summary>
     /// Репозиторий для работы с деревом "Избранное".
     /// </summary>
-    public class FavoritesTreeRepository : Repository<TreeNode>, IFavoritesTreeRepository
+    public class FavoritesTreeRepository : Repository, IFavoritesTreeDataService
     {
         /// <summary>
         /// Помощник создания пагинированного ответа.
@@ -71,7 +75,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
             // Icon and applicability are mapped from the tree node itself, not from its
             // NodeObject.
             mappedNode.IconCode = Mapper.MapIconCode(currentItem);
-            mappedNode.Applicability = Mapper.MapApplicability(currentItem);
+            mappedNode.Applicability = (WebEnums.Applicability)Mapper.MapApplicability(currentItem);
             // The name is always tested; description and code are tested only when their flags are
             // set in filterOptions. Any one match marks the node.
             if (!string.IsNullOrEmpty(filterString))
@@ -131,7 +135,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
         /// <param name="filterOptions">Опции фильтрации.</param>
         /// <param name="cancellationToken">Токен отмены.</param>
         /// <returns>Структура для дерева "избранное".</returns>
-        public async Task<FavoritesTreeNode> GetFavoritesTreeAsync(FavoritesTreeOptions options = FavoritesTreeOptions.ShowAll, string filterString = "", TreeFilterOptions filterOptions = TreeFilterOptions.Name, CancellationToken cancellationToken = default)
+        public async Task<FavoritesTreeNode> GetFavoritesTreeAsync(FavoritesTreeOptions options = FavoritesTreeOptions.ShowFavorites, string filterString = "", TreeFilterOptions filterOptions = TreeFilterOptions.Name, CancellationToken cancellationToken = default)
         {
             return await Task.Run(
                 () =>
@@ -159,7 +163,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                 {
                     // Always looks in the full tree with default options, whatever options the
                     // caller pages with.
-                    var tree = _paginationHelper.EnsureTree(string.Empty, TreeFilterOptions.Name, FavoritesTreeOptions.ShowAll, new TreePaginationHelper<FavoritesTreeNode, FavoritesTreeOptions, ITreeNode>.GetTree(GetFavoritesTree));
+                    var tree = _paginationHelper.EnsureTree(string.Empty, TreeFilterOptions.Name, FavoritesTreeOptions.ShowFavorites, new TreePaginationHelper<FavoritesTreeNode, FavoritesTreeOptions, ITreeNode>.GetTree(GetFavoritesTree));
                     var apiObject = Session.Objects.Get(CreateIdentifier(nodeObject));
                     var foundNodes = tree?.FindNodeRecursive(apiObject);
                     // When an object appears more than once, only the first match is used.
@@ -192,7 +196,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
             IdentifiableObject nodeObject,
             int pageNumber,
             int pageSize,
-            FavoritesTreeOptions options = FavoritesTreeOptions.ShowAll,
+            FavoritesTreeOptions options = FavoritesTreeOptions.ShowFavorites,
             string filterString = "",
             TreeFilterOptions filterOptions = TreeFilterOptions.Name,
             CancellationToken cancellationToken = default)
@@ -206,5 +210,14 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                 },
                 cancellationToken);
         }
+
+        async Task<IPaginatedList<WebTree.IFavoritesTreeNode>> IFavoritesTreeDataService.GetFavoritesTreeAsync(WebEnums.FavoritesTreeOptions options, string filterString, WebEnums.TreeFilterOptions filterOptions, CancellationToken cancellationToken)
+            => ((WebTree.IFavoritesTreeNode)await GetFavoritesTreeAsync((FavoritesTreeOptions)options, filterString, filterOptions.ToApi(), cancellationToken)).ToPage();
+
+        async Task<WebTree.IFavoritesTreeNode> IFavoritesTreeDataService.GetFavoritesTreeNodeAsync(IIdentifiableObject nodeObject, CancellationToken cancellationToken)
+            => await GetFavoritesTreeNodeAsync(nodeObject.ToOld(), cancellationToken);
+
+        async Task<IPaginatedList<WebTree.IFavoritesTreeNode>> IFavoritesTreeDataService.GetFavoritesTreeNodeChildrenAsync(IIdentifiableObject nodeObject, int pageNumber, int pageSize, WebEnums.FavoritesTreeOptions options, string filterString, WebEnums.TreeFilterOptions filterOptions, CancellationToken cancellationToken)
+            => (await GetFavoritesTreeNodeChildrenAsync(nodeObject.ToOld(), pageNumber, pageSize, (FavoritesTreeOptions)options, filterString, filterOptions.ToApi(), cancellationToken)).ToWeb<FavoritesTreeNode, WebTree.IFavoritesTreeNode>();
     }
 }

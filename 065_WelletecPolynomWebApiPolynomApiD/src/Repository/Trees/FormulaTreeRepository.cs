@@ -2,7 +2,12 @@ using Welletec.Polynom.Api;
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
-using Welletec.Polynom.Web.Api.Data.Tree;
+using Welletec.Polynom.Common;
+using Welletec.Polynom.Web.Api.Data.Models.TreeView;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using WebEnums = Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
+using WebTree = Welletec.Polynom.Web.Api.Data.Interfaces.Models.TreeView;
+using IIdentifiableObject = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
 using Welletec.Polynom.Web.Exceptions;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Common;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
@@ -10,7 +15,7 @@ using Microsoft.Extensions.Logging;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
 {
-    public class FormulaTreeRepository : Repository<TreeNode>, IFormulaTreeRepository
+    public class FormulaTreeRepository : Repository, IFormulaTreeDataService
     {
         private TreePaginationHelper<TreeNode, FormulaTreeOptions, ITreeNode> _paginationHelper;
 
@@ -118,7 +123,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
         /// <param name="filterOptions">Флаги опций фильтрации</param>
         /// <param name="cancellationToken">Токен отмены</param>
         /// <returns>Коллекцию элементов страницы</returns>
-        public async Task<PaginatedList<TreeNode>> GetFormulaTreeAsync(int pageNumber, int pageSize, FormulaTreeOptions options = FormulaTreeOptions.Standard, string filterString = "", TreeFilterOptions filterOptions = TreeFilterOptions.Name, CancellationToken cancellationToken = default(CancellationToken))
+        public async Task<PaginatedList<TreeNode>> GetFormulaTreeAsync(int pageNumber, int pageSize, FormulaTreeOptions options = FormulaTreeOptions.ShowFormulas, string filterString = "", TreeFilterOptions filterOptions = TreeFilterOptions.Name, CancellationToken cancellationToken = default(CancellationToken))
         {
             // A null root object makes the helper page over the whole tree, whereas
             // GetFormulaTreeNodeChildrenAsync passes a node to page over its children. The
@@ -148,7 +153,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                 var tree = _paginationHelper
                     .EnsureTree(string.Empty,
                         TreeFilterOptions.Name,
-                        FormulaTreeOptions.Standard,
+                        FormulaTreeOptions.ShowFormulas,
                         new TreePaginationHelper<TreeNode, FormulaTreeOptions, ITreeNode>.GetTree(GetFormulaTree));
 
                 var obj = Session.Objects.Get(CreateIdentifier(nodeObject));
@@ -177,7 +182,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
         /// <returns>Корневой элемент и его дочерние узлы</returns>
         public async Task<PaginatedList<TreeNode>> GetFormulaTreeNodeChildrenAsync(IdentifiableObject nodeObject,
             int pageNumber, int pageSize,
-            FormulaTreeOptions options = FormulaTreeOptions.Standard,
+            FormulaTreeOptions options = FormulaTreeOptions.ShowFormulas,
             string filterString = "", TreeFilterOptions filterOptions = TreeFilterOptions.Name, CancellationToken cancellationToken = default(CancellationToken))
         {
             return await Task.Run(() => _paginationHelper.ProcessTree(Session, nodeObject, pageNumber, pageSize,
@@ -186,5 +191,14 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                 new TreePaginationHelper<TreeNode, FormulaTreeOptions, ITreeNode>.GetTree(GetFormulaTree),
                 new TreePaginationHelper<TreeNode, FormulaTreeOptions, ITreeNode>.ProcessTreeNode(ProcessFormulaTreeNode)), cancellationToken);
         }
+
+        async Task<IPaginatedList<WebTree.ITreeNode>> IFormulaTreeDataService.GetFormulaTreeAsync(int pageNumber, int pageSize, WebEnums.FormulaTreeOptions options, string filterString, WebEnums.TreeFilterOptions filterOptions, CancellationToken cancellationToken)
+            => (await GetFormulaTreeAsync(pageNumber, pageSize, (FormulaTreeOptions)options, filterString, filterOptions.ToApi(), cancellationToken)).ToWeb<TreeNode, WebTree.ITreeNode>();
+
+        async Task<WebTree.ITreeNode> IFormulaTreeDataService.GetFormulaTreeNodeAsync(IIdentifiableObject nodeObject, CancellationToken cancellationToken)
+            => await GetFormulaTreeNodeAsync(nodeObject.ToOld(), cancellationToken);
+
+        async Task<IPaginatedList<WebTree.ITreeNode>> IFormulaTreeDataService.GetFormulaTreeNodeChildrenAsync(IIdentifiableObject nodeObject, int pageNumber, int pageSize, WebEnums.FormulaTreeOptions options, string filterString, WebEnums.TreeFilterOptions filterOptions, CancellationToken cancellationToken)
+            => (await GetFormulaTreeNodeChildrenAsync(nodeObject.ToOld(), pageNumber, pageSize, (FormulaTreeOptions)options, filterString, filterOptions.ToApi(), cancellationToken)).ToWeb<TreeNode, WebTree.ITreeNode>();
     }
 }

@@ -6,18 +6,23 @@ using System.Threading.Tasks;
 using Welletec.Polynom.Api;
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
-using Welletec.Polynom.Web.Api.Data.Tree;
+using Welletec.Polynom.Common;
+using Welletec.Polynom.Web.Api.Data.Models.TreeView;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using WebEnums = Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
+using WebTree = Welletec.Polynom.Web.Api.Data.Interfaces.Models.TreeView;
+using IIdentifiableObject = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Common;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
 using Welletec.Polynom.Web.Exceptions;
 using Microsoft.Extensions.Logging;
-using static Welletec.Polynom.Web.Api.Data.Tree.TreeFilterOptions;
-using LinkScopesTreeOptions = Welletec.Polynom.Web.Api.Data.Tree.LinkDefClassificationTreeOptions;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
+using LinkScopesTreeOptions = Welletec.Polynom.Api.LinkDefClassificationTreeOptions;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
 {
-    public class LinkScopesTreeRepository : Repository<TreeNode>, ILinkScopesTreeRepository
+    public class LinkScopesTreeRepository : Repository, ILinkScopesTreeDataService
     {
         /// <summary>
         /// Each tree kind has its own helper, so trees for linkable ends and for link definitions
@@ -55,7 +60,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
             return element.CreateLinkableEndsTree(options);
         }
 
-        private LinkScopeTreeNode MapLinkScopeTreeNode(ITreeNode currentItem, string filterString, TreeFilterOptions filterOptions = TreeFilterOptions.FilterObjectName)
+        private LinkScopeTreeNode MapLinkScopeTreeNode(ITreeNode currentItem, string filterString, TreeFilterOptions filterOptions = TreeFilterOptions.Name)
         {
             LinkScopeTreeNode mapped = Mapper.Map<ITreeNode, LinkScopeTreeNode>(currentItem);
             // A node with no children is marked as a leaf so clients do not offer to expand it.
@@ -79,7 +84,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
 
             // Objects stored as system objects are flagged so the client can treat them apart from
             // user data.
-            mapped.IsSystemObject = currentItem.NodeObject.StorageType == ObjectStorageType.System;
+            mapped.IsSystemObject = currentItem.NodeObject.StorageType == ObjectStorageType.Permanent;
 
             // With a null or empty filter, FilterConditionApply is never set here. Any one match
             // among name, description (when requested) or code sets it, and nothing clears it back
@@ -89,7 +94,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                 if (mapped.Name.Contains(filterString, StringComparison.InvariantCultureIgnoreCase))
                     mapped.FilterConditionApply = true;
 
-                if (filterOptions.HasFlag(FilterDescription))
+                if (filterOptions.HasFlag(TreeFilterOptions.Description))
                 {
                     // Objects that cannot carry a description yield null, and the null-conditional
                     // comparison then counts as no match.
@@ -98,7 +103,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                         mapped.FilterConditionApply = true;
                 }
 
-                if (filterOptions.HasFlag(FilterCode))
+                if (filterOptions.HasFlag(TreeFilterOptions.Code))
                 {
                     string code = (currentItem.NodeObject as ICodeableApiObject)?.Code;
                     if (code?.Contains(filterString, StringComparison.InvariantCultureIgnoreCase) == true)
@@ -115,7 +120,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
 
             // Проверка на применимость
             if (currentItem.NodeObject is IApplicableApiObject app &&
-                _viewApplicableOnly && app.Applicability == Applicability.Inapplicable)
+                _viewApplicableOnly && app.Applicability == Applicability.Forbidden)
                 return;
 
             var mapped = MapLinkScopeTreeNode(currentItem, filterString, filterOptions);
@@ -132,9 +137,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
         #region Async reading
 
         public async Task<LinkScopeTreeNode> GetLinkDefClassificationTreeAsync(
-            LinkScopesTreeOptions options = LinkScopesTreeOptions.IncludeObjectRoot,
+            LinkScopesTreeOptions options = LinkScopesTreeOptions.ShowLinkDefinitionEnds,
             string filterString = "",
-            TreeFilterOptions filterOptions = TreeFilterOptions.FilterObjectName,
+            TreeFilterOptions filterOptions = TreeFilterOptions.Name,
             CancellationToken cancellationToken = default)
         {
             // Tree building and mapping are synchronous API calls and are moved off the request
@@ -163,7 +168,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                 // Single-node lookup uses an unfiltered tree with the object root, so any object
                 // in the classification can be found regardless of the caller's current filter.
                 ITree linkDefTree = _paginationHelperLinkDef.EnsureTree(String.Empty,
-                    TreeFilterOptions.FilterObjectName, LinkScopesTreeOptions.IncludeObjectRoot,
+                    TreeFilterOptions.Name, LinkScopesTreeOptions.ShowLinkDefinitionEnds,
                     GetLinkDefClassificationTree);
 
                 IApiObject apiObject = Session.Objects.Get(CreateIdentifier(objectId, typeId));
@@ -192,9 +197,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
         public async Task<PaginatedList<LinkScopeTreeNode>> GetLinkDefClassificationTreeNodeChildrenAsync(
             IdentifiableObject nodeObject,
             int pageNumber, int pageSize,
-            LinkScopesTreeOptions options = LinkScopesTreeOptions.IncludeObjectRoot,
+            LinkScopesTreeOptions options = LinkScopesTreeOptions.ShowLinkDefinitionEnds,
             string filterString = "",
-            TreeFilterOptions filterOptions = TreeFilterOptions.FilterObjectName,
+            TreeFilterOptions filterOptions = TreeFilterOptions.Name,
             CancellationToken cancellationToken = default
             )
         {
@@ -223,8 +228,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
         public async Task<LinkScopeTreeNode> GetElementLinkableEndsTreeAsync(
             int elementId,
             string filterString = "",
-            LinkScopesTreeOptions options = LinkScopesTreeOptions.IncludeObjectRoot,
-            TreeFilterOptions filterOptions = TreeFilterOptions.FilterObjectName,
+            LinkScopesTreeOptions options = LinkScopesTreeOptions.ShowLinkDefinitionEnds,
+            TreeFilterOptions filterOptions = TreeFilterOptions.Name,
             bool? shortPath = false,
             CancellationToken cancellationToken = default)
         {
@@ -271,7 +276,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
             {
                 // An unfiltered tree is used so the lookup sees every linkable end of the element.
                 ITree linkableTree = _paginationHelperLinkableEnds.EnsureObjectRootTree(elementId, String.Empty, 
-                    TreeFilterOptions.FilterObjectName, LinkScopesTreeOptions.IncludeObjectRoot,
+                    TreeFilterOptions.Name, LinkScopesTreeOptions.ShowLinkDefinitionEnds,
                     GetElementLinkableEndsTree);
 
                 IApiObject apiObject = Session.Objects.Get(CreateIdentifier(objectId, typeId));
@@ -296,8 +301,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
         public async Task<PaginatedList<LinkScopeTreeNode>> GetElementLinkableEndsTreeNodeChildrenAsync(IdentifiableObject nodeObject, int elementId,
             int pageNumber, int pageSize,
             string filterString = "",
-            LinkScopesTreeOptions options = LinkScopesTreeOptions.IncludeObjectRoot,
-            TreeFilterOptions filterOptions = TreeFilterOptions.FilterObjectName,
+            LinkScopesTreeOptions options = LinkScopesTreeOptions.ShowLinkDefinitionEnds,
+            TreeFilterOptions filterOptions = TreeFilterOptions.Name,
             CancellationToken cancellationToken = default
             )
         {
@@ -323,5 +328,23 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
         }
 
         #endregion
+
+        async Task<IPaginatedList<WebTree.ILinkScopeTreeNode>> ILinkScopesTreeDataService.GetLinkDefClassificationTreeAsync(WebEnums.LinkDefClassificationTreeOptions options, string filterString, WebEnums.TreeFilterOptions filterOptions, CancellationToken cancellationToken)
+            => ((WebTree.ILinkScopeTreeNode)await GetLinkDefClassificationTreeAsync((LinkScopesTreeOptions)options, filterString, filterOptions.ToApi(), cancellationToken)).ToPage();
+
+        async Task<WebTree.ILinkScopeTreeNode> ILinkScopesTreeDataService.GetLinkDefClassificationTreeNodeAsync(int objectId, WebEnums.IdentifiableObjectType typeId, CancellationToken cancellationToken)
+            => await GetLinkDefClassificationTreeNodeAsync(objectId, (IdentifiableObjectType)(int)typeId, cancellationToken);
+
+        async Task<IPaginatedList<WebTree.ILinkScopeTreeNode>> ILinkScopesTreeDataService.GetLinkDefClassificationTreeNodeChildrenAsync(IIdentifiableObject nodeObject, int pageNumber, int pageSize, WebEnums.LinkDefClassificationTreeOptions options, string filterString, WebEnums.TreeFilterOptions filterOptions, CancellationToken cancellationToken)
+            => (await GetLinkDefClassificationTreeNodeChildrenAsync(nodeObject.ToOld(), pageNumber, pageSize, (LinkScopesTreeOptions)options, filterString, filterOptions.ToApi(), cancellationToken)).ToWeb<LinkScopeTreeNode, WebTree.ILinkScopeTreeNode>();
+
+        async Task<IPaginatedList<WebTree.ILinkScopeTreeNode>> ILinkScopesTreeDataService.GetElementLinkableEndsTreeAsync(int elementId, string filterString, WebEnums.LinkDefClassificationTreeOptions options, WebEnums.TreeFilterOptions filterOptions, CancellationToken cancellationToken)
+            => ((WebTree.ILinkScopeTreeNode)await GetElementLinkableEndsTreeAsync(elementId, filterString, (LinkScopesTreeOptions)options, filterOptions.ToApi(), false, cancellationToken)).ToPage();
+
+        async Task<WebTree.ILinkScopeTreeNode> ILinkScopesTreeDataService.GetElementLinkableEndsTreeNodeAsync(int objectId, WebEnums.IdentifiableObjectType typeId, int elementId, CancellationToken cancellationToken)
+            => await GetElementLinkableEndsTreeNodeAsync(objectId, (IdentifiableObjectType)(int)typeId, elementId, cancellationToken);
+
+        async Task<IPaginatedList<WebTree.ILinkScopeTreeNode>> ILinkScopesTreeDataService.GetElementLinkableEndsTreeNodeChildrenAsync(IIdentifiableObject nodeObject, int elementId, int pageNumber, int pageSize, string filterString, WebEnums.LinkDefClassificationTreeOptions options, WebEnums.TreeFilterOptions filterOptions, CancellationToken cancellationToken)
+            => (await GetElementLinkableEndsTreeNodeChildrenAsync(nodeObject.ToOld(), elementId, pageNumber, pageSize, filterString, (LinkScopesTreeOptions)options, filterOptions.ToApi(), cancellationToken)).ToWeb<LinkScopeTreeNode, WebTree.ILinkScopeTreeNode>();
     }
 }

@@ -1,7 +1,12 @@
 using Welletec.Polynom.Api;
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
-using Welletec.Polynom.Web.Api.Data.Tree;
+using Welletec.Polynom.Common;
+using Welletec.Polynom.Web.Api.Data.Models.TreeView;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using WebEnums = Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
+using WebTree = Welletec.Polynom.Web.Api.Data.Interfaces.Models.TreeView;
+using IIdentifiableObject = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Common;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
@@ -13,7 +18,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
     /// <summary>
     /// Репозиторий дерева классификации мер.
     /// </summary>
-    public class MeasureTreeRepository : Repository<TreeNode>, IMeasureTreeRepository
+    public class MeasureTreeRepository : Repository, IMeasureTreeDataService
     {
         private TreePaginationHelper<MeasureTreeNode, Enum, ITreeNode> _paginationHelper;
 
@@ -46,7 +51,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
             return Session.Objects.CreateMeasureClassificationTree();
         }
 
-        private MeasureTreeNode MapNode(ITreeNode treeNode, string filterString, TreeFilterOptions filterOptions = TreeFilterOptions.NameFilter)
+        private MeasureTreeNode MapNode(ITreeNode treeNode, string filterString, TreeFilterOptions filterOptions = TreeFilterOptions.Name)
         {
             var resultNode = Mapper.Map<ITreeNode, MeasureTreeNode>(treeNode);
             // A node is a leaf exactly when its source node has no children; this is computed from
@@ -64,14 +69,14 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
 
                 // Each check can only set FilterConditionApply to true, so the flags combine as an
                 // OR: a match on any enabled field marks the node.
-                if (filterOptions.HasFlag(TreeFilterOptions.DescriptionFilter) &&
+                if (filterOptions.HasFlag(TreeFilterOptions.Description) &&
                     (treeNode.NodeObject as IAbleToHaveDescription)?.Description.ToPlainText() is { } description &&
                     description.Contains(filterString, StringComparison.InvariantCultureIgnoreCase))
                 {
                     resultNode.FilterConditionApply = true;
                 }
 
-                if (filterOptions.HasFlag(TreeFilterOptions.CodeFilter) &&
+                if (filterOptions.HasFlag(TreeFilterOptions.Code) &&
                     (treeNode.NodeObject as ICodeableApiObject)?.Code is { } code &&
                     code.Contains(filterString, StringComparison.InvariantCultureIgnoreCase))
                 {
@@ -81,7 +86,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
 
             resultNode.IconCode = Mapper.MapIconCode(treeNode);
             // A node without an object is reported as non-system.
-            resultNode.IsSystemObject = treeNode.NodeObject?.StorageType == ObjectStorageType.System;
+            resultNode.IsSystemObject = treeNode.NodeObject?.StorageType == ObjectStorageType.Permanent;
 
             // IsBasicMeasureUnit is set only for unit nodes; for measures and folders it keeps
             // whatever the mapper produced.
@@ -119,7 +124,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
         /// <param name="filterOptions">Опции фильтрации.</param>
         /// <param name="cancellationToken">Объект для возможности прерывания.</param>
         /// <returns>Задача, содержащая элементов класса <c>MeasureTreeNode</c>.</returns>
-        public async Task<PaginatedList<MeasureTreeNode>> GetMeasureClassificationTreeAsync(int pageNumber, int pageSize, string filterString = "", TreeFilterOptions filterOptions = TreeFilterOptions.NameFilter, CancellationToken cancellationToken = default)
+        public async Task<PaginatedList<MeasureTreeNode>> GetMeasureClassificationTreeAsync(int pageNumber, int pageSize, string filterString = "", TreeFilterOptions filterOptions = TreeFilterOptions.Name, CancellationToken cancellationToken = default)
         {
             return await Task.Run(() =>
             {
@@ -132,8 +137,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                     pageSize,
                     filterString,
                     filterOptions,
-                    TreePaginationHelper<MeasureTreeNode, Enum, ITreeNode>.GetMeasureTree(GetMeasureClassificationTree),
-                    TreePaginationHelper<MeasureTreeNode, Enum, ITreeNode>.ProcessTreeNode(ProcessMeasureTreeNode));
+                    new TreePaginationHelper<MeasureTreeNode, Enum, ITreeNode>.GetMeasureTree(GetMeasureClassificationTree),
+                    new TreePaginationHelper<MeasureTreeNode, Enum, ITreeNode>.ProcessTreeNode(ProcessMeasureTreeNode));
             }, cancellationToken);
         }
 
@@ -147,7 +152,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
         /// <param name="filterOptions">Опции фильтрации.</param>
         /// <param name="cancellationToken">Объект для возможности прерывания.</param>
         /// <returns>Задача, содержащая элементов класса <c>MeasureTreeNode</c>.</returns>
-        public async Task<PaginatedList<MeasureTreeNode>> GetMeasureClassificationTreeNodeChildrenAsync(IdentifiableObject nodeObject, int pageNumber, int pageSize, string filterString = "", TreeFilterOptions filterOptions = TreeFilterOptions.NameFilter, CancellationToken cancellationToken = default)
+        public async Task<PaginatedList<MeasureTreeNode>> GetMeasureClassificationTreeNodeChildrenAsync(IdentifiableObject nodeObject, int pageNumber, int pageSize, string filterString = "", TreeFilterOptions filterOptions = TreeFilterOptions.Name, CancellationToken cancellationToken = default)
         {
             return await Task.Run(() =>
             {
@@ -158,8 +163,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                     pageSize,
                     filterString,
                     filterOptions,
-                    TreePaginationHelper<MeasureTreeNode, Enum, ITreeNode>.GetMeasureTree(GetMeasureClassificationTree),
-                    TreePaginationHelper<MeasureTreeNode, Enum, ITreeNode>.ProcessTreeNode(ProcessMeasureTreeNode));
+                    new TreePaginationHelper<MeasureTreeNode, Enum, ITreeNode>.GetMeasureTree(GetMeasureClassificationTree),
+                    new TreePaginationHelper<MeasureTreeNode, Enum, ITreeNode>.ProcessTreeNode(ProcessMeasureTreeNode));
             }, cancellationToken);
         }
 
@@ -176,7 +181,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
             {
                 // The tree is taken with an empty filter so the lookup can find any node, not only
                 // ones matching a previous filter.
-                var measuresTree = _paginationHelper.EnsureTree(string.Empty, TreeFilterOptions.NameFilter, TreePaginationHelper<MeasureTreeNode, Enum, ITreeNode>.GetMeasureTree(GetMeasureClassificationTree));
+                var measuresTree = _paginationHelper.EnsureTree(string.Empty, TreeFilterOptions.Name, new TreePaginationHelper<MeasureTreeNode, Enum, ITreeNode>.GetMeasureTree(GetMeasureClassificationTree));
                 var apiObject = Session.Objects.Get(CreateIdentifier(objectId, typeId));
                 var targetNodeResult = measuresTree.FindNodeRecursive(apiObject);
                 ITreeNode targetNode = null;
@@ -200,5 +205,14 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
 
             }, cancellationToken);
         }
+
+        async Task<IPaginatedList<WebTree.IMeasureTreeNode>> IMeasureTreeDataService.GetMeasureClassificationTreeAsync(int pageNumber, int pageSize, string filterString, WebEnums.TreeFilterOptions filterOptions, CancellationToken cancellationToken)
+            => (await GetMeasureClassificationTreeAsync(pageNumber, pageSize, filterString, filterOptions.ToApi(), cancellationToken)).ToWeb<MeasureTreeNode, WebTree.IMeasureTreeNode>();
+
+        async Task<IPaginatedList<WebTree.IMeasureTreeNode>> IMeasureTreeDataService.GetMeasureClassificationTreeNodeChildrenAsync(IIdentifiableObject nodeObject, int pageNumber, int pageSize, string filterString, WebEnums.TreeFilterOptions filterOptions, CancellationToken cancellationToken)
+            => (await GetMeasureClassificationTreeNodeChildrenAsync(nodeObject.ToOld(), pageNumber, pageSize, filterString, filterOptions.ToApi(), cancellationToken)).ToWeb<MeasureTreeNode, WebTree.IMeasureTreeNode>();
+
+        async Task<WebTree.IMeasureTreeNode> IMeasureTreeDataService.GetMeasureClassificationTreeNodeAsync(int objectId, WebEnums.IdentifiableObjectType typeId, CancellationToken cancellationToken)
+            => await GetMeasureClassificationTreeNodeAsync(objectId, (IdentifiableObjectType)(int)typeId, cancellationToken);
     }
 }

@@ -1,8 +1,15 @@
 using Welletec.Polynom.Api;
 using Welletec.Polynom.Web.Api.Data.Base;
-using Welletec.Polynom.Web.Api.Data.Definition;
+using Welletec.Polynom.Web.Api.Data.Models.Properties;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
+using AccessControlObject = Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base.AccessControlObject;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
-using Welletec.Polynom.Web.Api.Data.Tree;
+using Welletec.Polynom.Common;
+using Welletec.Polynom.Web.Api.Data.Models.TreeView;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using WebEnums = Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
+using WebTree = Welletec.Polynom.Web.Api.Data.Interfaces.Models.TreeView;
+using IIdentifiableObject = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Common;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
@@ -14,7 +21,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
     /// <summary>
     /// Репозиторий дерева собственных описаний свойств и дочерних свойств.
     /// </summary>
-    public class OwnConceptPropertySourceTreeRepository : Repository<TreeNode>, IOwnConceptPropertySourceTreeRepository
+    public class OwnConceptPropertySourceTreeRepository : Repository, IOwnConceptPropertySourceTreeDataService
     {
         /// <summary>
         /// These counters give each mapped node an ObjectId; they are never reset, so ids keep
@@ -22,7 +29,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
         /// </summary>
         private int _conceptNumberOwnConceptPropertySource;
         private int _propertyNumberOwnConceptPropertySource;
-        private TreePaginationHelper<ConceptsTreeNode, ClassificationTreeOptions, IAppointedConcept> _paginationHelper;
+        private TreePaginationHelper<ConceptTreeNode, ClassificationTreeOptions, IAppointedConcept> _paginationHelper;
 
         /// <summary>
         /// Инициализирует новый экземпляр класса <c>OwnConceptPropertySourceTreeRepository</c>.
@@ -34,7 +41,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
             : base(mapper, session)
         {
             Logger = logger;
-            _paginationHelper = new TreePaginationHelper<ConceptsTreeNode, ClassificationTreeOptions, IAppointedConcept>();
+            _paginationHelper = new TreePaginationHelper<ConceptTreeNode, ClassificationTreeOptions, IAppointedConcept>();
         }
 
         /// <summary>
@@ -65,21 +72,21 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
             return conceptAppointerEntity.AllAppointedConcepts.GetEnumerator();
         }
 
-        private ConceptsTreeNode MapNode(IAppointedConcept currentItem, string filterString, TreeFilterOptions filterOptions = TreeFilterOptions.NameFilter)
+        private ConceptTreeNode MapNode(IAppointedConcept currentItem, string filterString, TreeFilterOptions filterOptions = TreeFilterOptions.Name)
         {
             // Concept nodes and property nodes use separate counters, so a concept and a property
             // can share an ObjectId; both are typed DefinitionsElement.
             _conceptNumberOwnConceptPropertySource++;
             var concept = currentItem.Concept;
-            var mappedItem = new ConceptsTreeNode
+            var mappedItem = new ConceptTreeNode
             {
-                Name = concept.Name,
-                IsSystemObject = concept.StorageType == ObjectStorageType.System,
-                Parent = new IdentifiableObject { ObjectId = 1, TypeId = IdentifiableObjectType.DefinitionsElement },
-                Children = new List<ConceptsTreeNode>(),
-                NodeObject = new IdentifiableObject { ObjectId = concept.ObjectId, TypeId = concept.ObjectType },
+                Name = concept.GetName(),
+                IsSystemObject = concept.StorageType == ObjectStorageType.Permanent,
+                Parent = new AccessControlObject { ObjectId = 1, TypeId = WebEnums.IdentifiableObjectType.None },
+                Children = new List<WebTree.IConceptTreeNode>(),
+                NodeObject = new AccessControlObject { ObjectId = concept.ObjectId, TypeId = (WebEnums.IdentifiableObjectType)(int)concept.ObjectType },
                 ObjectId = _conceptNumberOwnConceptPropertySource,
-                TypeId = IdentifiableObjectType.DefinitionsElement,
+                TypeId = WebEnums.IdentifiableObjectType.None,
             };
 
             // The cast assumes every concept is also an IContract; a concept that is not would
@@ -88,44 +95,44 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
             {
                 var conceptPropertySource = concept.GetConceptPropertySource(item);
                 _propertyNumberOwnConceptPropertySource++;
-                var mappedSubItem = new ConceptsTreeNode
+                var mappedSubItem = new ConceptTreeNode
                 {
                     Name = conceptPropertySource.DisplayName,
                     Leaf = true,
                     Parent = mappedItem,
-                    NodeObject = new IdentifiableObject { ObjectId = conceptPropertySource.ObjectId, TypeId = conceptPropertySource.ObjectType },
+                    NodeObject = new AccessControlObject { ObjectId = conceptPropertySource.ObjectId, TypeId = (WebEnums.IdentifiableObjectType)(int)conceptPropertySource.ObjectType },
                     ObjectId = _propertyNumberOwnConceptPropertySource,
-                    TypeId = IdentifiableObjectType.DefinitionsElement,
+                    TypeId = WebEnums.IdentifiableObjectType.None,
                 };
                 var mappedConceptPropertySource = this.Mapper.Map<IConceptPropertySource, ConceptPropertySource>(conceptPropertySource);
                 // Inherited property sources record which contract they came from, so the client
                 // can show the owner.
-                if (mappedConceptPropertySource.IsInherited)
+                if (mappedConceptPropertySource.IsInherited && mappedConceptPropertySource.PropertySource?.OwnerContract is { } ownerContract)
                 {
-                    mappedConceptPropertySource.PropertySource.OwnerContractName = item.OwnerContract.Name;
+                    ownerContract.Name = item.OwnerContract.GetName();
                 }
 
                 mappedSubItem.ConceptPropertySource = mappedConceptPropertySource;
                 // Only contract-property references get nested children; every other property
                 // stays a leaf with no Children list.
-                if (mappedConceptPropertySource.PropertySource.Definition.DataType == Data.Definition.PropertyDataType.ContractPropertyReference)
+                if (conceptPropertySource.NestedContractPropertySourceWrappers.Count > 0)
                 {
-                    mappedSubItem.Children = new List<ConceptsTreeNode>();
+                    mappedSubItem.Children = new List<WebTree.IConceptTreeNode>();
                     foreach (var subItem in conceptPropertySource.NestedContractPropertySourceWrappers)
                     {
                         this._propertyNumberOwnConceptPropertySource++;
-                        var mappedChildJoinedItem = new ConceptsTreeNode
+                        var mappedChildJoinedItem = new ConceptTreeNode
                         {
                             Name = subItem.DisplayName,
                             Leaf = true,
                             Parent = mappedSubItem,
-                            NodeObject = new IdentifiableObject { ObjectId = subItem.ObjectId, TypeId = subItem.ObjectType },
+                            NodeObject = new AccessControlObject { ObjectId = subItem.ObjectId, TypeId = (WebEnums.IdentifiableObjectType)(int)subItem.ObjectType },
                             ConceptPropertySource = new ConceptPropertySource
                             {
-                                PropertySource = this.Mapper.Map<IPropertySource, Data.Definition.PropertySource>(subItem.NestedItem.PropertySource),
+                                PropertySource = this.Mapper.Map<IPropertySource, PropertySource>(subItem.NestedItem?.PropertySource),
                             },
                             ObjectId = _propertyNumberOwnConceptPropertySource,
-                            TypeId = IdentifiableObjectType.DefinitionsElement,
+                            TypeId = WebEnums.IdentifiableObjectType.None,
                         };
 
                         mappedSubItem.Children.Add(mappedChildJoinedItem);
@@ -167,7 +174,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
             return mappedItem;
         }
 
-        private void ProcessOwnConceptPropertySourceItem(IEnumerator<IAppointedConcept> enumerator, List<ConceptsTreeNode> mappedNodes, string filterString, TreeFilterOptions filterOptions, ref int endIndex)
+        private void ProcessOwnConceptPropertySourceItem(IEnumerator<IAppointedConcept> enumerator, List<ConceptTreeNode> mappedNodes, string filterString, TreeFilterOptions filterOptions, ref int endIndex)
         {
             // Called by the helper for each position it visits; endIndex advances once per
             // concept, regardless of filtering.
@@ -185,7 +192,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
         /// <param name="pageSize">Размер страницы.</param>
         /// <param name="cancellationToken">Объект для возможности прерывания.</param>
         /// <returns>Задача, содержащая элементов класса <c>ConceptTreeNode</c>.</returns>
-        public async Task<PaginatedList<ConceptsTreeNode>> GetOwnConceptPropertySourceTreeAsync(IdentifiableObject conceptAppointer, int pageNumber, int pageSize, CancellationToken cancellationToken = default)
+        public async Task<PaginatedList<ConceptTreeNode>> GetOwnConceptPropertySourceTreeAsync(IdentifiableObject conceptAppointer, int pageNumber, int pageSize, CancellationToken cancellationToken = default)
         {
             return await Task.Run(() =>
             {
@@ -194,9 +201,12 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                     conceptAppointer,
                     pageNumber,
                     pageSize,
-                    TreePaginationHelper<ConceptsTreeNode, ClassificationTreeOptions, IAppointedConcept>.GetObjectListEnumerator(GetOwnConceptPropertySourceTreeEnumerator),
-                    TreePaginationHelper<ConceptsTreeNode, ClassificationTreeOptions, IAppointedConcept>.ProcessTreeNode(this.ProcessOwnConceptPropertySourceItem));
+                    new TreePaginationHelper<ConceptTreeNode, ClassificationTreeOptions, IAppointedConcept>.GetObjectListEnumerator(GetOwnConceptPropertySourceTreeEnumerator),
+                    new TreePaginationHelper<ConceptTreeNode, ClassificationTreeOptions, IAppointedConcept>.ProcessTreeNode(this.ProcessOwnConceptPropertySourceItem));
             }, cancellationToken);
         }
+
+        async Task<IPaginatedList<WebTree.IConceptTreeNode>> IOwnConceptPropertySourceTreeDataService.GetOwnConceptPropertySourceTreeAsync(IIdentifiableObject conceptAppointer, int pageNumber, int pageSize, CancellationToken cancellationToken)
+            => (await GetOwnConceptPropertySourceTreeAsync(conceptAppointer.ToOld(), pageNumber, pageSize, cancellationToken)).ToWeb<ConceptTreeNode, WebTree.IConceptTreeNode>();
     }
 }

@@ -6,9 +6,14 @@ using System.Threading.Tasks;
 using Welletec.Polynom.Api;
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
-using Welletec.Polynom.Web.Api.Data.Tree;
+using Welletec.Polynom.Common;
+using Welletec.Polynom.Web.Api.Data.Models.TreeView;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using WebEnums = Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
+using WebTree = Welletec.Polynom.Web.Api.Data.Interfaces.Models.TreeView;
+using IIdentifiableObject = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Common;
-using Welletec.Polynom.Web.Api.PolynomApiDataSource.Icons;
+using Welletec.Polynom.Web.Api.Data.Icons;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
 using Microsoft.Extensions.Logging;
@@ -18,18 +23,18 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
     /// <summary>
     /// Репозиторий для работы с деревом "Свойства объекта (Определения свойств объекта)"
     /// </summary>
-    public class PropDefClassificationTreeRepository : Repository<TreeNode>, IPropDefClassificationTreeRepository
+    public class PropDefClassificationTreeRepository : Repository, IPropDefClassificationTreeDataService
     {
         /// <summary>
         /// One helper per repository instance; whatever it holds between calls is shared by every
         /// request served by this instance.
         /// </summary>
-        private TreePaginationHelper<PropertiesTreeNode, PropDefClassificationTreeOptions, ITreeNode> _paginationHelper;
+        private TreePaginationHelper<PropertyTreeNode, PropDefClassificationTreeOptions, ITreeNode> _paginationHelper;
         public PropDefClassificationTreeRepository(ILogger<PropDefClassificationTreeRepository> logger, IPolynomApiMapper mapper, ISession session)
             : base(mapper, session)
         {
             Logger = logger;
-            _paginationHelper = new TreePaginationHelper<PropertiesTreeNode, PropDefClassificationTreeOptions, ITreeNode>();
+            _paginationHelper = new TreePaginationHelper<PropertyTreeNode, PropDefClassificationTreeOptions, ITreeNode>();
         }
 
         /// <inheritdoc/>
@@ -51,9 +56,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
         /// <param name="filterString">Строка для фильтрации при помощи string.Contains</param>
         /// <param name="filterOptions">Опции для фильтрации при помощи string.Contains</param>
         /// <returns>Модель конечного элемента дерева</returns>
-        private PropertiesTreeNode MapNode(ITreeNode treeNode, string filterString, TreeFilterOptions filterOptions = TreeFilterOptions.Name)
+        private PropertyTreeNode MapNode(ITreeNode treeNode, string filterString, TreeFilterOptions filterOptions = TreeFilterOptions.Name)
         {
-            PropertiesTreeNode node = Mapper.Map<ITreeNode, PropertiesTreeNode>(treeNode);
+            PropertyTreeNode node = Mapper.Map<ITreeNode, PropertyTreeNode>(treeNode);
             // A node is reported as a leaf only when its children are already present in the tree;
             // an empty Children list marks it as a leaf.
             node.Leaf = treeNode.Children.Count == 0;
@@ -86,14 +91,14 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                 }
             }
             // A node without an object is never marked as a system object.
-            node.IsSystemObject = treeNode.NodeObject is not null && treeNode.NodeObject.StorageType == ObjectStorageType.System;
+            node.IsSystemObject = treeNode.NodeObject is not null && treeNode.NodeObject.StorageType == ObjectStorageType.Permanent;
 
             // Only table property definition columns get an icon here, taken from the type of the
             // definition behind the column's property source; other nodes keep the mapped icon
             // code.
             if (treeNode.NodeObject is ITablePropertyDefinitionColumn obj)
             {
-                node.IconCode = IconTools.GetIconCode(obj.PropertySource.Definition.ObjectType);
+                node.IconCode = IconTools.GetIconCode((int)obj.PropertySource.Definition.ObjectType);
             }
 
             return node;
@@ -107,10 +112,10 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
         /// <param name="filterString">Строка для фильтрации при помощи string.Contains</param>
         /// <param name="filterOptions">Опции для фильтрации при помощи string.Contains</param>
         /// <param name="endIndex">Индекс конца обработки дерева</param>
-        public void ProcessPropertiesTreeNode(IEnumerator<ITreeNode> enumerator, List<PropertiesTreeNode> mappedNodes, string filterString, TreeFilterOptions filterOptions, ref int endIndex)
+        public void ProcessPropertyTreeNode(IEnumerator<ITreeNode> enumerator, List<PropertyTreeNode> mappedNodes, string filterString, TreeFilterOptions filterOptions, ref int endIndex)
         {
             var treeListNode = enumerator.Current;
-            PropertiesTreeNode treeListMappedNode = MapNode(treeListNode, filterString, filterOptions);
+            PropertyTreeNode treeListMappedNode = MapNode(treeListNode, filterString, filterOptions);
 
             mappedNodes.Add(treeListMappedNode);
             // endIndex counts only the nodes that were added, so the helper can tell when a page
@@ -119,28 +124,28 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
         }
 
         /// <inheritdoc/>
-        public async Task<PaginatedList<PropertiesTreeNode>> GetPropDefClassificationTreeAsync(int pageNumber, int pageSize, PropDefClassificationTreeOptions options = PropDefClassificationTreeOptions.None, string filterString = "", TreeFilterOptions filterOptions = TreeFilterOptions.Name, CancellationToken cancellationToken = default)
+        public async Task<PaginatedList<PropertyTreeNode>> GetPropDefClassificationTreeAsync(int pageNumber, int pageSize, PropDefClassificationTreeOptions options = PropDefClassificationTreeOptions.None, string filterString = "", TreeFilterOptions filterOptions = TreeFilterOptions.Name, CancellationToken cancellationToken = default)
         {
             // Tree building and walking run synchronously, so they are moved onto a pool thread.
             // The token cancels only a task that has not started yet. A null node object means
             // paging starts from the tree root.
-            return await Task.Run(() => _paginationHelper.ProcessTree(Session, null, pageNumber, pageSize, options, filterString, filterOptions, new TreePaginationHelper<PropertiesTreeNode, PropDefClassificationTreeOptions, ITreeNode>.GetTree(GetPropDefClassificationTree), ProcessPropertiesTreeNode), cancellationToken);
+            return await Task.Run(() => _paginationHelper.ProcessTree(Session, null, pageNumber, pageSize, options, filterString, filterOptions, new TreePaginationHelper<PropertyTreeNode, PropDefClassificationTreeOptions, ITreeNode>.GetTree(GetPropDefClassificationTree), ProcessPropertyTreeNode), cancellationToken);
         }
 
         /// <inheritdoc/>
-        public async Task<PaginatedList<PropertiesTreeNode>> GetPropDefClassificationTreeNodeChildrenAsync(IdentifiableObject nodeObject, int pageNumber, int pageSize, PropDefClassificationTreeOptions options = PropDefClassificationTreeOptions.None, string filterString = "", TreeFilterOptions filterOptions = TreeFilterOptions.Name, CancellationToken cancellationToken = default)
+        public async Task<PaginatedList<PropertyTreeNode>> GetPropDefClassificationTreeNodeChildrenAsync(IdentifiableObject nodeObject, int pageNumber, int pageSize, PropDefClassificationTreeOptions options = PropDefClassificationTreeOptions.None, string filterString = "", TreeFilterOptions filterOptions = TreeFilterOptions.Name, CancellationToken cancellationToken = default)
         {
-            return await Task.Run(() => _paginationHelper.ProcessTree(Session, nodeObject, pageNumber, pageSize, options, filterString, filterOptions, new TreePaginationHelper<PropertiesTreeNode, PropDefClassificationTreeOptions, ITreeNode>.GetTree(GetPropDefClassificationTree), ProcessPropertiesTreeNode), cancellationToken);
+            return await Task.Run(() => _paginationHelper.ProcessTree(Session, nodeObject, pageNumber, pageSize, options, filterString, filterOptions, new TreePaginationHelper<PropertyTreeNode, PropDefClassificationTreeOptions, ITreeNode>.GetTree(GetPropDefClassificationTree), ProcessPropertyTreeNode), cancellationToken);
         }
 
         /// <inheritdoc/>
-        public async Task<PropertiesTreeNode> GetPropDefClassificationTreeNodeAsync(int objectId, IdentifiableObjectType typeId, CancellationToken cancellationToken = default)
+        public async Task<PropertyTreeNode> GetPropDefClassificationTreeNodeAsync(int objectId, IdentifiableObjectType typeId, CancellationToken cancellationToken = default)
         {
             return await Task.Run(() =>
             {
                 // The search tree is built with no filter and default options, so any node can be
                 // found whatever filter a page request used.
-                var tree = _paginationHelper.EnsureTree(string.Empty, TreeFilterOptions.Name, PropDefClassificationTreeOptions.None, new TreePaginationHelper<PropertiesTreeNode, PropDefClassificationTreeOptions, ITreeNode>.GetTree(GetPropDefClassificationTree));
+                var tree = _paginationHelper.EnsureTree(string.Empty, TreeFilterOptions.Name, PropDefClassificationTreeOptions.None, new TreePaginationHelper<PropertyTreeNode, PropDefClassificationTreeOptions, ITreeNode>.GetTree(GetPropDefClassificationTree));
                 IApiObject treeItem = Session.Objects.Get(CreateIdentifier(objectId, typeId));
                 // When the object appears in several places in the tree, the first match is taken.
                 var nodesResult = tree.FindNodeRecursive(treeItem);
@@ -160,5 +165,14 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                 return MapNode(node, null);
             }, cancellationToken);
         }
+
+        async Task<IPaginatedList<WebTree.IPropertyTreeNode>> IPropDefClassificationTreeDataService.GetPropDefClassificationTreeAsync(int pageNumber, int pageSize, WebEnums.PropDefClassificationTreeOptions options, string filterString, WebEnums.TreeFilterOptions filterOptions, CancellationToken cancellationToken)
+            => (await GetPropDefClassificationTreeAsync(pageNumber, pageSize, (PropDefClassificationTreeOptions)options, filterString, filterOptions.ToApi(), cancellationToken)).ToWeb<PropertyTreeNode, WebTree.IPropertyTreeNode>();
+
+        async Task<WebTree.IPropertyTreeNode> IPropDefClassificationTreeDataService.GetPropDefClassificationTreeNodeAsync(int objectId, WebEnums.IdentifiableObjectType typeId, CancellationToken cancellationToken)
+            => await GetPropDefClassificationTreeNodeAsync(objectId, (IdentifiableObjectType)(int)typeId, cancellationToken);
+
+        async Task<IPaginatedList<WebTree.IPropertyTreeNode>> IPropDefClassificationTreeDataService.GetPropDefClassificationTreeNodeChildrenAsync(IIdentifiableObject nodeObject, int pageNumber, int pageSize, WebEnums.PropDefClassificationTreeOptions options, string filterString, WebEnums.TreeFilterOptions filterOptions, CancellationToken cancellationToken)
+            => (await GetPropDefClassificationTreeNodeChildrenAsync(nodeObject.ToOld(), pageNumber, pageSize, (PropDefClassificationTreeOptions)options, filterString, filterOptions.ToApi(), cancellationToken)).ToWeb<PropertyTreeNode, WebTree.IPropertyTreeNode>();
     }
 }

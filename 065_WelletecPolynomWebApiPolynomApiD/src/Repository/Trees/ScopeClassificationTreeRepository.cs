@@ -6,7 +6,16 @@ using System.Threading.Tasks;
 using Welletec.Polynom.Api;
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
-using Welletec.Polynom.Web.Api.Data.Tree;
+using Welletec.Polynom.Common;
+using Welletec.Polynom.Web.Api.Data.Models.TreeView;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using WebEnums = Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
+using WebTree = Welletec.Polynom.Web.Api.Data.Interfaces.Models.TreeView;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Tree;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Responses.Tree;
+using Welletec.Polynom.Web.Api.Data.Responses.Tree;
+using NewModels = Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base;
+using IIdentifiableObject = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Common;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
@@ -17,14 +26,14 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
     /// <summary>
     /// Репозиторий для работы с деревом "Классификация сферы свойств"
     /// </summary>
-    public class ScopeClassificationTreeRepository : Repository<TreeNode>, IScopeClassificationTreeRepository
+    public class ScopeClassificationTreeRepository : Repository, IScopeClassificationTreeDataService
     {
         /// <summary>
         /// Read once at construction and read again before each children request, so a change to
         /// the user's options takes effect on the next page without a new repository.
         /// </summary>
         private bool _viewApplicableOnly;
-        private TreePaginationHelper<LinkScopeElementTreeNode, ClassificationTreeOptions, ITreeNode> _paginationHelper;
+        private TreePaginationHelper<ClassificationTreeNode, ClassificationTreeOptions, ITreeNode> _paginationHelper;
 
         /// <inheritdoc/>
         public ILogger<ScopeClassificationTreeRepository> Logger { get; }
@@ -34,7 +43,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
             : base(mapper, session)
         {
             Logger = logger;
-            _paginationHelper = new TreePaginationHelper<LinkScopeElementTreeNode, ClassificationTreeOptions, ITreeNode>();
+            _paginationHelper = new TreePaginationHelper<ClassificationTreeNode, ClassificationTreeOptions, ITreeNode>();
 
             // Requires the session to already have a current user; a null user or options fails
             // here.
@@ -72,9 +81,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
         /// <param name="filterString">Строка для фильтрации при помощи string.Contains</param>
         /// <param name="filterOptions">Опции для фильтрации при помощи string.Contains</param>
         /// <returns>Модель конечного элемента дерева</returns>
-        private LinkScopeElementTreeNode MapScopeClassificationTreeNode(ITreeNode currentItem, string filterString, TreeFilterOptions filterOptions = TreeFilterOptions.Name)
+        private ClassificationTreeNode MapScopeClassificationTreeNode(ITreeNode currentItem, string filterString, TreeFilterOptions filterOptions = TreeFilterOptions.Name)
         {
-            LinkScopeElementTreeNode node = Mapper.Map<ITreeNode, LinkScopeElementTreeNode>(currentItem);
+            ClassificationTreeNode node = Mapper.Map<ITreeNode, ClassificationTreeNode>(currentItem);
             node.Leaf = currentItem.Children.Count == 0;
             // Icons for every node come from the mapper, unlike the property-definition tree,
             // which sets icons only for table columns.
@@ -105,12 +114,12 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
         /// <param name="filterString">Строка для фильтрации при помощи string.Contains</param>
         /// <param name="filterOptions">Опции для фильтрации при помощи string.Contains</param>
         /// <param name="endIndex">Индекс конца обработки дерева</param>
-        public void ProcessScopeClassificationTreeNode(IEnumerator<ITreeNode> enumerator, List<LinkScopeElementTreeNode> mappedNodes, string filterString, TreeFilterOptions filterOptions, ref int endIndex)
+        public void ProcessScopeClassificationTreeNode(IEnumerator<ITreeNode> enumerator, List<ClassificationTreeNode> mappedNodes, string filterString, TreeFilterOptions filterOptions, ref int endIndex)
         {
             // A node is skipped only when all three hold: it has applicability, the user views
             // applicable items only, and its applicability is None. Skipped nodes are not added
             // and do not advance endIndex, so a page still fills to pageSize with visible nodes.
-            if (enumerator.Current.NodeObject is not IApplicableApiObject obj || !_viewApplicableOnly || obj.Applicability != Applicability.None)
+            if (enumerator.Current.NodeObject is not IApplicableApiObject obj || !_viewApplicableOnly || obj.Applicability != Applicability.Forbidden)
             {
                 var treeListNode = enumerator.Current;
                 var treeListMappedNode = MapScopeClassificationTreeNode(treeListNode, filterString, filterOptions);
@@ -121,24 +130,24 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
         }
 
         /// <inheritdoc/>
-        public async Task<LinkScopeElementTreeNode> GetScopeClassificationTreeAsync(List<IdentifiableObject> scopes, string filterString, ClassificationTreeOptions options = ClassificationTreeOptions.IsGroup | ClassificationTreeOptions.IncludeOwnProperties | ClassificationTreeOptions.IncludeInheritedProperties, TreeFilterOptions filterOptions = TreeFilterOptions.Name,
+        public async Task<ClassificationTreeNode> GetScopeClassificationTreeAsync(List<IdentifiableObject> scopes, string filterString, ClassificationTreeOptions options = ClassificationTreeOptions.ShowElements, TreeFilterOptions filterOptions = TreeFilterOptions.Name,
             CancellationToken cancellationToken = default)
         {
             // The tree is built without a filter, and filterString only sets the root's match
             // flag. filterOptions is used both for building and when the default Name is passed
             // for mapping, so the root's description and code are not searched. A tree without a
             // root gives null.
-            return await Task.Run(() => _paginationHelper.EnsureListRootTree(scopes, string.Empty, filterOptions, options, new TreePaginationHelper<LinkScopeElementTreeNode, ClassificationTreeOptions, ITreeNode>.GetListRootTree(GetScopeClassificationTree)).RootNode is { } rootNode ? MapScopeClassificationTreeNode(rootNode, filterString) : null, cancellationToken);
+            return await Task.Run(() => _paginationHelper.EnsureListRootTree(scopes, string.Empty, filterOptions, options, new TreePaginationHelper<ClassificationTreeNode, ClassificationTreeOptions, ITreeNode>.GetListRootTree(GetScopeClassificationTree)).RootNode is { } rootNode ? MapScopeClassificationTreeNode(rootNode, filterString) : null, cancellationToken);
         }
 
         /// <inheritdoc/>
-        public async Task<LinkScopeElementTreeNode> GetScopeClassificationTreeNodeAsync(List<IdentifiableObject> scopes, int objectId, IdentifiableObjectType typeId, CancellationToken cancellationToken = default)
+        public async Task<ClassificationTreeNode> GetScopeClassificationTreeNodeAsync(List<IdentifiableObject> scopes, int objectId, IdentifiableObjectType typeId, CancellationToken cancellationToken = default)
         {
             return await Task.Run(() =>
             {
                 // Uses the same default options as the children request, so a node lookup and
                 // paging both see the same tree shape.
-                var tree = _paginationHelper.EnsureListRootTree(scopes, string.Empty, TreeFilterOptions.Name, ClassificationTreeOptions.IsGroup | ClassificationTreeOptions.IncludeOwnProperties | ClassificationTreeOptions.IncludeInheritedProperties, new TreePaginationHelper<LinkScopeElementTreeNode, ClassificationTreeOptions, ITreeNode>.GetListRootTree(GetScopeClassificationTree));
+                var tree = _paginationHelper.EnsureListRootTree(scopes, string.Empty, TreeFilterOptions.Name, ClassificationTreeOptions.ShowElements, new TreePaginationHelper<ClassificationTreeNode, ClassificationTreeOptions, ITreeNode>.GetListRootTree(GetScopeClassificationTree));
                 IApiObject treeItem = Session.Objects.Get(CreateIdentifier(objectId, typeId));
                 var nodesResult = tree.FindNodeRecursive(treeItem);
 
@@ -159,7 +168,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
         }
 
         /// <inheritdoc/>
-        public async Task<PaginatedList<LinkScopeElementTreeNode>?> GetScopeClassificationTreeNodeChildrenAsync(IdentifiableObject nodeObject, List<IdentifiableObject> scopes, int pageNumber, int pageSize, string filterString = "", ClassificationTreeOptions options = ClassificationTreeOptions.IsGroup | ClassificationTreeOptions.IncludeOwnProperties | ClassificationTreeOptions.IncludeInheritedProperties, TreeFilterOptions filterOptions = TreeFilterOptions.Name,
+        public async Task<PaginatedList<ClassificationTreeNode>?> GetScopeClassificationTreeNodeChildrenAsync(IdentifiableObject nodeObject, List<IdentifiableObject> scopes, int pageNumber, int pageSize, string filterString = "", ClassificationTreeOptions options = ClassificationTreeOptions.ShowElements, TreeFilterOptions filterOptions = TreeFilterOptions.Name,
             CancellationToken cancellationToken = default)
         {
             return await Task.Run(() =>
@@ -168,7 +177,73 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                 // field for every node on the page.
                 _viewApplicableOnly = Session.SecurityManager.CurrentUser.Options.ViewApplicableOnly;
 
-                return _paginationHelper.ProcessListRootTree(Session, scopes, nodeObject, pageNumber, pageSize, options, filterString, filterOptions, new TreePaginationHelper<LinkScopeElementTreeNode, ClassificationTreeOptions, ITreeNode>.GetListRootTree(GetScopeClassificationTree), ProcessScopeClassificationTreeNode);
+                return _paginationHelper.ProcessListRootTree(Session, scopes, nodeObject, pageNumber, pageSize, options, filterString, filterOptions, new TreePaginationHelper<ClassificationTreeNode, ClassificationTreeOptions, ITreeNode>.GetListRootTree(GetScopeClassificationTree), ProcessScopeClassificationTreeNode);
+            }, cancellationToken);
+        }
+
+        private List<IdentifiableObject> _scopes = [];
+
+        /// <summary>
+        /// The scopes of a request as the identifiers the tree is built from: a scope given by its location is
+        /// located first.
+        /// </summary>
+        private List<IdentifiableObject> GetScopes(List<WebTree.IScopeData> scopes)
+        {
+            return _scopes = (scopes ?? []).Select(scope =>
+            {
+                if (scope.Identifier.HasValue && scope.Identifier.Value is { } identifier)
+                {
+                    return identifier.ToOld();
+                }
+                var located = Session.Objects.Locate(scope.Location.GetValueOrDefault(string.Empty)) ?? throw DataNotFoundException.PropertyOwnerScope();
+                return IdentifiableObject.Create(located.ObjectId, Mapper.Map(located.ObjectType));
+            }).ToList();
+        }
+
+        async Task<IPaginatedList<WebTree.IClassificationTreeNode>> IScopeClassificationTreeDataService.GetScopeClassificationTreeAsync(IScopeClassificationTreeRequest request, CancellationToken cancellationToken)
+            => (await GetScopeClassificationTreeAsync(GetScopes(request.Scopes), string.Empty, cancellationToken: cancellationToken)) is { } root
+                ? ((WebTree.IClassificationTreeNode)root).ToPage()
+                : new NewModels.PaginatedList<WebTree.IClassificationTreeNode>();
+
+        /// <summary>
+        /// The node is looked up in the tree of the scopes last paged (the request carries no scopes).
+        /// </summary>
+        async Task<WebTree.IClassificationTreeNode?> IScopeClassificationTreeDataService.GetScopeClassificationTreeNodeAsync(IScopeClassificationNodeRequest request, CancellationToken cancellationToken)
+            => await GetScopeClassificationTreeNodeAsync(_scopes, request.NodeObject.ObjectId, (IdentifiableObjectType)(int)request.NodeObject.TypeId, cancellationToken);
+
+        async Task<IPaginatedList<WebTree.IClassificationTreeNode>> IScopeClassificationTreeDataService.GetScopeClassificationTreeNodeChildrenAsync(IScopeClassificationNodeChildrenRequest request, CancellationToken cancellationToken)
+            => (await GetScopeClassificationTreeNodeChildrenAsync(request.ParentNodeObject.ToOld(), GetScopes(request.Scopes), PageOf(request.StartIndex, request.EndIndex), SizeOf(request.StartIndex, request.EndIndex), cancellationToken: cancellationToken))
+                .ToWeb<ClassificationTreeNode, WebTree.IClassificationTreeNode>();
+
+        /// <summary>
+        /// The index range [startIndex, endIndex] as a page (an empty range: every child, unpaged).
+        /// </summary>
+        private static int SizeOf(int startIndex, int endIndex) => endIndex > startIndex ? endIndex - startIndex + 1 : 0;
+
+        private static int PageOf(int startIndex, int endIndex) => SizeOf(startIndex, endIndex) is > 0 and var size ? startIndex / size + 1 : 0;
+
+        /// <summary>
+        /// The scopes as filter items, all selected: groups apart from elements and other owners.
+        /// </summary>
+        public Task<IGetFilterItemsResponse> GetFilterItemsAsync(IScopeClassificationFilterItemsRequest request, CancellationToken cancellationToken)
+        {
+            return Task.Run<IGetFilterItemsResponse>(() =>
+            {
+                var response = new GetFilterItemsResponse();
+                foreach (var scope in request.Scopes ?? [])
+                {
+                    var identifier = GetScopes([scope])[0];
+                    var owner = Session.Objects.Get<IPropertyOwner>(CreateIdentifier(identifier)) ?? throw DataNotFoundException.PropertyOwnerScope();
+                    var item = new ClassificationTreeFilterItem
+                    {
+                        Scope = scope,
+                        Instance = Mapper.Map<Welletec.Polynom.Web.Api.Data.Classification.ClassificationObject, Welletec.Polynom.Web.Api.Data.Models.Classification.ClassificationObject>(
+                            Mapper.Map<IPropertyOwner, Welletec.Polynom.Web.Api.Data.Classification.ClassificationObject>(owner)),
+                        Selected = true,
+                    };
+                    (owner is IGroup ? response.Groups : response.Elements).Add(item);
+                }
+                return response;
             }, cancellationToken);
         }
     }

@@ -8,20 +8,28 @@ using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 using Welletec.Polynom.Web.Api.Data.PropertyContainer;
 using Welletec.Polynom.Web.Api.Data.Search;
-using Welletec.Polynom.Web.Api.Data.Tree;
+using Welletec.Polynom.Common;
+using Welletec.Polynom.Web.Api.Data.Models.TreeView;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using WebEnums = Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
+using WebTree = Welletec.Polynom.Web.Api.Data.Interfaces.Models.TreeView;
+using IIdentifiableObject = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Common;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Exceptions;
 using Microsoft.Extensions.Logging;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Search;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
 {
-    public class SearchTreeRepository : Repository<TreeNode>, ISearchTreeRepository
+    public class SearchTreeRepository : Repository, ISearchTreeDataService
     {
         public ILogger<SearchTreeRepository> Logger { get; }
 
-        private TreePaginationHelper<TreeNode, Welletec.Polynom.Web.Api.Data.Tree.ClassificationTreeOptions, ITreeNode> _paginationHelper;
+        private TreePaginationHelper<ClassificationTreeNode, Welletec.Polynom.Web.Api.Data.Tree.ClassificationTreeOptions, ITreeNode> _paginationHelper;
 
         public SearchTreeRepository(
             ILogger<SearchTreeRepository> logger,
@@ -30,7 +38,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
             : base(mapper, session)
         {
             Logger = logger;
-            _paginationHelper = new TreePaginationHelper<TreeNode, Welletec.Polynom.Web.Api.Data.Tree.ClassificationTreeOptions, ITreeNode>();
+            _paginationHelper = new TreePaginationHelper<ClassificationTreeNode, Welletec.Polynom.Web.Api.Data.Tree.ClassificationTreeOptions, ITreeNode>();
         }
 
         /// <summary>
@@ -50,7 +58,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
             {
                 // Unlike the branch above, a missing root scope is not checked here and a null
                 // scope goes on to the search.
-                ownerScope = Session.Objects.Get<IPropertyOwnerScope>(PolynomApiExtensions.CreateIdentifier(1, ObjectType.RootScope));
+                ownerScope = Session.Objects.Get<IPropertyOwnerScope>(PolynomApiExtensions.CreateIdentifier(1, ObjectType.AllStandardReferences));
             }
 
             var result = SearchConditionsHelper.GetSearchResult(Session, ownerScope, requestCondition, values);
@@ -60,7 +68,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
 
             // Dependent scopes are hidden and icon codes are requested so that MapIconCode can
             // fill IconCode on every mapped node.
-            var options = Welletec.Polynom.Api.ClassificationTreeOptions.DisplayIconCode | Welletec.Polynom.Api.ClassificationTreeOptions.HideDependentScopes;
+            var options = _treeOptions;
             var tree = Session.Objects.CreateScopeClassificationTree(searchResult, options);
             return tree;
         }
@@ -70,9 +78,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
         /// description and code are checked only when their flags are set. Any one match sets
         /// FilterConditionApply, and nothing here sets it back to false.
         /// </summary>
-        private TreeNode MapNode(ITreeNode treeNode, string filterString, TreeFilterOptions filterOptions = TreeFilterOptions.Name)
+        private ClassificationTreeNode MapNode(ITreeNode treeNode, string filterString, TreeFilterOptions filterOptions = TreeFilterOptions.Name)
         {
-            var node = Mapper.Map<ITreeNode, TreeNode>(treeNode);
+            var node = Mapper.Map<ITreeNode, ClassificationTreeNode>(treeNode);
             // Count and Leaf are set only for nodes with children, so childless nodes keep
             // whatever the mapper gave them.
             if (treeNode.Children.Any())
@@ -91,7 +99,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                     node.FilterConditionApply = true;
                 }
 
-                if (filterOptions.HasFlag(TreeFilterOptions.DescriptionText))
+                if (filterOptions.HasFlag(TreeFilterOptions.Description))
                 {
                     // Nodes whose object has no description interface give null here and are
                     // skipped. The description is compared as plain text, not in its stored form.
@@ -122,7 +130,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
         /// </summary>
         public void ProcessSearchResultTreeNode(
             IEnumerator<ITreeNode> enumerator,
-            List<TreeNode> mappedNodes,
+            List<ClassificationTreeNode> mappedNodes,
             string filterString,
             TreeFilterOptions filterOptions,
             ref int endIndex
@@ -133,7 +141,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
             endIndex++;
         }
 
-        public async Task<PaginatedList<TreeNode>> GetSearchResultAsync(IdentifiableObject requestSearchArea, ComplexCondition requestCondition, AblePropertyValues values, int pageNumber, int pageSize, string filterString = "", TreeFilterOptions filterOptions = TreeFilterOptions.Name, CancellationToken cancellationToken = default)
+        public async Task<PaginatedList<ClassificationTreeNode>> GetSearchResultAsync(IdentifiableObject requestSearchArea, ComplexCondition requestCondition, AblePropertyValues values, int pageNumber, int pageSize, string filterString = "", TreeFilterOptions filterOptions = TreeFilterOptions.Name, CancellationToken cancellationToken = default)
         {
             // The session calls are synchronous, so they run on the thread pool. The token only
             // stops a task that has not started yet.
@@ -147,7 +155,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
             }, cancellationToken);
         }
 
-        public async Task<PaginatedList<TreeNode>> GetSearchResultNodeChildrenAsync(IdentifiableObject nodeObject, IdentifiableObject requestSearchArea, ComplexCondition requestCondition, AblePropertyValues values, int pageNumber, int pageSize, string filterString = "", TreeFilterOptions filterOptions = TreeFilterOptions.Name, CancellationToken cancellationToken = default)
+        public async Task<PaginatedList<ClassificationTreeNode>> GetSearchResultNodeChildrenAsync(IdentifiableObject nodeObject, IdentifiableObject requestSearchArea, ComplexCondition requestCondition, AblePropertyValues values, int pageNumber, int pageSize, string filterString = "", TreeFilterOptions filterOptions = TreeFilterOptions.Name, CancellationToken cancellationToken = default)
         {
             return await Task.Run(() =>
             {
@@ -163,14 +171,14 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
         /// reuses the general search with one enabled compatibility condition over the whole
         /// catalogue from the root scope, and with empty property values.
         /// </summary>
-        public async Task<PaginatedList<TreeNode>> GetCompabilityElementsAsync(int elementId, int linkDefinitionEndId, int pageNumber,
+        public async Task<PaginatedList<ClassificationTreeNode>> GetCompabilityElementsAsync(int elementId, int linkDefinitionEndId, int pageNumber,
             int pageSize, string filterString = "", TreeFilterOptions filterOptions = TreeFilterOptions.Name, CancellationToken cancellationToken = default)
         {
             return await Task.Run(() => {
                 var ownerScope = new IdentifiableObject()
                 {
                     ObjectId = 1,
-                    TypeId = IdentifiableObjectType.RootScope
+                    TypeId = (IdentifiableObjectType)(int)ObjectType.AllStandardReferences
                 };
                 var complexCondition = new ComplexCondition();
                 complexCondition.Conditions = new List<Condition>();
@@ -200,7 +208,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
         /// within that result. The condition must stay identical to the one built there, or the
         /// child pages will not match the top-level tree.
         /// </summary>
-        public async Task<PaginatedList<TreeNode>> GetCompabilityElementsNodeChildrenAsync(IdentifiableObject nodeObject, int elementId, int linkDefinitionEndId, int pageNumber,
+        public async Task<PaginatedList<ClassificationTreeNode>> GetCompabilityElementsNodeChildrenAsync(IdentifiableObject nodeObject, int elementId, int linkDefinitionEndId, int pageNumber,
             int pageSize, string filterString = "", TreeFilterOptions filterOptions = TreeFilterOptions.Name, CancellationToken cancellationToken = default)
         {
             return await Task.Run(() =>
@@ -208,7 +216,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                 var ownerScope = new IdentifiableObject()
                 {
                     ObjectId = 1,
-                    TypeId = IdentifiableObjectType.RootScope
+                    TypeId = (IdentifiableObjectType)(int)ObjectType.AllStandardReferences
                 };
                 var complexCondition = new ComplexCondition();
                 complexCondition.Conditions = new List<Condition>();
@@ -231,6 +239,37 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                     new AblePropertyValues(), pageNumber, pageSize, filterString,
                     filterOptions, GetSearchResultTree, ProcessSearchResultTreeNode);
             }, cancellationToken);
+        }
+
+        /// <summary>
+        /// Настройки дерева результатов: the options of the last request (the tree delegate takes none).
+        /// </summary>
+        private Welletec.Polynom.Api.ClassificationTreeOptions _treeOptions = Welletec.Polynom.Api.ClassificationTreeOptions.ShowElements
+            | Welletec.Polynom.Api.ClassificationTreeOptions.ShowDocumentCatalog | Welletec.Polynom.Api.ClassificationTreeOptions.ShowDocuments
+            | Welletec.Polynom.Api.ClassificationTreeOptions.ShowViewpointCatalog | Welletec.Polynom.Api.ClassificationTreeOptions.ShowViewpoints;
+
+        async Task<IPaginatedList<WebTree.IApplicableTreeNode>> ISearchTreeDataService.GetSearchResultAsync(IIdentifiableObject ownerScope, IComplexConditionRequest condition, IAblePropertyValuesRequest values, WebEnums.ClassificationTreeOptions options, string filterString, WebEnums.TreeFilterOptions filterOptions, CancellationToken cancellationToken)
+        {
+            _treeOptions = (Welletec.Polynom.Api.ClassificationTreeOptions)options;
+            return (await GetSearchResultAsync(ownerScope.ToOld(), TicketModels.ToComplexCondition(condition), PropertyModels.ToOldValues(values), 0, 0, filterString, filterOptions.ToApi(), cancellationToken)).ToWeb<ClassificationTreeNode, WebTree.IApplicableTreeNode>();
+        }
+
+        async Task<IPaginatedList<WebTree.IApplicableTreeNode>> ISearchTreeDataService.GetSearchResultNodeChildrenAsync(IIdentifiableObject nodeObject, IIdentifiableObject ownerScope, IComplexConditionRequest condition, IAblePropertyValuesRequest values, int pageNumber, int pageSize, int startIndex, int endIndex, WebEnums.ClassificationTreeOptions options, string filterString, WebEnums.TreeFilterOptions filterOptions, CancellationToken cancellationToken)
+        {
+            _treeOptions = (Welletec.Polynom.Api.ClassificationTreeOptions)options;
+            return (await GetSearchResultNodeChildrenAsync(nodeObject.ToOld(), ownerScope.ToOld(), TicketModels.ToComplexCondition(condition), PropertyModels.ToOldValues(values), pageNumber, pageSize, filterString, filterOptions.ToApi(), cancellationToken)).ToWeb<ClassificationTreeNode, WebTree.IApplicableTreeNode>();
+        }
+
+        async Task<IPaginatedList<WebTree.IApplicableTreeNode>> ISearchTreeDataService.GetCompabilityElementsAsync(int elementId, int linkDefinitionEndId, WebEnums.ClassificationTreeOptions options, string filterString, WebEnums.TreeFilterOptions filterOptions, CancellationToken cancellationToken)
+        {
+            _treeOptions = (Welletec.Polynom.Api.ClassificationTreeOptions)options;
+            return (await GetCompabilityElementsAsync(elementId, linkDefinitionEndId, 0, 0, filterString, filterOptions.ToApi(), cancellationToken)).ToWeb<ClassificationTreeNode, WebTree.IApplicableTreeNode>();
+        }
+
+        async Task<IPaginatedList<WebTree.IApplicableTreeNode>> ISearchTreeDataService.GetCompabilityElementsNodeChildrenAsync(IIdentifiableObject nodeObject, int elementId, int linkDefinitionEndId, int pageNumber, int pageSize, int startIndex, int endIndex, WebEnums.ClassificationTreeOptions options, string filterString, WebEnums.TreeFilterOptions filterOptions, CancellationToken cancellationToken)
+        {
+            _treeOptions = (Welletec.Polynom.Api.ClassificationTreeOptions)options;
+            return (await GetCompabilityElementsNodeChildrenAsync(nodeObject.ToOld(), elementId, linkDefinitionEndId, pageNumber, pageSize, filterString, filterOptions.ToApi(), cancellationToken)).ToWeb<ClassificationTreeNode, WebTree.IApplicableTreeNode>();
         }
     }
 }

@@ -5,7 +5,12 @@ using System.Threading.Tasks;
 using Welletec.Polynom.Api;
 using Welletec.Polynom.Web.Api.Data.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
-using Welletec.Polynom.Web.Api.Data.Tree;
+using Welletec.Polynom.Common;
+using Welletec.Polynom.Web.Api.Data.Models.TreeView;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using WebEnums = Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
+using WebTree = Welletec.Polynom.Web.Api.Data.Interfaces.Models.TreeView;
+using IIdentifiableObject = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Common;
 using Microsoft.Extensions.Logging;
@@ -17,7 +22,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees;
 /// Repository over the access-rights tree; maps API tree nodes to TreeNode and marks those that
 /// match a text filter.
 /// </summary>
-public class SecurityTreeRepository : Repository<TreeNode>, ISecurityTreeRepository
+public class SecurityTreeRepository : Repository, ISecurityTreeDataService
 {
     public ILogger<SecurityTreeRepository> Logger { get; }
     private TreePaginationHelper<TreeNode, ClassificationTreeOptions, ITreeNode> _paginationHelper;
@@ -92,7 +97,7 @@ public class SecurityTreeRepository : Repository<TreeNode>, ISecurityTreeReposit
             IApiReadOnlyCollection<ITreeNode> rootNodes = _paginationHelper.EnsureTree(
                 filterString,
                 filterOptions,
-                ClassificationTreeOptions.Full, GetSecurityTree
+                ClassificationTreeOptions.Default, GetSecurityTree
             ).RootNode.Children;
 
             PaginatedList<TreeNode> result = new();
@@ -114,7 +119,7 @@ public class SecurityTreeRepository : Repository<TreeNode>, ISecurityTreeReposit
         {
             // Built with an empty filter so the lookup sees the whole tree, whatever filter
             // earlier calls used.
-            ITree? tree = _paginationHelper.EnsureTree(string.Empty, TreeFilterOptions.Default, ClassificationTreeOptions.Full, GetSecurityTree);
+            ITree? tree = _paginationHelper.EnsureTree(string.Empty, TreeFilterOptions.Default, ClassificationTreeOptions.Default, GetSecurityTree);
 
             var objFind = Session.Objects.Get(CreateIdentifier(nodeObject));
 
@@ -137,11 +142,20 @@ public class SecurityTreeRepository : Repository<TreeNode>, ISecurityTreeReposit
             nodeObject,
             pageNumber,
             pageSize,
-            ClassificationTreeOptions.Full,
+            ClassificationTreeOptions.Default,
             filterString,
             filterOptions,
             new TreePaginationHelper<TreeNode, ClassificationTreeOptions, ITreeNode>.GetTree(GetSecurityTree),
             new TreePaginationHelper<TreeNode, ClassificationTreeOptions, ITreeNode>.ProcessTreeNode(ProcessTreeNode)
     ), cancellationToken);
     }
+
+    async Task<IPaginatedList<WebTree.ITreeNode>> ISecurityTreeDataService.GetRootNodeAsync(int pageNumber, int pageSize, string filterString, WebEnums.TreeFilterOptions filterOptions, CancellationToken cancellationToken)
+        => (await GetRootNodeAsync(pageNumber, pageSize, filterString, filterOptions.ToApi(), cancellationToken)).ToWeb<TreeNode, WebTree.ITreeNode>();
+
+    async Task<WebTree.ITreeNode> ISecurityTreeDataService.GetSecurityTreeNodeAsync(IIdentifiableObject nodeObject, CancellationToken cancellationToken)
+        => await GetSecurityTreeNodeAsync(nodeObject.ToOld(), cancellationToken);
+
+    async Task<IPaginatedList<WebTree.ITreeNode>> ISecurityTreeDataService.GetSecurityTreeNodeChildrenAsync(IIdentifiableObject nodeObject, int pageNumber, int pageSize, string filterString, WebEnums.TreeFilterOptions filterOptions, CancellationToken cancellationToken)
+        => (await GetSecurityTreeNodeChildrenAsync(nodeObject.ToOld(), pageNumber, pageSize, filterString, filterOptions.ToApi(), cancellationToken)).ToWeb<TreeNode, WebTree.ITreeNode>();
 }

@@ -274,6 +274,8 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
                     return CreateTicket(ticket);
                 case ITicketsManagerData ticketsManager:
                     return CreateTicketsManager(ticketsManager);
+                case ITicketConceptAppointerData ticketConceptAppointer:
+                    return Ensure(ticketConceptAppointer, () => new TicketConceptAppointer(ticketConceptAppointer, _subscriptionsManager, _registry));
                 // Every business process definition type, including the process, finish, gateway,
                 // lane, start and user task definitions, is listed before its runtime counterpart.
                 // This order matters if a runtime interface also extends its definition interface.

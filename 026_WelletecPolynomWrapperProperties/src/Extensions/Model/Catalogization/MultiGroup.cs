@@ -536,6 +536,12 @@ public abstract class MultiGroup : BaseGroup, IMultiGroup, ILocateableApiObject
     public IModelCollection<IStructureItem> AllParentStructureItems => _structureItemBehavior.AllParentStructureItems;
 
     /// <summary>
+    /// The path in the hierarchy as the API's IBaseGroup.GetPath gives it: the parent structure
+    /// items from the reference down, then this group.
+    /// </summary>
+    public override IReadOnlyList<object> GetPath() => [.. AllParentStructureItems, this];
+
+    /// <summary>
     /// A group counts as below any IAllStandardReferences item and below each of its parent structure items.
     /// </summary>
     public bool IsSubFor(IStructureItem structureItem)

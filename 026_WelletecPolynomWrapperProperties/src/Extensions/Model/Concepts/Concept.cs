@@ -917,12 +917,16 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts
         /// Rebuilds the code from the parent's absolute code, then pushes it down to live property
         /// sources and recursively to all children.
         /// </summary>
-        public void UpdateAbsoluteCode()
+        public void UpdateAbsoluteCode() => UpdateAbsoluteCode(Code);
+
+        // The code being set is passed in: Code still holds the old value while ReverseDeriveCode runs.
+        private void UpdateAbsoluteCode(string code)
         {
             AbsoluteCode = _absoluteCodeableApiObjectBehavior.AggregateCodeQualifiers(
                 SuperConcept?.AbsoluteCode,
-                _codeableApiObjectBehavior.GetPrefixedCode(AbleToHaveCodeType.Concept));
-            foreach (var conceptPropertySource in ConceptPropertySources)
+                _codeableApiObjectBehavior.GetPrefixedCode(AbleToHaveCodeType.Concept, code));
+            // From the data: the wrappers' collections are not refreshed while subscriptions are frozen (deploy).
+            foreach (var conceptPropertySource in Data.ContractPropertySources.Select(Registry.ConceptsPackageRegistry.ModelObjectsFactory.Create).OfType<IConceptPropertySource>())
             {
                 if (conceptPropertySource.IsAlive)
                 {
@@ -1226,7 +1230,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts
             _codeableApiObjectBehavior.CheckCodeValid(value);
             StringAttributeOwnerBehavior.CheckAssignedStringAttributeUnique(Registry.CommonModelRegistry, GetConceptCodeAttribute(), value);
             var result = StringAttributeOwnerBehavior.AssignStringAttribute(Registry.CommonModelRegistry, GetConceptCodeAttribute(), value);
-            UpdateAbsoluteCode();
+            UpdateAbsoluteCode(value);
             return result;
         }
 

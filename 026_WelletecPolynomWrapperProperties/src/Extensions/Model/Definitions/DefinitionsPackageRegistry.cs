@@ -24,6 +24,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Definitions
                                { nameof(IDefinitionData.Id), id },
                                { nameof(IDefinitionGroupData.Name), name },
                                { nameof(IDefinitionGroupData.Catalog), localCatalog?.Data },
+                               // A top-level group is also its catalog's root node (the catalog's RootNodes).
+                               { nameof(IDefinitionGroupData.WhereRootNode), catalog?.Data },
                                { nameof(IDefinitionGroupData.ParentNode), parentNode?.Data },
                            };
             return (IDefinitionGroupData)_objectManager.Create<T>(CoreObjectStorageType.Persistent, data);

@@ -47,7 +47,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents
 		IAbleToHaveUniqueId,
 		IAbleToBeRecent,
 		IObjectWithCalculatableRight,
-		IFilesOwner
+		IFilesOwner,
+		IInNeedToCompleteCreate
 	{
 		private readonly IAbleToHaveUniqueIdBehavior _ableToHaveUniqueIdBehavior;
 		private readonly IFilesOwnerBehavior _filesOwnerBehavior;

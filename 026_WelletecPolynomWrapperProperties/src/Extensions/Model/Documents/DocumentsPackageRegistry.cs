@@ -209,6 +209,8 @@ public class DocumentsPackageRegistry : ModelRegistry, IDocumentsPackageRegistry
         {
             { nameof(DocumentGroupData.Id), id },
             { nameof(DocumentGroupData.Catalog), documentCatalog?.Data },
+            // A top-level group is also its catalog's root node (the catalog's DocumentGroups).
+            { nameof(DocumentGroupData.WhereRootNode), documentCatalog?.Data },
             { nameof(DocumentGroupData.ParentNode), parentNode?.Data }
         };
 

@@ -60,6 +60,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Favorites
 				{ "Id", id },
 				{ "Name", name },
 				{ "Catalog", catalog?.Data },
+				// A top-level group is also its catalog's root node (the catalog's FavoritesGroups).
+				{ "WhereRootNode", catalog?.Data },
 				{ "ParentNode",  parentNode?.Data },
 			};
 			var favoritesGroupData = _objectManager.Create<FavoritesGroupData>(CoreObjectStorageType.Persistent, groupObjectState);

@@ -188,6 +188,8 @@ public class FormulasPackageRegistry : ModelRegistry, IFormulasPackageRegistry
             { "Id", id },
             { "Name", name },
             { "Catalog", formulaCatalog?.Data },
+            // A top-level group is also its catalog's root node (the catalog's FormulaGroups).
+            { "WhereRootNode", formulaCatalog?.Data },
             { "ParentNode", parentNode?.Data }
         };
         var catalogNodeData = (FormulaGroupData)_objectManager.Create(FormulaGroupData.RunTimeClass(),

@@ -413,7 +413,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
 		public void UpdateAbsoluteCode()
 		{
 			var definition = Definition;
-			AbsoluteCode = definition == null ? Code : definition.AbsoluteCode + QualifierDelimiter + Code;
+			AbsoluteCode = definition == null ? Code : definition.AbsoluteCode + QualifierDelimiter + _codeableApiObjectBehavior.GetPrefixedCode(AbleToHaveCodeType.LinkDefinitionEnd);
 		}
 
 		/// <summary>

@@ -43,7 +43,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.RestrictedLists
             };
             // The values are written at creation, so the stored object already carries its name
             // and code when it is wrapped.
-            var restrictedListData = _objectManager.Create<RestrictedListData>(CoreObjectStorageType.Permanent, dictionary);
+            var restrictedListData = _objectManager.Create<RestrictedListData>(CoreObjectStorageType.Persistent, dictionary);
             return ModelObjectsFactory.CreateRestrictedListData(restrictedListData);
         }
 

@@ -178,6 +178,12 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints
         }
 
         /// <summary>
+        /// The path in the hierarchy as the API's IBaseGroup.GetPath gives it: the parent
+        /// structure items from the reference down, then this group.
+        /// </summary>
+        public override IReadOnlyList<object> GetPath() => [.. AllParentStructureItems, this];
+
+        /// <summary>
         /// Вычисляет коллекцию всех потомков единицы.
         /// </summary>
         /// <returns>Коллекция всех потомков единицы.</returns>

@@ -146,6 +146,8 @@ public class ViewpointPackageRegistry : ModelRegistry, IViewpointPackageRegistry
             { "Id", id },
             { "Name", name },
             { "Catalog", viewpointCatalog?.Data },
+            // A top-level group is also its catalog's root node (the catalog's ViewpointGroups).
+            { "WhereRootNode", viewpointCatalog?.Data },
             { "ParentNode", parentNode?.Data }
         };
         IViewpointGroupData data = _objectManager.Create<ViewpointGroupData>(CoreObjectStorageType.Persistent, dictionary);

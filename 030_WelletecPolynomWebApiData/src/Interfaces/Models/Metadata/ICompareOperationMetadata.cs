@@ -6,11 +6,9 @@ using Welletec.Polynom.Web.Api.Data.Search;
 namespace Welletec.Polynom.Web.Api.Data.Interfaces.Models.Metadata;
 
 /// <summary>
-/// CompareOperationMetadata is the only registered subtype; unknown discriminators fall back to the
-/// base type.
+/// No subtype is registered: no class of this assembly implements it, so values are written as
+/// the interface's members.
 /// </summary>
-[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
-[JsonDerivedType(typeof(CompareOperationMetadata))]
 public interface ICompareOperationMetadata
 {
     /// <summary>

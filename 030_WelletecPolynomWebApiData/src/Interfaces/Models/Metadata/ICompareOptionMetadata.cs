@@ -5,11 +5,9 @@ using Welletec.Polynom.Web.Api.Data.Search;
 namespace Welletec.Polynom.Web.Api.Data.Interfaces.Models.Metadata;
 
 /// <summary>
-/// CompareOptionMetadata is the only registered subtype; unknown discriminators fall back to the
-/// base type.
+/// No subtype is registered: no class of this assembly implements it, so values are written as
+/// the interface's members.
 /// </summary>
-[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
-[JsonDerivedType(typeof(CompareOptionMetadata))]
 public interface ICompareOptionMetadata
 {
     /// <summary>

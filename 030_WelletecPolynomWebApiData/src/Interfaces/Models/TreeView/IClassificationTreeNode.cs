@@ -9,8 +9,6 @@ namespace Welletec.Polynom.Web.Api.Data.Interfaces.Models.TreeView;
 /// <summary>
 /// Элемент дерева НСИ
 /// </summary>
-[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
-[JsonDerivedType(typeof(ClassificationTreeNode))]
 public interface IClassificationTreeNode : ITreeNode, IClassificationAccessRight, IApplicableTreeNode
 {
     /// <summary>

@@ -8,8 +8,6 @@ namespace Welletec.Polynom.Web.Api.Data.Interfaces.Models.TreeView;
 /// <summary>
 /// Представляет элемент событийного лога в дереве.
 /// </summary>
-[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
-[JsonDerivedType(typeof(EventLogTreeNode))]
 public interface IEventLogTreeNode : ITreeNode
 {
     /// <summary>

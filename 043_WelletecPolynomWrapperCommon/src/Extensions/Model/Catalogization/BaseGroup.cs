@@ -84,6 +84,17 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization
             MembersFactory.EnsureStoredCollectionMember<IBaseGroupData, IBaseGroup>(ref _allChildNodesMember, Data.AllChildNodes, this, nameof(AllChildNodes)).Collection;
 
         /// <summary>
+        /// The path in the hierarchy as the API's IBaseGroup.GetPath gives it: the catalog, the parent
+        /// groups from the root down, then this group.
+        /// </summary>
+        public virtual IReadOnlyList<object> GetPath()
+        {
+            var path = BaseParentGroup is BaseGroup parent ? parent.GetPath().ToList() : new List<object> { BaseCatalog };
+            path.Add(this);
+            return path;
+        }
+
+        /// <summary>
         /// Called once a new group is created: sets its name and enters it in its parents' hierarchy.
         /// </summary>
         public virtual void Init(string name)

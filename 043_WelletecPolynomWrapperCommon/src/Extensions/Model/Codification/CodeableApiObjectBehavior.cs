@@ -27,7 +27,15 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.Codification
             _codeableApiObject = codeableApiObject;
         }
 
-        public static string GetPrefixByTypeStatic(AbleToHaveCodeType type) => type + PrefixDelimiter;
+        public static string GetPrefixByTypeStatic(AbleToHaveCodeType type) => type switch
+        {
+            AbleToHaveCodeType.Concept => "c",
+            AbleToHaveCodeType.PropertyDefinition => "pd",
+            AbleToHaveCodeType.LinkDefinition => "ld",
+            AbleToHaveCodeType.LinkDefinitionEnd => "lde",
+            AbleToHaveCodeType.ElementFactory => "ef",
+            _ => type.ToString()
+        } + PrefixDelimiter;
 
         public string GetPrefixByType(AbleToHaveCodeType type) => GetPrefixByTypeStatic(type);
 

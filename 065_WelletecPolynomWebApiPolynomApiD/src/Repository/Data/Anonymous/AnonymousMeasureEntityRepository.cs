@@ -1,3 +1,6 @@
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Repository.Base;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,7 +18,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data.Anonymou
     /// <summary>
     /// Reads units-of-measure entities through the measurement session, without a user session.
     /// </summary>
-    public class AnonymousMeasureEntityRepository : IAnonymousMeasureEntityRepository
+    public class AnonymousMeasureEntityRepository : IAnonymousMeasureEntityRepository, IAnonymousMeasureEntityDataService
     {
         private readonly ILogger<AnonymousMeasureEntityRepository> logger;
         private readonly IPolynomApiMapper mapper;
@@ -112,5 +115,20 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data.Anonymou
                 return mapper.Map<MeasureEntity>(measureEntity);
             }, cancellationToken);
         }
+    
+        private Welletec.Polynom.Web.Api.Data.Interfaces.Models.Measurements.IMeasureEntity ToModel(MeasureEntity entity)
+            => mapper.Map<MeasureEntity, Welletec.Polynom.Web.Api.Data.Models.Measurements.MeasureEntity>(entity);
+
+        async Task<Welletec.Polynom.Web.Api.Data.Interfaces.Models.Measurements.IMeasureEntity> IBaseMeasureEntityDataService.GetByIdAsync(IGetByIdRequest request, CancellationToken cancellationToken)
+            => ToModel(await GetByIdAsync(request.ObjectId, cancellationToken));
+
+        async Task<Welletec.Polynom.Web.Api.Data.Interfaces.Models.Measurements.IMeasureEntity> IBaseMeasureEntityDataService.GetByUidAsync(IGetByUidRequest request, CancellationToken cancellationToken)
+            => ToModel(await GetByUidAsync(request.Id, cancellationToken));
+
+        async Task<Welletec.Polynom.Web.Api.Data.Interfaces.Models.Measurements.IMeasureEntity> IBaseMeasureEntityDataService.GetByCodeAsync(IGetByCodeRequest request, CancellationToken cancellationToken)
+            => ToModel(await GetByCodeAsync(request.Code, cancellationToken));
+
+        async Task<List<Welletec.Polynom.Web.Api.Data.Interfaces.Models.Measurements.IMeasureEntity>> IBaseMeasureEntityDataService.GetAllAsync(CancellationToken cancellationToken)
+            => (await GetAllAsync(cancellationToken)).Select(ToModel).ToList();
     }
 }

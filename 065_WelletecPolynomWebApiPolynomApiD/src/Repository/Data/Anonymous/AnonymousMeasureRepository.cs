@@ -1,3 +1,5 @@
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Repository.Base;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
@@ -20,7 +22,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data.Anonymou
     /// <summary>
     /// Returns every units-of-measure entity mapped to AllMeasureEntity, without a user session.
     /// </summary>
-    public class AnonymousMeasureRepository : IAnonymousMeasureRepository
+    public class AnonymousMeasureRepository : IAnonymousMeasureRepository, IAnonymousMeasureDataService
     {
         // ReSharper disable ArrangeTypeMemberModifiers
         // ReSharper disable ArrangeThisQualifier
@@ -60,5 +62,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data.Anonymou
                 .Select(c => _mapper.Map<IMeasureEntity, AllMeasureEntity>(c))
                 .OrderBy(c => c.Name), cancellationToken);
         }
+    
+        async Task<string> IBaseMeasureDataService.GetAllAsync(CancellationToken cancellationToken)
+            => MeasureJson.Serialize(await GetAllAsync(cancellationToken));
     }
 }

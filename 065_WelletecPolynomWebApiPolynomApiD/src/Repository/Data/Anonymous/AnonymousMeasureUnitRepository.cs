@@ -1,3 +1,6 @@
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Repository.Base;
+using Welletec.Polynom.Api;
 using Welletec.Polynom.Api.Measurement;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository.Anonymous;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
@@ -10,7 +13,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data.Anonymou
     /// Read-only lookups of units of measure through the measurement session, returned as web data
     /// objects; a missing unit or quantity throws DataNotFoundException rather than returning null.
     /// </summary>
-    public class AnonymousMeasureUnitRepository : IAnonymousMeasureUnitRepository
+    public class AnonymousMeasureUnitRepository : IAnonymousMeasureUnitRepository, IAnonymousMeasureUnitDataService
     {
         private readonly ILogger<AnonymousMeasureUnitRepository> logger;
 
@@ -42,7 +45,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data.Anonymou
             {
                 // Searches the units of every quantity in turn, so cost grows with the whole
                 // catalogue; the first unit with a matching id wins.
-                var unit = measurementSession.AllMeasureEntities.SelectMany(c => c.Units).FirstOrDefault(c => c.ObjectId == id) ?? throw DataNotFoundException.MeasureEntity();
+                var unit = measurementSession.AllMeasureEntities.SelectMany(c => c.GetMember<IApiReadOnlyCollection<Welletec.Polynom.Api.IMeasureUnit>>("Units")).FirstOrDefault(c => c.ObjectId == id) ?? throw DataNotFoundException.MeasureEntity();
                 return mapper.Map<Welletec.Polynom.Web.Api.Data.Measurement.MeasureUnit>(unit);
             });
         }
@@ -53,8 +56,20 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data.Anonymou
             {
                 // Unknown quantity id throws, but a known quantity with no units yields an empty
                 // sequence; mapping and sorting by Name are deferred until the caller enumerates.
-                return measurementSession.AllMeasureEntities.FirstOrDefault(c => c.ObjectId == id)?.Units.Select(c => mapper.Map<Welletec.Polynom.Web.Api.Data.Measurement.MeasureUnit>(c)).OrderBy(c => c.Name) ?? throw DataNotFoundException.MeasureEntity();
+                return measurementSession.AllMeasureEntities.FirstOrDefault(c => c.ObjectId == id)?.GetMember<IApiReadOnlyCollection<Welletec.Polynom.Api.IMeasureUnit>>("Units").Select(c => mapper.Map<Welletec.Polynom.Web.Api.Data.Measurement.MeasureUnit>(c)).OrderBy(c => c.Name) ?? throw DataNotFoundException.MeasureEntity();
             });
         }
+    
+        private Welletec.Polynom.Web.Api.Data.Interfaces.Models.Measurements.IMeasureUnit ToModel(Welletec.Polynom.Web.Api.Data.Measurement.MeasureUnit unit)
+            => mapper.Map<Welletec.Polynom.Web.Api.Data.Measurement.MeasureUnit, Welletec.Polynom.Web.Api.Data.Models.Measurements.MeasureUnit>(unit);
+
+        async Task<Welletec.Polynom.Web.Api.Data.Interfaces.Models.Measurements.IMeasureUnit> IBaseMeasureUnitDataService.GetByIdAsync(int objectId, Welletec.Polynom.Web.Api.Data.Interfaces.Enums.IdentifiableObjectType typeId, CancellationToken cancellationToken)
+            => ToModel(await GetByIdAsync(objectId, cancellationToken));
+
+        async Task<Welletec.Polynom.Web.Api.Data.Interfaces.Models.Measurements.IMeasureUnit> IBaseMeasureUnitDataService.GetByCodeAsync(string code, CancellationToken cancellationToken)
+            => ToModel(await GetByCodeAsync(code, cancellationToken));
+
+        async Task<List<Welletec.Polynom.Web.Api.Data.Interfaces.Models.Measurements.IMeasureUnit>> IBaseMeasureUnitDataService.GetUnitsByEntityIdAsync(int id, CancellationToken cancellationToken)
+            => (await GetUnitsByEntityIdAsync(id, cancellationToken)).Select(ToModel).ToList();
     }
 }

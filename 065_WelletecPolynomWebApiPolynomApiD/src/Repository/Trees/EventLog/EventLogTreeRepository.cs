@@ -1,11 +1,15 @@
 using Welletec.Polynom.Api;
 using Welletec.Polynom.Web.Api.Core.Interfaces;
 using Welletec.Polynom.Web.Api.Data.Base;
-using Welletec.Polynom.Web.Api.Data.EventLog;
+using Welletec.Polynom.Web.Api.Data.Models.EventLog;
 using Welletec.Polynom.Web.Api.Data.Extensions;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Base;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
-using Welletec.Polynom.Web.Api.Data.Tree;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.TreeView;
+using IIdentifiableObject = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject;
+using IPaginatedList = Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IPaginatedList<Welletec.Polynom.Web.Api.Data.Interfaces.Models.TreeView.IEventLogTreeNode>;
+using ITreeNode = Welletec.Polynom.Api.ITreeNode;
+using TreeFilterOptions = Welletec.Polynom.Web.Api.Data.Interfaces.Enums.TreeFilterOptions;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
 using Microsoft.Extensions.Logging;
 using System;
@@ -22,7 +26,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees.EventLo
     /// <summary>
     /// Репозиторий узлов журнала событий.
     /// </summary>
-    public class EventLogTreeRepository : Repository<EventLogTreeNode>, IEventLogTreeRepository
+    public class EventLogTreeRepository : Repository, IEventLogTreeDataService
     {
         #region Поля
 
@@ -39,7 +43,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees.EventLo
         /// <summary>
         /// Старые опции фильтрации.
         /// </summary>
-        private TreeFilterOptions _filterOptions = TreeFilterOptions.CaseInsensivity;
+        private TreeFilterOptions _filterOptions = TreeFilterOptions.Default;
 
         /// <summary>
         /// Старая дата фильтрации "... То".
@@ -73,7 +77,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees.EventLo
         /// <summary>
         /// Интерфейс журналирования.
         /// </summary>
-        public ILogger<IEventLogTreeRepository> Logger { get; }
+        public ILogger<EventLogTreeRepository> Logger { get; }
 
         public IWorkerService WorkerService { get; }
 
@@ -94,6 +98,10 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees.EventLo
             WorkerService = workerService;
         }
 
+        private ApiObjectIdentifier CreateIdentifier(IIdentifiableObject identifier) => CreateIdentifier(identifier.ObjectId, (int)identifier.TypeId);
+
+        private bool IdentifierEquals(IApiObject? src, IIdentifiableObject? dst) => IdentifierEquals(src, dst is null ? null : IdentifiableObject.Create(dst.ObjectId, (Welletec.Polynom.Web.Api.Data.Base.IdentifiableObjectType)(int)dst.TypeId));
+
         #endregion Конструктор
 
         #region Методы
@@ -111,7 +119,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees.EventLo
             ulong? from,
             ulong? to,
             bool refresh = false,
-            TreeFilterOptions filterOptions = TreeFilterOptions.CaseInsensivity,
+            TreeFilterOptions filterOptions = TreeFilterOptions.Default,
             CancellationToken cancellationToken = default)
         {
             return await Run(() =>
@@ -192,11 +200,11 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees.EventLo
             }, cancellationToken);
         }
 
-        public async Task<EventLogTreeNode> GetTreeAsync(string filterString,
+        public async Task<IEventLogTreeNode> GetTreeAsync(string filterString,
             ulong? from,
             ulong? to,
             bool refresh = false,
-            TreeFilterOptions filterOptions = TreeFilterOptions.CaseInsensivity,
+            TreeFilterOptions filterOptions = TreeFilterOptions.Default,
             CancellationToken cancellationToken = default)
         {
             try
@@ -226,7 +234,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees.EventLo
         /// <param name="apiTree">Объект дерева из Welletec.Polynom API.</param>
         /// <param name="parentNode">Объект, содержащий идентификатор объекта из Welletec.Polynom API,
         /// к которому принадлежит дочерний узел.</param>
-        private ITreeNode? GetParentTreeNode(IEventLogTree apiTree, IdentifiableObject parentNode)
+        private ITreeNode? GetParentTreeNode(IEventLogTree apiTree, IIdentifiableObject parentNode)
         {
             try
             {
@@ -261,18 +269,18 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees.EventLo
             n.IconColor = 0;
 
             // The icon and color set above are defaults that each record type may replace; a
-            // failed or security record gets its own icon and color.
+            // rolled-back or error record gets its own icon and color.
             switch (node.NodeObject)
             {
                 case IEventRecord er:
                     n.DateTime = er.DateTime;
                     n.UserName = er.User?.DisplayName;
-                    if (er.Type == EventRecordType.SecurityEvent)
+                    if (er.Type == EventRecordType.Error)
                     {
                         n.IconCode = 63174;
                         n.IconColor = 16007990;
                     }
-                    else if (er.Result == TransactionRecordsGroupResult.Failed)
+                    else if (er.Result == TransactionRecordsGroupResult.RolledBack)
                     {
                         n.IconCode = 57868;
                         n.IconColor = 16762239;
@@ -296,15 +304,15 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees.EventLo
                     // A session result with none of these three values keeps color 0.
                     switch (srg.SessionResult)
                     {
-                        case SessionRecordsGroupResult.Success:
+                        case SessionRecordsGroupResult.Closed:
                             n.IconColor = 3706428;
                             break;
 
-                        case SessionRecordsGroupResult.Warning:
+                        case SessionRecordsGroupResult.Opened:
                             n.IconColor = 12434877;
                             break;
 
-                        case SessionRecordsGroupResult.Error:
+                        case SessionRecordsGroupResult.Failed:
                             n.IconColor = 16007990;
                             break;
                     }
@@ -315,7 +323,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees.EventLo
                     n.DateTime = trg.OpeningDateTime;
                     n.UserName = trg.User?.DisplayName;
                     n.Reference = default;
-                    if (trg.TransactionResult == TransactionRecordsGroupResult.Failed)
+                    if (trg.TransactionResult == TransactionRecordsGroupResult.RolledBack)
                     {
                         n.IconCode = 57868;
                         n.IconColor = 16762239;
@@ -337,11 +345,11 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees.EventLo
 
         #region Публичные
 
-        public async Task<PaginatedList<EventLogTreeNode>> GetNodeAsync(IdentifiableObject nodeObject,
+        public async Task<IPaginatedList> GetNodeAsync(IIdentifiableObject nodeObject,
             string filterString,
             ulong? from,
             ulong? to,
-            TreeFilterOptions filterOptions = TreeFilterOptions.CaseInsensivity,
+            TreeFilterOptions filterOptions = TreeFilterOptions.Default,
             int pageNumber = default,
             int pageSize = default,
             CancellationToken cancellationToken = default)
@@ -354,11 +362,11 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees.EventLo
                 // children.
                 if (node == null || node.Children.Count == 0)
                 {
-                    return new PaginatedList<EventLogTreeNode>();
+                    return new Plugins.Contracts.Models.Base.PaginatedList<IEventLogTreeNode>();
                 }
 
-                return PaginatedListFactory.CreatePaginatedList(node.Children, pageNumber, pageSize,
-                    node =>
+                var page = PaginatedListFactory.CreatePaginatedList(node.Children, pageNumber, pageSize,
+                    IEventLogTreeNode (node) =>
                     {
                         var n = MapToTreeNode(node);
                         // Marks the nodes whose own name contains the filter text, ignoring case,
@@ -370,6 +378,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees.EventLo
 
                         return n;
                     }, cancellationToken);
+                return new Plugins.Contracts.Models.Base.PaginatedList<IEventLogTreeNode>(page.Items, page.TotalCount, page.PageNumber, page.PageSize);
             }
             catch (Exception e)
             {
@@ -432,7 +441,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees.EventLo
         /// </summary>
         private void ClearProgressChanged(object? sender, ProgressInfo progressInfo)
         {
-            if (progressInfo.Step == ProgressStep.Completed)
+            if (progressInfo.Step == ProgressStep.Complete)
             {
                 _clearJob = default;
                 // The cached tree is dropped after a clear, so the next request builds a new tree
@@ -471,7 +480,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees.EventLo
         /// </summary>
         private void ExportProgressChanged(object? sender, ProgressInfo progressInfo)
         {
-            if (progressInfo.Step == ProgressStep.Completed)
+            if (progressInfo.Step == ProgressStep.Complete)
             {
                 _exportJob = default;
                 if (sender is IJob job)
@@ -479,6 +488,14 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees.EventLo
                     job.ProgressChanged -= ExportProgressChanged;
                 }
             }
+        }
+
+        /// <summary>
+        /// Отменить выполняемый экспорт журнала событий; без него ничего не делает.
+        /// </summary>
+        public async Task CancelExport()
+        {
+            await Run(() => _exportJob?.Cancel());
         }
 
         public async Task ExportWait(CancellationToken cancellationToken = default)
@@ -492,7 +509,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees.EventLo
         public async Task Export(string filterString,
             ulong? from,
             ulong? to,
-            TreeFilterOptions filterOptions = TreeFilterOptions.CaseInsensivity,
+            TreeFilterOptions filterOptions = TreeFilterOptions.Default,
             bool all = false,
             CancellationToken cancellationToken = default)
         {

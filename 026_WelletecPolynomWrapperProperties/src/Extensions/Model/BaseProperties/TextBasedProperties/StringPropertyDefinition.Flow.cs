@@ -68,6 +68,15 @@ public partial class StringPropertyDefinition {
 				value = stringValue;
 				comparisonMethod = ComparisonMethod.Operator;
 				break;
+			case StringBasedComparisonOperation.Equal:
+				value = stringValue;
+				comparisonMethod = ComparisonMethod.IsEqual;
+				break;
+			case StringBasedComparisonOperation.NotEqual:
+				value = stringValue;
+				comparisonMethod = ComparisonMethod.IsNotEqual;
+				break;
+			case StringBasedComparisonOperation.Contains:
 			case StringBasedComparisonOperation.Like:
 				// The value is wrapped in LIKE wildcards, so "abc" becomes "%abc%". StartsWith
 				// gives "abc%" and EndsWith gives "%abc".
@@ -86,6 +95,7 @@ public partial class StringPropertyDefinition {
 				value = stringValue;
 				comparisonMethod = ComparisonMethod.OperatorNot;
 				break;
+			case StringBasedComparisonOperation.NotContains:
 			case StringBasedComparisonOperation.NotLike:
 				value = $"%{stringValue}%";
 				comparisonMethod = ComparisonMethod.LikeOperatorNot;

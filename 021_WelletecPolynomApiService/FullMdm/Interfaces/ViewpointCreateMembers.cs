@@ -1,0 +1,36 @@
+using System;
+
+namespace Welletec.Polynom.Api.Service
+{
+    /// <summary>
+    /// The server's forms of the viewpoint catalogs' create calls: viewpoint groups are the wrappers'
+    /// catalog nodes and a viewpoint takes its protection as the wrapper's byte.
+    /// </summary>
+    public static partial class ApiObjectCreateMembers
+    {
+        extension(IViewpointCatalog apiObject)
+        {
+            public IViewpointGroup CreateViewpointGroup(string name, int? iconCode, Guid? id, ObjectStorageType storageType) =>
+                NewViewpointGroup(apiObject, name, iconCode, id);
+        }
+
+        extension(IViewpointGroup apiObject)
+        {
+            public IViewpointGroup CreateViewpointGroup(string name, int? iconCode, Guid? id, ObjectStorageType storageType) =>
+                NewViewpointGroup(apiObject, name, iconCode, id);
+
+            public IViewpoint CreateViewpoint(string name, Guid? id, ObjectStorageType storageType, Protection protection) =>
+                id.HasValue ? apiObject.CallWrapper<IViewpoint>("CreateViewpoint", id.Value, name, (byte)protection)
+                    : apiObject.CallWrapper<IViewpoint>("CreateViewpoint", name, (byte)protection);
+        }
+
+        private static IViewpointGroup NewViewpointGroup(object owner, string name, int? iconCode, Guid? id)
+        {
+            var group = id.HasValue ? owner.CallWrapper<IViewpointGroup>("CreateViewpointCatalogNode", id.Value, name)
+                : owner.CallWrapper<IViewpointGroup>("CreateViewpointCatalogNode", name);
+            if (iconCode.HasValue)
+                group.SetWrapperValue("IconCode", iconCode.Value);
+            return group;
+        }
+    }
+}

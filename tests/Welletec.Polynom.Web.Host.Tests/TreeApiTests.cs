@@ -1,0 +1,74 @@
+using System.Net.Http.Json;
+using System.Text.Json;
+using Welletec.Polynom.Api;
+using Welletec.Polynom.Tools.Config;
+using Welletec.Polynom.Tools.User;
+using Xunit;
+
+namespace Welletec.Polynom.Web.Host.Tests;
+
+/// <summary>The classification tree and the favourites through the V1 routes, as the storage's Polynom user.</summary>
+[Collection("WebHost")]
+public class TreeApiTests(HostFixture fixture) : IClassFixture<HostFixture>
+{
+    private static async Task<JsonElement> Post(HttpClient client, string route, object? body = null)
+    {
+        var response = await client.PostAsJsonAsync("api/v1/" + route, body ?? new { });
+        var text = await response.Content.ReadAsStringAsync();
+        Assert.True(response.IsSuccessStatusCode, route + ": " + text);
+        return text.Length == 0 ? default : JsonDocument.Parse(text).RootElement;
+    }
+
+    private static object Id(JsonElement item) => new { objectId = item.GetProperty("objectId").GetInt32(), typeId = item.GetProperty("typeId").GetInt32() };
+
+    /// <summary>A reference, catalogue, group and element (names "R-", "C-", "G-", "E-" + suffix) made in a session of the user.</summary>
+    private async Task<(string Suffix, object Element)> CreateElementAsync()
+    {
+        var connection = Welletec.Polynom.Tools.Config.Factory.ServiceConnectionFactory.Create();
+        connection.Address = "127.0.0.1";
+        connection.Port = fixture.AppServerPort.ToString();
+        var storageId = Guid.Parse(await UserApi.StorageIdAsync(fixture));
+        var storage = SessionFactory.GetSessionDefinitions(connection).Single(d => d.StorageId == storageId);
+        using var session = SessionFactory.Create(UserAccount.Create(UserApi.Login, UserApi.Password), storage, new SessionOptions(), ClientType.Client, false, null);
+        var suffix = Guid.NewGuid().ToString("N")[..8];
+        var transaction = session.Objects.StartTransaction();
+        var element = session.Objects.CreateReference("R-" + suffix).CreateCatalog("C-" + suffix).CreateGroup("G-" + suffix).CreateElement("E-" + suffix);
+        transaction.Commit();
+        return (suffix, new { objectId = element.ObjectId, typeId = (int)element.ObjectType });
+    }
+
+    [Fact]
+    public async Task ClassificationTreeIsBrowsedDownToANewElement()
+    {
+        var (suffix, _) = await CreateElementAsync();
+        var client = await UserApi.SignedInAsync(fixture);
+
+        var node = (await Post(client, "Tree/GetClassification", new { options = 2 })).GetProperty("items")[0];
+        // Root -> reference -> catalogue -> group -> element, each found by its name among the node's children.
+        foreach (var name in new[] { "R-", "C-", "G-", "E-" }.Select(prefix => prefix + suffix))
+        {
+            var children = (await Post(client, "Tree/GetClassificationNodeChildren",
+                new { parentNodeObject = Id(node.GetProperty("nodeObject")), pageNumber = 1, pageSize = 100, options = 2 }))
+                .GetProperty("items").EnumerateArray().ToList();
+            node = children.FirstOrDefault(n => n.GetProperty("name").GetString() == name);
+            Assert.True(node.ValueKind == JsonValueKind.Object,
+                name + " not among " + string.Join(", ", children.Select(n => n.GetProperty("name").GetString())));
+        }
+        Assert.True(node.GetProperty("leaf").GetBoolean());
+    }
+
+    [Fact]
+    public async Task AnElementAddedToFavoritesIsListed()
+    {
+        var (suffix, element) = await CreateElementAsync();
+        var client = await UserApi.SignedInAsync(fixture);
+
+        var catalog = await Post(client, "FavoritesCatalog/Get");
+        var added = await Post(client, "Favorites/Add", new { owner = Id(catalog), item = element });
+        Assert.Equal("E-" + suffix, added.GetProperty("name").GetString());
+
+        var listed = await Post(client, "Favorites/GetByCatalog");
+        Assert.Contains("E-" + suffix, listed.EnumerateArray().Select(item => item.GetProperty("name").GetString()));
+        Assert.True((await Post(client, "Favorites/IsInFavorites", element)).GetBoolean());
+    }
+}
