@@ -404,7 +404,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
 
         #endregion
 
-        private sealed class CompareOperationModel : NMD.ICompareOperationMetadata
+        /// <summary>030 declares the compare metadata as interfaces only; the link definitions' metadata uses these too.</summary>
+        internal sealed class CompareOperationModel : NMD.ICompareOperationMetadata
         {
             public int Operation { get; set; }
             public bool IsNullValue { get; set; }
@@ -412,7 +413,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
             public List<NMD.ICompareOptionMetadata> CompareOptionsMetadata { get; set; } = new();
         }
 
-        private sealed class CompareOptionModel : NMD.ICompareOptionMetadata
+        internal sealed class CompareOptionModel : NMD.ICompareOptionMetadata
         {
             public int Option { get; set; }
             public string DisplayName { get; set; } = string.Empty;

@@ -516,7 +516,7 @@ public class LinkDefinitionRepository : Repository<Api.Data.Classification.Link>
             // The list is the same whichever operation the condition has chosen.
             foreach (var compareOperation in comparingConditionDefinition.Metadata.CompareOperationsMetadata)
             {
-                var mappedCompareOperationMetadata = new CompareOperationModel
+                var mappedCompareOperationMetadata = new TicketModels.CompareOperationModel
                 {
                     Operation = compareOperation.Operation, IsNullValue = compareOperation.IsNullValue, DisplayName = compareOperation.DisplayName
                 };
@@ -528,7 +528,7 @@ public class LinkDefinitionRepository : Repository<Api.Data.Classification.Link>
                 foreach (var compareOption in compareOperation.CompareOptionsMetadata)
                 {
                     var mappedCompareOptionMetadata =
-                        new CompareOptionModel { Option = compareOption.Option, DisplayName = compareOption.DisplayName };
+                        new TicketModels.CompareOptionModel { Option = compareOption.Option, DisplayName = compareOption.DisplayName };
                     
                     mappedCompareOperationMetadata.CompareOptionsMetadata.Add(mappedCompareOptionMetadata);
                 }
@@ -616,18 +616,4 @@ public class LinkDefinitionRepository : Repository<Api.Data.Classification.Link>
             ObjectId = p.ObjectId, TypeId = (Web.Api.Data.Interfaces.Enums.IdentifiableObjectType)(int)p.TypeId, Name = p.Name
         })
         .ToList();
-
-    private sealed class CompareOperationModel : ModelIf.Metadata.ICompareOperationMetadata
-    {
-        public int Operation { get; set; }
-        public bool IsNullValue { get; set; }
-        public string DisplayName { get; set; } = string.Empty;
-        public List<ModelIf.Metadata.ICompareOptionMetadata> CompareOptionsMetadata { get; set; } = new();
-    }
-
-    private sealed class CompareOptionModel : ModelIf.Metadata.ICompareOptionMetadata
-    {
-        public int Option { get; set; }
-        public string DisplayName { get; set; } = string.Empty;
-    }
 }
