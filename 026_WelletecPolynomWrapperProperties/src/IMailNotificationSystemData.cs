@@ -1,6 +1,6 @@
 using Welletec.Polynom.Engine.Core.Interfaces;
 
-namespace Welletec.Polynom.Wrapper.Properties
+namespace Welletec.Polynom.Wrapper.Notifications
 {
     /// <summary> Данные системы оповещения по электронной почте</summary>
     public interface IMailNotificationSystemData : ICoreObject

@@ -13,14 +13,8 @@ using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Entity.Object;
-using Welletec.Polynom.Wrapper.Measurements;
-using Welletec.Polynom.Wrapper.Common;
-using Welletec.Polynom.Wrapper.Security;
-using Welletec.Polynom.Wrapper.Security.Extensions.Model;
-using Welletec.Polynom.Wrapper.Storage;
-using Welletec.Polynom.Wrapper.Storage.Extensions.Model;
 #pragma warning disable 1591
-namespace Welletec.Polynom.Wrapper.Properties
+namespace Welletec.Polynom.Wrapper.Notifications
 {
     /// <summary>
     /// Positional lookups for the mail interface members; the index of each member must match its
@@ -30,7 +24,7 @@ namespace Welletec.Polynom.Wrapper.Properties
     {
         public static IRunTimeInterface RunTimeInterface()
         {
-            return RunTimeModelManagerFactory.GetRunTimeInterface(Guid.Parse("8afd9390-e0d0-f0a8-f317-ca7c69c2ece2"));
+            return RunTimeModelManagerFactory.GetRunTimeInterface(Guid.Parse("19064494-1d7d-e371-cdb5-bef1f279c98a"));
         }
         public static IRunTimeAttribute AttributeHost => (IRunTimeAttribute)RunTimeInterface().AllMembers[0];
         public static IRunTimeAttribute AttributePort => (IRunTimeAttribute)RunTimeInterface().AllMembers[1];

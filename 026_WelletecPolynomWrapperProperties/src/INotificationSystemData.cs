@@ -1,6 +1,6 @@
 using Welletec.Polynom.Engine.Core.Interfaces;
 
-namespace Welletec.Polynom.Wrapper.Properties
+namespace Welletec.Polynom.Wrapper.Notifications
 {
     /// <summary> Данные общих параметров системы оповещения</summary>
     public interface INotificationSystemData : ICoreObject
@@ -12,6 +12,9 @@ namespace Welletec.Polynom.Wrapper.Properties
 
         /// <summary> система оповещения электронной почты</summary>
         IMailNotificationSystemData MailNotificationSystem { get; set; }
+
+        /// <summary> система всплывающих оповещений</summary>
+        IToastNotificationSystemData ToastNotificationSystem { get; set; }
 
         #endregion
     }

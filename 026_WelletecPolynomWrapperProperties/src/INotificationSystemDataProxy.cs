@@ -13,14 +13,8 @@ using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Core;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Entity.Object;
-using Welletec.Polynom.Wrapper.Measurements;
-using Welletec.Polynom.Wrapper.Common;
-using Welletec.Polynom.Wrapper.Security;
-using Welletec.Polynom.Wrapper.Security.Extensions.Model;
-using Welletec.Polynom.Wrapper.Storage;
-using Welletec.Polynom.Wrapper.Storage.Extensions.Model;
 #pragma warning disable 1591
-namespace Welletec.Polynom.Wrapper.Properties
+namespace Welletec.Polynom.Wrapper.Notifications
 {
     /// <summary>
     /// Static lookups for the members of the run-time interface found by the fixed GUID, so callers
@@ -30,14 +24,15 @@ namespace Welletec.Polynom.Wrapper.Properties
     {
         public static IRunTimeInterface RunTimeInterface()
         {
-            return RunTimeModelManagerFactory.GetRunTimeInterface(Guid.Parse("19c2c9d8-b156-8bfd-6bfc-ef423cd7c932"));
+            return RunTimeModelManagerFactory.GetRunTimeInterface(Guid.Parse("271074f3-22b4-a4e4-9e7e-7558062ee343"));
         }
         /// <summary>
         /// Members are read by position, so the order in AllMembers must stay: index 0 is the
-        /// notification types attribute, 1 the mail role.
+        /// notification types attribute, 1 the mail role, 2 the toast role.
         /// </summary>
         public static IRunTimeAttribute AttributeNotificationTypes => (IRunTimeAttribute)RunTimeInterface().AllMembers[0];
         public static IRunTimeRole RoleMailNotificationSystem => (IRunTimeRole)RunTimeInterface().AllMembers[1];
+        public static IRunTimeRole RoleToastNotificationSystem => (IRunTimeRole)RunTimeInterface().AllMembers[2];
     }
 
     /// <summary>
@@ -65,6 +60,7 @@ namespace Welletec.Polynom.Wrapper.Properties
         /// </summary>
         public static IRunTimeAttribute AttributeNotificationTypes => (IRunTimeAttribute)RunTimeClass().AllMembers[0];
         public static IRunTimeRole RoleMailNotificationSystem => (IRunTimeRole)RunTimeClass().AllMembers[1];
+        public static IRunTimeRole RoleToastNotificationSystem => (IRunTimeRole)RunTimeClass().AllMembers[2];
         public NotificationTypes NotificationTypes
         {
             // The value is stored as a signed int; the cast through uint keeps all 32 flag bits,
@@ -80,6 +76,11 @@ namespace Welletec.Polynom.Wrapper.Properties
         {
             get { return (IMailNotificationSystemData)GetMemberValue(RoleMailNotificationSystem); }
             set { SetMemberValue(RoleMailNotificationSystem, value); }
+        }
+        public IToastNotificationSystemData ToastNotificationSystem
+        {
+            get { return (IToastNotificationSystemData)GetMemberValue(RoleToastNotificationSystem); }
+            set { SetMemberValue(RoleToastNotificationSystem, value); }
         }
     }
 }

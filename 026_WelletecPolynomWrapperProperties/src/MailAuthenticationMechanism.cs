@@ -1,4 +1,4 @@
-namespace Welletec.Polynom.Wrapper.Properties
+namespace Welletec.Polynom.Wrapper.Notifications
 {
     /// <summary> Метод аутентификации на SMTP сервере</summary>
     public enum MailAuthenticationMechanism : uint

@@ -1,5 +1,5 @@
 
-namespace Welletec.Polynom.Wrapper.Properties
+namespace Welletec.Polynom.Wrapper.Notifications
 {
     /// <summary> Кодировки письма</summary>
     public enum MailBodyEncoding : uint

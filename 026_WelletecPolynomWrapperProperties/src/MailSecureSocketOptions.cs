@@ -1,5 +1,5 @@
 
-namespace Welletec.Polynom.Wrapper.Properties
+namespace Welletec.Polynom.Wrapper.Notifications
 {
     /// <summary> Параметры защиенного канала SMTP сервера</summary>
     public enum MailSecureSocketOptions : uint

@@ -4,5 +4,7 @@ namespace Welletec.Polynom.Api
     {
         // Read by the application server on its in-process objects (the wrapper member of the same name).
         string ClassId { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+
+        void RecalculateUniqueIdForInheritors();
     }
 }

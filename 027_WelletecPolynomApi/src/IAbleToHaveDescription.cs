@@ -1,8 +1,8 @@
 namespace Welletec.Polynom.Api
 {
-    public interface IAbleToHaveDescription : IApiObject
+    public interface IAbleToHaveDescription : IApiObject, IAbleToHaveRtfDescription
     {
         // Read by the application server on its in-process objects (the wrapper member of the same name).
-        string Description { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+        new string Description { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
     }
 }

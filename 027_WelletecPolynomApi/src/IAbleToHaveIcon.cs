@@ -2,5 +2,6 @@ namespace Welletec.Polynom.Api
 {
     public interface IAbleToHaveIcon : IApiObject
     {
+        int IconCode { get; set; }
     }
 }

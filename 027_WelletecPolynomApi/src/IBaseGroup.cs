@@ -5,7 +5,7 @@ namespace Welletec.Polynom.Api
     /// <summary>
     /// Базовая группа
     /// </summary>
-    public interface IBaseGroup : ILocateableApiObject
+    public interface IBaseGroup : ILocateableApiObject, IAbleToHaveRtfDescription
     {
         /// <summary>
         /// Группа или каталог, владеющий группой верхнего уровня иерархии, который содержит данную группу

@@ -3,7 +3,7 @@ namespace Welletec.Polynom.Api
     /// <summary>
     /// Каталог
     /// </summary>
-    public interface ICatalog : IMultiCatalog, IBaseCatalog, ICatalogWithSecurity, IFormulaAppointer, IConceptAppointer, IPropertyOwnerScope
+    public interface ICatalog : IMultiCatalog, IBaseCatalog, ICatalogWithSecurity, IFormulaAppointer, IConceptAppointer, IPropertyOwnerScope, IGroupOwner, IDeleteableApiObject, IAbleToHaveRtfDescription
     {
         // Read by the application server on its in-process objects (the wrapper member of the same name).
         new string Name { get => ((IAbleToHaveName)this).Name; set => throw new NotSupportedException(); }

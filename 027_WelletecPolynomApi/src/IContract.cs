@@ -5,7 +5,7 @@ namespace Welletec.Polynom.Api
     /// <summary>
     /// Содержимое
     /// </summary>
-    public interface IContract : IAbsoluteCodeableApiObject
+    public interface IContract : IAbsoluteCodeableApiObject, ICodeableApiObject
     {
         /// <summary>
         /// Источники всех свойств содержимого, массив всех источников свойств понятия и его суперпонятий

@@ -3,7 +3,7 @@ namespace Welletec.Polynom.Api
     /// <summary>
     /// Каталог документов
     /// </summary>
-    public interface IDocumentCatalog : IMultiCatalog, IBaseCatalog, ICatalogWithSecurity, IPropertyOwnerScope, IFormulaAppointer, IConceptAppointer
+    public interface IDocumentCatalog : IMultiCatalog, IBaseCatalog, ICatalogWithSecurity, IPropertyOwnerScope, IFormulaAppointer, IConceptAppointer, IDocumentGroupOwner
     {
         // Read by the application server on its in-process objects (the wrapper member of the same name).
         new string Name { get => ((IAbleToHaveName)this).Name; set => throw new NotSupportedException(); }

@@ -12,7 +12,7 @@ public interface IElement : IGroupPropertyOwner
     , ISerialNumberOwner
     , IApplicableApiObject, IAbleToBeRecent, IAbleToBeFavorite
     , ILinkable, ILocateableApiObject
-    , IAbleToHaveElementFactoryLocation
+    , IAbleToHaveElementFactoryLocation, IDeleteableApiObject
 {
     // Read by the application server on its in-process objects (the wrapper member of the same name).
     string Description { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }

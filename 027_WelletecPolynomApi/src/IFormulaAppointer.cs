@@ -4,5 +4,9 @@ namespace Welletec.Polynom.Api
     {
         // Read by the application server on its in-process objects (the wrapper member of the same name).
         global::Welletec.Polynom.Api.IAsyncOperation EvaluateFormulasAsync() => throw new NotSupportedException();
+
+        IApiReadOnlyCollection<IAppointedFormula> AllAppointedFormulas { get; }
+
+        IAppointedFormula AddAppointedFormula(IFormulaTargetQualifier formulaTargetQualifier, IFormula formula);
     }
 }

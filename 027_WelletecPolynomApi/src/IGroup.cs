@@ -1,6 +1,6 @@
 namespace Welletec.Polynom.Api
 {
-    public interface IGroup : IMultiGroup, ILinkScope, IPropertyOwnerScope, IAbleToHaveId, IPropertyOwner, IPropertyValueOwner, IDocumentOwner, IGroupOwner, IBaseGroupOwner, IApplicableApiObject, IStructureItem
+    public interface IGroup : IMultiGroup, ILinkScope, IPropertyOwnerScope, IAbleToHaveId, IPropertyOwner, IPropertyValueOwner, IDocumentOwner, IGroupOwner, IBaseGroupOwner, IApplicableApiObject, IStructureItem, IAbleToHaveChangeableName
     {
         // Read by the application server on its in-process objects (the wrapper member of the same name).
         global::Welletec.Polynom.Api.IElementFactory ElementFactory { get => throw new NotSupportedException(); }
@@ -14,6 +14,7 @@ namespace Welletec.Polynom.Api
         bool MoveTo(global::Welletec.Polynom.Api.IGroupOwner groupOwner) => throw new NotSupportedException();
         bool RemoveElement(global::Welletec.Polynom.Api.IElement element) => throw new NotSupportedException();
         IApiReadOnlyCollection<IElement> Elements { get; }
+        IGroup CreateGroup(string name, bool? isEntry = null, int? iconCode = null, System.Guid? id = null, ObjectStorageType storageType = ObjectStorageType.Persistent);
         IElement CreateElement(string name, System.Guid? id = null, ObjectStorageType storageType = ObjectStorageType.Persistent, Protection protection = Protection.None);
     }
 }

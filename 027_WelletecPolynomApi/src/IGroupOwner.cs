@@ -2,5 +2,6 @@ namespace Welletec.Polynom.Api
 {
     public interface IGroupOwner : IApiObject
     {
+        IApiReadOnlyCollection<IGroup> Groups { get; }
     }
 }

@@ -2,5 +2,10 @@ namespace Welletec.Polynom.Api
 {
     public interface ILicense : IApiObject
     {
+        string Description { get; }
+
+        string Info { get; set; }
+
+        bool CanReleased { get; }
     }
 }

@@ -2,5 +2,6 @@ namespace Welletec.Polynom.Api
 {
     public interface ILinkedPropertyInfo : IApiObject
     {
+        ILinkable LinkableItem { get; set; }
     }
 }

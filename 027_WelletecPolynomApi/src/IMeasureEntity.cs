@@ -6,5 +6,9 @@ namespace Welletec.Polynom.Api
         string Description { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
         global::System.Collections.Generic.IReadOnlyList<global::Welletec.Polynom.Api.IStatisticItem> Statistic { get => throw new NotSupportedException(); }
         IMeasureUnit? BasicUnit { get; set; }
+
+        IApiReadOnlyCollection<IMeasureUnit> Units { get; }
+
+        IMeasureUnit CreateMeasureUnit(string name, double fromBasicFactor = 1d, double fromBasicOffset = 0d, string? designation = null, string? code = null, System.Guid? id = null, ObjectStorageType storageType = ObjectStorageType.Persistent);
     }
 }

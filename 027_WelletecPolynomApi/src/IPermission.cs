@@ -4,5 +4,7 @@ namespace Welletec.Polynom.Api
     {
         // Read by the application server on its in-process objects (the wrapper member of the same name).
         bool CurrentUserHasPermission { get => throw new NotSupportedException(); }
+
+        IApiReadOnlyCollection<IPermissionItem> PermissionItems { get; }
     }
 }

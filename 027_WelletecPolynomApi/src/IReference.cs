@@ -5,7 +5,7 @@ namespace Welletec.Polynom.Api
   /// <summary>
   /// Reference
   /// </summary>
-  public interface IReference : IPropertyOwnerScope, ILocateableApiObject, IStructureItem
+  public interface IReference : IPropertyOwnerScope, ILocateableApiObject, IStructureItem, IDeleteableApiObject, IAbleToHaveRtfDescription
   {
       // Read by the application server on its in-process objects (the wrapper member of the same name).
       string Description { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }

@@ -3,7 +3,7 @@ namespace Welletec.Polynom.Api
   /// <summary>
   /// Role
   /// </summary>
-  public interface IRole : ISecurityAccessSubject, ISecurityElement, IAbleToHaveDescription
+  public interface IRole : ISecurityAccessSubject, ISecurityElement, IAbleToHaveDescription, IAbleToHaveChangeableName
   {
     /// <summary>
     /// Users that are included in the role (no nesting for nested roles)

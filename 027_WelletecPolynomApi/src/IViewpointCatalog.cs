@@ -3,7 +3,7 @@ namespace Welletec.Polynom.Api
     /// <summary>
     /// Interface IViewpointCatalog
     /// </summary>
-    public interface IViewpointCatalog : IBaseCatalog
+    public interface IViewpointCatalog : IBaseCatalog, IViewpointGroupOwner
     {
         // Read by the application server on its in-process objects (the wrapper member of the same name).
         new string Name { get => ((IAbleToHaveName)this).Name; set => throw new NotSupportedException(); }

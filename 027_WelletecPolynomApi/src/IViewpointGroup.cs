@@ -14,6 +14,10 @@ namespace Welletec.Polynom.Api
         /// </summary>
         IViewpointCatalog ParentCatalog { get; }
         /// <summary>
+        /// The group's icon code
+        /// </summary>
+        int IconCode { get; set; }
+        /// <summary>
         /// Returns a parent viewpoint group
         /// </summary>
         IViewpointGroup ParentGroup { get; }

@@ -224,9 +224,9 @@ public static class ConfigurePolynomApiExtensions
         services.AddScoped<IValidator<QueryRequest>, QueryRequestValidator>();
         services.AddScoped<IValidator<ReplaceDuplicatesRequest>, ReplaceDuplicatesRequestValidator>();
 
-        services.AddScoped<IValidator<CatalogRightSettingsRequest>, CatalogRightSettingsRequestValidator>();
-        services.AddScoped<IValidator<ConceptRightSettingsRequest>, ConceptRightSettingsRequestValidator>();
-        services.AddScoped<IValidator<GroupConceptsEditRequest>, GroupConceptsEditRequestValidator>();
+        services.AddScoped<IValidator<Welletec.Polynom.Web.Api.Data.Requests.Security.CatalogRightSettingsRequest>, CatalogRightSettingsRequestValidator>();
+        services.AddScoped<IValidator<Welletec.Polynom.Web.Api.Data.Requests.Security.ConceptRightSettingsRequest>, ConceptRightSettingsRequestValidator>();
+        services.AddScoped<IValidator<Welletec.Polynom.Web.Api.Data.Requests.Security.GroupConceptsEditRequest>, GroupConceptsEditRequestValidator>();
         services.AddScoped<IValidator<GroupRightSettingsRequest>, GroupRightSettingsRequestValidator>();
         services.AddScoped<IValidator<PermissionUpdateRequest>, PermissionUpdateRequestValidator>();
         services.AddScoped<IValidator<SecurityEditRequest>, SecurityEditRequestValidator>();

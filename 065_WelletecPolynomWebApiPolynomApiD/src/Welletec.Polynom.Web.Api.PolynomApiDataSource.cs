@@ -803,7 +803,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
 
             if (_documentRepository == null)
                 _documentRepository =
-                    new DocumentRepository(GetLogger<DocumentRepository>(), _mapper, PolynomSession);
+                    new DocumentRepository(GetLogger<DocumentRepository>(), _mapper, PolynomSession, GetPropertyOwnerDataService());
 
             return _documentRepository;
         }
@@ -888,7 +888,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
 
             if (_viewpointRepository == null)
                 _viewpointRepository =
-                    new ViewpointRepository(GetLogger<ViewpointRepository>(), _mapper, PolynomSession);
+                    new ViewpointRepository(GetLogger<ViewpointRepository>(), _mapper, PolynomSession, GetPropertyOwnerDataService());
 
             return _viewpointRepository;
         }

@@ -12,27 +12,6 @@ namespace Welletec.Polynom.Web.Host.Tests;
 [Collection("WebHost")]
 public class ClassificationApiTests(HostFixture fixture) : IClassFixture<HostFixture>
 {
-    private static async Task<string> Text(HttpClient client, string route, object? body)
-    {
-        var response = body == null
-            ? await client.PostAsync("api/v1/" + route, null)
-            : await client.PostAsJsonAsync("api/v1/" + route, body);
-        var text = await response.Content.ReadAsStringAsync();
-        Assert.True(response.IsSuccessStatusCode, route + ": " + text);
-        return text;
-    }
-
-    private static async Task<JsonElement> Post(HttpClient client, string route, object? body) =>
-        JsonDocument.Parse(await Text(client, route, body)).RootElement;
-
-    private static object Id(JsonElement item) =>
-        new { objectId = item.GetProperty("objectId").GetInt32(), typeId = item.GetProperty("typeId") };
-
-    private static IEnumerable<string?> Names(JsonElement items) =>
-        items.EnumerateArray().Select(i => i.GetProperty("name").GetString());
-
-    private static string NewName(string prefix) => prefix + " " + Guid.NewGuid().ToString("N")[..8];
-
     [Fact]
     public async Task ElementInGroupIsReadByIdAndLocationAndDeleted()
     {

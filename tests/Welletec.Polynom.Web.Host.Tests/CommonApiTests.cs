@@ -1,4 +1,3 @@
-using System.Net.Http.Json;
 using System.Text.Json;
 using Xunit;
 
@@ -11,22 +10,6 @@ namespace Welletec.Polynom.Web.Host.Tests;
 [Collection("WebHost")]
 public class CommonApiTests(HostFixture fixture) : IClassFixture<HostFixture>
 {
-    private static async Task<JsonElement> Post(HttpClient client, string route, object? body = null)
-    {
-        var response = body == null
-            ? await client.PostAsync("api/v1/" + route, null)
-            : await client.PostAsJsonAsync("api/v1/" + route, body);
-        var text = await response.Content.ReadAsStringAsync();
-        Assert.True(response.IsSuccessStatusCode, route + ": " + text);
-        return text.Length == 0 ? default : JsonDocument.Parse(text).RootElement;
-    }
-
-    private static object Id(JsonElement item) =>
-        new { objectId = item.GetProperty("objectId").GetInt32(), typeId = item.GetProperty("typeId") };
-
-    private static IEnumerable<string?> Names(JsonElement items) =>
-        items.EnumerateArray().Select(i => i.GetProperty("name").GetString());
-
     /// <summary>A group of a new reference and catalog, with elements of the given names.</summary>
     private static async Task<(JsonElement Group, JsonElement[] Elements)> GroupWith(HttpClient client, params string[] names)
     {
@@ -75,19 +58,59 @@ public class CommonApiTests(HostFixture fixture) : IClassFixture<HostFixture>
     {
         var client = await UserApi.SignedInAsync(fixture);
         var (group, elements) = await GroupWith(client, "Twin nut", "Twin nut", "Other nut");
+        Assert.Equal(3, (await Post(client, "Element/GetByGroup", Id(group))).GetArrayLength());
         var duplicates = await Post(client, "Search/GetDuplicates", new { ownerScope = Id(group), sourceElement = Id(elements[0]) });
         Assert.Equal(2, duplicates.GetArrayLength());
+        // The items go back as found (all checked): the duplicate that is not the original is deleted.
+        await Post(client, "Search/DeleteDuplicates", new { duplicateItems = duplicates });
+        Assert.Equal(["Twin nut", "Other nut"], Names(await Post(client, "Element/GetByGroup", Id(group))).Order().Reverse());
+        Assert.Equal(2, (await Post(client, "ElementGroup/GetStatistics", Id(group))).GetProperty("objectsCount").GetInt32());
     }
 
     [Fact]
-    public async Task FullTextSearchFindsNothingForUnknownText()
+    public async Task FullTextSearchFindsCreatedElementByName()
     {
         var client = await UserApi.SignedInAsync(fixture);
+        var name = "Washer" + Guid.NewGuid().ToString("N")[..8];
+        var (_, elements) = await GroupWith(client, name);
         // The sign-in starts loading the full-text index: wait until the search reports it ready.
         for (var i = 0; i < 60 && (await Post(client, "Search/GetStatus")).GetProperty("status").ToString() is not ("2" or "Ready"); i++)
             await Task.Delay(500);
-        var found = await Post(client, "Search/ExecuteSearch", new { searchText = "zz" + Guid.NewGuid().ToString("N"), pageNumber = 1, pageSize = 10 });
+        var found = await Post(client, "Search/ExecuteSearch", new { searchText = name, pageNumber = 1, pageSize = 10 });
+        Assert.Equal([elements[0].GetProperty("objectId").GetInt32()], found.GetProperty("items").EnumerateArray().Select(i => i.GetProperty("objectId").GetInt32()));
+        found = await Post(client, "Search/ExecuteSearch", new { searchText = "zz" + Guid.NewGuid().ToString("N"), pageNumber = 1, pageSize = 10 });
         Assert.Equal(0, found.GetProperty("items").GetArrayLength());
+    }
+
+    [Fact]
+    public async Task SearchConditionIsStoredReadAndDeleted()
+    {
+        var client = await UserApi.SignedInAsync(fixture);
+        var (group, _) = await GroupWith(client);
+        var condition = await Post(client, "Search/GetDefaultSearchCondition");
+        var operation = condition.GetProperty("definitionMetaData").GetProperty("compareOperationsMetadata").EnumerateArray()
+            .First(o => !o.GetProperty("isNullValue").GetBoolean()).GetProperty("operation").GetInt32();
+        var value = new { objectId = -1, typeId = 25 };
+        var name = "Nuts " + Guid.NewGuid().ToString("N")[..8];
+        await Post(client, "Search/CreateStoredCondition", new
+        {
+            name, ownerScope = Id(group), pageNumber = 1, pageSize = 10,
+            condition = new
+            {
+                enabled = true, intersectionType = 1,
+                simpleConditions = new[]
+                {
+                    new { enabled = true, searchConditionTargetQualifier = condition.GetProperty("searchConditionTargetQualifier"), operation, options = 0, value }
+                }
+            },
+            values = new { stringProperties = new[] { new { value.objectId, value.typeId, value = "Twin nut" } } }
+        });
+        var stored = (await Post(client, "Search/GetStoredConditions")).EnumerateArray().Single(c => c.GetProperty("name").GetString() == name);
+        var read = await Post(client, "Search/GetStoredCondition", Id(stored));
+        Assert.Equal(group.GetProperty("objectId").GetInt32(), read.GetProperty("ownerScope").GetProperty("objectId").GetInt32());
+        Assert.Equal("Twin nut", read.GetProperty("values").GetProperty("stringProperties")[0].GetProperty("value").GetString());
+        await Post(client, "Search/DeleteStoredCondition", Id(stored));
+        Assert.DoesNotContain(name, Names(await Post(client, "Search/GetStoredConditions")));
     }
 
     [Fact]

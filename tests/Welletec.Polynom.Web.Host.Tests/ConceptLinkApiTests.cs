@@ -1,8 +1,5 @@
-using System.Net.Http.Json;
 using System.Text.Json;
 using Welletec.Polynom.Api;
-using Welletec.Polynom.Tools.Config;
-using Welletec.Polynom.Tools.User;
 using Xunit;
 
 namespace Welletec.Polynom.Web.Host.Tests;
@@ -11,16 +8,6 @@ namespace Welletec.Polynom.Web.Host.Tests;
 [Collection("WebHost")]
 public class ConceptLinkApiTests(HostFixture fixture) : IClassFixture<HostFixture>
 {
-    private static async Task<JsonElement> Post(HttpClient client, string route, object? body = null)
-    {
-        var response = await client.PostAsJsonAsync("api/v1/" + route, body ?? new { });
-        var text = await response.Content.ReadAsStringAsync();
-        Assert.True(response.IsSuccessStatusCode, route + ": " + text);
-        return text.Length == 0 ? default : JsonDocument.Parse(text).RootElement;
-    }
-
-    private static object Id(JsonElement item) => new { objectId = item.GetProperty("objectId").GetInt32(), typeId = item.GetProperty("typeId").GetInt32() };
-
     private static string NewName(string prefix) => prefix + "-" + Guid.NewGuid().ToString("N")[..8];
 
     [Fact]
@@ -76,11 +63,7 @@ public class ConceptLinkApiTests(HostFixture fixture) : IClassFixture<HostFixtur
 
     private void AddScopes(string storageId, JsonElement linkDefinition, JsonElement elementGroup)
     {
-        var connection = Welletec.Polynom.Tools.Config.Factory.ServiceConnectionFactory.Create();
-        connection.Address = "127.0.0.1";
-        connection.Port = fixture.AppServerPort.ToString();
-        var storage = SessionFactory.GetSessionDefinitions(connection).Single(d => d.StorageId == Guid.Parse(storageId));
-        using var session = SessionFactory.Create(UserAccount.Create(UserApi.Login, UserApi.Password), storage, new SessionOptions(), ClientType.Client, false, null);
+        using var session = UserSession(fixture, storageId);
         var definition = session.Objects.Get(Identifier(linkDefinition));
         var group = session.Objects.Get(Identifier(elementGroup));
         var transaction = session.Objects.StartTransaction();

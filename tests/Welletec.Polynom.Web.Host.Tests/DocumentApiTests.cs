@@ -1,9 +1,5 @@
 using System.Net.Http.Json;
-using System.Text.Json;
 using Welletec.Polynom.Api;
-using Welletec.Polynom.Engine.Concurrency.Session;
-using Welletec.Polynom.Tools.Config.Factory;
-using Welletec.Polynom.Tools.User;
 using Xunit;
 
 namespace Welletec.Polynom.Web.Host.Tests;
@@ -14,30 +10,10 @@ namespace Welletec.Polynom.Web.Host.Tests;
 [Collection("WebHost")]
 public class DocumentApiTests(HostFixture fixture) : IClassFixture<HostFixture>
 {
-    private static async Task<string> Text(HttpClient client, string route, object body)
-    {
-        var response = await client.PostAsJsonAsync("api/v1/" + route, body);
-        var text = await response.Content.ReadAsStringAsync();
-        Assert.True(response.IsSuccessStatusCode, route + ": " + text);
-        return text;
-    }
-
-    private static async Task<JsonElement> Post(HttpClient client, string route, object body) =>
-        JsonDocument.Parse(await Text(client, route, body)).RootElement;
-
-    private static object Id(JsonElement item) =>
-        new { objectId = item.GetProperty("objectId").GetInt32(), typeId = item.GetProperty("typeId") };
-
     /// <summary>A new reference (with its document and viewpoint catalogs), made through the client API.</summary>
     private async Task<object> NewReference()
     {
-        var connection = ServiceConnectionFactory.Create();
-        connection.Address = "127.0.0.1";
-        connection.Port = fixture.AppServerPort.ToString();
-        var storageId = Guid.Parse(await UserApi.StorageIdAsync(fixture));
-        using var session = SessionFactory.Create(UserAccount.Create(UserApi.Login, UserApi.Password),
-            SessionFactory.GetSessionDefinitions(connection).Single(d => d.StorageId == storageId), new SessionOptions(),
-            ClientType.Client, false, SessionFactory.GetClientConnectionInfo());
+        using var session = UserSession(fixture, await UserApi.StorageIdAsync(fixture));
         var transaction = session.Objects.StartTransaction();
         var reference = session.Objects.CreateReference("Reference " + Guid.NewGuid().ToString("N")[..8]);
         transaction.Commit();
@@ -51,8 +27,16 @@ public class DocumentApiTests(HostFixture fixture) : IClassFixture<HostFixture>
         var catalog = await Post(client, "DocumentCatalog/GetByReference", await NewReference());
         var group = await Post(client, "DocumentGroup/Create", new { parentGroup = Id(catalog), name = "Drawings" });
         var document = await Post(client, "Document/Create", new { parentGroup = Id(group), name = "Gear drawing" });
-        Assert.Equal(["Gear drawing"], (await Post(client, "Document/GetByDocumentGroup", Id(group)))
-            .EnumerateArray().Select(d => d.GetProperty("name").GetString()));
+        // The name property definition, as the (concept's) viewpoint template lists it first.
+        var nameDefinition = (await Post(client, "Viewpoint/GetTemplate", Id(group))).GetProperty("propertyOwner")
+            .GetProperty("properties")[0].GetProperty("definition");
+        var value = new { objectId = -1, typeId = 25 };
+        await Post(client, "Document/CreateWithValues", new
+        {
+            documentGroup = Id(group), values = new { stringProperties = new[] { new { value.objectId, value.typeId, value = "Shaft drawing" } } },
+            properties = new[] { new { definition = nameDefinition, value } }
+        });
+        Assert.Equal(["Gear drawing", "Shaft drawing"], Names(await Post(client, "Document/GetByDocumentGroup", Id(group))).Order());
 
         var body = "gear: module 2, 40 teeth"u8.ToArray();
         var upload = new MultipartFormDataContent { { new ByteArrayContent(body), "file", "gear.txt" } };
@@ -77,13 +61,40 @@ public class DocumentApiTests(HostFixture fixture) : IClassFixture<HostFixture>
     }
 
     [Fact]
-    public async Task ViewpointCatalogOfReferenceIsFoundById()
+    public async Task ViewpointCatalogGroupsAndViewpointsAreEditedAndLinkedToElement()
     {
         var client = await UserApi.SignedInAsync(fixture);
-        var catalog = await Post(client, "ViewpointCatalog/GetByReference", await NewReference());
+        var reference = await NewReference();
+        var catalog = await Post(client, "ViewpointCatalog/GetByReference", reference);
+        await Post(client, "ViewpointCatalog/Update", new { objectId = catalog.GetProperty("objectId").GetInt32(), typeId = catalog.GetProperty("typeId"), name = "Sketches" });
+        // The new name as the application server stores it.
+        using (var session = UserSession(fixture, await UserApi.StorageIdAsync(fixture)))
+            Assert.Equal("Sketches", session.Objects.Get<IViewpointCatalog>(Guid.Parse(catalog.GetProperty("id").GetString()!)).Name);
+        var group = await Post(client, "ViewpointGroup/Create", new { parentGroup = Id(catalog), name = "Sections" });
+        Assert.Equal(["Sections"], Names(await Post(client, "ViewpointGroup/GetByCatalog", Id(catalog))));
+        await Post(client, "ViewpointGroup/Update", new { objectId = group.GetProperty("objectId").GetInt32(), typeId = group.GetProperty("typeId"), name = "Cuts" });
+        Assert.Equal("Cuts", (await Post(client, "ViewpointGroup/GetById", Id(group))).GetProperty("name").GetString());
 
-        var byId = await Post(client, "ViewpointCatalog/GetById", Id(catalog));
-        Assert.Equal(catalog.GetProperty("objectId").GetInt32(), byId.GetProperty("objectId").GetInt32());
-        Assert.Empty((await Post(client, "ViewpointGroup/GetByCatalog", Id(catalog))).EnumerateArray());
+        var front = await Post(client, "Viewpoint/Create", new { parentGroup = Id(group), name = "Front" });
+        await Post(client, "Viewpoint/Update", new { objectId = front.GetProperty("objectId").GetInt32(), typeId = front.GetProperty("typeId"), name = "Front cut" });
+        // The name property of the template, given by value.
+        var name = (await Post(client, "Viewpoint/GetTemplate", Id(group))).GetProperty("propertyOwner").GetProperty("properties")[0];
+        var value = new { objectId = -1, typeId = 25 };
+        await Post(client, "Viewpoint/CreateWithValues", new
+        {
+            viewpointGroup = Id(group), values = new { stringProperties = new[] { new { value.objectId, value.typeId, value = "Side" } } },
+            properties = new[] { new { definition = name.GetProperty("definition"), contract = name.GetProperty("contract"), value } }
+        });
+        var viewpoints = await Post(client, "Viewpoint/GetByGroup", Id(group));
+        Assert.Equal(["Front cut", "Side"], Names(viewpoints).Order());
+
+        var elementCatalog = await Post(client, "ElementCatalog/Create", new { reference, name = "Parts" });
+        var elementGroup = await Post(client, "ElementGroup/Create", new { parentGroup = Id(elementCatalog), name = "Shafts" });
+        var element = await Post(client, "Element/Create", new { parentGroup = Id(elementGroup), name = "Shaft" });
+        var linked = await Post(client, "Viewpoint/LinkViewpointsToElement",
+            new { element = Id(element), viewpoints = viewpoints.EnumerateArray().Select(Id).ToArray() });
+        Assert.Equal(["Front cut", "Side"], Names(linked).Order());
+        var left = await Post(client, "Viewpoint/UnlinkViewpointsFromElement", new { element = Id(element), viewpoints = new[] { Id(front) } });
+        Assert.Equal(["Side"], Names(left));
     }
 }

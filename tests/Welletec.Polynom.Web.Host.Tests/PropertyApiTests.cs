@@ -11,24 +11,6 @@ public class PropertyApiTests(HostFixture fixture) : IClassFixture<HostFixture>
     // IdentifiableObjectType codes of the definition kinds.
     private const int StringDefinition = 9;
 
-    private static async Task<string> Text(HttpClient client, string route, object? body = null)
-    {
-        var response = await client.PostAsJsonAsync("api/v1/" + route, body ?? new { });
-        var text = await response.Content.ReadAsStringAsync();
-        Assert.True(response.IsSuccessStatusCode, route + ": " + text);
-        return text;
-    }
-
-    private static async Task<JsonElement> Post(HttpClient client, string route, object? body = null)
-    {
-        var text = await Text(client, route, body);
-        return text.Length == 0 ? default : JsonDocument.Parse(text).RootElement;
-    }
-
-    private static object Id(JsonElement item) => new { objectId = item.GetProperty("objectId").GetInt32(), typeId = item.GetProperty("typeId").GetInt32() };
-
-    private static string Suffix() => Guid.NewGuid().ToString("N")[..8];
-
     private static async Task<JsonElement> NewGroupAsync(HttpClient client, string name)
     {
         var catalog = await Post(client, "PropertyDefinitionCatalog/Get");

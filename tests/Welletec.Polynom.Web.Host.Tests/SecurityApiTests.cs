@@ -11,14 +11,6 @@ namespace Welletec.Polynom.Web.Host.Tests;
 [Collection("WebHost")]
 public class SecurityApiTests(HostFixture fixture) : IClassFixture<HostFixture>
 {
-    private static async Task<JsonElement> Post(HttpClient client, string action, object? body = null)
-    {
-        var response = body == null ? await client.PostAsync("api/v1/" + action, null) : await client.PostAsJsonAsync("api/v1/" + action, body);
-        var text = await response.Content.ReadAsStringAsync();
-        Assert.True(response.IsSuccessStatusCode, action + ": " + text);
-        return JsonDocument.Parse(text).RootElement;
-    }
-
     [Fact]
     public async Task UserIsCreatedAndListedBesideTheRoles()
     {
@@ -64,6 +56,23 @@ public class SecurityApiTests(HostFixture fixture) : IClassFixture<HostFixture>
         var broker = JsonDocument.Parse(await (await admin.PostAsync(external + "GetRabbitMq?sessionId=" + sessionId, null)).Content.ReadAsStringAsync()).RootElement;
         Assert.Equal(("127.0.0.1", 5673, "/", true), (broker.GetProperty("host").GetString(), broker.GetProperty("port").GetInt32(),
             broker.GetProperty("virtualHost").GetString(), broker.GetProperty("useSsl").GetBoolean()));
+
+        // The application server's consumer of the storage's queue: switched on, read back, refreshed, switched off.
+        async Task<JsonElement> Consumer(string action, object? body = null)
+        {
+            var response = body == null ? await admin.PostAsync(external + action + "?sessionId=" + sessionId, null) : await admin.PostAsJsonAsync(external + action, body);
+            var content = await response.Content.ReadAsStringAsync();
+            Assert.True(response.IsSuccessStatusCode, action + ": " + content);
+            return content.Length == 0 ? default : JsonDocument.Parse(content).RootElement;
+        }
+        Assert.False((await Consumer("GetConsumer")).GetProperty("useServerForConsume").GetBoolean());
+        await Consumer("UseConsumer", new { sessionId, useServerForConsume = true });
+        var consumer = await Consumer("GetConsumer");
+        Assert.True(consumer.GetProperty("useServerForConsume").GetBoolean());
+        Assert.False(string.IsNullOrEmpty(consumer.GetProperty("serverName").GetString()));
+        Assert.True((await Consumer("RefreshConsumer", new { sessionId })).GetProperty("useServerForConsume").GetBoolean());
+        await Consumer("UseConsumer", new { sessionId, useServerForConsume = false });
+        Assert.False((await Consumer("GetConsumer")).GetProperty("useServerForConsume").GetBoolean());
 
         // A user the storage does not admit (here one without roles) is refused as a bad request carrying the unauthorized code.
         var refused = await admin.PostAsJsonAsync("api/administrator/Storage/SignIn", new { storageId, userName = login, password = "Secret-4" });

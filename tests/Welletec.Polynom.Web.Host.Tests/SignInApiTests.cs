@@ -2,7 +2,6 @@ using System.Net;
 using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Text;
-using System.Text.Json;
 using Welletec.Polynom.Web.Localization.Resources;
 using Xunit;
 
@@ -13,9 +12,6 @@ namespace Welletec.Polynom.Web.Host.Tests;
 public class SignInApiTests(HostFixture fixture) : IClassFixture<HostFixture>
 {
     private const string Login = "api/v1/Login/";
-
-    private static async Task<JsonElement> Json(HttpResponseMessage response) =>
-        JsonDocument.Parse(await response.Content.ReadAsStringAsync()).RootElement;
 
     [Fact]
     public async Task UserSignsInSeesHimselfAndSignsOut()

@@ -1,6 +1,4 @@
-using System.Data.Common;
 using System.Net;
-using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Text.Json;
 using Welletec.Polynom.Api;
@@ -20,12 +18,6 @@ public class StorageTests(HostFixture fixture) : IClassFixture<HostFixture>
 {
     private const string Storage = "api/administrator/Storage/";
 
-    private static readonly DbConnectionStringBuilder Pg = new()
-    {
-        ConnectionString = Environment.GetEnvironmentVariable("WELLETEC_TEST_PG")
-                           ?? throw new InvalidOperationException("WELLETEC_TEST_PG is not set")
-    };
-
     private static readonly string Host = (string)Pg["Host"], User = (string)Pg["Username"], Password = (string)Pg["Password"];
     private static readonly int Port = int.Parse((string)Pg["Port"]);
 
@@ -43,40 +35,9 @@ public class StorageTests(HostFixture fixture) : IClassFixture<HostFixture>
         catch (Exception) { } // never created
     }
 
-    /// <summary>The engine's own view of a database on the test server.</summary>
-    private static DatabaseConfiguration Database(string catalog) => new()
-    {
-        ProviderType = "PostgreSql", DataSource = Host, Port = Port, InitialCatalog = catalog, SchemaName = "POLYNOM",
-        AuthorizationInfo = AuthorizationInfo.Create(User, Password)
-    };
-
     private static string NewCatalog() => "welletec_013_" + Guid.NewGuid().ToString("N");
 
-    private async Task<HttpClient> SignedIn()
-    {
-        var client = fixture.Factory.CreateClient();
-        var registered = JsonDocument.Parse(await client.GetStringAsync("api/administrator/Auth/Registered"));
-        if (!registered.RootElement.GetProperty("registered").GetBoolean())
-        {
-            var path = JsonDocument.Parse(await client.GetStringAsync("api/administrator/Auth/GetRegistrationPasswordPath"))
-                .RootElement.GetProperty("registrationPasswordPath").GetString()!;
-            (await client.PostAsJsonAsync("api/administrator/Auth/SignUp", new
-                { registrationPassword = await File.ReadAllTextAsync(path), password = "Secret-1", confirmPassword = "Secret-1" }))
-                .EnsureSuccessStatusCode();
-        }
-        var signIn = await client.PostAsJsonAsync("api/administrator/Auth/SignIn", new { password = "Secret-1" });
-        var token = JsonDocument.Parse(await signIn.Content.ReadAsStringAsync()).RootElement.GetProperty("token").GetString();
-        client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
-        return client;
-    }
-
-    private static async Task<JsonElement> Post(HttpClient client, string action, object? body = null)
-    {
-        var response = body == null ? await client.PostAsync(Storage + action, null) : await client.PostAsJsonAsync(Storage + action, body);
-        var text = await response.Content.ReadAsStringAsync();
-        Assert.True(response.IsSuccessStatusCode, action + ": " + text);
-        return text.Length == 0 ? default : JsonDocument.Parse(text).RootElement;
-    }
+    private static Task<JsonElement> Post(HttpClient client, string action, object? body = null) => UserApi.Post(client, action, body, Storage);
 
     private static async Task<string> CreateStorage(HttpClient client, string name) =>
         (await Post(client, "Create", Server(name))).GetProperty("id").GetString()!;
@@ -84,7 +45,7 @@ public class StorageTests(HostFixture fixture) : IClassFixture<HostFixture>
     [Fact]
     public async Task StorageIsCreatedListedUpdatedRenamedAndDeleted()
     {
-        var client = await SignedIn();
+        var client = await AdministratorAsync(fixture);
         var name = "s_" + Guid.NewGuid().ToString("N");
         var id = await CreateStorage(client, name);
 
@@ -111,7 +72,7 @@ public class StorageTests(HostFixture fixture) : IClassFixture<HostFixture>
     [Fact]
     public async Task BlankDatabaseIsCreatedCheckedAndRebuilt()
     {
-        var client = await SignedIn();
+        var client = await AdministratorAsync(fixture);
         var catalog = NewCatalog();
         try
         {
@@ -145,7 +106,7 @@ public class StorageTests(HostFixture fixture) : IClassFixture<HostFixture>
     [Fact]
     public async Task StorageIsCreatedFromTemplate()
     {
-        var client = await SignedIn();
+        var client = await AdministratorAsync(fixture);
         string source = NewCatalog(), target = NewCatalog();
         try
         {
@@ -170,19 +131,10 @@ public class StorageTests(HostFixture fixture) : IClassFixture<HostFixture>
         }
     }
 
-    /// <summary>A client of the application server on the host's AppServer port, as 027's SessionFactory connects.</summary>
-    private SessionDefinition Definition(string storageId)
-    {
-        var connection = ServiceConnectionFactory.Create();
-        connection.Address = "127.0.0.1";
-        connection.Port = fixture.AppServerPort.ToString();
-        return SessionFactory.GetSessionDefinitions(connection).Single(d => d.StorageId == Guid.Parse(storageId));
-    }
-
     [Fact]
     public async Task ClientSessionsAreListedAndKilled()
     {
-        var client = await SignedIn();
+        var client = await AdministratorAsync(fixture);
         var catalog = NewCatalog();
         try
         {
@@ -193,8 +145,8 @@ public class StorageTests(HostFixture fixture) : IClassFixture<HostFixture>
                 (await (await client.PostAsync(sessions + "GetAll?storageId=" + id, null)).Content.ReadFromJsonAsync<JsonElement[]>())!;
 
             // Two clients log in through the application server: each client session is listed under its own id.
-            using var session = SessionFactory.CreateAnonymous(Definition(id), new SessionOptions(), ClientType.Client, false);
-            using var other = SessionFactory.CreateAnonymous(Definition(id), new SessionOptions(), ClientType.Client, false);
+            using var session = SessionFactory.CreateAnonymous(Definition(fixture, id), new SessionOptions(), ClientType.Client, false);
+            using var other = SessionFactory.CreateAnonymous(Definition(fixture, id), new SessionOptions(), ClientType.Client, false);
             var ids = (await All()).Select(s => Guid.Parse(s.GetProperty("id").GetString()!)).ToList();
             Assert.Contains(session.Id, ids);
             Assert.Contains(other.Id, ids);
@@ -236,7 +188,7 @@ public class StorageTests(HostFixture fixture) : IClassFixture<HostFixture>
     [Fact]
     public async Task PolynomUserIsCreatedAndLogsIn()
     {
-        var client = await SignedIn();
+        var client = await AdministratorAsync(fixture);
         var catalog = NewCatalog();
         try
         {
@@ -244,7 +196,7 @@ public class StorageTests(HostFixture fixture) : IClassFixture<HostFixture>
             await Post(client, "CreateBlank", new { storageId = id, initialCatalog = catalog });
             await Post(client, "CreatePolynomUser", new { storageId = id, userName = "admin1", password = "Secret-2", confirmPassword = "Secret-2" });
 
-            using var session = SessionFactory.Create(UserAccount.Create("admin1", "Secret-2"), Definition(id), new SessionOptions(),
+            using var session = SessionFactory.Create(UserAccount.Create("admin1", "Secret-2"), Definition(fixture, id), new SessionOptions(),
                 ClientType.Client, false, SessionFactory.GetClientConnectionInfo());
             Assert.True(session.SecurityManager.CurrentUser.IsAdministrator);
         }
@@ -255,12 +207,42 @@ public class StorageTests(HostFixture fixture) : IClassFixture<HostFixture>
     }
 
     [Fact]
-    public async Task PartLibrariesAreListed()
+    public async Task PartLibrariesAreListedCreatedConnectedAndDisconnected()
     {
-        var client = await SignedIn();
-        Directory.CreateDirectory(Path.Combine(fixture.DataPath, "PartLib", "lib1"));
+        var client = await AdministratorAsync(fixture);
+        var root = Path.Combine(fixture.DataPath, "PartLib");
+        Directory.CreateDirectory(Path.Combine(root, "lib1", "DataSets"));
 
         var response = await client.PostAsync("api/administrator/PartLib/GetAll", null);
         Assert.Equal(["lib1"], (await response.Content.ReadFromJsonAsync<string[]>())!);
+
+        // The archive the web server ships beside its program (here a library of two empty folders).
+        var archive = Path.Combine(AppContext.BaseDirectory, "PartLib.zip");
+        if (!File.Exists(archive))
+        {
+            var source = Directory.CreateDirectory(Path.Combine(fixture.DataPath, "archive", "DataSets")).Parent!;
+            source.CreateSubdirectory("userdata");
+            System.IO.Compression.ZipFile.CreateFromDirectory(source.FullName, archive);
+        }
+        var sessionId = (await Post(client, "SignIn", new { storageId = await UserApi.StorageIdAsync(fixture), userName = UserApi.Login, password = UserApi.Password }))
+            .GetProperty("sessionId").GetString();
+        async Task<string?> PartLib(string action, object body)
+        {
+            var answer = await client.PostAsJsonAsync("api/administrator/PartLib/" + action, body);
+            var text = await answer.Content.ReadAsStringAsync();
+            Assert.True(answer.IsSuccessStatusCode, action + ": " + text);
+            return text.Length == 0 ? null : JsonSerializer.Deserialize<string>(text);
+        }
+
+        // A new library is unpacked from the archive and becomes the storage's; another is connected by its folder name; then none.
+        await PartLib("Create", new { sessionId, name = "lib2" });
+        Assert.True(Directory.Exists(Path.Combine(root, "lib2", "DataSets")));
+        Assert.Equal(Path.Combine(root, "lib2"), await PartLib("GetPath", new { sessionId }));
+        await PartLib("ExistsPath", new { sessionId });
+        Assert.Equal(HttpStatusCode.BadRequest, (await client.PostAsJsonAsync("api/administrator/PartLib/Create", new { sessionId, name = "LIB2" })).StatusCode);
+        await PartLib("Connect", new { sessionId, name = "LIB1" });
+        Assert.Equal(Path.Combine(root, "lib1"), await PartLib("GetPath", new { sessionId }));
+        await PartLib("Disconnect", new { sessionId });
+        Assert.Equal("", await PartLib("GetPath", new { sessionId }));
     }
 }

@@ -1,5 +1,3 @@
-using System.Net.Http.Json;
-using System.Text.Json;
 using Xunit;
 
 namespace Welletec.Polynom.Web.Host.Tests;
@@ -11,21 +9,6 @@ namespace Welletec.Polynom.Web.Host.Tests;
 [Collection("WebHost")]
 public class TicketSearchApiTests(HostFixture fixture) : IClassFixture<HostFixture>
 {
-    private static async Task<JsonElement> Post(HttpClient client, string route, object? body)
-    {
-        var response = body == null
-            ? await client.PostAsync("api/v1/" + route, null)
-            : await client.PostAsJsonAsync("api/v1/" + route, body);
-        var text = await response.Content.ReadAsStringAsync();
-        Assert.True(response.IsSuccessStatusCode, route + ": " + text);
-        return JsonDocument.Parse(text).RootElement;
-    }
-
-    private static object Id(JsonElement item) =>
-        new { objectId = item.GetProperty("objectId").GetInt32(), typeId = item.GetProperty("typeId") };
-
-    private static string NewName(string prefix) => prefix + " " + Guid.NewGuid().ToString("N")[..8];
-
     [Fact]
     public async Task TicketIsCreatedCommentedAndRead()
     {

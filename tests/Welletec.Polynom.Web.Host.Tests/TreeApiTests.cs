@@ -1,8 +1,4 @@
-using System.Net.Http.Json;
 using System.Text.Json;
-using Welletec.Polynom.Api;
-using Welletec.Polynom.Tools.Config;
-using Welletec.Polynom.Tools.User;
 using Xunit;
 
 namespace Welletec.Polynom.Web.Host.Tests;
@@ -11,25 +7,10 @@ namespace Welletec.Polynom.Web.Host.Tests;
 [Collection("WebHost")]
 public class TreeApiTests(HostFixture fixture) : IClassFixture<HostFixture>
 {
-    private static async Task<JsonElement> Post(HttpClient client, string route, object? body = null)
-    {
-        var response = await client.PostAsJsonAsync("api/v1/" + route, body ?? new { });
-        var text = await response.Content.ReadAsStringAsync();
-        Assert.True(response.IsSuccessStatusCode, route + ": " + text);
-        return text.Length == 0 ? default : JsonDocument.Parse(text).RootElement;
-    }
-
-    private static object Id(JsonElement item) => new { objectId = item.GetProperty("objectId").GetInt32(), typeId = item.GetProperty("typeId").GetInt32() };
-
     /// <summary>A reference, catalogue, group and element (names "R-", "C-", "G-", "E-" + suffix) made in a session of the user.</summary>
     private async Task<(string Suffix, object Element)> CreateElementAsync()
     {
-        var connection = Welletec.Polynom.Tools.Config.Factory.ServiceConnectionFactory.Create();
-        connection.Address = "127.0.0.1";
-        connection.Port = fixture.AppServerPort.ToString();
-        var storageId = Guid.Parse(await UserApi.StorageIdAsync(fixture));
-        var storage = SessionFactory.GetSessionDefinitions(connection).Single(d => d.StorageId == storageId);
-        using var session = SessionFactory.Create(UserAccount.Create(UserApi.Login, UserApi.Password), storage, new SessionOptions(), ClientType.Client, false, null);
+        using var session = UserSession(fixture, await UserApi.StorageIdAsync(fixture));
         var suffix = Guid.NewGuid().ToString("N")[..8];
         var transaction = session.Objects.StartTransaction();
         var element = session.Objects.CreateReference("R-" + suffix).CreateCatalog("C-" + suffix).CreateGroup("G-" + suffix).CreateElement("E-" + suffix);

@@ -1,3 +1,4 @@
+global using static Welletec.Polynom.Web.Host.Tests.UserApi;
 using System.Collections.Concurrent;
 using System.Data.Common;
 using System.Net.Http.Headers;
@@ -6,9 +7,13 @@ using System.Runtime.CompilerServices;
 using System.Text.Json;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using Welletec.Polynom.Api;
+using Welletec.Polynom.Engine.Concurrency.Session;
 using Welletec.Polynom.StorageService;
 using Welletec.Polynom.Tools;
 using Welletec.Polynom.Tools.Config;
+using Welletec.Polynom.Tools.Config.Factory;
+using Welletec.Polynom.Tools.User;
 using Xunit;
 
 namespace Welletec.Polynom.Web.Host.Tests;
@@ -21,6 +26,7 @@ namespace Welletec.Polynom.Web.Host.Tests;
 public static class UserApi
 {
     public const string Login = "user1", Password = "Secret-3";
+    private const string Storage = "api/administrator/Storage/";
 
     private static readonly ConditionalWeakTable<HostFixture, Task<string>> Storages = new();
     private static readonly ConcurrentDictionary<string, bool> Catalogs = new();
@@ -40,13 +46,14 @@ public static class UserApi
         catch (Exception) { } // never created
     }
 
-    private static readonly DbConnectionStringBuilder Pg = new()
+    public static readonly DbConnectionStringBuilder Pg = new()
     {
         ConnectionString = Environment.GetEnvironmentVariable("WELLETEC_TEST_PG")
                            ?? throw new InvalidOperationException("WELLETEC_TEST_PG is not set")
     };
 
-    private static DatabaseConfiguration Database(string catalog) => new()
+    /// <summary>The engine's own view of a database on the test server.</summary>
+    public static DatabaseConfiguration Database(string catalog) => new()
     {
         ProviderType = "PostgreSql", DataSource = (string)Pg["Host"], Port = int.Parse((string)Pg["Port"]),
         InitialCatalog = catalog, SchemaName = "POLYNOM",
@@ -87,19 +94,52 @@ public static class UserApi
         {
             name = catalog, providerType = 1, dataSource = (string)Pg["Host"], port = int.Parse((string)Pg["Port"]),
             userName = (string)Pg["Username"], password = (string)Pg["Password"]
-        })).GetProperty("id").GetString()!;
-        await Post(admin, "CreateBlank", new { storageId = id, initialCatalog = catalog });
-        await Post(admin, "CreatePolynomUser", new { storageId = id, userName = Login, password = Password, confirmPassword = Password });
+        }, Storage)).GetProperty("id").GetString()!;
+        await Post(admin, "CreateBlank", new { storageId = id, initialCatalog = catalog }, Storage);
+        await Post(admin, "CreatePolynomUser", new { storageId = id, userName = Login, password = Password, confirmPassword = Password }, Storage);
         return id;
     }
 
-    private static async Task<JsonElement> Post(HttpClient client, string action, object body)
+    /// <summary>A POST of the body (an empty object when none) to prefix + route that must succeed: the answer's text.</summary>
+    public static async Task<string> Text(HttpClient client, string route, object? body = null, string prefix = "api/v1/")
     {
-        var response = await client.PostAsJsonAsync("api/administrator/Storage/" + action, body);
+        var response = await client.PostAsJsonAsync(prefix + route, body ?? new { });
         var text = await response.Content.ReadAsStringAsync();
-        Assert.True(response.IsSuccessStatusCode, action + ": " + text);
+        Assert.True(response.IsSuccessStatusCode, route + ": " + text);
+        return text;
+    }
+
+    /// <summary>As <see cref="Text"/>, the answer's JSON (default when empty).</summary>
+    public static async Task<JsonElement> Post(HttpClient client, string route, object? body = null, string prefix = "api/v1/")
+    {
+        var text = await Text(client, route, body, prefix);
         return text.Length == 0 ? default : JsonDocument.Parse(text).RootElement;
     }
+
+    public static async Task<JsonElement> Json(HttpResponseMessage response) =>
+        JsonDocument.Parse(await response.Content.ReadAsStringAsync()).RootElement;
+
+    /// <summary>The identifier (objectId, typeId) of an object of an answer.</summary>
+    public static object Id(JsonElement item) => new { objectId = item.GetProperty("objectId").GetInt32(), typeId = item.GetProperty("typeId").GetInt32() };
+
+    public static IEnumerable<string?> Names(JsonElement items) => items.EnumerateArray().Select(i => i.GetProperty("name").GetString());
+
+    public static string Suffix() => Guid.NewGuid().ToString("N")[..8];
+
+    public static string NewName(string prefix) => prefix + " " + Suffix();
+
+    /// <summary>A storage's session definition as the fixture's application server lists it.</summary>
+    public static SessionDefinition Definition(HostFixture fixture, string storageId)
+    {
+        var connection = ServiceConnectionFactory.Create();
+        connection.Address = "127.0.0.1";
+        connection.Port = fixture.AppServerPort.ToString();
+        return SessionFactory.GetSessionDefinitions(connection).Single(d => d.StorageId == Guid.Parse(storageId));
+    }
+
+    /// <summary>A client session of the fixture's application server, as the storage's Polynom user.</summary>
+    public static ISession UserSession(HostFixture fixture, string storageId) =>
+        SessionFactory.Create(UserAccount.Create(Login, Password), Definition(fixture, storageId), new SessionOptions(), ClientType.Client, false, null);
 
     /// <summary>A client of the host's administrator (signed up on first use).</summary>
     public static async Task<HttpClient> AdministratorAsync(HostFixture fixture)

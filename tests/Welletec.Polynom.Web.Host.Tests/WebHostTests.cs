@@ -3,7 +3,6 @@ using System.Net.Sockets;
 using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Text;
-using System.Text.Json;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Welletec.Polynom.Api.Service.Remote;
@@ -65,9 +64,6 @@ public class WebHostCollection;
 public class WebHostTests(HostFixture fixture) : IClassFixture<HostFixture>
 {
     private const string Admin = "api/administrator/";
-
-    private static async Task<JsonElement> Json(HttpResponseMessage response) =>
-        JsonDocument.Parse(await response.Content.ReadAsStringAsync()).RootElement;
 
     [Fact]
     public async Task UnauthenticatedCallsAreRefusedAndDescriptionAnswers()

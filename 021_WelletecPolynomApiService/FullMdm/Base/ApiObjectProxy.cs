@@ -120,6 +120,9 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Base
                     return ReferenceEquals(this, args[0]) || args[0] is IWrapperHolder holder && Equals(holder.Wrapper, _wrapper);
                 case "GetHashCode" when args == null || args.Length == 0:
                     return _wrapper.GetHashCode();
+                case "Delete" when targetMethod.DeclaringType == typeof(IDeleteableApiObject):
+                    _factory.Registry.LogDeleting(_wrapper, () => WrapperCalls.Invoke(_factory, _wrapper, targetMethod, args, this));
+                    return null;
                 case "Dispose" when targetMethod.DeclaringType == typeof(IDisposable):
                     (_wrapper as IDisposable)?.Dispose();
                     return null;

@@ -1,13 +1,15 @@
 using System;
 using Welletec.Polynom.Common.Helpers;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
+using Wrappers = Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences;
 
 namespace Welletec.Polynom.Api.Service
 {
     /// <summary>
     /// The server's create, copy and move calls in the form the operations send them: each is the
     /// wrapper's call followed by setting the values the wrapper's call does not take. The wrappers
-    /// create objects with their own storage type, so the storage type sent is not used.
+    /// create objects with their own storage type, so the storage type sent is not used. References,
+    /// catalogs, groups, elements and documents are created through the session's event loggers.
     /// </summary>
     public static partial class ApiObjectCreateMembers
     {
@@ -218,7 +220,9 @@ namespace Welletec.Polynom.Api.Service
         {
             public ICatalog CreateCatalog(string name, int? iconCode, bool? isEntry, Guid? id, ObjectStorageType storageType)
             {
-                var catalog = id.HasValue ? apiObject.CallWrapper<ICatalog>("CreateCatalog", id.Value, name) : apiObject.CallWrapper<ICatalog>("CreateCatalog", name);
+                var catalog = apiObject.ToApiObject<ICatalog>(apiObject.GetEventLoggers().CatalogLogger.LogCreating(
+                    () => (id.HasValue ? apiObject.CallWrapper<ICatalog>("CreateCatalog", id.Value, name) : apiObject.CallWrapper<ICatalog>("CreateCatalog", name)).GetWrapper<Wrappers.ICatalog>()!,
+                    apiObject.GetWrapper<Wrappers.IReference>()!));
                 if (iconCode.HasValue)
                     catalog.SetWrapperValue("IconCode", iconCode.Value);
                 if (isEntry.HasValue)
@@ -231,7 +235,9 @@ namespace Welletec.Polynom.Api.Service
         {
             public IGroup CreateGroup(string name, bool? isEntry, int? iconCode, Guid? id, ObjectStorageType storageType)
             {
-                var group = id.HasValue ? apiObject.CallWrapper<IGroup>("CreateGroup", id.Value, name) : apiObject.CallWrapper<IGroup>("CreateGroup", name);
+                var group = apiObject.ToApiObject<IGroup>(apiObject.GetEventLoggers().GroupLogger.LogCreating(
+                    () => (id.HasValue ? apiObject.CallWrapper<IGroup>("CreateGroup", id.Value, name) : apiObject.CallWrapper<IGroup>("CreateGroup", name)).GetWrapper<Wrappers.IGroup>()!,
+                    apiObject.GetStructureItemReference()));
                 if (isEntry.HasValue)
                     group.SetWrapperValue("IsEntry", isEntry.Value);
                 if (iconCode.HasValue)
@@ -247,7 +253,9 @@ namespace Welletec.Polynom.Api.Service
 
             public IGroup CreateGroup(string name, bool? isEntry, int? iconCode, Guid? id, ObjectStorageType storageType)
             {
-                var group = id.HasValue ? apiObject.CreateGroup(id.Value, name) : apiObject.CreateGroup(name);
+                var group = apiObject.ToApiObject<IGroup>(apiObject.GetEventLoggers().GroupLogger.LogCreating(
+                    () => (id.HasValue ? apiObject.CallWrapper<IGroup>("CreateGroup", id.Value, name) : apiObject.CallWrapper<IGroup>("CreateGroup", name)).GetWrapper<Wrappers.IGroup>()!,
+                    apiObject.GetStructureItemReference()));
                 if (isEntry.HasValue)
                     group.SetWrapperValue("IsEntry", isEntry.Value);
                 if (iconCode.HasValue)
@@ -256,7 +264,9 @@ namespace Welletec.Polynom.Api.Service
             }
 
             public IElement CreateElement(string name, Guid? id, ObjectStorageType storageType, Protection protection) =>
-                id.HasValue ? apiObject.CreateElement(id.Value, name, (byte)protection) : apiObject.CreateElement(name, (byte)protection);
+                apiObject.ToApiObject<IElement>(apiObject.GetEventLoggers().ElementLogger.LogCreating(
+                    () => (id.HasValue ? apiObject.CreateElement(id.Value, name, (byte)protection) : apiObject.CreateElement(name, (byte)protection)).GetWrapper<Wrappers.IElement>()!,
+                    apiObject.GetWrapper<Wrappers.IGroup>()!));
         }
 
         extension(ILinkDefGroup apiObject)
@@ -280,7 +290,7 @@ namespace Welletec.Polynom.Api.Service
             public IMeasureUnit CreateMeasureUnit(string name, double fromBasicFactor, double fromBasicOffset,
                 string designation, string code, Guid? id, ObjectStorageType storageType)
             {
-                var unit = id.HasValue ? apiObject.CreateMeasureUnit(id.Value, name) : apiObject.CreateMeasureUnit(name);
+                var unit = id.HasValue ? apiObject.CallWrapper<IMeasureUnit>("CreateMeasureUnit", id.Value, name) : apiObject.CallWrapper<IMeasureUnit>("CreateMeasureUnit", name);
                 unit.SetWrapperValue("FromBasicFactor", fromBasicFactor);
                 unit.SetWrapperValue("FromBasicOffset", fromBasicOffset);
                 unit.SetWrapperValue("Designation", designation);

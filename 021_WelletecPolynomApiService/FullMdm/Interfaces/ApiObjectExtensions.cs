@@ -34,6 +34,24 @@ namespace Welletec.Polynom.Api.Service
             AsProxy(apiObject).Factory.Registry.PropertiesModelRegistry;
 
         /// <summary>
+        /// The event loggers of the session the in-process API object belongs to.
+        /// </summary>
+        internal static Welletec.Polynom.Api.Service.Internal.EventLog.EventLoggersSource GetEventLoggers(this object apiObject) =>
+            AsProxy(apiObject).Factory.Registry.EventLoggersSource;
+
+        /// <summary>
+        /// The server's object manager of the session the in-process API object belongs to.
+        /// </summary>
+        internal static Welletec.Polynom.Api.Service.Internal.ObjectManager GetObjectManager(this object apiObject) =>
+            (Welletec.Polynom.Api.Service.Internal.ObjectManager)AsProxy(apiObject).Factory.Registry.OperationManager;
+
+        /// <summary>
+        /// The reference a catalog or group of the in-process API object belongs to (the event records' reference).
+        /// </summary>
+        internal static Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.IReference GetStructureItemReference(this object apiObject) =>
+            apiObject.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security.IStructureItemWithSecurity>()!.StructureItemReference;
+
+        /// <summary>
         /// The session objects of the session the in-process API object belongs to, over the session's source.
         /// </summary>
         internal static Welletec.Polynom.Wrapper.FullMdm.Registries.SessionObjectsSource GetSessionObjectsSource(this object apiObject) =>
@@ -53,20 +71,6 @@ namespace Welletec.Polynom.Api.Service
 
         private static ApiObjectProxy AsProxy(object apiObject) =>
             apiObject as ApiObjectProxy ?? throw new NotSupportedException($"{apiObject?.GetType().Name ?? "null"} is not an in-process API object.");
-
-        extension(Welletec.Polynom.Api.IFullTextIndex fullTextIndex)
-        {
-            /// <summary>
-            /// True once the storage's full-text index is built and no update is running.
-            /// </summary>
-            public bool CheckIsLoaded() => fullTextIndex.CallWrapper<bool>(nameof(CheckIsLoaded));
-
-            /// <summary>
-            /// The owners of the values the text is found in, as the scope the client reads.
-            /// </summary>
-            public Welletec.Polynom.Api.IPropertyOwnerScope Search(string searchText) =>
-                fullTextIndex.ToApiObject<Welletec.Polynom.Api.IPropertyOwnerScope>(fullTextIndex.GetSessionObjectsSource().Search(searchText));
-        }
 
         /// <summary>
         /// The wrapper's kind of property definition for an API property type: the kind of the same

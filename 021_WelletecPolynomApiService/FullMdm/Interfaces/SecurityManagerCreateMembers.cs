@@ -1,6 +1,8 @@
 using System;
 using Welletec.Polynom.Common.Security;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
+using ReferenceSecurity = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security.IReferenceSecurity;
+using StructureSecurity = Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Security.IStructureSecurity;
 
 namespace Welletec.Polynom.Api.Service
 {
@@ -75,6 +77,7 @@ namespace Welletec.Polynom.Api.Service
             public IPermission CreatePermission(string name, string code, string description, Guid? id)
             {
                 var permission = apiObject.GetRegistry().SecurityModelRegistry.CreatePermission(id ?? Guid.NewGuid(), name, code);
+                permission.Data.MakePersistent(false); // the registry creates permissions permanent (read-only), as the model deploys its own
                 permission.Description = description;
                 return apiObject.ToApiObject<IPermission>(permission);
             }
@@ -109,6 +112,31 @@ namespace Welletec.Polynom.Api.Service
 
             public void SetPassword(string password) =>
                 apiObject.GetWrapper<Welletec.Polynom.Wrapper.Security.Extensions.Model.IUser>().SetPassword(new PasswordHash(password));
+        }
+
+        /// <summary>
+        /// A catalog's or reference's right is given and taken by the server's own operations, which log it; the subject is a role.
+        /// </summary>
+        extension(ICatalogSecurity apiObject)
+        {
+            public IAsyncOperation<IStructureRight> AddRightAsync(ISecurityAccessSubject subject) =>
+                apiObject.ToApiObject<IAsyncOperation<IStructureRight>>(new Implementations.Operations.AddCatalogRightAsyncOperationImpl(apiObject.GetObjectManager(),
+                    apiObject.GetWrapper<StructureSecurity>()!, subject.GetWrapper<Welletec.Polynom.Wrapper.Security.Extensions.Model.IRole>()!));
+
+            public IAsyncOperation RemoveRightAsync(ISecurityAccessSubject subject) =>
+                apiObject.ToApiObject<IAsyncOperation>(new Implementations.Operations.RemoveCatalogRightAsyncOperationImpl(apiObject.GetObjectManager(),
+                    apiObject.GetWrapper<StructureSecurity>()!, subject.GetWrapper<Welletec.Polynom.Wrapper.Security.Extensions.Model.IRole>()!));
+        }
+
+        extension(IReferenceSecurity apiObject)
+        {
+            public IAsyncOperation<IReferenceRight> AddRightAsync(ISecurityAccessSubject subject) =>
+                apiObject.ToApiObject<IAsyncOperation<IReferenceRight>>(new Implementations.Operations.AddReferenceRightAsyncOperationImpl(apiObject.GetObjectManager(),
+                    apiObject.GetWrapper<ReferenceSecurity>()!, subject.GetWrapper<Welletec.Polynom.Wrapper.Security.Extensions.Model.IRole>()!));
+
+            public IAsyncOperation RemoveRightAsync(ISecurityAccessSubject subject) =>
+                apiObject.ToApiObject<IAsyncOperation>(new Implementations.Operations.RemoveReferenceRightAsyncOperationImpl(apiObject.GetObjectManager(),
+                    apiObject.GetWrapper<ReferenceSecurity>()!, subject.GetWrapper<Welletec.Polynom.Wrapper.Security.Extensions.Model.IRole>()!));
         }
 
         /// <summary>The API object of a wrapper object the registry found; null when it found none.</summary>

@@ -24,6 +24,16 @@ namespace Welletec.Polynom.Api.Service
                     : apiObject.CallWrapper<IViewpoint>("CreateViewpoint", name, (byte)protection);
         }
 
+        // The wrappers link an element and a viewpoint from the viewpoint's side.
+        extension(IElement apiObject)
+        {
+            public void LinkViewpoint(IViewpoint viewpoint) =>
+                viewpoint.CallWrapper<object>("LinkViewpointToClassificationItem", apiObject);
+
+            public void UnlinkViewpoint(IViewpoint viewpoint) =>
+                viewpoint.CallWrapper<bool>("UnlinkViewpointFromClassificationItem", apiObject);
+        }
+
         private static IViewpointGroup NewViewpointGroup(object owner, string name, int? iconCode, Guid? id)
         {
             var group = id.HasValue ? owner.CallWrapper<IViewpointGroup>("CreateViewpointCatalogNode", id.Value, name)

@@ -67,6 +67,46 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Registries
         public EventLoggersSource EventLoggersSource =>
             _eventLoggersSource ??= new EventLoggersSource(_eventLogRecordsModelRegistryLogWriter, PropertiesModelRegistry);
 
+        /// <summary>
+        /// Runs the deletion of a wrapper object through the event logger of its kind (references, catalogs,
+        /// groups, elements, document groups, documents, restricted lists and measure entities);
+        /// other objects are deleted without a record.
+        /// </summary>
+        public void LogDeleting(object wrapper, Action delete)
+        {
+            var loggers = EventLoggersSource;
+            switch (wrapper)
+            {
+                case Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.IReference reference:
+                    loggers.ReferenceLogger.LogDeleting(delete, reference);
+                    break;
+                case Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.ICatalog catalog:
+                    loggers.CatalogLogger.LogDeleting(delete, catalog);
+                    break;
+                case Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.IGroup group:
+                    loggers.GroupLogger.LogDeleting(delete, group);
+                    break;
+                case Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReferences.IElement element:
+                    loggers.ElementLogger.LogDeleting(delete, element);
+                    break;
+                case Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents.IDocumentGroup documentGroup:
+                    loggers.DocumentGroupLogger.LogDeleting(delete, documentGroup);
+                    break;
+                case Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents.IDocument document:
+                    loggers.DocumentLogger.LogDeleting(delete, document);
+                    break;
+                case Welletec.Polynom.Wrapper.Properties.Extensions.Model.RestrictedLists.IRestrictedList restrictedList:
+                    loggers.RestrictedListLogger.LogDeleting(delete, restrictedList);
+                    break;
+                case Welletec.Polynom.Wrapper.Measurements.Extensions.Model.IMeasureEntity measureEntity:
+                    loggers.MeasureEntityLogger.LogDeleting(delete, measureEntity);
+                    break;
+                default:
+                    delete();
+                    break;
+            }
+        }
+
         public ISessionObjects SessionObjects { get; private set; } = null!;
 
         public ISecurityManager SecurityManager { get; private set; } = null!;
@@ -91,12 +131,14 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Registries
         }
 
         /// <summary>
-        /// The wrapper object an API identifier was given out for; null when it is unknown or gone.
+        /// The wrapper object an API identifier was given out for (the event log's sessions, groups and
+        /// records from the event log's registry); null when it is unknown or gone.
         /// </summary>
         public IModelObject? GetModelObject(ApiObjectIdentifier identifier)
         {
             var coreIdentifier = ObjectIdMapper.ToCoreIdentifier(identifier);
-            return coreIdentifier.IsEmpty ? null : PropertiesModelRegistry.GetObjects(new[] { coreIdentifier }).FirstOrDefault();
+            return coreIdentifier.IsEmpty ? null : PropertiesModelRegistry.GetObjects(new[] { coreIdentifier }).FirstOrDefault()
+                ?? EventLogRecordsModelRegistry.GetObjects(new[] { coreIdentifier }).FirstOrDefault();
         }
     }
 
@@ -170,7 +212,7 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Registries
         public object CreateReference(string name, int? iconCode, Guid? id, ObjectStorageType storageType, Guid? documentCatalogId, Guid? viewpointCatalogId)
         {
             var references = Registry.StandardReferencesPackageRegistry;
-            var reference = id is { } guid ? references.CreateReference(guid, name) : references.CreateReference(name);
+            var reference = _registry.EventLoggersSource.ReferenceLogger.LogCreating(() => id is { } guid ? references.CreateReference(guid, name) : references.CreateReference(name));
             if (iconCode.HasValue)
                 reference.IconCode = iconCode.Value;
             if (documentCatalogId is { } documentCatalog)
@@ -279,15 +321,9 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Registries
         public bool CheckIsLoaded() => Manager is { Initialized: true, Busy: false };
 
         /// <summary>
-        /// The owners of the property values the search text is found in, each once.
+        /// The owners of the property values the search text is found in, as the scope the client reads.
         /// </summary>
-        public IReadOnlyList<IModelObject> Search(string searchText)
-        {
-            var manager = Manager;
-            if (manager == null)
-                return Array.Empty<IModelObject>();
-            var owners = manager.Search(searchText).Select(pair => pair.Value).Distinct().ToList();
-            return _registry.PropertiesModelRegistry.GetObjects(owners).ToList();
-        }
+        public object Search(string searchText) =>
+            Welletec.Polynom.Api.Service.ApiObjectExtensions.GetWrapper<SessionObjectsSource>(_registry.SessionObjects)!.Search(searchText);
     }
 }

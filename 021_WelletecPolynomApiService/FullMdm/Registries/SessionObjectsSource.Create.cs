@@ -14,18 +14,19 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Registries
 {
     /// <summary>
     /// Restricted lists, measure entities and search conditions of the session's objects API, made by the
-    /// session's wrapper registries.
+    /// session's wrapper registries (restricted lists and measure entities through the session's event loggers).
     /// </summary>
     internal sealed partial class SessionObjectsSource
     {
-        public object CreateRestrictedList(string name, string code) => Registry.RestrictedListPackageRegistry.CreateRestrictedList(name, code);
+        public object CreateRestrictedList(string name, string code) =>
+            _registry.EventLoggersSource.RestrictedListLogger.LogCreating(() => Registry.RestrictedListPackageRegistry.CreateRestrictedList(name, code));
 
         public object AllRestrictedLists => Registry.RestrictedListPackageRegistry.AllRestrictedLists;
 
         public object CreateMeasureEntity(string name, string? code, string? description, Guid? id, Api.ObjectStorageType storageType)
         {
             var measures = Registry.MeasurementsModelRegistry;
-            var entity = id is { } guid ? measures.CreateMeasureEntity(guid, name) : measures.CreateMeasureEntity(name);
+            var entity = _registry.EventLoggersSource.MeasureEntityLogger.LogCreating(() => id is { } guid ? measures.CreateMeasureEntity(guid, name) : measures.CreateMeasureEntity(name));
             if (code != null)
                 entity.Code = code;
             if (description != null)
@@ -35,23 +36,30 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Registries
 
         /// <summary>
         /// The wrapper's intersection is true for And (every condition) and false for Or (any one). A
-        /// search's condition is made outside the caller's transaction too: then in a transaction of its own.
+        /// search's conditions are made outside the caller's transaction too: then in a transaction of their own.
         /// </summary>
-        public object CreateComplexCondition(Api.IntersectionType intersectionType, IEnumerable<ICustomCondition>? conditions, Guid? id, Api.ObjectStorageType storageType)
+        public object CreateComplexCondition(Api.IntersectionType intersectionType, IEnumerable<ICustomCondition>? conditions, Guid? id, Api.ObjectStorageType storageType) => InTransaction(() =>
         {
             var core = Core(storageType);
             var search = Registry.SearchPackageRegistry;
-            var transactions = _registry.ObjectSpace.EnsureWrappersData(Registry).TransactionManager;
-            var own = transactions.GetActiveTransaction() is null;
-            if (own)
-                transactions.StartTransaction();
             var condition = id is { } guid ? search.CreateComplexCondition(guid, core) : search.CreateComplexCondition(core);
             condition.IntersectionType = intersectionType == Api.IntersectionType.And;
             foreach (var item in conditions ?? [])
                 condition.AddCondition(item);
+            return condition;
+        });
+
+        /// <summary>Runs <paramref name="create"/> in the caller's transaction, or else in one of its own.</summary>
+        private T InTransaction<T>(Func<T> create)
+        {
+            var transactions = _registry.ObjectSpace.EnsureWrappersData(Registry).TransactionManager;
+            var own = transactions.GetActiveTransaction() is null;
+            if (own)
+                transactions.StartTransaction();
+            var result = create();
             if (own)
                 transactions.CommitTransaction();
-            return condition;
+            return result;
         }
 
         /// <summary>
@@ -60,11 +68,11 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Registries
         /// </summary>
         public object CreateSimpleCondition(IContract? contract, IPropertyDefinition? definition, int operation, IPropertyValueProxy? data,
             ILinkDefinitionEnd? linkDefinitionEnd, int options, Guid? id, Api.ObjectStorageType storageType) =>
-            Complete(Registry.SearchPackageRegistry.CreateSimpleCondition(id ?? CombGuidHelper.NewGuid(), contract, definition, Core(storageType)), operation, data, options);
+            InTransaction(() => Complete(Registry.SearchPackageRegistry.CreateSimpleCondition(id ?? CombGuidHelper.NewGuid(), contract, definition, Core(storageType)), operation, data, options));
 
         public object CreateSimpleCondition(ISearchConditionTargetQualifier? searchConditionTargetQualifier, int operation, IPropertyValueProxy? data,
             int options, Guid? id, Api.ObjectStorageType storageType) =>
-            Complete(Registry.SearchPackageRegistry.CreateSimpleCondition(id ?? CombGuidHelper.NewGuid(), searchConditionTargetQualifier, Core(storageType)), operation, data, options);
+            InTransaction(() => Complete(Registry.SearchPackageRegistry.CreateSimpleCondition(id ?? CombGuidHelper.NewGuid(), searchConditionTargetQualifier, Core(storageType)), operation, data, options));
 
         /// <summary>
         /// Compatibility conditions are made for the search they take part in, so they are not stored.

@@ -41,6 +41,11 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Registries
         }
 
         /// <summary>
+        /// The domain objects brought up to date: the session's space takes what was committed since.
+        /// </summary>
+        public void Refresh() => _registry.ObjectSpace.Update();
+
+        /// <summary>
         /// The tickets manager's concept appointer: the stored one; a storage's deploy makes none, so the
         /// first read stores one (in a transaction of its own when none is open) and appoints its predefined
         /// concepts (CompleteCreate).

@@ -5,6 +5,7 @@ using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Wrapper.Common;
 using Welletec.Polynom.Wrapper.EventLogRecords;
 using Welletec.Polynom.Wrapper.Measurements;
+using Welletec.Polynom.Wrapper.Notifications;
 using Welletec.Polynom.Wrapper.Properties;
 using Welletec.Polynom.Wrapper.Security;
 using Welletec.Polynom.Wrapper.Storage;
@@ -167,7 +168,7 @@ namespace Welletec.Polynom.Api.Service.Internal
 
                 { ObjectType.HierarchicalTableSettings, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.HierarchicalTableSettings))},
                 { ObjectType.TableColumnDefinition, TableColumnDefinitionData.RunTimeClass().ShortClassId },
-                { ObjectType.TableSettings, UserTableSettingsData.RunTimeClass().ShortClassId },
+                { ObjectType.UserTableSettings, UserTableSettingsData.RunTimeClass().ShortClassId },
 
                 { ObjectType.Permission, PermissionData.RunTimeClass().ShortClassId },
                 { ObjectType.PermissionItem, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.PermissionItem))},

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Api.DataContract.Struct;
+using Welletec.Polynom.Api.Enums;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
 using Welletec.Polynom.Common.Cache;
@@ -264,16 +265,17 @@ internal class SessionObjects : ApiObject, ISessionObjects
         var cachedObject = (T)cacheByType.Get(code);
         // The cached object's current Code is compared with the requested one, so an object whose
         // code was changed after caching is not returned under its old code and falls through to a
-        // fresh server lookup.
-        if (cachedObject != null && cachedObject.Code == code)
+        // fresh server lookup; so is a deleted one.
+        if (cachedObject != null && cachedObject.Code == code && cachedObject.State != ObjectState.Deleted)
         {
             return cachedObject;
         }
 
         var result = ProxyClient.Execute<T, ISessionObjects>(this, Meta.SessionObjects.GetByCodeWithTypesTByCode, code, typeId);
         // A server result whose Code differs from the requested string is discarded and not
-        // cached, so the cache only ever maps a code to an object reporting exactly that code.
-        if (result == null || result.Code != code)
+        // cached, so the cache only ever maps a code to an object reporting exactly that code; a deleted
+        // object (the server's registries still know it by its code) is not given either.
+        if (result == null || result.Code != code || result.State == ObjectState.Deleted)
         {
             return null;
         }

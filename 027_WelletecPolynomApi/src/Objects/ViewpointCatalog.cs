@@ -1,3 +1,4 @@
+using Welletec.Polynom.Api.Collections;
 using Welletec.Polynom.Api.Metadata.Meta;
 using Welletec.Polynom.Api.Metadata.Metas;
 
@@ -17,6 +18,7 @@ internal class ViewpointCatalog(ApiObjectMeta apiObjectMeta, int objectId)
     private IHierarchicalTableSettings _tableSettings;
     private bool _tableSettingsAreOverriddenForCurrentUser;
     private IUserTableSettings _tableSettingsForCurrentUser;
+    private Welletec.Polynom.Api.Collections.ManagedApiCollection _viewpointGroups;
 
     public IReference Reference => RequestData(Meta.ViewpointCatalog.Reference, ref _reference);
 
@@ -46,6 +48,9 @@ internal class ViewpointCatalog(ApiObjectMeta apiObjectMeta, int objectId)
     }
 
     public IUserTableSettings TableSettingsForCurrentUser => RequestData(Meta.ViewpointCatalog, Meta.IntfStructureItemWithTableSettings.TableSettingsForCurrentUser, ref _tableSettingsForCurrentUser);
+
+    public IApiReadOnlyCollection<IViewpointGroup> ViewpointGroups =>
+        EnsureManagedCollection<IViewpointGroup>(Meta.IntfViewpointGroupOwner.ViewpointGroups, ref _viewpointGroups);
 
     public IViewpointGroup CreateViewpointGroup(string name, int? iconCode = null, Guid? id = null,
         ObjectStorageType storageType = ObjectStorageType.Persistent)

@@ -317,7 +317,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Common
                 }
                 else if (apiSearchConditionTargetQualifier is INestedContractPropertySourceWrapper apiSourceWrapper)
                 {
-                    apiPropertyDefinition = apiSourceWrapper.GetMember<IContractPropertySource>("NestedItem").GetPropertyDefinition();
+                    apiPropertyDefinition = apiSourceWrapper.NestedItem.GetPropertyDefinition();
                 }
                 else
                 {

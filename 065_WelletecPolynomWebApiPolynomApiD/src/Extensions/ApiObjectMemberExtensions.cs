@@ -7,7 +7,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions
     /// <summary>
     /// Reads members that the client API's objects carry on their own classes and not on the interfaces
     /// (or only under an interface member that the application server's in-process objects implement),
-    /// the way <see cref="NameObjectExtensions.GetName"/> falls back to the object's type.
+    /// as the profile's name, code and description maps do (<c>AutoMappingProfile.ApiObjectMembers</c>).
     /// </summary>
     public static class ApiObjectMemberExtensions
     {
@@ -36,42 +36,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Extensions
             return value is IRtfString rtf ? rtf.ToPlainText() : value;
         }
 
-        /// <summary>The object's member <paramref name="name"/> as <typeparamref name="T"/> (default where it has none).</summary>
-        public static T? GetMember<T>(this IApiObject? obj, string name) => obj.GetMemberValue(name) is T value ? value : default;
-
-        /// <summary>
-        /// Calls the object's public method <paramref name="name"/> (the first one taking the given arguments,
-        /// its optional parameters left at their defaults).
-        /// </summary>
-        public static T? CallMember<T>(this object obj, string name, params object?[] args)
-        {
-            var method = obj.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-                .FirstOrDefault(m => m.Name == name && m.GetParameters().Length >= args.Length
-                                     && m.GetParameters().Skip(args.Length).All(p => p.HasDefaultValue))
-                ?? throw new MissingMethodException(obj.GetType().Name, name);
-            var values = method.GetParameters().Select((p, i) => i < args.Length ? args[i] : p.DefaultValue).ToArray();
-            try
-            {
-                return (T?)method.Invoke(obj, values);
-            }
-            catch (TargetInvocationException e) when (e.InnerException != null)
-            {
-                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Throw(e.InnerException);
-                throw;
-            }
-        }
-
-        /// <summary>Subscribes <paramref name="handler"/> to the object's collection member <paramref name="collection"/>, where it has one.</summary>
-        public static void OnCollectionChanged(this IApiObject obj, string collection, System.Collections.Specialized.NotifyCollectionChangedEventHandler handler)
-        {
-            if (obj.GetMemberValue(collection) is System.Collections.Specialized.INotifyCollectionChanged items)
-                items.CollectionChanged += handler;
-        }
-
-        /// <summary>Код объекта.</summary>
-        public static string? GetCode(this IApiObject? obj) => obj is ICodeableApiObject codeable ? codeable.Code : obj.GetMember<string>("Code");
-
         /// <summary>Описание объекта (простым текстом).</summary>
-        public static string? GetDescription(this IApiObject? obj) => obj.GetMember<string>("Description");
+        public static string? GetDescription(this IApiObject? obj) => (obj as IAbleToHaveRtfDescription)?.Description?.ToPlainText();
     }
 }

@@ -38,7 +38,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
                     apiClassifiableObject.ClassId = classId;
                     if (changeIdsForExistObjects)
                     {
-                        apiClassifiableObject.CallMember<object>("RecalculateUniqueIdForInheritors");
+                        apiClassifiableObject.RecalculateUniqueIdForInheritors();
                     }
                 });
             }, cancellationToken);

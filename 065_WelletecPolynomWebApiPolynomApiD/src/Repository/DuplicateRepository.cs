@@ -135,7 +135,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
             {
                 IElement child = Session.Objects.Get<IElement>(CreateIdentifier(element.ObjectId, element.TypeId))
                                  ?? throw DataNotFoundException.Element();
-                originalElement?.CreateExtraLocation(child.CallMember<string>("GetDefaultLocation"));
+                originalElement?.CreateExtraLocation(child.GetDefaultLocation());
 
                 // Blank extra location names are skipped, so empty strings never become locations
                 // on the original.
@@ -166,7 +166,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
             {
                 // A duplicate that can no longer be found is skipped rather than reported, so an
                 // item that is already gone does not stop the rest.
-                Session.Objects.Get<IElement>(CreateIdentifier(element.ObjectId, element.TypeId))?.CallMember<object>("Delete");
+                Session.Objects.Get<IElement>(CreateIdentifier(element.ObjectId, element.TypeId))?.Delete();
             }
         }
 

@@ -68,7 +68,7 @@ public abstract class LocateableObjectRepository<TEntity> : BaseRepository<TEnti
                 .Get<ILocateableApiObject>(CreateIdentifier(identifier));
             if (apiObject == null)
                 throw DataNotFoundException.ApiObject();
-            return apiObject.CallMember<string>("GetDefaultLocation");
+            return apiObject.GetDefaultLocation();
         }, cancellationToken);
     }
     

@@ -36,25 +36,6 @@ namespace Welletec.Polynom.Wrapper.Notifications.Extensions.Model
     }
 
     /// <summary>
-    /// Delivers a notification to an owner in each way the owner has enabled.
-    /// </summary>
-    public interface INotificationSystem : IModelObject
-    {
-        INotificationSystemData Data { get; }
-
-        /// <summary> система оповещения электронной почты</summary>
-        IMailNotificationSystem MailNotificationSystem { get; }
-
-        /// <summary> система всплывающих оповещений</summary>
-        IToastNotificationSystem ToastNotificationSystem { get; }
-
-        /// <summary> общие типы оповещения</summary>
-        NotificationTypes NotificationTypes { get; set; }
-
-        void Notify(NotificationMessage message, INotificationOwner owner, IToastMessagesPublisher publisher);
-    }
-
-    /// <summary>
     /// Delivers a notification as a stored pop-up message.
     /// </summary>
     public interface IToastNotificationSystem : IModelObject

@@ -38,6 +38,8 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                     return new GuidPropertyValueProxy((Guid)data.ValueData, registry, hash);
                 case PropertyType.Binary:
                     return new BinaryPropertyValueProxy((IReadOnlyCollection<byte>)data.ValueData, registry, hash);
+                case PropertyType.Enum:
+                    return new EnumPropertyValueProxy(new global::Polynom.Values.EnumItem(((EnumItemData)data.ValueData).Value), registry, hash);
                 case PropertyType.Image:
                     return new ImagePropertyValueProxy((IReadOnlyCollection<byte>)data.ValueData, registry, hash);
                 case PropertyType.Color:

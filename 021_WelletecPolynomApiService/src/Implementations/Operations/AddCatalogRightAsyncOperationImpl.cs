@@ -73,7 +73,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Operations
             // Finds the wrapper whose RealRight is the storable just created. First throws if
             // AddRight did not add it to Rights.
             var structureRightImpl = _structureSecurity.Rights.First(right => Equals(right.RealRight, coreStructureRightStorable));
-            Result = ObjectManager.EnsureObjectImpl<StructureRightImpl>(structureRightImpl, structureRightImpl);
+            Result = ObjectManager.EnsureObjectImpl<StructureRightImpl>(structureRightImpl, ObjectManager.FullMdmFactory.Create(structureRightImpl));
         }
 
         /// <summary>

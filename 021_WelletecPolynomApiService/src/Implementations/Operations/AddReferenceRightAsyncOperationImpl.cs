@@ -74,7 +74,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Operations
             // coreReferenceRight is assigned inside the logging callback and stays null until the
             // logger invokes it.
             logger.LogReferenceAdminAdding(() => { coreReferenceRight = _referenceSecurity.AddRight(_role); }, _referenceSecurity.Reference, _role);
-            Result = ObjectManager.EnsureObjectImpl<ReferenceRightImpl>(coreReferenceRight, coreReferenceRight);
+            Result = ObjectManager.EnsureObjectImpl<ReferenceRightImpl>(coreReferenceRight, ObjectManager.FullMdmFactory.Create(coreReferenceRight));
         }
 
         /// <summary>

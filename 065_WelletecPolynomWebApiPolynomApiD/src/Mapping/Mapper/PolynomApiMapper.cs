@@ -146,8 +146,8 @@ public partial class PolynomApiMapper : IPolynomApiMapper
         // An explicit icon comes first, so viewpoints and multi-cataloged items that also carry
         // icons never reach the checks below.
         if (source is IAbleToHaveIcon ableToHaveIcon)
-            return ableToHaveIcon.GetMember<int>("IconCode") != 0
-                ? ableToHaveIcon.GetMember<int>("IconCode")
+            return ableToHaveIcon.IconCode != 0
+                ? ableToHaveIcon.IconCode
                 : IconTools.GetIconCode((int)source.ObjectType);
 
         if (source is IViewpoint viewpoint)
@@ -342,7 +342,7 @@ public partial class PolynomApiMapper : IPolynomApiMapper
 
                 // The "@Own" code marks the owner's own contract; those attach to the owner, and
                 // all others are shared in the container.
-                if (contract.GetCode() == "@Own")
+                if (contract.Code == "@Own")
                 {
                     propertyOwnerRef.SelfContracts.Add(contractRef);
                 }
@@ -393,7 +393,7 @@ public partial class PolynomApiMapper : IPolynomApiMapper
 
         var contract = property.Contract;
         var contractContainer = Map(contract, result.Values, result.Definitions, result.MeasureEntities, result.MeasureUnits, propertyDefinitionIdentifier);
-        if (contract.GetCode() == "@Own")
+        if (contract.Code == "@Own")
         {
             propertyOwnerRef.SelfContracts.Add(contractContainer);
         }
@@ -449,7 +449,7 @@ public partial class PolynomApiMapper : IPolynomApiMapper
         {
             var contractContainer = Map(concept, result.Values, result.Definitions, result.MeasureEntities, result.MeasureUnits);
 
-            if (concept.GetCode() == "@Own")
+            if (concept.Code == "@Own")
             {
                 propertyOwnerRef.SelfContracts.Add(contractContainer);
             }
@@ -488,7 +488,7 @@ public partial class PolynomApiMapper : IPolynomApiMapper
         {
             var contractRef = Map(contract, result.Values, result.Definitions, result.MeasureEntities, result.MeasureUnits);
 
-            if (contract.GetCode() == "@Own")
+            if (contract.Code == "@Own")
             {
                 propertyOwnerRef.SelfContracts.Add(contractRef);
             }

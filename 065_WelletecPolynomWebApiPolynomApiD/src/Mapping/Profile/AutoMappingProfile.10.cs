@@ -168,7 +168,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
             // For a double property only the units of its measure entity are copied; MeasureEntity
             // must be set, and every item collection stays unfilled.
             CreatePropertyDefinitionMap<IDoublePropertyDefinition, PropertyDefinitionWithItems>()
-                .ForMember(dest => dest.MeasureUnits, opt => opt.MapFrom(src => src.MeasureEntity.GetMember<IApiReadOnlyCollection<IMeasureUnit>>("Units")))
+                .ForMember(dest => dest.MeasureUnits, opt => opt.MapFrom(src => src.MeasureEntity.Units))
                 .ForMember(dest => dest.EnumItems, opt => opt.Ignore())
                 .ForMember(dest => dest.EnumStringItems, opt => opt.Ignore())
                 .ForMember(dest => dest.EnumBoolItems, opt => opt.Ignore())

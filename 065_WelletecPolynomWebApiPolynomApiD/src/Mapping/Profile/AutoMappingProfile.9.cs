@@ -49,7 +49,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
             // source link or no definition end cannot be mapped this way. Icon, path,
             // applicability and nested objects are left for the service to fill in later.
             CreateDefaultMap<ILinkInstance, PropertySearchResultObject>()
-                .ForMember(dest => dest.Name, opt => opt.MapFrom(src => src.GetMember<ILink>("SourceLink").GetMember<ILinkDefinitionEnd>("LinkDefinitionEnd").GetMember<string>("FullName")))
+                .ForMember(dest => dest.Name, opt => opt.MapFrom(src => src.SourceLink.LinkDefinitionEnd.FullName))
                 .ForMember(dest => dest.IconColor, opt => opt.Ignore())
                 .ForMember(dest => dest.IconCode, opt => opt.Ignore())
                 .ForMember(dest => dest.Applicability, opt => opt.Ignore())

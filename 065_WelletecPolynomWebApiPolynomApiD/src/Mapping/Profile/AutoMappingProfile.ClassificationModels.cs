@@ -31,6 +31,10 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
             CreateMap<Old.Classification.ClassificationObject, New.Classification.ClassificationObject>(MemberList.None)
                 .ForMember(d => d.Path, o => o.MapFrom(s => ToNamedList(s.Path)))
                 .ForMember(d => d.Entity, o => o.MapFrom(s => ToIdentifier(s.Entity)));
+            // The multi-classification answer: the element itself; its groups are added by the repository.
+            CreateMap<Old.Classification.ClassificationObject, New.Links.LinkedElement>(MemberList.None)
+                .ForMember(d => d.Path, o => o.MapFrom(s => ToNamedList(s.Path)))
+                .ForMember(d => d.MultiCatalogedItems, o => o.Ignore());
             CreateMap<Old.Classification.GroupStatistics, New.Statistics.GroupStatistics>();
             CreateMap<Old.RestrictedLists.RestrictedList, New.RestrictedLists.RestrictedList>(MemberList.None);
             CreateMap<Old.RestrictedLists.RestrictedListRole, New.RestrictedLists.RestrictedListRole>(MemberList.None)
@@ -44,10 +48,10 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
                 .ForMember(d => d.DocumentOwner, o => o.MapFrom(s => ToNamed(s.DocumentOwner)));
             CreateMap<Welletec.Polynom.Api.IReference, Repository.Data.ReferenceModel>(MemberList.None)
                 .ForMember(d => d.TypeId, o => o.MapFrom(s => (NewEnums.IdentifiableObjectType)(int)s.ObjectType))
-                .ForMember(d => d.Description, o => o.MapFrom((s, _) => Repository.Data.ApiObjectMembers.GetDescription(s)))
+                .ForMember(d => d.Description, o => o.MapFrom((s, _) => ((Welletec.Polynom.Api.IAbleToHaveRtfDescription)s).Description.ToPlainText()))
                 .ForMember(d => d.Path, o => o.Ignore())
                 .ForMember(d => d.DocumentCatalog, o => o.MapFrom((s, _) => ToCatalog(s.DocumentCatalog, s.DocumentCatalog?.Name)))
-                .ForMember(d => d.ViewpointCatalog, o => o.MapFrom((s, _) => { try { return ToCatalog(s.ViewpointCatalog, s.ViewpointCatalog?.Name); } catch (Exception e) { throw new InvalidOperationException("DBG " + e); } }));
+                .ForMember(d => d.ViewpointCatalog, o => o.MapFrom((s, _) => ToCatalog(s.ViewpointCatalog, s.ViewpointCatalog?.Name)));
         }
 
         /// <summary>An old identifier as the new models carry it (null stays null).</summary>

@@ -36,10 +36,10 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
             CreateMap<ILinkInstance, New.Links.LinkInstance>().ConvertUsing((s, _) => new New.Links.LinkInstance
             {
                 ObjectId = s.ObjectId, TypeId = TypeOf(s), Id = s.Id.ToString(),
-                SourceLink = ToLink(ApiMembers.Get<ILink>(s, "SourceLink")),
-                DestinationLink = ToLink(ApiMembers.Get<ILink>(s, "DestinationLink")),
-                SourceLinkableItem = Identifier(ApiMembers.Get<ILinkable>(s, "SourceLinkableItem")),
-                DestinationLinkableItem = Identifier(ApiMembers.Get<ILinkable>(s, "DestinationLinkableItem"))
+                SourceLink = ToLink(s.SourceLink),
+                DestinationLink = ToLink(s.DestinationLink),
+                SourceLinkableItem = Identifier(s.SourceLinkableItem),
+                DestinationLinkableItem = Identifier(s.DestinationLinkableItem)
             });
             CreateMap<IElement, New.Links.LinkedElement>().ConvertUsing((s, _) => new New.Links.LinkedElement
             {
@@ -76,8 +76,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
         private static New.Properties.Concept ToConcept(IConcept s) => new()
         {
             ObjectId = s.ObjectId, TypeId = TypeOf(s), Name = NameOf(s), Id = ((IAbleToHaveId)s).Id.ToString(),
-            Code = ApiMembers.Get<string>(s, "Code"), AbsoluteCode = s.AbsoluteCode,
-            Description = ApiMembers.Get<IRtfString?>(s, "Description")?.ToPlainText(),
+            Code = s.Code, AbsoluteCode = s.AbsoluteCode,
+            Description = ((IAbleToHaveRtfDescription)s).Description?.ToPlainText(),
             IsSystemObject = s.StorageType == ObjectStorageType.Permanent,
             SuperConcept = Identifier(s.SuperConcept)
         };
@@ -122,15 +122,15 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
 
         private static New.Links.LinkDefinition ToLinkDefinition(ILinkDefinition s)
         {
-            var source = ApiMembers.Get<ILinkDefinitionEnd>(s, "Source");
-            var destination = ApiMembers.Get<ILinkDefinitionEnd>(s, "Destination");
+            var source = s.Source;
+            var destination = s.Destination;
             return new New.Links.LinkDefinition
             {
                 ObjectId = s.ObjectId, TypeId = TypeOf(s), Name = s.Name, Id = s.Id.ToString(), Code = s.Code, AbsoluteCode = s.AbsoluteCode,
                 Source = ToLinkDefinitionEnd(source), Destination = ToLinkDefinitionEnd(destination),
                 Multiplicity = Multiplicity(source.IsMultiple, destination.IsMultiple),
-                Direction = (NewEnums.LinkDefinitionDirection)(int)ApiMembers.Get<LinkDefinitionDirection>(s, "Direction"),
-                UseForFiltering = ApiMembers.Get<bool>(s, "UseForFiltering"),
+                Direction = (NewEnums.LinkDefinitionDirection)(int)s.Direction,
+                UseForFiltering = s.UseForFiltering,
                 OwnerGroup = Identifier(s.OwnerBaseGroup)
             };
         }
@@ -147,13 +147,13 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
 
         private static New.Links.Link ToLink(ILink s)
         {
-            var end = ApiMembers.Get<ILinkDefinitionEnd>(s, "LinkDefinitionEnd");
+            var end = s.LinkDefinitionEnd;
             return new New.Links.Link
             {
                 ObjectId = s.ObjectId, TypeId = TypeOf(s), Name = s.Name,
-                SourceLinkedItem = Identifier(ApiMembers.Get<ILinkable>(s, "SourceLinkedItem")),
+                SourceLinkedItem = Identifier(s.SourceLinkedItem),
                 LinkDefinitionEnd = Identifier(end), LinkDefinitionOtherEnd = Identifier(end.OtherEnd),
-                LinkedItems = ApiMembers.Get<IEnumerable<ILinkable>>(s, "LinkedItems").Select(item => (IModelLinkable)new New.Links.Linkable
+                LinkedItems = s.LinkedItems.AsEnumerable().Select(item => (IModelLinkable)new New.Links.Linkable
                 {
                     ObjectId = item.ObjectId, TypeId = TypeOf(item),
                     LinkedElement = Identifier(item.LinkedElement), OwnerGroup = Identifier(item.LinkedElement?.OwnerGroup)

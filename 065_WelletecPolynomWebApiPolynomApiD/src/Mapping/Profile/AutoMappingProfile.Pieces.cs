@@ -58,6 +58,13 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
             CreateIdentifiableObjectMap<IPropertyValue>();
             CreateDefaultMap<ITableCell, TableCell>();
             CreateDefaultMap<ITableRow, TableRow>();
+            // Settings of a structure item: the repository fills each qualifier's definition or source.
+            CreateDefaultMap<IHierarchicalTableSettings, HierarchicalTableSettings>();
+            CreateDefaultMap<ITableColumnDefinition, TableColumnDefinition>();
+            CreateDefaultMap<IPropertyQualifier, Api.Data.Definition.PropertyQualifier>()
+                .ForMember(dest => dest.PropertyDefinition, opt => opt.Ignore())
+                .ForMember(dest => dest.ConceptPropertySource, opt => opt.Ignore());
+            CreateNamedObjectMap<IStructureItemWithTableSettings>();
             CreateDefaultMap<IPropertyOwner, ClassificationObject>()
                 .ForMember(dest => dest.IconCode, opt => opt.Ignore())
                 .ForMember(dest => dest.Applicability, opt => opt.Ignore())
@@ -116,17 +123,14 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
         /// <summary>A document catalog counts its document groups.</summary>
         private static void GetDocumentsCount(IMemberConfigurationExpression<IDocumentCatalog, DocumentCatalog, int> opt)
         {
-            opt.MapFrom(src => CountOf(src, "DocumentGroups"));
+            opt.MapFrom(src => src.DocumentGroups.Count);
         }
 
         /// <summary>A viewpoint catalog counts its viewpoint groups.</summary>
         private static void CountSettingsOptions(IMemberConfigurationExpression<IViewpointCatalog, ViewpointCatalog, int> opt)
         {
-            opt.MapFrom(src => CountOf(src, "ViewpointGroups"));
+            opt.MapFrom(src => src.ViewpointGroups.Count);
         }
-
-        private static int CountOf(IApiObject source, string collection) =>
-            source.GetMemberValue(collection) is IReadOnlyCollection<IApiObject> items ? items.Count : 0;
     }
 
     /// <summary>

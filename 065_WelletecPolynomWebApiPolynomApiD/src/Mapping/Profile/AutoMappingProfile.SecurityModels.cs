@@ -1,4 +1,3 @@
-using System.Reflection;
 using AutoMapper;
 using Welletec.Polynom.Api;
 using Sec = Welletec.Polynom.Web.Api.Data.Models.Security;
@@ -45,10 +44,10 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
             CreateMap<ILicense, Data.Models.Settings.License>().ConvertUsing((s, _) => new Data.Models.Settings.License
             {
                 ObjectId = s.ObjectId, TypeId = SecurityTypeOf(s),
-                Name = MemberOf<string>(s, "Description") ?? string.Empty,
-                Description = MemberOf<string>(s, "Description") ?? string.Empty,
-                Info = MemberOf<string>(s, "Info") ?? string.Empty,
-                CanReleased = MemberOf<bool>(s, "CanReleased")
+                Name = s.Description ?? string.Empty,
+                Description = s.Description ?? string.Empty,
+                Info = s.Info ?? string.Empty,
+                CanReleased = s.CanReleased
             });
             CreateMap<IExternalAuthorization, Sso.ExternalAuthorization>().ConvertUsing((s, _) => new Sso.ExternalAuthorization
             {
@@ -67,16 +66,6 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
         private static WebEnums.IdentifiableObjectType SecurityTypeOf(IApiEntity source) =>
             (WebEnums.IdentifiableObjectType)(int)source.ObjectType;
 
-        /// <summary>
-        /// A member the client object has though its API interface does not name it (or names it with a
-        /// server-side default); default when the object lacks it.
-        /// </summary>
-        private static T? MemberOf<T>(object source, string name)
-        {
-            var property = source.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
-            return property?.GetValue(source) is T value ? value : default;
-        }
-
         private static Sec.User ToUser(IUser s) => new()
         {
             ObjectId = s.ObjectId, TypeId = SecurityTypeOf(s), Id = s.Id.ToString(), Name = s.FullName,
@@ -90,15 +79,15 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
         private static Sec.Role ToRole(IRole s) => new()
         {
             ObjectId = s.ObjectId, TypeId = SecurityTypeOf(s), Id = s.Id.ToString(),
-            Name = MemberOf<string>(s, "Name") ?? string.Empty, Code = s.Code ?? string.Empty,
-            Description = MemberOf<string>(s, "Description") ?? string.Empty, WriteAccess = s.WriteAccess,
+            Name = s.Name ?? string.Empty, Code = s.Code ?? string.Empty,
+            Description = ((IAbleToHaveRtfDescription)s).Description?.ToPlainText() ?? string.Empty, WriteAccess = s.WriteAccess,
             IsSystemObject = Repository.Data.ApiStorage.IsSystemObject(s)
         };
 
         private static Sec.Position ToPosition(IPosition s) => new()
         {
             ObjectId = s.ObjectId, TypeId = SecurityTypeOf(s), Id = s.Id.ToString(), Name = s.Name,
-            Code = s.Code ?? string.Empty, Description = MemberOf<string>(s, "Description") ?? string.Empty,
+            Code = s.Code ?? string.Empty, Description = ((IAbleToHaveRtfDescription)s).Description?.ToPlainText() ?? string.Empty,
             WriteAccess = s.WriteAccess
         };
 

@@ -103,14 +103,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
     {
         public static NE.IdentifiableObjectType TypeOf(IApiEntity source) => (NE.IdentifiableObjectType)(int)source.ObjectType;
 
-        /// <summary>
-        /// A member the client object holds and 027's interface does not declare (ITicket's rich-text
-        /// Description, a link instance's ends, ...), read by name; null when the object has none.
-        /// </summary>
-        public static T? MemberOf<T>(object? source, string name) where T : class =>
-            source?.GetType().GetProperty(name, typeof(T))?.GetValue(source) as T;
-
-        public static IRtfString? DescriptionOf(ITicket ticket) => MemberOf<IRtfString>(ticket, "Description");
+        public static IRtfString? DescriptionOf(ITicket ticket) => ((IAbleToHaveRtfDescription)ticket).Description;
 
         public static DateTime? DateOrNull(DateTime value) => value == new DateTime() ? null : value;
 

@@ -86,10 +86,10 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.BackgroundTas
                     $"ObjectDeleted [{group.ObjectId}:{(int)group.ObjectType}]");
                 // Changes to Elements and to Groups send the same message text, so a client cannot
                 // tell which collection changed.
-                group.OnCollectionChanged("Elements", (c, i) => PolynomApiEventsHub.BackgroundTaskProgress(
-                    $"CollectionChanged in [{group.ObjectId}:{(int)group.ObjectType}]"));
-                group.OnCollectionChanged("Groups", (c, i) => PolynomApiEventsHub.BackgroundTaskProgress(
-                    $"CollectionChanged in [{group.ObjectId}:{(int)group.ObjectType}]"));
+                group.Elements.CollectionChanged += (c, i) => PolynomApiEventsHub.BackgroundTaskProgress(
+                    $"CollectionChanged in [{group.ObjectId}:{(int)group.ObjectType}]");
+                group.Groups.CollectionChanged += (c, i) => PolynomApiEventsHub.BackgroundTaskProgress(
+                    $"CollectionChanged in [{group.ObjectId}:{(int)group.ObjectType}]");
                 return;
             }
 
@@ -103,8 +103,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.BackgroundTas
                 };
                 catalog.Deleted += (c, i) => PolynomApiEventsHub.BackgroundTaskProgress(
                     $"ObjectDeleted [{catalog.ObjectId}:{(int)catalog.ObjectType}]");
-                catalog.OnCollectionChanged("Groups", (c, i) => PolynomApiEventsHub.BackgroundTaskProgress(
-                    $"CollectionChanged in [{catalog.ObjectId}:{(int)catalog.ObjectType}]"));
+                catalog.Groups.CollectionChanged += (c, i) => PolynomApiEventsHub.BackgroundTaskProgress(
+                    $"CollectionChanged in [{catalog.ObjectId}:{(int)catalog.ObjectType}]");
                 return;
             }
 
@@ -119,10 +119,10 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.BackgroundTas
                 documentGroup.Deleted += (c, i) => PolynomApiEventsHub.BackgroundTaskProgress(
                     $"ObjectDeleted [{documentGroup.ObjectId}:{(int)documentGroup.ObjectType}]");
                 // Changes to Documents and to DocumentGroups send the same message text.
-                documentGroup.OnCollectionChanged("Documents", (c, i) => PolynomApiEventsHub.BackgroundTaskProgress(
-                    $"CollectionChanged in [{documentGroup.ObjectId}:{(int)documentGroup.ObjectType}]"));
-                documentGroup.OnCollectionChanged("DocumentGroups", (c, i) => PolynomApiEventsHub.BackgroundTaskProgress(
-                    $"CollectionChanged in [{documentGroup.ObjectId}:{(int)documentGroup.ObjectType}]"));
+                documentGroup.Documents.CollectionChanged += (c, i) => PolynomApiEventsHub.BackgroundTaskProgress(
+                    $"CollectionChanged in [{documentGroup.ObjectId}:{(int)documentGroup.ObjectType}]");
+                documentGroup.DocumentGroups.CollectionChanged += (c, i) => PolynomApiEventsHub.BackgroundTaskProgress(
+                    $"CollectionChanged in [{documentGroup.ObjectId}:{(int)documentGroup.ObjectType}]");
                 return;
             }
 
@@ -136,8 +136,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.BackgroundTas
                 };
                 documentCatalog.Deleted += (c, i) => PolynomApiEventsHub.BackgroundTaskProgress(
                     $"ObjectDeleted [{documentCatalog.ObjectId}:{(int)documentCatalog.ObjectType}]");
-                documentCatalog.OnCollectionChanged("DocumentGroups", (c, i) => PolynomApiEventsHub.BackgroundTaskProgress(
-                    $"CollectionChanged in [{documentCatalog.ObjectId}:{(int)documentCatalog.ObjectType}]"));
+                documentCatalog.DocumentGroups.CollectionChanged += (c, i) => PolynomApiEventsHub.BackgroundTaskProgress(
+                    $"CollectionChanged in [{documentCatalog.ObjectId}:{(int)documentCatalog.ObjectType}]");
                 return;
             }
 
@@ -153,11 +153,11 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.BackgroundTas
                 };
                 viewpointGroup.Deleted += (c, i) => PolynomApiEventsHub.BackgroundTaskProgress(
                     $"ObjectDeleted [{viewpointGroup.ObjectId}:{(int)viewpointGroup.ObjectType}]");
-                viewpointGroup.OnCollectionChanged("Viewpoints", (c, i) => PolynomApiEventsHub.BackgroundTaskProgress(
-                    $"CollectionChanged in [{viewpointGroup.ObjectId}:{(int)viewpointGroup.ObjectType}]"));
+                viewpointGroup.Viewpoints.CollectionChanged += (c, i) => PolynomApiEventsHub.BackgroundTaskProgress(
+                    $"CollectionChanged in [{viewpointGroup.ObjectId}:{(int)viewpointGroup.ObjectType}]");
                 // Changes to Viewpoints and to ViewpointGroups send the same message text.
-                viewpointGroup.OnCollectionChanged("ViewpointGroups", (c, i) => PolynomApiEventsHub.BackgroundTaskProgress(
-                    $"CollectionChanged in [{viewpointGroup.ObjectId}:{(int)viewpointGroup.ObjectType}]"));
+                viewpointGroup.ViewpointGroups.CollectionChanged += (c, i) => PolynomApiEventsHub.BackgroundTaskProgress(
+                    $"CollectionChanged in [{viewpointGroup.ObjectId}:{(int)viewpointGroup.ObjectType}]");
                 return;
             }
 
@@ -171,8 +171,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.BackgroundTas
                 };
                 viewpointCatalog.Deleted += (c, i) => PolynomApiEventsHub.BackgroundTaskProgress(
                     $"ObjectDeleted [{viewpointCatalog.ObjectId}:{(int)viewpointCatalog.ObjectType}]");
-                viewpointCatalog.OnCollectionChanged("ViewpointGroups", (c, i) => PolynomApiEventsHub.BackgroundTaskProgress(
-                    $"CollectionChanged in [{viewpointCatalog.ObjectId}:{(int)viewpointCatalog.ObjectType}]"));
+                viewpointCatalog.ViewpointGroups.CollectionChanged += (c, i) => PolynomApiEventsHub.BackgroundTaskProgress(
+                    $"CollectionChanged in [{viewpointCatalog.ObjectId}:{(int)viewpointCatalog.ObjectType}]");
             }
         }
 

@@ -223,9 +223,9 @@ public class DocumentCatalogRepository : LocateableObjectRepository<DocumentCata
 
     Task<string> ILocateableDataService<IWebDocumentCatalog>.GetDefaultLocationAsync(IWebIdentifiable identifier,
         CancellationToken cancellationToken)
-        => Run(() => ClientApiMembers.DefaultLocationOf(Session.Objects.Get<Welletec.Polynom.Api.ILocateableApiObject>(
+        => Run(() => (Session.Objects.Get<Welletec.Polynom.Api.ILocateableApiObject>(
                 CreateIdentifier(identifier.ObjectId, (int)identifier.TypeId))
-            ?? throw DataNotFoundException.ApiObject()), cancellationToken);
+            ?? throw DataNotFoundException.ApiObject()).GetDefaultLocation(), cancellationToken);
 
     async Task<IWebDocumentCatalog> IBaseDataService<IWebDocumentCatalog>.GetByIdAsync(IGetByIdRequest request,
         CancellationToken cancellationToken)

@@ -205,7 +205,7 @@ public class DocumentGroupRepository : LocateableObjectRepository<DocumentGroup>
                 return new List<DocumentGroup>();
             }
 
-            return documentCatalog.GetMember<IApiReadOnlyCollection<APIDocumentGroup>>("DocumentGroups").Select(Map).ToList();
+            return documentCatalog.DocumentGroups.Select(Map).ToList();
 
         }, cancellationToken);
     }
@@ -404,9 +404,9 @@ public class DocumentGroupRepository : LocateableObjectRepository<DocumentGroup>
 
     Task<string> ILocateableDataService<IWebDocumentGroup>.GetDefaultLocationAsync(IWebIdentifiable identifier,
         CancellationToken cancellationToken)
-        => Run(() => ClientApiMembers.DefaultLocationOf(Session.Objects.Get<Welletec.Polynom.Api.ILocateableApiObject>(
+        => Run(() => (Session.Objects.Get<Welletec.Polynom.Api.ILocateableApiObject>(
                 CreateIdentifier(identifier.ObjectId, (int)identifier.TypeId))
-            ?? throw DataNotFoundException.ApiObject()), cancellationToken);
+            ?? throw DataNotFoundException.ApiObject()).GetDefaultLocation(), cancellationToken);
 
     async Task<IWebDocumentGroup> IBaseDataService<IWebDocumentGroup>.GetByIdAsync(IGetByIdRequest request,
         CancellationToken cancellationToken)

@@ -57,6 +57,20 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         }
 
         /// <summary>
+        /// With the service that writes the property values of a new document (CreateWithValues).
+        /// </summary>
+        public DocumentRepository(ILogger<DocumentRepository> logger, IPolynomApiMapper mapper, ISession session,
+            IPropertyOwnerDataService propertyOwnerDataService) : this(logger, mapper, session)
+        {
+            PropertyOwnerDataService = propertyOwnerDataService;
+        }
+
+        /// <summary>
+        /// The service that writes the property values of a new document (CreateWithValues).
+        /// </summary>
+        public IPropertyOwnerDataService? PropertyOwnerDataService { get; set; }
+
+        /// <summary>
         /// Path comes from the document's owner group, so a document with a null OwnerGroup fails
         /// here.
         /// </summary>
@@ -221,7 +235,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 }
 
                 var parentGroups = new List<Data.Base.ApplicableObject>();
-                foreach (var item in document.GetMember<IApiReadOnlyCollection<IBaseGroup>>("ParentGroups") ?? Enumerable.Empty<IBaseGroup>())
+                foreach (var item in document.ParentGroups ?? Enumerable.Empty<IBaseGroup>())
                 {
                     // The document's own base group is left out, so it is not reported as a usage.
                     if (item == document.OwnerBaseGroup) continue;
@@ -305,9 +319,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 
         Task<string> ILocateableDataService<IWebDocument>.GetDefaultLocationAsync(IWebIdentifiable identifier,
             CancellationToken cancellationToken)
-            => Run(() => ClientApiMembers.DefaultLocationOf(Session.Objects.Get<Welletec.Polynom.Api.ILocateableApiObject>(
+            => Run(() => (Session.Objects.Get<Welletec.Polynom.Api.ILocateableApiObject>(
                 CreateIdentifier(identifier.ObjectId, (int)identifier.TypeId))
-            ?? throw DataNotFoundException.ApiObject()), cancellationToken);
+            ?? throw DataNotFoundException.ApiObject()).GetDefaultLocation(), cancellationToken);
 
         async Task<IWebDocument> IBaseDataService<IWebDocument>.GetByIdAsync(IGetByIdRequest request,
             CancellationToken cancellationToken)
@@ -376,11 +390,30 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             => ToModel(await CreateAsync(request.ParentGroup.ObjectId, request.Name, cancellationToken));
 
         /// <summary>
-        /// Values are set through the property owner data service; this service does not create with them.
+        /// Creates the document in the group, then writes the request's values through the property owner
+        /// data service; when they are refused the new document is deleted again.
         /// </summary>
-        Task<IWebDocument> IDocumentDataService.CreateWithValuesAsync(ICreateDocumentWithValuesRequest request,
+        async Task<IWebDocument> IDocumentDataService.CreateWithValuesAsync(ICreateDocumentWithValuesRequest request,
             CancellationToken cancellationToken)
-            => throw new NotImplementedException();
+        {
+            var propertyOwnerDataService = PropertyOwnerDataService
+                ?? throw new InvalidOperationException("No property owner data service");
+            var created = await CreateAsync(request.DocumentGroup.ObjectId,
+                CreateWithValues.NameValue(Session, request.Properties, request.Values), cancellationToken);
+            try
+            {
+                await propertyOwnerDataService.SetPropertyValuesAsync(CreateWithValues.Request(created.ObjectId,
+                    Data.Interfaces.Enums.IdentifiableObjectType.Document, request.Properties, request.AddedOwnConcepts,
+                    request.Values), cancellationToken);
+            }
+            catch
+            {
+                await DeleteAsync(created.ObjectId, CancellationToken.None);
+                throw;
+            }
+
+            return ToModel(await GetByIdAsync(created, cancellationToken));
+        }
 
         Task<IWebDocument> IDocumentDataService.UpdateAsync(IUpdateDocumentRequest request,
             CancellationToken cancellationToken)

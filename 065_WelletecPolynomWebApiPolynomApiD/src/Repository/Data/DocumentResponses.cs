@@ -43,11 +43,38 @@ public class ViewpointGroupModel : ClassifiableGroup, IViewpointGroup
 }
 
 /// <summary>
-/// Members the client API's objects carry on their own classes and not on the interfaces.
+/// The pieces of a create-with-values request that documents and viewpoints share with elements: the new
+/// object's name among the values, and the values written to it through the property owner data service.
 /// </summary>
-internal static class ClientApiMembers
+internal static class CreateWithValues
 {
-    /// <summary>The object's default location (GetDefaultLocation of its class).</summary>
-    public static string DefaultLocationOf(Welletec.Polynom.Api.IApiObject apiObject)
-        => (string)apiObject.GetType().GetMethod("GetDefaultLocation", Type.EmptyTypes)!.Invoke(apiObject, null)!;
+    /// <summary>The string value the request gives to the Name property definition (empty when none).</summary>
+    public static string NameValue(Welletec.Polynom.Api.ISession session,
+        List<Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties.Values.IPropertyValueItem>? properties,
+        Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base.IAblePropertyValuesRequest? values)
+    {
+        var nameDefinition = session.Objects.GetKnownPropertyDefinition(Welletec.Polynom.Api.KnownPropertyDefinitionKind.Name);
+        var item = properties?.FirstOrDefault(p => p.Definition != null && p.Value != null
+            && p.Definition.ObjectId == nameDefinition.ObjectId
+            && (int)p.Definition.TypeId == (int)nameDefinition.ObjectType);
+        var strings = values?.StringProperties.GetValueOrDefault();
+        return strings?.FirstOrDefault(v => v.ObjectId == item?.Value!.ObjectId && v.TypeId == item.Value.TypeId)?.Value
+               ?? string.Empty;
+    }
+
+    /// <summary>The request that writes the values to the new object.</summary>
+    public static Welletec.Polynom.Web.Api.Data.Requests.PropertyOwner.SetPropertyValuesRequest Request(int objectId,
+        Welletec.Polynom.Web.Api.Data.Interfaces.Enums.IdentifiableObjectType typeId,
+        List<Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties.Values.IPropertyValueItem>? properties,
+        List<Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base.IIdentifiableObject>? addedOwnConcepts,
+        Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base.IAblePropertyValuesRequest values) => new()
+    {
+        Owner = Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base.IdentifiableObject.Create(objectId, typeId),
+        Values = values,
+        Properties = properties ?? new(),
+        AddedOwnConcepts = addedOwnConcepts ?? new(),
+        DeletedOwnConcepts = new(),
+        DeletedOwnProperties = new(),
+        DeletedDynamicProperties = new()
+    };
 }

@@ -135,7 +135,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     // An empty Description string is not null, so it is written through and clears
                     // the value.
                     if (elementCatalog.Description != null)
-                        ApiObjectMembers.SetDescription(apiElementCatalog, elementCatalog.Description);
+                        ((IAbleToHaveRtfDescription)apiElementCatalog).Description.Value = elementCatalog.Description;
                     if (elementCatalog.IconCode != 0)
                         apiElementCatalog.IconCode = elementCatalog.IconCode;
                     if (elementCatalog.IsEntry.HasValue)

@@ -280,7 +280,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     // An empty description string is applied, unlike an empty name.
                     if (elementGroup.Description != null)
                     {
-                        ApiObjectMembers.SetDescription(apiElementGroup, elementGroup.Description);
+                        apiElementGroup.Description.Value = elementGroup.Description;
                     }
                     if (elementGroup.IconCode != 0)
                     {

@@ -5,6 +5,9 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Repository;
 using Welletec.Polynom.Web.Api.Data;
 using Welletec.Polynom.Web.Api.Data.Models.Sso;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Responses.Sso;
+using Welletec.Polynom.Web.Api.Data.Responses.Sso;
+using Welletec.Polynom.Tools.Config.Factory;
+using Welletec.Polynom.Tools.Extensions;
 using IExternalAuthorization = Welletec.Polynom.Api.IExternalAuthorization;
 using IRabbitMqConfiguration = Welletec.Polynom.Api.IRabbitMqConfiguration;
 using ISslConfiguration = Welletec.Polynom.Api.ISslConfiguration;
@@ -256,15 +259,60 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             return await GetRabbitMq(cancellationToken);
         }
 
-        public Task<IGetConsumerResponse> GetConsumer(CancellationToken cancellationToken = default)
-            => throw new NotImplementedException();
+        /// <summary>
+        /// The application server consumes the queues its service configuration (Service.xml of the
+        /// data folder it shares with the web host) lists; this storage's queue is its broker's.
+        /// </summary>
+        public async Task<IGetConsumerResponse> GetConsumer(CancellationToken cancellationToken = default)
+        {
+            return await Run(() =>
+            {
+                var serviceConfiguration = ServiceConfigurationFactory.EnsureGet();
+                return (IGetConsumerResponse)new GetConsumerResponse
+                {
+                    ServerName = serviceConfiguration.DisplayName,
+                    UseServerForConsume = serviceConfiguration.ExternalAuthorizationQueues.Contains(QueueName)
+                };
+            }, cancellationToken);
+        }
 
-        public Task UseConsumer(bool useServerForConsume, CancellationToken cancellationToken = default)
-            => throw new NotImplementedException();
+        /// <summary>
+        /// Adds this storage's queue to the server's queues or removes it, and saves the service
+        /// configuration; the server's consumers take it at their next start.
+        /// </summary>
+        public async Task UseConsumer(bool useServerForConsume, CancellationToken cancellationToken = default)
+        {
+            await Run(() =>
+            {
+                var queueName = QueueName;
+                var serviceConfiguration = ServiceConfigurationFactory.EnsureGet();
+                var queues = serviceConfiguration.ExternalAuthorizationQueues;
+                if (queues.Contains(queueName) == useServerForConsume)
+                    return;
 
-        public Task<IRefreshConsumerResponse> RefreshConsumer(CancellationToken cancellationToken = default)
-            => throw new NotImplementedException();
+                if (useServerForConsume)
+                    queues.Add(queueName);
+                else
+                    queues.Remove(queueName);
+                serviceConfiguration.Write();
+            }, cancellationToken);
+        }
 
+        /// <summary>
+        /// Reads the service configuration again. The consumers themselves run in the application
+        /// server, which starts them from that configuration; no client call restarts them.
+        /// </summary>
+        public async Task<IRefreshConsumerResponse> RefreshConsumer(CancellationToken cancellationToken = default)
+        {
+            var consumer = await GetConsumer(cancellationToken);
+            return new RefreshConsumerResponse { ServerName = consumer.ServerName, UseServerForConsume = consumer.UseServerForConsume };
+        }
+
+        /// <summary>The queue of this storage's message broker.</summary>
+        private string QueueName => Session.SecurityManager.ExternalAuthorization.BrokerConfiguration?.QueueName;
+
+        // Nothing builds the XLSX export of the external authorization's resources: the client API (027)
+        // has no member for it and no part of the application server (021) or the wrappers writes it.
         public Task<string> GetExportFile(string name, string login, string password, bool integratedSecurity,
             CancellationToken cancellationToken = default)
             => throw new NotImplementedException();

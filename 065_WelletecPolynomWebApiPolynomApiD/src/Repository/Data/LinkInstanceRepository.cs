@@ -47,7 +47,7 @@ public class LinkInstanceRepository : Repository, ILinkInstanceDataService
         {
             var sourceEnd = Get<ILinkDefinitionEnd>(request.LinkDefinitionEnd!, DataNotFoundException.LinkDefinitionEnd);
             var destinationEnd = sourceEnd.OtherEnd;
-            var direction = ApiMembers.Get<ApiDirection>(sourceEnd.Definition, "Direction");
+            var direction = sourceEnd.Definition.Direction;
             // The definition's direction reads from its source end; seen from the destination end it is reversed.
             var sourceIsDefinitionSource = sourceEnd.Definition.Source.Equals(sourceEnd);
             if (!sourceIsDefinitionSource && direction is ApiDirection.Forward or ApiDirection.Backward)

@@ -1,4 +1,3 @@
-using System.Reflection;
 using Microsoft.Extensions.Logging;
 using Welletec.Polynom.Api;
 using Welletec.Polynom.Web.Api.Data.Icons;
@@ -90,20 +89,4 @@ public class LinkRepository : Repository, ILinkDataService
 
         return MultiplicityIsOne(oppositEnd) ? IconCodes.IconOneToMany : IconCodes.IconManyToMany;
     }
-}
-
-/// <summary>
-///     Members that 027's client objects carry but its interfaces do not declare (ILinkDefinition.Direction, the rich
-///     text IConcept.Description); read from the client object by name.
-/// </summary>
-internal static class ApiMembers
-{
-    public static T Get<T>(object apiObject, string property)
-        => (T)apiObject.GetType().GetProperty(property, BindingFlags.Public | BindingFlags.Instance)!
-            .GetValue(apiObject, BindingFlags.DoNotWrapExceptions, null, null, null)!;
-
-    public static T Call<T>(object apiObject, string method, params object?[] args)
-        => (T)apiObject.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-            .First(m => m.Name == method && m.GetParameters().Length == args.Length)
-            .Invoke(apiObject, BindingFlags.DoNotWrapExceptions, null, args, null)!;
 }

@@ -51,7 +51,7 @@ public class MeasureUnitRepository(ILogger<MeasureUnitRepository> logger, IPolyn
             // A missing quantity throws the unit not-found error, not a quantity-specific one.
             var entity = Session.Objects.Get<IMeasureEntity>(ApiObjectIdentifier.Create(id, ObjectType.MeasureEntity))
                          ?? throw DataNotFoundException.MeasureUnit();
-            return entity.GetMember<IApiReadOnlyCollection<IMeasureUnit>>("Units")
+            return entity.Units
                 .Select(c => Map<IMeasureUnit, MeasureUnit>(c))
                 .OrderBy(c => c.Name);
         }, cancellationToken);
@@ -71,7 +71,7 @@ public class MeasureUnitRepository(ILogger<MeasureUnitRepository> logger, IPolyn
                 var entity = Session.Objects.Get<IMeasureEntity>(CreateIdentifier(entityId, ObjectType.MeasureEntity))
                              ?? throw DataNotFoundException.MeasureUnit();
 
-                measureUnit = entity.CallMember<IMeasureUnit>("CreateMeasureUnit", string.Empty);
+                measureUnit = entity.CreateMeasureUnit(string.Empty);
             });
             // Unlike the other methods, the cancellation token is not passed to Run here.
             return Map<IMeasureUnit, MeasureUnit>(measureUnit);

@@ -125,12 +125,12 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                             }
                         case INestedContractPropertySourceWrapper nestedPropertySource:
                             {
-                                var propertyDefinition = TicketModels.MemberOf<IContractPropertySource>(nestedPropertySource, "NestedItem")!.GetPropertyDefinition();
+                                var propertyDefinition = nestedPropertySource.NestedItem.GetPropertyDefinition();
                                 var metaData = Session.Metadata.GetPropertyDefinitionMetadata(propertyDefinition.Type);
                                 MapPropertyDefinitionInfo(result, propertyDefinition, metaData);
                                 result.SearchConditionTargetQualifier = Mapper.Map<INestedContractPropertySourceWrapper, IdentifiableObject>(nestedPropertySource);
-                                result.PropertyName = nestedPropertySource.Contract.GetName() + ": " + TicketModels.MemberOf<IContractPropertySource>(nestedPropertySource, "NestedItem")!.DisplayName;
-                                result.ConceptName = TicketModels.MemberOf<IContractPropertySource>(nestedPropertySource, "ContainingItem")!.Contract.GetName();
+                                result.PropertyName = nestedPropertySource.Contract.GetName() + ": " + nestedPropertySource.NestedItem.DisplayName;
+                                result.ConceptName = nestedPropertySource.ContainingItem.Contract.GetName();
                                 result.IsConceptedProperty = true;
                                 break;
                             }
@@ -168,7 +168,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 }
 
                 var result = new List<ComparingCondition>();
-                foreach (var compCondDef in TicketModels.MemberOf<IApiReadOnlyCollection<IComparingConditionDefinition>>(linkDefinitionEnd.Definition, "ComparingConditionDefinitions")!)
+                foreach (var compCondDef in linkDefinitionEnd.Definition.ComparingConditionDefinitions)
                 {
                     // A comparing condition definition joins two ends. The side that matches the
                     // requested end is taken, and every other case falls to Destination.
@@ -388,14 +388,14 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                         // are listed as inner objects, source first and destination second.
                         result.Path = null;
                         result.InnerObjects = new List<ClassifiableObject>();
-                        var innerObject = Mapper.Map<IElement, ClassifiableObject>(TicketModels.MemberOf<ILinkable>(objectInstance, "SourceLinkableItem")!.LinkedElement);
-                        innerObject.Path = ClassificationObjectRepository.GetPath(TicketModels.MemberOf<ILinkable>(objectInstance, "SourceLinkableItem")!.LinkedElement, Mapper);
+                        var innerObject = Mapper.Map<IElement, ClassifiableObject>(objectInstance.SourceLinkableItem.LinkedElement);
+                        innerObject.Path = ClassificationObjectRepository.GetPath(objectInstance.SourceLinkableItem.LinkedElement, Mapper);
                         result.InnerObjects.Add(innerObject);
 
-                        innerObject = Mapper.Map<IElement, ClassifiableObject>(TicketModels.MemberOf<ILinkable>(objectInstance, "DestinationLinkableItem")!.LinkedElement);
-                        innerObject.Path = ClassificationObjectRepository.GetPath(TicketModels.MemberOf<ILinkable>(objectInstance, "DestinationLinkableItem")!.LinkedElement, Mapper);
+                        innerObject = Mapper.Map<IElement, ClassifiableObject>(objectInstance.DestinationLinkableItem.LinkedElement);
+                        innerObject.Path = ClassificationObjectRepository.GetPath(objectInstance.DestinationLinkableItem.LinkedElement, Mapper);
                         result.InnerObjects.Add(innerObject);
-                        result.IconCode = (int)LinkRepository.GetIconForLink(TicketModels.MemberOf<ILinkDefinitionEnd>(TicketModels.MemberOf<ILink>(objectInstance, "SourceLink"), "LinkDefinitionEnd")!);
+                        result.IconCode = (int)LinkRepository.GetIconForLink(objectInstance.SourceLink.LinkDefinitionEnd);
                         result.Applicability = Welletec.Polynom.Web.Api.Data.Interfaces.Base.Applicability.Forbidden;
                     }
                     else

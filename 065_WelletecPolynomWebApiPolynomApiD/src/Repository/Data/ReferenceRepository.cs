@@ -292,7 +292,7 @@ public class ReferenceRepository : Repository, IReferenceDataService
 
                         if (reference.Description.GetValueOrDefault() is not null)
                         {
-                            ApiObjectMembers.SetDescription(apiReference, reference.Description.Value);
+                            ((IAbleToHaveRtfDescription)apiReference).Description.Value = reference.Description.Value;
                         }
 
                         if (reference.IconCode.GetValueOrDefault() != 0)

@@ -288,7 +288,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 
                     if (!string.IsNullOrEmpty(description))
                     {
-                        ApiObjectMembers.SetDescription(list, description);
+                        ((IAbleToHaveRtfDescription)list).Description.Value = description;
                     }
 
                     if (!string.IsNullOrEmpty(code))

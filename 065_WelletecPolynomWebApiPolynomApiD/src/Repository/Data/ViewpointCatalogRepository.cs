@@ -149,9 +149,9 @@ public class ViewpointCatalogRepository : LocateableObjectRepository<ViewpointCa
 
     Task<string> ILocateableDataService<IWebViewpointCatalog>.GetDefaultLocationAsync(IWebIdentifiable identifier,
         CancellationToken cancellationToken)
-        => Run(() => ClientApiMembers.DefaultLocationOf(Session.Objects.Get<ILocateableApiObject>(
+        => Run(() => (Session.Objects.Get<ILocateableApiObject>(
                 CreateIdentifier(identifier.ObjectId, (int)identifier.TypeId))
-            ?? throw DataNotFoundException.ApiObject()), cancellationToken);
+            ?? throw DataNotFoundException.ApiObject()).GetDefaultLocation(), cancellationToken);
 
     async Task<IWebViewpointCatalog> IBaseDataService<IWebViewpointCatalog>.GetByIdAsync(IGetByIdRequest request,
         CancellationToken cancellationToken)
@@ -166,12 +166,14 @@ public class ViewpointCatalogRepository : LocateableObjectRepository<ViewpointCa
         CancellationToken cancellationToken)
         => ToModel(await GetByReferenceAsync(request.ObjectId, cancellationToken));
 
-    /// <summary>
-    /// The update request (030's IUpdateViewpointCatalogRequest) carries no catalog and no values.
-    /// </summary>
-    Task<IWebViewpointCatalog> IViewpointCatalogDataService.UpdateAsync(IUpdateViewpointCatalogRequest request,
+    async Task<IWebViewpointCatalog> IViewpointCatalogDataService.UpdateAsync(IUpdateViewpointCatalogRequest request,
         CancellationToken cancellationToken)
-        => throw new NotImplementedException();
+        => ToModel(await EditAsync(new ViewpointCatalog
+        {
+            ObjectId = request.ObjectId,
+            TypeId = IdentifiableObjectType.ViewpointCatalog,
+            Name = request.Name.GetValueOrDefault(null)!
+        }, cancellationToken));
 
     #endregion
 }

@@ -116,7 +116,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 
                     // Same rule as for groups: a catalog with no groups returns an empty list,
                     // while an unknown catalog id throws.
-                    var viewpointGroups = catalog.GetMember<IApiReadOnlyCollection<IViewpointGroup>>("ViewpointGroups");
+                    var viewpointGroups = catalog.ViewpointGroups;
                     if (viewpointGroups == null || viewpointGroups?.Count == 0)
                         return new List<ViewpointGroup>();
 
@@ -253,9 +253,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 
         Task<string> ILocateableDataService<IWebViewpointGroup>.GetDefaultLocationAsync(IWebIdentifiable identifier,
             CancellationToken cancellationToken)
-            => Run(() => ClientApiMembers.DefaultLocationOf(Session.Objects.Get<ILocateableApiObject>(
+            => Run(() => (Session.Objects.Get<ILocateableApiObject>(
                     CreateIdentifier(identifier.ObjectId, (int)identifier.TypeId))
-                ?? throw DataNotFoundException.ApiObject()), cancellationToken);
+                ?? throw DataNotFoundException.ApiObject()).GetDefaultLocation(), cancellationToken);
 
         async Task<IWebViewpointGroup> IBaseDataService<IWebViewpointGroup>.GetByIdAsync(IGetByIdRequest request,
             CancellationToken cancellationToken)
@@ -279,19 +279,30 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             => Map<GroupStatistics, Web.Api.Data.Models.Statistics.GroupStatistics>(
                 await GetStatisticsAsync(request.ObjectId, cancellationToken));
 
-        /// <summary>
-        /// The create request (030's ICreateViewpointGroupRequest) carries no parent and no name.
-        /// </summary>
-        Task<IWebViewpointGroup> IViewpointGroupDataService.CreateAsync(ICreateViewpointGroupRequest request,
+        private static IdentifiableObject ToIdentifier(IWebIdentifiable identifier)
+            => IdentifiableObject.Create(identifier.ObjectId, (IdentifiableObjectType)identifier.TypeId);
+
+        async Task<IWebViewpointGroup> IViewpointGroupDataService.CreateAsync(ICreateViewpointGroupRequest request,
             CancellationToken cancellationToken)
-            => throw new NotImplementedException();
+            => ToModel((await CreateAsync(ToIdentifier(request.ParentGroup), request.Name, cancellationToken))!);
 
         /// <summary>
-        /// The update request (030's IUpdateViewpointGroupRequest) carries no group and no values.
+        /// Name and description not sent stay as they are; EditAsync always writes the icon, so the group's
+        /// own icon is sent when the request gives none.
         /// </summary>
-        Task<IWebViewpointGroup> IViewpointGroupDataService.UpdateAsync(IUpdateViewpointGroupRequest request,
+        async Task<IWebViewpointGroup> IViewpointGroupDataService.UpdateAsync(IUpdateViewpointGroupRequest request,
             CancellationToken cancellationToken)
-            => throw new NotImplementedException();
+            => ToModel((await EditAsync(new ViewpointGroup
+            {
+                ObjectId = request.ObjectId,
+                TypeId = IdentifiableObjectType.ViewpointGroup,
+                Name = request.Name.GetValueOrDefault(null)!,
+                Description = request.Description.GetValueOrDefault(null)!,
+                IconCode = request.IconCode.HasValue
+                    ? request.IconCode.Value
+                    : await Run(() => Session.Objects.Get<IViewpointGroup>(CreateIdentifier(request.ObjectId,
+                        IdentifiableObjectType.ViewpointGroup))?.IconCode ?? 0, cancellationToken)
+            }, cancellationToken))!);
 
         Task IViewpointGroupDataService.DeleteAsync(IDeleteRequest request, CancellationToken cancellationToken)
             => DeleteAsync(request.ObjectId, cancellationToken);

@@ -50,6 +50,20 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
         }
 
         /// <summary>
+        /// With the service that writes the property values of a new viewpoint (CreateWithValues).
+        /// </summary>
+        public ViewpointRepository(ILogger<ViewpointRepository> logger, IPolynomApiMapper mapper, ISession session,
+            IPropertyOwnerDataService propertyOwnerDataService) : this(logger, mapper, session)
+        {
+            PropertyOwnerDataService = propertyOwnerDataService;
+        }
+
+        /// <summary>
+        /// The service that writes the property values of a new viewpoint (CreateWithValues).
+        /// </summary>
+        public IPropertyOwnerDataService? PropertyOwnerDataService { get; set; }
+
+        /// <summary>
         /// Path is taken from the owner group's chain, so a viewpoint's path lists its groups.
         /// Static so it can be called with any mapper without a repository instance.
         /// </summary>
@@ -360,9 +374,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 
         Task<string> ILocateableDataService<IWebViewpoint>.GetDefaultLocationAsync(IWebIdentifiable identifier,
             CancellationToken cancellationToken)
-            => Run(() => ClientApiMembers.DefaultLocationOf(Session.Objects.Get<ILocateableApiObject>(
+            => Run(() => (Session.Objects.Get<ILocateableApiObject>(
                     CreateIdentifier(identifier.ObjectId, (int)identifier.TypeId))
-                ?? throw DataNotFoundException.ApiObject()), cancellationToken);
+                ?? throw DataNotFoundException.ApiObject()).GetDefaultLocation(), cancellationToken);
 
         async Task<IWebViewpoint> IBaseDataService<IWebViewpoint>.GetByIdAsync(IGetByIdRequest request,
             CancellationToken cancellationToken)
@@ -425,40 +439,71 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     global::Welletec.Polynom.Web.Api.Data.Models.Classification.ClassificationObject>(usage))
                 .ToList();
 
-        /// <summary>
-        /// The link request (030's ILinkViewpointsToElementRequest) names no viewpoints and no element.
-        /// </summary>
-        Task<List<IWebViewpoint>> IViewpointDataService.LinkViewpointsToElementAsync(
+        private static IdentifiableObject ToIdentifier(IWebIdentifiable identifier)
+            => IdentifiableObject.Create(identifier.ObjectId, (IdentifiableObjectType)identifier.TypeId);
+
+        async Task<List<IWebViewpoint>> IViewpointDataService.LinkViewpointsToElementAsync(
             ILinkViewpointsToElementRequest request, CancellationToken cancellationToken)
-            => throw new NotImplementedException();
+            => (await LinkViewpointsToElementAsync(request.Viewpoints.Select(ToIdentifier).ToList(),
+                ToIdentifier(request.Element!), cancellationToken)).Select(ToModel).ToList();
 
         /// <summary>
-        /// The unlink request (030's IUnlinkViewpointsFromElementRequest) names no viewpoints and no element.
+        /// Unlinks each viewpoint in turn and gives back the element's viewpoints as they are after it.
         /// </summary>
-        Task<List<IWebViewpoint>> IViewpointDataService.UnlinkViewpointsFromElementAsync(
+        async Task<List<IWebViewpoint>> IViewpointDataService.UnlinkViewpointsFromElementAsync(
             IUnlinkViewpointsFromElementRequest request, CancellationToken cancellationToken)
-            => throw new NotImplementedException();
+        {
+            foreach (var viewpointId in request.Viewpoints)
+                await UnlinkViewpointFromElementAsync(ToIdentifier(viewpointId), ToIdentifier(request.Element!),
+                    cancellationToken);
+            return (await GetByElementAsync(request.Element!.ObjectId, cancellationToken)).Select(ToModel).ToList();
+        }
 
-        /// <summary>
-        /// The create request (030's ICreateViewpointRequest) names no group and no name.
-        /// </summary>
-        Task<IWebViewpoint> IViewpointDataService.CreateAsync(ICreateViewpointRequest request,
+        async Task<IWebViewpoint> IViewpointDataService.CreateAsync(ICreateViewpointRequest request,
             CancellationToken cancellationToken)
-            => throw new NotImplementedException();
+            => ToModel(await CreateAsync(request.ParentGroup.ObjectId, request.Name, cancellationToken));
 
         /// <summary>
-        /// The create request (030's ICreateViewpointWithValuesRequest) names no group and no values.
+        /// Creates the viewpoint in the group, then writes the request's values through the property owner
+        /// data service; when they are refused the new viewpoint is deleted again.
         /// </summary>
-        Task<IWebViewpoint> IViewpointDataService.CreateWithValuesAsync(ICreateViewpointWithValuesRequest request,
+        async Task<IWebViewpoint> IViewpointDataService.CreateWithValuesAsync(ICreateViewpointWithValuesRequest request,
             CancellationToken cancellationToken)
-            => throw new NotImplementedException();
+        {
+            var propertyOwnerDataService = PropertyOwnerDataService
+                ?? throw new InvalidOperationException("No property owner data service");
+            var created = await CreateAsync(request.ViewpointGroup.ObjectId,
+                CreateWithValues.NameValue(Session, request.Properties, request.Values), cancellationToken);
+            try
+            {
+                await propertyOwnerDataService.SetPropertyValuesAsync(CreateWithValues.Request(created.ObjectId,
+                    Web.Api.Data.Interfaces.Enums.IdentifiableObjectType.Viewpoint, request.Properties,
+                    request.AddedOwnConcepts, request.Values), cancellationToken);
+            }
+            catch
+            {
+                await DeleteAsync(created.ObjectId, CancellationToken.None);
+                throw;
+            }
 
-        /// <summary>
-        /// The update request (030's IUpdateViewpointRequest) names no viewpoint and no values.
-        /// </summary>
+            return ToModel(await GetByIdAsync(created, cancellationToken));
+        }
+
         Task<IWebViewpoint> IViewpointDataService.UpdateAsync(IUpdateViewpointRequest request,
             CancellationToken cancellationToken)
-            => throw new NotImplementedException();
+            => Run(() =>
+            {
+                var viewpoint = GetViewpoint(request);
+                Repository.Transaction(Session, () =>
+                {
+                    if (request.Name.HasValue && !string.IsNullOrEmpty(request.Name.Value))
+                        viewpoint.Name = request.Name.Value;
+                });
+
+                var result = Map<IViewpoint, Viewpoint>(viewpoint);
+                Map(viewpoint, result);
+                return ToModel(result);
+            }, cancellationToken);
 
         Task IViewpointDataService.DeleteAsync(IDeleteRequest request, CancellationToken cancellationToken)
             => DeleteAsync(request.ObjectId, cancellationToken);

@@ -34,7 +34,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Search
         {
             // An index that is already loaded is reported as done at once, so the caller's
             // progress handling still sees completion.
-            if (_session.FullTextIndex.CallMember<bool>("CheckIsLoaded"))
+            if (_session.FullTextIndex.CheckIsLoaded())
             {
                 OnReportInProcess(100);
                 return;

@@ -78,7 +78,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Search
         /// <returns>Статус конкурентной задачи.</returns>
         public SearchStatusEnum GetStatus()
         {
-            return Session.FullTextIndex.CallMember<bool>("CheckIsLoaded")
+            return Session.FullTextIndex.CheckIsLoaded()
                 ? SearchStatusEnum.Ready
                 : SearchStatusEnum.None;
         }
@@ -154,12 +154,12 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Search
                         // search and skips ahead.
                         if (pageNumber == 1 || pageNumber != _pageNumberSearch + 1 || !isSameSearchText || !isSameScopes)
                         {
-                            if (!Session.FullTextIndex.CallMember<bool>("CheckIsLoaded"))
+                            if (!Session.FullTextIndex.CheckIsLoaded())
                             {
                                 throw new Exception("Модуль быстрого поиска ещё не загружен");
                             }
 
-                            var searchResult = Session.FullTextIndex.CallMember<IPropertyOwnerScope>("Search", searchText);
+                            var searchResult = Session.FullTextIndex.Search(searchText);
                             if (searchResult is null)
                             {
                                 throw new Exception("Результат поиска null");
@@ -313,12 +313,12 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Search
                         // and is limited to the tickets concept.
                         if (pageNumber == 1 || pageNumber != _pageNumberTicketSearch + 1 || !isSameSearchText)
                         {
-                            if (!Session.FullTextIndex.CallMember<bool>("CheckIsLoaded"))
+                            if (!Session.FullTextIndex.CheckIsLoaded())
                             {
                                 throw new Exception("Модуль быстрого поиска ещё не загружен");
                             }
 
-                            var searchResult = Session.FullTextIndex.CallMember<IPropertyOwnerScope>("Search", ticketSearchText);
+                            var searchResult = Session.FullTextIndex.Search(ticketSearchText);
                             if (searchResult is null)
                             {
                                 throw new Exception("Результат поиска null");

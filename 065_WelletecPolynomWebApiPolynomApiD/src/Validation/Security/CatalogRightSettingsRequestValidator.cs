@@ -1,4 +1,4 @@
-using Welletec.Polynom.Web.Api.Models.Security;
+using Welletec.Polynom.Web.Api.Data.Requests.Security;
 using FluentValidation;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Security;

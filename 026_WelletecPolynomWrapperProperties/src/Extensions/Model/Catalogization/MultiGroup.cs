@@ -67,6 +67,8 @@ public abstract class MultiGroup : BaseGroup, IMultiGroup, ILocateableApiObject
     private WeakReference<ICalculatedCollectionMember<IConceptAppointer>>? _subAppointersMember;
     private WeakReference<ICalculatedCollectionMember<IFormulaAppointer>>? _subFormulaAppointersMember;
     private ICalculatedMember<IHierarchicalTableSettings>? _tableSettingsMember;
+    private ICalculatedMember<bool>? _tableSettingsAreOverriddenForCurrentUserMember;
+    private ICalculatedMember<IUserTableSettings>? _tableSettingsForCurrentUserMember;
     private WeakReference<IStoredCollectionMember<IUser>>? _userMember;
     private WeakReference<IStoredCollectionMember<IUserTableSettings>>? _userTableSettingsDataMember;
     private ICalculatedMember<IStructureItem>? _parentStructureItemMember;
@@ -164,15 +166,21 @@ public abstract class MultiGroup : BaseGroup, IMultiGroup, ILocateableApiObject
 
     IStructureItemWithTableSettingsData IStructureItemWithTableSettings.Data => Data;
 
+    private ICalculatedMember<bool> TableSettingsAreOverriddenForCurrentUserMember =>
+        _tableSettingsAreOverriddenForCurrentUserMember ??= MembersFactory.CreateCalculatedMember(this,
+            _structureItemWithCustomizableTableBehavior.DeriveTableSettingsAreOverriddenForCurrentUser, nameof(TableSettingsAreOverriddenForCurrentUser),
+            _structureItemWithCustomizableTableBehavior.SubscribeTableSettingsAreOverriddenForCurrentUser,
+            value => { _structureItemWithCustomizableTableBehavior.ReverseDeriveTableSettingsAreOverriddenForCurrentUser(value); return true; });
+
     public bool TableSettingsAreOverriddenForCurrentUser
     {
-        get => _structureItemWithCustomizableTableBehavior.CatalogTableSettingsAreOverridedForCurrentUser;
-        set => _structureItemWithCustomizableTableBehavior.CatalogTableSettingsAreOverridedForCurrentUser = value;
+        get => TableSettingsAreOverriddenForCurrentUserMember.Value;
+        set => TableSettingsAreOverriddenForCurrentUserMember.Value = value;
     }
 
     public IUserTableSettings EnsureRoleUser(IUser obj)
     {
-        return _structureItemWithCustomizableTableBehavior.CatalogEnsureRoleUser(obj);
+        return _registry.OwnershipPackageRegistry.ModelObjectsFactory.CreateUserTableSettings(Data.EnsureRoleUser(obj?.Data));
     }
 
     public IUserTableSettings GetRoleUser(IUser obj)
@@ -226,10 +234,11 @@ public abstract class MultiGroup : BaseGroup, IMultiGroup, ILocateableApiObject
     }
 
     /// <summary>
-    /// The group itself returns no per-user settings object. The user entries are kept in
-    /// UserTableSettingsData instead.
+    /// Unlike a catalog, a group has settings of its own per user (as a viewpoint group has).
     /// </summary>
-    public IUserTableSettings? TableSettingsForCurrentUser => null;
+    public IUserTableSettings? TableSettingsForCurrentUser => (_tableSettingsForCurrentUserMember ??= MembersFactory.CreateCalculatedMemberWeakModelObject(this,
+        _structureItemWithCustomizableTableBehavior.DeriveTableSettingsForCurrentUser, _structureItemWithCustomizableTableBehavior.SubscribeTableSettingsForCurrentUser,
+        nameof(TableSettingsForCurrentUser))).Value;
 
 
     public IModelCollection<IUser> UsersWithOwnTableSettings =>

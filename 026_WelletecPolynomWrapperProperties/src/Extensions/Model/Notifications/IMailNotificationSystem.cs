@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 using System.Security.Authentication;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Security.Extensions.Model;
 
-namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Notifications
+namespace Welletec.Polynom.Wrapper.Notifications.Extensions.Model
 {
     /// <summary> Элемент, описывающий параметры системы оповещения по электронной почте</summary>
     public interface IMailNotificationSystem : IModelObject
@@ -48,7 +47,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Notifications
         /// <param name="subject">тема сообщения</param>
         /// <param name="body">текст сообщения</param>
         /// <param name="users">список пользователей</param>
-        void Notify(string subject, string body, IList<IUser> users);
+        void Notify(string subject, string body, IList<INotificationOwner> users);
 
         /// <summary> проверка соединения с SMTP сервером</summary>
         void TestConnection();

@@ -1,8 +1,7 @@
-using System.Collections.Generic;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Security.Extensions.Model;
+using Welletec.Polynom.Wrapper.Common.Extensions.Model.PersistentSubscriptions;
 
-namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Notifications
+namespace Welletec.Polynom.Wrapper.Notifications.Extensions.Model
 {
     /// <summary> Элемент, описывающий общие параметры системы оповещения</summary>
     public interface INotificationSystem : IModelObject
@@ -16,13 +15,16 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Notifications
         /// <summary> система оповещения электронной почты</summary>
         IMailNotificationSystem MailNotificationSystem { get; }
 
+        /// <summary> система всплывающих оповещений</summary>
+        IToastNotificationSystem ToastNotificationSystem { get; }
+
         /// <summary> общие типы оповещения</summary>
         NotificationTypes NotificationTypes { get; set; }
 
         /// <summary> метод вызова оповещения</summary>
-        /// <param name="subject">тема сообщения</param>
-        /// <param name="body">текст сообщения</param>
-        /// <param name="users">список пользователей</param>
-        void Notify(string subject, string body, IList<IUser> users);
+        /// <param name="message">сообщение</param>
+        /// <param name="owner">получатель</param>
+        /// <param name="publisher">источник всплывающего сообщения</param>
+        void Notify(NotificationMessage message, INotificationOwner owner, IToastMessagesPublisher publisher);
     }
 }

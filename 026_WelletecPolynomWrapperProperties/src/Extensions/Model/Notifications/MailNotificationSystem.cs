@@ -9,21 +9,19 @@ using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.RestrictedLists;
-using Welletec.Polynom.Wrapper.Security.Extensions.Model;
 using Welletec.Polynom.Tools;
 using MailKit.Net.Smtp;
 using MailKit.Security;
 using MimeKit;
 
-namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Notifications
+namespace Welletec.Polynom.Wrapper.Notifications.Extensions.Model
 {
     /// <summary> Элемент, описывающий параметры системы оповещения по электронной почте</summary>
     public class MailNotificationSystem : ModelObject, IMailNotificationSystem
     {
         #region Fields
 
-        private readonly IPropertiesModelRegistry _registry;
+        private readonly INotificationsModelRegistry _registry;
 
         #endregion
 
@@ -33,7 +31,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Notifications
         /// <param name="data">Данные об элементе</param>
         /// <param name="subscriptionsManager">Менеджер подписки</param>
         /// <param name="registry"></param>
-        public MailNotificationSystem(IMailNotificationSystemData data, ISubscriptionsManager subscriptionsManager, IPropertiesModelRegistry registry)
+        public MailNotificationSystem(IMailNotificationSystemData data, ISubscriptionsManager subscriptionsManager, INotificationsModelRegistry registry)
             : base(data, subscriptionsManager, registry)
         {
             _registry = registry;
@@ -94,7 +92,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Notifications
         /// Async void: the caller cannot await or observe failures, so every exception must be
         /// caught and logged here.
         /// </summary>
-        private async void NotifyAsync(string subject, string body, IList<IUser> users, MailNotificationSettings settings)
+        private async void NotifyAsync(string subject, string body, IList<INotificationOwner> users, MailNotificationSettings settings)
         {
             try
             {
@@ -110,18 +108,18 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Notifications
                 var emailAddress = MailboxAddress.Parse(settings.From);
 
                 var emailToList = new List<MailboxAddress>();
-                var badUserList = new List<Welletec.Polynom.Wrapper.Security.Extensions.Model.IUser>();
+                var badUserList = new List<INotificationOwner>();
                 // Users with an empty or unparsable address are collected and logged once
                 // together; the rest still receive the message.
                 foreach (var item in users)
                 {
-                    if (String.IsNullOrEmpty(item.Email))
+                    if (String.IsNullOrEmpty(item.EmailForNotifications))
                     {
                         badUserList.Add(item);
                     }
                     else
                     {
-                        if (MailboxAddress.TryParse(item.Email, out var address))
+                        if (MailboxAddress.TryParse(item.EmailForNotifications, out var address))
                         {
                             emailToList.Add(address);
                         }
@@ -249,7 +247,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Notifications
         /// One log entry lists all display names joined by commas, followed by reason, subject and
         /// body.
         /// </summary>
-        private void Log(string reason, string subject, string body, IEnumerable<Welletec.Polynom.Wrapper.Security.Extensions.Model.IUser> emailList)
+        private void Log(string reason, string subject, string body, IEnumerable<INotificationOwner> emailList)
         {
             var stringBuilder = new StringBuilder();
 
@@ -444,7 +442,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Notifications
             set => Data.From = value;
         }
 
-        public void Notify(string subject, string body, IList<IUser> users)
+        public void Notify(string subject, string body, IList<INotificationOwner> users)
         {
             var settings = new MailNotificationSettings(Host, Port, AuthenticationMechanism, Login, Password, SecureSocketOptions, SslProtocols, From, BodyEncoding);
 

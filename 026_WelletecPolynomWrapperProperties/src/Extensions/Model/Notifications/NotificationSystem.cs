@@ -5,20 +5,19 @@ using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Presentation;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.RestrictedLists;
-using Welletec.Polynom.Wrapper.Security.Extensions.Model;
+using Welletec.Polynom.Wrapper.Common.Extensions.Model.PersistentSubscriptions;
 using Welletec.Polynom.Tools;
 using MailKit.Net.Smtp;
 using MailKit.Security;
 using MimeKit;
 
-namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Notifications
+namespace Welletec.Polynom.Wrapper.Notifications.Extensions.Model
 {
     /// <summary> Элемент, описывающий общие параметры системы оповещения</summary>
     public class NotificationSystem : ModelObject, INotificationSystem
     {
         #region Fields
-        private readonly IPropertiesModelRegistry _registry;
+        private readonly INotificationsModelRegistry _registry;
 
         #endregion
 
@@ -28,7 +27,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Notifications
         /// <param name="data">Данные об элементе</param>
         /// <param name="subscriptionsManager">Менеджер подписки</param>
         /// <param name="registry"></param>
-        public NotificationSystem(INotificationSystemData data, ISubscriptionsManager subscriptionsManager, IPropertiesModelRegistry registry)
+        public NotificationSystem(INotificationSystemData data, ISubscriptionsManager subscriptionsManager, INotificationsModelRegistry registry)
             : base(data, subscriptionsManager, registry)
         {
             _registry = registry;
@@ -59,7 +58,11 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Notifications
         /// <summary>
         /// A new mail wrapper is created from the factory on each access.
         /// </summary>
-        public IMailNotificationSystem MailNotificationSystem => (IMailNotificationSystem)_registry.ModelObjectsFactory.Create(Data.MailNotificationSystem);
+        public IMailNotificationSystem MailNotificationSystem =>
+            Data.MailNotificationSystem == null ? null : _registry.ModelObjectsFactory.CreateMailNotificationSystem(Data.MailNotificationSystem);
+
+        public IToastNotificationSystem ToastNotificationSystem =>
+            Data.ToastNotificationSystem == null ? null : _registry.ModelObjectsFactory.CreateToastNotificationSystem(Data.ToastNotificationSystem);
 
         public NotificationTypes NotificationTypes
         {
@@ -67,12 +70,18 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Notifications
             set => Data.NotificationTypes = value;
         }
 
-        public void Notify(string subject, string body, IList<IUser> users)
+        /// <summary>
+        /// Mail goes out when the system has e-mail on and the owner has it enabled; a pop-up
+        /// message when the owner has toasts enabled.
+        /// </summary>
+        public void Notify(NotificationMessage message, INotificationOwner owner, IToastMessagesPublisher publisher)
         {
             // Email is a flag, so mail is sent whenever it is set, regardless of other bits; with
             // None nothing happens.
-            if(NotificationTypes.HasFlag(NotificationTypes.Email))
-                MailNotificationSystem.Notify(subject,body,users);
+            if(NotificationTypes.HasFlag(NotificationTypes.Email) && owner.IsEmailNotificationEnabled)
+                MailNotificationSystem?.Notify(message.Subject, message.Body, new[] { owner });
+
+            ToastNotificationSystem?.Notify(message, owner, publisher);
         }
 
         #endregion

@@ -22,7 +22,7 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas;
 using Welletec.Polynom.Engine.Runtimemodel;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Notifications;
+using Welletec.Polynom.Wrapper.Notifications.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.Table;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes;

@@ -48,7 +48,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints;
 /// behaviours built in the constructor; the wrapper itself owns naming, element links, serial
 /// number scopes, rights and the derived collections.
 /// </summary>
-public class Viewpoint : ModelObject, IViewpoint, ISerialNumberOwner, IAbleToBeFavorite, IAbleToBeRecent, ILocateableApiObject
+public class Viewpoint : ModelObject, IViewpoint, ISerialNumberOwner, IAbleToBeFavorite, IAbleToBeRecent, ILocateableApiObject,
+  IInNeedToCompleteCreate
 {
   private readonly IAbleToHaveUniqueIdBehavior _ableToHaveUniqueIdBehavior;
   private readonly ILocateableApiObjectBehavior _locateableApiObjectBehavior;

@@ -45,7 +45,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints
         ILocateableApiObject,
         IStructureItemWithSecurity,
         ICatalogWithSecurity,
-        IStructureItem
+        IStructureItem,
+        IInNeedToCompleteCreate
     {
         #region Инкапсулированные заместители
 

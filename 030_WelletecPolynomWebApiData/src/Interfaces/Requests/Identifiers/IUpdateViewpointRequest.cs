@@ -1,10 +1,15 @@
-using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Requests.Base;
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
 
 namespace Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Identifiers;
 
 /// <summary>
-/// Named by the data service interfaces; no model of it stands in the tree.
+/// Request to update a viewpoint (as IUpdateDocumentRequest).
 /// </summary>
-public interface IUpdateViewpointRequest : IWebApiRequest
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(Welletec.Polynom.Web.Api.Data.Requests.Viewpoint.UpdateViewpointRequest))]
+public interface IUpdateViewpointRequest : IUpdateRequest
 {
+    /// <summary>New name.</summary>
+    Optional<string?> Name { get; set; }
 }

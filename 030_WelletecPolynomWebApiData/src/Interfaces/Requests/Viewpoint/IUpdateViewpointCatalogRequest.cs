@@ -1,10 +1,15 @@
-using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Requests.Base;
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
 
 namespace Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Viewpoint;
 
 /// <summary>
-/// Named by the data service interfaces; no model of it stands in the tree.
+/// Request to update a viewpoint catalog: its name.
 /// </summary>
-public interface IUpdateViewpointCatalogRequest : IWebApiRequest
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(Welletec.Polynom.Web.Api.Data.Requests.Viewpoint.UpdateViewpointCatalogRequest))]
+public interface IUpdateViewpointCatalogRequest : IUpdateRequest
 {
+    /// <summary>New name.</summary>
+    Optional<string?> Name { get; set; }
 }

@@ -1,10 +1,21 @@
-using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Requests.Base;
+using System.Text.Json.Serialization;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Base;
 
 namespace Welletec.Polynom.Web.Api.Data.Interfaces.Requests.Viewpoint;
 
 /// <summary>
-/// Named by the data service interfaces; no model of it stands in the tree.
+/// Request to update a viewpoint group (as IUpdateDocumentGroupRequest, without IsEntry).
 /// </summary>
-public interface IUpdateViewpointGroupRequest : IWebApiRequest
+[JsonPolymorphic(UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToBaseType)]
+[JsonDerivedType(typeof(Welletec.Polynom.Web.Api.Data.Requests.Viewpoint.UpdateViewpointGroupRequest))]
+public interface IUpdateViewpointGroupRequest : IUpdateRequest
 {
+    /// <summary>New name.</summary>
+    Optional<string?> Name { get; set; }
+
+    /// <summary>New description.</summary>
+    Optional<string?> Description { get; set; }
+
+    /// <summary>New icon index.</summary>
+    Optional<int> IconCode { get; set; }
 }

@@ -45,7 +45,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data.Anonymou
             {
                 // Searches the units of every quantity in turn, so cost grows with the whole
                 // catalogue; the first unit with a matching id wins.
-                var unit = measurementSession.AllMeasureEntities.SelectMany(c => c.GetMember<IApiReadOnlyCollection<Welletec.Polynom.Api.IMeasureUnit>>("Units")).FirstOrDefault(c => c.ObjectId == id) ?? throw DataNotFoundException.MeasureEntity();
+                var unit = measurementSession.AllMeasureEntities.SelectMany(c => c.Units).FirstOrDefault(c => c.ObjectId == id) ?? throw DataNotFoundException.MeasureEntity();
                 return mapper.Map<Welletec.Polynom.Web.Api.Data.Measurement.MeasureUnit>(unit);
             });
         }
@@ -56,7 +56,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data.Anonymou
             {
                 // Unknown quantity id throws, but a known quantity with no units yields an empty
                 // sequence; mapping and sorting by Name are deferred until the caller enumerates.
-                return measurementSession.AllMeasureEntities.FirstOrDefault(c => c.ObjectId == id)?.GetMember<IApiReadOnlyCollection<Welletec.Polynom.Api.IMeasureUnit>>("Units").Select(c => mapper.Map<Welletec.Polynom.Web.Api.Data.Measurement.MeasureUnit>(c)).OrderBy(c => c.Name) ?? throw DataNotFoundException.MeasureEntity();
+                return measurementSession.AllMeasureEntities.FirstOrDefault(c => c.ObjectId == id)?.Units.Select(c => mapper.Map<Welletec.Polynom.Web.Api.Data.Measurement.MeasureUnit>(c)).OrderBy(c => c.Name) ?? throw DataNotFoundException.MeasureEntity();
             });
         }
     

@@ -68,7 +68,7 @@ public static class AccessibilityChecker
         // Access needs at least one entry that pairs one of the user's roles with an explicit true
         // value; a role with no entry, or with a false value, grants nothing.
         var hasUseAllTicketsCategoryPermission = session.SecurityManager.CurrentUser
-            .Roles.Any(c => permission.GetMember<IApiReadOnlyCollection<IPermissionItem>>("PermissionItems")
+            .Roles.Any(c => permission.PermissionItems
                 .Any(x => x.Role == c && x.Value == true));
         // Throws instead of returning false so callers can let the exception reach the client as a
         // refusal.
