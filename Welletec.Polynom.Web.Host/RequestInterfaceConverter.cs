@@ -17,7 +17,8 @@ public class RequestInterfaceConverterFactory : JsonConverterFactory
     public override bool CanConvert(Type typeToConvert) =>
         typeToConvert.IsInterface && typeToConvert.Namespace?.StartsWith("Welletec.") == true
         && typeToConvert.GetCustomAttribute<JsonConverterAttribute>() is null
-        && FindImplementation(typeToConvert) is not null;
+        // A marker interface (no members, e.g. a tree node of several kinds) has nothing to write by itself.
+        && (FindImplementation(typeToConvert) is not null || typeToConvert.GetProperties().Length == 0 && typeToConvert.GetInterfaces().Length == 0);
 
     public override JsonConverter CreateConverter(Type typeToConvert, JsonSerializerOptions options) =>
         (JsonConverter)Activator.CreateInstance(

@@ -14,7 +14,7 @@ namespace Welletec.Polynom.Wrapper.Properties
     /// One role's read and read-write flags on a single concept security entry, with two stored
     /// hash values alongside.
     /// </summary>
-    public class GroupConceptRightStorableData : CoreObject, IGroupConceptRightStorableData, IAbleToHaveConflictData
+    public class GroupConceptRightStorableData : CoreObject, IGroupConceptRightStorableData, IAbleToHaveConflictData, IStructureConceptRightData
     {
         protected GroupConceptRightStorableData(ICoreObjectManager objectManager, IRunTimeClass cls, CoreObjectIdentifier identifier, CoreObjectStorageType storageType = CoreObjectStorageType.Persistent,
             Welletec.Polynom.Engine.Common.Interfaces.ObjectState state = Welletec.Polynom.Engine.Common.Interfaces.ObjectState.Normal) : base(objectManager, cls, identifier, storageType, state)

@@ -6,7 +6,7 @@ namespace Welletec.Polynom.Api
   /// <summary>
   /// Group of property definitions
   /// </summary>
-  public interface IPropDefGroup : IBaseGroup, IPropDefGroupOwner, IAbleToHaveChangeableName, IDeleteableApiObject
+  public interface IPropDefGroup : IBaseGroup, IPropDefGroupOwner, IAbleToHaveChangeableName, IDeleteableApiObject, IAbleToHaveId
   {
     /// <summary>
     /// Group of property definition that contains current group, or null if the group directly contains in catalog   

@@ -3,7 +3,7 @@ namespace Welletec.Polynom.Api
     /// <summary>
     /// Interface IViewpointGroup
     /// </summary>
-    public interface IViewpointGroup : IBaseGroup, IViewpointGroupOwner, IStructureItemWithSecurity, IPropertyOwnerScope
+    public interface IViewpointGroup : IBaseGroup, IViewpointGroupOwner, IStructureItemWithSecurity, IGroupWithSecurity, IPropertyOwnerScope, IDeleteableApiObject
     {
         /// <summary>
         /// Returns contained viewpoints

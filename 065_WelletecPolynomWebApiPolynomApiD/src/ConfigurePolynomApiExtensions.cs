@@ -29,7 +29,7 @@ using Welletec.Polynom.Web.Api.Models.Security;
 using Welletec.Polynom.Web.Api.Models.Table;
 using Welletec.Polynom.Web.Api.Models.Tickets;
 using Welletec.Polynom.Web.Api.Models.Tree;
-using Welletec.Polynom.Web.Api.Models.User;
+using Welletec.Polynom.Web.Api.Data.Requests.User;
 using Welletec.Polynom.Web.Api.Models.UserOptions;
 using Welletec.Polynom.Web.Api.Models.Viewpoint;
 using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
@@ -227,9 +227,10 @@ public static class ConfigurePolynomApiExtensions
         services.AddScoped<IValidator<Welletec.Polynom.Web.Api.Data.Requests.Security.CatalogRightSettingsRequest>, CatalogRightSettingsRequestValidator>();
         services.AddScoped<IValidator<Welletec.Polynom.Web.Api.Data.Requests.Security.ConceptRightSettingsRequest>, ConceptRightSettingsRequestValidator>();
         services.AddScoped<IValidator<Welletec.Polynom.Web.Api.Data.Requests.Security.GroupConceptsEditRequest>, GroupConceptsEditRequestValidator>();
-        services.AddScoped<IValidator<GroupRightSettingsRequest>, GroupRightSettingsRequestValidator>();
-        services.AddScoped<IValidator<PermissionUpdateRequest>, PermissionUpdateRequestValidator>();
-        services.AddScoped<IValidator<SecurityEditRequest>, SecurityEditRequestValidator>();
+        services.AddScoped<IValidator<Welletec.Polynom.Web.Api.Data.Requests.Security.GroupRightSettingsRequest>, GroupRightSettingsRequestValidator>();
+        services.AddScoped<IValidator<Welletec.Polynom.Web.Api.Data.Requests.Security.UpdatePermissionRequest>, PermissionUpdateRequestValidator>();
+        services.AddScoped<IValidator<Welletec.Polynom.Web.Api.Data.Requests.Security.AddRightRequest>, SecurityEditRequestValidator>();
+        services.AddScoped<IValidator<Welletec.Polynom.Web.Api.Data.Requests.Security.RemoveRightRequest>, RemoveRightRequestValidator>();
 
         services.AddScoped<IValidator<TableColumnDefinitionsOrderRequest>, TableColumnDefinitionsOrderRequestValidator>();
         services.AddScoped<IValidator<TableRequest>, TableRequestValidator>();

@@ -124,9 +124,10 @@ namespace Welletec.Polynom.Engine.DataLayer.Collections
             lock (SyncRoot)
             {
                 var oldIndex = InnerIndexOfKey(key);
-                if (oldIndex < 0)
+                // A removal is recorded as a move to -1 (no position): the item stays until it is removed.
+                if (oldIndex < 0 || newIndex < 0)
                     return false;
-                if (newIndex < 0 || newIndex >= Pairs.Count)
+                if (newIndex >= Pairs.Count)
                     throw new ArgumentOutOfRangeException(nameof(newIndex));
                 var pair = Pairs[oldIndex];
                 Pairs.RemoveAt(oldIndex);

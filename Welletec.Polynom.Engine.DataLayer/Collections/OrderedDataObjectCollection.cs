@@ -67,9 +67,10 @@ namespace Welletec.Polynom.Engine.DataLayer.Collections
             lock (SyncRoot)
             {
                 var oldIndex = _items.IndexOf(item);
-                if (oldIndex < 0)
+                // A removal is recorded as a move to -1 (no position): the item stays until it is removed.
+                if (oldIndex < 0 || newIndex < 0)
                     return false;
-                if (newIndex < 0 || newIndex >= _items.Count)
+                if (newIndex >= _items.Count)
                     throw new ArgumentOutOfRangeException(nameof(newIndex));
                 _items.RemoveAt(oldIndex);
                 _items.Insert(newIndex, item);

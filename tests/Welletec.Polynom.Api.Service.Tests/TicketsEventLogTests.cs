@@ -56,23 +56,27 @@ public class TicketsEventLogTests
         using var session = server.Open();
         var root = session.Objects.EventLogRoot;
         // The server's event logger keeps a group for each session (the first one closed) and one for
-        // the first session's transaction, which holds the record of the concept.
+        // the first session's transaction, which holds the concept's creation and the record added about it.
         var sessions = root.SessionRecordsGroups.ToList();
         Assert.Equal(2, sessions.Count);
         Assert.Contains(sessions, group => group.SessionResult == SessionRecordsGroupResult.Opened);
         var closed = Assert.Single(sessions, group => group.SessionResult == SessionRecordsGroupResult.Closed);
         var transactionGroup = Assert.Single(closed.TransactionRecordsGroups.ToList());
         Assert.Equal(TransactionRecordsGroupResult.Commited, transactionGroup.TransactionResult);
-        var record = Assert.Single(transactionGroup.EventRecords.ToList());
-        Assert.Equal(("Pump checked", EventRecordType.Event, pump), (record.Message, record.Type, record.LoggedObjectId));
-        Assert.Same(record, Assert.Single(root.FindEventRecordsContainsMessage("Pump").ToList()));
+        var records = transactionGroup.EventRecords.ToList();
+        Assert.Equal(2, records.Count);
+        Assert.Contains(records, created => created.Message == "Создан концепт: Pump" && created.LoggedObjectId.Equals(pump));
+        var record = Assert.Single(records, added => added.Message == "Pump checked");
+        Assert.Equal((EventRecordType.Event, pump), (record.Type, record.LoggedObjectId));
+        Assert.Same(record, Assert.Single(root.FindEventRecordsContainsMessage("checked").ToList()));
 
         // The event log tree shows the sessions, their transactions and the records.
         var tree = session.Objects.CreateEventLogTree();
         var sessionNode = Assert.Single(tree.RootNode.Children.ToList(), node => ReferenceEquals(node.NodeObject, closed));
         var transactionNode = Assert.Single(sessionNode.Children.ToList());
-        var recordNode = Assert.Single(transactionNode.Children.ToList());
-        Assert.Equal(("Pump checked", 0), (recordNode.DisplayName, recordNode.GetIndex()));
+        var recordNodes = transactionNode.Children.ToList();
+        var recordNode = Assert.Single(recordNodes, node => node.DisplayName == "Pump checked");
+        Assert.Equal(recordNodes.IndexOf(recordNode), recordNode.GetIndex());
         Assert.Same(recordNode, transactionNode.FindNode(record));
 
         // Logging is switched off once the session's transaction is over.

@@ -51,11 +51,15 @@ namespace Welletec.Polynom.Engine.DataLayer
             return members == null ? result : result.Union(members.Where(cls.ContainsMember));
         }
 
-        /// <summary> The classifiers whose all-instances lists hold objects of the class. </summary>
+        /// <summary>
+        /// The classifiers whose all-instances lists hold objects of the class: the class, its superclasses, their
+        /// main interfaces (IXxxData, which the model lists in no AllSuperInterfaces) and the super interfaces.
+        /// </summary>
         public bool TryGetAllInstanceClassifiers(IRunTimeClass cls, out IReadOnlyList<IRunTimeClassifier> classifiers)
         {
             var list = new List<IRunTimeClassifier> { cls };
             list.AddRange(cls.AllSuperClasses);
+            list.AddRange(list.OfType<IRunTimeClass>().Select(c => c.MainInterface).Where(i => i != null).ToList());
             list.AddRange(cls.AllSuperInterfaces);
             classifiers = list;
             return cls.IsPersistent;

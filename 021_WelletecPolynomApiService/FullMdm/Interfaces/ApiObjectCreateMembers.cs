@@ -9,7 +9,7 @@ namespace Welletec.Polynom.Api.Service
     /// The server's create, copy and move calls in the form the operations send them: each is the
     /// wrapper's call followed by setting the values the wrapper's call does not take. The wrappers
     /// create objects with their own storage type, so the storage type sent is not used. References,
-    /// catalogs, groups, elements and documents are created through the session's event loggers.
+    /// concepts, catalogs, groups, elements and documents are created through the session's event loggers.
     /// </summary>
     public static partial class ApiObjectCreateMembers
     {
@@ -29,8 +29,9 @@ namespace Welletec.Polynom.Api.Service
         {
             public IConcept CreateSubConcept(string name, string code, string description, Guid? id, ObjectStorageType storageType)
             {
-                var concept = id.HasValue ? apiObject.CallWrapper<IConcept>("CreateSubConcept", id.Value, name, code)
-                    : apiObject.CallWrapper<IConcept>("CreateSubConcept", name, code);
+                var concept = apiObject.ToApiObject<IConcept>(apiObject.GetEventLoggers().ConceptLogger.LogCreating(
+                    () => (id.HasValue ? apiObject.CallWrapper<IConcept>("CreateSubConcept", id.Value, name, code)
+                        : apiObject.CallWrapper<IConcept>("CreateSubConcept", name, code)).GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.IConcept>()!));
                 if (description != null)
                     concept.SetWrapperValue("Description", description);
                 return concept;
@@ -154,6 +155,25 @@ namespace Welletec.Polynom.Api.Service
                 foreach (var propertyDefinition in propertyDefinitions)
                     apiObject.CreateOwnProperty(propertyDefinition);
             }
+
+            /// <summary>
+            /// The owner's value under the own concept is let go: false when it had none.
+            /// </summary>
+            public bool DeleteOwnProperty(IPropertyDefinition propertyDefinition) =>
+                apiObject.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IPropertyValueOwner>()!.RemoveRolePropDef(propertyDefinition.WrapperPropertyDefinition!);
+        }
+
+        extension(ISimpleRowPropertyDefinition apiObject)
+        {
+            /// <summary>
+            /// The item of the value is deleted: false when the definition has none.
+            /// </summary>
+            public bool RemoveItem(string item)
+            {
+                var found = apiObject.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties.SimpleRow.ISimpleRowPropertyDefinition>()!.FindItem(item);
+                found?.Delete();
+                return found != null;
+            }
         }
 
         extension(IFormulaCatalog apiObject)
@@ -166,6 +186,21 @@ namespace Welletec.Polynom.Api.Service
         {
             public IFormulaGroup CreateFormulaGroup(string name, Guid? id, ObjectStorageType storageType) =>
                 id.HasValue ? apiObject.CreateFormulaGroup(id.Value, name) : apiObject.CreateFormulaGroup(name);
+
+            /// <summary>
+            /// Formulas are made by the wrappers' registry in the group given (persistent); a code sent replaces the one made from the id.
+            /// </summary>
+            public IFormula CreateFormula(string name, string body, string code, string description, Guid? id, ObjectStorageType storageType)
+            {
+                var formula = apiObject.GetRegistry().FormulasPackageRegistry.CreateFormula(id ?? CombGuidHelper.NewGuid(), Welletec.Polynom.Engine.Core.Entity.CoreObjectStorageType.Persistent,
+                    apiObject.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas.IFormulaGroup>()!, name);
+                formula.Body = body;
+                if (code != null)
+                    formula.Code = code;
+                if (description != null)
+                    formula.Description = description;
+                return apiObject.ToApiObject<IFormula>(formula);
+            }
 
             /// <summary>
             /// Moves the group under another group, or to the top of a catalog.
@@ -267,6 +302,35 @@ namespace Welletec.Polynom.Api.Service
                 apiObject.ToApiObject<IElement>(apiObject.GetEventLoggers().ElementLogger.LogCreating(
                     () => (id.HasValue ? apiObject.CreateElement(id.Value, name, (byte)protection) : apiObject.CreateElement(name, (byte)protection)).GetWrapper<Wrappers.IElement>()!,
                     apiObject.GetWrapper<Wrappers.IGroup>()!));
+        }
+
+        extension(IElement apiObject)
+        {
+            /// <summary>The wrapper adds an extra location as a string attribute of the element.</summary>
+            public IStringAttribute CreateExtraLocation(string extraLocation)
+            {
+                var element = apiObject.GetWrapper<Wrappers.IElement>()!;
+                return apiObject.ToApiObject<IStringAttribute>(apiObject.GetEventLoggers().ElementLogger.LogAddingExtraLocation(
+                    () => element.AddExtraLocation(extraLocation), element, extraLocation));
+            }
+        }
+
+        extension(IGroup apiObject)
+        {
+            /// <summary>The wrappers catalogue an element in one more group as a multi-cataloged item of it.</summary>
+            public IMultiCatalogedItem AddElement(IElement element) =>
+                apiObject.ToApiObject<IMultiCatalogedItem>(apiObject.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.IMultiGroup>()!
+                    .CreateMultiCatalogedElement(element.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.IGroupPropertyOwner>()!));
+        }
+
+        extension(IRestrictedList apiObject)
+        {
+            /// <summary>The wrappers count a restricted list's owners in a statistic they make on request.</summary>
+            public System.Collections.Generic.IReadOnlyList<IStatisticItem> Statistic =>
+                apiObject.ToApiValue<System.Collections.Generic.IReadOnlyList<IStatisticItem>>(
+                    Welletec.Polynom.Wrapper.Properties.Extensions.Model.RestrictedLists.Statistic.RestrictedListStatisticExtensions.GetStatistic(
+                        apiObject.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.RestrictedLists.IRestrictedList>()!, apiObject.GetRegistry(),
+                        Welletec.Polynom.Wrapper.Common.Extensions.Statistic.StatisticOptions.Objects, apiObject.GetRegistry().CommonModelRegistry.ObjectIdGenerator));
         }
 
         extension(ILinkDefGroup apiObject)

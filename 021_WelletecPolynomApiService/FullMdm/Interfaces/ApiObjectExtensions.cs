@@ -64,6 +64,12 @@ namespace Welletec.Polynom.Api.Service
             wrapper == null ? default! : (T)AsProxy(apiObject).Factory.Create(wrapper, typeof(T));
 
         /// <summary>
+        /// A wrapper value (an object or a list of them) in the API's form of the given type.
+        /// </summary>
+        internal static T ToApiValue<T>(this object apiObject, object? value) =>
+            (T)WrapperCalls.ToApi(AsProxy(apiObject).Factory, value, typeof(T))!;
+
+        /// <summary>
         /// The protection check the server's session gives the wrappers' copy operations.
         /// </summary>
         internal static Welletec.Polynom.Wrapper.Common.Extensions.Model.ICheckProtectionCallback CheckProtectionCallback(this object apiObject) =>

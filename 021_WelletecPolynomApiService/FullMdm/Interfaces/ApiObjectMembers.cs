@@ -9,17 +9,6 @@ namespace Welletec.Polynom.Api.Service
         extension(global::Welletec.Polynom.Api.IAbleToHaveClassId apiObject)
         {
             public string GetEffectiveClassId() => apiObject.CallWrapper<string>("GetEffectiveClassId");
-
-            public void RecalculateUniqueIdForInheritors() => apiObject.CallWrapper<object>("RecalculateUniqueIdForInheritors");
-        }
-
-        extension(global::Welletec.Polynom.Api.IAbleToHaveIcon apiObject)
-        {
-            public int IconCode
-            {
-                get => apiObject.GetWrapperValue<int>("IconCode");
-                set => apiObject.SetWrapperValue("IconCode", value);
-            }
         }
 
         extension(global::Welletec.Polynom.Api.IAccountableSecurityElementsContainer apiObject)
@@ -41,37 +30,10 @@ namespace Welletec.Polynom.Api.Service
         extension(global::Welletec.Polynom.Api.IAsyncOperation apiObject)
         {
             public void Execute(global::System.Threading.CancellationToken cancellationToken) => apiObject.CallWrapper<object>("Execute", cancellationToken);
-
-            public void Execute() => apiObject.CallWrapper<object>("Execute");
-        }
-
-        extension(global::Welletec.Polynom.Api.IBinaryPropertyDefinition apiObject)
-        {
-            public string Name
-            {
-                get => apiObject.GetWrapperValue<string>("Name");
-                set => apiObject.SetWrapperValue("Name", value);
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.IBooleanPropertyDefinition apiObject)
-        {
-            public string Name
-            {
-                get => apiObject.GetWrapperValue<string>("Name");
-                set => apiObject.SetWrapperValue("Name", value);
-            }
         }
 
         extension(global::Welletec.Polynom.Api.ICatalog apiObject)
         {
-            public void Delete() => apiObject.CallWrapper<object>("Delete");
-
-            public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IGroup> Groups
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IGroup>>("Groups");
-            }
-
             public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.ILinkDefinitionEnd> LinkDefinitionEnds
             {
                 get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.ILinkDefinitionEnd>>("LinkDefinitionEnds");
@@ -88,24 +50,6 @@ namespace Welletec.Polynom.Api.Service
 
         extension(global::Welletec.Polynom.Api.IConcept apiObject)
         {
-            public string AbsoluteCode
-            {
-                get => apiObject.GetWrapperValue<string>("AbsoluteCode");
-                set => apiObject.SetWrapperValue("AbsoluteCode", value);
-            }
-
-            public string Code
-            {
-                get => apiObject.GetWrapperValue<string>("Code");
-                set => apiObject.SetWrapperValue("Code", value);
-            }
-
-            public string Description
-            {
-                get => apiObject.GetWrapperValue<string>("Description");
-                set => apiObject.SetWrapperValue("Description", value);
-            }
-
             public global::System.Guid Id
             {
                 get => apiObject.GetWrapperValue<global::System.Guid>("Id");
@@ -114,30 +58,6 @@ namespace Welletec.Polynom.Api.Service
             public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.ILinkDefinitionEnd> LinkDefinitionEnds
             {
                 get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.ILinkDefinitionEnd>>("LinkDefinitionEnds");
-            }
-
-            public string Name
-            {
-                get => apiObject.GetWrapperValue<string>("Name");
-                set => apiObject.SetWrapperValue("Name", value);
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.IDataPatch apiObject)
-        {
-            public string Description
-            {
-                get => apiObject.GetWrapperValue<string>("Description");
-                set => apiObject.SetWrapperValue("Description", value);
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.IDateTimePropertyDefinition apiObject)
-        {
-            public string Name
-            {
-                get => apiObject.GetWrapperValue<string>("Name");
-                set => apiObject.SetWrapperValue("Name", value);
             }
         }
 
@@ -148,27 +68,7 @@ namespace Welletec.Polynom.Api.Service
 
         extension(global::Welletec.Polynom.Api.IDocument apiObject)
         {
-            public string GetDefaultLocation() => apiObject.CallWrapper<string>("GetDefaultLocation");
-
             public bool IsInRestrictedList(global::Welletec.Polynom.Api.IRestrictedList restrictedList) => apiObject.CallWrapper<bool>("IsInRestrictedList", restrictedList);
-
-            public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IMultiGroup> ParentGroups
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IMultiGroup>>("ParentGroups");
-            }
-
-            public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IRestrictedListGroupPropertyOwnerItem> RestrictedListItems
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IRestrictedListGroupPropertyOwnerItem>>("RestrictedListItems");
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.IDocumentCatalog apiObject)
-        {
-            public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IDocumentGroup> DocumentGroups
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IDocumentGroup>>("DocumentGroups");
-            }
         }
 
         extension(global::Welletec.Polynom.Api.IDocumentGroup apiObject)
@@ -182,46 +82,17 @@ namespace Welletec.Polynom.Api.Service
 
         extension(global::Welletec.Polynom.Api.IElement apiObject)
         {
-            public void Delete() => apiObject.CallWrapper<object>("Delete");
-
-            public string GetDefaultLocation() => apiObject.CallWrapper<string>("GetDefaultLocation");
-
             public string GetElementFactoryLocation() => apiObject.CallWrapper<string>("GetElementFactoryLocation");
-
-            public global::Welletec.Polynom.Api.ILink GetLink(global::Welletec.Polynom.Api.ILinkDefinitionEnd linkDefinitionEnd) => apiObject.CallWrapper<global::Welletec.Polynom.Api.ILink>("GetLink", linkDefinitionEnd);
 
             public global::Welletec.Polynom.Api.ILinkInstance GetLinkInstance(global::Welletec.Polynom.Api.ILink link) => apiObject.CallWrapper<global::Welletec.Polynom.Api.ILinkInstance>("GetLinkInstance", link);
 
             public global::Welletec.Polynom.Api.ILinkInstance GetLinkInstance(global::Welletec.Polynom.Api.ILinkable otherLinkable, global::Welletec.Polynom.Api.ILinkDefinitionEnd linkDefinitionEnd) => apiObject.CallWrapper<global::Welletec.Polynom.Api.ILinkInstance>("GetLinkInstance", otherLinkable, linkDefinitionEnd);
 
             public bool IsInRestrictedList(global::Welletec.Polynom.Api.IRestrictedList restrictedList) => apiObject.CallWrapper<bool>("IsInRestrictedList", restrictedList);
-
-            public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.ILink> Links
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.ILink>>("Links");
-            }
-
-            public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IMultiGroup> ParentGroups
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IMultiGroup>>("ParentGroups");
-            }
-
-            public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IRestrictedListGroupPropertyOwnerItem> RestrictedListItems
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IRestrictedListGroupPropertyOwnerItem>>("RestrictedListItems");
-            }
         }
 
         extension(global::Welletec.Polynom.Api.IElementFactoryTableRow apiObject)
         {
-            public string AbsoluteCode
-            {
-                get => apiObject.GetWrapperValue<string>("AbsoluteCode");
-                set => apiObject.SetWrapperValue("AbsoluteCode", value);
-            }
-
-            public global::Welletec.Polynom.Api.ILink GetLink(global::Welletec.Polynom.Api.ILinkDefinitionEnd linkDefinitionEnd) => apiObject.CallWrapper<global::Welletec.Polynom.Api.ILink>("GetLink", linkDefinitionEnd);
-
             public global::Welletec.Polynom.Api.ILinkInstance GetLinkInstance(global::Welletec.Polynom.Api.ILink link) => apiObject.CallWrapper<global::Welletec.Polynom.Api.ILinkInstance>("GetLinkInstance", link);
 
             public global::Welletec.Polynom.Api.ILinkInstance GetLinkInstance(global::Welletec.Polynom.Api.ILinkable otherLinkable, global::Welletec.Polynom.Api.ILinkDefinitionEnd linkDefinitionEnd) => apiObject.CallWrapper<global::Welletec.Polynom.Api.ILinkInstance>("GetLinkInstance", otherLinkable, linkDefinitionEnd);
@@ -248,44 +119,11 @@ namespace Welletec.Polynom.Api.Service
             public global::Welletec.Polynom.Api.IEnumIntItem? FindItem(int value, string description) => apiObject.CallWrapper<global::Welletec.Polynom.Api.IEnumIntItem?>("FindItem", value, description);
         }
 
-        extension(global::Welletec.Polynom.Api.IEnumPropertyDefinition apiObject)
-        {
-            public string Name
-            {
-                get => apiObject.GetWrapperValue<string>("Name");
-                set => apiObject.SetWrapperValue("Name", value);
-            }
-        }
-
         extension(global::Welletec.Polynom.Api.IEnumStringPropertyDefinition apiObject)
         {
             public global::Welletec.Polynom.Api.IEnumStringItem? FindItem(string value) => apiObject.CallWrapper<global::Welletec.Polynom.Api.IEnumStringItem?>("FindItem", value);
 
             public global::Welletec.Polynom.Api.IEnumStringItem? FindItem(string value, string description) => apiObject.CallWrapper<global::Welletec.Polynom.Api.IEnumStringItem?>("FindItem", value, description);
-
-            public string Name
-            {
-                get => apiObject.GetWrapperValue<string>("Name");
-                set => apiObject.SetWrapperValue("Name", value);
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.IEnumWithDescriptionPropertyDefinition apiObject)
-        {
-            public string Name
-            {
-                get => apiObject.GetWrapperValue<string>("Name");
-                set => apiObject.SetWrapperValue("Name", value);
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.IFavoritesGroup apiObject)
-        {
-            public string Name
-            {
-                get => apiObject.GetWrapperValue<string>("Name");
-                set => apiObject.SetWrapperValue("Name", value);
-            }
         }
 
         extension(global::Welletec.Polynom.Api.IFormula apiObject)
@@ -293,12 +131,6 @@ namespace Welletec.Polynom.Api.Service
             public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IFormulaAppointer> AllAppointers
             {
                 get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IFormulaAppointer>>("AllAppointers");
-            }
-
-            public string Body
-            {
-                get => apiObject.GetWrapperValue<string>("Body");
-                set => apiObject.SetWrapperValue("Body", value);
             }
 
             public bool CanMoveTo(global::Welletec.Polynom.Api.IFormulaGroup formulaGroup) => apiObject.CallWrapper<bool>("CanMoveTo", formulaGroup);
@@ -323,13 +155,6 @@ namespace Welletec.Polynom.Api.Service
 
         extension(global::Welletec.Polynom.Api.IFormulaAppointer apiObject)
         {
-            public global::Welletec.Polynom.Api.IAppointedFormula AddAppointedFormula(global::Welletec.Polynom.Api.IFormulaTargetQualifier formulaTargetQualifier, global::Welletec.Polynom.Api.IFormula formula) => apiObject.CallWrapper<global::Welletec.Polynom.Api.IAppointedFormula>("AddAppointedFormula", formulaTargetQualifier, formula);
-
-            public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IAppointedFormula> AllAppointedFormulas
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IAppointedFormula>>("AllAppointedFormulas");
-            }
-
             public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IAppointedFormula> AppointedFormulas
             {
                 get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IAppointedFormula>>("AppointedFormulas");
@@ -424,11 +249,6 @@ namespace Welletec.Polynom.Api.Service
 
             public global::Welletec.Polynom.Api.IGroup CreateGroup(string name) => apiObject.CallWrapper<global::Welletec.Polynom.Api.IGroup>("CreateGroup", name);
 
-            public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IElement> Elements
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IElement>>("Elements");
-            }
-
             public bool MoveTo(global::Welletec.Polynom.Api.ICatalog destinationCatalog) => apiObject.CallWrapper<bool>("MoveTo", destinationCatalog);
 
             public bool MoveTo(global::Welletec.Polynom.Api.IBaseGroup parentNode) => apiObject.CallWrapper<bool>("MoveTo", parentNode);
@@ -439,46 +259,11 @@ namespace Welletec.Polynom.Api.Service
             }
         }
 
-        extension(global::Welletec.Polynom.Api.IGroupOwner apiObject)
-        {
-            public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IGroup> Groups
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IGroup>>("Groups");
-            }
-        }
-
         extension(global::Welletec.Polynom.Api.IGroupWithSecurity apiObject)
         {
             public global::Welletec.Polynom.Api.IGroupSecurity Security
             {
                 get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IGroupSecurity>("Security");
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.IGuidPropertyDefinition apiObject)
-        {
-            public string Name
-            {
-                get => apiObject.GetWrapperValue<string>("Name");
-                set => apiObject.SetWrapperValue("Name", value);
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.IImagePropertyDefinition apiObject)
-        {
-            public string Name
-            {
-                get => apiObject.GetWrapperValue<string>("Name");
-                set => apiObject.SetWrapperValue("Name", value);
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.IIntegerPropertyDefinition apiObject)
-        {
-            public string Name
-            {
-                get => apiObject.GetWrapperValue<string>("Name");
-                set => apiObject.SetWrapperValue("Name", value);
             }
         }
 
@@ -564,26 +349,9 @@ namespace Welletec.Polynom.Api.Service
         {
             public global::Welletec.Polynom.Api.ILinkInstance GetLinkInstance(global::Welletec.Polynom.Api.IElement linkedElement) => apiObject.CallWrapper<global::Welletec.Polynom.Api.ILinkInstance>("GetLinkInstance", linkedElement);
 
-            public global::Welletec.Polynom.Api.ILinkDefinitionEnd LinkDefinitionEnd
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.ILinkDefinitionEnd>("LinkDefinitionEnd");
-                set => apiObject.SetWrapperValue("LinkDefinitionEnd", value);
-            }
-
             public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.ILinkInstance> LinkedInstances
             {
                 get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.ILinkInstance>>("LinkedInstances");
-            }
-
-            public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.ILinkable> LinkedItems
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.ILinkable>>("LinkedItems");
-            }
-
-            public global::Welletec.Polynom.Api.ILinkable SourceLinkedItem
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.ILinkable>("SourceLinkedItem");
-                set => apiObject.SetWrapperValue("SourceLinkedItem", value);
             }
         }
 
@@ -626,42 +394,12 @@ namespace Welletec.Polynom.Api.Service
 
         extension(global::Welletec.Polynom.Api.ILinkDefinition apiObject)
         {
-            public string AbsoluteCode
-            {
-                get => apiObject.GetWrapperValue<string>("AbsoluteCode");
-                set => apiObject.SetWrapperValue("AbsoluteCode", value);
-            }
-
             public bool CanMoveTo(global::Welletec.Polynom.Api.ILinkDefGroup defGroup) => apiObject.CallWrapper<bool>("CanMoveTo", defGroup);
-
-            public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IComparingConditionDefinition> ComparingConditionDefinitions
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IComparingConditionDefinition>>("ComparingConditionDefinitions");
-            }
 
             public global::Welletec.Polynom.Api.CompatibilityDirection CompatibilityDirection
             {
                 get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.CompatibilityDirection>("CompatibilityDirection");
                 set => apiObject.SetWrapperValue("CompatibilityDirection", value);
-            }
-
-            public global::Welletec.Polynom.Api.IComparingConditionDefinition CreateComparingConditionDefinition(string name, string code, bool isMandatory) => apiObject.CallWrapper<global::Welletec.Polynom.Api.IComparingConditionDefinition>("CreateComparingConditionDefinition", name, code, isMandatory);
-
-            public string Description
-            {
-                get => apiObject.GetWrapperValue<string>("Description");
-                set => apiObject.SetWrapperValue("Description", value);
-            }
-
-            public global::Welletec.Polynom.Api.ILinkDefinitionEnd Destination
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.ILinkDefinitionEnd>("Destination");
-            }
-
-            public global::Welletec.Polynom.Wrapper.Properties.LinkDefDirection Direction
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Wrapper.Properties.LinkDefDirection>("Direction");
-                set => apiObject.SetWrapperValue("Direction", value);
             }
 
             public void MoveTo(global::Welletec.Polynom.Api.ILinkDefGroup defGroup) => apiObject.CallWrapper<object>("MoveTo", defGroup);
@@ -672,27 +410,14 @@ namespace Welletec.Polynom.Api.Service
                 set => apiObject.SetWrapperValue("OwnerGroup", value);
             }
 
-            public global::Welletec.Polynom.Api.ILinkDefinitionEnd Source
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.ILinkDefinitionEnd>("Source");
-            }
-
             public global::System.Collections.Generic.IReadOnlyList<global::Welletec.Polynom.Api.IStatisticItem> Statistic
             {
                 get => apiObject.GetWrapperValue<global::System.Collections.Generic.IReadOnlyList<global::Welletec.Polynom.Api.IStatisticItem>>("Statistic");
-            }
-
-            public bool UseForFiltering
-            {
-                get => apiObject.GetWrapperValue<bool>("UseForFiltering");
-                set => apiObject.SetWrapperValue("UseForFiltering", value);
             }
         }
 
         extension(global::Welletec.Polynom.Api.ILinkDefinitionEnd apiObject)
         {
-            public bool AddScope(global::Welletec.Polynom.Api.ILinkScope linkScope) => apiObject.CallWrapper<bool>("AddScope", linkScope);
-
             public bool CanAddScope(global::Welletec.Polynom.Api.ILinkScope linkScope) => apiObject.CallWrapper<bool>("CanAddScope", linkScope);
 
             public bool CanCreateLinkInstance(global::Welletec.Polynom.Api.ILinkable otherEndLinkable, global::Welletec.Polynom.Api.ILinkable thisEndLinkable, global::Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes.ScopeTemporaryCacheInformation scopeTemporaryCacheInformation = null, bool checkScopes = true) => apiObject.CallWrapper<bool>("CanCreateLinkInstance", otherEndLinkable, thisEndLinkable, scopeTemporaryCacheInformation ?? new global::Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes.ScopeTemporaryCacheInformation(), checkScopes);
@@ -726,40 +451,9 @@ namespace Welletec.Polynom.Api.Service
 
         extension(global::Welletec.Polynom.Api.ILinkedPropertyInfo apiObject)
         {
-            public global::Welletec.Polynom.Api.ILinkable LinkableItem
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.ILinkable>("LinkableItem");
-                set => apiObject.SetWrapperValue("LinkableItem", value);
-            }
-
             public global::Welletec.Polynom.Api.ILinkDefinitionEnd LinkDefinitionEnd
             {
                 get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.ILinkDefinitionEnd>("LinkDefinitionEnd");
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.ILinkInstance apiObject)
-        {
-            public global::Welletec.Polynom.Api.ILink DestinationLink
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.ILink>("DestinationLink");
-                set => apiObject.SetWrapperValue("DestinationLink", value);
-            }
-
-            public global::Welletec.Polynom.Api.ILinkable DestinationLinkableItem
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.ILinkable>("DestinationLinkableItem");
-            }
-
-            public global::Welletec.Polynom.Api.ILink SourceLink
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.ILink>("SourceLink");
-                set => apiObject.SetWrapperValue("SourceLink", value);
-            }
-
-            public global::Welletec.Polynom.Api.ILinkable SourceLinkableItem
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.ILinkable>("SourceLinkableItem");
             }
         }
 
@@ -769,11 +463,6 @@ namespace Welletec.Polynom.Api.Service
             {
                 get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.ILinkDefinitionEnd>>("LinkDefinitionEnds");
             }
-        }
-
-        extension(global::Welletec.Polynom.Api.ILocateableApiObject apiObject)
-        {
-            public string GetDefaultLocation() => apiObject.CallWrapper<string>("GetDefaultLocation");
         }
 
         extension(global::Welletec.Polynom.Api.IMailNotificationSystem apiObject)
@@ -788,20 +477,11 @@ namespace Welletec.Polynom.Api.Service
             public global::Welletec.Polynom.Api.IMeasureUnit CreateMeasureUnit(global::System.Guid id, string name) => apiObject.CallWrapper<global::Welletec.Polynom.Api.IMeasureUnit>("CreateMeasureUnit", id, name);
 
             public global::Welletec.Polynom.Api.IMeasureUnit CreateMeasureUnit(string name) => apiObject.CallWrapper<global::Welletec.Polynom.Api.IMeasureUnit>("CreateMeasureUnit", name);
-
-            public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IMeasureUnit> Units
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IMeasureUnit>>("Units");
-            }
         }
 
         extension(global::Welletec.Polynom.Api.IMultiCatalogedItem apiObject)
         {
             public bool CanMoveTo(global::Welletec.Polynom.Api.IFavoritesStructureItem favoritesStructureItem) => apiObject.CallWrapper<bool>("CanMoveTo", favoritesStructureItem);
-
-            public string GetDefaultLocation() => apiObject.CallWrapper<string>("GetDefaultLocation");
-
-            public global::Welletec.Polynom.Api.ILink GetLink(global::Welletec.Polynom.Api.ILinkDefinitionEnd linkDefinitionEnd) => apiObject.CallWrapper<global::Welletec.Polynom.Api.ILink>("GetLink", linkDefinitionEnd);
 
             public global::Welletec.Polynom.Api.ILinkInstance GetLinkInstance(global::Welletec.Polynom.Api.ILink link) => apiObject.CallWrapper<global::Welletec.Polynom.Api.ILinkInstance>("GetLinkInstance", link);
 
@@ -817,13 +497,6 @@ namespace Welletec.Polynom.Api.Service
 
         extension(global::Welletec.Polynom.Api.IMultiGroup apiObject)
         {
-            public global::Welletec.Polynom.Api.IAppointedFormula AddAppointedFormula(global::Welletec.Polynom.Api.IFormulaTargetQualifier formulaTargetQualifier, global::Welletec.Polynom.Api.IFormula formula) => apiObject.CallWrapper<global::Welletec.Polynom.Api.IAppointedFormula>("AddAppointedFormula", formulaTargetQualifier, formula);
-
-            public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IAppointedFormula> AllAppointedFormulas
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IAppointedFormula>>("AllAppointedFormulas");
-            }
-
             public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IAppointedFormula> AppointedFormulas
             {
                 get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IAppointedFormula>>("AppointedFormulas");
@@ -844,8 +517,6 @@ namespace Welletec.Polynom.Api.Service
                 set => apiObject.SetWrapperValue("Name", value);
             }
 
-            public void RecalculateUniqueIdForInheritors() => apiObject.CallWrapper<object>("RecalculateUniqueIdForInheritors");
-
             public bool RemoveMultiCatalogedItem(global::Welletec.Polynom.Api.IMultiCatalogedItem multiCatalogedItem) => apiObject.CallWrapper<bool>("RemoveMultiCatalogedItem", multiCatalogedItem);
         }
 
@@ -861,32 +532,7 @@ namespace Welletec.Polynom.Api.Service
         {
             public global::Welletec.Polynom.Api.IAppointedFormula AddAppointedFormula(global::Welletec.Polynom.Api.IFormulaAppointer formulaAppointer, global::Welletec.Polynom.Api.IFormula formula) => apiObject.CallWrapper<global::Welletec.Polynom.Api.IAppointedFormula>("AddAppointedFormula", formulaAppointer, formula);
 
-            public global::Welletec.Polynom.Api.IContractPropertySource ContainingItem
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IContractPropertySource>("ContainingItem");
-            }
-
-            public global::Welletec.Polynom.Api.IContract Contract
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IContract>("Contract");
-            }
-
-            public string DisplayName
-            {
-                get => apiObject.GetWrapperValue<string>("DisplayName");
-            }
-
             public global::Welletec.Polynom.Api.IAppointedFormula GetAppointedFormula(global::Welletec.Polynom.Api.IFormulaAppointer formulaAppointer) => apiObject.CallWrapper<global::Welletec.Polynom.Api.IAppointedFormula>("GetAppointedFormula", formulaAppointer);
-
-            public bool IsLinked
-            {
-                get => apiObject.GetWrapperValue<bool>("IsLinked");
-            }
-
-            public global::Welletec.Polynom.Api.IContractPropertySource NestedItem
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IContractPropertySource>("NestedItem");
-            }
         }
 
         extension(global::Welletec.Polynom.Api.INotificationSystem apiObject)
@@ -930,29 +576,6 @@ namespace Welletec.Polynom.Api.Service
             public void ResetCounter() => apiObject.CallWrapper<object>("ResetCounter");
         }
 
-        extension(global::Welletec.Polynom.Api.IOpticPropertyDefinition apiObject)
-        {
-            public string Name
-            {
-                get => apiObject.GetWrapperValue<string>("Name");
-                set => apiObject.SetWrapperValue("Name", value);
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.IPermission apiObject)
-        {
-            public string Description
-            {
-                get => apiObject.GetWrapperValue<string>("Description");
-                set => apiObject.SetWrapperValue("Description", value);
-            }
-
-            public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IPermissionItem> PermissionItems
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IPermissionItem>>("PermissionItems");
-            }
-        }
-
         extension(global::Welletec.Polynom.Api.IPosition apiObject)
         {
             public void AddRole(global::Welletec.Polynom.Api.IRole role) => apiObject.CallWrapper<object>("AddRole", role);
@@ -975,15 +598,6 @@ namespace Welletec.Polynom.Api.Service
             public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IUser> Users
             {
                 get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IUser>>("Users");
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.IPropDefGroup apiObject)
-        {
-            public string Name
-            {
-                get => apiObject.GetWrapperValue<string>("Name");
-                set => apiObject.SetWrapperValue("Name", value);
             }
         }
 
@@ -1012,91 +626,13 @@ namespace Welletec.Polynom.Api.Service
             }
         }
 
-        extension(global::Welletec.Polynom.Api.IPropertySource apiObject)
-        {
-            public string AbsoluteCode
-            {
-                get => apiObject.GetWrapperValue<string>("AbsoluteCode");
-                set => apiObject.SetWrapperValue("AbsoluteCode", value);
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.IReference apiObject)
-        {
-            public void Delete() => apiObject.CallWrapper<object>("Delete");
-
-            public string GetDefaultLocation() => apiObject.CallWrapper<string>("GetDefaultLocation");
-        }
-
         extension(global::Welletec.Polynom.Api.IRole apiObject)
         {
             public void Delete() => apiObject.CallWrapper<object>("Delete");
-
-            public string Name
-            {
-                get => apiObject.GetWrapperValue<string>("Name");
-                set => apiObject.SetWrapperValue("Name", value);
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.IRowPropertyDefinition apiObject)
-        {
-            public string Name
-            {
-                get => apiObject.GetWrapperValue<string>("Name");
-                set => apiObject.SetWrapperValue("Name", value);
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.IRtfPropertyDefinition apiObject)
-        {
-            public string Name
-            {
-                get => apiObject.GetWrapperValue<string>("Name");
-                set => apiObject.SetWrapperValue("Name", value);
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.ISetPropertyDefinition apiObject)
-        {
-            public string Name
-            {
-                get => apiObject.GetWrapperValue<string>("Name");
-                set => apiObject.SetWrapperValue("Name", value);
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.ISimpleRowPropertyDefinition apiObject)
-        {
-            public string Name
-            {
-                get => apiObject.GetWrapperValue<string>("Name");
-                set => apiObject.SetWrapperValue("Name", value);
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.IStringPropertyDefinition apiObject)
-        {
-            public string Name
-            {
-                get => apiObject.GetWrapperValue<string>("Name");
-                set => apiObject.SetWrapperValue("Name", value);
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.ITicket apiObject)
-        {
-            public string Description
-            {
-                get => apiObject.GetWrapperValue<string>("Description");
-                set => apiObject.SetWrapperValue("Description", value);
-            }
         }
 
         extension(global::Welletec.Polynom.Api.IViewpoint apiObject)
         {
-            public string GetDefaultLocation() => apiObject.CallWrapper<string>("GetDefaultLocation");
-
             public string GetElementFactoryLocation() => apiObject.CallWrapper<string>("GetElementFactoryLocation");
 
             public void MoveTo(global::Welletec.Polynom.Api.IViewpointGroup value) => apiObject.CallWrapper<object>("MoveTo", value);
@@ -1170,20 +706,6 @@ namespace Welletec.Polynom.Api.Service
             public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IUser> UsersWithOwnTableSettings
             {
                 get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IUser>>("UsersWithOwnTableSettings");
-            }
-
-            public global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IViewpointGroup> ViewpointGroups
-            {
-                get => apiObject.GetWrapperValue<global::Welletec.Polynom.Api.IApiReadOnlyCollection<global::Welletec.Polynom.Api.IViewpointGroup>>("ViewpointGroups");
-            }
-        }
-
-        extension(global::Welletec.Polynom.Api.IViewpointFactoryTableRow apiObject)
-        {
-            public string AbsoluteCode
-            {
-                get => apiObject.GetWrapperValue<string>("AbsoluteCode");
-                set => apiObject.SetWrapperValue("AbsoluteCode", value);
             }
         }
 

@@ -1,7 +1,7 @@
 namespace Welletec.Polynom.Api.Service
 {
     /// <summary>
-    /// The server's forms of a document owner's link calls: the wrappers link from the document's side.
+    /// The server's forms of a document owner's and a document's link calls: the wrappers link from the document's side.
     /// </summary>
     public static partial class ApiObjectCreateMembers
     {
@@ -10,6 +10,13 @@ namespace Welletec.Polynom.Api.Service
             public void LinkDocument(IDocument document) => document.CallWrapper<object>("LinkDocumentToOwner", apiObject);
 
             public bool UnlinkDocument(IDocument document) => document.CallWrapper<bool>("UnlinkDocumentFromOwner", apiObject);
+        }
+
+        extension(IDocument apiObject)
+        {
+            public void LinkDocumentOwner(IDocumentOwner documentOwner) => apiObject.CallWrapper<object>("LinkDocumentToOwner", documentOwner);
+
+            public bool UnlinkDocumentOwner(IDocumentOwner documentOwner) => apiObject.CallWrapper<bool>("UnlinkDocumentFromOwner", documentOwner);
         }
     }
 }

@@ -128,6 +128,15 @@ namespace Welletec.Polynom.Api.Service
                     apiObject.GetWrapper<StructureSecurity>()!, subject.GetWrapper<Welletec.Polynom.Wrapper.Security.Extensions.Model.IRole>()!));
         }
 
+        /// <summary>A group's or catalog's security for a concept is made and dropped by the wrappers' security.</summary>
+        extension(IStructureSecurity apiObject)
+        {
+            public IStructureConceptSecurity AddSecurityFor(IConcept concept) =>
+                apiObject.CallWrapper<IStructureConceptSecurity>("CreateConceptSecurity", concept);
+
+            public void RemoveSecurityFor(IConcept concept) => apiObject.CallWrapper<object>("DeleteConceptSecurity", concept);
+        }
+
         extension(IReferenceSecurity apiObject)
         {
             public IAsyncOperation<IReferenceRight> AddRightAsync(ISecurityAccessSubject subject) =>

@@ -26,6 +26,13 @@ namespace Welletec.Polynom.Api.Service
             public IAsyncOperation<ITable> CreateMyProcessedTicketsTableAsync() => apiObject.MyProcessedTicketsCategory.CreateTableAsync();
         }
 
+        /// <summary>The ticket's Evaluate (TicketImpl): its formulas, as PropertyOwnerImpl evaluates an owner's.</summary>
+        extension(IPropertyOwner apiObject)
+        {
+            public void Evaluate() => Implementations.Objects.PropertyOwnerImpl.EvaluateFormulas(
+                apiObject.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.IPropertyOwner>()!, apiObject.GetObjectManager());
+        }
+
         extension(ITicketsCategory apiObject)
         {
             public IAsyncOperation<ITable> CreateTableAsync() =>

@@ -32,6 +32,21 @@ namespace Welletec.Polynom.Api.Service
 
             public void UnlinkViewpoint(IViewpoint viewpoint) =>
                 viewpoint.CallWrapper<bool>("UnlinkViewpointFromClassificationItem", apiObject);
+
+            public void LinkViewpoints(System.Collections.Generic.IEnumerable<IViewpoint> viewpoints)
+            {
+                foreach (var viewpoint in viewpoints)
+                    apiObject.LinkViewpoint(viewpoint);
+            }
+        }
+
+        extension(IViewpoint apiObject)
+        {
+            public void LinkElement(IElement element) =>
+                apiObject.CallWrapper<object>("LinkViewpointToClassificationItem", element);
+
+            public void UnlinkElement(IElement element) =>
+                apiObject.CallWrapper<bool>("UnlinkViewpointFromClassificationItem", element);
         }
 
         private static IViewpointGroup NewViewpointGroup(object owner, string name, int? iconCode, Guid? id)

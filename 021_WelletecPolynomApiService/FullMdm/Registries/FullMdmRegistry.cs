@@ -137,7 +137,9 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Registries
         public IModelObject? GetModelObject(ApiObjectIdentifier identifier)
         {
             var coreIdentifier = ObjectIdMapper.ToCoreIdentifier(identifier);
-            return coreIdentifier.IsEmpty ? null : PropertiesModelRegistry.GetObjects(new[] { coreIdentifier }).FirstOrDefault()
+            // A kind the engine has no class of (such as the client's own licences) is unknown here.
+            return coreIdentifier.IsEmpty || Welletec.Polynom.Engine.Runtimemodel.Classes.RunTimeModelManagerFactory.GetRunTimeClassifier(coreIdentifier.TypeId) == null ? null
+                : PropertiesModelRegistry.GetObjects(new[] { coreIdentifier }).FirstOrDefault()
                 ?? EventLogRecordsModelRegistry.GetObjects(new[] { coreIdentifier }).FirstOrDefault();
         }
     }
@@ -231,8 +233,8 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Registries
             string? description, Guid? id, ObjectStorageType storageType)
         {
             var concepts = Registry.ConceptsPackageRegistry;
-            var concept = superConcept == null ? concepts.CreateRootConcept(name)
-                : id is { } guid ? concepts.CreateConcept(superConcept, guid, name, code) : concepts.CreateConcept(superConcept, name, code);
+            var concept = _registry.EventLoggersSource.ConceptLogger.LogCreating(() => superConcept == null ? concepts.CreateRootConcept(name)
+                : id is { } guid ? concepts.CreateConcept(superConcept, guid, name, code) : concepts.CreateConcept(superConcept, name, code));
             if (superConcept == null && code != null)
                 concept.Code = code;
             if (description != null)

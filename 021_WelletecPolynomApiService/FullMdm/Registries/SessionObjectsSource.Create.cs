@@ -75,13 +75,14 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Registries
             InTransaction(() => Complete(Registry.SearchPackageRegistry.CreateSimpleCondition(id ?? CombGuidHelper.NewGuid(), searchConditionTargetQualifier, Core(storageType)), operation, data, options));
 
         /// <summary>
-        /// Compatibility conditions are made for the search they take part in, so they are not stored.
+        /// Compatibility conditions are made for the search they take part in, so they are not stored
+        /// (as the search's other conditions, in a transaction of their own when the caller has none).
         /// </summary>
         public object CreateCompatibilityCondition(ILinkDefinitionEnd linkDefinitionEnd, IPropertyOwner element) =>
-            Registry.SearchPackageRegistry.CreateCompatibilityConditionForElement(linkDefinitionEnd, element, CoreObjectStorageType.Transient);
+            InTransaction(() => Registry.SearchPackageRegistry.CreateCompatibilityConditionForElement(linkDefinitionEnd, element, CoreObjectStorageType.Transient));
 
         public object CreateCompatibilityCondition(ILinkDefinitionEnd linkDefinitionEnd) =>
-            Registry.SearchPackageRegistry.CreateCompatibilityConditionForPropValue(linkDefinitionEnd, CoreObjectStorageType.Transient);
+            InTransaction(() => Registry.SearchPackageRegistry.CreateCompatibilityConditionForPropValue(linkDefinitionEnd, CoreObjectStorageType.Transient));
 
         private static ISimpleCondition Complete(ISimpleCondition condition, int operation, IPropertyValueProxy? data, int options)
         {

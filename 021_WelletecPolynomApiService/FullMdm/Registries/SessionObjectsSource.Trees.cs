@@ -28,6 +28,10 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Registries
         public object CreateClassificationTree(Api.ClassificationTreeOptions options) =>
             new ClassificationTree(Registry, Subscriptions, Registry.StandardReferencesPackageRegistry.AllStandardReferences, WrapperOptions<ClassificationTreeOptions>(options));
 
+        public object CreateFavoritesTree(Properties.Extensions.Model.Favorites.IFavoritesCatalog favoritesCatalog, Api.FavoritesTreeOptions options) =>
+            new Properties.Extensions.Model.Favorites.TreeView.FavoritesTree(Registry.SecurityModelRegistry, Subscriptions, favoritesCatalog,
+                WrapperOptions<Properties.Extensions.Model.Favorites.TreeView.FavoritesTreeOptions>(options));
+
         public object CreateFormulaTree(Api.FormulaTreeOptions options) =>
             new FormulaTree(Registry, Subscriptions, (IIdentificable)Registry.FormulasPackageRegistry.FormulaCatalog, WrapperOptions<FormulaTreeViewOptions>(options));
 

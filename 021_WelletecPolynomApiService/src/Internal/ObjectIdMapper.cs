@@ -145,6 +145,7 @@ namespace Welletec.Polynom.Api.Service.Internal
                 { ObjectType.EventRecord, EventRecordData.RunTimeClass().ShortClassId },
                 { ObjectType.EventLogTree, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.EventLogTree))},
                 { ObjectType.SessionRecordsGroup, SessionRecordsGroupData.RunTimeClass().ShortClassId },
+                { ObjectType.License, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.License))},
                 { ObjectType.FormulaCatalog, FormulaCatalogData.RunTimeClass().ShortClassId },
                 { ObjectType.FormulaGroup, FormulaGroupData.RunTimeClass().ShortClassId },
                 { ObjectType.Formula, FormulaData.RunTimeClass().ShortClassId },
@@ -221,7 +222,7 @@ namespace Welletec.Polynom.Api.Service.Internal
                 { ObjectType.RunTimeClassifierReflection, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.RunTimeClassifierReflection)) },
 
                 { ObjectType.RestrictedList, RestrictedListData.RunTimeClass().ShortClassId },
-                { ObjectType.RestrictedListRole, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.RestrictedListRole)) },
+                { ObjectType.RestrictedListRole, objectIdGenerator.EnsureTypeId("RestrictedListRoleItem") },
                 { ObjectType.RestrictedListGroupPropertyOwnerItem, objectIdGenerator.EnsureTypeId(nameof(ApiObjectIdentifier.ObjectType.RestrictedListGroupPropertyOwnerItem)) },
                 { ObjectType.AdditionalUserOptions, PropertiesAdditionalUserOptionsData.RunTimeClass().ShortClassId },
                 { ObjectType.UserNotificationOptions, Welletec.Polynom.Wrapper.Security.UserNotificationOptionsData.RunTimeClass().ShortClassId },

@@ -587,6 +587,11 @@ namespace Welletec.Polynom.Api.Service.Internal
         case ObjectType.PrimitiveTypeProperty:
         case ObjectType.EnumerationProperty:
         case ObjectType.ReferenceTypeProperty:
+        // Scopes the client combines (left, right, kind, options) are built here on first use.
+        case ObjectType.IntersectPropertyOwnerScope:
+        case ObjectType.ExceptPropertyOwnerScope:
+        case ObjectType.UnionPropertyOwnerScope:
+        case ObjectType.LinkedWithPropertyOwnerScope:
           return EnsurePropertyOwnerScope(objectData, forceCreate) as T;
         case ObjectType.Collection:
           return (T) (object) EnsureCollectionImpl(objectData, forceCreate);

@@ -64,8 +64,7 @@ namespace Welletec.Polynom.Engine.Core.Extensions
 			}
 
 			// Only owners whose member is pending, or whose stored identifier is set but whose
-			// value is not loaded and is readable, are sent to storage; when none qualify nothing
-			// is recorded for this class.
+			// value is not loaded and is readable, are sent to storage.
 			using var ids = sourceObjects.Where(sourceObject => sourceObject.CanFetch())
 				.Select(sourceObject => new {member = (IOneEndMember)sourceObject.GetMember(targetClassRole), sourceObject})
 				.Where(c => c.member.NeedFetch ||
@@ -74,12 +73,8 @@ namespace Welletec.Polynom.Engine.Core.Extensions
 				             null &&
 				             c.sourceObject.GetMemberAccessRead(targetClassRole)))
 				.Select(c => c.sourceObject.Identifier).ToManagedBag();
-			if(ids.Count <= 0)
-			{
-				return;
-			}
-
-			var associatedObjects = ObjectRepository.Vault.FetchOneToOneObjects(targetClassRole, ids, loadType);
+			// Owners whose value is already loaded need no fetch, but still get their entry below.
+			var associatedObjects = ids.Count > 0 ? ObjectRepository.Vault.FetchOneToOneObjects(targetClassRole, ids, loadType) : null;
 			foreach(var sourceObject in sourceObjects)
 			{
 				// Reads after the bulk fetch, so the value comes from what was just loaded; every

@@ -635,6 +635,23 @@ internal partial class ProxyClient : IProxyClient, IDisposable, IChannelEvents
         // processed from it.
         ExecuteOperation(() =>
             ApiDataSerializer.Read(_sessionApi.StartAsyncOperation(operation.Identifier)));
+        // The operation's state comes with the service events: they are polled in the background
+        // while it runs, so its Finish is raised even when nobody waits for it.
+        ThreadPool.QueueUserWorkItem(_ =>
+        {
+            try
+            {
+                while (!IsBroken && !operation.IsDone)
+                {
+                    BackgroundProcessEvents();
+                    Thread.Sleep(100);
+                }
+            }
+            catch (Exception)
+            {
+                // Already logged by OnException; a background poll has no caller to rethrow to.
+            }
+        });
     }
 
     public void AbortAsyncOperation(IAsyncOperation operation)

@@ -160,6 +160,13 @@ namespace Welletec.Polynom.Api.Objects
             }
         }
 
+        // The description's text as IPropertyDefinition gives it: the rich text's value.
+        string IPropertyDefinition.Description
+        {
+            get => Description.Value;
+            set => Description.Value = value;
+        }
+
         /// <summary>
         /// Контракты в которых используется определение свойства (не уникальное определение)
         /// </summary>

@@ -10,6 +10,8 @@ public class Formula : NamedObject, IHaveId
 {
     public string Id { get; set; } = string.Empty;
 
+    public string Code { get; set; }
+
     /// <summary>
     /// No initializer, so this may be null.
     /// </summary>

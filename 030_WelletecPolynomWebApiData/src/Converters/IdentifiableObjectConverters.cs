@@ -107,7 +107,11 @@ public class IdentifiableObjectListConverter : JsonConverter<List<IIdentifiableO
         writer.WriteStartArray();
         foreach (var item in value)
         {
-            ItemConverter.Write(writer, item, options);
+            // An empty place (a table cell without a value) is written as null, as Read takes it.
+            if (item is null)
+                writer.WriteNullValue();
+            else
+                ItemConverter.Write(writer, item, options);
         }
         writer.WriteEndArray();
     }

@@ -21,12 +21,11 @@ namespace Welletec.Polynom.Web.Api.V1.Data
         [HttpPost("GetSettings")]
         public async Task<ActionResult<ISsoSettingsResponse>> GetSettings(CancellationToken cancellationToken)
         {
-            // This await only satisfies the async signature. GetSsoSettings is called
-            // synchronously.
+            // This await only satisfies the async signature.
             await Task.CompletedTask;
-            // The token is handed to GetSsoSettings, and the value it returns is serialized
+            // The token is handed to GetSsoSettings, and the settings it gives are serialized
             // directly as JSON.
-            return new JsonResult(PolynomAuthorizationService.GetSsoSettings(cancellationToken));
+            return new JsonResult(await PolynomAuthorizationService.GetSsoSettings(cancellationToken));
         }
     }
 }

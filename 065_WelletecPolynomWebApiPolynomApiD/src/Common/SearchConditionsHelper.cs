@@ -237,6 +237,14 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Common
         }
 
         /// <summary>
+        /// The comparing condition definitions of the end's link definition: the compatible elements are found by all of
+        /// them (as a new compatibility condition enables all); null when there is no such end.
+        /// </summary>
+        public static List<Data.Base.IdentifiableObject> AllComparingConditionDefinitions(ISession session, int linkDefinitionEndId) =>
+            session.Objects.Get<ILinkDefinitionEnd>(linkDefinitionEndId.CreateIdentifier(Data.Base.IdentifiableObjectType.LinkDefinitionEnd))?.Definition
+                .ComparingConditionDefinitions.Select(d => new Data.Base.IdentifiableObject { ObjectId = d.ObjectId, TypeId = Data.Base.IdentifiableObjectType.ComparingConditionDefinition }).ToList();
+
+        /// <summary>
         /// Builds a compatibility condition against a specific element. Each comparing condition is
         /// enabled only when the request lists its definition id.
         /// </summary>

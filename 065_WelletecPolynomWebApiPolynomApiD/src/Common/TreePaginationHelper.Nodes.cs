@@ -53,7 +53,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Common
 
         private static bool HasAncestor(ITreeNode node, IdentifiableObject ancestor)
         {
-            for (var parent = node.Parent; parent is not null; parent = parent.Parent)
+            // The node given as the parent is itself among the nodes under it.
+            for (var parent = node; parent is not null; parent = parent.Parent)
             {
                 var parentObject = parent.NodeObject;
                 if (parentObject is not null && parentObject.ObjectId == ancestor.ObjectId && (int)parentObject.ObjectType == (int)ancestor.TypeId)

@@ -3,7 +3,9 @@ using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Concurrency.Package;
 using Welletec.Polynom.Engine.Core.Entity.Helpers;
+using Welletec.Polynom.Engine.Core.Entity.Manager.Transaction;
 using Welletec.Polynom.Engine.Core.Interfaces;
+using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 
 namespace Welletec.Polynom.Engine.Core.Entity.Manager
 {
@@ -48,8 +50,9 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager
         }
 
         /// <summary>
-        /// Objects deleted elsewhere leave this manager; created ones are read when first asked
-        /// for; changed ones that are loaded here are read again.
+        /// Objects deleted elsewhere leave this manager; created ones are read, which puts them into
+        /// the loaded all-instances collections; changed ones that are loaded here are read again, and
+        /// links added or removed elsewhere reach the loaded many-ends.
         /// </summary>
         public void Update(CoreObjectUpdatePackage package, List<string> log)
         {
@@ -65,6 +68,14 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager
                 }
             }
 
+            foreach (var id in package.CreatedObjects)
+            {
+                _manager.GetObject(id);
+                log?.Add($"NEW {id}");
+            }
+            UpdateManyEnds(package.AddedManyEnd, true);
+            UpdateManyEnds(package.RemovedManyEnd, false);
+
             var changed = package.ModifiedObjects
                 .Concat(package.ModifiedPrimitiveEnds.Keys)
                 .Concat(package.ModifiedOneEnds.Keys)
@@ -72,13 +83,45 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager
                 .ToHashSet();
             foreach (var id in changed)
             {
-                if (_repository.ObjectCache.TryGetObject(id, out var obj))
+                // An object changed in an open transaction here keeps its changes: its commit writes them.
+                if (_repository.ObjectCache.TryGetObject(id, out var obj) && !ChangedHere(id))
                 {
                     _repository.RefreshDataObject(obj, false, true);
+                    // Subscribers read the values again.
+                    if (package.ModifiedPrimitiveEnds.TryGetValue(id, out var indexes))
+                        foreach (var index in indexes)
+                            _events.NotifyValueChanged(id, obj.TypeInfo[index]);
                     log?.Add($"UPD {id}");
                 }
             }
         }
+
+        /// <summary>
+        /// A many-end not read yet here reads the links from storage when first asked for.
+        /// </summary>
+        private void UpdateManyEnds(Dictionary<CoreObjectIdentifier, Dictionary<int, Dictionary<CoreObjectIdentifier, CoreObjectIdentifier>>> ends, bool added)
+        {
+            foreach (var (id, roles) in ends)
+                if (_repository.ObjectCache.TryGetObject(id, out var owner))
+                    foreach (var (index, items) in roles)
+                        if (((CoreObject)owner).TryGetManyEndMember((IRunTimeRole)owner.TypeInfo[index], out var member) && !member.NeedFetch)
+                            foreach (var item in items.Keys.Where(item => member.InternalItems.Contains(item) != added))
+                            {
+                                if (added)
+                                {
+                                    member.InternalItems.Add(new CoreObjectIdentifierEx(item));
+                                    _events.NotifyAddCollectionChanged(id, member.TypeInfo, item);
+                                }
+                                else
+                                {
+                                    member.InternalItems.Remove(item);
+                                    _events.NotifyRemoveCollectionChanged(id, member.TypeInfo, item);
+                                }
+                            }
+        }
+
+        private bool ChangedHere(CoreObjectIdentifier id) =>
+            _repository.TransactionManager.Cast<CoreObjectTransaction>().Any(t => t.MemberChangers.Keys.Any(key => key.OwnerId.Equals(id)));
 
         public void EmitEvents()
         {

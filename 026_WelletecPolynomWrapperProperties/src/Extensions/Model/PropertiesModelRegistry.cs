@@ -1182,7 +1182,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model
         /// <inheritdoc/>
         public IRestrictedListUserOptions CreateRestrictedListUserOptions()
         {
-            var data = _objectManager.Create<PropertiesAdditionalUserOptionsData>(CoreObjectStorageType.Permanent, null);
+            // Persistent, as the user's other options: a permanent (system) object can't be changed once stored.
+            var data = _objectManager.Create<PropertiesAdditionalUserOptionsData>(CoreObjectStorageType.Persistent, null);
             return ModelObjectsFactory.CreateRestrictedListUserOptions(data);
         }
 

@@ -614,7 +614,9 @@ namespace Welletec.Polynom.Wrapper.Security.Extensions.Model
                     "NotificationTypes", NotificationTypes.DefaultTypes
                 }
             };
-            var data = _objectManager.Create<UserNotificationOptionsData>(CoreObjectStorageType.Permanent, creationParams);
+            // Persistent, as the user's other options: Permanent marks a system object, which the engine refuses
+            // to change once stored (SystemObjectFault), and each user changes his notification types.
+            var data = _objectManager.Create<UserNotificationOptionsData>(CoreObjectStorageType.Persistent, creationParams);
             return ModelObjectsFactory.CreateUserNotificationOptions(data);
         }
 

@@ -490,6 +490,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
         {
             var result = Fill(new NF.Formula(), src);
             result.Id = src.Id;
+            result.Code = src.Code;
             result.Body = src.Body;
             return result;
         }

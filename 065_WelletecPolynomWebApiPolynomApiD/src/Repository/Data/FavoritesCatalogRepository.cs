@@ -110,7 +110,7 @@ public class FavoritesCatalogRepository : Repository<NamedObject>, IFavoritesCat
         // sees the empty initial value unless the root has an unrecognised node type.
         await Task.Run(() =>
         {
-            var root = Session.SecurityManager.CurrentUser.Options.GetFavoritesTree(FavoritesTreeOptions.None).RootNode;
+            var root = Session.SecurityManager.CurrentUser.Options.GetFavoritesTree(FavoritesTreeOptions.ShowFavorites).RootNode;
             resultXml = GetXmlString(root, 0);
         }, cancellationToken);
 

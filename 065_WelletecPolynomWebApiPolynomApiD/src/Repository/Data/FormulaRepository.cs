@@ -478,8 +478,10 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 				{
 					property.EvaluationPropertyInfo.Formula = apiFormula;
 					property.EvaluationPropertyInfo.UsePropertyValue = false;
-					property.Evaluate();
-					return property.Value?.ToString() ?? string.Empty;
+					// The owner evaluates its formula properties (a property's own Evaluate only refreshes its value).
+					owner.Evaluate();
+					var value = Mapper.Map(property.Value, new Welletec.Polynom.Web.Api.Data.PropertyContainer.AblePropertyValues(), null, null);
+					return value?.GetType().GetProperty("Value")?.GetValue(value)?.ToString() ?? string.Empty;
 				}
 				finally
 				{

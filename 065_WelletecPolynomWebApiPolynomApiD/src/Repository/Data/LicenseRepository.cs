@@ -59,9 +59,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 				// Lookup uses the licence object type, so an id belonging to another kind of
 				// object does not match a licence.
 				var license = Session.Objects.Get<ILicense>(CreateIdentifier(request.ObjectId, IdentifiableObjectType.License));
-				// Licences that cannot be released are skipped quietly, so a release call on them
-				// succeeds without any change.
-				if (ApiStorage.Member<bool>(license, "CanReleased"))
+				// Licences that cannot be released (or are not the session's) are skipped quietly, so a
+				// release call on them succeeds without any change.
+				if (license?.CanReleased == true)
 				{
 					license.GetType().GetMethod("Release")!.Invoke(license, null);
 				}

@@ -624,9 +624,15 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 case ISetPropertyDefinition e:
                     definition.SetItems = e.Items.Select(i => Mapper.Map<ISetPropertyDefinitionItem, SetPropertyDefinitionItem>(i)).ToList();
                     break;
+                case IDoublePropertyDefinition { MeasureEntity: not null } d:
+                    definition.MeasureUnits = d.MeasureEntity.Units.Select(u => Mapper.Map<IMeasureUnit, Welletec.Polynom.Web.Api.Data.Measurement.MeasureUnit>(u)).ToList();
+                    break;
             }
 
             var result = PropertyModels.ToDefinitionWithItems(definition);
+            // A table definition's columns: the definitions of its column sources.
+            if (propertyDefinition is ITablePropertyDefinition table)
+                result.TableColumns = table.Columns.Select(c => (IWebPropertyDefinition)ToModel(c.PropertySource.Definition)).ToList();
             if (propertyDefinition.OwnerBaseGroup is IApiObject group)
             {
                 result.OwnerGroup = new Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base.IdentifiableObject

@@ -697,28 +697,28 @@ public class PropertyOwnerRepository : Repository<Property>, IPropertyOwnerDataS
         var values = PropertyModels.ToOldValues(request.Values);
         var owner = ToIdentifier(request.Owner);
         var definition = ToIdentifier(request.Definition);
-        var concept = PropertyModels.ToOldId(request.Concept)!;
 
         await Run(() => Repository.Transaction(Session, () =>
         {
             var table = GetTableValue(request.Owner, request.Definition);
+            var tableDefinition = Session.Objects.Get<ITablePropertyDefinition>(CreateIdentifier(definition));
             var columns = table.Columns.ToList();
             var rows = table.Rows.ToList();
 
-            // Each cell is the property of its row whose definition is the column's.
+            // Each cell is the property of its row whose definition is the column's; a row's values
+            // belong to the table definition (a row has no concepts).
             foreach (var cell in request.Cells ?? [])
             {
                 var row = rows.ElementAtOrDefault(cell.Row) ?? throw DataNotFoundException.Property();
                 var column = columns.ElementAtOrDefault(cell.Column) ?? throw DataNotFoundException.Property();
                 var cellDefinition = ((ISinglePropertyValueOwner)column.TablePropertyDefinitionColumn).GetPropertyDefinition();
-                PropertyRepository.AssignPropertyValue(values, IdentifiableObject.Create(row.ObjectId, (IdentifiableObjectType)row.ObjectType),
-                    IdentifiableObject.Create(cellDefinition.ObjectId, (IdentifiableObjectType)cellDefinition.ObjectType),
-                    PropertyModels.ToOldId(cell.Value), concept, false).GetAwaiter().GetResult();
+                row.AssignPropertyValue(cellDefinition, tableDefinition, AblePropertyHelper.GetPropertyValueDataAsync(Session, _fileManagerService, values,
+                    cellDefinition, PropertyModels.ToOldId(cell.Value)?.ObjectId).GetAwaiter().GetResult());
             }
         }), cancellationToken);
 
-        await RecentItemRepository.AddRecentItem(PropertyModels.ToId(owner)!, cancellationToken);
-        _ = definition;
+        // As for linked and formula values, the recent list is not awaited: an owner that cannot be recent keeps its values.
+        _ = RecentItemRepository.AddRecentItem(PropertyModels.ToId(owner)!, cancellationToken);
     }
 
     /// <inheritdoc />

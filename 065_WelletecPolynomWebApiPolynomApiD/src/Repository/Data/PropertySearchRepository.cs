@@ -666,7 +666,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                                 {
                                     ObjectId = linkDefinitionEndId,
                                     TypeId = IdentifiableObjectType.LinkDefinitionEnd,
-                                }
+                                },
+                                EnabledComparingConditionDefinitions = SearchConditionsHelper.AllComparingConditionDefinitions(Session, linkDefinitionEndId)
                             },
                         },
                     },

@@ -547,7 +547,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 
                 foreach (ITableCellValue tableCellValue in column.UniqueCellValues)
                 {
-                    Mapper.Map(tableCellValue.PropertyValue, result);
+                    Mapper.Map(tableCellValue.PropertyValue, result, null, null);
                 }
 
                 return result;

@@ -138,10 +138,14 @@ public class UserOptionsRepository : Repository<UserOptions>, IUserOptionsDataSe
             await GetUserOptionsForRestrictedListAsync(request.ObjectId, cancellationToken));
 
     /// <summary>
-    /// The update request (030) carries no fields, so nothing is changed: the current options come back.
+    /// The values the request gives are set; the restricted lists' options are found by their restricted list.
     /// </summary>
     public async Task<IWebUserOptions> UpdateAsync(IUpdateUserOptionsRequest request, CancellationToken cancellationToken = default)
-        => ToModel(await EditAsync(null, null, null, null, null, cancellationToken));
+        => ToModel(await EditAsync(Given(request.ViewApplicableOnly), Given(request.ObjectsAutoSave), Given(request.IsSuitableForAllRestrictedLists),
+            Given(request.IsWithoutAllRestrictedLists), request.UserOptionsForRestrictedLists?.Select(o => (o.RestrictedList.ObjectId, (bool?)o.IsEnabled)),
+            cancellationToken));
+
+    private static bool? Given(Welletec.Polynom.Web.Api.Data.Optional<bool> value) => value.HasValue ? value.Value : null;
 
     /// <summary>
     /// Pop-up (toast) and e-mail notifications of ticket events, from the user's notification options.
@@ -160,8 +164,18 @@ public class UserOptionsRepository : Repository<UserOptions>, IUserOptionsDataSe
         }, cancellationToken);
 
     /// <summary>
-    /// The request (030) carries no fields, so the notification options stay as they are.
+    /// Pop-up and e-mail notifications of ticket events are switched as the request gives them.
     /// </summary>
-    public Task SetUserNotificationsOptions(IUpdateUserNotificationsOptionsRequest request, CancellationToken cancellationToken = default)
-        => Task.CompletedTask;
+    public Task SetUserNotificationsOptions(IUpdateUserNotificationsOptionsRequest request, CancellationToken cancellationToken = default) =>
+        Run(() => Transaction(Session, () =>
+        {
+            var options = (Session.SecurityManager.CurrentUser ?? throw DataNotFoundException.User()).Options.UserNotificationOptions
+                          ?? throw DataNotFoundException.UserOptions();
+            var types = options.NotificationTypes;
+            if (request.RecievePopupTicketEvents.HasValue)
+                types = request.RecievePopupTicketEvents.Value ? types | NotificationTypes.Toast : types & ~NotificationTypes.Toast;
+            if (request.RecieveEmailTicketEvents.HasValue)
+                types = request.RecieveEmailTicketEvents.Value ? types | NotificationTypes.Email : types & ~NotificationTypes.Email;
+            options.NotificationTypes = types;
+        }), cancellationToken);
 }

@@ -192,14 +192,15 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                         {
                             ObjectId = linkDefinitionEndId,
                             TypeId = IdentifiableObjectType.LinkDefinitionEnd
-                        }
+                        },
+                        EnabledComparingConditionDefinitions = SearchConditionsHelper.AllComparingConditionDefinitions(Session, linkDefinitionEndId)
                     }
                 };
                 complexCondition.Conditions.Add(condition);
                 return _paginationHelper.ProcessRequestResultTree(
                     Session, null, ownerScope, complexCondition,
                     new AblePropertyValues(), pageNumber, pageSize, filterString,
-                    filterOptions, GetSearchResultTree, ProcessSearchResultTreeNode);
+                    filterOptions, GetSearchResultTree, ProcessSearchResultTreeNode, true);
             }, cancellationToken);
         }
 
@@ -230,7 +231,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                         {
                             ObjectId = linkDefinitionEndId,
                             TypeId = IdentifiableObjectType.LinkDefinitionEnd
-                        }
+                        },
+                        EnabledComparingConditionDefinitions = SearchConditionsHelper.AllComparingConditionDefinitions(Session, linkDefinitionEndId)
                     }
                 };
                 complexCondition.Conditions.Add(condition);

@@ -12,6 +12,8 @@ public class CatalogRightSettingsRequestValidator :
 {
     public CatalogRightSettingsRequestValidator()
     {
+        // A missing identifier stops the checks before its members are read.
+        ClassLevelCascadeMode = CascadeMode.Stop;
         RuleFor(x => x.CatalogIdentifier).NotEmpty();
         // NotEmpty rejects zero and GreaterThan(0) rejects negatives, so only ids of 1 or more
         // pass.

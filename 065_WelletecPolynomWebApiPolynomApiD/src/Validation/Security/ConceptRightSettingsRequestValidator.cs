@@ -12,6 +12,8 @@ public class ConceptRightSettingsRequestValidator :
 {
     public ConceptRightSettingsRequestValidator()
     {
+        // A missing identifier stops the checks before its members are read.
+        ClassLevelCascadeMode = CascadeMode.Stop;
         RuleFor(x => x.ConceptId).NotEmpty().GreaterThan(0);
         RuleFor(x => x.GroupIdentifier).NotEmpty();
         RuleFor(x => x.GroupIdentifier.ObjectId).NotEmpty().GreaterThan(0);

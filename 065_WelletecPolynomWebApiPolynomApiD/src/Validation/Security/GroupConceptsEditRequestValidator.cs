@@ -11,6 +11,8 @@ public class GroupConceptsEditRequestValidator : AbstractValidator<GroupConcepts
 {
     public GroupConceptsEditRequestValidator()
     {
+        // A missing identifier stops the checks before its members are read.
+        ClassLevelCascadeMode = CascadeMode.Stop;
         RuleFor(x => x.GroupIdentifier).NotEmpty();
         RuleFor(x => x.GroupIdentifier.ObjectId).NotEmpty().GreaterThan(0);
         RuleFor(x => x.GroupIdentifier.TypeId).NotNull().IsInEnum();

@@ -1,4 +1,4 @@
-using Welletec.Polynom.Web.Api.Models.Security;
+using Welletec.Polynom.Web.Api.Data.Requests.Security;
 using FluentValidation;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Security;
@@ -11,9 +11,11 @@ public class GroupRightSettingsRequestValidator : AbstractValidator<GroupRightSe
 {
     public GroupRightSettingsRequestValidator()
     {
+        // A missing identifier stops the checks before its members are read.
+        ClassLevelCascadeMode = CascadeMode.Stop;
         RuleFor(x => x.GroupIdentifier).NotEmpty();
         RuleFor(x => x.GroupIdentifier.ObjectId).NotEmpty().GreaterThan(0);
         RuleFor(x => x.GroupIdentifier.TypeId).NotNull().IsInEnum();
-        RuleFor(x => x.Right).NotNull();
+        RuleFor(x => x.StructureRight).NotNull();
     }
 }

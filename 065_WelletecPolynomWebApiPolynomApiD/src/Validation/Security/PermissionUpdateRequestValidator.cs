@@ -1,4 +1,4 @@
-using Welletec.Polynom.Web.Api.Models.Security;
+using Welletec.Polynom.Web.Api.Data.Requests.Security;
 using FluentValidation;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Security;
@@ -6,7 +6,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Security;
 /// <summary>
 /// Only the object id is constrained here; it must be 1 or greater.
 /// </summary>
-public class PermissionUpdateRequestValidator : AbstractValidator<PermissionUpdateRequest>
+public class PermissionUpdateRequestValidator : AbstractValidator<UpdatePermissionRequest>
 {
     public PermissionUpdateRequestValidator()
     {

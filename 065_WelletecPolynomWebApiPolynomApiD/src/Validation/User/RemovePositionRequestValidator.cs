@@ -1,4 +1,4 @@
-using Welletec.Polynom.Web.Api.Models.User;
+using Welletec.Polynom.Web.Api.Data.Requests.User;
 
 using FluentValidation;
 

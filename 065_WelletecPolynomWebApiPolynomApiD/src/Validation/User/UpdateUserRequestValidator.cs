@@ -1,4 +1,4 @@
-using Welletec.Polynom.Web.Api.Models.User;
+using Welletec.Polynom.Web.Api.Data.Requests.User;
 
 using FluentValidation;
 
@@ -11,6 +11,8 @@ public class UpdateUserRequestValidator : AbstractValidator<UpdateUserRequest>
 {
     public UpdateUserRequestValidator()
     {
+        // A missing identifier stops the checks before its members are read.
+        ClassLevelCascadeMode = CascadeMode.Stop;
         RuleFor(x => x.Identifier).NotEmpty();
         // The id must be positive.
         RuleFor(x => x.Identifier.ObjectId).NotEmpty().GreaterThan(0);

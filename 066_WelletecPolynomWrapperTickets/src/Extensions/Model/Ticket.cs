@@ -6,6 +6,7 @@ using Welletec.Polynom.Engine.Concurrency.Package;
 using Welletec.Polynom.Engine.Core.AccessControl.Exceptions;
 using Welletec.Polynom.Wrapper.Common;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
+using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.Members;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.PersistentSubscriptions;
@@ -99,6 +100,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
             {
                 CheckRight(CanEditName);
                 Data.Name = value;
+                AssignTicketConceptProperty(_registry.PropertiesModelRegistry.PropertyDefinitionsPackageRegistry.NamePropDef, value);
             }
         }
 
@@ -126,8 +128,18 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
                 }
 
                 Data.Number = value;
+                AssignTicketConceptProperty(_registry.NumberPropertyDefinition, value);
             }
         }
+
+        /// <summary>
+        /// Наименование и номер хранятся в данных заявки и дублируются в свойства концепта заявки,
+        /// которые TicketsModelDeployer делает индексируемыми: по ним заявку находит полнотекстовый поиск.
+        /// </summary>
+        private void AssignTicketConceptProperty(IPropertyDefinition propertyDefinition, string value) =>
+            _registry.PropertiesModelRegistry.OwnershipPackageRegistry.ModelObjectsFactory
+                .CreateConceptualProperty(this, _registry.TicketConcept, propertyDefinition, OwnerPropertyOptions.DefaultNoEvents)
+                .Assign(new StringPropertyValueProxy(value, _registry.PropertiesModelRegistry.CommonModelRegistry));
 
         public DateTime DateOfCreation => Data.DateOfCreation;
 
@@ -443,6 +455,8 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
         public void OnCurrentAccountableUserChanged()
         {
             OnPropertyChanged(nameof(CurrentAccountableUser));
+            // CanRevoke reads the current accountable user; the application server passes the change on to its clients.
+            OnPropertyChanged(nameof(CanRevoke));
             Notify(TicketsStringResources.NotificationHeaderAccountableUserChanged,
                 TicketsStringResources.NotificationChangedCurrentAccountableUserForTargetUserFoundation + " " + CurrentAccountableUser?.DisplayName);
         }
@@ -508,6 +522,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
             if (string.IsNullOrEmpty(Data.Number))
             {
                 Data.Number = _registry.TicketsManager.Numerator.GenerateNewNumberAndUpdateCounter(DateOfCreation);
+                AssignTicketConceptProperty(_registry.NumberPropertyDefinition, Data.Number);
             }
         }
 

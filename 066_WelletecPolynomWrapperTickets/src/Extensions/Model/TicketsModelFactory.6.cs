@@ -5,8 +5,6 @@ using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Measurements.Extensions.Model;
 using Welletec.Polynom.Wrapper.Notifications;
 using Welletec.Polynom.Wrapper.Notifications.Extensions.Model;
-using INotificationSystemData = Welletec.Polynom.Wrapper.Notifications.INotificationSystemData;
-using IMailNotificationSystemData = Welletec.Polynom.Wrapper.Notifications.IMailNotificationSystemData;
 using Welletec.Polynom.Wrapper.Properties;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Applicability;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization;

@@ -68,7 +68,30 @@ public abstract class CompatibilityCondition : CustomCondition, ICompatibilityCo
         }
     }
 
+    /// <summary>
+    /// The inner conditions are transient objects made when a search first reads its results,
+    /// mostly outside the caller's transaction: then in a transaction of their own.
+    /// </summary>
     IPropertyOwnerScope DeriveInnerOwnerScope()
+    {
+        var transactions = Registry.WrappersData.TransactionManager;
+        if (transactions.GetActiveTransaction() != null)
+            return DeriveInnerOwnerScopeInTransaction();
+        transactions.StartTransaction();
+        try
+        {
+            var scope = DeriveInnerOwnerScopeInTransaction();
+            transactions.CommitTransaction();
+            return scope;
+        }
+        catch
+        {
+            transactions.RollbackTransaction();
+            throw;
+        }
+    }
+
+    IPropertyOwnerScope DeriveInnerOwnerScopeInTransaction()
     {
         ICustomCondition innerCondition;
         var innerCustomConditions = new List<ICustomCondition>();

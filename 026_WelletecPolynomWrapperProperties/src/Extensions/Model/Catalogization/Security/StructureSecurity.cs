@@ -244,11 +244,14 @@ public abstract class StructureSecurity : IStructureSecurity
     public void AddedAncestorStructureRight(IStructureRightStorable right)
     {
         var structureRight = GetCurrentRightBy(right.Subject);
-        UpdateConceptRightSeverity(structureRight.RealRight);
+        // While the ancestor's new right is being created its events are held, so the derived
+        // rights here may not list its subject yet: the right inherited here is that new right.
+        var realRight = structureRight?.RealRight ?? right;
+        UpdateConceptRightSeverity(realRight);
 
         //не касается тех у кого есть собственное право до прав предка
         if (right.GetReferenceRight(ReferenceSecurity!) is null)
-            ApplyStructureRight(structureRight, structureRight.Subject);
+            ApplyStructureRight(realRight, right.Subject);
 
         NotifyChildNodesAddedAncestorCatalogNodeRight(right);
         EmitAsyncOperationItemProcessedEvent();
