@@ -257,6 +257,12 @@ namespace Welletec.ComplexValues
             // A null provider falls back to the default culture rather than to the current
             // thread's culture.
             formatProvider ??= Globals.DefaultToStringCulture;
+            // "S" and "S1" are the complex values' plain-text codes, not DateTime formats: a date's
+            // plain text is the short date that ToString() gives.
+            if (EnsureFormat(format) != ComplexValueStringFormat.Tagged)
+            {
+                format = CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern;
+            }
             return _Value.ToString(format, formatProvider);
         }
 

@@ -8,7 +8,7 @@ namespace Welletec.Measurements.AUI
 	/// A named attribute with a display name and a string value; known names get a localized
 	/// display name.
 	/// </summary>
-	internal class AttributeVM : ObservableObject
+	public class AttributeVM : ObservableObject
 	{
 		private string _DisplayName;
 		private string _Value;

@@ -8,7 +8,7 @@ namespace Welletec.Calculator
 	/// The calculator UnitVM evaluates its conversion expressions with: the measurements library's own
 	/// formula calculator, its result read back as a boxed double.
 	/// </summary>
-	internal class Calculator
+	public class Calculator
 	{
 		public object Evaluate(string expression)
 		{

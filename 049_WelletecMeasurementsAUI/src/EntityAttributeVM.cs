@@ -7,7 +7,7 @@ namespace Welletec.Measurements.AUI
 	/// Attribute bound to the entity it belongs to; every constructor but the copy constructor
 	/// requires a non-null owner.
 	/// </summary>
-	internal class EntityAttributeVM : AttributeVM
+	public class EntityAttributeVM : AttributeVM
 	{
 		public EntityAttributeVM(string name, EntityVM owner) : base(name)
 		{

@@ -9,7 +9,7 @@ namespace Welletec.Measurements.AUI
 	/// Base for natures and units; its attributes are also exposed as dynamic members named by
 	/// attribute name.
 	/// </summary>
-	internal abstract class EntityVM : ValidatableObservableDynamicObject
+	public abstract class EntityVM : ValidatableObservableDynamicObject
 	{
 		private string _Description;
 

@@ -1,7 +1,7 @@
 namespace Welletec.Measurements.AUI
 {
 	/// <summary>How the filter text is matched against names and designations.</summary>
-	internal enum FilteringMethod
+	public enum FilteringMethod
 	{
 		Contains,
 		StartsWith,
@@ -9,7 +9,7 @@ namespace Welletec.Measurements.AUI
 	}
 
 	/// <summary>Which entities the filter text is matched against.</summary>
-	internal enum FilteringObject
+	public enum FilteringObject
 	{
 		Any,
 		Nature,
@@ -35,7 +35,7 @@ namespace Welletec.Measurements.AUI
 	}
 
 	/// <summary>How a unit converts from the basic unit: by a factor or by a pair of formulas.</summary>
-	internal enum UnitVMConversionType
+	public enum UnitVMConversionType
 	{
 		None,
 		Factor,

@@ -15,7 +15,7 @@ namespace Welletec.Measurements.AUI
 	/// Window-level view model: holds every top-level nature, the flattened filtered tree shown to
 	/// the user, and the units that pass the filter across all natures.
 	/// </summary>
-	internal class MeasurementsVM : ObservableObject
+	public class MeasurementsVM : ObservableObject
 	{
 		private NatureVM _SelectedNature;
 		private UnitVM _SelectedUnit;

@@ -12,7 +12,7 @@ namespace Welletec.Measurements.AUI
 	/// Only top-level natures own their unit, sub-nature and conversion state; a sub-nature
 	/// forwards these to its parent.
 	/// </summary>
-	internal class NatureVM : EntityVM
+	public class NatureVM : EntityVM
 	{
 		private readonly SortedObservableCollection<UnitVM> _FilteredUnits;
 		private readonly SortedObservableCollection<UnitVM> _Units;

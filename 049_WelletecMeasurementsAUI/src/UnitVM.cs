@@ -14,7 +14,7 @@ namespace Welletec.Measurements.AUI
     /// View model for one unit of a physical quantity; it converts to the quantity's basic unit
     /// either by a factor (FromBasicFactor) or by a pair of formulas, never both.
     /// </summary>
-    internal class UnitVM : EntityVM
+    public class UnitVM : EntityVM
     {
         #region Delegated properties
 
@@ -736,7 +736,7 @@ namespace Welletec.Measurements.AUI
 
         #region Nested types
 
-        internal class Factor
+        public class Factor
         {
             #region Constructors
 

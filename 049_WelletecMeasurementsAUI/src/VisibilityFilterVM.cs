@@ -4,7 +4,7 @@ namespace Welletec.Measurements.AUI
     /// Filter settings a UnitVM reads in ApplyFilter; an empty Text or a disabled filter lets every
     /// unit through.
     /// </summary>
-    internal class VisibilityFilterVM : ObservableObject
+    public class VisibilityFilterVM : ObservableObject
     {
         #region Private fields
 

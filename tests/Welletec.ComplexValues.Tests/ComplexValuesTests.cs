@@ -66,6 +66,19 @@ public class ComplexValuesTests
     }
 
     [Fact]
+    public void ADateConvertsToTextAsItsShortDate()
+    {
+        var date = new DateTimeValue { Value = new DateTime(2024, 3, 15, 10, 30, 0) };
+
+        Assert.True(ComplexValueConverter.CanConvert(date, ComplexValueType.String));
+        var text = Assert.IsType<StringValue>(ComplexValueConverter.Convert(date, ComplexValueType.String)).Value;
+        Assert.Equal(date.ToString(), text);
+        Assert.Contains("2024", text);
+        // A DateTime format is still a DateTime format.
+        Assert.Equal("2024-03-15", date.ToString("yyyy-MM-dd", null));
+    }
+
+    [Fact]
     public void CompareUsesTheCommonComparisonMethods()
     {
         var value = new DoubleValue { Value = 2.5 };

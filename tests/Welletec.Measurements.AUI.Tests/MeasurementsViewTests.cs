@@ -2,6 +2,7 @@ using Avalonia.Controls;
 using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.LogicalTree;
+using Avalonia.VisualTree;
 using Xunit;
 
 namespace Welletec.Measurements.AUI.Tests;
@@ -54,6 +55,8 @@ public class MeasurementsViewTests
         Assert.Equal(3, shown.Count);
         Assert.Equal(2000.ToString(), shown["MM"]);
         Assert.Equal(0.002.ToString(System.Globalization.CultureInfo.CurrentUICulture), shown["KM"]);
+        // Each unit is headed by the common "Designation" label (047's resources).
+        Assert.Equal(["Обозначение", "Обозначение", "Обозначение"], units.GetVisualDescendants().OfType<Welletec.Avalonia.Controls.HeadingBlock>().Select(heading => heading.Text));
 
         // Expanding a nature puts its sub-natures right after it.
         viewModel.SelectedNature.IsExpanded = true;
