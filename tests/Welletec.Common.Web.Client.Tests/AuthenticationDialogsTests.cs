@@ -99,6 +99,8 @@ public class AuthenticationDialogsTests
         var kits = dialog.GetLogicalDescendants().OfType<ComboBox>().Single();
         RunUntil(() => kits.SelectedItem is not null);
         Assert.Equal(Kit, Assert.Single(kits.ItemsSource!.Cast<ProductsKitDto>()));
+        var labels = dialog.GetLogicalDescendants().OfType<TextBlock>().Select(item => item.Text).ToList();
+        Assert.Contains("Имя пользователя", labels); Assert.Contains("Пароль", labels);
 
         // An empty user name is refused by the dialog itself, before the server is asked.
         var boxes = dialog.GetLogicalDescendants().OfType<TextBox>().ToList();
