@@ -1690,14 +1690,15 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource
         }
 
         /// <summary>
-        /// Библиотека деталей: типоразмеры, сортаменты, их экземпляры и материалы.
+        /// Библиотека деталей: типоразмеры, сортаменты, их экземпляры и материалы (read through the
+        /// session's element repository).
         /// </summary>
         private PartLibraryRepository GetPartLibraryRepository()
         {
             if (PolynomSession == null)
                 throw new UnauthorizedException(ErrorStrings.UserNotUnauthorized);
 
-            return _partLibraryRepository ??= new PartLibraryRepository();
+            return _partLibraryRepository ??= new PartLibraryRepository((ElementRepository)GetElementDataService(), _mapper);
         }
 
         public IAllPartSizesDataService GetAllPartSizesDataService() => GetPartLibraryRepository();

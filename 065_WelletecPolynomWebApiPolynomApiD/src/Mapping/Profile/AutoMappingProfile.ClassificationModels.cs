@@ -19,6 +19,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
             CreateMap<Old.Classification.Element, New.Classification.Element>(MemberList.None)
                 .ForMember(d => d.Path, o => o.MapFrom(s => ToNamedList(s.Path)))
                 .ForMember(d => d.OwnerGroup, o => o.MapFrom(s => ToIdentifier(s.OwnerGroup)));
+            CreateMap<Old.Classification.Assortment, New.Classification.AssortmentInstance>(MemberList.None)
+                .IncludeBase<Old.Classification.Element, New.Classification.Element>();
             CreateMap<Old.Classification.ElementGroup, New.Classification.ElementGroup>(MemberList.None)
                 .ForMember(d => d.Path, o => o.MapFrom(s => ToNamedList(s.Path)))
                 .ForMember(d => d.ParentCatalog, o => o.MapFrom(s => ToIdentifier(s.ParentCatalog)))

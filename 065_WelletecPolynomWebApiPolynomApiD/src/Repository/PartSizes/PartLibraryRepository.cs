@@ -12,19 +12,38 @@ using Welletec.Polynom.Web.Api.Data.Interfaces.Requests.StandardSizes;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Responses.AllPartSize;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Responses.Assortment;
 using Welletec.Polynom.Web.Api.Plugins.Contracts.Interfaces.Models.Base;
+using Welletec.Polynom.Web.Api.Plugins.Contracts.Models.Base;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Interfaces;
+using Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data;
 using Welletec.Polynom.Web.Exceptions;
 using Welletec.Polynom.Web.Localization.Resources;
+using Old = Welletec.Polynom.Web.Api.Data.Classification;
+using New = Welletec.Polynom.Web.Api.Data.Models.Classification;
 
 namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.PartSizes;
 
 /// <summary>
-/// Типоразмеры, сортаменты, экземпляры сортаментов и материалы библиотеки деталей. Клиентский API
-/// сессии библиотеки деталей не предоставляет: она недоступна, и всякий запрос к ней получает
-/// ошибку «библиотека не найдена».
+/// Типоразмеры, сортаменты, экземпляры сортаментов и материалы библиотеки деталей. A material's
+/// assortments, an assortment's materials and standard sizes, and the assortment instances of a
+/// material and standard size are read from the storage's links by the element repository. The
+/// client API serves no part library session: every other request gets the error "library not
+/// found".
 /// </summary>
 public class PartLibraryRepository : IAllPartSizesDataService, IStandardSizesDataService, IAssortmentDataService,
     IAssortmentInstancesDataService, IMaterialDataService
 {
+    private readonly ElementRepository _elements;
+    private readonly IPolynomApiMapper _mapper;
+
+    public PartLibraryRepository(ElementRepository elements, IPolynomApiMapper mapper)
+    {
+        _elements = elements;
+        _mapper = mapper;
+    }
+
+    private List<IElement> ToModels(IEnumerable<Old.Element> elements) =>
+        elements.Select(e => (IElement)_mapper.Map<Old.Element, New.Element>(e)).ToList();
+
     private static Task<T> NoLibrary<T>() =>
         Task.FromException<T>(new NotFoundException(ErrorStrings.ComponentLibraryNotFound));
 
@@ -42,7 +61,16 @@ public class PartLibraryRepository : IAllPartSizesDataService, IStandardSizesDat
     public Task<IGetFilteredColumnValuesResponse> GetFilteredColumnValuesAsync(IGetFilterColumnValuesRequest request, CancellationToken cancellationToken = default) => NoLibrary<IGetFilteredColumnValuesResponse>();
     public Task<IGetFilterColumnResponse> GetFilteredColumnAsync(IGetByIdRequest request, CancellationToken cancellationToken = default) => NoLibrary<IGetFilterColumnResponse>();
 
-    public Task<IPaginatedList<IElement>> GetByAssortment(IGetStandardSizeRequest request, CancellationToken cancellationToken = default) => NoLibrary<IPaginatedList<IElement>>();
+    public async Task<IPaginatedList<IElement>> GetByAssortment(IGetStandardSizeRequest request, CancellationToken cancellationToken = default)
+    {
+        var filter = request.Filter;
+        var page = await _elements.GetStandardSizes(request.Assortment?.ObjectId ?? 0,
+            filter?.HasAssortmentInstances.GetValueOrDefault() ?? false, filter?.Material?.ObjectId ?? 0,
+            filter?.FilterString, (Old.FilterMode)(int)(filter?.FilterMode ?? default), request.PageNumber,
+            request.PageSize, cancellationToken);
+        return new PaginatedList<IElement>(ToModels(page.Items), page.TotalCount, page.PageNumber, page.PageSize);
+    }
+
     public Task<List<INamedObject>> GetPathAsync(IIdentifierRequest request, CancellationToken cancellationToken = default) => NoLibrary<List<INamedObject>>();
     public Task<List<IPropertyDefinitionBase>> GetDefinedDimensionsAsync(CancellationToken cancellationToken) => NoLibrary<List<IPropertyDefinitionBase>>();
     public Task<IStandardsizeDesignationTemplate> CreateTemplateAsync(ICreateStandardsizeTemplateRequest request, CancellationToken cancellationToken = default) => NoLibrary<IStandardsizeDesignationTemplate>();
@@ -51,17 +79,24 @@ public class PartLibraryRepository : IAllPartSizesDataService, IStandardSizesDat
     public Task<IStandardsizeDesignationTemplate> UpdateTemplateAsync(IUpdateStandardSizeTemplateRequest request, CancellationToken cancellationToken = default) => NoLibrary<IStandardsizeDesignationTemplate>();
     public Task<IElement> CreateAsync(ICreateStandardsizeRequest request, CancellationToken cancellationToken = default) => NoLibrary<IElement>();
 
-    public Task<List<IElement>> GetByMaterialAsync(IGetAssortmentRequest request, CancellationToken cancellationToken = default) => NoLibrary<List<IElement>>();
+    public async Task<List<IElement>> GetByMaterialAsync(IGetAssortmentRequest request, CancellationToken cancellationToken = default) =>
+        ToModels(await _elements.GetAssortmentsAsync(request.Material.ObjectId, request.FilterString, cancellationToken));
+
     public Task<List<INamedObject>> GetPathAsync(CancellationToken cancellationToken = default) => NoLibrary<List<INamedObject>>();
     public Task<IElement> CreateAssortmentAsync(ICreateAssortmentRequest request, CancellationToken cancellationToken = default) => NoLibrary<IElement>();
 
-    public Task<List<IAssortmentInstance>> GetAsync(IGetAssortmentInstanceRequest request, CancellationToken cancellationToken = default) => NoLibrary<List<IAssortmentInstance>>();
+    public async Task<List<IAssortmentInstance>> GetAsync(IGetAssortmentInstanceRequest request, CancellationToken cancellationToken = default) =>
+        (await _elements.GetAssortmentInstances(request.Material.ObjectId, request.StandardSize.ObjectId, cancellationToken))
+        .Select(a => (IAssortmentInstance)_mapper.Map<Old.Assortment, New.AssortmentInstance>(a)).ToList();
+
     public Task<List<INamedObject>> GetPathAsync(IGetPathAssortmentInstanceRequest request, CancellationToken cancellationToken = default) => NoLibrary<List<INamedObject>>();
     public Task<IAssortmentInstanceLinkablesResponse> GetLinkedObjectsAsync(string location, CancellationToken cancellationToken = default) => NoLibrary<IAssortmentInstanceLinkablesResponse>();
     public Task<int> CountAsync(IIdentifierRequest request, CancellationToken cancellationToken = default) => NoLibrary<int>();
     public Task<List<IElement>> CreateAsync(ICreateAssortmentInstanceRequest request, CancellationToken cancellationToken = default) => NoLibrary<List<IElement>>();
 
-    public Task<List<IElement>> GetMaterialsAsync(IGetMaterialRequest request, CancellationToken cancellationToken = default) => NoLibrary<List<IElement>>();
+    public async Task<List<IElement>> GetMaterialsAsync(IGetMaterialRequest request, CancellationToken cancellationToken = default) =>
+        ToModels(await _elements.GetMaterialsAsync(request.Assortment.ObjectId, request.FilterString, cancellationToken));
+
     public Task<List<INamedObject>> GetMaterialsPathAsync(CancellationToken cancellationToken = default) => NoLibrary<List<INamedObject>>();
     public Task<IElement> CreateAsync(ICreateMaterial request, CancellationToken cancellationToken = default) => NoLibrary<IElement>();
 }
