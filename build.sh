@@ -3,13 +3,15 @@
 #   ./build.sh          build Welletec.slnx
 #   ./build.sh test     build, start a throwaway PostgreSQL 15 on 127.0.0.1 (unless WELLETEC_TEST_PG is set), run all tests
 #   ./build.sh pg       only start the throwaway PostgreSQL and print its connection string (stop: ./build.sh pgstop)
-#   ./build.sh mq       only start the throwaway RabbitMQ broker on 127.0.0.1 and print its address (stop: ./build.sh mqstop)
+#   ./build.sh mq       only start the throwaway RabbitMQ broker on 127.0.0.1 and print its address, and on stderr the address of
+#                       its management HTTP API (rabbitmq_management, 127.0.0.1:$MQAPIPORT_TEST) (stop: ./build.sh mqstop)
 set -euo pipefail
 cd "$(dirname "$0")"
 PGPORT_TEST=${PGPORT_TEST:-55432}
 PGDIR=${PGDIR:-/tmp/welletec-pg}
 MQPORT_TEST=${MQPORT_TEST:-55682}
 MQDIR=${MQDIR:-/tmp/welletec-mq}
+MQAPIPORT_TEST=${MQAPIPORT_TEST:-$((MQPORT_TEST + 2))}
 
 pg_start() {
   local bin; bin=$(ls -d /usr/lib/postgresql/*/bin | sort -V | tail -n1)
@@ -29,16 +31,19 @@ pg_stop() {
 mq_env() {
   export RABBITMQ_NODE_IP_ADDRESS=127.0.0.1 RABBITMQ_NODE_PORT=$MQPORT_TEST RABBITMQ_DIST_PORT=$((MQPORT_TEST + 1)) \
     RABBITMQ_NODENAME=welletec$MQPORT_TEST@localhost RABBITMQ_MNESIA_BASE=$MQDIR/mnesia RABBITMQ_LOG_BASE=$MQDIR/log \
-    RABBITMQ_ENABLED_PLUGINS_FILE=$MQDIR/plugins ERL_EPMD_ADDRESS=127.0.0.1 HOME=$MQDIR \
+    RABBITMQ_ENABLED_PLUGINS_FILE=$MQDIR/plugins RABBITMQ_CONFIG_FILE=$MQDIR/rabbitmq.conf ERL_EPMD_ADDRESS=127.0.0.1 HOME=$MQDIR \
     RABBITMQ_SERVER_ADDITIONAL_ERL_ARGS="-kernel inet_dist_use_interface {127,0,0,1}"
 }
 mq_start() {
   command -v rabbitmq-server >/dev/null || return 0
-  rm -rf "$MQDIR"; mkdir -p "$MQDIR/mnesia" "$MQDIR/log"; echo "[]." > "$MQDIR/plugins"
+  rm -rf "$MQDIR"; mkdir -p "$MQDIR/mnesia" "$MQDIR/log"; echo "[rabbitmq_management]." > "$MQDIR/plugins"
+  printf 'management.tcp.ip = 127.0.0.1\nmanagement.tcp.port = %s\n' "$MQAPIPORT_TEST" > "$MQDIR/rabbitmq.conf"
   if [ "$(id -u)" = 0 ]; then chown -R rabbitmq: "$MQDIR"; fi
   ( mq_env; setsid rabbitmq-server > "$MQDIR/server.log" 2>&1 & )
-  for _ in $(seq 60); do (exec 3<>/dev/tcp/127.0.0.1/$MQPORT_TEST) 2>/dev/null && break; sleep 1; done
-  export WELLETEC_TEST_RABBITMQ="amqp://guest:guest@127.0.0.1:$MQPORT_TEST/"
+  for port in $MQPORT_TEST $MQAPIPORT_TEST; do
+    for _ in $(seq 60); do (exec 3<>/dev/tcp/127.0.0.1/$port) 2>/dev/null && break; sleep 1; done
+  done
+  export WELLETEC_TEST_RABBITMQ="amqp://guest:guest@127.0.0.1:$MQPORT_TEST/" WELLETEC_TEST_RABBITMQ_API="http://127.0.0.1:$MQAPIPORT_TEST/"
 }
 mq_stop() {
   command -v rabbitmqctl >/dev/null || return 0
@@ -49,7 +54,7 @@ case "${1:-build}" in
   build) dotnet build Welletec.slnx -nologo -v:q ;;
   pg) pg_start; echo "$WELLETEC_TEST_PG" ;;
   pgstop) pg_stop ;;
-  mq) mq_start; echo "${WELLETEC_TEST_RABBITMQ:-}" ;;
+  mq) mq_start; echo "${WELLETEC_TEST_RABBITMQ:-}"; echo "management API: ${WELLETEC_TEST_RABBITMQ_API:-} (WELLETEC_TEST_RABBITMQ_API)" >&2 ;;
   mqstop) mq_stop ;;
   test)
     stops=()

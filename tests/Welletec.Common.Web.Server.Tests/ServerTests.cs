@@ -6,6 +6,8 @@ using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
 using Npgsql;
 using Xunit;
 
@@ -113,6 +115,126 @@ public class ServerTests(ServerFixture fixture) : IClassFixture<ServerFixture>
 
         // Plain users may read but not change the organization.
         Assert.Equal(HttpStatusCode.Forbidden, (await PostAsync("/api/organization/units/create", token, JsonContent.Create(new { name = "Чужой" }))).StatusCode);
+    }
+
+    private async Task<JsonElement> ReadJsonAsync(HttpResponseMessage response)
+    {
+        Assert.True(response.IsSuccessStatusCode, await response.Content.ReadAsStringAsync());
+        return await response.Content.ReadFromJsonAsync<JsonElement>();
+    }
+
+    /// <summary>Reads until done (10 s at most) and gives the last answer.</summary>
+    private static async Task<JsonElement> PollAsync(Func<Task<JsonElement>> read, Func<JsonElement, bool> done)
+    {
+        var answer = await read();
+        for (var i = 0; i < 100 && !done(answer); i++, await Task.Delay(100))
+            answer = await read();
+        return answer;
+    }
+
+    /// <summary>
+    /// The LDAP settings of the server's configuration file point at the directory (as README shows them) and are
+    /// read again; the hostnamectl stand-in goes first on the PATH for the LDAP client's operating system check.
+    /// </summary>
+    private void UseDirectory(Slapd ldap)
+    {
+        var file = Path.Combine(AppContext.BaseDirectory, "Upload", "Products", "Data", "Welletec.Common.Web.Server.config");
+        var config = JsonNode.Parse(File.ReadAllText(file))!;
+        config["integration"] = JsonNode.Parse($$$"""
+            {"ldap":{"controllerHost":"127.0.0.1:{{{ldap.Port}}}","domainName":"{{{Slapd.Domain}}}","login":"{{{Slapd.Account}}}","password":"{{{Slapd.Password}}}",
+             "authenticationType":"Basic","domainType":"ALD","usersAttributes":[{"name":"entryUUID","destinationName":"ExternalId"},
+             {"name":"uid","destinationName":"Login"},{"name":"givenName","destinationName":"FirstName"},{"name":"sn","destinationName":"LastName"}]}}
+            """);
+        File.WriteAllText(file, config.ToJsonString());
+        ((IConfigurationRoot)fixture.Factory.Services.GetRequiredService<IConfiguration>()).Reload();
+        var root = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(root.FullName, "stubs", "hostnamectl")))
+            root = root.Parent!;
+        var (stubs, path) = (Path.Combine(root.FullName, "stubs"), Environment.GetEnvironmentVariable("PATH")!);
+        if (!path.StartsWith(stubs + ":"))
+            Environment.SetEnvironmentVariable("PATH", stubs + ":" + path);
+    }
+
+    [Fact]
+    public async Task ASeededProductTakesAWebServerThatItsKitsSnapshotShows()
+    {
+        await PrepareAsync();
+        var admin = await LoginAsync("/api/auth/login", "admin", "admin");
+        var polynom = Guid.Parse("27188154-5086-4F1D-AE78-B63914F4ACC0");
+        var webServer = await ReadIdAsync(await PostAsync("/api/products/web-servers/create", admin,
+            JsonContent.Create(new { productId = polynom, name = "Web API", identifier = "web-api", remoteAddress = "http://127.0.0.1:5000/" })));
+        var kit = await ReadIdAsync(await PostAsync("/api/products-kits/create", admin, JsonContent.Create(new { name = "Комплект продуктов" })));
+        Assert.Equal(HttpStatusCode.NoContent, (await PostAsync($"/api/products-kits/{kit}/products/update-by-components-ids", admin, JsonContent.Create(new[] { webServer }))).StatusCode);
+
+        var snapshot = await ReadJsonAsync(await PostAsync("/api/products-kits/get-snapshot", admin, new StringContent("")));
+        var product = Assert.Single(snapshot.GetProperty("productsKits").EnumerateArray().Single(item => item.GetProperty("id").GetGuid() == kit).GetProperty("products").EnumerateArray());
+        Assert.Equal(polynom, product.GetProperty("id").GetGuid());
+        Assert.Equal("http://127.0.0.1:5000/", product.GetProperty("webServer").GetProperty("remoteAddress").GetString());
+    }
+
+    [Fact]
+    public async Task AChangeMadeThroughTheApiReachesASynchronizationQueue()
+    {
+        var broker = new Uri(Environment.GetEnvironmentVariable("WELLETEC_TEST_RABBITMQ") ?? throw new InvalidOperationException("WELLETEC_TEST_RABBITMQ is not set"));
+        var api = new Uri(Environment.GetEnvironmentVariable("WELLETEC_TEST_RABBITMQ_API") ?? throw new InvalidOperationException("WELLETEC_TEST_RABBITMQ_API is not set"));
+        var (user, password) = (broker.UserInfo.Split(':')[0], broker.UserInfo.Split(':')[1]);
+        await PrepareAsync();
+        var superUser = await LoginAsync("/api/administration/auth/login", "admin", "admin");
+        Assert.Equal(HttpStatusCode.NoContent, (await PostAsync("/api/administration/configuration/update-synchronization-config", superUser, JsonContent.Create(new
+        {
+            enabled = true,
+            rabbitMq = new { host = broker.Host, port = broker.Port, apiPort = api.Port, virtualHost = "/", user, password, ssl = new { enabled = false } },
+        }))).StatusCode);
+
+        // A consumer's queue, named as the server's synchronization queues are.
+        using var management = new HttpClient { BaseAddress = api };
+        management.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(broker.UserInfo)));
+        var queue = $"api/queues/%2F/{Guid.NewGuid():N}";
+        Assert.True((await management.PutAsJsonAsync(queue, new { durable = true })).IsSuccessStatusCode);
+        try
+        {
+            var admin = await LoginAsync("/api/auth/login", "admin", "admin");
+            var unit = await ReadIdAsync(await PostAsync("/api/organization/units/create", admin, JsonContent.Create(new { name = "Синхронизируемый отдел" })));
+
+            var messages = await PollAsync(async () => await ReadJsonAsync(await management.PostAsJsonAsync(queue + "/get", new { count = 1, ackmode = "ack_requeue_false", encoding = "auto" })),
+                answer => answer.GetArrayLength() > 0);
+            var message = JsonDocument.Parse(Assert.Single(messages.EnumerateArray()).GetProperty("payload").GetString()!).RootElement;
+            Assert.Equal(unit, JsonDocument.Parse(message.GetProperty("data").GetString()!).RootElement.GetProperty("id").GetGuid());
+        }
+        finally
+        {
+            await management.DeleteAsync(queue);
+        }
+    }
+
+    [Fact]
+    public async Task TwoUsersOfTheDirectoryAreImportedAndOneLogsIn()
+    {
+        using var ldap = new Slapd("ivan", "petr");
+        UseDirectory(ldap);
+        await PrepareAsync();
+        var admin = await LoginAsync("/api/auth/login", "admin", "admin");
+
+        var organization = await PostAsync("/api/synchronization/get-organization-from-domain", admin, new StringContent(""));
+        var data = await organization.Content.ReadAsStringAsync();
+        Assert.True(organization.IsSuccessStatusCode, data);
+        Assert.Equal(HttpStatusCode.OK, (await PostAsync("/api/organization/start-import", admin, new MultipartFormDataContent { { new StringContent(data), "data", "organization.json" } })).StatusCode);
+        var process = await PollAsync(async () => await ReadJsonAsync(await PostAsync("/api/organization/get-import-process", admin, new StringContent(""))),
+            answer => answer.GetProperty("state").GetInt32() != 1);
+        Assert.Equal(2, process.GetProperty("state").GetInt32());
+
+        var users = (await ReadJsonAsync(await PostAsync("/api/organization/users/get-all", admin, new StringContent("")))).EnumerateArray()
+            .Where(item => item.GetProperty("isExternal").GetBoolean()).ToDictionary(item => item.GetProperty("login").GetString()!);
+        Assert.Equal(["ivan", "petr"], users.Keys.Order());
+        Assert.Equal("petrov", users["petr"].GetProperty("lastName").GetString());
+
+        // The server signs in no external user: the administrator gives ivan a password of his own.
+        Assert.Equal(HttpStatusCode.BadRequest, (await _Client.PostAsJsonAsync("/api/auth/login", new { login = "ivan", password = "secret1" })).StatusCode);
+        var ivan = JsonNode.Parse(users["ivan"].GetRawText())!;
+        ivan["isExternal"] = false;
+        ivan["password"] = "secret1";
+        Assert.Equal(HttpStatusCode.NoContent, (await PostAsync("/api/organization/users/update", admin, JsonContent.Create(ivan))).StatusCode);
+        await LoginAsync("/api/auth/login", "ivan", "secret1");
     }
 
     [Fact]

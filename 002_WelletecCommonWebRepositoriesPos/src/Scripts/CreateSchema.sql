@@ -198,4 +198,16 @@ INSERT INTO Users (Id, Login, Password, FirstName, MiddleName, LastName, Descrip
     ('5E0C8B0A-6F1D-4C2B-9A57-3D2B1F7A0001', 'admin', 'yfkEqDBYY4dlmm/Op6LAFaAGThFEQDmqBi4aLartheY=', 'Администратор', '', '', '', 0, NOW());
 INSERT INTO UsersRoles (UserId, RoleId) VALUES ('5E0C8B0A-6F1D-4C2B-9A57-3D2B1F7A0001', '8606E7B8-47E4-4CB6-AA29-F757E03492E8');
 
+-- The products (ProductsIds in the server).
+INSERT INTO Products (Id, Name) VALUES
+    ('2AA1FFD1-5BC9-48B3-9B1A-017A4CF227B3', 'Комплекс'),
+    ('AD4BD229-1559-433D-BC59-3ED93AA68CE3', 'Лоцман'),
+    ('27188154-5086-4F1D-AE78-B63914F4ACC0', 'Полином'),
+    ('2199E8D6-5567-48E8-AC22-A70830571240', 'Вертикаль'),
+    ('61632E66-61D6-41D3-A99C-C6A5BB05F1C8', 'Норматив расхода материалов'),
+    ('BB5F24AA-3AB6-4DC0-8467-3BD77C0B9054', 'Норматив трудоемкости'),
+    ('897E2DB9-5C60-4485-A67D-EE6016C17C02', 'Оптимизация режимов резания'),
+    ('CB8D39AB-8587-4931-9D2B-9B616C02D28A', 'Сварка'),
+    ('53D22336-D41B-40EC-890B-D9D6AD29D8D5', 'Норматив ГПА');
+
 INSERT INTO Metadata (Name, Value) VALUES ('Version', '24.1.0.2');
