@@ -4,7 +4,8 @@ using System.Net.Mime;
 using Welletec.Common.Web.DataModels;
 using Welletec.Common.Web.DataModels.Synchronization;
 using Welletec.Common.Web.Server.Configuration;
-using Welletec.Common.Web.Server.Repositories;
+using Welletec.Common.Web.Repositories;
+using Welletec.Common.Web.Server.Administration;
 using Welletec.Common.Web.Server.Synchronization;
 using Welletec.Common.Web.Swagger;
 using Welletec.Data;
@@ -33,7 +34,7 @@ internal class MaintenanceController : ControllerBase
   /// Both dependencies come from dependency injection and are held for the lifetime of the
   /// request-scoped controller.
   /// </summary>
-  private readonly IServerConfig _ServerConfig;
+  private readonly ServerConfig _ServerConfig;
   private readonly RepositoryMaintenanceService _MaintenanceService;
 
   /// <summary>
@@ -41,7 +42,7 @@ internal class MaintenanceController : ControllerBase
   /// </summary>
   /// <param name="serverConfig">Конфигурация сервера.</param>
   /// <param name="maintenanceService">Сервис обслуживания репозитория.</param>
-  public MaintenanceController(IServerConfig serverConfig, RepositoryMaintenanceService maintenanceService)
+  public MaintenanceController(ServerConfig serverConfig, RepositoryMaintenanceService maintenanceService)
   {
     _ServerConfig = serverConfig;
     _MaintenanceService = maintenanceService;
@@ -76,8 +77,7 @@ internal class MaintenanceController : ControllerBase
     try
     {
       var repositoryLocation = new RepositoryLocation(location);
-      var repositoryManager = RepositoryManagerFactory.Create(repositoryLocation);
-      repositoryManager.Create();
+      RepositoriesManager.CreateRepository(repositoryLocation, null);
     }
     catch (Exception exception)
     {
@@ -143,7 +143,7 @@ internal class MaintenanceController : ControllerBase
       return Problem(Resources.ProcessIdIsNotDefined, statusCode: Status400BadRequest);
     }
 
-    return Ok(_MaintenanceService.GetExportDescription(processId));
+    return Ok(_MaintenanceService.GetBackupDescription(processId));
   }
 
   /// <summary>
@@ -257,26 +257,11 @@ internal class MaintenanceController : ControllerBase
 
     try
     {
-      var options = new LdapClientOptions
-      {
-        Controller = request.Controller,
-        Domain = request.Domain,
-        User = request.User,
-        Password = request.Password,
-        UseSecureConnection = request.UseSecureConnection
-      };
-
-      var ldapClient = new LdapClient(options);
-      // A false result here and a thrown exception below both map to 400, so the client sees a
-      // failed connection rather than a server error.
-      if (ldapClient.CheckConnection())
-      {
-        return NoContent();
-      }
-      else
-      {
-        return Problem(Resources.FailedToConnect, statusCode: Status400BadRequest);
-      }
+      using var ldapClient = new LdapClient(ToLdapConfig(request));
+      // A failed connection throws: it maps to 400 below, so the client sees a failed connection
+      // rather than a server error.
+      ldapClient.Connect();
+      return NoContent();
     }
     catch (Exception exception)
     {
@@ -305,16 +290,8 @@ internal class MaintenanceController : ControllerBase
     try
     {
       // Unlike the connection check, exceptions during the import become a 500 problem.
-      var options = new LdapClientOptions
-      {
-        Controller = request.Controller,
-        Domain = request.Domain,
-        User = request.User,
-        Password = request.Password,
-        UseSecureConnection = request.UseSecureConnection
-      };
-
-      var ldapClient = new LdapClient(options);
+      using var ldapClient = new LdapClient(ToLdapConfig(request));
+      ldapClient.Connect();
       var users = ldapClient.GetUsers();
 
       return Ok(new OrganizationDto { Users = users });
@@ -324,6 +301,20 @@ internal class MaintenanceController : ControllerBase
       return Problem(exception.GetMessage());
     }
   }
+
+  /// <summary>
+  /// The server's LDAP settings (domain type, users' attributes, certificate handling) with the
+  /// controller, domain and account of the request, which signs in with its password.
+  /// </summary>
+  private LdapConfig ToLdapConfig(LdapRequestDto request) => _ServerConfig.Integration.Ldap with
+  {
+    ControllerHost = request.Controller,
+    DomainName = request.Domain,
+    Login = request.User,
+    Password = request.Password,
+    AuthenticationType = LdapAuthenticationType.Basic,
+    Ssl = _ServerConfig.Integration.Ldap.Ssl with { Enabled = request.UseSecureConnection },
+  };
 
   /// <summary>
   /// All four string fields must be non-empty, and UseSecureConnection is not checked. Every

@@ -238,6 +238,61 @@ public class ServerTests(ServerFixture fixture) : IClassFixture<ServerFixture>
     }
 
     [Fact]
+    public async Task TheAdministratorsPasswordIsChangedAndTheNewOneLogsIn()
+    {
+        await PrepareAsync();
+        var superUser = await LoginAsync("/api/administration/auth/login", "admin", "admin");
+        var config = JsonNode.Parse((await ReadJsonAsync(await PostAsync("/api/administration/configuration/get", superUser, new StringContent("")))).GetRawText())!;
+
+        var security = config["security"]!.DeepClone();
+        security["superUserPassword"] = "n3w-secret";
+        Assert.Equal(HttpStatusCode.NoContent, (await PostAsync("/api/administration/configuration/update-security-config", superUser, JsonContent.Create(security))).StatusCode);
+        Assert.Equal(HttpStatusCode.BadRequest, (await _Client.PostAsJsonAsync("/api/administration/auth/login", new { login = "admin", password = "admin" })).StatusCode);
+        superUser = await LoginAsync("/api/administration/auth/login", "admin", "n3w-secret");
+
+        // The whole configuration without a password keeps the stored one; with one, it is changed.
+        Assert.Equal(HttpStatusCode.NoContent, (await PostAsync("/api/administration/configuration/update", superUser, JsonContent.Create(config))).StatusCode);
+        superUser = await LoginAsync("/api/administration/auth/login", "admin", "n3w-secret");
+        config["security"]!["superUserPassword"] = "admin";
+        Assert.Equal(HttpStatusCode.NoContent, (await PostAsync("/api/administration/configuration/update", superUser, JsonContent.Create(config))).StatusCode);
+        await LoginAsync("/api/administration/auth/login", "admin", "admin");
+    }
+
+    [Fact]
+    public async Task MaintenanceLdapCheckConnectsWithTheDirectorysAccountOnly()
+    {
+        using var ldap = new Slapd("ivan");
+        UseDirectory(ldap);
+        await PrepareAsync();
+        var admin = await LoginAsync("/api/auth/login", "admin", "admin");
+        object Request(string password) => new { controller = $"127.0.0.1:{ldap.Port}", domain = Slapd.Domain, user = Slapd.Account, password };
+
+        Assert.Equal(HttpStatusCode.NoContent, (await PostAsync("/api/maintenance/ldap/_/check", admin, JsonContent.Create(Request(Slapd.Password)))).StatusCode);
+        Assert.Equal(HttpStatusCode.BadRequest, (await PostAsync("/api/maintenance/ldap/_/check", admin, JsonContent.Create(Request("wrong")))).StatusCode);
+    }
+
+    [Fact]
+    public async Task MaintenanceBackupWritesAnArchiveOfTheRepository()
+    {
+        await PrepareAsync();
+        var admin = await LoginAsync("/api/auth/login", "admin", "admin");
+        var started = await PostAsync("/api/maintenance/repository/_/backup", admin, new StringContent(fixture.Location, Encoding.UTF8, "text/plain"));
+        var process = await started.Content.ReadAsStringAsync();
+        Assert.True(started.IsSuccessStatusCode, process);
+
+        async Task<JsonElement> GetAsync(string path)
+        {
+            using var request = new HttpRequestMessage(HttpMethod.Get, path);
+            request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", admin);
+            return await ReadJsonAsync(await _Client.SendAsync(request));
+        }
+        var state = await PollAsync(() => GetAsync($"/api/maintenance/repository/_/backup?processId={process}"), answer => answer.GetProperty("state").GetInt32() != 1);
+        Assert.Equal(2, state.GetProperty("state").GetInt32());
+        var database = fixture.Location.Split("Database=")[1].Split(';')[0];
+        Assert.Contains((await GetAsync("/api/maintenance/repository/archives")).EnumerateArray(), item => item.GetString()!.StartsWith($"pgsql {database} "));
+    }
+
+    [Fact]
     public async Task WrongPasswordGetsTheServersError()
     {
         await PrepareAsync();

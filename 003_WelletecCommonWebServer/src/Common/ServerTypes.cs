@@ -84,12 +84,21 @@ namespace Welletec.Common.Web.Server
             if (parameter?.Name is null || !context.ActionArguments.TryGetValue(parameter.Name, out var model) || model is null)
                 return;
             var validator = context.HttpContext.RequestServices.GetRequiredService<ConfigurationValidator>();
+            // The DTOs carry the administrator's password only when it changes: ConfigurationController keeps the
+            // stored hash when none is given and saves a given one, so that is the password validated.
+            var storedPassword = context.HttpContext.RequestServices.GetRequiredService<ServerConfig>().Security.SuperUserPassword;
+            SecurityConfig ToSecurityConfig(Administration.SecurityConfigDto config)
+            {
+                var security = Administration.DataModelsExtensions.ToConfig(config);
+                security.SuperUserPassword = config.SuperUserPassword ?? storedPassword;
+                return security;
+            }
             var result = model switch
             {
-                Administration.ServerConfigDto config => validator.Validate(Administration.DataModelsExtensions.ToConfig(config)),
+                Administration.ServerConfigDto config => validator.Validate(Administration.DataModelsExtensions.ToConfig(config) with { Security = ToSecurityConfig(config.Security) }),
                 Administration.RepositoryConfigDto config => validator.Validate(Administration.DataModelsExtensions.ToConfig(config)),
                 AuthenticationConfigDto config => validator.Validate(Administration.DataModelsExtensions.ToConfig(config)),
-                Administration.SecurityConfigDto config => validator.Validate(Administration.DataModelsExtensions.ToConfig(config)),
+                Administration.SecurityConfigDto config => validator.Validate(ToSecurityConfig(config)),
                 Administration.SynchronizationConfigDto config => validator.Validate(Administration.DataModelsExtensions.ToConfig(config)),
                 _ => new ModelStateDictionary(),
             };
