@@ -9,6 +9,7 @@ using Xunit;
 namespace Welletec.GARVANEX.Console.Tests;
 
 /// <summary>The console's HTTP API controllers in an in-process server over a web root of their own.</summary>
+[Collection("CommonData.WebRootPath")]
 public class ApiTests
 {
     [Fact]

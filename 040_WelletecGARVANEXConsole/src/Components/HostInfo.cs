@@ -221,6 +221,8 @@ namespace Welletec.GARVANEX.Console.Components
         {
             //Подпись на событие в дереве выбора компа. При выборе получаем инфу о компе
             session.area.hostList.CurrentChangeNotify += new EventHandler(OnCurrentHostChanged);
+            // The list raised its change before this page existed: the host chosen there is shown.
+            host ??= session.area.hostList.CurrentHost;
         }
 
         private void OnCurrentHostChanged(object? sender, EventArgs eArgs)

@@ -182,7 +182,7 @@ namespace Welletec.GARVANEX.Console.Components
             Cols = new OutCols(logger, new (string name, int width)[] {
                 ("pid", 15),
                 ("uname", 20),
-                ("fname", 30),
+                ("comm", 30),
                 ("%cpu", 8),
                 ("%mem", 8),
                 ("rss", 15),
@@ -200,13 +200,13 @@ namespace Welletec.GARVANEX.Console.Components
             }
             else
             {
-                await PsProcesses($"*Welletec.GARVANEX*");
+                await PsProcesses($"Welletec.GARVANEX");
                 await PsProcesses($"postgres");
             }
 
-            // Renders once after both queries have added their rows. InvokeAsync runs the update
-            // on the renderer's context.
-            await InvokeAsync(StateHasChanged);
+            // Renders once after both queries have added their rows (ComponentPlus renders only
+            // through Refresh).
+            Refresh();
         }
 
         #region output callbacks
@@ -231,13 +231,14 @@ namespace Welletec.GARVANEX.Console.Components
 
         public void GetPsProcInfo(string output)
         {
-            var lines = output.SplitIntoLines();
+            // Split without SplitIntoLines, which squeezes the spaces the fixed-width columns need.
+            var lines = output.Split('\n', StringSplitOptions.RemoveEmptyEntries);
             foreach (string line in lines)
             {
                 // Each ps line becomes its own record. Lines that yield no positive PID, such as a
-                // header line, are not added.
+                // header line, are not added. ps neither pads nor cuts the last column (args).
                 procInfo = new OurProcInfo();
-                ParsePsOutput(line, procInfo);
+                ParsePsOutput(line.PadRight(Cols.Items.Sum(col => col.Width)), procInfo);
                 if (procInfo.Id > 0)
                 {
                     procList.Add(procInfo);
@@ -269,11 +270,11 @@ namespace Welletec.GARVANEX.Console.Components
             string args = string.Empty;
             // Builds ",pid:15,uname:20,…" from Cols, and Substring(1) then drops the leading
             // comma. The same name:width pairs set the ps column widths and drive Cols.ParseString
-            // in ParsePsOutput.
+            // in ParsePsOutput: ps puts a space after each column, so it is asked for one less.
             foreach (OutCol col in Cols.Items)
-                args += $",{col.Name}:{col.Width}";
+                args += $",{col.Name}:{col.Width - 1}";
 
-            args = $@"-c ""ps -ax --format {args.Substring(1)} | grep '{filter}'"" ";
+            args = $@"-c ""ps -ax --format {args.Substring(1)} | grep '{filter}' | grep -v grep"" ";
 
             // Reset so that this query does not keep any record left over from the previous one.
             procInfo = null;
@@ -326,14 +327,17 @@ namespace Welletec.GARVANEX.Console.Components
                                 procInfo.Id = pid;
                             }
                             break;
-                        case "fname":
+                        case "comm":
                             procInfo.Name = col.Value;
+                            break;
+                        case "args":
+                            procInfo.Command = col.Value;
                             break;
                         case "start":
                             // First tries the value as a time of day for today by putting today's
                             // date in front of it.
                             string dd = DateTime.Now.ToString("dd.MM.yy") + " " + col.Value;
-                            if (DateTime.TryParseExact(dd, "dd.MM.yy HH.mm.ss", CultureInfo.CurrentCulture, DateTimeStyles.None, out DateTime dt))
+                            if (DateTime.TryParseExact(dd, "dd.MM.yy HH:mm:ss", CultureInfo.CurrentCulture, DateTimeStyles.None, out DateTime dt))
                             {
                                 procInfo.StartTime = dt;
                             }

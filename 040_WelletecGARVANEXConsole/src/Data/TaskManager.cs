@@ -159,8 +159,8 @@ namespace Welletec.GARVANEX.Console.Data
         /// </summary>
         private static Action<bool> SaveTaskOfferAction;
 
-        public DateInterval hostTasksDateInterval;
-        public DateInterval hostEventsDateInterval;
+        public DateInterval hostTasksDateInterval = new DateInterval();
+        public DateInterval hostEventsDateInterval = new DateInterval();
 
        //-------------------------------------- НАСТРОЙКИ 
         private void GetSettings(string paramName = "")
