@@ -5,11 +5,11 @@ namespace Welletec.Polynom.Api
   /// <summary>
   /// Property definition
   /// </summary>
-  public interface IPropertyDefinition : IDeleteableApiObject, ICodeableApiObject, IPropertyQualifier
+  public interface IPropertyDefinition : IDeleteableApiObject, ICodeableApiObject, IPropertyQualifier, IAbleToHaveRtfDescription
   {
       // Read by the application server on its in-process objects (the wrapper member of the same name).
       string AbsoluteCode { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
-      string Description { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+      new string Description { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
       global::System.Guid Id { get => throw new NotSupportedException(); }
       string Name { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
       global::Welletec.Polynom.Api.IBaseGroup OwnerBaseGroup { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }

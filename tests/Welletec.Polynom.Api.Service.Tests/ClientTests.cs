@@ -75,6 +75,19 @@ public class ClientTests
         Assert.DoesNotContain((info.MachineName, info.ProcessName), StorageSessions(server));
     }
 
+    /// <summary>A session is active from its opening until it is closed.</summary>
+    [Fact]
+    public void IsActive_is_true_while_the_session_is_open_and_false_once_it_is_closed()
+    {
+        using var server = new Server();
+        var session = SessionFactory.Create((UserAccount)null, server.Definition(server.Connection()), new SessionOptions(), ClientType.Client, false, SessionFactory.GetClientConnectionInfo());
+        Assert.True(session.IsActive);
+
+        session.Close();
+
+        Assert.False(session.IsActive);
+    }
+
     /// <summary>The sessions the storage's session table holds: machine and process of each.</summary>
     private static List<(string, string)> StorageSessions(Server server)
     {
@@ -122,6 +135,7 @@ public class ClientTests
             var error = Assert.Throws<SocketException>(() => session.Objects.StartTransaction());
             Assert.Equal(SocketError.ConnectionRefused, error.SocketErrorCode);
             Assert.Equal(1, faulted);
+            Assert.False(session.IsActive);
         }
         finally
         {

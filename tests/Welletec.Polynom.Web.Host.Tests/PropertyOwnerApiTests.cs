@@ -79,6 +79,9 @@ public class PropertyOwnerApiTests(HostFixture fixture) : IClassFixture<HostFixt
         var text = await define(9, "Grade");
         var updated = await Post(client, "PropertyDefinition/Update", new { objectId = text.GetProperty("objectId").GetInt32(), typeId = 9, name = "Steel grade", description = "EN 10027" });
         Assert.Equal("Steel grade", updated.GetProperty("name").GetString());
+        // The V1 definition model carries no description: it is read back through the client API.
+        using (var session = UserSession(fixture, await StorageIdAsync(fixture)))
+            Assert.Equal("EN 10027", ((IAbleToHaveRtfDescription)session.Objects.Get(ApiObjectIdentifier.Create(text.GetProperty("objectId").GetInt32(), 9))).Description.ToPlainText());
 
         var kind = await define(17, "Kind");
         foreach (var item in new[] { "Bolt", "Nut" })

@@ -10,7 +10,7 @@ namespace Welletec.Polynom.Web.Host.Tests;
 public class RightsApiTests(HostFixture fixture) : IClassFixture<HostFixture>
 {
     [Fact]
-    public async Task PermissionIsCreatedUpdatedAndDeleted()
+    public async Task PermissionIsCreatedUpdatedWithItsDescriptionAndDeleted()
     {
         var client = await UserApi.SignedInAsync(fixture);
         var permission = await Post(client, "Permission/Create");
@@ -19,9 +19,10 @@ public class RightsApiTests(HostFixture fixture) : IClassFixture<HostFixture>
         var updated = await Post(client, "Permission/Update", new
         {
             objectId = permission.GetProperty("objectId").GetInt32(), typeId = permission.GetProperty("typeId").GetInt32(),
-            name = "Sign drawings", code
+            name = "Sign drawings", description = "Signs the pump drawings", code
         });
         Assert.Equal(("Sign drawings", code), (updated.GetProperty("name").GetString(), updated.GetProperty("code").GetString()));
+        Assert.Equal("Signs the pump drawings", (await Post(client, "Permission/GetById", Id(permission))).GetProperty("description").GetString());
         Assert.Contains(code, (await Post(client, "Permission/GetAll")).EnumerateArray().Select(p => p.GetProperty("code").GetString()));
 
         await Post(client, "Permission/Delete", Id(permission));

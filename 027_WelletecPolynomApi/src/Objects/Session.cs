@@ -18,7 +18,7 @@ internal class Session : ApiObject, ISession
     private LicenseCollection _licenseCollection;
     private Guid _id;
     private bool _isExclusive;
-    private bool _isActive;
+    private bool _isActive = true;
     private ISessionObjects _objects;
     private ISecurityManager _securityManager;
     private IStorage _storage;
@@ -74,7 +74,8 @@ internal class Session : ApiObject, ISession
         set => SendData(Meta.Session.IsExclusive, ref _isExclusive, value);
     }
 
-    public bool IsActive => RequestData(Meta.Session.IsActive, ref _isActive);
+    /// <summary>True from the opening of the session until it is closed or faulted.</summary>
+    public bool IsActive => _isActive;
 
     public ISessionObjects Objects => RequestData(Meta.Session.Objects, ref _objects);
 
@@ -104,9 +105,17 @@ internal class Session : ApiObject, ISession
         Close();
     }
 
-    internal void OnClosed(EventArgs args) => Closed?.Invoke(this, args ?? EventArgs.Empty);
+    internal void OnClosed(EventArgs args)
+    {
+        _isActive = false;
+        Closed?.Invoke(this, args ?? EventArgs.Empty);
+    }
 
-    internal void OnFaulted(EventArgs args) => Faulted?.Invoke(this, args ?? EventArgs.Empty);
+    internal void OnFaulted(EventArgs args)
+    {
+        _isActive = false;
+        Faulted?.Invoke(this, args ?? EventArgs.Empty);
+    }
 
     /// <summary>Adds the licence of the given kind, once.</summary>
     internal void AddDelta(DeltaDesc deltaDesc) => AddLicense(new DeltaInfo(deltaDesc));
@@ -180,12 +189,6 @@ internal class Session : ApiObject, ISession
         if (Meta.Session.IsExclusive.Match(index))
         {
             _isExclusive = (bool)value;
-            return true;
-        }
-
-        if (Meta.Session.IsActive.Match(index))
-        {
-            _isActive = (bool)value;
             return true;
         }
 

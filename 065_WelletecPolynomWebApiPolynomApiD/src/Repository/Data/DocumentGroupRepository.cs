@@ -368,7 +368,7 @@ public class DocumentGroupRepository : LocateableObjectRepository<DocumentGroup>
                 // Null leaves the description unchanged. An empty string is written and clears it.
                 if (documentGroup.Description != null)
                 {
-                    ((IRtfString)apiDocumentGroup.GetType().GetProperty("Description")!.GetValue(apiDocumentGroup)!).Value = documentGroup.Description;
+                    apiDocumentGroup.Description.Value = documentGroup.Description;
                 }
 
                 // IconCode 0 is read as "not sent", so an icon code of 0 can never be set through

@@ -169,7 +169,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     var changedName = permission.Name;
                     if (!string.IsNullOrEmpty(description))
                     {
-                        permission.Description = description;
+                        ((IAbleToHaveRtfDescription)permission).Description.Value = description;
                     }
 
                     if (!string.IsNullOrEmpty(code))

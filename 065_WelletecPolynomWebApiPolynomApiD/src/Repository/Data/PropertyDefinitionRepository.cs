@@ -201,7 +201,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     // code therefore cannot be cleared to an empty value through this method.
                     if (!string.IsNullOrEmpty(description))
                     {
-                        propertyDefinition.Description = description;
+                        ((IAbleToHaveRtfDescription)propertyDefinition).Description.Value = description;
                     }
 
                     if (!string.IsNullOrEmpty(name))

@@ -231,9 +231,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     {
                         // Null means "leave unchanged" for description and name; IconCode below is
                         // always overwritten, even with a null or default value.
-                        if (viewpointGroup.Description != null) ((IRtfString)apiViewpointGroup.GetType().GetProperty("Description")!.GetValue(apiViewpointGroup)!).Value = viewpointGroup.Description;
+                        if (viewpointGroup.Description != null) apiViewpointGroup.Description.Value = viewpointGroup.Description;
                         if (viewpointGroup.Name != null) apiViewpointGroup.GetType().GetProperty("Name")!.SetValue(apiViewpointGroup, viewpointGroup.Name);
-                        apiViewpointGroup.GetType().GetProperty("IconCode")!.SetValue(apiViewpointGroup, viewpointGroup.IconCode);
+                        apiViewpointGroup.IconCode = viewpointGroup.IconCode;
                     });
 
                     // The plain mapper is used here instead of Map, so Path, Count, HasObjects and
