@@ -104,6 +104,22 @@ public class TreeNodesApiTests(HostFixture fixture) : IClassFixture<HostFixture>
     }
 
     [Fact]
+    public async Task DefinitionTreeFilteredByCodeMarksTheDefinitionItsCodeMatches()
+    {
+        var client = await SignedInAsync(fixture);
+        var s = Suffix();
+        var definitions = await Post(client, "PropertyDefinitionGroup/Create", new { parent = Id(await Post(client, "PropertyDefinitionCatalog/Get")), groupName = "PG-" + s });
+        await Post(client, "PropertyDefinition/Create", new { typeId = 9, name = "Power", code = "P" + s, groupId = definitions.GetProperty("objectId").GetInt32() });
+
+        // By code only (4): "Power" matches the filter through its code alone.
+        string filterString = "P" + s;
+        const int filterOptions = 4;
+        var group = Named(await Post(client, "Tree/GetPropDefClassification", new { pageNumber = 1, pageSize = 500, filterString, filterOptions }), "PG-" + s);
+        var power = Named(await Post(client, "Tree/GetPropDefClassificationNodeChildren", new { nodeObject = Node(group), pageNumber = 1, pageSize = 50, filterString, filterOptions }), "Power");
+        Assert.True(power.GetProperty("filterConditionApply").GetBoolean());
+    }
+
+    [Fact]
     public async Task LinkTreesOfAnElementListItsLinkAndEnds()
     {
         var client = await SignedInAsync(fixture);

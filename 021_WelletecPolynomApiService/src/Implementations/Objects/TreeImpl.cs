@@ -135,7 +135,7 @@ internal abstract class TreeImpl : ModelObjectImpl, ITreeImpl
             case "FilterString":
                 EnqueuePropertyEvent(Meta.Tree.FilterString);
                 break;
-            case "FilterOptions":
+            case "TreeFilterOptions":
                 EnqueuePropertyEvent(Meta.Tree.FilterOptions);
                 break;
             case "IsFiltered":
