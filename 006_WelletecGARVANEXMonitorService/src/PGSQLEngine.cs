@@ -2466,6 +2466,10 @@ namespace Welletec.GARVANEX.MonitorService
             if (conn.State == ConnectionState.Open)
                 conn.Close();
             conn.Dispose();
+            // The console reads installed software from installed / host_installed_* / installed_total_table: the stored
+            // products are carried there as the console's start-up migration does.
+            if (retval)
+                this.ExecuteNoQuery(new NpgsqlCommand("SELECT fill_installed(); SELECT installed_migration(); SELECT refresh_installed();"));
             this.logger?.LogInfo($"RegisterInstallations: new products: {newProduct} updated: {updProduct} агент HostId {hostId} AgentId {data.AgentId}");
             this.InstallRegulator.Complete(hostId);
             return retval;

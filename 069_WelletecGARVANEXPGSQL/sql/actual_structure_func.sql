@@ -82,3 +82,154 @@ CREATE OR REPLACE FUNCTION public.compute_hash(value text)
 RETURNS bigint LANGUAGE sql IMMUTABLE AS $$
     SELECT ('x' || substr(md5(COALESCE(value, '')), 1, 16))::bit(64)::bigint
 $$;
+
+-- Installed software: what the monitor writes (host_instproduct, host_instpatch, host_instproduct_feature)
+-- carried into what the console reads. The console's start-up migration (InstalledMigrationAsync) and the
+-- monitor, after it stores a host's products, call fill_installed(), installed_migration() and
+-- refresh_installed() in turn; each waits for the one running before it.
+
+-- The hash a host_instproduct row's product is kept under in installed (installed_hash): its code, name,
+-- version, bitness and language, positive as the console's product conditions expect.
+CREATE OR REPLACE FUNCTION public.installed_hash(p public.host_instproduct)
+RETURNS bigint LANGUAGE sql IMMUTABLE AS $$
+    SELECT public.compute_hash(concat_ws('|', p.productcode, p.productname, p.productversion, p.isx64, p.language)) & 9223372036854775807
+$$;
+
+-- Adds to installed each product of host_instproduct it does not hold yet; returns how many it holds.
+CREATE OR REPLACE FUNCTION public.fill_installed()
+RETURNS integer LANGUAGE plpgsql AS $$
+BEGIN
+    PERFORM pg_advisory_xact_lock(hashtext('installed'));
+    INSERT INTO public.installed (installed_hash, productcode, upgradecode, packagecode, productname, productversion, isx64, language,
+                                  versionmajor, versionminor, versionbuild, versionrevision, iswelletecproduct)
+    SELECT DISTINCT ON (public.installed_hash(p)) public.installed_hash(p), NULLIF(p.productcode, '')::uuid, NULLIF(p.upgradecode, '')::uuid,
+           NULLIF(p.packagecode, '')::uuid, p.productname, p.productversion, p.isx64, p.language,
+           p.versionmajor, p.versionminor, p.versionbuild, p.versionrevision, p.iswelletecproduct
+    FROM public.host_instproduct p
+    WHERE NOT EXISTS (SELECT 1 FROM public.installed i WHERE i.installed_hash = public.installed_hash(p))
+    ORDER BY public.installed_hash(p), p.id;
+    RETURN (SELECT count(*) FROM public.installed);
+END
+$$;
+
+-- The products, patches and features of every host that has rows in host_instproduct, as host_installed_*
+-- rows over installed (new patches and features of a product are added to installed_patch / installed_feature;
+-- feature_on: the hashes of the features installed locally, from source or by default), and the patch and
+-- feature counts of installed.
+CREATE OR REPLACE FUNCTION public.installed_migration()
+RETURNS void LANGUAGE plpgsql AS $$
+BEGIN
+    PERFORM pg_advisory_xact_lock(hashtext('installed'));
+    DELETE FROM public.host_installed_product WHERE hostid IN (SELECT hostid FROM public.host_instproduct);
+    DELETE FROM public.host_installed_patch WHERE hostid IN (SELECT hostid FROM public.host_instproduct);
+    DELETE FROM public.host_installed_feature WHERE hostid IN (SELECT hostid FROM public.host_instproduct);
+
+    INSERT INTO public.host_installed_product (hostid, installed_id, installdate, installlocation, installsource, localpackage, managedby,
+                                               obtainedat, installer, quiet_uninstall, installforuser, registrypath)
+    SELECT DISTINCT ON (p.hostid, i.id) p.hostid, i.id, p.installdate, p.installlocation, p.installsource, p.localpackage, p.managedby,
+           p.obtainedat, p.installer, p.quiet_uninstall, p.installforuser, p.registrypath
+    FROM public.host_instproduct p JOIN public.installed i ON i.installed_hash = public.installed_hash(p)
+    ORDER BY p.hostid, i.id, p.id;
+
+    INSERT INTO public.installed_patch (installed_id, patch_hash, patchcode, displayname, isobsoleted, issuperseded)
+    SELECT DISTINCT ON (i.id, public.compute_hash(pa.patchcode)) i.id, public.compute_hash(pa.patchcode), NULLIF(pa.patchcode, '')::uuid,
+           pa.displayname, pa.isobsoleted, pa.issuperseded
+    FROM public.host_instpatch pa JOIN public.host_instproduct p ON p.id = pa.productid
+         JOIN public.installed i ON i.installed_hash = public.installed_hash(p)
+    WHERE NOT EXISTS (SELECT 1 FROM public.installed_patch x WHERE x.installed_id = i.id AND x.patch_hash = public.compute_hash(pa.patchcode))
+    ORDER BY i.id, public.compute_hash(pa.patchcode), pa.id;
+
+    INSERT INTO public.host_installed_patch (hostid, installed_id, installed_patch_id, patch_hash, patchcode, installdate, localpackage, state)
+    SELECT pa.hostid, i.id, ip.id, ip.patch_hash, ip.patchcode, pa.installdate, pa.localpackage, pa.state
+    FROM public.host_instpatch pa JOIN public.host_instproduct p ON p.id = pa.productid
+         JOIN public.installed i ON i.installed_hash = public.installed_hash(p)
+         JOIN public.installed_patch ip ON ip.installed_id = i.id AND ip.patch_hash = public.compute_hash(pa.patchcode);
+
+    INSERT INTO public.installed_feature (installed_id, feature_hash, name, display, parentname)
+    SELECT DISTINCT ON (i.id, public.compute_hash(f.name)) i.id, public.compute_hash(f.name), f.name, f.display, f.parentname
+    FROM public.host_instproduct_feature f JOIN public.host_instproduct p ON p.id = f.productid
+         JOIN public.installed i ON i.installed_hash = public.installed_hash(p)
+    WHERE NOT EXISTS (SELECT 1 FROM public.installed_feature x WHERE x.installed_id = i.id AND x.feature_hash = public.compute_hash(f.name))
+    ORDER BY i.id, public.compute_hash(f.name), f.id;
+
+    INSERT INTO public.host_installed_feature (hostid, installed_id, feature_on)
+    SELECT f.hostid, i.id, COALESCE(array_agg(DISTINCT public.compute_hash(f.name)) FILTER (WHERE f.installstate IN (3, 4, 5)), '{}')
+    FROM public.host_instproduct_feature f JOIN public.host_instproduct p ON p.id = f.productid
+         JOIN public.installed i ON i.installed_hash = public.installed_hash(p)
+    GROUP BY f.hostid, i.id;
+
+    UPDATE public.installed i
+    SET patchcount = (SELECT count(*) FROM public.installed_patch x WHERE x.installed_id = i.id),
+        featurecount = (SELECT count(*) FROM public.installed_feature x WHERE x.installed_id = i.id);
+END
+$$;
+
+-- installed_total_table anew: the products some host has, one row for each name, version, bitness and language.
+CREATE OR REPLACE FUNCTION public.refresh_installed()
+RETURNS void LANGUAGE plpgsql AS $$
+BEGIN
+    PERFORM pg_advisory_xact_lock(hashtext('installed'));
+    DELETE FROM public.installed_total_table;
+    INSERT INTO public.installed_total_table (ids, hashes, productname, productcode, upgradecode, versionmajor, versionminor, versionbuild,
+                versionrevision, version_major_minor, productversion, isx64, language, isunix, manylang, featurecount, patchcount,
+                iswelletecproduct, installer, quiet_uninstall, one_productcode_for_mm, one_productcode_for_isx64)
+    SELECT array_agg(i.id ORDER BY i.id), array_agg(i.installed_hash ORDER BY i.id), i.productname, min(i.productcode::text),
+           min(i.upgradecode::text), i.versionmajor, i.versionminor, i.versionbuild, i.versionrevision, i.versionmajor || '.' || i.versionminor,
+           i.productversion, i.isx64, i.language, bool_or(h.isunix), false, max(i.featurecount), max(i.patchcount), bool_or(i.iswelletecproduct),
+           min(h.installer), bool_or(h.quiet_uninstall), false, false
+    FROM public.installed i
+         JOIN (SELECT hip.installed_id, bool_or(host.platformid >= 4) AS isunix, min(hip.installer) AS installer, bool_or(hip.quiet_uninstall) AS quiet_uninstall
+               FROM public.host_installed_product hip JOIN public.host ON host.id = hip.hostid GROUP BY hip.installed_id) h ON h.installed_id = i.id
+    GROUP BY i.productname, i.productversion, i.isx64, i.language, i.versionmajor, i.versionminor, i.versionbuild, i.versionrevision;
+
+    -- manylang: the product is there in other languages too; one_productcode_for_*: its code stands for other
+    -- major.minor versions / the other bitness too.
+    UPDATE public.installed_total_table t
+    SET manylang = EXISTS (SELECT 1 FROM public.installed_total_table o WHERE o.productname = t.productname
+                           AND o.productversion = t.productversion AND o.isx64 = t.isx64 AND o.language <> t.language),
+        one_productcode_for_mm = EXISTS (SELECT 1 FROM public.installed_total_table o WHERE o.productcode = t.productcode
+                                         AND o.version_major_minor <> t.version_major_minor),
+        one_productcode_for_isx64 = EXISTS (SELECT 1 FROM public.installed_total_table o WHERE o.productcode = t.productcode AND o.isx64 <> t.isx64);
+END
+$$;
+
+-- One pg_health row from PostgreSQL's own statistics of this database: the share of blocks read from the
+-- cache, of dead rows in the user tables, of max_connections in use, and whether the oldest unfrozen
+-- transaction id is older than autovacuum_freeze_max_age. health_score: 100 less the found problems
+-- (alerts) weigh.
+CREATE OR REPLACE FUNCTION public.collect_pg_health_metrics()
+RETURNS void LANGUAGE plpgsql AS $$
+DECLARE
+    hit double precision;
+    dead double precision;
+    used double precision;
+    tx_old boolean;
+    score integer := 100;
+    problems text[] := '{}';
+BEGIN
+    SELECT COALESCE(round(100.0 * blks_hit / NULLIF(blks_hit + blks_read, 0), 2), 100) INTO hit
+    FROM pg_stat_database WHERE datname = current_database();
+    SELECT COALESCE(round(100.0 * sum(n_dead_tup) / NULLIF(sum(n_live_tup + n_dead_tup), 0), 2), 0) INTO dead FROM pg_stat_user_tables;
+    SELECT round(100.0 * count(*) / current_setting('max_connections')::integer, 2) INTO used FROM pg_stat_activity;
+    SELECT age(datfrozenxid) > current_setting('autovacuum_freeze_max_age')::bigint INTO tx_old
+    FROM pg_database WHERE datname = current_database();
+    IF hit < 90 THEN
+        score := score - 30;
+        problems := problems || format('Доля чтений из кэша %s%% (меньше 90%%)', hit);
+    END IF;
+    IF dead > 20 THEN
+        score := score - 20;
+        problems := problems || format('Доля мёртвых строк %s%% (больше 20%%): нужен VACUUM', dead);
+    END IF;
+    IF used > 80 THEN
+        score := score - 20;
+        problems := problems || format('Занято %s%% подключений (больше 80%%)', used);
+    END IF;
+    IF tx_old THEN
+        score := score - 30;
+        problems := problems || 'Возраст транзакций больше autovacuum_freeze_max_age: нужен VACUUM FREEZE'::text;
+    END IF;
+    INSERT INTO public.pg_health (check_time, health_score, cache_hit_ratio, dead_tuples_ratio, connections_usage_percent, tx_age_warning, alerts)
+    VALUES (LOCALTIMESTAMP, score, hit, dead, used, COALESCE(tx_old, false), problems);
+END
+$$;

@@ -153,7 +153,9 @@ CREATE TABLE IF NOT EXISTS public.host_event (
 );
 
 -- Installed software as the agents report it (host_instproduct / host_instpatch /
--- host_instproduct_feature) and its normalized form (installed* plus host_installed_*).
+-- host_instproduct_feature, which the monitor writes) and its normalized form (installed* plus
+-- host_installed_* and installed_total_table, which the console reads), carried over by
+-- fill_installed(), installed_migration() and refresh_installed().
 CREATE TABLE IF NOT EXISTS public.host_instproduct (
     id serial PRIMARY KEY,
     hostid integer NOT NULL REFERENCES public.host(id) ON DELETE CASCADE,
@@ -209,13 +211,17 @@ CREATE TABLE IF NOT EXISTS public.host_instproduct_feature (
 CREATE TABLE IF NOT EXISTS public.installed (
     id serial PRIMARY KEY,
     installed_hash bigint,
-    productcode character varying(64) DEFAULT '',
-    upgradecode character varying(64) DEFAULT '',
-    packagecode character varying(64) DEFAULT '',
+    productcode uuid,
+    upgradecode uuid,
+    packagecode uuid,
     productname character varying(512) DEFAULT '',
     productversion character varying(64) DEFAULT '',
     isx64 boolean DEFAULT false,
     language integer DEFAULT 0,
+    versionmajor integer DEFAULT 0,
+    versionminor integer DEFAULT 0,
+    versionbuild integer DEFAULT 0,
+    versionrevision integer DEFAULT 0,
     iswelletecproduct boolean DEFAULT false,
     isasconproduct boolean DEFAULT false,
     patchcount integer DEFAULT 0,
@@ -225,7 +231,8 @@ CREATE TABLE IF NOT EXISTS public.installed (
 CREATE TABLE IF NOT EXISTS public.installed_patch (
     id serial PRIMARY KEY,
     installed_id integer REFERENCES public.installed(id) ON DELETE CASCADE,
-    patchcode character varying(64) DEFAULT '',
+    patch_hash bigint,
+    patchcode uuid,
     displayname character varying(512) DEFAULT '',
     isobsoleted boolean DEFAULT false,
     issuperseded boolean DEFAULT false
@@ -234,6 +241,7 @@ CREATE TABLE IF NOT EXISTS public.installed_patch (
 CREATE TABLE IF NOT EXISTS public.installed_feature (
     id serial PRIMARY KEY,
     installed_id integer REFERENCES public.installed(id) ON DELETE CASCADE,
+    feature_hash bigint,
     name character varying(256) DEFAULT '',
     display character varying(512) DEFAULT '',
     parentname character varying(256) DEFAULT ''
@@ -260,7 +268,8 @@ CREATE TABLE IF NOT EXISTS public.host_installed_patch (
     hostid integer NOT NULL REFERENCES public.host(id) ON DELETE CASCADE,
     installed_id integer REFERENCES public.installed(id) ON DELETE CASCADE,
     installed_patch_id integer REFERENCES public.installed_patch(id) ON DELETE CASCADE,
-    patchcode character varying(64) DEFAULT '',
+    patch_hash bigint,
+    patchcode uuid,
     installdate timestamp without time zone,
     localpackage text DEFAULT '',
     state integer DEFAULT 0
@@ -271,7 +280,35 @@ CREATE TABLE IF NOT EXISTS public.host_installed_feature (
     hostid integer NOT NULL REFERENCES public.host(id) ON DELETE CASCADE,
     installed_id integer REFERENCES public.installed(id) ON DELETE CASCADE,
     installed_feature_id integer REFERENCES public.installed_feature(id) ON DELETE CASCADE,
-    installstate integer DEFAULT 0
+    installstate integer DEFAULT 0,
+    feature_on bigint[]
+);
+
+-- The console's product tree: installed products grouped by name, version, bitness and language
+-- (ids / hashes: their installed rows), rebuilt by refresh_installed().
+CREATE TABLE IF NOT EXISTS public.installed_total_table (
+    ids integer[],
+    hashes bigint[],
+    productname character varying(512),
+    productcode text,
+    upgradecode text,
+    versionmajor integer,
+    versionminor integer,
+    versionbuild integer,
+    versionrevision integer,
+    version_major_minor text,
+    productversion character varying(64),
+    isx64 boolean,
+    language integer,
+    isunix boolean,
+    manylang boolean,
+    featurecount integer,
+    patchcount integer,
+    iswelletecproduct boolean,
+    installer integer,
+    quiet_uninstall boolean,
+    one_productcode_for_mm boolean,
+    one_productcode_for_isx64 boolean
 );
 
 -- Tasks: task is one command for many hosts, task_result its state per host
@@ -406,7 +443,8 @@ CREATE TABLE IF NOT EXISTS public.repos (
     parameters text DEFAULT '',
     use boolean DEFAULT true,
     black_label boolean NOT NULL DEFAULT false,
-    configdata text DEFAULT ''
+    configdata text DEFAULT '',
+    notes text DEFAULT ''
 );
 
 CREATE TABLE IF NOT EXISTS public.perfomance_history (
@@ -448,6 +486,18 @@ CREATE TABLE IF NOT EXISTS public.performance_test_event (
     memory bigint DEFAULT 0,
     total_connection_error integer DEFAULT 0,
     variables text DEFAULT ''
+);
+
+-- PostgreSQL's state as collect_pg_health_metrics() finds it (PgHealthMonitor, /console/performance).
+CREATE TABLE IF NOT EXISTS public.pg_health (
+    id serial PRIMARY KEY,
+    check_time timestamp without time zone NOT NULL DEFAULT LOCALTIMESTAMP,
+    health_score integer NOT NULL,
+    cache_hit_ratio double precision NOT NULL,
+    dead_tuples_ratio double precision NOT NULL,
+    connections_usage_percent double precision NOT NULL,
+    tx_age_warning boolean NOT NULL,
+    alerts text[]
 );
 
 -- table_status: false while a table is being rebuilt (see ExecuteScript callers).

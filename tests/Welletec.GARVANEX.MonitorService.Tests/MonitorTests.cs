@@ -96,6 +96,7 @@ public sealed class MonitorFixture : IAsyncLifetime
     }
 }
 
+[Collection("Monitor")]
 public class MonitorTests : IClassFixture<MonitorFixture>
 {
     private readonly MonitorFixture _f;

@@ -1,0 +1,126 @@
+using Microsoft.Extensions.Logging.Abstractions;
+using Npgsql;
+using Welletec.GARVANEX.Common;
+using Welletec.GARVANEX.Console.Data;
+using Welletec.GARVANEX.Console.Data.DBUpdate;
+using Welletec.GARVANEX.Grpc;
+using Welletec.GARVANEX.MonitorService;
+using Welletec.GARVANEX.PGSQL.PgHealth;
+using Welletec.GARVANEX.RepoSettings;
+using Xunit;
+
+namespace Welletec.GARVANEX.Console.Tests;
+
+/// <summary>
+/// A database made as the console's start makes it (ActualStructure.UpdateActualDBStruct: 069's scripts, then the
+/// components of actual_structure.xml through update_db_struct), used through the console's engine.
+/// </summary>
+public sealed class ConsoleDatabaseFixture : IDisposable
+{
+    public readonly string Db = "welletec_console_" + Guid.NewGuid().ToString("N");
+    public readonly NpgsqlConnectionStringBuilder Target;
+    private readonly NpgsqlConnectionStringBuilder _server;
+    public readonly ConsolePGSQLEngine Engine;
+
+    public ConsoleDatabaseFixture()
+    {
+        var cs = Environment.GetEnvironmentVariable("WELLETEC_TEST_PG");
+        Assert.False(string.IsNullOrEmpty(cs), "WELLETEC_TEST_PG is not set");
+        _server = new NpgsqlConnectionStringBuilder(cs) { Database = "postgres" };
+        using (var admin = new NpgsqlConnection(_server.ConnectionString)) { admin.Open(); new NpgsqlCommand($"CREATE DATABASE {Db}", admin).ExecuteNonQuery(); }
+        Target = new NpgsqlConnectionStringBuilder(cs) { Database = Db };
+
+        Engine = new ConsolePGSQLEngine("test", Settings(), NullLoggerFactory.Instance, immediatelyConnect: true, fullFunctionally: true);
+        Assert.True(Engine.Enabled, Engine.PostgresExceptionMessage);
+        // The steps of UpdateActualDBStruct, with the structure file from the test's folder.
+        Assert.Equal((true, ""), ActualStructure.UpdateActualMetadata(Engine));
+        Assert.Equal((true, ""), ActualStructure.DeserializeFromXMLToDatabase(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "actual_structure.xml")), Engine));
+        Engine.ExecuteNoQuery("SELECT update_db_struct('1.0.0.0')");
+        Assert.True(ActualStructure.GetUpdateStructureSuccess(Engine), Engine.GetActualStructureUpdateError());
+    }
+
+    public PostgresSettings Settings() =>
+        new(Target.Host, Target.Port, Db, Target.Username, string.IsNullOrEmpty(Target.Password) ? "trust" : Target.Password);
+
+    public object? Sql(string sql)
+    {
+        using var conn = new NpgsqlConnection(Target.ConnectionString);
+        conn.Open();
+        return new NpgsqlCommand(sql, conn).ExecuteScalar();
+    }
+
+    public void Dispose()
+    {
+        Engine.Dispose();
+        NpgsqlConnection.ClearAllPools();
+        using var admin = new NpgsqlConnection(_server.ConnectionString);
+        admin.Open();
+        new NpgsqlCommand($"DROP DATABASE IF EXISTS {Db} WITH (FORCE)", admin).ExecuteNonQuery();
+    }
+}
+
+public class StructureTests : IClassFixture<ConsoleDatabaseFixture>
+{
+    private readonly ConsoleDatabaseFixture _f;
+    public StructureTests(ConsoleDatabaseFixture f) => _f = f;
+
+    /// <summary>
+    /// The packages an agent reports, stored by the monitor's engine, are on the host card (GetInstalledProducts) and in
+    /// the product tree (installed_total_table); on a database where only the monitor's tables hold them, the console's
+    /// start-up migration carries them over.
+    /// </summary>
+    [Fact]
+    public async Task Installed_products_the_monitor_stores_reach_the_host_card()
+    {
+        int hostId = Convert.ToInt32(_f.Sql("INSERT INTO host (agentid, hostname, platformid, state) VALUES ('agent-products', '127.0.0.1', 4, 1) RETURNING id"));
+        string settings = Path.Combine(Path.GetTempPath(), _f.Db + ".json");
+        File.WriteAllText(settings, System.Text.Json.JsonSerializer.Serialize(new { PostgresSettings = new { _f.Target.Host, Port = _f.Target.Port.ToString(), Database = _f.Db, _f.Target.Username, Password = string.IsNullOrEmpty(_f.Target.Password) ? "trust" : _f.Target.Password } }));
+        var monitor = new MonitorPGSQLEngine(new JsonSectionService<PostgresSettings>("PostgresSettings", settings), NullLoggerFactory.Instance, false);
+        Assert.Equal(hostId, monitor.GetCache("agent-products").HostId);
+        var now = Google.Protobuf.WellKnownTypes.Timestamp.FromDateTime(DateTime.UtcNow);
+        var products = new INSTALLED_PRODUCTS { AgentId = "agent-products", HostName = "127.0.0.1" };
+        foreach (var (name, version) in new[] { ("dpkg", "1.21.22"), ("bash", "5.2.15-2+b7") })
+            products.Items.Add(new INSTALLED_PRODUCT { ProductName = name, ProductVersion = version, ProductCode = Guid.NewGuid().ToString(), UpgradeCode = Guid.Empty.ToString(), PackageCode = Guid.Empty.ToString(), IsX64 = true, Installer = Installer.Native, InstallDate = now, ObtainedAt = now, Features = new(), Patches = new() });
+        Assert.True(monitor.RegisterInstallations(products));
+        monitor.Dispose();
+        File.Delete(settings);
+
+        var card = _f.Engine.GetInstalledProducts(hostId, (bool?)null, null);
+        Assert.Equal(new[] { "bash", "dpkg" }, card.Select(r => r[6].DBString()));
+        Assert.Equal(("5.2.15-2+b7", 5, 2), (card[0][7].DBString(), card[0][14].DBInt(), card[0][15].DBInt()));
+        var tree = await _f.Engine.ReadAllProductsAsync();
+        var dpkg = Assert.Single(tree, p => p.Name == "dpkg");
+        Assert.True(dpkg.IsUnix);
+        Assert.Equal(new[] { hostId }, _f.Engine.SearchProduct(new ProductConditions { InstalledHashes = dpkg.GetProduct()!.InstalledHashes }, true)!.Select(r => r[0].DBInt()));
+
+        // A database where the monitor stored the products before they were carried over.
+        _f.Sql("DELETE FROM host_installed_product");
+        using (var conn = await _f.Engine.GetFreelanceConnection(10))
+        {
+            Assert.True(_f.Engine.NeedMigration(conn!));
+            Assert.Equal((true, ""), await _f.Engine.InstalledMigrationAsync(conn!));
+        }
+        Assert.Equal(2, _f.Engine.GetInstalledProducts(hostId, (bool?)null, null).Count);
+    }
+
+    /// <summary>
+    /// A repository saved by the console keeps who added it (repos.notes); PostgreSQL's health is collected from its
+    /// statistics into pg_health and read back as the performance page reads it.
+    /// </summary>
+    [Fact]
+    public async Task Repository_is_saved_and_database_health_is_collected()
+    {
+        var repo = new WinRepositoryFolderSettings { Name = "winrepo" };
+        int id = _f.Engine.SaveRepositorySettings(repo, "admin");
+        Assert.True(id > 0, _f.Engine.PostgresExceptionMessage);
+        Assert.StartsWith("Добавил admin", (string)_f.Sql($"SELECT notes FROM repos WHERE id = {id}")!);
+
+        var health = new PgHealthMonitor(_f.Engine.ConnectionManager, null);
+        var report = await health.CollectMetrics();
+        Assert.NotNull(report);
+        Assert.InRange(report!.HealthScore, 0, 100);
+        Assert.InRange(report.CacheHitRatio, 0.01, 100);
+        Assert.InRange(report.ConnectionsUsage, 0.01, 100);
+        Assert.Contains(await health.GetHealthMetrics(), m => m.CheckTime == report.CheckTime && m.HealthScore == report.HealthScore);
+    }
+}

@@ -1,0 +1,162 @@
+using Xunit;
+using System.Collections.Concurrent;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Logging.Abstractions;
+using Npgsql;
+using Proto;
+using Proto.Remote;
+using Proto.Remote.GrpcNet;
+using Welletec.GARVANEX.Agent;
+using Welletec.GARVANEX.Common;
+using Welletec.GARVANEX.DCTX;
+using Welletec.GARVANEX.Grpc;
+using AgentProgram = Welletec.GARVANEX.Agent.Program;
+
+namespace Welletec.GARVANEX.MonitorService.Tests;
+
+/// <summary>
+/// The monitor (its own host on 127.0.0.1:7180, a database made by 069's scripts) and the agent's dispatcher, task
+/// executer and TaskMonitor on 127.0.0.1:7181, put together as their starts do (the agent as AgentWorker starts it,
+/// its settings under a version of its own, 98.0, the common agent.json restored afterwards). Both run in this process,
+/// so the agent's service provider also hands out the monitor's services (CommonData.ServiceProvider is shared).
+/// </summary>
+public sealed class MonitorAgentFixture : IAsyncLifetime
+{
+    private static readonly string CommonFile = AgentSettingsStorage.CommonConfigPath;
+    private byte[]? _commonBackup;
+    public string Db = "welletec_006_" + Guid.NewGuid().ToString("N");
+    public NpgsqlConnectionStringBuilder Target = null!;
+    private NpgsqlConnectionStringBuilder _server = null!;
+    private IHost _host = null!;
+    private ActorSystem _client = null!, _agent = null!;
+    /// <summary>The tasks that reached the agent's dispatcher.</summary>
+    public readonly BlockingCollection<TASK> Tasks = new();
+
+    public object? Sql(string sql)
+    {
+        using var conn = new NpgsqlConnection(Target.ConnectionString);
+        conn.Open();
+        return new NpgsqlCommand(sql, conn).ExecuteScalar();
+    }
+
+    public async Task<object?> WaitFor(string sql, Func<object?, bool> done, int seconds = 30)
+    {
+        object? value = null;
+        for (int i = 0; i < seconds * 10 && !done(value = Sql(sql)); i++) await Task.Delay(100);
+        return value;
+    }
+
+    public async Task InitializeAsync()
+    {
+        var cs = Environment.GetEnvironmentVariable("WELLETEC_TEST_PG");
+        Assert.False(string.IsNullOrEmpty(cs), "WELLETEC_TEST_PG is not set");
+        _server = new NpgsqlConnectionStringBuilder(cs) { Database = "postgres" };
+        using (var conn = new NpgsqlConnection(_server.ConnectionString))
+        {
+            conn.Open();
+            new NpgsqlCommand($"CREATE DATABASE {Db}", conn).ExecuteNonQuery();
+        }
+        Target = new NpgsqlConnectionStringBuilder(cs) { Database = Db };
+        foreach (var script in new[] { "actual_structure_tables.sql", "actual_structure_func.sql" })
+            Sql(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "sql", script)));
+        Sql("SELECT update_db_struct('5.2.0.0')");
+
+        string settings = Path.Combine(Path.GetTempPath(), Db + ".json");
+        File.WriteAllText(settings, System.Text.Json.JsonSerializer.Serialize(new
+        {
+            PostgresSettings = new { Target.Host, Port = Target.Port.ToString(), Database = Db, Target.Username, Password = string.IsNullOrEmpty(Target.Password) ? "trust" : Target.Password }
+        }));
+        Program._clientrootcontext = null!;
+        _host = Program.CreateHostBuilder(new[] { "--Monitor:Port=7180", $"--Monitor:SettingsFile={settings}" }).Build();
+        await _host.StartAsync();
+        for (int i = 0; i < 100 && Program._clientrootcontext == null; i++) await Task.Delay(100);
+
+        _commonBackup = File.Exists(CommonFile) ? File.ReadAllBytes(CommonFile) : null;
+        var loggerFactory = NullLoggerFactory.Instance;
+        CommonData.AppVersion = new Version(98, 0, 0, 0);
+        var monitor = _host.Services;
+        var services = new ServiceCollection()
+            .AddSingleton<IConfiguration>(new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?> { ["Agent:Hostname"] = "127.0.0.1" }).Build())
+            .AddSingleton<ILoggerFactory>(loggerFactory)
+            .AddSingleton<IHostApplicationLifetime>(monitor.GetRequiredService<IHostApplicationLifetime>())
+            .AddSingleton(sp => new AgentSettingsTwoStorage(NullLogger.Instance, CommonData.AppVersion))
+            .AddSingleton<TaskMonitor>()
+            .AddSingleton<AgentWorker>()
+            .AddSingleton(_ => monitor.GetRequiredService<ITaskResultService>())
+            .AddSingleton(_ => monitor.GetRequiredService<ITaskSendService>())
+            .AddSingleton(_ => monitor.GetRequiredService<IRegInstallService>())
+            .AddSingleton(_ => monitor.GetRequiredService<IRegisterService>())
+            .BuildServiceProvider();
+        CommonData.ServiceProvider = services;
+        services.GetRequiredService<AgentSettingsTwoStorage>().VersionStorage.MonitorHost = "127.0.0.1";
+        var worker = services.GetRequiredService<AgentWorker>();
+
+        _client = new ActorSystem().WithRemote(RemoteConfig.BindTo("127.0.0.1", 0).WithProtoMessages(GarvanexReflection.Descriptor));
+        await _client.Remote().StartAsync();
+        AgentProgram._clientrootcontext = _client.Root.WithSenderMiddleware(AgentWorker.PropagateHeaders);
+        _agent = new ActorSystem().WithRemote(RemoteConfig.BindTo("127.0.0.1", 7181).WithProtoMessages(GarvanexReflection.Descriptor));
+        await _agent.Remote().StartAsync();
+        var dispatcher = _agent.Root.SpawnNamed(Props.FromProducer(() => new AgentMessageDispather(worker))
+            .WithReceiverMiddleware(next => (ctx, envelope) =>
+            {
+                if (envelope.Message is TASK task) Tasks.Add(task);
+                return next(ctx, envelope);
+            })
+            .WithSenderMiddleware(AgentWorker.PropagateHeaders), "$1/AgentMessageDispather");
+        await AgentProgram.StartProgram("Agent", dispatcher, _client);
+    }
+
+    public async Task DisposeAsync()
+    {
+        await _client.Remote().ShutdownAsync();
+        await _agent.Remote().ShutdownAsync();
+        await _host.StopAsync();
+        Program._clientrootcontext = null!;
+        DCTXCommon.GetInstallService?.Dispose();
+        Directory.Delete(Path.GetDirectoryName(Path.GetDirectoryName(AgentSettingsService.AgentSettings.ConfigPath))!, true);
+        if (_commonBackup != null) File.WriteAllBytes(CommonFile, _commonBackup);
+        else File.Delete(CommonFile);
+        NpgsqlConnection.ClearAllPools();
+        using var conn = new NpgsqlConnection(_server.ConnectionString);
+        conn.Open();
+        new NpgsqlCommand($"DROP DATABASE IF EXISTS {Db} WITH (FORCE)", conn).ExecuteNonQuery();
+    }
+}
+
+[Collection("Monitor")]
+public class AgentTaskTests : IClassFixture<MonitorAgentFixture>
+{
+    private readonly MonitorAgentFixture _f;
+    public AgentTaskTests(MonitorAgentFixture f) => _f = f;
+
+    /// <summary>
+    /// A RunScript task put in the database reaches the agent; its result comes back through the agent's TaskMonitor and
+    /// is stored, and the CommandSender that sent the task gets it too and stops (else its receive timeout would rewrite
+    /// the stored result as not received).
+    /// </summary>
+    [Fact]
+    public async Task TaskResultReachesItsSenderWhichStops()
+    {
+        var monitor = PID.FromAddress("127.0.0.1:7180", "$1/MonitorMessageDispatherM");
+        AgentProgram._clientrootcontext.Send(monitor, new REGISTER { AgentId = AgentSettingsService.AgentId, HostName = "127.0.0.1", State = HostState.Online, VersionCurrent = "98.0.0.0", PlatformID = 4, StateChangeAt = Google.Protobuf.WellKnownTypes.Timestamp.FromDateTime(DateTime.UtcNow) });
+        int hostId = Convert.ToInt32(await _f.WaitFor($"SELECT id FROM host WHERE agentid = '{AgentSettingsService.AgentId}'", v => v is int));
+
+        string parameters = new RunScriptParameter { ScriptName = "ok.sh", ScriptContent = "echo hello monitor" }.Serialize().Replace("'", "''");
+        int taskId = Convert.ToInt32(_f.Sql($"INSERT INTO task (commandtype, displayname, parameters, startat) VALUES (9, 'script', '{parameters}', LOCALTIMESTAMP - interval '1 minute') RETURNING id"));
+        _f.Sql($"INSERT INTO task_result (taskid, hostid, status) VALUES ({taskId}, {hostId}, 3)");
+        _f.Sql($"NOTIFY task_result_cancelled, '{taskId} {hostId}'");
+
+        Assert.Equal((int)CommandState.Succeeded, await _f.WaitFor($"SELECT status FROM task_result WHERE taskid = {taskId}", v => v is 5));
+        Assert.Contains("hello monitor", (string)_f.Sql($"SELECT result FROM task_result WHERE taskid = {taskId}")!);
+
+        Assert.True(_f.Tasks.TryTake(out var sent, 1000) && sent.TaskId == taskId);
+        var senders = Program._clientrootcontext.System.ProcessRegistry;
+        bool stopped = false;
+        for (int i = 0; i < 100 && !(stopped = !senders.Find(id => id == sent!.SenderId).Any()); i++) await Task.Delay(100);
+        Assert.True(stopped, $"CommandSender {sent!.SenderId} still waits for the result of task {taskId}");
+        Assert.Equal(5, _f.Sql($"SELECT status FROM task_result WHERE taskid = {taskId}"));
+    }
+}
