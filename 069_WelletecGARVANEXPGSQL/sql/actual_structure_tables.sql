@@ -322,6 +322,7 @@ CREATE TABLE IF NOT EXISTS public.task (
     parameters text DEFAULT '',
     immediately boolean DEFAULT true,
     startat timestamp without time zone,
+    really_started timestamp without time zone,
     hide_gray boolean DEFAULT false,
     hide_inapplicable boolean DEFAULT false,
     adminname character varying(64) DEFAULT '',

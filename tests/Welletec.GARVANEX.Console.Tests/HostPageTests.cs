@@ -67,8 +67,6 @@ public sealed class ConsoleSession : IAsyncLifetime
 
         // Started as the console starts it: it builds the schema from the structure file.
         Ctx.Services.GetRequiredService<WorkSpace>();
-        // The console's host-task query reads task.really_started, which the schema does not create yet.
-        Sql("ALTER TABLE task ADD COLUMN IF NOT EXISTS really_started timestamp");
         Sql("INSERT INTO console_users (id, username, dbrole) SELECT oid, rolname, 'garvanexRuler' FROM pg_roles WHERE rolname = current_user");
         int hostId = Convert.ToInt32(Sql("INSERT INTO host (agentid, hostname, state) VALUES ('agent-card', 'pc-card', 1) RETURNING id"));
         int taskId = Convert.ToInt32(Sql("INSERT INTO task (commandtype, displayname, parameters, startat, command_state, adminname) VALUES (9, 'script on pc-card', '{}', LOCALTIMESTAMP, 5, current_user) RETURNING id"));
