@@ -233,3 +233,73 @@ BEGIN
     VALUES (LOCALTIMESTAMP, score, hit, dead, used, COALESCE(tx_old, false), problems);
 END
 $$;
+
+-- Task totals. recalc_task (the monitor runs it on task_recount, the console after it sets a host's state) counts
+-- again, for the tasks whose results changed (recount; every task with p_all), the task's state command_state
+-- (TaskState: -1 saved while no host has it yet; 2 running while a host runs it, else 0 sent, 1 not answered yet,
+-- 3 scheduled, 7 unblocked before its result; 5 completed once every host has its result) and percento, the share
+-- of its hosts done.
+CREATE OR REPLACE FUNCTION public.recalc_task(p_all boolean)
+RETURNS void LANGUAGE plpgsql AS $$
+DECLARE
+    ids integer[];
+BEGIN
+    WITH r AS (UPDATE public.task SET recount = false WHERE recount RETURNING id) SELECT array_agg(id) INTO ids FROM r;
+    UPDATE public.task t SET command_state = s.state, percento = s.percento
+    FROM (SELECT taskid,
+                 CASE WHEN bool_and(status = -1) THEN -1 WHEN bool_or(status = 2) THEN 2 WHEN bool_or(status = 0) THEN 0
+                      WHEN bool_or(status = 1) THEN 1 WHEN bool_or(status = 3) THEN 3 WHEN bool_or(status = 7) THEN 7 ELSE 5 END AS state,
+                 count(*) FILTER (WHERE status IN (4, 5, 6)) * 100.0 / count(*) AS percento
+          FROM public.task_result WHERE p_all OR taskid = ANY (ids) GROUP BY taskid) s
+    WHERE s.taskid = t.id AND (t.command_state IS DISTINCT FROM s.state OR t.percento IS DISTINCT FROM s.percento);
+END
+$$;
+
+-- The notices the console and the monitor LISTEN to. A host's task_result row added, removed or given another status
+-- marks its task for recalc_task and wakes the monitor (task_recount '<taskid>'); the console's task launcher and host
+-- list take the host's new state from task_result_status '<hostid> <taskid> <status>'; a host's task cancelled (9) or
+-- hopeless (10) lets the monitor send that host's scheduled tasks (task_result_cancelled / task_result_hopeless
+-- '<taskid> <hostid>').
+CREATE OR REPLACE FUNCTION public.task_result_notify()
+RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+    IF TG_OP = 'DELETE' THEN
+        UPDATE public.task SET recount = true WHERE id = OLD.taskid AND NOT recount;
+        PERFORM pg_notify('task_recount', OLD.taskid::text);
+    ELSIF TG_OP = 'INSERT' OR NEW.status IS DISTINCT FROM OLD.status THEN
+        UPDATE public.task SET recount = true WHERE id = NEW.taskid AND NOT recount;
+        PERFORM pg_notify('task_recount', NEW.taskid::text);
+        PERFORM pg_notify('task_result_status', concat_ws(' ', NEW.hostid, NEW.taskid, NEW.status));
+        IF TG_OP = 'UPDATE' AND NEW.status IN (9, 10) THEN
+            PERFORM pg_notify(CASE NEW.status WHEN 9 THEN 'task_result_cancelled' ELSE 'task_result_hopeless' END, concat_ws(' ', NEW.taskid, NEW.hostid));
+        END IF;
+    END IF;
+    RETURN NULL;
+END
+$$;
+CREATE OR REPLACE TRIGGER task_result_notify AFTER INSERT OR DELETE OR UPDATE OF status ON public.task_result
+    FOR EACH ROW EXECUTE FUNCTION public.task_result_notify();
+
+-- task_command_state '<taskid> <command_state>' whenever command_state is written (recalc_task, the console's save).
+CREATE OR REPLACE FUNCTION public.task_command_state_notify()
+RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+    PERFORM pg_notify('task_command_state', concat_ws(' ', NEW.id, NEW.command_state));
+    RETURN NULL;
+END
+$$;
+CREATE OR REPLACE TRIGGER task_command_state AFTER UPDATE OF command_state ON public.task
+    FOR EACH ROW EXECUTE FUNCTION public.task_command_state_notify();
+
+-- host_insert (a host added) and host_state (its state changed): '<hostid> <state>'; the console's host list reads
+-- the host again.
+CREATE OR REPLACE FUNCTION public.host_notify()
+RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+    PERFORM pg_notify(CASE TG_OP WHEN 'INSERT' THEN 'host_insert' ELSE 'host_state' END, concat_ws(' ', NEW.id, COALESCE(NEW.state, 0)));
+    RETURN NULL;
+END
+$$;
+CREATE OR REPLACE TRIGGER host_insert AFTER INSERT ON public.host FOR EACH ROW EXECUTE FUNCTION public.host_notify();
+CREATE OR REPLACE TRIGGER host_state AFTER UPDATE OF state ON public.host
+    FOR EACH ROW WHEN (NEW.state IS DISTINCT FROM OLD.state) EXECUTE FUNCTION public.host_notify();

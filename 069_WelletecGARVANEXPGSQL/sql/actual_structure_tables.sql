@@ -313,6 +313,7 @@ CREATE TABLE IF NOT EXISTS public.installed_total_table (
 
 -- Tasks: task is one command for many hosts, task_result its state per host
 -- (status -1 saved, 0 sending ... 5 completed, 9 cancelled, 10 hopeless: TaskCommandState).
+-- recount: a result of the task changed since recalc_task last counted command_state and percento.
 CREATE TABLE IF NOT EXISTS public.task (
     id serial PRIMARY KEY,
     commandid integer DEFAULT 0,
@@ -335,7 +336,8 @@ CREATE TABLE IF NOT EXISTS public.task (
     next_step_enable_status integer[],
     next_step_enable_percento integer DEFAULT 0,
     next_step_time_offset integer DEFAULT 0,
-    next_step_enabled boolean DEFAULT false
+    next_step_enabled boolean DEFAULT false,
+    recount boolean NOT NULL DEFAULT false
 );
 
 CREATE TABLE IF NOT EXISTS public.task_result (

@@ -26,6 +26,8 @@ public sealed class ConsoleSession : IAsyncLifetime
     public readonly HostModel Host;
     private readonly NpgsqlConnectionStringBuilder server, target;
     private readonly string root;
+    /// <summary>The settings file (PostgresSettings of this database).</summary>
+    public readonly string Settings;
 
     public ConsoleSession()
     {
@@ -39,7 +41,7 @@ public sealed class ConsoleSession : IAsyncLifetime
         root = Path.Combine(Path.GetTempPath(), db);
         Directory.CreateDirectory(Path.Combine(root, "startsettings", "update"));
         File.Copy(Path.Combine(AppContext.BaseDirectory, "actual_structure.xml"), Path.Combine(root, "startsettings", "update", "actual_structure.xml"));
-        string settings = Path.Combine(root, "ServerSettings.json");
+        string settings = Settings = Path.Combine(root, "ServerSettings.json");
         File.WriteAllText(settings, System.Text.Json.JsonSerializer.Serialize(new
         {
             PostgresSettings = new { target.Host, Port = target.Port.ToString(), Database = db, target.Username, target.Password }
@@ -60,6 +62,9 @@ public sealed class ConsoleSession : IAsyncLifetime
         services.AddSingleton<WinRepositoryService>();
         services.AddSingleton<ConsoleFileRepoService>();
         services.AddSingleton<WorkSpace>();
+        services.AddSingleton<IHostMonitoring>(sp => sp.GetRequiredService<WorkSpace>());
+        services.AddTransient<JavaScriptService>();
+        services.AddSingleton<Microsoft.Extensions.Configuration.IConfiguration>(new Microsoft.Extensions.Configuration.ConfigurationBuilder().Build());
         services.AddScoped<NotifyService>();
         services.AddScoped<SessionData>();
         services.AddScoped(sp => new Lazy<SessionData>(() => sp.GetRequiredService<SessionData>()));
@@ -83,7 +88,7 @@ public sealed class ConsoleSession : IAsyncLifetime
         Ctx.Render<MudPopoverProvider>();
     }
 
-    private object? Sql(string sql)
+    public object? Sql(string sql)
     {
         using var conn = new NpgsqlConnection(target.ConnectionString);
         conn.Open();

@@ -150,4 +150,27 @@ public class MonitorTests : IClassFixture<MonitorFixture>
         Assert.Equal((int)CommandState.Failed, await _f.WaitFor($"SELECT status FROM task_result WHERE taskid = {taskId}", v => v is 4));
         Assert.Equal("exit 3", _f.Scalar($"SELECT result FROM task_result WHERE taskid = {taskId}"));
     }
+
+    /// <summary>
+    /// A running task cancelled on its host (as the console's SetHostState stores it) frees the host: the schema's
+    /// task_result_cancelled notice makes the monitor send the host's task that waited, and task_recount makes it count
+    /// the cancelled task's state (command_state 5: every host has its result).
+    /// </summary>
+    [Fact]
+    public async Task CancelledTaskFreesTheHostForItsWaitingTaskAndItsStateIsCounted()
+    {
+        int hostId = await Register("agent-cancel");
+        int running = Convert.ToInt32(_f.Scalar("INSERT INTO task (commandtype, displayname, parameters, startat) VALUES (9, 'running', '{}', LOCALTIMESTAMP - interval '2 minute') RETURNING id"));
+        int waiting = Convert.ToInt32(_f.Scalar("INSERT INTO task (commandtype, displayname, parameters, startat) VALUES (9, 'waiting', '{}', LOCALTIMESTAMP - interval '1 minute') RETURNING id"));
+        _f.Sql($"INSERT INTO task_result (taskid, hostid, status) VALUES ({running}, {hostId}, 2), ({waiting}, {hostId}, 3)");
+        Assert.Equal(2, await _f.WaitFor($"SELECT command_state FROM task WHERE id = {running}", v => v is 2));
+
+        _f.Sql($"UPDATE public.task_result SET status = 9, result = 'Завершено принудительно' WHERE taskid = {running} AND hostid = {hostId}");
+        TASK? sent = null;
+        var deadline = DateTime.Now.AddSeconds(15);
+        while (DateTime.Now < deadline && sent?.TaskId != waiting)
+            _f.Tasks.TryTake(out sent, 500);
+        Assert.Equal(waiting, sent?.TaskId);
+        Assert.Equal(5, await _f.WaitFor($"SELECT command_state FROM task WHERE id = {running}", v => v is 5));
+    }
 }

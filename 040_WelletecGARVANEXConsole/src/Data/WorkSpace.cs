@@ -1899,12 +1899,12 @@ namespace Welletec.GARVANEX.Console.Data
                 {
                     if (message.Parts.Length >= 3)
                     {
-                        // The payload order is host, task, state, but the tuple is stored as
-                        // (taskId, hostId, state).
+                        // The payload order is host, task, state, as the receivers (host list,
+                        // task launcher) read the tuple.
                         if (int.TryParse(message.Parts[0], out int hostId)
                             && int.TryParse(message.Parts[1], out int taskId)
                             && int.TryParse(message.Parts[2], out int taskState))
-                            _taskResultAgregator.Add((taskId, hostId, taskState));
+                            _taskResultAgregator.Add((hostId, taskId, taskState));
                     }
                 }
                 else if (message.Channel == "host_state")
