@@ -35,4 +35,30 @@ public class OtherSessionApiTests(HostFixture fixture) : IClassFixture<HostFixtu
         await Text(second, "ElementCatalog/Delete", Id(catalog));
         await Until(Id(reference), names => !names.Contains("C2"));
     }
+
+    [Fact]
+    public async Task AConceptAnotherSessionAddsOrRemovesReachesTheElement()
+    {
+        var first = await UserApi.SignedInAsync(fixture);
+        var second = await UserApi.SignedInAsync(fixture);
+        var reference = await Post(second, "Reference/Create", new { name = NewName("R") });
+        var catalog = await Post(second, "ElementCatalog/Create", new { reference = Id(reference), name = "C1" });
+        var group = await Post(second, "ElementGroup/Create", new { parentGroup = Id(catalog), name = "G1" });
+        var element = await Post(second, "Element/Create", new { parentGroup = Id(group), name = "E1" });
+        var concept = await Post(second, "Concept/Create", new { name = NewName("Pump") });
+        async Task<bool> Realized() => (await Post(first, "PropertyOwner/GetById", Id(element))).GetProperty("allContracts")
+            .EnumerateArray().Any(c => c.GetProperty("objectId").GetInt32() == concept.GetProperty("objectId").GetInt32());
+        async Task Until(bool realized)
+        {
+            for (var i = 0; i < 100 && await Realized() != realized; i++)
+                await Task.Delay(200);
+            Assert.Equal(realized, await Realized());
+        }
+        Assert.False(await Realized());
+
+        await Post(second, "PropertyOwner/AddManyOwnConcepts", new { owner = Id(element), items = new[] { Id(concept) } });
+        await Until(true);
+        await Post(second, "PropertyOwner/RemoveManyOwnConcepts", new { owner = Id(element), identifiers = new[] { Id(concept) } });
+        await Until(false);
+    }
 }

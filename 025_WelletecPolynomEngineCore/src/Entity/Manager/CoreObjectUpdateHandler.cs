@@ -1,10 +1,12 @@
 using Welletec.Polynom.Engine.Core.Entity.Object;
+using Welletec.Polynom.Engine.Core.Entity.Object.Member.ManyEnd;
 using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Concurrency.Package;
 using Welletec.Polynom.Engine.Core.Entity.Helpers;
 using Welletec.Polynom.Engine.Core.Entity.Manager.Transaction;
 using Welletec.Polynom.Engine.Core.Interfaces;
+using Welletec.Polynom.Engine.Core.Interfaces.Private;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 
 namespace Welletec.Polynom.Engine.Core.Entity.Manager
@@ -97,7 +99,9 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager
         }
 
         /// <summary>
-        /// A many-end not read yet here reads the links from storage when first asked for.
+        /// A many-end not read yet here reads the links from storage when first asked for. An
+        /// association class's end holds each item with its link object, and its many-to-many end
+        /// (which reads the same pairs) changes with it.
         /// </summary>
         private void UpdateManyEnds(Dictionary<CoreObjectIdentifier, Dictionary<int, Dictionary<CoreObjectIdentifier, CoreObjectIdentifier>>> ends, bool added)
         {
@@ -105,17 +109,25 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager
                 if (_repository.ObjectCache.TryGetObject(id, out var owner))
                     foreach (var (index, items) in roles)
                         if (((CoreObject)owner).TryGetManyEndMember((IRunTimeRole)owner.TypeInfo[index], out var member) && !member.NeedFetch)
-                            foreach (var item in items.Keys.Where(item => member.InternalItems.Contains(item) != added))
+                            foreach (var (item, link) in items.Where(pair => member.InternalItems.Contains(pair.Key) != added))
                             {
+                                var target = (member as AssociationClassManyEndMember)?.TargetMember;
                                 if (added)
                                 {
-                                    member.InternalItems.Add(new CoreObjectIdentifierEx(item));
-                                    _events.NotifyAddCollectionChanged(id, member.TypeInfo, item);
+                                    if (member.InternalItems is IAssociationClassCollection pairs)
+                                        pairs.Add(new CoreObjectIdentifierEx(item), new CoreObjectIdentifierEx(link));
+                                    else
+                                        member.InternalItems.Add(new CoreObjectIdentifierEx(item));
+                                    _events.NotifyAddCollectionChanged(id, member.TypeInfo, target == null ? item : link);
+                                    if (target != null)
+                                        _events.NotifyAddCollectionChanged(id, target.TypeInfo, item);
                                 }
                                 else
                                 {
                                     member.InternalItems.Remove(item);
-                                    _events.NotifyRemoveCollectionChanged(id, member.TypeInfo, item);
+                                    _events.NotifyRemoveCollectionChanged(id, member.TypeInfo, target == null ? item : link);
+                                    if (target != null)
+                                        _events.NotifyRemoveCollectionChanged(id, target.TypeInfo, item);
                                 }
                             }
         }
