@@ -296,14 +296,16 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object.Member.ManyEnd
         public override IReadOnlyList<ICoreObject> GetSourceObjects(DataObjectLoadType loadType = DataObjectLoadType.Full)
         {
             IReadOnlyList<ICoreObject> res;
+            // The identifiers are taken under the lock and loaded outside it: loading adds the objects to the
+            // all-instances collections on other threads, which ask Contains of this collection.
+            List<CoreObjectIdentifier> identifiers;
             lock (_lock)
-            {
-                var owner = (ManyEndMember)Owner;
-                if (owner is not null)
-                    res = owner.ObjectCache.SetCoreObjects(Collection.Select(t => t.Identifier), Manager, loadType);
-                else
-                    res = Manager?.GetObjects(Collection.Select(t => t.Identifier), loadType, true) ?? Array.Empty<ICoreObject>();
-            }
+                identifiers = Collection.Select(t => t.Identifier).ToList();
+            var owner = (ManyEndMember)Owner;
+            if (owner is not null)
+                res = owner.ObjectCache.SetCoreObjects(identifiers, Manager, loadType);
+            else
+                res = Manager?.GetObjects(identifiers, loadType, true) ?? Array.Empty<ICoreObject>();
             return res;
         }
 
