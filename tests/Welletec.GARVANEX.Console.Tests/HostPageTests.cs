@@ -154,5 +154,8 @@ public class HostPageTests(ConsoleSession console) : IClassFixture<ConsoleSessio
         Assert.StartsWith(cells[2], File.ReadAllText("/proc/self/cmdline").Replace('\0', ' '));
         Assert.Equal(Environment.UserName, cells[3]);
         Assert.NotEmpty(cells[4]);
+        // Each figure under its header: memory, virtual memory (ps's vsz), then CPU%.
+        Assert.EndsWith("B", cells[6]);
+        Assert.True(double.TryParse(cells[7], out _), cells[7]);
     }
 }

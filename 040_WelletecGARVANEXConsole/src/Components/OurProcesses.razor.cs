@@ -144,10 +144,8 @@ namespace Welletec.GARVANEX.Console.Components
             AddCell(builder, info.StartTime?.ToString("MM-dd HH:mm") ?? "");
             // A missing size is shown as BytesTo(0).
             AddCell(builder, CommonFunc.BytesTo(info.PrivateMemorySize64.GetValueOrDefault()));
+            AddCell(builder, CommonFunc.BytesTo(info.VirtualMemorySize64.GetValueOrDefault()));
             AddCell(builder, info.CpuPercent);
-
-            builder.OpenComponent<MudTd>(3);
-            builder.CloseComponent();
 
             builder.OpenComponent<MudTd>(4);
             builder.AddAttribute(5, "ChildContent", (RenderFragment)(cell =>
