@@ -104,19 +104,20 @@ public class TreeNodesApiTests(HostFixture fixture) : IClassFixture<HostFixture>
     }
 
     [Fact]
-    public async Task DefinitionTreeFilteredByCodeMarksTheDefinitionItsCodeMatches()
+    public async Task DefinitionTreeFilteredByCodeOrDescriptionMarksTheDefinitionThatMatches()
     {
         var client = await SignedInAsync(fixture);
         var s = Suffix();
         var definitions = await Post(client, "PropertyDefinitionGroup/Create", new { parent = Id(await Post(client, "PropertyDefinitionCatalog/Get")), groupName = "PG-" + s });
-        await Post(client, "PropertyDefinition/Create", new { typeId = 9, name = "Power", code = "P" + s, groupId = definitions.GetProperty("objectId").GetInt32() });
+        await Post(client, "PropertyDefinition/Create", new { typeId = 9, name = "Power", code = "P" + s, description = "Rated shaft W" + s + " output", groupId = definitions.GetProperty("objectId").GetInt32() });
 
-        // By code only (4): "Power" matches the filter through its code alone.
-        string filterString = "P" + s;
-        const int filterOptions = 4;
-        var group = Named(await Post(client, "Tree/GetPropDefClassification", new { pageNumber = 1, pageSize = 500, filterString, filterOptions }), "PG-" + s);
-        var power = Named(await Post(client, "Tree/GetPropDefClassificationNodeChildren", new { nodeObject = Node(group), pageNumber = 1, pageSize = 50, filterString, filterOptions }), "Power");
-        Assert.True(power.GetProperty("filterConditionApply").GetBoolean());
+        // By code only (4), then by description only (2): "Power" matches through that field alone.
+        foreach (var (filterString, filterOptions) in new[] { ("P" + s, 4), ("W" + s, 2) })
+        {
+            var group = Named(await Post(client, "Tree/GetPropDefClassification", new { pageNumber = 1, pageSize = 500, filterString, filterOptions }), "PG-" + s);
+            var power = Named(await Post(client, "Tree/GetPropDefClassificationNodeChildren", new { nodeObject = Node(group), pageNumber = 1, pageSize = 50, filterString, filterOptions }), "Power");
+            Assert.True(power.GetProperty("filterConditionApply").GetBoolean(), filterString);
+        }
     }
 
     [Fact]

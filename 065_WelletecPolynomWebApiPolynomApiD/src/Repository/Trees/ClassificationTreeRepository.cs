@@ -86,7 +86,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
 				if (filterOptions.HasFlag (TreeFilterOptions.Description)) {
 					// Objects without description support give null here and are skipped by the
 					// check below.
-					string description = (node.NodeObject as IAbleToHaveDescription as IAbleToHaveRtfDescription)?.Description.ToPlainText ();
+					string description = (node.NodeObject as IAbleToHaveRtfDescription)?.Description.ToPlainText ();
 					if (description != null && description.Contains (filterString, StringComparison.InvariantCultureIgnoreCase)) {
 						mappedNode.FilterConditionApply = true;
 					}

@@ -107,7 +107,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                 {
                     // Node objects that do not have a description are skipped. The description is
                     // compared as plain text.
-                    var filterTerm = (currentItem.NodeObject as IAbleToHaveDescription as IAbleToHaveRtfDescription)?.Description.ToPlainText();
+                    var filterTerm = (currentItem.NodeObject as IAbleToHaveRtfDescription)?.Description.ToPlainText();
                     if (filterTerm != null && filterTerm.Contains(filterString, System.StringComparison.InvariantCultureIgnoreCase))
                     {
                         mappedItem.FilterConditionApply = true;

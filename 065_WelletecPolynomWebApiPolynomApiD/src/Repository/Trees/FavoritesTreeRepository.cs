@@ -90,7 +90,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                 {
                     // A description is converted to plain text before matching, so formatting does
                     // not count. Objects without a description or code are just not matched.
-                    var description = (currentItem.NodeObject as IAbleToHaveDescription as IAbleToHaveRtfDescription)?.Description.ToPlainText();
+                    var description = (currentItem.NodeObject as IAbleToHaveRtfDescription)?.Description.ToPlainText();
                     if (description != null && description.Contains(filterString, StringComparison.InvariantCultureIgnoreCase))
                     {
                         mappedNode.FilterConditionApply = true;

@@ -69,7 +69,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                     // failures. The description is converted to plain text first, so the match
                     // runs against its text content and not any markup.
                     var description =
-                        (currentItem.NodeObject as IAbleToHaveDescription as IAbleToHaveRtfDescription)?.Description.ToPlainText();
+                        (currentItem.NodeObject as IAbleToHaveRtfDescription)?.Description.ToPlainText();
                     if (description != null &&
                         description.Contains(filterString, StringComparison.InvariantCultureIgnoreCase))
                     {

@@ -98,7 +98,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                 {
                     // Objects that cannot carry a description yield null, and the null-conditional
                     // comparison then counts as no match.
-                    string description = (currentItem.NodeObject as IAbleToHaveDescription as IAbleToHaveRtfDescription)?.Description.ToPlainText();
+                    string description = (currentItem.NodeObject as IAbleToHaveRtfDescription)?.Description.ToPlainText();
                     if (description?.Contains(filterString, StringComparison.InvariantCultureIgnoreCase) == true)
                         mapped.FilterConditionApply = true;
                 }

@@ -70,7 +70,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                 // Each check can only set FilterConditionApply to true, so the flags combine as an
                 // OR: a match on any enabled field marks the node.
                 if (filterOptions.HasFlag(TreeFilterOptions.Description) &&
-                    (treeNode.NodeObject as IAbleToHaveDescription as IAbleToHaveRtfDescription)?.Description.ToPlainText() is { } description &&
+                    (treeNode.NodeObject as IAbleToHaveRtfDescription)?.Description.ToPlainText() is { } description &&
                     description.Contains(filterString, StringComparison.InvariantCultureIgnoreCase))
                 {
                     resultNode.FilterConditionApply = true;

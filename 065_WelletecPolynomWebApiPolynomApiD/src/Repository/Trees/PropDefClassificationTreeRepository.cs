@@ -75,7 +75,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                 }
                 // Objects that cannot carry a description, or whose plain-text description is
                 // null, never match here.
-                if (filterOptions.HasFlag(TreeFilterOptions.Description) && treeNode.NodeObject is IAbleToHaveDescription descriptionObj && ((IAbleToHaveRtfDescription)descriptionObj).Description.ToPlainText() is {} nodeDescr && nodeDescr.Contains(filterString, StringComparison.InvariantCultureIgnoreCase))
+                if (filterOptions.HasFlag(TreeFilterOptions.Description) && treeNode.NodeObject is IAbleToHaveRtfDescription descriptionObj && descriptionObj.Description.ToPlainText() is {} nodeDescr && nodeDescr.Contains(filterString, StringComparison.InvariantCultureIgnoreCase))
                 {
                     node.FilterConditionApply = true;
                 }

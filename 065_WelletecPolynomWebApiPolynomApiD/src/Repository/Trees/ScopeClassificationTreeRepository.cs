@@ -94,7 +94,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                 {
                     node.FilterConditionApply = true;
                 }
-                if (filterOptions.HasFlag(TreeFilterOptions.Description) && currentItem.NodeObject is IAbleToHaveDescription descriptionObj && ((IAbleToHaveRtfDescription)descriptionObj).Description.ToPlainText() is { } nodeDescr && nodeDescr.Contains(filterString, StringComparison.InvariantCultureIgnoreCase))
+                if (filterOptions.HasFlag(TreeFilterOptions.Description) && currentItem.NodeObject is IAbleToHaveRtfDescription descriptionObj && descriptionObj.Description.ToPlainText() is { } nodeDescr && nodeDescr.Contains(filterString, StringComparison.InvariantCultureIgnoreCase))
                 {
                     node.FilterConditionApply = true;
                 }

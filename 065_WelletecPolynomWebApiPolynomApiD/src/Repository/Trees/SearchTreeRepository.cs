@@ -103,7 +103,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                 {
                     // Nodes whose object has no description interface give null here and are
                     // skipped. The description is compared as plain text, not in its stored form.
-                    var description = (treeNode.NodeObject as IAbleToHaveDescription as IAbleToHaveRtfDescription)?.Description.ToPlainText();
+                    var description = (treeNode.NodeObject as IAbleToHaveRtfDescription)?.Description.ToPlainText();
                     if (description != null && description.Contains(filterString, StringComparison.InvariantCultureIgnoreCase))
                     {
                         node.FilterConditionApply = true;

@@ -59,7 +59,7 @@ public class SecurityTreeRepository : Repository, ISecurityTreeDataService
             {
                 // Nodes whose object has no description or no code are simply not matched on that
                 // field.
-                string? desc = (currentItem.NodeObject as IAbleToHaveDescription as IAbleToHaveRtfDescription)?.Description.ToPlainText();
+                string? desc = (currentItem.NodeObject as IAbleToHaveRtfDescription)?.Description.ToPlainText();
                 if (desc != null && desc.Contains(filterString, StringComparison.InvariantCultureIgnoreCase))
                     mappedNode.FilterConditionApply = true;
             }
