@@ -508,7 +508,7 @@ namespace Welletec.GARVANEX.PGSQL {
 
 
         /// <summary>
-        /// ВАЖНО!!! вызывать только вне транзакции, без взятия подключения
+        /// ВАЖНО!!! без взятия подключения; в транзакции вызывающего (trans) - без своих BEGIN/COMMIT
         /// выполнить команду с повторами по истечению таймаутов (см.recordsAffected)
         /// recordsAffected: 
         ///   - -1 ошибка
@@ -555,13 +555,14 @@ namespace Welletec.GARVANEX.PGSQL {
                     CommandText = command.CommandText;
                     if (priority != QueryPriority.Default) {
                         // For non-default priorities the command is wrapped in its own
-                        // BEGIN/COMMIT so SET LOCAL applies to this statement only; that is why
-                        // callers must not already be inside a transaction.
-                        CommandText = $@"BEGIN;
+                        // BEGIN/COMMIT so SET LOCAL applies to this statement only; inside the
+                        // caller's transaction (trans) it runs there without them, and the
+                        // timeouts hold until the caller commits.
+                        CommandText = $@"{(trans == null ? "BEGIN;" : "")}
                                             SET LOCAL deadlock_timeout = '{msDeadlockTimeout}ms';
                                             SET LOCAL lock_timeout = '{msLockTimeout}ms'; 
                                             {command.CommandText};  
-                                        COMMIT;";
+                                        {(trans == null ? "COMMIT;" : "")}";
                     }
 
                     // A fresh command is built per attempt because ExecuteNoQueryAsync disposes
@@ -628,7 +629,7 @@ namespace Welletec.GARVANEX.PGSQL {
 
 
         /// <summary>
-        /// ВАЖНО!!! вызывать только вне транзакции, без взятия подключения
+        /// ВАЖНО!!! без взятия подключения; в транзакции вызывающего (trans) - без своих BEGIN/COMMIT
         /// выполнить команду с повторами по истечению таймаутов (см.recordsAffected)
         /// recordsAffected
         ///   - -1 ошибка
@@ -683,12 +684,13 @@ namespace Welletec.GARVANEX.PGSQL {
                 CommandText = commandText;
                 if (priority != QueryPriority.Default) {
                     // The statement gets its own BEGIN/COMMIT so the SET LOCAL timeouts apply to
-                    // it alone; the call must not already be in a transaction.
-                    CommandText = $@"BEGIN;
+                    // it alone; inside the caller's transaction (trans) it runs there without them,
+                    // and the timeouts hold until the caller commits.
+                    CommandText = $@"{(trans == null ? "BEGIN;" : "")}
                                        SET LOCAL deadlock_timeout = '{msDeadlockTimeout}ms';
                                        SET LOCAL lock_timeout = '{msLockTimeout}ms'; 
                                        {commandText};  
-                                    COMMIT;";
+                                    {(trans == null ? "COMMIT;" : "")}";
                 }
 
 

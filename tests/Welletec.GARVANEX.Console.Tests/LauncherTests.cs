@@ -1,5 +1,8 @@
 using System.Reflection;
+using Bunit;
 using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+using MudBlazor;
 using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.Console.ConsoleCommon;
 using Welletec.GARVANEX.Console.Components;
@@ -59,5 +62,28 @@ public class LauncherTests
         Assert.Equal(new[] { ("state", ConsoleCallbackType.HostUpdated), ("sys", ConsoleCallbackType.SysSettingsUpdated),
             ("inst", ConsoleCallbackType.InstalledProductsUpdated), ("cmd", ConsoleCallbackType.TaskUpdated), ("event", ConsoleCallbackType.EventRegistered) },
             got.Where(g => (int?)g.data == 77).Select(g => (g.evt, g.type)));
+    }
+}
+
+/// <summary>The launcher on the console's database, opened by a signed-in user with a Linux host chosen in the host list.</summary>
+[Collection("CommonData.WebRootPath")]
+public class LauncherSaveTests(ConsoleSession console) : IClassFixture<ConsoleSession>
+{
+    /// <summary>
+    /// The timeline's "+" saves the task (SaveTaskAsync, in its own transaction, gives the task id) with its host, then
+    /// saves the next step chained to it by prev_id; no save reports a failure.
+    /// </summary>
+    [Fact]
+    public void Add_step_saves_the_task_and_then_its_next_step()
+    {
+        console.Host.PlatformID = PlatformID.Unix;
+        console.Host.IsSelected = true;
+        var launcher = console.Ctx.Render<TaskLauncher>();
+        var add = launcher.FindComponents<MudIconButton>().Single(b => b.Instance.Icon!.Contains("M19 13h-6v6h-2v-6H5"));
+        launcher.InvokeAsync(() => add.Find("button").Click());
+        object? Chain() => console.Sql("SELECT (SELECT count(*) FROM task_result r WHERE r.taskid = prev.id) FROM task step " +
+            "JOIN task prev ON prev.id = step.prev_id WHERE step.displayname = 'Этап составного задания'");
+        launcher.WaitForAssertion(() => Assert.Equal(1L, Chain()), TimeSpan.FromSeconds(20));
+        Assert.Empty(console.Ctx.Services.GetRequiredService<ISnackbar>().ShownSnackbars.Where(s => s.Severity == Severity.Error));
     }
 }
