@@ -259,7 +259,8 @@ $$;
 -- marks its task for recalc_task and wakes the monitor (task_recount '<taskid>'); the console's task launcher and host
 -- list take the host's new state from task_result_status '<hostid> <taskid> <status>'; a host's task cancelled (9) or
 -- hopeless (10) lets the monitor send that host's scheduled tasks (task_result_cancelled / task_result_hopeless
--- '<taskid> <hostid>').
+-- '<taskid> <hostid>'). A composite task's status follows its steps: running (2) once a host has its first step (the
+-- result leaves -1, saved), completed (5) once every host has the result of every step (4, 5, 6, 9, 10).
 CREATE OR REPLACE FUNCTION public.task_result_notify()
 RETURNS trigger LANGUAGE plpgsql AS $$
 BEGIN
@@ -270,6 +271,11 @@ BEGIN
         UPDATE public.task SET recount = true WHERE id = NEW.taskid AND NOT recount;
         PERFORM pg_notify('task_recount', NEW.taskid::text);
         PERFORM pg_notify('task_result_status', concat_ws(' ', NEW.hostid, NEW.taskid, NEW.status));
+        UPDATE public.composite c SET composite_status = CASE c.composite_status WHEN -1 THEN 2 ELSE 5 END
+        WHERE c.composite_id = (SELECT composite_id FROM public.composite WHERE taskid = NEW.taskid)
+          AND (c.composite_status = -1 AND NEW.status <> -1 AND NEW.taskid = c.composite_id
+               OR c.composite_status IN (2, 3) AND NOT EXISTS (SELECT 1 FROM public.composite s JOIN public.task_result r ON r.taskid = s.taskid
+                                                               WHERE s.composite_id = c.composite_id AND r.status NOT IN (4, 5, 6, 9, 10)));
         IF TG_OP = 'UPDATE' AND NEW.status IN (9, 10) THEN
             PERFORM pg_notify(CASE NEW.status WHEN 9 THEN 'task_result_cancelled' ELSE 'task_result_hopeless' END, concat_ws(' ', NEW.taskid, NEW.hostid));
         END IF;
@@ -303,3 +309,84 @@ $$;
 CREATE OR REPLACE TRIGGER host_insert AFTER INSERT ON public.host FOR EACH ROW EXECUTE FUNCTION public.host_notify();
 CREATE OR REPLACE TRIGGER host_state AFTER UPDATE OF state ON public.host
     FOR EACH ROW WHEN (NEW.state IS DISTINCT FROM OLD.state) EXECUTE FUNCTION public.host_notify();
+
+-- Composite tasks. The launcher's "+" saves the next step as a new task whose prev_id is the step before it.
+-- composite_chain(task) walks prev_id to the chain the task belongs to: each step's task id, the chain's head (its first
+-- step, the task with no step before it) and the step's number from 1; a plain task (no step before or after it) has none.
+CREATE OR REPLACE FUNCTION public.composite_chain(p_task_id integer)
+RETURNS TABLE(id integer, head integer, step integer) LANGUAGE sql STABLE AS $$
+    WITH RECURSIVE up AS (
+        SELECT t.id, t.prev_id FROM public.task t WHERE t.id = p_task_id
+        UNION
+        SELECT t.id, t.prev_id FROM public.task t JOIN up ON t.id = up.prev_id
+    ), chain AS (
+        SELECT up.id, up.id AS head, 1 AS step FROM up WHERE NOT EXISTS (SELECT 1 FROM public.task p WHERE p.id = up.prev_id)
+        UNION ALL
+        SELECT t.id, chain.head, chain.step + 1 FROM public.task t JOIN chain ON t.prev_id = chain.id
+    )
+    SELECT chain.id, chain.head, chain.step FROM chain WHERE EXISTS (SELECT 1 FROM chain c WHERE c.step = 2)
+$$;
+
+-- composite holds the chains: a row for each step (composite_id the head, stepnum), the chain's composite_status
+-- (TaskRunState: -1 saved, 2 running, 5 completed; the console sets 14 to stop it, 2 to resume it) on each of them.
+-- composite_fill lays out again the chain a task belongs to, keeping the chain's status.
+CREATE OR REPLACE FUNCTION public.composite_fill(p_task_id integer)
+RETURNS void LANGUAGE plpgsql AS $$
+DECLARE
+    h integer;
+    st integer;
+BEGIN
+    h := (SELECT head FROM public.composite_chain(p_task_id) LIMIT 1);
+    st := COALESCE((SELECT composite_status FROM public.composite WHERE composite_id = h ORDER BY stepnum LIMIT 1),
+                   (SELECT composite_status FROM public.composite WHERE taskid = p_task_id), -1);
+    DELETE FROM public.composite WHERE taskid = p_task_id OR composite_id = h OR taskid IN (SELECT id FROM public.composite_chain(p_task_id));
+    INSERT INTO public.composite (composite_id, taskid, stepnum, composite_status)
+    SELECT head, id, step, st FROM public.composite_chain(p_task_id);
+END
+$$;
+
+-- A step saved after another (INSERT, or prev_id changed: a deleted step's next one is linked to the one before it) and
+-- the last step deleted lay its chain out again (a lone head is a plain task again); task_next_step_enabled '<taskid>'
+-- when a step's next_step_enabled changes.
+CREATE OR REPLACE FUNCTION public.task_composite()
+RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+    IF TG_OP = 'DELETE' THEN
+        IF NOT EXISTS (SELECT 1 FROM public.task WHERE prev_id = OLD.id) THEN
+            PERFORM public.composite_fill(OLD.prev_id);
+        END IF;
+    ELSIF TG_OP = 'INSERT' THEN
+        PERFORM public.composite_fill(NEW.id);
+    ELSE
+        IF NEW.next_step_enabled IS DISTINCT FROM OLD.next_step_enabled THEN
+            PERFORM pg_notify('task_next_step_enabled', NEW.id::text);
+        END IF;
+        IF NEW.prev_id IS DISTINCT FROM OLD.prev_id THEN
+            PERFORM public.composite_fill(OLD.prev_id);
+            PERFORM public.composite_fill(NEW.id);
+        END IF;
+    END IF;
+    RETURN NULL;
+END
+$$;
+CREATE OR REPLACE TRIGGER task_composite AFTER INSERT OR DELETE OR UPDATE OF prev_id, next_step_enabled ON public.task
+    FOR EACH ROW EXECUTE FUNCTION public.task_composite();
+
+-- A status set on one step's row is set on its whole chain; task_composite_status '<head> <composite_status>', or
+-- task_composite_restart when the chain runs (2) again after it was stopped (13, 14).
+CREATE OR REPLACE FUNCTION public.composite_status_notify()
+RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+    UPDATE public.composite SET composite_status = NEW.composite_status
+    WHERE composite_id = NEW.composite_id AND composite_status IS DISTINCT FROM NEW.composite_status;
+    PERFORM pg_notify(CASE WHEN NEW.composite_status = 2 AND OLD.composite_status IN (13, 14) THEN 'task_composite_restart' ELSE 'task_composite_status' END,
+                      concat_ws(' ', NEW.composite_id, NEW.composite_status));
+    RETURN NULL;
+END
+$$;
+CREATE OR REPLACE TRIGGER composite_status AFTER UPDATE OF composite_status ON public.composite
+    FOR EACH ROW WHEN (NEW.composite_status IS DISTINCT FROM OLD.composite_status) EXECUTE FUNCTION public.composite_status_notify();
+
+-- Chains saved before composite was filled.
+SELECT public.composite_fill(t.id) FROM public.task t
+WHERE COALESCE(t.prev_id, 0) <> 0 AND NOT EXISTS (SELECT 1 FROM public.composite c WHERE c.taskid = t.id);

@@ -123,4 +123,39 @@ public class StructureTests : IClassFixture<ConsoleDatabaseFixture>
         Assert.InRange(report.ConnectionsUsage, 0.01, 100);
         Assert.Contains(await health.GetHealthMetrics(), m => m.CheckTime == report.CheckTime && m.HealthScore == report.HealthScore);
     }
+
+    /// <summary>
+    /// Composite tasks as the launcher makes them (each next step a task whose prev_id is the step before): composite_chain
+    /// and the composite rows follow the chain as steps are added and deleted (the next step linked to the one before, as
+    /// DeleteStepAsync does; a lone head is a plain task again), a status set on one step is the chain's, and the notices
+    /// carry '&lt;head&gt; &lt;status&gt;' (task_composite_restart when it runs again after a stop) and '&lt;taskid&gt;'.
+    /// </summary>
+    [Fact]
+    public void Composite_chain_follows_prev_id_and_its_status_is_notified()
+    {
+        int Step(int prev) => Convert.ToInt32(_f.Sql($"INSERT INTO task (displayname, prev_id) VALUES ('step', {prev}) RETURNING id"));
+        string Chain(int id) => (string)_f.Sql("SELECT COALESCE(string_agg(concat_ws(':', c.id, c.head, c.step, s.stepnum, s.composite_status), ' ' ORDER BY c.step), '') " +
+                                               $"FROM composite_chain({id}) c LEFT JOIN composite s ON s.taskid = c.id AND s.composite_id = c.head")!;
+        int a = Step(0);
+        Assert.Equal("", Chain(a));
+        int b = Step(a), c = Step(b);
+        Assert.Equal($"{a}:{a}:1:1:-1 {b}:{a}:2:2:-1 {c}:{a}:3:3:-1", Chain(b));
+
+        using var conn = new NpgsqlConnection(_f.Target.ConnectionString);
+        conn.Open();
+        var notices = new List<string>();
+        conn.Notification += (_, e) => notices.Add($"{e.Channel} {e.Payload}");
+        new NpgsqlCommand("LISTEN task_composite_status; LISTEN task_composite_restart; LISTEN task_next_step_enabled", conn).ExecuteNonQuery();
+        _f.Sql($"UPDATE composite SET composite_status = 14 WHERE composite_id = {a}");
+        _f.Sql($"UPDATE composite SET composite_status = 2 WHERE taskid = {c}");
+        _f.Sql($"UPDATE task SET next_step_enabled = true WHERE id = {b}");
+        while (conn.Wait(1000)) { }
+        Assert.Equal(new[] { $"task_composite_status {a} 14", $"task_composite_restart {a} 2", $"task_next_step_enabled {b}" }, notices);
+
+        _f.Sql($"DELETE FROM task WHERE id = {b}; UPDATE task SET prev_id = {a} WHERE id = {c}");
+        Assert.Equal($"{a}:{a}:1:1:2 {c}:{a}:2:2:2", Chain(c));
+        _f.Sql($"DELETE FROM task WHERE id = {c}");
+        Assert.Equal("", Chain(a));
+        Assert.Equal(0L, _f.Sql($"SELECT count(*) FROM composite WHERE taskid = {a}"));
+    }
 }

@@ -140,9 +140,7 @@ public class AgentTaskTests : IClassFixture<MonitorAgentFixture>
     [Fact]
     public async Task TaskResultReachesItsSenderWhichStops()
     {
-        var monitor = PID.FromAddress("127.0.0.1:7180", "$1/MonitorMessageDispatherM");
-        AgentProgram._clientrootcontext.Send(monitor, new REGISTER { AgentId = AgentSettingsService.AgentId, HostName = "127.0.0.1", State = HostState.Online, VersionCurrent = "98.0.0.0", PlatformID = 4, StateChangeAt = Google.Protobuf.WellKnownTypes.Timestamp.FromDateTime(DateTime.UtcNow) });
-        int hostId = Convert.ToInt32(await _f.WaitFor($"SELECT id FROM host WHERE agentid = '{AgentSettingsService.AgentId}'", v => v is int));
+        int hostId = await Register();
 
         string parameters = new RunScriptParameter { ScriptName = "ok.sh", ScriptContent = "echo hello monitor" }.Serialize().Replace("'", "''");
         int taskId = Convert.ToInt32(_f.Sql($"INSERT INTO task (commandtype, displayname, parameters, startat) VALUES (9, 'script', '{parameters}', LOCALTIMESTAMP - interval '1 minute') RETURNING id"));
@@ -158,5 +156,50 @@ public class AgentTaskTests : IClassFixture<MonitorAgentFixture>
         for (int i = 0; i < 100 && !(stopped = !senders.Find(id => id == sent!.SenderId).Any()); i++) await Task.Delay(100);
         Assert.True(stopped, $"CommandSender {sent!.SenderId} still waits for the result of task {taskId}");
         Assert.Equal(5, _f.Sql($"SELECT status FROM task_result WHERE taskid = {taskId}"));
+    }
+
+    /// <summary>
+    /// A two-step composite task saved as the launcher saves it (the second step a task whose prev_id is the first, each
+    /// with the host's result row -1) and sent as the launcher sends it (its first step to the monitor) runs on the agent
+    /// step after step: the second step is sent once the first one's result is stored, and the composite ends completed.
+    /// </summary>
+    [Fact]
+    public async Task CompositeTaskRunsItsStepsOneAfterTheOther()
+    {
+        int hostId = await Register();
+        var steps = new List<int>();
+        var parameters = new List<string>();
+        for (int i = 1; i <= 2; i++)
+        {
+            parameters.Add(new RunScriptParameter { ScriptName = $"step{i}.sh", ScriptContent = $"echo composite step {i}" }.Serialize());
+            steps.Add(Convert.ToInt32(_f.Sql($"INSERT INTO task (commandtype, displayname, parameters, startat, command_state, prev_id) VALUES (9, 'step {i}', '{parameters[^1].Replace("'", "''")}', LOCALTIMESTAMP, -1, {(i == 1 ? 0 : steps[0])}) RETURNING id")));
+            _f.Sql($"INSERT INTO task_result (taskid, hostid, status) VALUES ({steps[^1]}, {hostId}, -1)");
+        }
+        var composite = CompositeInfo.GetCompositeTask(steps[1]);
+        Assert.Equal(steps[0], composite.StartTaskId);
+        Assert.Equal(steps, composite.Steps.Select(s => s.TaskId));
+        Assert.True(composite.CompositeStatus.NoStarted());
+
+        var head = new TASK { TaskId = steps[0], Type = CommandType.RunScript, Parameters = parameters[0], Send = true, Save = true, StartAt = Google.Protobuf.WellKnownTypes.Timestamp.FromDateTime(DateTime.UtcNow) };
+        head.Hosts.Add(hostId);
+        AgentProgram._clientrootcontext.Send(PID.FromAddress("127.0.0.1:7180", "$1/MonitorMessageDispatherH"), head);
+
+        Assert.Equal(5, await _f.WaitFor($"SELECT composite_status FROM composite WHERE taskid = {steps[0]}", v => v is 5, 60));
+        var sent = new List<int>();
+        while (sent.Count < 2 && _f.Tasks.TryTake(out var task, 1000)) sent.Add(task.TaskId);
+        Assert.Equal(steps, sent);
+        for (int i = 0; i < 2; i++)
+        {
+            Assert.Equal(5, _f.Sql($"SELECT status FROM task_result WHERE taskid = {steps[i]}"));
+            Assert.Contains($"composite step {i + 1}", (string)_f.Sql($"SELECT result FROM task_result WHERE taskid = {steps[i]}")!);
+        }
+        Assert.Equal(TaskRunState.Completed, CompositeInfo.GetCompositeTask(steps[0]).CompositeStatus);
+    }
+
+    private async Task<int> Register()
+    {
+        var monitor = PID.FromAddress("127.0.0.1:7180", "$1/MonitorMessageDispatherM");
+        AgentProgram._clientrootcontext.Send(monitor, new REGISTER { AgentId = AgentSettingsService.AgentId, HostName = "127.0.0.1", State = HostState.Online, VersionCurrent = "98.0.0.0", PlatformID = 4, StateChangeAt = Google.Protobuf.WellKnownTypes.Timestamp.FromDateTime(DateTime.UtcNow) });
+        return Convert.ToInt32(await _f.WaitFor($"SELECT id FROM host WHERE agentid = '{AgentSettingsService.AgentId}'", v => v is int));
     }
 }
