@@ -86,4 +86,31 @@ public class LauncherSaveTests(ConsoleSession console) : IClassFixture<ConsoleSe
         launcher.WaitForAssertion(() => Assert.Equal(1L, Chain()), TimeSpan.FromSeconds(20));
         Assert.Empty(console.Ctx.Services.GetRequiredService<ISnackbar>().ShownSnackbars.Where(s => s.Severity == Severity.Error));
     }
+
+    /// <summary>
+    /// "Остановить" on a composite made by "+" once it runs (its steps held by the job monitor as a send holds them, its
+    /// first step no longer saved) stops the chain (composite_status 14).
+    /// </summary>
+    [Fact]
+    public void Stop_stops_a_running_composite()
+    {
+        console.Host.PlatformID = PlatformID.Unix;
+        console.Host.IsSelected = true;
+        object? before = console.Sql("SELECT COALESCE(max(id), 0) FROM task");
+        var launcher = console.Ctx.Render<TaskLauncher>();
+        var add = launcher.FindComponents<MudIconButton>().Single(b => b.Instance.Icon!.Contains("M19 13h-6v6h-2v-6H5"));
+        launcher.InvokeAsync(() => add.Find("button").Click());
+        object? step = null;
+        launcher.WaitForAssertion(() => Assert.NotNull(step = console.Sql($"SELECT s.id FROM task s JOIN task_result r ON r.taskid = s.prev_id WHERE s.prev_id > {before}")), TimeSpan.FromSeconds(20));
+        int head = Convert.ToInt32(console.Sql($"SELECT prev_id FROM task WHERE id = {step}"));
+        var jobs = console.Ctx.Services.GetRequiredService<WorkSpace>().JobMonitor;
+        jobs.Add(head, JobState.Sending);
+        jobs.Add((int)step!, JobState.Sending);
+        Thread.Sleep(1100); // the launcher reads the chain again at most once a second
+        console.Sql($"UPDATE task_result SET status = 2 WHERE taskid = {head}");
+        IRenderedComponent<MudFab>? stop = null;
+        launcher.WaitForAssertion(() => stop = launcher.FindComponents<MudFab>().Single(f => f.Instance.Label == "Остановить"), TimeSpan.FromSeconds(20));
+        launcher.InvokeAsync(() => stop!.Find("button").Click());
+        launcher.WaitForAssertion(() => Assert.Equal(14, console.Sql($"SELECT composite_status FROM composite WHERE taskid = {head}")), TimeSpan.FromSeconds(20));
+    }
 }

@@ -142,14 +142,25 @@ namespace Welletec.GARVANEX.Console
         public void Update() => OnDataUpdate?.Invoke(this, EventArgs.Empty);
     }
 
-    /// <summary>Keeps the state of the jobs being sent or stopped, by task id.</summary>
+    /// <summary>
+    /// Keeps the state of the jobs being sent or stopped, by task id, until the database shows the task past saved (-1):
+    /// its run state, for a step of a composite task the composite's status.
+    /// </summary>
     public class JobMonitor
     {
         private readonly System.Collections.Concurrent.ConcurrentDictionary<int, JobState> jobs = new();
         private readonly ConsolePGSQLEngine pgEngine;
         public JobMonitor(ConsolePGSQLEngine pgEngine) { this.pgEngine = pgEngine; }
         public void Add(int taskId, JobState state) => jobs[taskId] = state;
-        public bool IsProcessing(int taskId) => jobs.ContainsKey(taskId);
+        public bool IsProcessing(int taskId)
+        {
+            if (!jobs.ContainsKey(taskId)) return false;
+            var command = new Npgsql.NpgsqlCommand("SELECT COALESCE(composite_status, runstate) FROM task_runstate WHERE taskid = @id");
+            command.Parameters.AddWithValue("id", taskId);
+            var (value, ok) = pgEngine.ExecuteScalar(command);
+            if (ok && CommonFunc.DBInt(value, -1) != -1) jobs.TryRemove(taskId, out _);
+            return jobs.ContainsKey(taskId);
+        }
     }
 
     /// <summary>The task result list of a work area.</summary>
