@@ -34,6 +34,24 @@ public class LauncherTests
         Assert.Contains(ConsoleCommandType.WinRunScript, windows);
     }
 
+    /// <summary>
+    /// The breadcrumbs' home link (href "#") is "/#" to the browser: the router has a page there, so the link is no
+    /// full reload of the same address (Blazor answers a link to an address without a page with one, and a reload of
+    /// "/#" from "/#" only changes the hash, comes back as a link and loops).
+    /// </summary>
+    [Fact]
+    public void Home_link_of_the_breadcrumbs_opens_a_page()
+    {
+        using var ctx = new BunitContext();
+        var nav = ctx.Services.GetRequiredService<NavigationManager>();
+        ctx.Render<Microsoft.AspNetCore.Components.Routing.Router>(p => p.Add(r => r.AppAssembly, typeof(Program).Assembly)
+            .Add(r => r.Found, (Microsoft.AspNetCore.Components.RouteData d) => b => b.AddContent(0, "found"))
+            .Add(r => r.NotFound, (RenderFragment)(b => b.AddContent(0, "not found"))));
+        nav.NavigateTo("/#");
+        typeof(NavigationManager).GetMethod("NotifyLocationChanged", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(nav, new object[] { true });
+        Assert.DoesNotContain(((Bunit.TestDoubles.BunitNavigationManager)nav).History, h => h.Options.ForceLoad);
+    }
+
     [Fact]
     public void Monitor_callbacks_reach_the_host_and_task_handlers()
     {
