@@ -28,6 +28,8 @@ public sealed class ConsoleSession : IAsyncLifetime
     private readonly string root;
     /// <summary>The settings file (PostgresSettings of this database).</summary>
     public readonly string Settings;
+    /// <summary>Where the popovers (menus) open.</summary>
+    public readonly IRenderedComponent<MudPopoverProvider> Popovers;
 
     public ConsoleSession()
     {
@@ -85,7 +87,7 @@ public sealed class ConsoleSession : IAsyncLifetime
         Host = Session.area!.hostList.GetHost("agent-card")!;
         Assert.NotNull(Host);
         // The providers the console's layout holds.
-        Ctx.Render<MudPopoverProvider>();
+        Popovers = Ctx.Render<MudPopoverProvider>();
     }
 
     public object? Sql(string sql)

@@ -131,4 +131,41 @@ public class LauncherSaveTests(ConsoleSession console) : IClassFixture<ConsoleSe
         launcher.InvokeAsync(() => stop!.Find("button").Click());
         launcher.WaitForAssertion(() => Assert.Equal(14, console.Sql($"SELECT composite_status FROM composite WHERE taskid = {head}")), TimeSpan.FromSeconds(20));
     }
+
+    /// <summary>
+    /// "Удалить этап" on step 2 of three while the page shows step 3 relinks the chain; the page then shows two steps and
+    /// the next save (the step switch's autosave) keeps step 3 chained to step 1 (its composite row and step 1's stay).
+    /// </summary>
+    [Fact]
+    public void Deleting_a_step_not_on_screen_then_saving_keeps_the_relinked_chain()
+    {
+        console.Host.PlatformID = PlatformID.Unix;
+        console.Host.IsSelected = true;
+        object? before = console.Sql("SELECT COALESCE(max(id), 0) FROM task");
+        var launcher = console.Ctx.Render<TaskLauncher>();
+        IEnumerable<IRenderedComponent<MudMenu>> Steps() => launcher.FindComponents<MudMenu>().Where(m => m.FindComponents<MudTimelineItem>().Any());
+        foreach (int steps in new[] { 2, 3 })
+        {
+            var add = launcher.FindComponents<MudIconButton>().Single(b => b.Instance.Icon?.Contains("M19 13h-6v6h-2v-6H5") == true);
+            launcher.InvokeAsync(() => add.Find("button").Click());
+            launcher.WaitForAssertion(() => Assert.Equal(steps, Steps().Count()), TimeSpan.FromSeconds(20));
+        }
+        int head = Convert.ToInt32(console.Sql($"SELECT min(id) FROM task WHERE id > {before}"));
+        int last = Convert.ToInt32(console.Sql($"SELECT max(id) FROM task WHERE id > {before}"));
+        Assert.Equal(3L, console.Sql($"SELECT count(*) FROM composite WHERE composite_id = {head}"));
+
+        var second = Steps().ElementAt(1);
+        launcher.InvokeAsync(() => second.Instance.OpenMenuAsync(EventArgs.Empty));
+        console.Popovers.WaitForAssertion(() => Assert.Single(console.Popovers.FindAll(".mud-menu-item"), i => i.TextContent.Contains("Удалить этап")));
+        console.Popovers.InvokeAsync(() => console.Popovers.FindAll(".mud-menu-item").Single(i => i.TextContent.Contains("Удалить этап")).Click());
+        launcher.WaitForAssertion(() => Assert.Equal(2, Steps().Count()), TimeSpan.FromSeconds(20));
+
+        // The step switch saves the step on screen (its autosave) before it opens step 1.
+        launcher.InvokeAsync(() => Steps().First().FindComponent<MudIconButton>().Find("button").Click());
+        launcher.WaitForAssertion(() => Assert.Equal(Color.Primary, Steps().First().FindComponent<MudTimelineItem>().Instance.Color), TimeSpan.FromSeconds(20));
+        Assert.Equal(head, console.Sql($"SELECT prev_id FROM task WHERE id = {last}"));
+        Assert.Equal(2, console.Sql($"SELECT stepnum FROM composite WHERE taskid = {last} AND composite_id = {head}"));
+        Assert.Equal(2L, console.Sql($"SELECT count(*) FROM composite WHERE composite_id = {head}"));
+        Assert.Empty(console.Ctx.Services.GetRequiredService<ISnackbar>().ShownSnackbars.Where(s => s.Severity == Severity.Error));
+    }
 }

@@ -742,10 +742,11 @@ namespace Welletec.GARVANEX.Console.Components
                             if (result.IsSuccess)
                             {
                                 // Forces the composite to be validated again after its chain
-                                // changed.
+                                // changed, and reloads it past the once-a-second limit (the check
+                                // above has just read it).
                                 selData.CompositeValidated = false;
                                 if (goTaskId == 0)
-                                    job.GetComposite(con);
+                                    job.GetComposite(con, true);
                                 else
                                     await GotoTask(goTaskId, false);
                             }

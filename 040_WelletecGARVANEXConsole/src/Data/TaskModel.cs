@@ -1037,15 +1037,16 @@ namespace Welletec.GARVANEX.Console.Data
         private DateTime _getCompositeTime = DateTime.MinValue;
 
         /// <summary>
-        /// Reloads run at most once per second. The time check and the stamp share a lock, so two
-        /// callers in the same second do not both fetch. Unsaved jobs (TaskId 0) never load.
+        /// Reloads run at most once per second, unless force is set (the chain was just changed).
+        /// The time check and the stamp share a lock, so two callers in the same second do not
+        /// both fetch. Unsaved jobs (TaskId 0) never load.
         /// </summary>
-        public void GetComposite(ConnectionResult con = null)
+        public void GetComposite(ConnectionResult con = null, bool force = false)
         {
             lock (_compositeLock)
             {
                 if (TaskId == 0) return;
-                if (_getCompositeTime > DateTime.Now.AddSeconds(-1)) return;
+                if (!force && _getCompositeTime > DateTime.Now.AddSeconds(-1)) return;
                 _getCompositeTime = DateTime.Now;
             }
             CompositeTask = CompositeInfo.GetCompositeTask(TaskId);
