@@ -32,6 +32,11 @@ public class CompositeRulerOldy
     /// </summary>
     public ConcurrentDictionary<(int hostId,int taskId), CompositeUnit>  WaitingRoom = new ();
 
+    /// <summary>
+    /// Этапы, переданные хостам на выполнение: каждый передается хосту один раз, сколько бы запросов перехода ни пришло
+    /// </summary>
+    public ConcurrentDictionary<(int hostId, int taskId), DateTime> SentSteps = new();
+
     public void Start()
     {
     }
@@ -268,7 +273,7 @@ public class CompositeRulerOldy
             CompositeHostStep? currentHostStep = CompositeInfo.GetCompositeHostStep(compositeUnit.HostId, compositeUnit.TaskId);
             CompositeHostStep? nextHostStep = CompositeInfo.GetCompositeHostStep(compositeUnit.HostId, nextTaskStep.TaskId);
 
-            if (currentHostStep != null && nextHostStep != null)
+            if (currentHostStep != null && nextHostStep != null && nextHostStep.Status.Waited())
             {
                 bool goNext = NextStep(compositeUnit, currentTaskStep, nextTaskStep, currentHostStep, nextHostStep, source);
                 if (goNext)
@@ -456,6 +461,13 @@ public class CompositeRulerOldy
                                 status = false;
                             }
                         }
+                        // Хост, завершивший этап с результатом не из условий перехода, дальше не пойдет: его следующие этапы
+                        // не будут выполнены (10)
+                        if (!status && currentHostStep.Status.Completed())
+                        {
+                            pgEngine.SetHopelessSteps(compositeUnit.HostId, currentTaskStep.TaskId);
+                            return true;
+                        }
                         // Таймер проверяется, только если статус условия выполнен
                         if (status)
                         {
@@ -463,10 +475,10 @@ public class CompositeRulerOldy
                             int offset = currentTaskStep.TaskInfoResult.TaskInfo.NextStepConditions.NextStepTimeOffset;
                             if (offset > 0)
                             {
-                                // The delay is armed only once per unit. When TimeOff is set, this
-                                // block is skipped and the move goes ahead without checking the
-                                // delay again.
-                                if (!compositeUnit.TimerIsSet && !compositeUnit.TimeOff)
+                                // The delay is checked until the unit's timer has fired. When TimeOff
+                                // is set, this block is skipped and the move goes ahead without
+                                // checking the delay again.
+                                if (!compositeUnit.TimeOff)
                                 {
                                     // The wait counts from the host step's status time, or from
                                     // now when that time is missing. For example, a status time of
@@ -475,9 +487,9 @@ public class CompositeRulerOldy
                                     // and the move proceeds.
                                     DateTime timerStart = (currentHostStep.StatusTime ?? DateTime.Now) + TimeSpan.FromSeconds(offset);
                                     TimeSpan timerPeriod = timerStart - DateTime.Now;
-                                    // The cast truncates fractional seconds, so 0.9 remaining
-                                    // becomes 0 and the move is allowed immediately.
-                                    int seconds = (int)timerPeriod.TotalSeconds;
+                                    // Rounded up, so the timer does not fire before the interval
+                                    // has passed.
+                                    int seconds = (int)Math.Ceiling(timerPeriod.TotalSeconds);
                                     status = seconds <= 0;
                                     if (!status)
                                     {
@@ -485,10 +497,13 @@ public class CompositeRulerOldy
                                         s += " StatusTime " + (currentHostStep.StatusTime.HasValue ? currentHostStep.StatusTime.Value.ToString("HH:mm:ss") : "NULL");
                                         s += $" StartTime: {timerStart.ToString("HH:mm:ss")} Осталось: {seconds} сек.";
                                         CommonData.LogInfo(logger, $"CSRV: NextStep {compositeUnit}: {s} => таймер на {seconds} сек => выход(false)");
-                                        // A timer handler is subscribed on each arming. When the
-                                        // timer fires, it re-enters TryHostGoNext with the unit.
-                                        compositeUnit.TimerNotify += OnCompositeUnitTimer;
-                                        compositeUnit.SetTimer(seconds);
+                                        // The timer is armed once per unit. When it fires, it
+                                        // re-enters TryHostGoNext with the unit.
+                                        if (!compositeUnit.TimerIsSet)
+                                        {
+                                            compositeUnit.TimerNotify += OnCompositeUnitTimer;
+                                            compositeUnit.SetTimer(seconds);
+                                        }
                                         return false;
                                     }
                                 }
@@ -507,6 +522,8 @@ public class CompositeRulerOldy
                     // returns false, and the unit stays waiting.
                     if (nextTaskStep.TaskInfoResult.TaskInfo.CommandType != null)
                     {
+                        if (!SentSteps.TryAdd((compositeUnit.HostId, nextTaskStep.TaskId), DateTime.Now))
+                            return true;
                         CommonData.LogInfo(logger, $"CSRV: NextStep {compositeUnit}: переход разрешен => отправка задачи {nextTaskStep.TaskId} на хост {compositeUnit.HostId}  << {source}");
 
                         TASK nextTask = new TASK

@@ -112,7 +112,10 @@ namespace Welletec.GARVANEX.MonitorService
             Send(new CONSOLECALLBACK { Type = type, HostId = Program._dbengine?.GetHostId(agentId) ?? 0 }, $"{hostname} {agentId}");
     }
 
-    /// <summary>Sends the next scheduled task of one host (GetSheduledCommands) with a CommandSender, then stops.</summary>
+    /// <summary>
+    /// Sends the next scheduled task of one host (GetSheduledCommands) with a CommandSender, or hands a later step of a
+    /// composite task (its step before) to the composite ruler's HostGoNext, then stops.
+    /// </summary>
     public class MonitorSheduleTaskSender : IActor
     {
         private readonly int _hostId;
@@ -130,6 +133,13 @@ namespace Welletec.GARVANEX.MonitorService
             {
                 foreach (var row in Program._dbengine.GetSheduledCommands(_hostId))
                 {
+                    // A later step of a composite task goes to the host only through the composite ruler's transition rules.
+                    if (row[4].DBInt() > 1)
+                    {
+                        int taskId = row[0].DBInt();
+                        MonitorWorker.CompositeRuler?.HostGoNext(_hostId, CompositeInfo.GetCompositeTask(taskId)?.PrevStep(taskId)?.TaskId ?? taskId, "MonitorSheduleTaskSender");
+                        continue;
+                    }
                     var task = new TASK
                     {
                         TaskId = row[0].DBInt(),

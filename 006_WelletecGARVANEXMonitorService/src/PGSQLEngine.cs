@@ -1829,6 +1829,20 @@ namespace Welletec.GARVANEX.MonitorService
             return this.GetInt(SQL) ?? 0;
         }
 
+        /// <summary>
+        /// The host's waiting results (-1, 3, 100) of the composite steps after TaskId's become 10 (will not be done).
+        /// </summary>
+        public void SetHopelessSteps(int HostId, int TaskId)
+        {
+            var command = new NpgsqlCommand(@"UPDATE task_result SET status = 10
+                WHERE hostid = @HostId AND status IN (-1, 3, 100) AND taskid IN
+                      (SELECT n.taskid FROM composite c JOIN composite n ON n.composite_id = c.composite_id AND n.stepnum > c.stepnum
+                       WHERE c.taskid = @TaskId)");
+            command.Parameters.AddWithValue("HostId", HostId);
+            command.Parameters.AddWithValue("TaskId", TaskId);
+            this.ExecuteNoQuery(command);
+        }
+
 
 
         public int GetAgentState(int HostId)

@@ -59,7 +59,7 @@ namespace Welletec.GARVANEX.MonitorService
         private readonly ILoggerFactory _loggerFactory;
         private readonly ILogger _logger;
         private ActorSystem? _system;
-        public CompositeRulerOldy? CompositeRuler { get; private set; }
+        public static CompositeRulerOldy? CompositeRuler { get; private set; }
 
         public MonitorWorker(IServiceProvider services, IConfiguration configuration, ILoggerFactory loggerFactory)
         {

@@ -260,7 +260,11 @@ $$;
 -- list take the host's new state from task_result_status '<hostid> <taskid> <status>'; a host's task cancelled (9) or
 -- hopeless (10) lets the monitor send that host's scheduled tasks (task_result_cancelled / task_result_hopeless
 -- '<taskid> <hostid>'). A composite task's status follows its steps: running (2) once a host has its first step (the
--- result leaves -1, saved), completed (5) once every host has the result of every step (4, 5, 6, 9, 10).
+-- result leaves -1, saved), completed (5) once every host has the result of every step (4, 5, 6, 9, 10). As a step's
+-- results come in, its next_step_enabled (the monitor's composite ruler lets hosts go on to the next step only when it is
+-- true) is whether at least next_step_enable_percento % of its hosts completed it successfully or with warning (5, 6);
+-- once every host has its result and that share is not reached, no host goes on: the later steps' waiting results
+-- become 10 (will not be done).
 CREATE OR REPLACE FUNCTION public.task_result_notify()
 RETURNS trigger LANGUAGE plpgsql AS $$
 BEGIN
@@ -278,6 +282,16 @@ BEGIN
                                                                WHERE s.composite_id = c.composite_id AND r.status NOT IN (4, 5, 6, 9, 10)));
         IF TG_OP = 'UPDATE' AND NEW.status IN (9, 10) THEN
             PERFORM pg_notify(CASE NEW.status WHEN 9 THEN 'task_result_cancelled' ELSE 'task_result_hopeless' END, concat_ws(' ', NEW.taskid, NEW.hostid));
+        END IF;
+        IF NEW.status IN (4, 5, 6, 9, 10) AND EXISTS (SELECT 1 FROM public.composite WHERE taskid = NEW.taskid) THEN
+            UPDATE public.task t SET next_step_enabled = s.ok * 100 >= COALESCE(t.next_step_enable_percento, 0) * s.total
+            FROM (SELECT count(*) AS total, count(*) FILTER (WHERE status IN (5, 6)) AS ok FROM public.task_result WHERE taskid = NEW.taskid) s
+            WHERE t.id = NEW.taskid;
+            UPDATE public.task_result r SET status = 10
+            FROM public.composite c JOIN public.composite n ON n.composite_id = c.composite_id AND n.stepnum > c.stepnum
+            WHERE c.taskid = NEW.taskid AND r.taskid = n.taskid AND r.status IN (-1, 3, 100)
+              AND NOT (SELECT COALESCE(next_step_enabled, false) FROM public.task WHERE id = NEW.taskid)
+              AND NOT EXISTS (SELECT 1 FROM public.task_result x WHERE x.taskid = NEW.taskid AND x.status NOT IN (4, 5, 6, 9, 10));
         END IF;
     END IF;
     RETURN NULL;

@@ -158,4 +158,47 @@ public class StructureTests : IClassFixture<ConsoleDatabaseFixture>
         Assert.Equal("", Chain(a));
         Assert.Equal(0L, _f.Sql($"SELECT count(*) FROM composite WHERE taskid = {a}"));
     }
+
+    /// <summary>
+    /// As a step's results come in, its next_step_enabled tells whether next_step_enable_percento % of its hosts completed
+    /// it successfully or with warning (task_next_step_enabled, which the monitor's composite ruler listens to, as it turns
+    /// true); once every host has its result and the share is not reached, the later steps will not be done (10) and the
+    /// chain is completed.
+    /// </summary>
+    [Fact]
+    public void Next_step_is_enabled_by_the_share_of_successful_results()
+    {
+        int[] hosts = new[] { 1, 2 }.Select(i => Convert.ToInt32(_f.Sql($"INSERT INTO host (agentid) VALUES ('agent-step-{i}') RETURNING id"))).ToArray();
+        (int, int) Chain(int percento)
+        {
+            int head = Convert.ToInt32(_f.Sql($"INSERT INTO task (displayname, next_step_enable_percento) VALUES ('step', {percento}) RETURNING id"));
+            int next = Convert.ToInt32(_f.Sql($"INSERT INTO task (displayname, prev_id) VALUES ('step', {head}) RETURNING id"));
+            _f.Sql($"INSERT INTO task_result (taskid, hostid) SELECT t, h FROM unnest(ARRAY[{head}, {next}]) t, unnest(ARRAY[{string.Join(",", hosts)}]) h");
+            return (head, next);
+        }
+        void Result(int task, int host, int status) => _f.Sql($"UPDATE task_result SET status = {status} WHERE taskid = {task} AND hostid = {host}");
+        object? Enabled(int task) => _f.Sql($"SELECT next_step_enabled FROM task WHERE id = {task}");
+        object? Results(int task) => _f.Sql($"SELECT string_agg(status::text, ' ' ORDER BY hostid) FROM task_result WHERE taskid = {task}");
+
+        var (a, b) = Chain(50);
+        using var conn = new NpgsqlConnection(_f.Target.ConnectionString);
+        conn.Open();
+        var notices = new List<string>();
+        conn.Notification += (_, e) => notices.Add($"{e.Channel} {e.Payload}");
+        new NpgsqlCommand("LISTEN task_next_step_enabled", conn).ExecuteNonQuery();
+        Result(a, hosts[0], 4);
+        Assert.Equal(false, Enabled(a));
+        Result(a, hosts[1], 5);
+        Assert.Equal(true, Enabled(a));
+        while (conn.Wait(1000)) { }
+        Assert.Equal(new[] { $"task_next_step_enabled {a}" }, notices);
+        Assert.Equal("-1 -1", Results(b));
+
+        var (c, d) = Chain(60);
+        Result(c, hosts[0], 5);
+        Result(c, hosts[1], 4);
+        Assert.Equal(false, Enabled(c));
+        Assert.Equal("10 10", Results(d));
+        Assert.Equal(5, _f.Sql($"SELECT composite_status FROM composite WHERE taskid = {c}"));
+    }
 }

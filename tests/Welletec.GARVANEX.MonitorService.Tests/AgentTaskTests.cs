@@ -161,39 +161,120 @@ public class AgentTaskTests : IClassFixture<MonitorAgentFixture>
     /// <summary>
     /// A two-step composite task saved as the launcher saves it (the second step a task whose prev_id is the first, each
     /// with the host's result row -1) and sent as the launcher sends it (its first step to the monitor) runs on the agent
-    /// step after step: the second step is sent once the first one's result is stored, and the composite ends completed.
+    /// step after step: the second step is sent once the first one's result is stored (by the monitor's composite ruler,
+    /// whose default conditions let a successful step go on), and the composite ends completed.
     /// </summary>
     [Fact]
     public async Task CompositeTaskRunsItsStepsOneAfterTheOther()
     {
         int hostId = await Register();
-        var steps = new List<int>();
-        var parameters = new List<string>();
-        for (int i = 1; i <= 2; i++)
-        {
-            parameters.Add(new RunScriptParameter { ScriptName = $"step{i}.sh", ScriptContent = $"echo composite step {i}" }.Serialize());
-            steps.Add(Convert.ToInt32(_f.Sql($"INSERT INTO task (commandtype, displayname, parameters, startat, command_state, prev_id) VALUES (9, 'step {i}', '{parameters[^1].Replace("'", "''")}', LOCALTIMESTAMP, -1, {(i == 1 ? 0 : steps[0])}) RETURNING id")));
-            _f.Sql($"INSERT INTO task_result (taskid, hostid, status) VALUES ({steps[^1]}, {hostId}, -1)");
-        }
+        var steps = SaveComposite(new[] { hostId }, "", "echo composite step 1", "echo composite step 2");
         var composite = CompositeInfo.GetCompositeTask(steps[1]);
         Assert.Equal(steps[0], composite.StartTaskId);
         Assert.Equal(steps, composite.Steps.Select(s => s.TaskId));
         Assert.True(composite.CompositeStatus.NoStarted());
 
-        var head = new TASK { TaskId = steps[0], Type = CommandType.RunScript, Parameters = parameters[0], Send = true, Save = true, StartAt = Google.Protobuf.WellKnownTypes.Timestamp.FromDateTime(DateTime.UtcNow) };
-        head.Hosts.Add(hostId);
-        AgentProgram._clientrootcontext.Send(PID.FromAddress("127.0.0.1:7180", "$1/MonitorMessageDispatherH"), head);
-
+        Start(steps[0], hostId);
         Assert.Equal(5, await _f.WaitFor($"SELECT composite_status FROM composite WHERE taskid = {steps[0]}", v => v is 5, 60));
-        var sent = new List<int>();
-        while (sent.Count < 2 && _f.Tasks.TryTake(out var task, 1000)) sent.Add(task.TaskId);
-        Assert.Equal(steps, sent);
+        Assert.Equal(steps, Sent(steps));
         for (int i = 0; i < 2; i++)
         {
             Assert.Equal(5, _f.Sql($"SELECT status FROM task_result WHERE taskid = {steps[i]}"));
             Assert.Contains($"composite step {i + 1}", (string)_f.Sql($"SELECT result FROM task_result WHERE taskid = {steps[i]}")!);
         }
         Assert.Equal(TaskRunState.Completed, CompositeInfo.GetCompositeTask(steps[0]).CompositeStatus);
+    }
+
+    /// <summary>
+    /// The first step's conditions (the launcher's CompositeStepConditionsDialog) decide whether a host goes on: with the
+    /// default ones a failed first step (the script exits 3: result 4) keeps the second step from the host, whose result
+    /// ends 10 ("will not be done"), so the composite ends; with "Завершено с ошибкой" ticked (4 in next_step_enable_status)
+    /// the failed step goes on.
+    /// </summary>
+    [Fact]
+    public async Task AFailedStepGoesOnOnlyWhenItsStatusIsTicked()
+    {
+        int hostId = await Register();
+        foreach (var (conditions, second) in new[] { ("", 10), ("next_step_enable_status = '{5,6,4}'", 5) })
+        {
+            var steps = SaveComposite(new[] { hostId }, conditions, "exit 3", "echo composite step 2");
+            Start(steps[0], hostId);
+            Assert.Equal(5, await _f.WaitFor($"SELECT composite_status FROM composite WHERE taskid = {steps[0]}", v => v is 5, 60));
+            Assert.Equal(4, _f.Sql($"SELECT status FROM task_result WHERE taskid = {steps[0]}"));
+            Assert.Equal(second, _f.Sql($"SELECT status FROM task_result WHERE taskid = {steps[1]}"));
+            Assert.Equal(second == 5 ? steps : steps.Take(1), Sent(steps));
+        }
+    }
+
+    /// <summary>With an interval of 3 seconds after the first step, the second one is sent to the host once it has passed.</summary>
+    [Fact]
+    public async Task TheNextStepWaitsForTheInterval()
+    {
+        int hostId = await Register();
+        var steps = SaveComposite(new[] { hostId }, "next_step_time_offset = 3", "echo composite step 1", "echo composite step 2");
+        Start(steps[0], hostId);
+        Assert.Equal(5, await _f.WaitFor($"SELECT composite_status FROM composite WHERE taskid = {steps[0]}", v => v is 5, 60));
+        // Counted from the first step's requestat (when it was sent); the ruler reads that time in whole seconds.
+        Assert.InRange(Convert.ToDouble(_f.Sql($"SELECT extract(epoch FROM (SELECT requestat FROM task_result WHERE taskid = {steps[1]}) - (SELECT requestat FROM task_result WHERE taskid = {steps[0]}))")), 2.5, 30);
+        Assert.Equal(steps, Sent(steps));
+    }
+
+    /// <summary>
+    /// With 100 % asked (next_step_enable_percento) of the first step on two hosts, the host that has done it is not sent
+    /// the second step until the other host's result makes the share: then the schema's task_next_step_enabled makes the
+    /// ruler move both (the other, offline, host's step waits: 3).
+    /// </summary>
+    [Fact]
+    public async Task TheNextStepWaitsForItsPercentage()
+    {
+        int hostId = await Register();
+        int other = Convert.ToInt32(_f.Sql("INSERT INTO host (agentid, hostname, state) VALUES ('agent-offline', 'offline', -1) RETURNING id"));
+        var steps = SaveComposite(new[] { hostId, other }, "next_step_enable_percento = 100", "echo composite step 1", "echo composite step 2");
+        Start(steps[0], hostId);
+        Assert.Equal(5, await _f.WaitFor($"SELECT status FROM task_result WHERE taskid = {steps[0]} AND hostid = {hostId}", v => v is 5));
+        await Task.Delay(2000);
+        Assert.Equal(-1, _f.Sql($"SELECT status FROM task_result WHERE taskid = {steps[1]} AND hostid = {hostId}"));
+
+        _f.Sql($"UPDATE task_result SET status = 5 WHERE taskid = {steps[0]} AND hostid = {other}");
+        Assert.Equal(5, await _f.WaitFor($"SELECT status FROM task_result WHERE taskid = {steps[1]} AND hostid = {hostId}", v => v is 5));
+        Assert.Equal(3, await _f.WaitFor($"SELECT status FROM task_result WHERE taskid = {steps[1]} AND hostid = {other}", v => v is 3));
+        Assert.Equal(steps, Sent(steps));
+        // The composite ends, else it would keep the host's other tasks back.
+        _f.Sql($"UPDATE task_result SET status = 5 WHERE hostid = {other}");
+    }
+
+    /// <summary>
+    /// A composite task saved as the launcher saves it (each next step a task whose prev_id is the step before, each with
+    /// the hosts' result rows -1; conditions, a SET list, on the first step).
+    /// </summary>
+    private List<int> SaveComposite(int[] hostIds, string conditions, params string[] scripts)
+    {
+        var steps = new List<int>();
+        foreach (var script in scripts)
+        {
+            string parameters = new RunScriptParameter { ScriptName = $"step{steps.Count + 1}.sh", ScriptContent = script }.Serialize().Replace("'", "''");
+            steps.Add(Convert.ToInt32(_f.Sql($"INSERT INTO task (commandtype, displayname, parameters, startat, command_state, prev_id) VALUES (9, 'step {steps.Count + 1}', '{parameters}', LOCALTIMESTAMP, -1, {(steps.Count == 0 ? 0 : steps[^1])}) RETURNING id")));
+            foreach (int hostId in hostIds)
+                _f.Sql($"INSERT INTO task_result (taskid, hostid, status) VALUES ({steps[^1]}, {hostId}, -1)");
+        }
+        if (conditions != "") _f.Sql($"UPDATE task SET {conditions} WHERE id = {steps[0]}");
+        return steps;
+    }
+
+    /// <summary>The steps that reached the agent (taken from the tasks that reached it since the last take).</summary>
+    private List<int> Sent(List<int> steps)
+    {
+        var sent = new List<int>();
+        while (_f.Tasks.TryTake(out var task, 500)) sent.Add(task.TaskId);
+        return sent.Where(steps.Contains).ToList();
+    }
+
+    /// <summary>Sends the first step to the monitor for the host, as the launcher sends it.</summary>
+    private void Start(int head, int hostId)
+    {
+        var task = new TASK { TaskId = head, Type = CommandType.RunScript, Parameters = (string)_f.Sql($"SELECT parameters FROM task WHERE id = {head}")!, Send = true, Save = true, StartAt = Google.Protobuf.WellKnownTypes.Timestamp.FromDateTime(DateTime.UtcNow) };
+        task.Hosts.Add(hostId);
+        AgentProgram._clientrootcontext.Send(PID.FromAddress("127.0.0.1:7180", "$1/MonitorMessageDispatherH"), task);
     }
 
     private async Task<int> Register()
