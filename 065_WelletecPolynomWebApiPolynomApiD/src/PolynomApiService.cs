@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using AutoMapper;
 using Welletec.Polynom.Web.Api.Core.Interfaces;
+using Welletec.Polynom.Web.Api.Plugins.Core;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Welletec.Polynom.Web.Localization.Resources;
@@ -66,8 +67,11 @@ public class PolynomApiService : IPolynomApiService
 			// Each successful lookup refreshes the access time, which keeps an active session out
 			// of the idle sweep.
 			item.Update();
-			return true;
 		}
+		// The session takes the events the server queued for it while no request ran (other
+		// sessions' changes), outside the lock so the other sessions' lookups don't wait for it.
+		((api as IPolynomApiSessionProvider)?.Session as Welletec.Polynom.Api.Objects.ApiEntity)?.ProxyClient.BackgroundProcessEvents();
+		return true;
 	}
 
 	public IPolynomApi Create(string sessionId = null)

@@ -1,3 +1,4 @@
+using System.Text.Json;
 using Xunit;
 
 namespace Welletec.Polynom.Web.Host.Tests;
@@ -60,5 +61,45 @@ public class OtherSessionApiTests(HostFixture fixture) : IClassFixture<HostFixtu
         await Until(true);
         await Post(second, "PropertyOwner/RemoveManyOwnConcepts", new { owner = Id(element), identifiers = new[] { Id(concept) } });
         await Until(false);
+    }
+    [Fact]
+    public async Task AnotherSessionsRenameAndDescriptionsReachTheObjectsAndTheDefinitionTree()
+    {
+        var first = await UserApi.SignedInAsync(fixture);
+        var second = await UserApi.SignedInAsync(fixture);
+        var s = Suffix();
+        var reference = await Post(second, "Reference/Create", new { name = "R-" + s });
+        var catalog = await Post(second, "ElementCatalog/Create", new { reference = Id(reference), name = "C-" + s });
+        var group = await Post(second, "ElementGroup/Create", new { parentGroup = Id(catalog), name = "G-" + s });
+        var definitions = await Post(second, "PropertyDefinitionGroup/Create", new { parent = Id(await Post(second, "PropertyDefinitionCatalog/Get")), groupName = "PG-" + s });
+        var power = await Post(second, "PropertyDefinition/Create", new { typeId = 9, name = "Power", code = "P" + s, description = "Old V" + s, groupId = definitions.GetProperty("objectId").GetInt32() });
+        // A member without a value is left out of the answer.
+        async Task<string?> Read(string route, JsonElement item, string member) =>
+            (await Post(first, route, Id(item))).TryGetProperty(member, out var value) ? value.GetString() : null;
+        // The V1 definition model has no description: the definition tree filtered by description (2) marks it by its own.
+        async Task<bool> Marked(string filterString)
+        {
+            var filter = new { pageNumber = 1, pageSize = 500, filterString, filterOptions = 2 };
+            var node = (await Post(first, "Tree/GetPropDefClassification", filter)).GetProperty("items").EnumerateArray()
+                .SingleOrDefault(n => n.GetProperty("name").GetString() == "PG-" + s);
+            return node.ValueKind != JsonValueKind.Undefined && (await Post(first, "Tree/GetPropDefClassificationNodeChildren", new
+                    { nodeObject = Id(node.GetProperty("nodeObject")), filter.pageNumber, filter.pageSize, filter.filterString, filter.filterOptions }))
+                .GetProperty("items").EnumerateArray().Any(n => n.GetProperty("name").GetString() == "Power" && n.GetProperty("filterConditionApply").GetBoolean());
+        }
+        Assert.Equal("C-" + s, await Read("ElementCatalog/GetById", catalog, "name"));
+        Assert.Null(await Read("ElementGroup/GetById", group, "description"));
+        Assert.True(await Marked("V" + s));
+
+        await Post(second, "ElementCatalog/Update", new { objectId = catalog.GetProperty("objectId").GetInt32(), typeId = catalog.GetProperty("typeId").GetInt32(), name = "N-" + s });
+        await Post(second, "ElementGroup/Update", new { objectId = group.GetProperty("objectId").GetInt32(), typeId = group.GetProperty("typeId").GetInt32(), description = "D-" + s });
+        await Post(second, "PropertyDefinition/Update", new { objectId = power.GetProperty("objectId").GetInt32(), typeId = 9, description = "Rated W" + s });
+        // Within the refresh interval (about 7 s).
+        async Task<bool> Seen() => await Read("ElementCatalog/GetById", catalog, "name") == "N-" + s
+            && await Read("ElementGroup/GetById", group, "description") == "D-" + s && await Marked("W" + s);
+        for (var i = 0; i < 100 && !await Seen(); i++)
+            await Task.Delay(200);
+        Assert.Equal("N-" + s, await Read("ElementCatalog/GetById", catalog, "name"));
+        Assert.Equal("D-" + s, await Read("ElementGroup/GetById", group, "description"));
+        Assert.True(await Marked("W" + s));
     }
 }

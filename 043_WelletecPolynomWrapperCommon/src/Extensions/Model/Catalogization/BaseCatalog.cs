@@ -29,6 +29,13 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization
 
         public abstract IBaseGroup CreateNode(string name);
 
+        protected override void ProcessMemberChangedEvent(string memberName)
+        {
+            base.ProcessMemberChangedEvent(memberName);
+            if (memberName == nameof(Name))
+                OnPropertyChanged(nameof(Name));
+        }
+
         /// <summary>
         /// Deletes the root groups (with their children) and then the stored catalog.
         /// </summary>

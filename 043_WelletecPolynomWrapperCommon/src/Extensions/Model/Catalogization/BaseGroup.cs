@@ -181,6 +181,20 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.Catalogization
             copyOfTheBaseGroup.Description = Description;
         }
 
+        protected override void ProcessMemberChangedEvent(string memberName)
+        {
+            base.ProcessMemberChangedEvent(memberName);
+            switch (memberName)
+            {
+                case nameof(Name):
+                    OnPropertyChanged(nameof(Name));
+                    break;
+                case nameof(Description):
+                    OnPropertyChanged(nameof(Description));
+                    break;
+            }
+        }
+
         protected virtual IBaseGroup BeforeSetValueParentNode(IBaseGroup oldValue, IBaseGroup value) => value;
 
         protected virtual void AfterSetValueParentNode(IBaseGroup value) => OnPropertyChanged(nameof(BaseParentGroup));
