@@ -41,7 +41,10 @@ public sealed class Server : IDisposable
             storage.Port = settings.Port;
             storage.InitialCatalog = name;
             storage.AuthorizationInfo = AuthorizationInfo.Create(settings.Username, string.IsNullOrEmpty(settings.Password) ? "postgres" : settings.Password);
-            storages.Write();
+            // Written beside and moved into place: other tests' servers read the file meanwhile,
+            // and on Linux an open for writing and one for reading of the same file refuse each other.
+            storages.Write(ConfigurationFactory.FileName + ".new");
+            File.Move(ConfigurationFactory.FileName + ".new", ConfigurationFactory.FileName, true);
             StorageId = storage.Id;
             _database = storage.ToDatabaseConfiguration();
         }
