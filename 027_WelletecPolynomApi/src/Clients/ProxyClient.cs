@@ -60,7 +60,7 @@ internal partial class ProxyClient : IProxyClient, IDisposable, IChannelEvents
     private readonly Converter _converter;
 
     /// <summary>
-    /// Taken only with TryEnter in BackgroundProcessEvents, so two background polls never run at
+    /// Taken only with TryEnter in BackgroundProcessEvents, so two polls never run at
     /// once and a busy poll is skipped rather than queued.
     /// </summary>
     private readonly object _eventLocker = new();
@@ -1193,10 +1193,12 @@ internal partial class ProxyClient : IProxyClient, IDisposable, IChannelEvents
     private void InnerWaitAsyncOperation(IAsyncOperation asyncOperation)
     {
         // Polls service events with a 1 ms sleep until the operation finishes or the client
-        // breaks. A broken client returns without rethrowing the operation's error.
+        // breaks. A broken client returns without rethrowing the operation's error. It polls under
+        // the background poll's lock, so a batch taken earlier is never applied after a later one
+        // (an earlier Started state would overwrite the done state).
         while (!IsBroken && !asyncOperation.IsDone)
         {
-            ProcessServiceEvents();
+            BackgroundProcessEvents();
             if (!IsBroken && !asyncOperation.IsDone)
                 Thread.Sleep(1);
         }
