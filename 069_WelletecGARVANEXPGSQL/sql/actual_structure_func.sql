@@ -237,21 +237,27 @@ $$;
 -- Task totals. recalc_task (the monitor runs it on task_recount, the console after it sets a host's state) counts
 -- again, for the tasks whose results changed (recount; every task with p_all), the task's state command_state
 -- (TaskState: -1 saved while no host has it yet; 2 running while a host runs it, else 0 sent, 1 not answered yet,
--- 3 scheduled, 7 unblocked before its result; 5 completed once every host has its result) and percento, the share
--- of its hosts done.
+-- 3 scheduled, 7 unblocked before its result; 5 completed once every host has its result), state_count, the hosts
+-- by their result as TaskInfo.ParseTaskInfo reads them (0 all, 1 completed 5, 2 faulted 4, 3 with warning 6, 4 no
+-- answer yet 1, 5 scheduled 3, 6 not read, 7 running 2, 8 cancelled 9, 9 will not be done 10), and percento, the
+-- share of its hosts done.
 CREATE OR REPLACE FUNCTION public.recalc_task(p_all boolean)
 RETURNS void LANGUAGE plpgsql AS $$
 DECLARE
     ids integer[];
 BEGIN
     WITH r AS (UPDATE public.task SET recount = false WHERE recount RETURNING id) SELECT array_agg(id) INTO ids FROM r;
-    UPDATE public.task t SET command_state = s.state, percento = s.percento
+    UPDATE public.task t SET command_state = s.state, state_count = s.state_count, percento = s.percento
     FROM (SELECT taskid,
                  CASE WHEN bool_and(status = -1) THEN -1 WHEN bool_or(status = 2) THEN 2 WHEN bool_or(status = 0) THEN 0
                       WHEN bool_or(status = 1) THEN 1 WHEN bool_or(status = 3) THEN 3 WHEN bool_or(status = 7) THEN 7 ELSE 5 END AS state,
+                 ARRAY[count(*), count(*) FILTER (WHERE status = 5), count(*) FILTER (WHERE status = 4), count(*) FILTER (WHERE status = 6),
+                       count(*) FILTER (WHERE status = 1), count(*) FILTER (WHERE status = 3), 0, count(*) FILTER (WHERE status = 2),
+                       count(*) FILTER (WHERE status = 9), count(*) FILTER (WHERE status = 10)]::integer[] AS state_count,
                  count(*) FILTER (WHERE status IN (4, 5, 6)) * 100.0 / count(*) AS percento
           FROM public.task_result WHERE p_all OR taskid = ANY (ids) GROUP BY taskid) s
-    WHERE s.taskid = t.id AND (t.command_state IS DISTINCT FROM s.state OR t.percento IS DISTINCT FROM s.percento);
+    WHERE s.taskid = t.id AND (t.command_state IS DISTINCT FROM s.state OR t.state_count IS DISTINCT FROM s.state_count
+                               OR t.percento IS DISTINCT FROM s.percento);
 END
 $$;
 

@@ -313,7 +313,7 @@ CREATE TABLE IF NOT EXISTS public.installed_total_table (
 
 -- Tasks: task is one command for many hosts, task_result its state per host
 -- (status -1 saved, 0 sending ... 5 completed, 9 cancelled, 10 hopeless: TaskCommandState).
--- recount: a result of the task changed since recalc_task last counted command_state and percento.
+-- recount: a result of the task changed since recalc_task last counted command_state, state_count and percento.
 CREATE TABLE IF NOT EXISTS public.task (
     id serial PRIMARY KEY,
     commandid integer DEFAULT 0,

@@ -168,4 +168,54 @@ public class LauncherSaveTests(ConsoleSession console) : IClassFixture<ConsoleSe
         Assert.Equal(2L, console.Sql($"SELECT count(*) FROM composite WHERE composite_id = {head}"));
         Assert.Empty(console.Ctx.Services.GetRequiredService<ISnackbar>().ShownSnackbars.Where(s => s.Severity == Severity.Error));
     }
+
+    /// <summary>
+    /// Transition conditions chosen (right-click a step's dot → "Условия перехода…", "Завершено с ошибкой" ticked, OK) for
+    /// step 1 while the page shows step 2 are stored on step 1 only: the next save of step 2 (the step switch's autosave)
+    /// keeps its own. Those chosen for the step on screen are saved with it.
+    /// </summary>
+    [Fact]
+    public void Conditions_chosen_for_another_step_stay_off_the_step_on_screen()
+    {
+        console.Host.PlatformID = PlatformID.Unix;
+        console.Host.IsSelected = true;
+        object? before = console.Sql("SELECT COALESCE(max(id), 0) FROM task");
+        var dialogs = console.Ctx.Render<MudDialogProvider>();
+        var launcher = console.Ctx.Render<TaskLauncher>();
+        IEnumerable<IRenderedComponent<MudMenu>> Steps() => launcher.FindComponents<MudMenu>().Where(m => m.FindComponents<MudTimelineItem>().Any());
+        var add = launcher.FindComponents<MudIconButton>().Single(b => b.Instance.Icon?.Contains("M19 13h-6v6h-2v-6H5") == true);
+        launcher.InvokeAsync(() => add.Find("button").Click());
+        launcher.WaitForAssertion(() => Assert.Equal(2, Steps().Count()), TimeSpan.FromSeconds(20));
+        int first = Convert.ToInt32(console.Sql($"SELECT min(id) FROM task WHERE id > {before}"));
+        int second = Convert.ToInt32(console.Sql($"SELECT max(id) FROM task WHERE id > {before}"));
+        object? Stored(int id) => console.Sql($"SELECT array_to_string(next_step_enable_status, ',') FROM task WHERE id = {id}");
+        object? own = Stored(second);
+        void Tick(string status)
+        {
+            var step = Steps().First();
+            launcher.InvokeAsync(() => step.Instance.OpenMenuAsync(EventArgs.Empty));
+            console.Popovers.WaitForAssertion(() => Assert.Single(console.Popovers.FindAll(".mud-menu-item"), i => i.TextContent.Contains("Условия перехода")));
+            console.Popovers.InvokeAsync(() => console.Popovers.FindAll(".mud-menu-item").Single(i => i.TextContent.Contains("Условия перехода")).Click());
+            dialogs.WaitForAssertion(() => Assert.Single(dialogs.FindComponents<MudCheckBox<bool>>(), c => c.Markup.Contains(status)));
+            dialogs.InvokeAsync(() => dialogs.FindComponents<MudCheckBox<bool>>().Single(c => c.Markup.Contains(status)).Find("input").Change(true));
+            dialogs.InvokeAsync(() => dialogs.FindComponents<MudButton>().Single(b => b.Markup.Contains("OK")).Find("button").Click());
+        }
+        void Open(int step)
+        {
+            launcher.InvokeAsync(() => Steps().ElementAt(step).FindComponent<MudIconButton>().Find("button").Click());
+            launcher.WaitForAssertion(() => Assert.Equal(Color.Primary, Steps().ElementAt(step).FindComponent<MudTimelineItem>().Instance.Color), TimeSpan.FromSeconds(20));
+        }
+
+        Tick("Завершено с ошибкой");
+        launcher.WaitForAssertion(() => Assert.Equal("5,6,4", Stored(first)), TimeSpan.FromSeconds(20));
+        Open(0);
+        Assert.Equal(own, Stored(second));
+
+        Tick("Завершено принудительно");
+        launcher.WaitForAssertion(() => Assert.Equal("5,6,4,9", Stored(first)), TimeSpan.FromSeconds(20));
+        Open(1);
+        Assert.Equal("5,6,4,9", Stored(first));
+        Assert.Equal(own, Stored(second));
+        Assert.Empty(console.Ctx.Services.GetRequiredService<ISnackbar>().ShownSnackbars.Where(s => s.Severity == Severity.Error));
+    }
 }

@@ -201,4 +201,25 @@ public class StructureTests : IClassFixture<ConsoleDatabaseFixture>
         Assert.Equal("10 10", Results(d));
         Assert.Equal(5, _f.Sql($"SELECT composite_status FROM composite WHERE taskid = {c}"));
     }
+
+    /// <summary>
+    /// A composite step's results set as the console sets a host's state (SetHostState, which runs recalc_task), one 4 and
+    /// one 5 on two hosts, are counted in its state_count where TaskInfo reads them (hosts, successful, with error), so
+    /// the step reads HasError (its dot and "Есть ошибки" badge).
+    /// </summary>
+    [Fact]
+    public void Step_results_are_counted_and_a_failed_one_is_an_error()
+    {
+        int[] hosts = new[] { 1, 2 }.Select(i => Convert.ToInt32(_f.Sql($"INSERT INTO host (agentid) VALUES ('agent-count-{i}') RETURNING id"))).ToArray();
+        int head = Convert.ToInt32(_f.Sql("INSERT INTO task (displayname, startat) VALUES ('step', LOCALTIMESTAMP) RETURNING id"));
+        int next = Convert.ToInt32(_f.Sql($"INSERT INTO task (displayname, startat, prev_id) VALUES ('step', LOCALTIMESTAMP, {head}) RETURNING id"));
+        _f.Sql($"INSERT INTO task_result (taskid, hostid) SELECT t, h FROM unnest(ARRAY[{head}, {next}]) t, unnest(ARRAY[{string.Join(",", hosts)}]) h");
+        _f.Engine.SetHostState(head, hosts[0], (int)TaskCommandState.Faulted);
+        _f.Engine.SetHostState(head, hosts[1], (int)TaskCommandState.Completed);
+
+        var row = _f.Engine.ExecuteReader(TaskInfo.GetTaskInfoSelect("", $" WHERE task.id = {head} ")).Result.Single();
+        var step = new CompositeTaskStep(head, 1) { TaskInfoResult = new TaskInfoResult { TaskInfo = TaskInfo.ParseTaskInfo(row) } };
+        Assert.Equal((2, 1, 1, 0), (step.TaskInfo.HostCount, step.TaskInfo.SuccessCount, step.TaskInfo.FaultyCount, step.TaskInfo.WarningsCount));
+        Assert.True(step.HasError);
+    }
 }

@@ -189,7 +189,8 @@ public class AgentTaskTests : IClassFixture<MonitorAgentFixture>
     /// The first step's conditions (the launcher's CompositeStepConditionsDialog) decide whether a host goes on: with the
     /// default ones a failed first step (the script exits 3: result 4) keeps the second step from the host, whose result
     /// ends 10 ("will not be done"), so the composite ends; with "Завершено с ошибкой" ticked (4 in next_step_enable_status)
-    /// the failed step goes on.
+    /// the failed step goes on. Either way the monitor counts the failed step's result in its state_count (recalc_task on
+    /// task_recount), so the step reads HasError.
     /// </summary>
     [Fact]
     public async Task AFailedStepGoesOnOnlyWhenItsStatusIsTicked()
@@ -201,6 +202,10 @@ public class AgentTaskTests : IClassFixture<MonitorAgentFixture>
             Start(steps[0], hostId);
             Assert.Equal(5, await _f.WaitFor($"SELECT composite_status FROM composite WHERE taskid = {steps[0]}", v => v is 5, 60));
             Assert.Equal(4, _f.Sql($"SELECT status FROM task_result WHERE taskid = {steps[0]}"));
+            Assert.Equal(1, await _f.WaitFor($"SELECT state_count[3] FROM task WHERE id = {steps[0]}", v => v is 1));
+            var failed = CompositeInfo.GetCompositeTask(steps[0]).Steps[0];
+            Assert.Equal((1, 0, 1), (failed.TaskInfo.HostCount, failed.TaskInfo.SuccessCount, failed.TaskInfo.FaultyCount));
+            Assert.True(failed.HasError);
             Assert.Equal(second, _f.Sql($"SELECT status FROM task_result WHERE taskid = {steps[1]}"));
             Assert.Equal(second == 5 ? steps : steps.Take(1), Sent(steps));
         }

@@ -23,9 +23,9 @@ namespace Welletec.GARVANEX.Console.Components {
                 var dialog = await DialogService.ShowAsync<CompositeStepConditionsDialog>("Условия перехода к выполнению следующего этапа составного задания", prm, options);
                 var dialogRes = await dialog.Result;
                 // Closing the dialog, or getting back data of another type, leaves the job and its
-                // saved conditions unchanged.
+                // saved conditions unchanged. The job on screen takes only its own step's conditions.
                 if (dialogRes is { Canceled: false, Data: Common.CompositeNextStepConditions res }) {
-                    job.NextStepStartConditions = res;
+                    if (IsCurrentStep(step)) job.NextStepStartConditions = res;
                     if (res != null) {
                         SaveNextStepStartConditions(step, res);
                     }
