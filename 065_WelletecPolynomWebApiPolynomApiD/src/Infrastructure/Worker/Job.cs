@@ -15,7 +15,7 @@ public abstract class Job : IJob
 
     public string BackgroundTaskName { get; protected set; } = string.Empty;
 
-    public BackgroundTaskStatus BackgroundTaskStatus { get; protected set; } = BackgroundTaskStatus.Ready;
+    public BackgroundTaskStatus BackgroundTaskStatus { get; protected set; } = BackgroundTaskStatus.InProgress;
 
     /// <summary>The work itself.</summary>
     protected abstract void JobAction(CancellationToken token);
