@@ -102,4 +102,44 @@ public class OtherSessionApiTests(HostFixture fixture) : IClassFixture<HostFixtu
         Assert.Equal("D-" + s, await Read("ElementGroup/GetById", group, "description"));
         Assert.True(await Marked("W" + s));
     }
+
+    [Fact]
+    public async Task ThisAndAnotherSessionsRenamesReachTheOpenTreesNodes()
+    {
+        var first = await UserApi.SignedInAsync(fixture);
+        var second = await UserApi.SignedInAsync(fixture);
+        var s = Suffix();
+        var reference = await Post(first, "Reference/Create", new { name = "R-" + s });
+        var catalog = await Post(first, "ElementCatalog/Create", new { reference = Id(reference), name = "C-" + s });
+        var definitions = await Post(first, "PropertyDefinitionCatalog/Get");
+        var groups = new List<(string Route, string Name, JsonElement Group)>();
+        foreach (var n in new[] { "1", "2" })
+        {
+            groups.Add(("ElementGroup", "G" + n, await Post(first, "ElementGroup/Create", new { parentGroup = Id(catalog), name = "G" + n + "-" + s })));
+            groups.Add(("PropertyDefinitionGroup", "PG" + n, await Post(first, "PropertyDefinitionGroup/Create", new { parent = Id(definitions), groupName = "PG" + n + "-" + s })));
+        }
+        // The first session's open trees, filtered by name (1): the catalog's groups and the definition tree's groups.
+        async Task<List<JsonElement>> Nodes(string filterString)
+        {
+            var page = new { pageNumber = 1, pageSize = 1000, options = 2, filterString, filterOptions = 1 };
+            var nodes = new List<JsonElement> { (await Post(first, "Tree/GetClassification", page)).GetProperty("items")[0] };
+            foreach (var parent in new[] { Id(nodes[0].GetProperty("nodeObject")), Id(reference), Id(catalog) })
+                nodes = (await Post(first, "Tree/GetClassificationNodeChildren", new { parentNodeObject = parent, page.pageNumber, page.pageSize, page.options, filterString, page.filterOptions }))
+                    .GetProperty("items").EnumerateArray().ToList();
+            return nodes.Concat((await Post(first, "Tree/GetPropDefClassification", new { page.pageNumber, page.pageSize, filterString, page.filterOptions }))
+                .GetProperty("items").EnumerateArray()).ToList();
+        }
+        async Task<List<string?>> Shown(string filterString = "") => (await Nodes(filterString)).Select(n => n.GetProperty("name").GetString()).ToList();
+        Assert.Empty(groups.Select(g => g.Name + "-" + s).Except(await Shown()));
+
+        // This session renames the first group of each tree, another session the second.
+        foreach (var (route, name, group) in groups)
+            await Post(name.EndsWith('1') ? first : second, route + "/Update", new { objectId = group.GetProperty("objectId").GetInt32(), typeId = group.GetProperty("typeId").GetInt32(), name = name + " xyz" + s });
+        var renamed = groups.Select(g => g.Name + " xyz" + s).ToList();
+        for (var i = 0; i < 100 && renamed.Except(await Shown()).Any(); i++)
+            await Task.Delay(200);
+        Assert.Empty(renamed.Except(await Shown()));
+        var marked = (await Nodes("xyz" + s)).Where(n => n.GetProperty("filterConditionApply").GetBoolean()).Select(n => n.GetProperty("name").GetString());
+        Assert.Equal(renamed.Order(), marked.Order());
+    }
 }

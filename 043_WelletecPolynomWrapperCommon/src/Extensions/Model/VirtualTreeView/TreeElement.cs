@@ -3,8 +3,11 @@ using System.Linq;
 using Welletec.Polynom.Common.Extensions;
 using Welletec.Polynom.Common.Subscriptions;
 using Welletec.Polynom.Engine.Common.Interfaces;
+using Welletec.Polynom.Engine.Core.Entity.Subscriptions;
 using Welletec.Polynom.Engine.Core.Interfaces;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.BOSimpleProvider;
+using Welletec.Polynom.Wrapper.Common.Extensions.Model.Events;
+using Welletec.Polynom.Wrapper.Common.Extensions.Model.Members;
 
 namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.VirtualTreeView;
 
@@ -21,6 +24,10 @@ public class TreeElement : PublisherSubscriber, ILocationableObjectHolder, IIden
 
     private readonly TreeElementChildren _containingCollection;
     private readonly TreeElementChildren _children;
+
+    // What each tag watches: a member proxy is registered through its real publisher, as MemberEventHandler
+    // does, and counts only for events that name its member; a plain publisher counts whole.
+    private readonly HashSet<(SubscriptionInfo Info, MemberProxyStruct Member)> _watched = new();
 
     public TreeElement(IIdentificable innerObject, Tree tree, TreeElementChildren containingCollection,
         IModelRegistry modelRegistry, IObjectIdGenerator objectIdGenerator)
@@ -106,18 +113,37 @@ public class TreeElement : PublisherSubscriber, ILocationableObjectHolder, IIden
     private void Subscribe(IPublisher publisher, SubscriptionInfo info)
     {
         if (publisher != null && SubscriptionsManager != null)
-            SubscriptionsManager.AddSubscription(this, publisher, info);
+        {
+            lock (_watched)
+                _watched.Add((info, (publisher as MemberProxy)?.Struct ?? new MemberProxyStruct(publisher, default)));
+            SubscriptionsManager.AddSubscription(this, (publisher as MemberProxy)?.RealPublisher ?? publisher, info);
+        }
     }
 
-    public void UnSubscribeDisplayValue() => SubscriptionsManager?.UnSubscribeAllPublishers(this, DisplayValueInfo);
+    private bool Watches(SubscriptionInfo info, MemberProxyStruct member)
+    {
+        lock (_watched)
+            return _watched.Contains((info, member));
+    }
 
-    public void UnSubscribeIconCode() => SubscriptionsManager?.UnSubscribeAllPublishers(this, IconCodeInfo);
+    private void UnSubscribe(SubscriptionInfo info)
+    {
+        lock (_watched)
+            _watched.RemoveWhere(t => t.Info.Equals(info));
+        SubscriptionsManager?.UnSubscribeAllPublishers(this, info);
+    }
 
-    public void UnSubscribeChildren() => SubscriptionsManager?.UnSubscribeAllPublishers(this, ChildrenInfo);
+    public void UnSubscribeDisplayValue() => UnSubscribe(DisplayValueInfo);
+
+    public void UnSubscribeIconCode() => UnSubscribe(IconCodeInfo);
+
+    public void UnSubscribeChildren() => UnSubscribe(ChildrenInfo);
 
     /// <summary>Drops every subscription of this node and of its built subtree.</summary>
     public void UnSubscribeAndRemoveChildren()
     {
+        lock (_watched)
+            _watched.Clear();
         SubscriptionsManager?.UnSubscribeAllPublishers(this);
         foreach (var child in _children)
             child.UnSubscribeAndRemoveChildren();
@@ -127,7 +153,8 @@ public class TreeElement : PublisherSubscriber, ILocationableObjectHolder, IIden
 
     protected override void DefaultEventProcessing(IPublisher publisher, ISubscriber subscriber, SubscriptionInfo info, Event @event)
     {
-        if (Tree.TreeElementCanAcceptEvent(this, publisher, info, @event, out var eventTag))
+        if ((Watches(info, new MemberProxyStruct(publisher, default)) || @event is PropertyEvent { PropertyName: { } name } && Watches(info, new MemberProxyStruct(publisher, name, default)))
+            && Tree.TreeElementCanAcceptEvent(this, publisher, info, @event, out var eventTag))
             Tree.ElementChanged(this, eventTag);
     }
 
