@@ -39,6 +39,28 @@ public class TreeApiTests(HostFixture fixture) : IClassFixture<HostFixture>
     }
 
     [Fact]
+    public async Task ASubgroupIsListedOnceUnderItsGroupWithElementsShown()
+    {
+        var client = await UserApi.SignedInAsync(fixture);
+        var s = Suffix();
+        var reference = await Post(client, "Reference/Create", new { name = "R-" + s });
+        var catalog = await Post(client, "ElementCatalog/Create", new { reference = Id(reference), name = "C-" + s });
+        var group = await Post(client, "ElementGroup/Create", new { parentGroup = Id(catalog), name = "G-" + s });
+        await Post(client, "ElementGroup/Create", new { parentGroup = Id(group), name = "S-" + s });
+
+        // Root -> reference -> catalogue -> group, then the group's children: the subgroup once, and the group counts one child.
+        var node = (await Post(client, "Tree/GetClassification", new { options = 2 })).GetProperty("items")[0];
+        foreach (var name in new[] { "R-", "C-", "G-", "S-" }.Select(prefix => prefix + s))
+        {
+            if (name[0] == 'S')
+                Assert.Equal(1, node.GetProperty("count").GetInt32());
+            node = Assert.Single((await Post(client, "Tree/GetClassificationNodeChildren",
+                    new { parentNodeObject = Id(node.GetProperty("nodeObject")), pageNumber = 1, pageSize = 500, options = 2 }))
+                .GetProperty("items").EnumerateArray(), n => n.GetProperty("name").GetString() == name);
+        }
+    }
+
+    [Fact]
     public async Task AnElementAddedToFavoritesIsListed()
     {
         var (suffix, element) = await CreateElementAsync();

@@ -978,13 +978,12 @@ public abstract class MultiGroup : BaseGroup, IMultiGroup, ILocateableApiObject
             () => (IList<IPublisher>)[MultiCatalogedItems, FilteredElements], nameof(FilteredMultiCatalogedItems)).Collection;
 
     /// <summary>
-    /// Shown groups and then shown elements, each sorted by name.
+    /// Shown elements sorted by name (the trees list the shown groups before them).
     /// </summary>
     public IModelCollection<IAbleToHaveName> FilteredItemsOrdered =>
         MembersFactory.EnsureCalculatedCollectionMember(ref _filteredItemsOrderedMember, this,
-            () => FilteredGroups.OrderBy(t => t.Name).Cast<IAbleToHaveName>()
-                .Concat(FilteredElements.OrderBy(t => t.Name)),
-            () => (IList<IPublisher>)[FilteredGroups, FilteredElements], nameof(FilteredItemsOrdered)).Collection;
+            () => FilteredElements.OrderBy(t => t.Name).Cast<IAbleToHaveName>(),
+            () => (IList<IPublisher>)[FilteredElements], nameof(FilteredItemsOrdered)).Collection;
 
     private bool ShouldBeShown(IGroupPropertyOwner element) =>
         element.IsJustCreated || _registry.MainObjectsFilter.ShouldBeShown(element);
