@@ -218,4 +218,29 @@ public class LauncherSaveTests(ConsoleSession console) : IClassFixture<ConsoleSe
         Assert.Equal(own, Stored(second));
         Assert.Empty(console.Ctx.Services.GetRequiredService<ISnackbar>().ShownSnackbars.Where(s => s.Severity == Severity.Error));
     }
+
+    /// <summary>
+    /// A step's failure notified (task_command_state) within a second of the chain's last read still shows on its dot with
+    /// no click: the read the once-a-second limit skips happens once the second has passed.
+    /// </summary>
+    [Fact]
+    public void A_failure_notified_within_a_second_of_the_last_read_shows_on_its_step()
+    {
+        console.Host.PlatformID = PlatformID.Unix;
+        console.Host.IsSelected = true;
+        object? before = console.Sql("SELECT COALESCE(max(id), 0) FROM task");
+        var launcher = console.Ctx.Render<TaskLauncher>();
+        IEnumerable<IRenderedComponent<MudMenu>> Steps() => launcher.FindComponents<MudMenu>().Where(m => m.FindComponents<MudTimelineItem>().Any());
+        var add = launcher.FindComponents<MudIconButton>().Single(b => b.Instance.Icon?.Contains("M19 13h-6v6h-2v-6H5") == true);
+        launcher.InvokeAsync(() => add.Find("button").Click());
+        launcher.WaitForAssertion(() => Assert.Equal(2, Steps().Count()), TimeSpan.FromSeconds(20));
+        int head = Convert.ToInt32(console.Sql($"SELECT min(id) FROM task WHERE id > {before}"));
+        Color Badge() => Steps().First().FindComponent<MudBadge>().Instance.Color;
+
+        Thread.Sleep(1100); // the next notice reads the chain
+        console.Sql($"UPDATE task SET command_state = 2, state_count = '{{1,0,0,1,0,0,0,0,0,0}}' WHERE id = {head}");
+        launcher.WaitForAssertion(() => Assert.Equal(Color.Warning, Badge()), TimeSpan.FromSeconds(20));
+        console.Sql($"UPDATE task SET command_state = 5, state_count = '{{1,0,1,0,0,0,0,0,0,0}}' WHERE id = {head}");
+        launcher.WaitForAssertion(() => Assert.Equal(Color.Error, Badge()), TimeSpan.FromSeconds(20));
+    }
 }

@@ -44,6 +44,24 @@ public class NotifyTests(ConsoleSession console) : IClassFixture<ConsoleSession>
         }
     }
 
+    /// <summary>A batch of results also holding another task's result for the same host sets the host row by this task's only.</summary>
+    [Fact]
+    public void Launcher_host_row_takes_only_the_result_of_the_task_on_screen()
+    {
+        int hostId = console.Host.HostId;
+        int NewTask() => Convert.ToInt32(console.Sql("INSERT INTO task (commandtype, displayname, parameters, startat, adminname) VALUES (9, 'waiting script', '{}', LOCALTIMESTAMP, current_user) RETURNING id"));
+        int taskId = NewTask(), other = NewTask();
+        console.Sql($"INSERT INTO task_result (taskid, hostid, status) VALUES ({taskId}, {hostId}, 3), ({other}, {hostId}, 3)");
+        console.Session.area!.taskManager.CurrentTask = console.Host.GetHostTaskInfo(console.Session.pgEngine, taskId).First();
+        var launcher = console.Ctx.Render<TaskLauncher>(p => p.Add(l => l.param, "load"));
+        launcher.WaitForAssertion(() => Assert.Contains("Запланировано", launcher.Markup), TimeSpan.FromSeconds(20));
+
+        // One transaction: both notices come in one batch, this task's first.
+        console.Sql($"UPDATE task_result SET status = 4 WHERE taskid = {taskId}; UPDATE task_result SET status = 10 WHERE taskid = {other}");
+        launcher.WaitForAssertion(() => Assert.Contains("Ошибка", launcher.Markup), TimeSpan.FromSeconds(20));
+        Assert.DoesNotContain("Не выполнится", launcher.Markup);
+    }
+
     [Fact]
     public void Host_list_follows_the_hosts_the_monitor_adds_and_their_state()
     {

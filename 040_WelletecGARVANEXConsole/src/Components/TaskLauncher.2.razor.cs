@@ -98,7 +98,10 @@ namespace Welletec.GARVANEX.Console.Components
       {
         CommonData.LogInfo(logger, "ReloadCompositeJob (" + source + ")");
         await job.GetTaskCommandStateAsync(session.pgEngine, con);
-        job.GetComposite(con);
+        // A read skipped by the once-a-second limit happens once the second has passed, so the
+        // chain shows the last notified state.
+        if (!job.GetComposite(con))
+          _ = Task.Delay(1000).ContinueWith(_ => { if (!IsDisposed && job?.GetComposite() == true) Refresh($"ReloadJob({source}, trailing)"); });
         var getter = new TaskGetter(session.pgEngine, logger);
         var TaskInfoList = await getter.GetAllTasks(con, null, job.TaskId, 0);
 

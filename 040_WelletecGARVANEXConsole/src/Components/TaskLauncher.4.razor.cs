@@ -330,7 +330,7 @@ namespace Welletec.GARVANEX.Console.Components
 									// Several results for the same task and host collapse into the
 									// highest one. For example, host 5 reporting 1 and then 3
 									// keeps 3.
-									var taskResults = taskResultData.GroupBy(t => (t.TaskId, t.HostId))
+									var taskResults = taskResultData.Where(t => t.TaskId == job.TaskId).GroupBy(t => (t.TaskId, t.HostId))
 										.Select(g => (HostId: g.Key.HostId, TaskId: g.Key.TaskId, TaskResul: g.Max(t => t.TaskResult)))
 										.ToList();
 									if (taskResults.Any())

@@ -1039,14 +1039,14 @@ namespace Welletec.GARVANEX.Console.Data
         /// <summary>
         /// Reloads run at most once per second, unless force is set (the chain was just changed).
         /// The time check and the stamp share a lock, so two callers in the same second do not
-        /// both fetch. Unsaved jobs (TaskId 0) never load.
+        /// both fetch. Unsaved jobs (TaskId 0) never load. Returns false when the read was skipped.
         /// </summary>
-        public void GetComposite(ConnectionResult con = null, bool force = false)
+        public bool GetComposite(ConnectionResult con = null, bool force = false)
         {
             lock (_compositeLock)
             {
-                if (TaskId == 0) return;
-                if (!force && _getCompositeTime > DateTime.Now.AddSeconds(-1)) return;
+                if (TaskId == 0) return false;
+                if (!force && _getCompositeTime > DateTime.Now.AddSeconds(-1)) return false;
                 _getCompositeTime = DateTime.Now;
             }
             CompositeTask = CompositeInfo.GetCompositeTask(TaskId);
@@ -1063,7 +1063,7 @@ namespace Welletec.GARVANEX.Console.Data
                     PrevTaskId = prevStep?.TaskId ?? 0;
                 }
             }
-
+            return true;
         }
         private object _compositeLock = new object();
 
