@@ -31,13 +31,14 @@ RETURNS SETOF public.host_list LANGUAGE sql STABLE AS $$
     SELECT l.* FROM public.host_list l WHERE l.id IN (SELECT gh.hostid FROM public.group_host gh WHERE gh.groupid = group_id)
 $$;
 
--- Run state of each task (TaskRunState: -1 saved, 2 running, 5 completed) and its place in a
--- composite task.
+-- Run state of each task (TaskRunState: -1 saved, 2 running, 5 completed, 10 will not be done: its every result is 10)
+-- and its place in a composite task.
 CREATE OR REPLACE VIEW public.task_runstate AS
     SELECT t.id AS taskid, c.composite_id, c.composite_status, c.stepnum,
            (SELECT count(*) FROM public.composite s WHERE s.composite_id = c.composite_id) AS stepcount,
            CASE WHEN NOT EXISTS (SELECT 1 FROM public.task_result r WHERE r.taskid = t.id AND r.status <> -1) THEN -1
                 WHEN EXISTS (SELECT 1 FROM public.task_result r WHERE r.taskid = t.id AND r.status IN (0, 1, 2, 3)) THEN 2
+                WHEN NOT EXISTS (SELECT 1 FROM public.task_result r WHERE r.taskid = t.id AND r.status <> 10) THEN 10
                 ELSE 5 END AS runstate
     FROM public.task t
     LEFT OUTER JOIN public.composite c ON c.taskid = t.id;
@@ -237,7 +238,8 @@ $$;
 -- Task totals. recalc_task (the monitor runs it on task_recount, the console after it sets a host's state) counts
 -- again, for the tasks whose results changed (recount; every task with p_all), the task's state command_state
 -- (TaskState: -1 saved while no host has it yet; 2 running while a host runs it, else 0 sent, 1 not answered yet,
--- 3 scheduled, 7 unblocked before its result; 5 completed once every host has its result), state_count, the hosts
+-- 3 scheduled, 7 unblocked before its result; 10 will not be done once every host's result is 10, else 5 completed
+-- once every host has its result), state_count, the hosts
 -- by their result as TaskInfo.ParseTaskInfo reads them (0 all, 1 completed 5, 2 faulted 4, 3 with warning 6, 4 no
 -- answer yet 1, 5 scheduled 3, 6 not read, 7 running 2, 8 cancelled 9, 9 will not be done 10), and percento, the
 -- share of its hosts done.
@@ -250,7 +252,8 @@ BEGIN
     UPDATE public.task t SET command_state = s.state, state_count = s.state_count, percento = s.percento
     FROM (SELECT taskid,
                  CASE WHEN bool_and(status = -1) THEN -1 WHEN bool_or(status = 2) THEN 2 WHEN bool_or(status = 0) THEN 0
-                      WHEN bool_or(status = 1) THEN 1 WHEN bool_or(status = 3) THEN 3 WHEN bool_or(status = 7) THEN 7 ELSE 5 END AS state,
+                      WHEN bool_or(status = 1) THEN 1 WHEN bool_or(status = 3) THEN 3 WHEN bool_or(status = 7) THEN 7
+                      WHEN bool_and(status = 10) THEN 10 ELSE 5 END AS state,
                  ARRAY[count(*), count(*) FILTER (WHERE status = 5), count(*) FILTER (WHERE status = 4), count(*) FILTER (WHERE status = 6),
                        count(*) FILTER (WHERE status = 1), count(*) FILTER (WHERE status = 3), 0, count(*) FILTER (WHERE status = 2),
                        count(*) FILTER (WHERE status = 9), count(*) FILTER (WHERE status = 10)]::integer[] AS state_count,

@@ -162,8 +162,8 @@ public class StructureTests : IClassFixture<ConsoleDatabaseFixture>
     /// <summary>
     /// As a step's results come in, its next_step_enabled tells whether next_step_enable_percento % of its hosts completed
     /// it successfully or with warning (task_next_step_enabled, which the monitor's composite ruler listens to, as it turns
-    /// true); once every host has its result and the share is not reached, the later steps will not be done (10) and the
-    /// chain is completed.
+    /// true); once every host has its result and the share is not reached, the later steps will not be done (10: their
+    /// results, runstate and recounted command_state) and the chain is completed.
     /// </summary>
     [Fact]
     public void Next_step_is_enabled_by_the_share_of_successful_results()
@@ -200,6 +200,8 @@ public class StructureTests : IClassFixture<ConsoleDatabaseFixture>
         Assert.Equal(false, Enabled(c));
         Assert.Equal("10 10", Results(d));
         Assert.Equal(5, _f.Sql($"SELECT composite_status FROM composite WHERE taskid = {c}"));
+        _f.Sql("SELECT recalc_task(false)");
+        Assert.Equal("10 10", _f.Sql($"SELECT concat_ws(' ', runstate, (SELECT command_state FROM task WHERE id = {d})) FROM task_runstate WHERE taskid = {d}"));
     }
 
     /// <summary>

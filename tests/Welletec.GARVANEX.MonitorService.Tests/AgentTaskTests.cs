@@ -190,7 +190,7 @@ public class AgentTaskTests : IClassFixture<MonitorAgentFixture>
     /// default ones a failed first step (the script exits 3: result 4) keeps the second step from the host, whose result
     /// ends 10 ("will not be done"), so the composite ends; with "Завершено с ошибкой" ticked (4 in next_step_enable_status)
     /// the failed step goes on. Either way the monitor counts the failed step's result in its state_count (recalc_task on
-    /// task_recount), so the step reads HasError.
+    /// task_recount), so the step reads HasError; a step that will not be done has runstate and command_state 10 (Hopeless).
     /// </summary>
     [Fact]
     public async Task AFailedStepGoesOnOnlyWhenItsStatusIsTicked()
@@ -207,6 +207,9 @@ public class AgentTaskTests : IClassFixture<MonitorAgentFixture>
             Assert.Equal((1, 0, 1), (failed.TaskInfo.HostCount, failed.TaskInfo.SuccessCount, failed.TaskInfo.FaultyCount));
             Assert.True(failed.HasError);
             Assert.Equal(second, _f.Sql($"SELECT status FROM task_result WHERE taskid = {steps[1]}"));
+            Assert.Equal(second, await _f.WaitFor($"SELECT command_state FROM task WHERE id = {steps[1]}", v => Equals(v, second)));
+            Assert.Equal(second, _f.Sql($"SELECT runstate FROM task_runstate WHERE taskid = {steps[1]}"));
+            Assert.Equal(second == 10, CompositeInfo.GetCompositeTask(steps[0]).Steps[1].Hopeless);
             Assert.Equal(second == 5 ? steps : steps.Take(1), Sent(steps));
         }
     }
