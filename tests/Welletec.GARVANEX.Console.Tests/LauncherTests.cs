@@ -243,4 +243,18 @@ public class LauncherSaveTests(ConsoleSession console) : IClassFixture<ConsoleSe
         console.Sql($"UPDATE task SET command_state = 5, state_count = '{{1,0,1,0,0,0,0,0,0,0}}' WHERE id = {head}");
         launcher.WaitForAssertion(() => Assert.Equal(Color.Error, Badge()), TimeSpan.FromSeconds(20));
     }
+
+    /// <summary>The task editor refuses a script task without a script and shows why in its summary.</summary>
+    [Fact]
+    public async Task Editor_shows_why_a_script_task_without_a_script_is_refused()
+    {
+        var workSpace = console.Ctx.Services.GetRequiredService<WorkSpace>();
+        var job = TaskModel.GetTaskModel(workSpace, console.Session, false);
+        job.OS = OpSystem.Linux;
+        job.ConsoleCommandType = ConsoleCommandType.RunScript;
+        job.Parameter = job.GetParameter(ConsoleCommandType.RunScript);
+        var core = console.Ctx.Render<TaskCore>(p => p.Add(c => c.job, job).Add(c => c.selData, new LauncherData(false, workSpace)));
+        Assert.False(await core.InvokeAsync(() => core.Instance.Validate()));
+        core.WaitForAssertion(() => Assert.Contains("Не задан скрипт для выполнения", core.Find(".validation-errors").TextContent));
+    }
 }

@@ -1,5 +1,6 @@
 using System.Threading;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
 using MudBlazor;
 using Welletec.GARVANEX.Common;
@@ -18,9 +19,23 @@ namespace Welletec.GARVANEX.Console.Components
 		protected override void BuildRenderTree(RenderTreeBuilder builder)
 		{
 			if (job == null || selData == null || job.ConsoleCommandType == null) return;
-			builder.OpenComponent<MudStack>(0);
-			builder.AddComponentParameter(1, "Class", "mud-width-full");
-			builder.AddAttribute(2, "ChildContent", (RenderFragment)BuildCommandEditor);
+			// The editor in a form whose CustomValidation shows Validate's and ShowParseErrors' messages in the summary (as ScriptArguments).
+			builder.OpenComponent<EditForm>(0);
+			builder.AddComponentParameter(1, "Model", this);
+			builder.AddAttribute(2, "ChildContent", (RenderFragment<EditContext>)(context => form =>
+			{
+				form.OpenComponent<CustomValidation>(3);
+				form.AddComponentReferenceCapture(4, v => userValidation = (CustomValidation)v);
+				form.CloseComponent();
+				form.OpenComponent<MudStack>(5);
+				form.AddComponentParameter(6, "Class", "mud-width-full");
+				form.AddAttribute(7, "ChildContent", (RenderFragment)BuildCommandEditor);
+				form.CloseComponent();
+				form.OpenComponent<MudText>(8);
+				form.AddComponentParameter(9, "Color", Color.Error);
+				form.AddAttribute(10, "ChildContent", (RenderFragment)(text => { text.OpenComponent<ValidationSummary>(11); text.CloseComponent(); }));
+				form.CloseComponent();
+			}));
 			builder.CloseComponent();
 		}
 

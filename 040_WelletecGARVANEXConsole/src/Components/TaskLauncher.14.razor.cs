@@ -17,6 +17,8 @@ namespace Welletec.GARVANEX.Console.Components
 	{
 		protected override void BuildRenderTree(RenderTreeBuilder builder)
 		{
+			// The timeline's rules as CompositeSweepView and GroupDialog carry them (custom, custom-bage, custom-timeline-text, dot_text).
+			builder.AddMarkupContent(0, "<style>\n\t.dot_text {\n\t\tfont-weight: 700;\n\t\tcolor: #fff;\n\t}\n\n\t.mud-timeline-horizontal .mud-timeline-item {\n\t\tpadding: 0 10px;\n\t\twidth: fit-content;\n\t\tmin-width: 0;\n\t}\n\n\t\t.mud-timeline-horizontal .mud-timeline-item .mud-timeline-item-divider {\n\t\t\tmin-height: 40px;\n\t\t}\n\n\t.mud-timeline-horizontal.mud-timeline-position-top .mud-timeline-item-content, .mud-timeline-horizontal.mud-timeline-position-bottom .mud-timeline-item-content {\n\t\tmax-height: calc(100% - 40px);\n\t}\n\n\t.mud-timeline-horizontal.mud-timeline-position-top::before {\n\t\ttop: 19px;\n\t\tbottom: auto;\n\t}\n\n\t.custom-timeline-text {\n\t\tcolor: #767676;\n\t\ttext-align: center;\n\t}\n\n\t.custom.mud-button-filled.mud-icon-button {\n\t\tpadding: 0px;\n\t}\n\n\t.custom.mud-button-filled {\n\t\twidth: 100%;\n\t\theight: 100%;\n\t\tbox-shadow: none;\n\t\tbackground-color: transparent;\n\t\tborder-radius: 50%;\n\t}\n\n\t.mud-badge-root .mud-badge-wrapper {\n\t\tleft: -27%;\n\t}\n    .custom-bage .mud-badge.mud-badge-top.right.mud-badge-overlap {\n        inset: auto auto calc(100% - 12px) calc(100% - 5px);\n    }\n</style>");
 			GetDetailsPanelContent(builder);
 		}
 
