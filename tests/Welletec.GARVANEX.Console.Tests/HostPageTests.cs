@@ -137,6 +137,25 @@ public class HostPageTests(ConsoleSession console) : IClassFixture<ConsoleSessio
         card.WaitForAssertion(() => Assert.Contains("disk almost full", card.Markup));
     }
 
+    /// <summary>
+    /// A host picked in the host list for a task (Hosts with the task, as the launcher's Computers hands it on) joins
+    /// the task as its own row: a result the launcher gives that row does not reach the next task that picks the host.
+    /// </summary>
+    [Fact]
+    public void A_host_picked_for_a_task_shows_no_earlier_task_result()
+    {
+        var workSpace = console.Ctx.Services.GetRequiredService<WorkSpace>();
+        HostModel Pick()
+        {
+            var job = TaskModel.GetTaskModel(workSpace, console.Session, false);
+            var hosts = console.Ctx.Render<Hosts>(p => p.Add(h => h.job, job));
+            hosts.InvokeAsync(() => hosts.FindAll("tbody tr").First(r => r.TextContent.Contains(console.Host.HostFullName)).Click());
+            return job.HostList.GetHost(console.Host.HostId)!;
+        }
+        Pick().HostTaskCommandState = TaskCommandState.Completed;
+        Assert.Equal(TaskCommandState.UNKNOW, Pick().HostTaskCommandState);
+    }
+
     private IRenderedComponent<HostInfo> OpenCard()
     {
         console.Session.area!.hostList.SetCurrentHost(console.Host);

@@ -242,6 +242,13 @@ public class LauncherSaveTests(ConsoleSession console) : IClassFixture<ConsoleSe
         launcher.WaitForAssertion(() => Assert.Equal(Color.Warning, Badge()), TimeSpan.FromSeconds(20));
         console.Sql($"UPDATE task SET command_state = 5, state_count = '{{1,0,1,0,0,0,0,0,0,0}}' WHERE id = {head}");
         launcher.WaitForAssertion(() => Assert.Equal(Color.Error, Badge()), TimeSpan.FromSeconds(20));
+
+        // Step 1 failed, so step 2 will not be done (its results 10, as the monitor's ruler sets them, recounted): its
+        // own page names that state.
+        int next = Convert.ToInt32(console.Sql($"SELECT max(id) FROM task WHERE id > {before}"));
+        console.Sql($"UPDATE task_result SET status = 10 WHERE taskid = {next}; SELECT recalc_task(false)");
+        launcher.InvokeAsync(() => Steps().ElementAt(1).FindComponent<MudIconButton>().Find("button").Click());
+        launcher.WaitForAssertion(() => Assert.Contains("<b>Не будет выполнено</b>", launcher.Markup), TimeSpan.FromSeconds(20));
     }
 
     /// <summary>The task editor refuses a script task without a script and shows why in its summary.</summary>

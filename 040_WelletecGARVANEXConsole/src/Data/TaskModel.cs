@@ -498,6 +498,7 @@ namespace Welletec.GARVANEX.Console.Data
                 case Common.TaskState.Running: return "Выполняется";
                 case Common.TaskState.Planned: return "Запланировано";
                 case Common.TaskState.Completed: return "Завершено";
+                case Common.TaskState.Hopeless: return "Не будет выполнено";
                 case Common.TaskState.Unknown: return "";
                 case Common.TaskState.Unblocked: return "Разблокировано";
                 default: break;
