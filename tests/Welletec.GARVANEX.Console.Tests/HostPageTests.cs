@@ -156,6 +156,31 @@ public class HostPageTests(ConsoleSession console) : IClassFixture<ConsoleSessio
         Assert.Equal(TaskCommandState.UNKNOW, Pick().HostTaskCommandState);
     }
 
+    /// <summary>
+    /// The "Загрузить список ПК" view shows its result, and a host added there by name changes the task's host list as
+    /// a host picked in the list does, so the launcher takes it in.
+    /// </summary>
+    [Fact]
+    public void Hosts_added_by_name_show_the_result_and_change_the_task_host_list()
+    {
+        var job = TaskModel.GetTaskModel(console.Ctx.Services.GetRequiredService<WorkSpace>(), console.Session, false);
+        int changes = 0;
+        job.HostListChangedNotify += (_, _) => changes++;
+        var upload = console.Ctx.Render<HostListUpload>(p => p.Add(u => u.job, job));
+        void Add(string names)
+        {
+            upload.Find("textarea").Change(names);
+            upload.InvokeAsync(() => upload.FindAll("button").First(b => b.TextContent.Contains("Добавить в задание")).Click());
+        }
+        Add("no-such-host");
+        upload.WaitForAssertion(() => Assert.Contains("не найдены: no-such-host", upload.Markup));
+        Assert.Equal(0, changes);
+        Add(console.Host.HostName);
+        upload.WaitForAssertion(() => Assert.Contains("Добавлено: 1", upload.Markup));
+        Assert.Equal(1, changes);
+        Assert.NotNull(job.HostList.GetHost(console.Host.HostId));
+    }
+
     private IRenderedComponent<HostInfo> OpenCard()
     {
         console.Session.area!.hostList.SetCurrentHost(console.Host);
