@@ -229,10 +229,12 @@ namespace Welletec.Common.Web.Repositories.PostgreSQL
 
             const string commandText =
                 @"SELECT Id FROM ProductsComponents
-                     WHERE Configuration LIKE @Configuration || '%'
+                     WHERE Type = @Type AND
+                           left(Configuration, length(@Configuration) + 1) = @Configuration || chr(10)
                      LIMIT 1";
 
             using NpgsqlCommand command = new NpgsqlCommand(commandText, dbConnection);
+            command.Parameters.Add("@Type", NpgsqlTypes.NpgsqlDbType.Smallint).Value = (byte)ProductComponentType.WebServer;
             command.Parameters.Add("@Configuration", NpgsqlTypes.NpgsqlDbType.Varchar).Value = identifier;
 
             using NpgsqlDataReader reader = await command.ExecuteReaderAsync(cancellationToken).ConfigureAwait(false);
