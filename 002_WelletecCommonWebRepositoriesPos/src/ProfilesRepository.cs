@@ -540,9 +540,9 @@ namespace Welletec.Common.Web.Repositories.PostgreSQL
 
             using (var dbConnection = await _Repository.OpenConnectionAsync(cancellationToken))
             {
-                // The node is resolved from every path element except the last, in the same way as
-                // the single-parameter operations.
-                var nodeId = await GetProfilesNodeIdByPathAsync(profile, path.Take(path.Count - 1), dbConnection, cancellationToken);
+                // The node is resolved from the whole path, in the same way as
+                // ReadAllParametersAsync.
+                var nodeId = await GetProfilesNodeIdByPathAsync(profile, path, dbConnection, cancellationToken);
                 if (nodeId is null)
                     throw new ProfilesNodeNotFoundException(string.Format(Resources.ProfileNodeNotFoundByPath_, FormatPath(path)));
 
