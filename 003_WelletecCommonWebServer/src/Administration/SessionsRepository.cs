@@ -21,6 +21,7 @@ class SessionsRepository
         // The primary key enables Rows.Find and Rows.Contains lookups by id and rejects duplicate
         // ids on insert.
         table.PrimaryKey = [col];
+        table.Columns.Add("UserId", typeof(Guid));
 
         table = _Data.Tables.Add("AccessTokens");
         col = table.Columns.Add("Id", typeof(Guid));
@@ -49,7 +50,7 @@ class SessionsRepository
     {
         lock (_Data)
         {
-            _Data.Tables["Sessions"].Rows.Add(session.Id);
+            _Data.Tables["Sessions"].Rows.Add(session.Id, session.UserId);
             // AcceptChanges commits the row at once, so deleted rows are removed instead of
             // lingering as Deleted.
             _Data.AcceptChanges();
@@ -65,11 +66,11 @@ class SessionsRepository
             if (row is null)
                 return Task.FromResult<Session?>(null);
 
-            // Only the id is stored, so UserId always comes back empty.
+            // The id and the owning user id are stored with each session.
             var session = new Session
             {
                 Id = id,
-                UserId = Guid.Empty,
+                UserId = row.Field<Guid>("UserId"),
             };
 
             return Task.FromResult<Session?>(session);
