@@ -123,7 +123,8 @@ static class CryptoPro
         var groupedParts = subject.Split(',', StringSplitOptions.RemoveEmptyEntries)
             .Select(item => item.Split('=', StringSplitOptions.RemoveEmptyEntries))
             .Where(item => item.Length >= 2)
-            .ToDictionary(partParts => partParts[0].Trim(), partParts => partParts[1]);
+            .GroupBy(partParts => partParts[0].Trim())
+            .ToDictionary(group => group.Key, group => group.First()[1]);
 
 
         if (groupedParts.ContainsKey("SN") && groupedParts.ContainsKey("G"))
