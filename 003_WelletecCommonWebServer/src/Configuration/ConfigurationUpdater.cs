@@ -124,8 +124,8 @@ internal static class ConfigurationUpdater
             return;
         }
 
-        // Relative path, so the base file is resolved against the process's current directory.
-        text = File.ReadAllText(ConfigurationFiles.CONFIG_FILE_NAME);
+        // The base file is resolved against the application base directory.
+        text = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigurationFiles.CONFIG_FILE_NAME));
         var baseConfigJson = JsonNode.Parse(text)?.AsObject();
         if (baseConfigJson == null)
         {
