@@ -75,7 +75,7 @@ namespace Welletec.Common.Web.Server
 					result.AddModelError("Name", Resources.NameShouldBeUnique);
 				}
 			}
-			else if (currentUnit.Name != unit.Name)
+			else if (currentUnit.Name != unit.Name || (currentUnit.ParentId ?? Guid.Empty) != (unit.ParentId ?? Guid.Empty))
 			{
                 if (await _Repository.Units.ExistsByNameAndParentIdAsync(unit.Name, unit.ParentId ?? Guid.Empty, cancellationToken))
                 {
@@ -126,9 +126,9 @@ namespace Welletec.Common.Web.Server
             }
 			else
 			{
-                // Only a name change triggers the check. Moving a post to another UnitId while
-                // keeping its name is not checked against posts in the new unit.
-                if (currentPost.Name != post.Name)
+                // A name change or a move to another UnitId triggers the check against posts in
+                // the target unit.
+                if (currentPost.Name != post.Name || currentPost.OrgUnitId != post.UnitId)
                 {
                     if (await _Repository.Posts.ExistsByNameAndOrgUnitIdAsync(post.Name, post.UnitId, cancellationToken))
                     {
@@ -138,8 +138,8 @@ namespace Welletec.Common.Web.Server
 
                 // A post that is already managerial skips the lookup, otherwise it would count
                 // itself as the existing managerial post and always fail. As with names, moving a
-                // managerial post to another unit is not rechecked against the new unit.
-                if (post.IsManagerial && !currentPost.IsManagerial && (await _Repository.Posts.ExistsManagerialByOrgUnitIdAsync(post.UnitId, cancellationToken)))
+                // managerial post to another unit is rechecked against the new unit.
+                if (post.IsManagerial && (!currentPost.IsManagerial || currentPost.OrgUnitId != post.UnitId) && (await _Repository.Posts.ExistsManagerialByOrgUnitIdAsync(post.UnitId, cancellationToken)))
                 {
                     result.AddModelError("IsManagerial", Resources.OnlyOnePostCanBeManagerial);
                 }
