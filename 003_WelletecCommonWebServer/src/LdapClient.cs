@@ -61,7 +61,7 @@ internal class LdapClient(LdapConfig config) : IDisposable
 
         // Подключаемся
         var cmd = GetConnectionString();
-        commandResult = RunBashCommand(cmd);
+        commandResult = RunBashCommand(cmd, _Configuration.Password);
         var response = commandResult.Error;
         if (!string.IsNullOrEmpty(response) && !response.ToUpper().Contains("NO SUCH OBJECT"))
         {
@@ -99,7 +99,11 @@ internal class LdapClient(LdapConfig config) : IDisposable
 
         var searchAttributes = _Configuration.UsersAttributes.Select(item => ToSingleQuotedString(item.Name ?? string.Empty)).Aggregate((acc, item) => acc + " " + item);
         cmd += $" -o ldif-wrap=no -E pr=1000/noprompt -z 0 -b {ToSingleQuotedString(searchBase)} '{searchFilter}' {searchAttributes}";
-        var commandResult = RunBashCommand(cmd);
+        var commandResult = RunBashCommand(cmd, _Configuration.Password);
+        if (!string.IsNullOrEmpty(commandResult.Error) && !commandResult.Error.ToUpper().Contains("NO SUCH OBJECT"))
+        {
+            throw new InvalidOperationException(commandResult.Error);
+        }
 
         var lines = SplitSearchResults(commandResult.Result);
         foreach (var line in lines)
@@ -181,7 +185,9 @@ internal class LdapClient(LdapConfig config) : IDisposable
         return version1.CompareTo(version2, (ushort)4) >= 0;
     }
 
-    private static (string Result, string Error) RunBashCommand(string cmd)
+    private static (string Result, string Error) RunBashCommand(string cmd) => RunBashCommand(cmd, null);
+
+    private static (string Result, string Error) RunBashCommand(string cmd, string? password)
     {
         using Process process = new();
         process.StartInfo = new ProcessStartInfo()
@@ -193,6 +199,10 @@ internal class LdapClient(LdapConfig config) : IDisposable
             UseShellExecute = false,
             CreateNoWindow = true,
         };
+        if (password != null)
+        {
+            process.StartInfo.Environment["pasw"] = password;
+        }
 
         process.Start();
         var output = process.StandardOutput.ReadToEnd().Trim('\n').Trim('\r');
@@ -588,7 +598,7 @@ internal class LdapClient(LdapConfig config) : IDisposable
 
         string passwordVariable = GetCertProcessingMethod();
         var tlsFlags = _Configuration.Ssl.UseTls ? " -ZZ" : string.Empty;
-        return $"pasw={ToSingleQuotedString(_Configuration.Password)};" + passwordVariable + $" ldapsearch -LLL -H {ToSingleQuotedString(serverHost)} -x -D {ToSingleQuotedString(_Configuration.Login)} -w \\\"${{pasw}}\\\"{tlsFlags}";
+        return passwordVariable + $" ldapsearch -LLL -H {ToSingleQuotedString(serverHost)} -x -D {ToSingleQuotedString(_Configuration.Login)} -y <(printf '%s' \\\"${{pasw}}\\\"){tlsFlags}";
     }
 
     private string GetCertProcessingMethod()
