@@ -46,7 +46,7 @@ internal class ActionsLogWriter(IServiceProvider             serviceProvider,
             {
                 // A new scope gives a repository instance that does not depend on any request
                 // scope.
-                var serviceScope = _ServiceProvider.CreateScope();
+                await using var serviceScope = _ServiceProvider.CreateAsyncScope();
                 var repository   = serviceScope.ServiceProvider.GetRequiredService<IRepository>();
                 await repository.ActionsLog.CreateAsync(entry.ToEntity());
 
