@@ -241,9 +241,9 @@ internal class PostsRepository : IPostsRepository
             SqlCommand command = new(cmdText, dbConnection);
             using (command)
             {
-                // A null Filter is sent as a null value, so the concatenated pattern is NULL and
+                // A null Filter is sent as SQL NULL, so the concatenated pattern is NULL and
                 // the query returns no rows.
-                command.Parameters.Add("@Name", SqlDbType.NVarChar).Value = options.Filter;
+                command.Parameters.Add("@Name", SqlDbType.NVarChar).Value = (object?)options.Filter ?? DBNull.Value;
 
                 List<Post> result = [];
                 SqlDataReader reader = await command.ExecuteReaderAsync(cancellationToken);
