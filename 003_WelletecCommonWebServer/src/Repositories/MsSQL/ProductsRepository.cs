@@ -207,13 +207,15 @@ namespace Welletec.Common.Web.Server.Repositories.MsSQL
 		{
 			using var dbConnection = await _Repository.OpenConnectionAsync(cancellationToken);
 			// Matches on the identifier, which is the first line of the stored configuration. The
-			// query has no type filter, so it scans every component type. LIKE treats % and _
+			// query checks web servers only. LIKE treats % and _
 			// inside the identifier as wildcards.
 			const string text =
 @"SELECT TOP 1 Id FROM ProductsComponents
-                     WHERE Configuration LIKE @Configuration + '%'";
+                     WHERE Type = @Type AND
+                           Configuration LIKE @Configuration + CHAR(10) + '%'";
 			using var command = new SqlCommand(text, dbConnection);
 
+			_ = command.Parameters.Add("@Type", SqlDbType.TinyInt).Value = (byte)ProductComponentType.WebServer;
 			_ = command.Parameters.Add("@Configuration", SqlDbType.NVarChar).Value = identifier;
 			using var reader = await command.ExecuteReaderAsync(cancellationToken);
 			bool exists = await reader.ReadAsync(cancellationToken);
