@@ -165,7 +165,7 @@ namespace Welletec.Common.Web.Repositories.PostgreSQL
                      WHERE Name ~~* @Name";
 
             using var command = new NpgsqlCommand(sql, dbConnection);
-            command.Parameters.Add(@"@Name", NpgsqlDbType.Text).Value = attr.Name;
+            command.Parameters.Add(@"@Name", NpgsqlDbType.Text).Value = EscapeLikePattern(attr.Name);
             command.Parameters.Add(@"@Description", NpgsqlDbType.Text).Value =
                 (attr.Description is not null) ? attr.Description : DBNull.Value;
             command.Parameters.Add(@"@Applicability", NpgsqlDbType.Smallint).Value = attr.Applicability;
@@ -174,18 +174,27 @@ namespace Welletec.Common.Web.Repositories.PostgreSQL
         }
 
 
+        /// <summary>
+        /// Escapes pattern characters so that the name is matched literally (ignoring case).
+        /// </summary>
+        private static string EscapeLikePattern(string name)
+        {
+            return name?.Replace(@"\", @"\\").Replace("%", @"\%").Replace("_", @"\_");
+        }
+
+
         public async Task DeleteAsync(string name, CancellationToken cancellationToken)
         {
             using var dbConnection = await _Repository.OpenConnectionAsync(cancellationToken).ConfigureAwait(false);
 
-            // Uses the same case-insensitive pattern match as the reads, so every row whose name
-            // matches is deleted. No match is not an error.
+            // Uses a case-insensitive match with pattern characters escaped, so every row whose name
+            // equals it ignoring case is deleted. No match is not an error.
             const string sql =
                 @"DELETE FROM Attributes
                      WHERE Name ~~* @Name";
 
             using var command = new NpgsqlCommand(sql, dbConnection);
-            command.Parameters.Add(@"@Name", NpgsqlDbType.Text).Value = name;
+            command.Parameters.Add(@"@Name", NpgsqlDbType.Text).Value = EscapeLikePattern(name);
 
             await command.ExecuteNonQueryAsync(cancellationToken).ConfigureAwait(false);
         }
