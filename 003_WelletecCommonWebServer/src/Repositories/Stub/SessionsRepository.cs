@@ -82,14 +82,20 @@ internal class SessionsRepository() : ISessionsRepository
     {
         // A token counts only together with its session id, so the same token under another
         // session does not match.
-        var result = _RefreshTokens.Exists(item => item.Item1 == sessionId && item.Item2 == token);
-        return Task.FromResult(result);
+        lock (_RefreshTokens)
+        {
+            var result = _RefreshTokens.Exists(item => item.Item1 == sessionId && item.Item2 == token);
+            return Task.FromResult(result);
+        }
     }
     /// <inheritdoc/>
     public Task CreateRefreshTokenAsync(Guid sessionId, Guid token, CancellationToken cancellationToken)
     {
         // Duplicates are not checked, so adding the same pair twice stores it twice.
-        _RefreshTokens.Add(new(sessionId, token));
+        lock (_RefreshTokens)
+        {
+            _RefreshTokens.Add(new(sessionId, token));
+        }
         return Task.CompletedTask;
     }
     /// <inheritdoc/>
@@ -97,8 +103,11 @@ internal class SessionsRepository() : ISessionsRepository
     {
         // Find returns the default pair when nothing matches, so an unknown pair removes nothing
         // unless an all-empty pair was added. Only the first matching pair is removed.
-        var result = _RefreshTokens.Find(item => item.Item1 == sessionId && item.Item2 == token);
-        _RefreshTokens.Remove(result!);
+        lock (_RefreshTokens)
+        {
+            var result = _RefreshTokens.Find(item => item.Item1 == sessionId && item.Item2 == token);
+            _RefreshTokens.Remove(result!);
+        }
         return Task.CompletedTask;
     }
 }
