@@ -173,15 +173,18 @@ internal class UsersController(IRepository repository, ServerConfig serverConfig
             if (invalidAttrsNames.Count > 0)
                 return Problem(String.Format(Resources.Attributes_CannotBeAssignedToUser, String.Join(",", invalidAttrsNames)), statusCode: StatusCodes.Status400BadRequest);
         }
+        // выполнение дополнительных проверок пароля пользователя
+        if (!String.IsNullOrEmpty(user.Password))
+        {
+            modelState = await _PasswordValidator.ValidateAsync(user.Id, user.Password, cancellationToken: cancellationToken);
+            if (!modelState.IsValid)
+                return ValidationProblem(modelState);
+        }
         // изменение учетных данных пользователя
         await _Repository.Users.UpdateAsync(user.ToEntity(), cancellationToken);
         // изменение пароля пользователя (при необходимости)
         if (!String.IsNullOrEmpty(user.Password))
         {
-            // выполнение дополнительных проверок пароля пользователя
-            modelState = await _PasswordValidator.ValidateAsync(user.Id, user.Password, cancellationToken: cancellationToken);
-            if (!modelState.IsValid)
-                return ValidationProblem(modelState);
             string passwordHash = PasswordHashGenerator.Create(user.Password);
             await _Repository.Users.UpdatePasswordAsync(user.Id, passwordHash, cancellationToken: cancellationToken);
             // сохранение хеша пароля в историю
