@@ -395,7 +395,7 @@ namespace Welletec.GARVANEX.Agent
                                 var namedt = skey.Substring(6, 10);
                                 var key = skey.Length > 16 ? skey.Substring(16) : "";
                                 var dd = DateTime.ParseExact(namedt, "yyyy-MM-dd", formatProvider);
-                                if (dd == start)
+                                if (dd == start.Date)
                                 {
                                     if (key == "") logsToTotal.Add((1000, file.FullName));
                                     else
@@ -417,6 +417,7 @@ namespace Welletec.GARVANEX.Agent
                         else if (logsToTotal.Count > 1)
                         {
                             string totalLogFile = Path.Combine(loggerdir, "total", $"total_{start.ToString("dd.MM.yy")}.log");
+                            Directory.CreateDirectory(Path.Combine(loggerdir, "total"));
                             File.WriteAllText(totalLogFile, "", Encoding.Unicode);
                             string log = "";
                             foreach (var logFile_ in logsToTotal.OrderByDescending(logFile => logFile.Item1))
