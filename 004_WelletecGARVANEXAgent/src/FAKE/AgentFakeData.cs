@@ -50,6 +50,10 @@ namespace Welletec.GARVANEX.Agent.FAKE
                     break;
                 }
             }
+            if (found.Key is null)
+            {
+                return false;
+            }
             if (found.Value.Equals(pid))
             {
                 return true;
