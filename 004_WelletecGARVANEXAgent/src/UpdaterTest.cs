@@ -51,6 +51,13 @@ namespace Welletec.GARVANEX.Agent
                     }
                     if (!package.FileName.Empty())
                     {
+                        if (Path.GetFileName(package.FileName) != package.FileName || package.FileName == "." || package.FileName == "..")
+                        {
+                            response.State = CommandState.CmdFailed;
+                            response.Result = $"Недопустимое имя файла {package.FileName}";
+                            logger?.LogWarning($"Недопустимое имя файла {package.FileName}");
+                            return response;
+                        }
                         string destinationPath = Path.Combine(targetPath, package.FileName);
                         if (File.Exists(destinationPath))
                         {
