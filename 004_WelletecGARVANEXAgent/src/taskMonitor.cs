@@ -410,7 +410,7 @@ namespace Welletec.GARVANEX.Agent
                 task.CancellationSource?.Dispose();            
             }
 
-            _ = SaveToFileAsync();
+            SaveToFileAsync().GetAwaiter().GetResult();
 
             CommonData.LogWarning(_logger, $"TaskMonitor остановлен. Сохранено {_tasks.Count} задач.");        
         }
