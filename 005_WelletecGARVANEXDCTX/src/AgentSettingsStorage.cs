@@ -403,7 +403,7 @@ public class AgentSettingsStorage
             {
                 if (_logger != null)
                     CommonData.LogError(_logger, $"Ошибка чтения файла {fileName}: {ex.Message}");
-                return CreateEmptyJsonFile(fileName);
+                throw;
             }
 
             // Проверяем, не пустой ли файл
