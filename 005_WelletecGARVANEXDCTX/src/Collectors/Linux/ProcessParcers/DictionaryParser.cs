@@ -12,14 +12,15 @@ internal class DictionaryParser:ParserBase
         Dictionary<string, string> result = new Dictionary<string, string>();
         using (StreamReader reader = StartProcess())
         {
-            while (reader.Peek() >= 0)
+            string line;
+            while ((line = reader.ReadLine()) != null)
             {
                 try
                 {
                     // Lines without the separator, or duplicate keys, throw and are skipped
                     // silently; only the text after the first separator and before any second one
                     // is kept.
-                    string[] tLine = reader.ReadLine().Split(Separator);
+                    string[] tLine = line.Split(Separator);
                     string Key = tLine[0].Trim(' ', '\t');
                     string Value = tLine[1].Trim(' ', '\t');
                     result.Add(Key, Value);
