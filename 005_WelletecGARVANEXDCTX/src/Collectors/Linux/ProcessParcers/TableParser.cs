@@ -17,10 +17,10 @@ internal class TableParser:ParserBase
         List<List<string>> LineList = new List<List<string>>();
         using (StreamReader reader = StartProcess())
         {
-            // Peek returning -1 ends the loop once the output stream is exhausted.
-            while (reader.Peek() >= 0)
+            // ReadLine returning null ends the loop once the output stream is exhausted.
+            string? line;
+            while ((line = reader.ReadLine()) != null)
             {
-                string? line = reader.ReadLine();
                 if (line != null)
                 {
                     List<string> temp_list = new List<string>(line.Split
