@@ -292,10 +292,9 @@ namespace Welletec.GARVANEX.DCTX.Collectors.Linux
                                     // error text from cat do not parse.
                                     if (ulong.TryParse(speed, out speedUloong) && speedUloong > 0)                                                      //Nb: по Мбит/c => перевести в Байт/с
                                     {
-                                        // The pattern matches any number that starts with a digit,
-                                        // so the factor is always 1000: for example, 1000 Mbit/s
-                                        // gives 1,000,000.
-                                        speedUloong *= System.Text.RegularExpressions.Regex.IsMatch(speedUloong.ToString(), @"^\d[0]*") ? 1000UL : 1024UL; //Nb: Может вернуть и 10 и 100 и 1000...(ну как пойдет)
+                                        // Mbit/s is converted to bits per second, as the Windows
+                                        // collector stores it: for example, 1000 Mbit/s gives 1,000,000,000.
+                                        speedUloong *= 1000000UL; //Nb: Может вернуть и 10 и 100 и 1000...(ну как пойдет)
 
                                         if (speedUloong <= Int64.MaxValue)
                                             net.Speed = Convert.ToInt64(speedUloong);
