@@ -117,9 +117,9 @@ static class c_SYS_SETTINGS
                 var table = ((TableParser)tableParser
                         .WithProcessToParse(processName, arguments, divide))
                         .Parse();
-                // Takes the first line's first field, and sets true when it contains an L status
-                // flag.
-                result.IsUacEnabled = table[0].Contains("L");
+                // Takes the first line's fields, and sets true when one of them starts with an L
+                // status flag.
+                result.IsUacEnabled = table[0].Any(c => c.StartsWith("L"));
             }
             catch (Exception e) { CommonData.LogError(phase, e); log.LogException(e); }
 
@@ -148,10 +148,10 @@ static class c_SYS_SETTINGS
                         .Parse();
                 foreach (var item in table)
                 {
-                    // Values are summed over every matching line, e.g. "cpu cores : 4" repeated on
-                    // 8 lines adds up to 32; a line without a colon throws and stops the sum
-                    // partway.
-                    result.ProcessorsCoreCount += uint.Parse(item[0].Split(":")[1].Trim(' ', '\r', '\n', '\t'));
+                    // Every matching line repeats the same count, e.g. "cpu cores : 4" repeated on
+                    // 8 lines gives 4; a line without a colon throws and keeps the last value
+                    // read.
+                    result.ProcessorsCoreCount = uint.Parse(item[0].Split(":")[1].Trim(' ', '\r', '\n', '\t'));
                 }
             }
             catch (Exception e) { CommonData.LogError(phase, e); log.LogException(e); }
