@@ -380,8 +380,8 @@ namespace Welletec.GARVANEX.DCTX.Collectors.Windows
             // is left untouched. Without one, entries are appended to products and the returned
             // list stays empty.
             bool searchQuietUninstall = uninstProduct != null && !uninstProduct.Empty();
-            // This is declared outside the subkey loop, so an entry without QuietUninstallString
-            // carries the value from the previous entry that had one.
+            // This is declared outside the subkey loop and reset for each entry, so an entry
+            // without QuietUninstallString gets an empty value.
             string quietUninstallString = string.Empty;
 
             List<UninstallRegistryData> list = new List<UninstallRegistryData>();
@@ -398,6 +398,7 @@ namespace Welletec.GARVANEX.DCTX.Collectors.Windows
                             try
                             {
                                 bool isWindowsInstaller = false;
+                                quietUninstallString = string.Empty;
                                 using (RegistryKey productSubkey = key.OpenSubKey(subkeyName))
                                 {
                                     string[] vName = productSubkey.GetValueNames();
@@ -941,9 +942,8 @@ namespace Welletec.GARVANEX.DCTX.Collectors.Windows
                 }
                 ct?.ThrowIfCancellationRequested();
 
-                // A null search target here makes this step collect products instead of returning
-                // matches, so this list stays empty.
-                list = GetCustomInstallerProductsForUser(productsByUser, ct, null);
+                // Loaded user hives are searched with the same target and matches are returned.
+                list = GetCustomInstallerProductsForUser(productsByUser, ct, uninstProduct);
                 if (list.Any(urd => !urd.QuietUninstallString.Empty()))
                 {
                     return list.Where(urd => !urd.QuietUninstallString.Empty()).First();
