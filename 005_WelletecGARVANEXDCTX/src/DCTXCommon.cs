@@ -203,9 +203,8 @@ public static class DCTXCommon
 
         if (x.KeyId != y.KeyId) return true;
 
-        //равны по патчам или по фичам - т.е. ничего по ним не различается
-        if (PatchesEquals(x.Patches, y.Patches)) return false;
-        if (FeaturesEquals(x.Features, y.Features)) return false;
+        //равны и по патчам, и по фичам - т.е. ничего по ним не различается
+        if (PatchesEquals(x.Patches, y.Patches) && FeaturesEquals(x.Features, y.Features)) return false;
 
         // всё равно не равны..
         return true;
@@ -258,19 +257,25 @@ public static class DCTXCommon
         if (x.Items.Count != y.Items.Count)
             return false;
 
-        // Patches are matched by PatchCode; a code with no partner in the other list does not make
+        // Patches are matched by PatchCode; a code with no partner in the other list makes
         // them unequal.
         foreach (var xnext in x.Items)
         {
+            bool found = false;
             foreach (var ynext in y.Items)
             {
                 if (xnext.PatchCode == ynext.PatchCode)
                 {
+                    found = true;
                     if (!PatchEquals(xnext, ynext))
                     {
                         return false;
                     }
                 }
+            }
+            if (!found)
+            {
+                return false;
             }
         }
 
