@@ -46,10 +46,10 @@ namespace Welletec.GARVANEX.DCTX.Events.Windows
                 // converted to UTC with millisecond precision and both ends are inclusive.
                 var query = $"*[System[TimeCreated[@SystemTime >= '{startDate.ToUniversalTime():yyyy-MM-ddTHH:mm:ss.fffZ}']" +
                     $" and TimeCreated[@SystemTime <= '{endDate.ToUniversalTime():yyyy-MM-ddTHH:mm:ss.fffZ}']]]";
-                // The escaped name is also what is passed to the export call below, so the log is
-                // looked up under that name.
-                logName = logName.SuspectEscape("_");
-                var fileName = Path.Combine(dir.FullName, $"{logName.SuspectEscape("_")}EventLog.evtx");
+                // The escaped name is used only for the file name; the export call below looks the
+                // log up under its original name.
+                var escapedLogName = logName.SuspectEscape("_");
+                var fileName = Path.Combine(dir.FullName, $"{escapedLogName.SuspectEscape("_")}EventLog.evtx");
 
                 // The previous export of the same log is removed first; a failure here is not
                 // caught and leaves the method by exception.
