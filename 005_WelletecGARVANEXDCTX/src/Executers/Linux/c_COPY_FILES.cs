@@ -27,7 +27,11 @@ namespace Welletec.GARVANEX.DCTX.Executers.Linux
             {
                 System.IO.Directory.CreateDirectory(parameters.CopyDestinationPath); 
             }
-            var res = CXE.Execute("bash", $"-c \"rsync -e 'ssh -oBatchMode=yes' {parameters.CopyArguments} " +
+            // Each argument is quoted for bash; quotes written around a part of an argument
+            // (--exclude '*.log') group it as the shell does and are not passed on.
+            var copyArgs = string.Join(" ", Regex.Matches(parameters.CopyArguments ?? string.Empty, "(?:'[^']*'|\"[^\"]*\"|\\S)+")
+                .Select(m => ShellQuote(Regex.Replace(m.Value, "'([^']*)'|\"([^\"]*)\"", "$1$2"))));
+            var res = CXE.Execute("bash", $"-c \"rsync -e 'ssh -oBatchMode=yes' {copyArgs} " +
                 $"{ShellQuote(user_host + parameters.CopySourcePath)} {ShellQuote(parameters.CopyDestinationPath)}\"");  
             outputMessage.AppendLine(res.stdout);
             if (res.exitCode != 0)
