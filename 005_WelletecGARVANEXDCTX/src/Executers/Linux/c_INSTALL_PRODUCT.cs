@@ -206,7 +206,7 @@ namespace Welletec.GARVANEX.DCTX.Executers.Linux
             else if (_OS == OSKind.fedora)
             {
                 UpdateExe = "bash";
-                UpdateArguments = "-c \"yum check-update == 100 || yum check-update == 0\"";
+                UpdateArguments = "-c \"yum check-update || [ $? -eq 100 ]\"";
             }
 
             var res = CXE.Execute(UpdateExe, UpdateArguments);
