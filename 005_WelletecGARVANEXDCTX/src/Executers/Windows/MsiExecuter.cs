@@ -457,11 +457,11 @@ namespace Welletec.GARVANEX.DCTX.Executers.Windows
             Installer.SetInternalUI(InstallUIOptions.Silent);
             Installer.SetExternalUI(MessageRecordHandler, InstallLogModes.ActionStart);
 
-            // Only the ".msi" and ".msp" branches call the installer; the extension test is
-            // case-sensitive, so any other extension (including ".MSI") skips both and the method
+            // Only the ".msi" and ".msp" branches call the installer; the extension test ignores
+            // case, and any other extension skips both and the method
             // still runs the after-script, waits and returns the log marker as if it had
             // succeeded.
-            if (Path.GetExtension(Database).Equals(".msi"))
+            if (Path.GetExtension(Database).Equals(".msi", StringComparison.InvariantCultureIgnoreCase))
             {
                 try
                 {
@@ -495,7 +495,7 @@ namespace Welletec.GARVANEX.DCTX.Executers.Windows
                 }
             }
 
-            if (Path.GetExtension(Database).Equals(".msp"))
+            if (Path.GetExtension(Database).Equals(".msp", StringComparison.InvariantCultureIgnoreCase))
             {
                 try
                 {
