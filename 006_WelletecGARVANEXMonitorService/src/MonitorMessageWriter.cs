@@ -55,7 +55,7 @@ namespace Welletec.GARVANEX.MonitorService
                                         // requests.
                                         if ((int)_register.State != (int)CommandState.Finished)
                                         {
-                                            context.Spawn(Props.FromProducer(() => { return new MonitorSheduleTaskSender(_hostId, _loggerFactory); }));
+                                            Program._clientrootcontext.Spawn(Props.FromProducer(() => { return new MonitorSheduleTaskSender(_hostId, _loggerFactory); }));
                                         }
                                         // На запуске начинаем мониторинг, во время работы агета, обновляем
                                         if (((int)_register.State != (int)CommandState.Finished && _register.OnStarup) || isNewHost)
