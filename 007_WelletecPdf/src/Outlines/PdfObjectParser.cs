@@ -326,7 +326,13 @@ internal static class PdfObjectParser
                 return position + 1;
             }
 
-            position = ReadValue(data, position, out _);
+            var valueEnd = ReadValue(data, position, out _);
+            if (valueEnd == position)
+            {
+                throw new PdfDocumentStructureException(Resources.CrossReferencesAreNotSupported);
+            }
+
+            position = valueEnd;
         }
     }
 
