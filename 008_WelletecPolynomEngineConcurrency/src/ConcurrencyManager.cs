@@ -561,7 +561,19 @@ namespace Welletec.Polynom.Engine.Concurrency
                                 _spaces.Add(item.Id, item);
                             }
 
-                            SessionInfoRepository.Open(item.SessionInfo);
+                            try
+                            {
+                                SessionInfoRepository.Open(item.SessionInfo);
+                            }
+                            catch
+                            {
+                                lock (_spaces)
+                                {
+                                    _spaces.Remove(item.Id);
+                                }
+
+                                throw;
+                            }
                         }
                         finally
                         {
