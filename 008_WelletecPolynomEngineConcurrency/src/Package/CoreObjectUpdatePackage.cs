@@ -138,7 +138,7 @@ namespace Welletec.Polynom.Engine.Concurrency.Package
 				result.Add(modifiedOneEnd.Key);
 			}
 
-			// Order and removed-only key lists add object Ids; OrderManyEnd keys are not included.
+			// Added, removed and order key lists add object Ids.
 			foreach(KeyValuePair<CoreObjectIdentifier, Dictionary<int, Dictionary<CoreObjectIdentifier,
 				        CoreObjectIdentifier>>> addedManyEnd in AddedManyEnd)
 			{
@@ -149,6 +149,12 @@ namespace Welletec.Polynom.Engine.Concurrency.Package
 				CoreObjectIdentifier>>> removedManyEnd in RemovedManyEnd)
 			{
 				result.Add(removedManyEnd.Key);
+			}
+
+			foreach(KeyValuePair<CoreObjectIdentifier,
+				Dictionary<int, List<System.Tuple<CoreObjectIdentifier, int>>>> orderManyEnd in OrderManyEnd)
+			{
+				result.Add(orderManyEnd.Key);
 			}
 
 			return result;
