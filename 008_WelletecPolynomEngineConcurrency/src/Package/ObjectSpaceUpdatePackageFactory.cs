@@ -22,8 +22,7 @@ namespace Welletec.Polynom.Engine.Concurrency.Package
         }
 
         /// <summary>
-        /// Empty input yields an empty array; a compressor failure is logged and yields null
-        /// instead of throwing.
+        /// Empty input yields an empty array; a compressor failure is logged and rethrown.
         /// </summary>
         private static byte[] Compress(byte[] data)
         {
@@ -31,12 +30,12 @@ namespace Welletec.Polynom.Engine.Concurrency.Package
                 return Array.Empty<byte>();
             byte[] compressedData = null;
             try { compressedData = Compressor.Compress(data); }
-            catch (Exception e) { Logger.Current.Error(e); }
+            catch (Exception e) { Logger.Current.Error(e); throw; }
             return compressedData;
         }
 
         /// <summary>
-        /// Same rules as Compress: empty in, empty out; failure is logged and yields null, which is
+        /// Empty in, empty out; failure is logged and yields null, which is
         /// passed on to the deserializer.
         /// </summary>
         private static byte[] Decompress(byte[] data)
