@@ -111,9 +111,8 @@ namespace Welletec.Polynom.Engine.Concurrency.Session
 				// treated as no exclusive session.
 				if (exception is DatabaseConnectionException || exception is InvalidStorageException)
 				{
-					// This rethrows the exception that was caught, not the one returned by
-					// ExceptionHandler.
-					throw;
+					// This rethrows the exception returned by ExceptionHandler.
+					throw exception;
 				}
 
 				return false;
@@ -316,7 +315,7 @@ namespace Welletec.Polynom.Engine.Concurrency.Session
 				// swallowed, so one bad row does not stop ClearDeadSession.
 				if (exception is DisconnectException || exception is InvalidStorageException)
 				{
-					throw;
+					throw exception;
 				}
 			}
 		}
