@@ -49,6 +49,8 @@ namespace Welletec.Polynom.Engine.Orm.DbSchema.PostgreSql
         {
             HashSet<string> dataOverflowErrorCodes = new()
             {
+                "22001",
+                "22003",
                 "22008",
                 "22022",
                 "22015",
