@@ -76,16 +76,26 @@ namespace Welletec.Polynom.Engine.Orm.DbSchema.PostgreSql
                 }
             }
 
-            // Include columns are appended as extra key columns, not as an INCLUDE clause.
+            sb.Append(Dialect.ClosedParen);
+
+            // Include columns go into an INCLUDE clause, not into the key.
             if (IncludeColumns.Count > 0)
             {
+                sb.Append(" INCLUDE ").Append(Dialect.OpenParen);
+                var isFirstInclude = true;
                 foreach (var column in IncludeColumns)
                 {
-                    sb.Append(", ").Append(column.FormatName);
+                    if (!isFirstInclude)
+                    {
+                        sb.Append(", ");
+                    }
+                    sb.Append(column.FormatName);
+                    isFirstInclude = false;
                 }
+                sb.Append(Dialect.ClosedParen);
             }
 
-            sb.Append(Dialect.ClosedParen).Append(";");
+            sb.Append(";");
 
             return sb.ToString();
         }
