@@ -111,9 +111,14 @@ namespace Welletec.Polynom.Engine.Orm.DbSchema
             using (_tablesLock.EnterWrite())
             {
                 if (!_tables.Remove(table)) return;
+                // Throws if another table already uses the new name; the table then keeps its
+                // name and stays in the collection.
+                if (_tables.TryGetValue(tableName, out ITable existing))
+                {
+                    _tables.Add(table);
+                    throw new System.ArgumentException("A table with this name already exists in the schema.", nameof(tableName));
+                }
                 table.Rename(tableName);
-                // Throws if another table already uses the new name; the table is then renamed but
-                // no longer in the collection.
                 _tables.Add(table);
             }
         }
