@@ -83,7 +83,7 @@ internal class SqlJoinBuilder : SqlCommandBuilder, ISqlJoinBuilder, IColumnSourc
     public ISqlSearchCondition CreateSearchCondition(ColumnInfo leftColumn, ComparisonMethod compMethod,
         ColumnInfo rightColumn)
     {
-        return ConditionTree.Add(LogicalOperator.And, leftColumn, ComparisonMethod.Eq, rightColumn);
+        return ConditionTree.Add(LogicalOperator.And, leftColumn, compMethod, rightColumn);
     }
 
     public ISqlSearchCondition CreateSearchCondition(ColumnInfo leftColumn, ComparisonMethod comparisonMethod,
