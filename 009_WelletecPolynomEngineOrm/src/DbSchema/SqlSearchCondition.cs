@@ -114,6 +114,10 @@ internal abstract partial class SqlSearchCondition : SqlCommandBuilder, ISqlSear
                     "'" + Convert.ToString(val, CultureInfo.InvariantCulture).Replace("'", "''") + "'");
             else if (val is CoreObjectIdentifier id)
                 commandText.Append(id.ObjectId);
+            else if (val is DateTime dt)
+                commandText.Append('\'').Append(dt.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture)).Append('\'');
+            else if (val is IFormattable formattable)
+                commandText.Append(formattable.ToString(null, CultureInfo.InvariantCulture));
             else
                 commandText.Append(val);
         }
