@@ -396,6 +396,10 @@ namespace Welletec.Polynom.Engine.Orm.DbSchema.SqlServer
                         p.DbType = DbType.Int32;
                         break;
 
+                    case DbType.UInt64:
+                        p.DbType = DbType.Int64;
+                        break;
+
                     case DbType.Binary:
                         p.DbType = type;
                         // A binary parameter raises the whole command timeout to 600 seconds, and
