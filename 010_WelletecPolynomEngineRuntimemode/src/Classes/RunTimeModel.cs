@@ -58,7 +58,7 @@ namespace Welletec.Polynom.Engine.Runtimemodel.Classes
         }
         private void FillUsedModels(RunTimeModelManager manager, IModel source)
         {
-            foreach (var sourceItem in source.AllUsedModels)
+            foreach (var sourceItem in source.UsedModels)
             {
                 // EnsureModel supplies the runtime model for each used schema, so it is present
                 // before it is read here.
