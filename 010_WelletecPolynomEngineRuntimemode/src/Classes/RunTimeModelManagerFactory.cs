@@ -141,9 +141,9 @@ public static class RunTimeModelManagerFactory
         {
             if (ClassifierByQualifiedNameDictionary.TryGetValue(fullName, out var value))
             {
-                // The qualified-name index is shared by all classifiers, so this cast throws when
+                // The qualified-name index is shared by all classifiers, so this yields null when
                 // the name belongs to a class or enumeration rather than an interface.
-                return (IRunTimeInterface)value;
+                return value as IRunTimeInterface;
             }
 
             return null;
