@@ -60,6 +60,7 @@ namespace Welletec.Polynom.Engine.Runtimemodel.Classes
         var rtPackage = manager.EnsurePackage(this, package);
         _packages.Add(rtPackage);
         _allPackages.Add(rtPackage);
+        _allPackages.AddRange(rtPackage.AllPackages);
         // Nested totals are copied when each child is created, so a child's lists must already be
         // filled by its own Create before EnsurePackage returns; entries added to a child later do
         // not reach this package.
