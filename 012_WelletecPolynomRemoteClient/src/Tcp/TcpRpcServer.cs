@@ -43,9 +43,16 @@ public class TcpRpcServer : RpcServer
 	/// </summary>
 	private async void ProcessNewConnection(object? state)
 	{
-		TcpRpcServersideClient client = new((Socket)state!);
+		try
+		{
+			using TcpRpcServersideClient client = new((Socket)state!);
 
-		await _serverSideClientFactory.CreateServersideClient(client).ProcessConnection();
+			await _serverSideClientFactory.CreateServersideClient(client).ProcessConnection();
+		}
+		catch (Exception e)
+		{
+			Logger.Current.Error(e);
+		}
 	}
 
 	public override async Task ProcessConnection(CancellationToken cancellationToken)
@@ -81,7 +88,16 @@ public class TcpRpcServer : RpcServer
 
 		_disposed = true;
 
-		_socket.Shutdown(SocketShutdown.Both);
+		try
+		{
+			_socket.Shutdown(SocketShutdown.Both);
+		}
+		catch (SocketException)
+		{
+		}
+		catch (ObjectDisposedException)
+		{
+		}
 		_socket.Dispose();
 	}
 }
