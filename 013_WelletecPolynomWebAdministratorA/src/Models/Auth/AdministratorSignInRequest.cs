@@ -35,6 +35,7 @@ namespace Welletec.Polynom.Web.Administrator.Api.Models.Auth
             // WithMessage applies only to the Must check, so a null login gets the default NotNull
             // message. All is true for an empty string, so "" and "   " fail, but " a" passes.
             RuleFor(e => e.Login)
+                .Cascade(CascadeMode.Stop)
                 .NotNull()
                     .Must(userName => !userName.All(char.IsWhiteSpace))
                     .WithMessage(x => ErrorStrings.LoginCannotBeEmpty);
@@ -42,6 +43,7 @@ namespace Welletec.Polynom.Web.Administrator.Api.Models.Auth
             // Password follows the same rule as login: only null, empty or whitespace-only values
             // are rejected. Leading or trailing spaces are kept and allowed.
             RuleFor(e => e.Password)
+                .Cascade(CascadeMode.Stop)
                 .NotNull()
                     .Must(userName => !userName.All(char.IsWhiteSpace))
                     .WithMessage(x => ErrorStrings.PasswordCannotBeEmpty);
