@@ -46,21 +46,21 @@ namespace Welletec.Polynom.Web.Administrator.Api.Models.Auth
             // empty or whitespace-only login fails because All is true for it.
             RuleFor(e => e.Login)
                 .NotNull()
-                    .Must(userName => !userName.All(char.IsWhiteSpace))
+                    .Must(userName => userName == null || !userName.All(char.IsWhiteSpace))
                     .WithMessage(x => ErrorStrings.LoginCannotBeEmpty);
 
             // Password passes when it has at least one non-whitespace character. Spaces around it
             // are not trimmed, so " pw " is a different password from "pw".
             RuleFor(e => e.Password)
                 .NotNull()
-                    .Must(userName => !userName.All(char.IsWhiteSpace))
+                    .Must(userName => userName == null || !userName.All(char.IsWhiteSpace))
                     .WithMessage(x => ErrorStrings.PasswordCannotBeEmpty);
 
             // The confirmation gets the same empty-check as the password and reuses its message,
             // so both fields can report the same error text.
             RuleFor(e => e.ConfirmPassword)
                 .NotNull()
-                    .Must(userName => !userName.All(char.IsWhiteSpace))
+                    .Must(userName => userName == null || !userName.All(char.IsWhiteSpace))
                     .WithMessage(x => ErrorStrings.PasswordCannotBeEmpty);
 
             // Equal uses ordinal, case-sensitive string comparison, so "Pass" and "pass" fail. It
