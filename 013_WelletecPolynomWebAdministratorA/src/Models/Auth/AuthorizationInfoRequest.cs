@@ -43,17 +43,17 @@ namespace Welletec.Polynom.Web.Administrator.Api.Models.Auth
         public AuthorizationInfoRequestValidation()
         {
             // The storage id must hold at least one non-whitespace character. Whitespace-only or
-            // empty ids fail with the storage-id message, and null gets the default message.
+            // empty ids fail with the storage-id message, and null also gets the default message.
             RuleFor(e => e.Id)
                 .NotNull()
-                    .Must(userName => !userName.All(char.IsWhiteSpace))
+                    .Must(userName => !string.IsNullOrWhiteSpace(userName))
                     .WithMessage(x => ErrorStrings.StorageIdCannotBeEmpty);
 
             // The password needs at least one non-whitespace character. UserName has no rule here,
             // so any value, including null, is accepted.
             RuleFor(e => e.Password)
                 .NotNull()
-                    .Must(userName => !userName.All(char.IsWhiteSpace))
+                    .Must(userName => !string.IsNullOrWhiteSpace(userName))
                     .WithMessage(x => ErrorStrings.PasswordCannotBeEmpty);
 
             // ConfirmPassword has no own empty-check, so it is validated only through this
