@@ -46,21 +46,21 @@ namespace Welletec.Polynom.Web.Administrator.Api.Models.Auth
             // attached only to the Must check, not to NotNull.
             RuleFor(e => e.Login)
                 .NotNull()
-                    .Must(userName => !userName.All(char.IsWhiteSpace))
+                    .Must(userName => userName == null || !userName.All(char.IsWhiteSpace))
                     .WithMessage(x => ErrorStrings.LoginCannotBeEmpty);
 
             // The new password is rejected only when it is null, empty or all whitespace. Spaces
             // around it are kept as part of the value.
             RuleFor(e => e.Password)
                 .NotNull()
-                    .Must(userName => !userName.All(char.IsWhiteSpace))
+                    .Must(userName => userName == null || !userName.All(char.IsWhiteSpace))
                     .WithMessage(x => ErrorStrings.PasswordCannotBeEmpty);
 
             // The confirmation is checked on its own, so an empty confirmation reports the
             // empty-password message even when Password is filled.
             RuleFor(e => e.ConfirmPassword)
                 .NotNull()
-                    .Must(userName => !userName.All(char.IsWhiteSpace))
+                    .Must(userName => userName == null || !userName.All(char.IsWhiteSpace))
                     .WithMessage(x => ErrorStrings.PasswordCannotBeEmpty);
 
             // Ordinal, case-sensitive equality means "Abc" and "abc" do not match. This rule runs
