@@ -8,11 +8,11 @@ namespace Welletec.Polynom.Web.Administrator.Api.Validation.Requests.Auth
     {
         public StorageSignOutRequestValidator()
         {
-            // A null SessionId is stopped by NotNull first, so the Must lambda never sees null; an
+            // A null SessionId is reported by NotNull, so the Must lambda lets null through; an
             // empty string passes All, so it fails as whitespace too.
             RuleFor(e => e.SessionId)
                 .NotNull()
-                .Must(userName => !userName.All(char.IsWhiteSpace))
+                .Must(userName => userName == null || !userName.All(char.IsWhiteSpace))
                 .WithMessage(_ => ErrorStrings.StorageIdCannotBeEmpty);
         }
     }
