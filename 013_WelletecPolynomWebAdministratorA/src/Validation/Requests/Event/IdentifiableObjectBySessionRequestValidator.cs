@@ -14,6 +14,6 @@ public class IdentifiableObjectBySessionRequestValidator : AbstractValidator<IId
     public IdentifiableObjectBySessionRequestValidator()
     {
         // The session id is rejected when it is null, empty or made only of whitespace.
-        RuleFor(e => e.SessionId).NotNull().Must(sessionId => !sessionId.All(char.IsWhiteSpace));
+        RuleFor(e => e.SessionId).Cascade(CascadeMode.Stop).NotNull().Must(sessionId => !sessionId.All(char.IsWhiteSpace));
     }
 }
