@@ -16,7 +16,7 @@ public class ExternalAuthorizationExportFileRequestValidator : AbstractValidator
         // since All over zero characters is true.
         RuleFor(x => x.SessionId)
             .NotNull()
-            .Must(userName => !userName.All(c => char.IsWhiteSpace(c)));
+            .Must(userName => userName == null || !userName.All(c => char.IsWhiteSpace(c)));
 
         // NotEmpty also rejects whitespace-only strings, so Name gets the same rule written a
         // different way.
