@@ -15,7 +15,7 @@ public class ExternalAuthorizationUpdateRequestValidator : AbstractValidator<IEx
     {
         RuleFor(x => x.SessionId)
             .NotNull()
-            .Must(userName => !userName.All(c => char.IsWhiteSpace(c)));
+            .Must(userName => userName == null || !userName.All(c => char.IsWhiteSpace(c)));
 
         // The predicate below returns false when no value is present, so an absent address fails
         // here too.
