@@ -15,7 +15,7 @@ public class RabbitMqUpdateRequestValidator : AbstractValidator<IRabbitMqUpdateR
         // Only SessionId is checked. An all-whitespace or empty value fails.
         RuleFor(x => x.SessionId)
             .NotNull()
-            .Must(userName => !userName.All(c => char.IsWhiteSpace(c)));
+            .Must(userName => userName != null && !userName.All(c => char.IsWhiteSpace(c)));
 
         // These broker settings have no checks attached, so empty values pass.
         RuleFor(x => x.Host);
