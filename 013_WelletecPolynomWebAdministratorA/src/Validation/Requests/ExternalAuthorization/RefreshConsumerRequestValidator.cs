@@ -16,6 +16,6 @@ public class RefreshConsumerRequestValidator : AbstractValidator<IRefreshConsume
         // character, so "" and "   " both fail.
         RuleFor(x => x.SessionId)
             .NotNull()
-            .Must(userName => !userName.All(c => char.IsWhiteSpace(c)));
+            .Must(userName => userName == null || !userName.All(c => char.IsWhiteSpace(c)));
     }
 }
