@@ -16,7 +16,7 @@ public class UseConsumerRequestValidator : AbstractValidator<IUseConsumerRequest
         // empty string fails.
         RuleFor(x => x.SessionId)
             .NotNull()
-            .Must(userName => !userName.All(c => char.IsWhiteSpace(c)));
+            .Must(userName => userName == null || !userName.All(c => char.IsWhiteSpace(c)));
 
         // No checks are attached, so any switch value is accepted.
         RuleFor(x => x.UseServerForConsume);
