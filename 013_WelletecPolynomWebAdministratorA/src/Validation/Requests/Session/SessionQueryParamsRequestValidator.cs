@@ -17,12 +17,12 @@ public class SessionQueryParamsRequestValidator : AbstractValidator<IGetByIdSess
         // at least one non-whitespace character pass.
         RuleFor(e => e.StorageId)
             .NotNull()
-            .Must(userName => !userName.All(c => char.IsWhiteSpace(c)))
+            .Must(userName => userName != null && !userName.All(c => char.IsWhiteSpace(c)))
             .WithMessage(x => ErrorStrings.StorageIdCannotBeEmpty);
 
         // Same rule as StorageId, but failures use the library's default message.
         RuleFor(x => x.SessionId)
             .NotNull()
-            .Must(userName => !userName.All(c => char.IsWhiteSpace(c)));
+            .Must(userName => userName != null && !userName.All(c => char.IsWhiteSpace(c)));
     }
 }
