@@ -20,13 +20,13 @@ namespace Welletec.Polynom.Web.Administrator.Api.Validation.Requests.Storage
 			// message covers only the Must check; a null gets the default NotNull message.
 			RuleFor(e => e.StorageId)
 				.NotNull()
-				.Must(userName => !userName.All(char.IsWhiteSpace))
+				.Must(userName => userName == null || !userName.All(char.IsWhiteSpace))
 				.WithMessage(x => ErrorStrings.StorageIdCannotBeEmpty);
 
 			// Uses the same blank check as StorageId but keeps the default message.
 			RuleFor(e => e.InitialCatalog)
 				.NotNull()
-				.Must(userName => !userName.All(char.IsWhiteSpace));
+				.Must(userName => userName == null || !userName.All(char.IsWhiteSpace));
 
 			// Only presence is checked; the template's content is not validated here.
 			RuleFor(e => e.DatabaseTemplate)
