@@ -19,14 +19,14 @@ namespace Welletec.Polynom.Web.Administrator.Api.Validation.Requests.Storage
 			// An empty or whitespace-only id is rejected, because All() is true for "".
 			RuleFor(e => e.StorageId)
 				.NotNull()
-				.Must(userName => !userName.All(char.IsWhiteSpace))
+				.Must(userName => userName != null && !userName.All(char.IsWhiteSpace))
 				.WithMessage(x => ErrorStrings.StorageIdCannotBeEmpty);
 
 			// WithMessage applies only to Must, so a null password gets the default NotNull
 			// message.
 			RuleFor(e => e.Password)
 				.NotNull()
-				.Must(userName => !userName.All(char.IsWhiteSpace))
+				.Must(userName => userName == null || !userName.All(char.IsWhiteSpace))
 				.WithMessage(x => ErrorStrings.PasswordCannotBeEmpty);
 
 			// This is a separate rule, so it runs even if the blank check fails. Two nulls count
