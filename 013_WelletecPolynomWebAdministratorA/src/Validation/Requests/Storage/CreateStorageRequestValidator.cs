@@ -17,12 +17,12 @@ namespace Welletec.Polynom.Web.Administrator.Api.Validation.Requests.Storage
 			// Both "" and "   " fail the Must check; null fails NotNull with the default message.
 			RuleFor(e => e.Name)
 				.NotNull()
-				.Must(name => !name.All(char.IsWhiteSpace));
+				.Must(name => name == null || !name.All(char.IsWhiteSpace));
 
 			// This is the same blank check as Name.
 			RuleFor(e => e.DataSource)
 				.NotNull()
-				.Must(dataSource => !dataSource.All(char.IsWhiteSpace));
+				.Must(dataSource => dataSource == null || !dataSource.All(char.IsWhiteSpace));
 
 			// This only checks that a port is present; its range is not checked.
 			RuleFor(e => e.Port).NotNull();
