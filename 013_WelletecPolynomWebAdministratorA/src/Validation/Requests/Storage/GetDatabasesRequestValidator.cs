@@ -22,7 +22,7 @@ namespace Welletec.Polynom.Web.Administrator.Api.Validation.Requests.Storage
 			// An empty string fails too, since All() over no characters returns true.
 			RuleFor(e => e.DataSource)
 				.NotNull()
-				.Must(userName => !userName.All(char.IsWhiteSpace));
+				.Must(userName => userName == null || !userName.All(char.IsWhiteSpace));
 
 			RuleFor(e => e.Port).NotNull();
 
@@ -30,13 +30,13 @@ namespace Welletec.Polynom.Web.Administrator.Api.Validation.Requests.Storage
 			// message.
 			RuleFor(e => e.UserName)
 				.NotNull()
-				.Must(userName => !userName.All(char.IsWhiteSpace))
+				.Must(userName => userName == null || !userName.All(char.IsWhiteSpace))
 				.WithMessage(x => ErrorStrings.UserNameIsEmpty);
 
 			// The password is not compared with a confirmation here, only checked for blanks.
 			RuleFor(e => e.Password)
 				.NotNull()
-				.Must(userName => !userName.All(char.IsWhiteSpace))
+				.Must(userName => userName == null || !userName.All(char.IsWhiteSpace))
 				.WithMessage(x => ErrorStrings.PasswordCannotBeEmpty);
 		}
 	}
