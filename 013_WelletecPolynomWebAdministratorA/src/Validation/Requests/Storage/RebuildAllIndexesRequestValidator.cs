@@ -20,7 +20,7 @@ namespace Welletec.Polynom.Web.Administrator.Api.Validation.Requests.Storage
 			// with StorageIdCannotBeEmpty.
 			RuleFor(e => e.StorageId)
 				.NotNull()
-				.Must(userName => !userName.All(char.IsWhiteSpace))
+				.Must(userName => userName == null || !userName.All(char.IsWhiteSpace))
 				.WithMessage(x => ErrorStrings.StorageIdCannotBeEmpty);
 		}
 	}
