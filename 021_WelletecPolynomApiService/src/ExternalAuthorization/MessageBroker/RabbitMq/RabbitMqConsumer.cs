@@ -154,9 +154,9 @@ internal sealed class RabbitMqConsumer : IMessageBrokerConsumer, IDisposable
 	{
 		lock (_lockObject)
 		{
-			// Once disposed, a late Usage event must not reopen a channel on a connection that
-			// Close has already released.
-			if (_disposed)
+			// Once disposed or closed, a late Usage event must not reopen a channel on a connection
+			// that Close has already released.
+			if (_disposed || _connection is null || _consumer is null)
 			{
 				return;
 			}
@@ -345,6 +345,7 @@ internal sealed class RabbitMqConsumer : IMessageBrokerConsumer, IDisposable
 			// After this ConsumeAsync has to run again, because ConsumerOnReceived dereferences
 			// _handler without a check.
 			_handler = null;
+			_memberEventHandler?.SetPublishers(new List<IPublisher>(), SubscriptionMode.All);
 			_memberEventHandler = null;
 		}
 	}
