@@ -5,10 +5,10 @@ namespace Welletec.Polynom.Api.Service.ExternalAuthorization.MessageBroker;
 public class ResultMessage : IResultMessage
 {
     /// <summary>
-    /// A result counts as success when there is no error text or the code is still 0. Text added
-    /// without a code therefore still counts as success.
+    /// A result counts as success only when there is no error text and the code is still 0. Text added
+    /// without a code, or a code set without text, counts as failure.
     /// </summary>
-    public bool Result => string.IsNullOrEmpty(ErrorMessages) || ErrorCode == 0;
+    public bool Result => string.IsNullOrEmpty(ErrorMessages) && ErrorCode == 0;
     public string ErrorMessages => _stringBuilder.ToString();
     private readonly StringBuilder _stringBuilder = new();
     
