@@ -380,8 +380,8 @@ namespace Welletec.Polynom.Api.Service.Implementations.Collections
 						ObjectManager.EnqueueEvent(new CollectionApiEvent(
 							Identifier,
 							GetAction(eventArgs.Action),
-							GetItems(eventArgs.NewItems),
-							Array.Empty<ApiObjectData>()));
+							Array.Empty<ApiObjectData>(),
+							GetItems(eventArgs.OldItems)));
 						break;
 					// Move reports the items with both starting indices instead of new and old
 					// item lists.
