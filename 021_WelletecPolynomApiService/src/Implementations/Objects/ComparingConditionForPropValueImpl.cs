@@ -21,7 +21,7 @@ internal class ComparingConditionForPropValueImpl : ComparingConditionImpl, ICom
     public IComparingConditionForPropValue ComparingConditionForPropValue { get; }
 
     public IPropertyValueOwner PropertyValueOwner => ComparingConditionForPropValue;
-    public Wrapper.Properties.Extensions.Model.Ownership.IPropertyValueOwner ModelPropertyValueOwner { get; }
+    public Wrapper.Properties.Extensions.Model.Ownership.IPropertyValueOwner ModelPropertyValueOwner => (Wrapper.Properties.Extensions.Model.Ownership.IPropertyValueOwner)ComparingConditionForPropValue.WrapperComparingConditionForPropValue;
 
     public ISinglePropertyValueOwner SinglePropertyValueOwner => ComparingConditionForPropValue;
 
