@@ -62,7 +62,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
         public Welletec.Polynom.Api.IGroupPropertyOwner GroupPropertyOwner => Document;
 
-        public Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.IGroupPropertyOwner ModelGroupPropertyOwner { get; }
+        public Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.IGroupPropertyOwner ModelGroupPropertyOwner => Document.WrapperDocument;
 
         public ILocateableApiObject LocateableApiObject => Document;
 
