@@ -62,11 +62,11 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
         public IDocumentOwner DocumentOwner => Element;
 
-        public Wrapper.Properties.Extensions.Model.Documents.IDocumentOwner ModelDocumentOwner { get; }
+        public Wrapper.Properties.Extensions.Model.Documents.IDocumentOwner ModelDocumentOwner => Element.WrapperElement;
 
         public IGroupPropertyOwner GroupPropertyOwner => Element;
 
-        public Wrapper.Properties.Extensions.Model.Catalogization.IGroupPropertyOwner ModelGroupPropertyOwner { get; }
+        public Wrapper.Properties.Extensions.Model.Catalogization.IGroupPropertyOwner ModelGroupPropertyOwner => Element.WrapperElement;
 
         public ILinkable Linkable => Element;
 
