@@ -594,7 +594,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             // uniqueness branches that parameter is the property definition, so the value proxy is
             // built against the same definition the call targets. The result is null when the
             // client sent no definition.
-            var propertyDefinition = operationImpl.GetParam<PropertyDefinitionImpl>(0)?.PropertyDefinition;
+            var propertyDefinition = operationImpl.GetParamImpl<IPropertyDefinitionImpl>(0)?.PropertyDefinition;
             return propertyDefinition?.WrapperPropertyDefinition;
         }
 
