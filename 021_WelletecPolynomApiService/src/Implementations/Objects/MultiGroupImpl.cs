@@ -33,10 +33,10 @@ internal class MultiGroupImpl : BaseGroupImpl, IMultiGroupImpl
 	public IAbleToHaveClassId AbleToHaveClassId => MultiGroup;
 	public IAbleToHaveIcon AbleToHaveIcon => MultiGroup;
 	public IConceptAppointer ConceptAppointer => MultiGroup;
-	public Wrapper.Properties.Extensions.Model.Concepts.Appointing.IConceptAppointer ModelConceptAppointer { get; }
+	public Wrapper.Properties.Extensions.Model.Concepts.Appointing.IConceptAppointer ModelConceptAppointer => MultiGroup.GetWrapper<Wrapper.Properties.Extensions.Model.Concepts.Appointing.IConceptAppointer>();
 	public IDeleteableApiObject DeleteableApiObject => MultiGroup;
 	public IFormulaAppointer FormulaAppointer => MultiGroup;
-	public Wrapper.Properties.Extensions.Model.Formulas.IFormulaAppointer ModelFormulaAppointer { get; }
+	public Wrapper.Properties.Extensions.Model.Formulas.IFormulaAppointer ModelFormulaAppointer => MultiGroup.GetWrapper<Wrapper.Properties.Extensions.Model.Formulas.IFormulaAppointer>();
 	public IGroupWithSecurity GroupWithSecurity => (Welletec.Polynom.Api.IGroupWithSecurity)MultiGroup;
 	public IReferenceEntry ReferenceEntry => MultiGroup;
 	public IStructureItemWithSecurity StructureItemWithSecurity => MultiGroup;
