@@ -12,7 +12,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Operations;
 /// </summary>
 internal class LoadFullTextIndexAsyncOperationImpl : RealAsyncOperationImpl
 {
-    private readonly object _locker = new();
+    private static readonly object _locker = new();
 
     public LoadFullTextIndexAsyncOperationImpl(ObjectManager objectManager) : base(objectManager, Meta.LoadFullTextIndexAsyncOperation, true, true, false)
     {
