@@ -323,9 +323,8 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
             var linkDefinition = linkDefinitionEnd.Definition;
             var linkDefinitionName = linkDefinition.Name;
             var linkDefinitionEndName = linkDefinitionEnd.Name;
-            // Here the scope must implement IAbleToHaveName. A scope that does not will fail on
-            // this cast before the removal runs, and no log record is written.
-            var linkScopeName = ((IAbleToHaveName)linkScope).Name;
+            // A scope that does not expose a name is recorded by its ToString text instead.
+            var linkScopeName = linkScope is IAbleToHaveName linkScopeWithName ? linkScopeWithName.Name : linkScope.ToString();
             var parentObjectId = linkDefinition.ObjectId;
             var parentTypeId = linkDefinition.TypeId;
             try
