@@ -35,9 +35,9 @@ public class ViewpointFactoryTableLogger
     public IViewpointFactoryTable LogCreating(Func<IViewpointFactoryTable> creatingFunc,
         IElementFactoryTableRow elementFactoryTableRow)
     {
-        // The journal is keyed by the group's structure item reference, taken from the source row
+        // The journal is keyed by the group's parent catalog reference, taken from the source row
         // because the new table does not exist until the call returns.
-        var catalogGuid = elementFactoryTableRow.ElementFactoryTable.ElementFactory.Group.StructureItemReference.Id;
+        var catalogGuid = elementFactoryTableRow.ElementFactoryTable.ElementFactory.Group.ParentCatalog.Reference.Id;
         var viewpointFactoryTableName = elementFactoryTableRow.ElementFactoryTable.ElementFactory.Group.Name;
 
         try
@@ -67,7 +67,7 @@ public class ViewpointFactoryTableLogger
     public void LogDeleting(Action deletingAction, IViewpointFactoryTable viewpointFactoryTable)
     {
         // Deletion keys the entry by the group's parent catalog reference, reached through the
-        // table, not the structure item reference used on creation.
+        // table, the same reference used on creation.
         var catalogGuid = GetReferenceId(viewpointFactoryTable);
         // Read before deletion, so the chain is still reachable when the name is needed.
         var viewpointFactoryTableName = viewpointFactoryTable.ElementFactoryTableRow.ElementFactoryTable.ElementFactory.Group.Name;
