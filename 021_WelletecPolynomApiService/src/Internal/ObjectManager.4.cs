@@ -194,6 +194,7 @@ namespace Welletec.Polynom.Api.Service.Internal
       ExternalAuthorizationModelRegistry?.Dispose();
       EventLogRecordsModelRegistryLogWriter?.Dispose();
       TicketsModelRegistry?.Dispose();
+      ExternalAuthorizationObjectSpace?.Dispose();
 
       FullMdmFactory?.Dispose();
 
