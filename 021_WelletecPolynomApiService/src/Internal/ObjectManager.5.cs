@@ -275,9 +275,9 @@ namespace Welletec.Polynom.Api.Service.Internal
 		public ApiObjectData RequestObject(ObjectType objectType, ApiObjectIdentifier objectId)
 		{
 			ModelObjectImpl objectImpl;
-			if ((objectImpl = GetObjectImpl<ModelObjectImpl>(objectId)) != null && objectImpl.IsAlive())
+			if ((objectImpl = GetObjectImpl<ModelObjectImpl>(objectId)) != null)
 			{
-				return objectImpl.GetData();
+				return objectImpl.IsAlive() ? objectImpl.GetData() : null;
 			}
 			IModelObject modelObject = RequestModelObject(objectType, objectId);
 			// Identifiers whose object is missing or no longer alive yield null, not an error.
