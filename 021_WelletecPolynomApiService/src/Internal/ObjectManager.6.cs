@@ -224,6 +224,7 @@ internal partial class ObjectManager : ICheckProtectionCallback, IDisposable, IO
             ISetValue => PropertyType.Set,
             IStringValue => PropertyType.String,
             ITableValue => PropertyType.Table,
+            IRawValue => PropertyType.Raw,
             _ => throw new ArgumentOutOfRangeException(nameof(propertyValue))
         };
     }
