@@ -24,6 +24,7 @@ namespace Welletec.Polynom.Api.Service.Repair.Ops
         private readonly Dictionary<int, string> _msg;
         private readonly Dictionary<int, string> _cnt;
         private readonly List<IScanner> _scans;
+        private readonly Dictionary<int, RepairProgressController> _controllers;
         private int _activeScanner;
 
         private bool _done = false;
@@ -40,6 +41,7 @@ namespace Welletec.Polynom.Api.Service.Repair.Ops
             _msg = new Dictionary<int, string>();
             _cnt = new Dictionary<int, string>();
             _scans = new List<IScanner>();
+            _controllers = new Dictionary<int, RepairProgressController>();
 
             ObjectIdGenerator = new ObjectIdGenerator();
         }
@@ -70,6 +72,16 @@ namespace Welletec.Polynom.Api.Service.Repair.Ops
 
                 return _scans;
             }
+        }
+
+        private void DisposeControllers()
+        {
+            foreach (var controller in _controllers.Values)
+            {
+                ((IDisposable)controller).Dispose();
+            }
+
+            _controllers.Clear();
         }
 
         private void OnRepairProgressChanged(object sender, ProgressInfo info)
@@ -105,6 +117,8 @@ namespace Welletec.Polynom.Api.Service.Repair.Ops
         public override void Dispose()
         {
             base.Dispose();
+
+            DisposeControllers();
 
             ((IDisposable)_objectSpace).Dispose();
         }
@@ -161,7 +175,12 @@ namespace Welletec.Polynom.Api.Service.Repair.Ops
 
                     _activeScanner = i;
 
-                    using (var progress = new RepairProgressController(t))
+                    var progress = new RepairProgressController(t);
+                    if (_controllers.TryGetValue(i, out var previous))
+                    {
+                        ((IDisposable)previous).Dispose();
+                    }
+                    _controllers[i] = progress;
                     {
                         progress.ProgressChanged += OnRepairProgressChanged;
                         try
@@ -202,7 +221,11 @@ namespace Welletec.Polynom.Api.Service.Repair.Ops
                     IScanner t = scans[i];
                     _activeScanner = i;
 
-                    using var progress = new RepairProgressController(t);
+                    if (!_controllers.TryGetValue(i, out var progress))
+                    {
+                        progress = new RepairProgressController(t);
+                        _controllers[i] = progress;
+                    }
                     progress.ProgressChanged += OnRepairProgressChanged;
                     try
                     {
@@ -220,6 +243,7 @@ namespace Welletec.Polynom.Api.Service.Repair.Ops
                 OnRepairProgressChanged(this, new ProgressInfo() { Message = "Objects repair complete.", Step = ProgressStep.Complete });
             }
 
+            DisposeControllers();
             _scans.Clear();
         }
 
