@@ -80,10 +80,14 @@ namespace Welletec.Polynom.Api.Service.Repair.Schema {
                 }
 
                 lock (this._objectIdentifiers) {
-                    // Dictionary.Add throws if another thread has cached this class since the
-                    // check above. The exception reaches Scan's catch, and the whole scan then
-                    // returns an empty result.
-                    this._objectIdentifiers.Add(t.ShortClassId, hashSet);
+                    // Another thread may have cached this class since the check above. The loaded
+                    // oids are then merged into the set that is already cached.
+                    if (this._objectIdentifiers.TryGetValue(t.ShortClassId, out var cached)) {
+                        cached.UnionWith(hashSet);
+                        hashSet = cached;
+                    } else {
+                        this._objectIdentifiers.Add(t.ShortClassId, hashSet);
+                    }
                     if (hashSet.Contains(oId)) {
                         return false;
                     }
