@@ -55,9 +55,9 @@ namespace Welletec.Polynom.Api.Service.Repair.Schema {
 
             HashSet<int> hashSet;
             lock (this._objectIdentifiers) {
-                // The lookup uses TypeId, but the store below uses ShortClassId. Whether the
-                // cached set is found again depends on those two ids being equal.
-                if (this._objectIdentifiers.TryGetValue(t.TypeId, out hashSet) && hashSet.Contains(oid)) {
+                // The lookup and the store below both use ShortClassId, so the cached set is
+                // found again for later rows of the same class.
+                if (this._objectIdentifiers.TryGetValue(t.ShortClassId, out hashSet) && hashSet.Contains(oid)) {
                     return false;
                 }
             }
