@@ -109,9 +109,9 @@ namespace Welletec.Polynom.Api.Service.Repair.Schema
         {
             lock (_locker)
             {
-                // Both update builders share this cache and key, so a one-end update and an index
-                // update for the same table and end get the same cached text, whichever is built
-                // first.
+                // Both update builders share this cache, but the index update uses its own key, so
+                // a one-end update and an index update for the same table and end keep separate
+                // texts.
                 var key = table.Name + end.Name;
                 if (!_repairCommandTextQuery.TryGetValue(key, out string queryText))
                 {
@@ -132,7 +132,7 @@ namespace Welletec.Polynom.Api.Service.Repair.Schema
         {
             lock (_locker)
             {
-                var key = table.Name + end.Name;
+                var key = table.Name + end.Name + "|Index";
                 if (!_repairCommandTextQuery.TryGetValue(key, out string queryText))
                 {
                     var command = table.CreateUpdateCommand();
@@ -165,8 +165,9 @@ namespace Welletec.Polynom.Api.Service.Repair.Schema
                         // index, so the numbering stays without gaps.
                         if (!Schema.TryGetTable(item.Type.PersistentName, out ITable table)) continue;
                         command.CommandText = BuildUpdateRecordQueryForOneToManyOrder(table, item.OrderedEnd);
-                        // The same command is reused for every record, so parameters are added
-                        // again on each pass.
+                        // The same command is reused for every record, so its parameters are
+                        // cleared and added again on each pass.
+                        command.Parameters.Clear();
                         Driver.CreateParameter(command, CoreObjectSchemaInfo.IndexColumnName(item.OrderedEnd), DbType.Int32, index++);
                         Driver.CreateParameter(command, "OID", DbType.Int32, item.Oid);
                         Driver.ExecuteNonQuery(command);
@@ -194,6 +195,7 @@ namespace Welletec.Polynom.Api.Service.Repair.Schema
                     else
                     {
                         command.CommandText = BuildUpdateRecordQueryForOneEnd(table, error.End.AssociationEnd);
+                        command.Parameters.Clear();
                         Driver.CreateParameter(command, CoreObjectSchemaInfo.AssociationColumnNameOid(error.End.AssociationEnd), DbType.Int32, 0);
                         Driver.CreateParameter(command, CoreObjectSchemaInfo.AssociationColumnNameCid(error.End.AssociationEnd), DbType.Int16, (short)0);
                         Driver.CreateParameter(command, "OID", DbType.Int32, error.Oid);
