@@ -36,6 +36,7 @@ public class EventLogLostSessionRecordsCollection : IErrorCollection
         using var eventLogRecordsModelRegistry = EventLogRecordsModelRegistry.Create(_objectSpace, ticketsModelRegistry);
 
         var root = eventLogRecordsModelRegistry.EventLogRoot;
+        var failedGroups = new List<ITransactionRecordsGroup>();
         foreach (var task in tasks)
         {
             var tr = WrappersDataEx.EnsureWrappersData(_objectSpace, ticketsModelRegistry.PropertiesModelRegistry).TransactionManager.StartTransaction();
@@ -70,13 +71,16 @@ public class EventLogLostSessionRecordsCollection : IErrorCollection
                 // been raised and _current already advanced for its groups.
                 tr.Rollback();
                 Welletec.Polynom.Tools.Log.Logger.Current.Error(e);
+                failedGroups.AddRange(task);
+                ExceptionThrown?.Invoke(e);
             }
         }
 
         _done = true;
-        // The set is cleared even when some batches failed, so a later Repair call does nothing
-        // until a new scan is run.
+        // The set keeps only the groups of batches that failed to commit, so a later Repair call
+        // retries them.
         _orphanTransactionRecordsGroups.Clear();
+        _orphanTransactionRecordsGroups.UnionWith(failedGroups);
     }
 
     private int _current;
