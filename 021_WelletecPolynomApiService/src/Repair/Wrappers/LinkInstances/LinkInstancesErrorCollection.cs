@@ -45,6 +45,7 @@ public class LinkInstancesErrorCollection : IErrorCollection
             {
                 foreach (var linkInstance in pack)
                 {
+                    var deleted = false;
                     try
                     {
                         // The ends and linked items are read before the delete, since they come
@@ -58,15 +59,21 @@ public class LinkInstancesErrorCollection : IErrorCollection
                         // The old instance goes first, then a new one is built from the source
                         // end's definition with the same two items.
                         linkInstance.Data.PrivateDelete();
+                        deleted = true;
                         srcLde.CreateLinkInstance(srcLinked, dstLinked, ti, false);
                         FixedError?.Invoke($"LinkInstance Id = {linkInstance.Id}");
                         _current++;
                     }
                     catch (Exception e)
                     {
-                        // An item that fails is reported and skipped; its batch still commits, and
-                        // it does not count toward progress.
+                        // An item that fails before its delete is reported and skipped; its batch still
+                        // commits, and it does not count toward progress. A failure after the delete
+                        // rolls back the batch.
                         ExceptionThrown?.Invoke(e);
+                        if (deleted)
+                        {
+                            throw;
+                        }
                     }
                 }
 
