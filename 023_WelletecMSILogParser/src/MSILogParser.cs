@@ -320,6 +320,7 @@ namespace Welletec.MSILogParser
             _actionsInLogs.Clear();
             _eicErrors.Clear();
             _hasCriticalError = false;
+            _mainEngineThread = string.Empty;
             _lastOutput = string.Empty;
         }
         #region Публичные методы
@@ -851,9 +852,14 @@ namespace Welletec.MSILogParser
         {
             line = line.Trim();
             // Expects a '.' after the property part. Text before it becomes SubKey, and the quoted
-            // values after it replace Values, including any prefix value. Without a '.', IndexOf
-            // returns -1 and Substring throws.
+            // values after it replace Values, including any prefix value. Without a '.', the whole
+            // text becomes SubKey and Values are left as they are.
             int index = line.IndexOf(".");
+            if (index < 0)
+            {
+                logNodeInfo.SubKey = line;
+                return;
+            }
             logNodeInfo.SubKey = line.Substring(0, index);
             line = line.Substring(index + 1).Trim();
             logNodeInfo.Values = GetPropertyValues(line);
