@@ -353,9 +353,9 @@ class Association : Classifier, IAssociation
             if (_associationEnds.Count < baseAssociation.AssociationEnds.Count)
                 AppendAssociationEnd(
                     new AssociationEnd(this.Model, Guid.NewGuid(), baseAssociation.AssociationEnds[count].Name),
-                    VisibilityKind.Public);
+                    VisibilityKind.Public, baseAssociation.AssociationEnds[count].TypeClassifier);
             else
-                _associationEnds.RemoveAt(count - 1);
+                DeleteAssociationEnd(_associationEnds[count - 1]);
         }
         for (var i = 0; i < _associationEnds.Count; i++)
         {
