@@ -34,7 +34,7 @@ namespace Welletec.Polynom.Engine.Metamodel.Classes
         public override void FromString(string value)
         {
             // ParseExact accepts only the "O" layout; any other text throws FormatException.
-            Value = DateTime.ParseExact(value, DateTimeFormat, CultureInfo.InvariantCulture);
+            Value = DateTime.ParseExact(value, DateTimeFormat, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
         }
     }
 }
