@@ -414,9 +414,9 @@ namespace Welletec.Polynom.Engine.Metamodel.Classes
       {
         throw new InvalidArgument("model");
       }
-      // Rejects the dependency when the target already depends, directly or transitively, on this
-      // model, because adding it would form a cycle of used models.
-      if (model.AllUsedModels.Contains(this))
+      // Rejects the dependency when the target is this model or already depends, directly or
+      // transitively, on this model, because adding it would form a cycle of used models.
+      if (ReferenceEquals(model, this) || model.AllUsedModels.Contains(this))
       {
         throw new InvalidOperation(ErrorStrings.InvalidUsedModel);
       }
