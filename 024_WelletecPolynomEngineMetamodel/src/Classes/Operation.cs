@@ -320,12 +320,12 @@ namespace Welletec.Polynom.Engine.Metamodel.Classes
                 throw new InvalidOperation(ErrorStrings.OperationClassifiersMismatch);
 
             // remove all parameters
-            while (_parameters.Count > 0) DeleteParameter(_parameters[0]);
+            while (_parameters.Count > 0) DropParameter(_parameters[0]);
             
             // copy new type parameters to this operation with all properties 
             foreach (var newParameter in newOperation.AllParameters)
             {
-                var param = CreateParameter(newParameter.Name, newParameter.Direction);
+                var param = AppendParameter(new Parameter(Model, Guid.NewGuid(), newParameter.Name), newParameter.Direction);
                 param.TypeClassifier = newParameter.TypeClassifier;
                 param.Multiplicity.Value = newParameter.Multiplicity.Value;
                 param.IsOrdered = newParameter.IsOrdered;
