@@ -917,11 +917,12 @@ namespace Welletec.Polynom.Engine.Metamodel.Classes
                 package.RemoveInstanceValues(instanceSpecification);
             }
 
-            // Only slots whose property type equals the instance's classifier can hold it. The
-            // snapshot is needed because slot.Delete changes the slot collections.
+            // Every slot with a property is examined, since a property typed by a supertype can
+            // hold the instance. The snapshot is needed because slot.Delete changes the slot
+            // collections.
             foreach (ISlot slot in (from item in _instanceSpecifications
                                     from slot in item.Slots
-                                    where slot.Property != null && slot.Property.TypeClassifier == instanceSpecification.Classifier
+                                    where slot.Property != null
                                     select slot).ToList())
             {
                 if (slot.ValueSpecification is IInstanceValue value && value.Instance == instanceSpecification)
@@ -1129,7 +1130,13 @@ namespace Welletec.Polynom.Engine.Metamodel.Classes
             ElementCollection<IInstanceSpecification> instanceSpecifications = new ElementCollection<IInstanceSpecification>(null, true);
             CollectInstances(classifier, ref instanceSpecifications);
 
-            return instanceSpecifications;
+            ElementCollection<IInstanceSpecification> directInstances = new ElementCollection<IInstanceSpecification>(null, true);
+            foreach (IInstanceSpecification instance in instanceSpecifications.Where(item => item.Classifier == classifier))
+            {
+                directInstances.Add(instance);
+            }
+
+            return directInstances;
         }
 
         /// <summary>
