@@ -119,7 +119,7 @@ namespace Welletec.Polynom.Engine.Metamodel.Classes
         /// </summary>
         protected void OnNameValueChange()
         {
-            ((Classifier)this.TypeClassifier).RecomputeRedefinableElements();
+            (this.Owner as Classifier)?.RecomputeRedefinableElements();
         }
 
         /// <summary>
