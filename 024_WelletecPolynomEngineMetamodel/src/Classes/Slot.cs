@@ -17,7 +17,17 @@ namespace Welletec.Polynom.Engine.Metamodel.Classes
         public IProperty? Property
         {
             get => EvpProperty.Value;
-            set => EvpProperty.Value = value;
+            set
+            {
+                if (value is null)
+                    throw new InvalidArgument("value");
+                // The first property given to a slot keeps a value set before it: the XML loader
+                // sets an instance value first and the property after it.
+                var changed = EvpProperty.Value is not null && !object.Equals(EvpProperty.Value, value);
+                EvpProperty.Value = value;
+                if (changed)
+                    this.ValueSpecification = null;
+            }
         }
 
         [Smprop("emIwK", "Owner")]
@@ -50,8 +60,8 @@ namespace Welletec.Polynom.Engine.Metamodel.Classes
         }
 
         /// <summary>
-        /// Rejects a null property. These handlers are not attached in the constructor, so setting
-        /// Property alone does not run them.
+        /// Rejects a null property. These handlers are not attached in the constructor; the Property
+        /// setter applies the same rules.
         /// </summary>
         protected void OnPropertyChanging(object? sender, PropChangeEventArgs eventArgs)
         {
