@@ -257,13 +257,14 @@ internal class MemberRightCollection :
 
     public bool Remove(IIdentificable identifier)
     {
+        var res = false;
         foreach (var keyVal in Items)
         {
             if (keyVal.Value.TryGetValue(identifier.TypeId, out var oById))
-                return oById.Remove(identifier.ObjectId);
+                res |= oById.Remove(identifier.ObjectId);
         }
 
-        return false;
+        return res;
     }
 
     public bool Remove(CoreObjectIdentifier subjectId)
