@@ -146,8 +146,8 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Collection
         }
 
         /// <summary>
-        /// Despite its name this body overwrites an existing right exactly as ReplaceOrAdd does; it
-        /// does not skip.
+        /// An existing right is kept and the call is skipped; a right is added only when none is
+        /// stored. Use ReplaceOrAdd to overwrite.
         /// </summary>
         public void SkipOrAdd(CoreObjectIdentifier subjectId, CoreObjectIdentifier objectId, Right right)
         {
@@ -161,7 +161,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Collection
                 ii = new Dictionary<int, Right>();
                 innerItems.Add(objectId.TypeId, ii);
             }
-            ii[objectId.ObjectId] = right;
+            ii.TryAdd(objectId.ObjectId, right);
         }
 
         public bool Contains(CoreObjectIdentifier subjectId, CoreObjectIdentifier objectId)
