@@ -61,12 +61,23 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Collection
         {
             base.ReplaceOrAdd(subjectId, objectId, tag, right);
 
-            // Only an existing index entry is updated; if the subject has no entry for this object
-            // here, the base gains the right but the by-object index does not.
-            if (InnerItems.TryGetValue(objectId.TypeId, out var innerItems) && innerItems.TryGetValue(objectId.ObjectId, out var ii) && ii.TryGetValue(subjectId, out var iii))
+            // Missing index entries are created, so the by-object index gains the right as the base does.
+            if (!InnerItems.TryGetValue(objectId.TypeId, out var innerItems))
             {
-                iii[tag] = right;
+                innerItems = new Dictionary<int, Dictionary<CoreObjectIdentifier, Dictionary<Guid, Right>>>();
+                InnerItems.Add(objectId.TypeId, innerItems);
             }
+            if (!innerItems.TryGetValue(objectId.ObjectId, out var ii))
+            {
+                ii = new Dictionary<CoreObjectIdentifier, Dictionary<Guid, Right>>();
+                innerItems.Add(objectId.ObjectId, ii);
+            }
+            if (!ii.TryGetValue(subjectId, out var iii))
+            {
+                iii = new Dictionary<Guid, Right>();
+                ii.Add(subjectId, iii);
+            }
+            iii[tag] = right;
         }
 
         public override bool Remove(CoreObjectIdentifier subjectId, CoreObjectIdentifier objectId, Guid tag)
