@@ -236,6 +236,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Mappers
         public void Fetch(CoreObjectIdentifier objectId, MemberRightCollection globalCollection, FetchFlagHelper flags)
         {
             var data = BuildGetRightsByObjectQuery(AccessControlStorageBuilder.ScMemberRight);
+            var readSubjects = new HashSet<CoreObjectIdentifier>();
 
             Driver.Retry(_ =>
             {
@@ -261,8 +262,9 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Mappers
                                     var subjectId = CoreObjectIdentifier.Create(Driver.ConvertToInt16(reader[subjectClassIdOrdinal]), subjectObjectId);
                                     // Проверяем значения в кэше, только если индивидуальные права
                                     // на данный объект для субъекта уже были кэшированы, то не кэшируем их снова
-                                    if (!flags.IsFetching(subjectId, objectId))
+                                    if (readSubjects.Contains(subjectId) || !flags.IsFetching(subjectId, objectId))
                                     {
+                                        readSubjects.Add(subjectId);
                                         // Устанавливаем флаги прочитанности
                                         flags.SetFetching(subjectId, objectId);
 
