@@ -274,6 +274,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Mappers
 		                         FetchFlagHelper flags)
 		{
 			QueryData queryData = BuildGetRightsByObjectQuery(AccessControlStorageBuilder.ScMemberRight);
+			var loadedSubjects = new HashSet<CoreObjectIdentifier>();
 
 			Driver.Retry(delegate(int attempt)
 			             {
@@ -315,8 +316,12 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Mappers
 										             Driver.ConvertToInt16(reader[subjectCidOrdinal]);
 
 									             CoreObjectIdentifier subject = CoreObjectIdentifier.Create(subjectCid, subjectOid);
-									             if (flags.IsFetching(subject, objectId)) continue;
-									             flags.SetFetching(subject, objectId);
+									             if (!loadedSubjects.Contains(subject))
+									             {
+										             if (flags.IsFetching(subject, objectId)) continue;
+										             flags.SetFetching(subject, objectId);
+										             loadedSubjects.Add(subject);
+									             }
 									             string memberName =
 										             StringInternator.Instance.Add(Convert.ToString(reader[memberNameOrdinal]));
 
