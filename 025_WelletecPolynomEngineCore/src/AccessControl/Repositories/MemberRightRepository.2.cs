@@ -472,7 +472,7 @@ internal class MemberRightRepository : Repository
   /// <summary>
   /// Rights nest as object id, then member name, then right, inside the dictionary for one subject
   /// and one class. Insert is returned only when the member had no entry. An existing member
-  /// returns None whether or not its value was replaced.
+  /// returns Change when its value was replaced, otherwise None.
   /// </summary>
   private static RepositoryTransactionAction SetMemberRight(Dictionary<int, Dictionary<string, Right>> collection, CoreObjectIdentifier objectId, string memberName, Right right)
   {
@@ -483,6 +483,8 @@ internal class MemberRightRepository : Repository
         if (value.Value != right.Value)
         {
           members[memberName] = right;
+
+          return RepositoryTransactionAction.Change;
         }
 
         return RepositoryTransactionAction.None;
