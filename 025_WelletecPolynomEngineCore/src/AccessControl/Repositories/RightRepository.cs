@@ -333,10 +333,12 @@ internal class RightRepository : Repository
             if (!right.IsAuto)
             {
                 SetRightClassIds(subjectId, objectId.TypeId);
+                _collection.Add(subjectId, objectId, right);
+                return RepositoryTransactionAction.Creating;
             }
 
             _collection.Add(subjectId, objectId, right);
-            // A right that was not cached is added and reported as Nothing.
+            // An auto right that was not cached is added and reported as Nothing.
             return RepositoryTransactionAction.None;
         }
     }
