@@ -54,7 +54,8 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Transactions
                     {
                         // Keys of the inner map are object ids. Create and update entries for
                         // deleted objects are not pruned here.
-                        classId.Value.Remove(item.ObjectId);
+                        if (classId.Key == item.TypeId)
+                            classId.Value.Remove(item.ObjectId);
                     }
                 }
             }
