@@ -51,12 +51,9 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Transactions
                 //удаляем изменения, сделанные ранее, если они применялись к одному из удаленных объектов
                 foreach (var item in deletedObjects)
                 {
-                    foreach (var classId in DeleteRight)
-                    {
-                        // Only the delete set is pruned by object id. Pending creates and updates
-                        // for a deleted object still reach storage.
-                        classId.Value.Remove(item.ObjectId);
-                    }
+                    // Only the delete set is pruned by object id. Pending creates and updates
+                    // for a deleted object still reach storage.
+                    DeleteRight.Remove(item);
                 }
             }
 
