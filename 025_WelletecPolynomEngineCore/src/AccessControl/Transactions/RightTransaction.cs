@@ -291,14 +291,14 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Transactions
             bool removed = CreateRight.Remove(subjectId, objectId);
             if (removed == false)
             {
-                // If this level has nothing to remove, the parent chain is searched, but the
-                // return value still only reports this level.
+                // If this level has nothing to remove, the parent chain is searched, and the
+                // return value reports a hit anywhere up the chain.
                 AccessControlTransaction parent = _owner.Parent;
                 if (parent == null)
                 {
                     return removed;
                 }
-                parent.Right.RemoveConflictCreateRight(subjectId, objectId);
+                removed = parent.Right.RemoveConflictCreateRight(subjectId, objectId);
             }
             return removed;
         }
