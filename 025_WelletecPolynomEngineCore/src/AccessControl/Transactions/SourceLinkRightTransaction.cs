@@ -153,7 +153,17 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Transactions
                                             {
                                                 if (change.Right.Value == localChange.Right.Value)
                                                 {
-                                                    RemoveConflictUpdateRight(subjectId, objectIdentifier, tagId);
+                                                    if (localChange.Type == RightChangeType.Delete)
+                                                    {
+                                                        if (change.Type == RightChangeType.Delete)
+                                                        {
+                                                            RemoveConflictDeleteRight(subjectId, objectIdentifier, tagId, out _);
+                                                        }
+                                                    }
+                                                    else
+                                                    {
+                                                        RemoveConflictUpdateRight(subjectId, objectIdentifier, tagId);
+                                                    }
                                                 }
                                                 else
                                                 {
