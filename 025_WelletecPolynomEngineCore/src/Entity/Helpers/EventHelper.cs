@@ -339,13 +339,13 @@ namespace Welletec.Polynom.Engine.Core.Entity.Helpers
 
                 DataObjectMemberKey memberKey = new(ownerId, member.Index);
 
-                // An existing entry is replaced by this call's pair only when the new value
-                // differs from the stored new value. Otherwise the stored pair stays as it is.
+                // An existing entry keeps its first old value and takes this call's new value
+                // only when it differs from the stored new value. Otherwise the stored pair stays as it is.
                 if (_memberRightChangedEvents.TryGetValue(memberKey, out (Right oldRight, Right newRight) value))
                 {
                     if (value.newRight.Value != newRight.Value)
                     {
-                        _memberRightChangedEvents[memberKey] = (oldRight, newRight);
+                        _memberRightChangedEvents[memberKey] = (value.oldRight, newRight);
                     }
                 }
                 else
