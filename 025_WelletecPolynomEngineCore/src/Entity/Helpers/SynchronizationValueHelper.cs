@@ -163,6 +163,12 @@ internal static class SynchronizationValueHelper
         var events = EventHelperFactory.EnsureEventHelper(manager);
         try
         {
+            var currentValue = ((CoreObject)owner).GetValueByRole(role);
+            if (currentValue != null && owner.IsPermanent && currentValue.IsPermanent)
+            {
+                throw new ChangePermanentObjectException();
+            }
+
             var oldValue =
                 SetValueOneEnd(owner, role, value, events);
             SynchronizationOneEnd(owner, role, oldValue, value, events);
@@ -255,19 +261,28 @@ internal static class SynchronizationValueHelper
 
                 try
                 {
-                    AddItemManyEnd(owner, ownerMemberInfo, value, events, writeChange,
-                        ownerMemberInfo.IsOrdered);
                     var otherEnd = ownerMemberInfo.AssociationEnd.OtherEnd;
 
                     var otherMemberInfo = (IRunTimeRole)value.GetRunTimeMember(otherEnd);
                     // Write access on the opposite end is checked only when that end is navigable.
-                    // The check runs after the owner's collection has already been changed.
+                    // The check runs before the owner's collection is changed.
                     if (checkAccess && otherMemberInfo.IsNavigable)
                     {
                         value.CheckAccessWrite(otherMemberInfo);
                     }
 
-                    SetValueOneEnd(value, otherMemberInfo, owner, events, writeChange);
+                    AddItemManyEnd(owner, ownerMemberInfo, value, events, writeChange,
+                        ownerMemberInfo.IsOrdered);
+
+                    var previousOwner =
+                        SetValueOneEnd(value, otherMemberInfo, owner, events, writeChange);
+                    if (previousOwner != null && previousOwner != owner)
+                    {
+                        var roleInPreviousOwner = (IRunTimeRole)
+                            previousOwner.GetRunTimeMember(ownerMemberInfo.AssociationEnd);
+                        RemoveItemManyEndMember(previousOwner, roleInPreviousOwner, value,
+                            events, writeChange);
+                    }
 
                     events.Emit();
                 }
@@ -314,8 +329,6 @@ internal static class SynchronizationValueHelper
                 var events = EventHelperFactory.EnsureEventHelper(manager);
                 try
                 {
-                    RemoveItemManyEndMember(owner, ownerMemberInfo, value, events,
-                        writeChange);
                     var otherEnd = ownerMemberInfo.AssociationEnd.OtherEnd;
 
                     var otherMemberInfo = (IRunTimeRole)value.GetRunTimeMember(otherEnd);
@@ -323,6 +336,9 @@ internal static class SynchronizationValueHelper
                     {
                         value.CheckAccessWrite(otherMemberInfo);
                     }
+
+                    RemoveItemManyEndMember(owner, ownerMemberInfo, value, events,
+                        writeChange);
 
                     SetValueOneEnd(value, otherMemberInfo, null, events, writeChange);
 
