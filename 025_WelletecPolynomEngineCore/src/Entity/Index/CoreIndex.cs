@@ -92,10 +92,9 @@ namespace Welletec.Polynom.Engine.Core.Entity.Index
 				if(_indexes.Count == 0) return results;
 			}
 
-			// Subclass indexes are queried by exact values, not by range, so range results from
-			// subclasses hold only equal matches.
+			// Subclass indexes are queried by the same range.
 			results.AddRange(RunTimeIndex.Classifier.Implementors.Where(t => t != RunTimeIndex.Classifier)
-				.Select(runTimeClass => _indexes[runTimeClass]).SelectMany(coreIndex => coreIndex.Find(values)));
+				.Select(runTimeClass => _indexes[runTimeClass]).SelectMany(coreIndex => coreIndex.FindRange(members, values)));
 
 			return results;
 		}
@@ -134,7 +133,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Index
 				}
 				else
 				{
-					values[i] = ((CoreObject)coreObject).GetMemberValueDirect(indexMember);
+					values[i] = ((CoreObject)coreObject).GetMemberValueDirect(coreObject.TypeInfo.GetValidRunTimeClassifierMember(indexMember));
 				}
 			}
 
