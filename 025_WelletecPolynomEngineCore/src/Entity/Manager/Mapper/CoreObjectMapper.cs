@@ -299,6 +299,7 @@ internal class CoreObjectMapper : CoreObjectMapperAbstract
                         {
                             var identifier = instance.Identifier;
 
+                            cmd.Parameters.Clear();
                             Builder.BuildUpdateObjectQuery(cmd, table, instance);
                             Driver.CreateParameter(cmd, "OID", DbType.Int32, identifier.ObjectId);
 
