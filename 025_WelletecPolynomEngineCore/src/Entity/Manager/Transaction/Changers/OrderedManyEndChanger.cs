@@ -46,7 +46,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager.Transaction.Changers
 
             // Without a recorded new position the item's current position is looked up. Example:
             // OldIndex 2, NewIndex -1, item now at 5, so it moves from 5 back to 2.
-            var fromIndex = (NewIndex == -1) ? ((IManyEndCollectionPrivate)member).IndexOf(Item) : NewIndex;
+            var fromIndex = (NewIndex == -1) ? ((IManyEndCollectionPrivate)items).IndexOf(Item) : NewIndex;
             ((IManyEndCollectionPrivate)items).Move(fromIndex, OldIndex);
             events.NotifyMoveCollectionChanged(targetObject.Identifier, Role, Item.Identifier, fromIndex, OldIndex);
         }
