@@ -85,7 +85,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager.Transaction.Data {
 			}
 			items[item] = associatedObject;
 
-			InnerAddMemberKey(owner, key);
+			InnerAddMemberKey(item, key);
 			if (!associatedObject.IsEmpty) {
 				InnerAddMemberKey(associatedObject, key);
 			}
@@ -99,9 +99,8 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager.Transaction.Data {
 			if (!_changes.TryGetValue(key, out var items)) {
 				return false;
 			}
-			InnerRemoveMemberKey(owner, key);
 			if (items.TryGetValue(item, out var value)) {
-				InnerRemoveMemberKey(owner, key);
+				InnerRemoveMemberKey(item, key);
 				if (!value.IsEmpty) {
 					InnerRemoveMemberKey(value, key);
 				}
@@ -115,6 +114,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager.Transaction.Data {
 				return true;
 			}
 			_changes.Remove(key);
+			InnerRemoveMemberKey(owner, key);
 			items.Dispose();
 			return true;
 		}
@@ -167,7 +167,9 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager.Transaction.Data {
 			}
 
 			foreach (var item in source._members) {
-				_members[item.Key] = item.Value;
+				foreach (var memberKey in item.Value) {
+					InnerAddMemberKey(item.Key, memberKey);
+				}
 			}
 		}
 
