@@ -58,10 +58,11 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager.Transaction.Data {
 		/// with the source.
 		/// </summary>
 		public void Merge(ManyEndChangeOrderedCollection source) {
+			var sourceItems = source.ToList();
 			lock (_items) {
 				// Enumerating the source only briefly takes its lock to copy, so both locks are
 				// never held together.
-				foreach (var item in source) {
+				foreach (var item in sourceItems) {
 					if (_items.TryGetValue(item.Key, out var current)) {
 						current.Merge(item.Value);
 					}
