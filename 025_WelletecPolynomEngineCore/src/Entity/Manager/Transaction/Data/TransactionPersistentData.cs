@@ -236,11 +236,13 @@ namespace Welletec.Polynom.Engine.Core.Entity.Manager.Transaction.Data
                         continue;
                     }
 
-                    // One index dictionary is added per matching role, so an object with two such
-                    // roles is added twice under the same key; behaviour then depends on
-                    // ManagedDictionary.Add.
-                    var orderIndex = new ManagedDictionary<IRunTimeRole, int>(0, true);
-                    compositeObjects.Add(createdObject, orderIndex);
+                    // One index dictionary is kept per object and shared by all its matching
+                    // roles.
+                    if (!compositeObjects.TryGetValue(createdObject, out ManagedDictionary<IRunTimeRole, int> orderIndex))
+                    {
+                        orderIndex = new ManagedDictionary<IRunTimeRole, int>(0, true);
+                        compositeObjects.Add(createdObject, orderIndex);
+                    }
                     // Position of the new object in the parent's list, as held in memory before
                     // saving; IndexOf result is stored unchanged, including a not-found value.
                     int index = parent.GetManyEndMember(role.AssociationEnd.OtherEnd).IndexOf(createdObject);
