@@ -717,7 +717,9 @@ public class CoreObject : ICoreObject, IAccessControlObject, IAccessable, IObjec
          }
          byte[]? bytes = GetValueBytes(attr, value);
          foreach (IRunTimeAttribute secondaryHashAttr in attr.HashAttributes) {
-            SetAttributeValue(secondaryHashAttr, CalculateHash(secondaryHashAttr, bytes!));
+            SetAttributeValue(secondaryHashAttr, bytes == null
+               ? CoreObjectFactory.GetDefaultAttributeValue(secondaryHashAttr)
+               : CalculateHash(secondaryHashAttr, bytes));
          }
       }
    }
