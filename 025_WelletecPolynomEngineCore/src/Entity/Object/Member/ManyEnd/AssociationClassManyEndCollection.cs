@@ -405,7 +405,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object.Member.ManyEnd
             // The value to remove is not the object itself but the object held in its key
             // association end.
             var key = GetKeyMemberObject(obj, keyMemberName.Name);
-            return Remove(key);
+            return Remove(key.Identifier);
         }
 
         #endregion
