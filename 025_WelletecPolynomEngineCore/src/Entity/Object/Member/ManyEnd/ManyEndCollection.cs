@@ -136,7 +136,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object.Member.ManyEnd
 
 		internal void NotifyReplaceCollectionChanged(IList oldCollection, IList newCollection)
 		{
-			NotifyCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, oldCollection, newCollection));
+			NotifyCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, newCollection, oldCollection));
 		}
 
 		internal void NotifyMoveCollectionChanged(CoreObjectIdentifier reference, int oldIndex, int newIndex)
