@@ -312,9 +312,9 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object.Member.ManyEnd
         {
             lock (_items)
             {
-                // Copies all values starting at array[index]; index must be below Count, so
-                // copying into an empty collection always throws.
-                if (index < _items.Count)
+                // Copies all values starting at array[index]; the array must have room for all
+                // of them from index onwards.
+                if (index >= 0 && index <= array.Length - _items.Count)
                 {
                     Array.Copy(_items.Values.ToArray(), 0, array, index, _items.Count);
                 }
@@ -365,7 +365,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object.Member.ManyEnd
         /// </summary>
         public IReadOnlyList<ICoreObject> GetObjects(DataObjectLoadType loadType = DataObjectLoadType.Undefined)
         {
-            if (!TargetMember.TypeInfo.IsOrdered)
+            if (TargetMember == null || !TargetMember.TypeInfo.IsOrdered)
                 return GetItems(loadType);
             return GetOrderedItems(loadType);
         }
