@@ -44,9 +44,17 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object
                 // already true, so a nested call on the same thread during calculation gets full
                 // rights instead of recursing.
                 _right = new Right(true,true,true);
-                // If calculateRight throws, CalculatedRights stays true and later calls return the
-                // full rights set just above.
-                _right = calculateRight();
+                // If calculateRight throws, CalculatedRights is cleared so the next call recomputes.
+                try
+                {
+                    _right = calculateRight();
+                }
+                catch
+                {
+                    CalculatedRights = false;
+                    _right = default;
+                    throw;
+                }
                 return _right;
             }
         }
