@@ -105,9 +105,8 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search.Scope
 
 		public IEnumerator<CoreObjectIdentifier> GetEnumerator()
 		{
-			// Enumerates the stored list directly, so a query that has not yet run yields nothing
-			// here although Count would run it.
-			return (_items).GetEnumerator();
+			// Enumerates the items, running the query first if it has not yet run, as Count would.
+			return (Items).GetEnumerator();
 		}
 	}
 }
