@@ -86,9 +86,9 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
             }
             catch (Exception e)
             {
-                // The handler's result is not rethrown here. A failure on the producer side
-                // therefore reaches the consumer only as a sequence that ends early.
-                ExceptionHandler(e);
+                // The handler's result is rethrown, so the consumer's sequence reports the
+                // failure when it ends.
+                throw ExceptionHandler(e);
             }
         }
 
@@ -102,11 +102,27 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
         public IEnumerable<TCoreObject> ExecuteQuery<TCoreObject>(CoreObjectRepository repository, ISearchQuery query, IRunTimeClass cls, DataObjectLoadType loadType) where TCoreObject : ICoreObject
         {
             ManagedBlockingCollection<DataObject> blockingCollection = new();
+            Exception? producerError = null;
+            var producerDone = new Threading.ManualResetEventSlim(false);
             try
             {
                 // The query runs on a thread-pool thread while the caller consumes objects as they
                 // arrive.
-                Threading.ThreadPool.QueueUserWorkItem(_ => InnerExecuteQuery(blockingCollection, repository, query, cls, loadType));
+                Threading.ThreadPool.QueueUserWorkItem(_ =>
+                {
+                    try
+                    {
+                        InnerExecuteQuery(blockingCollection, repository, query, cls, loadType);
+                    }
+                    catch (Exception e)
+                    {
+                        producerError = e;
+                    }
+                    finally
+                    {
+                        producerDone.Set();
+                    }
+                });
             }
             catch (NotSupportedException)
             {
@@ -114,12 +130,17 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
                 // В этом случае чтение записей в blockingCollection и Take элементов ConsumingEnumerable работают синхронно 
 
                 InnerExecuteQuery(blockingCollection, repository, query, cls, loadType);
+                producerDone.Set();
             }
             
             // This sequence is lazy. Core objects are created one by one as the caller enumerates,
             // and enumeration blocks until the producer adds an item or completes.
-            return blockingCollection
-                .GetConsumingEnumerable()
+            return EndWithProducer(blockingCollection.GetConsumingEnumerable(), () =>
+                {
+                    producerDone.Wait();
+                    if (producerError != null)
+                        throw producerError;
+                })
                 .Select(t => (ICoreObject)CoreObjectRepository.TryCreateObject(repository, t)!)
                 .Cast<TCoreObject>();
         }
@@ -136,9 +157,19 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
             ManagedBlockingCollection<DataObject> blockingCollection = new ManagedBlockingCollection<DataObject>();
             // Unlike the generic overload, there is no synchronous fallback here if the task
             // cannot be started.
-            Threading.Tasks.Task.Factory.StartNew(() => InnerExecuteQuery(blockingCollection, repository, query, cls, loadType));
+            var producer = Threading.Tasks.Task.Factory.StartNew(() => InnerExecuteQuery(blockingCollection, repository, query, cls, loadType));
 
-            return blockingCollection.GetConsumingEnumerable();
+            return EndWithProducer(blockingCollection.GetConsumingEnumerable(), () => producer.GetAwaiter().GetResult());
+        }
+
+        private static IEnumerable<T> EndWithProducer<T>(IEnumerable<T> source, Action waitForProducer)
+        {
+            foreach (var item in source)
+            {
+                yield return item;
+            }
+
+            waitForProducer();
         }
 
         /// <summary>
@@ -209,6 +240,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
                         }
                     }
 
+                    reader.Close();
                     DropVirtualTables(scope);
                 }
             }
@@ -295,8 +327,8 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
         }
 
         /// <summary>
-        /// Walks the condition tree depth-first. A left child is always joined with And, and a
-        /// right child with its parent's operator. Each leaf takes the next index.
+        /// Walks the condition tree depth-first. A left child is joined with the operator that
+        /// joins its parent, and a right child with its parent's operator. Each leaf takes the next index.
         /// </summary>
         private void RecursiveBuildWhereConditions(IDbCommand command,
             IRunTimeClass cls,
@@ -308,7 +340,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
         {
             if (condition is IBinarySearchCondition binaryCondition)
             {
-                RecursiveBuildWhereConditions(command, cls, selectBuilder, sqlSearchConditionTree, binaryCondition.LeftCondition, LogicalOperator.And, ref index);
+                RecursiveBuildWhereConditions(command, cls, selectBuilder, sqlSearchConditionTree, binaryCondition.LeftCondition, logicalOperator, ref index);
                 // For example, (A or B) gives A with And and index 0, then B with Or and index 1.
                 RecursiveBuildWhereConditions(command, cls, selectBuilder, sqlSearchConditionTree, binaryCondition.RightCondition, binaryCondition.Operator, ref index);
                 return;
@@ -784,9 +816,11 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
 
                 foreach (var orderByColumn in query.OrderByColumns)
                 {
-                    // The order column is looked up by the member's Name in the class's own table,
+                    // The order column is looked up by the member's persistent name in the class's own table,
                     // and it is also added to the selected columns.
-                    string memberPersistentName = orderByColumn.ClassifierMember.Name;
+                    string memberPersistentName = orderByColumn.ClassifierMember is IRunTimeAttribute orderAttribute
+                        ? orderAttribute.PersistentName
+                        : orderByColumn.ClassifierMember.Name;
                     var column = table.Columns[memberPersistentName];
                     select.AddColumn(column);
                     var columnInfo = select.GetColumnInfo(column.Name);
