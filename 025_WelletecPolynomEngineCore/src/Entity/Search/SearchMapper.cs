@@ -172,6 +172,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
                         result.Add(coreObjectIdentifier);
                 }
 
+                reader.Close();
                 DropVirtualTables(scope, virtualTables);
             }
             catch (Exception ex)
@@ -515,6 +516,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
                             // table's OID, with no CID check.
                             needCidCondition = runTimeAttribute.IsIdentifier;
                             objectTypeId = runTimeAttribute.Owner.TypeId;
+                            joinedColumnCid = needCidCondition ? stringsTable.GetColumnInfo("CID") : null;
                             joinedColumnOid = needCidCondition
                                 ? stringsTable.GetColumnInfo("OID")
                                 : stringsTable.GetColumnInfo(runTimeAttribute.PersistentName);
@@ -609,6 +611,8 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
 
                 foreach (IOrderByColumn orderByColumn in query.OrderByColumns)
                 {
+                    if (buildQueryOptions.HasFlag(BuildQueryOptions.Count))
+                        break;
                     // Order columns are looked up in the class table by member name. They are also
                     // added to the select list.
                     string orderName = orderByColumn.ClassifierMember.Name;
@@ -669,8 +673,6 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
                 }
 
                 command.CommandText = selectBuilder.ToCommandText();
-                PostprocessConditions(selectBuilder1, command);
-                PostprocessConditions(selectBuilder2, command);
                 SetParameterCondition(command, selectBuilder.Where.ConditionTree);
             }
             else
