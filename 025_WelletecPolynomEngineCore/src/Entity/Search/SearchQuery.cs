@@ -46,6 +46,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
             ConditionTree = query.ConditionTree;
             Joins = query.Joins;
             OrderByColumns = query.OrderByColumns;
+            IsDistinct = query is SearchQuery source && source.IsDistinct;
         }
 
         private SearchRepository SearchRepository => (SearchRepository)_manager.SearchRepository;
