@@ -39,9 +39,9 @@ namespace Welletec.Polynom.Engine.Core.Extensions
       string tableName;
       if (targetEnd.Association.AssociationClass != null)
         tableName = targetEnd.Association.AssociationClass.PersistentName;
-      else if (targetEnd.Kind == MultiplicityKind.Many)
+      else if (!targetEnd.IsMultiple)
       {
-        // With no association class and a Many end, the reference is held on the owner's row. The
+        // With no association class and a single end, the reference is held on the owner's row. The
         // owner table is then filtered by its own OID/CID, and the selected column gives the class
         // id of the referenced object.
         tableName = ownerClass.PersistentName;
