@@ -326,7 +326,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Nu
 
         public IDoublePropertyValue CreateDoublePropertyValueNumberInRangeData(double value, double minValue, double maxValue, IMeasureUnit measureUnit)
         {
-            var proxy = new DoublePropertyValueProxy(value, minValue, maxValue, Registry.CommonModelRegistry, PropValueDoubleFormat.Tolerance, measureUnitId: measureUnit.Identifier);
+            var proxy = new DoublePropertyValueProxy(PropValueDoubleFormat.NumberInRange, value, minValue, maxValue, 0, 0, Registry.CommonModelRegistry, measureUnitId: measureUnit.Identifier);
 
             return (IDoublePropertyValue)Registry.EnsurePropValue(this, CoreObjectStorageType.Persistent, proxy);
         }
