@@ -151,14 +151,14 @@ public class DoublePropertyValue : PropertyValue, IDoublePropertyValue
   {
     // The stored min may be a tolerance, so the raw slot goes through GetMinValue rather than
     // being returned directly.
-    get => this.GetMinValue(UnmeasuredDoublePropertyValue.MinValue);
+    get => this.GetMinValue(UnmeasuredDoublePropertyValue?.MinValue ?? 0);
     set => UnmeasuredDoublePropertyValue.MinValue = value;
   }
 
   /// <inheritdoc cref="IDoublePropertyValue.MaxValue" />
   public double MaxValue
   {
-    get => this.GetMaxValue(UnmeasuredDoublePropertyValue.MaxValue);
+    get => this.GetMaxValue(UnmeasuredDoublePropertyValue?.MaxValue ?? 0);
     set => UnmeasuredDoublePropertyValue.MaxValue = value;
   }
 
@@ -210,10 +210,10 @@ public class DoublePropertyValue : PropertyValue, IDoublePropertyValue
   public DoubleValueKind Kind => (DoubleValueKind)FormatType;
 
   /// <inheritdoc cref="IDoubleValue.LowerTolerance" />
-  public double LowerTolerance => this.GetLowerTolerance(UnmeasuredDoublePropertyValue.MinValue);
+  public double LowerTolerance => this.GetLowerTolerance(UnmeasuredDoublePropertyValue?.MinValue ?? 0);
 
   /// <inheritdoc cref="IDoubleValue.UpperTolerance" />
-  public double UpperTolerance => this.GetUpperTolerance(UnmeasuredDoublePropertyValue.MaxValue);
+  public double UpperTolerance => this.GetUpperTolerance(UnmeasuredDoublePropertyValue?.MaxValue ?? 0);
 
   /// <summary>
   /// Zero stands for no unit.
