@@ -42,7 +42,7 @@ namespace Welletec.Common.Web.Repositories.PostgreSQL
                    LIMIT 1";
 
             using var command = new NpgsqlCommand(sql, dbConnection);
-            command.Parameters.Add(@"@Name", NpgsqlDbType.Text).Value = name;
+            command.Parameters.Add(@"@Name", NpgsqlDbType.Text).Value = EscapeLikePattern(name);
 
             using var reader = await command.ExecuteReaderAsync(cancellationToken).ConfigureAwait(false);
             bool found = await reader.ReadAsync(cancellationToken).ConfigureAwait(false);
@@ -80,7 +80,7 @@ namespace Welletec.Common.Web.Repositories.PostgreSQL
                      WHERE Name ~~* @Name";
 
             using var command = new NpgsqlCommand(sql, dbConnection);
-            command.Parameters.Add(@"@Name", NpgsqlDbType.Text).Value = name;
+            command.Parameters.Add(@"@Name", NpgsqlDbType.Text).Value = EscapeLikePattern(name);
 
             using var reader = await command.ExecuteReaderAsync(cancellationToken).ConfigureAwait(false);
             bool found = await reader.ReadAsync(cancellationToken).ConfigureAwait(false);
@@ -98,7 +98,7 @@ namespace Welletec.Common.Web.Repositories.PostgreSQL
                      WHERE Name ~~* @Name";
 
             using var command = new NpgsqlCommand(sql, dbConnection);
-            command.Parameters.Add(@"@Name", NpgsqlDbType.Text).Value = name;
+            command.Parameters.Add(@"@Name", NpgsqlDbType.Text).Value = EscapeLikePattern(name);
 
             using var reader = await command.ExecuteReaderAsync(cancellationToken).ConfigureAwait(false);
             bool found = await reader.ReadAsync(cancellationToken).ConfigureAwait(false);
