@@ -54,4 +54,20 @@ public class RepositoriesManagerTests
         Assert.Equal([user.Id], await repository.Users.UpdateAllInactive(DateTime.UtcNow.AddDays(-5), ct));
         Assert.Equal(UserStatus.Blocked, await repository.Users.ReadStatusAsync(user.Id, ct));
     }
+
+    [Fact]
+    public async Task DeletingAnAttributeKeepsOneWhoseNameHasAnotherCharacterForItsUnderscore()
+    {
+        RepositoriesManager.Initialize();
+        var location = await NewDatabaseAsync();
+        var ct = CancellationToken.None;
+        await RepositoriesManager.CreateRepositoryAsync(location, null, ct);
+        var repository = RepositoriesManager.OpenRepository(location);
+        await repository.Attributes.CreateAsync(new DataModels.Attribute { Name = "tab_number", Applicability = 8 }, ct);
+        await repository.Attributes.CreateAsync(new DataModels.Attribute { Name = "tab-number", Applicability = 8 }, ct);
+
+        await repository.Attributes.DeleteAsync("tab_number", ct);
+
+        Assert.Equal("tab-number", Assert.Single(await repository.Attributes.ReadAllAsync(ct)).Name);
+    }
 }
