@@ -156,6 +156,37 @@ public class ServerTests(ServerFixture fixture) : IClassFixture<ServerFixture>
     }
 
     [Fact]
+    public async Task AnUpdateRefusedForItsPasswordChangesNothing()
+    {
+        await PrepareAsync();
+        var admin = await LoginAsync("/api/auth/login", "admin", "admin");
+        var id = await ReadIdAsync(await PostAsync("/api/organization/users/create", admin, JsonContent.Create(new { login = "sidorov", password = "secret1", firstName = "Сидор", lastName = "Сидоров" })));
+        var user = JsonNode.Parse((await ReadJsonAsync(await PostAsync("/api/organization/users/get-by-id", admin, new StringContent(id.ToString(), Encoding.UTF8, "text/plain")))).GetRawText())!;
+
+        user["lastName"] = "Петров";
+        user["password"] = "123";
+        Assert.Equal(HttpStatusCode.UnprocessableEntity, (await PostAsync("/api/organization/users/update", admin, JsonContent.Create(user))).StatusCode);
+
+        var stored = await ReadJsonAsync(await PostAsync("/api/organization/users/get-by-id", admin, new StringContent(id.ToString(), Encoding.UTF8, "text/plain")));
+        Assert.Equal("Сидоров", stored.GetProperty("lastName").GetString());
+    }
+
+    [Fact]
+    public async Task APostMovedByUpdateToAUnitWithAPostOfItsNameIsRefused()
+    {
+        await PrepareAsync();
+        var admin = await LoginAsync("/api/auth/login", "admin", "admin");
+        var first = await ReadIdAsync(await PostAsync("/api/organization/units/create", admin, JsonContent.Create(new { name = "Цех 1" })));
+        var second = await ReadIdAsync(await PostAsync("/api/organization/units/create", admin, JsonContent.Create(new { name = "Цех 2" })));
+        await ReadIdAsync(await PostAsync("/api/organization/posts/create", admin, JsonContent.Create(new { unitId = first, name = "Мастер" })));
+        var post = await ReadIdAsync(await PostAsync("/api/organization/posts/create", admin, JsonContent.Create(new { unitId = second, name = "Мастер" })));
+
+        var moved = JsonNode.Parse((await ReadJsonAsync(await PostAsync("/api/organization/posts/get-by-id", admin, new StringContent(post.ToString(), Encoding.UTF8, "text/plain")))).GetRawText())!;
+        moved["unitId"] = first.ToString();
+        Assert.Equal(HttpStatusCode.UnprocessableEntity, (await PostAsync("/api/organization/posts/update", admin, JsonContent.Create(moved))).StatusCode);
+    }
+
+    [Fact]
     public async Task ASeededProductTakesAWebServerThatItsKitsSnapshotShows()
     {
         await PrepareAsync();
