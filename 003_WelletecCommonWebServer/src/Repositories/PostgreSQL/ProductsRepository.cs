@@ -169,13 +169,14 @@ namespace Welletec.Common.Web.Server.Repositories.PostgreSQL
 		public async Task<bool> ExistsWebServerWithIdentifierAsync(string identifier, CancellationToken cancellationToken)
 		{
 			using NpgsqlConnection dbConnection = await _Repository.OpenConnectionAsync(cancellationToken);
-			// This matches any component whose configuration begins with the given identifier. The
-			// type is not checked here. Because web servers store their identifier first, an
-			// existing web server with that identifier is found by this prefix.
+			// This matches a web server whose configuration's first line is the given identifier
+			// (web servers store "identifier\nremote address").
 			const string sql = @"SELECT Id FROM ProductsComponents
-                                   WHERE Configuration LIKE @Configuration || '%'
+                                   WHERE Type = @Type AND
+                                         left(Configuration, length(@Configuration) + 1) = @Configuration || chr(10)
                                    LIMIT 1";
 			using NpgsqlCommand command = new(sql, dbConnection);
+			_ = command.Parameters.Add("@Type", NpgsqlDbType.Smallint).Value = (byte)ProductComponentType.WebServer;
 			_ = command.Parameters.Add("@Configuration", NpgsqlDbType.Varchar).Value = identifier;
 			using NpgsqlDataReader reader = await command.ExecuteReaderAsync(cancellationToken);
 			bool result = await reader.ReadAsync(cancellationToken);
