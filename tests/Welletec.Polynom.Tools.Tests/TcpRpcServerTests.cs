@@ -70,4 +70,32 @@ public class TcpRpcServerTests
         Assert.Equal("HELLO", await Call(stream, "hello"));
         Assert.Equal("ПРИВЕТ ЕЩЁ РАЗ", await Call(stream, "привет ещё раз"));
     }
+
+    [Fact]
+    public async Task Server_KeepsServing_WhenAClientDropsTheConnectionMidPackage()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+
+        using var server = TcpRpcServer.Create("127.0.0.1", port.ToString(), new UpperCaseFactory());
+        using var cancellation = new CancellationTokenSource(TimeSpan.FromSeconds(10));
+        var accepting = server.ProcessConnection(cancellation.Token);
+        using (var dropped = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
+        {
+            await dropped.ConnectAsync(IPAddress.Loopback, port, cancellation.Token);
+            await accepting;
+            await dropped.SendAsync(new byte[] { 5, 0 }, SocketFlags.None, cancellation.Token);
+            // The peer goes away abruptly (a reset), so the handler's read fails.
+            dropped.LingerState = new LingerOption(true, 0);
+        }
+        await Task.Delay(500);
+
+        accepting = server.ProcessConnection(cancellation.Token);
+        using var client = new TcpClient();
+        await client.ConnectAsync(IPAddress.Loopback, port, cancellation.Token);
+        await accepting;
+        Assert.Equal("HELLO", await Call(client.GetStream(), "hello"));
+    }
 }
