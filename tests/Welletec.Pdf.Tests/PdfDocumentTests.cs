@@ -115,4 +115,14 @@ public class PdfDocumentTests
         Assert.False(string.IsNullOrEmpty(error.Message));
         Assert.Equal(Resources.CrossReferenceTableNotFound, error.Message);
     }
+
+    [Fact]
+    public void ADamagedArrayInTheTrailerIsRejectedInsteadOfReadForever()
+    {
+        var data = Encoding.ASCII.GetBytes("%PDF-1.4\nxref\n0 0\ntrailer\n<< /ID [ ) ] >>\nstartxref\n9\n%%EOF\n");
+        var read = Task.Run(() => PdfFileLayout.Read(data));
+
+        Assert.Equal(0, Task.WaitAny(read, Task.Delay(TimeSpan.FromSeconds(10))));
+        Assert.IsType<PdfDocumentStructureException>(read.Exception?.InnerException);
+    }
 }
