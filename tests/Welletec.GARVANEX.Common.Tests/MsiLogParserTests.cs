@@ -32,4 +32,17 @@ public class MsiLogParserTests
             File.Delete(log);
         }
     }
+
+    [Fact]
+    public async Task ALogCutOffInAPropertyChangeLineIsStillReported()
+    {
+        var parser = new MSILogParser.MSILogParser();
+        string result = await parser.ParsingTextAsinc(string.Join("\n",
+            "=== Verbose logging started: 01.03.2025  10:00:00  Build type: SHIP UNICODE 5.00.10011.00 ===",
+            "MSI (c) (AC:B0) [10:00:01:000]: Doing action: LaunchConditions",
+            "Action start 10:00:01: LaunchConditions.",
+            "Action ended 10:00:01: LaunchConditions. Return value 3.",
+            "MSI (c) (AC:B0) [10:00:02:000]: PROPERTY CHANGE: Adding INSTALLDIR prop"));
+        Assert.Contains("LaunchConditions", result);
+    }
 }
