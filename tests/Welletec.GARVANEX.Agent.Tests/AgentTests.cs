@@ -119,6 +119,14 @@ public class AgentTests : IClassFixture<AgentFixture>
     }
 
     [Fact]
+    public void CoreCountIsTheCpuCoresOfCpuinfoNotASumOverProcessors()
+    {
+        var cores = uint.Parse(File.ReadAllLines("/proc/cpuinfo").First(l => l.StartsWith("cpu cores")).Split(':')[1].Trim());
+        _f.Send(new SIMPLE_TASK { Type = CommandType.CmdGetSysSettings });
+        Assert.Equal(cores, _f.Wait<SYS_SETTINGS>().ProcessorsCoreCount);
+    }
+
+    [Fact]
     public void InstalledProductsAreTheInstalledDpkgPackages()
     {
         var dpkg = CXE.Execute("bash", "-c \"dpkg -l | grep -P '^(ii)' | awk '{print $2}'\"").stdout.Split('\n', StringSplitOptions.RemoveEmptyEntries);
