@@ -86,7 +86,12 @@ namespace Welletec.Polynom.Engine.Orm.DbSchema.SqlServer
             HashSet<int> dataOverflowErrorCodes = new HashSet<int>
             {
                 // Размер буфера данных для строковых данных работ мал
-                8023
+                8023,
+                // Строковые или двоичные данные будут усечены
+                8152,
+                2628,
+                // Арифметическое переполнение при преобразовании
+                8115
             };
 
             SetDataOverflowErrorCodes(dataOverflowErrorCodes);
