@@ -1,4 +1,5 @@
 using System.Data;
+using System.Globalization;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -32,10 +33,37 @@ internal class PartsStorage(IDriver driver) : StorageBuilder(driver)
     }
 }
 
+/// <summary> Lots with a unique code; the weight is carried by the code's index. </summary>
+internal class LotsStorage(IDriver driver) : StorageBuilder(driver)
+{
+    protected override void CreateSchema()
+    {
+        var lots = Schema.CreateTable("LOTS");
+        lots.CreatePrimaryKey(lots.CreateColumn("ID", DbType.Int32, false));
+        var code = lots.CreateColumn("CODE", DbType.String, false, 20);
+        var weight = lots.CreateColumn("WEIGHT", DbType.Decimal);
+        var index = lots.CreateIndex(code);
+        index.IsUnique = true;
+        index.AddIncludeColumn(weight);
+    }
+}
+
 [Collection("pg")]
 public class OrmTests(PgDatabase database)
 {
     private static object Scalar(IDriver driver, string sql) => driver.ExecuteScalar(sql);
+
+    private static List<object> Column(StorageBuilder storage, string sql, string column)
+    {
+        using var scope = storage.Driver.EnsureReadonlyTransactionScope();
+        scope.Open();
+        using var query = storage.Database.CreateQuery(scope, sql);
+        using var reader = query.ExecuteReader();
+        var values = new List<object>();
+        while (reader.Read())
+            values.Add(reader[column]);
+        return values;
+    }
 
     [Fact]
     public void StorageBuilder_creates_schema_tables_keys_and_indexes()
@@ -148,6 +176,66 @@ public class OrmTests(PgDatabase database)
         using var query = db.CreateQuery(scope, select.ToCommandText());
         query.CreateParameter("CID", DbType.Int16, (short)1);
         Assert.Equal(167, query.ExecuteScalarAsInteger());
+    }
+
+    [Fact]
+    public void Unique_index_with_include_columns_refuses_a_repeated_key()
+    {
+        var driver = database.CreateDriver("orm_include");
+        new LotsStorage(driver).Create();
+        driver.ExecuteNonQuery("INSERT INTO orm_include.\"LOTS\" VALUES (1, 'A-1', 1.5)");
+
+        var error = Assert.Throws<Npgsql.PostgresException>(() =>
+            driver.ExecuteNonQuery("INSERT INTO orm_include.\"LOTS\" VALUES (2, 'A-1', 2.5)"));
+        Assert.Equal("23505", error.SqlState);
+    }
+
+    [Fact]
+    public void In_list_of_decimals_selects_the_same_rows_under_a_comma_decimal_culture()
+    {
+        var driver = database.CreateDriver("orm_in");
+        var storage = new LotsStorage(driver);
+        storage.Create();
+        driver.ExecuteNonQuery("INSERT INTO orm_in.\"LOTS\" VALUES (1, 'A-1', 1.5), (2, 'A-2', 1), (3, 'A-3', 5)");
+        var lots = storage.Schema.Tables.Single(t => t.Name == "LOTS");
+        var select = lots.CreateSelectCommand();
+        select.AddColumn(lots.Columns["CODE"]);
+        select.Where.ConditionTree.Add(LogicalOperator.And, lots.GetColumnInfo("WEIGHT"), ComparisonMethod.In).Value =
+            new List<object> { 1.5m };
+
+        var culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        culture.NumberFormat.NumberDecimalSeparator = ",";
+        var current = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = culture;
+        string text;
+        try
+        {
+            text = select.ToCommandText();
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = current;
+        }
+
+        Assert.Equal("A-1", Assert.Single(Column(storage, text, "CODE")));
+    }
+
+    [Fact]
+    public void Join_on_two_columns_uses_the_requested_comparison()
+    {
+        var driver = database.CreateDriver("orm_join");
+        var storage = new PartsStorage(driver);
+        storage.Create();
+        driver.ExecuteNonQuery("INSERT INTO orm_join.\"KINDS\" VALUES (1), (2)");
+        driver.ExecuteNonQuery($"INSERT INTO orm_join.\"PARTS\" VALUES ('{Guid.NewGuid()}', 'bolt', 5, 1)");
+        var parts = storage.Schema.Tables.Single(t => t.Name == "PARTS");
+        var kinds = storage.Schema.Tables.Single(t => t.Name == "KINDS");
+        var select = parts.CreateSelectCommand();
+        var join = select.Joins.Add(kinds);
+        join.CreateSearchCondition(join.GetColumnInfo("ID"), ComparisonMethod.Greater, parts.GetColumnInfo("KIND"));
+        select.AddColumn(join.GetColumnInfo("ID"), "KIND_ID");
+
+        Assert.Equal(2, Convert.ToInt32(Assert.Single(Column(storage, select.ToCommandText(), "KIND_ID"))));
     }
 
     /// <summary>
