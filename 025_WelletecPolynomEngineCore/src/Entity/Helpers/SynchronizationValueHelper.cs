@@ -441,6 +441,14 @@ internal static class SynchronizationValueHelper
                     var manyEndMember =
                         ((CoreObject)owner).GetManyEndMember(toAssociationClassRole);
 
+                    var valueRole =
+                        (IRunTimeRole)coreObject.GetRunTimeMember(valueEndInfo);
+
+                    if (checkAccess)
+                    {
+                        coreObject.CheckAccessWrite(valueRole);
+                    }
+
                     // Only the owner's collection is fetched first; the value's side is added
                     // through InternalItems without loading it.
                     AddItemToAssociationClassEnd(owner, manyEndMember,
@@ -452,14 +460,6 @@ internal static class SynchronizationValueHelper
                     // role and one on the visible many-to-many role.
                     events.NotifyAddCollectionChanged(owner.Identifier, ownerMemberRole,
                         coreObject.Identifier);
-
-                    var valueRole =
-                        (IRunTimeRole)coreObject.GetRunTimeMember(valueEndInfo);
-
-                    if (checkAccess)
-                    {
-                        coreObject.CheckAccessWrite(valueRole);
-                    }
 
                     var toAssociationClassRoleValue =
                         DataVault.GetToAssociationClassRole(valueRole);
@@ -550,8 +550,6 @@ internal static class SynchronizationValueHelper
                     }
                     else
                     {
-                        items.Remove(value.Identifier);
-
                         var valueEnd = ownerMemberInfo.AssociationEnd.OtherEnd;
                         var valueRole = (IRunTimeRole)value.GetRunTimeMember(valueEnd);
 
@@ -559,6 +557,8 @@ internal static class SynchronizationValueHelper
                         {
                             value.CheckAccessWrite(valueRole);
                         }
+
+                        items.Remove(value.Identifier);
 
                         value.GetAssociationClassEndMember(valueRole).
                             FetchItems(DataObjectLoadType.Lazy)
