@@ -816,6 +816,8 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
 
                 foreach (var orderByColumn in query.OrderByColumns)
                 {
+                    if (buildQueryOptions.HasFlag(BuildQueryOptions.Count))
+                        break;
                     // The order column is looked up by the member's persistent name in the class's own table,
                     // and it is also added to the selected columns.
                     string memberPersistentName = orderByColumn.ClassifierMember is IRunTimeAttribute orderAttribute
