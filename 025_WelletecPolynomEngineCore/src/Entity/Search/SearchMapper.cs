@@ -613,9 +613,11 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
                 {
                     if (buildQueryOptions.HasFlag(BuildQueryOptions.Count))
                         break;
-                    // Order columns are looked up in the class table by member name. They are also
-                    // added to the select list.
-                    string orderName = orderByColumn.ClassifierMember.Name;
+                    // Order columns are looked up in the class table by the member's persistent name.
+                    // They are also added to the select list.
+                    string orderName = orderByColumn.ClassifierMember is IRunTimeAttribute orderAttribute
+                        ? orderAttribute.PersistentName
+                        : orderByColumn.ClassifierMember.Name;
                     IColumn column = table.Columns[orderName];
                     select.AddColumn(column);
                     
