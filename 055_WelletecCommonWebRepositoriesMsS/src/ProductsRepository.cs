@@ -163,12 +163,12 @@ namespace Welletec.Common.Web.Repositories.MsSQL
         public async Task<bool> ExistsWebServerWithIdentifierAsync(string identifier, CancellationToken cancellationToken)
         {
             using var dbConnection = await _Repository.OpenConnectionAsync(cancellationToken);
-            // This is a prefix match on Configuration, and the identifier is stored as the first
-            // line of that column. Because the identifier is passed as a LIKE pattern, any '%' or
-            // '_' characters in it act as wildcards.
+            // The identifier is stored as the first line of Configuration; only web servers are checked.
             using var command = new SqlCommand("SELECT TOP 1 Id FROM ProductsComponents" +
-                                               "\n                     WHERE " +
-                                               "Configuration LIKE @Configuration + '%'", dbConnection);
+                                               "\n                     WHERE Type = @Type AND " +
+                                               "LEFT(Configuration, LEN(@Configuration + 'x')) = @Configuration + CHAR(10)", dbConnection);
+            command.Parameters.Add("@Type", SqlDbType.TinyInt).Value =
+                (byte)ProductComponentType.WebServer;
             command.Parameters.Add("@Configuration", SqlDbType.NVarChar).Value = identifier;
             using var reader = await command.ExecuteReaderAsync(cancellationToken);
             return await reader.ReadAsync(cancellationToken);
