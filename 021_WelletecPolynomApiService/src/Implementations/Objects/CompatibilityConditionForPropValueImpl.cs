@@ -20,7 +20,7 @@ internal class CompatibilityConditionForPropValueImpl : CompatibilityConditionIm
     public ICompatibilityConditionForPropValue CompatibilityConditionForPropValue { get; }
 
     public IPropertyValueOwner PropertyValueOwner => CompatibilityConditionForPropValue;
-    public Wrapper.Properties.Extensions.Model.Ownership.IPropertyValueOwner ModelPropertyValueOwner { get; }
+    public Wrapper.Properties.Extensions.Model.Ownership.IPropertyValueOwner ModelPropertyValueOwner => CompatibilityConditionForPropValue.GetWrapper<Wrapper.Properties.Extensions.Model.Ownership.IPropertyValueOwner>();
 
     public ISinglePropertyValueOwner SinglePropertyValueOwner => CompatibilityConditionForPropValue;
 
