@@ -31,7 +31,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         #region Интерфейс IPropertyValueOwner
 
         public IPropertyValueOwner PropertyValueOwner => SimpleCondition;
-        public Wrapper.Properties.Extensions.Model.Ownership.IPropertyValueOwner ModelPropertyValueOwner { get; }
+        public Wrapper.Properties.Extensions.Model.Ownership.IPropertyValueOwner ModelPropertyValueOwner => SimpleCondition.GetWrapper<Wrapper.Properties.Extensions.Model.Ownership.IPropertyValueOwner>();
 
         #endregion
 
