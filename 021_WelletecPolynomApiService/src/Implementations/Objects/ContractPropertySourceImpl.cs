@@ -41,14 +41,14 @@ internal abstract class ContractPropertySourceImpl : ModelObjectImpl, IContractP
 	public Welletec.Polynom.Api.IPropertyQualifier PropertyQualifier => ContractPropertySource;
 
 	/// <summary>
-	/// ModelPropertyQualifier and ModelPropertyValueOwner are never assigned in this class, so
-	/// unless something else sets them they stay null.
+	/// ModelPropertyQualifier is never assigned in this class, so unless something else sets it
+	/// it stays null; ModelPropertyValueOwner is the wrapper behind the source.
 	/// </summary>
 	public Wrapper.Properties.Extensions.Model.Ownership.IPropertyQualifier ModelPropertyQualifier { get; }
 
 	public Welletec.Polynom.Api.IPropertyValueOwner PropertyValueOwner => ContractPropertySource;
 
-	public Wrapper.Properties.Extensions.Model.Ownership.IPropertyValueOwner ModelPropertyValueOwner { get; }
+	public Wrapper.Properties.Extensions.Model.Ownership.IPropertyValueOwner ModelPropertyValueOwner => ContractPropertySource.GetWrapper<Wrapper.Properties.Extensions.Model.Ownership.IPropertyValueOwner>();
 
 	public Welletec.Polynom.Api.ISearchConditionTargetQualifier SearchConditionTargetQualifier => ContractPropertySource;
 
