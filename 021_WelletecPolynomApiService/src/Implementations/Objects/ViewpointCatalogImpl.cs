@@ -39,7 +39,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
     public IFormulaAppointer FormulaAppointer { get { return (Welletec.Polynom.Api.IFormulaAppointer)ViewpointCatalog; } }
 
-    public Wrapper.Properties.Extensions.Model.Formulas.IFormulaAppointer ModelFormulaAppointer { get; }
+    public Wrapper.Properties.Extensions.Model.Formulas.IFormulaAppointer ModelFormulaAppointer => ViewpointCatalog.GetWrapper<Wrapper.Properties.Extensions.Model.Formulas.IFormulaAppointer>();
 
     public IStructureItem StructureItem { get { return (Welletec.Polynom.Api.IStructureItem)ViewpointCatalog; } }
 
