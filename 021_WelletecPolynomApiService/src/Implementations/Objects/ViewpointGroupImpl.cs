@@ -61,9 +61,8 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         }
 
         /// <summary>
-        /// This property and ModelFormulaAppointer are never assigned in the shown code, so they
-        /// stay null unless set elsewhere. The dispatch below uses ConceptAppointer and
-        /// FormulaAppointer instead.
+        /// This property is never assigned in the shown code, so it stays null unless set
+        /// elsewhere. The dispatch below uses ConceptAppointer and FormulaAppointer instead.
         /// </summary>
         public C::Concepts.Appointing.IConceptAppointer ModelConceptAppointer { get; }
 
@@ -77,7 +76,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             get { return (Welletec.Polynom.Api.IFormulaAppointer)ViewpointGroup; }
         }
 
-        public C::Formulas.IFormulaAppointer ModelFormulaAppointer { get; }
+        public C::Formulas.IFormulaAppointer ModelFormulaAppointer => ViewpointGroup.GetWrapper<C::Formulas.IFormulaAppointer>();
 
         public IGroupWithSecurity GroupWithSecurity
         {
