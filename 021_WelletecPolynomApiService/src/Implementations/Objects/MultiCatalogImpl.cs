@@ -43,7 +43,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
         #region IFormulaAppointerImpl
         public Welletec.Polynom.Api.IFormulaAppointer FormulaAppointer { get { return MultiCatalog; } }
-        public Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas.IFormulaAppointer ModelFormulaAppointer { get; private set; }
+        public Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas.IFormulaAppointer ModelFormulaAppointer => MultiCatalog.GetWrapper<Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas.IFormulaAppointer>();
         #endregion
 
         #region IReferenceEntryImpl
