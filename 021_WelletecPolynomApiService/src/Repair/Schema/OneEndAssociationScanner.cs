@@ -76,9 +76,14 @@ namespace Welletec.Polynom.Api.Service.Repair.Schema {
                 }
 
                 lock (this._objectIdentifiers) {
-                    // Dictionary.Add throws on a duplicate key. That aborts the whole scan through
-                    // Scan's catch.
-                    this._objectIdentifiers.Add(t.ShortClassId, hashSet);
+                    // Another thread may have cached this class since the check above. The loaded
+                    // oids are then merged into the set that is already cached.
+                    if (this._objectIdentifiers.TryGetValue(t.ShortClassId, out var cached)) {
+                        cached.UnionWith(hashSet);
+                        hashSet = cached;
+                    } else {
+                        this._objectIdentifiers.Add(t.ShortClassId, hashSet);
+                    }
                     if (hashSet.Contains(oid)) {
                         return false;
                     }
