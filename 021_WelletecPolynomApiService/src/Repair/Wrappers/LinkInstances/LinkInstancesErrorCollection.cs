@@ -37,6 +37,7 @@ public class LinkInstancesErrorCollection : IErrorCollection
         var batches = _linkInstances.SplitSequence(100).ToList();
         // One scope cache is shared by every recreated link across all batches.
         var ti = new ScopeTemporaryCacheInformation();
+        var failed = new List<ILinkInstance>();
         foreach (var pack in batches)
         {
             var wd = WrappersDataEx.EnsureWrappersData(_objectSpace, _registry);
@@ -81,14 +82,18 @@ public class LinkInstancesErrorCollection : IErrorCollection
             }
             catch (Exception exception)
             {
-                // Rollback covers the whole batch, including items already reported as fixed.
+                // Rollback covers the whole batch, including items already reported as fixed; the
+                // batch is kept for a later Repair call.
                 transaction.Rollback();
                 Tools.Log.Logger.Current.Error(exception);
+                failed.AddRange(pack);
+                ExceptionThrown?.Invoke(exception);
             }
         }
 
         _done = true;
         _linkInstances.Clear();
+        _linkInstances.UnionWith(failed);
     }
 
     public int Count => _linkInstances.Count;
