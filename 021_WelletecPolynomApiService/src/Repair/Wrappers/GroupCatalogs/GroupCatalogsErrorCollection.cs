@@ -33,6 +33,7 @@ public class GroupCatalogsErrorCollection : IErrorCollection
     public void Repair()
     {
         _current = 0;
+        var failed = new List<IBaseGroup>();
         foreach (var pack in _groups.SplitSequence(100).ToList())
         {
             var wd = WrappersDataEx.EnsureWrappersData(_objectSpace, _registry);
@@ -62,13 +63,17 @@ public class GroupCatalogsErrorCollection : IErrorCollection
             }
             catch (Exception exception)
             {
-                // Rollback undoes the whole batch, including groups already reported as fixed.
+                // Rollback undoes the whole batch, including groups already reported as fixed; the
+                // batch is kept for a later Repair call.
                 transaction.Rollback();
                 Tools.Log.Logger.Current.Error(exception);
+                failed.AddRange(pack);
+                ExceptionThrown?.Invoke(exception);
             }
         }
         _done = true;
         _groups.Clear();
+        _groups.UnionWith(failed);
     }
 
     public int Count => _groups.Count;
