@@ -47,6 +47,7 @@ public class SerialNumbersErrorCollection : IErrorCollection
     public void Repair()
     {
         _current = 0;
+        var failed = new List<ISerialNumbers>();
 
         // The batches are materialized up front because Repair clears the set afterwards and
         // enumerating it lazily would break if it changed.
@@ -82,14 +83,18 @@ public class SerialNumbersErrorCollection : IErrorCollection
             catch (Exception exception)
             {
                 // A failure outside the per-item handler rolls back the whole batch of up to 100
-                // items, though they were already reported as fixed.
+                // items, though they were already reported as fixed; the batch is kept for a later
+                // Repair call.
                 transaction.Rollback();
                 Tools.Log.Logger.Current.Error(exception);
+                failed.AddRange(pack);
+                ExceptionThrown?.Invoke(exception);
             }
         }
 
         _done = true;
         Clear();
+        _errors.UnionWith(failed);
     }
 
     public event Action<string>? FixedError;
