@@ -15,6 +15,8 @@ using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.Exceptions;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.RowProperties.WithDescription.String;
+using Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.NumericProperties.DoubleProperties;
+using Welletec.Polynom.Common.Values.Double;
 using Welletec.Polynom.Wrapper.Tickets.Extensions.Model;
 using TestStorage = Welletec.Polynom.Wrappers.Tests.Storage;
 using Xunit;
@@ -83,6 +85,25 @@ public class StorageTests
             var table = (TablePropertyValueProxy)element.GetPropertyValue("SHEETS").ToProxy();
             Assert.Equal(["A1", "A2"], table.Value.Select(row => ((StringPropertyValueProxy)row[0]).Value));
         }
+    }
+
+    [Fact]
+    public void A_number_in_range_value_keeps_its_value_and_its_bounds()
+    {
+        using var storage = new TestStorage();
+        using var space = OpenSpace(storage);
+        using var tickets = TicketsModelRegistry.Create(space, new ObjectIdGenerator());
+        using var transaction = space.EnsureWrappersData(tickets.PropertiesModelRegistry).TransactionManager.StartTransaction();
+        var registry = tickets.PropertiesModelRegistry;
+        registry.SecurityModelRegistry.SecurityManager.LoginAnonymous();
+        var definitions = registry.PropertyDefinitionsPackageRegistry;
+        var node = definitions.CreatePropertyDefinitionCatalogNode(definitions.AllPropDefsCatalog, "Sizes");
+        var size = (IDoublePropertyDefinition)definitions.CreatePropertyDefinition(node, PropertyDefinitionType.Double, "Size", "SIZE");
+        size.MeasureEntity = registry.MeasurementsModelRegistry.SizeMeasureEntity;
+
+        var value = size.CreateDoublePropertyValueNumberInRangeData(5, 2, 8, size.MeasureEntity.BasicUnit);
+
+        Assert.Equal((DoubleValueKind.NumberInRange, 5d, 2d, 8d), (value.Kind, value.Value, value.MinValue, value.MaxValue));
     }
 
     [Fact]
