@@ -16,7 +16,7 @@ public class AdministratorSignInRequestValidator : AbstractValidator<IAdministra
     {
         // WithMessage attaches to the Must check only. A null password reports the default NotNull
         // message, not PasswordCannotBeEmpty.
-        RuleFor(e => e.Password).NotNull().Must(userName => !userName.All(char.IsWhiteSpace))
+        RuleFor(e => e.Password).NotNull().Must(userName => userName == null || !userName.All(char.IsWhiteSpace))
             .WithMessage(x => ErrorStrings.PasswordCannotBeEmpty);
     }
 }
