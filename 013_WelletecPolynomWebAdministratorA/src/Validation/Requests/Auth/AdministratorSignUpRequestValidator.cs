@@ -32,7 +32,7 @@ public class AdministratorSignUpRequestValidator : AbstractValidator<IAdministra
 
         // The confirmation only has to be non-blank here; its strength comes from having to equal
         // the password.
-        RuleFor(e => e.ConfirmPassword).NotNull().Must(e => !e.All(char.IsWhiteSpace))
+        RuleFor(e => e.ConfirmPassword).NotNull().Must(e => e == null || !e.All(char.IsWhiteSpace))
             .WithMessage(x => ErrorStrings.PasswordCannotBeEmpty);
 
         // This is a separate rule on Password, so a mismatch is reported even when the strength
