@@ -15,7 +15,7 @@ public class AuthorizationInfoRequestValidator : AbstractValidator<IAuthorizatio
     public AuthorizationInfoRequestValidator()
     {
         // Only non-blankness is required here; the sign-up strength rules are not applied.
-        RuleFor(e => e.Password).NotNull().Must(userName => !userName.All(char.IsWhiteSpace))
+        RuleFor(e => e.Password).NotNull().Must(userName => userName == null || !userName.All(char.IsWhiteSpace))
             .WithMessage(x => ErrorStrings.PasswordCannotBeEmpty);
 
         // The password must equal ConfirmPassword. This is the only check that applies to
