@@ -16,13 +16,13 @@ public class StorageSignInRequestValidator : AbstractValidator<IStorageSignInReq
     {
         // The storage id, user name and password are each validated independently. One request can
         // therefore return up to three errors, and each custom message applies to its blank check.
-        RuleFor(e => e.StorageId).NotNull().Must(userName => !userName.All(char.IsWhiteSpace))
+        RuleFor(e => e.StorageId).NotNull().Must(userName => userName == null || !userName.All(char.IsWhiteSpace))
             .WithMessage(x => ErrorStrings.StorageIdCannotBeEmpty);
 
-        RuleFor(e => e.UserName).NotNull().Must(userName => !userName.All(char.IsWhiteSpace))
+        RuleFor(e => e.UserName).NotNull().Must(userName => userName == null || !userName.All(char.IsWhiteSpace))
             .WithMessage(x => ErrorStrings.UserNameIsEmpty);
 
-        RuleFor(e => e.Password).NotNull().Must(userName => !userName.All(char.IsWhiteSpace))
+        RuleFor(e => e.Password).NotNull().Must(userName => userName == null || !userName.All(char.IsWhiteSpace))
             .WithMessage(x => ErrorStrings.PasswordCannotBeEmpty);
     }
 }
