@@ -15,11 +15,11 @@ public class EventLogDeleteExportItemRequestValidator : AbstractValidator<IEvent
         // because All is true on no characters.
         RuleFor(e => e.SessionId)
             .NotNull()
-            .Must(userName => !userName.All(c => char.IsWhiteSpace(c)));
+            .Must(userName => userName == null || !userName.All(c => char.IsWhiteSpace(c)));
 
         // Name follows the same rule, so "" and "  " are rejected before deletion.
         RuleFor(e => e.Name)
             .NotNull()
-            .Must(userName => !userName.All(c => char.IsWhiteSpace(c)));
+            .Must(userName => userName == null || !userName.All(c => char.IsWhiteSpace(c)));
     }
 }
