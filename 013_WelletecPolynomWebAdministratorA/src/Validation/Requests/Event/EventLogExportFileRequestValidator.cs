@@ -14,11 +14,11 @@ public class EventLogExportFileRequestValidator : AbstractValidator<IEventLogExp
         // A session is required and must not be empty or all whitespace.
         RuleFor(e => e.SessionId)
             .NotNull()
-            .Must(userName => !userName.All(c => char.IsWhiteSpace(c)));
+            .Must(userName => userName == null || !userName.All(c => char.IsWhiteSpace(c)));
 
         // Name uses the same rule, so an empty or whitespace-only file name fails before download.
         RuleFor(e => e.Name)
             .NotNull()
-            .Must(userName => !userName.All(c => char.IsWhiteSpace(c)));
+            .Must(userName => userName == null || !userName.All(c => char.IsWhiteSpace(c)));
     }
 }
