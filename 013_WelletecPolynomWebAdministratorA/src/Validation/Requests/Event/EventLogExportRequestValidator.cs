@@ -14,7 +14,7 @@ public class EventLogExportRequestValidator : AbstractValidator<IEventLogExportR
         // An empty or whitespace-only SessionId fails.
         RuleFor(e => e.SessionId)
             .NotNull()
-            .Must(userName => !userName.All(c => char.IsWhiteSpace(c)));
+            .Must(userName => userName == null || !userName.All(c => char.IsWhiteSpace(c)));
         // Only null is rejected, and any non-null value of All passes.
         RuleFor(e => e.All)
             .NotNull();
