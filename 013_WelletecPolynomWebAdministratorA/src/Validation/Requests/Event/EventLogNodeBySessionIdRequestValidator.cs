@@ -15,6 +15,6 @@ public class EventLogNodeBySessionIdRequestValidator : AbstractValidator<IEventL
         // character.
         RuleFor(e => e.SessionId)
             .NotNull()
-            .Must(userName => !userName.All(c => char.IsWhiteSpace(c)));
+            .Must(userName => userName == null || !userName.All(c => char.IsWhiteSpace(c)));
     }
 }
