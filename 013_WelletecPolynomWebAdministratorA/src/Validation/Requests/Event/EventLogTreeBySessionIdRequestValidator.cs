@@ -15,6 +15,6 @@ public class EventLogTreeBySessionIdRequestValidator : AbstractValidator<IEventL
     {
         // The session id must be non-null and contain at least one non-whitespace character. An
         // empty string also fails, because All() on an empty sequence returns true.
-        RuleFor(e => e.SessionId).NotNull().Must(userName => !userName.All(char.IsWhiteSpace));
+        RuleFor(e => e.SessionId).NotNull().Must(userName => userName == null || !userName.All(char.IsWhiteSpace));
     }
 }
