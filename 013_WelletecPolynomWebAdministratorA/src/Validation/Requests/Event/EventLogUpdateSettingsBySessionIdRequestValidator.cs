@@ -15,6 +15,6 @@ public class EventLogUpdateSettingsBySessionIdRequestValidator : AbstractValidat
     {
         // This is the same session id rule as the event tree request: null, empty and
         // whitespace-only values are rejected.
-        RuleFor(e => e.SessionId).NotNull().Must(userName => !userName.All(char.IsWhiteSpace));
+        RuleFor(e => e.SessionId).NotNull().Must(userName => userName == null || !userName.All(char.IsWhiteSpace));
     }
 }
