@@ -136,4 +136,16 @@ public class WebHostTests(HostFixture fixture) : IClassFixture<HostFixture>
         Assert.Equal(["Name"], errors.EnumerateObject().Select(e => e.Name));
         Assert.Equal("The specified condition was not met for 'Name'.", errors.GetProperty("Name")[0].GetString());
     }
+
+    [Fact]
+    public async Task SessionQueryWithoutSessionIdGetsValidatorMessage()
+    {
+        var client = fixture.Factory.CreateClient();
+
+        var response = await client.PostAsync(Admin + "Session/GetById?storageId=" + Guid.NewGuid(), null);
+
+        Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
+        var errors = (await Json(response)).GetProperty("errors");
+        Assert.Equal(["SessionId"], errors.EnumerateObject().Select(e => e.Name));
+    }
 }
