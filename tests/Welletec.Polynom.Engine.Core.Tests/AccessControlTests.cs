@@ -16,7 +16,7 @@ public class AccessControlTests
     [Fact]
     public void A_changed_member_right_is_saved()
     {
-        var models = SynchronizationValueHelperTests.BuildModel();
+        var models = ObjectTests.BuildModel();
         using var storage = new Storage(models);
         models.TryGetClass("Shop.Customer", out var customerClass);
         var subject = new Subject(999, 1);
@@ -47,7 +47,7 @@ public class AccessControlTests
     [Fact]
     public void A_default_right_removed_with_a_deleted_object_of_another_class_is_deleted()
     {
-        var models = SynchronizationValueHelperTests.BuildModel();
+        var models = ObjectTests.BuildModel();
         using var storage = new Storage(models);
         models.TryGetClass("Shop.Customer", out var customerClass);
         models.TryGetClass("Shop.Order", out var orderClass);

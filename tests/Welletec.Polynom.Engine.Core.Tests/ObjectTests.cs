@@ -3,6 +3,7 @@ using Welletec.Polynom.Engine.Common.Identificable;
 using Welletec.Polynom.Engine.Common.Interfaces;
 using Welletec.Polynom.Engine.Concurrency.Session;
 using Welletec.Polynom.Engine.Core.Entity;
+using Welletec.Polynom.Engine.Core.Entity.Collection;
 using Welletec.Polynom.Engine.Core.AccessControl.Exceptions;
 using Welletec.Polynom.Engine.Concurrency.Package;
 using Welletec.Polynom.Engine.Core.Entity.Object;
@@ -24,8 +25,8 @@ public class Order(ICoreObjectManager owner, IRunTimeClass typeInfo, CoreObjectI
 
 public class ObjectTests
 {
-    /// <summary> Customers with a name and their orders, as a model the storage is made from. </summary>
-    private static IRunTimeModelManager BuildModel()
+    /// <summary> Customers with a name and their orders (also as a collection), as a model the storage is made from. </summary>
+    internal static IRunTimeModelManager BuildModel()
     {
         var manager = ModelManagerFactory.Create(new TestModelSource());
         var model = manager.CreateModel("Shop");
@@ -44,6 +45,7 @@ public class ObjectTests
         RunTimeModelManagerFactory.SetRunTimeClassifierType(customerClass, typeof(Customer));
         runTime.TryGetClass("Shop.Order", out var orderClass);
         RunTimeModelManagerFactory.SetRunTimeClassifierType(orderClass, typeof(Order));
+        orderClass.ClassifierCollectionType = typeof(CoreObjectWrapperCollection<Order>);
         return runTime;
     }
 

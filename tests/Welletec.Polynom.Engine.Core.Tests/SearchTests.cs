@@ -7,10 +7,6 @@ using Welletec.Polynom.Engine.Core.Entity.Object;
 using Welletec.Polynom.Engine.Core.Entity.ObjectSpace;
 using Welletec.Polynom.Engine.Core.Entity.Search;
 using Welletec.Polynom.Engine.Core.Interfaces;
-using Welletec.Polynom.Engine.Metamodel;
-using Welletec.Polynom.Engine.Metamodel.Enums;
-using Welletec.Polynom.Engine.Metamodel.Xml;
-using Welletec.Polynom.Engine.Runtimemodel.Classes;
 using Welletec.Polynom.Engine.Runtimemodel.Interfaces;
 
 namespace Welletec.Polynom.Engine.Core.Tests;
@@ -18,28 +14,6 @@ namespace Welletec.Polynom.Engine.Core.Tests;
 /// <summary> Searches (the engine's search mapper) over customers and their orders. </summary>
 public class SearchTests
 {
-    private static IRunTimeModelManager BuildModel()
-    {
-        var manager = ModelManagerFactory.Create(new TestModelSource());
-        var model = manager.CreateModel("Shop");
-        var customer = model.CreateClass("Customer", VisibilityKind.Public);
-        customer.IsPersistent = true;
-        customer.CreateAttribute("Name", VisibilityKind.Public, manager.GetPrimitiveTypeClassifier(ClassifierType.String));
-        var order = model.CreateClass("Order", VisibilityKind.Public);
-        order.IsPersistent = true;
-        var link = model.CreateAssociation("CustomerOrders", VisibilityKind.Public);
-        link.CreateAssociationEnd("Customer", VisibilityKind.Public, customer);
-        link.CreateAssociationEnd("Orders", VisibilityKind.Public, order).Multiplicity.Value = "0..*";
-        var source = new TestModelSource();
-        source.SetModel(model.Id, new XmlModelSaver("1.0").Save(model));
-        var runTime = RunTimeModelManagerFactory.Create(source);
-        runTime.TryGetClass("Shop.Customer", out var customerClass);
-        RunTimeModelManagerFactory.SetRunTimeClassifierType(customerClass, typeof(Customer));
-        runTime.TryGetClass("Shop.Order", out var orderClass);
-        RunTimeModelManagerFactory.SetRunTimeClassifierType(orderClass, typeof(Order));
-        return runTime;
-    }
-
     private static ICoreObject CreateCustomerWithOrder(IObjectSpace space, IRunTimeModelManager models, string name)
     {
         models.TryGetClass("Shop.Customer", out var customerClass);
@@ -55,7 +29,7 @@ public class SearchTests
     [Fact]
     public void A_sorted_query_is_counted()
     {
-        var models = BuildModel();
+        var models = ObjectTests.BuildModel();
         using var storage = new Storage(models);
         using var space = ObjectSpaceFactory.Create(storage.Driver, SessionInfoFactory.Create(), models, new ObjectIdGenerator());
         CreateCustomerWithOrder(space, models, "Ann");
@@ -70,7 +44,7 @@ public class SearchTests
     [Fact]
     public void Orders_of_a_list_of_2000_customers_are_found()
     {
-        var models = BuildModel();
+        var models = ObjectTests.BuildModel();
         using var storage = new Storage(models);
         using var space = ObjectSpaceFactory.Create(storage.Driver, SessionInfoFactory.Create(), models, new ObjectIdGenerator());
         var customer = ((CoreObject)CreateCustomerWithOrder(space, models, "Ann")).Identifier;
