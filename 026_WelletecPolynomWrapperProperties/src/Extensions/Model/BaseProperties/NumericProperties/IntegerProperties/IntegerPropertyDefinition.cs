@@ -123,6 +123,9 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Nu
             // the item's value.
             if (propertyValue is IEnumIntValue enumIntValue)
             {
+                if (enumIntValue.Item == null)
+                    return null;
+
                 return this.Registry.SearchPackageRegistry.CreateSimpleCondition(coreObjectStorageType, propertyQualifierAsDefinition,
                     searchConditionTargetQualifier, operation, options, new IntegerPropertyValueProxy(enumIntValue.Item.Value, this.Registry.CommonModelRegistry));
             }
