@@ -212,15 +212,17 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                                 : StringComparison.InvariantCultureIgnoreCase))
                         .Select(a => a.item)
                         .ToList();
-                    // Exactly one match collapses to a single Equal carrying the first requested
-                    // value's spelling.
+                    // No requested value is in the catalogue: null.
+                    if (catalogItemMatch.Count == 0) return null;
+                    // Exactly one match collapses to a single Equal carrying the matched catalogue
+                    // item's spelling.
                     if (catalogItemMatch.Count == 1)
                         return registry.SearchPackageRegistry.CreateSimpleCondition(coreObjectStorageType,
                             propertyDefinition,
                             searchConditionTargetQualifier,
                             (int) TextBasedComparisonOperation.Equal,
                             (int) options,
-                            createProxyFunc(requestedItems.First().Value));
+                            createProxyFunc(catalogItemMatch.First().Value));
                     // Otherwise the collected catalogue items are joined as a union of Equal
                     // conditions, one per item.
                     var res = registry.SearchPackageRegistry.CreateComplexCondition(coreObjectStorageType);
@@ -264,14 +266,14 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                         .Select(a => a.item)
                         .ToList();
 #pragma warning restore CA1829
-                    // One match becomes a single NotEqual on the first requested value's spelling.
+                    // One match becomes a single NotEqual on the matched catalogue item's spelling.
                     if (catalogItemMatch.Count == 1)
                         return registry.SearchPackageRegistry.CreateSimpleCondition(coreObjectStorageType,
                             propertyDefinition,
                             searchConditionTargetQualifier,
                             (int) TextBasedComparisonOperation.NotEqual,
                             (int) options,
-                            createProxyFunc(requestedItems.First().Value));
+                            createProxyFunc(catalogItemMatch.First().Value));
                     // Several matches: the value must differ from each of them, hence
                     // IntersectionType true.
                     var res = registry.SearchPackageRegistry.CreateComplexCondition(coreObjectStorageType);
@@ -342,19 +344,19 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                     var constItemLines = new List<List<ISetPropertyDefinitionItem>>();
                     foreach (var keyValuePair in dic)
                     {
-                        // Taken once per key, before the inner loop replaces constItemLines.
+                        // Taken once per key, before constItemLines is replaced.
                         var isFirstKey = constItemLines.Count == 0;
+                        var newLines = new List<List<ISetPropertyDefinitionItem>>();
                         foreach (var constItem in keyValuePair.Value)
                         {
-                            var newLines = new List<List<ISetPropertyDefinitionItem>>();
                             if (isFirstKey)
                                 newLines.Add(new[] {constItem}.ToList());
 
                             else
                                 newLines.AddRange(constItemLines.Select(line => line.Union([constItem]).ToList()));
-
-                            constItemLines = newLines;
                         }
+
+                        constItemLines = newLines;
                     }
 
                     // Nothing matched, including an empty request: no condition.
@@ -418,17 +420,17 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                     foreach (var keyValuePair in dic)
                     {
                         var isFirstKey = constItemLines.Count == 0;
+                        var newLines = new List<List<ISetPropertyDefinitionItem>>();
                         foreach (var constItem in keyValuePair.Value)
                         {
-                            var newLines = new List<List<ISetPropertyDefinitionItem>>();
                             if (isFirstKey)
                                 newLines.Add(new[] {constItem}.ToList());
 
                             else
                                 newLines.AddRange(constItemLines.Select(line => line.Union([constItem]).ToList()));
-
-                            constItemLines = newLines;
                         }
+
+                        constItemLines = newLines;
                     }
 
                     if (constItemLines.Count == 0)
@@ -485,17 +487,17 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                     foreach (var keyValuePair in dic)
                     {
                         var isFirstKey = constItemLines.Count == 0;
+                        var newLines = new List<List<ISetPropertyDefinitionItem>>();
                         foreach (var constItem in keyValuePair.Value)
                         {
-                            var newLines = new List<List<ISetPropertyDefinitionItem>>();
                             if (isFirstKey)
                                 newLines.Add(new[] {constItem}.ToList());
 
                             else
                                 newLines.AddRange(constItemLines.Select(line => line.Union([constItem]).ToList()));
-
-                            constItemLines = newLines;
                         }
+
+                        constItemLines = newLines;
                     }
 
                     // Null only when no requested value matched anything, including an empty
@@ -547,17 +549,17 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                     foreach (var keyValuePair in dic)
                     {
                         var isFirstKey = constItemLines.Count == 0;
+                        var newLines = new List<List<ISetPropertyDefinitionItem>>();
                         foreach (var constItem in keyValuePair.Value)
                         {
-                            var newLines = new List<List<ISetPropertyDefinitionItem>>();
                             if (isFirstKey)
                                 newLines.Add(new[] {constItem}.ToList());
 
                             else
                                 newLines.AddRange(constItemLines.Select(line => line.Union([constItem]).ToList()));
-
-                            constItemLines = newLines;
                         }
+
+                        constItemLines = newLines;
                     }
 
                     if (constItemLines.Count == 0)
@@ -613,17 +615,17 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                     foreach (var keyValuePair in dic)
                     {
                         var isFirstKey = constItemLines.Count == 0;
+                        var newLines = new List<List<ISetPropertyDefinitionItem>>();
                         foreach (var constItem in keyValuePair.Value)
                         {
-                            var newLines = new List<List<ISetPropertyDefinitionItem>>();
                             if (isFirstKey)
                                 newLines.Add(new[] {constItem}.ToList());
 
                             else
                                 newLines.AddRange(constItemLines.Select(line => line.Union([constItem]).ToList()));
-
-                            constItemLines = newLines;
                         }
+
+                        constItemLines = newLines;
                     }
 
                     if (constItemLines.Count == 0)
@@ -673,17 +675,17 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                     foreach (var keyValuePair in dic)
                     {
                         var isFirstKey = constItemLines.Count == 0;
+                        var newLines = new List<List<ISetPropertyDefinitionItem>>();
                         foreach (var constItem in keyValuePair.Value)
                         {
-                            var newLines = new List<List<ISetPropertyDefinitionItem>>();
                             if (isFirstKey)
                                 newLines.Add(new[] {constItem}.ToList());
 
                             else
                                 newLines.AddRange(constItemLines.Select(line => line.Union([constItem]).ToList()));
-
-                            constItemLines = newLines;
                         }
+
+                        constItemLines = newLines;
                     }
 
                     if (constItemLines.Count == 0)
@@ -764,7 +766,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                         return registry.SearchPackageRegistry.CreateSimpleCondition(coreObjectStorageType, propertyDefinition,
                             searchConditionTargetQualifier,
                             (int) TextBasedComparisonOperation.Equal, (int) options,
-                            createProxyFunc(patternItem.Value));
+                            createProxyFunc(catalogItemMatch.First().Value));
                     // Several catalogue spellings matched, joined by union.
                     var res = registry.SearchPackageRegistry.CreateComplexCondition(coreObjectStorageType);
                     res.IntersectionType = false;
@@ -819,7 +821,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                             searchConditionTargetQualifier,
                             (int) TextBasedComparisonOperation.NotEqual,
                             (int) options,
-                            createProxyFunc(patternItemForIsNotContained.Value));
+                            createProxyFunc(catalogItemMatch.First().Value));
                     // Several matches: NotEqual on each, joined by intersection.
                     var res = registry.SearchPackageRegistry.CreateComplexCondition(coreObjectStorageType);
                     res.IntersectionType = true;
@@ -853,13 +855,14 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                                 : StringComparison.InvariantCultureIgnoreCase))
                         .Select(a => a.item)
                         .ToList();
+                    if (catalogItemMatch.Count == 0) return null;
                     if (catalogItemMatch.Count == 1)
                         return registry.SearchPackageRegistry.CreateSimpleCondition(coreObjectStorageType,
                             propertyDefinition,
                             searchConditionTargetQualifier,
                             (int) TextBasedComparisonOperation.Equal,
                             (int) options,
-                            createProxyFunc(requestedItems.First().Value));
+                            createProxyFunc(catalogItemMatch.First().Value));
                     var res = registry.SearchPackageRegistry.CreateComplexCondition(coreObjectStorageType);
                     res.IntersectionType = false;
                     foreach (var itemMatch in catalogItemMatch)
@@ -907,7 +910,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                             searchConditionTargetQualifier,
                             (int) TextBasedComparisonOperation.NotEqual,
                             (int) options,
-                            createProxyFunc(requestedItems.First().Value));
+                            createProxyFunc(catalogItemMatch.First().Value));
                     var res = registry.SearchPackageRegistry.CreateComplexCondition(coreObjectStorageType);
                     res.IntersectionType = true;
                     foreach (var itemMatch in catalogItemMatch)
