@@ -83,7 +83,10 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
         public override void AssignPropertyValueProxy(IPropertyValue propertyValue, IPropertyValueProxy valueProxy)
         {
             EnumPropertyValueBoolProxy enumValueBoolProxy = (EnumPropertyValueBoolProxy)valueProxy;
-            ((IEnumBoolPropertyValue)propertyValue).Value = FindItem(enumValueBoolProxy.Item?.Value ?? false);
+            var proxyItem = enumValueBoolProxy.Item;
+            bool flag = proxyItem?.Value ?? false;
+            string description = proxyItem?.Description;
+            ((IEnumBoolPropertyValue)propertyValue).Value = Contains(flag, description) ? FindItem(flag, description) : FindItem(flag);
         }
 
         /// <summary>
