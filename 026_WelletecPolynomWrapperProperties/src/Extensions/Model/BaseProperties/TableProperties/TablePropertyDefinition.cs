@@ -134,7 +134,7 @@ public class TablePropertyDefinition : PropertyDefinition, ITablePropertyDefinit
         {
             // An id of 0 marks a row that has no identifier yet, so zeros may repeat. Only
             // non-zero ids must be unique, e.g. { 0, 0, 7 } passes and { 7, 0, 7 } throws.
-            var ids = rowIds.Except(new[] { 0 }).ToList();
+            var ids = rowIds.Where(id => id != 0).ToList();
             var idsDistinct = ids.Distinct();
 
             if (ids.Count != idsDistinct.Count())
