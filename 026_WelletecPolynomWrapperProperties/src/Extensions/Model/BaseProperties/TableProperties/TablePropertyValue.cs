@@ -442,7 +442,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ta
         /// </summary>
         private void OnRightMustBeUpdated(IPublisher publisher, ISubscriber subscriber, SubscriptionInfo info, Event @event)
         {
-            if (Equals(publisher, Owner.Data) && !(@event is RightChangedEvent))
+            if (Equals(publisher, Owner?.Data) && !(@event is RightChangedEvent))
             {
                 return;
             }
