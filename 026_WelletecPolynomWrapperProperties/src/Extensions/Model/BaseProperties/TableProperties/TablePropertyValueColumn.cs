@@ -395,6 +395,11 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ta
           }
         }
       }
+      // Stored data may have been created elsewhere since the last lookup.
+      if (StoredColumn == null)
+      {
+        InitStoredColumn();
+      }
       // Emitted after every event from any publisher, in addition to the specific notifications
       // above.
       OnPropertyChanged(nameof(MeasureUnit));
