@@ -663,11 +663,14 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization
 
             if (options.HasFlag(ClassificationItemCopyingOptions.RestrictedLists))
             {
-                // Only lists the current user can see are copied. The copy joins the lists this
-                // user can see, not necessarily the lists the source entry belongs to.
+                // Only lists the current user can see are copied. The copy joins those of the
+                // visible lists that the source entry belongs to.
                 foreach (var availableForCurrentUserRestrictedList in AvailableForCurrentUserRestrictedLists)
                 {
-                    availableForCurrentUserRestrictedList.AddOwner(copyOfGroupPropertyOwner);
+                    if (IsInRestrictedList(availableForCurrentUserRestrictedList))
+                    {
+                        availableForCurrentUserRestrictedList.AddOwner(copyOfGroupPropertyOwner);
+                    }
                 }
             }
         }
