@@ -277,17 +277,22 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization
 
     /// <summary>
     /// Before this item is deleted, each link instance that refers to it is moved onto the linked
-    /// element's data, so the links outlive the item. The item's default location is then added to
-    /// the element as an extra location. The location must be read while this item still exists.
+    /// element's data when there is a linked element, so the links outlive the item. The item's
+    /// default location is then added to the element as an extra location. The location must be
+    /// read while this item still exists.
     /// </summary>
     public void PrepareDelete()
     {
-      foreach (ILink link in LinksStored)
+      IElement linkedElement = LinkedElement;
+      if (linkedElement != null)
       {
-        foreach (ILinkInstance li in link.LinkedInstances)
+        foreach (ILink link in LinksStored)
         {
-          (li.DestinationLinkableItem == this ? li.Data.DstLink : li.Data.SrcLink)
-            .LinkedItem = LinkedElement.Data;
+          foreach (ILinkInstance li in link.LinkedInstances)
+          {
+            (li.DestinationLinkableItem == this ? li.Data.DstLink : li.Data.SrcLink)
+              .LinkedItem = linkedElement.Data;
+          }
         }
       }
       (GroupPropertyOwner as IElement)?.AddExtraLocation(GetDefaultLocation());
