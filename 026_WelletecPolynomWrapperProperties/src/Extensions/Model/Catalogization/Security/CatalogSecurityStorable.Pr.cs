@@ -149,8 +149,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Se
 				var oldValue = CatalogWithSecurity;
 				Data.SecuritableCatalog = value?.Data;
                 var newValue = CatalogWithSecurity;
-                // Rights are recalculated only when the assigned catalog actually changes.
-                if(oldValue != newValue) this.StructureSecurity.RecalculateAllRights();
+                // Rights are recalculated only when another catalog is actually assigned.
+                if(oldValue != newValue && newValue != null) this.StructureSecurity.RecalculateAllRights();
 			}
         }
 
