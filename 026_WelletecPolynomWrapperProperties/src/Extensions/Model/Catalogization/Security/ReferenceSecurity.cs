@@ -62,7 +62,7 @@ public class ReferenceSecurity : ModelObject, IReferenceSecurity
 	{
 		// Reuses an existing right for the role, so adding the same role twice never creates a
 		// duplicate.
-		IReferenceRight referenceRight = Rights.FirstOrDefault((IReferenceRight right) => right.Subject == role);
+		IReferenceRight referenceRight = Rights.FirstOrDefault((IReferenceRight right) => object.Equals(right.Subject, role));
 		if (referenceRight == null)
 		{
 			// The new right is granted and passed to the catalogs only on first creation, not when
