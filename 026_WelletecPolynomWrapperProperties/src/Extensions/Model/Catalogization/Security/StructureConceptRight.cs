@@ -295,7 +295,7 @@ public class StructureConceptRight : IStructureConceptRight, IPublisher, ISubscr
 			list.Add(new MemberProxy(Security, "StructureSecurity"));
 			// Rights of the reference security are watched so that adding or removing an
 			// administrator right recalculates the flag.
-			if (structureSecurity.ReferenceSecurity != null)
+			if (structureSecurity?.ReferenceSecurity != null)
 			{
 				list.Add(structureSecurity.ReferenceSecurity.Rights);
 			}
