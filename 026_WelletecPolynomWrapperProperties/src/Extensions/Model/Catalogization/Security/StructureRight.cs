@@ -338,12 +338,13 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Se
     protected virtual IList<IPublisher> SubscribeCanChangeCreatingDeleting()
     {
       // The list is built again each time the subscriptions are rebuilt. While RealRight is null
-      // it is empty, so nothing triggers recalculation of this member.
+      // only replacement of RealRight triggers recalculation of this member.
       List<IPublisher> result = new List<IPublisher>();
       // The proxy targets the property of the same name on RealRight, so that property name must
       // match on IStructureRightStorable.
       if (RealRight != null)
         result.Add(new MemberProxy(RealRight, nameof(CanChangeCreatingDeleting)));
+      result.Add(new MemberProxy(this, nameof(RealRight)));
       return result;
     }
 
@@ -355,6 +356,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Se
       List<IPublisher> result = new List<IPublisher>();
       if (RealRight != null)
         result.Add(new MemberProxy(RealRight, nameof(CanChangeRead)));
+      result.Add(new MemberProxy(this, nameof(RealRight)));
       return result;
     }
 
@@ -366,6 +368,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Se
       List<IPublisher> result = new List<IPublisher>();
       if (RealRight != null)
         result.Add(new MemberProxy(RealRight, nameof(CanChangeReadWrite)));
+      result.Add(new MemberProxy(this, nameof(RealRight)));
       return result;
     }
 
@@ -391,16 +394,17 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Catalogization.Se
     /// </summary>
     private IList<IPublisher> SubscribeIsOverriddenByReferenceAdministratorRight()
     {
-      // If Security is null, the empty list means the member has no triggers and keeps the value
-      // derived at that time.
+      // Replacement of RealRight changes Subject, so it always triggers recalculation. If Security
+      // is null, no other trigger is added.
       List<IPublisher> result = new List<IPublisher>();
+      result.Add(new MemberProxy(this, nameof(RealRight)));
       if (Security == null)
         return result;
 
       if (Security.ReferenceSecurity != null)
       {
         // The whole Rights collection is used as the publisher, so adding or removing reference
-        // rights recalculates the override flag. Subject is not tracked here.
+        // rights recalculates the override flag. Subject is tracked through RealRight above.
         result.Add(Security.ReferenceSecurity.Rights);
       }
       return result;
