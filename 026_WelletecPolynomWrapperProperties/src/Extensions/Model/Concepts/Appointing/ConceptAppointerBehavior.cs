@@ -370,8 +370,8 @@ public class ConceptAppointerBehavior : IConceptAppointerBehavior
     {
         foreach (var child in conceptAppointer.SubAppointers)
         {
-            // Checks the parent appointer, not the child, on each iteration.
-            if (conceptAppointer.Concepts.Contains(concept))
+            // Checks the child appointer on each iteration.
+            if (child.Concepts.Contains(concept))
             {
                 continue;
             }
