@@ -98,7 +98,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Appointi
                     element.SubscribeDisplayValue(new MemberProxy(conceptAppointer, "Name"));
                     break;
                 case IAppointedConcept appointedConcept:
-                    element.SubscribeDisplayValue(new MemberProxy(appointedConcept.Concept, "Concept"));
+                    element.SubscribeDisplayValue(new MemberProxy(appointedConcept, "Concept"));
                     break;
                 default:
                     base.SubscribeDisplayValue(element);
