@@ -669,13 +669,13 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts
                             yield return scopeItem;
                             items.Remove(scopeItem);
                             // The item was already removed just above, so the check against this
-                            // concept further down can yield it a second time.
+                            // concept further down skips it.
                             scopeTemporaryCacheInformation.SetScopeContains(subConcept, propValueOwner, true);
                             break;
                         }
                     }
 
-                    if (concepts.Contains(this))
+                    if (items.Contains(scopeItem) && concepts.Contains(this))
                     {
                         yield return scopeItem;
                         items.Remove(scopeItem);
