@@ -684,9 +684,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts
 			PrefetchPropertySources(contractDatas);
 			PrefetchCustomizedPropertySources(contractDatas);
 
-			// Unlike the concept overload, this does not skip null PropertySource values, so a
-			// contract source without a property source would throw here.
-			List<IPropertySourceData> propertySoureDatas = contracts.SelectMany(t => t.ContractPropertySources).Select(source => source.PropertySource.Data).ToList();
+			// As in the concept overload, sources without a PropertySource are skipped.
+			List<IPropertySourceData> propertySoureDatas = contracts.SelectMany(t => t.ContractPropertySources).Where(source => source.PropertySource != null).Select(source => source.PropertySource.Data).ToList();
 			PrefetchPropertyDefinitions(propertySoureDatas);
 			PrefetchSelfContractPropertySources(contractDatas);
 			PrefetchPropDefStringAttributes(propertySoureDatas);
