@@ -52,10 +52,10 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.Customiz
             var valuePropertyOwners = GetPropertyValueOwners(
                 ContractPropertySourceProperties.ExplicitValues |
                 ContractPropertySourceProperties.DefaultValues).ToList();
-            // Keeps only the elements reached through links from the in-property sources, so an
-            // explicit or default value owner that no link reaches is dropped from the result.
-            return GetLinkedValuePropertyOwnerElements(InPropertySources.ToList(),
-                valuePropertyOwners.OfType<ILinkable>().ToList()).Select(linkable => linkable.LinkedElement).OfType<IPropertyOwner>().ToList();
+            // Returns the explicit and default value owners together with the elements reached
+            // through links from the in-property sources.
+            return valuePropertyOwners.Concat(GetLinkedValuePropertyOwnerElements(InPropertySources.ToList(),
+                valuePropertyOwners.OfType<ILinkable>().ToList()).Select(linkable => linkable.LinkedElement).OfType<IPropertyOwner>()).ToList();
         }
 
         /// <summary>
