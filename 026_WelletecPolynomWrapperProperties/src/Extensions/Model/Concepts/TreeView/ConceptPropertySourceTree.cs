@@ -154,8 +154,9 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Concepts.TreeView
 
       SuitableContracts.Clear();
       SuitableContracts.UnionWith(directContracts);
-      // SuitableAndPartialContracts is not cleared first, so contracts from earlier scope sets
-      // stay in it after a recompute.
+      // SuitableAndPartialContracts is cleared first, so contracts from earlier scope sets
+      // do not stay in it after a recompute.
+      SuitableAndPartialContracts.Clear();
       SuitableAndPartialContracts.UnionWith(directContracts.Union(transitiveContracts_MatchedScopesContracts));
     }
 
