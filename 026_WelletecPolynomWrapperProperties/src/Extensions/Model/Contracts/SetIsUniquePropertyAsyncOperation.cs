@@ -39,8 +39,7 @@ public class SetIsUniquePropertyAsyncOperation : AsyncOperation, ISetIsUniquePro
 
     try
     {
-      // The flag is set before values are marked; after a cancel it stays on while only part of
-      // the values are marked.
+      // The flag is set before values are marked; after a cancel it is turned off again.
       _setIsUniqueFunc.Invoke(true);
 
       var propertySource = _contractPropertySource.PropertySource;
@@ -89,7 +88,8 @@ public class SetIsUniquePropertyAsyncOperation : AsyncOperation, ISetIsUniquePro
     }
     catch (OperationAbortedException)
     {
-      // ignored
+      // Cancelled part way: the flag goes back off.
+      _setIsUniqueFunc.Invoke(false);
     }
   }
 }
