@@ -61,14 +61,15 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Definitions
         private WeakReference<IStoredCollectionMember<IDefinitionRight>> _definitionRightsMember;
 
         /// <summary>
-        /// Grants read and write without execute on this object and the measure manager, plus
-        /// storage write access.
+        /// Grants read and write without execute on this object, the concept manager and the measure
+        /// manager, plus storage write access.
         /// </summary>
         private void AddedDefinitionRight(IDefinitionRight definitionRight)
         {
             var criticalRight = new Right(read: true, write: true, auto: false);
             var role = definitionRight.Subject;
             AccessControlManager.SetRight(role, Data, criticalRight);
+            AccessControlManager.SetRight(role, _registry.ConceptsPackageRegistry.ConceptManager.Data, criticalRight);
             AccessControlManager.SetRight(role, _registry.MeasurementsModelRegistry.MeasureManager.Data, criticalRight);
             _registry.StorageModelRegistry.StorageOptions.SetWriteRight(role, true);
         }
@@ -79,7 +80,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Definitions
         }
 
         /// <summary>
-        /// The concept manager's rights are cleared here but never granted again by
+        /// The concept manager's rights are cleared here and granted again by
         /// AddedDefinitionRight.
         /// </summary>
         private void ClearAllPermissions()
