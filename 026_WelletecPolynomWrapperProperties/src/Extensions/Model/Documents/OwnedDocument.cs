@@ -108,12 +108,12 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents
         }
 
         /// <summary>
-        /// Ignores every event except RightChangedEvent. It then recomputes the right and passes
-        /// both the old and the new value on.
+        /// Ignores every event except RightChangedEvent and member changes of Document or
+        /// DocumentOwner. It then recomputes the right and passes both the old and the new value on.
         /// </summary>
         private void OnRightMustBeUpdated(IPublisher publisher, ISubscriber subscriber, SubscriptionInfo info, Event @event)
         {
-            if (!(@event is RightChangedEvent))
+            if (!(@event is RightChangedEvent) && !Equals(publisher, this))
                 return;
 
             var oldRight = Data.Right;
