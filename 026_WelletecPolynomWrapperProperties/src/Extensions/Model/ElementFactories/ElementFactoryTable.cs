@@ -422,12 +422,12 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories
                     string.Format(StringResources.ElementFactoryTableIsNotAllowedDelimiterInPrefix, PrefixDelimiter));
             }
 
-            // The duplicate check runs against every table of the same element factory, this one
-            // included, so re-assigning the current prefix throws; prefix values are compared with
+            // The duplicate check runs against every other table of the same element factory, so
+            // re-assigning the current prefix is allowed; prefix values are compared with
             // ordinal, case-sensitive Equals.
-            if (ElementFactory.ElementFactoryTables.Any(a => a.Prefix.Equals(value)))
+            if (ElementFactory.ElementFactoryTables.Any(a => !Equals(a, this) && value.Equals(a.Prefix)))
             {
-                var first = ElementFactory.ElementFactoryTables.First(a => a.Prefix.Equals(value));
+                var first = ElementFactory.ElementFactoryTables.First(a => !Equals(a, this) && value.Equals(a.Prefix));
                 throw new CodificationException(
                     string.Format(StringResources.ElementFactoryTableIsNotAllowedDuplicatePrefix, value,
                         first.Name));
@@ -699,12 +699,12 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories
         public Right? CalculateRight()
         {
             // The group is read before the subscription is set up so the provider can watch it;
-            // with no factory or no group the subscription is still created with null.
+            // with no factory or no group no subscription is made yet.
             var group = ElementFactory?.Group?.Data;
 
-            // The right-change subscription is made once, on the first call; later calls keep
-            // watching the group captured then, even if the factory's group changes.
-            if (_rightChangedEventProvider == null)
+            // The right-change subscription is made once, on the first call that finds a group;
+            // later calls keep watching the group captured then, even if the factory's group changes.
+            if (_rightChangedEventProvider == null && group != null)
             {
                 _rightChangedEventProvider = new ModelObjectRightChangedEventProvider(SubscriptionsManager, this);
                 _rightChangedEventProvider.SubscribeFor(group);
@@ -814,8 +814,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories
 
         private IList<IPublisher> SubscribeCoreContracts()
         {
-            // The collection recalculates when the CoreContracts member itself reports a change.
-            var list = new List<IPublisher>(2) {CoreContracts, new MemberProxy(this, @"CoreContracts")};
+            // The collection recalculates when the core contract property sources change.
+            var list = new List<IPublisher>(2) {CoreContractPropertySources, new MemberProxy(this, @"CoreContractPropertySources")};
 
             return list;
         }
