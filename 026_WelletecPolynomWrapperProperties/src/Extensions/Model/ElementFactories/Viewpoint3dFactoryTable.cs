@@ -41,9 +41,9 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories
         {
             var group = ElementFactoryTableRow?.ElementFactoryTable?.ElementFactory?.Group?.Data;
 
-            // The provider is created and subscribed only on the first call. Later calls keep the
+            // The provider is created and subscribed only on the first call that finds a group. Later calls keep the
             // group subscribed to at that time.
-            if (_rightChangedEventProvider is null)
+            if (_rightChangedEventProvider is null && group is not null)
             {
                 _rightChangedEventProvider = new ModelObjectRightChangedEventProvider(SubscriptionsManager!, this);
                 _rightChangedEventProvider.SubscribeFor((IPublisher)group);
