@@ -188,15 +188,10 @@ public abstract class ViewpointFactoryTable : ModelObject, IViewpointFactoryTabl
         if (!targets.Any())
             return;
         
-        // The exception is swallowed, so row creation still returns the row if one contract fails.
-        // The contracts after the failing one are then not realized, and nothing reports the
-        // failure.
-        try
-        {
-            foreach (var target in targets)
-                viewpointFactoryTableRow.RealizeContract(target);
-        }
-        catch { }
+        // The exception is passed on to the caller, so a failing contract is reported. The
+        // contracts after the failing one are then not realized.
+        foreach (var target in targets)
+            viewpointFactoryTableRow.RealizeContract(target);
     }
 
 
