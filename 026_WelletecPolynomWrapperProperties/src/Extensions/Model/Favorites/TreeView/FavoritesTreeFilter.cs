@@ -74,11 +74,13 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Favorites.TreeVie
 		}
 
 		/// <summary>
-		/// Walks depth-first starting below the given item, so favorites held directly by the
-		/// catalog are not collected. A favorite kept in several groups is added once per group.
+		/// Walks depth-first starting below the given item; favorites held directly by the
+		/// catalog are collected as well. A favorite kept in several groups is added once per group.
 		/// </summary>
 		private void FillAllFavorites(IFavoritesStructureItem favoritesGroupOwner, List<IModelObject> allFavorites)
 		{
+			if (favoritesGroupOwner is IFavoritesCatalog favoritesCatalog)
+				allFavorites.AddRange(favoritesCatalog.Favorites);
 			foreach (var favoritesGroup in favoritesGroupOwner.FavoritesGroups)
 			{
 				allFavorites.Add(favoritesGroup);
