@@ -257,7 +257,7 @@ public class MainObjectsFilter : IMainObjectsFilter
                 return false;
             }
 
-            return IsThereFilterByApplicability || IsThereFilterByRestrictedList;
+            return IsThereFilterByApplicability || IsThereFilterByRestrictedList || IsThereFilterByGroupsWithElements;
         }
     }
 
