@@ -10,6 +10,7 @@ public class AppointedFormula : ModelObject, IAppointedFormula
 {
     private readonly IPropertiesModelRegistry _registry;
     private ModelObjectRightChangedEventProvider _rightChangedEventProvider;
+    private object _subscribedAppointer;
 
     public AppointedFormula(IAppointedFormulaData data,
         IPropertiesModelRegistry registry,
@@ -89,12 +90,13 @@ public class AppointedFormula : ModelObject, IAppointedFormula
     public Right? CalculateRight()
     {
         var appointer = FormulaAppointer.Data;
-        // The provider is created and subscribed on the first call only; later calls reuse that
-        // subscription and do not follow a different appointer.
-        if (_rightChangedEventProvider == null)
+        // The provider is created and subscribed on the first call, and again whenever the
+        // appointer differs from the one it follows.
+        if (_rightChangedEventProvider == null || !Equals(_subscribedAppointer, appointer))
         {
             _rightChangedEventProvider = new ModelObjectRightChangedEventProvider(SubscriptionsManager, this);
             _rightChangedEventProvider.SubscribeFor(appointer);
+            _subscribedAppointer = appointer;
         }
 
         return appointer.Right;
