@@ -494,7 +494,7 @@ public class EvaluationPropertyInfo : IEvaluationPropertyInfo
     /// <summary>
     /// The object counts as dead when the owner does not implement IAbleToDie.
     /// </summary>
-    public bool IsAlive => ((IAbleToDie)PropertyOwner)?.IsAlive ?? false;
+    public bool IsAlive => (PropertyOwner as IAbleToDie)?.IsAlive ?? false;
 
     #endregion
 }
