@@ -41,10 +41,10 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas.Evaluato
                 ignoreCase = args.Parameters[2].Evaluate().ToBool(_registry);
             }
 
-            // When the string being searched is null the result is -1. An empty search string
+            // When either string is null the result is -1. An empty search string
             // matches at once and returns 0, and the culture-aware comparison can give results
             // that differ from an ordinal search.
-            args.Result = fullString?.IndexOf(subString, ignoreCase ? StringComparison.CurrentCultureIgnoreCase : StringComparison.CurrentCulture) ?? -1;
+            args.Result = subString == null ? -1 : fullString?.IndexOf(subString, ignoreCase ? StringComparison.CurrentCultureIgnoreCase : StringComparison.CurrentCulture) ?? -1;
         }
     }
 }
