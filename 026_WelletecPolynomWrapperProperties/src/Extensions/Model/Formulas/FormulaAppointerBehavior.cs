@@ -34,8 +34,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas
             // Добавляем формулы из назначателя-предка
             if (propertyOwner != null)
             {
-                // For each inherited target the appointment from the topmost ancestor that defines
-                // it wins, because IsOverride checks ancestors from the root down.
+                // For each inherited target the appointment from the nearest ancestor that defines
+                // it wins, because IsOverride checks ancestors from the parent up.
                 foreach (var formula in propertyOwner.AllAppointedFormulas)
                 {
                     if (IsOverride(propertyOwner, formula, out var baseFormula))
@@ -119,7 +119,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas
         {
             var current = formulaAppointer;
             var parent = current.SuperFormulaAppointer;
-            var allParent = new List<IFormulaAppointer>();
+            var allParent = new List<IFormulaAppointer> { formulaAppointer };
 
             while (parent != null)
             {
@@ -134,9 +134,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas
                 return false;
             }
 
-            // The chain is collected from the nearest parent upward; it is reversed so the root is
-            // checked first.
-            allParent.Reverse();
+            // The chain is collected from the appointer itself upward and checked in that order,
+            // so the nearest definition wins.
 
             var targetQualifier = appointedFormula.FormulaTargetQualifier;
             foreach (var formulaAppointerT in allParent)
