@@ -489,7 +489,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.FullText
 		{
 			if (_disposed) return;
 			_disposed = true;
-			Registry.Dispose();
+			Registry?.Dispose();
 			// Stops further additions to the queue.
 			_operations.CompleteAdding();
 			ScopeCache.Dispose();
