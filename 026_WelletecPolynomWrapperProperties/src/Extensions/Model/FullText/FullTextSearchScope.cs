@@ -248,8 +248,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.FullText
             // The cache key is this scope's identifier only, so one list is cached per instance.
             return cache.GetOrCreate(CoreObjectIdentifier.Create(TypeId, ObjectId), () =>
             {
-                var smallScope = _searchResult.Count <= SmallScopeSize;
-                var validSearchResult = GetValidSearchResult<T>(smallScope, scopeTemporaryCacheInformation);
+                var validSearchResult = GetValidSearchResult<T>(false, scopeTemporaryCacheInformation);
                 var result = new List<CoreObjectIdentifier>(validSearchResult.Count);
                 result.AddRange(validSearchResult.Select(t => t.Value));
                 return result;
@@ -311,16 +310,23 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.FullText
             {
                 return _searchResult.Where(t => t.Value.TypeId != -13839).ToList();
             }
-            // Owner identifiers from all intersect scopes are merged into one set. A hit is kept
-            // if its owner appears in any of those scopes.
+            // Owner identifiers of the intersect scopes are intersected into one set. A hit is kept
+            // if its owner appears in every one of those scopes.
             var cpsIds = new HashSet<CoreObjectIdentifier>();
             {
                 var scopeCache = _registry.ScopeCache;
+                var first = true;
                 foreach (var cps in _intersectScopes)
                 {
-                    foreach (var cpsId in cps.GetOwnerIdentifiers<T>(scopeCache, scopeTemporaryCacheInformation))
+                    var ownerIds = cps.GetOwnerIdentifiers<T>(scopeCache, scopeTemporaryCacheInformation);
+                    if (first)
                     {
-                        cpsIds.Add(cpsId);
+                        cpsIds.UnionWith(ownerIds);
+                        first = false;
+                    }
+                    else
+                    {
+                        cpsIds.IntersectWith(ownerIds);
                     }
                 }
             }
