@@ -206,7 +206,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
 
 			// Raising the minimum above the maximum pushes the maximum up with it, e.g. min 5 with
 			// max 3 stores 5..5.
-			if (Data.MaxValue < value)
+			if (Data.MaxValue >= 0 && Data.MaxValue < value)
 				Data.MaxValue = value;
 
 			Data.MinValue = value;
