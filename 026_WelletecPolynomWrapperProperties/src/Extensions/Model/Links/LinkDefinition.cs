@@ -129,7 +129,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
 
 			foreach (var link in Source.Links)
 			{
-				result.AddRange(link.LinkedInstances);
+				result.Add(link.LinkedInstances);
 			}
 
 			return result;
@@ -518,9 +518,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
 				return false;
 			}
 
-			// Forward and Backward only set Aggregate on one end and never clear it on the other.
-			// Setting Backward on a Forward link leaves both ends aggregating, and DeriveDirection
-			// then still reports Forward. Equal is the only value that clears both.
+			// Forward and Backward set Aggregate on one end and clear it on the other. Equal
+			// clears both.
 			switch (value)
 			{
 				case LinkDefDirection.None:
@@ -534,8 +533,10 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
 					break;
 				case LinkDefDirection.Forward:
 					LinkDefinitionEnds.ElementAt(0).Aggregate = true;
+					LinkDefinitionEnds.ElementAt(1).Aggregate = false;
 					break;
 				case LinkDefDirection.Backward:
+					LinkDefinitionEnds.ElementAt(0).Aggregate = false;
 					LinkDefinitionEnds.ElementAt(1).Aggregate = true;
 					break;
 				default:
@@ -549,10 +550,9 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
 
 		private IList<IPublisher> SubscribeDirection()
 		{
-			var result = new List<IPublisher>();
-			// Direction depends only on the ends' Aggregate flags. The ends collection itself is
-			// not subscribed, so a change in the number of ends alone does not trigger a
-			// recalculation here.
+			var result = new List<IPublisher> { LinkDefinitionEnds };
+			// Direction depends on the ends' Aggregate flags and on the number of ends, so the
+			// ends collection itself is subscribed as well.
 			result.AddRange(LinkDefinitionEnds.Select(linkDefinitionEnd => new MemberProxy(linkDefinitionEnd, "Aggregate")));
 
 			return result;
