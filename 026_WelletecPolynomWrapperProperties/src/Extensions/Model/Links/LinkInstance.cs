@@ -551,8 +551,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
             }
             // Returns the destination item only when the argument equals the source item. Any
             // other argument, even one that is not on this link, returns the source item. A null
-            // SourceLink returns null, but a null DestinationLink is not guarded.
-            return SourceLink.SourceLinkedItem != linkable ? SourceLink.SourceLinkedItem : DestinationLink.SourceLinkedItem;
+            // SourceLink returns null, and a null DestinationLink gives null for the destination item.
+            return SourceLink.SourceLinkedItem != linkable ? SourceLink.SourceLinkedItem : DestinationLink?.SourceLinkedItem;
         }
 
         public ILink GetOtherLink(ILink link)
@@ -745,9 +745,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links
 				return new Right(false, false, false);
 	        }
             var dstLinkDef = dstLinkDefEnd.Definition;
-            // The link is denied only when both definitions are null. If just one is missing, the
-            // method goes on to the aggregate checks.
-            if(srcLinkDef == null && dstLinkDef == null)
+            // The link is denied when either definition is null.
+            if(srcLinkDef == null || dstLinkDef == null)
 	        {
 				return new Right(false, false, false);
 	        }
