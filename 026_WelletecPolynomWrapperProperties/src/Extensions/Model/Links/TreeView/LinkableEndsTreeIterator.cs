@@ -34,8 +34,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.TreeView
                     break;
                 case IDefinitionGroup catalogNode:
                     children.AddRange(_tree.AvailableNodes.Where(item => item.BaseParentGroup == catalogNode).OrderBy(item => item.Name));
-                    // Ends with no definition are skipped here, but GetParents reads Definition
-                    // with no null check.
+                    // Ends with no definition are skipped here, and GetParents gives them
+                    // no parent.
                     children.AddRange(_tree.AvailableLinkDefinitionEnds.Where(end => end.Definition?.OwnerGroup == catalogNode).OrderBy(item => item.FullName));
                     break;
             }
@@ -60,7 +60,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Links.TreeView
                     parents.Add(element.DefinitionCatalog);
                 }
             }
-            if (innerObject is ILinkDefinitionEnd linkDefEnd && _tree.AvailableLinkDefinitionEnds.Contains(linkDefEnd))
+            if (innerObject is ILinkDefinitionEnd linkDefEnd && linkDefEnd.Definition != null && _tree.AvailableLinkDefinitionEnds.Contains(linkDefEnd))
                 parents.Add(linkDefEnd.Definition.OwnerGroup);
         }
     }
