@@ -81,10 +81,10 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Measure.Statistic
 			foreach (var definitionItem in propertyDefinitions)
 			{
 				// Only contract sources marked default-if-empty whose default unit belongs to this
-				// measured quantity count; a source whose default unit is null makes this throw.
+				// measured quantity count; a source whose default unit is null is skipped.
 				foreach (var contractPropertySourcesIsDefaultIfEmptyItem in registry.ContractsPackageRegistry
 							 .GetContractPropertySources(definitionItem)
-							 .Where(x => x.IsDefaultIfEmpty && object.Equals(x.DefaultMeasureUnit.MeasureEntity, measureEntity)))
+							 .Where(x => x.IsDefaultIfEmpty && object.Equals(x.DefaultMeasureUnit?.MeasureEntity, measureEntity)))
 				{
 					// Вычисляем владельцев у которых свойство имеет тип, принимаемый контрактом
 					foreach (var item in contractPropertySourcesIsDefaultIfEmptyItem.GetPropertyValueOwners(ContractPropertySourceProperties.DefaultValues | ContractPropertySourceProperties.ExplicitValues))
