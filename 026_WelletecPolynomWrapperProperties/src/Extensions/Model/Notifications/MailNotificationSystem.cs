@@ -154,7 +154,7 @@ namespace Welletec.Polynom.Wrapper.Notifications.Extensions.Model
                     // 65001; None keeps the library's default charset.
                     if (settings.BodyEncoding != MailBodyEncoding.None)
                     {
-                        email.Body.ContentType.CharsetEncoding = Encoding.GetEncoding((int)settings.BodyEncoding);
+                        ((TextPart)email.Body).SetText(Encoding.GetEncoding((int)settings.BodyEncoding), body);
                     }
 
                     using (var smtp = new SmtpClient())
