@@ -383,7 +383,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerPr
                     return;
                 }
 
-                if (Equals(publisher, securitableElement.ElementSecurity?.GetRightByContractPropertySourceChangedEventPublishers(ContractPropertySource)))
+                if (securitableElement.ElementSecurity?.GetRightByContractPropertySourceChangedEventPublishers(ContractPropertySource)?.Contains(publisher) == true)
                 {
                     NeedEvaluateWriteAccess = true;
                 }
