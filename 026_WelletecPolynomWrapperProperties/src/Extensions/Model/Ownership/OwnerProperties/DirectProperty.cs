@@ -73,6 +73,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerPr
 				// longer uses.
 				InnerDeleteValue();
 				InnerPropertyDefinition = value;
+				_isDirectPropValueCalculated = false;
 			}
 		}
 
