@@ -87,10 +87,10 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersT
                 publishers.Add(_baseGroup.EffectiveAppointedConcepts);
             }
 
-            // Without custom settings no handler gets publishers, so even the base group concepts
-            // are not subscribed to.
+            // Without custom settings only the base group concepts are subscribed to.
             if (_customTableSettings == null)
             {
+                _qualifierEventHandler.SetPublishers(publishers);
                 return;
             }
 
