@@ -90,6 +90,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersT
         public IModelCollection<IPropertyQualifier> DefaultColumnsPropertyQualifiers { get; }
         private readonly Dictionary<IModelCollection<IContractPropValue>, IPropertyOwner> _subscribedOwnersByConceptPropValueCollections = [];
         private readonly Dictionary<IModelCollection<IDirectPropValue>, IPropertyOwner> _subscribedOwnersByDirectPropValueCollections = [];
+        private readonly Dictionary<IDirectPropValue, IPropertyOwner> _subscribedOwnersByDirectPropValues = [];
         public bool Initialized
         {
             get => _initialized;
@@ -381,6 +382,14 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersT
             }
 
 
+            foreach (var ownerValues in assignedPropValueData.Values)
+            {
+                foreach (var directPropValue in ownerValues.Item2.Values.OfType<IDirectPropValue>())
+                {
+                    _subscribedOwnersByDirectPropValues[directPropValue] = ownerValues.Item1;
+                }
+            }
+
             foreach (var propValue in assignedPropValueData.Values.SelectMany(t => t.Item2.Values))
             {
                 switch (propValue)
@@ -445,6 +454,15 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersT
                     lock (_changedOwners)
                     {
                         _changedOwners.Add(conceptPropValue.PropOwner);
+                    }
+                    break;
+                case IDirectPropValue directPropValue:
+                    lock (_changedOwners)
+                    {
+                        if (_subscribedOwnersByDirectPropValues.TryGetValue(directPropValue, out var owner))
+                        {
+                            _changedOwners.Add(owner);
+                        }
                     }
                     break;
                 default:
