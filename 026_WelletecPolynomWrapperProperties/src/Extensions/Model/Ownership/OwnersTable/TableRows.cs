@@ -408,9 +408,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersT
         public void TransformRows(IList<ITableColumn> removedColumns, Dictionary<IPropertyValueOwnerData, Tuple<IPropertyOwner, Dictionary<IPropertyQualifier, IAssignedPropValue>>> assignedPropValues,
             TableEvent tableEvent)
         {
-            // Only a read lock is held even though row values are changed, so this can run
-            // alongside readers.
-            _lockSlim.EnterReadLock();
+            // The write lock is held because row values are changed.
+            _lockSlim.EnterWriteLock();
 
             try
             {
@@ -439,7 +438,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersT
             }
             finally
             {
-                _lockSlim.ExitReadLock();
+                _lockSlim.ExitWriteLock();
             }
         }
     }
