@@ -592,7 +592,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership
                     // The role is resolved per data type of the group, since role objects are
                     // defined per classifier.
                     var role = (IRunTimeRole)RunTimeModelManagerFactory.GetRunTimeClassifier(item.Key)["RealizedContract"];
-                    _objectManager.FetchRoleObjects(ownersData.PersistentOwners.Select(owner => owner.Data), role, DataObjectLoadType.Unchanged);
+                    _objectManager.FetchRoleObjects(item.Select(owner => owner.Data), role, DataObjectLoadType.Unchanged);
                     foreach (IPropertyOwner owner in item)
                     {
                         foreach (var contract in owner.AllContracts.Where(t => t != null && t != _propertiesModelRegistry.ConceptsPackageRegistry.OwnConcept))
