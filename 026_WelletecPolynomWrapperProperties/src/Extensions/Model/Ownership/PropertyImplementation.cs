@@ -116,7 +116,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership
             if (clonedPropertyImplementation.LinkInstance == null)
             {
                 if (clonedOwner.DeleteContractPropValueBy(clonedConceptSource))
-                    thisOwner.ClonePropertyValue(clonedConceptSource);
+                    clonedOwner.ClonePropertyValue(clonedConceptSource);
             }
             else
             {
