@@ -743,8 +743,12 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership
 
         private void RefreshOwnerProperties()
         {
-            var propertiesReferences = _ownerPropertiesCache
-                .Select(keyValuePair => keyValuePair.Value);
+            List<WeakReference<IOwnerProperties>> propertiesReferences;
+            lock (_lockProp)
+            {
+                propertiesReferences = _ownerPropertiesCache
+                    .Select(keyValuePair => keyValuePair.Value).ToList();
+            }
             foreach (var reference in propertiesReferences)
             {
                 if (reference.TryGetTarget(out var ownerProperties))
