@@ -65,7 +65,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.Table
 
 		private IEnumerable<IPropertyQualifier> DeriveDefaultPropertyQualifiers()
 		{
-			return StructureItem.TableSettings.DefaultPropertyQualifiers;
+			return StructureItem?.TableSettings?.DefaultPropertyQualifiers ?? Enumerable.Empty<IPropertyQualifier>();
 		}
 
 		/// <summary>
