@@ -391,9 +391,9 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model
                         // kept.
                         conceptPropValues.AddRange(contractPropValueDataWindow.Where(t => conceptPropertySourceIds == null || conceptPropertySourceIds.Contains(((IObjectIdentifier)t.ContractPropertySource).Identifier)).Select(data => OwnershipPackageRegistry.ModelObjectsFactory.CreateContractPropValue(data)));
 
-                        // Once the buffer holds at least 50 items it is yielded and then cleared.
-                        // The same list instance is reused afterwards, so a caller that keeps a
-                        // yielded window without copying it will see it emptied and refilled. A
+                        // Once the buffer holds at least 50 items it is yielded and a new buffer
+                        // is started. Each yielded window is a separate list, so a caller may keep
+                        // it without copying. A
                         // window can hold more than 50 items, because a whole inner slice of up to
                         // 50 is added before the check. For example, 40 buffered plus a slice of
                         // 30 yields a window of 70.
@@ -401,7 +401,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model
                         {
                             yield return conceptPropValues;
 
-                            conceptPropValues.Clear();
+                            conceptPropValues = new List<IContractPropValue>();
                         }
                     }
                 }
