@@ -135,6 +135,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitio
                 publishers.Add(contractPropertySources);
                 foreach (var contractPropertySource in contractPropertySources)
                 {
+                    publishers.Add(contractPropertySource.ContractPropValueData);
                     publishers.AddRange(contractPropertySource.ContractPropValueData);
                 }
             }
