@@ -56,7 +56,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes
         // Only owners that can die and are still alive are kept; items whose owner is not
         // IAbleToDie give null and are dropped.
         foreach (IPropertyOwnerScopeItem scopeItem in scopeItems.Where(t =>
-                   ((IAbleToDie)t.PropertyOwner)?.IsAlive == true))
+                   (t.PropertyOwner as IAbleToDie)?.IsAlive == true))
         {
           // The first item with a given identifier wins; later duplicates are ignored. The same
           // set later answers Contains.
