@@ -35,9 +35,9 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes
         public IModelCollection<ILinkDefinitionEnd> LinkDefinitionEnds => MembersFactory.EnsureStoredCollectionMember<ILinkDefinitionEndData, ILinkDefinitionEnd>(ref _linkDefinitionEndsMember, _linkScope.Data.LinkDefinitionEnds, _linkScope, "LinkDefinitionEnds").Collection;
 
         /// <summary>
-        /// Unlike LinkDefinitionEnds, this member is owned by the behavior, not by the link scope.
+        /// Like LinkDefinitionEnds, this member is owned by the link scope.
         /// </summary>
-        public IModelCollection<ILinkDefinitionEndScope> LinkDefinitionEndScopeData => MembersFactory.EnsureStoredCollectionMember<ILinkDefinitionEndScopeData, ILinkDefinitionEndScope>(ref _linkDefinitionEndScopeDataMember, _linkScope.Data.LinkDefinitionEndScopeData, this, "LinkDefinitionEndScopeData").Collection;
+        public IModelCollection<ILinkDefinitionEndScope> LinkDefinitionEndScopeData => MembersFactory.EnsureStoredCollectionMember<ILinkDefinitionEndScopeData, ILinkDefinitionEndScope>(ref _linkDefinitionEndScopeDataMember, _linkScope.Data.LinkDefinitionEndScopeData, _linkScope, "LinkDefinitionEndScopeData").Collection;
 
         /// <summary>
         /// A null end is passed on as null data; the data layer decides what a null role means.
