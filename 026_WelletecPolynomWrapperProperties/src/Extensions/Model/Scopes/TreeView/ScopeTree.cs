@@ -125,10 +125,9 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes.TreeView
                     case ScopesTreeViewKind.References:
                         var stdRefs = _modelRegistry.StandardReferencesPackageRegistry.AllStandardReferencesCollection;
                         var list = new List<IPublisher> { stdRefs };
-                        // The list is created once, outside the loop, and keeps growing, so each
-                        // SubscribeChildren call gets every publisher gathered so far, starting
-                        // with the collection itself. With no standard references, nothing is
-                        // subscribed at all.
+                        // The list is created once, outside the loop, and gathers the publishers
+                        // of every standard reference, starting with the collection itself; it is
+                        // subscribed once after the loop, even when there are no references.
                         foreach (var item in stdRefs)
                         {
                             list.Add(item.Catalogs);
@@ -144,9 +143,9 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes.TreeView
                                 list.Add(item.DocumentCatalog);
                             if (item.ViewpointCatalog != null)
                                 list.Add(item.ViewpointCatalog);
-                            element.SubscribeChildren(list);
                         }
 
+                        element.SubscribeChildren(list);
                         break;
                     default:
                         // Every kind must have a case here; an enum value with no case fails at
@@ -199,9 +198,9 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes.TreeView
             else if (innerObject is IReferenceEntryItem referenceEntryItem)
             {
                 // Reference entry items show no children of their own and take those of their
-                // entry instead. A null entry is passed on and handled by the root-level branch
-                // above.
-                SubscribeChildren(element, referenceEntryItem.Entry);
+                // entry instead. An item with no entry shows no children.
+                if (referenceEntryItem.Entry != null)
+                    SubscribeChildren(element, referenceEntryItem.Entry);
             }
         }
 
