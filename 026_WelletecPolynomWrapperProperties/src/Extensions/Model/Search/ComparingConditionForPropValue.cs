@@ -76,10 +76,9 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search
 
     private IList<IPublisher> SubscribePropertyValue()
     {
-      // Only the collection itself is the dependency. Replacing the value object inside an
-      // existing entry is not observed by this member. GetPublishersForPropertyValue covers that
-      // case.
-      return new List<IPublisher>() { this.DirectPropValueData };
+      // The collection and the value object inside each existing entry are the dependencies, as
+      // given by GetPublishersForPropertyValue.
+      return GetPublishersForPropertyValue().ToList();
     }
 
     /// <summary>
