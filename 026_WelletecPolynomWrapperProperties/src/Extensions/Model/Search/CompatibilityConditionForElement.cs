@@ -84,7 +84,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search
 
         /// <summary>
         /// Publishes the Value of every element property that the opposite end's qualifiers select,
-        /// plus this end's qualifier collection. A change to either should rebuild the condition.
+        /// plus the opposite end's qualifier collection. A change to either should rebuild the condition.
         /// This is the same end GetConditionBy reads values from.
         /// </summary>
         protected override IEnumerable<IPublisher> SubscribeCustomConditionOverride(IComparingConditionDefinitionEnd comparingConditionDefinitionEnd)
@@ -94,7 +94,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search
             result.AddRange(GetPropertiesForConditionBy(comparingConditionDefinitionEnd.OppositeEnd.PropertyQualifiers)
                 .Select(property => new MemberProxy(property, nameof(IProperty.Value))));
 
-            result.Add(comparingConditionDefinitionEnd.PropertyQualifiers);
+            result.Add(comparingConditionDefinitionEnd.OppositeEnd.PropertyQualifiers);
 
             return result;
         }
