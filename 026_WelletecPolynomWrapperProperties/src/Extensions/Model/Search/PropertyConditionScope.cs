@@ -710,6 +710,7 @@ public class PropertyConditionScope : IDisposable
 		var searchPropertiesInfos = propertyConditionScopeContainsCacheInformation.SearchPropertyInfos;
 		var possibleWorkConditions = propertyConditionScopeContainsCacheInformation.PossibleWorkConditions;
 		var alreadyReturnedScopeItems = propertyConditionScopeContainsCacheInformation.AlreadyReturnedScopeItems;
+		alreadyReturnedScopeItems.Clear();
 		foreach (var searchPropertyInfo in searchPropertiesInfos)
 		{
 			var propertyQualifiers = propertyConditionScopeContainsCacheInformation.GetPropertyQualifiers(searchPropertyInfo);
@@ -792,16 +793,15 @@ public class PropertyConditionScope : IDisposable
 			}
 		}
 
-		// The returned set is shared through the session cache. It is cleared only once the
-		// enumeration reaches this point, so abandoning the enumeration early leaves it filled for
-		// the next call.
+		// The returned set is shared through the session cache. It is cleared at the start of each
+		// call and again once the enumeration reaches this point.
 		alreadyReturnedScopeItems.Clear();
 
 		if (workCondition.IsAggregateOperation)
 		{
 			var valueOfAggregation = PropertyDefinition.Meta.GetAggregateOperationResult(
 				Operation,
-				result.Select(item => item.Value).Select(property => property.Value));
+				result.Select(item => item.Value).Select(property => property?.Value));
 			foreach (var item in result.Where(item => item.Key.Properties.Any(property => Equals(property.Value, valueOfAggregation))))
 			{
 				yield return item.Key;
