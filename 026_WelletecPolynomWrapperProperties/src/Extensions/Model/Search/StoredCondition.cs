@@ -70,7 +70,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search
 		
 		public void Delete()
 		{ 
-			Condition.MakePersistentClone();
+			Data.CustomCondition?.PrivateDelete();
 			Data.PrivateDelete();
 		}
 
