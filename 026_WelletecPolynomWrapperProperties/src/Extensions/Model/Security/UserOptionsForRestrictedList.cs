@@ -187,6 +187,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Security
                 if(!isApplied && _currentUser.IsAdministrator)
                 {
                     isTemporarilyEnabled = value;
+                    EmitEvent(new PropertyChangedEvent(nameof(IsEnabled)));
                 }
             }
         }
