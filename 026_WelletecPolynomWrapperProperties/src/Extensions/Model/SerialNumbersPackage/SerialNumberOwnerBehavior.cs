@@ -134,15 +134,15 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.SerialNumbersPack
             // Counters are only ever raised, never lowered: a manual 50 against a counter at 30
             // moves it to 50, while a manual 10 leaves it at 30. This keeps later automatic
             // numbers above every manual one.
-            var groupSequence = _commonModelRegistry.GetSequence(group.Id);
+            var groupSequence = _commonModelRegistry.GetSequence(group.Id) ?? _commonModelRegistry.CreateSequence(group.Id);
 
             groupSequence.Value = Math.Max(groupSequence.Value, (ulong)groupNumber);
 
-            var catalogSequence = _commonModelRegistry.GetSequence(catalog.Id);
+            var catalogSequence = _commonModelRegistry.GetSequence(catalog.Id) ?? _commonModelRegistry.CreateSequence(catalog.Id);
 
             catalogSequence.Value = Math.Max(catalogSequence.Value, (ulong)catalogNumber);
 
-            var referenceSequence = _commonModelRegistry.GetSequence(reference.Id);
+            var referenceSequence = _commonModelRegistry.GetSequence(reference.Id) ?? _commonModelRegistry.CreateSequence(reference.Id);
 
             referenceSequence.Value = Math.Max(referenceSequence.Value, (ulong)referenceNumber);
 
@@ -189,11 +189,12 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.SerialNumbersPack
 
         /// <summary>
         /// The limit is the counter's current value, so a single number may only reuse a value
-        /// already issued. With the counter at 30, 1..30 is accepted and 31 is rejected.
+        /// already issued. With the counter at 30, 1..30 is accepted and 31 is rejected; with no
+        /// counter yet, no number is accepted.
         /// </summary>
         private void ValidateSerialNumber(Guid sequenceId, int number, SerialNumberFlags flags)
         {
-            var maxNumber = (int)_commonModelRegistry.GetSequence(sequenceId).Value;
+            var maxNumber = (int)(_commonModelRegistry.GetSequence(sequenceId)?.Value ?? 0);
 
             InnerValidateSerialNumber(number, maxNumber, flags);
         }
