@@ -155,9 +155,10 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
         private IEnumerable<IStructureItem> CalculateChildStructureItems()
         {
             // Union drops duplicates, so a catalog that also appears in Catalogs is listed once.
-            // DocumentCatalog or ViewpointCatalog may be null when not yet created, and a null
-            // would then be part of the result.
-            return Catalogs.OfType<IStructureItem>().Union(new IStructureItem[] { DocumentCatalog, ViewpointCatalog });
+            // DocumentCatalog or ViewpointCatalog may be null when not yet created, and such a null
+            // is left out of the result.
+            return Catalogs.OfType<IStructureItem>().Union(new IStructureItem[] { DocumentCatalog, ViewpointCatalog })
+                .Where(item => item != null);
         }
 
         private IList<IPublisher> GetPublishersChildStructureItems()
