@@ -358,9 +358,9 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
         private IList<IIdentificable> GetParentsForViewpointCatalog(IViewpointCatalog viewpointCatalog)
         {
             var result = new List<IIdentificable>();
-            // Viewpoint catalogs have no parent in entry mode, because GetChildrenForReference
-            // never lists them there.
-            if (!this.vs.OnlyEntries && this.vs.ViewpointCatalog)
+            // Viewpoint catalogs hang under their reference whenever ViewpointCatalog is set,
+            // including entry mode, because GetChildrenForReference lists them there.
+            if (this.vs.ViewpointCatalog)
             {
                 result.Add(viewpointCatalog.Reference);
             }
