@@ -497,9 +497,14 @@ public class ScopeClassificationTree : ClassificationTree
         FullNodes.Clear();
         PropertyOwnerItems.Clear();
 
-        // Aggregate has no seed here, so ItemsSource.Scopes must hold at least one scope. An empty
-        // sequence throws InvalidOperationException instead of giving an empty tree.
-        HashSet<IPropertyOwnerScopeItem> allItems = DetectAllItems(false, ItemsSource.Scopes.Aggregate((leftScope, rightScope) => leftScope.Union(rightScope)));
+        // Aggregate has no seed here, so it runs only when ItemsSource.Scopes holds at least one
+        // scope. Without scopes, only the live items placed in ItemsSource directly are used.
+        HashSet<IPropertyOwnerScopeItem> allItems = ItemsSource.Scopes.Any()
+            ? DetectAllItems(false, ItemsSource.Scopes.Aggregate((leftScope, rightScope) => leftScope.Union(rightScope)))
+            : new HashSet<IPropertyOwnerScopeItem>(
+                ItemsSource.Items
+                    .Where(t => t.IsAlive)
+                    .Select(t => new PropertyOwnerScopeItem(t, _registry.CommonModelRegistry.ObjectIdGenerator)));
 
         // Nothing was found, so all sets stay empty and the tree shows nothing.
         if (allItems.Count == 0 && FullNodes.Count == 0)
