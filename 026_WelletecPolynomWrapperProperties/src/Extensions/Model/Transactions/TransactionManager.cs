@@ -118,7 +118,7 @@ public class TransactionManager
             if (_transactions.Count == 0)
                 return;
             foreach (IModelObject propertyValueOwner in transaction.AutoModifiedObjectSet)
-                RegisterAutoModifiedObject(propertyValueOwner);
+                RegisterAutoModifiedObject(propertyValueOwner, true);
             foreach (var manual in transaction.ManualModifiedObjectSet)
             foreach (IModelObject propDef in manual.Value)
                 RegisterManualModifiedObject(manual.Key, propDef);
