@@ -191,11 +191,11 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Viewpoints
         /// </summary>
         private IEnumerable<IStructureItem> CalculateAllChildStructureItems()
 	        {
-		        // Depth-first walk that yields only the descendants of each child, not the child
-		        // itself. With root groups A and B, the result is A's descendants followed by B's.
-		        // A and B appear in ChildStructureItems and are not repeated here.
+		        // Depth-first walk that yields each child followed by its descendants. With root
+		        // groups A and B, the result is A, A's descendants, B, then B's descendants.
 		        foreach (var childStructureItem in ChildStructureItems)
 	        {
+                yield return childStructureItem;
                 foreach (var descendantStructureItem in childStructureItem.AllChildStructureItems)
 		        {
 			        yield return descendantStructureItem;
