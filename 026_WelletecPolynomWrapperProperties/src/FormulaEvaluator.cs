@@ -228,7 +228,7 @@ namespace Welletec.Polynom.Wrapper.Properties
             // The body is split on ");" so a formula may hold several calls in sequence; each part
             // but the last gets its ")" back. For "A(1);B(2)" the parts are "A(1)" and "B(2)". A
             // ");" inside a string literal is split as well.
-            var expressionBodies = this._formula.Body.Split(new[] { ");" }, StringSplitOptions.None);
+            var expressionBodies = (this._formula.Body ?? string.Empty).Split(new[] { ");" }, StringSplitOptions.None);
             var expressionCounter = 0;
             foreach (var expressionBody in expressionBodies)
             {
@@ -374,7 +374,7 @@ namespace Welletec.Polynom.Wrapper.Properties
                 // Multi-part parameter bodies follow the same split rules as the root formula.
                 // Their value is converted to the property type before caching, while a
                 // single-part value is cached raw and converted only by the caller.
-                var expressionBodies = parameter.Body.Split(new[] { ");" }, StringSplitOptions.None);
+                var expressionBodies = (parameter.Body ?? string.Empty).Split(new[] { ");" }, StringSplitOptions.None);
                 var expressionCounter = 0;
                 if (expressionBodies.Length > 1)
                 {
