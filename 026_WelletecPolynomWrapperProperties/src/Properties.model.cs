@@ -93,15 +93,13 @@ namespace Welletec.Polynom.Wrapper.Properties
 		}
 
 		/// <summary>
-		/// Rights are recalculated before the null check on ReferenceSecurity, so the concept-right
-		/// cache is rebuilt even when nothing is applied afterwards.
+		/// Rights are recalculated first; reference rights are layered on only when
+		/// ReferenceSecurity is set.
 		/// </summary>
 		private void ApplyConceptRights()
 		{
 			Dictionary<IConcept, List<IStructureConceptRight>> rightsByConcept = GetCalculatedConceptRights();
-			if (_security.ReferenceSecurity == null)
-				return;
-			IModelCollection<IReferenceRight> referenceRights = _security.ReferenceSecurity.Rights;
+			IModelCollection<IReferenceRight> referenceRights = _security.ReferenceSecurity?.Rights;
 			foreach (var kvp in rightsByConcept)
 			{
 				IConcept concept = kvp.Key;
@@ -114,6 +112,7 @@ namespace Welletec.Polynom.Wrapper.Properties
 
 				// Reference rights overwrite any concept right for the same subject, so a
 				// reference holder always ends up with read and write on every concept.
+				if (referenceRights != null)
 				foreach (IReferenceRight referenceRight in referenceRights)
 					rights[(ISecurityAccessSubject)referenceRight.Subject] = new Right(true, true, false);
 
