@@ -78,10 +78,16 @@ namespace Welletec.Polynom.Wrapper.Properties
 		// <param name="snapshot">Значение свойства.</param>
 		public void AddOrUpdate(IProperty property, IPropertySnapshot snapshot)
 		{
-			// Contains uses the property's equality, while the map below is keyed by qualifier, so
-			// a new property object under an old qualifier is added to the list beside the old
-			// one.
-			if (!_properties.Contains(property))
+			// A property already stored under the same qualifier is replaced in place in the list,
+			// so the list and the map keep one entry per qualifier.
+			int index = PropertiesByIds.TryGetValue(property.Qualifier, out var existing)
+				? _properties.IndexOf(existing.Key)
+				: -1;
+			if (index >= 0)
+			{
+				_properties[index] = property;
+			}
+			else if (!_properties.Contains(property))
 			{
 				_properties.Add(property);
 			}
