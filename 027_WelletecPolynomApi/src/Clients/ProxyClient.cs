@@ -421,9 +421,9 @@ internal partial class ProxyClient : IProxyClient, IDisposable, IChannelEvents
 
     public void SubscribeApiObject(ApiEntity apiEntity, SubscribeResult subscribeResult)
     {
-        // Once _useSubscriptions is set, every later call returns at once, so at most one object
-        // subscription is sent for the lifetime of this client.
-        if (IsBroken || _useSubscriptions)
+        // _useSubscriptions records that an object subscription has been requested on this
+        // client.
+        if (IsBroken)
             return;
         _useSubscriptions = true;
         var data = new OperationData(Session, Meta.Session.SubscribeApiObject, GetStrongApiEntity(apiEntity));
@@ -845,10 +845,13 @@ internal partial class ProxyClient : IProxyClient, IDisposable, IChannelEvents
             var dictionary = new Dictionary<IPropertyOwner, IReadOnlyDictionary<IPropertyQualifier, IPropertyValue>>();
             foreach (var item in result)
             {
-                // Owners are looked up in the cache only, so an owner that is not cached appears
-                // under a null key. Qualifiers and values are registered from the returned data,
-                // and pairs that fail registration are left out.
-                var propertyOwner = (IPropertyOwner)_cache.Get((ApiObjectIdentifier)item.Key);
+                // Owners are looked up in the cache, then among the requested owners; an owner
+                // found in neither is left out. Qualifiers and values are registered from the
+                // returned data, and pairs that fail registration are left out.
+                var propertyOwner = (IPropertyOwner)_cache.Get((ApiObjectIdentifier)item.Key)
+                    ?? propertyOwners.FirstOrDefault(o => o != null && o.Identifier.Equals((ApiObjectIdentifier)item.Key));
+                if (propertyOwner == null)
+                    continue;
                 var subDictionary = new Dictionary<IPropertyQualifier, IPropertyValue>();
                 foreach (var kvp in (Dictionary<object, object>)item.Value)
                 {
@@ -922,7 +925,7 @@ internal partial class ProxyClient : IProxyClient, IDisposable, IChannelEvents
     {
         // The part library is bound by name at run time and must expose PartLibInv; otherwise a
         // localised error is thrown.
-        var assembly = Assembly.Load(new AssemblyName("Welletec.Polynom.PartLib.dll"));
+        var assembly = Assembly.Load(new AssemblyName("Welletec.Polynom.PartLib"));
         var type = assembly?.GetType("Welletec.Polynom.PartLib.PartLibInv");
         if (type == null)
             throw new InvalidOperationException(ErrorStrings.ResourceManager.GetString("CantLoadPartLib", CurrentCultureInfo));
