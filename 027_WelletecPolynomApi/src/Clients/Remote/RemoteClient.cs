@@ -338,7 +338,7 @@ namespace Welletec.Polynom.Api.Clients.Remote {
 
                     outStream = rpcClient.GetStream();
 
-                    outStream.WriteClientHeader(RemoteOperation.Login);
+                    outStream.WriteClientHeader(RemoteOperation.LoginByAccessToken);
 
                     using (var binaryWriter = new BinaryWriter(outStream, Encoding.UTF8, true)) {
                         binaryWriter.SafeWriteString(accessTokenAsXmlString);
