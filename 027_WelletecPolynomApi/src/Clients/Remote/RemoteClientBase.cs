@@ -49,7 +49,12 @@ namespace Welletec.Polynom.Api.Clients.Remote
                         return bytes.ToArray();
                     }
                     var stepToRead = Math.Min(MaxBufferLength - _position, bytesToRead - count);
-                    _length += Stream.Read(_buffer, _position, stepToRead);
+                    var read = Stream.Read(_buffer, _position, stepToRead);
+                    if (read <= 0)
+                    {
+                        break;
+                    }
+                    _length += read;
                 }
                 return count != bytesToRead ? null : bytes.ToArray();
             }
@@ -88,13 +93,16 @@ namespace Welletec.Polynom.Api.Clients.Remote
 
         public byte[] ReadPackage()
         {
-            var countBytes = ReadBytes(4);
-            var count = countBytes != null && countBytes.Length == 4 ? BitConverter.ToInt32(countBytes, 0) : -1;
-            if (count < -1)
+            lock (_buffer)
             {
-                throw new InvalidDataException($"Некорректная длина пакета: {count}.");
+                var countBytes = ReadBytes(4);
+                var count = countBytes != null && countBytes.Length == 4 ? BitConverter.ToInt32(countBytes, 0) : -1;
+                if (count < -1)
+                {
+                    throw new InvalidDataException($"Некорректная длина пакета: {count}.");
+                }
+                return count == -1 ? null : ReadBytes(count);
             }
-            return count == -1 ? null : ReadBytes(count);
         }
     }
 }
