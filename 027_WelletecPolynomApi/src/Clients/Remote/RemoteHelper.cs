@@ -46,9 +46,9 @@ namespace Welletec.Polynom.Api.Clients.Remote
         /// </summary>
         private static byte[] InnerSafeReadBytes(this BinaryReader binaryReader)
         {
-            var intBytes = new byte[4];
+            var intBytes = binaryReader.ReadBytes(4);
 
-            if (binaryReader.Read(intBytes, 0, intBytes.Length) != intBytes.Length)
+            if (intBytes.Length != 4)
             {
                 return null;
             }
