@@ -98,7 +98,7 @@ namespace Welletec.Polynom.Api.Clients
                     if (IsOurClass(pclass))
                     {
                         int ind = LocHasIncorrectMaterialName(aLocation);
-                        if (ind > 0)
+                        if (ind >= 0)
                             result = RepairMaterialName(ref aLocation, ind);
                     }
 
@@ -238,7 +238,7 @@ namespace Welletec.Polynom.Api.Clients
                     if (IsOurClass(pclass))
                     {
                         int index = LocHasIncorrectMaterialName(aLocation);
-                        if (index > 0)
+                        if (index >= 0)
                             result = RepairMaterialName(ref aLocation, index);
                     }
 
