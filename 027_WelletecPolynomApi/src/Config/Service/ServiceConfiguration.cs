@@ -39,10 +39,11 @@ namespace Welletec.Polynom.Api.Config.Service
         /// <param name="other">Другой экземпляр объекта IServiceConfiguration</param>
         public ServiceConfiguration(IServiceConfiguration other)
         {
-            // Clone copies everything except ServiceName, which is left null. The
+            // Clone copies every property. The
             // AuthorizationInfo reference is shared, not copied. A null argument throws.
             Id = other.Id;
             Name = other.Name;
+            ServiceName = other.ServiceName;
             Address = other.Address;
             Port = other.Port;
             ConnectionTimeout = other.ConnectionTimeout;
