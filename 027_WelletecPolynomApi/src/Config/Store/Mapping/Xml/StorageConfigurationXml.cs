@@ -27,13 +27,14 @@ namespace Welletec.Polynom.Api.Config.Store.Mapping.Xml
         /// <param name="cfg">Конфигурация для копирования данных</param>
         public StorageConfigurationXml(StorageConfigurationXml cfg)
         {
-            // Copy constructor. SchemaName and IntegratedSecurity are not copied, and
-            // IntegratedSecurity stays false here because this constructor does not chain to the
-            // default one.
+            // Copy constructor. For a null source IntegratedSecurity stays false here because
+            // this constructor does not chain to the default one.
             if (cfg != null)
             {
                 Id = cfg.Id;
                 Name = cfg.Name;
+                SchemaName = cfg.SchemaName;
+                IntegratedSecurity = cfg.IntegratedSecurity;
                 ProviderType = cfg.ProviderType;
                 DataSource = cfg.DataSource;
                 Port = cfg.Port;
