@@ -761,9 +761,10 @@ namespace Welletec.Polynom.Api.DataContract
                 case ApiEventType.ObjectStateChanged:
                     WriteObjectStateApiEvent((ObjectStateApiEvent)apiEvent, writer);
                     break;
-                // A None event writes nothing at all, not even a Null marker, which leaves the
-                // array count larger than the items on the wire.
+                // A None event carries no data and is written as a Null marker, so the array
+                // count still matches the items on the wire.
                 case ApiEventType.None:
+                    WriteDataType(ApiDataType.Null, writer);
                     return;
                 case ApiEventType.CoreExit:
                 default:
