@@ -293,10 +293,12 @@ internal class DoublePropertyDefinition(ApiObjectMeta apiObjectMeta, int objectI
         var doubleValue = (IDoubleValue)propertyValue;
         // The cast via byte relies on DoubleValueKind and DoublePropertyMode sharing numeric
         // values. For example, Kind Range must map to mode Range. This overload makes a server
-        // call and passes no measure unit. For Tolerance, MinValue and MaxValue are taken as the
-        // lower and upper tolerances.
+        // call and passes no measure unit. For Tolerance, LowerTolerance and UpperTolerance are
+        // passed in place of MinValue and MaxValue.
+        var isTolerance = doubleValue.Kind == DoubleValueKind.Tolerance;
         return CreateDoublePropertyValueData((DoublePropertyMode)(byte)doubleValue.Kind, doubleValue.Value, 
-            doubleValue.MinValue, doubleValue.MaxValue);
+            isTolerance ? doubleValue.LowerTolerance : doubleValue.MinValue,
+            isTolerance ? doubleValue.UpperTolerance : doubleValue.MaxValue);
     }
 
     #endregion
