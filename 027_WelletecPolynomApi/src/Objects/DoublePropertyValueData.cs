@@ -151,7 +151,7 @@ namespace Welletec.Polynom.Api.Objects
 
         public double MinValue => DoubleValueTools.GetMinValue(this, _doubleValueData.MinValue);
 
-        public double MaxValue => DoubleValueTools.GetMinValue(this, _doubleValueData.MaxValue);
+        public double MaxValue => DoubleValueTools.GetMaxValue(this, _doubleValueData.MaxValue);
 
         /// <summary>
         /// Преобразует в массив байтов.
