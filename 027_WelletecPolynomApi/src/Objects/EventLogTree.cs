@@ -47,15 +47,15 @@ namespace Welletec.Polynom.Api.Objects
 
             if (Meta.EventLogTree.FilteredFrom.Match(index))
             {
-                // Unboxed as DateTime, so a null value sent for this index would throw instead of
-                // clearing the nullable field.
-                _filteredFrom = (DateTime)value;
+                // Unboxed as DateTime?, so a null value sent for this index clears the nullable
+                // field.
+                _filteredFrom = (DateTime?)value;
                 return true;
             }
 
             if (Meta.EventLogTree.FilteredTo.Match(index))
             {
-                _filteredTo = (DateTime)value;
+                _filteredTo = (DateTime?)value;
                 return true;
             }
 
