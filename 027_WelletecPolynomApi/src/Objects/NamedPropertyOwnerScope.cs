@@ -22,13 +22,13 @@ internal class NamedPropertyOwnerScope : PropertyOwnerScope, INamedPropertyOwner
     #region constructors
 
     /// <summary>
-    /// Object type 0 is passed to the id generator, not the type of this meta.
+    /// The object type of this meta is passed to the id generator.
     /// </summary>
     protected NamedPropertyOwnerScope(IPropertyOwnerScope scope, IEnumerable<IPropertyOwner> owners, string name,
         IObjectIdGenerator objectIdGenerator)
         : base(
             Meta.Meta.NamedPropertyOwnerScope,
-            objectIdGenerator.GetNextObjectId(0))
+            objectIdGenerator.GetNextObjectId((int) Meta.Meta.NamedPropertyOwnerScope.ObjectType))
     {
         _scope = scope;
         Name = name;
