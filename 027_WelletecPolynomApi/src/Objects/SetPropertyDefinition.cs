@@ -40,7 +40,7 @@ internal class SetPropertyDefinition : SimpleRowPropertyDefinition, ISetProperty
             AssignSetPropertyValue(owner, contract, value);
             return;
         }
-        AssignPropertyValueWide(wideOperation, this, owner, contract, SetToData(value));
+        AssignPropertyValueWide(wideOperation, this, owner, contract, value == null ? null : SetToData(value));
     }
 
     public ISetPropertyDefinitionItem AddItem(string item)
