@@ -65,9 +65,8 @@ namespace Welletec.Polynom.Api.Objects
 
         public override int GetHashCode()
         {
-            // Hashes the row array reference, so equal tables held in different arrays may hash
-            // differently.
-            return Value?.GetHashCode() ?? 0;
+            // Hashes only the row count, so equal tables held in different arrays hash the same.
+            return Value?.Length ?? 0;
         }
     }
 }
