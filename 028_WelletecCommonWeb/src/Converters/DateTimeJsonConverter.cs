@@ -21,7 +21,7 @@ public class DateTimeJsonConverter : JsonConverter<DateTime>
 
     public override void Write(Utf8JsonWriter writer, DateTime date, JsonSerializerOptions options)
     {
-        writer.WriteStringValue(date.ToString(_Format));
+        writer.WriteStringValue(date.ToString(_Format, CultureInfo.InvariantCulture));
     }
 
     public override DateTime Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options)
