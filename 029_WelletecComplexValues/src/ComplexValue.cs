@@ -27,9 +27,9 @@ namespace Welletec.ComplexValues
 		///</summary>
 		protected ComplexValue()
 		{
-			// The hash is random per instance, so equal values generally have different hash
-			// codes; hashed collections therefore find only the same instance.
-			_Hash = Guid.NewGuid().GetHashCode();
+			// The hash depends only on the runtime type, since Equals requires the same type;
+			// equal values therefore always share a hash code.
+			_Hash = GetType().GetHashCode();
 		}
 
 		#endregion
