@@ -137,9 +137,10 @@ namespace Welletec.ComplexValues
 			switch (toType)
 			{
 				case ComplexValueType.String:
-				case ComplexValueType.Boolean:   // Can convert any supported type (strings and doubles are compared with 0).
 				case ComplexValueType.Text:
 					return true;
+				case ComplexValueType.Boolean:   // Can convert any supported type except image and reference (strings and doubles are compared with 0).
+					return fromType != ComplexValueType.Image && fromType != ComplexValueType.Reference;
 			}
 
 			// Integer and Marker share one rule because both hold an int. The source must parse as
@@ -199,10 +200,14 @@ namespace Welletec.ComplexValues
 				return false;
 			}
 
-			if (typeof(T) == typeof(StringValue) || typeof(T) == typeof(TextValue) ||
-				typeof(T) == typeof(BooleanValue))
+			if (typeof(T) == typeof(StringValue) || typeof(T) == typeof(TextValue))
 			{
-				return true; // Can convert any supported type (strings and doubles are compared with 0).
+				return true;
+			}
+
+			if (typeof(T) == typeof(BooleanValue))
+			{
+				return fromType != ComplexValueType.Image && fromType != ComplexValueType.Reference; // Can convert any supported type except image and reference (strings and doubles are compared with 0).
 			}
 
 			if (typeof(T) == typeof(IntegerValue) || typeof(T) == typeof(MarkerValue))
@@ -288,6 +293,12 @@ namespace Welletec.ComplexValues
 			if (fromValue.GetType() == typeof(T))
 			{
 				return (T)ComplexValueFactory.CreateCopy(fromValue);
+			}
+
+			// Convert inner variant value to its type
+			if (fromValue is VariantValue variant)
+			{
+				return ConvertTo<T>(variant.Value);
 			}
 
 			if (typeof(T) == typeof(StringValue))
@@ -802,13 +813,17 @@ namespace Welletec.ComplexValues
 		}
 
 		/// <summary>
-		/// Only string, text and double-backed kinds are listed. Every other source, DateTime
-		/// included, falls to the default and reports false.
+		/// Only string, text, boolean, int-backed and double-backed kinds are listed. Every other
+		/// source, DateTime included, falls to the default and reports false.
 		/// </summary>
 		private static bool CanConvertToInteger(ComplexValue fromValue)
 		{
 			switch (fromValue)
 			{
+				case IntegerValue _:
+				case MarkerValue _:
+				case BooleanValue _:
+					return true;
 				case TextValue _:
 					return CanConvertToInteger((fromValue as TextValue).Value);
 				case StringValue _:
@@ -865,11 +880,16 @@ namespace Welletec.ComplexValues
 		}
 
 		/// <summary>
-		/// Non-string sources always count as convertible, since each double conversion reads a
-		/// numeric field directly.
+		/// Non-string sources other than image and reference count as convertible, since each
+		/// double conversion reads a numeric field directly.
 		/// </summary>
 		private static bool CanConvertToDouble(ComplexValue fromValue)
 		{
+			if (fromValue is ImageValue || fromValue is ReferenceValue)
+			{
+				return false;
+			}
+
 			if (fromValue is TextValue textValue)
             {
                 return CanConvertToDouble(textValue.Value);
