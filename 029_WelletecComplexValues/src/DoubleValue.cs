@@ -258,7 +258,7 @@ namespace Welletec.ComplexValues
 
         /// <summary>
         /// The format argument is ignored. Precision 0 rounds to an integer, a positive precision
-        /// rounds to that many decimals, and a negative one prints the raw value. Math.Round uses
+        /// rounds to that many decimals (at most 15), and a negative one prints the raw value. Math.Round uses
         /// banker's rounding by default, so 2.5 with precision 0 gives 2.
         /// </summary>
         public override string ToString(string? format, IFormatProvider? formatProvider)
@@ -272,7 +272,7 @@ namespace Welletec.ComplexValues
             }
             else if (this._Precision > 0)
             {
-                stringValue = Math.Round(this._Value, this._Precision).ToString(formatProvider);
+                stringValue = Math.Round(this._Value, Math.Min(this._Precision, 15)).ToString(formatProvider);
             }
             else
             {
