@@ -27,9 +27,8 @@ namespace Welletec.ComplexValues
 		/// <param name="data">DTO-объект.</param>
 		public StringValue(StringValueDto data)
 		{
-			// The DTO value is taken as is, so a null from the DTO is stored here, unlike the
-			// Value setter, which turns null into an empty string.
-			_Value = data.Value;
+			// A null from the DTO is stored as an empty string, the same as the Value setter.
+			_Value = data.Value ?? string.Empty;
 		}
 
 		#endregion Constructors
