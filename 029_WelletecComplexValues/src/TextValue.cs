@@ -27,8 +27,8 @@ namespace Welletec.ComplexValues
 		/// <param name="data">DTO-объект.</param>
 		public TextValue(TextValueDto data)
 		{
-			// The DTO value is copied without a null fallback, unlike the Value setter.
-			_Value = data.Value;
+			// The DTO value is copied with the same null fallback as the Value setter.
+			_Value = data.Value ?? string.Empty;
 		}
 
 		#endregion Constructors
