@@ -225,11 +225,10 @@ namespace Welletec.ComplexValues
 
             if (value is VariantValue variantValue)
             {
-                // Variants of different types are never equal, and this returns false even when
-                // NotEqual is requested.
+                // Variants of different types are never equal, so only NotEquals returns true.
                 if (variantValue.ValueType != ValueType)
                 {
-                    return false;
+                    return method == ComparisonMethod.NotEquals;
                 }
 
                 return _Value.Compare(variantValue.Value, method);
