@@ -78,7 +78,12 @@ public readonly struct ObjectIdentifier : IEquatable<ObjectIdentifier>, IEquatab
         }
 
         // The name part is ignored; only the numeric type and the object id are read.
-        identifier = new ObjectIdentifier((IdentifiableObjectType)Int32.Parse(s[1]), Int32.Parse(s[2]));
+        if (!Int32.TryParse(s[1], out var typeId) || !Int32.TryParse(s[2], out var objectId))
+        {
+            return false;
+        }
+
+        identifier = new ObjectIdentifier((IdentifiableObjectType)typeId, objectId);
         return true;
     }
 
