@@ -46,6 +46,7 @@ public static class PaginatedListFactory
             // A page number below 1 or a size of 0 or less returns everything as one page of the
             // full size.
             pageSize = totalCount;
+            pageNumber = 1;
             foreach (var item in source)
             {
                 if (cancellationToken.IsCancellationRequested)
