@@ -10,7 +10,7 @@ namespace Welletec.Polynom.Web.Api.Data.Classification
         /// <summary>
         /// Отображаемый объект.
         /// </summary>
-        public IdentifiableObject SourceLinkedItem { get; }
+        public IdentifiableObject SourceLinkedItem { get; set; }
 
         /// <summary>
         /// Ссылка на описание конца связи.
