@@ -38,5 +38,5 @@ public class Property : IdentifiableObject, IProperty
     public IContractPropertySource? ContractPropertySource { get; set; }
 
     /// <inheritdoc cref="IProperty.EvaluationPropertyInfo"/>
-    public IEvaluationPropertyInfo EvaluationPropertyInfo { get; }
+    public IEvaluationPropertyInfo EvaluationPropertyInfo { get; set; }
 }
