@@ -168,11 +168,12 @@ public class AblePropertyValues()
     }
 
     /// <summary>
-    /// Empties the lists but not the identifier set, so values added before Clear are still refused
+    /// Empties the lists and the identifier set, so values added before Clear can be added again
     /// after it.
     /// </summary>
     public void Clear()
     {
+        _propertyValueExists.Clear();
         DoubleProperties?.Clear();
         StringProperties?.Clear();
         BooleanProperties?.Clear();
