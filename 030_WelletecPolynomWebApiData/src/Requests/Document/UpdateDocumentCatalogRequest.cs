@@ -16,6 +16,7 @@ namespace Welletec.Polynom.Web.Api.Data.Requests.Document
 		public Optional<string?> Name { get; set; }
 
 		/// <inheritdoc/> 
+		[JsonConverter(typeof(OptionalConverter<bool>))]
 		public Optional<bool> IsEntry { get; set; }
 	}
 }
