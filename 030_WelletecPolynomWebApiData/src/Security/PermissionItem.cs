@@ -15,7 +15,7 @@ public class PermissionItem : IdentifiableObject
     /// <summary>
     /// Право
     /// </summary>
-    public IdentifiableObject? Permission { get; }
+    public IdentifiableObject? Permission { get; set; }
 
     /// <summary>
     /// Значение права для указанной роли
