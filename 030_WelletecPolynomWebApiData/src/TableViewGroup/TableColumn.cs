@@ -41,9 +41,11 @@ public class TableColumn : IdentifiableObject
     {
         get
         {
-            // The null-forgiving access throws NullReferenceException when Definition is null.
+            // A column without a Definition cannot be filtered.
             // Optic, Binary, Image and Table columns cannot be filtered; every other data type
             // can.
+            if (Definition == null)
+                return false;
             switch (Definition!.DataType)
             {
                 case PropertyDataType.Optic:
