@@ -153,8 +153,12 @@ namespace Welletec.Polynom.Wrapper.Measurements.Extensions.Model.Deployment.Impo
             // A comma is also accepted as the decimal separator, so "2,54" parses as 2.54. A
             // missing attribute throws.
             unit.FromBasicFactor = double.Parse(reader[tagFromBasicFactor].Replace(',', '.'), CultureInfo.InvariantCulture);
-            // ToBasicFactor and ToBasicOffset are exported but never set here.
             unit.FromBasicOffset = double.Parse(reader[tagFromBasicOffset].Replace(',', '.'), CultureInfo.InvariantCulture);
+            // ToBasicFactor and ToBasicOffset keep their defaults when the attributes are absent.
+            if (reader[tagToBasicFactor] != null)
+              unit.ToBasicFactor = double.Parse(reader[tagToBasicFactor].Replace(',', '.'), CultureInfo.InvariantCulture);
+            if (reader[tagToBasicOffset] != null)
+              unit.ToBasicOffset = double.Parse(reader[tagToBasicOffset].Replace(',', '.'), CultureInfo.InvariantCulture);
             unit.CodeOkei = reader[tagCodeOkei];
             unit.InternationalDesignationOkei = reader[tagInternationalDesignationOkei];
             unit.InternationalLiteralDesignation = reader[tagInternationalLiteralDesignation];
