@@ -250,10 +250,12 @@ namespace Welletec.Polynom.Wrapper.Measurements.Extensions.Model.Export
             else
             {
                 // Other offset units are exported as a pure shift by the offset value, using the
-                // symbols chosen from the sign of the converted value.
-                var fromBasicOffsetValue = ConvertDoubleToString(fromBasicOffset);
-                fromBasicFormula = FillingFromBasicFormula(fromFormula, fromBasicOffsetValue);
-                toBasicFormula = FillingToBasicFormula(toFormula, fromBasicOffsetValue);
+                // additive symbols chosen from the sign of the offset.
+                var fromBasicOffsetValue = ConvertDoubleToString(System.Math.Abs(fromBasicOffset));
+                var shiftFromFormula = fromBasicOffset < 0 ? "-" : "+";
+                var shiftToFormula = fromBasicOffset < 0 ? "+" : "-";
+                fromBasicFormula = FillingFromBasicFormula(shiftFromFormula, fromBasicOffsetValue);
+                toBasicFormula = FillingToBasicFormula(shiftToFormula, fromBasicOffsetValue);
 
                 return ("0", fromBasicFormula, toBasicFormula);
             }
