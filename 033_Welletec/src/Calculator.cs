@@ -151,13 +151,13 @@ namespace Welletec
                     lexicalAnalyzer.Next();
                     break;
                 case LexemeType.Number:
-                    // The catch repeats the same conversion, so a literal that fails to parse
-                    // still throws.
+                    // The catch repeats the conversion on the lexeme as written, so a literal that
+                    // fails to parse still throws.
                     try
                     {
-                        // The lexer accepts ',' as a decimal mark, but the invariant culture reads
-                        // ',' as a group separator. "1,5" is therefore read as 15.
-                        result = Convert.ToDouble(lexicalAnalyzer.CurrentLexeme.Content, _ConversionCulture);
+                        // The lexer accepts ',' as a decimal mark, and the invariant culture reads
+                        // ',' as a group separator, so ',' is mapped to '.' first. "1,5" is read as 1.5.
+                        result = Convert.ToDouble(lexicalAnalyzer.CurrentLexeme.Content.Replace(',', '.'), _ConversionCulture);
                     }
                     catch
                     {
