@@ -98,8 +98,8 @@ namespace Welletec.Measurements.Internals
 			{
 				// This has no "Param", so it is appended to the value: factor 2 and offset 5 turn
 				// 3 into "3*2+5".
-				unit.FromBasicFormula = $"*{unit.FromBasicFactor}+{offset}";
-				unit.ToBasicFormula = $"(Param-{unit.FromBasicFactor})/{offset}";
+				unit.FromBasicFormula = FormattableString.Invariant($"*{unit.FromBasicFactor}+{offset}");
+				unit.ToBasicFormula = FormattableString.Invariant($"(Param-{offset})/{unit.FromBasicFactor}");
 			}
 
 			// Each unit always gets these four attributes; a missing field gives an empty value.
