@@ -101,7 +101,7 @@ namespace Welletec.Measurements
                 Name = String.Empty,
                 Description = String.Empty,
             };
-            // The single unit is not marked basic, which leaves BasicUnit without a match here.
+            // The single unit is marked basic, so BasicUnit finds it here.
             var unitdata = new UnitDto
             {
                 Id = "V" + Guid.NewGuid().ToString("N").ToUpper(),
@@ -109,6 +109,7 @@ namespace Welletec.Measurements
                 Description = String.Empty,
                 Designation = String.Empty,
                 FromBasicFactor = 0.0,
+                IsBasic = true,
                 FromBasicFormula = String.Empty,
                 ToBasicFormula = String.Empty,
             };
