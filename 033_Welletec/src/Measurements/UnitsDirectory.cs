@@ -294,6 +294,7 @@ namespace Welletec.Measurements
 					Id = nature.Id,
 					Name = nature.Name,
 					Description = nature.Description,
+					Attributes = ToAttributeDtoList(nature.Attributes),
 				};
                 // Nested natures are written without units or their own nested natures.
                 if (nature.Natures.Count > 0)
