@@ -308,11 +308,11 @@ namespace Welletec.Reports.Environment
             if (!File.Exists(filePath))
                 throw new FileNotFoundException(string.Format(Welletec.Resources.File_NotFound, filePath));
 
-            // Unlike FromJson, Load leaves the state as the conversion set it, without resetting
-            // it to NotEdited.
+            // Like FromJson, Load resets the state to NotEdited once the conversion succeeds.
             ReportBuilderConfiguration config = new ReportBuilderConfiguration();
             string jsonString = File.ReadAllText(filePath);
             config.ConvertFromJson(jsonString);
+            config.SetState(StatefulElementState.NotEdited);
             return config;
         }
 
