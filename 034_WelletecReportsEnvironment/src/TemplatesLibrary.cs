@@ -15,6 +15,8 @@ namespace Welletec.Reports.Environment
         /// </summary>
         private static TemplatesLibrary _TemplatesLibrary; // Библиотека отчетов
         private readonly ITemplatesRepository _Repository; // Хранилище шаблонов отчетов
+        [ThreadStatic]
+        private static HashSet<Guid> _MergingIds; // Шаблоны, объединяемые в текущем потоке
 
         #endregion Fields
 
@@ -301,6 +303,8 @@ namespace Welletec.Reports.Environment
             // Read outside the try, so a failure here is not given the document title message.
             var name = Get(id).Name;
 
+            (_MergingIds ??= []).Add(id);
+
             try
             {
                 using var stream = new MemoryStream(_Repository.ReadTemplateContent(id));
@@ -329,8 +333,13 @@ namespace Welletec.Reports.Environment
 
                     var baseReport = new TemplatesLibraryEntry(_Repository.ReadByName(page.TemplateData.BaseReport));
 
+                    if (_MergingIds.Contains(baseReport.Id))
+                    {
+                        continue;
+                    }
+
                     // Merging is recursive, so the base page already holds its own base elements.
-                    // A chain of templates that refers back to itself never stops recursing.
+                    // A base that refers back into the chain being merged is skipped.
                     var baseReportDocument = GetMergedDocument(baseReport);
 
                     // An index past the last base page is skipped; a negative index is not checked
@@ -374,6 +383,10 @@ namespace Welletec.Reports.Environment
                 name = string.IsNullOrEmpty(name) ? id.ToString("N") : $"{name} ({id:N})";
 
                 throw new InvalidOperationException(string.Format(Resources.FailedToLoadReportTemplateDocument, name), error);
+            }
+            finally
+            {
+                _MergingIds.Remove(id);
             }
         }
 
@@ -477,7 +490,7 @@ namespace Welletec.Reports.Environment
             string GetAttributesJson()
             {
                 // No attributes gives an empty string rather than "[]".
-                if (!document.TemplateData.Attributes.Any()) return string.Empty;
+                if (document.TemplateData?.Attributes.Any() != true) return string.Empty;
 
 
                 var attrDtos = document.TemplateData.Attributes
