@@ -40,6 +40,8 @@ namespace Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model.TreeView
     {
       // A record has exactly one parent: a timed group's Parent or an event's RecordsGroup. Other
       // objects add none.
+      if (innerObject is Engine.Core.Interfaces.ICoreObject co)
+        innerObject = _registry.ModelObjectsFactory.Create(co);
       if (innerObject is ITimedRecordsGroup g)
         parents.Add(g.Parent);
       if (innerObject is IEventRecord r)
