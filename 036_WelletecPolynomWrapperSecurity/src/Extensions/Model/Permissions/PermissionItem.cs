@@ -72,9 +72,9 @@ namespace Welletec.Polynom.Wrapper.Security.Extensions.Model.Permissions
 
                 if (Role == null)
                 {
-                    // The default is written while the permission is made non-persistent; the
-                    // finally restores persistence only when it was persistent before, even if the
-                    // write throws.
+                    // The default is written while the permission is made persistent; the
+                    // finally restores the permanent state when it was permanent before, even if
+                    // the write throws.
                     var currentStorageType = Permission.StorageType;
 
                     try
@@ -85,7 +85,7 @@ namespace Welletec.Polynom.Wrapper.Security.Extensions.Model.Permissions
                     }
                     finally
                     {
-                        if (currentStorageType == CoreObjectStorageType.Persistent)
+                        if (currentStorageType == CoreObjectStorageType.Permanent)
                             Permission.Data.SetPermanent();
                     }
 
