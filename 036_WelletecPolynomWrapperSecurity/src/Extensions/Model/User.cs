@@ -155,7 +155,7 @@ namespace Welletec.Polynom.Wrapper.Security.Extensions.Model
                     throw new CannotRemoveAdminRightFromLastUserException(StringResources.SecurityCannotRemoveAdminRightFromLastUserException);
                 }
             }
-            else if (Equals(this, _securityManager.CurrentUser))
+            if (Equals(this, _securityManager.CurrentUser))
             {
                 throw new CannotDeleteCurrentUserException(StringResources.SecurityCannotDeleteCurrentUserException);
             }
@@ -777,7 +777,7 @@ namespace Welletec.Polynom.Wrapper.Security.Extensions.Model
         {
             while (Toasts.Count(x => x.IsPinned == false) >= MaxToastMessagesNumber)
             {
-                Toasts.OrderBy(x => x.DateOfCreation).First().DeleteNotPinned();
+                Toasts.Where(x => x.IsPinned == false).OrderBy(x => x.DateOfCreation).First().DeleteNotPinned();
             }
         }
 
