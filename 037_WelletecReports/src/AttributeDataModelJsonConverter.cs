@@ -36,7 +36,7 @@ namespace Welletec.Reports
                 AttributeValueType.Integer => JsonSerializer.Deserialize<int>(ref reader),
                 AttributeValueType.Double => JsonSerializer.Deserialize<double>(ref reader),
                 AttributeValueType.String => JsonSerializer.Deserialize<string>(ref reader),
-                AttributeValueType.Binary => JsonSerializer.Deserialize<byte[]>(ref reader),
+                AttributeValueType.Binary => reader.TokenType == JsonTokenType.String ? JsonSerializer.Deserialize<byte[]>(ref reader) : JsonSerializer.Deserialize<List<byte>>(ref reader)?.ToArray(),
                 _ => d.Value
               };
               break;
