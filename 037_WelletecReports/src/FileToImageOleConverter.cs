@@ -18,6 +18,11 @@ namespace Welletec.Reports
         private static ExternalFileConverter _Converter;
 
         /// <summary>
+        /// Held for reading while the shared converter is in use and for writing while it is unloaded.
+        /// </summary>
+        private static readonly ReaderWriterLockSlim _ConverterLock = new ReaderWriterLockSlim();
+
+        /// <summary>
         /// Внешняя библиотека.
         /// </summary>
         private sealed class ExternalFileConverter
@@ -190,18 +195,23 @@ namespace Welletec.Reports
             [UnmanagedFunctionPointer(CallingConvention.StdCall)]
             private delegate bool ClearResult(int id);
 
-            static ClearResult _ClearResultFunc;
-            static ConvertToBitmapFile _ConvertToBitmapFileFunc;
-            static GetResultContent _GetResultContentFunc;
+            ClearResult _ClearResultFunc;
+            ConvertToBitmapFile _ConvertToBitmapFileFunc;
+            GetResultContent _GetResultContentFunc;
             nint _DllHandle = IntPtr.Zero;
         }
 
         /// <summary>
-        /// Finalizing any instance unloads the shared library and drops the cached converter; the
-        /// next CanConvert loads it again.
+        /// Finalizing any instance unloads the shared library and drops the cached converter, unless
+        /// a conversion is using it; the next CanConvert loads it again.
         /// </summary>
         ~FileToImageOleConverter()
         {
+            if (!_ConverterLock.TryEnterWriteLock(0))
+            {
+                return;
+            }
+
             try
             {
                 _Converter?.UnloadLibrary();
@@ -210,6 +220,10 @@ namespace Welletec.Reports
             catch (Exception ex)
             { 
                 Logger.Current.Error("Не удалось выгрузить библиотеку конвертера внешних файлов в изображение.", ex.Message);
+            }
+            finally
+            {
+                _ConverterLock.ExitWriteLock();
             }
         }
 
@@ -282,7 +296,16 @@ namespace Welletec.Reports
 
                 // Exceptions from here are logged a second time on top of the log entry inside
                 // GetExternalFileBitmap, then rethrown.
-                return _Converter.GetExternalFileBitmap(fileName, width, height);
+                _ConverterLock.EnterReadLock();
+                try
+                {
+                    var converter = _Converter;
+                    return converter == null ? Array.Empty<byte>() : converter.GetExternalFileBitmap(fileName, width, height);
+                }
+                finally
+                {
+                    _ConverterLock.ExitReadLock();
+                }
             }
             catch (Exception ex)
             {
