@@ -101,10 +101,9 @@ namespace Welletec.Reports.IO
             if (docData is not null)
             {
                 var stream = new MemoryStream(docData.GetData());
-                // Only the version is read here, and the optional fields below are read without
-                // checking it. A file older than version 25 would therefore give shifted values
-                // for Standard onward.
-                _ = stream.ReadInt32();  // версия
+                // The optional fields below are read only when the stored version contains them,
+                // as in ReadOldDocument.
+                int version = stream.ReadInt32();  // версия
 
                 result.Attributes.Add(new DataModels.Attribute { Name = "IsOperational", ValueType = AttributeValueType.Boolean, Value = stream.ReadUInt16() != 0, IsReadOnly = true, IsSystem = true });
                 string beforeBuildScript = stream.ReadString();
@@ -119,10 +118,14 @@ namespace Welletec.Reports.IO
                 result.Attributes.Add(new DataModels.Attribute { Name = "Code", ValueType = AttributeValueType.String, Value = stream.ReadString(), IsReadOnly = true, IsSystem = true });
                 result.Name = stream.ReadString();
                 result.Attributes.Add(new DataModels.Attribute { Name = "Type", ValueType = AttributeValueType.String, Value = stream.ReadString(), IsReadOnly = true, IsSystem = true });
-                result.Attributes.Add(new DataModels.Attribute { Name = "Standard", ValueType = AttributeValueType.String, Value = stream.ReadString(), IsReadOnly = true, IsSystem = true });
-                result.Attributes.Add(new DataModels.Attribute { Name = "Form", ValueType = AttributeValueType.String, Value = stream.ReadString(), IsReadOnly = true, IsSystem = true });
-                result.ExternalId = stream.ReadString();
-                result.Attributes.Add(new DataModels.Attribute { Name = "Expandtypes", ValueType = AttributeValueType.Boolean, Value = stream.ReadUInt16() != 0, IsReadOnly = true, IsSystem = true });
+                result.Attributes.Add(new DataModels.Attribute { Name = "Standard", ValueType = AttributeValueType.String, Value = version >= RVERS_GOST ? stream.ReadString() : string.Empty, IsReadOnly = true, IsSystem = true });
+                result.Attributes.Add(new DataModels.Attribute { Name = "Form", ValueType = AttributeValueType.String, Value = version >= RVERS_GOST ? stream.ReadString() : string.Empty, IsReadOnly = true, IsSystem = true });
+                if (version >= RVERS_TEMPLID)
+                {
+                    result.ExternalId = stream.ReadString();
+                }
+
+                result.Attributes.Add(new DataModels.Attribute { Name = "Expandtypes", ValueType = AttributeValueType.Boolean, Value = version < RVERS_EXPAND || stream.ReadUInt16() != 0, IsReadOnly = true, IsSystem = true });
 
                 stream.Close();
             }
