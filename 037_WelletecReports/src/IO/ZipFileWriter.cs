@@ -52,7 +52,7 @@ namespace Welletec.Reports.IO
 			{
 				// Only images with a file name count; an image whose file name is empty or null
 				// adds no file to the package.
-				if (element is Rectangle rectangle && !string.IsNullOrEmpty(rectangle.Image.FileName))
+				if (element is Rectangle rectangle && !string.IsNullOrEmpty(rectangle.Image?.FileName))
 				{
 					processedFileIds.Add(rectangle.Image.FileId);
 				}
@@ -60,7 +60,7 @@ namespace Welletec.Reports.IO
 				{
 					var imageFileIds = table.Cells
 						.SelectMany(item => item)
-						.Where(item => !string.IsNullOrEmpty(item.Image.FileName))
+						.Where(item => !string.IsNullOrEmpty(item.Image?.FileName))
 						.Select(item => item.Image.FileId);
 
 					foreach (var id in imageFileIds)
