@@ -485,7 +485,7 @@ internal class KompasFileToImageComConverter : KompasFileToImageConverterBase
 									Math.Min(bitmapSize.Width > 0 ? targetWidth / bitmapSize.Width : 1,
 									bitmapSize.Height > 0 ? targetHeight / bitmapSize.Height : 1);
 
-								rasterPar.Scale = scale;
+								rasterPar.Scale = scale * (double) rasterPar.Resolution / bitmapResolution;
 								rasterPar.Resolution = bitmapResolution;
 							}
 						}
