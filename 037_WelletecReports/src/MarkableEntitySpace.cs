@@ -120,13 +120,14 @@ namespace Welletec.Reports
 
       // The new marker takes the old one's position, so indexed access in MarkerCollection keeps
       // its order.
-      _EntitiesDictionary[entity].Insert(index, newMarker);
+      if (!_EntitiesDictionary[entity].Contains(newMarker))
+        _EntitiesDictionary[entity].Insert(index, newMarker);
       if (!_MarkersDictionary.ContainsKey(newMarker))
         _MarkersDictionary.Add(newMarker, new List<IMarkableEntity>());
 
-      // No duplicate check is done here. If the entity already has newMarker, it appears twice in
-      // both lists.
-      _MarkersDictionary[newMarker].Add(entity);
+      // Duplicates are ignored, so an entity that already has newMarker keeps a single link.
+      if (!_MarkersDictionary[newMarker].Contains(entity))
+        _MarkersDictionary[newMarker].Add(entity);
     }
 
     /// <summary>
