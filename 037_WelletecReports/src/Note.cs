@@ -149,9 +149,9 @@ namespace Welletec.Reports
             _Content = data.Content;
 
             PageElementItems = new ObservableCollection<string>(data.PageElementItems);
-            // The children are built with parenNote as their parent and owner, not this note, so
-            // loaded grandchildren point one level higher than where they are stored.
-            Notes = new NoteCollection(data.ChildNotes, parenNote);
+            // The children are built with this note as their parent and owner, so loaded
+            // grandchildren point to the note they are stored under.
+            Notes = new NoteCollection(data.ChildNotes, this);
             PageElementItems.CollectionChanged += OnPageElementItemsCollectionChanged;
         }
 
