@@ -219,14 +219,14 @@ namespace Welletec.Reports
         }
 
         /// <summary>
-        /// Destroying a layout also marks the template data it belongs to as destroyed.
+        /// Destroying a layout also marks the template data it belongs to as changed.
         /// </summary>
         protected override void OnStateChangingOverride(StatefulElementState newState)
         {
             base.OnStateChangingOverride(newState);
             if (newState == StatefulElementState.Destroyed)
             {
-                TemplateData?.SetState(StatefulElementState.Destroyed);
+                TemplateData?.SetState(StatefulElementState.Changed);
             }
         }
 
