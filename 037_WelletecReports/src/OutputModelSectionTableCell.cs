@@ -307,7 +307,7 @@ namespace Welletec.Reports
             if (newState == StatefulElementState.Destroyed)
             {
                 
-                Table?.SetState(StatefulElementState.Destroyed);
+                Table?.SetState(StatefulElementState.Changed);
                 FillScript.SetState(StatefulElementState.Destroyed);
 
             }
