@@ -54,6 +54,10 @@ namespace Welletec.Reports.Pdf
 				}
 
 				_SkiaImage = SKImage.FromEncodedData(encodedImage);
+				if (_SkiaImage == null)
+				{
+					return;
+				}
 			}
 
 			_IsNeedCropping = true;
