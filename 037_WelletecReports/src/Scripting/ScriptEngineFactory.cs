@@ -229,10 +229,9 @@ namespace Welletec.Reports.Scripting
                     if (functionBodyStart >= 0)
                     {
                         bodyStartPosition = functionBodyStart + tokenLength;
-                        // The split starts at the "{" itself, so the first element is the brace
-                        // line; its length of 1 plus the newline is taken away before counting
-                        // body lines.
-                        var lines = fileContent.Substring(functionBodyStart).Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+                        // The split starts at the first body character, so the first element is
+                        // the first body line, matching positions taken relative to the body start.
+                        var lines = fileContent.Substring(bodyStartPosition).Split(new[] { Environment.NewLine }, StringSplitOptions.None);
 
                         ConvertSymbolPosition(entry.StartPosition - bodyStartPosition, lines, out startLineNumber, out startColumnNumber);
                         ConvertSymbolPosition(entry.EndPosition - bodyStartPosition, lines, out endLineNumber, out endColumnNumber);
