@@ -350,7 +350,7 @@ namespace Welletec.Reports.Scripting
                 else
                 {
                     var arguments = script.GetArgumentsNames();
-                    string returnBlock = script.ReturnType == "void" ? string.Empty : "return ";
+                    string returnBlock = string.IsNullOrEmpty(script.ReturnType) || script.ReturnType == "void" ? string.Empty : "return ";
                     // The call passes only the argument names, in order, to the AllScripts method
                     // named after the script id.
                     globalFunctionsSource.AppendLine($"{returnBlock}{SCRIPTS_CLASS_NAME}.S{script.Id:N}({string.Join(", ", arguments)});");
