@@ -154,6 +154,7 @@ public class Text : ObservableObject
 
 		text._Value = _Value;
 		text._Lines = null;
+		text.OnPropertyChanged(string.Empty);
 	}
 
 	//-----------------------------------------------------------------------------
@@ -373,8 +374,8 @@ public class Text : ObservableObject
 	{
 		base.OnPropertyChanged(propertyName);
 
-		// These are the properties that feed the basic height key.
-		if (propertyName is nameof(IsItalic) or nameof(IsBold) or nameof(FontName) or nameof(FontSize) )
+		// These are the properties that feed the basic height key; the empty name covers them all.
+		if (propertyName is "" or nameof(IsItalic) or nameof(IsBold) or nameof(FontName) or nameof(FontSize) )
 			RecalculateBasicHeight();
 
 		if (propertyName == nameof(Value))
