@@ -221,7 +221,8 @@ namespace Welletec.Reports
             var padding = new PaddingTextElement(_Text, widthMm, run.IsStrikethrough, run.IsUnderline);
             // Inserting right after the run keeps the padding within the run's underline and
             // strikethrough span.
-            _Elements.Insert(_Elements.IndexOf(run) + 1, padding);
+            var runIndex = _Elements.IndexOf(run);
+            _Elements.Insert(runIndex >= 0 ? runIndex + 1 : _Elements.Count - 1, padding);
         }
 
         // Добавляет после run искусственный padding фиксированной ширины:
@@ -241,7 +242,8 @@ namespace Welletec.Reports
 
             var widthMm = Convert.PixelsToMillimeters(fakePaddingSizeInPixels);
             var padding = new PaddingTextElement(_Text, widthMm, run.IsStrikethrough, run.IsUnderline);
-            _Elements.Insert(_Elements.IndexOf(run) + 1, padding);
+            var runIndex = _Elements.IndexOf(run);
+            _Elements.Insert(runIndex >= 0 ? runIndex + 1 : _Elements.Count - 1, padding);
         }
     }
 }
