@@ -58,7 +58,6 @@ namespace Welletec.Reports {
                                     indexedTextRun = null;
                                 } else if (taggedExponent.IsSuperscript) {
                                     Elements.Add(new IndexesTextElement(text, indexedTextRun, null));
-                                    Elements.Add(new IndexesTextElement(text, taggedExponent, null));
                                     indexedTextRun = taggedExponent;
                                 } else {
                                     Elements.Add(new IndexesTextElement(text, indexedTextRun, null));
