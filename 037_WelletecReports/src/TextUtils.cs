@@ -45,6 +45,9 @@ namespace Welletec.Reports
             // runs.
             foreach (var (_, typeface) in typefacesForText)
             {
+                // The HarfBuzz item leaves the cache; a measurement on another thread may still shape
+                // with it, so it is left to its finalizers instead of being disposed here.
+                _FontCache.TryRemove(typeface, out _);
                 typeface.Dispose();
             }
 
@@ -61,9 +64,9 @@ namespace Welletec.Reports
                 ? SKTypeface.FromFamilyName(fontName, fontStyle)
                 : SKTypeface.FromFamilyName(Globals.WELLETEC_DEFAULT_FONT_NAME, fontStyle);
 
-            // The default typeface is disposed when this method returns, including when it is
-            // returned from the early exit below.
-            using var defaultTypefaceDisposable = defaultTypeface;
+            // The default typeface is handed to the caller with the runs, which disposes it after
+            // measuring.
+            var defaultTypefaceDisposable = defaultTypeface;
 
             // When the requested font covers every character, the text is a single run and no
             // fallback lookup happens.
@@ -118,6 +121,8 @@ namespace Welletec.Reports
             // The text is non-empty here, so previous is always set and the builder holds the
             // final run.
             result.Add((builder.ToString(), previous!));
+            if (!result.Any(r => r.Item2 == defaultTypefaceDisposable))
+                defaultTypefaceDisposable.Dispose();
             return result;
         }
 
