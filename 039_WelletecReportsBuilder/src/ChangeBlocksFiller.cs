@@ -58,7 +58,7 @@ namespace Welletec.Reports.Builder
                 // index order.
                 string marker = table.Markers.FirstOrDefault(item => item.StartsWith("ChangeBlock"));
 
-                if (marker != null && int.TryParse(marker[("ChangeBlock".Length + 1)..], out int changeBlockIndex) && !tables.ContainsKey(changeBlockIndex))
+                if (marker != null && marker.Length > "ChangeBlock".Length && int.TryParse(marker[("ChangeBlock".Length + 1)..], out int changeBlockIndex) && !tables.ContainsKey(changeBlockIndex))
                 {
                     tables[changeBlockIndex] = table;
                 }
