@@ -81,12 +81,14 @@ namespace Welletec.Reports.Builder
                 var reportsWithLriPages = new List<Document>();
 
                 var lriPages = changesList.Pages.ToArray();
+                string lastReportId = null;
 
                 foreach (var lriPage in lriPages)
                 {
-                    // Only pages tagged with report_id in OnAfterOutputObject can be placed; the
-                    // others are dropped along with the rest.
-                    var reportId = lriPage.Attributes["report_id"]?.Value?.ToString();
+                    // Pages tagged with report_id in OnAfterOutputObject start a document's sheets;
+                    // untagged continuation pages follow the last tagged page.
+                    var reportId = lriPage.Attributes["report_id"]?.Value?.ToString() ?? lastReportId;
+                    lastReportId = reportId;
                     var report = reportBuilder.Reports.FirstOrDefault(r => r.Id.ToString("N") == reportId);
                     if (report != null && report.Pages.Any())
                     {
@@ -300,8 +302,8 @@ namespace Welletec.Reports.Builder
                 var lriObject = GetLriPage(previousReport);
                 if (lriObject != null)
                 {
-                    // Writes LriId onto the source record, not the copy.
-                    changing.SetStringAttributeValue("LriId", lriObject.Attributes["LriId"]?.Value?.ToString());
+                    // Writes LriId onto the copy.
+                    copy.SetStringAttributeValue("LriId", lriObject.Attributes["LriId"]?.Value?.ToString());
                 }
             }
 
