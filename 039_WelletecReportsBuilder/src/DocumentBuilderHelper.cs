@@ -33,7 +33,7 @@ namespace Welletec.Reports.Builder
             // Climbs to the direct child of the node whose class is "root". If no ancestor has
             // that class, the loop stops at the topmost object, whose Parent is null.
             ProcessableObject parent = obj;
-            while (parent.Parent?.Class != "root")
+            while (parent.Parent != null && parent.Parent.Class != "root")
                 parent = parent.Parent;
             // The "N" format gives the 32 hex digits with no hyphens, the form compared against
             // the "reportid" attribute below.
