@@ -93,9 +93,8 @@ namespace Welletec.Reports.Builder
             if (_LriTemplate == null || report.Pages.Any() || _ReportBuilder.Parameters.EndToEndNumbering)
                 return;
 
-            // Indexer result is dereferenced without a null check, so the report description must
-            // carry a Type attribute.
-            if ((report.Description.Attributes["Type"].Value as string) != "ЛР")
+            // A report description without a Type attribute is treated as not being of the LRI type.
+            if ((report.Description.Attributes["Type"]?.Value as string) != "ЛР")
                 return;
 
             foreach (var document in _ReportBuilder.Reports)
