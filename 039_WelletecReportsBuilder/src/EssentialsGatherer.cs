@@ -29,7 +29,7 @@ internal static class EssentialsGatherer
 			IsActive = true,
 			PageNumber = page.Attributes["page_no"]?.Value as string ?? string.Empty,
 			PageThroughNumber = page.Attributes["skv_no"]?.Value as string ?? string.Empty,
-			TemplateId = Guid.Parse(page.Attributes["TemplateId"]?.Value as string ?? string.Empty),
+			TemplateId = page.Attributes["TemplateId"]?.Value is string templateId ? Guid.Parse(templateId) : Guid.Empty,
 			TemplateName = page.Attributes["TemplateName"]?.Value as string ?? string.Empty,
 			TemplatePageIndex = (int)page.Attributes["TemplatePageIndex"].Value,
 			UsedObjectsSourceIds = page.Elements.SelectMany(item => item.Attributes.GetUsedSourceObjectIds()).Distinct().ToArray(),
@@ -56,7 +56,7 @@ internal static class EssentialsGatherer
 			FirstRowSourceId = table.Attributes["FirstRowSourceId"]?.Value as string ?? string.Empty,
 			Rect = table.Bounds,
 			Hash = table.Attributes.GetHash(),
-			WritedRowsCount = (int) table.Attributes["WritedRowsCount"]?.Value
+			WritedRowsCount = (int) (table.Attributes["WritedRowsCount"]?.Value ?? 0)
 		};
 
 		for (var columnIndex = 0; columnIndex < table.Columns.Count; columnIndex++)
