@@ -512,7 +512,7 @@ namespace Welletec.Reports.Builder
                 tableCell.Attributes.SetDataSourceId(numerationCell.Row.Table.SourceObject.SourceId);
             }
 
-            var writingSuccessfull = outputtedCells.Select(cell => Write(cell, table[rowIndex, cell.Column])).Contains(true);
+            var writingSuccessfull = outputtedCells.Select(cell => Write(cell, table[rowIndex, cell.Column])).ToList().Contains(true);
             if (numerationCell != null)
             {
                 // The numbering cell is cleared only after all other cells of the row are
