@@ -85,7 +85,7 @@ namespace Welletec.Reports.Builder
                 Page neighbourPage = currentPage.Document.Pages.PreviousOrDefault(currentPage);
 
                 if (neighbourPage == null)
-                    continue;
+                    neighbourPage = currentPage.Document.Pages.NextOrDefault(currentPage);
 
                 if (lockedPages.Contains(neighbourPage) || !IsDataFitsOnPage(currentPage, neighbourPage))
                 {
@@ -711,9 +711,9 @@ namespace Welletec.Reports.Builder
                                 }
 
                                 // Once the split is made, the copy must begin at the wrapped tail,
-                                // so the single preceding row is removed. This assumes the split
-                                // row sits just after the first row or is the first row itself.
-                                if (!ReferenceEquals(tempBeginTableCopy.Rows[0], newRow))
+                                // so every preceding row is removed. This holds wherever the split
+                                // row sits in the begin table.
+                                while (!ReferenceEquals(tempBeginTableCopy.Rows[0], newRow))
                                     tempBeginTableCopy.RemoveRow(tempBeginTableCopy.Rows[0]);
                             });
 
