@@ -196,7 +196,7 @@ namespace Welletec.Reports.Builder
                 // The build itself runs on the thread pool with the same token, so it can be
                 // cancelled between steps.
                 await Task.Run(
-                    () => StartBuild(cancellationToken), cancellationToken);
+                    () => StartBuild(cancellationToken));
             }
             else
             {
@@ -391,7 +391,7 @@ namespace Welletec.Reports.Builder
                 BuildReportsIteratively(cancellationToken);
                 // Without a package the run ends here. The AfterBuild event below is then not
                 // raised again, although each pass has already raised it.
-                if (!Parameters.GeneratePackage) return;
+                if (!Parameters.GeneratePackage) { ScriptEngine.SetStaticFieldValue("ReportBuilder", null); return; }
 
                 Events.RaiseBeforeDocumentsCombine();
                 CombinedReport = Document.Create(DocumentType.E2);
