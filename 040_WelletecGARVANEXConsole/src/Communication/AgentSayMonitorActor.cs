@@ -47,7 +47,7 @@ public class AgentSayMonitorActor : IActor
             // A tuple means "forward and wait". A plain AGENT_MESSAGE is only ever treated as a
             // reply to an earlier request.
             case (AGENT_MESSAGE msg, PID agentPID):
-                await HandleAgentMessage(context, msg, agentPID);
+                _ = HandleAgentMessage(context, msg, agentPID);
                 break;
             case AGENT_MESSAGE response:
                 HandleAgentResponse(response);
