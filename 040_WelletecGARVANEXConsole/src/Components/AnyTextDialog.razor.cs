@@ -169,7 +169,7 @@ namespace Welletec.GARVANEX.Console.Components
             // Only one message list is added per attempt, keyed by nameof(AnyText) so the messages
             // attach to that field. Each list holds a general message and one that names the
             // caption.
-            if (AnyText.Length == 0)
+            if (string.IsNullOrEmpty(AnyText))
             {
                 errors.Add(nameof(AnyText), new List<string>() { "Неверные данные", Caption + " не может быть пустым" });
             }
