@@ -375,6 +375,13 @@ namespace Welletec.GARVANEX.Console.Components
                             {
                                 if (totalLines >= _maxLimit)
                                 {
+                                    if (currentBlock != null)
+                                    {
+                                        if (!currentBlock.Header.Empty())
+                                            currentBlock.spans = currentBlock.Header.SplitContainsAny(filterExtText);
+                                        _blocks.Add(currentBlock.ID, currentBlock);
+                                        currentBlock = null;
+                                    }
                                     AddBlock($"... Достигнут лимит {_maxLimit:N0} строк. Чтение остановлено ...");
                                     break;
                                 }
@@ -1124,16 +1131,15 @@ namespace Welletec.GARVANEX.Console.Components
 				_pendingLines.Clear();
 			}
 
-			// Добавляем все накопленные строки в основной буфер
-			foreach (var line in linesToAdd)
-			{
-				_linesBuffer.Add(line);
-				_receivedCount++;
-			}
-
 			// Обновляем UI
 			await InvokeAsync(() =>
 			{
+				// Добавляем все накопленные строки в основной буфер
+				foreach (var line in linesToAdd)
+				{
+					_linesBuffer.Add(line);
+					_receivedCount++;
+				}
 				Refresh();
 
 				// Принудительно обновляем виртуализированные компоненты
@@ -1246,6 +1252,7 @@ namespace Welletec.GARVANEX.Console.Components
 						else
 						{
 							result = date.Nums.Count != SelectedLogDate.Nums.Count;
+							SelectedLogDate = date;
 							if (SelectedLogNum != null)
 							{
 								var num = date.Nums.Find(n => n.StrNum.Equals(SelectedLogNum.StrNum));
@@ -1558,7 +1565,6 @@ namespace Welletec.GARVANEX.Console.Components
 							lock (_lock)
 							{
 								_pendingLines.Add(line);
-								this._receivedCount++;
 								batchCounter++;
 							}
 
@@ -1576,6 +1582,7 @@ namespace Welletec.GARVANEX.Console.Components
 							}
 						}
 					}
+					await this.FlushPendingLinesAsync();
 				}
 			}
 			catch (OperationCanceledException)
