@@ -340,8 +340,8 @@ namespace Welletec.GARVANEX.Console.Components
             }
             major = (uint?)editedSoft.Version?.Major;
             minor = (uint?)editedSoft.Version?.Minor;
-            build = (uint?)editedSoft.Version?.Build;
-            revision = (uint?)editedSoft.Version?.Revision;
+            build = editedSoft.Version?.Build >= 0 ? (uint?)editedSoft.Version.Build : null;
+            revision = editedSoft.Version?.Revision >= 0 ? (uint?)editedSoft.Version.Revision : null;
             base.OnInitialized();
         }
 
@@ -464,11 +464,13 @@ namespace Welletec.GARVANEX.Console.Components
                         errMsg = ex.Message;
                     }
                 }
-                // The path is checked again after writing. A missing file is reported, and the
-                // entry keeps its previous name and version.
-                if (!File.Exists(path))
+                // The path is checked again after writing. A failed copy or a missing file is
+                // reported, and the entry keeps its previous name and version.
+                if (!string.IsNullOrEmpty(errMsg) || !File.Exists(path))
                 {
-                    Snackbar.Add("Не удается загрузить файл", Severity.Error);
+                    Snackbar.Add("Не удается загрузить файл" + (string.IsNullOrEmpty(errMsg) ? "" : ": " + errMsg), Severity.Error);
+                    Refresh();
+                    return;
                 }
                 else
                 {
@@ -499,8 +501,8 @@ namespace Welletec.GARVANEX.Console.Components
                         editedSoft.Version = fileInfo.Version().Item2 is Version v ? new VersionInfo(v) : null;
                         major = (uint?)editedSoft.Version?.Major;
                         minor = (uint?)editedSoft.Version?.Minor;
-                        build = (uint?)editedSoft.Version?.Build;
-                        revision = (uint?)editedSoft.Version?.Revision;
+                        build = editedSoft.Version?.Build >= 0 ? (uint?)editedSoft.Version.Build : null;
+                        revision = editedSoft.Version?.Revision >= 0 ? (uint?)editedSoft.Version.Revision : null;
                         // The snapshot is refreshed after every upload. A second upload in the
                         // same dialog then removes the first unsaved file.
                         PrevSoft = new Soft(editedSoft);
