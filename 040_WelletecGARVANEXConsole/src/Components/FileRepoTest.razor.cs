@@ -575,7 +575,14 @@ namespace Welletec.GARVANEX.Console.Components
         {
             logger = loggerFactory?.CreateLogger<TaskLauncher>();
 
-            await GetFiles();
+            try
+            {
+                await GetFiles();
+            }
+            catch (Exception ex)
+            {
+                Snackbar.Add($"Error: {ex.Message}", Severity.Error);
+            }
             Refresh("");
         }
     }
