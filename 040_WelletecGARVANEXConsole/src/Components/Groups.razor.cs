@@ -155,23 +155,25 @@ public class Groups : ComponentPlus, IDisposable
             }
         }
 
-		JSNotificator.ArrowKeyDownNotify += (sender, eargs) =>
+		JSNotificator.ArrowKeyDownNotify += OnArrowKeyDownNotify;
+		// Items is built here so the first render already has rows.
+		GetItems();
+	}
+
+	private void OnArrowKeyDownNotify(object sender, EventArgs eargs)
+	{
+		if (sender is string action && action == "Groups")
 		{
-			if (sender is string action && action == "Groups")
+			if (eargs is DataEventArgs ide)
 			{
-				if (eargs is DataEventArgs ide)
+				if (ide != null && ide.Username == session.Username)
 				{
-					if (ide != null && ide.Username == session.Username)
+					if (ide.EventData is string Id)
 					{
-						if (ide.EventData is string Id)
-						{
-						}
 					}
 				}
 			}
-		};
-		// Items is built here so the first render already has rows.
-		GetItems();
+		}
 	}
 
     /// <summary>
@@ -183,6 +185,7 @@ public class Groups : ComponentPlus, IDisposable
 	{
 		base.Dispose();
 		workSpace.SettingsUpdatedNotify -= OnSettingsUpdated;
+		JSNotificator.ArrowKeyDownNotify -= OnArrowKeyDownNotify;
 		if (session?.area != null)
 		{
 			// When the area is already disposed, its event sources are not touched.
