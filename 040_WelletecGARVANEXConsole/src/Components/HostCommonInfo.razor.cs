@@ -526,7 +526,7 @@ namespace Welletec.GARVANEX.Console.Components
 						info.Add(new Infa("Тип системного диска", ii[14].DBLong() == 1 ? "SSD" : "HDD"));
 						info.Add(new Infa("Свободно на системном диске", ii[15].DBLong().BytesTo()));
 						info.Add(new Infa("Буква рекомендуемого для установки диска", ii[16].DBString("")));
-						info.Add(new Infa("Свободно на рекомендуемом диске", Convert.ToInt64(ii[17]).BytesTo()));
+						info.Add(new Infa("Свободно на рекомендуемом диске", ii[17].DBLong().BytesTo()));
 						info.Add(new Infa("Версия Windows Desktop", ii[22].DBString("")));
 					}
 					else
