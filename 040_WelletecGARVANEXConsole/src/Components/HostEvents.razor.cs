@@ -52,6 +52,7 @@ public partial class HostEvents : ComponentPlus
     }
     public async Task ApplyDateInterval(DateInterval interval)
     {
+        this.interval = interval;
         session?.area?.taskManager?.hostEventsDateInterval.Copy(interval);
         Reload();
         SaveEventsDateRange();
