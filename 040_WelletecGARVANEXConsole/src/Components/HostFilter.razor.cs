@@ -657,6 +657,7 @@ public class HostFilter : ComponentPlus, IDisposable
 	/// </summary>
 	public async Task UpdateFilter()
 	{
+		if (session?.area?.searchModel is null) return;
 		await session.area.searchModel.SearchOS.UpdateFromDB();
 		await session.area.searchModel.SearchProduct.UpdateFromDB(true);
 		await FilterModel.ReloadFilterList(true, session.area.searchModel.SavedFilters, session.pgEngine);
