@@ -40,9 +40,9 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories
         {
             var group = ElementFactoryTableRow?.ElementFactoryTable?.ElementFactory?.Group?.Data;
 
-            // The subscription is made on the first call only. Later calls reuse that provider
-            // even if the group found here is a different one.
-            if (_rightChangedEventProvider is null)
+            // The subscription is made on the first call that finds a group. Later calls reuse that
+            // provider even if the group found here is a different one.
+            if (_rightChangedEventProvider is null && group is not null)
             {
                 _rightChangedEventProvider = new ModelObjectRightChangedEventProvider(SubscriptionsManager!, this);
                 _rightChangedEventProvider.SubscribeFor((IPublisher)group);
