@@ -20,9 +20,9 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas.Evaluato
             var str = args.Parameters[0].Evaluate().ToStr(_registry);
             var item = args.Parameters[1].Evaluate().ToStr(_registry);
             var replace = args.Parameters[2].Evaluate().ToStr(_registry);
-            // The result is null only when the source string is null. Otherwise string.Replace
-            // applies the usual rules for a null or empty search value.
-            args.Result = str?.Replace(item, replace);
+            // The result is null only when the source string is null. A null search value leaves
+            // the string unchanged; otherwise string.Replace applies its usual rules.
+            args.Result = item == null ? str : str?.Replace(item, replace);
         }
     }
 }
