@@ -166,15 +166,15 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories
         }
 
         /// <summary>
-        /// The subscription to the group's right changes is made once, on the first call, for the
-        /// group current at that time; later group changes do not resubscribe. A missing group
-        /// gives a null right.
+        /// The subscription to the group's right changes is made once, on the first call that finds
+        /// a group, for the group current at that time; later group changes do not resubscribe. A
+        /// missing group gives a null right.
         /// </summary>
         public Right? CalculateRight()
         {
             IGroupData targetGroup = Group?.Data;
 
-            if (_rightChangedEventProvider == null)
+            if (_rightChangedEventProvider == null && targetGroup != null)
             {
                 _rightChangedEventProvider = new ModelObjectRightChangedEventProvider(
                     this.SubscriptionsManager,
