@@ -443,7 +443,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories
 
         /// <summary>
         /// Returns the right of the group that owns the parent factory, or null if any link in that
-        /// chain is missing. The first call also subscribes a right-change provider to that group.
+        /// chain is missing. The first call that finds the group also subscribes a right-change provider to it.
         /// The subscription is made only once, so a group reached through a later call is not
         /// subscribed to.
         /// </summary>
@@ -451,7 +451,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories
         {
             var targetGroup = ElementFactoryTable?.ElementFactory?.Group?.Data;
 
-            if (_rightChangedEventProvider is null)
+            if (_rightChangedEventProvider is null && targetGroup is not null)
             {
                 _rightChangedEventProvider = new ModelObjectRightChangedEventProvider(SubscriptionsManager, this);
                 _rightChangedEventProvider.SubscribeFor(targetGroup);
