@@ -297,16 +297,15 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories
         }
 
         /// <summary>
-        /// Creates the right-change provider on the first call only and subscribes it to the group
-        /// resolved at that moment, which may be null. Later calls reuse the same provider and do
-        /// not subscribe again.
+        /// Creates the right-change provider on the first call that resolves a group and subscribes
+        /// it to that group. Later calls reuse the same provider and do not subscribe again.
         /// </summary>
         public Engine.Concurrency.Package.Right? CalculateRight()
         {
             // Walks table, element-factory row, table, factory and group. A missing link anywhere
             // in the chain gives a null group.
             var group = ViewpointFactoryTable?.ElementFactoryTableRow?.ElementFactoryTable?.ElementFactory?.Group?.Data;
-            if (_rightChangedEventProvider == null)
+            if (_rightChangedEventProvider == null && group != null)
             {
                 _rightChangedEventProvider =
                     new ModelObjectRightChangedEventProvider(SubscriptionsManager, this);
