@@ -403,22 +403,22 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.ElementFactories
 
 		/// <summary>
 		/// Returns the right of the factory's group, or null when there is no factory, no group or
-		/// no group data. The first call also starts watching that group for right changes, so
-		/// callers should call this once before they rely on change events.
+		/// no group data. The first call that finds the group also starts watching it for right
+		/// changes, so callers should call this once before they rely on change events.
 		/// </summary>
 		public Right? CalculateRight()
 		{
 			// Each null-conditional step lets a factory or group that is missing give a null right
 			// instead of throwing.
 			var group = ElementFactory?.Group?.Data;
-			// The provider is created only once per instance. Later calls reuse it and do not
-			// subscribe again, even if the factory's group has changed since then.
-			if (_rightChangedEventProvider == null)
+			// The provider is created only once per instance, on the first call that resolves a
+			// group. Later calls reuse it and do not subscribe again, even if the factory's group
+			// has changed since then.
+			if (_rightChangedEventProvider == null && group != null)
 			{
 				_rightChangedEventProvider = new ModelObjectRightChangedEventProvider(SubscriptionsManager, this);
 
-				// The group passed here is whatever was resolved on this first call, and it may be
-				// null.
+				// The group passed here is whatever was resolved on this first call.
 				_rightChangedEventProvider.SubscribeFor(group);
 			}
 
