@@ -87,11 +87,17 @@ namespace Welletec.Polynom.Wrapper.Properties {
 
 		/// <inheritdoc/>
 		public void AddOrUpdate(IProperty property, IPropertySnapshot snapshot) {
-			if(!_properties.Contains(property)) {
+			// A property already stored under the same qualifier is replaced at its position in
+			// the list, so the list and the map keep one entry per qualifier.
+			int index = PropertiesByIds.TryGetValue(property.Qualifier, out var existing)
+				? _properties.IndexOf(existing.Key)
+				: -1;
+			if(index >= 0) {
+				_properties[index] = property;
+			} else if(!_properties.Contains(property)) {
 				_properties.Add(property);
 			}
-			// Replaces any existing pair for the qualifier; the list keeps the property at its
-			// original position.
+			// Replaces any existing pair for the qualifier.
 			PropertiesByIds[property.Qualifier] = new(property, snapshot);
 		}
 
