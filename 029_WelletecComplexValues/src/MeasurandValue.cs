@@ -305,7 +305,7 @@ public sealed class MeasurandValue : ComplexValue, IEquatable<MeasurandValue>, I
         if (this._Precision == 0)
             value = Math.Round(value);
         else if (this._Precision > 0)
-            value = Math.Round(value, this._Precision);
+            value = Math.Round(value, Math.Min(this._Precision, 15));
         result.Append(open);
         result.Append(value.ToString(formatProvider));
         if (this._ShowDeviations)
@@ -326,8 +326,8 @@ public sealed class MeasurandValue : ComplexValue, IEquatable<MeasurandValue>, I
             }
             else if (this._Precision > 0)
             {
-                upperDeviation = Math.Round(upperDeviation, this._Precision);
-                lowerDeviation = Math.Round(lowerDeviation, this._Precision);
+                upperDeviation = Math.Round(upperDeviation, Math.Min(this._Precision, 15));
+                lowerDeviation = Math.Round(lowerDeviation, Math.Min(this._Precision, 15));
             }
             var devs = newFormat == ComplexValueStringFormat.Tagged
                 ? DeviationsFormatter.FormatTagged(upperDeviation,
