@@ -27,9 +27,8 @@ public sealed class ReferenceValue : ComplexValue, IEquatable<ReferenceValue>, I
     /// <param name="data">Данные</param>
     public ReferenceValue(ReferenceValueDto data)
     {
-        // A null value in the data is stored as is here, unlike in the setter, which maps null to
-        // empty.
-        this._Value = data.Value;
+        // A null value in the data is stored as empty, the same as the setter.
+        this._Value = data.Value ?? string.Empty;
     }
 
     private string _Value = string.Empty;
