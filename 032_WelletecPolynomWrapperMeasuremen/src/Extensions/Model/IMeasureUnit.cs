@@ -24,7 +24,7 @@ namespace Welletec.Polynom.Wrapper.Measurements.Extensions.Model
     double FromBasicOffset { get; set; }
     
     /// <summary>
-    /// These two are exported, but CreateData does not read them back.
+    /// These two are exported, and CreateData reads them back.
     /// </summary>
     double ToBasicFactor { get; set; }
     
