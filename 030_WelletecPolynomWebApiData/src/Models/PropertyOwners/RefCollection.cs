@@ -14,7 +14,7 @@ public class RefCollection<T> : IRefCollection<T>
     /// Tracks identifiers already accepted, so duplicates are detected by ObjectIdentifier rather
     /// than by object reference.
     /// </summary>
-    private readonly HashSet<ObjectIdentifier> _exists
+    protected readonly HashSet<ObjectIdentifier> _exists
         = new HashSet<ObjectIdentifier>();
 
     /// <summary>
