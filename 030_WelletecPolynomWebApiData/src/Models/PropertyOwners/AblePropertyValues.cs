@@ -251,10 +251,12 @@ public class AblePropertyValues : RefCollection<IPropertyValue>, IAblePropertyVa
 
     /// <summary>
     /// Clears the lists in place rather than unsetting them, so a list that was ever created stays
-    /// set but empty afterwards, while a list never created stays unset.
+    /// set but empty afterwards, while a list never created stays unset. The identifiers seen are
+    /// forgotten too, so values added before Clear can be added again.
     /// </summary>
     public void Clear()
     {
+        _exists.Clear();
         // Each list is cleared through the null-conditional operator because unset lists are left
         // untouched instead of being created.
         DoubleProperties.Value?.Clear();
