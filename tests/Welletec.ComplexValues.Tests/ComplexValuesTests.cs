@@ -66,6 +66,24 @@ public class ComplexValuesTests
     }
 
     [Fact]
+    public void ConvertToUnwrapsAVariant()
+    {
+        var variant = ComplexValueConverter.Convert(new DoubleValue { Value = 3 }, ComplexValueType.Variant);
+
+        Assert.True(ComplexValueConverter.CanConvertTo<DoubleValue>(variant));
+        Assert.Equal(3.0, ComplexValueConverter.ConvertTo<DoubleValue>(variant).Value);
+    }
+
+    [Fact]
+    public void APrecisionAbove15DigitsStillFormats()
+    {
+        var culture = System.Globalization.CultureInfo.InvariantCulture;
+
+        Assert.Equal("2.5", new DoubleValue { Value = 2.5, Precision = 16 }.ToString("S", culture));
+        Assert.Equal("2.5", new MeasurandValue { Value = 2.5, Precision = 16 }.ToString("S", culture));
+    }
+
+    [Fact]
     public void ADateConvertsToTextAsItsShortDate()
     {
         var date = new DateTimeValue { Value = new DateTime(2024, 3, 15, 10, 30, 0) };
