@@ -25,6 +25,12 @@ public class CalculatorTests
     }
 
     [Fact]
+    public void ReadsACommaAsTheDecimalMark()
+    {
+        Assert.Equal("2.5", Calc("1,5+1"));
+    }
+
+    [Fact]
     public void CalculatesAUnitFormulaWithVariablesAndPi()
     {
         var calculator = new Calculator();
