@@ -88,9 +88,9 @@ namespace Welletec.Reports
 
             base.OnStateChangingOverride(newState);
 
-            // Destroying a row also destroys its table.
+            // Destroying a row marks its table changed.
             if (newState == StatefulElementState.Destroyed)
-                Table?.SetState(StatefulElementState.Destroyed);
+                Table?.SetState(StatefulElementState.Changed);
 
         }
 
