@@ -64,7 +64,7 @@ namespace Welletec.Reports
             base.OnStateChangingOverride(newState);
 
             if (newState == StatefulElementState.Destroyed)
-                Table?.SetState(StatefulElementState.Destroyed);
+                Table?.SetState(StatefulElementState.Changed);
 
         }
 
