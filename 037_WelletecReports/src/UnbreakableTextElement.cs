@@ -81,11 +81,9 @@ namespace Welletec.Reports {
                         }
 
                         // Two superscripts in a row: the first is emitted alone, and the second is
-                        // both emitted and kept pending. A following subscript would then pair
-                        // with it as well, so it appears twice.
+                        // kept pending, so a following subscript can pair with it.
                         if (taggedExponent.IsSuperscript) {
                             Elements.Add(new IndexesTextElement(text, indexedTextRun, null));
-                            Elements.Add(new IndexesTextElement(text, taggedExponent, null));
                             indexedTextRun = taggedExponent;
                             continue;
                         }
