@@ -211,7 +211,9 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
         public override void AssignPropertyValueProxy(IPropertyValue propertyValue, IPropertyValueProxy valueProxy)
         {
             var enumPropertyValueIntProxy = (EnumPropertyValueIntProxy) valueProxy;
-            ((IEnumIntPropertyValue) propertyValue).Value = FindItem(enumPropertyValueIntProxy.Item?.Value ?? 0);
+            var value = enumPropertyValueIntProxy.Item?.Value ?? 0;
+            var description = enumPropertyValueIntProxy.Item?.Description;
+            ((IEnumIntPropertyValue) propertyValue).Value = Contains(value, description) ? FindItem(value, description) : FindItem(value);
         }
 
         /// <summary>
