@@ -227,8 +227,10 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
             // A proxy of any other type throws on the cast. A missing item falls back to zero, and
             // FindItem then chooses the entry.
             var enumDoubleValueProxy = (EnumPropertyValueDoubleProxy)valueProxy;
+            var value = enumDoubleValueProxy.Item?.Value ?? default(double);
+            var description = enumDoubleValueProxy.Item?.Description;
             ((IEnumDoublePropertyValue)propertyValue).Value =
-                FindItem(enumDoubleValueProxy.Item?.Value ?? default(double));
+                Items.FirstOrDefault(item => item.Value == value && item.Description == description) ?? FindItem(value);
         }
 
         public IEnumDoubleItem FindItem(double value)
