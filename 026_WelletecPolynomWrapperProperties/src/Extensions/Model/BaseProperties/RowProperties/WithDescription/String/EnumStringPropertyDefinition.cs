@@ -132,7 +132,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
             // CreateDefaultPropertyValueProxy; another proxy type throws InvalidCastException. A
             // missing item or value is resolved by FindItem to the first item.
             var proxy = (EnumPropertyValueStringProxy)valueProxy;
-            ((IEnumStringPropertyValue)propertyValue).Value = FindItem(proxy.Item?.Value);
+            ((IEnumStringPropertyValue)propertyValue).Value = Contains(proxy.Item?.Value, proxy.Item?.Description) ? FindItem(proxy.Item?.Value, proxy.Item?.Description) : FindItem(proxy.Item?.Value);
         }
 
         /// <summary>
