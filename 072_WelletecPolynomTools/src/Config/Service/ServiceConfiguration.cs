@@ -39,6 +39,7 @@ namespace Welletec.Polynom.Tools.Config.Service
         {
             Id = other.Id;
             Name = other.Name;
+            ServiceName = other.ServiceName;
 
             Address = other.Address;
             Port = other.Port;
