@@ -22,7 +22,7 @@ public class FormulaTests
     private static readonly PropertiesModelRegistry Registry =
         (PropertiesModelRegistry)Activator.CreateInstance(typeof(PropertiesModelRegistry), new object?[29])!;
 
-    private static IPropertyValueCommon? Evaluate(string body, params (string Name, string Body)[] parameters)
+    private static IPropertyValueCommon? Evaluate(string? body, params (string Name, string? Body)[] parameters)
     {
         var formula = Model<IFormula>(("Name", "F"), ("Body", body), ("Identifier", CoreObjectIdentifier.Create(1, 1)));
         var list = parameters.Select((p, i) => Model<IFormulaParameter>(
@@ -69,6 +69,13 @@ public class FormulaTests
     public void DivisionByZeroIsInfinite()
     {
         Assert.Equal(double.PositiveInfinity, ((IDoubleValue)Evaluate("1 / zero", ("zero", "0"))!).Value);
+    }
+
+    [Fact]
+    public void A_formula_or_a_parameter_without_a_body_gives_no_value()
+    {
+        Assert.Null(Evaluate(null));
+        Assert.Null(Evaluate("x", ("x", null)));
     }
 
     private static Dictionary<string, object?> Values(object model) => ((ModelStandIn)model).Members;

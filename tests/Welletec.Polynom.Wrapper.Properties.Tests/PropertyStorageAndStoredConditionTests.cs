@@ -7,9 +7,7 @@ using Welletec.Polynom.Engine.Concurrency.Session;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Entity.ObjectSpace;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model;
-using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
-using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties;
 using Welletec.Polynom.Wrapper.Tickets.Extensions.Model;
@@ -45,41 +43,6 @@ public class PropertyStorageReplaceTests
         var property = DispatchProxy.Create<IProperty, FormulaTests.ModelStandIn>();
         ((FormulaTests.ModelStandIn)(object)property).Members["Qualifier"] = qualifier;
         return property;
-    }
-}
-
-/// <summary> A formula or formula parameter without a body gives no value, as an empty body does. </summary>
-public class FormulaWithoutBodyTests
-{
-    // The registry's package registries are only read by functions these tests don't call.
-    private static readonly PropertiesModelRegistry Registry =
-        (PropertiesModelRegistry)Activator.CreateInstance(typeof(PropertiesModelRegistry), new object?[29])!;
-
-    [Fact]
-    public void A_formula_or_a_parameter_without_a_body_gives_no_value()
-    {
-        Assert.Null(Evaluate(null));
-        Assert.Null(Evaluate("x", ("x", null)));
-    }
-
-    private static IPropertyValueCommon? Evaluate(string? body, params (string Name, string? Body)[] parameters)
-    {
-        var formula = Model<IFormula>(("Name", "F"), ("Body", body), ("Identifier", CoreObjectIdentifier.Create(1, 1)));
-        var list = parameters.Select((p, i) => Model<IFormulaParameter>(
-            ("Name", p.Name), ("Body", p.Body), ("Formula", formula), ("Identifier", CoreObjectIdentifier.Create(2, i + 1)))).ToList();
-        ((FormulaTests.ModelStandIn)(object)formula).Members["Parameters"] = Model<IModelCollection<IFormulaParameter>>(
-            ("Count", list.Count), ("GetEnumerator", (Func<object>)(() => list.GetEnumerator())));
-        return new FormulaEvaluator(null!, formula, Registry).Evaluate(PropertyDefinitionType.Double);
-    }
-
-    private static T Model<T>(params (string Name, object? Value)[] members)
-    {
-        var model = DispatchProxy.Create<T, FormulaTests.ModelStandIn>()!;
-        foreach (var (name, value) in members)
-        {
-            ((FormulaTests.ModelStandIn)(object)model!).Members[name] = value;
-        }
-        return model;
     }
 }
 
