@@ -317,7 +317,7 @@ namespace Welletec.GARVANEX.Console.Components
                     }
                     else
                     {
-                        string responseDetail = await resp.Content.ReadFromJsonAsync<string>();
+                        string responseDetail = await resp.Content.ReadAsStringAsync();
                         RenderFragment message = builder =>
                         {
                             builder.OpenElement(0, "div");
@@ -542,9 +542,10 @@ namespace Welletec.GARVANEX.Console.Components
                                     if (ConsoleCommon.SshNet.Expect && accessData.SshKeyChannel)
                                     {
                                         string args = "";
-                                        string command = $"sudo scp -v {combinePath.Item1}/* {accessData.Username}@{accessData.Host}:{repoFolder}/";
+                                        string srcFiles = string.Join(" ", Directory.GetFiles(combinePath.Item1).Select(f => "{" + f + "}"));
+                                        string command = $"sudo scp -v {srcFiles} {accessData.Username}@{accessData.Host}:{repoFolder}/";
                                         if (accessData.UseRsync)
-                                            command = $"sudo rsync -amv {combinePath.Item1}/* {accessData.Username}@{accessData.Host}:{repoFolder}/";
+                                            command = $"sudo rsync -amv {srcFiles} {accessData.Username}@{accessData.Host}:{repoFolder}/";
                                         args = "set timeout 5 \\\nspawn " + command + "\\\nexpect { \\\n\\\"ermissions denied\\\" { puts \\\"Incorrect Data\\\"; exit 1} \\\n\\\"ry again\\\" { puts \"Incorrect Data\"; exit 1} \n\\\"passphrase\\\" { send " + accessData.Passphrase.InSingleQuotes() + "\\\n ; exp_continue } \\\n\\\"password\\\" { send " + accessData.Password.InSingleQuotes() + "\\\n ;  exp_continue } \\\neof { \\\nlassign [wait] pid spawn_id os_error actual_exit_code \\\nexit $actual_exit_code \\\n} \\\n} \\\nlassign [wait] pid spawn_id os_error actual_exit_code \\\nexit $actual_exit_code";
                                         commandResult = await OrdinaryProcess.ExecuteAsync("upload file to repo", "expect", "-c \"" + args + "\"", (false, true), "",
                                                 300000, "", null, false, null, null);
@@ -552,11 +553,12 @@ namespace Welletec.GARVANEX.Console.Components
                                     else
                                     {
                                         string command = "scp";
-                                        string args = $"-amv {combinePath.Item1}/* {accessData.Username}@{accessData.Host}:{repoFolder}/";
+                                        string srcFiles = string.Join(" ", Directory.GetFiles(combinePath.Item1).Select(f => "\"" + f + "\""));
+                                        string args = $"-v {srcFiles} {accessData.Username}@{accessData.Host}:{repoFolder}/";
                                         if (accessData.UseRsync)
                                         {
                                             command = "rsync";
-                                            args = "";
+                                            args = $"-amv {srcFiles} {accessData.Username}@{accessData.Host}:{repoFolder}/";
                                         }
                                         commandResult = await OrdinaryProcess.ExecuteAsync("upload file to repo", command, args, (true, true), "",
                                             300000, "", null, false, null, null);
