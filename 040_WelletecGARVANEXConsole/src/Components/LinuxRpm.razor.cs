@@ -234,9 +234,9 @@ namespace Welletec.GARVANEX.Console.Components
         }
         bool Updated { get; set; } = false;
         /// <summary>
-        /// Saves the browser file under TmpFolder/copy/&lt;session user&gt;. ok is true whenever
-        /// the file exists afterwards, even if the copy threw; errorMessage then carries that
-        /// exception text.
+        /// Saves the browser file under TmpFolder/copy/&lt;session user&gt;. ok is true only when
+        /// the file exists afterwards and the copy did not throw; otherwise errorMessage carries
+        /// the exception text.
         /// </summary>
         public async Task<(bool ok, string filepath, string errorMessage)> SaveTmpFile(IBrowserFile file, long bufferSize)
         {
@@ -271,7 +271,7 @@ namespace Welletec.GARVANEX.Console.Components
                 {
                     return (false,filePath, string.IsNullOrEmpty(errMsg) ? "Нераспознанная ошибка" : errMsg);
                 }
-                return (true,filePath, errMsg);
+                return (string.IsNullOrEmpty(errMsg),filePath, errMsg);
 
 
 
@@ -1027,7 +1027,7 @@ namespace Welletec.GARVANEX.Console.Components
             builder.AddComponentParameter(134, "Dense", true);
             // The root list is rebuilt from Branches on every render, so changes after a reload
             // show up without extra state.
-            builder.AddComponentParameter(135, "Items", (IReadOnlyCollection<TreeItemData<LinRepo.RepoBranch>>)GetParentFolderTree());
+            builder.AddComponentParameter(135, "Items", (IReadOnlyCollection<TreeItemData<LinRepo.RepoBranch>>)(linRepo?.Branches == null ? new List<TreeItemData<LinRepo.RepoBranch>>() : GetParentFolderTree()));
             builder.AddAttribute(136, "ItemTemplate", (RenderFragment<TreeItemData<LinRepo.RepoBranch>>)RenderFolderItem);
             builder.CloseComponent();
         }
