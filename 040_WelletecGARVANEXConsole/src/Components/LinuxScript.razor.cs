@@ -330,7 +330,7 @@ namespace Welletec.GARVANEX.Console.Components
         protected override async Task OnParametersSetAsync()
         {
             base.OnParametersSet();
-            var fileInfo = "";
+            fileInfo = "";
             if (script != null)
             {
                 fileInfo = script.ScriptName;
