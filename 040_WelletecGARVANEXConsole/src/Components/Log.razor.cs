@@ -495,15 +495,17 @@ namespace Welletec.GARVANEX.Console.Components
                                 int index = target[i].Path.IndexOfAny(slash);
                                 if (index >= 0) usedSlash = target[i].Path.Substring(index, 1);
                                 string filePath;
-                                // A value that already ends in ".log" is written unchanged.
-                                // Otherwise it is treated as a directory and the NLog file name is
-                                // appended; a separator is added only if the value does not
-                                // already end with one. Example: "C:\Logs" becomes
-                                // "C:\Logs\Console_${shortdate}.log", and "C:\Logs\" gets no
-                                // second backslash.
-                                if (target[i].Path.EndsWith(".log")) filePath = target[i].Path;
-                                else filePath = target[i].Path + (target[i].Path.EndsWith(usedSlash) ? "" : usedSlash) + "Console_${shortdate}.log";
                                 XmlAttribute? attr = attributes.ToList().Find(a => a.Name.Equals("fileName"));
+                                string fileName = "Console_${shortdate}.log";
+                                if (attr != null && attr.Value.EndsWith(".log")) fileName = attr.Value.Substring(attr.Value.LastIndexOfAny(slash) + 1);
+                                // A value that already ends in ".log" is written unchanged.
+                                // Otherwise it is treated as a directory and the file name stored
+                                // in the node is appended; a separator is added only if the value
+                                // does not already end with one. Example, with no stored name:
+                                // "C:\Logs" becomes "C:\Logs\Console_${shortdate}.log", and
+                                // "C:\Logs\" gets no second backslash.
+                                if (target[i].Path.EndsWith(".log")) filePath = target[i].Path;
+                                else filePath = target[i].Path + (target[i].Path.EndsWith(usedSlash) ? "" : usedSlash) + fileName;
                                 if (attr != null) {
                                     attr.Value = filePath;
                                 }
@@ -517,12 +519,14 @@ namespace Welletec.GARVANEX.Console.Components
                                 // the one chosen for Path (or the OS default) is used.
                                 index = target[i].ArchivePath.IndexOfAny(slash);
                                 if (index >= 0) usedSlash = target[i].ArchivePath.Substring(index, 1);
+                                attr = attributes.ToList().Find(a => a.Name.Equals("archiveFileName"));
+                                fileName = "Console_${shortdate}.{##}.log";
+                                if (attr != null && attr.Value.EndsWith(".log")) fileName = attr.Value.Substring(attr.Value.LastIndexOfAny(slash) + 1);
                                 // Archive names carry NLog's {##} archive-number placeholder after
-                                // the date. Example: "C:\Arch" becomes
+                                // the date. Example, with no stored name: "C:\Arch" becomes
                                 // "C:\Arch\Console_${shortdate}.{##}.log".
                                 if (target[i].ArchivePath.EndsWith(".log")) filePath = target[i].ArchivePath;
-                                else filePath = target[i].ArchivePath + (target[i].ArchivePath.EndsWith(usedSlash) ? "" : usedSlash) + "Console_${shortdate}.{##}.log";
-                                attr = attributes.ToList().Find(a => a.Name.Equals("archiveFileName"));
+                                else filePath = target[i].ArchivePath + (target[i].ArchivePath.EndsWith(usedSlash) ? "" : usedSlash) + fileName;
                                 if (attr != null)
                                 {
                                     attr.Value = filePath;
