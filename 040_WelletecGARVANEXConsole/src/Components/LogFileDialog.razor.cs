@@ -35,7 +35,7 @@ namespace Welletec.GARVANEX.Console.Components
         [Inject]
         private IJSRuntime JS { get; set; } = null!;
 
-        protected override async void OnInitialized()
+        protected override async Task OnInitializedAsync()
         {
             // True only when the command type text ends with "_W". Any null along the chain gives
             // false. This choice decides between error analysis and a plain preview.
@@ -65,7 +65,7 @@ namespace Welletec.GARVANEX.Console.Components
                 {
                     await GetLogAnalytics();
                 }
-                else
+                else if (!string.IsNullOrEmpty(LogFilePath))
                 {
                     await ReadShortContent();
                 }
@@ -198,9 +198,10 @@ namespace Welletec.GARVANEX.Console.Components
                 {
                     break;
                 }
-                sb.Append(line);
+                sb.AppendLine(line);
             }
             ShortContent = sb.ToString();
+            Refresh("", false);
         }
 
         private string LogFileURL(int maxLength = 0)
