@@ -102,7 +102,7 @@ namespace Welletec.GARVANEX.Console.Components
                                 {
                                     var iend = base64String.IndexOf("==");
                                     if (iend >= 0)
-                                        base64String = base64String.Substring(0, iend + 1);
+                                        base64String = base64String.Substring(0, iend + 2);
                                     imageDataURL = string.Format("Data:image/svg+xml;base64,{0}", base64String);
                                 }
                                 ms.Close();
@@ -234,7 +234,11 @@ namespace Welletec.GARVANEX.Console.Components
                                         // becomes the 12th of last month.
                                         fileDate = new DateTime(DateTime.Today.Year, DateTime.Today.Month, day);
                                         if (fileDate > DateTime.Today)
+                                        {
                                             fileDate = fileDate.Value.AddMonths(-1);
+                                            if (fileDate.Value.Day != day)
+                                                fileDate = null;
+                                        }
                                     }
                                     catch (Exception)
                                     {
