@@ -60,7 +60,7 @@ namespace Welletec.GARVANEX.Console.Components
 		/// <summary>
 		/// Обработчик загрузки страницы
 		/// </summary>
-		protected override async void OnInitialized()
+		protected override async Task OnInitializedAsync()
 		{
 
 			//строка к НАШЕМУ svg-файлу с метриками для проода ПО
@@ -90,7 +90,7 @@ namespace Welletec.GARVANEX.Console.Components
 				_pgStatQuery.Add("often", ("", ""));
 				_pgStatQuery.Add("connections", ("", ""));
 
-				GetPgStatQuery();
+				await GetPgStatQuery();
 
 				_pgHealthMetrics = await workSpace._dbe.PgEngine.ConnectionManager.GetPgHealthMetrics();
 			}
@@ -309,7 +309,7 @@ namespace Welletec.GARVANEX.Console.Components
 								{
 									int eq_ind = arrStr.IndexOf("==");
 									if (eq_ind >= 0)
-										arrStr = arrStr.Substring(0, eq_ind + 1);
+										arrStr = arrStr.Substring(0, eq_ind + 2);
 
 									imageDataURL = string.Format("Data:image/svg+xml;base64,{0}", arrStr);
 								}
