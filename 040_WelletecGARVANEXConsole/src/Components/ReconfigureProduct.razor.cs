@@ -307,6 +307,8 @@ namespace Welletec.GARVANEX.Console.Components
                     // change" drop out.
                     selData.ADDLOCAL.Clear();
                     selData.REMOVE.Clear();
+                    param.ADDLOCAL.Clear();
+                    param.REMOVE.Clear();
 
                     foreach (ProductTreeItem fItem in FeatureTree)
                     {
