@@ -329,7 +329,6 @@ namespace Welletec.GARVANEX.Console.Components
 					if (!goOn)
 					{
 						buf.DetailProcessed = false;
-                        buf.Updated = false;
                         return;
 					}
 				}
