@@ -263,7 +263,14 @@ namespace Welletec.GARVANEX.Console.Components
             {
                 if (searchModel != null)
                 {
-                    filter = await searchModel.GetFilterModel(true);
+                    try
+                    {
+                        filter = await searchModel.GetFilterModel(true);
+                    }
+                    catch (Exception)
+                    {
+                        Snackbar.Add("Не удалось получить данные фильтра", Severity.Error);
+                    }
                 }
             }
             else
