@@ -516,8 +516,20 @@ namespace Welletec.GARVANEX.Console.Components
 
 			// GetMultipleFiles throws when more than maxAllowedFiles (3) files are selected. The
 			// call sits outside the per-file try, so nothing is written in that case.
-			foreach (var file in e.GetMultipleFiles(maxAllowedFiles))
+			IReadOnlyList<IBrowserFile> selected;
+			try
 			{
+				selected = e.GetMultipleFiles(maxAllowedFiles);
+			}
+			catch (InvalidOperationException)
+			{
+				Snackbar.Add($"No more than {maxAllowedFiles} files can be selected", Severity.Error);
+				isLoading = false;
+				return;
+			}
+			foreach (var file in selected)
+			{
+				string? created = null;
 				try
 				{
 					files.Add(file);
@@ -545,12 +557,18 @@ namespace Welletec.GARVANEX.Console.Components
 					// FileMode.Create overwrites an existing file with the same name in the EXE
 					// folder.
 					await using FileStream fs = new(path, FileMode.Create);
-					// OpenReadStream throws for a file larger than maxUploadFileSize, leaving the
-					// partly written destination file in place.
+					created = path;
+					// OpenReadStream throws for a file larger than maxUploadFileSize; the partly
+					// written destination file is then removed.
 					await file.OpenReadStream(maxUploadFileSize).CopyToAsync(fs);
 				}
-				catch (Exception)
+				catch (Exception ex)
 				{
+					Snackbar.Add($"Upload of {file.Name} failed: {ex.Message}", Severity.Error);
+					if (created != null)
+					{
+						try { File.Delete(created); } catch (Exception) { }
+					}
 				}
 			}
 
