@@ -622,13 +622,13 @@ public partial class TaskCore : ComponentPlus
 						// used instead. For example, with C:\App and "data", the destination is
 						// C:\App\data\Uninstall\WinST. A rooted source such as D:\src makes
 						// Path.Combine drop the app folder, giving D:\src\Uninstall\WinST.
-						// Path.Combine throws if ComputerAppFolder is null.
+						// When ComputerAppFolder is null, the app folder segment is left out.
 						if (ConsoleUtils.IsPathValid(value))
 						{
 							if (selData?.Package?.AdditionalDirectoryPath is null)
-								copyParam.CopyDestinationPath = Path.Combine(selData?.Package?.ComputerAppFolder!, value!, @"Uninstall\WinST");
+								copyParam.CopyDestinationPath = Path.Combine(selData?.Package?.ComputerAppFolder ?? string.Empty, value!, @"Uninstall\WinST");
 							else
-								copyParam.CopyDestinationPath = Path.Combine(selData?.Package?.ComputerAppFolder!, value!, selData.Package.AdditionalDirectoryPath);
+								copyParam.CopyDestinationPath = Path.Combine(selData?.Package?.ComputerAppFolder ?? string.Empty, value!, selData.Package.AdditionalDirectoryPath);
 						}
 						else
 							copyParam.CopyDestinationPath = value;
@@ -645,9 +645,9 @@ public partial class TaskCore : ComponentPlus
 						// same suffix, without a source segment. For example, C:\App becomes
 						// C:\App\Uninstall\WinST. The destination is not set to null.
 						if (selData?.Package?.AdditionalDirectoryPath is null)
-							copyParam.CopyDestinationPath = Path.Combine(selData?.Package?.ComputerAppFolder!, @"Uninstall\WinST");
+							copyParam.CopyDestinationPath = Path.Combine(selData?.Package?.ComputerAppFolder ?? string.Empty, @"Uninstall\WinST");
 						else
-							copyParam.CopyDestinationPath = Path.Combine(selData?.Package?.ComputerAppFolder!, selData.Package.AdditionalDirectoryPath);
+							copyParam.CopyDestinationPath = Path.Combine(selData?.Package?.ComputerAppFolder ?? string.Empty, selData.Package.AdditionalDirectoryPath);
 						copyParam.CopySourcePath = null;
 						selData.CopyFileArea.SourcePath = null;
 						return Task.CompletedTask;
@@ -655,6 +655,7 @@ public partial class TaskCore : ComponentPlus
 					__builder8.AddComponentParameter(553, "Adornment", Adornment.End);
 					__builder8.AddComponentParameter(554, "Variant", Variant.Outlined);
 					__builder8.AddComponentParameter(555, "Label", "Файл/директория-источник");
+					__builder8.AddComponentParameter(5551, "Disabled", (object)job.Locked);
 					__builder8.CloseComponent();
 					__builder8.OpenComponent<MudTextField<string?>>(556);
 					__builder8.AddComponentParameter(557, "Margin", Margin.Dense);
