@@ -49,7 +49,8 @@ namespace Welletec.GARVANEX.Console.Components
 				// name. It is then renamed to OutFileName.
 				var downloadedfile = Path.Combine(outputpath, Path.GetFileName(downLoadLinuxFile.RemoteFile));
 				var outfile = Path.Combine(outputpath, downLoadLinuxFile.OutFileName);
-				File.Move(downloadedfile, outfile);
+				if (jobres != null && jobres.ReturnCode == 0 && File.Exists(downloadedfile))
+					File.Move(downloadedfile, outfile);
 				// Only UNC targets are remembered as trusted shares. The output folder counts as
 				// already known with or without a trailing backslash.
 				if (downLoadLinuxFile.LocalPath.StartsWith("\\\\") && !(trusted.Contains(outputpath) || trusted.Contains($"{outputpath}\\")))
@@ -146,6 +147,7 @@ namespace Welletec.GARVANEX.Console.Components
 			}
 			catch (Exception ex)
 			{
+				if (job != null) job.Locked = false;
 				WriteLine(ex);
 				await Sweet.FireAsync("Ошибка выполнения задания", ex.Message, SweetAlertIcon.Error);
 			}
@@ -214,6 +216,7 @@ namespace Welletec.GARVANEX.Console.Components
 			}
 			catch (Exception ex)
 			{
+				if (job != null) job.Locked = false;
 				WriteLine(ex);
 				await Sweet.FireAsync("Ошибка выполнения задания", ex.Message, SweetAlertIcon.Error);
 			}
@@ -231,6 +234,7 @@ namespace Welletec.GARVANEX.Console.Components
 			}
 			catch (Exception ex)
 			{
+				if (job != null) job.Locked = false;
 				WriteLine(ex);
 				await Sweet.FireAsync("Ошибка выполнения задания", ex.Message, SweetAlertIcon.Error);
 			}
