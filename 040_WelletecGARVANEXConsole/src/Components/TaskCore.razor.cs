@@ -536,7 +536,7 @@ public partial class TaskCore : ComponentPlus {
 			return;
 		}
 		files.Add(file);
-		using (Stream fs = file.OpenReadStream(512000)) {
+		using (Stream fs = file.OpenReadStream(file.Size)) {
 			using (StreamReader sr = new StreamReader(fs)) {
 				string content = await sr.ReadToEndAsync();
 				if (parameter != null) {
