@@ -39,6 +39,7 @@ namespace Welletec.GARVANEX.Console.Components
 
         private void BuildContent(RenderTreeBuilder builder)
         {
+            if (filterBuf == null) return;
             builder.OpenComponent<MudItem>(0);
             builder.AddComponentParameter(1, "Class", "pb-3 pt-4 ml-4");
             builder.AddComponentParameter(2, "ChildContent", (RenderFragment)BuildApplyButton);
