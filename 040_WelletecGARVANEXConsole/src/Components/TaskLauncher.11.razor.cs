@@ -105,6 +105,10 @@ namespace Welletec.GARVANEX.Console.Components
                     }
                     await GetItems();
                 }
+                catch (Exception ex)
+                {
+                    Snackbar.Add("Ошибка обработки: " + ex.Message, Severity.Error);
+                }
                 finally
                 {
                     // Runs even when the handler throws, so the progress indicator is always reset
@@ -173,8 +177,10 @@ namespace Welletec.GARVANEX.Console.Components
                             Refresh("JustSave");
                         }
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        if (job != null) job.FailedSave = true;
+                        Snackbar.Add("Ошибка сохранения задачи: " + ex.Message, Severity.Error);
                     }
                 }
                 finally
