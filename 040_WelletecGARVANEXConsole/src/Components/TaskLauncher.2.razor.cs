@@ -437,7 +437,7 @@ namespace Welletec.GARVANEX.Console.Components
         // The handler is subscribed before requests go out, so early answers are not missed.
         MonitorNotificator.HostGetSysInfoChangeNotify += OnGetSysInfoNotify;
         getSysInfoTimer.SetTimer(1000, OnGetSysInfoTimer);
-        foreach (var h in Items)
+        foreach (var h in job?.HostList.Data.Values.ToList() ?? Items)
         {
           // Each host's agent is asked for GetSysInfo on port 7181, and requestCount counts the
           // requests sent.
