@@ -934,6 +934,10 @@ namespace Welletec.GARVANEX.Console.Components
                     }
                 }
             }
+            else
+            {
+                _agentsCallSemaphore.Release();
+            }
 
         }
         #endregion
