@@ -499,7 +499,7 @@ namespace Welletec.GARVANEX.Console.Components
             if (!IsCurrentStep(step) && step.TaskId > 0)
             {
                 // при переходе к выбранному этапу состставного задания сохраняем текущее значение задания
-                await GotoTask(step.TaskId).ConfigureAwait(false);
+                await GotoTask(step.TaskId, true, true).ConfigureAwait(false);
             }
 
         }
@@ -528,6 +528,8 @@ namespace Welletec.GARVANEX.Console.Components
                         // renders. NoRefresh(false) must come before ResetProcess, or the final
                         // redraw would be dropped.
                         NoRefresh(true);
+                        try
+                        {
                         if (saveCurrent)
                             await JustSaveAsync(true, con, false, $"GotoTask {taskId}");
                         List<TaskCompleteInfo> lTasks = await(new TaskGetter(session.pgEngine, logger)).GetAllTasks(con, null, taskId, 0);
@@ -539,6 +541,7 @@ namespace Welletec.GARVANEX.Console.Components
                             // The old job's handlers must be detached before job is replaced,
                             // because UnsubscribeFromJobEvents works on the instance passed in.
                             if (job is not null) UnsubscribeFromJobEvents(job);
+                            selData.Package.RepoSelectNotify -= OnRepoSelectNotify;
                             SavedJob = true;
                             // Moving to another step starts with fresh selection data. Otherwise
                             // the previous selection is carried over through prev.
@@ -546,6 +549,9 @@ namespace Welletec.GARVANEX.Console.Components
                                 selData = new LauncherData(LimitedProductList, workSpace); // СОЗДАЕМ заново модель данных, для новой задачи ( при создании составного задания тоже необходимо создать новую модel ДАННЫХ)
                             else // приходим при загрузке страницы в задаче в которой состав задачи уже вьібран и какие-то параметры заполнены (выбранный ПК целей мы знаем - Redis и загрузка из БД)  
                                 selData = new LauncherData(LimitedProductList, workSpace, source: selData); // ПРИ ЗАГРУЗКЕ СТРАНИЦЫ
+                            selData.Package.RepoSelectNotify += OnRepoSelectNotify;
+                            selData.GetInstalledProductsStartedNotify += ((_, _) => Refresh(nameof(selData.GetInstalledProductsStartedNotify)));
+                            selData.GetInstalledProductsFinishedNotify += ((_, _) => Refresh(nameof(selData.GetInstalledProductsFinishedNotify)));
                             job = LoadJob(lTask);
                             {
                                 await ParseJob(lTask.TaskInfo.RunState.Started(), anotherTask);
@@ -568,8 +574,12 @@ namespace Welletec.GARVANEX.Console.Components
                             // selData stay unchanged.
                             Snackbar.Add("Ойойой! Невозможно перейти к задаче - задача не найдена!", Severity.Error);
                         }
-                        NoRefresh(false);
-                        await ResetProcess();
+                        }
+                        finally
+                        {
+                            NoRefresh(false);
+                            await ResetProcess();
+                        }
                     }
                     else
                     { NoConnect(); }
