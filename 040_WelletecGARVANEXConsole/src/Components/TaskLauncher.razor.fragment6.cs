@@ -12,6 +12,7 @@ namespace Welletec.GARVANEX.Console.Components
 {
 	public partial class TaskLauncher : ComponentPlus, IDisposable
 	{
+		private HostModel _searchHostMenuHost;
 		/// <summary>
 		/// Builds the host cell for one row. The integers passed to the builder identify each frame
 		/// when renders are compared. Keep them unique in this class and unchanged between renders,
@@ -36,6 +37,17 @@ namespace Welletec.GARVANEX.Console.Components
 			__builder13.AddMarkupContent(228, "\r\n\t\t\t\t\t\t\t\t\t\t\t\t\t\t\t");
 			__builder13.OpenComponent<MudBlazor.MudTooltip>(229);
 			__builder13.AddComponentParameter(230, "Text", "Найти ПК");
+			// Runs after the button's own click handler, as the click bubbles up to the tooltip's
+			// element, and ties the search popover to this row's host.
+			__builder13.AddComponentParameter(317, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<MouseEventArgs>(this, () =>
+			{
+				if (_searchHostMenuHost != context)
+				{
+					_searchHostMenuHost = context;
+					ShowSearchHostMenu = true;
+					Refresh("", false);
+				}
+			}));
 			__builder13.AddAttribute(231, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment(SearchHostButtonContent));
 			__builder13.CloseComponent();
 			__builder13.AddMarkupContent(237, "\r\n\t\t\t\t\t\t\t\t\t\t\t\t\t\t\t");
@@ -44,7 +56,7 @@ namespace Welletec.GARVANEX.Console.Components
 			__builder13.OpenComponent<MudBlazor.MudPopover>(238);
 			__builder13.AddComponentParameter(239, "Open", 
 			Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck((
-				 ShowSearchHostMenu
+				 ShowSearchHostMenu && _searchHostMenuHost == context
 			)));
 			__builder13.AddAttribute(240, "ChildContent", new Microsoft.AspNetCore.Components.RenderFragment(FindHostContent));
 			__builder13.CloseComponent();
