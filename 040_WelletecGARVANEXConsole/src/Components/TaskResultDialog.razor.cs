@@ -179,10 +179,13 @@ namespace Welletec.GARVANEX.Console.Components
                                 // A log path is wrapped in "§LF§" markers on a ".log" line.
                                 // Example: "Done §LF§a.log§LF§" sets Log to "a.log", and the shown
                                 // line becomes "Done Лог-файл: a.log".
+                                openTag = "§LF§";
+                                tagLength = openTag.Length;
                                 firstIndex = line.IndexOf(openTag);
                                 if (firstIndex < 0)
                                 {
                                     openTag = "###";
+                                    tagLength = openTag.Length;
                                     firstIndex = line.IndexOf(openTag);
                                 }
 
