@@ -47,7 +47,7 @@ public partial class SearchProducts : ComponentPlus
 		// An empty input gives no suggestions rather than the full list.
 		if (string.IsNullOrEmpty(value))
 			return [];
-		var names = session.area.searchModel.SearchProduct.Products.Select(p => p.Name);
+		var names = session.area.searchModel.SearchProduct.Products?.Select(p => p.Name) ?? Enumerable.Empty<string>();
 		return names.Where(x => x.Contains(value, StringComparison.InvariantCultureIgnoreCase));
 	}
 
