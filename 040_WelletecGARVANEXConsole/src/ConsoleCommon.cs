@@ -603,7 +603,7 @@ namespace Welletec.GARVANEX.Console
 							foreach (var item in response.Person.Accounts.Where
 								(t => t.Name.ToUpper().Contains("TENANT")))
 							{
-								if (localAccessKey[2] != null)
+								if (localAccessKey.Length > 2)
 								{// Для предыдущих функций
 									if (item.Name.Contains(localAccessKey[2]))
 									{
