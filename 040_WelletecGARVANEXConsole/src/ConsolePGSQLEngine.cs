@@ -626,7 +626,7 @@ namespace Welletec.GARVANEX.Console
                     if (taskInfo.StartAt != null)
                         command.Parameters.AddWithValue("startat", NpgsqlTypes.NpgsqlDbType.Timestamp, taskInfo.StartAt.ToDateTimeOffset().LocalDateTime);
                     command.Parameters.AddWithValue("adminname", NpgsqlTypes.NpgsqlDbType.Varchar, 30, taskInfo.AdminName);
-                    command.Parameters.AddWithValue("desc", NpgsqlTypes.NpgsqlDbType.Text, 500, desc);
+                    command.Parameters.AddWithValue("desc", NpgsqlTypes.NpgsqlDbType.Text, 500, (object?)desc ?? DBNull.Value);
                     command.Parameters.AddWithValue("prev_id", NpgsqlTypes.NpgsqlDbType.Integer, job.PrevTaskId);
 
                     var res = await ExecuteNoQueryLoopAsync(command, conn, trans, nameof(SaveTaskAsync), QueryPriority.clientBufferAccess, 240, 500, 60, 120);
@@ -1643,7 +1643,7 @@ namespace Welletec.GARVANEX.Console
             // with 24, a task started at 10:00 qualifies from 10:00 the next day. Returns the
             // affected row count.
             SQL = $"UPDATE task_result SET status = 4, result = '{sstr}' " +
-                $"FROM task_result r INNER JOIN task ON r.taskid = task.id WHERE coalesce(r.status,0) = 1 AND (task.startat + interval '{unlockHours} hour') <= Now()";
+                $"FROM task_result r INNER JOIN task ON r.taskid = task.id WHERE task_result.id = r.id AND coalesce(r.status,0) = 1 AND (task.startat + interval '{unlockHours} hour') <= Now()";
             var Cnt = ExecuteNoQuery(new NpgsqlCommand(SQL)).Item1;
 
             ExecuteSQL("SELECT * FROM recalc_task(false);");
