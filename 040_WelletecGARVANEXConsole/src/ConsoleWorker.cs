@@ -204,8 +204,8 @@ namespace Welletec.GARVANEX.Console
             if (consoleListenerSystem != null) await consoleListenerSystem.Remote().ShutdownAsync(true);
             if (clientsystem != null) await clientsystem.Remote().ShutdownAsync(true);
             _logger.LogInformation("Остановка систем Консоли завершена.");
+            await base.StopAsync(cancellationToken);
             _workSpace.PgEngine.Dispose();
-            base.StopAsync(cancellationToken);
             return;
         }
 
