@@ -25,6 +25,11 @@ public class HttpResponseMessageResult : IActionResult
 
         if (_responseMessage.Content != null)
         {
+            foreach (var header in _responseMessage.Content.Headers)
+            {
+                context.HttpContext.Response.Headers.TryAdd(header.Key, header.Value.ToArray());
+            }
+
             using (var stream = await _responseMessage.Content.ReadAsStreamAsync())
             {
                 await stream.CopyToAsync(context.HttpContext.Response.Body);
