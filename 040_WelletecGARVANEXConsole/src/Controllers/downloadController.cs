@@ -43,8 +43,8 @@ public class downloadController : Controller
             SoftList list = new SoftList(true, false);
             if (list.soft != null)
             {
-                string templateEx = template.Replace("*", ".*");
-                foreach (Soft sft in list.soft.Where(sft => System.Text.RegularExpressions.Regex.IsMatch(sft.FileName, templateEx, System.Text.RegularExpressions.RegexOptions.IgnoreCase)).ToList())
+                string templateEx = System.Text.RegularExpressions.Regex.Escape(template).Replace("\\*", ".*");
+                foreach (Soft sft in list.soft.Where(sft => System.Text.RegularExpressions.Regex.IsMatch(sft.FileName, templateEx, System.Text.RegularExpressions.RegexOptions.IgnoreCase, TimeSpan.FromSeconds(1))).ToList())
                 {
                     String localFilepath = Path.Combine(CommonData.WebRootPath, "download", sft.FullRelativeName);
                     if (System.IO.File.Exists(localFilepath))
