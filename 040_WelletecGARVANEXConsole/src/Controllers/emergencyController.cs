@@ -35,9 +35,9 @@ public class emergencyController : Controller
         {
             return BadRequest("Не указан источник выхода");
         }
-        if (source == "stop" && workSpace.EmergencyActivated)
+        if (source == "stop")
         {
-            workSpace.StopEmergency();
+            if (workSpace.EmergencyActivated) workSpace.StopEmergency();
         }
         else if (!workSpace.EmergencyActivated)
         {
