@@ -25,7 +25,10 @@ public class helpController : Microsoft.AspNetCore.Mvc.ControllerBase
     public async Task<IActionResult> Get(String filename)
     {
         if (String.IsNullOrEmpty(filename)) return BadRequest("Файл не задан");
-        String localFilePath = Path.Combine(CommonData.WebRootPath, "help", filename);
+        String helpRoot = Path.GetFullPath(Path.Combine(CommonData.WebRootPath, "help"));
+        String localFilePath = Path.GetFullPath(Path.Combine(helpRoot, filename));
+        if (!localFilePath.StartsWith(helpRoot.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.Ordinal))
+            return BadRequest("Недопустимое имя файла");
         try
         {
             String fileContent = await localFilePath.LoadFileContent(Encoding.UTF8);
