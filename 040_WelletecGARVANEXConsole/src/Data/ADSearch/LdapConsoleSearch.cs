@@ -136,13 +136,14 @@ public class LdapConsoleSearch
     {
         if (!s.Empty())
         {
-            var lines = s.SplitIntoLines();
-            foreach (var line in lines)
+            var lines = s.SplitIntoLines().ToList();
+            for (int i = 0; i < lines.Count; i++)
             {
+                var line = lines[i];
                 if (line.StartsWith("dn:"))
                 {
                     ADOU ou = new ADOU();
-                    ou.Path = line.Substring(3).Trim();
+                    ou.Path = ReadDn(lines, ref i);
                     ou.Parse(ou.Path);
                     ou.Name = ou.ouName;
                     ou.Index = ++idx;
@@ -168,13 +169,14 @@ public class LdapConsoleSearch
         }
         if (!s.Empty() && CurrentOU != null)
         {
-            var lines = s.SplitIntoLines();
-            foreach (var line in lines)
+            var lines = s.SplitIntoLines().ToList();
+            for (int i = 0; i < lines.Count; i++)
             {
+                var line = lines[i];
                 if (line.StartsWith("dn:"))
                 {
                     Comp = new ADComputer();
-                    Comp.Path = line.Substring(3).Trim();
+                    Comp.Path = ReadDn(lines, ref i);
                     Comp.Parse(Comp.Path);
                     Comp.FullName = Comp.ouName;
                     if (CurrentOU.Computers == null) CurrentOU.Computers = new List<ADComputer>();
@@ -188,6 +190,18 @@ public class LdapConsoleSearch
 
         }
 
+    }
+
+    // The DN of the line at i: wrapped continuation lines (leading space) are joined and a
+    // base64 value ("dn:: ...") is decoded; i is left on the last line read.
+    private static string ReadDn(List<string> lines, ref int i)
+    {
+        string dn = lines[i].Substring(3);
+        while (i + 1 < lines.Count && lines[i + 1].StartsWith(" "))
+        {
+            dn += lines[++i].Substring(1);
+        }
+        return dn.StartsWith(":") ? System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(dn.Substring(1).Trim())) : dn.Trim();
     }
 
     #endregion
