@@ -107,15 +107,16 @@ public static class LdapDirectoryService
               }
               if (ou.Computers != null)
               {
-                idx = 0;
+                int compIdx = 0;
                 // Numbers the unit's computers 1..n in FullName order. OrderBy works on a copy, so
                 // the list itself keeps search order.
-                ou.Computers.OrderBy(comp => comp.FullName).ToList().ForEach(comp => comp.Index = ++idx);
+                ou.Computers.OrderBy(comp => comp.FullName).ToList().ForEach(comp => comp.Index = ++compIdx);
               }
             }
           }
         }
       }
+      result = true;
     }
     catch (Exception ex)
     {
@@ -276,8 +277,8 @@ public static class LdapDirectoryService
                   }
                   if (ou.Computers != null)
                   {
-                    idx = 0;
-                    ou.Computers.OrderBy(comp => comp.FullName).ToList().ForEach(comp => comp.Index = ++idx);
+                    int compIdx = 0;
+                    ou.Computers.OrderBy(comp => comp.FullName).ToList().ForEach(comp => comp.Index = ++compIdx);
                   }
                 }
               }
