@@ -51,13 +51,13 @@ namespace Welletec.GARVANEX.Console.Data
 		}
 
 		/// <summary>
-		/// Copies the list but not the items, so an edited item shows in both schedules.
+		/// Copies the list and each item, so the copy can be edited independently.
 		/// </summary>
 		public ActionShedule(ActionShedule source)
 		{
 			foreach (var Item in source.Items)
 			{
-				Items.Add(Item);
+				Items.Add(new SheduleItem() { WeekDay = Item.WeekDay, StartTime = Item.StartTime, Selected = Item.Selected });
 			}
 		}
 
@@ -96,7 +96,7 @@ namespace Welletec.GARVANEX.Console.Data
 		{
 			SendOptions = source.SendOptions;
 			SendMailNotify = source.SendMailNotify;
-			// The copy gets its own item list, though the items themselves are still shared.
+			// The copy gets its own item list and its own items.
 			Shedule = new ActionShedule(source.Shedule);
 			RetryAttempts = source.RetryAttempts;
 		}
