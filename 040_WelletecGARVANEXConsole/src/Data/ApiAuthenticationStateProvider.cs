@@ -33,8 +33,10 @@ namespace Welletec.GARVANEX.Console.Data
         {
             var payload = jwt.Split('.')[1];
             var jsonBytes = ParseBase64WithoutPadding(payload);
-            var keyValuePairs = JsonSerializer.Deserialize<Dictionary<string, object>>(jsonBytes);
-            return keyValuePairs.Select(kvp => new Claim(kvp.Key, kvp.Value.ToString()));
+            var keyValuePairs = JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(jsonBytes);
+            return keyValuePairs.SelectMany(kvp => kvp.Value.ValueKind == JsonValueKind.Array
+                ? kvp.Value.EnumerateArray().Select(e => new Claim(kvp.Key, e.ToString()))
+                : new[] { new Claim(kvp.Key, kvp.Value.ToString()) });
         }
 
         private static byte[] ParseBase64WithoutPadding(string base64)
