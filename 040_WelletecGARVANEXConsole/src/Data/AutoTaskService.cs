@@ -223,7 +223,19 @@ namespace Welletec.GARVANEX.Console.Data
         /// </summary>
         public async void OnCheckupTimer()
         {
-            await ProcessAutoTasks();
+            await semaphore.WaitAsync();
+            try
+            {
+                await ProcessAutoTasks();
+            }
+            catch (Exception e)
+            {
+                CommonData.LogError(logger, "AutoTaskService.OnCheckupTimer.Error: " + e.Message);
+            }
+            finally
+            {
+                semaphore.Release();
+            }
         }
         /// <summary>
         /// Options are re-read on every pass. A missing parameter or a value of another type falls
