@@ -222,7 +222,7 @@ namespace Welletec.GARVANEX.Console.Data
                 output ??= "";
 				// Success is judged from the written file. The exit code is only reported when
 				// that check fails.
-				if (File.Exists(dataFile) && File.GetCreationTime(dataFile).Subtract(DateTime.Now).TotalSeconds < 5)
+				if (File.Exists(dataFile) && DateTime.Now.Subtract(File.GetLastWriteTime(dataFile)).TotalSeconds < 5)
 				{
 					metrics.SVGError.Reset();
 					return true;
