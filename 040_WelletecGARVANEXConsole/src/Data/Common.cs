@@ -147,9 +147,9 @@ namespace Welletec.GARVANEX.Console.Data
             {
                 cu += counter.NextValue();
             }
-            // The per-core readings are summed and divided by the physical core total. Example:
-            // readings 20, 40, 60 and 80 with cores 4 give 50.
-            cu /= cores;
+            // The per-core readings are summed and divided by the number of per-core counters.
+            // Example: readings 20, 40, 60 and 80 over 4 counters give 50.
+            cu /= cpuCounters.Count;
             double ramAvailable = ramCounter?.NextValue() ?? 0;
             return (cpuUsage.OneSize(), cu.OneSize(), ramAvailable.OneSize());
         }
