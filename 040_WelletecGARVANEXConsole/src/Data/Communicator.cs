@@ -323,7 +323,7 @@ namespace Welletec.GARVANEX.Console.Data
                     // address a reply to it.
                     context.Request(target, pingMsg);
                     break;
-                case MONITOR_PING:
+                case MONITOR_PING or MONITOR_PONG:
                     CommonData.ConsoleInfo($"Получено от монитора сообщение {context.GetMessageTypeName()} {context.Message}");
                     // Ping replies go to AnotherNotify with a text line built from the type name
                     // and the message.
@@ -333,8 +333,8 @@ namespace Welletec.GARVANEX.Console.Data
                     CommonData.ConsoleInfo($"Получено сообщение {context.GetMessageTypeName()} {context.Message}");
                     break;
             }
-            // Reached for every message, whichever case matched.
-            context.Stop(context.Self);
+            // Reached for every message except Started, so the actor stays alive for the reply.
+            if (!(context.Message is Started)) context.Stop(context.Self);
             return Task.CompletedTask;
         }
     }
