@@ -203,7 +203,7 @@ namespace Welletec.GARVANEX.Console.Data
 				if (!Ready) return false;
 				if (Repos != null && Repos.Count > 0)
 				{
-					foreach (ConsoleFileRepository repo in UsedRepos())
+					foreach (ConsoleFileRepository repo in Repos.Values.Where(r => r.Saved && r.Use && !r.Removed))
 					{
 						if (!repo.Enabled.HasValue)
 						{
