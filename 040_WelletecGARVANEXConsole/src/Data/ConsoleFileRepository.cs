@@ -323,7 +323,10 @@ namespace Welletec.GARVANEX.Console.Data
                 // обновляем пути дочерних папок и файлов
                 StorageFiles?.ForEach(f =>
                 {
-                    f.RelativePath = f.RelativePath.Replace(oldRelativePath, newRelativePath);
+                    if (f.IsFolder && f.FullRelativePath == oldRelativePath)
+                        f.Name = newName;
+                    else if (f.RelativePath == oldRelativePath || f.RelativePath.StartsWith(oldRelativePath + Path.DirectorySeparatorChar))
+                        f.RelativePath = newRelativePath + f.RelativePath.Substring(oldRelativePath.Length);
                 });
                 return (true, string.Empty);
             }
@@ -349,6 +352,7 @@ namespace Welletec.GARVANEX.Console.Data
                     if (System.IO.File.Exists(existFilePath))
                     {
                         string newFilePath = Path.Combine(StorageFolderPath, newFolderPath, file.Name);
+                        if (string.Equals(Path.GetFullPath(existFilePath), Path.GetFullPath(newFilePath), OperatingSystem.IsWindows() ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal)) continue;
                         try
                         {
                             // удалить файл, если в новой папке такой есть
@@ -521,6 +525,12 @@ namespace Welletec.GARVANEX.Console.Data
                     {
                         errMsg = ex.Message;
                     }
+                }
+
+                if (!string.IsNullOrEmpty(errMsg))
+                {
+                    File.Delete(path);
+                    return (false, errMsg);
                 }
 
                 if (!File.Exists(path))
@@ -816,7 +826,15 @@ namespace Welletec.GARVANEX.Console.Data
             if (Enabled.GetValueOrDefault())
             {
                 // изменилость состояние файлового репо
-                await Read(message);
+                await readSemaphore.WaitAsync();
+                try
+                {
+                    await Read(message);
+                }
+                finally
+                {
+                    readSemaphore.Release();
+                }
             }
         }
 
