@@ -188,9 +188,18 @@ namespace Welletec.GARVANEX.Console.Data
 			{
 				try
 				{
-					// Rebuilds typed values from the stored strings. The first failed conversion
-					// stops the rest.
-					SelectSource.ForEach(s => s.ValueObject = Convert.ChangeType(s.Value, T));
+					// Rebuilds typed values from the stored strings. A failed conversion skips only
+					// that option.
+					SelectSource.ForEach(s =>
+					{
+						try
+						{
+							s.ValueObject = T.IsEnum ? Enum.Parse(T, s.Value) : Convert.ChangeType(s.Value, T);
+						}
+						catch
+						{
+						}
+					});
 				}
 				catch
 				{
