@@ -62,7 +62,7 @@ public class filesController : ControllerBase
             string? localFilePath = IsRepoRelativePath(request.RelativeFilePath, request.RepoName) ? repoSrv?.GetFilePath(request.RelativeFilePath ?? "", request.RepoName??"") : null;
             if (!localFilePath.Empty())
             {
-                return File(new FileStream(localFilePath!, FileMode.Open), "application/octet-stream", Path.GetFileName(localFilePath));
+                return File(new FileStream(localFilePath!, FileMode.Open, FileAccess.Read, FileShare.Read), "application/octet-stream", Path.GetFileName(localFilePath));
             }
             else
             {
@@ -93,7 +93,7 @@ public class filesController : ControllerBase
             var response = new HttpResponseMessage(HttpStatusCode.OK);
             if (!string.IsNullOrEmpty(localFilePath))
             {
-                using (var fileStream = System.IO.File.OpenRead(localFilePath))
+                var fileStream = System.IO.File.OpenRead(localFilePath);
                 {
                     response.Content = new StreamContent(fileStream);
                     response.Content.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
@@ -104,7 +104,7 @@ public class filesController : ControllerBase
                     };
                 }
 
-                return Ok(response);
+                return File(fileStream, "application/octet-stream", Path.GetFileName(localFilePath));
             }
             else
             {
@@ -153,7 +153,8 @@ public class filesController : ControllerBase
                     }
                 }, "File", Path.GetFileName(localFilePath).Trim('"'));
 
-                return Ok(multipartFormData);
+                HttpContext.Response.RegisterForDispose(multipartFormData);
+                return File(await multipartFormData.ReadAsStreamAsync(), multipartFormData.Headers.ContentType!.ToString());
             }
             else
             {
