@@ -181,7 +181,7 @@ namespace Welletec.GARVANEX.Console.Data.DBUpdate
 								sql += "INSERT INTO actual_structure (id, component_type, component_name, component_signature, table_name, depend_name, component_drop_sql, component_sql, " +
 									   "component_md5, start_version) " +
 									   $"VALUES({mt},'{StringExtensions.SQLEscape(component.ComponentType)}','{StringExtensions.SQLEscape(component.ComponentName)}','{StringExtensions.SQLEscape(component.ComponentSignature)}','{StringExtensions.SQLEscape(component.TableName)}', '{StringExtensions.SQLEscape(component.DependName)}', " +
-										$"'{StringExtensions.SQLEscape(component.DropSQL)}','{StringExtensions.SQLEscape(component.ComponentSQL)}','{StringExtensions.SQLEscape(component.ComponentMd5)}',{component.StartVersion}); \n";
+										$"'{StringExtensions.SQLEscape(component.DropSQL)}','{StringExtensions.SQLEscape(component.ComponentSQL)}','{StringExtensions.SQLEscape(component.ComponentMd5)}',{component.StartVersion.ToString(System.Globalization.CultureInfo.InvariantCulture)}); \n";
 
 
 								if (component.Fields.Count>0)
@@ -656,7 +656,7 @@ namespace Welletec.GARVANEX.Console.Data.DBUpdate
 			{
 				locMsg = "Ошибка при экпорте файла описания структуры в БД: " + errImp;
 				logger?.LogError(locMsg);
-				return (true, locMsg);
+				return (false, locMsg);
 			}
 
 			CommonData.LogWarning(logger, "Обновление структуры БД выполняется ролью " + (pgEngine.ConnectSettings?.Username ?? "??"));
