@@ -46,8 +46,7 @@ namespace Welletec.GARVANEX.Console.Data
             try
             {
                 // FileMode.Create overwrites an existing file. If opening fails, _fileStream stays
-                // null, the writes below are skipped through ?., and the transfer runs without
-                // storing anything.
+                // null and the actor stops on start without requesting the transfer.
                 _fileStream = new System.IO.FileStream(LocalFilePath, System.IO.FileMode.Create, System.IO.FileAccess.Write);
             }
             catch (Exception ex)
@@ -68,6 +67,13 @@ namespace Welletec.GARVANEX.Console.Data
                 {
 
                     case Started _: //при старте актора - подготовка к статусу
+
+                        if (_fileStream == null)
+                        {
+                            agentNotificator.DownloadNotify(INTERNAL_EVENT.LOG_DOWNLOAD_ERROR, new DOWNLOAD { LocalFileName = _agentfilename, AgentId = _agentId }, "Ошибка открытия файла");
+                            context.Stop(context.Self);
+                            break;
+                        }
 
                         // Rstart carries this actor's address and id so the agent can reply to it
                         // directly.
