@@ -28,6 +28,16 @@ namespace Welletec.GARVANEX.Console.Data.ErrorHandle
             OnException?.Invoke(this, value!);
             _decorated.WriteLine(value);
         }
+        public override void Write(string? value)
+        {
+            // Subscribers run before the text reaches the previous writer.
+            OnException?.Invoke(this, value!);
+            _decorated.Write(value);
+        }
+        public override void Write(char value)
+        {
+            _decorated.Write(value);
+        }
 
         #endregion
     }
