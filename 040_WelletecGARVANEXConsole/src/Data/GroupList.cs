@@ -260,11 +260,17 @@ namespace Welletec.GARVANEX.Console.Data
             Data.Clear();
             Data.TryAdd(-1, common);
             Data.TryAdd(-100, servers);
+            if (_selectionGroupsVisible)
+            {
+                Data.TryAdd(-2, new GroupModel() { Id = -2, Selection = true, Name = "Все выбранные ПК" });
+                Data.TryAdd(-3, new GroupModel() { Id = -3, Selection = true, Name = "Все невыбранные ПК" });
+            }
             List<GroupModel> groups = new GroupGetter(pgEngine, username).GetAll();
             foreach(var group in groups)
             {
                 group.Parent = this;
                 group.SelectorNotify += OnGroupSelectChanged;
+                group.UpdateNotify += (sender, eargs) => { UpdateNotify?.Invoke(sender, eargs); };
                 Data.TryAdd(group.Id, group);
             }
 
@@ -316,6 +322,7 @@ namespace Welletec.GARVANEX.Console.Data
                 foreach (var ag in Data)
                 {
                     var group = ag.Value;
+                    if (group.Id == -2 || group.Id == -3) continue;
                     GroupModel buf_group = buf.Where((g) => g.Id == group.Id).FirstOrDefault();
                     if (buf_group != null)
                     {
