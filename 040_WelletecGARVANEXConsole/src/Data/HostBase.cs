@@ -77,7 +77,7 @@ namespace Welletec.GARVANEX.Console.Data
 
         public void My(bool myMonitor = true)
         {
-            if (Stranger == !myMonitor)
+            if (Stranger != !myMonitor)
                 Stranger = !myMonitor;
         }
         public int HostId { get; set; } = 0;
