@@ -383,7 +383,8 @@ namespace Welletec.GARVANEX.Console.Data
                 host.Isolated = CommonFunc.DBBool(o[25], false);
                 host.OrderNum = CommonFunc.DBInt(o[27], 0);
                 // Marker group ids are added before the real ones: -1 for every host that is not
-                // isolated, -100 for servers. inGroups is not cleared here.
+                // isolated, -100 for servers. inGroups is cleared first.
+                host.inGroups.Clear();
                 if (!host.Isolated) host.inGroups.Add(-1);
                 if (host.Server) host.inGroups.Add(-100);
                 int[]? groupsArr = CommonFunc.DBIntArray(o[21]);
@@ -710,6 +711,7 @@ namespace Welletec.GARVANEX.Console.Data
                         // A host that is not isolated gets the -1 group marker ahead of its own
                         // group ids.
                         if (!host.Isolated) host.inGroups.Add(-1);
+                        if (host.Server) host.inGroups.Add(-100);
                         int[]? groupsArr = CommonFunc.DBIntArray(o[21]);
                         if (groupsArr != null)
                         {
