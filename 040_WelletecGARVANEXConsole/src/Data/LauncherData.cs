@@ -192,7 +192,7 @@ namespace Welletec.GARVANEX.Console.Data
                             ManyLang = ii.ManyLang,
                             Language = ii.Language,
                             OneProductCodeForMultipleMajorMinor = ii.OneProductCodeForMultipleMajorMinor,
-                            OneProductCodeForIsX64 = ii.OneProductCodeForMultipleMajorMinor,
+                            OneProductCodeForIsX64 = ii.OneProductCodeForIsX64,
                         };
 
                         products.Add(product);
