@@ -230,7 +230,7 @@ namespace Welletec.GARVANEX.Console.Data
                 if (!Ready) return false;
                 if (Repos != null && Repos.Count > 0)
                 {
-                    foreach (var repo in UsedRepos())
+                    foreach (var repo in Repos.Values.Where(r => r.Saved && r.Use && !r.Removed))
                     {
                         //не все репозитории подключены, попробуем позже
                         if (!repo.Enabled.HasValue)
