@@ -194,7 +194,7 @@ namespace Welletec.GARVANEX.Console.Data
                             var memory = lines[1].Split(" ", StringSplitOptions.RemoveEmptyEntries);
                             metrics.Used = double.Parse(memory[2]);
                             metrics.Free = double.Parse(memory[3]);
-                            metrics.Total = metrics.Used + metrics.Free;
+                            metrics.Total = double.Parse(memory[1]);
                             metrics.MemoryMetricsError = false;
                             return true;
                         }
