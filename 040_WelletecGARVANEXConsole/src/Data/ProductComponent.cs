@@ -267,6 +267,7 @@ public class ProductInfo : ProductComponent
         InstalledHash = product.InstalledHash;
         InstalledHashes = product.InstalledHashes;
         Name = product.Name;
+        DisplayName = Name;
         // The Guid codes go through ToString and are parsed back by the setters.
         ProductCode = product.ProductCode.ToString();
         UpgradeCode = product.UpgradeCode.ToString();
