@@ -758,7 +758,7 @@ namespace Welletec.GARVANEX.Console.Data
             // Senders that are not a ProductTreeItem are ignored.
             if (sender != null && sender is ProductTreeItem treeItem)
             {
-                this.ThrowUpdateConditionsNotify(treeItem);
+                this.UpdateConditionsNotify?.Invoke(treeItem, eargs);
             }
         }
 
