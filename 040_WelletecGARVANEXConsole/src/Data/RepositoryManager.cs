@@ -24,6 +24,11 @@ public class RepositoryManager : IDisposable
     readonly IHttpClientFactory httpClientFactory;
     readonly RepositorySettingsService repoSettingsService;
     readonly WorkSpace workSpace;
+    readonly LinRepositoryService linRepoSrv;
+    readonly WinRepositoryService winRepoSrv;
+    readonly ConsoleFileRepoService fileRepoSrv;
+    private EventHandler mountWindowOpenHandler;
+    private EventHandler mountWindowCloseHandler;
     ILogger logger;
 
     private RepoMountWindow repoMountWindow = new(-1, "");
@@ -37,9 +42,12 @@ public class RepositoryManager : IDisposable
         logger = loggerFactory?.CreateLogger<RepositoryManager>();
         this.repoSettingsService = repoSettingsService;
         workSpace = _workSpace;
+        this.linRepoSrv = linRepoSrv;
+        this.winRepoSrv = winRepoSrv;
+        this.fileRepoSrv = fileRepoSrv;
         workSpace.RepoRemovedNotify += OnWorkSpaceRepoRemovedNotify;
         workSpace.RepoAddNotify += OnWorkSpaceRepoAddNotify;
-        workSpace.RepoMountWindowOpenNotify += (object sender, EventArgs eArgs) =>
+        workSpace.RepoMountWindowOpenNotify += mountWindowOpenHandler = (object sender, EventArgs eArgs) =>
         {
             if (eArgs is DataEventArgs dataEArgs && dataEArgs.EventData is int repoId)
             {
@@ -48,7 +56,7 @@ public class RepositoryManager : IDisposable
                 repoMountWindows.Add(new RepoMountWindow(repoId, dataEArgs.Username));
             }
         };
-        workSpace.RepoMountWindowCloseNotify += (object sender, EventArgs eArgs) =>
+        workSpace.RepoMountWindowCloseNotify += mountWindowCloseHandler = (object sender, EventArgs eArgs) =>
         {
             if (eArgs is DataEventArgs deArgs && deArgs.EventData is int repoId)
             {
@@ -78,7 +86,31 @@ public class RepositoryManager : IDisposable
     }
 
     public void Dispose()
-    { }
+    {
+        workSpace.RepoRemovedNotify -= OnWorkSpaceRepoRemovedNotify;
+        workSpace.RepoAddNotify -= OnWorkSpaceRepoAddNotify;
+        workSpace.RepoMountWindowOpenNotify -= mountWindowOpenHandler;
+        workSpace.RepoMountWindowCloseNotify -= mountWindowCloseHandler;
+
+        if (linRepoSrv != null)
+        {
+            linRepoSrv.RepoUpdateNotify -= OnRepoUpdate;
+            linRepoSrv.RepoEnabledChangedNotify -= OnRepoEnabledUpdate;
+        }
+
+        if (winRepoSrv != null)
+        {
+            winRepoSrv.RepoUpdateNotify -= OnRepoUpdate;
+            winRepoSrv.RepoEnabledChangedNotify -= OnRepoEnabledUpdate;
+            winRepoSrv.OverwriteSettingsRequiredNotify -= OnRepoOverwriteSettingsRequired;
+        }
+
+        if (fileRepoSrv != null)
+        {
+            fileRepoSrv.RepoUpdateNotify -= OnRepoUpdate;
+            fileRepoSrv.RepoEnabledChangedNotify -= OnRepoEnabledUpdate;
+        }
+    }
 
     public bool MountWindowEnabled()
     {
