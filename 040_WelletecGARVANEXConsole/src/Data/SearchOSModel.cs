@@ -180,6 +180,8 @@ public class SearchOSModel
     public void Load(Dictionary<string, string> osParams)
     {
         SearchParams = new();
+        foreach (var c in SearchParams.Data)
+            c.Value.SelectorNotify += OnSelectedChanged;
         SearchParams.UpdateFromDB(pgEngine);
         Load(osParams, SearchParams);
         SearchConditions = PrepareSearchConditions(SearchParams);
@@ -191,6 +193,8 @@ public class SearchOSModel
     public void Load(string json)
     {
         SearchParams = new();
+        foreach (var c in SearchParams.Data)
+            c.Value.SelectorNotify += OnSelectedChanged;
         SearchParams.UpdateFromDB(pgEngine);
         if (!String.IsNullOrEmpty(json))
         {
