@@ -41,14 +41,14 @@ namespace Welletec.GARVANEX.Console.Data
         public SearchOSParams()
         {
             // Four dot-separated octets, each 0-255 or * as a wildcard, so "10.0.*.5" matches. The
-            // pattern is bounded by \b rather than anchored to the whole input.
-            string pattern = @"\b((25[0-5]|2[0-4][0-9]|[01]?[0-9][0-9]?|\*)(\.|$)){4}\b";
+            // pattern is bounded by \b or the input edges rather than anchored to the whole input.
+            string pattern = @"(?:^|\b)((25[0-5]|2[0-4][0-9]|[01]?[0-9][0-9]?|\*)(\.|$)){4}(?:\b|$)";
             IPAddress.SetPattern(pattern, "Не соответствует шаблону IPv4", "Соответствует шаблону IPv4");
             // Downtime in days, from 1 to 9999.
             Downtime.SetRange(1, 9999);
             
             // One to four dot-separated parts of up to three digits each, for example "2.10.3".
-            string version = @"([1-9]\d{0,2})(?:\.([1-9]\d{0,2}))?(?:\.([1-9]\d{0,2}))?(?:\.([1-9]\d{0,2}))?";
+            string version = @"(0|[1-9]\d{0,2})(?:\.(0|[1-9]\d{0,2}))?(?:\.(0|[1-9]\d{0,2}))?(?:\.(0|[1-9]\d{0,2}))?";
             string op = @"(?:==?|!=|>=?|<=?)";
             // The whole input must match, apart from surrounding spaces. An operator needs at
             // least one space after it, so ">= 2.10.3" matches and ">=2.10.3" does not.
