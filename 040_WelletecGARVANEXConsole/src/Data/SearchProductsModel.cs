@@ -481,6 +481,9 @@ namespace Welletec.GARVANEX.Console.Data
 
             foreach (ProductTreeItem p in Products)
             {
+                p.AddConditionNotify -= OnAddConditionNotify;
+                p.RemoveConditionNotify -= OnRemoveConditionNotify;
+                p.UpdateConditionsNotify -= OnConditionsUpdated;
                 p.AddConditionNotify += OnAddConditionNotify;
                 p.RemoveConditionNotify += OnRemoveConditionNotify;
                 p.UpdateConditionsNotify += OnConditionsUpdated;
