@@ -124,14 +124,7 @@ namespace Welletec.GARVANEX.Console.Data
 
                 _workSpace.ReconnectNotify += OnReconnect;
                 _workSpace.ResetIDLENotify += OnResetIDLE;
-                _workSpace.SessionClosedNotify += (object? sender, System.EventArgs args) =>
-                {
-                    // The sender carries a session id. Only the session with that id is closed.
-                    if (sender != null) if (sender is int && SessionId == (int)sender)
-                        {
-                            Close("Открыта еще одна сессия");
-                        }
-                };
+                _workSpace.SessionClosedNotify += OnSessionClosed;
                 _workSpace.DBSettingsUpdatedNotify += OnDBSettingsUpdated;
                 logger?.LogWarning($"New session id {SessionId}");
             }
@@ -139,6 +132,15 @@ namespace Welletec.GARVANEX.Console.Data
             {
                 logger?.LogErrorPlus("SessionData.Constructor error: " + e.Message);
             }
+        }
+
+        private void OnSessionClosed(object? sender, System.EventArgs args)
+        {
+            // The sender carries a session id. Only the session with that id is closed.
+            if (sender != null) if (sender is int && SessionId == (int)sender)
+                {
+                    Close("Открыта еще одна сессия");
+                }
         }
 
         SimpleTimer? IDLETimer = null;
@@ -222,8 +224,13 @@ namespace Welletec.GARVANEX.Console.Data
                 return;
             }
             logger?.LogInfo($"{DateTime.Now.ToString("HH:mm:ss")}>> Session DISPOSED {SessionId} {Username}");
+            _workSpace.ReconnectNotify -= OnReconnect;
+            _workSpace.ResetIDLENotify -= OnResetIDLE;
+            _workSpace.SessionClosedNotify -= OnSessionClosed;
+            _workSpace.DBSettingsUpdatedNotify -= OnDBSettingsUpdated;
             if (area != null)
             {
+                area.SettingsUpdatedNotify -= OnSettingsUpdatedNotify;
                 if (!_workSpace.AreaIsUsed(area.Username))
                 {
                     area.Dispose();
@@ -443,6 +450,7 @@ namespace Welletec.GARVANEX.Console.Data
                     }
                     else
                     {
+                        Authorized = false;
                         errMsg = userErr;
                     }
                     if (Authorized)
