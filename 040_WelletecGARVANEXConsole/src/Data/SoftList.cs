@@ -224,6 +224,7 @@ namespace Welletec.GARVANEX.Console.Data
                                                         }
                                                         else
                                                         {
+                                                            try { File.Copy(backFilePath, oldFilePath, true); } catch { }
                                                             errors.Add("Файл не обновлен " + fileName + ": " + updateResult.result);
                                                         }
                                                     }
@@ -334,6 +335,7 @@ namespace Welletec.GARVANEX.Console.Data
             if (System.IO.Directory.Exists(downloadFolder))
             {
                 List<Soft> softLocal = null;
+                bool jsonUnreadable = false;
                 if (readLocalCopy)
                 {
                     softLocal = GetLocalSoft(downloadFolder);
@@ -371,7 +373,7 @@ namespace Welletec.GARVANEX.Console.Data
                                     CommonData.LogWarning(sRpt);
                                 }
                             }    
-                            catch { }
+                            catch { jsonUnreadable = true; }
                         }
                         else
                         {
@@ -458,6 +460,7 @@ namespace Welletec.GARVANEX.Console.Data
                                                     {
                                                         CommonData.LogWarning($"{capt}Версия файла хранилища {sftnsVer.clearName} отличается от описания {softNotSaved.Version?.ToString() ?? "null"} => описание изменено: {fv.version?.ToString() ?? "null"}");
                                                         softNotSaved.Version = fv.version;
+                                                        softNotSaved.FileName = fv.file.Name;
                                                         softNotSaved.NotFound = false;
                                                         needToAdd = false;
                                                         break;
@@ -500,8 +503,10 @@ namespace Welletec.GARVANEX.Console.Data
                     CommonData.LogError(capt+ " error: " + ex.Message);
                 }
                 // Called only after jsonSemaphore was released, because RemakeJson waits on it. It
-                // also runs after a caught error and writes whatever _soft then holds.
-                await RemakeJson("GetFiles");
+                // also runs after a caught error and writes whatever _soft then holds, unless
+                // download.json could not be parsed.
+                if (!jsonUnreadable)
+                    await RemakeJson("GetFiles");
             }
             else
             {
