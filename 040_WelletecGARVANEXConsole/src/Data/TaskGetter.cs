@@ -58,7 +58,7 @@ namespace Welletec.GARVANEX.Console.Data
                         {
                             task.Result = new TaskResult(CommonFunc.DBInt(o[26], 0), task.TaskInfo.TaskID,
                                                                      HostId, CommonFunc.DBInt(o[27], 0),
-                                                                     CommonFunc.DBDate(o[29], null), CommonFunc.DBString(o[29], ""));
+                                                                     CommonFunc.DBDate(o[28], null), CommonFunc.DBString(o[29], ""));
                         }
                         task.Caption = task.ShortInfo();
                     }
