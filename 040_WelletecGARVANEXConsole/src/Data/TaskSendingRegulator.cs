@@ -60,14 +60,14 @@ namespace Welletec.GARVANEX.Console.Data
         /// </summary>
         public static ManualResetEvent SendingAllow(string username, int taskId = 0)
         {
-            if (Comatoze)
+            lock (locker)
             {
-                var waiting = new Waiting(waitIndex++, username, taskId);
-                waitQueue.Enqueue(waiting);
-                return waiting.waitHandle;
-            } else
-            {
-                lock (locker)
+                if (Comatoze)
+                {
+                    var waiting = new Waiting(waitIndex++, username, taskId);
+                    waitQueue.Enqueue(waiting);
+                    return waiting.waitHandle;
+                } else
                 {
                     CurrentWaiting = new Waiting(waitIndex++, username, taskId);
                     // If the holder never calls Free, the timer callback moves the queue on after
@@ -85,37 +85,44 @@ namespace Welletec.GARVANEX.Console.Data
         /// </summary>
         public static void Next()
         {
-            if (waitQueue.Any())
+            lock (locker)
             {
-                var waiting = waitQueue.Dequeue();
-                waiting.WaitTimer = new SimpleTimer(waiting.Username, 30, OnTimer);
-                lock (locker)
+                if (waitQueue.Any())
                 {
+                    var waiting = waitQueue.Dequeue();
+                    waiting.WaitTimer = new SimpleTimer(waiting.Username, 30, OnTimer);
                     Comatoze = true;
                     CurrentWaiting = waiting;
                     CurrentWaiting.waitHandle.Set();
                 }
-            }
-            else
-            {
-                Comatoze = false;
-                CurrentWaiting = null;
+                else
+                {
+                    Comatoze = false;
+                    CurrentWaiting = null;
+                }
             }
         }
         /// <summary>
-        /// The timer is stopped only for the current holder's handle. Next runs whatever handle is
-        /// passed, including null.
+        /// The timer is stopped only for the current holder's handle. Next runs for the current
+        /// holder's handle or for null; any other handle is ignored while there is a holder.
         /// </summary>
         public static void Free(ManualResetEvent waitHandle)
         {
-            if (CurrentWaiting != null)
+            lock (locker)
             {
-                if ((waitHandle != null) && (CurrentWaiting.waitHandle.Equals(waitHandle)))
+                if (CurrentWaiting != null)
                 {
-                    CurrentWaiting.WaitTimer?.Stop("");
+                    if ((waitHandle != null) && (CurrentWaiting.waitHandle.Equals(waitHandle)))
+                    {
+                        CurrentWaiting.WaitTimer?.Stop("");
+                    }
+                    else if (waitHandle != null)
+                    {
+                        return;
+                    }
                 }
+                Next();
             }
-            Next();
         }
         public static void OnTimer()
         {
