@@ -164,6 +164,12 @@ namespace Welletec.GARVANEX.Console.Data
         {
             manager = null;
             taskManager = null;
+            MonitorNotificator.CommandCallbackNotify -= OnCommandCallbackNotify;
+            if (workSpace != null)
+            {
+                workSpace.SettingsUpdatedNotify -= OnSettingsUpdated;
+                workSpace.UptimeNotify -= OnWorkSpacePulse;
+            }
             CommonData.LogInfo("WorkArea Disposed " + Username);
             hostList?.Clear();
             hostList?.Dispose();
