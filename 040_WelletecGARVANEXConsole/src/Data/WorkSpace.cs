@@ -264,7 +264,7 @@ namespace Welletec.GARVANEX.Console.Data
                         if (cRes.IsSuccess && cRes.Connection != null)
                         { 
                             step = "update version";
-                            PgEngine.UpdateCurrentVersion(new VersionInfo(CommonData.AppVersion), cRes.Connection);
+                            PgEngine.UpdateCurrentVersion(AppVersion, cRes.Connection);
 
                             step = "GetNeedMigration";
                             // The migration runs in the background. DBStartConnect goes on without
@@ -730,7 +730,7 @@ namespace Welletec.GARVANEX.Console.Data
             // even when the database is unreachable.
             DBConnect();
 
-            string message = "CTAPT v." + CommonData.AppVersion.ToString() + " IP " + CommonData.IPAddress;
+            string message = "CTAPT v." + (CommonData.AppVersion?.ToString() ?? AppVersion.ToString()) + " IP " + CommonData.IPAddress;
             CommonData.LogWarning(logger, "***************************************************************************************");
             CommonData.LogWarning(logger, message);
             CommonData.LogWarning(logger, "***************************************************************************************");
