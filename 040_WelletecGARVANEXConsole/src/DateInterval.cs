@@ -117,14 +117,14 @@ public class DateInterval
     public void BeforeSaving()
     {
         // A range ending today is saved as "last N days". For example, begin on the 1st and end on
-        // the 10th is 9 whole days, so N is 10.
+        // the 10th is 9 whole days, so N is 9.
         if ((EndDateTime == DateTime.Today) && (BegDateTime != null))
         {
             if (!lastInterval)
             {
                 lastInterval = true;
                 IntervalType = DateIntervalType.Day;
-                IntervalNumber = (uint)(Convert.ToInt32(Math.Floor(((DateTime)EndDateTime - (DateTime)BegDateTime).TotalDays)) + 1);
+                IntervalNumber = (uint)(Convert.ToInt32(Math.Floor(((DateTime)EndDateTime - (DateTime)BegDateTime).TotalDays)));
             }
         }
         if (BegDateTime != null)
@@ -137,9 +137,9 @@ public class DateInterval
     public void SetLastInterval()
     {
         EndDateTime = DateTime.Today;
-        // With no type, or with a number of 0, the begin stays as it was. Week with N of 2 goes
-        // back 14 days.
-        if ((IntervalType == DateIntervalType.Day) && ((IntervalNumber ?? 1) != 0))
+        // With no type, or a week or month number of 0, the begin stays as it was; a day number
+        // of 0 begins today. Week with N of 2 goes back 14 days.
+        if (IntervalType == DateIntervalType.Day)
         {
             BegDateTime = DateTime.Today.AddDays(-Convert.ToDouble(IntervalNumber));
         }
