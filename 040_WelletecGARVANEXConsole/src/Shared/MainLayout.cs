@@ -1099,18 +1099,9 @@ namespace Welletec.GARVANEX.Console.Shared
 
 
 			// Process-wide handler. It fires for an unhandled exception from any session, and each
-			// initialized layout adds one more handler. Everything inside is caught so the handler
-			// itself never throws.
-			AppDomain.CurrentDomain.UnhandledException += (sender, e) =>
-			{
-				try
-				{
-					CommonData.LogErrorPlus($"!!! EXCEPTION: {e.ExceptionObject}");
-					workSpace?.Log(CONSOLE_EVENT.KilledProcess, e.ExceptionObject.ToString() ?? "", "", Environment.UserDomainName);
-					Snackbar.Add($"!!! EXCEPTION: {e.ExceptionObject}", Severity.Error);
-				}
-				catch {}
-			};
+			// initialized layout adds one handler until it is disposed. Everything inside is caught
+			// so the handler itself never throws.
+			AppDomain.CurrentDomain.UnhandledException += OnUnhandledException;
 			// The crash notice shows at most once. The session flag is cleared, and clearing
 			// LastEvent hides it from every later initialization, even when the event was older
 			// than 10 minutes. Example: a crash logged 7 minutes ago is shown; one logged 12
@@ -1165,44 +1156,15 @@ namespace Welletec.GARVANEX.Console.Shared
 
 			// The estimate arrives as the event sender. A sender of another type still triggers a
 			// refresh. Each event with StatusCode above 0 adds one hint snackbar.
-			dbe.PgEngine.ConnectionManager.PgConfigEstimateNotify += (object? sender, EventArgs eargs) => {PgConfigEstimate? estimate = sender as PgConfigEstimate;
-				if (estimate != null)
-				{
-					currentPgConfigEstimate = estimate;
-					if (estimate?.StatusCode > 0)
-						Snackbar.Add("Обратите внимание на оценку конфигурации postgresql", Severity.Info);
-				}
-						Refresh(); };
+			dbe.PgEngine.ConnectionManager.PgConfigEstimateNotify += OnPgConfigEstimateNotify;
 
-			dbe.PgEngine.ConnectionManager.TooManyClientNotify += (object? sender, EventArgs eargs) =>
-			{
-				notifyService.AddNotify("Сервис подключений к БД", "Слишком много подключений к серверу postgres!!", Severity.Error, true, false, session.Username, session.Username);
-			};
+			dbe.PgEngine.ConnectionManager.TooManyClientNotify += OnTooManyClientNotify;
 			session.ForcedCloseNotify += OnSessionForcedCloseNotify;
 
 			dbe.PgEngine.DBErrorNotify += OnDBErrorNotify;
 
-			JSNotificator.BeforeUnloadNotify += (object? sender, EventArgs eargs) =>
-			{
-				bool wpageNavigation = false;
-				// These JS events are static and raised for all sessions. Only events whose
-				// username matches this session are handled, so two tabs of the same user both
-				// react. The navigation flag arrives as the sender.
-				if ((sender is bool) && eargs is DataEventArgs args && args != null && args.Username == session.Username)
-				{
-					wpageNavigation = (bool)sender;
-					OnBeforeUnload(wpageNavigation);
-				}
-			};
-			JSNotificator.ReloadPageNotify += (object? sender, EventArgs eargs) =>
-			{
-				bool pageNavigation = false;
-				if ((sender is bool) && eargs is DataEventArgs args && args != null && args.Username == session.Username)
-				{
-					pageNavigation = (bool)sender;
-					OnReload(pageNavigation);
-				}
-			};
+			JSNotificator.BeforeUnloadNotify += OnBeforeUnloadNotify;
+			JSNotificator.ReloadPageNotify += OnReloadPageNotify;
 
 			session.WantAuthorized = true;
 
@@ -1228,6 +1190,7 @@ namespace Welletec.GARVANEX.Console.Shared
 			workSpace.MonitorStatusChangedNotify -= OnMonitorStatusChanged;
 			workSpace.EmergencyNotify -= OnEmergencyNotify;
 			workSpace.NeedErrorNotify -= CauseAnError;
+			workSpace.UserConnectNotify -= NeedRefreshNotify;
 			workSpace.DisconnectNotify -= OnDisconnectNotify;
 			workSpace.ReconnectNotify -= OnReconnectNotify;
 			workSpace.RepoRemovedNotify -= OnRepoRemoved;
@@ -1243,7 +1206,65 @@ namespace Welletec.GARVANEX.Console.Shared
 			workSpace.DeleteOldDataTimerNotify -= DeleteOldDataRequest;
 
 			exceptService.OnException -= OnException;
+			AppDomain.CurrentDomain.UnhandledException -= OnUnhandledException;
+			dbe.PgEngine.ConnectionManager.PgConfigEstimateNotify -= OnPgConfigEstimateNotify;
+			dbe.PgEngine.ConnectionManager.TooManyClientNotify -= OnTooManyClientNotify;
+			session.ForcedCloseNotify -= OnSessionForcedCloseNotify;
+			dbe.PgEngine.DBErrorNotify -= OnDBErrorNotify;
+			JSNotificator.BeforeUnloadNotify -= OnBeforeUnloadNotify;
+			JSNotificator.ReloadPageNotify -= OnReloadPageNotify;
 			IsDisposed = true;
+		}
+
+		private void OnUnhandledException(object? sender, UnhandledExceptionEventArgs e)
+		{
+			try
+			{
+				CommonData.LogErrorPlus($"!!! EXCEPTION: {e.ExceptionObject}");
+				workSpace?.Log(CONSOLE_EVENT.KilledProcess, e.ExceptionObject.ToString() ?? "", "", Environment.UserDomainName);
+				Snackbar.Add($"!!! EXCEPTION: {e.ExceptionObject}", Severity.Error);
+			}
+			catch {}
+		}
+
+		private void OnPgConfigEstimateNotify(object? sender, EventArgs eargs)
+		{
+			PgConfigEstimate? estimate = sender as PgConfigEstimate;
+			if (estimate != null)
+			{
+				currentPgConfigEstimate = estimate;
+				if (estimate?.StatusCode > 0)
+					Snackbar.Add("Обратите внимание на оценку конфигурации postgresql", Severity.Info);
+			}
+			Refresh();
+		}
+
+		private void OnTooManyClientNotify(object? sender, EventArgs eargs)
+		{
+			notifyService.AddNotify("Сервис подключений к БД", "Слишком много подключений к серверу postgres!!", Severity.Error, true, false, session.Username, session.Username);
+		}
+
+		private void OnBeforeUnloadNotify(object? sender, EventArgs eargs)
+		{
+			bool wpageNavigation = false;
+			// These JS events are static and raised for all sessions. Only events whose
+			// username matches this session are handled, so two tabs of the same user both
+			// react. The navigation flag arrives as the sender.
+			if ((sender is bool) && eargs is DataEventArgs args && args != null && args.Username == session.Username)
+			{
+				wpageNavigation = (bool)sender;
+				OnBeforeUnload(wpageNavigation);
+			}
+		}
+
+		private void OnReloadPageNotify(object? sender, EventArgs eargs)
+		{
+			bool pageNavigation = false;
+			if ((sender is bool) && eargs is DataEventArgs args && args != null && args.Username == session.Username)
+			{
+				pageNavigation = (bool)sender;
+				OnReload(pageNavigation);
+			}
 		}
 
 		private void ShowNotifications()
