@@ -132,7 +132,7 @@ public class ObjectListPublisher : Publisher
             if (_items.Intersect(value).Any())
             {
                 // Except yields distinct items, so this also removes duplicates that remain.
-                var newItems = _items.Except(value);
+                var newItems = _items.Except(value).ToList();
                 Assign(newItems);
             }
         }
