@@ -92,7 +92,7 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.Members
 
 			// Snapshots the source first, so the count is known before filling and the source is
 			// not enumerated while mapping.
-			var items = ((IEnumerable<TSource>)DataCollection).ToList();
+			var items = ((IEnumerable<TSource>)DataCollection)?.ToList() ?? new List<TSource>();
 			// The temporary list is disposed after Assign, which copies its items into the derived
 			// collection.
 			using var collection = new ManagedList<TResult>(items.Count, true);
