@@ -72,6 +72,8 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Commo
 		{
 			// Each comparison type gets one shared instance, built on first request and reused
 			// afterwards.
+			lock (_mixedComparisonMetas)
+			{
 			if (_mixedComparisonMetas.TryGetValue(propertyDefinitionType, out var compareMeta) == false)
 			{
 				// An unknown type throws ArgumentOutOfRangeException, and nothing is cached for
@@ -95,6 +97,7 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Commo
 			}
 
 			return compareMeta;
+			}
 		}
 
 		/// <summary>
