@@ -118,11 +118,11 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation
           // any non-null text.
           return actualText?.IndexOf(patternText, ignoreCase) >= 0;
         case StringBasedComparisonOperation.IsContained:
-          return patternText?.IndexOf(actualText, ignoreCase) >= 0;
+          return actualText != null && patternText?.IndexOf(actualText, ignoreCase) >= 0;
         case StringBasedComparisonOperation.NotContains:
           return actualText?.IndexOf(patternText, ignoreCase) < 0;
         case StringBasedComparisonOperation.IsNotContained:
-          return patternText?.IndexOf(actualText, ignoreCase) < 0;
+          return actualText != null && patternText?.IndexOf(actualText, ignoreCase) < 0;
         case StringBasedComparisonOperation.StartsWith:
           return actualText != null && actualText.StartsWith(patternText, ignoreCase);
         case StringBasedComparisonOperation.EndsWith:
