@@ -108,25 +108,24 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.Numerators
         {
             //год
             string itemValue = dateOfCreation.Year.ToString().PadLeft(4, '0');
-            // Date tokens are replaced case-sensitively, unlike the case-insensitive template
-            // check, so "[YYYY]" passes validation but stays in the output.
-            template = template.Replace("[yyyy]", itemValue);
+            // Date tokens are replaced case-insensitively, matching the template check.
+            template = template.Replace("[yyyy]", itemValue, StringComparison.OrdinalIgnoreCase);
             //последние 2 цифры года
             string tempYear = itemValue[2..];
-            template = template.Replace("[yy]", tempYear);
+            template = template.Replace("[yy]", tempYear, StringComparison.OrdinalIgnoreCase);
             //месяц
             string tempMonth = dateOfCreation.Month.ToString().PadLeft(2, '0');
-            template = template.Replace("[mm]", tempMonth);
+            template = template.Replace("[mm]", tempMonth, StringComparison.OrdinalIgnoreCase);
             //день
             string tempDay = dateOfCreation.Day.ToString().PadLeft(2, '0');
             // "[dd]" is replaced before "[dd.mm.yyyy]" and cannot touch it, because the bracket
             // does not close after "dd" in the longer token.
-            template = template.Replace("[dd]", tempDay);
+            template = template.Replace("[dd]", tempDay, StringComparison.OrdinalIgnoreCase);
             //день.месяц.год
             string tempDayMonthYear = string.Format("{0}.{1}.{2}", tempDay, tempMonth, itemValue);
-            template = template.Replace("[dd.mm.yyyy]", tempDayMonthYear);
+            template = template.Replace("[dd.mm.yyyy]", tempDayMonthYear, StringComparison.OrdinalIgnoreCase);
             //счетчик заданного числа разрядов
-            if(template.Contains("[counter:d"))
+            if(template.Contains("[counter:d", StringComparison.OrdinalIgnoreCase))
             {
                 // Only the first counter token is replaced; a second one stays in the result as
                 // literal text.
