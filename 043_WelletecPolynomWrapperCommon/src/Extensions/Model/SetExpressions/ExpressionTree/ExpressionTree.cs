@@ -15,7 +15,10 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.SetExpressions.Expres
         public ExpressionTree(IExpressionNode<T> rootNode)
         {
             if (rootNode != null)
+            {
+                rootNode.Parent = this;
                 Children.Add(rootNode);
+            }
         }
 
         /// <summary>
