@@ -73,7 +73,12 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.SetExpressions.Expres
 
         private void OnChildrenChanged()
         {
-
+            var ancestor = Parent as MultiNode<T>;
+            while (ancestor != null)
+            {
+                ancestor._toString = null;
+                ancestor = ancestor.Parent as MultiNode<T>;
+            }
         }
 
         /// <summary>
@@ -155,10 +160,11 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.SetExpressions.Expres
                 if (Operation == SetExpressionOperation.Union)
                     return OneMultiNodeContainsAllChildrenOfOther(this, otherMultiNode);
 
-                // Arguments are swapped: an intersection holds the other node when all of this
-                // node's children are simple items of that node.
+                // Arguments are swapped: an intersection holds another intersection when all of
+                // this node's children are simple items of that node.
                 if (Operation == SetExpressionOperation.Intersect)
-                    return OneMultiNodeContainsAllChildrenOfOther(otherMultiNode, this);
+                    return otherMultiNode.Operation == SetExpressionOperation.Intersect
+                        && OneMultiNodeContainsAllChildrenOfOther(otherMultiNode, this);
             }
             
             if (other is IEmptySetNode<T>)
@@ -193,6 +199,9 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.SetExpressions.Expres
         public override bool DeeplyEquals(IExpressionNode<T> other)
         {
             if (!(other is IMultiNode<T> otherNode))
+                return false;
+
+            if (otherNode.Operation != Operation)
                 return false;
 
             if (otherNode.Children.Count != Children.Count)
