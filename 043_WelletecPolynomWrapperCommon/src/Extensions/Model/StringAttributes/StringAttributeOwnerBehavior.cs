@@ -87,7 +87,7 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.StringAttributes
             // Throws if another owner already holds this name and value; an owner holding it
             // itself passes.
             var prevOwner = commonModelRegistry.GetStringAttribute(attributeName, value)?.StringAttributeOwner;
-            if (prevOwner is not null && prevOwner != _owner)
+            if (prevOwner is not null && prevOwner.Data != _owner.Data)
             {
                 throw new CodificationException(string.Format(StringResources.CodeableApiObjRequirementForCodeValueIsViolated, value));
             }
