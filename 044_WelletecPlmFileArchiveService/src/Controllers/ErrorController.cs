@@ -32,7 +32,7 @@ namespace Welletec.Plm.FileArchiveService.Controllers
             if (ctx.Error is FileArchiveApiExceptionBase apiEx)
             {
                 _logger.LogError(apiEx, "Ошибка API");
-                return Problem(apiEx.StackTrace!, null, (int?)apiEx.ErrorCode, apiEx.Message, "http://filearchiveservice/error/api");
+                return Problem(null, null, (int?)apiEx.ErrorCode, apiEx.Message, "http://filearchiveservice/error/api");
             }
 
             if (ctx.Error is OperationCanceledException operationCanceled)
@@ -43,7 +43,7 @@ namespace Welletec.Plm.FileArchiveService.Controllers
 
             _logger.LogCritical(ctx.Error, "Внутренняя ошибка сервиса");
 
-            return Problem(ctx.Error.StackTrace!, null, 500, ctx.Error.Message, "http://filearchiveservice/error/internal");
+            return Problem(null, null, 500, "Внутренняя ошибка сервиса", "http://filearchiveservice/error/internal");
         }
     }
 }
