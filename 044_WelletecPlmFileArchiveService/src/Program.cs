@@ -281,7 +281,7 @@ namespace Welletec.Plm.FileArchiveService
                 // The server certificate is a self-signed CA (path length 0) so it can sign client
                 // certificates but no intermediate CAs.
                 request.CertificateExtensions.Add(new X509SubjectKeyIdentifierExtension(request.PublicKey, false));
-                request.CertificateExtensions.Add(new X509KeyUsageExtension(X509KeyUsageFlags.CrlSign | X509KeyUsageFlags.KeyCertSign | X509KeyUsageFlags.KeyEncipherment, true));
+                request.CertificateExtensions.Add(new X509KeyUsageExtension(X509KeyUsageFlags.CrlSign | X509KeyUsageFlags.KeyCertSign | X509KeyUsageFlags.KeyEncipherment | X509KeyUsageFlags.DigitalSignature, true));
                 request.CertificateExtensions.Add(new X509EnhancedKeyUsageExtension(roles, true));
 
                 return request.CreateSelfSigned(issuedOn, expiresOn);
@@ -298,7 +298,7 @@ namespace Welletec.Plm.FileArchiveService
 
                 // The serial number is the 8 bytes of the issue time in DateTime binary form, so
                 // certificates made at different times get different serial numbers.
-                return request.Create(issuer, DateTimeOffset.UtcNow, DateTimeOffset.MaxValue, BitConverter.GetBytes(issuedOn.DateTime.ToBinary()));
+                return request.Create(issuer, issuedOn, expiresOn.AddTicks(-(expiresOn.Ticks % TimeSpan.TicksPerSecond)), BitConverter.GetBytes(issuedOn.DateTime.ToBinary()));
             }
         }
 
