@@ -138,11 +138,10 @@ public class FileArchiveBackupService : IFileArchiveBackupService
         BackupManifest manifest,
         ICompressor compressor)
     {
-        // Progress captures the current synchronization context when it has one; otherwise
-        // handlers run on the thread pool, possibly in parallel with each other.
-        var progress = new Progress<BackupProgressUpdate>();
-        progress.ProgressChanged += (sender, backupProcessUpdate) =>
-            UpdateProgress(backupId, backupProcessUpdate);
+        // Reports are handled on the compressor's thread, one after another, so every update is
+        // recorded before the completion continuation notifies.
+        var progress = new SynchronousProgress<BackupProgressUpdate>(backupProcessUpdate =>
+            UpdateProgress(backupId, backupProcessUpdate));
 
         return new Task(() => compressor.Compress(sourcePath, destinationPath, files, manifest, progress));
     }
@@ -179,21 +178,24 @@ public class FileArchiveBackupService : IFileArchiveBackupService
             return;
         }
 
-        if (update.Exception is { })
+        lock (backupInfo)
         {
-            if (update.FileId is { })
+            if (update.Exception is { })
             {
-                backupInfo.FileExceptions.Add(update.FileId.Value, update.Exception);
+                if (update.FileId is { })
+                {
+                    backupInfo.FileExceptions.Add(update.FileId.Value, update.Exception);
+                }
+                else
+                {
+                    backupInfo.Exceptions.Add(update.Exception);
+                }
             }
-            else
-            {
-                backupInfo.Exceptions.Add(update.Exception);
-            }
-        }
 
-        // Each file contributes 1/n, so Progress approaches 1.0 once all files are done; a
-        // metadata failure adds nothing, so Progress then ends below 1.0.
-        backupInfo.Progress += update.Delta;
+            // Each file contributes 1/n, so Progress approaches 1.0 once all files are done; a
+            // metadata failure adds nothing, so Progress then ends below 1.0.
+            backupInfo.Progress += update.Delta;
+        }
     }
 
     private void NotifyCompletion(BackupInfo backupInfo)
@@ -206,26 +208,34 @@ public class FileArchiveBackupService : IFileArchiveBackupService
             StartedAt = backupInfo.StartedAt,
             FinishedAt = DateTime.UtcNow,
         };
-        var backupStatus = backupInfo.Task.GetStatus();
-        // Per-file errors alone still count as Completed; only a failed task marks the whole
-        // backup Failed.
-        if (backupStatus is BackupStatus.Failed)
+        lock (backupInfo)
         {
-            message.BackupResult = BackupResult.Failed;
-            message.Exception = backupInfo.Task.GetException();
-            message.FileExceptions = backupInfo.FileExceptions;
-        }
-        else if (backupInfo.FileExceptions.Any())
-        {
-            message.BackupResult = BackupResult.Completed;
-            message.FileExceptions = backupInfo.FileExceptions;
-        }
-        else
-        {
-            message.BackupResult = BackupResult.Completed;
-        }
+            var backupStatus = backupInfo.Task.GetStatus();
+            // Per-file errors alone still count as Completed; only a failed task marks the whole
+            // backup Failed.
+            if (backupStatus is BackupStatus.Failed)
+            {
+                message.BackupResult = BackupResult.Failed;
+                message.Exception = backupInfo.Task.GetException();
+                message.FileExceptions = backupInfo.FileExceptions;
+            }
+            else if (backupInfo.FileExceptions.Any())
+            {
+                message.BackupResult = BackupResult.Completed;
+                message.FileExceptions = backupInfo.FileExceptions;
+            }
+            else
+            {
+                message.BackupResult = BackupResult.Completed;
+            }
 
-        _notificationService.Notify(message);
+            _notificationService.Notify(message);
+        }
+    }
+
+    private sealed class SynchronousProgress<T>(Action<T> handler) : IProgress<T>
+    {
+        public void Report(T value) => handler(value);
     }
 
     private void DeleteTask(Guid backupId)
