@@ -175,22 +175,24 @@ namespace Welletec.Polynom.Common.Cache
             {
                 if (!_trackReleasedKeys)
                     return;
+                ManagedBag<TKey> cleanedKeys;
                 lock (_lock)
                 {
                     if (_releasedKeys.Count == 0)
                         return;
                     // Выбираем все оставшиеся элементы
-                    using var cleanedKeys = new ManagedBag<TKey>(_releasedKeys.Count, true);
+                    cleanedKeys = new ManagedBag<TKey>(_releasedKeys.Count, true);
                     // Keys set again since release are skipped. The list is emptied either way: if
                     // released keys are 1 and 2 and key 2 was set again, only 1 reaches
                     // cleanAction.
                     foreach (var key in _releasedKeys.Where(key => !InnerContainsKey(key)))
                         cleanedKeys.Add(key);
                     _releasedKeys.Clear();
-                    // cleanAction runs in parallel while the lock is held. Any exception is
-                    // swallowed, and keys already cleared are not offered again.
-                    Parallel.ForEach(cleanedKeys, cleanAction);
                 }
+                // cleanAction runs in parallel after the lock is released. Any exception is
+                // swallowed, and keys already cleared are not offered again.
+                using (cleanedKeys)
+                    Parallel.ForEach(cleanedKeys, cleanAction);
             }
             catch (Exception)
             {
@@ -232,10 +234,10 @@ namespace Welletec.Polynom.Common.Cache
         {
             if (_disposed)
                 return;
-            // A hard removal never records the key. A soft one records it whether or not
+            // A hard removal never records the key. A soft one records it only when
             // TrackReleasedKeys was set.
             lock (_lock)
-                ReleaseKey(key, !hard);
+                ReleaseKey(key, !hard && _trackReleasedKeys);
         }
 
         public void Dispose()
