@@ -9,7 +9,7 @@ public static class DoubleExtensions
     /// </summary>
     public static bool AreAboutEqual(this double x, double y)
     {
-        var tolerance = Math.Max(Math.Abs(x), Math.Abs(y)) * 1E-17;
+        var tolerance = Math.Max(Math.Abs(x), Math.Abs(y)) * 1E-15;
         return Math.Abs(x - y) <= tolerance;
     }
 }
