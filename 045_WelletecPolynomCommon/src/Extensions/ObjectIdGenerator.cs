@@ -41,8 +41,12 @@ public class ObjectIdGenerator : IObjectIdGenerator
     public short EnsureTypeId(string className)
     {
         // Type ids count down from -1 in order of first registration: -1, -2, and so on.
-        if (!_typeIds.TryGetValue(className, out var typeId))
-            _typeIds[className] = typeId = --_registeredClassesCounter;
+        short typeId;
+        lock (_typeIds)
+        {
+            if (!_typeIds.TryGetValue(className, out typeId))
+                _typeIds[className] = typeId = --_registeredClassesCounter;
+        }
         return typeId;
     }
 
