@@ -36,10 +36,10 @@ namespace Welletec.Polynom.Common.Helpers
                 // another lies earlier in the string.
                 var tempIndex = inputLocation.IndexOf(pTprefix, tprefix.Length, StringComparison.Ordinal);
                 if (tempIndex == -1) continue;
-                // The schema begins at index 1, so this assumes the first prefix is one character
-                // long; e.g. "[public].[tbl]" with prefixes "[", "].[" gives schema "public" and
+                // The schema begins right after the first prefix; e.g. "[public].[tbl]" with
+                // prefixes "[", "].[" gives schema "public" and
                 // table "tbl]".
-                prefix = inputLocation.Substring(1, tempIndex - 1);
+                prefix = inputLocation.Substring(tprefix.Length, tempIndex - tprefix.Length);
                 var location0 = tempIndex + pTprefix.Length;
                 location = inputLocation.Substring(location0, inputLocation.Length - location0);
                 return true;
