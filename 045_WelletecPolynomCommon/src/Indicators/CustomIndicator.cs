@@ -114,9 +114,9 @@ namespace Welletec.Polynom.Common.Indicators
                     {
                         break;
                     }
-                    // Position holds the index of the last finished step, so after the full run it
-                    // is Count - 1, not Count.
-                    Position = i;
+                    // Position holds the number of finished steps, so after the full run it
+                    // equals Count.
+                    Position = i + 1;
                     Interceptor(IndicatorState.PositionChanged);
                 }
                 Finish();
