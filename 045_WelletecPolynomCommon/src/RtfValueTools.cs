@@ -78,8 +78,8 @@ namespace Welletec.Polynom.Common
             // written as a hex escape inside the same paragraph.
             var lines = text.Split(new[] {"\r\n"}, StringSplitOptions.None);
             var sb = new StringBuilder();
-            // The header declares code page 1251, but the \'hh escapes below carry the character
-            // code itself, not a 1251 byte.
+            // The header declares code page 1251; only control characters become \'hh escapes
+            // below, and their codes are the same in 1251.
             sb.Append("{\\rtf1\\ansi\\ansicpg1251\\deff0\\nouicompat\\deflang1049\\pard\\sa000\\sl276\\slmult1\\f0\\fs22 ");
             foreach (var line in lines)
             {
@@ -96,9 +96,8 @@ namespace Welletec.Polynom.Common
                             sb.Append("\\").Append(c);
                             break;
                         default:
-                            // Control characters and codes 128..255 become \'hh, for example 'é'
-                            // (233) becomes \'e9.
-                            if (c < 32 || c >= 128 && c <= 255)
+                            // Control characters become \'hh, for example a tab (9) becomes \'09.
+                            if (c < 32)
                             {
                                 sb.Append("\\").Append($"'{(int)c:x2}"); //source: http://www.biblioscape.com/rtf15_spec.htm#Heading16
                             }
@@ -288,6 +287,10 @@ namespace Welletec.Polynom.Common
                             string rtChValue;
                             if (RtfSpecialCharacters.TryGetValue(rtCh, out rtChValue)) //rtf буквенных символы
                             {
+                                if (c == '{' || c == '}' || c == '\\')
+                                {
+                                    i--; //return for next loop
+                                }
                                 // Words such as \par map to an empty value; they emit nothing now
                                 // but make the next appended text start with a space.
                                 if (string.IsNullOrEmpty(rtChValue)) //специальные символы: неразрывный пробел, конец
