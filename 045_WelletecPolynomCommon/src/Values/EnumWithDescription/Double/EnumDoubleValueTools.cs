@@ -16,7 +16,7 @@ namespace Welletec.Polynom.Common.Values.EnumWithDescription.Double
         /// <returns><c>true</c> - если <c>left</c> равно <c>right</c>, иначе - false</returns>
         public static bool Equal(IEnumDoubleValue left, IEnumDoubleValue right)
         {
-            // Unlike the other enum tools, two null items are unequal here, while two null values
+            // As in the other enum tools, two null items are equal here, and two null values
             // are equal.
             if (left == null && right == null)
             {
@@ -26,7 +26,7 @@ namespace Welletec.Polynom.Common.Values.EnumWithDescription.Double
             {
                 return false;
             }
-            return left.Item != null && right.Item != null && left.Item.Value == right.Item.Value;
+            return left.Item == null ? right.Item == null : right.Item != null && left.Item.Value == right.Item.Value;
         }
 
         /// <summary>
