@@ -50,8 +50,8 @@ namespace Welletec.Polynom.Common.Values.EnumWithDescription.String
             // A null item sorts before any item.
             if (leftItem != null && rightItem != null)
             {
-                // CompareTo is culture-sensitive here and throws if the left item's Value is null.
-                return left.Item.Value.CompareTo(right.Item.Value);
+                // The comparison is culture-sensitive here; a null Value sorts before any other.
+                return string.Compare(left.Item.Value, right.Item.Value);
             }
             if (leftItem == null && rightItem == null)
             {
