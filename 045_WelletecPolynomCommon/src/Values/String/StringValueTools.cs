@@ -41,8 +41,10 @@ namespace Welletec.Polynom.Common.Values.String
         /// <returns>Результат сравнения</returns>
         public static int NaturalSortOrderCompare(string x, string y)
         {
+            if (x == null || y == null)
+                return string.Compare(x, y, StringComparison.InvariantCultureIgnoreCase);
             // Lowercasing uses the current culture, while later comparisons use the invariant
-            // culture; a null string throws here.
+            // culture; null strings are ordered before this point.
             x = x.ToLower();
             y = y.ToLower();
 
