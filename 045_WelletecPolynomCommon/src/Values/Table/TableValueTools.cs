@@ -182,8 +182,14 @@ namespace Welletec.Polynom.Common.Values.Table
         /// </summary>
         public static int Compare(ITableValue left, ITableValue right)
         {
-            // The order rests on the hash codes of the row arrays, not their contents, so a result
-            // of 0 does not mean the tables are equal.
+            // Tables with equal contents compare as 0.
+            if (Equal(left, right))
+            {
+                return 0;
+            }
+
+            // Otherwise the order rests on the hash codes of the row arrays, not their contents, so
+            // a result of 0 does not mean the tables are equal.
             if (left.Value.GetHashCode() > right.Value.GetHashCode())
             {
                 return 1;
