@@ -86,7 +86,13 @@ public static class MultipartRequestHelper
             // This throw lands in the catch below, so a null section surfaces as a bad-request
             // error, not an argument error.
             if (section == null) throw new ArgumentNullException(nameof(section));
-            await section.Body.CopyToAsync(memoryStream);
+            var buffer = new byte[81920];
+            int bytesRead;
+            while ((bytesRead = await section.Body.ReadAsync(buffer, 0, buffer.Length)) > 0)
+            {
+                await memoryStream.WriteAsync(buffer, 0, bytesRead);
+                if (memoryStream.Length > sizeLimit) break;
+            }
 
             // Check if the file is empty or exceeds the size limit.
             if (memoryStream.Length == 0)
@@ -96,8 +102,8 @@ public static class MultipartRequestHelper
                 return Array.Empty<byte>();
             }
 
-            // The whole body is buffered before the size check, so memory use is bounded by the
-            // request size, not by sizeLimit.
+            // Reading stops once the buffered data passes sizeLimit, so memory use is bounded by
+            // sizeLimit, not by the request size.
             if (memoryStream.Length > sizeLimit)
             {
                 throw BadRequestException.FileSizeLimitExceeded(sizeLimit / 1048576L);
