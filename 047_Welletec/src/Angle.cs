@@ -62,11 +62,12 @@ namespace Welletec
             // Radians.
             var angleValue = Math.Abs(value);
             var angleDegrees = Math.Truncate(angleValue);
-            var angleMinutes = (angleValue - angleDegrees) * 60.0;
-            // Seconds come from the fraction of minutes before minutes are truncated. Example:
-            // 10.5125 gives 10°, 30.75', then 45".
-            var angleSeconds = (angleMinutes - Math.Truncate(angleMinutes)) * 60.0;
-            angleMinutes = Math.Truncate(angleMinutes);
+            // Seconds come from the whole value scaled to seconds, less whole degrees and minutes,
+            // rounded to 8 places so binary noise does not leave 59.99999" (2.05 gives 2°3'0").
+            // Example: 10.5125 gives 10°, 30', then 45".
+            var restSeconds = Math.Round(angleValue * 3600.0 - angleDegrees * 3600.0, 8);
+            var angleMinutes = Math.Truncate(restSeconds / 60.0);
+            var angleSeconds = restSeconds - angleMinutes * 60.0;
 
             // The carry loops absorb rounding that pushes seconds or minutes to 60.
             while (angleSeconds >= 60)
@@ -311,9 +312,9 @@ namespace Welletec
                     angleMinutes = Int32.Parse(grpMinutes.Value);
 
                 var angleSeconds = 0.0;
-                // Seconds use the current culture, not the culture argument.
+                // Seconds use the culture argument.
                 if (grpSeconds.Success)
-                    angleSeconds = Double.Parse(grpSeconds.Value);
+                    angleSeconds = Double.Parse(grpSeconds.Value, NumberStyles.Float, culture);
 
                 if (angleDegrees != 0)
                     angleDegrees = sign * angleDegrees;
