@@ -212,7 +212,7 @@ namespace Welletec.Collections
             // Once more than capacity items would be live, the oldest one is dropped and its slot
             // cleared. With capacity 3, pushing into slot 3 clears slot 0 and moves the start to
             // 1.
-            if (_CurrentIndex >= middle)
+            if (_CurrentIndex - _StartingIndex >= middle)
             {
                 _Items[_CurrentIndex - middle] = default(T);
                 _StartingIndex++;
