@@ -121,9 +121,15 @@ namespace Welletec.Collections
                 this._Dictionary[key] = value;
 
                 this.OnPropertyChanged("Values");
-                // The Replace event carries the key as the new item and the previous value as the
-                // old item, mixing key and value types in one event.
-                this.OnCollectionChanged(NotifyCollectionChangedAction.Replace, key, item);
+                // The Replace event carries the new and previous key/value pairs, matching the
+                // enumerated items.
+                if (this.CollectionChanged != null)
+                {
+                    this.CollectionChanged(this, new NotifyCollectionChangedEventArgs(
+                        NotifyCollectionChangedAction.Replace,
+                        new KeyValuePair<TKey, TValue>(key, value),
+                        new KeyValuePair<TKey, TValue>(key, item)));
+                }
             }
         }
 
