@@ -205,7 +205,7 @@ namespace Welletec.Collections
         {
             if (this.CollectionChanged != null)
             {
-                this.CollectionChanged(this, new NotifyCollectionChangedEventArgs(action, items));
+                this.CollectionChanged(this, new NotifyCollectionChangedEventArgs(action, items != null ? (IList)new List<T>(items) : null));
             }
         }
 
