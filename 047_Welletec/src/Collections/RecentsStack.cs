@@ -369,17 +369,18 @@ namespace Welletec.Collections
             {
                 var capacity = this._Items.Length / 2;
 
-                // The top of the array is reached, so the upper half is copied to the front. For
+                // The top of the array is reached, so the live window is copied to the front. For
                 // example, with capacity 3 the array holds 6 slots; slots 3 to 5 move to 0 to 2
                 // and the next push goes to slot 3.
                 if (this._CurrentIndex == this._Items.Length - 1)
                 {
                     var newItems = new T[this._Items.Length];
+                    var count = this.Count;
 
-                    System.Array.Copy(this._Items, capacity, newItems, 0, capacity);
+                    System.Array.Copy(this._Items, this._StartingIndex, newItems, 0, count);
 
                     this._Items = newItems;
-                    this._CurrentIndex = capacity - 1;
+                    this._CurrentIndex = count - 1;
                     this._StartingIndex = 0;
                 }
 
@@ -389,9 +390,9 @@ namespace Welletec.Collections
                 // Once the window would exceed capacity, the oldest slot is cleared and the window
                 // moves up by one. For example, with capacity 3, a push into slot 3 clears slot 0
                 // and the starting index becomes 1.
-                if (this._CurrentIndex >= capacity)
+                if (this.Count > capacity)
                 {
-                    this._Items[this._CurrentIndex - capacity] = default(T);
+                    this._Items[this._StartingIndex] = default(T);
                     this._StartingIndex++;
                 }
             }
