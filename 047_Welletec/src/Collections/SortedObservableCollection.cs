@@ -483,10 +483,14 @@ namespace Welletec.Collections
 
         void ICollection.CopyTo(Array array, int index)
         {
-            // An array of any other element type is ignored silently rather than rejected.
+            // An array of any other element type is handled by the underlying list.
             if (array is TValue[] array2)
             {
                 this.CopyTo(array2, index);
+            }
+            else
+            {
+                ((ICollection)this._Items).CopyTo(array, index);
             }
         }
 
