@@ -299,17 +299,23 @@ namespace Welletec.Data.Models
             }
 
             // For an element already present, Insert becomes Move. Move needs a target up to
-            // Count-1, so an actIndex equal to Count passes an index past the end.
+            // Count-1, so the target is limited to the last position.
             if (Contains(item))
             {
                 // Если элемент есть в коллекции, то вместо вставки производим перемещение.
-                Move(IndexOf(item), actIndex);
+                Move(IndexOf(item), Math.Min(actIndex, Count - 1));
                 return;
             }
-            // The element is not removed from its previous collection here, unlike in Add, and its
-            // Id is not checked for duplicates.
-            if (item.OwnerCollection != null && item.OwnerCollection != this)
+            // As in Add, a duplicate Id throws and the element is removed from its previous
+            // collection first.
+            if (GetObjectById(item.Id) != null)
             {
+                throw new InvalidOperationException();
+            }
+            if (item.OwnerCollection != this)
+            {
+                item.OwnerCollection?.Remove(item);
+
                 item.OwnerCollection = this;
             }
 
@@ -523,8 +529,12 @@ namespace Welletec.Data.Models
                 case SerializationFormat.JSON:
                     {
                         var l = JsonParser.Decode(data);
-                        // The JSON root must decode to an ArrayList, otherwise an
-                        // InvalidCastException escapes.
+                        // A JSON object root holds the list under the collection's root name.
+                        var d = l as IDictionary;
+                        if (d != null)
+                        {
+                            l = d[STORAGE_ROOT];
+                        }
                         Parse((ArrayList)l);
                     }
                     break;
