@@ -318,6 +318,8 @@ namespace Welletec.Data.Models
             // The left and top cases look through a covered neighbour to its merging cell. The
             // right and bottom cases jump past this cell's own span and refuse a covered
             // neighbour.
+            if (IsMerged)
+                return false;
             int rindex = Row.Index;
             int cindex = Column.Index;
             var table = Row.Table;
