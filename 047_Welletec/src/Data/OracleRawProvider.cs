@@ -71,8 +71,8 @@ namespace Welletec.Data
       using (OracleConnection connection = new OracleConnection(_ConnectionString))
       {
         List<SqlTableFieldIntermediateSchema> fields = schema.Fields.ToList();
-        // With no fields declared, all columns are selected. FixValues then indexes fields by
-        // column, so only the first column can be looked up.
+        // With no fields declared, all columns are selected. FixValues then converts only the
+        // columns that have an entry in fields, so only the first column is converted.
         if (!fields.Any()) fields.Add(new SqlTableFieldIntermediateSchema() { SqlName = "*" });
 
 
@@ -370,7 +370,7 @@ namespace Welletec.Data
     /// </summary>
     internal static void FixValues(object[] values, List<SqlTableFieldIntermediateSchema> fields)
     {
-      for (int i = 0; i < values.Length; i++)
+      for (int i = 0; i < values.Length && i < fields.Count; i++)
       {
         if (values[i] is decimal decimalValue)
         {
