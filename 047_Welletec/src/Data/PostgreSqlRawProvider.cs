@@ -48,7 +48,7 @@ namespace Welletec.Data
                 "string" => NpgsqlDbType.Varchar,
                 "image" => NpgsqlDbType.Bytea,
                 "bytearray" => NpgsqlDbType.Bytea,
-                "datetime" => NpgsqlDbType.Date,
+                "datetime" => NpgsqlDbType.Timestamp,
                 _ => throw new InvalidOperationException("Тип данных не поддерживается."),
             };
 
