@@ -30,7 +30,7 @@ namespace Welletec.Data
             }
 
             var match = _UriExpression.Match(location);
-            if (match.Groups.Count > 2)
+            if (match.Success)
             {
                 this.Provider = match.Groups[1].Value.ToLower();
                 this.Parameters = match.Groups[2].Value;
@@ -340,7 +340,7 @@ namespace Welletec.Data
         /// the parameters.
         /// </summary>
         private static readonly Regex _UriExpression
-            = new Regex ("([^:/?#]+):/{0,2}(.*)",
+            = new Regex ("^([a-z][a-z0-9+.-]+):/{0,2}(.*)",
                 RegexOptions.IgnoreCase 
                 | RegexOptions.Compiled 
                 | RegexOptions.Singleline);
