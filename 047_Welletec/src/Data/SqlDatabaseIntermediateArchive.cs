@@ -83,7 +83,7 @@ namespace Welletec.Data
                                     else if (value is Guid guidVal)
                                         entryStream.Write(guidVal.ToByteArray());
                                     else if (value is char charVal)
-                                        entryStream.Write((ushort)charVal);
+                                        entryStream.Write(charVal.ToString());
                                     else if (value is string stringVal)
                                         entryStream.Write(stringVal);
                                     else if (value is DateTime dateVal)
