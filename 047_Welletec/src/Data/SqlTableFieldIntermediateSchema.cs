@@ -36,8 +36,10 @@ public class SqlTableFieldIntermediateSchema
 		// read as false.
 		IsIdentity = bool.Parse(data.Attribute("isIdentity")?.Value ?? "false") && DataType == "int32";
 		IdentitySequence = string.Empty;
+		SqlDataType = string.Empty;
+		GuidFormat = "N";
 		// Without a provider, or without a matching child element, SqlName stays equal to Name,
-		// SqlDataType keeps its null default and GuidFormat keeps its null default.
+		// SqlDataType stays empty and GuidFormat stays "N".
 		if (string.IsNullOrEmpty(provider)) return;
 		var element = data.Element(provider);
 		if (element == null) return;
