@@ -594,7 +594,7 @@ namespace Welletec.Profiles.Repositories.Oracle
 				switch (valueType)
 				{
 					case ProfileParameterValueType.Int: return Convert.ToInt32(val);
-					case ProfileParameterValueType.Long: return (long)Convert.ToDouble(val);
+					case ProfileParameterValueType.Long: return Convert.ToInt64(val);
 					case ProfileParameterValueType.Double: return Convert.ToDouble(val);
 					case ProfileParameterValueType.String: return val.ToString();
 					// If the column value is not a byte array, this returns null rather than
