@@ -57,7 +57,7 @@ namespace Welletec.Profiles.Repositories.Oracle
       if (!string.IsNullOrEmpty(schemaName))
       {
         bool exists = false;
-        using (global::Oracle.ManagedDataAccess.Client.OracleCommand command = new global::Oracle.ManagedDataAccess.Client.OracleCommand("SELECT Count(1) FROM DBA_USERS WHERE USERNAME = :userName", connection))
+        using (global::Oracle.ManagedDataAccess.Client.OracleCommand command = new global::Oracle.ManagedDataAccess.Client.OracleCommand("SELECT Count(1) FROM DBA_USERS WHERE USERNAME = upper(:userName)", connection))
         {
           command.Parameters.Add(new global::Oracle.ManagedDataAccess.Client.OracleParameter("userName", schemaName));
           exists = (Convert.ToInt32(command.ExecuteScalar()) > 0);
@@ -166,7 +166,7 @@ namespace Welletec.Profiles.Repositories.Oracle
 
 
         bool userExists = false;
-        using (global::Oracle.ManagedDataAccess.Client.OracleCommand schemaCommand = new global::Oracle.ManagedDataAccess.Client.OracleCommand("SELECT Count(1) FROM DBA_USERS WHERE USERNAME = :userName", connection))
+        using (global::Oracle.ManagedDataAccess.Client.OracleCommand schemaCommand = new global::Oracle.ManagedDataAccess.Client.OracleCommand("SELECT Count(1) FROM DBA_USERS WHERE USERNAME = upper(:userName)", connection))
         {
           schemaCommand.Parameters.Add(new global::Oracle.ManagedDataAccess.Client.OracleParameter("userName", schemaName));
           userExists = (Convert.ToInt32(schemaCommand.ExecuteScalar()) > 0);
@@ -225,6 +225,15 @@ namespace Welletec.Profiles.Repositories.Oracle
       using (global::Oracle.ManagedDataAccess.Client.OracleConnection connection = new global::Oracle.ManagedDataAccess.Client.OracleConnection(builder2.ToRepositoryLocation().Parameters))
       {
         connection.Open();
+
+        string schemaName = builder.Parameters.ContainsKey("schema") ? builder.Parameters["schema"] : null;
+        if (!string.IsNullOrEmpty(schemaName))
+        {
+          using (global::Oracle.ManagedDataAccess.Client.OracleCommand schemaCommand = new global::Oracle.ManagedDataAccess.Client.OracleCommand($"ALTER SESSION SET CURRENT_SCHEMA={schemaName}", connection))
+          {
+            schemaCommand.ExecuteNonQuery();
+          }
+        }
 
         if (builtInVersion.CompareTo(Versions.Release20182, 2) < 0)
           throw new NotImplementedException();
