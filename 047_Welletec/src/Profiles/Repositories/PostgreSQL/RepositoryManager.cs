@@ -87,7 +87,7 @@ internal class RepositoryManager : IRepositoryManager
             {
                 bool sectionExists;
                 using (NpgsqlCommand cmd = new("SELECT COUNT(*) FROM information_schema.tables WHERE table_name = '"
-                                         + "SECTION" + "' AND table_type = 'BASE TABLE'", con))
+                                         + "section" + "' AND table_type = 'BASE TABLE'", con))
                 {
                     sectionExists = (long)cmd.ExecuteScalar() > 0;
                 }
@@ -433,7 +433,8 @@ internal class RepositoryManager : IRepositoryManager
             }
             nodesWithDeletedParents = profileNodes.Where(item => deletedNodesIds.Contains(item.ParentId)).ToList();
         }
-        profileParameters.RemoveAll((item) => deletedNodesIds.Contains(item.NodeId));
+        HashSet<int> keptNodesIds = new(profileNodes.Select(item => item.Id));
+        profileParameters.RemoveAll((item) => deletedNodesIds.Contains(item.NodeId) || !keptNodesIds.Contains(item.NodeId));
 
         foreach (ProfileModel profile in profiles)
         {
