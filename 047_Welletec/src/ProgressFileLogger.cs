@@ -25,9 +25,9 @@ namespace Welletec
 			// Creates any missing parent folders before the file is opened.
 			Directory.CreateDirectory(Path.GetDirectoryName(path) ?? string.Empty);
 
-			// OpenOrCreate keeps an existing file and writes from its start. FileShare.Read lets
+			// Create truncates an existing file and writes from its start. FileShare.Read lets
 			// other processes read the log while it is open.
-			_FileStream = File.Open(path, FileMode.OpenOrCreate, FileAccess.Write, FileShare.Read);
+			_FileStream = File.Open(path, FileMode.Create, FileAccess.Write, FileShare.Read);
 		}
 
 		/// <summary>
