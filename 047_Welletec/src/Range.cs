@@ -47,12 +47,12 @@ namespace Welletec
 				throw new ArgumentNullException(nameof(range));
 			}
 
-			// Stops at the first element for which the searched range's Contains returns true. An
-			// empty sequence gives false. The test is called on the searched range, with each
+			// Stops at the first element whose Contains returns true for the searched range. An
+			// empty sequence gives false. The test is called on each element, with the searched range
 			// element as the argument.
 			foreach (var range2 in ranges)
 			{
-				if (range.Contains(range2))
+				if (range2.Contains(range))
 				{
 					return true;
 				}
