@@ -412,7 +412,7 @@ namespace Welletec
 
 				short seconds = 0;
 				if (secondsGroup.Success)
-					seconds = short.Parse(secondsGroup.Value);
+					seconds = Convert.ToInt16(Math.Round(double.Parse(secondsGroup.Value, NumberStyles.Float, culture)));
 
 				if (degrees != 0)
 					degrees = (short) (sign*degrees);
