@@ -44,7 +44,7 @@ namespace Welletec
             if (string.IsNullOrEmpty(data))
                 return result;
 
-            var regex = new Regex(@"(\d+)\.{1}(\d+)\.{1}(\d+).{1}(\d+)\s+(.*)");
+            var regex = new Regex(@"(\d+)\.{1}(\d+)\.{1}(\d+)\.{1}(\d+)\s+(.*)");
             var match = regex.Match(data);
             if (match.Success)
             {
@@ -57,7 +57,7 @@ namespace Welletec
                 return result;
             }
 
-            regex = new Regex(@"(\d+)\.{1}(\d+)\.{1}(\d+).{1}(\d+)_{1}(.*)");
+            regex = new Regex(@"(\d+)\.{1}(\d+)\.{1}(\d+)\.{1}(\d+)_{1}(.*)");
             match = regex.Match(data);
             if (match.Success)
             {
@@ -69,7 +69,7 @@ namespace Welletec
                 return result;
             }
 
-            regex = new Regex(@"(\d+)\.{1}(\d+)\.{1}(\d+).{1}(\d+)");
+            regex = new Regex(@"(\d+)\.{1}(\d+)\.{1}(\d+)\.{1}(\d+)");
             match = regex.Match(data);
             if (match.Success)
             {
