@@ -42,7 +42,7 @@ internal class AdministratorAuthenticationService: IAdministratorAuthenticationS
 
     /// <inheritdoc cref="IAdministratorAuthenticationService.CurrentUser" />
     public AdministratorUser CurrentUser
-        => _currentUser ??= GetCurrentUserAsync().Result;
+        => _currentUser ??= GetCurrentUserAsync().GetAwaiter().GetResult();
 
     /// <inheritdoc cref="IAdministratorAuthenticationService.GetCurrentUserAsync" />
     public async Task<AdministratorUser> GetCurrentUserAsync(CancellationToken cancellationToken = default)
