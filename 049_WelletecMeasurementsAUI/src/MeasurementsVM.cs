@@ -128,7 +128,7 @@ namespace Welletec.Measurements.AUI
 
 				// A unit of the selected nature or of its parent keeps the selection; any other
 				// unit moves the selection to the unit's own nature.
-				if (_SelectedUnit == null || _SelectedUnit.Nature == _SelectedNature || _SelectedUnit.Nature == _SelectedNature.Parent)
+				if (_SelectedUnit == null || _SelectedUnit.Nature == _SelectedNature || _SelectedUnit.Nature == _SelectedNature?.Parent)
 				{
 					return;
 				}
