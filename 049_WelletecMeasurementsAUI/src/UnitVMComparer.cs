@@ -95,7 +95,8 @@ namespace Welletec.Measurements.AUI
 
 									System.Globalization.CultureInfo.CurrentUICulture, out var xValue)) {
 
-									return -1;
+									return double.TryParse(y.ConvertedValue, System.Globalization.NumberStyles.Float,
+										System.Globalization.CultureInfo.CurrentUICulture, out _) ? -1 : SimpleCompare(x, y);
 								}
 
 								if (!double.TryParse(y.ConvertedValue, System.Globalization.NumberStyles.Float,
@@ -210,7 +211,8 @@ namespace Welletec.Measurements.AUI
 
 									System.Globalization.CultureInfo.CurrentUICulture, out var xValue)) {
 
-									return 1;
+									return double.TryParse(y.ConvertedValue, System.Globalization.NumberStyles.Float,
+										System.Globalization.CultureInfo.CurrentUICulture, out _) ? 1 : -SimpleCompare(x, y);
 								}
 
 								if (!double.TryParse(y.ConvertedValue, System.Globalization.NumberStyles.Float,
