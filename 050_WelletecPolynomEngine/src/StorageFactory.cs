@@ -232,6 +232,7 @@ namespace Welletec.Polynom.Engine
             StorageInfoBuilder.Drop();
             SessionInfoBuilder.Drop();
             SequencesBuilder.Drop();
+            GeneratorsBuilder.Drop();
         }
         #endregion
 
