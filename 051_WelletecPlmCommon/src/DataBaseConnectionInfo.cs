@@ -22,9 +22,9 @@ public class SqlConnectionInfo : DbConnectionInfo
         Server == other.Server;
 
     /// <summary>
-    /// Throws if DatabaseName or Server is null, although Equals accepts null values.
+    /// A null DatabaseName or Server hashes as zero, as Equals accepts null values.
     /// </summary>
-    public override int GetHashCode() => HashCodeCombiner.Combine(DatabaseName.GetHashCode(), Server.GetHashCode());
+    public override int GetHashCode() => HashCodeCombiner.Combine(DatabaseName?.GetHashCode() ?? 0, Server?.GetHashCode() ?? 0);
 }
 
 public class PostgreSqlConnectionInfo : DbConnectionInfo
@@ -43,5 +43,5 @@ public class PostgreSqlConnectionInfo : DbConnectionInfo
     /// <summary>
     /// Port is part of equality, so the same host on a different port is a different connection.
     /// </summary>
-    public override int GetHashCode() => HashCodeCombiner.Combine(DatabaseName.GetHashCode(), Host.GetHashCode(), Port.GetHashCode());
+    public override int GetHashCode() => HashCodeCombiner.Combine(DatabaseName?.GetHashCode() ?? 0, Host?.GetHashCode() ?? 0, Port.GetHashCode());
 }
