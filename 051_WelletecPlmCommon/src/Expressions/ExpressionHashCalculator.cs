@@ -94,7 +94,10 @@ public sealed class ExpressionHashCalculator : ExpressionVisitor
 
     protected override Expression VisitNew(NewExpression node)
     {
-        Add(node.Constructor.GetHashCode());
+        if (node.Constructor is not null)
+        {
+            Add(node.Constructor.GetHashCode());
+        }
 
         if (node.Members is not null)
         {
