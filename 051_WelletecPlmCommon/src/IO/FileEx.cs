@@ -44,7 +44,7 @@ public static class FileEx
                 // is therefore put back while the returned stream stays open with the access it
                 // was granted.
                 using var mw = MakeWritable(newPath, ignoreReadOnly);
-                return Open(newPath, mode, access, share);
+                return Open(newPath, mode, access, share, ignoreReadOnly);
             }
             catch (IOException)
             {
