@@ -58,13 +58,13 @@ public static class PathEx
         {
             return path;
         }
+        if (path.StartsWith(UNCLongPathPrefix))
+        {
+            return $"{WindowsDirectorySeparator}{WindowsDirectorySeparator}" + path.Substring(UNCLongPathPrefix.Length);
+        }
         if (path.StartsWith(LongPathPrefix))
         {
             return path.Substring(LongPathPrefix.Length);
-        }
-        if (path.StartsWith(UNCLongPathPrefix))
-        {
-            return path.Substring(UNCLongPathPrefix.Length);
         }
 
         return path;
