@@ -35,7 +35,7 @@ namespace Welletec.Plm.Common.Mapping
 		{
 			// The hash combines the same three parts per column, in column order, so mappings that
 			// Equals accepts hash alike.
-			return HashCodeCombiner.Combine(m.Columns.Select(c => HashCodeCombiner.Combine(c.Name.GetHashCode(),
+			return HashCodeCombiner.Combine(m.Columns.Select(c => HashCodeCombiner.Combine(c.Name?.GetHashCode() ?? 0,
 																						   c.ColumnType.GetHashCode(),
 																						   ExpressionEqualityComparer.Default.GetHashCode(c.Accessor))));
 		}
