@@ -35,16 +35,16 @@ namespace Welletec.Plm.Common
 		}
 
 		/// <summary>
-		/// Hashes the same four values Equals compares, so equal instances hash alike. Any null
-		/// among them throws here.
+		/// Hashes the same four values Equals compares, so equal instances hash alike. A null
+		/// value among them hashes as zero.
 		/// </summary>
 		public override int GetHashCode()
 		{
 			return HashCodeCombiner.Combine(
-				this.DatabaseName.GetHashCode(),
-				this.TNSName.GetHashCode(),
-				this.SchemaName.GetHashCode(),
-				this.RoleName.GetHashCode());
+				this.DatabaseName?.GetHashCode() ?? 0,
+				this.TNSName?.GetHashCode() ?? 0,
+				this.SchemaName?.GetHashCode() ?? 0,
+				this.RoleName?.GetHashCode() ?? 0);
 		}
 	}
 }
