@@ -212,7 +212,7 @@ namespace Welletec.Plm.DataPacket
             // This must run after every row and before GetDataPacket, which takes the final
             // widths. A Unicode column whose longest value is 200 chars gets max(255, 402) = 402.
             for (var i = 0; i < _columns.Length; i++)
-                if (_columns[i].MaxLength == -1 || _columns[i].IsUnicode)
+                if (_columns[i].DataType == TypeCode.String && (_columns[i].MaxLength == -1 || _columns[i].IsUnicode))
                     _columns[i].MaxLength = Math.Max(255, maxString[i]);
 
             return _writer.GetDataPacket(_columns);
