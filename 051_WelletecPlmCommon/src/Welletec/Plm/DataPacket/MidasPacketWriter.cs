@@ -144,6 +144,11 @@ namespace Welletec.Plm.DataPacket
             // Caps the character count to what a signed prefix of that width holds, e.g. 127 for a
             // 1-byte prefix.
             realMaxLength = LimitLengthBySize(realMaxLength, (int)fieldTypeOnly);
+            if (isUnicode)
+            {
+                // UTF-16 takes two bytes per character, so only half as many characters fit.
+                realMaxLength = Math.Min(realMaxLength, LimitLengthBySize(int.MaxValue, (int)fieldTypeOnly) / 2);
+            }
 
             var enc = isUnicode ? System.Text.Encoding.Unicode : Encoding;
             var fieldBufferSize = enc.GetMaxByteCount(realMaxLength);
