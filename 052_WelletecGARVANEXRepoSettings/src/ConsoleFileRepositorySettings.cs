@@ -36,6 +36,7 @@ public class ConsoleFileRepositorySettings : RepositorySettings
         await enbSemaphore.WaitAsync();
         // Starts from the previous result, so an empty non-mount path keeps the old Enabled value.
         var enbl = Enabled;
+        var checkupTime = CheckupTime;
 
         try
         {
@@ -49,6 +50,7 @@ public class ConsoleFileRepositorySettings : RepositorySettings
                 }
             }
 
+            checkupTime = DateTime.Now;
             if (StorageFolder.IsMountPoint)
             {
                 CommonData.LogInfo($"Файловый репо {Name} проверка доступа (является точкой монтирования) << {requestSource}");
@@ -80,9 +82,9 @@ public class ConsoleFileRepositorySettings : RepositorySettings
         finally
         {
             // Runs on every exit, including the cached return, cancellation and exceptions.
-            // CheckupTime is refreshed each time, so each call restarts the interval.
+            // CheckupTime is refreshed only when a check was started, so a cached return keeps the interval running.
             Enabled = enbl;
-            CheckupTime = DateTime.Now;
+            CheckupTime = checkupTime;
 
             _ = enbSemaphore.Release();
         }
