@@ -82,6 +82,7 @@ namespace Welletec.GARVANEX.RepoSettings
         {
             await enbSemaphore.WaitAsync();
             bool? enb = Enabled;
+            bool cached = false;
             // Cleared before the check, so the cached path also returns with an empty code and
             // message.
             DisabledCode = 0;
@@ -92,6 +93,7 @@ namespace Welletec.GARVANEX.RepoSettings
                 {
                     if (DateTime.Now.Subtract(CheckupTime).TotalMinutes < CheckupEnabledMinInterval)
                     {
+                        cached = true;
                         return true;
                     }
                 }
@@ -108,10 +110,10 @@ namespace Welletec.GARVANEX.RepoSettings
             }
             finally
             {
-                // The finally block also runs on the cached return, so CheckupTime is set to now
-                // there too.
+                // The finally block also runs on the cached return, but CheckupTime is left as is
+                // there.
                 Enabled = enb;
-                CheckupTime = DateTime.Now;
+                if (!cached) CheckupTime = DateTime.Now;
                 enbSemaphore.Release();
             }
             return Enabled;
@@ -174,6 +176,7 @@ namespace Welletec.GARVANEX.RepoSettings
                     Use = source.Use;
                 }
                 URL = source.URL.WithoutEndSlash();
+                deb822 = source.deb822;
                 KeyURL = source.KeyURL.WithoutEndSlash();
                 Manageable = source.Manageable;
                 Port = source.Port;
@@ -265,8 +268,8 @@ namespace Welletec.GARVANEX.RepoSettings
                                             defComponents = release["Architectures"].SplitString(new string[] { " ", "," }).ToList();
                                             if (defComponents != null)
                                             {
-                                                idx = 0;
-                                                defComponents.ForEach(s => { distrib.Architectures.Add(new RepoComponent(s, s, idx++, "", enabled: true, selected: false)); });
+                                                int archIdx = 0;
+                                                defComponents.ForEach(s => { distrib.Architectures.Add(new RepoComponent(s, s, archIdx++, "", enabled: true, selected: false)); });
                                             }
                                         }
                                         if (release.ContainsKey("Components"))
@@ -274,8 +277,8 @@ namespace Welletec.GARVANEX.RepoSettings
                                             defComponents = release["Components"].SplitString(new string[] { " ", "," }).ToList();
                                             if (defComponents != null)
                                             {
-                                                idx = 0;
-                                                defComponents.ForEach(s => { distrib.Components.Add(new RepoComponent(s, s, idx++, "", enabled: true, selected: false)); });
+                                                int compIdx = 0;
+                                                defComponents.ForEach(s => { distrib.Components.Add(new RepoComponent(s, s, compIdx++, "", enabled: true, selected: false)); });
                                             }
                                         }
                                         Metadata.Add(distrib);
