@@ -241,9 +241,9 @@ namespace Welletec.GARVANEX.RepoSettings
             settings = _settings;
 
             // Передать ивент сеттингов наружу
-            settings.RepoEnabledChangedNotify += (object sender, EventArgs eventArgs) => RaiseRepoEnabledChangedNotify(sender, eventArgs);
-            settings.RepoEnabledDefinedNotify += (object sender, EventArgs eventArgs) => RaiseRepoEnabledDefinedNotify(sender, eventArgs);
-            settings.RepoRemovedNotify += (object sender, EventArgs eventArgs) => RaiseRemoveNotify(sender, eventArgs);
+            settings.RepoEnabledChangedNotify += RaiseRepoEnabledChangedNotify;
+            settings.RepoEnabledDefinedNotify += RaiseRepoEnabledDefinedNotify;
+            settings.RepoRemovedNotify += RaiseRemoveNotify;
 
             // This is a virtual call from the base constructor, so a derived override runs before
             // the derived constructor body.
@@ -263,7 +263,16 @@ namespace Welletec.GARVANEX.RepoSettings
         /// </summary>
         public virtual async Task UpdateSettings(RepositorySettings _settings, string source, bool force = true)
         {
+            if (settings != null)
+            {
+                settings.RepoEnabledChangedNotify -= RaiseRepoEnabledChangedNotify;
+                settings.RepoEnabledDefinedNotify -= RaiseRepoEnabledDefinedNotify;
+                settings.RepoRemovedNotify -= RaiseRemoveNotify;
+            }
             settings = _settings;
+            settings.RepoEnabledChangedNotify += RaiseRepoEnabledChangedNotify;
+            settings.RepoEnabledDefinedNotify += RaiseRepoEnabledDefinedNotify;
+            settings.RepoRemovedNotify += RaiseRemoveNotify;
             DataIsProvided = false;
             Enabled = null;
         }
