@@ -621,7 +621,8 @@ namespace Welletec.GARVANEX.RepoSettings
                 ScriptPath = this.ScriptPath,
                 UploadPath = this.UploadPath,
                 Passphrase = this.Passphrase,
-                UseRsync = this.UseRsync
+                UseRsync = this.UseRsync,
+                Codename = this.Codename
             };
         }
 
@@ -820,6 +821,7 @@ namespace Welletec.GARVANEX.RepoSettings
             bool? enb = this.Enabled;
             this.DisabledMessage = string.Empty;
             this.DisabledCode = 0;
+            bool cached = false;
             try
             {
                 // проверяем, что ранее был успешно проверен и не истек интервал
@@ -831,7 +833,10 @@ namespace Welletec.GARVANEX.RepoSettings
                     // 10, a check from 7 minutes ago returns true at once, and one from 12 minutes
                     // ago is run again. A false or null result is never cached.
                     if (timeSpan.TotalMinutes < this.CheckupEnabledMinInterval) // if не истек интервал
+                    {
+                        cached = true;
                         return true;
+                    }
                 }
 
                 // Mount points are checked through the mount-point routine. Other folders have
@@ -844,7 +849,7 @@ namespace Welletec.GARVANEX.RepoSettings
                     DisabledMessage = mr.Item3 ?? "";
                     DisabledCode = mr.Item2;
                     if (enb == false)
-                        _logger.LogWarning("Win-репо " + Name + " " + RepoFolder.iPath.Location + " НЕДОСТУПЕН!!!! Является точкой монтирования!!!! << " + requestSource);
+                        _logger?.LogWarning("Win-репо " + Name + " " + RepoFolder.iPath.Location + " НЕДОСТУПЕН!!!! Является точкой монтирования!!!! << " + requestSource);
                 }
                 else
                 {
@@ -854,7 +859,7 @@ namespace Welletec.GARVANEX.RepoSettings
                         enb = (await CommonFunc.PathEnabled(ShareLocation, ct, 10)).Item1;
                         if (enb == false)
                         {
-                            _logger.LogWarning("Win-репо " + Name + " " + ShareLocation + " НЕДОСТУПЕН!!!! НЕДОСТУПЕН!!!! << " + requestSource + " " + (UseNeworkCredentials ? NetworkCredentialsInfo() : ""));
+                            _logger?.LogWarning("Win-репо " + Name + " " + ShareLocation + " НЕДОСТУПЕН!!!! НЕДОСТУПЕН!!!! << " + requestSource + " " + (UseNeworkCredentials ? NetworkCredentialsInfo() : ""));
                         }
                     }
                 }
@@ -862,7 +867,8 @@ namespace Welletec.GARVANEX.RepoSettings
             finally
             {
                 this.Enabled = enb;
-                this.CheckupTime = DateTime.Now;
+                if (!cached)
+                    this.CheckupTime = DateTime.Now;
                 this.enbSemaphore.Release();
             }
 
