@@ -709,6 +709,10 @@ public class RepositoryModel : IDisposable
         {
             bool canRead = true;
             bool canWrite = true;
+            bool writeGranted = false;
+            bool writeLimited = false;
+            bool readGranted = false;
+            bool readLimited = false;
 
             DirectorySecurity directorySecurity = directoryInfo.GetAccessControl();
             if (directorySecurity is null) return;
@@ -729,10 +733,10 @@ public class RepositoryModel : IDisposable
             {
                 if (!groupSID.Contains(rules.IdentityReference.Value)) continue;
 
-                // Write stays true only if every matching rule is an Allow rule granting all four
-                // write bits. A Deny rule with all four, or any rule lacking one, clears it. For
-                // example, an Allow ReadAndExecute rule for a user's group clears write even if
-                // another rule grants Modify.
+                // Write is cleared by a Deny rule. An Allow rule lacking one of the four write bits
+                // clears it only when no Allow rule grants all four. For example, an Allow
+                // ReadAndExecute rule for a user's group does not clear write if another rule
+                // grants Modify.
                 if ((rules.FileSystemRights & (
                     FileSystemRights.WriteData
                     | FileSystemRights.AppendData
@@ -746,10 +750,18 @@ public class RepositoryModel : IDisposable
                     {
                         canWrite &= false;
                     }
+                    else
+                    {
+                        writeGranted = true;
+                    }
+                }
+                else if (rules.AccessControlType == AccessControlType.Deny)
+                {
+                    canWrite &= false;
                 }
                 else
                 {
-                    canWrite &= false;
+                    writeLimited = true;
                 }
 
                 // Read follows the same rule with the four read bits.
@@ -766,14 +778,22 @@ public class RepositoryModel : IDisposable
                     {
                         canRead &= false;
                     }
+                    else
+                    {
+                        readGranted = true;
+                    }
                 }
-                else
+                else if (rules.AccessControlType == AccessControlType.Deny)
                 {
                     canRead &= false;
                 }
+                else
+                {
+                    readLimited = true;
+                }
             }
-            IsCanRead = canRead;
-            IsCanWrite = canWrite;
+            IsCanRead = canRead && (readGranted || !readLimited);
+            IsCanWrite = canWrite && (writeGranted || !writeLimited);
         }
         catch (Exception ex)
         {
