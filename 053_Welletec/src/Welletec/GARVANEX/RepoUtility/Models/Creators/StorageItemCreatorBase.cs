@@ -254,7 +254,7 @@ namespace Welletec.GARVANEX.RepoUtility.Models.Creators
                     FileDirectory = _fileInfo.DirectoryName,
                     ShareFilePath = _targetShareFilePath,
                     IsArchive = File.Exists(Path.Combine(_fileInfo.DirectoryName, ".archive")),
-                    Type = Enum.TryParse(typeof(StorageItemType), _fileInfo.Extension.Substring(1).ToUpper(), out var type) ? (StorageItemType)type : StorageItemType.OTHER,
+                    Type = Enum.TryParse(typeof(StorageItemType), _fileInfo.Extension.TrimStart('.').ToUpper(), out var type) ? (StorageItemType)type : StorageItemType.OTHER,
                     PackageName = realPackageName,
                     Description = _fileData.description,
                     AutoInstall = _fileData.AutoInstall,
