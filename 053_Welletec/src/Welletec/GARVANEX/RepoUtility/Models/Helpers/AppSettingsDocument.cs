@@ -184,8 +184,10 @@ namespace Welletec.GARVANEX.RepoUtility.Models.Helpers
                     _doc.WriteTo( writer );
                 }
             }
-            catch ( Exception )
+            catch ( Exception ex )
             {
+                _logger?.LogError( ex, "Не удалось сохранить файл настроек {}", string.IsNullOrEmpty( path ) ? _filePath : path );
+                throw;
             }
             finally
             {
