@@ -257,6 +257,7 @@ namespace Welletec.GARVANEX.RepoUtility.Models
             if (!isAddResult)
             {
                 _lastErrorMessages[sessionID] = "Репозиторий с сетевым путем '" + repository.Path + "' добавить не удалось.";
+                return false;
             }
             _logger.LogInformation($"Пользователь {GetUserByID(sessionID)?.Login ?? "<не определен>"} добавил репозиторий: '{repository.Path}'");
             return true;
