@@ -758,8 +758,9 @@ namespace Welletec.GARVANEX.RepoUtility.Models
 
         /// <summary>
         /// Walks the history in id order from the last removed id. Each entry is removed 30 minutes
-        /// after its LaunchTime, sleeping until then, and the walk stops at the first id not in
-        /// history. Example: launched at 10:00, removed no earlier than 10:30.
+        /// after its LaunchTime, sleeping until then. Ids that never reached history are skipped,
+        /// and the walk stops at a command still waiting in a queue or buffer. Example: launched at
+        /// 10:00, removed no earlier than 10:30.
         /// </summary>
         private void RemoveOldCommand()
         {
@@ -767,10 +768,19 @@ namespace Welletec.GARVANEX.RepoUtility.Models
             // holder keeps it past one second, this pass is skipped.
             if (_mutex.WaitOne(1000))
             {
-                while (_commandsHistory.ContainsKey(_lastRemoveCommandID.ToString()))
+                while (_lastRemoveCommandID < Interlocked.Read(ref _commandId))
                 {
                     var id = _lastRemoveCommandID.ToString();
-                    var time = _commandsHistory[id].LaunchTime.AddMinutes(30);
+                    if (!_commandsHistory.TryGetValue(id, out var command))
+                    {
+                        if (_commandBuffer.Values.Any(q => q.Any(c => c.CommandId == id)))
+                            break;
+                        Interlocked.Increment(ref _lastRemoveCommandID);
+                        continue;
+                    }
+                    if (command.CommandState == CommandState.InQueue)
+                        break;
+                    var time = command.LaunchTime.AddMinutes(30);
                     var resTime = time.Subtract(DateTime.Now);
                     if (resTime > TimeSpan.Zero)
                         Task.Delay(resTime).Wait();
