@@ -118,6 +118,11 @@ namespace Welletec.GARVANEX.RepoUtility.Models
                 }
 
                 string fileTempFile = Path.Combine( _tempUploadPath, user.Name, webPath, fileName );
+                if ( !IsInsideDirectory( GetTempUserPath( user ), fileTempFile )
+                     || !IsInsideDirectory( GetTempUserPath( user ), Path.Combine( _tempUploadPath, user.Name, webPath ) ) )
+                {
+                    throw new ArgumentException( "Недопустимый путь файла: '" + fileName + "'" );
+                }
                 FileInfo fileInfo = new FileInfo( fileTempFile );
                 if ( !fileInfo.Exists || current_chunk == 0 )
                 {
@@ -241,6 +246,15 @@ namespace Welletec.GARVANEX.RepoUtility.Models
         public string GetTempUserPath( UserModel user )
         {
             return Path.Combine( _tempUploadPath, user.Name );
+        }
+
+        // Проверяет, что путь находится внутри каталога root
+        private static bool IsInsideDirectory( string root, string path )
+        {
+            string rootFull = Path.TrimEndingDirectorySeparator( Path.GetFullPath( root ) );
+            string pathFull = Path.GetFullPath( path );
+            return pathFull == rootFull
+                   || pathFull.StartsWith( rootFull + Path.DirectorySeparatorChar, StringComparison.Ordinal );
         }
 
         // Сохраняет в _dataFilePath текущее состояния _uploadFiles
