@@ -39,7 +39,8 @@ public class ZipFileManager
 
     private void Update( object? state )
     {
-
+        try
+        {
         if ( !Directory.Exists( ServiceSettings.ZipPackagePath ) )
         {
             return;
@@ -61,6 +62,11 @@ public class ZipFileManager
                 _logger?.LogInformation( $"Файл {file} удален, т.к. был создан {timeFromCreate.TotalHours} часов назад" );
                 fileInfo.Delete();
             }
+        }
+        }
+        catch ( Exception ex )
+        {
+            _logger?.LogError( ex, "Ошибка при удалении старых архивов" );
         }
     }
     #endregion
