@@ -689,7 +689,7 @@ WriteAttributeValue("", 16483, autoUpdateCounter, 16483, 2, false);
             WriteAttributeValue("", 18815, 
 #nullable restore
 #line 223 "D:\_welletec\RepoServiceAlt\5.2\Utilities\Welletec.GARVANEX.RepoUtility\Pages\PartialView\_RepoFileView.cshtml"
-                                                                                                            deleteMessage
+                                                                                                            JavaScriptEncoder.Default.Encode(deleteMessage)
 
 #line default
 #line hidden
@@ -817,7 +817,7 @@ WriteAttributeValue(" ", 23147, scenarioFile.ShareFilePath, 23148, 20, false);
             WriteAttributeValue("", 24873, 
 #nullable restore
 #line 271 "D:\_welletec\RepoServiceAlt\5.2\Utilities\Welletec.GARVANEX.RepoUtility\Pages\PartialView\_RepoFileView.cshtml"
-                                                                                                        deleteMessage
+                                                                                                        JavaScriptEncoder.Default.Encode(deleteMessage)
 
 #line default
 #line hidden
@@ -1003,7 +1003,7 @@ WriteAttributeValue(" ", 32739, file.PackageName, 32740, 17, false);
             WriteAttributeValue("", 34721, 
 #nullable restore
 #line 347 "D:\_welletec\RepoServiceAlt\5.2\Utilities\Welletec.GARVANEX.RepoUtility\Pages\PartialView\_RepoFileView.cshtml"
-                                                                                                              deleteMessageFile
+                                                                                                              JavaScriptEncoder.Default.Encode(deleteMessageFile)
 
 #line default
 #line hidden
