@@ -36,7 +36,7 @@ namespace Welletec.GARVANEX.LinuxUpdater.Actors
                     break;
                 case ReceiveTimeout:
                     // если активен таймаут ожидания реакции на обновления
-                    if (context.Sender == _agent)
+                    if (_agent != null)
                     {
                         context.Request(_agent, new REQUESTAGENT_READYFORUPDATE { Empty = true }, context.Self);
                         Program.WriteLog("Агент не ответил на предложение обновиться. Предлагаем еще раз..", LogLevel.Information);
