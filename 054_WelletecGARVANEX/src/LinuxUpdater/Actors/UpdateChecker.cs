@@ -159,7 +159,7 @@ namespace Welletec.GARVANEX.LinuxUpdater.Actors
                                 {
                                     Program.WriteLog($"Найден файл установщика Агента:", LogLevel.Information);
                                     Program.WriteLog($"\tИмя: {_sitem.Name}\n\tFilePath: {_sitem.FilePath}\n\tShareFilePath: {_sitem.ShareFilePath}", LogLevel.Information);
-                                    _sitem.ShareFilePath = Path.Combine(_upDir.FullName,Path.GetFileName(_sitem.FilePath));
+                                    _sitem.ShareFilePath = Path.Combine(_upFile.DirectoryName ?? _upDir.FullName,Path.GetFileName(_sitem.FilePath));
                                     // Если он свежее уже найденных - берем его
                                     if (_lastItem.Version.Version < _sitem.Version.Version)
                                     {
