@@ -376,7 +376,7 @@ namespace Welletec.GARVANEX.Console.Components
                 CommonData.LogErrorPlus("LinuxRepositoryAptly.SaveTmpFile error: " + ex.Message);
                 return (false, filePath, errMsg);
             }
-            return (true, filePath, errMsg);
+            return (string.IsNullOrEmpty(errMsg), filePath, errMsg);
         }
         private async Task<(string GPGKEY, string GPGPASS, string errMsg)> GetGPG()
         {
