@@ -181,6 +181,21 @@ public class HostPageTests(ConsoleSession console) : IClassFixture<ConsoleSessio
         Assert.NotNull(job.HostList.GetHost(console.Host.HostId));
     }
 
+    /// <summary>
+    /// The log-file dialog a task result opens previews the log's first lines, each on its own line, once it has read
+    /// them.
+    /// </summary>
+    [Fact]
+    public void Log_file_dialog_previews_the_log_line_by_line()
+    {
+        string log = Path.Combine(CommonData.TempPath, "task.log");
+        File.WriteAllLines(log, ["Installing on pc-card", "Done"]);
+        var dialogs = console.Ctx.Render<MudDialogProvider>();
+        var service = console.Ctx.Services.GetRequiredService<IDialogService>();
+        dialogs.InvokeAsync(() => service.ShowAsync<LogFileDialog>("Log", new DialogParameters { { "LogFilePath", log } }));
+        dialogs.WaitForAssertion(() => Assert.StartsWith("Installing on pc-card" + Environment.NewLine + "Done", dialogs.Find("pre").TextContent));
+    }
+
     private IRenderedComponent<HostInfo> OpenCard()
     {
         console.Session.area!.hostList.SetCurrentHost(console.Host);
