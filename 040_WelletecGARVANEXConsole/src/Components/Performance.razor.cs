@@ -502,7 +502,11 @@ namespace Welletec.GARVANEX.Console.Components
 										fileDate = new DateTime(DateTime.Today.Year, DateTime.Today.Month, day);
 										//если полученная дата больше чем сегодня,то ищем соответствующую дату в прошлом месяце
 										if (fileDate > DateTime.Today)
+										{
 											fileDate = fileDate.Value.AddMonths(-1);
+											if (fileDate.Value.Day != day)
+												fileDate = null;
+										}
 									}
 									//устанавливаем дату вручную
 									catch (Exception)
