@@ -475,8 +475,9 @@ namespace Welletec.GARVANEX.Console.Data
             {
                 if (!Ready) return false;
 
-                // True only when Ready is set and every used, enabled repo has provided its data.
-                foreach (var repo in UsedRepos())
+                // True only when Ready is set, every used repo knows whether it is enabled, and every
+                // enabled one has provided its data.
+                foreach (var repo in Repos.Values.Where(r => r.Saved && r.Use && !r.Removed))
                 {
                     if (repo.Enabled is null)
                     {
