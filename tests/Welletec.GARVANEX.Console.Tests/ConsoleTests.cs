@@ -77,4 +77,14 @@ public class ConsoleTests
         Assert.Equal(5181, result[1].Port);
         Assert.Empty(Program.GetAppAddress(Array.Empty<string>()));
     }
+
+    /// <summary>The performance page's memory read with free -m (its second method): the total is the machine's, buff/cache included.</summary>
+    [Fact]
+    public async Task Memory_total_read_with_free_is_the_machine_total()
+    {
+        var metrics = new MemoryMetrics();
+        Assert.True(await new MemoryMetricsClient(null!) { Method = 1 }.GetMetrics(metrics));
+        double memTotal = double.Parse(File.ReadLines("/proc/meminfo").First(l => l.StartsWith("MemTotal:")).Split(' ', StringSplitOptions.RemoveEmptyEntries)[1]) / 1024;
+        Assert.InRange(metrics.Total, memTotal - 1, memTotal + 1);
+    }
 }
