@@ -71,11 +71,11 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation
                     return propertyValue?.IndexOf(patternStrValue, stringComparison) >= 0;
                 case StringBasedComparisonOperation.IsContained:
                     // A null pattern gives false both here and for IsNotContained.
-                    return patternStrValue?.IndexOf(propertyValue, stringComparison) >= 0;
+                    return propertyValue != null && patternStrValue?.IndexOf(propertyValue, stringComparison) >= 0;
                 case StringBasedComparisonOperation.NotContains:
                     return propertyValue?.IndexOf(patternStrValue, stringComparison) < 0;
                 case StringBasedComparisonOperation.IsNotContained:
-                    return patternStrValue?.IndexOf(propertyValue, stringComparison) < 0;
+                    return propertyValue != null && patternStrValue?.IndexOf(propertyValue, stringComparison) < 0;
                 case StringBasedComparisonOperation.StartsWith:
                     // A null property value never starts or ends with anything.
                     return propertyValue != null && propertyValue.StartsWith(patternStrValue, stringComparison);
