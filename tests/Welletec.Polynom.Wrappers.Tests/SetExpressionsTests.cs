@@ -1,3 +1,5 @@
+using Welletec.Polynom.Common.Subscriptions;
+using Welletec.Polynom.Wrapper.Common.Extensions.Model.Events;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.SetExpressions;
 
 namespace Welletec.Polynom.Wrappers.Tests;
@@ -22,4 +24,13 @@ public class SetExpressionsTests
         Assert.Equal("(A ∪ B)", factory.CreateSetExpressionPrinter().ToString(simplified));
     }
 
+    [Fact]
+    public void Removing_some_items_of_an_object_list_keeps_the_others()
+    {
+        using var manager = new SubscriptionsManager();
+        var list = new ObjectListPublisher(manager);
+        list.AddRange(["a", "b", "c"]);
+        list.RemoveRange(["b"]);
+        Assert.Equal(["a", "c"], list.Items);
+    }
 }
