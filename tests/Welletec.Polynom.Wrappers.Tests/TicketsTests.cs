@@ -91,6 +91,20 @@ public class TicketsTests
     }
 
     [Fact]
+    public void A_ticket_is_numbered_by_a_template_written_in_capitals()
+    {
+        using var storage = new Storage();
+        using var space = SecurityTests.OpenSpace(storage);
+        using var registry = TicketsModelRegistry.Create(space, new ObjectIdGenerator());
+        using var transaction = space.EnsureWrappersData(registry.PropertiesModelRegistry).TransactionManager.StartTransaction();
+        registry.PropertiesModelRegistry.SecurityModelRegistry.SecurityManager.LoginAnonymous();
+        // The template check takes the tokens in any case, and so does the numbering.
+        registry.TicketsManager.Numerator.NumberTemplate = "T-[YYYY]/[MM]-[COUNTER:D3]";
+        var ticket = registry.TicketsManager.CreateTicket("Parts/Bolts");
+        Assert.Matches($@"^T-{ticket.DateOfCreation:yyyy}/{ticket.DateOfCreation:MM}-\d{{3}}$", ticket.Number);
+    }
+
+    [Fact]
     public void A_ticket_edit_the_rights_deny_is_refused_with_an_access_control_error()
     {
         using var storage = new Storage();
