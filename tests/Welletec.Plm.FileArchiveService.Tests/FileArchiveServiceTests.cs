@@ -82,6 +82,14 @@ public class FileArchiveServiceTests : IClassFixture<ServiceFixture>
     }
 
     [Fact]
+    public async Task ErrorResponse_HasNoStackTrace()
+    {
+        var response = await _client.DeleteAsync($"filearchives/{Guid.NewGuid()}");
+        Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
+        Assert.False(JsonDocument.Parse(await response.Content.ReadAsStringAsync()).RootElement.TryGetProperty("detail", out _));
+    }
+
+    [Fact]
     public async Task File_UploadReadUpdateMetadataDelete()
     {
         var (fa, name) = await CreateArchiveAsync();
