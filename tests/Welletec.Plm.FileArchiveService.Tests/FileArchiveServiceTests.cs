@@ -1,9 +1,17 @@
+using System.Collections.Concurrent;
 using System.Net;
 using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text.Json;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Options;
+using Welletec.Plm.FileArchiveService.Configuration;
+using Welletec.Plm.FileArchiveService.Models;
+using Welletec.Plm.FileArchiveService.Models.Backup;
+using Welletec.Plm.FileArchiveService.Services;
+using Welletec.Plm.FileArchiveService.Services.Backup;
 using Xunit;
 
 namespace Welletec.Plm.FileArchiveService.Tests;
@@ -152,6 +160,33 @@ public class FileArchiveServiceTests : IClassFixture<ServiceFixture>
         Assert.Single(Directory.EnumerateFiles(backups, $"b1-{fa}.zip", SearchOption.AllDirectories));
         Assert.Equal(HttpStatusCode.NotFound, (await _client.GetAsync($"backup/{Guid.NewGuid()}/check")).StatusCode);
         Assert.Equal($"Архив {Guid.Empty} не найден", await ErrorTitle(await _client.PostAsJsonAsync($"backup/{Guid.Empty}", new { files, backupName = "b" })));
+    }
+
+    private sealed class RecordingNotifications : INotificationService
+    {
+        public ConcurrentDictionary<Guid, (BackupResult Result, Guid[] FailedFiles)> Messages { get; } = new();
+        public void Notify(BackupMessage message) => Messages[message.BackupId] = (message.BackupResult, message.FileExceptions.Keys.ToArray());
+    }
+
+    [Fact]
+    public async Task Backup_NotifiesEveryFileThatFailed()
+    {
+        var (fa, _) = await CreateArchiveAsync();
+        var notifications = new RecordingNotifications();
+        var backups = new FileArchiveBackupService(_service.Services.GetRequiredService<IOptions<ApplicationConfiguration>>(),
+            _service.Services.GetRequiredService<IFileArchiveListService>(), new ZipArchiveCompressorFactory(), notifications);
+        // The progress reports race the completion, so one backup may pass by luck; twenty may not.
+        var missing = Enumerable.Range(0, 20).Select(_ => Enumerable.Range(0, 5).ToDictionary(_ => Guid.NewGuid(), _ => new FileData(new FileDto { Type = ObjectType.File }))).ToList();
+        var backupIds = missing.Select((files, i) => backups.StartBackup(fa, files, $"missing{i}")).ToList();
+
+        for (var i = 0; i < 100 && notifications.Messages.Count < backupIds.Count; i++)
+            await Task.Delay(100);
+        for (var i = 0; i < backupIds.Count; i++)
+        {
+            var (result, failedFiles) = notifications.Messages[backupIds[i]];
+            Assert.Equal(BackupResult.Completed, result);
+            Assert.Equal(missing[i].Keys.Order(), failedFiles.Order());
+        }
     }
 
     [Fact]

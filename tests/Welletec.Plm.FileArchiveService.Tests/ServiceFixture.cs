@@ -18,6 +18,7 @@ public sealed class ServiceFixture : IAsyncLifetime
     public Uri BaseAddress { get; private set; } = null!;
     public X509Certificate2 ServerCert { get; private set; } = null!;
     public X509Certificate2 ClientCert { get; private set; } = null!;
+    public IServiceProvider Services => _host.Services;
 
     public async Task InitializeAsync()
     {
