@@ -242,7 +242,7 @@ namespace Welletec.Data
         /// </summary>
         internal static void CastValues (object[] values, List<SqlTableFieldIntermediateSchema> fields)
         {
-            for (int i = 0; i < values.Length; i++)
+            for (int i = 0; i < values.Length && i < fields.Count; i++)
             {
                 if (values[i] is short number)
                     if (fields[i].DataType == "byte")
