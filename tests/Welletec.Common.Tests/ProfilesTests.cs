@@ -88,6 +88,52 @@ public class ProfilesTests : IDisposable
         Assert.NotNull(imported.EnsureNode(imported.CommonSection, "Other"));
     }
 
+    [Fact]
+    public void StorageOf2018IsFoundAndMovedToCurrentLayout()
+    {
+        var location = NewLocation();
+        var database = new NpgsqlConnectionStringBuilder(_Server.ConnectionString) { Database = _Databases[^1] };
+        using (var admin = new NpgsqlConnection(new NpgsqlConnectionStringBuilder(_Server.ConnectionString) { Database = "postgres" }.ConnectionString))
+        {
+            admin.Open();
+            using var create = new NpgsqlCommand($"CREATE DATABASE \"{database.Database}\"", admin);
+            create.ExecuteNonQuery();
+        }
+        using (var connection = new NpgsqlConnection(database.ConnectionString))
+        {
+            connection.Open();
+            // The 2018 layout, created unquoted as the update reads it; section 2 is not carried over.
+            using var command = new NpgsqlCommand(@"
+CREATE TABLE SECTION (Id integer, Guid uuid, Name varchar(255));
+CREATE TABLE KEY (Id integer, SectionId integer, Name varchar(255), ParentId integer);
+CREATE TABLE DWORD_VALUE (Id integer, KeyId integer, Name varchar(255), Value integer);
+CREATE TABLE QWORD_VALUE (Id integer, KeyId integer, Name varchar(255), Value bigint);
+CREATE TABLE UTFSTR_VALUE (Id integer, KeyId integer, Name varchar(255), Value text);
+CREATE TABLE BYTESTR_VALUE (Id integer, KeyId integer, Name varchar(255), Value bytea);
+INSERT INTO SECTION VALUES (1, '2aa1ffd1-5bc9-48b3-9b1a-017a4cf227b3', 'Complex'), (2, '0b2f1a50-8a3e-4c55-9d52-3c1e2b7e6a10', 'Other');
+INSERT INTO KEY VALUES (10, 1, '{3D03FA92-4F6E-40B1-9CCA-32BD7026A5AB}', NULL), (11, 1, 'Cutting', 10), (20, 2, 'Other', NULL);
+INSERT INTO DWORD_VALUE VALUES (1, 11, 'Speed', 5), (2, 20, 'Count', 7);", connection);
+            command.ExecuteNonQuery();
+        }
+
+        var manager = new RepositoriesManager();
+        Assert.Equal(RepositoryStatus.UpdateRequired, manager.GetRepositoryStatus(location));
+        manager.UpdateRepository(location, null);
+        Assert.Equal(RepositoryStatus.Normal, manager.GetRepositoryStatus(location));
+
+        manager.SetCurrentRepositoryLocation(location);
+        var profile = ProfilesManager.Open(new Guid("2aa1ffd1-5bc9-48b3-9b1a-017a4cf227b3"));
+        Assert.Equal("Комплекс", profile.Name);
+        Assert.Equal(5, profile.FindNode(profile.CommonSection, "Cutting").Parameters["Speed"].Value);
+        using (var connection = new NpgsqlConnection(database.ConnectionString))
+        {
+            connection.Open();
+            // The parameters of a section that was not carried over go with its nodes.
+            using var command = new NpgsqlCommand("SELECT COUNT(*) FROM Parameters WHERE NodeId NOT IN (SELECT Id FROM Nodes)", connection);
+            Assert.Equal(0L, command.ExecuteScalar());
+        }
+    }
+
     public void Dispose()
     {
         Environment.SetEnvironmentVariable("WELLETEC_COD_PATH", null);
