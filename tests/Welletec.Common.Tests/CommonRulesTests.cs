@@ -72,6 +72,16 @@ public class CommonRulesTests
     }
 
     [Fact]
+    public void AngleComponentsFollowTheValue()
+    {
+        var angle = new Angle(2.05);
+        Assert.Equal((2u, (byte)3), (angle.Degrees, angle.Minutes));
+        Assert.Equal(0, angle.Seconds, 6);
+        Assert.Equal("10°12'0\"", new Angle(10.2).ToString("D2", CultureInfo.InvariantCulture));
+        Assert.Equal(15.5, Angle.Parse("30°30'15,5\"", new CultureInfo("ru-RU")).Seconds, 10);
+    }
+
+    [Fact]
     public void JsonDecodesObjectsArraysAndTrailingCommas()
     {
         var data = (Dictionary<string, object>)JsonParser.Decode("{ \"name\": \"a\\\"b\", \"items\": [1, 2.5, true, null,], }");
