@@ -82,6 +82,13 @@ public class CommonRulesTests
     }
 
     [Fact]
+    public void VersionsParseEveryPart()
+    {
+        var version = VersionInfo.Parse("1.2.345");
+        Assert.Equal((1, 2, 345, 0), (version.Major, version.Minor, version.ServicePack, version.Build));
+    }
+
+    [Fact]
     public void JsonDecodesObjectsArraysAndTrailingCommas()
     {
         var data = (Dictionary<string, object>)JsonParser.Decode("{ \"name\": \"a\\\"b\", \"items\": [1, 2.5, true, null,], }");
