@@ -89,6 +89,14 @@ public class CommonRulesTests
     }
 
     [Fact]
+    public void LocationsReadProviderConnectionStrings()
+    {
+        var location = new Welletec.Data.RepositoryLocation("Provider=SQLOLEDB;Data Source=tcp:db1,1433;Initial Catalog=Db");
+        Assert.Equal("mssql", location.Provider);
+        Assert.Equal("Data Source=tcp:db1,1433;Initial Catalog=Db;Encrypt=False", location.Parameters);
+    }
+
+    [Fact]
     public void JsonDecodesObjectsArraysAndTrailingCommas()
     {
         var data = (Dictionary<string, object>)JsonParser.Decode("{ \"name\": \"a\\\"b\", \"items\": [1, 2.5, true, null,], }");
