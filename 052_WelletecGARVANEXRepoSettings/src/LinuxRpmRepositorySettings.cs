@@ -47,13 +47,14 @@ namespace Welletec.GARVANEX.RepoSettings
 
         /// <summary>
         /// Same caching as the Debian variant. On the cached return, the finally block keeps
-        /// Enabled and sets CheckupTime to now.
+        /// Enabled and CheckupTime.
         /// </summary>
         public override async Task<bool?> GetEnabled(string requestSource, bool force = false, 
             CancellationToken ct = default)
         {
             await enbSemaphore.WaitAsync();
             bool? enb = Enabled;
+            bool cached = false;
             DisabledMessage = "";
             DisabledCode = 0;
             try
@@ -62,6 +63,7 @@ namespace Welletec.GARVANEX.RepoSettings
                 {
                     if (DateTime.Now.Subtract(CheckupTime).TotalMinutes < CheckupEnabledMinInterval)
                     {
+                        cached = true;
                         return true;
                     }
                 }
@@ -77,7 +79,7 @@ namespace Welletec.GARVANEX.RepoSettings
             finally
             {
                 Enabled = enb;
-                CheckupTime = DateTime.Now;
+                if (!cached) CheckupTime = DateTime.Now;
                 enbSemaphore.Release();
             }
             return Enabled;
