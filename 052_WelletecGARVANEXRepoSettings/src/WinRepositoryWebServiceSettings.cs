@@ -67,6 +67,7 @@ namespace Welletec.GARVANEX.RepoSettings
             await enbSemaphore.WaitAsync();
             // Starts from the stored value, so a blank URL leaves Enabled unchanged.
             bool? enb = Enabled;
+            bool cached = false;
             DisabledMessage = string.Empty;
             DisabledCode = 0;
             try
@@ -76,7 +77,10 @@ namespace Welletec.GARVANEX.RepoSettings
                     // With the 5-minute interval, a true check 4 minutes ago is reused; after 5
                     // minutes the service is asked again.
                     if (DateTime.Now.Subtract(CheckupTime).TotalMinutes < CheckupEnabledMinInterval)
+                    {
+                        cached = true;
                         return true;
+                    }
                 }
                 if (!string.IsNullOrWhiteSpace(URL))
                 {
@@ -141,10 +145,9 @@ namespace Welletec.GARVANEX.RepoSettings
             }
             finally
             {
-                // Also runs on the cached early return, so each call within the interval restarts
-                // it.
+                // Also runs on the cached early return, which leaves CheckupTime as it is.
                 Enabled = enb;
-                CheckupTime = DateTime.Now;
+                if (!cached) CheckupTime = DateTime.Now;
                 enbSemaphore.Release();
             }
             Console.WriteLine("WebService " + Name + " " + (enb.GetValueOrDefault() ? "ENABLED" : "NOT ENABLED"));
