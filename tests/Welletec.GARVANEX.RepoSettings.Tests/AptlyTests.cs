@@ -106,6 +106,20 @@ public sealed class AptlyTests : IDisposable
         Assert.Equal(HttpStatusCode.NotModified, (await aptly.AddRepo("wtest")).StatusCode);
     }
 
+    [Fact]
+    public async Task EnabledRepositoryIsCheckedAgainOnceItsIntervalIsOver()
+    {
+        // Last checked 55 s ago with a one-minute interval: the first call answers from that check,
+        // the one 6 s later asks the (closed) URL again.
+        var settings = new LinuxDebRepositorySettings(null!, new HttpClient())
+        {
+            URL = $"http://127.0.0.1:{FreePort()}", Enabled = true, CheckupEnabledMinInterval = 1, CheckupTime = DateTime.Now.AddSeconds(-55)
+        };
+        Assert.True(await settings.GetEnabled("test"));
+        await Task.Delay(TimeSpan.FromSeconds(6));
+        Assert.False(await settings.GetEnabled("test"));
+    }
+
     public void Dispose()
     {
         if (_aptly is { HasExited: false })
