@@ -27,6 +27,16 @@ public class ParsingTests
     }
 
     [Fact]
+    public void DebSettingsKeepDeb822AndCodenameWhenParsed()
+    {
+        var stored = new LinuxDebRepositorySettings { URL = "http://127.0.0.1:8080", deb822 = true };
+        stored.ManageAccessData.Codename = "bookworm";
+        var read = new LinuxDebRepositorySettings();
+        Assert.True(read.Parse(null, stored.GetParameters()));
+        Assert.Equal((true, "bookworm"), (read.deb822, read.ManageAccessData.Codename));
+    }
+
+    [Fact]
     public void AptlyFilterJoinsWordsAndKeepsAlternatives()
     {
         var aptly = new Aptly(new LinuxDebRepositorySettings(), null!, Path.GetTempPath());
