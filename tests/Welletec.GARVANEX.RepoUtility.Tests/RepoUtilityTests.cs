@@ -123,6 +123,20 @@ public sealed class RepoUtilityTests : IClassFixture<WebApplicationFactory<Progr
     }
 
     [Fact]
+    public async Task FileWithoutExtensionIsAdded()
+    {
+        var client = await LoggedIn();
+        int repoId = await AddRepository(client);
+        await Upload(client, repoId, "initUpload.fl", new byte[] { 1 });
+        await Upload(client, repoId, "README", "read me"u8.ToArray());
+        var finish = await Upload(client, repoId, "finishUpload.fl", new byte[] { 1 });
+        Assert.Equal("Complite", await Done(client, finish.GetProperty("commandId").GetString()!));
+        var files = await client.GetFromJsonAsync<JsonElement>($"/apiGetAllFilesInRepository?repoId={repoId}");
+        Assert.Equal("README", Assert.Single(files.EnumerateArray()).GetProperty("name").GetString());
+        await client.GetAsync($"/Settings/Settings?handler=Delete&id={repoId}");
+    }
+
+    [Fact]
     public async Task PackageIsRenamedAndRepositoryCommandsRun()
     {
         var client = await LoggedIn();
