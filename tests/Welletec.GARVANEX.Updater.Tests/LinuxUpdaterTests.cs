@@ -59,6 +59,25 @@ public class LinuxUpdaterTests
         Assert.Equal((new Version(1, 4, 0, 0), true, Path.Combine(updates, "new.msi"), 3L), (found.Version, found.IsWinRepository, found.FileName, found.FileSize));
     }
 
+    [Fact]
+    public async Task AgentMsiInASubfolderOfUpdates_IsFound()
+    {
+        using var console = new ConsoleRoute("none", "0.0");
+        Program.MonitorHost = "127.0.0.1";
+        Program.ConsolePort = console.Port;
+        var repo = Directory.CreateTempSubdirectory("repo").FullName;
+        var agent = Directory.CreateDirectory(Path.Combine(repo, "Updates", "Agent")).FullName;
+        File.WriteAllText(Path.Combine(agent, "agent.msi"), "agent");
+        File.WriteAllText(Path.Combine(agent, "agent.json"),
+            """{"Name":"agent","Version":{"Version":"1.5.0.0"},"FilePath":"/build/agent.msi","ProductCode":"AF1FBC52-FF9F-41A3-8111-269B0CC0D909"}""");
+        var (parent, pid) = Start(() => new UpdateChecker(FileType.msi));
+
+        System.Root.Send(pid, new ToChild(new RESPONSEMONITOR_REPOSLIST { RepoDir = { repo } }));
+
+        var found = await parent.Next<NewVersion>();
+        Assert.Equal((new Version(1, 5, 0, 0), Path.Combine(agent, "agent.msi"), 5L), (found.Version, found.FileName, found.FileSize));
+    }
+
     [Theory]
     [InlineData("1.5.0", "1.5.0", false)]   // same version: nothing is loaded
     [InlineData("1.4.9", "1.5.0", true)]
