@@ -119,4 +119,22 @@ public class LinuxUpdaterTests
         System.Root.Send(pid, new RESPONSEAGENT_READYFORUPDATE());
         Assert.Equal($"apt-get install -y {package}", await FakeTools.WaitForCall("apt-get"));
     }
+
+    [Fact]
+    public async Task Applicator_AsksAgainWhenTheAgentGivesNoAnswerForAMinute()
+    {
+        FakeTools.Reset("active");
+        var toAgent = Channel.CreateUnbounded<(PID Target, object Message)>();
+        var pid = System.Root.Spawn(Props.FromProducer(() => new UpdateApplicatorDEB())
+            .WithSenderMiddleware(next => (context, target, envelope) =>
+                target.Address == "127.0.0.1:7181" ? Task.FromResult(toAgent.Writer.TryWrite((target, envelope.Message))) : next(context, target, envelope)));
+
+        System.Root.Send(pid, new TellMakeUpdate { DownloadFilePath = "agent.pkg" });
+
+        using var cts = new CancellationTokenSource(TimeSpan.FromSeconds(75));
+        Assert.IsType<REQUESTAGENT_READYFORUPDATE>((await toAgent.Reader.ReadAsync(cts.Token)).Message);
+        Assert.IsType<REQUESTAGENT_READYFORUPDATE>((await toAgent.Reader.ReadAsync(cts.Token)).Message);
+        Assert.DoesNotContain(FakeTools.Calls(), c => c.Contains(" install "));
+        await System.Root.StopAsync(pid);
+    }
 }
