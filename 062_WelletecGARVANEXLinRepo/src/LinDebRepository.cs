@@ -53,7 +53,7 @@ public class LinDebRepository : LinRepository
             // Each repository gets its own rdeb{Id} subfolder, so repositories never share
             // temporary files.
             TmpFolder = Path.Combine(TmpFolder, $"rdeb{settings.Id}");
-            repoSettings.RepoEnabledChangedNotify += (sender, eArgs) => OnEnabledChanged(sender, eArgs);
+            RepoEnabledChangedNotify += (sender, eArgs) => OnEnabledChanged(sender, eArgs);
         }
     }
 
