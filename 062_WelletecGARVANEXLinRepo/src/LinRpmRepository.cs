@@ -41,7 +41,7 @@ public class LinRpmRepository : LinRepository
                 TmpFolder = TmpDir;
             }
 
-            Sett.RepoEnabledChangedNotify += (sender, eArgs) => OnEnabledChanged(sender, eArgs);
+            RepoEnabledChangedNotify += (sender, eArgs) => OnEnabledChanged(sender, eArgs);
         }
     }
 
