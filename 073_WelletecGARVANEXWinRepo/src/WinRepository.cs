@@ -36,7 +36,7 @@ namespace Welletec.GARVANEX.WinRepo
             if (settings is RepoSettings.WinRepositoryFolderSettings winSettings)
             {
                 model = new StorageContainerModel(winSettings, this);
-                winSettings.RepoEnabledChangedNotify += (object? sender, EventArgs eArgs) => { OnEnabledChanged(sender, eArgs); };
+                RepoEnabledChangedNotify += (object? sender, EventArgs eArgs) => { OnEnabledChanged(sender, eArgs); };
             }
         }
 
