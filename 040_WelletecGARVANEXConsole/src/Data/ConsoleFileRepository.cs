@@ -422,7 +422,7 @@ namespace Welletec.GARVANEX.Console.Data
             logger = loggerFactory?.CreateLogger<ConsoleFileRepository>();
             if (settings is ConsoleFileRepositorySettings consoleSetting)
             {
-                consoleSetting.RepoEnabledChangedNotify += (object? sender, EventArgs eArgs) =>
+                RepoEnabledChangedNotify += (object? sender, EventArgs eArgs) =>
                 {
                     OnEnabledChanged(sender, eArgs);
                 };
