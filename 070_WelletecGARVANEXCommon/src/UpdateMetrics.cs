@@ -317,7 +317,7 @@ namespace Welletec.GARVANEX.Common
 
                 string output = commandResult.Item2 ?? "";
 
-                if (File.Exists(dataFile) && File.GetCreationTime(dataFile).Subtract(DateTime.Now).TotalSeconds < 5)
+                if (File.Exists(dataFile) && DateTime.Now.Subtract(File.GetLastWriteTime(dataFile)).TotalSeconds < 5)
                 {
                     metrics.SVGError.Reset();
                     return true;
@@ -572,14 +572,13 @@ namespace Welletec.GARVANEX.Common
                         {
                             step = "Parse output line[1] " + lines[1];
                             // The second line of free -m is 'Mem: total used free shared
-                            // buff/cache available'. Total is taken as used + free, which excludes
-                            // buff/cache. For example, 'Mem: 15936 4210 9120 ...' gives Total
-                            // 13330 rather than 15936.
+                            // buff/cache available'. Total is read from the total column, so
+                            // 'Mem: 15936 4210 9120 ...' gives Total 15936.
                             string[] memory = lines[1].Split(" ", StringSplitOptions.RemoveEmptyEntries);
                             metrics.Used = double.Parse(memory[2]);
                             metrics.Free = double.Parse(memory[3]);   
 
-                            metrics.Total = metrics.Used + metrics.Free;
+                            metrics.Total = double.Parse(memory[1]);
 
                             metrics.MemoryMetricsError = false;
 
