@@ -125,6 +125,9 @@ namespace Welletec.Reports
         public bool CanMergeWith(Edge direction)
         {
 
+            if (IsMerged)
+                return false;
+
             var rindex = Row.Index;
             var cindex = Column.Index;
 
