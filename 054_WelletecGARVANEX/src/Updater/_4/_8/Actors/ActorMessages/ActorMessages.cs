@@ -74,9 +74,11 @@ namespace Welletec.GARVANEX.Updater._4._8.Actors.ActorMessages
             startInfo.Arguments = "/S /Q";
             startInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
             var process = System.Diagnostics.Process.Start(startInfo);
+            var errorTask = process.StandardError.ReadToEndAsync();
+            var outputTask = process.StandardOutput.ReadToEndAsync();
             process.WaitForExit(60000); 
-            string error = process.StandardError.ReadToEnd();
-            string output = process.StandardOutput.ReadToEnd();
+            string error = errorTask.Result;
+            string output = outputTask.Result;
             _logger.Info($"Код завершения: {process.ExitCode}");
             if (!string.IsNullOrEmpty(output))
                 _logger.Info("Standart output: '" + output + "'");
