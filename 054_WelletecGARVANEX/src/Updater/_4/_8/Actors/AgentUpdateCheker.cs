@@ -239,7 +239,7 @@ namespace Welletec.GARVANEX.Updater._4._8.Actors
                 }
             }
 
-            if (package.Version.Version != new Version(0,0,0,0))
+            if (package.Version.Version != new Version(0,0,0,0) && File.Exists(package.ShareFilePath))
             {
                 _logger.Debug("Путь к файлу с последней версией: " + package.ShareFilePath);
                 _version = package.Version.Version;
