@@ -213,7 +213,16 @@ namespace Welletec.GARVANEX.Updater._4._8.Actors
 				return null;
 			}
 
-			var config = JsonSerializer.Deserialize<JsonObject>(File.ReadAllText(new FileInfo(fileName).FullName));
+			JsonObject config;
+			try
+			{
+				config = JsonSerializer.Deserialize<JsonObject>(File.ReadAllText(new FileInfo(fileName).FullName));
+			}
+			catch (Exception ex)
+			{
+				_logger.Info(ex.ToString());
+				return null;
+			}
 
 			_logger.Info("Чтение завершено.");
 
