@@ -85,7 +85,7 @@ namespace Welletec.GARVANEX.Updater._4._8.Actors
         {
             var fList = f.Split('§');
             if (fList.Length > 1)
-                return fList[1];
+                return fList[fList.Length - 1];
             return f;
         }
 
