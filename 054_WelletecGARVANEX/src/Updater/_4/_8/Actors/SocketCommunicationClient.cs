@@ -25,6 +25,9 @@ namespace Welletec.GARVANEX.Updater._4._8.Actors
         private string _targetServerName;
         private int _lastMessID;
         private ClientStatus _clientStatus;
+        private IActorRef _self;
+
+        private class SocketDisconnected { public SocketClient Client; }
 
         #region constructor
 
@@ -33,6 +36,7 @@ namespace Welletec.GARVANEX.Updater._4._8.Actors
             _logFactory = logFactory;
             _logger = LogManager.GetCurrentClassLogger();
             _socketName = name;
+            _self = Self;
 
             Receive<Connect>(
                 con =>
@@ -43,11 +47,11 @@ namespace Welletec.GARVANEX.Updater._4._8.Actors
                         _ports = con.Ports;
                         _host = con.Addres;
                         _targetServerName = con.TargetServerName;
-                        Task.Run(() =>
                         {
                             if (Connect() is true)
                             {
                                 _clientStatus = ClientStatus.Connected;
+                                Timers.Cancel("Reconnect");
                             }
                             else
                             {
@@ -58,12 +62,24 @@ namespace Welletec.GARVANEX.Updater._4._8.Actors
                                 // Переподключаемся через 15 минут
                                 Reconnect(900);
                             }
-                        });
+                        }
 
                     }
                 }
                 );
 
+
+            Receive<SocketDisconnected>(sd =>
+            {
+                // Переводим статус в disconected
+                if (sd.Client == _socketClient && _clientStatus != ClientStatus.Connecting)
+                {
+                    _clientStatus = ClientStatus.Disconnected;
+                    _logger.Error("Соединение потеряно. Пытаемся подключиться снова.");
+                    // Переподключаемся через 15 сек
+                    Reconnect();
+                }
+            });
 
             Receive<GetSocketStatus>(
                 con =>
@@ -76,7 +92,8 @@ namespace Welletec.GARVANEX.Updater._4._8.Actors
             Receive<SocketRequest>(req =>
             {
                 var message = new IdentityMessage(_lastMessID, req.Request);
-                _requests.Add(_lastMessID, req.Sender);
+                lock (_requests)
+                    _requests.Add(_lastMessID, req.Sender);
                 _lastMessID++;
                 if (_clientStatus == ClientStatus.Connected)
                 {
@@ -87,6 +104,7 @@ namespace Welletec.GARVANEX.Updater._4._8.Actors
                 Task.Run(() =>
                 {
                     Task.Delay(20000).Wait();
+                    lock (_requests)
                     if (_requests.ContainsKey(message.Id))
                     {
                         _requests.Remove(message.Id);
@@ -152,6 +170,7 @@ namespace Welletec.GARVANEX.Updater._4._8.Actors
                 try
                 {
                     var responseMessage = JsonSerializer.Deserialize<IdentityMessage>(message.Message, CommonSerializeOptions.Get());
+                    lock (_requests)
                     if (_requests.TryGetValue(responseMessage.Id, out var exActor))
                     {
                         exActor.Tell(new SocketRespose { Response = responseMessage.Message });
@@ -171,19 +190,11 @@ namespace Welletec.GARVANEX.Updater._4._8.Actors
 
         private void OnDisconnect(object? sender, System.EventArgs e)
         {
-            // Переводим статус в disconected
-            if (_clientStatus != ClientStatus.Connecting)
-            {
-                _clientStatus = ClientStatus.Disconnected;
-                _logger.Error("Соединение потеряно. Пытаемся подключиться снова.");
-                // Переподключаемся через 15 сек
-                Reconnect();
-            }
+            _self.Tell(new SocketDisconnected { Client = sender as SocketClient });
         }
 
         private void OnConnect(object? sender, System.EventArgs e)
         {
-            Timers.Cancel("Reconnect");
         }
         #endregion
 
