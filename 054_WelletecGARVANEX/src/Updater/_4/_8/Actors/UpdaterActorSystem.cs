@@ -81,7 +81,10 @@ namespace Welletec.GARVANEX.Updater._4._8.Actors
 
         public static string GetMyHostname()
         {
-            return GetMachineName().ToLower() + "." + GetUserDomain().ToLower();
+            var domain = GetUserDomain();
+            if (string.IsNullOrEmpty(domain) || domain == "(none)")
+                return GetMachineName().ToLower();
+            return GetMachineName().ToLower() + "." + domain.ToLower();
         }
 
         public static string GetMachineName()
