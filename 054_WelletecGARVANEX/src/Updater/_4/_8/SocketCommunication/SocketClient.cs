@@ -117,6 +117,7 @@ namespace Welletec.GARVANEX.Updater._4._8.SocketCommunication
         _logger?.Debug(_clientName + " -> Подключение .. ");
         _socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
         _socket.Connect(_address, _port);
+        _inputMesageCount = 0;
         // This flag keeps the receive loop running until the handshake sets _isConnected.
         _isTempConnected = true;
         Task.Run(() =>
