@@ -437,7 +437,8 @@ namespace Welletec.Common.Web.Repositories.MsSQL
                                                "Type = @Type,\n                         Name = @Name,\n    " +
                                                "                     Configuration = @Configuration" +
                                                "\n                     " +
-                                               "WHERE Id = @Id", dbConnection);
+                                               "WHERE Id = @Id AND" +
+                                               "\n                           Type = @Type", dbConnection);
             command.Parameters.Add("@Id", SqlDbType.UniqueIdentifier).Value = database.Id;
             command.Parameters.Add("@ProductId", SqlDbType.UniqueIdentifier).Value = database.ProductId;
             command.Parameters.Add("@Type", SqlDbType.TinyInt).Value = (byte)ProductComponentType.Database;
