@@ -43,9 +43,9 @@ namespace Welletec.Common.Web.Repositories.MsSQL
                     // NVarChar with no size lets the client infer the length from each value. A
                     // null property value makes ADO.NET treat the parameter as not supplied and
                     // the command fails, so pass DBNull.Value to store NULL.
-                    command.Parameters.Add("@Description", SqlDbType.NVarChar).Value = error.Description;
-                    command.Parameters.Add("@Queue", SqlDbType.NVarChar).Value = error.Queue;
-                    command.Parameters.Add("@Data", SqlDbType.NVarChar).Value = error.Data;
+                    command.Parameters.Add("@Description", SqlDbType.NVarChar).Value = (object)error.Description ?? DBNull.Value;
+                    command.Parameters.Add("@Queue", SqlDbType.NVarChar).Value = (object)error.Queue ?? DBNull.Value;
+                    command.Parameters.Add("@Data", SqlDbType.NVarChar).Value = (object)error.Data ?? DBNull.Value;
 
                     await command.ExecuteNonQueryAsync(cancellationToken);
                 }
