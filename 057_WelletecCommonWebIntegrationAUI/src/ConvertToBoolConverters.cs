@@ -33,6 +33,10 @@ namespace Welletec.Common.Web.Integration.AUI
 			{
 				return UnsetValue;
 			}
+			if (value is not true)
+			{
+				return UnsetValue;
+			}
 			return Enum.Parse(targetType, enumString);
 		}
 	}
@@ -57,6 +61,10 @@ namespace Welletec.Common.Web.Integration.AUI
 		protected override object ConvertBack(object? value, Type targetType, object? parameter, CultureInfo culture)
 		{
 			if (parameter is not string enumString)
+			{
+				return UnsetValue;
+			}
+			if (value is not false)
 			{
 				return UnsetValue;
 			}
