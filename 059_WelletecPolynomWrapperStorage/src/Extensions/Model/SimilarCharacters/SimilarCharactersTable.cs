@@ -40,6 +40,12 @@ namespace Welletec.Polynom.Wrapper.Storage.Extensions.Model.SimilarCharacters
                 throw new System.Exception(string.Format(StorageStringExceptionResources.SimilarCharactersExistSourceSymbolException, source));
             }
 
+            // A character already used as the source of some pair is refused as a new similar.
+            if (Values.ContainsKey(similar))
+            {
+                throw new System.Exception(string.Format(StorageStringExceptionResources.SimilarCharactersExistSourceSymbolException, similar));
+            }
+
             // A character already used as the similar side of some pair is refused as a new
             // source.
             if (Values.Values.Any(item => item == source))
