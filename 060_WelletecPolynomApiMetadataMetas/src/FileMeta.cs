@@ -33,8 +33,8 @@ namespace Welletec.Polynom.Api.Metadata.Metas
       RegisterInterface<IntfAbleToHaveChangeableNameMeta>(intfAbleToHaveChangeableNameMeta);
       RegisterInterface<IntfAbleToHaveNameMeta>(intfAbleToHaveNameMeta);
       RegisterInterface<IntfAbleToHaveDescriptionMeta>(intfAbleToHaveDescriptionMeta);
-      // Document is flagged Undefined, so a file may have no linked document.
-      Document = RegisterAttributeMeta(nameof(Document), MemberTypes.Attribute | MemberTypes.Undefined);
+      // Document is a role referring to the document linked to the file.
+      Document = RegisterAttributeMeta(nameof(Document), MemberTypes.Role);
       // Per its doc, for files generated from HTML, reports or mechanism methods, CreationDate is
       // set to ModificationDate instead of a source date.
       CreationDate = RegisterAttributeMeta(nameof(CreationDate), MemberTypes.Attribute);
