@@ -12,10 +12,10 @@ public class IntegerPropertyDefinitionMeta : PropertyDefinitionMeta
     /// </summary>
     public IntegerPropertyDefinitionMeta(ObjectType objectType, IntfDeleteableApiObjectMeta intfDeleteableApiObjectMeta, IntfCodeableApiObjectMeta intfCodeableApiObjectMeta, IntfAbsoluteCodeableApiObjectMeta intfAbsoluteCodeableApiObjectMeta, IntfBaseGroupMemberMeta intfBaseGroupMemberMeta, IntfPropertyQualifierMeta intfPropertyQualifierMeta, IntfAbleToHaveIdMeta intfAbleToHaveIdMeta, IntfAbleToHaveChangeableNameMeta intfAbleToHaveChangeableNameMeta, IntfAbleToHaveNameMeta intfAbleToHaveNameMeta, IntfAbleToHaveDescriptionMeta intfAbleToHaveDescriptionMeta) : base(objectType, intfDeleteableApiObjectMeta, intfCodeableApiObjectMeta, intfAbsoluteCodeableApiObjectMeta, intfBaseGroupMemberMeta, intfPropertyQualifierMeta, intfAbleToHaveIdMeta, intfAbleToHaveChangeableNameMeta, intfAbleToHaveNameMeta, intfAbleToHaveDescriptionMeta)
     {
-        // None of the assign or create operations is marked Unsafe.
-        AssignIntegerPropertyValueByOwnerAndContractAndValue = RegisterOperationMeta("AssignIntegerPropertyValueByOwnerAndContractAndValue", OperationOptions.None);
-        AssignIntegerPropertyValueByWideOperationAndOwnerAndContractAndValue = RegisterOperationMeta("AssignIntegerPropertyValueByWideOperationAndOwnerAndContractAndValue", OperationOptions.None);
-        AssignIntegerPropertyValueByOwnerAndContractAndData = RegisterOperationMeta("AssignIntegerPropertyValueByOwnerAndContractAndData", OperationOptions.None);
+        // The assign operations are marked Unsafe; the create operation is not.
+        AssignIntegerPropertyValueByOwnerAndContractAndValue = RegisterOperationMeta("AssignIntegerPropertyValueByOwnerAndContractAndValue", OperationOptions.Unsafe);
+        AssignIntegerPropertyValueByWideOperationAndOwnerAndContractAndValue = RegisterOperationMeta("AssignIntegerPropertyValueByWideOperationAndOwnerAndContractAndValue", OperationOptions.Unsafe);
+        AssignIntegerPropertyValueByOwnerAndContractAndData = RegisterOperationMeta("AssignIntegerPropertyValueByOwnerAndContractAndData", OperationOptions.Unsafe);
         // Builds the data object that the ByOwnerAndContractAndData overload accepts.
         CreateIntegerPropertyValueDataByValue = RegisterOperationMeta("CreateIntegerPropertyValueDataByValue", OperationOptions.None);
     }
