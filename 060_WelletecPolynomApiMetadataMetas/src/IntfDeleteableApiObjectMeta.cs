@@ -7,8 +7,8 @@ namespace Welletec.Polynom.Api.Metadata.Metas;
 /// </summary>
 public class IntfDeleteableApiObjectMeta : InterfaceMeta {
     public IntfDeleteableApiObjectMeta() {
-        // Delete is registered with OperationOptions.None, not Unsafe.
-        Delete = RegisterOperationMeta(nameof(Delete), OperationOptions.None);
+        // Delete is registered with OperationOptions.Unsafe.
+        Delete = RegisterOperationMeta(nameof(Delete), OperationOptions.Unsafe);
     }
 
     public OperationMeta Delete { get; }
