@@ -86,7 +86,7 @@ namespace Welletec.Polynom.Api.Metadata.Base
         /// </summary>
         private byte GetNextPropertyAttributeIndex()
         {
-            var initialPropertyAttributeIndex = _nextPropertyAttributeIndex;
+            int remainingChecks = AttributesBound;
             do
             {
                 if (_nextPropertyAttributeIndex < 1)
@@ -99,7 +99,7 @@ namespace Welletec.Polynom.Api.Metadata.Base
                 {
                     return indexToCheck;
                 }
-            } while (_nextPropertyAttributeIndex != initialPropertyAttributeIndex);
+            } while (--remainingChecks > 0);
 
             throw new InvalidOperationException($"No free property attribute index available in range 1-{AttributesBound}");
         }
