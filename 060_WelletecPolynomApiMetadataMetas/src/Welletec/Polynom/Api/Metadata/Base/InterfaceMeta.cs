@@ -29,8 +29,9 @@ namespace Welletec.Polynom.Api.Metadata.Base
             //заботится об унификации индексов делая их всегда одинаковыми для проперти с одним имененем
             if (!_registeredProperties.TryGetValue(name, out int index))
             {
-                // Counts down from 63, so the first new name gets 63 and the next gets 62.
-                index = _nextPropertyIndex--;
+                // Counts down below 63, so the first new name gets 62 and the next gets 61; the shared
+                // interface minimum is lowered and checked against the class range.
+                index = GetNewPropertyIndex();
                 _registeredProperties[name] = index;
             }
 
