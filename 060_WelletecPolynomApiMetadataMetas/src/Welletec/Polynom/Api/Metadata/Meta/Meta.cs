@@ -1356,10 +1356,11 @@ public static class Meta
         // sent a number made by another build will then point at a different member.
         ushort uid = 0;
         // Properties are sorted by name so that numbering does not depend on the order reflection
-        // returns them in. The sort uses the default string comparer, which is culture-aware.
+        // returns them in. The sort uses the invariant culture comparer, so it does not depend on
+        // the current culture of the process.
         // GetProperties() returns public properties only, so the private members of this class
         // take no part.
-        foreach (var propertyInfo in typeof(Meta).GetProperties().OrderBy(t => t.Name))
+        foreach (var propertyInfo in typeof(Meta).GetProperties().OrderBy(t => t.Name, StringComparer.InvariantCulture))
         {
             // A property that is null or is not a ClassifierMeta is skipped and uses up no
             // numbers. This is why Init() must run before this method: a property it had not yet
