@@ -35,9 +35,10 @@ namespace Welletec.GARVANEX.LinRepo
             var pos = url.IndexOf("://");
             if (pos >= 0 && url.Length > pos + 3)
             {
+                int colon = url.IndexOf(":", pos + 3);
                 pos = url.IndexOf("/", pos + 3);
-                if (pos == 0)
-                  pos = url.IndexOf(":", pos + 3);
+                if (colon >= 0 && (pos < 0 || colon < pos))
+                  pos = colon;
                 if (pos >= 0)
                     return url.Substring(0, pos);
             }
@@ -194,6 +195,14 @@ namespace Welletec.GARVANEX.LinRepo
                                 pattern = pattern + f + ".*";
                         }
 
+                    }
+                    try
+                    {
+                        _ = new System.Text.RegularExpressions.Regex(pattern);
+                    }
+                    catch (ArgumentException)
+                    {
+                        pattern = System.Text.RegularExpressions.Regex.Escape(pattern);
                     }
                     return AptlyPackages.Where(p => System.Text.RegularExpressions.Regex.IsMatch(p.Name, pattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase)).OrderBy(p => p.Name).ToList();
                 }
