@@ -109,7 +109,7 @@ public class LinDebRepository : LinRepository
         // GetDataMinInterval minutes have passed since the last read.
         if (DateTime.Now.Subtract(LastGetDataTime).TotalMinutes >= GetDataMinInterval)
         {
-            await Update();
+            await Update(true);
         }
 
         RaiseCheckupTimerNotify(this, EventArgs.Empty);
