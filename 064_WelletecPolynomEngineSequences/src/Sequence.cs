@@ -56,10 +56,10 @@ namespace Welletec.Polynom.Engine.Sequences
             {
                 lock (_repository)
                 {
-                    // Outside exclusive mode, a sequence not created in the current transaction is
+                    // Outside exclusive mode, a sequence not created or changed in the current transaction is
                     // refreshed from the database on every read, so the cached value is only
                     // trusted when no other client can see or change the row.
-                    if (!_repository.IsExclusiveMode && !_repository.TransactionManager.CheckCreated(this))
+                    if (!_repository.IsExclusiveMode && !_repository.TransactionManager.CheckCreated(this) && !_repository.TransactionManager.CheckChanged(this))
                     {
                         _value =  (ulong)_repository.GetValue(this);
                     }
