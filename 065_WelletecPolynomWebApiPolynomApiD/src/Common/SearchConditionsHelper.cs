@@ -24,9 +24,10 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Common
     {
         /// <summary>
         /// Holds the file service passed to the latest GetSearchResult call, because image
-        /// conditions read it deep inside CreateSimpleCondition. As a shared static it is
-        /// overwritten by every call, including calls that pass null.
+        /// conditions read it deep inside CreateSimpleCondition. As a thread-static field it is
+        /// overwritten by every call on the same thread, including calls that pass null.
         /// </summary>
+        [ThreadStatic]
         private static IFileManagerService? _fileManagerService = null;
 
         public static IPropertyOwnerScope GetSearchResult(ISession session, IPropertyOwnerScope searchArea, ComplexCondition? requestCondition, AblePropertyValues? values, IFileManagerService? fileManagerService = null)
