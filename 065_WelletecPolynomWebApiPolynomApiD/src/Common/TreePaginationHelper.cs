@@ -783,7 +783,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Common
         {
             // Sequential paging on search results also requires the same search area, condition
             // and filters as the previous page.
-            if (!CheckRequestResultConditionsEquality(requestSearchArea, requestCondition, pageNumber, filterString, filterOptions))
+            if (!CheckRequestResultConditionsEquality(requestSearchArea, requestCondition, pageNumber, filterString, filterOptions)
+                || !(nodeObject ?? new IdentifiableObject()).Equals(_nodeObject ?? new IdentifiableObject()))
             {
                 // Without updateTree, EnsureRequestResultTree returns the cached tree even when
                 // the search area or condition has changed.
@@ -796,6 +797,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Common
 
                 var node = GetCurrentNode(session, nodeObject, null);
                 _enumerator = (IEnumerator<TEnumerator>)node?.Children.GetEnumerator();
+                _nodeObject = nodeObject;
                 MoveEnumeratorToStartPosition(pageNumber, pageSize);
 
                 if (_enumerator is null)
