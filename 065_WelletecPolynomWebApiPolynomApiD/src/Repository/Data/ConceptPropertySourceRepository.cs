@@ -133,12 +133,20 @@ public class ConceptPropertySourceRepository : Repository<ConceptPropertySource>
                     oConceptPropertySource.Position = position.Value;
                 if( oConceptPropertySource.IsDefaultIfEmptyEnabled && isDefaultIfEmpty != null )
                     oConceptPropertySource.IsDefaultIfEmpty = isDefaultIfEmpty.Value;
-                // The lookup result is assigned directly, with no not-found check like the ones
-                // used for the other lookups in this class.
+                // The lookup result is checked for not-found before it is assigned, like the other
+                // lookups in this class.
                 if( defaultMeasureUnitId != null )
-                    oConceptPropertySource.DefaultMeasureUnit = Session.Objects.Get<IMeasureUnit>( ApiObjectIdentifier.Create( defaultMeasureUnitId.Value, ObjectType.MeasureUnit ) );
+                {
+                    var measureUnit = Session.Objects.Get<IMeasureUnit>( ApiObjectIdentifier.Create( defaultMeasureUnitId.Value, ObjectType.MeasureUnit ) );
+                    if( measureUnit == null ) throw Exceptions.DataNotFoundException.MeasureUnit();
+                    oConceptPropertySource.DefaultMeasureUnit = measureUnit;
+                }
                 if( DefaultPropertyValueId != null )
-                    oConceptPropertySource.DefaultPropertyValue = Session.Objects.Get<IPropertyValue>( ApiObjectIdentifier.Create( DefaultPropertyValueId.Value, ObjectType.PropertyValue ) );
+                {
+                    var propertyValue = Session.Objects.Get<IPropertyValue>( ApiObjectIdentifier.Create( DefaultPropertyValueId.Value, ObjectType.PropertyValue ) );
+                    if( propertyValue == null ) throw new Welletec.Polynom.Web.Exceptions.DataNotFoundException();
+                    oConceptPropertySource.DefaultPropertyValue = propertyValue;
+                }
                 // No *Enabled guard applies here either.
                 if( isNameManuallySet != null )
                     oConceptPropertySource.IsNameManuallySet = isNameManuallySet.Value;
