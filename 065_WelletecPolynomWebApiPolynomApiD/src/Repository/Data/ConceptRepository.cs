@@ -84,14 +84,16 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             return await Run(
                                              () => {
                                                        var items = Session.Objects.AllConcepts.AsEnumerable();
-                                                       // The total is taken before filtering, so it counts
-                                                       // every concept, not just the ones matching the
-                                                       // filter. Paging metadata built from it reflects the
-                                                       // unfiltered set.
+                                                       // The total starts as every concept and is recounted
+                                                       // below when a filter applies, so paging metadata
+                                                       // reflects the filtered set.
                                                        var totalCount = Session.Objects.AllConcepts.Count;
 
                                                        if (!string.IsNullOrEmpty(filterString))
-                                                           items = items.Where(x => ((IAbleToHaveChangeableName)x).Name.Contains(filterString!, StringComparison.InvariantCultureIgnoreCase));
+                                                       {
+                                                           items = items.Where(x => ((IAbleToHaveChangeableName)x).Name.Contains(filterString!, StringComparison.InvariantCultureIgnoreCase)).ToList();
+                                                           totalCount = items.Count();
+                                                       }
 
                                                        // Paging applies only when both values are positive.
                                                        // Zero or a negative value returns every (filtered)
