@@ -468,14 +468,15 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                         // Places the enumerator on the first item. When the list is empty, this
                         // returns false and Current stays null.
                         _standardSizesEnumerator.MoveNext();
-                        // The skip counts raw positions before filtering, while filling a page
-                        // counts matches. For pageSize 20 and pageNumber 3, forty MoveNext calls
-                        // follow the first one, so processing starts at index 40 of the sorted
-                        // list.
-                        while (_currentItemStandardSizes < pageSize * (pageNumber - 1)
-                               && _standardSizesEnumerator.MoveNext())
+                        // The skip counts matches, the same way as filling a page. For pageSize 20
+                        // and pageNumber 3, items are passed over until forty matches have been
+                        // counted, so processing starts at the forty-first match.
+                        var skippedStandardSizes = new List<Element>();
+                        while (_currentItemStandardSizes < pageSize * (pageNumber - 1))
                         {
-                            _currentItemStandardSizes++;
+                            ProcessStandardSizes(skippedStandardSizes, Thread.CurrentThread.CurrentCulture);
+                            if (!_standardSizesEnumerator.MoveNext())
+                                break;
                         }
                     }
 
@@ -585,8 +586,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             {
                 var designationPropertyValueString = designationPropertyValue.Value;
                 // Example: "A$dX;Y$Z" gives prefix "A", and the rest "X;Y$Z" splits on ';' and '$'
-                // into upper "X", lower "Y" and postfix "Z". At least three parts are read after
-                // the marker.
+                // into upper "X", lower "Y" and postfix "Z". Up to three parts are read after
+                // the marker; parts that are absent stay null.
                 var index = designationPropertyValueString.IndexOf("$d", StringComparison.Ordinal);
                 if (index > -1)
                 {
@@ -595,8 +596,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                         .Remove(0, index + "$d".Length)
                         .Split(';', '$');
                     assortment.DesignationUpperPart = designationPostfix[0];
-                    assortment.DesignationLowerPart = designationPostfix[1];
-                    assortment.DesignationPostfix = designationPostfix[2];
+                    assortment.DesignationLowerPart = designationPostfix.Length > 1 ? designationPostfix[1] : null;
+                    assortment.DesignationPostfix = designationPostfix.Length > 2 ? designationPostfix[2] : null;
                 }
             }
 
