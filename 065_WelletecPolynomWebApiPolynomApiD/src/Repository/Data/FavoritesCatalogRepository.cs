@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security;
 using System.Text;
 using System.Threading;
 using System.Xml;
@@ -183,8 +184,8 @@ public class FavoritesCatalogRepository : Repository<NamedObject>, IFavoritesCat
 
     private static string GetContent(ITreeNode root, string nodeName, int depth)
     {
-        // Values are placed between tags without escaping, so a name containing '<' or '&'
-        // produces text that import cannot load.
+        // The name is escaped; location and id are placed between tags without escaping, so a
+        // location containing '<' or '&' produces text that import cannot load.
         var name = root.NodeObject is IAbleToHaveName nameable ? nameable.Name : string.Empty;
         var location = root.NodeObject is ILocateableApiObject locateable ? locateable.GetDefaultLocation() : string.Empty;
         var id = root.NodeObject is IAbleToHaveId identifiable ? identifiable.Id : Guid.Empty;
@@ -199,7 +200,7 @@ public class FavoritesCatalogRepository : Repository<NamedObject>, IFavoritesCat
         {
             // Indent is four spaces per depth level; at depth 2 the Name line starts with 8
             // spaces, the same as the element's own open tag.
-            content = Repeat(" ", 4 * depth) + $"<{FavoriteNameTag}>{name}</{FavoriteNameTag}>";
+            content = Repeat(" ", 4 * depth) + $"<{FavoriteNameTag}>{SecurityElement.Escape(name)}</{FavoriteNameTag}>";
         }
 
         // Добавляем Location
