@@ -245,7 +245,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     {
                         if (propertyDefinition is IDoublePropertyDefinition doublePropertyDefinition)
                         {
-                            var measureEntity = Session.Objects.Get<IMeasureEntity>(CreateIdentifier(measureEntityId.Value, IdentifiableObjectType.MeasureEntity));
+                            var measureEntity = Session.Objects.Get<IMeasureEntity>(CreateIdentifier(measureEntityId.Value, IdentifiableObjectType.MeasureEntity))
+                                                ?? throw DataNotFoundException.MeasureEntity();
                             doublePropertyDefinition.MeasureEntity = measureEntity;
                         }
                     }
