@@ -180,10 +180,10 @@ public class PropertyOwnerRepository : Repository<Property>, IPropertyOwnerDataS
                 // A full page takes pageSize items; only the last page takes fewer. Example: 25
                 // elements, pageSize 10, pageNumber 3 gives skip 20 and take 5. A page that starts
                 // past the end (pageNumber 4 gives skip 30) makes take negative, and GetRange
-                // rejects that.
+                // rejects that, so such a page is returned as an empty list.
                 var take = pageSize * pageNumber > totalCount ? totalCount - skip : pageSize;
 
-                list = elementGroup.Elements.GetRange(skip, take);
+                list = skip >= totalCount ? new List<IElement>() : elementGroup.Elements.GetRange(skip, take);
             }
             else
             {
@@ -419,8 +419,10 @@ public class PropertyOwnerRepository : Repository<Property>, IPropertyOwnerDataS
 
         foreach (var propertyValueItem in properties)
         {
-            var property = Session.Objects.Get<IProperty>(
-                CreateIdentifier(propertyValueItem.Definition ?? new IdentifiableObject()));
+            var identifier = propertyValueItem.Definition?.TypeId == IdentifiableObjectType.PropertyDefinition
+                ? Session.Objects.Get<IPropertyDefinition>(CreateIdentifier(propertyValueItem.Definition))?.Identifier
+                : Session.Objects.Get<IProperty>(
+                CreateIdentifier(propertyValueItem.Definition ?? new IdentifiableObject()))?.Identifier;
 
             var propertyContract = Session.Objects.Get<IContract>(CreateIdentifier(propertyValueItem.Contract ?? new IdentifiableObject())) as IConcept;
 
@@ -437,7 +439,7 @@ public class PropertyOwnerRepository : Repository<Property>, IPropertyOwnerDataS
 
             // Only the well-known Applicable definition can block a save; every other property
             // passes.
-            if (!property.Identifier.Equals(applicableDefinition.Identifier))
+            if (!applicableDefinition.Identifier.Equals(identifier))
             {
                 continue;
             }
