@@ -86,7 +86,7 @@ public class PropertyRepository : Repository<IdentifiableObject>, IPropertyDataS
 
         // A formula-driven property would otherwise recompute over the assigned value; this flag
         // makes the stored value take precedence.
-        if (isEvaluated)
+        if (isEvaluated && property.EvaluationPropertyInfo != null)
         {
             property.EvaluationPropertyInfo.UsePropertyValue = true;
         }
