@@ -89,13 +89,13 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             return await Run(() =>
             {
                 var allLists = Session.Objects.AllRestrictedLists.AsEnumerable();
-                // The total counts every list before the name filter. With a filter it can exceed
-                // the number of matching lists.
-                var totalCount = Session.Objects.AllRestrictedLists.Count();
                 if (!string.IsNullOrEmpty(filterString))
                 {
                     allLists = allLists.Where(x => x.Name.Contains(filterString, StringComparison.InvariantCultureIgnoreCase)).AsEnumerable();
                 }
+
+                // The total counts every list that matches the name filter.
+                var totalCount = allLists.Count();
 
                 // Paging applies only when both values are positive; otherwise all matching lists
                 // come back. Pages start at 1: page 3 with size 20 skips 40 lists and takes the
@@ -161,16 +161,17 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     allLists = allLists.Where(x => x.Name.Contains(filterString, StringComparison.InvariantCultureIgnoreCase)).AsEnumerable();
                 }
 
+                // The user filter runs before paging, and the total counts all the user's
+                // matching lists.
+                allLists = allLists.Where(c => optionsLists.Any(x => x.RestrictedList.ObjectId == c.ObjectId)).ToList();
+                var totalCount = allLists.Count();
+
                 if (pageNumber > 0 && pageSize > 0)
                 {
                     allLists = allLists.Skip((pageNumber - 1) * pageSize).Take(pageSize);
                 }
 
-                // The user filter runs after paging, so a page can hold fewer than pageSize lists,
-                // or none, even when later pages hold matches. The total is the count of this page
-                // only, not of all the user's lists.
-                var list = allLists.Where(c => optionsLists.Any(x => x.RestrictedList.ObjectId == c.ObjectId)).Select(Mapper.Map<RestrictedList>).ToList();
-                var totalCount = list.Count;
+                var list = allLists.Select(Mapper.Map<RestrictedList>).ToList();
                 return new PaginatedList<RestrictedList>(
                     list,
                     totalCount,
