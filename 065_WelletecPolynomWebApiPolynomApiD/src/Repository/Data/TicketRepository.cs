@@ -1090,6 +1090,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 // are served from the cached results.
                 if (!searchText.Equals(_searchText))
                 {
+                    _searchResults = null;
                     IPropertyOwnerScope propertyOwnerScope = Session.Objects.Search(searchText);
                     if (propertyOwnerScope != null)
                     {
