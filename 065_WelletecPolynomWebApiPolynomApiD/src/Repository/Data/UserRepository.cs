@@ -214,14 +214,16 @@ public class UserRepository : Repository, IUserDataService
                         || (x.FullName ?? "").Contains(filterString, StringComparison.InvariantCultureIgnoreCase)
                     );
 
+                var filteredCount = users.Count();
+
                 if (pageNumber > 0 && pageSize > 0)
                     users = users.Skip((pageNumber - 1) * pageSize).Take(pageSize);
 
                 var items = users.Select(x => (IUserBaseInfo)Mapper.Map<IUser, UserBaseInfo>(x)).ToList();
 
-                // The count is taken over all users, not over the filtered set, so with a filter
-                // the total can exceed the number of matches.
-                var count = Session.SecurityManager.AllUsers.Count();
+                // The count is taken over the filtered set before paging, so it equals the
+                // number of matches.
+                var count = filteredCount;
 
                 return (IPaginatedList<IUserBaseInfo>)new PaginatedList<IUserBaseInfo>(items, count, pageNumber, pageSize);
             },
