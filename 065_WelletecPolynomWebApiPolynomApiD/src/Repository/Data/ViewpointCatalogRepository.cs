@@ -96,9 +96,9 @@ public class ViewpointCatalogRepository : LocateableObjectRepository<ViewpointCa
                 var reference =
                     Session.Objects.Get<IReference>(CreateIdentifier(referenceId, IdentifiableObjectType.Reference))
                     ?? throw DataNotFoundException.Reference();
-                var apiViewpointCatalog = reference.ViewpointCatalog;
+                var apiViewpointCatalog = reference.ViewpointCatalog ?? throw DataNotFoundException.ViewpointCatalog();
                 var viewpointCatalog = Mapper.Map<IViewpointCatalog, ViewpointCatalog>(apiViewpointCatalog);
-                // If the reference has no catalog, this call dereferences null.
+                // A reference with no catalog has already been rejected above.
                 viewpointCatalog.Path = GetPath(apiViewpointCatalog, Mapper);
                 viewpointCatalog.IconCode = Mapper.MapIconCode(apiViewpointCatalog);
                 return viewpointCatalog;
