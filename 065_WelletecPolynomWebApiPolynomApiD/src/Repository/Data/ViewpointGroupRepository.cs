@@ -236,9 +236,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                         apiViewpointGroup.IconCode = viewpointGroup.IconCode;
                     });
 
-                    // The plain mapper is used here instead of Map, so Path, Count, HasObjects and
-                    // IconCode are not filled by this repository in the returned object.
-                    return Mapper.Map<ViewpointGroup>(apiViewpointGroup);
+                    // Map fills Path, Count, HasObjects and IconCode, matching the read paths.
+                    return Map(apiViewpointGroup);
                 },
                 cancellationToken);
         }
