@@ -50,7 +50,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             }
 
             // The filter is applied again only when it changes. An empty string clears it.
-            if (!filterString.Equals(_filterString))
+            if (!(filterString ?? string.Empty).Equals(_filterString))
             {
                 _filterString = filterString;
                 if (string.IsNullOrEmpty(filterString))
@@ -130,11 +130,17 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     _nodeObject = nodeObject;
 
                     // The first MoveNext places the enumerator on the first child. The loop then
-                    // skips pageSize*(pageNumber-1) more children, so with pageSize 10 and page 3
-                    // it stops on the 21st child.
-                    _nodeEnumerator.MoveNext();
-                    for (int i = 1; i <= pageSize * (pageNumber - 1) && _nodeEnumerator.MoveNext(); i++)
+                    // moves past children until pageSize*(pageNumber-1) viewpoint nodes are passed,
+                    // so with pageSize 10 and page 3 it stops after the 20th viewpoint node.
+                    bool hasCurrent = _nodeEnumerator.MoveNext();
+                    int skipped = 0;
+                    while (hasCurrent && skipped < pageSize * (pageNumber - 1))
                     {
+                        if (_nodeEnumerator.Current?.NodeObject is IViewpointGroup or IViewpoint or IViewpointCatalog)
+                        {
+                            skipped++;
+                        }
+                        hasCurrent = _nodeEnumerator.MoveNext();
                     }
 
                     if (_nodeEnumerator?.Current == null)
@@ -144,8 +150,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 }
 
                 // endIndex starts at the page offset: 20 for page 3 with size 10, and the page
-                // ends at 30. Only nodes of viewpoint types advance it, so skipped children count
-                // against the offset but not against the page.
+                // ends at 30. Only nodes of viewpoint types advance it, so other children count
+                // against neither the offset nor the page.
                 int endIndex = pageSize * (pageNumber - 1);
                 // The current element is handled before advancing. It is either the first element
                 // after the skip, or the element already read by the previous call's lookahead.
