@@ -137,7 +137,7 @@ public class TableRepository : Repository<Api.Data.TableViewGroup.Table>, ITable
         {
             // A requested filter with no stored entry of equal qualifier and value means the
             // filter set changed, so the filters are applied again.
-            if (_filters.FirstOrDefault(x => x.PropertyQualifier.Equals(filter.PropertyQualifier) && x.Value.Equals(filter.Value)) is null)
+            if (_filters.FirstOrDefault(x => x.PropertyQualifier.Equals(filter.PropertyQualifier) && Equals(x.Value, filter.Value)) is null)
             {
                 useActualTable = true;
                 break;
@@ -441,7 +441,14 @@ public class TableRepository : Repository<Api.Data.TableViewGroup.Table>, ITable
                 var transaction = Session.Objects.StartTransaction();
                 try
                 {
+                    // Turning the override on creates the personal settings on the first edit, as a
+                    // copy of the effective columns, so they can be reordered.
                     structureItemWithTableSettings.TableSettingsAreOverriddenForCurrentUser = true;
+                    if (structureItemWithTableSettings.TableSettingsForCurrentUser is null)
+                    {
+                        return false;
+                    }
+
                     // Positions follow the list from 0, so the third identifier gets position 2.
                     int currentIndex = 0;
                     foreach (var columnIdentifier in columns.Select(CreateIdentifier))
