@@ -137,7 +137,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees.EventLo
                             _eventLogTree = default;
                         }
                         // The new tree does not carry the cached filter; the check below
-                        // re-applies it only when the arguments differ from the cached ones.
+                        // always re-applies it after a refresh.
                         Session.Objects.Refresh();
                         _eventLogTree = Session.Objects.CreateEventLogTree();
                     }
@@ -146,18 +146,18 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees.EventLo
                         _eventLogTree = Session.Objects.CreateEventLogTree();
                     }
 
-                    // The tree is refiltered only when one of the four filter inputs differs from
-                    // the values cached below, so repeated page requests with the same filter
+                    // The tree is refiltered on refresh or when one of the four filter inputs differs
+                    // from the values cached below, so repeated page requests with the same filter
                     // reuse the existing filter state.
-                    if (!string.Equals(_filterString, filterString)
+                    if (refresh || !string.Equals(_filterString, filterString)
                         || _filterOptions != filterOptions
                         || _from != from
                         || _to != to)
                     {
-                        // The filter is dropped only when there is no text and "from" is exactly
-                        // 0; a null "from" with empty text still goes through Filter with no
-                        // dates.
-                        if (string.IsNullOrEmpty(filterString) && from == 0)
+                        // The filter is dropped only when there is no text, "from" is exactly
+                        // 0 and "to" is null or 0; a null "from" with empty text still goes
+                        // through Filter with no dates.
+                        if (string.IsNullOrEmpty(filterString) && from == 0 && (to == default || to == 0))
                         {
                             _eventLogTree.ClearFilter();
                         }
