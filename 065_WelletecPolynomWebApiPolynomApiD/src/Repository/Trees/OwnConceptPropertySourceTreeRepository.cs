@@ -74,8 +74,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
 
         private ConceptTreeNode MapNode(IAppointedConcept currentItem, string filterString, TreeFilterOptions filterOptions = TreeFilterOptions.Name)
         {
-            // Concept nodes and property nodes use separate counters, so a concept and a property
-            // can share an ObjectId; both are typed DefinitionsElement.
+            // Concept nodes and property nodes draw their ObjectId from one shared sequence, so a
+            // concept and a property never share an ObjectId; both are typed DefinitionsElement.
             _conceptNumberOwnConceptPropertySource++;
             var concept = currentItem.Concept;
             var mappedItem = new ConceptTreeNode
@@ -94,7 +94,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
             foreach (var item in ((IContract)concept).AllPropertySources)
             {
                 var conceptPropertySource = concept.GetConceptPropertySource(item);
-                _propertyNumberOwnConceptPropertySource++;
+                _propertyNumberOwnConceptPropertySource = ++_conceptNumberOwnConceptPropertySource;
                 var mappedSubItem = new ConceptTreeNode
                 {
                     Name = conceptPropertySource.DisplayName,
@@ -120,7 +120,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                     mappedSubItem.Children = new List<WebTree.IConceptTreeNode>();
                     foreach (var subItem in conceptPropertySource.NestedContractPropertySourceWrappers)
                     {
-                        this._propertyNumberOwnConceptPropertySource++;
+                        this._propertyNumberOwnConceptPropertySource = ++_conceptNumberOwnConceptPropertySource;
                         var mappedChildJoinedItem = new ConceptTreeNode
                         {
                             Name = subItem.DisplayName,
