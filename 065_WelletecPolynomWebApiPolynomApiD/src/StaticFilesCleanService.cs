@@ -28,14 +28,28 @@ public class StaticFilesCleanService : BackgroundService
 		while (!stoppingToken.IsCancellationRequested)
 		{
 			// Only the top level of the folder is scanned. Files in subfolders are never removed.
-			var files = Directory.GetFiles(_targetFilePath);
-			foreach (var file in files)
+			try
 			{
-				// This compares local time, not UTC, against the three-day mark.
-				if (File.GetLastAccessTime(file) < DateTime.Now.AddDays(-3))
+				var files = Directory.GetFiles(_targetFilePath);
+				foreach (var file in files)
 				{
-					File.Delete(file);
+					try
+					{
+						// This compares local time, not UTC, against the three-day mark.
+						if (File.GetLastAccessTime(file) < DateTime.Now.AddDays(-3))
+						{
+							File.Delete(file);
+						}
+					}
+					catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+					{
+						Logger.LogWarning(ex, "Could not delete static file {File}", file);
+					}
 				}
+			}
+			catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+			{
+				Logger.LogWarning(ex, "Could not read static files folder {Folder}", _targetFilePath);
 			}
 			// Cancelling during the wait throws instead of leaving the loop normally.
 			await Task.Delay(_timeOut, stoppingToken);
