@@ -19,13 +19,13 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.ConceptProper
             RuleFor(x => x.Concept).NotEmpty();
             // Each identifier must be positive. Zero fails NotEmpty and negatives fail
             // GreaterThan(0).
-            RuleFor(x => x.Concept.ObjectId).NotEmpty().GreaterThan(0);
-            RuleFor(x => x.Concept.TypeId).NotNull().IsInEnum();
+            RuleFor(x => x.Concept.ObjectId).NotEmpty().GreaterThan(0).When(x => x.Concept != null);
+            RuleFor(x => x.Concept.TypeId).NotNull().IsInEnum().When(x => x.Concept != null);
 
             RuleFor(x => x.PropertyDefinition).NotEmpty();
-            RuleFor(x => x.PropertyDefinition.ObjectId).NotEmpty().GreaterThan(0);
+            RuleFor(x => x.PropertyDefinition.ObjectId).NotEmpty().GreaterThan(0).When(x => x.PropertyDefinition != null);
             // The type must be present and must be a defined member of its enum.
-            RuleFor(x => x.PropertyDefinition.TypeId).NotNull().IsInEnum();
+            RuleFor(x => x.PropertyDefinition.TypeId).NotNull().IsInEnum().When(x => x.PropertyDefinition != null);
         }
     }
 }
