@@ -12,19 +12,20 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.ConceptProper
 	{
 		public ResetIsUniqueConceptPropertySourceRequestValidator ()
 		{
-			// This null check does not stop the nested rules below, so their display names may
-			// also appear when the reference is missing.
+			// The nested rules below run only when the reference is present.
 			RuleFor(x => x.ConceptPropertySource)
 				.NotEmpty()
 				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_ALIAS);
 			RuleFor(x => x.ConceptPropertySource.ObjectId)
 				.NotEmpty()
 				.GreaterThan(0)
-				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_ALIAS_ID);
+				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_ALIAS_ID)
+				.When(x => x.ConceptPropertySource != null);
 			RuleFor(x => x.ConceptPropertySource.TypeId)
 				.NotNull()
 				.IsInEnum()
-				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_ALIAS_TYPE_ID);
+				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_ALIAS_TYPE_ID)
+				.When(x => x.ConceptPropertySource != null);
 		}
 	}
 }
