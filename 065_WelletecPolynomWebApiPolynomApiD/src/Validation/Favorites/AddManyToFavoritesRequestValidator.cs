@@ -11,9 +11,9 @@ public class AddManyToFavoritesRequestValidator : AbstractValidator<AddManyToFav
         // An empty identifier list is rejected, as is null.
         RuleFor(x => x.Identifiers).NotEmpty();
         RuleFor(x => x.ParentObject).NotEmpty();
-        // These rules still run when ParentObject is null, so NotEmpty failing does not stop
+        // These rules are skipped when ParentObject is null, since NotEmpty failing does not stop
         // evaluation of nested members.
-        RuleFor(x => x.ParentObject.ObjectId).NotEmpty().GreaterThan(default(int));
-        RuleFor(x => x.ParentObject.TypeId).NotNull().IsInEnum();
+        RuleFor(x => x.ParentObject.ObjectId).NotEmpty().GreaterThan(default(int)).When(x => x.ParentObject != null);
+        RuleFor(x => x.ParentObject.TypeId).NotNull().IsInEnum().When(x => x.ParentObject != null);
     }
 }
