@@ -9,10 +9,10 @@ public class CreateFavoritesGroupRequestValidator : AbstractValidator<CreateFavo
     public CreateFavoritesGroupRequestValidator()
     {
         RuleFor(x => x.ParentObject).NotEmpty();
-        // Evaluated even after ParentObject fails NotEmpty, since no rule stops evaluation on
-        // failure.
-        RuleFor(x => x.ParentObject.ObjectId).NotEmpty().GreaterThan(default(int));
-        RuleFor(x => x.ParentObject.TypeId).NotNull().IsInEnum();
+        // Evaluated only when ParentObject is present, so a missing parent object is reported
+        // by NotEmpty alone.
+        RuleFor(x => x.ParentObject.ObjectId).NotEmpty().GreaterThan(default(int)).When(x => x.ParentObject != null);
+        RuleFor(x => x.ParentObject.TypeId).NotNull().IsInEnum().When(x => x.ParentObject != null);
         // The group name has no constraint, so null or empty names pass.
         RuleFor(x => x.GroupName);
     }
