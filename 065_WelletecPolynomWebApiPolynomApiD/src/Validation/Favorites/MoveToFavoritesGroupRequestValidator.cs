@@ -13,11 +13,11 @@ public class MoveToFavoritesGroupRequestValidator : AbstractValidator<MoveToFavo
     {
         RuleFor(x => x.ObjectIdentifier).NotEmpty();
         // NotEmpty rejects zero, so GreaterThan(0) adds only the ban on negative ids.
-        RuleFor(x => x.ObjectIdentifier.ObjectId).NotEmpty().GreaterThan(0);
-        RuleFor(x => x.ObjectIdentifier.TypeId).NotNull().IsInEnum();
+        RuleFor(x => x.ObjectIdentifier.ObjectId).NotEmpty().GreaterThan(0).When(x => x.ObjectIdentifier != null);
+        RuleFor(x => x.ObjectIdentifier.TypeId).NotNull().IsInEnum().When(x => x.ObjectIdentifier != null);
 
         RuleFor(x => x.ParentIdentifier).NotEmpty();
-        RuleFor(x => x.ParentIdentifier.ObjectId).NotEmpty().GreaterThan(0);
-        RuleFor(x => x.ParentIdentifier.TypeId).NotNull().IsInEnum();
+        RuleFor(x => x.ParentIdentifier.ObjectId).NotEmpty().GreaterThan(0).When(x => x.ParentIdentifier != null);
+        RuleFor(x => x.ParentIdentifier.TypeId).NotNull().IsInEnum().When(x => x.ParentIdentifier != null);
     }
 }
