@@ -19,11 +19,13 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.PropertyDefin
             // numbers, so only ids from 1 upward pass.
             RuleFor(x => x.Identifier.ObjectId)
                 .NotEmpty()
-                .GreaterThan(0);
+                .GreaterThan(0)
+                .When(x => x.Identifier != null);
 
             // IsInEnum rejects any number that is not a declared member of the enum.
             RuleFor(x => x.Identifier.TypeId)
-                .IsInEnum();
+                .IsInEnum()
+                .When(x => x.Identifier != null);
 
             // The column is identified separately from the definition, and each gets the same
             // checks.
@@ -32,10 +34,12 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.PropertyDefin
 
             RuleFor(x => x.ColumnIdentifier.ObjectId)
                 .NotEmpty()
-                .GreaterThan(0);
+                .GreaterThan(0)
+                .When(x => x.ColumnIdentifier != null);
 
             RuleFor(x => x.ColumnIdentifier.TypeId)
-                .IsInEnum();
+                .IsInEnum()
+                .When(x => x.ColumnIdentifier != null);
         }
     }
 }
