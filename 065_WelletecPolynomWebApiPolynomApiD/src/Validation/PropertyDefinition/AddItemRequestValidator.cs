@@ -18,11 +18,13 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.PropertyDefin
             // A zero or negative object id fails, so only ids from 1 upward pass.
             RuleFor(x => x.Identifier.ObjectId)
                 .NotEmpty()
-                .GreaterThan(0);
+                .GreaterThan(0)
+                .When(x => x.Identifier != null);
 
             // Only declared enum members pass.
             RuleFor(x => x.Identifier.TypeId)
-                .IsInEnum();
+                .IsInEnum()
+                .When(x => x.Identifier != null);
 
             RuleFor(x => x.Description);
 
