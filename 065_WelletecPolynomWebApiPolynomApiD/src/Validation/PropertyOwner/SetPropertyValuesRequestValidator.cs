@@ -17,6 +17,9 @@ public class SetPropertyValuesRequestValidator : AbstractValidator<SetPropertyVa
         RuleFor(x => x.PropertyOwner)
             .NotEmpty();
 
+        When(x => x.PropertyOwner != null, () =>
+        {
+
         // NotEmpty rejects zero and GreaterThan(0) also rejects negatives, so only positive
         // identifiers pass.
         RuleFor(x => x.PropertyOwner.ObjectId)
@@ -27,11 +30,15 @@ public class SetPropertyValuesRequestValidator : AbstractValidator<SetPropertyVa
         // sent by a client.
         RuleFor(x => x.PropertyOwner.TypeId)
             .IsInEnum();
+        });
 
         // NotEmpty on the value container rejects only a missing object; each typed list below is
         // checked separately.
         RuleFor(x => x.Values)
             .NotEmpty();
+
+        When(x => x.Values != null, () =>
+        {
 
         // Each typed list must be present but may be empty, so a client sends empty lists for the
         // kinds it does not set.
@@ -88,6 +95,7 @@ public class SetPropertyValuesRequestValidator : AbstractValidator<SetPropertyVa
 
         RuleFor(x => x.Values.TableProperties)
         .NotNull();
+        });
 
         // The property list must hold at least one entry; null and empty lists both fail.
         RuleFor(x => x.Properties)
