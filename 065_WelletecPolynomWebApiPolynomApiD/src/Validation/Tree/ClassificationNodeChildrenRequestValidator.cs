@@ -13,9 +13,9 @@ public class ClassificationNodeChildrenRequestValidator : AbstractValidator<Clas
     {
         RuleFor(x => x.ParentNodeObject).NotEmpty();
         // The id must be positive; zero and negatives fail.
-        RuleFor(x => x.ParentNodeObject.ObjectId).NotEmpty().GreaterThan(0);
+        RuleFor(x => x.ParentNodeObject.ObjectId).NotEmpty().GreaterThan(0).When(x => x.ParentNodeObject != null);
         // The type must be a defined, non-default enum member.
-        RuleFor(x => x.ParentNodeObject.TypeId).NotEmpty().NotNull().IsInEnum();
+        RuleFor(x => x.ParentNodeObject.TypeId).NotEmpty().NotNull().IsInEnum().When(x => x.ParentNodeObject != null);
 
         RuleFor(x => x.PageNumber);
         RuleFor(x => x.PageSize);
