@@ -13,8 +13,8 @@ public class ConceptClassificationTreeNodeRequestValidator : AbstractValidator<C
     {
         RuleFor(x => x.NodeObject).NotEmpty();
         // Only positive ids pass.
-        RuleFor(x => x.NodeObject.ObjectId).NotEmpty().GreaterThan(0);
-        RuleFor(x => x.NodeObject.TypeId).NotEmpty().NotNull().IsInEnum();
+        RuleFor(x => x.NodeObject.ObjectId).NotEmpty().GreaterThan(0).When(x => x.NodeObject != null);
+        RuleFor(x => x.NodeObject.TypeId).NotEmpty().NotNull().IsInEnum().When(x => x.NodeObject != null);
 
         // Options must be a defined enum member. The filter string is unchecked.
         RuleFor(x => x.Options).NotNull().IsInEnum();
