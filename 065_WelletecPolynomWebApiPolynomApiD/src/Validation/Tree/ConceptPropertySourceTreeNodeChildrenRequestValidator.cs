@@ -14,8 +14,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Tree
             RuleFor(x => x.NodeObject).NotEmpty();
             // GreaterThan(0) also excludes zero, so NotEmpty adds no further restriction for a
             // numeric id.
-            RuleFor(x => x.NodeObject.ObjectId).NotEmpty().GreaterThan(0);
-            RuleFor(x => x.NodeObject.TypeId).NotNull().IsInEnum();
+            RuleFor(x => x.NodeObject.ObjectId).NotEmpty().GreaterThan(0).When(x => x.NodeObject != null);
+            RuleFor(x => x.NodeObject.TypeId).NotNull().IsInEnum().When(x => x.NodeObject != null);
 
             RuleFor(x => x.Options).NotNull().IsInEnum();
             RuleFor(x => x.FilterString);
