@@ -18,8 +18,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Tree
 			RuleFor(x => x.NodeObject).NotEmpty();
 			// NotEmpty alone rejects only 0; GreaterThan(0) also rejects negatives, so 1 is the
 			// smallest accepted identifier.
-			RuleFor(x => x.NodeObject.ObjectId).NotEmpty().GreaterThan(0);
-			RuleFor(x => x.NodeObject.TypeId).NotNull().IsInEnum();
+			RuleFor(x => x.NodeObject.ObjectId).NotEmpty().GreaterThan(0).When(x => x.NodeObject != null);
+			RuleFor(x => x.NodeObject.TypeId).NotNull().IsInEnum().When(x => x.NodeObject != null);
 			// Options and FilterOptions must each be a defined enum value.
 			RuleFor(x => x.Options).NotNull().IsInEnum();
 			RuleFor(x => x.FilterString);
