@@ -8,10 +8,10 @@ public class LinkViewpointsRequestValidator : AbstractValidator<LinkViewpointsRe
 	public LinkViewpointsRequestValidator()
 	{
 		RuleFor(x => x.Viewpoints).NotNull();
-		// The Element rules below still run when Element is null, because no condition skips them.
+		// The nested Element rules below are skipped when Element is null.
 		RuleFor(x => x.Element).NotEmpty();
 		// The object id must be positive, and the type id must be a defined enum value.
-		RuleFor(x => x.Element.ObjectId).NotEmpty().GreaterThan(0);
-		RuleFor(x => x.Element.TypeId).NotNull().IsInEnum();
+		RuleFor(x => x.Element.ObjectId).NotEmpty().GreaterThan(0).When(x => x.Element != null);
+		RuleFor(x => x.Element.TypeId).NotNull().IsInEnum().When(x => x.Element != null);
 	}
 }
