@@ -51,10 +51,8 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.Categories
                 // No user, no owned lanes, nothing to observe.
                 return Array.Empty<IPublisher>();
             }
-            var result = new List<IPublisher>()
-            {
-                Registry.GetPublisherAllLanesThatUserOwns(user)
-            };
+            // The base already observes the owned lanes and each ticket's status.
+            var result = new List<IPublisher>(base.GetPublishersTickets());
 
             foreach (var lane in Registry.GetAllLanesThatUserOwns(user))
             {
