@@ -446,6 +446,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.Deployment
             registry.MakePermanent(FinishEventDefinitionData.RunTimeClass());
             registry.MakePermanent(GatewayDefinitionData.RunTimeClass());
             registry.MakePermanent(LaneDefinitionData.RunTimeClass());
+            registry.MakePermanent(SequenceFlowDefinitionData.RunTimeClass());
             registry.MakePermanent(StartEventDefinitionData.RunTimeClass());
             registry.MakePermanent(UserTaskDefinitionData.RunTimeClass());
         }
