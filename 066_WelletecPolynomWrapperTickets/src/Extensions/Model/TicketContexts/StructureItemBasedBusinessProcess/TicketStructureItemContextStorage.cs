@@ -44,6 +44,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.TicketContexts.Struc
         private ICalculatedMember<ITicketStructureItemContextStorage> _parentTicketAccountableUsersInfoStorageMember;
         private ICalculatedMember<bool> _canEditBusinessProcess;
         private ICalculatedMember<bool> _isReverseOrder;
+        private ICalculatedMember<bool> _isOverriden;
 
         private WeakReference<ICalculatedCollectionMember<IAppointedConcept>> _allAppointedConceptsMember;
         private WeakReference<ICalculatedCollectionMember<IAppointedConcept>> _appointedConceptsMember;
@@ -140,15 +141,14 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.TicketContexts.Struc
         /// <summary>
         /// This is the core of the inheritance chain. An overridden node uses its own stored
         /// settings; any other node takes the parent's RealContext, which may come from several
-        /// levels up. A non-root node that is not overridden must have a parent storage, or this
-        /// dereferences null.
+        /// levels up. A node that is not overridden and has no parent storage has no real context.
         /// </summary>
         private ITicketStructureItemContextStorageStored CalculateRealContext()
         {
             if (StructureItem == null) return null;
             return IsOverriden
                        ? StoredStorage
-                       : ParentTicketStructureItemContextStorage.RealContext;
+                       : ParentTicketStructureItemContextStorage?.RealContext;
         }
 
         /// <summary>
@@ -227,10 +227,9 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.TicketContexts.Struc
             set => IsOverridenMember.Value = value;
         }
         /// <summary>
-        /// This member is created anew on every access and is not cached in a field like the
-        /// others. Any state it holds does not survive between calls.
+        /// This member is created on first access and cached in a field like the others.
         /// </summary>
-        private ICalculatedMember<bool> IsOverridenMember => MembersFactory.CreateCalculatedMember(this, CalculateIsOverriden, nameof(IsOverriden), GetPublishersForIsOverriden, ReverseCalculateIsOverriden);
+        private ICalculatedMember<bool> IsOverridenMember => _isOverriden ??= MembersFactory.CreateCalculatedMember(this, CalculateIsOverriden, nameof(IsOverriden), GetPublishersForIsOverriden, ReverseCalculateIsOverriden);
         /// <summary>
         /// A node counts as overridden exactly when its own stored settings exist, so the flag
         /// itself is never stored.
@@ -847,7 +846,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.TicketContexts.Struc
         }
 
         /// <inheritdoc cref="IStoreable.IsAlive" />
-        public bool IsAlive { get; }
+        public bool IsAlive => true;
         #endregion
 
         #region IAbleToHaveId
