@@ -884,6 +884,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
           DataObjectLoadType.Default);
       // Storage data is created only on the first call for an item; later calls reuse the stored
       // data.
+      bool isStorageCreated = structureItemUsersInfoStorageData == null;
       if (structureItemUsersInfoStorageData == null)
       {
         Dictionary<string, object> defaultParameters = new Dictionary<string, object>()
@@ -899,9 +900,9 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
       var structureItemUsersInfoStorageStored =
         TicketsModelFactory.CreateTicketStructureItemContextStorageStored(
           structureItemUsersInfoStorageData);
-      // An accountable security elements container is created on every call, including when the
-      // storage already existed.
-      CreateAccountableSecurityElementsContainerStored(structureItemUsersInfoStorageStored);
+      // An accountable security elements container is created only together with new storage.
+      if (isStorageCreated)
+        CreateAccountableSecurityElementsContainerStored(structureItemUsersInfoStorageStored);
       return structureItemUsersInfoStorageStored;
     }
 
