@@ -441,8 +441,8 @@ public class PolynomAuthorizationService : IPolynomAuthorizationService
         {
             SessionId = sessionId ?? "72d168ebebb148349e9cd9f978ad7a8a",
             StorageId = storage.StorageId.ToString("N"),
-            Login = "admin",
-            Password = "<password>",
+            Login = _configuration["Library:Login"] ?? "admin",
+            Password = _configuration["Library:Password"] ?? "<password>",
             ClientType = ClientTypes.Client,
             ModuleName = "Библиотека"
         };
