@@ -35,11 +35,11 @@ public class SignInRequestValidation : AbstractValidator<SignInRequest>
 
     private bool IsValidLogin(SignInRequest request)
     {
-        return !string.IsNullOrEmpty(request.Login) || true;
+        return !string.IsNullOrEmpty(request.Login);
     }
 
     private bool IsValidPassword(SignInRequest request)
     {
-        return !string.IsNullOrEmpty(request.Password) || true;
+        return !string.IsNullOrEmpty(request.Password);
     }
 }
