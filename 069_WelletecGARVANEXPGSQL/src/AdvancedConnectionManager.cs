@@ -139,9 +139,9 @@ public class AdvancedConnectionManager : ConnectionManager
         lock (idLocker)
         {
             _ticketId++;
-            // After 10000000 the counter resets to 0, and the increment on the next call yields 1.
+            // After 10000000 the counter wraps back to 1.
             if (_ticketId > 10000000)
-                _ticketId = 0;
+                _ticketId = 1;
 
             return _ticketId;
         }
