@@ -89,6 +89,10 @@ namespace Welletec.GARVANEX.PGSQL
         /// </summary>
         protected async Task FillQuicks()
         {
+            if (Interlocked.CompareExchange(ref _filling, 1, 0) != 0)
+            {
+                return;
+            }
             // Таймаут на всю операцию
             using var timeoutCts = new CancellationTokenSource(TimeSpan.FromSeconds(2));
 
@@ -106,7 +110,12 @@ namespace Welletec.GARVANEX.PGSQL
             {
                 // Игнорируем ошибки
             }
+            finally
+            {
+                Interlocked.Exchange(ref _filling, 0);
+            }
         }
+        private int _filling;
 
         protected object _quicksLock = new object();
         
@@ -489,6 +498,14 @@ namespace Welletec.GARVANEX.PGSQL
             }
 
             ticketManager?.Dispose();
+            while (_quicks.TryDequeue(out var spare))
+            {
+                try
+                {
+                    spare.Dispose();
+                }
+                catch { }
+            }
             base.Dispose();
         }
     }
