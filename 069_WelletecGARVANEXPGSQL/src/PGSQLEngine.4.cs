@@ -410,7 +410,7 @@ namespace Welletec.GARVANEX.PGSQL
 			string source = "", string owner = "")
 		{
 			using var cmd = new NpgsqlCommand(SQL);
-			return await ExecuteReaderAsync(cmd, null, null, 60, 60, "GetDBDataAsync " + source, owner);
+			return await ExecuteReaderAsync(cmd, conn, trans, 60, 60, "GetDBDataAsync " + source, owner);
 		}
 
 		public async Task<DataTable> GetDataTable(string SQL, NpgsqlConnection conn = null, NpgsqlTransaction trans = null, 
@@ -813,15 +813,22 @@ namespace Welletec.GARVANEX.PGSQL
 					// runs on a connection that sees the new setting; the finally block always
 					// restores it, including on the early false return.
 					noPooling = true;
-					// Only a non-negative offset is written correctly here: the literal always
-					// carries '+', so an offset of -3 would become '+-3'. The database name is
+					// The literal carries an explicit sign, e.g. '+3' or '-3'. The database name is
 					// placed in the statement unquoted, so it must be a valid plain identifier.
-					string sql = $"ALTER DATABASE {db} SET timezone TO '+{intZone}'";
+					string sql = $"ALTER DATABASE {db} SET timezone TO '{(intZone >= 0 ? "+" : "")}{intZone}'";
 					ExecuteSQL(sql, con.Connection, null, "", false, msLockTimeoutMin);
 					errMsg = PostgresExceptionMessage;
 					// The offset is read again after ALTER DATABASE, and the result is true only
 					// if the server now reports the same whole-hour offset as the local machine.
-					iz = DbTimezoneOffset(con);
+					// A new unpooled session reads the new setting; pooled and spare sessions keep
+					// the old one.
+					using (var checkConn = new NpgsqlConnection(ConnectionStringBuilder.ConnectionString))
+					{
+						checkConn.Open();
+						var checkCon = new ConnectionResult(ConnManager);
+						checkCon.SetConnection(checkConn);
+						iz = DbTimezoneOffset(checkCon);
+					}
 					if (intZone != iz)
 					{
 						return false;
