@@ -141,7 +141,7 @@ namespace Welletec.GARVANEX.PGSQL
                 @$"REVOKE ALL ON SCHEMA public FROM ""{ident}"";",
             };
             if (revokeConnect)
-                batch.Add($@"REVOKE CONNECT ON DATABASE {dbname} FROM ""{ident}"";");
+                batch.Add($@"REVOKE CONNECT ON DATABASE ""{dbname?.Replace("\"", "\"\"")}"" FROM ""{ident}"";");
             var res = await ExecuteBatchAsync("RevokeAll", batch);
             // Only the success flag of the batch result is returned.
             return res.Item2;
@@ -632,9 +632,10 @@ namespace Welletec.GARVANEX.PGSQL
                 {
                     var dataDirectory = dataDirReader["data_directory"]?.ToString();
                     var databaseSize = Convert.ToDouble(dataDirReader["database_size_bytes"]);
+                    await dataDirReader.CloseAsync();
 
                     // Получаем информацию о WAL директории PostgreSQL
-                    var walQuery = "SHOW wal_directory;";
+                    var walQuery = "SELECT current_setting('wal_directory', true);";
                     using var walCommand = new NpgsqlCommand(walQuery, conn);
                     var walDirectory = await walCommand.ExecuteScalarAsync() as string;
 
