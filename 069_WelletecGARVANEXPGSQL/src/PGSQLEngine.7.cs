@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Numerics;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 
 namespace Welletec.GARVANEX.PGSQL
@@ -169,9 +170,9 @@ namespace Welletec.GARVANEX.PGSQL
                                 (SELECT pa.id FROM perfomance_actual as pa LEFT OUTER JOIN perfomance_history as ph ON pa.period_id = ph.id WHERE ph.id is null));
                              DELETE FROM perfomance_history WHERE id = any((
                                 SELECT ph.id FROM perfomance_history as ph LEFT OUTER JOIN perfomance_actual as pa ON pa.period_id = ph.id
-                                WHERE pa.id is null AND ph.period_day is not null)); ";
+                                WHERE pa.id is null AND ph.period_day is not null)) ";
             if (!app.Empty())
-                sql += "WHERE perfomance_app = '" + app.SQLEscape() + "'";
+                sql += "AND perfomance_app = '" + app.SQLEscape() + "'";
             try
             {
                 ExecuteSQL(sql, null, null, "", false, PGSQLEngine.msLockTimeoutMin);
@@ -373,11 +374,11 @@ namespace Welletec.GARVANEX.PGSQL
         /// <param name="username">Имя пользователя для которого берем (личные параметры)</param>
         public List<object[]> GetAppSettings(string username)
         {
-            using (var cmd = new NpgsqlCommand(@"INSERT INTO console_settings (parameter, description, displayname, parametervalue, typedesc, selectable, clearable, select_source, personal, username, invisible, changedate, changeusername) SELECT personalParams.parameter, description, displayname, parametervalue, typedesc, selectable, clearable, select_source, personal, '" + username.SQLEscape() + @"', invisible, changedate, '' FROM
+            using (var cmd = new NpgsqlCommand(@"INSERT INTO console_settings (parameter, description, displayname, parametervalue, typedesc, selectable, clearable, select_source, personal, username, invisible, changedate, changeusername) SELECT DISTINCT ON (personalParams.parameter) personalParams.parameter, description, displayname, parametervalue, typedesc, selectable, clearable, select_source, personal, '" + username.SQLEscape() + @"', invisible, changedate, '' FROM
                            (SELECT parameter, description, displayname, parametervalue, typedesc, selectable, clearable, select_source, personal, invisible, changedate, changeusername
                             FROM console_settings WHERE personal = true) as personalParams
                             LEFT OUTER JOIN (SELECT id, parameter FROM public.console_settings WHERE personal = true AND username = '" + username.SQLEscape() + @"') userParams ON personalParams.parameter = userParams.parameter
-                         WHERE userParams.id IS NULL LIMIT 1 "))
+                         WHERE userParams.id IS NULL "))
                 ExecuteNoQuery(cmd);
 
             using (var cmd = new NpgsqlCommand(
@@ -570,7 +571,7 @@ namespace Welletec.GARVANEX.PGSQL
             string sconditions = "";
             if (Conditions.Count > 0)
             {
-                Conditions.ForEach(c => sconditions += ("AND " + c + " ").Replace("=1", "=true").Replace("=0", "=false"));
+                Conditions.ForEach(c => sconditions += Regex.Replace(Regex.Replace("AND " + c + " ", @"=1(?![\w.])", "=true"), @"=0(?![\w.])", "=false"));
                 sconditions = "WHERE " + sconditions.Substring(3);
             }
             string sql =
