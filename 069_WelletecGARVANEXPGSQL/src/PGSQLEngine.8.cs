@@ -406,10 +406,10 @@ namespace Welletec.GARVANEX.PGSQL
 
         public int GetHostsCountForPatchForProduct(Guid ProductCode, Guid PatchCode, Npgsql.NpgsqlConnection conn)
         {
-            // COUNT counts both the 1 and the 0 from the CASE, so this returns the number of
-            // matching product rows, not only those without the patch.
+            // The CASE yields NULL for rows that have the patch, so COUNT returns only the number
+            // of matching product rows without the patch.
             string strSql =
-                @"SELECT COUNT(CASE WHEN pa.hostid is null THEN 1 ELSE 0 END) as cnt                            
+                @"SELECT COUNT(CASE WHEN pa.hostid is null THEN 1 END) as cnt                            
                             FROM host_installed_product hip INNER JOIN installed i ON hip.installed_id = i.id                                
                                  LEFT JOIN 
                                     (SELECT hipa.hostid, COUNT(hipa.id) AS cnt 
@@ -528,7 +528,7 @@ namespace Welletec.GARVANEX.PGSQL
                                                pg_relation_size(schemaname || '.' || tablename)) AS index_size,
                                 n_live_tup AS row_count
                             FROM pg_tables 
-                            JOIN pg_stat_user_tables USING (schemaname, tablename)
+                            JOIN (SELECT schemaname, relname AS tablename, n_live_tup FROM pg_stat_user_tables) AS st USING (schemaname, tablename)
                             ORDER BY pg_total_relation_size(schemaname || '.' || tablename) DESC
                             LIMIT 20;";
 
