@@ -235,6 +235,14 @@ namespace Welletec.GARVANEX.PGSQL {
         /// place.
         /// </summary>
         protected virtual (bool connected, Exception exception, string opMessage) TryConnect(PostgresSettings connectSettings, bool asAdmin = false, ConnectionManager manager = null) {
+            if(ConnManager != null) {
+                ConnManager.DisconnectNotify -= Disconnect;
+                ConnManager.ReconnectNotify -= Reconnect;
+                ConnManager.TooManyClientNotify -= OnTooManyClient;
+                if(!_rentedManager)
+                    ConnManager.Dispose();
+            }
+            _rentedManager = false;
             ConnManager = new EmptyConnectionManager(CommonData.AppName, null, string.Empty, _loggerFactory);   // для виртуальной настройки
             try {
                 // All Npgsql pools are cleared only for full-function engines. A reconnect then
