@@ -202,10 +202,12 @@ public class PgConfigChecker
 
     private void EstimateConfiguration()
     {
-        // The estimate object is reused between calls and Messages and Recommendations are not
-        // cleared, so they build up across repeated checks. Each Estimate method only raises
+        // The estimate object is reused between calls, so Messages and Recommendations are
+        // cleared here before the checks run. Each Estimate method only raises
         // StatusCode through Math.Max.
         _estimate.StatusCode = 0;
+        _estimate.Messages.Clear();
+        _estimate.Recommendations.Clear();
 
         // Проверка max_connections
         EstimateMaxConnections();
