@@ -151,7 +151,7 @@ public class TwoPhaseLocker
 
     /// <summary>
     /// The exclusive lock takes three semaphores in a fixed order: _method2Gate, then
-    /// _method1Semaphore, then _method1Gate. They are all released together when the returned
+    /// _method1Gate, then _method1Semaphore. They are all released together when the returned
     /// object is disposed.
     /// </summary>
     public async Task<IDisposable> LockExclusiveAsync() 
@@ -162,10 +162,10 @@ public class TwoPhaseLocker
         try
         {
 
+            await _method1Gate.WaitAsync();
+
             // Теперь, когда точно никто не войдёт, занимаем основной поток "Method1"
             await _method1Semaphore.WaitAsync();
-
-            await _method1Gate.WaitAsync();
 
             return new Method1LockReleaser(this);
         }
@@ -189,13 +189,14 @@ public class TwoPhaseLocker
         try
         {
 
+            bool isFirst;
             lock (_lockObj)
             {
-                _method2Count++;
+                isFirst = ++_method2Count == 1;
             }
 
-            // The count is read here outside the lock.
-            if (_method2Count == 1)
+            // The count is read here under the lock.
+            if (isFirst)
             {
                 await _method1Semaphore.WaitAsync();
             }
