@@ -512,6 +512,7 @@ public static class BashUtils
                     {
                         return (true, res.MountSource.Replace("/", "\\"), res.Output ?? "");                       
                     }
+                    return (true, string.Empty, res.Output ?? "");
                 }
             }
             else
