@@ -35,7 +35,7 @@ public static class CmdUtils
             // The shell expands %username% itself, so the result is the user the process runs as.
             string args = "/c echo %username%";
             (int res, string result) s = await OrdinaryProcess.ExecuteAsync("GetCurrentUser", "cmd", args);
-            string user = s.result;
+            string user = s.result?.Trim('\r').Trim('\n').Trim('\r');
             if (s.res == 0 && !string.IsNullOrEmpty(user))
             {
                 currentUser = user;
