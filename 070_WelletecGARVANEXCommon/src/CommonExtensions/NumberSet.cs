@@ -84,10 +84,10 @@ namespace Welletec.GARVANEX.Common.CommonExtensions
             // Если это диапазон (группы 3 и 4 заполнены)
             if (match.Groups[3].Success && match.Groups[4].Success)
             {
-                // Groups of more digits than int can hold make int.Parse throw OverflowException
-                // instead of returning false.
-                int start = int.Parse(match.Groups[3].Value);
-                int end = int.Parse(match.Groups[4].Value);
+                // Groups of more digits than int can hold make int.TryParse fail, so false is returned.
+                if (!int.TryParse(match.Groups[3].Value, out int start) ||
+                    !int.TryParse(match.Groups[4].Value, out int end))
+                    return false;
 
                 // "10-1" is rejected, and "5-5" is a range of one number.
                 if (start > end)
