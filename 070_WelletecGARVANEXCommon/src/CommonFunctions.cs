@@ -11,8 +11,8 @@ public static class AccessExtension
 {
     /// <summary>
     /// Only the first allow or deny rule whose account matches the name decides, inherited rules
-    /// included; its type is not checked, so a matching deny rule with write bits also returns
-    /// true. No matching rule means no access. Windows ACL APIs; other platforms land in the catch.
+    /// included; a matching deny rule returns false. No matching rule means no access. Windows ACL
+    /// APIs; other platforms land in the catch.
     /// </summary>
     public static (bool, string) CheckUserRights(this string directoryPath, string userName)
     {
@@ -31,7 +31,8 @@ public static class AccessExtension
                     {
                         if (account.Value.Equals(userName, StringComparison.OrdinalIgnoreCase))
                         {
-                            var writeAllowed = IsWriteAllowed(fileSystemRule);
+                            var writeAllowed = fileSystemRule.AccessControlType == AccessControlType.Allow &&
+                                               IsWriteAllowed(fileSystemRule);
                             return (writeAllowed, writeAllowed?"" : "Нет прав записи в " + directoryPath);
                         }
                     }
@@ -58,8 +59,8 @@ public static class AccessExtension
         // Any single write-related bit is enough; Modify and FullControl include CreateFiles bits,
         // so the later tests add nothing for full masks.
         return (rule.FileSystemRights & FileSystemRights.CreateFiles) != 0 ||
-               (rule.FileSystemRights & FileSystemRights.Modify) != 0 ||
-               (rule.FileSystemRights & FileSystemRights.FullControl) != 0;
+               (rule.FileSystemRights & FileSystemRights.Modify) == FileSystemRights.Modify ||
+               (rule.FileSystemRights & FileSystemRights.FullControl) == FileSystemRights.FullControl;
     }
 }
 
