@@ -40,6 +40,11 @@ public abstract class NamedPipeBase: IDisposable
     private readonly SemaphoreSlim _sendLock = new(1, 1);
 
     /// <summary>
+    /// Токен отмены текущего цикла чтения.
+    /// </summary>
+    private CancellationToken _receiveToken;
+
+    /// <summary>
     /// Конструктор базового класса для работы с именованными каналами.
     /// </summary>
     /// <param name="namedPipeServer">Объект именованного канала (сервер или клиент).</param>
@@ -112,7 +117,7 @@ public abstract class NamedPipeBase: IDisposable
 
         while (bytesRead < 4)
         {
-            var count = await _namedPipe.ReadAsync(lengthBytes, bytesRead, 4 - bytesRead);
+            var count = await _namedPipe.ReadAsync(lengthBytes, bytesRead, 4 - bytesRead, _receiveToken);
             if (count == 0)
                 throw new IOException("Disconnect");
             bytesRead += count;
@@ -129,7 +134,7 @@ public abstract class NamedPipeBase: IDisposable
         while (bytesRead < messageLength)
         {
             var a = bytesRead;
-            var count = await _namedPipe.ReadAsync(messageBytes, bytesRead, messageLength - bytesRead);
+            var count = await _namedPipe.ReadAsync(messageBytes, bytesRead, messageLength - bytesRead, _receiveToken);
             if (count == 0)
                 throw new IOException("Disconnect");
             bytesRead = a + count;
@@ -167,6 +172,7 @@ public abstract class NamedPipeBase: IDisposable
     /// <param name="cancellationToken">Токен отмены для останова циклического чтения.</param>
     protected async Task StartReceivingLoopAsync(CancellationToken cancellationToken = default)
     {
+        _receiveToken = cancellationToken;
         while (!cancellationToken.IsCancellationRequested && _namedPipe.IsConnected)
         {
             try
@@ -180,6 +186,10 @@ public abstract class NamedPipeBase: IDisposable
             catch (IOException)
             {
                 // Канал был закрыт
+                break;
+            }
+            catch (OperationCanceledException)
+            {
                 break;
             }
         }
