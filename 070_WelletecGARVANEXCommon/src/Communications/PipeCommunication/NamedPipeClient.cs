@@ -159,7 +159,7 @@ public class NamedPipeClient: NamedPipeBase
 
                 // Пауза перед переподключением при ошибке
                 if (!cancellationToken.IsCancellationRequested)
-                    await Task.Delay(1000, cancellationToken);
+                    await Task.WhenAny(Task.Delay(1000, cancellationToken));
             }
         }
         _isRunning = false;
