@@ -158,9 +158,15 @@ namespace Welletec.GARVANEX.Common.Communications.PipeCommunication
                     if (!cancellationToken.IsCancellationRequested)
                     {
                         // One-second pause so a repeating failure does not spin the loop; if
-                        // cancelled during the delay, the exception leaves the method and
-                        // _isRunning stays true.
-                        await Task.Delay(1000, cancellationToken);
+                        // cancelled during the delay, the loop ends normally.
+                        try
+                        {
+                            await Task.Delay(1000, cancellationToken);
+                        }
+                        catch (OperationCanceledException)
+                        {
+                            break;
+                        }
                     }
                 }
             }
