@@ -110,8 +110,15 @@ public class SocketServer
         }
         foreach (var client in clients)
         {
-            var bts = client.Encoding.GetBytes(message);
-            client.Socket.Send(bts);
+            try
+            {
+                var bts = client.Encoding.GetBytes(message);
+                client.Socket.Send(bts);
+            }
+            catch (Exception ex)
+            {
+                _logger?.LogInfo($"{_serverName} -> Не удалось отправить сообщение клиенту {client.ClientName}: {ex.Message}");
+            }
         }
         clients.Clear();
     }
@@ -229,7 +236,16 @@ public class SocketServer
                 }
                 _ = Task.Run(async () =>
                 {
-                    client.Send(_serverMessage);
+                    try
+                    {
+                        client.Send(_serverMessage);
+                    }
+                    catch (Exception ex)
+                    {
+                        _logger?.LogInfo($"{_serverName} -> Не удалось отправить приветствие клиенту: {ex.Message}");
+                        ClientDisconnect(client);
+                        return;
+                    }
                     await ReceiveMessageAsync(client, id);
                 });
             }
@@ -516,6 +532,7 @@ public class SocketServer
             // Тут будем формировать из содержимого буфера сообщения если они есть
             while (_messagesBuffer.Count > 0)
             {
+                CleanBufferStart();
                 string msg = CreateMessage();
 
                 if(string.IsNullOrEmpty(msg))
