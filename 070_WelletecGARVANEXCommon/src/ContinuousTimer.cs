@@ -39,7 +39,8 @@ public class ContinuousTimer
                 while (await _timer.WaitForNextTickAsync(_cts.Token))
                 {
                     // Важно: сначала дожидаемся выполнения задачи
-                    await DoWorkAsync();
+                    try { await DoWorkAsync(); }
+                    catch (Exception ex) when (!_cts.IsCancellationRequested) { CommonData.LogError("ContinuousTimer " + Name + " error: " + ex.Message + ""); }
                 }
             }
             catch (OperationCanceledException) { }
