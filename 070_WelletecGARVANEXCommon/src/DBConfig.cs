@@ -230,9 +230,8 @@ public static class DBConfig
                         // 5432.
                         if (!value.Empty())
                         {
-                            // More than four characters fails before parsing, so ports of 10000
-                            // and up are rejected.
-                            if (value.Length > 4)
+                            // More than five characters fails before parsing.
+                            if (value.Length > 5)
                             {
                                 isValid = false;
                                 errorMessage += $"\nНекорректное значение({value}): узел Port секции PostgresSettings";
