@@ -30,9 +30,9 @@ namespace Welletec.GARVANEX.Common
             var T1 = typeof(T);
             // A non-enum type returns early and leaves Items as it was.
             if (!T1.IsEnum) return;
-            // Assigning the backing field skips the PropertyChanged event, so bindings that still
-            // hold the previous Items keep showing it.
-            items = new ObservableCollection<EnumItem>();
+            // Assigning through the property raises the PropertyChanged event, so bindings
+            // pick up the new Items.
+            Items = new ObservableCollection<EnumItem>();
             if (!string.IsNullOrEmpty(DefaultValue))
             {
                 // The default entry uses Index -100 so that it stays apart from the enum's own
