@@ -80,10 +80,10 @@ namespace Welletec.GARVANEX.Common.FileRepo
                             }
                         }
 
-                        // The file exists as soon as the stream was opened, so success means only
-                        // that. A copy error stays in errMsg, and the actual size can be below the
-                        // expected one.
-                        if(File.Exists(targetPath))
+                        // The file exists as soon as the stream was opened, so success also requires
+                        // that the copy finished without error. A copy error stays in errMsg, and the
+                        // actual size can be below the expected one.
+                        if(File.Exists(targetPath) && string.IsNullOrEmpty(errMsg))
                         {
                             success = true;
                             fLen = new FileInfo(targetPath).Length;
@@ -134,8 +134,16 @@ namespace Welletec.GARVANEX.Common.FileRepo
                     long.TryParse(fsize, out fileSize);
                 }
             }
-            return (prms["repoName"]?.Value ?? "", prms["relativeFilePath"]?.Value ?? "", fileSize);
+            return (UnescapeValue(prms["repoName"]?.Value ?? ""), UnescapeValue(prms["relativeFilePath"]?.Value ?? ""), fileSize);
         }
+
+        // Only the characters that break the query ('%', '&', '#', '+') are escaped; the rest
+        // stays as it was, so stored addresses keep their form.
+        private static string EscapeValue(string value) =>
+            (value ?? "").Replace("%", "%25").Replace("&", "%26").Replace("#", "%23").Replace("+", "%2B");
+
+        private static string UnescapeValue(string value) =>
+            value.Replace("%26", "&").Replace("%23", "#").Replace("%2B", "+").Replace("%25", "%");
 
         public static string GetAddress(string repoAddress, string repoName, string relativeFilePath, long fileSize)
         {
@@ -143,8 +151,8 @@ namespace Welletec.GARVANEX.Common.FileRepo
             // repoName "r", path "a/b.txt" and size 10 give
             // "...file?repoName=r&relativeFilePath=a/b.txt&fileSize=10".
             var address = $"{repoAddress}file?" +
-                $"repoName={repoName}" +
-                $"&relativeFilePath={relativeFilePath}";
+                $"repoName={EscapeValue(repoName)}" +
+                $"&relativeFilePath={EscapeValue(relativeFilePath)}";
             // A size of zero or less is left out, so parsing the link back reports -1.
             if(fileSize > 0)
             {
@@ -156,8 +164,8 @@ namespace Welletec.GARVANEX.Common.FileRepo
         public static string GetDownloadAddress(string repoAddress, string repoName, string relativeFilePath)
         {
             var address = $"{repoAddress}download?" +
-                $"repoName={repoName}" +
-                $"&relativeFilePath={relativeFilePath}";
+                $"repoName={EscapeValue(repoName)}" +
+                $"&relativeFilePath={EscapeValue(relativeFilePath)}";
             return address;
         }
     }
