@@ -61,7 +61,11 @@ namespace Welletec.GARVANEX.Common
                 //определяем номер порта
                 //если он есть
                 int idx = Url.LastIndexOf(':');
-                if (idx >= 0)
+                if (idx >= 0 && idx == Url.IndexOf("://"))
+                {
+                    Url = Url + ":" + port;
+                }
+                else if (idx >= 0)
                 {
                     string val = Url.Substring(idx + 1).TrimUndue();
                     Url = Url.Substring(0, idx + 1) + port;
@@ -129,7 +133,7 @@ namespace Welletec.GARVANEX.Common
             {
                 // Endpoints that differ in Https are never equal.
                 if (current.Https != another.Https) return false;
-                if (current.Https == false)
+                if (current.Https == true)
                 {
                     if (current.EndpointName == another.EndpointName &&
                         current.Source == another.Source &&
@@ -151,7 +155,7 @@ namespace Welletec.GARVANEX.Common
                 else
 
                 {
-                    // For HTTPS endpoints only the name and Url take part; source and certificates
+                    // For HTTP endpoints only the name and Url take part; source and certificates
                     // do not.
                     if (current.EndpointName == another.EndpointName &&
                         current.Url == another.Url)
