@@ -100,38 +100,41 @@ namespace Welletec.GARVANEX.Common
             {
                 txt =
                  "{ \n" +
-                "\"Url\": \"" + (StringExtensions.Empty(Url) ? "https://0.0.0.0:443" : Url) + "\", \n" +
+                "\"Url\": \"" + (StringExtensions.Empty(Url) ? "https://0.0.0.0:443" : EscapeJson(Url)) + "\", \n" +
                 "\"Certificate\": {\n" +
-                "   \"Path\": \"" + FileCertificate.FilePath + "\",  \n" +
-                "   \"KeyPath\": \"" + FileCertificate.PrivateKeyFilePath + "\",  ";
+                "   \"Path\": \"" + EscapeJson(FileCertificate.FilePath) + "\",  \n" +
+                "   \"KeyPath\": \"" + EscapeJson(FileCertificate.PrivateKeyFilePath) + "\",  ";
 
                 // Password is written only when non-empty. Its trailing comma is valid because
                 // CACertificatePath always follows.
-                if (!StringExtensions.Empty(FileCertificate.Password)) { txt += "\n   \"Password\": \"" + FileCertificate.Password + "\", "; }
-                txt += "\n   \"CACertificatePath\" : \"" + FileCertificate.CACertificateFilePath + "\", \n" +
+                if (!StringExtensions.Empty(FileCertificate.Password)) { txt += "\n   \"Password\": \"" + EscapeJson(FileCertificate.Password) + "\", "; }
+                txt += "\n   \"CACertificatePath\" : \"" + EscapeJson(FileCertificate.CACertificateFilePath) + "\", \n" +
                  "   \"source\": \"file\" \n" +
                  "   } \n" +
                  " } ";
-                // Doubles every backslash in the whole fragment so Windows paths become valid JSON
+                // Each value has its backslashes doubled so Windows paths become valid JSON
                 // escapes, e.g. C:\certs\a.pem is written as C:\\certs\\a.pem. The URL and
                 // password are doubled too.
-                txt = txt.Replace("\\", "\\\\");
             }
             else if (Source == CERTIFICATE_SOURCE.store)
             {
                 txt =
                     "{ \n" +
-                    "\"Url\": \"" + (StringExtensions.Empty(Url) ? "https://0.0.0.0:443" : Url) + "\", \n" +
+                    "\"Url\": \"" + (StringExtensions.Empty(Url) ? "https://0.0.0.0:443" : EscapeJson(Url)) + "\", \n" +
                     "\"Certificate\": {\n" +
-                    "   \"Subject\": \"" + StoreCertificate.Subject + "\",  \n" +
-                    "   \"Store\": \"" + StoreCertificate.Store + "\",  \n" +
-                    "   \"Location\": \"" + StoreCertificate.Location + "\", \n" +
+                    "   \"Subject\": \"" + EscapeJson(StoreCertificate.Subject) + "\",  \n" +
+                    "   \"Store\": \"" + EscapeJson(StoreCertificate.Store) + "\",  \n" +
+                    "   \"Location\": \"" + EscapeJson(StoreCertificate.Location) + "\", \n" +
                     "   \"AllowInvalid\" : true, \n" +
                     "   \"source\": \"store\" \n" +
                     "   } \n" +
                     " } ";
             }
             return txt;
+        }
+        private static string EscapeJson(string? value)
+        {
+            return (value ?? string.Empty).Replace("\\", "\\\\").Replace("\"", "\\\"");
         }
     }
 }
