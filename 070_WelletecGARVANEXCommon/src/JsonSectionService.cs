@@ -134,6 +134,8 @@ public class JsonSectionService<T> where T : class, new()
         bool success = false;
         string message = "";
 
+        lock (_fileLocker)
+        {
         JsonObject? dataObj = null;
         try
         {
@@ -197,6 +199,8 @@ public class JsonSectionService<T> where T : class, new()
             }
         }
 
+
+        }
 
         return (success, message);
     }
