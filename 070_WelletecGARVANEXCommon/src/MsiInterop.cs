@@ -56,6 +56,12 @@ namespace Welletec.GARVANEX.Common
             ref uint pcbValueBuf);
 
         /// <summary>
+        /// Закрывает дескриптор MSI.
+        /// </summary>
+        [DllImport("msi.dll")]
+        internal static extern uint MsiCloseHandle(IntPtr hAny);
+
+        /// <summary>
         /// Получает GUID (ProductCode) из MSI-файла.
         /// </summary>
         /// <param name="filePath">Путь к MSI-файлу.</param>
@@ -66,8 +72,8 @@ namespace Welletec.GARVANEX.Common
             IntPtr hView = IntPtr.Zero;
             IntPtr hRecord = IntPtr.Zero;
 
-            // Every failure ends in an empty string, and none of the three MSI handles is ever
-            // closed here.
+            // Every failure ends in an empty string, and all three MSI handles are
+            // closed in the finally block.
             try
             {
                 // Открываем базу данных MSI
@@ -97,6 +103,15 @@ namespace Welletec.GARVANEX.Common
             }
             catch (Exception)
             {
+            }
+            finally
+            {
+                if (hRecord != IntPtr.Zero)
+                    MsiCloseHandle(hRecord);
+                if (hView != IntPtr.Zero)
+                    MsiCloseHandle(hView);
+                if (hDatabase != IntPtr.Zero)
+                    MsiCloseHandle(hDatabase);
             }
 
             return string.Empty;
