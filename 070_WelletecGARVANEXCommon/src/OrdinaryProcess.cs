@@ -97,6 +97,8 @@ namespace Welletec.GARVANEX.Common
                 // Обработка ввода
                 if (!string.IsNullOrEmpty(input))
                     await WriteInputAsync(process, input, linkedCts.Token);
+                else
+                    process.StandardInput.Close();
 
                 // Чтение вывода задачи параллельно с ожиданием завершения
                 var outputTask = ReadOutputAsync(process, linkedCts.Token);
@@ -435,15 +437,15 @@ namespace Welletec.GARVANEX.Common
 
                 if (ProcessVariables != null)
                     foreach (var variable in ProcessVariables)
-                        process.StartInfo.EnvironmentVariables.Add(variable.Key, variable.Value);
+                        process.StartInfo.EnvironmentVariables[variable.Key] = variable.Value;
 
                 process.Start();
 
                 // Do not wait for the child process to exit before
                 // reading to the end of its redirected stream.
                 // read the output stream first and then wait.
-                output = process.StandardOutput.ReadToEnd();
-                error = process.StandardError.ReadToEnd();
+                var outputTask = process.StandardOutput.ReadToEndAsync();
+                var errorTask = process.StandardError.ReadToEndAsync();
 
                 // Wait for the process to exit or time out.
                 process.WaitForExit(timeoutMin * 60 * 1000);
@@ -453,15 +455,16 @@ namespace Welletec.GARVANEX.Common
                     process.Close();
                     throw new Exception($"Скрипт выполняется больше {timeoutMin} минут. Выполнение скрипта прервано.");
                 }
+                output = outputTask.GetAwaiter().GetResult();
+                error = errorTask.GetAwaiter().GetResult();
+                exitCode = process.ExitCode;
             }
             catch (Exception e)
             {
                 error = "Ошибка при выполнении скрипта:\n" + e.Message;
                 Console.WriteLine(error);
+                exitCode = e.HResult;
             }
-            // ExitCode is read after the try block, so it is read after a failed start or a kill
-            // as well.
-            exitCode = process.ExitCode;
             Console.WriteLine("Запущен процесс " + fileName +" Аргументы " + args);
             if (writeOutput)
                 Console.WriteLine("Вывод:\n" + output + (string.IsNullOrEmpty(error) ? "" : "\n" + "Ошибка:\n" + error));
@@ -574,8 +577,8 @@ namespace Welletec.GARVANEX.Common
         }
         /// <summary>
         /// Columns are cut by fixed width from left to right, and each is trimmed. A string shorter
-        /// than the total width makes Substring throw. That column and all later ones keep their
-        /// previous Value, because the remaining text is not shortened.
+        /// than the total width gives the short column what remains, and later columns an empty
+        /// Value.
         /// </summary>
         public OutCol[] ParseString(string str)
         {
@@ -584,8 +587,9 @@ namespace Welletec.GARVANEX.Common
             {
                 try
                 {
-                    item.Value = str.Substring(0, item.Width).Trim();
-                    str = str[item.Width..];
+                    var width = Math.Min(item.Width, str.Length);
+                    item.Value = str.Substring(0, width).Trim();
+                    str = str[width..];
                 }
                 catch (Exception e)
                 {
