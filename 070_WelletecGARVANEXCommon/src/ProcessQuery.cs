@@ -35,9 +35,9 @@ namespace Welletec.GARVANEX.Common
     {
       try
       {
-        // The unix flag is always passed as true here, so StartProcess and StartProcessAsync never
-        // set CultureEncoding on the output streams.
-        var pw = new ProcessWrapper(sourceInfo, command, args, secTimeout, true, writeConsole: writeConsole, hidePassword: hidePassword);
+        // The unix flag is passed through, so StartProcess and StartProcessAsync set CultureEncoding
+        // on the output streams only for non-unix hosts.
+        var pw = new ProcessWrapper(sourceInfo, command, args, secTimeout, unix, writeConsole: writeConsole, hidePassword: hidePassword);
         pw.ExitedNotify += (sender, eventArgs) => { ExitedNotify?.Invoke(sender, eventArgs); };
         // Exit, explicit stop and dispose all raise ExitedNotify, so a subscriber can receive it
         // more than once for one run.
