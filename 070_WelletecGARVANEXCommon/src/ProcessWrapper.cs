@@ -146,7 +146,7 @@ namespace Welletec.GARVANEX.Common {
             }
             if (_processVariables != null) 
                 foreach (var pv in _processVariables) 
-                    startInfo.EnvironmentVariables.Add(pv.Key, pv.Value);
+                    startInfo.EnvironmentVariables[pv.Key] = pv.Value;
             
             StartInfo = startInfo;
             // A timeout of zero or less creates no timer, so only the external token can cancel
@@ -230,13 +230,14 @@ namespace Welletec.GARVANEX.Common {
                     }
                 });
                 Start();
+                BeginOutputReadLine(); // Начать асинхронное чтение stdout
+                BeginErrorReadLine(); // Начать асинхронное чтение stderr
                 // Input is written after Start because StandardInput only exists once the process
                 // is running.
                 CoersiveInput();
                 await WaitForExitAsync(internalCt); 
-                // This waits briefly for both end-of-stream markers. No BeginOutputReadLine call
-                // appears here, so the data handlers may never be raised and the wait can run its
-                // full 500 ms.
+                // This waits briefly for both end-of-stream markers raised by the asynchronous
+                // readers.
                 countdownEvent.Wait(TimeSpan.FromMilliseconds(500)); 
                 // The parameterless WaitForExit waits for redirected output to finish after the
                 // process has exited.
@@ -289,7 +290,7 @@ namespace Welletec.GARVANEX.Common {
                 }
                 if (_processVariables != null)
                     foreach (var pv in _processVariables)
-                        startInfo.EnvironmentVariables.Add(pv.Key, pv.Value);
+                        startInfo.EnvironmentVariables[pv.Key] = pv.Value;
                 
                 StartInfo = startInfo;
                 EnableRaisingEvents = false;
@@ -312,6 +313,8 @@ namespace Welletec.GARVANEX.Common {
                         }
                     });
                     Start();
+                    var oTask = StandardOutput.ReadToEndAsync();
+                    var eTask = StandardError.ReadToEndAsync();
                     CoersiveInput();
                     if (!NoConsole && _writeConsole.writeConsoleStart) {
                         var cs = _command + " " + _arguments;
@@ -321,9 +324,8 @@ namespace Welletec.GARVANEX.Common {
                     // Ждем завершения с таймаутом
                     var exited = false;
                     // The loop polls every 100 ms, so timeoutSec 10 means up to 100 checks of
-                    // about 10 seconds total. A zero timeout skips the wait entirely and reports a
-                    // timeout.
-                    for (var i = 0; i < _timeoutSec * 10 && !exited && !internalCt.IsCancellationRequested; i++)
+                    // about 10 seconds total. A zero timeout waits until exit or cancellation.
+                    for (var i = 0; (_timeoutSec <= 0 || i < _timeoutSec * 10) && !exited && !internalCt.IsCancellationRequested; i++)
                         exited = WaitForExit(100); // Проверяем каждые 100мс
 
                     if (internalCt.IsCancellationRequested) {
@@ -332,10 +334,10 @@ namespace Welletec.GARVANEX.Common {
                     }
 
                     if (exited) {
-                        // Output is read only after exit, so a child that fills the pipe buffer
-                        // blocks and then reaches the timeout.
-                        var o = StandardOutput.ReadToEnd();
-                        var e = StandardError.ReadToEnd();
+                        // Output is read from the start of the run, so the pipe buffer does not
+                        // fill and block the child.
+                        var o = oTask.Result;
+                        var e = eTask.Result;
                         WaitForExit();
                         o += StandardOutput.ReadToEnd(); // В некоторых случаях данные приходят после ExitCode
                         e += StandardError.ReadToEnd();
@@ -422,7 +424,7 @@ namespace Welletec.GARVANEX.Common {
                 }
                 if (_processVariables != null)
                     foreach (var pv in _processVariables)
-                        StartInfo.EnvironmentVariables.Add(pv.Key, pv.Value);
+                        StartInfo.EnvironmentVariables[pv.Key] = pv.Value;
                 countdownEvent = new CountdownEvent(2); // Для stdout и stderr
                 EnableRaisingEvents = false;
                 using var timeoutCts = _timeoutSec > 0
