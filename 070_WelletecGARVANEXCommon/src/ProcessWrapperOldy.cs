@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Globalization;
 using System.Text;
@@ -49,7 +50,7 @@ namespace Welletec.GARVANEX.Common;
 		private  Encoding? OutputEncoding;
 		private Encoding CultureEncoding = Encoding.UTF8;
 		private string _hidePassword = string.Empty;
-		private readonly Queue<Output> outputQueue = new Queue<Output>();
+		private readonly ConcurrentQueue<Output> outputQueue = new ConcurrentQueue<Output>();
 		private readonly ManualResetEvent[] waitHandles = new ManualResetEvent[2];
 		private readonly ManualResetEvent outputStreamWaitHandle = new ManualResetEvent(false);
 		private CountdownEvent? countdownEvent;
@@ -90,18 +91,18 @@ namespace Welletec.GARVANEX.Common;
 		}
 		public IEnumerable<string> GetMessages()
 		{
-			while (!_isDisposed)
+			while (!_isDisposed || !outputQueue.IsEmpty)
 			{
 				try
 				{
 					// The handle is never reset, so after the first line this wait returns at once
-					// and the loop keeps polling until disposal.
+					// and the loop keeps polling until disposal and the queue is drained.
 					outputStreamWaitHandle.WaitOne();  // to remove busy
 				}
 				catch{};
-				if (outputQueue.Any())
+				if (outputQueue.TryDequeue(out Output? item))
 				{
-					yield return outputQueue.Dequeue().ToString();
+					yield return item.ToString();
 				}
 			}
 		}
@@ -180,7 +181,7 @@ namespace Welletec.GARVANEX.Common;
 			{
 				foreach (KeyValuePair<string, string> pair in _processVariables)
 				{
-					info.EnvironmentVariables.Add(pair.Key, pair.Value);
+					info.EnvironmentVariables[pair.Key] = pair.Value;
 				}
 			}
 			StartInfo = info;
@@ -228,7 +229,7 @@ namespace Welletec.GARVANEX.Common;
 			// Two counts, one per pipe; each reaches zero when its handler gets the null line that
 			// marks end of stream.
 			countdownEvent = new (2);
-			EnableRaisingEvents = false;
+			EnableRaisingEvents = true;
 			string s = $"{DateTime.Now.ToString("HH:mm:ss.ffff")} {_command} {_arguments}";
 			// The password is masked before logging; every occurrence of it in command or
 			// arguments becomes asterisks.
@@ -332,14 +333,16 @@ namespace Welletec.GARVANEX.Common;
 							s = s.Replace(_hidePassword, "******");
 						CommonData.LogInfo(s);
 					}
+				Task<string> outputTask = StandardOutput.ReadToEndAsync();
+				Task<string> errorTask = StandardError.ReadToEndAsync();
 				// A timeout of zero or less makes this wait return at once; the exited branch then
 				// runs only if the process has already ended, otherwise TimeoutNotify fires.
 				if (WaitForExit(_timeoutSec * 1000))
 				{
-					// Both pipes are read only after exit, so a program that fills a pipe buffer
-					// blocks and shows up as a timeout.
-					String outputString = StandardOutput.ReadToEnd();
-					String errorString = StandardError.ReadToEnd();
+					// Both pipes are read while the process runs, so a program that fills a pipe
+					// buffer does not block.
+					String outputString = outputTask.Result;
+					String errorString = errorTask.Result;
 					// Wait for process to finish
 					WaitForExit();
 					outputString += StandardOutput.ReadToEnd();
@@ -420,7 +423,7 @@ namespace Welletec.GARVANEX.Common;
 			}
 			
 			countdownEvent = new CountdownEvent(2);
-			EnableRaisingEvents = false;
+			EnableRaisingEvents = true;
 			Exited += OnProcessExited;
 			OutputDataReceived += OnOutputDataReceived;
 			ErrorDataReceived += OnErrorDataReceived;
@@ -439,6 +442,7 @@ namespace Welletec.GARVANEX.Common;
 					}
 				BeginOutputReadLine();
 				BeginErrorReadLine();
+				CoersiveInput();
 				
 				if (_timeoutSec > 0)
 				{
@@ -540,8 +544,12 @@ namespace Welletec.GARVANEX.Common;
 			{
 				try
 				{
-					StandardInput?.Flush();
-					StandardInput?.Close();
+					try
+					{
+						StandardInput?.Flush();
+						StandardInput?.Close();
+					}
+					catch { }
 					OneSecTimer?.Stop($"ProcessWrapper.Dispose");
 					if (!HasExited)
 					{
@@ -567,6 +575,7 @@ namespace Welletec.GARVANEX.Common;
 				{
 					base.Dispose();
 					_isDisposed = true;
+					outputStreamWaitHandle.Set();
 				}
 				DisposedNotify?.Invoke(null, EventArgs.Empty);
 			}
