@@ -21,7 +21,7 @@ public static class PsProcess
         Encoding encoding = null;
         var checkMsg = "";
         var executionPolicy = "";
-        var ignoreStatus = true;
+        var ignoreStatus = false;
         var exceptionMsg = "Возможны проблемы при выполнении скрипта: ";
         var psCodePage = 65001;
         var scriptSignatureStatus = new[]
