@@ -109,8 +109,8 @@ namespace Welletec.GARVANEX.Common.REGULATOR
             lock (timerLock)
             {
                 accumulateCount = _accumulate.Count;
-                // The flag is cleared before the restart, so SetTimer always re-arms and
-                // re-invokes the event with default(T) as a "first value".
+                // The flag is cleared before the restart; the timer is re-armed below only
+                // if an Add has not already armed it in the meantime.
                 _timerStarted = false;
                 // если аккумулятор не пуст, то перезапускаем таймер (с увеличенной на шаг задержкой), и перезапускаем агрегирование данных
                 if (accumulateCount > 0)
@@ -125,7 +125,15 @@ namespace Welletec.GARVANEX.Common.REGULATOR
                 // Batches are sent with 0 as the sender, to tell them apart from the immediate
                 // first-value call.
                 _ievent.Invoke(0, new AggregatorEventArgs(keysData, _username, _name));
-                SetTimer();
+                lock (timerLock)
+                {
+                    if (!_timerStarted)
+                    {
+                        _timerInterval = _timerInterval == 0 ? _stepMs : _timerInterval >= _maxMs ? _maxMs : _timerInterval + _stepMs;
+                        _timer.Change(_timerInterval, Timeout.Infinite);
+                        _timerStarted = true;
+                    }
+                }
             }
             else
             {
