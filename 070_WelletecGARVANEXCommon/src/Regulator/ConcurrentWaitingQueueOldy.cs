@@ -694,6 +694,12 @@ namespace Welletec.GARVANEX.Common.Regulator
         {
             if (ticket != null)
             {
+                // While the id is still in the buffer the replacement is deferred: the ticket keeps
+                // Changed, fails TryAddToBusy and goes back to the queue.
+                if (busy.ContainsKey(ticket.Id))
+                {
+                    return ticket;
+                }
                 // Ищем последний запрос с тем же ID
                 WaitTicket<T>? lastTicket = null;
                 foreach (var t in WaitQueue)
