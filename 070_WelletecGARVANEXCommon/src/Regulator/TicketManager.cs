@@ -181,7 +181,7 @@ namespace Welletec.GARVANEX.Common.Regulator
 
         public bool TicketBusy(T ticketKey) => _busyTicket.ContainsKey(ticketKey);
 
-        public bool TicketBusy(Ticket<T> ticket) => _busyTicket.ContainsKey(ticket.TiketOwner);
+        public bool TicketBusy(Ticket<T> ticket) => ticket.TiketOwner is not null && _busyTicket.ContainsKey(ticket.TiketOwner);
 
 
         /// <summary>
@@ -208,7 +208,7 @@ namespace Welletec.GARVANEX.Common.Regulator
                 else // уменьшение размера очереди
                 {
                     int count = _ticketCount - value;
-                    for (int i = 0; i < count && _ticketQueue.Count > _ticketCount; i++)
+                    for (int i = 0; i < count && _ticketQueue.Count > value; i++)
                     {
                         if (_ticketQueue.TryDequeue(out var ticket))
                         {
@@ -263,6 +263,11 @@ namespace Welletec.GARVANEX.Common.Regulator
 
                     if (_ticketQueue.Count < _ticketCount)
                     {
+                        if (isForcedly)
+                        {
+                            // The late holder still keeps the old object, so a fresh ticket with the same number is queued.
+                            ticket = new Ticket<T>(ticket.TiketNumber);
+                        }
                         _ticketQueue.Enqueue(ticket);
                     }
                     else
