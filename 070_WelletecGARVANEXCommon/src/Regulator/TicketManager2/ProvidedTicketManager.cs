@@ -269,8 +269,8 @@ namespace Welletec.GARVANEX.Common.Regulator.TicketManager2
                     if (remaining <= 0) break;
 
 
-                    // If the owner already holds a ticket, the loop spins without waiting until
-                    // the time runs out.
+                    // If the owner already holds a ticket, the loop waits on _lock until a return
+                    // or until the time runs out.
                     if (!_busyTicket.ContainsKey(newOwner))
                     {
                         if (!_ticketQueue.TryDequeue(out ticket))
@@ -290,6 +290,10 @@ namespace Welletec.GARVANEX.Common.Regulator.TicketManager2
                             // the lock and wake this caller with Monitor.Pulse.
                             Monitor.Wait(_lock, remaining);
                         }
+                    }
+                    else
+                    {
+                        Monitor.Wait(_lock, remaining);
                     }
                 } while (ticket == null);
             }
@@ -438,10 +442,10 @@ namespace Welletec.GARVANEX.Common.Regulator.TicketManager2
                 {
                     lock (_lock)
                     {
-                        if (_ticketQueue.TryDequeue(out var item))
+                        if (_ticketQueue.TryPeek(out var item) && item.Equals(ticket) && _ticketQueue.TryDequeue(out item))
                         {
                             // Under the lock the head may have changed. A different ticket
-                            // dequeued here is neither removed nor re-queued.
+                            // at the head is left in the queue.
                             if (item.Equals(ticket))
                             {
                                 RemoveTicket(item);
@@ -667,9 +671,10 @@ namespace Welletec.GARVANEX.Common.Regulator.TicketManager2
                         RemoveTickets(_actualQuantity - _parametrs.DesiredTicketCount);
                     MonitorMetrics.GroupManagerMetrics.SetBusyTicketCount(GroupName, _statistic.IssuedTicket);
                 }
-                // Wakes one blocked TryGetTicket caller. Async waiters are woken by OnHasTicket
+                // Wakes every blocked TryGetTicket caller, since one that waits only for its own
+                // ticket must not use up the wake-up. Async waiters are woken by OnHasTicket
                 // after the lock is released.
-                Monitor.Pulse(_lock);
+                Monitor.PulseAll(_lock);
             }
             OnHasTicket?.Invoke(); ;
         }
