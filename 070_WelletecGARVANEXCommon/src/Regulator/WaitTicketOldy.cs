@@ -139,10 +139,25 @@ namespace Welletec.GARVANEX.Common.Regulator
 		}
 		internal bool WaitComplete(int timeoutSec, string source, ILogger logger)
 		{
-			if (CompleteHandle != null)
+			ManualResetEvent complete_handle = null;
+			lock (disposeLock)
+			{
+				complete_handle = CompleteHandle;
+			}
+			if (complete_handle != null)
 			{
 				// Timeout is in seconds and is converted to milliseconds for WaitOne.
-				if (!CompleteHandle.WaitOne(timeoutSec * 1000))
+				bool signaled;
+				try
+				{
+					signaled = complete_handle.WaitOne(timeoutSec * 1000);
+				}
+				catch (ObjectDisposedException)
+				{
+					// The handle is disposed only after Complete or Cancel has run.
+					return true;
+				}
+				if (!signaled)
 				{
 					if (logger != null)
 					{
@@ -172,7 +187,10 @@ namespace Welletec.GARVANEX.Common.Regulator
 			// Resetting the creation time makes Overdue count the life limit from the moment
 			// processing is allowed.
 			CreateTime = DateTime.Now;
-			BusyHandle?.Set();
+			lock (disposeLock)
+			{
+				BusyHandle?.Set();
+			}
 		}
 		internal void Complete(string reason, ILogger logger)
 		{
