@@ -152,11 +152,17 @@ namespace Welletec.GARVANEX.Common.Regulator
 
                 // lifetimeCts stays null when the ticket was disposed between the initial check
                 // and StartLifetime.
-                if (lifetimeCts == null || lifetimeCts.Token == CancellationToken.None)
+                CancellationToken lifetimeToken;
+                lock (stateLock)
+                {
+                    if (lifetimeCts == null) return false;
+                    lifetimeToken = lifetimeCts.Token;
+                }
+                if (lifetimeToken == CancellationToken.None)
                 {
                     return false;
                 }
-                return await busyTcs.Task.WaitAsync(lifetimeCts.Token);
+                return await busyTcs.Task.WaitAsync(lifetimeToken);
             }
             catch (OperationCanceledException)
             {
