@@ -506,14 +506,16 @@ namespace Welletec.GARVANEX.Common
                             var jtEp = JToken.Parse(JsonTxt);
                             if (jtEp != null)
                             {
+                                jo_Endpoints = JObject.FromObject(jt_Endpoints);
                                 jo_Endpoints.Add(cnfEP.EndpointName, jtEp);
                                 // After a new name is added, the working copy replaces the whole
-                                // section. Because jt_Endpoints is then detached from the
-                                // document, the later SelectToken calls read from the new section.
+                                // section. jt_Endpoints then refers to the new section, and the
+                                // later SelectToken calls read from it.
                                 var jtEpsFixed = JToken.Parse(jo_Endpoints.ToString());
                                 if (jtEpsFixed != null)
                                 {
                                     jt_Endpoints.Replace(jtEpsFixed);
+                                    jt_Endpoints = jtEpsFixed;
                                     cnfEP.SavedInConfigFile = true;
                                 }
                             }
