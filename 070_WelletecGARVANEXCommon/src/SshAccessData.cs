@@ -58,6 +58,8 @@ public class SshAccessData
             Username = Username,
             EncryptedPassword = EncryptedPassword,
             Password = Password,
+            Passphrase = Passphrase,
+            UseRsync = UseRsync,
             Connected = Connected,
             Selfname = Selfname,
             Selfhost = Selfhost
