@@ -176,11 +176,10 @@ namespace Welletec.GARVANEX.Common
 	public static string UriEscape(this string value)
 	{
 	  StringBuilder sb = new StringBuilder();
-	  foreach (char c in value)
+	  foreach (byte b in Encoding.UTF8.GetBytes(value))
 	  {
-		// Each UTF-16 code unit is written in hex with no padding, so characters below 0x10 give a
-		// single digit.
-		sb.Append(string.Format("%{0:X}", (ushort)c));
+		// Each UTF-8 byte is written as two hex digits.
+		sb.Append(string.Format("%{0:X2}", b));
 	  }
 
 	  return sb.ToString();
@@ -790,8 +789,8 @@ namespace Welletec.GARVANEX.Common
 			{
 			  if ((rowIdx > CurRange.StartIndex) && (rowIdx < CurRange.EndIndex))
 			  {
-				// Rows are appended without a line break, so kept rows end up joined on one line.
-				sb.Append(row);
+				// Each kept row is followed by a line break.
+				sb.AppendLine(row);
 			  }
 			}
 		  }
@@ -972,7 +971,7 @@ namespace Welletec.GARVANEX.Common
 			{
 			  if (!Empty(part))
 			  {
-				ps[j] = new(part, value.IndexOf(part));
+				ps[j] = new(part, i == kw.Length - 1 ? value.LastIndexOf(part) : value.IndexOf(part));
 				if (ps[j].Found)
 				{
 				  if (i == kw.Length - 1)
