@@ -117,7 +117,7 @@ namespace Welletec.GARVANEX.Common.WMI
                         // finished process can still yield a null exit code rather than -1.
                         var result = processClass.InvokeMethod("GetExitCode", parameters);
                         // Преобразуем результат
-                        exitCode = (int)(uint)(ulong)result; // Преобразуем в uint, затем в int
+                        exitCode = (int)Convert.ToUInt32(result); // Преобразуем в uint, затем в int
                     }
                     catch (Exception) 
                     { 
@@ -252,11 +252,11 @@ namespace Welletec.GARVANEX.Common.WMI
                 WMIProcessMessageNotify?.Invoke($"Процесс \"{desc}\" запущен. PID {processId}", EventArgs.Empty);
                 int exitCode = -1;
                 // 2. Подписка на termination события 
-                var query = new WqlEventQuery($@"SELECT * FROM __InstanceDeletionEvent WITHIN 1
-                                                 WHERE TargetInstance ISA 'Win32_Process' AND TargetInstance.ProcessId = {processId}");
+                var query = new WqlEventQuery($@"SELECT * FROM Win32_ProcessStopTrace
+                                                 WHERE ProcessID = {processId}");
                 var watcher = new ManagementEventWatcher(scope, query);
-                // The handle is set only from the event handler. If the process exits before
-                // watcher.Start, the event never arrives and the wait runs the full timeout.
+                // The handle is set from the event handler, or right after watcher.Start if the
+                // process is already gone by then; the exit code then stays unknown.
                 var waitHandle = new ManualResetEvent(false);
 
                 // The handler runs on a WMI thread and writes exitCode and success, which are
@@ -274,6 +274,12 @@ namespace Welletec.GARVANEX.Common.WMI
                 {
                     WMIProcessMessageNotify?.Invoke($"Ожидаем завершения процесса \"{desc}\"...", EventArgs.Empty);
                     watcher.Start();
+                    using (var searcher = new ManagementObjectSearcher(scope, new ObjectQuery($"SELECT ProcessId FROM Win32_Process WHERE ProcessId = {processId}")))
+                    using (var found = searcher.Get())
+                    {
+                        if (found.Count == 0)
+                            waitHandle.Set();
+                    }
                     // 3. Ждем завершения или таймаут
                     if (!waitHandle.WaitOne(TimeSpan.FromSeconds(timeoutSec)))
                     {
@@ -305,14 +311,14 @@ namespace Welletec.GARVANEX.Common.WMI
         {
             try
             {
-                var terminatedProcess = (ManagementBaseObject)e.NewEvent["TargetInstance"];
+                var terminatedProcess = e.NewEvent;
 
                 if (terminatedProcess != null)
                 {
                     var processId = Convert.ToUInt32(terminatedProcess["ProcessId"]);
-                    var processName = terminatedProcess["Name"]?.ToString();
-                    // ExitStatus is read from the deleted Win32_Process instance. A missing or
-                    // null value makes Convert return 0, which reads as success.
+                    var processName = terminatedProcess["ProcessName"]?.ToString();
+                    // ExitStatus is read from the process stop trace event. A null value makes
+                    // Convert return 0, which reads as success.
                     var exitCode = Convert.ToUInt32(terminatedProcess["ExitStatus"]);
                     WMIProcessExitCodeNotify?.Invoke((int)exitCode, EventArgs.Empty);
                     return (int)exitCode;
