@@ -190,14 +190,16 @@ namespace Welletec.GARVANEX.Common
     {
       string addWhere = hostId == 0 ? "" : $"task_result.hostid = {hostId} AND ";
 
-      // If the task is not part of any chain, whereChain stays empty and the query covers every
-      // composite chain, not none.
+      // If the task is not part of any chain, whereChain matches no row and the query covers no
+      // composite chain.
       string whereChain = "";
       if (taskId != 0)
       {
         var headId = GetCompositeHead(taskId);
         if (headId != null)
           whereChain = $"WHERE composite_id = {headId} ";
+        else
+          whereChain = "WHERE false ";
       }
 
       // Each host and chain pair becomes one row: passed steps (statuses 0,1,2,4,5,6,7,9, plus the
