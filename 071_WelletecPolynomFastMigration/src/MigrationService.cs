@@ -131,7 +131,7 @@ namespace Welletec.Polynom.FastMigration
                 using (IPolynomSqlUpdate select = transaction.CreateSqlUpdate(selectBuilder.ToCommandText()))
                 {
                     select.SetParameterValue(ColumnNameVersion, DbType.String,
-                        $"{newVersion.Major}.{newVersion.Minor}.{newVersion.Build}");
+                        $"{newVersion.Major}.{newVersion.Minor}.{Math.Max(newVersion.Build, 0)}");
                     select.Update();
                     transaction.Commit();
                 }
@@ -211,7 +211,7 @@ namespace Welletec.Polynom.FastMigration
             // FileMode.Open throws when Migration.xml is absent from the migration folder, so this
             // never returns a result for a missing file.
             using (FileStream xmlStream =
-                   new FileStream(Path.Combine(Environment.MigrationPath, "Migration.xml"), FileMode.Open))
+                   new FileStream(Path.Combine(Environment.MigrationPath, "Migration.xml"), FileMode.Open, FileAccess.Read))
             {
                 XmlSerializer serializer = new(typeof(MigrationXmlDto));
                 return (MigrationXmlDto)serializer.Deserialize(XmlReader.Create(xmlStream,
