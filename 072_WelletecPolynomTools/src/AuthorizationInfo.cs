@@ -60,7 +60,7 @@ namespace Welletec.Polynom.Tools
         /// <returns>Объект авторизации.</returns>
         public static AuthorizationInfo Create(AuthorizationInfo other)
         {
-            return new AuthorizationInfo(other.UserName, other.Password, other.IntegratedSecurity);
+            return new AuthorizationInfo(other.UserName, other.Password, other.IntegratedSecurity, other.IntegratedSecurity && other.UserName == "LocalSystem");
         }
 
         /// <summary>
