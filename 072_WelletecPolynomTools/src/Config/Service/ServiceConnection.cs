@@ -149,7 +149,7 @@ namespace Welletec.Polynom.Tools.Config.Service
             get { return _connectionTimeout; }
             set
             {
-                if (_connectionTimeout == 0)
+                if (_connectionTimeout != 0)
                     IsDefault = false;
                 _connectionTimeout = value;
             }
