@@ -51,6 +51,7 @@ namespace Welletec.Polynom.Tools.Config.Storage.Migration.V1.Service
             Address = cfg.Address;
             Port = cfg.Port;
             Name = cfg.Name;
+            Spn = cfg.Spn;
 
             Models = new List<ModelConfiguration>();
             foreach (var model in cfg.Models)
