@@ -33,9 +33,16 @@ namespace Welletec.Polynom.Tools.Log
                 Current = new Logger();
                 Current.Error(ex);
 
-                // An exception thrown from here escapes the static constructor, after which any
-                // use of Logger throws TypeInitializationException.
-                WriteMessageLog(ex.Message);
+                // A failure to write the error file is reported to Trace and the console only,
+                // so that it does not escape the static constructor.
+                try
+                {
+                    WriteMessageLog(ex.Message);
+                }
+                catch (Exception writeEx)
+                {
+                    Current.Error(writeEx);
+                }
             }
         }
 
