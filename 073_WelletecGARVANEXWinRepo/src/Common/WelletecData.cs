@@ -130,14 +130,14 @@ namespace Welletec.GARVANEX.WinRepo.Common
         }
         public bool IsWelletec(Guid uid)
         {
-            // First throws InvalidOperationException when no installed upgrade code lists uid.
-            Guid asconproductuid = registryCodes.First(c => c.Value.Any(x => x.Equals(uid))).Key;
-            return AllItems.Contains(asconproductuid);
+            // Returns false when no installed upgrade code lists uid.
+            KeyValuePair<Guid, Guid[]> asconproduct = registryCodes.FirstOrDefault(c => c.Value.Any(x => x.Equals(uid)));
+            return asconproduct.Value is not null && AllItems.Contains(asconproduct.Key);
         }
         public bool IsWelletecComplex(Guid uid)
         {
-            Guid ac = registryCodes.First(c => c.Value.Contains(uid)).Key;
-            return ComplexItems.Contains(ac);
+            KeyValuePair<Guid, Guid[]> ac = registryCodes.FirstOrDefault(c => c.Value.Contains(uid));
+            return ac.Value is not null && ComplexItems.Contains(ac.Key);
         }
     }
 }
