@@ -80,7 +80,7 @@ namespace Welletec.GARVANEX.WinRepo.PGSQL {
             } finally {
                 // Per-command connections are closed here. In shared mode the connection stays
                 // open for later commands.
-                if (!useUnifiedConnection && Command != null) {
+                if ((!useUnifiedConnection || MasterCommand) && Command != null) {
                     if (Command.Connection?.State == ConnectionState.Open) {
                         Command.Connection.Close();
                         Command.Connection.Dispose();
@@ -116,7 +116,7 @@ namespace Welletec.GARVANEX.WinRepo.PGSQL {
                 // returned only when the shared connection cannot open.
                 throw ex;
             } finally {
-                if (!useUnifiedConnection && Command.Connection.State == ConnectionState.Open) {
+                if ((!useUnifiedConnection || MasterCommand) && Command.Connection?.State == ConnectionState.Open) {
                     Command.Connection.Close();
                     Command.Connection.Dispose();
                 }
