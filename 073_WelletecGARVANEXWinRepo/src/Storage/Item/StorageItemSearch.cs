@@ -35,7 +35,7 @@ namespace Welletec.GARVANEX.WinRepo.Storage.Item
                 {
                     {
                         msp.Owner = parent;
-                        if (msp.IsArchive && msp.IsArchive || !msp.IsArchive && !msp.IsArchive || Parent.ViewAll)
+                        if (msp.IsArchive && parent.IsArchive || !msp.IsArchive && !parent.IsArchive || Parent.ViewAll)
                             parent.Children.Add(msp);
                     }
                 }
