@@ -171,10 +171,9 @@ namespace Welletec.GARVANEX.WinRepo.Storage
         {
             foreach (var item in MsiItems)
             {
-                // This matches when the requested version is at least the stored one. With
-                // MsiItems sorted by ascending version, the lowest such version is returned, and
-                // an empty list gives null.
-                if (ProductCode.Equals(item.ProductCode) && ProductVersion.Version >= item.Version.Version && UpgradeCode.Equals(item.UpgradeCode))
+                // This matches only when the stored version equals the requested one, and an
+                // empty list gives null.
+                if (ProductCode.Equals(item.ProductCode) && ProductVersion.IsEquals(item.Version) && UpgradeCode.Equals(item.UpgradeCode))
                 {
                     return item;
                 }
@@ -193,7 +192,7 @@ namespace Welletec.GARVANEX.WinRepo.Storage
         {
             foreach (var item in MsiItems)
             {
-                if (PackageCode.Equals(item.ProductCode) && ProductVersion.IsEquals(item.Version))
+                if (PackageCode.Equals(item.PackageCode) && ProductVersion.IsEquals(item.Version))
                 {                    
                     return item;
                 }
