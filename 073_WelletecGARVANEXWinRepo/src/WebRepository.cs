@@ -269,6 +269,7 @@ namespace Welletec.GARVANEX.WinRepo
             mspItems.Clear();
             garvanexItems.Clear();
             scriptItems.Clear();
+            exeItems.Clear();
             regItems.Clear();
             otherItems.Clear();
         }
