@@ -219,7 +219,7 @@ namespace Welletec.GARVANEX.WinRepo
             if (this.model?.ScriptItems == null)
                 return EmptyRet;
             if (Parent == null)
-                return ScriptItems().ToHashSet();
+                return ScriptItems(filter).ToHashSet();
 
             HashSet<StorageItem> ret = new();
             if (Parent != null && Parent.Children != null && Parent.Children.Count() > 0)
