@@ -39,14 +39,14 @@ namespace Welletec.GARVANEX.Common
             await _writeSemaphore.WaitAsync(); //захват писателя
             _isWrite = true; //режим отделения писателя от входа новых читателей
 
+            // _synchroSemaphore serialises this step with a reader's counter update, so a reader
+            // cannot slip in between the writer's checks.
+            await _synchroSemaphore.WaitAsync();
+
             // _synchro2Semaphore is held by the reader group as a whole (taken by the first
             // reader, released by the last), so this wait returns only once no reader holds the
             // lock.
             await _synchro2Semaphore.WaitAsync(); //проход, если не осталось активных читателей
-
-            // _synchroSemaphore serialises this step with a reader's counter update, so a reader
-            // cannot slip in between the writer's checks.
-            await _synchroSemaphore.WaitAsync();
             Interlocked.Increment(ref _writerCounter);
             if (_readCounter != 0)
                 Console.WriteLine($"\t<!!!!!> ПОПАДЕНИЕ В СЕКЦИЮ ПИСАТЕЛЯ ПРИ АКТИВНЫХ ЧИТАТЕЛЯХ: {_readCounter} шт!!!!! \t\t<!!!!!>");
