@@ -224,7 +224,7 @@ namespace Welletec.GARVANEX.Common
         }
 
         /// <summary>
-        /// Builds server configuration text by concatenation, inserting values as they are. An
+        /// Builds server configuration text by concatenation, each value escaped for JSON. An
         /// empty Url falls back to a default address. When Https is set and Source is neither
         /// create nor store, the result is empty.
         /// </summary>
@@ -234,7 +234,7 @@ namespace Welletec.GARVANEX.Common
             if (Https == false)
             {
                 p1 = "{ \n" +
-                    "\"Url\": \"" + (string.IsNullOrEmpty(Url) ? "http://0.0.0.0:5000" : Url) + "\", \n" +
+                    "\"Url\": \"" + (string.IsNullOrEmpty(Url) ? "http://0.0.0.0:5000" : EscapeJson(Url)) + "\", \n" +
                     " } ";
 
             }
@@ -242,34 +242,33 @@ namespace Welletec.GARVANEX.Common
             {
                 // FileCertificate must be set here, or this throws.
                 p1 = "{ \n" +
-                     "\"Url\": \"" + (string.IsNullOrEmpty(Url) ? "https://0.0.0.0:443" : Url) + "\", \n" +
+                     "\"Url\": \"" + (string.IsNullOrEmpty(Url) ? "https://0.0.0.0:443" : EscapeJson(Url)) + "\", \n" +
                      "\"Certificate\": {\n" +
-                     "   \"Path\": \"" + FileCertificate.FilePath + "\",  \n" +
-                     "   \"KeyPath\": \"" + FileCertificate.PrivateKeyFilePath + "\",  ";
+                     "   \"Path\": \"" + EscapeJson(FileCertificate.FilePath) + "\",  \n" +
+                     "   \"KeyPath\": \"" + EscapeJson(FileCertificate.PrivateKeyFilePath) + "\",  ";
 
                 // The password entry is written only when a password is set.
                 if (!string.IsNullOrEmpty(FileCertificate.Password))
                 {
-                    p1 += "\n   \"Password\": \"" + FileCertificate.Password + "\", ";
+                    p1 += "\n   \"Password\": \"" + EscapeJson(FileCertificate.Password) + "\", ";
                 }
-                p1 += "\n   \"CACertificatePath\" : \"" + FileCertificate.CACertificateFilePath + "\", " +
+                p1 += "\n   \"CACertificatePath\" : \"" + EscapeJson(FileCertificate.CACertificateFilePath) + "\", " +
                      "\n   \"source\": \"file\" " +
                      "\n   } ";
                 p1 += "\n } ";
 
-                // Doubles every backslash in the whole text, including Url and password, so
-                // Windows paths survive as JSON strings: C:\certs\a.pem becomes C:\\certs\\a.pem.
-                p1 = p1.Replace(@"\", @"\\");
+                // Each value has its backslashes doubled and quotes escaped, so Windows paths survive
+                // as JSON strings: C:\certs\a.pem becomes C:\\certs\\a.pem.
             }
             else if (Source == CERTIFICATE_SOURCE.store)
             {
                 // StoreCertificate must be set here, or this throws.
                 p1 = "{ \n" +
-                     "\"Url\": \"" + (string.IsNullOrEmpty(Url) ? "https://0.0.0.0:443" : Url) + "\", \n" +
+                     "\"Url\": \"" + (string.IsNullOrEmpty(Url) ? "https://0.0.0.0:443" : EscapeJson(Url)) + "\", \n" +
                      "\"Certificate\": {\n" +
-                     "   \"Subject\": \"" + this.StoreCertificate.Subject + "\",  \n" +
-                     "   \"Store\": \"" + this.StoreCertificate.Store + "\",  \n" +
-                     "   \"Location\": \"" + this.StoreCertificate.Location + "\", " +
+                     "   \"Subject\": \"" + EscapeJson(this.StoreCertificate.Subject) + "\",  \n" +
+                     "   \"Store\": \"" + EscapeJson(this.StoreCertificate.Store) + "\",  \n" +
+                     "   \"Location\": \"" + EscapeJson(this.StoreCertificate.Location) + "\", " +
                      "\n   \"AllowInvalid\" : true, "
 
                      + "\n   \"source\": \"store\" " +
@@ -278,6 +277,10 @@ namespace Welletec.GARVANEX.Common
             }
             return p1;
 
+        }
+        private static string EscapeJson(string? value)
+        {
+            return (value ?? string.Empty).Replace("\\", "\\\\").Replace("\"", "\\\"");
         }
 
 
