@@ -1,0 +1,142 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json.Nodes;
+using Welletec.GARVANEX.Common.CommonExtensions;
+using Welletec.GARVANEX.Common.Communications;
+using Welletec.GARVANEX.Common.FileRepo;
+
+namespace Welletec.GARVANEX.Common.Tests;
+
+public class ReviewFaultTests
+{
+    [Fact]
+    public async Task TwoPhaseLockerLetsExclusiveAndNewReaderThroughAfterGroupLeaves()
+    {
+        var locker = new TwoPhaseLocker();
+        var (exclusive, second) = await Task.Run(async () =>
+        {
+            var first = await locker.LockParallelAsync();
+            var e = locker.LockExclusiveAsync();      // waits for the reader group
+            first.Dispose();                          // the group leaves
+            var s = locker.LockParallelAsync();       // a new reader arrives at once
+            return (e, s);
+        });
+
+        Assert.Same(exclusive, await Task.WhenAny(exclusive, Task.Delay(3000)));
+        (await exclusive).Dispose();
+        Assert.Same(second, await Task.WhenAny(second, Task.Delay(3000)));
+        (await second).Dispose();
+    }
+
+    [Fact]
+    public void FileAddressKeepsPathWithQuerySignsAndOldAddressesParse()
+    {
+        var url = ConsoleFileRepo.GetAddress("http://127.0.0.1:5000/api/files/", "Repo 1", "Скрипты/Tom & Jerry+1 #2 100%.sh", 10);
+        var (repo, path, size) = ConsoleFileRepo.GetRelativePathFromAddress(url);
+        Assert.Equal(("Repo 1", "Скрипты/Tom & Jerry+1 #2 100%.sh", 10L), (repo, path, size));
+        Assert.Equal("http://127.0.0.1:5000/api/files/file?repoName=Repo 1&relativeFilePath=Скрипты/Tom %26 Jerry%2B1 %232 100%25.sh&fileSize=10", url);
+
+        // an address stored before (no escaping) still parses to the same path
+        Assert.Equal(("r", "Скрипты/a b.sh", 5L), ConsoleFileRepo.GetRelativePathFromAddress("http://h/api/files/file?repoName=r&relativeFilePath=Скрипты/a b.sh&fileSize=5"));
+    }
+
+    [Fact]
+    public void EndpointConfigKeepsQuotesAndPortGoesAfterHost()
+    {
+        var ep = new HttpEndpoint("HttpsTest", false, true)
+        {
+            Url = "https://0.0.0.0:7443",
+            Source = CERTIFICATE_SOURCE.create,
+            FileCertificate = new SSLFileCertificate { FilePath = @"C:\certs\a.pem", PrivateKeyFilePath = "/etc/k.pem", Password = "pa\"ss" }
+        };
+        var (json, ok, message) = SSLCertificateService.AddHttpEndpoint("{ \"Kestrel\": { \"Endpoints\": { } } }", ep);
+        Assert.True(ok, message);
+        var cert = JsonNode.Parse(json)!["Kestrel"]!["Endpoints"]!["HttpsTest"]!["Certificate"]!;
+        Assert.Equal("pa\"ss", (string?)cert["Password"]);
+        Assert.Equal(@"C:\certs\a.pem", (string?)cert["Path"]);
+
+        var http = new HttpEndpoint("Http", false, false) { Url = "http://localhost" };
+        http.PortNumber = 8080;
+        Assert.Equal("http://localhost:8080", http.Url);
+    }
+
+    [Fact]
+    public async Task ContinuousTimerKeepsRunningAfterFailedRun()
+    {
+        int runs = 0;
+        var timer = new ContinuousTimer("test", () =>
+        {
+            if (Interlocked.Increment(ref runs) == 1)
+                throw new InvalidOperationException("first run fails");
+            return Task.CompletedTask;
+        }, TimeSpan.FromMilliseconds(50));
+        timer.Start();
+        for (int i = 0; i < 100 && Volatile.Read(ref runs) < 3; i++)
+            await Task.Delay(50);
+        await timer.StopAsync();
+        Assert.True(runs >= 3, $"runs = {runs}");
+    }
+
+    [Fact]
+    public void NumberSetRejectsTooLargeRangeAndConfigAcceptsFiveDigitPort()
+    {
+        Assert.False(NumberSet.TryParse("1-99999999999", out _));
+        Assert.True(NumberSet.TryParse("1-10", out _));
+
+        var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
+        File.WriteAllText(file, """
+            { "PostgresSettings": { "Port": "55432", "Host": "127.0.0.1", "Database": "garvanex", "Password": "", "EncryptedPassword": "" },
+              "DetailedErrors": true, "ConsoleSettings": { "MonitorHost": "127.0.0.1" }, "MonitorSettings": { } }
+            """);
+        try
+        {
+            var (valid, error) = DBConfig.ValidateSettingsJson(file, false).Result;
+            Assert.True(valid, error);
+        }
+        finally
+        {
+            File.Delete(file);
+        }
+    }
+
+    [Fact]
+    public async Task SocketServerDeliversEveryMessageOfOnePacket()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+
+        var server = new SocketServer(port, "test");
+        var connected = new TaskCompletionSource();
+        var messages = new List<string>();
+        var two = new TaskCompletionSource();
+        server.OnClientConnect += (_, _) => connected.TrySetResult();
+        server.OnReceiveMessage += (_, e) =>
+        {
+            lock (messages)
+            {
+                messages.Add(((ReceiveMessageInfo)e).Message);
+                if (messages.Count == 2) two.TrySetResult();
+            }
+        };
+        server.Start();
+        try
+        {
+            using var client = new TcpClient();
+            await client.ConnectAsync(IPAddress.Loopback, port);
+            var stream = client.GetStream();
+            await stream.WriteAsync(Encoding.UTF8.GetBytes("WelletecSocketClient_test_utf8"));
+            Assert.Same(connected.Task, await Task.WhenAny(connected.Task, Task.Delay(3000)));
+
+            await stream.WriteAsync(Encoding.UTF8.GetBytes("{\"a\":1}\n{\"b\":2}"));
+            Assert.Same(two.Task, await Task.WhenAny(two.Task, Task.Delay(3000)));
+            Assert.Equal(new[] { "{\"a\":1}", "{\"b\":2}" }, messages);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+}
