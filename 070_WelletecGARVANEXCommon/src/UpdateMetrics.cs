@@ -317,7 +317,7 @@ namespace Welletec.GARVANEX.Common
 
                 string output = commandResult.Item2 ?? "";
 
-                if (File.Exists(dataFile) && DateTime.Now.Subtract(File.GetLastWriteTime(dataFile)).TotalSeconds < 5)
+                if (commandResult.Item1 == 0 && File.Exists(dataFile) && new FileInfo(dataFile).Length > 0 && DateTime.Now.Subtract(File.GetLastWriteTime(dataFile)).TotalSeconds < 5)
                 {
                     metrics.SVGError.Reset();
                     return true;
