@@ -400,6 +400,8 @@ namespace Welletec.GARVANEX.Common {
                     inputWriter.WriteLine(_input);
                     inputWriter.Close();
                 }
+            else if (StartInfo.RedirectStandardInput)
+                StandardInput.Close();
         }
 
         public async Task StartProcessAsync(
@@ -465,6 +467,7 @@ namespace Welletec.GARVANEX.Common {
                     // end-of-stream signals.
                     BeginOutputReadLine(); // Начать асинхронное чтение stdout
                     BeginErrorReadLine(); // Начать асинхронное чтение stderr
+                    CoersiveInput();
                     await WaitForExitAsync(cancellationToken);
                     // This waits at most 500 ms for both streams to close; the parameterless
                     // WaitForExit below then drains any remaining output.
@@ -545,8 +548,11 @@ namespace Welletec.GARVANEX.Common {
                 try {
                     _internalCts?.Cancel();
                     _internalCts?.Dispose();
-                    StandardInput?.Flush();
-                    StandardInput?.Close();
+                    try {
+                        StandardInput?.Flush();
+                        StandardInput?.Close();
+                    }
+                    catch { }
                     OneSecTimer?.Stop("ProcessWrapper.Dispose");
                     if (!HasExited) {
                         if (!WaitForExit(500)) Kill();
