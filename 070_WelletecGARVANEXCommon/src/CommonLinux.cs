@@ -86,10 +86,11 @@ namespace Welletec.GARVANEX.Common
 
                 // Выполняем команду
                 process.Start();
-                // stdout is read to the end before stderr; a command that fills the stderr pipe
-                // can block this read.
+                // stderr is read in the background while stdout is read to the end, so a command
+                // that fills the stderr pipe cannot block this read.
+                var errorTask = process.StandardError.ReadToEndAsync();
                 var output = process.StandardOutput.ReadToEnd().Trim('\n').Trim('\r');
-                var error = process.StandardError.ReadToEnd().Trim('\n').Trim('\r');
+                var error = errorTask.Result.Trim('\n').Trim('\r');
                 process.WaitForExit();
                 return (output, error);
             }
