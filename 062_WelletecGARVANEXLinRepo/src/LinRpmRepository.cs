@@ -95,7 +95,7 @@ public class LinRpmRepository : LinRepository
         // read. The enabled state is still refreshed on every tick.
         if (DateTime.Now.Subtract(LastGetDataTime).TotalMinutes >= GetDataMinInterval)
         {
-            await Update(force: false);
+            await Update(force: true);
         }
 
         RaiseCheckupTimerNotify(this, EventArgs.Empty);
