@@ -107,6 +107,25 @@ public sealed class AptlyTests : IDisposable
     }
 
     [Fact]
+    public async Task AddressThatCarriesTheApiPortReachesAptly()
+    {
+        int port = await StartAptly();
+        var aptly = new Aptly(new LinuxDebRepositorySettings { URL = $"http://127.0.0.1:{port}", Port = port.ToString() }, null!, Path.Combine(_dir, "tmp"));
+        Assert.Equal(0, await aptly.GetPackages(true));
+        Assert.True(aptly.ApiEnabled);
+        Assert.Equal($"http://127.0.0.1:{port}", aptly.ApiAddress);
+    }
+
+    [Fact]
+    public void FilterThatIsNoValidPatternGivesNoError()
+    {
+        var aptly = Repo(FreePort());
+        aptly.AptlyPackages = new[] { new AptlyPackage { Package = "welletec-test" } };
+        Assert.Empty(aptly.GetAptlyPackages("welletec["));
+        Assert.Single(aptly.GetAptlyPackages("welletec"));
+    }
+
+    [Fact]
     public async Task EnabledRepositoryIsCheckedAgainOnceItsIntervalIsOver()
     {
         // Last checked 55 s ago with a one-minute interval: the first call answers from that check,
