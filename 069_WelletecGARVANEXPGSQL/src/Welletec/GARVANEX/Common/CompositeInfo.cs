@@ -247,7 +247,7 @@ namespace Welletec.GARVANEX.Common
         private static string GetCompositeHostSQL(int hostId = 0, int taskId = 0, ConnectionResult? con = null)
         {
             // A zero hostId or taskId means no filter on that value; a taskId whose head is not
-            // found also leaves the chain unfiltered, so every composite is returned.
+            // found matches no chain, so no composite is returned.
             string hostIdWhere = hostId == 0 ? "" : $"task_result.hostid = {hostId} AND ";
             string compositeIdWhere = "";
             if (taskId != 0)
@@ -255,6 +255,8 @@ namespace Welletec.GARVANEX.Common
                 var compositeId = CompositeInfo.GetCompositeHead(taskId, con);
                 if (compositeId != null)
                     compositeIdWhere = $"WHERE composite_id = {compositeId} ";
+                else
+                    compositeIdWhere = "WHERE false ";
             }
             // Rows are split into passed (status 0,1,2,4,5,6,7,9, plus the head task whatever its
             // status) and waited (status -1, 100 or 3, head excluded). Each item packs taskid,
