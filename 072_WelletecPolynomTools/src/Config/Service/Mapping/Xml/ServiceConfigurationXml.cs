@@ -104,9 +104,13 @@ namespace Welletec.Polynom.Tools.Config.Service.Mapping.Xml
                 configuration.Name = xmlConfiguration.Name;
             if (!string.IsNullOrEmpty(xmlConfiguration.ServiceName))
                 configuration.ServiceName = xmlConfiguration.ServiceName;
-            configuration.AuthorizationInfo = AuthorizationInfo.Create(xmlConfiguration.UserName,
+            configuration.AuthorizationInfo = xmlConfiguration.IntegratedSecurity && xmlConfiguration.UserName == "LocalSystem"
+                ? AuthorizationInfo.CreateNetworkServiceSecurity()
+                : AuthorizationInfo.Create(xmlConfiguration.UserName,
                 Decrypt(xmlConfiguration.Password), xmlConfiguration.IntegratedSecurity);
-            configuration.AuthorizationInfoWeb = AuthorizationInfo.Create(xmlConfiguration.UserNameWeb,
+            configuration.AuthorizationInfoWeb = xmlConfiguration.IntegratedSecurityWeb && xmlConfiguration.UserNameWeb == "LocalSystem"
+                ? AuthorizationInfo.CreateNetworkServiceSecurity()
+                : AuthorizationInfo.Create(xmlConfiguration.UserNameWeb,
                 Decrypt(xmlConfiguration.PasswordWeb), xmlConfiguration.IntegratedSecurityWeb);
             return configuration;
         }
