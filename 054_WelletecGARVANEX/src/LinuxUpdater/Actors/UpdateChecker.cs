@@ -181,7 +181,7 @@ namespace Welletec.GARVANEX.LinuxUpdater.Actors
                     }
                 }
             }
-            if (_lastItem.Version.Version != new Version(0, 0, 0, 0))
+            if (_lastItem.Version.Version != new Version(0, 0, 0, 0) && File.Exists(_lastItem.ShareFilePath))
             {
                 this._version = _lastItem.Version.Version;
                 this._fileName = _lastItem.ShareFilePath;
