@@ -163,9 +163,18 @@ namespace Welletec.GARVANEX.LinuxUpdater.Actors
                 return null;
             }
 
-            var info = new FileInfo(fileName);
-            var fullName = info.FullName;
-            var json = JsonSerializer.Deserialize<JsonObject>(File.ReadAllText(fullName));
+            JsonObject? json;
+            try
+            {
+                var info = new FileInfo(fileName);
+                var fullName = info.FullName;
+                json = JsonSerializer.Deserialize<JsonObject>(File.ReadAllText(fullName));
+            }
+            catch (Exception ex)
+            {
+                Program.WriteLog(ex.ToString(), LogLevel.Information);
+                return null;
+            }
             Program.WriteLog("Чтение завершено.", LogLevel.Information);
 
             return json;
