@@ -78,6 +78,24 @@ public class LinuxUpdaterTests
         Assert.Equal((new Version(1, 5, 0, 0), Path.Combine(agent, "agent.msi"), 5L), (found.Version, found.FileName, found.FileSize));
     }
 
+    [Fact]
+    public async Task RepositoryDescriptorWithoutItsMsi_FallsBackToConsole()
+    {
+        using var console = new ConsoleRoute("Welletec.GARVANEX.Agent-1.3.msi", "1.3.0");
+        Program.MonitorHost = "127.0.0.1";
+        Program.ConsolePort = console.Port;
+        var repo = Directory.CreateTempSubdirectory("repo").FullName;
+        var updates = Directory.CreateDirectory(Path.Combine(repo, "Updates")).FullName;
+        File.WriteAllText(Path.Combine(updates, "agent.json"),
+            """{"Name":"agent","Version":{"Version":"1.4.0.0"},"FilePath":"/build/agent.msi","ProductCode":"AF1FBC52-FF9F-41A3-8111-269B0CC0D909"}""");
+        var (parent, pid) = Start(() => new UpdateChecker(FileType.msi));
+
+        System.Root.Send(pid, new ToChild(new RESPONSEMONITOR_REPOSLIST { RepoDir = { repo } }));
+
+        var found = await parent.Next<NewVersion>();
+        Assert.Equal((new Version(1, 3, 0), false, "Welletec.GARVANEX.Agent-1.3.msi"), (found.Version, found.IsWinRepository, found.FileName));
+    }
+
     [Theory]
     [InlineData("1.5.0", "1.5.0", false)]   // same version: nothing is loaded
     [InlineData("1.4.9", "1.5.0", true)]
