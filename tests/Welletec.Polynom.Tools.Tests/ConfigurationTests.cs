@@ -100,6 +100,23 @@ public class ConfigurationTests
     }
 
     [Fact]
+    public void LocalSystemAccount_SurvivesCopyAndServiceFileRoundTrip()
+    {
+        var localSystem = AuthorizationInfo.CreateNetworkServiceSecurity();
+        Assert.Equal(localSystem, AuthorizationInfo.Create(localSystem));
+
+        var path = TestSetup.TempFile("Service.xml");
+        var service = ServiceConfigurationFactory.Create();
+        service.AuthorizationInfoWeb = AuthorizationInfo.CreateNetworkServiceSecurity();
+        service.Write(path);
+
+        var read = ServiceConfigurationFactory.Get(path);
+        Assert.Equal(("LocalSystem", true, "LocalSystem", true),
+            (read.AuthorizationInfo.UserName, read.AuthorizationInfo.IntegratedSecurity,
+             read.AuthorizationInfoWeb.UserName, read.AuthorizationInfoWeb.IntegratedSecurity));
+    }
+
+    [Fact]
     public void Passwords_EncryptAndDecrypt()
     {
         var encrypted = CryptographyTools.EncryptText("pässwörd");
