@@ -74,7 +74,7 @@ namespace Welletec.GARVANEX.PGSQL
                 _ticketId++;
                 if (_ticketId > 10000000)
                 {
-                    _ticketId = 0;
+                    _ticketId = 1;
                 }
                 return _ticketId;
             }
