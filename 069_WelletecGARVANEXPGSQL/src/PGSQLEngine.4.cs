@@ -814,8 +814,8 @@ namespace Welletec.GARVANEX.PGSQL
 					// restores it, including on the early false return.
 					noPooling = true;
 					// The literal carries an explicit sign, e.g. '+3' or '-3'. The database name is
-					// placed in the statement unquoted, so it must be a valid plain identifier.
-					string sql = $"ALTER DATABASE {db} SET timezone TO '{(intZone >= 0 ? "+" : "")}{intZone}'";
+					// a quoted identifier, so its case and characters are kept.
+					string sql = $"ALTER DATABASE \"{db?.Replace("\"", "\"\"")}\" SET timezone TO '{(intZone >= 0 ? "+" : "")}{intZone}'";
 					ExecuteSQL(sql, con.Connection, null, "", false, msLockTimeoutMin);
 					errMsg = PostgresExceptionMessage;
 					// The offset is read again after ALTER DATABASE, and the result is true only
