@@ -90,4 +90,91 @@ public class PgsqlTests
             Run(new NpgsqlConnectionStringBuilder(server.ConnectionString) { Database = "postgres" }, $"DROP DATABASE IF EXISTS {db} WITH (FORCE)");
         }
     }
+
+    [Fact]
+    public async Task EngineWorksOnADatabaseWithCapitalsInItsName()
+    {
+        var server = Server();
+        string db = "Welletec_069_" + Guid.NewGuid().ToString("N");
+        string role = "reader_" + Guid.NewGuid().ToString("N");
+        var admin = new NpgsqlConnectionStringBuilder(server.ConnectionString) { Database = "postgres" };
+        Run(admin, $"CREATE DATABASE \"{db}\"");
+        // The database's own time zone differs from this machine's by a few hours.
+        int localHours = (int)Math.Truncate(TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalHours);
+        int otherHours = localHours > 5 ? localHours - 5 : localHours + 5;
+        Run(admin, $"ALTER DATABASE \"{db}\" SET timezone TO '{(otherHours >= 0 ? "+" : "")}{otherHours}'");
+        var target = new NpgsqlConnectionStringBuilder(server.ConnectionString) { Database = db };
+        PGSQLEngine? engine = null;
+        try
+        {
+            foreach (var script in new[] { "actual_structure_tables.sql", "actual_structure_func.sql" })
+                Run(target, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "sql", script)));
+            Run(target, "SELECT update_db_struct('5.2.0.0')");
+            Run(target, $"CREATE ROLE {role} LOGIN; GRANT CONNECT ON DATABASE \"{db}\" TO {role}");
+            Run(target, "INSERT INTO console_settings (parameter, parametervalue, personal, username) VALUES ('theme', 'dark', true, 'admin'), ('pagesize', '50', true, 'admin')");
+
+            var settings = new PostgresSettings(target.Host, target.Port, db, target.Username, string.IsNullOrEmpty(target.Password) ? "trust" : target.Password);
+            engine = new PGSQLEngine("test", settings, null, immediatelyConnect: true, fullFunc: true, simpleManager: true);
+            Assert.True(engine.Enabled, engine.PostgresExceptionMessage);
+
+            // The database takes this machine's time zone, and a new session reports it.
+            using (var con = engine.GetConnection("test"))
+                Assert.True(engine.UpdateDBTimezone(db, out var tzMessage, con), tzMessage);
+
+            // A query given the caller's transaction sees that transaction's rows.
+            using (var con = engine.GetConnection("test"))
+            using (var trans = con.Connection.BeginTransaction())
+            {
+                using (var insert = new NpgsqlCommand("INSERT INTO host (agentid, hostname, platformid, state) VALUES ('agent-2', 'pc2.corp.local', 4, 1)", con.Connection, trans))
+                    insert.ExecuteNonQuery();
+                var rows = await engine.GetDBDataAsync("SELECT hostname FROM host", con.Connection, trans);
+                Assert.Equal("pc2.corp.local", Assert.Single(rows)[0].DBString());
+                trans.Rollback();
+            }
+
+            // Every personal setting is copied for a user who has none yet.
+            var userSettings = engine.GetAppSettings("ivanov").Where(r => r[11].DBString() == "ivanov").Select(r => r[0].DBString()).OrderBy(n => n);
+            Assert.Equal(new[] { "pagesize", "theme" }, userSettings);
+
+            Assert.NotEmpty(engine.GetDBData(engine.BigTables(), "test"));
+            Assert.True(await engine.RevokeAllAsync(role));
+        }
+        finally
+        {
+            engine?.Dispose();
+            NpgsqlConnection.ClearAllPools();
+            Run(admin, $"DROP DATABASE IF EXISTS \"{db}\" WITH (FORCE)");
+            Run(admin, $"DROP ROLE IF EXISTS {role}");
+        }
+    }
+
+    private sealed class SimpleManagerAtLastTicket : SimpleConnectionManager
+    {
+        public SimpleManagerAtLastTicket(NpgsqlConnection conn, string cs) : base("test", conn, cs, null) { _ticketId = 10000000; }
+        public int Returned => _returnedTickets;
+    }
+
+    private sealed class AdvancedManagerAtLastTicket : AdvancedConnectionManager
+    {
+        public AdvancedManagerAtLastTicket(NpgsqlConnection conn, string cs) : base("test", conn, cs, null) { _ticketId = 10000000; }
+        public int Returned => _returnedTickets;
+    }
+
+    [Fact]
+    public void ConnectionTakenWhenTheTicketCounterWrapsIsReleased()
+    {
+        var cs = new NpgsqlConnectionStringBuilder(Server().ConnectionString) { Database = "postgres" }.ConnectionString;
+        using var conn = new NpgsqlConnection(cs);
+        conn.Open();
+        ConnectionManager[] managers = [new SimpleManagerAtLastTicket(conn, cs), new AdvancedManagerAtLastTicket(conn, cs)];
+        foreach (var manager in managers)
+        {
+            var result = manager.GetConnection("test");
+            Assert.True(result.IsSuccess);
+            manager.ReturnConnection(result, "test");
+            // The ticket goes back to the manager, as it does for every other id.
+            Assert.Equal(1, manager is SimpleManagerAtLastTicket simple ? simple.Returned : ((AdvancedManagerAtLastTicket)manager).Returned);
+            manager.Dispose();
+        }
+    }
 }
