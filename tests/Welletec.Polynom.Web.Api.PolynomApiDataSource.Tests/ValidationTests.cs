@@ -23,7 +23,12 @@ public class ValidationTests
             validator.ValidateAndThrowArgumentException(new SignInRequest { StorageId = " ", Login = "u", Password = "p" }));
         Assert.Contains(ErrorStrings.StorageIdCannotBeEmpty, error.Message);
 
-        validator.ValidateAndThrowArgumentException(new SignInRequest { StorageId = Guid.NewGuid().ToString("N") });
+        // Without an access token the login and password are required.
+        var noLogin = Assert.Throws<ArgumentException>(() =>
+            validator.ValidateAndThrowArgumentException(new SignInRequest { StorageId = Guid.NewGuid().ToString("N"), Password = "p" }));
+        Assert.Contains(ErrorStrings.LoginCannotBeEmpty, noLogin.Message);
+
+        validator.ValidateAndThrowArgumentException(new SignInRequest { StorageId = Guid.NewGuid().ToString("N"), Login = "u", Password = "p" });
     }
 
     [Fact]
