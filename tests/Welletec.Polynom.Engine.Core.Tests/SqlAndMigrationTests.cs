@@ -127,6 +127,25 @@ public class SqlAndMigrationTests
         Assert.False(MigrationsFactory.CreateMigrationSystem(info).HasUnappliedMigrations);
     }
 
+    [Fact]
+    public void Fast_migration_to_a_pack_named_with_two_parts_keeps_a_readable_storage_version()
+    {
+        using var storage = new Storage();
+        var migrationFolder = UseMigrationFolder("""<Migration><MajorMigration Version="5.1" /></Migration>""");
+        var info = new PolynomMigrationInfo(storage.Name, storage.UserName, storage.Password);
+        var sql = PolynomSqlFactory.CreatePolynomSql(storage.Name, storage.UserName, storage.Password);
+        SetStorageVersion(sql, "5.0.0");
+        using (var zip = ZipFile.Open(Path.Combine(migrationFolder, "5.1.zip"), ZipArchiveMode.Create))
+        {
+            zip.CreateEntry("MinorMigrations/readme.txt");
+            zip.CreateEntry("FastMinorMigrationExecutor/readme.txt");
+        }
+
+        MigrationsFactory.CreateMigrationSystem(info).Run();
+        // The stored version is read back on the next run.
+        MigrationsFactory.CreateMigrationSystem(info).Run();
+    }
+
     /// <summary>A Migration folder holding the given Migration.xml, under the server path the migration reads.</summary>
     private static string UseMigrationFolder(string xml)
     {
