@@ -23,6 +23,35 @@ public class CommonApiTests(HostFixture fixture) : IClassFixture<HostFixture>
     }
 
     [Fact]
+    public async Task FilteredListsCountOnlyTheirMatches()
+    {
+        var client = await SignedInAsync(fixture);
+        var s = Suffix();
+        // A third restricted list that the filter does not match.
+        for (var i = 0; i < 3; i++)
+        {
+            if (i < 2)
+            {
+                await Post(client, "Concept/Create", new { name = $"Pump {i} {s}" });
+                await Post(client, "User/Create", new { login = $"u{i}_{s}", password = "Secret-4" });
+            }
+            var list = await Post(client, "RestrictedList/Create", null);
+            await Post(client, "RestrictedList/Update", new
+            {
+                objectId = list.GetProperty("objectId").GetInt32(), typeId = list.GetProperty("typeId"), name = i < 2 ? $"Export {i} {s}" : NewName("Other"), code = "RL" + Suffix()
+            });
+        }
+
+        // Page 1 of size 1 holds one match; the total is both matches, not every object.
+        foreach (var route in new[] { "Concept/GetAll", "User/GetAll", "RestrictedList/GetAll" })
+        {
+            var page = await Post(client, route, new { filterString = s, pageNumber = 1, pageSize = 1 });
+            Assert.Single(page.GetProperty("items").EnumerateArray());
+            Assert.Equal(2, page.GetProperty("totalCount").GetInt32());
+        }
+    }
+
+    [Fact]
     public async Task AboutSettingsAndPluginsAnswerWithoutSignIn()
     {
         var client = fixture.Factory.CreateClient();

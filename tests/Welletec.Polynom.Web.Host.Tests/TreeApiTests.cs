@@ -74,4 +74,22 @@ public class TreeApiTests(HostFixture fixture) : IClassFixture<HostFixture>
         Assert.Contains("E-" + suffix, listed.EnumerateArray().Select(item => item.GetProperty("name").GetString()));
         Assert.True((await Post(client, "Favorites/IsInFavorites", element)).GetBoolean());
     }
+
+    [Fact]
+    public async Task FavouritesWithAnAmpersandInANameExportAsXml()
+    {
+        var client = await UserApi.SignedInAsync(fixture);
+        var reference = await Post(client, "Reference/Create", new { name = NewName("R") });
+        var catalog = await Post(client, "ElementCatalog/Create", new { reference = Id(reference), name = NewName("C") });
+        var group = await Post(client, "ElementGroup/Create", new { parentGroup = Id(catalog), name = NewName("G") });
+        var name = "Bolts & <Nuts> " + Suffix();
+        var element = await Post(client, "Element/Create", new { parentGroup = Id(group), name });
+        await Post(client, "Favorites/Add", new { owner = Id(await Post(client, "FavoritesCatalog/Get")), item = Id(element) });
+
+        var response = await client.PostAsync("api/v1/FavoritesCatalog/Export", null);
+        Assert.True(response.IsSuccessStatusCode);
+        var xml = new System.Xml.XmlDocument();
+        xml.LoadXml(await response.Content.ReadAsStringAsync());
+        Assert.Contains(name, xml.SelectNodes("//Name")!.Cast<System.Xml.XmlNode>().Select(n => n.InnerText));
+    }
 }

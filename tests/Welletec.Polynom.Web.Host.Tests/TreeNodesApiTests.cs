@@ -104,6 +104,44 @@ public class TreeNodesApiTests(HostFixture fixture) : IClassFixture<HostFixture>
     }
 
     [Fact]
+    public async Task SearchTreePageAfterAGroupsChildrenHoldsTheCatalogsNextGroup()
+    {
+        var client = await SignedInAsync(fixture);
+        var s = Suffix();
+        var reference = await Post(client, "Reference/Create", new { name = "R-" + s });
+        var catalog = await Post(client, "ElementCatalog/Create", new { reference = Id(reference), name = "C-" + s });
+        foreach (var (name, count) in new[] { ("A-" + s, 2), ("B-" + s, 1), ("D-" + s, 1) })
+        {
+            var group = await Post(client, "ElementGroup/Create", new { parentGroup = Id(catalog), name });
+            for (var i = 0; i < count; i++)
+                await Post(client, "Element/Create", new { parentGroup = Id(group), name = "E-" + s });
+        }
+
+        var condition = await Post(client, "Search/GetDefaultSearchCondition");
+        var operation = condition.GetProperty("definitionMetaData").GetProperty("compareOperationsMetadata").EnumerateArray()
+            .First(o => !o.GetProperty("isNullValue").GetBoolean()).GetProperty("operation").GetInt32();
+        var search = new
+        {
+            ownerScope = Id(reference), options = 2,
+            condition = new { enabled = true, intersectionType = 1, simpleConditions = new[] { new { enabled = true, searchConditionTargetQualifier = condition.GetProperty("searchConditionTargetQualifier"), operation, options = 0, value = new { objectId = -1, typeId = 25 } } } },
+            values = new { stringProperties = new[] { new { objectId = -1, typeId = 25, value = "E-" + s } } }
+        };
+        Task<JsonElement> Children(JsonElement node, int pageNumber, int pageSize) => Post(client, "Tree/GetPropertySearchNodeChildren", new
+            { search.ownerScope, search.options, search.condition, search.values, nodeObject = Node(node), pageNumber, pageSize, filterOptions = 1 });
+
+        var found = Named(await Post(client, "Tree/GetPropertySearch", search), "R-" + s);
+        var catalogNode = Items(await Children(found, 1, 50))[0];
+        var groups = Names(Items(await Children(catalogNode, 1, 50))).ToList();
+        Assert.Equal(3, groups.Count);
+
+        // Page 1 of the catalog's groups, then page 1 of the first group's elements, then page 2 of the groups.
+        var first = Items(await Children(catalogNode, 1, 1))[0];
+        Assert.Equal(groups[0], first.GetProperty("name").GetString());
+        Assert.Equal(["E-" + s], Names(Items(await Children(first, 1, 1))));
+        Assert.Equal([groups[1]], Names(Items(await Children(catalogNode, 2, 1))));
+    }
+
+    [Fact]
     public async Task DefinitionTreeFilteredByCodeOrDescriptionMarksTheDefinitionThatMatches()
     {
         var client = await SignedInAsync(fixture);
