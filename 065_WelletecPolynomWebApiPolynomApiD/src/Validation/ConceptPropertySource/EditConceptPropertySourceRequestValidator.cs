@@ -20,13 +20,15 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.ConceptProper
 			RuleFor(x => x.ConceptPropertySource.ObjectId)
 				.NotEmpty()
 				.GreaterThan(0)
-				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_ALIAS_ID);
+				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_ALIAS_ID)
+				.When(x => x.ConceptPropertySource != null);
 			// IsInEnum rejects a numeric value outside the enum's defined members, such as a cast
 			// integer that no member carries.
 			RuleFor(x => x.ConceptPropertySource.TypeId)
 				.NotNull()
 				.IsInEnum()
-				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_ALIAS_TYPE_ID);
+				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_ALIAS_TYPE_ID)
+				.When(x => x.ConceptPropertySource != null);
 			// Rules with only a display name add no checks; they just set the display name used in
 			// messages for these fields.
 			RuleFor(x => x.DefaultMeasureUnit)
