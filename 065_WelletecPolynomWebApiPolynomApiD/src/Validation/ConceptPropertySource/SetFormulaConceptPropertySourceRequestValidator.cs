@@ -18,11 +18,13 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.ConceptProper
 			RuleFor(x => x.ConceptPropertySource.ObjectId)
 				.NotEmpty()
 				.GreaterThan(0)
-				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_ALIAS_ID);
+				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_ALIAS_ID)
+				.When(x => x.ConceptPropertySource != null);
 			RuleFor(x => x.ConceptPropertySource.TypeId)
 				.NotNull()
 				.IsInEnum()
-				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_ALIAS_TYPE_ID);
+				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_ALIAS_TYPE_ID)
+				.When(x => x.ConceptPropertySource != null);
 			// Each reference is checked in its own rule chain, so a request can report errors for
 			// all three at once.
 			RuleFor(x => x.PropertyOwner)
@@ -33,22 +35,26 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.ConceptProper
 			RuleFor(x => x.PropertyOwner.ObjectId)
 				.NotEmpty()
 				.GreaterThan(0)
-				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_FORMULA_OWNER_ID);
+				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_FORMULA_OWNER_ID)
+				.When(x => x.PropertyOwner != null);
 			RuleFor(x => x.PropertyOwner.TypeId)
 				.NotNull()
 				.IsInEnum()
-				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_FORMULA_OWNER_TYPE);
+				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_FORMULA_OWNER_TYPE)
+				.When(x => x.PropertyOwner != null);
 			RuleFor(x => x.Formula)
 				.NotEmpty()
 				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_FORMULA_REFERENCE);
 			RuleFor(x => x.Formula.ObjectId)
 				.NotEmpty()
 				.GreaterThan(0)
-				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_FORMULA_REFERENCE_ID);
+				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_FORMULA_REFERENCE_ID)
+				.When(x => x.Formula != null);
 			RuleFor(x => x.Formula.TypeId)
 				.NotNull()
 				.IsInEnum()
-				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_FORMULA_REFERENCE_TYPE);
+				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_FORMULA_REFERENCE_TYPE)
+				.When(x => x.Formula != null);
 		}
 	}
 }
