@@ -18,11 +18,13 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.ConceptProper
 			RuleFor(x => x.ConceptPropertySource.ObjectId)
 				.NotEmpty()
 				.GreaterThan(0)
-				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_ALIAS_ID);
+				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_ALIAS_ID)
+				.When(x => x.ConceptPropertySource != null);
 			RuleFor(x => x.ConceptPropertySource.TypeId)
 				.NotNull()
 				.IsInEnum()
-				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_ALIAS_TYPE_ID);
+				.WithName(LocalizedStrings.VALIDATION_CONCEPT_PROPERTY_SOURCE_ALIAS_TYPE_ID)
+				.When(x => x.ConceptPropertySource != null);
 		}
 	}
 }
