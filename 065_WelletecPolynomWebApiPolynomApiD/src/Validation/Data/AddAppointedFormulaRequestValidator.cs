@@ -16,18 +16,20 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Data
         {
             RuleFor(x => x.FormulaAppointer).NotEmpty();
 
-            RuleFor(x => x.FormulaAppointer.ObjectId).NotEmpty().GreaterThan(0);
+            RuleFor(x => x.FormulaAppointer.ObjectId).NotEmpty().GreaterThan(0).When(x => x.FormulaAppointer != null);
 
             // IsInEnum fails any number that is not a defined member of the type enum.
-            RuleFor(x => x.FormulaAppointer.TypeId).NotNull().IsInEnum();
+            RuleFor(x => x.FormulaAppointer.TypeId).NotNull().IsInEnum().When(x => x.FormulaAppointer != null);
 
             RuleFor(x => x.FormulaTargetQualifier).NotEmpty();
 
-            RuleFor(x => x.FormulaTargetQualifier.ObjectId).NotEmpty().GreaterThan(0);
+            RuleFor(x => x.FormulaTargetQualifier.ObjectId).NotEmpty().GreaterThan(0).When(x => x.FormulaTargetQualifier != null);
 
-            RuleFor(x => x.FormulaTargetQualifier.TypeId).NotNull().IsInEnum();
+            RuleFor(x => x.FormulaTargetQualifier.TypeId).NotNull().IsInEnum().When(x => x.FormulaTargetQualifier != null);
 
-            RuleFor(x => x.Formula.ObjectId).NotEmpty().GreaterThan(0);
+            RuleFor(x => x.Formula).NotEmpty();
+
+            RuleFor(x => x.Formula.ObjectId).NotEmpty().GreaterThan(0).When(x => x.Formula != null);
         }
     }
 }
