@@ -14,12 +14,12 @@ public class CreateTableColumnDefinitionRequestValidator : AbstractValidator<Cre
     {
         RuleFor(x => x.StructureItem).NotEmpty();
 
-        RuleFor(x => x.StructureItem.ObjectId).NotEmpty().GreaterThan(0);
-        RuleFor(x => x.StructureItem.TypeId).IsInEnum();
+        RuleFor(x => x.StructureItem.ObjectId).NotEmpty().GreaterThan(0).When(x => x.StructureItem != null);
+        RuleFor(x => x.StructureItem.TypeId).IsInEnum().When(x => x.StructureItem != null);
 
         RuleFor(x => x.TableColumnDefinition).NotEmpty();
 
-        RuleFor(x => x.TableColumnDefinition.ObjectId).NotEmpty().GreaterThan(0);
-        RuleFor(x => x.TableColumnDefinition.TypeId).IsInEnum();
+        RuleFor(x => x.TableColumnDefinition.ObjectId).NotEmpty().GreaterThan(0).When(x => x.TableColumnDefinition != null);
+        RuleFor(x => x.TableColumnDefinition.TypeId).IsInEnum().When(x => x.TableColumnDefinition != null);
     }
 }
