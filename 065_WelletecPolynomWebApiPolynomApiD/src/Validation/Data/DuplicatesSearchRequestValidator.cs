@@ -19,13 +19,13 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Data
             RuleFor(x => x.OwnerScope).NotEmpty();
             // NotEmpty rejects zero and GreaterThan(0) rejects negatives, so only positive
             // identifiers pass.
-            RuleFor(x => x.OwnerScope.ObjectId).NotEmpty().GreaterThan(0);
-            RuleFor(x => x.OwnerScope.TypeId).NotNull().IsInEnum();
+            RuleFor(x => x.OwnerScope.ObjectId).NotEmpty().GreaterThan(0).When(x => x.OwnerScope != null);
+            RuleFor(x => x.OwnerScope.TypeId).NotNull().IsInEnum().When(x => x.OwnerScope != null);
 
             RuleFor(x => x.SourceElement).NotEmpty();
-            RuleFor(x => x.SourceElement.ObjectId).NotEmpty().GreaterThan(0);
+            RuleFor(x => x.SourceElement.ObjectId).NotEmpty().GreaterThan(0).When(x => x.SourceElement != null);
             // IsInEnum rejects numbers that are not a defined member of the type enum.
-            RuleFor(x => x.SourceElement.TypeId).NotNull().IsInEnum();
+            RuleFor(x => x.SourceElement.TypeId).NotNull().IsInEnum().When(x => x.SourceElement != null);
         }
     }
 }
