@@ -16,13 +16,13 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Data
             // Both the owning object and the property definition are required references with
             // positive identifiers.
             RuleFor(x => x.PropertyOwner).NotEmpty();
-            RuleFor(x => x.PropertyOwner.ObjectId).NotEmpty().GreaterThan(0);
-            RuleFor(x => x.PropertyOwner.TypeId).NotNull().IsInEnum();
+            RuleFor(x => x.PropertyOwner.ObjectId).NotEmpty().GreaterThan(0).When(x => x.PropertyOwner != null);
+            RuleFor(x => x.PropertyOwner.TypeId).NotNull().IsInEnum().When(x => x.PropertyOwner != null);
 
             RuleFor(x => x.PropertyDefinition).NotEmpty();
-            RuleFor(x => x.PropertyDefinition.ObjectId).NotEmpty().GreaterThan(0);
+            RuleFor(x => x.PropertyDefinition.ObjectId).NotEmpty().GreaterThan(0).When(x => x.PropertyDefinition != null);
             // A null type fails NotNull, and an undefined enum value fails IsInEnum.
-            RuleFor(x => x.PropertyDefinition.TypeId).NotNull().IsInEnum();
+            RuleFor(x => x.PropertyDefinition.TypeId).NotNull().IsInEnum().When(x => x.PropertyDefinition != null);
         }
     }
 }
