@@ -13,7 +13,7 @@ public class LinkDocumentRequestValidator : AbstractValidator<Welletec.Polynom.W
         RuleForEach(x => x.DocumentObjects).ChildRules(item => { item.RuleFor(i => i.ObjectId).NotEmpty().GreaterThan(0);
         item.RuleFor(i => i.TypeId).NotNull().IsInEnum(); });
         RuleFor(x => x.DocumentOwnerObject).NotEmpty();
-        RuleFor(x => x.DocumentOwnerObject.ObjectId).NotEmpty().GreaterThan(0);
-        RuleFor(x => x.DocumentOwnerObject.TypeId).NotNull().IsInEnum();
+        RuleFor(x => x.DocumentOwnerObject.ObjectId).NotEmpty().GreaterThan(0).When(x => x.DocumentOwnerObject != null);
+        RuleFor(x => x.DocumentOwnerObject.TypeId).NotNull().IsInEnum().When(x => x.DocumentOwnerObject != null);
     }
 }
