@@ -15,8 +15,8 @@ public class UnlinkDocumentRequestValidator : AbstractValidator<Welletec.Polynom
         RuleFor(x => x.DocumentOwnerObject).NotEmpty();
 
         // NotEmpty rejects 0 and GreaterThan(0) rejects negatives, so only ids of 1 or more pass.
-        RuleFor(x => x.DocumentOwnerObject.ObjectId).NotEmpty().GreaterThan(0);
-        RuleFor(x => x.DocumentOwnerObject.TypeId).NotNull().IsInEnum();
+        RuleFor(x => x.DocumentOwnerObject.ObjectId).NotEmpty().GreaterThan(0).When(x => x.DocumentOwnerObject != null);
+        RuleFor(x => x.DocumentOwnerObject.TypeId).NotNull().IsInEnum().When(x => x.DocumentOwnerObject != null);
 
         RuleFor(x => x.DocumentObjects).NotEmpty();
 
