@@ -12,7 +12,8 @@ public class CreateElementRequestValidator : AbstractValidator<CreateElementRequ
     public CreateElementRequestValidator()
     {
         // The group id must be positive; a name is required but may be an empty string.
-        RuleFor(x => x.ParentGroup.ObjectId).NotEmpty().GreaterThan(0);
+        RuleFor(x => x.ParentGroup).NotEmpty();
+        RuleFor(x => x.ParentGroup.ObjectId).NotEmpty().GreaterThan(0).When(x => x.ParentGroup != null);
         RuleFor(x => x.Name).NotNull();
     }
 }
