@@ -12,7 +12,7 @@ public class LinkElementsToViewpointRequestValidator : AbstractValidator<LinkEle
         RuleFor(x => x.Elements).NotEmpty();
         RuleFor(x => x.Viewpoint).NotNull();
         // The viewpoint needs a positive id and a type id that is a defined enum value.
-        RuleFor(x => x.Viewpoint.ObjectId).NotEmpty().GreaterThan(0);
-        RuleFor(x => x.Viewpoint.TypeId).NotNull().IsInEnum();
+        RuleFor(x => x.Viewpoint.ObjectId).NotEmpty().GreaterThan(0).When(x => x.Viewpoint != null);
+        RuleFor(x => x.Viewpoint.TypeId).NotNull().IsInEnum().When(x => x.Viewpoint != null);
     }
 }
