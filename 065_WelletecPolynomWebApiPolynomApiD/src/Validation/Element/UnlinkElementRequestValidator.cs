@@ -16,7 +16,7 @@ public class UnlinkElementRequestValidator : AbstractValidator<Welletec.Polynom.
         RuleForEach(x => x.Elements).ChildRules(item => { item.RuleFor(i => i.ObjectId).NotEmpty().GreaterThan(0);
         item.RuleFor(i => i.TypeId).NotNull().IsInEnum(); });
         RuleFor(x => x.Viewpoint).NotEmpty();
-        RuleFor(x => x.Viewpoint.ObjectId).NotEmpty().GreaterThan(0);
-        RuleFor(x => x.Viewpoint.TypeId).NotNull().IsInEnum();
+        RuleFor(x => x.Viewpoint.ObjectId).NotEmpty().GreaterThan(0).When(x => x.Viewpoint != null);
+        RuleFor(x => x.Viewpoint.TypeId).NotNull().IsInEnum().When(x => x.Viewpoint != null);
     }
 }
