@@ -18,11 +18,13 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.PropertyDefin
             // Object id must be 1 or greater.
             RuleFor(x => x.ObjectIdentifier.ObjectId)
                 .NotEmpty()
-                .GreaterThan(0);
+                .GreaterThan(0)
+                .When(x => x.ObjectIdentifier != null);
 
             // Only declared enum members pass.
             RuleFor(x => x.ObjectIdentifier.TypeId)
-                .IsInEnum();
+                .IsInEnum()
+                .When(x => x.ObjectIdentifier != null);
 
             // The destination group id must also be 1 or greater.
             RuleFor(x => x.GroupId)
