@@ -18,10 +18,12 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.PropertyDefin
             // Object id must be 1 or greater.
             RuleFor(x => x.Identifier.ObjectId)
                 .NotEmpty()
-                .GreaterThan(0);
+                .GreaterThan(0)
+                .When(x => x.Identifier != null);
 
             RuleFor(x => x.Identifier.TypeId)
-                .IsInEnum();
+                .IsInEnum()
+                .When(x => x.Identifier != null);
 
             // Both the definition and the column must be identified, and they are checked the same
             // way.
@@ -30,10 +32,12 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.PropertyDefin
 
             RuleFor(x => x.ColumnIdentifier.ObjectId)
                 .NotEmpty()
-                .GreaterThan(0);
+                .GreaterThan(0)
+                .When(x => x.ColumnIdentifier != null);
 
             RuleFor(x => x.ColumnIdentifier.TypeId)
-                .IsInEnum();
+                .IsInEnum()
+                .When(x => x.ColumnIdentifier != null);
         }
     }
 }
