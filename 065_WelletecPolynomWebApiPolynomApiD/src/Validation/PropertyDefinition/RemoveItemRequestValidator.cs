@@ -18,11 +18,13 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.PropertyDefin
             // Object id must be 1 or greater.
             RuleFor(x => x.Identifier.ObjectId)
                 .NotEmpty()
-                .GreaterThan(0);
+                .GreaterThan(0)
+                .When(x => x.Identifier != null);
 
             // Only declared enum members pass.
             RuleFor(x => x.Identifier.TypeId)
-                .IsInEnum();
+                .IsInEnum()
+                .When(x => x.Identifier != null);
 
             RuleFor(x => x.StringValue);
 
