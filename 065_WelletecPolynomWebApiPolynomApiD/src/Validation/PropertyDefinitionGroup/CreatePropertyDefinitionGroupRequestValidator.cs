@@ -19,11 +19,13 @@ public class CreatePropertyDefinitionGroupRequestValidator : AbstractValidator<C
         // As with the property owner, zero and negative parent identifiers are rejected.
         RuleFor(x => x.ParentObject.ObjectId)
             .NotEmpty()
-            .GreaterThan(0);
+            .GreaterThan(0)
+            .When(x => x.ParentObject != null);
 
         // The parent type must be a defined enum member.
         RuleFor(x => x.ParentObject.TypeId)
-            .IsInEnum();
+            .IsInEnum()
+            .When(x => x.ParentObject != null);
 
         RuleFor(x => x.GroupName);
     }
