@@ -11,16 +11,16 @@ public class LinkedPropertyValueRequestValidator : AbstractValidator<LinkedPrope
     public LinkedPropertyValueRequestValidator()
     {
         RuleFor(x => x.PropertyOwner).NotEmpty();
-        RuleFor(x => x.PropertyOwner.ObjectId).NotEmpty().GreaterThan(0);
+        RuleFor(x => x.PropertyOwner.ObjectId).NotEmpty().GreaterThan(0).When(x => x.PropertyOwner != null);
         // IsInEnum rejects numbers that match no named member of the enum.
-        RuleFor(x => x.PropertyOwner.TypeId).IsInEnum();
+        RuleFor(x => x.PropertyOwner.TypeId).IsInEnum().When(x => x.PropertyOwner != null);
 
         RuleFor(x => x.LinkedElement).NotEmpty();
-        RuleFor(x => x.LinkedElement.ObjectId).NotEmpty().GreaterThan(0);
-        RuleFor(x => x.LinkedElement.TypeId).IsInEnum();
+        RuleFor(x => x.LinkedElement.ObjectId).NotEmpty().GreaterThan(0).When(x => x.LinkedElement != null);
+        RuleFor(x => x.LinkedElement.TypeId).IsInEnum().When(x => x.LinkedElement != null);
 
         RuleFor(x => x.PropertyDefinition).NotEmpty();
-        RuleFor(x => x.PropertyDefinition.ObjectId).NotEmpty().GreaterThan(0);
-        RuleFor(x => x.PropertyDefinition.TypeId).IsInEnum();
+        RuleFor(x => x.PropertyDefinition.ObjectId).NotEmpty().GreaterThan(0).When(x => x.PropertyDefinition != null);
+        RuleFor(x => x.PropertyDefinition.TypeId).IsInEnum().When(x => x.PropertyDefinition != null);
     }
 }
