@@ -18,16 +18,18 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.PropertyOwner
 			// NotEmpty rejects the default zero, and GreaterThan(0) also rejects negative
 			// identifiers, so only positive ids pass.
 			RuleFor(x => x.Definition.ObjectId)
-			   .NotEmpty().GreaterThan(0);
+			   .NotEmpty().GreaterThan(0)
+			   .When(x => x.Definition != null);
 			// IsInEnum rejects numeric values that match no defined member of the type enum.
-			RuleFor(x => x.Definition.TypeId).IsInEnum();
+			RuleFor(x => x.Definition.TypeId).IsInEnum().When(x => x.Definition != null);
 			RuleFor(x => x.PropertyOwner)
 			   .NotEmpty();
 			RuleFor(x => x.PropertyOwner.ObjectId)
-			   .NotEmpty().GreaterThan(0);
+			   .NotEmpty().GreaterThan(0)
+			   .When(x => x.PropertyOwner != null);
 			// The owner is checked with the same rules as the definition: positive id and a
 			// defined type.
-			RuleFor(x => x.PropertyOwner.TypeId).IsInEnum();
+			RuleFor(x => x.PropertyOwner.TypeId).IsInEnum().When(x => x.PropertyOwner != null);
 		}
 	}
 }
