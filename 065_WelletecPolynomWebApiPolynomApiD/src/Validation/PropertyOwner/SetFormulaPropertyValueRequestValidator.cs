@@ -19,8 +19,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.PropertyOwner
 			// Zero fails NotEmpty and negatives fail GreaterThan(0), so the owner id must be
 			// positive.
 			RuleFor(x => x.PropertyOwner.ObjectId)
-			   .NotEmpty().GreaterThan(0);
-			RuleFor(x => x.PropertyOwner.TypeId).IsInEnum();
+			   .NotEmpty().GreaterThan(0)
+			   .When(x => x.PropertyOwner != null);
+			RuleFor(x => x.PropertyOwner.TypeId).IsInEnum().When(x => x.PropertyOwner != null);
 			// An empty list fails here, so a request must carry at least one item.
 			RuleFor(x => x.Properties)
 			   .NotEmpty();
