@@ -18,8 +18,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.PropertyOwner
 			   .NotEmpty();
 			// The owner id must be positive: zero fails NotEmpty, negatives fail GreaterThan(0).
 			RuleFor(x => x.PropertyOwner.ObjectId)
-			   .NotEmpty().GreaterThan(0);
-			RuleFor(x => x.PropertyOwner.TypeId).IsInEnum();
+			   .NotEmpty().GreaterThan(0)
+			   .When(x => x.PropertyOwner != null);
+			RuleFor(x => x.PropertyOwner.TypeId).IsInEnum().When(x => x.PropertyOwner != null);
 			RuleFor(x => x.Properties)
 			   .NotEmpty();
 			// Each item must be non-null and then pass the linked-value item rules.
