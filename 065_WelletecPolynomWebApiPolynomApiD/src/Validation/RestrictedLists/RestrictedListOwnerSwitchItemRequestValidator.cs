@@ -13,8 +13,8 @@ public class RestrictedListOwnerSwitchItemRequestValidator : AbstractValidator<R
     {
         RuleFor(x => x.ObjectId).NotEmpty().GreaterThan(0);
         RuleFor(x => x.Owner).NotNull();
-        RuleFor(x => x.Owner.ObjectId).NotEmpty().GreaterThan(0);
-        RuleFor(x => x.Owner.TypeId).NotNull().IsInEnum();
+        RuleFor(x => x.Owner.ObjectId).NotEmpty().GreaterThan(0).When(x => x.Owner != null);
+        RuleFor(x => x.Owner.TypeId).NotNull().IsInEnum().When(x => x.Owner != null);
         RuleFor(x => x.Value);
     }
 }
