@@ -12,7 +12,7 @@ public class RestrictedListRemoveOwnerRequestValidator : AbstractValidator<Restr
     {
         RuleFor(x => x.ObjectId).NotEmpty().GreaterThan(0);
         RuleFor(x => x.Owner).NotNull();
-        RuleFor(x => x.Owner.ObjectId).NotEmpty().GreaterThan(0);
-        RuleFor(x => x.Owner.TypeId).NotNull().IsInEnum();
+        RuleFor(x => x.Owner.ObjectId).NotEmpty().GreaterThan(0).When(x => x.Owner != null);
+        RuleFor(x => x.Owner.TypeId).NotNull().IsInEnum().When(x => x.Owner != null);
     }
 }
