@@ -17,8 +17,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Table
             // A null Group fails NotEmpty. The nested identifier and type below are then checked
             // with the same positive-id and declared-enum rules.
             RuleFor(x => x.Group).NotEmpty();
-            RuleFor(x => x.Group.ObjectId).NotEmpty().GreaterThan(0);
-            RuleFor(x => x.Group.TypeId).NotNull().IsInEnum();
+            RuleFor(x => x.Group.ObjectId).NotEmpty().GreaterThan(0).When(x => x.Group != null);
+            RuleFor(x => x.Group.TypeId).NotNull().IsInEnum().When(x => x.Group != null);
             RuleFor(x => x.Filters).NotNull();
             RuleFor(x => x.Sorts).NotNull();
             RuleFor(x => x.PageNumber);
