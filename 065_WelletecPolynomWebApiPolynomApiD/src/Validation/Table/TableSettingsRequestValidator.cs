@@ -13,8 +13,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Table
         public TableSettingsRequestValidator()
         {
             RuleFor(x => x.Group).NotEmpty();
-            RuleFor(x => x.Group.ObjectId).NotEmpty().GreaterThan(0);
-            RuleFor(x => x.Group.TypeId).NotNull().IsInEnum();
+            RuleFor(x => x.Group.ObjectId).NotEmpty().GreaterThan(0).When(x => x.Group != null);
+            RuleFor(x => x.Group.TypeId).NotNull().IsInEnum().When(x => x.Group != null);
             // Null is rejected here; an empty column list still passes.
             RuleFor(x => x.Columns).NotNull();
         }
