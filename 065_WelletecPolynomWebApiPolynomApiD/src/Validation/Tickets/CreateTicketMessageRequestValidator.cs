@@ -20,11 +20,13 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Tickets
 
             RuleFor(x => x.Source.ObjectId)
                 .NotEmpty()
-                .GreaterThan(0);
+                .GreaterThan(0)
+                .When(x => x.Source != null);
 
             RuleFor(x => x.Source.TypeId)
                 .NotNull()
-                .IsInEnum();
+                .IsInEnum()
+                .When(x => x.Source != null);
 
             // Text only has to be non-null, so an empty string is accepted as a message body.
             RuleFor(x => x.Text)
