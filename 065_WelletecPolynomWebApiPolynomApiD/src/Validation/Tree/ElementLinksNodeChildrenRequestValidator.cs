@@ -11,8 +11,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Tree
         public ElementLinksNodeChildrenRequestValidator()
         {
             RuleFor(x => x.NodeObject).NotEmpty();
-            RuleFor(x => x.NodeObject.ObjectId).NotEmpty().GreaterThan(0);
-            RuleFor(x => x.NodeObject.TypeId).NotNull().IsInEnum();
+            RuleFor(x => x.NodeObject.ObjectId).NotEmpty().GreaterThan(0).When(x => x.NodeObject != null);
+            RuleFor(x => x.NodeObject.TypeId).NotNull().IsInEnum().When(x => x.NodeObject != null);
 
             // Both the node's ObjectId and LinkDefinitionEndId must be positive.
             RuleFor(x => x.LinkDefinitionEndId).NotEmpty().GreaterThan(0);
