@@ -12,8 +12,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Tree
         {
             // NotEmpty fails when ParentNodeObject is null.
             RuleFor(x => x.ParentNodeObject).NotEmpty();
-            RuleFor(x => x.ParentNodeObject.ObjectId).NotEmpty().GreaterThan(0);
-            RuleFor(x => x.ParentNodeObject.TypeId).NotNull().IsInEnum();
+            RuleFor(x => x.ParentNodeObject.ObjectId).NotEmpty().GreaterThan(0).When(x => x.ParentNodeObject != null);
+            RuleFor(x => x.ParentNodeObject.TypeId).NotNull().IsInEnum().When(x => x.ParentNodeObject != null);
 
             RuleFor(x => x.FilterString);
             RuleFor(x => x.FilterOptions).NotNull().IsInEnum();
