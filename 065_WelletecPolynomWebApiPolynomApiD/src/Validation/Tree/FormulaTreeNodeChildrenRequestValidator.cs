@@ -18,9 +18,9 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Tree
 			RuleFor(x => x.NodeObject).NotEmpty();
 			// The identifier must be at least 1, because NotEmpty rejects 0 and GreaterThan
 			// rejects negatives.
-			RuleFor(x => x.NodeObject.ObjectId).NotEmpty().GreaterThan(0);
+			RuleFor(x => x.NodeObject.ObjectId).NotEmpty().GreaterThan(0).When(x => x.NodeObject != null);
 			// The type must be a member of its enum.
-			RuleFor(x => x.NodeObject.TypeId).NotNull().IsInEnum();
+			RuleFor(x => x.NodeObject.TypeId).NotNull().IsInEnum().When(x => x.NodeObject != null);
 			RuleFor(x => x.Options).NotNull().IsInEnum();
 			RuleFor(x => x.FilterString);
 			RuleFor(x => x.FilterOptions).NotNull().IsInEnum();
