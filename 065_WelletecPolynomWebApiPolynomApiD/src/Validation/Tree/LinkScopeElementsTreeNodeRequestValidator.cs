@@ -13,8 +13,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Tree
         public LinkScopeElementsTreeNodeRequestValidator()
         {
             RuleFor(x => x.NodeObject).NotEmpty();
-            RuleFor(x => x.NodeObject.ObjectId).NotEmpty().GreaterThan(0);
-            RuleFor(x => x.NodeObject.TypeId).NotNull().IsInEnum();
+            RuleFor(x => x.NodeObject.ObjectId).NotEmpty().GreaterThan(0).When(x => x.NodeObject != null);
+            RuleFor(x => x.NodeObject.TypeId).NotNull().IsInEnum().When(x => x.NodeObject != null);
             RuleFor(x => x.Scopes).NotEmpty();
             // Options and FilterOptions must both be defined enum members; paging fields carry no
             // constraint.
