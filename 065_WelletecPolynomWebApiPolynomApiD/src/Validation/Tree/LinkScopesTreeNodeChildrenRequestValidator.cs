@@ -12,8 +12,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Tree
         public LinkScopesTreeNodeChildrenRequestValidator()
         {
             RuleFor(x => x.NodeObject).NotEmpty();
-            RuleFor(x => x.NodeObject.ObjectId).NotEmpty().GreaterThan(0);
-            RuleFor(x => x.NodeObject.TypeId).NotNull().IsInEnum();
+            RuleFor(x => x.NodeObject.ObjectId).NotEmpty().GreaterThan(0).When(x => x.NodeObject != null);
+            RuleFor(x => x.NodeObject.TypeId).NotNull().IsInEnum().When(x => x.NodeObject != null);
             RuleFor(x => x.ElementId).NotEmpty().GreaterThan(0);
             RuleFor(x => x.Options).NotNull().IsInEnum();
             RuleFor(x => x.FilterString);
