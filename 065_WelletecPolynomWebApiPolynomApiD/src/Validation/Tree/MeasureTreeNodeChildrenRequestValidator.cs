@@ -17,8 +17,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Tree
 			// Failing on a missing NodeObject produces a readable error for the node itself,
 			// separate from the errors raised by its fields.
 			RuleFor(x => x.NodeObject).NotEmpty();
-            RuleFor(x => x.NodeObject.ObjectId).NotEmpty().GreaterThan(0);
-            RuleFor(x => x.NodeObject.TypeId).NotNull().IsInEnum();
+            RuleFor(x => x.NodeObject.ObjectId).NotEmpty().GreaterThan(0).When(x => x.NodeObject != null);
+            RuleFor(x => x.NodeObject.TypeId).NotNull().IsInEnum().When(x => x.NodeObject != null);
             // A rule without validators records the property but constrains nothing, so any filter
             // text, including null, passes.
             RuleFor(x => x.FilterString);
