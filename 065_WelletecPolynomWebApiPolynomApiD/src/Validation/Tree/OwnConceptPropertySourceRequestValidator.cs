@@ -17,8 +17,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Tree
             // The checks on Identifier's fields reach through Identifier, so a null Identifier
             // must be reported by this rule.
             RuleFor(x => x.Identifier).NotEmpty();
-            RuleFor(x => x.Identifier.ObjectId).NotEmpty().GreaterThan(0);
-            RuleFor(x => x.Identifier.TypeId).NotNull().IsInEnum();
+            RuleFor(x => x.Identifier.ObjectId).NotEmpty().GreaterThan(0).When(x => x.Identifier != null);
+            RuleFor(x => x.Identifier.TypeId).NotNull().IsInEnum().When(x => x.Identifier != null);
             // Paging values are accepted as sent, with no range applied.
             RuleFor(x => x.PageNumber);
             RuleFor(x => x.PageSize);
