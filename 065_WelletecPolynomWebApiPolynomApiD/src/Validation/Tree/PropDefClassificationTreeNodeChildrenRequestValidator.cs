@@ -17,8 +17,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Tree
             // Both enums, Options and FilterOptions, must hold defined members; the node must
             // exist and have a positive ObjectId.
             RuleFor(x => x.NodeObject).NotEmpty();
-            RuleFor(x => x.NodeObject.ObjectId).NotEmpty().GreaterThan(0);
-            RuleFor(x => x.NodeObject.TypeId).NotNull().IsInEnum();
+            RuleFor(x => x.NodeObject.ObjectId).NotEmpty().GreaterThan(0).When(x => x.NodeObject != null);
+            RuleFor(x => x.NodeObject.TypeId).NotNull().IsInEnum().When(x => x.NodeObject != null);
             RuleFor(x => x.Options).NotNull().IsInEnum();
             // Filter text and paging are listed without validators, so every value passes.
             RuleFor(x => x.FilterString);
