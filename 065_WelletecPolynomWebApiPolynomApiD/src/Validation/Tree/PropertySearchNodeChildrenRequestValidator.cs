@@ -23,24 +23,28 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Tree
             // identifiers, so only positive values pass.
             RuleFor(x => x.NodeObject.ObjectId)
                 .NotEmpty()
-                .GreaterThan(0);
+                .GreaterThan(0)
+                .When(x => x.NodeObject != null);
 
             // IsInEnum fails for numeric values that match no declared member of the kind enum,
             // for example a raw 999 sent by a client.
             RuleFor(x => x.NodeObject.TypeId)
                 .NotNull()
-                .IsInEnum();
+                .IsInEnum()
+                .When(x => x.NodeObject != null);
 
             RuleFor(x => x.OwnerScope)
                 .NotEmpty();
 
             RuleFor(x => x.OwnerScope.ObjectId)
                 .NotEmpty()
-                .GreaterThan(0);
+                .GreaterThan(0)
+                .When(x => x.OwnerScope != null);
 
             RuleFor(x => x.OwnerScope.TypeId)
                 .NotNull()
-                .IsInEnum();
+                .IsInEnum()
+                .When(x => x.OwnerScope != null);
 
             // The values and the condition only have to be non-null here. An empty collection
             // still passes, and their contents are not checked.
