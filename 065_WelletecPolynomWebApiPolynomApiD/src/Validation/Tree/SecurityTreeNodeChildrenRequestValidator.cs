@@ -20,11 +20,13 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Tree
 
             RuleFor(x => x.ParentNodeObject.ObjectId)
                 .NotEmpty()
-                .GreaterThan(0);
+                .GreaterThan(0)
+                .When(x => x.ParentNodeObject != null);
 
             RuleFor(x => x.ParentNodeObject.TypeId)
                 .NotNull()
-                .IsInEnum();
+                .IsInEnum()
+                .When(x => x.ParentNodeObject != null);
 
             RuleFor(x => x.FilterString);
 
