@@ -20,11 +20,13 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Validation.Tree
 
             RuleFor(x => x.NodeObject.ObjectId)
                 .NotEmpty()
-                .GreaterThan(0);
+                .GreaterThan(0)
+                .When(x => x.NodeObject != null);
 
             RuleFor(x => x.NodeObject.TypeId)
                 .NotNull()
-                .IsInEnum();
+                .IsInEnum()
+                .When(x => x.NodeObject != null);
 
             RuleFor(x => x.FilterString);
 
