@@ -10,11 +10,11 @@ public class UnlinkViewpointRequestValidator : AbstractValidator<UnlinkViewpoint
 	{
 		// The same identifier checks apply to both the element and the viewpoint.
 		RuleFor(x => x.Element).NotEmpty();
-		RuleFor(x => x.Element.ObjectId).NotEmpty().GreaterThan(0);
-		RuleFor(x => x.Element.TypeId).NotNull().IsInEnum();
+		RuleFor(x => x.Element.ObjectId).NotEmpty().GreaterThan(0).When(x => x.Element != null);
+		RuleFor(x => x.Element.TypeId).NotNull().IsInEnum().When(x => x.Element != null);
 
 		RuleFor(x => x.Viewpoint).NotEmpty();
-		RuleFor(x => x.Viewpoint.ObjectId).NotEmpty().GreaterThan(0);
-		RuleFor(x => x.Viewpoint.TypeId).NotNull().IsInEnum();
+		RuleFor(x => x.Viewpoint.ObjectId).NotEmpty().GreaterThan(0).When(x => x.Viewpoint != null);
+		RuleFor(x => x.Viewpoint.TypeId).NotNull().IsInEnum().When(x => x.Viewpoint != null);
 	}
 }
