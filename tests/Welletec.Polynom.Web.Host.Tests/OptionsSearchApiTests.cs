@@ -38,4 +38,19 @@ public class OptionsSearchApiTests(HostFixture fixture) : IClassFixture<HostFixt
             Assert.True(response.StatusCode == HttpStatusCode.BadRequest, route + ": " + await response.Content.ReadAsStringAsync());
         }
     }
+
+    [Fact]
+    public async Task RequestsWithoutTheirIdentifiersAreRefusedAsBadRequests()
+    {
+        var client = await UserApi.SignedInAsync(fixture);
+        foreach (var (route, body) in new (string, object)[]
+                 {
+                     ("Element/Create", new { name = NewName("E") }),
+                     ("ConceptPropertySource/Create", new { }),
+                 })
+        {
+            var response = await client.PostAsJsonAsync("api/v1/" + route, body);
+            Assert.True(response.StatusCode == HttpStatusCode.BadRequest, route + ": " + (int)response.StatusCode + " " + await response.Content.ReadAsStringAsync());
+        }
+    }
 }
