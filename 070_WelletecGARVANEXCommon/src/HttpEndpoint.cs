@@ -234,7 +234,7 @@ namespace Welletec.GARVANEX.Common
             if (Https == false)
             {
                 p1 = "{ \n" +
-                    "\"Url\": \"" + (string.IsNullOrEmpty(Url) ? "http://0.0.0.0:5000" : EscapeJson(Url)) + "\", \n" +
+                    "\"Url\": \"" + (string.IsNullOrEmpty(Url) ? "http://0.0.0.0:5000" : HttpsEndpoint.EscapeJson(Url)) + "\", \n" +
                     " } ";
 
             }
@@ -242,17 +242,17 @@ namespace Welletec.GARVANEX.Common
             {
                 // FileCertificate must be set here, or this throws.
                 p1 = "{ \n" +
-                     "\"Url\": \"" + (string.IsNullOrEmpty(Url) ? "https://0.0.0.0:443" : EscapeJson(Url)) + "\", \n" +
+                     "\"Url\": \"" + (string.IsNullOrEmpty(Url) ? "https://0.0.0.0:443" : HttpsEndpoint.EscapeJson(Url)) + "\", \n" +
                      "\"Certificate\": {\n" +
-                     "   \"Path\": \"" + EscapeJson(FileCertificate.FilePath) + "\",  \n" +
-                     "   \"KeyPath\": \"" + EscapeJson(FileCertificate.PrivateKeyFilePath) + "\",  ";
+                     "   \"Path\": \"" + HttpsEndpoint.EscapeJson(FileCertificate.FilePath) + "\",  \n" +
+                     "   \"KeyPath\": \"" + HttpsEndpoint.EscapeJson(FileCertificate.PrivateKeyFilePath) + "\",  ";
 
                 // The password entry is written only when a password is set.
                 if (!string.IsNullOrEmpty(FileCertificate.Password))
                 {
-                    p1 += "\n   \"Password\": \"" + EscapeJson(FileCertificate.Password) + "\", ";
+                    p1 += "\n   \"Password\": \"" + HttpsEndpoint.EscapeJson(FileCertificate.Password) + "\", ";
                 }
-                p1 += "\n   \"CACertificatePath\" : \"" + EscapeJson(FileCertificate.CACertificateFilePath) + "\", " +
+                p1 += "\n   \"CACertificatePath\" : \"" + HttpsEndpoint.EscapeJson(FileCertificate.CACertificateFilePath) + "\", " +
                      "\n   \"source\": \"file\" " +
                      "\n   } ";
                 p1 += "\n } ";
@@ -264,11 +264,11 @@ namespace Welletec.GARVANEX.Common
             {
                 // StoreCertificate must be set here, or this throws.
                 p1 = "{ \n" +
-                     "\"Url\": \"" + (string.IsNullOrEmpty(Url) ? "https://0.0.0.0:443" : EscapeJson(Url)) + "\", \n" +
+                     "\"Url\": \"" + (string.IsNullOrEmpty(Url) ? "https://0.0.0.0:443" : HttpsEndpoint.EscapeJson(Url)) + "\", \n" +
                      "\"Certificate\": {\n" +
-                     "   \"Subject\": \"" + EscapeJson(this.StoreCertificate.Subject) + "\",  \n" +
-                     "   \"Store\": \"" + EscapeJson(this.StoreCertificate.Store) + "\",  \n" +
-                     "   \"Location\": \"" + EscapeJson(this.StoreCertificate.Location) + "\", " +
+                     "   \"Subject\": \"" + HttpsEndpoint.EscapeJson(this.StoreCertificate.Subject) + "\",  \n" +
+                     "   \"Store\": \"" + HttpsEndpoint.EscapeJson(this.StoreCertificate.Store) + "\",  \n" +
+                     "   \"Location\": \"" + HttpsEndpoint.EscapeJson(this.StoreCertificate.Location) + "\", " +
                      "\n   \"AllowInvalid\" : true, "
 
                      + "\n   \"source\": \"store\" " +
@@ -277,10 +277,6 @@ namespace Welletec.GARVANEX.Common
             }
             return p1;
 
-        }
-        private static string EscapeJson(string? value)
-        {
-            return (value ?? string.Empty).Replace("\\", "\\\\").Replace("\"", "\\\"");
         }
 
 

@@ -132,7 +132,7 @@ namespace Welletec.GARVANEX.Common
             }
             return txt;
         }
-        private static string EscapeJson(string? value)
+        internal static string EscapeJson(string? value)
         {
             return (value ?? string.Empty).Replace("\\", "\\\\").Replace("\"", "\\\"");
         }
