@@ -1,3 +1,0 @@
-namespace Welletec.Polynom.Engine.Concurrency.Package.Formatter
-{
-}
