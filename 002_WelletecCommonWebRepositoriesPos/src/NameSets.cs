@@ -1,4 +1,4 @@
-// Name sets some repositories use beside Names (written from their callers); every entry points at a Names constant.
+// Name sets some repositories use beside Names; every entry points at a Names constant.
 using Welletec.Common.Web.Repositories.DataModels;
 
 namespace Welletec.Common.Web.Repositories.PostgreSQL;

@@ -1,5 +1,5 @@
 // PostgreSQL store of the links between units, posts, users, roles and attribute values
-// (written from IOrgStructureRepository and its callers; tables from Names).
+// (tables from Names).
 using Npgsql;
 using NpgsqlTypes;
 using Welletec.Common.Web.DataModels;

@@ -1,4 +1,4 @@
-// Table, Column and Parameter names UnitsRepository uses (written from its callers); they point at Names.OrgUnits.
+// Table, Column and Parameter names UnitsRepository uses; they point at Names.OrgUnits.
 namespace Welletec.Common.Web.Repositories.PostgreSQL;
 
 internal partial class UnitsRepository

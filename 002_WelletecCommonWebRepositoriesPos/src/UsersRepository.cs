@@ -1,4 +1,4 @@
-// PostgreSQL store of users (written from IUsersRepository and its callers; columns from Names.Users).
+// PostgreSQL store of users (columns from Names.Users).
 using Npgsql;
 using NpgsqlTypes;
 using Welletec.Common.Web.DataModels;

@@ -1,4 +1,4 @@
-// Messages of the server (written from their callers); the ones Welletec.Resources holds are taken from it.
+// Messages of the server; the ones Welletec.Resources holds are taken from it.
 using System.Globalization;
 using System.Resources;
 

@@ -1,4 +1,4 @@
-// Daily timer of the background services (written from its callers): the first tick comes at once, then one a day.
+// Daily timer of the background services: the first tick comes at once, then one a day.
 namespace Welletec.Common.Web.Timers;
 
 public sealed class DailyPeriodicTimer : IDisposable

@@ -1,4 +1,4 @@
-// Controller discovery of the server (written from Startup): its controllers are internal classes too.
+// Controller discovery of the server: its controllers are internal classes too.
 using System.Reflection;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Controllers;

@@ -1,4 +1,4 @@
-// RabbitMQ client and listener of the synchronization broker (written from MessageBroker and MessageBrokerListener),
+// RabbitMQ client and listener of the synchronization broker (used by MessageBroker and MessageBrokerListener),
 // over RabbitMQ.Client (AMQP) and the broker's management HTTP API (queue list, port RabbitMqConfig.ApiPort).
 using System.Net.Http.Headers;
 using System.Net.Http.Json;

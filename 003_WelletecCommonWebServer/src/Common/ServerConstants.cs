@@ -1,4 +1,4 @@
-// Constants and small types the server's files use and no file holds (written from their callers).
+// Constants and small types the server's files use.
 using Welletec.Common.Web.DataModels;
 
 namespace Welletec.Common.Web.Server

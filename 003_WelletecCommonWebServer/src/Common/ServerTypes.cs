@@ -1,4 +1,4 @@
-// Types the server's files use and no file holds (written from their callers).
+// Types the server's files use.
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Serialization;

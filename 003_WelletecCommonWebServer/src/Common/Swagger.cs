@@ -1,4 +1,4 @@
-// Swagger helpers the server's controllers use (written from their callers): excluding actions and tagging controllers.
+// Swagger helpers the server's controllers use: excluding actions and tagging controllers.
 using Microsoft.AspNetCore.Mvc.ApiExplorer;
 using Microsoft.AspNetCore.Mvc.Controllers;
 using Microsoft.OpenApi.Models;

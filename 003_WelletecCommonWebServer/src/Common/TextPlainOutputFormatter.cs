@@ -1,4 +1,4 @@
-// text/plain output of the server's actions (written from Startup): a string or number is written as its text.
+// text/plain output of the server's actions: a string or number is written as its text.
 using System.Globalization;
 using System.Text;
 using Microsoft.AspNetCore.Mvc.Formatters;

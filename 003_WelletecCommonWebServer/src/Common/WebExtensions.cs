@@ -1,4 +1,4 @@
-// Request and pipeline helpers the server uses (written from their callers).
+// Request and pipeline helpers the server uses.
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.ModelBinding;

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 // Thread-safe list and set used by the runtime model (and the engine core). The callers import
-// them from Welletec.Polynom.Common.Threads; no part of the first commit holds them.
+// them from Welletec.Polynom.Common.Threads.
 namespace Welletec.Polynom.Common.Threads
 {
   /// <summary>
