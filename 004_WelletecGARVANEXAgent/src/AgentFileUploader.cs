@@ -77,7 +77,7 @@ namespace Welletec.GARVANEX.Agent
                                             {
                                                 if (System.OperatingSystem.IsLinux())
                                                 {
-                                                    file = AsyncHelper.RunSync(() => GetLinuxLogFile2(start));                                                    
+                                                    file = AsyncHelper.RunSync(() => GetLinuxLogFile(start));                                                    
                                                 }
                                                 else // Для Windows
                                                 {
@@ -261,7 +261,7 @@ namespace Welletec.GARVANEX.Agent
             return Task.CompletedTask;
         }        
 
-        private async Task<string> GetLinuxLogFile2(DateTime start)
+        private async Task<string> GetLinuxLogFile(DateTime start)
         {
             var totalFolder = "/etc/welletec/garvanex";
 
