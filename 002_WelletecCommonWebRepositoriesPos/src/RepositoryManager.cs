@@ -41,21 +41,21 @@ namespace Welletec.Common.Web.Repositories.PostgreSQL
         return new VersionInfo(-1, 0);
       await using var connection = new Npgsql.NpgsqlConnection(_ConnectionString);
       await connection.OpenAsync(cancellationToken);
-      await using var command = new Npgsql.NpgsqlCommand("SELECT COUNT(*) FROM information_schema.tables WHERE table_name = 'metadata' AND table_type = 'BASE TABLE'", connection);
+      await using var metadataTableCommand = new Npgsql.NpgsqlCommand("SELECT COUNT(*) FROM information_schema.tables WHERE table_name = 'metadata' AND table_type = 'BASE TABLE'", connection);
       // COUNT(*) comes back as a long; a null result is treated as zero, meaning the table does
       // not exist.
-      bool tableMetadataExists = ((long?)(await command.ExecuteScalarAsync(cancellationToken)) ?? 0) > 0;
-      await using var command2 = new Npgsql.NpgsqlCommand("SELECT COUNT(*) FROM information_schema.tables WHERE table_name = 'users' AND table_type = 'BASE TABLE'", connection);
-      bool tableUsersExists = ((long?)(await command2.ExecuteScalarAsync(cancellationToken)) ?? 0) > 0;
+      bool tableMetadataExists = ((long?)(await metadataTableCommand.ExecuteScalarAsync(cancellationToken)) ?? 0) > 0;
+      await using var usersTableCommand = new Npgsql.NpgsqlCommand("SELECT COUNT(*) FROM information_schema.tables WHERE table_name = 'users' AND table_type = 'BASE TABLE'", connection);
+      bool tableUsersExists = ((long?)(await usersTableCommand.ExecuteScalarAsync(cancellationToken)) ?? 0) > 0;
       // The users check runs before the metadata check, so a database with neither table yields
       // default rather than (-1, 0).
       if (!tableUsersExists)
         return default;
       if (!tableMetadataExists)
         return new VersionInfo(-1, 0);
-      await using var command3 = new Npgsql.NpgsqlCommand("SELECT Value FROM metadata WHERE Name='Version'", connection);
+      await using var versionCommand = new Npgsql.NpgsqlCommand("SELECT Value FROM metadata WHERE Name='Version'", connection);
       // A non-string or missing value becomes null here and falls through to (0, 0).
-      var value = await command3.ExecuteScalarAsync(cancellationToken) as string;
+      var value = await versionCommand.ExecuteScalarAsync(cancellationToken) as string;
       return string.IsNullOrEmpty(value) ?
         new VersionInfo(0, 0) :
         VersionInfo.Parse(value);
