@@ -434,10 +434,10 @@ namespace Welletec.GARVANEX.DCTX.Collectors.Windows
                                             p.ProductCode = "";
 
                                         //details цикл чтения свойств 1 ветки реестра
-                                        foreach (string vName2 in vName)
+                                        foreach (string valueName in vName)
                                         {
                                             // инфо о версии
-                                            if (vName2.Equals("DisplayVersion", StringComparison.InvariantCultureIgnoreCase))
+                                            if (valueName.Equals("DisplayVersion", StringComparison.InvariantCultureIgnoreCase))
                                             {
                                                 if (productSubkey.GetValue("DisplayVersion") is string prodver)
                                                 {
@@ -452,7 +452,7 @@ namespace Welletec.GARVANEX.DCTX.Collectors.Windows
                                             // set a version. A DWORD is decoded by
                                             // RegDwordVersionParse, and a string goes through
                                             // VersionInfo.
-                                            if (vName2.Equals("Version", StringComparison.InvariantCultureIgnoreCase)
+                                            if (valueName.Equals("Version", StringComparison.InvariantCultureIgnoreCase)
                                                 && string.IsNullOrEmpty(p.ProductVersion))
                                             {
                                                 object version = productSubkey.GetValue("Version");
@@ -471,9 +471,9 @@ namespace Welletec.GARVANEX.DCTX.Collectors.Windows
                                                 continue;
                                             }
                                             // продукты msi для них не определеяем пути инсталляции, источника и инсталлятора
-                                            if (vName2.Equals("WindowsInstaller", StringComparison.InvariantCultureIgnoreCase))
+                                            if (valueName.Equals("WindowsInstaller", StringComparison.InvariantCultureIgnoreCase))
                                             {
-                                                object winInst = productSubkey.GetValue(vName2);
+                                                object winInst = productSubkey.GetValue(valueName);
                                                 if (winInst is int)
                                                 {
                                                     int winIst = (int)winInst;
@@ -488,18 +488,18 @@ namespace Welletec.GARVANEX.DCTX.Collectors.Windows
                                                 }
                                             }
                                             // пути
-                                            if (vName2.Equals("InstallLocation", StringComparison.InvariantCultureIgnoreCase))
+                                            if (valueName.Equals("InstallLocation", StringComparison.InvariantCultureIgnoreCase))
                                             {
-                                                if (productSubkey.GetValue(vName2) is string instLoc)
+                                                if (productSubkey.GetValue(valueName) is string instLoc)
                                                 {
                                                     p.InstallLocation = instLoc;
                                                     continue;
                                                 }
                                             }
                                             // определим локаль
-                                            if (vName2.Equals("Language", StringComparison.InvariantCultureIgnoreCase))
+                                            if (valueName.Equals("Language", StringComparison.InvariantCultureIgnoreCase))
                                             {
-                                                object lang = productSubkey.GetValue(vName2);
+                                                object lang = productSubkey.GetValue(valueName);
                                                 if (lang is int)
                                                 {
                                                     int locale = (int)lang;
@@ -507,10 +507,10 @@ namespace Welletec.GARVANEX.DCTX.Collectors.Windows
                                                     continue;
                                                 }
                                             }
-                                            if (!vName2.Equals("Language", StringComparison.InvariantCultureIgnoreCase)
-                                                && vName2.Contains("Language", StringComparison.InvariantCultureIgnoreCase))
+                                            if (!valueName.Equals("Language", StringComparison.InvariantCultureIgnoreCase)
+                                                && valueName.Contains("Language", StringComparison.InvariantCultureIgnoreCase))
                                             {
-                                                if (productSubkey.GetValue(vName2) is string filename)
+                                                if (productSubkey.GetValue(valueName) is string filename)
                                                 {
                                                     if (p.Language == 0)
                                                     {
@@ -526,18 +526,18 @@ namespace Welletec.GARVANEX.DCTX.Collectors.Windows
                                                 }
                                             }
                                             // пути
-                                            if (vName2.Equals("InstallSource", StringComparison.InvariantCultureIgnoreCase))
+                                            if (valueName.Equals("InstallSource", StringComparison.InvariantCultureIgnoreCase))
                                             {
-                                                if (productSubkey.GetValue(vName2) is string instSrc)
+                                                if (productSubkey.GetValue(valueName) is string instSrc)
                                                 {
                                                     p.InstallSource = instSrc;
                                                     continue;
                                                 }
                                             }
                                             // x32 или x64
-                                            if (vName2.Equals("UninstallString", StringComparison.InvariantCultureIgnoreCase))
+                                            if (valueName.Equals("UninstallString", StringComparison.InvariantCultureIgnoreCase))
                                             {
-                                                if (productSubkey.GetValue(vName2) is string uinstStr)
+                                                if (productSubkey.GetValue(valueName) is string uinstStr)
                                                 {
                                                     // Architecture is inferred from the uninstall path.
                                                     // Anything not under "Program Files (x86)" counts as
@@ -547,9 +547,9 @@ namespace Welletec.GARVANEX.DCTX.Collectors.Windows
                                                 }
                                             }
                                             // тихое удаление
-                                            if (vName2.Equals("QuietUninstallString", StringComparison.InvariantCultureIgnoreCase))
+                                            if (valueName.Equals("QuietUninstallString", StringComparison.InvariantCultureIgnoreCase))
                                             {
-                                                if (productSubkey.GetValue(vName2) is string quietUninstStr)
+                                                if (productSubkey.GetValue(valueName) is string quietUninstStr)
                                                 {
                                                     p.QuietUninstall = true;
                                                     quietUninstallString = quietUninstStr;
@@ -557,9 +557,9 @@ namespace Welletec.GARVANEX.DCTX.Collectors.Windows
                                                 }
                                             }
                                             // дата установки
-                                            if (vName2.Equals("InstallDate", StringComparison.InvariantCultureIgnoreCase))
+                                            if (valueName.Equals("InstallDate", StringComparison.InvariantCultureIgnoreCase))
                                             {
-                                                if (productSubkey.GetValue(vName2) is string instDate)
+                                                if (productSubkey.GetValue(valueName) is string instDate)
                                                 {
                                                     // InstallDate is parsed only in the 8-character
                                                     // yyyyMMdd form, for example "20230115". Other
@@ -806,13 +806,13 @@ namespace Welletec.GARVANEX.DCTX.Collectors.Windows
             {
                 ct?.ThrowIfCancellationRequested();
                 string accountName = GetUserAccount(u);
-                List<INSTALLED_PRODUCT> products2 = new List<INSTALLED_PRODUCT>();
+                List<INSTALLED_PRODUCT> userProducts = new List<INSTALLED_PRODUCT>();
                 try
                 {
                     string key64 = u + @"\SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";
                     string key32 = u + @"\SOFTWARE\Wow6432Node\Microsoft\Windows\CurrentVersion\Uninstall";
-                    list.AddRange(GetProductRegistryInfo(products2, key64, RegistryHive.Users, accountName, uninstProduct));
-                    list.AddRange(GetProductRegistryInfo(products2, key32, RegistryHive.Users, accountName, uninstProduct));
+                    list.AddRange(GetProductRegistryInfo(userProducts, key64, RegistryHive.Users, accountName, uninstProduct));
+                    list.AddRange(GetProductRegistryInfo(userProducts, key32, RegistryHive.Users, accountName, uninstProduct));
                 }
                 catch (Exception ex)
                 {
@@ -820,7 +820,7 @@ namespace Welletec.GARVANEX.DCTX.Collectors.Windows
                     CommonData.LogError("GetProductRegistryInfo(HKEY_USERS\\" + u + ") error: " + ex.Message);
                 }
 
-                products.AddRange(products2); // добавим
+                products.AddRange(userProducts); // добавим
             }
             return list;
         }
@@ -1006,21 +1006,21 @@ namespace Welletec.GARVANEX.DCTX.Collectors.Windows
                         {
                             if (key != null)
                             {
-                                List<INSTALLED_PRODUCT> products2 = new List<INSTALLED_PRODUCT>();
+                                List<INSTALLED_PRODUCT> userProducts = new List<INSTALLED_PRODUCT>();
                                 try
                                 {
                                     string key64 = $@"{regUserKey}\SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";
                                     string key32 = $@"{regUserKey}\SOFTWARE\Wow6432Node\Microsoft\Windows\CurrentVersion\Uninstall";
                                     ct?.ThrowIfCancellationRequested();
-                                    list.AddRange(GetProductRegistryInfo(products2, key64, RegistryHive.Users, userData.Item2, uninstProduct));
+                                    list.AddRange(GetProductRegistryInfo(userProducts, key64, RegistryHive.Users, userData.Item2, uninstProduct));
                                     ct?.ThrowIfCancellationRequested();
-                                    list.AddRange(GetProductRegistryInfo(products2, key32, RegistryHive.Users, userData.Item2, uninstProduct));
+                                    list.AddRange(GetProductRegistryInfo(userProducts, key32, RegistryHive.Users, userData.Item2, uninstProduct));
                                 }
                                 catch (Exception ex)
                                 {
                                     CommonData.LogError("GetProductRegistryInfo(HKEY_USERS\\" + regUserKey + ") error: " + ex.Message);
                                 }
-                                products.AddRange(products2); // добавим
+                                products.AddRange(userProducts); // добавим
                                 RegistryNativeMethods.RegCloseKey(key);
                             }
                             else
