@@ -171,15 +171,15 @@ public static class CopyFileExecuter
 
         List<int> indexes = new List<int>();
        
-        var regex = new Regex(@"/[a-zA-Z\?]");
-        var matches = regex.Matches(str);
+        var switchRegex = new Regex(@"/[a-zA-Z\?]");
+        var matches = switchRegex.Matches(str);
         foreach (Match match in matches)
         {
             indexes.Add(match.Index);
         }
 
-        var regex2 = new Regex(@"/\-[a-zA-Z]");
-        matches = regex2.Matches(str);
+        var dashSwitchRegex = new Regex(@"/\-[a-zA-Z]");
+        matches = dashSwitchRegex.Matches(str);
         foreach (Match match in matches)
         {
             if (!indexes.Contains(match.Index))
