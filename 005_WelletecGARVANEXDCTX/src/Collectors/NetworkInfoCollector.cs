@@ -137,20 +137,20 @@ namespace Welletec.GARVANEX.DCTX.Collectors
                             {
                                 if (dns.AddressFamily == AddressFamily.InterNetwork)
                                 {
-                                    string name2 = $"{dns}";
+                                    string dnsServer = $"{dns}";
                                     try
                                     {
                                         IPHostEntry hostEntry = Dns.GetHostEntry(dns);
-                                        name2 += $" ({hostEntry.HostName})";
+                                        dnsServer += $" ({hostEntry.HostName})";
                                     }
                                     catch { };
                                     // The first IPv4 DNS server becomes the primary. Each later
                                     // one overwrites the secondary, so with three servers the
                                     // third ends up as the secondary.
                                     if (net.DNSPrimaryServer.Empty())
-                                        net.DNSPrimaryServer = name2;
+                                        net.DNSPrimaryServer = dnsServer;
                                     else
-                                        net.DNSSecondaryServer = name2;
+                                        net.DNSSecondaryServer = dnsServer;
                                 }
                             }
 
