@@ -129,8 +129,7 @@ internal class MessageBroker : IMessageBroker {
     /// <returns>Список очередей брокера сообщений.</returns>
     public async Task<IReadOnlyList<IMessageBrokerQueue>> GetQueuesAsync(CancellationToken cancellationToken) {
         var client = new RabbitMqClient(GetClientConfiguration(), _Logger);
-        var result = await client.GetQueuesAsync(cancellationToken);
-        return result;
+        return await client.GetQueuesAsync(cancellationToken);
     }
 
 
@@ -141,8 +140,7 @@ internal class MessageBroker : IMessageBroker {
     /// <returns>Признак активности брокера сообщений.</returns>
     public async Task<bool> GetIsActiveAsync(CancellationToken cancellationToken) {
         var client = new RabbitMqClient(GetClientConfiguration(), _Logger);
-        var result = await client.GetIsActiveAsync(cancellationToken);
-        return result;
+        return await client.GetIsActiveAsync(cancellationToken);
     }
 
 

@@ -1848,8 +1848,7 @@ namespace Welletec.GARVANEX.MonitorService
         public int GetAgentState(int HostId)
         {
             string SQL = $"SELECT state FROM host WHERE id = {HostId}";
-            int state = this.GetInt(SQL) ?? -1;
-            return state;
+            return this.GetInt(SQL) ?? -1;
         }
 
         /// <summary>

@@ -29,15 +29,13 @@ namespace Welletec.GARVANEX.MonitorService
             var key = (taskResult.TaskId, taskResult.HostId);
             // The factory may run more than once under contention, but only one history is stored
             // and returned for the key.
-            var result = _history.GetOrAdd(key, k => new TaskResultHistory(taskResult.State));
-            return result;
+            return _history.GetOrAdd(key, k => new TaskResultHistory(taskResult.State));
         }
 
         public TaskResultHistory GetHistory(int taskId, int hostId, Welletec.GARVANEX.Grpc.CommandState state)
         {
             var key = (taskId, hostId);
-            var result = _history.GetOrAdd(key, k => new TaskResultHistory(state));
-            return result;
+            return _history.GetOrAdd(key, k => new TaskResultHistory(state));
         }
 
         private void RemoveOldest(object? state)

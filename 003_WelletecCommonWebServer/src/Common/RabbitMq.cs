@@ -76,8 +76,7 @@ namespace Welletec.Common.Web.Server.Helpers
             using var http = new HttpClient { BaseAddress = new Uri($"{(config.Ssl.Enabled ? "https" : "http")}://{config.Host}:{(config.ApiPort > 0 ? config.ApiPort : 15672)}/") };
             http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes($"{config.User}:{config.Password}")));
             var vhost = Uri.EscapeDataString(string.IsNullOrEmpty(config.VirtualHost) ? "/" : config.VirtualHost);
-            var queues = await http.GetFromJsonAsync<List<RabbitMqQueue>>($"api/queues/{vhost}", cancellationToken) ?? [];
-            return queues;
+            return await http.GetFromJsonAsync<List<RabbitMqQueue>>($"api/queues/{vhost}", cancellationToken) ?? [];
         }
 
         public async Task<bool> GetIsActiveAsync(CancellationToken cancellationToken)

@@ -234,7 +234,6 @@ internal class ConfigurationValidator
     /// <param name="config">Конфигурационные данные LDAP.</param>
     public ModelStateDictionary Validate(LdapConfig config)
     {
-        var errors = new ModelStateDictionary();
-        return errors;
+        return new ModelStateDictionary();
     }
 }

@@ -162,8 +162,7 @@ namespace Welletec.GARVANEX.Agent.FAKE
                     }
                 }
             }
-            var cr = new CommandResult() {Type = 1, Value = descr};
-            return cr;
+            return new CommandResult() {Type = 1, Value = descr};
         }
 
         public INSTALLED_PRODUCTS GetInstalledProducts(string hostname, string agentId)

@@ -187,8 +187,7 @@ namespace Welletec.Polynom.Engine.Concurrency.Package
 		{
 			var stringData = ToStringList();
 			// Lines are joined with a bare carriage return rather than a newline.
-			string resultString = string.Join('\r', stringData);
-			return resultString;
+			return string.Join('\r', stringData);
 		}
 		#endregion
 	}

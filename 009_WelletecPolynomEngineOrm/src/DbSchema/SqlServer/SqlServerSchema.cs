@@ -37,8 +37,7 @@ namespace Welletec.Polynom.Engine.Orm.DbSchema.SqlServer
         public override ITable CreateVirtualTable(string name)
         {
             // A virtual table is not added to the schema, so it never shows up in generated DDL.
-            SqlServerTable table = new SqlServerTable(name, this) { IsVirtual = true };
-            return table;
+            return new SqlServerTable(name, this) { IsVirtual = true };
         }
 
         /// <summary>

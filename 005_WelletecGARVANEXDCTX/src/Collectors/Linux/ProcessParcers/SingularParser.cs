@@ -12,8 +12,7 @@ internal class SingularParser: ParserBase
         {
             // Returns the whole output with surrounding whitespace and line breaks removed; empty
             // output gives an empty string.
-            string result = mainReader.ReadToEnd().Trim(' ','\t','\r','\n');
-            return result;
+            return mainReader.ReadToEnd().Trim(' ','\t','\r','\n');
         }
     }
 }
