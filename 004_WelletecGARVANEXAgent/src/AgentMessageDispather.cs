@@ -549,7 +549,7 @@ namespace Welletec.GARVANEX.Agent
                     AgentId = _agentSettings.AgentId,
                     RequestId = Guid.NewGuid().ToString("D").ToUpper(),
                     RequestAt = Timestamp.FromDateTime(DateTime.Now.ToUniversalTime()),
-                    InstalledProductsCount = (int)DCTXCommon.InstalledProductsCache.Items.Count(),
+                    InstalledProductsCount = DCTXCommon.InstalledProductsCache.Items.Count(),
                     Difference = false,
                     Hash = (long)DCTXCommon.GetHashCodeProducts32(DCTXCommon.InstalledProductsCache)
                 });
