@@ -116,26 +116,26 @@ internal class UpdatePackageMapper : Mapper
         var table = GetTable(UpdatePackageStorageBuilder.MuChangeDataPacket);
         var connection = table.CreateInsertCommand();
 
-        var packageId = table.Columns["ID"];
-        query.AddParameter(packageId);
+        var column = table.Columns["ID"];
+        query.AddParameter(column);
 
-        packageId = table.Columns[UpdatePackageStorageBuilder.MuOwnerId];
-        query.AddParameter(packageId);
+        column = table.Columns[UpdatePackageStorageBuilder.MuOwnerId];
+        query.AddParameter(column);
 
-        packageId = table.Columns[UpdatePackageStorageBuilder.MuSessionId];
-        query.AddParameter(packageId);
+        column = table.Columns[UpdatePackageStorageBuilder.MuSessionId];
+        query.AddParameter(column);
 
-        packageId = table.Columns[UpdatePackageStorageBuilder.MuStorageHash];
-        query.AddParameter(packageId);
+        column = table.Columns[UpdatePackageStorageBuilder.MuStorageHash];
+        query.AddParameter(column);
 
-        packageId = table.Columns[UpdatePackageStorageBuilder.MuCreateTime];
-        query.AddParameter(packageId);
+        column = table.Columns[UpdatePackageStorageBuilder.MuCreateTime];
+        query.AddParameter(column);
 
-        packageId = table.Columns[UpdatePackageStorageBuilder.MuReady];
-        query.AddParameter(packageId);
+        column = table.Columns[UpdatePackageStorageBuilder.MuReady];
+        query.AddParameter(column);
 
-        packageId = table.Columns[UpdatePackageStorageBuilder.MuBody];
-        query.AddParameter(packageId);
+        column = table.Columns[UpdatePackageStorageBuilder.MuBody];
+        query.AddParameter(column);
 
         query.CommandText = connection.ToCommandText();
 
