@@ -197,15 +197,13 @@ internal class UpdatePackageMapper : Mapper
         var table = GetTable(UpdatePackageStorageBuilder.MuChangeDataPacket);
         var connection = table.CreateDeleteCommand();
 
-        // The variable is named createTime but refers to the READY column; the next condition
-        // filters on CREATETIME.
-        var createTime = table.Columns[UpdatePackageStorageBuilder.MuReady];
-        query.AddParameter(createTime);
-        connection.Where.ConditionTree.Add(LogicalOperator.And, new ColumnInfo(createTime), ComparisonMethod.Equal, createTime.Name);
+        var ready = table.Columns[UpdatePackageStorageBuilder.MuReady];
+        query.AddParameter(ready);
+        connection.Where.ConditionTree.Add(LogicalOperator.And, new ColumnInfo(ready), ComparisonMethod.Equal, ready.Name);
 
-        var w = table.Columns[UpdatePackageStorageBuilder.MuCreateTime];
-        query.AddParameter(w);
-        connection.Where.ConditionTree.Add(LogicalOperator.And, new ColumnInfo(w), ComparisonMethod.LessThan, w.Name);
+        var createTime = table.Columns[UpdatePackageStorageBuilder.MuCreateTime];
+        query.AddParameter(createTime);
+        connection.Where.ConditionTree.Add(LogicalOperator.And, new ColumnInfo(createTime), ComparisonMethod.LessThan, createTime.Name);
 
         query.CommandText = connection.ToCommandText();
         return query;
