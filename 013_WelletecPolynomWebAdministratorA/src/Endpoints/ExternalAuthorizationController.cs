@@ -75,9 +75,7 @@ public class ExternalAuthorizationController : AdministratorControllerBase
         string sessionId,
         CancellationToken cancellationToken = default)
     {
-        // The handler method is named RabbitMq, not GetRabbitMq; keep this in mind when searching
-        // for the call.
-        var config = await GetRequestHandler<ExternalAuthorizationHandler>().RabbitMq(sessionId, cancellationToken);
+        var config = await GetRequestHandler<ExternalAuthorizationHandler>().GetRabbitMq(sessionId, cancellationToken);
         return new JsonResult(config);
     }
 

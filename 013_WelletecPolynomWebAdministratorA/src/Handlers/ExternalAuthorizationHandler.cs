@@ -82,7 +82,7 @@ namespace Welletec.Polynom.Web.Administrator.Api.Handlers
         /// <summary>
         /// Reads the message-broker settings of the session's storage; sessionId must be non-empty.
         /// </summary>
-        public async Task<IRabbitMqConfiguration> RabbitMq(
+        public async Task<IRabbitMqConfiguration> GetRabbitMq(
             string sessionId,
             CancellationToken cancellationToken = default)
         {
