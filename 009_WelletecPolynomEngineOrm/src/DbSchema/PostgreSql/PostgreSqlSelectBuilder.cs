@@ -49,19 +49,17 @@ namespace Welletec.Polynom.Engine.Orm.DbSchema.PostgreSql
             }
             else
             {
-                // Despite its name, isFirst is true once something has been written, and a comma
-                // is added before each later item.
-                bool isFirst = false;
+                bool anyWritten = false;
 
                 foreach (var agreg in AggregateFunction)
                 {
-                    if (isFirst)
+                    if (anyWritten)
                     {
                         sb.Append(Dialect.CommaSpace);
                     }
                     else
                     {
-                        isFirst = true;
+                        anyWritten = true;
                     }
 
                     sb.AppendLine(agreg.ToCommandText());
@@ -69,13 +67,13 @@ namespace Welletec.Polynom.Engine.Orm.DbSchema.PostgreSql
 
                 foreach (var column in Columns)
                 {
-                    if (isFirst)
+                    if (anyWritten)
                     {
                         sb.Append(Dialect.CommaSpace);
                     }
                     else
                     {
-                        isFirst = true;
+                        anyWritten = true;
                     }
 
                     sb.AppendLine(column.ToString());
