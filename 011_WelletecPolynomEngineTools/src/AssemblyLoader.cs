@@ -23,10 +23,10 @@ namespace Welletec.Polynom.Engine.Tools
 	            if (!String.IsNullOrEmpty(_executingPath)) {
 		            return _executingPath;
 	            }
-	            var ex            = Assembly.GetExecutingAssembly().Location;
+	            var location      = Assembly.GetExecutingAssembly().Location;
 	            // Cached after the first call. A null or empty value is recomputed on the next
 	            // call.
-	            return _executingPath = Path.GetDirectoryName(ex)!;
+	            return _executingPath = Path.GetDirectoryName(location)!;
             }
         }
 
