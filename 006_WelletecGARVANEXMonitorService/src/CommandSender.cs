@@ -37,8 +37,8 @@ namespace Welletec.GARVANEX.MonitorService
                     {
                         // A true result means the task was already sent to this host, so it is not
                         // sent again.
-                        bool err = Program._dbengine.TaskSent(hostid, t.TaskId);
-                        if (err)
+                        bool alreadySent = Program._dbengine.TaskSent(hostid, t.TaskId);
+                        if (alreadySent)
                         {
                             logger?.LogWarning($"Отклонена попытка повторной отправки задания {t.TaskId} на хост {hostid} ({hostName})");
                             context.Stop(context.Self);
