@@ -74,14 +74,14 @@ namespace Welletec.Polynom.Web.Api.Common
             }
             if (isInvalid)
             {
-                var err = 400;
+                var statusCode = StatusCodes.Status400BadRequest;
 
                 var validationProblem = new ValidationProblemDetails(context.ModelState)
                 {
-                    Status = err,
+                    Status = statusCode,
                     Title = "Validation Error",
                     Detail = ErrorStrings.ValidationErrorOccurred,
-                    Type = $"https://httpstatuses.com/{err}",
+                    Type = $"https://httpstatuses.com/{statusCode}",
                     Instance = context.HttpContext.Request.Path
                 };
                 // traceId lets a client match the 400 response to server-side logs for the same
