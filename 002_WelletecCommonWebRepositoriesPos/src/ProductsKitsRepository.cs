@@ -283,7 +283,7 @@ namespace Welletec.Common.Web.Repositories.PostgreSQL
             await using NpgsqlConnection dbConnection = await _Repository.OpenConnectionAsync(cancellationToken);
 
             // Cascade Update
-            await using NpgsqlTransaction transaction = (NpgsqlTransaction)await dbConnection.BeginTransactionAsync(cancellationToken);
+            await using NpgsqlTransaction transaction = await dbConnection.BeginTransactionAsync(cancellationToken);
 
             string commandText =
                 $@"DELETE FROM ProductsKitsComponents

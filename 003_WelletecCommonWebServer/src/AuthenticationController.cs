@@ -891,7 +891,7 @@ class AuthenticationController : ControllerBase
 					}
 
 					//Обнуление числа плохих попыток входа
-					await _Repository.Users.UpdateFlacAsync(user.Id, (byte)0, cancellationToken);
+					await _Repository.Users.UpdateFlacAsync(user.Id, 0, cancellationToken);
 
 					//Блокирование входа для этого юзера
 					await _Repository.Users.UpdateStatusAsync(user.Id, UserStatus.Blocked, cancellationToken);
@@ -984,7 +984,7 @@ class AuthenticationController : ControllerBase
 		//Сброс попыток входа (т.е. разблокирование пользователя)
 		//если его блокировали
 		if (user.Flac > 0)
-			await _Repository.Users.UpdateFlacAsync(user.Id, (byte)0, cancellationToken);
+			await _Repository.Users.UpdateFlacAsync(user.Id, 0, cancellationToken);
 
 
 		//Проверка на наличие MFA-аутентификации

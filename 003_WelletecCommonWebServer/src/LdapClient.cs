@@ -182,7 +182,7 @@ internal class LdapClient(LdapConfig config) : IDisposable
             return false;
         }
 
-        return version1.CompareTo(version2, (ushort)4) >= 0;
+        return version1.CompareTo(version2, 4) >= 0;
     }
 
     private static (string Result, string Error) RunBashCommand(string cmd) => RunBashCommand(cmd, null);

@@ -160,7 +160,7 @@ namespace Welletec.Common.Web.Server
                 // The returned names are the attributes that may not be set on an organisational
                 // role. Any such name rejects the whole request before anything is written.
                 List<string> attributesNamesToDelete = await _DataIntegrityValidator.ValidateAttributesValues(
-                    role.Attributes, (byte)AttributeApplicability.OrgRole, cancellationToken);
+                    role.Attributes, AttributeApplicability.OrgRole, cancellationToken);
                 if (attributesNamesToDelete.Count > 0)
                 {
                     return Problem(string.Format(Resources.Attributes_CannotBeAssignedToRole,
@@ -227,7 +227,7 @@ namespace Welletec.Common.Web.Server
             if (role.Attributes is not null)
             {
                 List<string> attributesNamesToDelete = await _DataIntegrityValidator.ValidateAttributesValues(
-                    role.Attributes, (byte)AttributeApplicability.OrgRole, cancellationToken);
+                    role.Attributes, AttributeApplicability.OrgRole, cancellationToken);
                 if (attributesNamesToDelete.Count > 0)
                 {
                     return Problem(string.Format(Resources.Attributes_CannotBeAssignedToRole,
@@ -298,7 +298,7 @@ namespace Welletec.Common.Web.Server
             List<AttributeValue> attrs = await _Repository.OrgStructure.ReadAllEntityAttributesValues(id, cancellationToken);
             // All attributes that apply to organisational roles, whether the role has a value for
             // them or not.
-            List<Attribute> attrsAll = await _Repository.Attributes.ReadAllByApplicabilityAsync((byte)AttributeApplicability.OrgRole, cancellationToken);
+            List<Attribute> attrsAll = await _Repository.Attributes.ReadAllByApplicabilityAsync(AttributeApplicability.OrgRole, cancellationToken);
             List<string> valuedAttrsNames = attrs.Select(item => item.Name).ToList();
             // Attributes without a stored value are added with an empty value and the role as
             // owner. For example, 2 stored values and 5 applicable attributes give 5 entries.
@@ -335,7 +335,7 @@ namespace Welletec.Common.Web.Server
             // This runs on the whole request list before the empty-value filter, so a disallowed
             // attribute is rejected even when its value is blank.
             List<string> attributesNamesToDelete = await _DataIntegrityValidator.ValidateAttributesValues(
-                attributes, (byte)AttributeApplicability.OrgRole, cancellationToken);
+                attributes, AttributeApplicability.OrgRole, cancellationToken);
             if (attributesNamesToDelete.Count > 0)
             {
                 return Problem(string.Format(Resources.Attributes_CannotBeAssignedToRole, string.Join(",", attributesNamesToDelete)),

@@ -119,7 +119,7 @@ internal class UsersController(IRepository repository, ServerConfig serverConfig
         {
             // Attributes are checked before anything is written. A rejected attribute therefore
             // means no user record is created at all.
-            var invalidAttrsNames = await _DataIntegrityValidator.ValidateAttributesValues(user.Attributes, (byte)AttributeApplicability.User, cancellationToken);
+            var invalidAttrsNames = await _DataIntegrityValidator.ValidateAttributesValues(user.Attributes, AttributeApplicability.User, cancellationToken);
             if (invalidAttrsNames.Count > 0)
                 return Problem(String.Format(Resources.Attributes_CannotBeAssignedToUser, String.Join(",", invalidAttrsNames)), statusCode: StatusCodes.Status400BadRequest);
         }
@@ -169,7 +169,7 @@ internal class UsersController(IRepository repository, ServerConfig serverConfig
         // валидация атрибутов пользователя
         if (user.Attributes != null)
         {
-            var invalidAttrsNames = await _DataIntegrityValidator.ValidateAttributesValues(user.Attributes, (byte)AttributeApplicability.User, cancellationToken);
+            var invalidAttrsNames = await _DataIntegrityValidator.ValidateAttributesValues(user.Attributes, AttributeApplicability.User, cancellationToken);
             if (invalidAttrsNames.Count > 0)
                 return Problem(String.Format(Resources.Attributes_CannotBeAssignedToUser, String.Join(",", invalidAttrsNames)), statusCode: StatusCodes.Status400BadRequest);
         }
@@ -395,7 +395,7 @@ internal class UsersController(IRepository repository, ServerConfig serverConfig
         // получение значений атрибутов объекта
         var attrs = await _Repository.OrgStructure.ReadAllEntityAttributesValues(id, cancellationToken);
         // получение имен всех назначенных атрибутов объекта
-        var allAttrs = await _Repository.Attributes.ReadAllByApplicabilityAsync((byte)AttributeApplicability.User, cancellationToken);
+        var allAttrs = await _Repository.Attributes.ReadAllByApplicabilityAsync(AttributeApplicability.User, cancellationToken);
         // Attributes that apply to users but have no stored value are added with an empty value,
         // so the client always sees the full set. The list is then sorted by name.
         var valuedAttrsNames = attrs.Select(item => item.Name).ToList();
@@ -427,7 +427,7 @@ internal class UsersController(IRepository repository, ServerConfig serverConfig
         if (!exists)
             return Problem(Resources.UserNotFound, statusCode: StatusCodes.Status404NotFound);
         // валидация данных
-        var invalidAttrsNames = await _DataIntegrityValidator.ValidateAttributesValues(attributes, (byte)AttributeApplicability.User, cancellationToken);
+        var invalidAttrsNames = await _DataIntegrityValidator.ValidateAttributesValues(attributes, AttributeApplicability.User, cancellationToken);
         if (invalidAttrsNames.Count > 0)
             return Problem(String.Format(Resources.Attributes_CannotBeAssignedToUser, String.Join(",", invalidAttrsNames)), statusCode: StatusCodes.Status400BadRequest);
         // сохранение атрибутов в базу данных

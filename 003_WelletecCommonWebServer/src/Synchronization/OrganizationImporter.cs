@@ -516,7 +516,7 @@ internal class OrganizationImporter
                 // Bit 2 of Applicability allows an attribute on roles. Bit 0 is units, bit 1
                 // posts, bit 3 users. For example, Applicability 5 (binary 101) keeps the
                 // attribute on units and roles and strips it from posts and users.
-                return ((int)currentAttr.Applicability >> 2 & 1) == 0;
+                return (currentAttr.Applicability >> 2 & 1) == 0;
             });
         }
     }
@@ -671,7 +671,7 @@ internal class OrganizationImporter
                     return true;
 
                 // Bit 3 of Applicability allows an attribute on users.
-                return ((int)currentAttr.Applicability >> 3 & 1) == 0;
+                return (currentAttr.Applicability >> 3 & 1) == 0;
             });
         }
     }
@@ -884,7 +884,7 @@ internal class OrganizationImporter
                     return true;
 
                 // Bit 0 of Applicability allows an attribute on units.
-                return ((int)currentAttr.Applicability & 1) == 0;
+                return (currentAttr.Applicability & 1) == 0;
             });
         }
     }
@@ -1110,7 +1110,7 @@ internal class OrganizationImporter
                     return true;
 
                 // Bit 1 of Applicability allows an attribute on posts.
-                return ((int)currentAttr.Applicability >> 1 & 1) == 0;
+                return (currentAttr.Applicability >> 1 & 1) == 0;
             });
         }
     }
