@@ -271,7 +271,7 @@ namespace Welletec.GARVANEX.Agent
                                         }                           
                                     }
                                     var countableTestRootContext = Program._clientrootcontext;
-                                    PID clientMonitorPID = (PID)PID.FromAddress(AgentSettingsService.AgentSettings.MonitorHost + ":7182", "$1/ConsoleMessageDispather");
+                                    PID clientMonitorPID = PID.FromAddress(AgentSettingsService.AgentSettings.MonitorHost + ":7182", "$1/ConsoleMessageDispather");
                                     TEST_RESPONSE countableTestResponse = new TEST_RESPONSE
                                     {
                                         TestId = testTask.TestId,
@@ -296,7 +296,7 @@ namespace Welletec.GARVANEX.Agent
                                         Task.Delay(delay).Wait();
                                     }
                                     var regTest = Program._clientrootcontext;
-                                    PID clientMonitorRegPID = (PID)PID.FromAddress(AgentSettingsService.AgentSettings.MonitorHost + ":7182", "$1/ConsoleMessageDispather");
+                                    PID clientMonitorRegPID = PID.FromAddress(AgentSettingsService.AgentSettings.MonitorHost + ":7182", "$1/ConsoleMessageDispather");
                                     TEST_RESPONSE testResponse = new TEST_RESPONSE
                                     {
                                         TestId = testTask.TestId,
@@ -397,7 +397,7 @@ namespace Welletec.GARVANEX.Agent
                             
                             step = nameof(COMMAND_SET_MONITOR);
                             var newMonitor = NetworkFunctions.SetMonitorHost(commandSetMonitor.Monitor, logger);
-                            PID newMonitorPID = (PID)PID.FromAddress(newMonitor + ":7180", "$1/MonitorMessageDispatherM");
+                            PID newMonitorPID = PID.FromAddress(newMonitor + ":7180", "$1/MonitorMessageDispatherM");
                             if (!newMonitorPID.Equals(_monitorPID))
                             {
                                 context.Send(_monitorPID, AgentSchedulerRegister.GetRegisterInfo(HostState.PreUpdate, "ISwitchMonitor", _worker.ShortInfo));
@@ -551,7 +551,7 @@ namespace Welletec.GARVANEX.Agent
                     RequestAt = Timestamp.FromDateTime(DateTime.Now.ToUniversalTime()),
                     InstalledProductsCount = DCTXCommon.InstalledProductsCache.Items.Count(),
                     Difference = false,
-                    Hash = (long)DCTXCommon.GetHashCodeProducts32(DCTXCommon.InstalledProductsCache)
+                    Hash = DCTXCommon.GetHashCodeProducts32(DCTXCommon.InstalledProductsCache)
                 });
                 CommonData.LogWarning($"Запрос на отправку информации об установленном ПО ({countProducts}) отправлен {_agentSettings.MonitorHost} от агента {_agentSettings.AgentId}");
             }

@@ -230,7 +230,7 @@ namespace Welletec.GARVANEX.DCTX
             try
             {
                 var ret = await _collector.GetINSTALLED_PRODUCTS(ct);
-                ret.Hash = (long)DCTXCommon.GetHashCodeProducts32(ret);
+                ret.Hash = DCTXCommon.GetHashCodeProducts32(ret);
                 return ret;
             }
             catch (OperationCanceledException) when (ct.IsCancellationRequested)

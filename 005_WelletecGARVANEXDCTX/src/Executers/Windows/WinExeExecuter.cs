@@ -67,10 +67,10 @@ public class WinExeExecuter
                         }
                         else
                         {
-                            mins = ((TimeSpan)(DateTime.Now - dt)).TotalMinutes;
+                            mins = (DateTime.Now - dt).TotalMinutes;
                         }
 
-                        if (((TimeSpan)(DateTime.Now - dt)).TotalMinutes >= 3 && mins <= 3)
+                        if ((DateTime.Now - dt).TotalMinutes >= 3 && mins <= 3)
                         {
                             ProgressEvent.Invoke(new ProgressEventArgs(TaskId));
 
@@ -130,6 +130,6 @@ public static class ProcessExtensions
     {
         string str = $"Select * From Win32_Process Where ParentProcessID={process.Id}";
 
-        return (IList<Process>)new ManagementObjectSearcher(str).Get().Cast<ManagementObject>().Select<ManagementObject, Process>((Func<ManagementObject, Process>)(mo => Process.GetProcessById(Convert.ToInt32(mo["ProcessID"])))).ToList<Process>();
+        return new ManagementObjectSearcher(str).Get().Cast<ManagementObject>().Select<ManagementObject, Process>(mo => Process.GetProcessById(Convert.ToInt32(mo["ProcessID"]))).ToList<Process>();
     }
 }
