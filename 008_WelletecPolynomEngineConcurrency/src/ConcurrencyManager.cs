@@ -1044,7 +1044,7 @@ namespace Welletec.Polynom.Engine.Concurrency
             {
                 if (dataVault.TryGetDataObjectCollection(moveManyEndChangerData.Target, moveManyEndChangerData.Index, out var collection))
                 {
-                    dataObjectCollection = (DataObjectCollection)collection.Clone();
+                    dataObjectCollection = collection.Clone();
                     manyEndCollections.Add(key, dataObjectCollection);
                 }
                 else

@@ -117,7 +117,7 @@ namespace Welletec.Polynom.Engine.Concurrency.Package
                             attributeRaws = new HashSet<int>();
                             ModifiedObjects.Add(tmo.Target, attributeRaws);
                         }
-                        attributeRaws.Add((int)tmo.Index);
+                        attributeRaws.Add(tmo.Index);
                         break;
 
                     case OneEndChangerData se:
@@ -128,7 +128,7 @@ namespace Welletec.Polynom.Engine.Concurrency.Package
                         }
                         // Indexer assignment, not Add: a later change of the same one-end role
                         // overwrites the earlier one, so the last value in list order wins.
-                        endRightRaws[(int)se.Index] = se.Value;
+                        endRightRaws[se.Index] = se.Value;
                         break;
 
                     case ItemManyEndChangerData me:
@@ -146,10 +146,10 @@ namespace Welletec.Polynom.Engine.Concurrency.Package
                                         AddedManyEndReferences.Add(me.Target, endRightL1Raws);
                                     }
 
-                                    if (!endRightL1Raws.TryGetValue((int)me.Index, out var endRightL2Raws))
+                                    if (!endRightL1Raws.TryGetValue(me.Index, out var endRightL2Raws))
                                     {
                                         endRightL2Raws = new Dictionary<CoreObjectIdentifier, CoreObjectIdentifier>();
-                                        endRightL1Raws.Add((int)me.Index, endRightL2Raws);
+                                        endRightL1Raws.Add(me.Index, endRightL2Raws);
                                     }
 
                                     // For a pair change the stored value is the association item,
@@ -165,10 +165,10 @@ namespace Welletec.Polynom.Engine.Concurrency.Package
                                         RemovedManyEndReferences.Add(me.Target, endRightL1Raws1);
                                     }
 
-                                    if (!endRightL1Raws1.TryGetValue((int)me.Index, out var endRightL2Raws1))
+                                    if (!endRightL1Raws1.TryGetValue(me.Index, out var endRightL2Raws1))
                                     {
                                         endRightL2Raws1 = new Dictionary<CoreObjectIdentifier, CoreObjectIdentifier>();
-                                        endRightL1Raws1.Add((int)me.Index, endRightL2Raws1);
+                                        endRightL1Raws1.Add(me.Index, endRightL2Raws1);
                                     }
 
                                     // Same keying as for added references; an item both added and
@@ -190,10 +190,10 @@ namespace Welletec.Polynom.Engine.Concurrency.Package
                             OrderManyEndReferences.Add(mr.Target, rightL1Raws);
                         }
 
-                        if (!rightL1Raws.TryGetValue((int)mr.Index, out var rightL2Raws))
+                        if (!rightL1Raws.TryGetValue(mr.Index, out var rightL2Raws))
                         {
                             rightL2Raws = new List<Tuple<CoreObjectIdentifier, int>>();
-                            rightL1Raws.Add((int)mr.Index, rightL2Raws);
+                            rightL1Raws.Add(mr.Index, rightL2Raws);
                         }
 
                         // A list, not a dictionary: every move is kept in list order, including

@@ -442,7 +442,7 @@ internal abstract class RunTimeClassifier : RunTimeElement, IRunTimeClassifier
         // created through EnsureClass, and its subclasses are still walked.
         if (!dictionary.ContainsKey(umlClass.Id))
         {
-            var rp = manager.GetPackage(((IPackageableElement)umlClass.Owner).Id);
+            var rp = manager.GetPackage(umlClass.Owner.Id);
             var rc = manager.EnsureClass(rp, umlClass);
             if (!rc.IsAbstract) dictionary.Add(umlClass.Id, rc);
         }
@@ -450,7 +450,7 @@ internal abstract class RunTimeClassifier : RunTimeElement, IRunTimeClassifier
         {
             if (!dictionary.ContainsKey(i.Id))
             {
-                var rp = manager.GetPackage(((IPackageableElement)i.Owner).Id);
+                var rp = manager.GetPackage(i.Owner.Id);
                 var rc = manager.EnsureClass(rp, i);
                 if (!rc.IsAbstract) dictionary.Add(i.Id, rc);
             }

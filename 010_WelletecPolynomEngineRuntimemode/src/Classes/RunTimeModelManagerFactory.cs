@@ -88,7 +88,7 @@ public static class RunTimeModelManagerFactory
             // Every model is also registered as a package under the same id, so GetRunTimePackage
             // finds models too. The cast throws InvalidCastException if the model does not
             // implement IRunTimePackage.
-            PackageDictionary[modelId] = (IRunTimePackage)model;
+            PackageDictionary[modelId] = model;
             // A later model with the same name replaces the earlier one in the by-name lookup,
             // while both stay reachable by id.
             ModelByNameDictionary[model.Name] = model;
