@@ -118,8 +118,8 @@ public static partial class PropertiesModelDeployer
         var partLibSpecificationPropertiesDefinitions = partLibPropertiesDefinitions.CreatePropertyDefinitionCatalogNode(PartLibSpecificationPropertiesId, "Спецификация");
         var partLibElementPropertiesDefinitions = partLibPropertiesDefinitions.CreatePropertyDefinitionCatalogNode(PartLibElementPropertiesId, "Элемент библиотеки компонентов");
         // The dynamic-value catalog is created between the sibling groups. The helper builds it
-        // under the component library node, and the definitions at lines 142 and 143 are placed in
-        // it.
+        // under the component library node, and the dimension-type and K3D designation definitions
+        // below are placed in it.
         var dynamicValueElementFactoryTableRowPropertyDefinitionCatalog = CreateDynamicValueElementFactoryTableRowPropertyDefinitionCatalog(partLibPropertiesDefinitions);
         var partLibCadPropertiesDefinitions = partLibPropertiesDefinitions.CreatePropertyDefinitionCatalogNode(PartLibCadPropertiesId, "Интеграция с CAD");
         var partLibViewpointPropertiesDefinitions = partLibCadPropertiesDefinitions.CreatePropertyDefinitionCatalogNode(PartLibViewpointPropertiesId, "Представления");
@@ -148,7 +148,7 @@ public static partial class PropertiesModelDeployer
         partLibSpcSectionNameItemDefinition.AddItem(new Guid("FE6E4978-A42E-40D7-9B34-53A4CA5EBE37"), "Сборочные единицы");
         partLibSpcSectionNameItemDefinition.AddItem(new Guid("C89EE860-16F8-4ECA-9C12-AD6FA320C127"), "Детали");
         // The Materials item is kept because it is the default section for the materials and
-        // sortament concepts (lines 474 and 480).
+        // sortament concepts (set further down).
         var partLibSpcSectionNameMaterialsItemDefinition = partLibSpcSectionNameItemDefinition.AddItem(new Guid("E12BDDA2-8685-413A-B815-FD9FF2510B3B"), "Материалы");
         partLibSpcSectionNameItemDefinition.AddItem(new Guid("06BAA912-7C5E-47AE-8F49-64E7FA41F0FC"), "Документация");
         partLibSpcSectionNameItemDefinition.AddItem(new Guid("0293F23B-0171-4815-9883-2989BA616D63"), "Комплексы");
@@ -188,7 +188,7 @@ public static partial class PropertiesModelDeployer
         partLibInstrumentDefinition.AddItem(new Guid("70FEECAD-B872-4716-9528-4A57B9548BD4"), "AutoCAD");
         partLibInstrumentDefinition.AddItem(new Guid("B9BB319C-BC84-428C-8108-84DF9745E23E"), "Autodesk Inventor");
         partLibInstrumentDefinition.AddItem(new Guid("C3200081-5CF1-44EF-8ECA-D08AF3B7D58B"), "SolidWorks");
-        // This item is kept as the default instrument of the method concept (line 594).
+        // This item is kept as the default instrument of the method concept (set further down).
         var partLibInstrumentKompasEnumPropertyDefinitionItem = partLibInstrumentDefinition.AddItem(new Guid("F3F2D912-BE0E-44E0-9467-ECDEC3DB021F"), "КОМПАС-3D");
         IBooleanPropertyDefinition partLibShowAxisDefinition = forest.CreatePropDefBoolean(Definitions.PartLibShowAxisId, partLibViewpointPropertiesDefinitions, "Отрисовка оси", "@A86A9_3B123C4E6E6D49A9");
         IStringPropertyDefinition partLibUrlDefinition = forest.CreateStringPropertyDefinition(Definitions.PartLibUrlId, partLibViewpointPropertiesDefinitions, "Путь к файлу", "@URL");
@@ -199,8 +199,8 @@ public static partial class PropertiesModelDeployer
         IStringPropertyDefinition loodsmanDocVersionStringPropertyDefinition = forest.CreateStringPropertyDefinition(Definitions.LoodsmanDocVersionId, partLibViewpointPropertiesDefinitions, "Версия документа ЛОЦМАН:PLM", "@LoodsmanDocVersion");
         IEnumPropertyDefinition partLibPresentationTypeDefinition = forest.CreateEnumPropertyDefinition(Definitions.PartLibPresentationTypeId, partLibViewpointPropertiesDefinitions, "Тип представления", "@TypePresentationProp");
         partLibPresentationTypeDefinition.AddItem(new Guid("47EA6298-48DA-4A19-A94A-0EC3DEF05EFE"), "2D");
-        // The GUID comes from a shared constant because the same value picks the table default at
-        // line 258.
+        // The GUID comes from a shared constant because the same value picks the Loodsman table
+        // column's default further down.
         var threeDPresentationType = partLibPresentationTypeDefinition.AddItem(new Guid(Guid3DPresentationType), "3D");
         var partLibTransferMSourceContentEnumPropertyDefinition = CreatePartLibTransferMSourceContentEnumPropertyDefinition(forest);
         var partLibTransferMSourceExternalVariablesEnumPropertyDefinition = CreatePartLibTransferMSourceExternalVariablesEnumPropertyDefinition(forest);
@@ -217,7 +217,7 @@ public static partial class PropertiesModelDeployer
         IDoublePropertyDefinition hotPointZDoublePropertyDefinition = forest.CreatePropDefDouble(Definitions.PartLibHotPointZId, partLibHotSpotsPropertiesDefinitions, "Z", null, "@Z_HotPoint");
 
         IStringPropertyDefinition codeStringPropertyDefinition = forest.CreateStringPropertyDefinition(Definitions.CodeId, commonPropDefs, "Код", "@Code");
-        // The code definition becomes a column of the element-factory table created at line 147.
+        // The code definition becomes a column of the element-factory table made by CreateElementFactoryCodePropDefTable.
         // The table must exist before this call, which is why the code definition is created this
         // late, outside the component library block.
         CreatePropertySourceInTablePropertyDefinition(elementFactoryCodePropertyDefinitionTable, codeStringPropertyDefinition);
@@ -292,15 +292,15 @@ public static partial class PropertiesModelDeployer
                               .SetIsUniqueInTableDirectly(true);
         var partLibPresentationTypePropertySourceInTablePropertyDefinition = CreatePropertySourceInTablePropertyDefinition(loodsmanScrPropDefTable, partLibPresentationTypeDefinition);
         // The new column defaults to the 3D item. The GUID passed here must be the same constant
-        // used to create that item at line 179, or the default will not match any item.
+        // used to create that item above, or the default will not match any item.
         SetDefaultValueForTablePropDefColumn(loodsmanScrPropDefTable, partLibPresentationTypePropertySourceInTablePropertyDefinition, partLibPresentationTypeDefinition, registry, Guid3DPresentationType);
         var partLibTransferMSourceExternalVariablesPropertySourceInTablePropertyDefinition = CreatePropertySourceInTablePropertyDefinition(loodsmanScrPropDefTable, partLibTransferMSourceExternalVariablesEnumPropertyDefinition);
         // The default is chosen by a GUID constant, so the enum item with that GUID has to exist
-        // on the definition by the time this runs. That item is created in the helper called at
-        // line 181.
+        // on the definition by the time this runs. That item is created in the helper called
+        // above (CreatePartLibTransferMSourceExternalVariablesEnumPropertyDefinition).
         SetDefaultValueForTablePropDefColumn(loodsmanScrPropDefTable, partLibTransferMSourceExternalVariablesPropertySourceInTablePropertyDefinition, partLibTransferMSourceExternalVariablesEnumPropertyDefinition, registry, GuidYesTransferMSourceExternalVariables);
         var partLibTransferMSourceContentPropertySourceInTablePropertyDefinition = CreatePropertySourceInTablePropertyDefinition(loodsmanScrPropDefTable, partLibTransferMSourceContentEnumPropertyDefinition);
-        // This works the same way as line 260, for the content-transfer enum created at line 180.
+        // This works the same way as the column above, for the content-transfer enum created above.
         SetDefaultValueForTablePropDefColumn(loodsmanScrPropDefTable, partLibTransferMSourceContentPropertySourceInTablePropertyDefinition, partLibTransferMSourceContentEnumPropertyDefinition, registry, GuidYesTransferMSourceContent);
         CreatePropertySourceInTablePropertyDefinition(loodsmanScrPropDefTable, partLibDefaultViewDefinition);
         var partLibCutIntoSectionsPropertySourceInTablePropertyDefinition = CreatePropertySourceInTablePropertyDefinition(loodsmanScrPropDefTable, partLibCutIntoSectionsDefinition);
@@ -471,7 +471,7 @@ public static partial class PropertiesModelDeployer
         var nameConceptPropertySource = ((IContractPropertySource)documentConcept.GetConceptPropertySources(nameDefinition).First());
         nameConceptPropertySource.IsIndexable = true;
 
-        // The final argument is false here and true for the viewpoint concept (line 467). That is
+        // The final argument is false here and true for the viewpoint concept (further down). That is
         // the only difference between those calls.
         AddUniqueIdConceptPropertySource(documentConcept, forest, false);
 
@@ -963,7 +963,7 @@ public static partial class PropertiesModelDeployer
         specTemplateSourceevice.RefersAs = "Использует...";
 
         specTemplateEnd.RefersAs = "Применяется для...";
-        // conceptFirst is the name source of the classification item concept (taken at line 439).
+        // conceptFirst is the name source of the classification item concept (taken where that concept is made).
         // It is reused here as the property shown through the template end, so that lookup must
         // run before this line.
         var consistOfMaterialPropSource = ((IContract)materialConcept).CreatePropertySource(specTemplateEnd, conceptFirst);
