@@ -139,19 +139,19 @@ internal class TransactionRollbackHelper : IDisposable
                     break;
                 case ItemManyEndChangerData itemData:
                     {
-                        var member2 = (IManyEndMember)itemData.Member;
-                        var collection = member2.InternalItems;
+                        var manyEndMember = (IManyEndMember)itemData.Member;
+                        var collection = manyEndMember.InternalItems;
                         var action = (ManyEndAction)itemData.Action;
-                        var obj2 = (ICoreObject)itemData.ItemObj;
+                        var itemObject = (ICoreObject)itemData.ItemObj;
                         switch (action)
                         {
                             case ManyEndAction.Add:
                                 // An undone add is removed by identifier, and the remove event is
                                 // raised for the target member and, for association classes, for
                                 // its target member too.
-                                collection.Remove(obj2.ToCoreObjectIdentifier());
-                                events.NotifyRemoveCollectionChanged(itemData.Target, member2.TypeInfo, itemData.Item);
-                                if (member2 is AssociationClassManyEndMember associationClassManyEndMember)
+                                collection.Remove(itemObject.ToCoreObjectIdentifier());
+                                events.NotifyRemoveCollectionChanged(itemData.Target, manyEndMember.TypeInfo, itemData.Item);
+                                if (manyEndMember is AssociationClassManyEndMember associationClassManyEndMember)
                                 {
                                     events.NotifyRemoveCollectionChanged(itemData.Target, associationClassManyEndMember.TargetMember.TypeInfo, itemData.Item);
                                 }
@@ -162,14 +162,14 @@ internal class TransactionRollbackHelper : IDisposable
                                 if (itemData is PairManyEndChangerData pairData)
                                 {
                                     var assObj = (ICoreObject)pairData.AssociationObj;
-                                    ((IAssociationClassCollection)collection).Add(obj2, assObj);
+                                    ((IAssociationClassCollection)collection).Add(itemObject, assObj);
                                 }
                                 else
                                 {
-                                    collection.Add(obj2);
+                                    collection.Add(itemObject);
                                 }
-                                events.NotifyAddCollectionChanged(itemData.Target, member2.TypeInfo, itemData.Item);
-                                if (member2 is AssociationClassManyEndMember associationClassManyEndMember2)
+                                events.NotifyAddCollectionChanged(itemData.Target, manyEndMember.TypeInfo, itemData.Item);
+                                if (manyEndMember is AssociationClassManyEndMember associationClassManyEndMember2)
                                 {
                                     events.NotifyAddCollectionChanged(itemData.Target, associationClassManyEndMember2.TargetMember.TypeInfo, itemData.Item);
                                 }
