@@ -1048,8 +1048,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                             (int) TextBasedComparisonOperation.NotEqual,
                             (int) options,
                             createProxyFunc(requestedItems.First().Value));
-                    var res1 = registry.SearchPackageRegistry.CreateComplexCondition(coreObjectStorageType);
-                    res1.IntersectionType = true;
+                    var complexCondition = registry.SearchPackageRegistry.CreateComplexCondition(coreObjectStorageType);
+                    complexCondition.IntersectionType = true;
                     foreach (var item in requestedItems)
                         registry.SearchPackageRegistry
                             .CreateSimpleCondition(
@@ -1059,8 +1059,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                                 (int) TextBasedComparisonOperation.NotEqual,
                                 (int) options,
                                 createProxyFunc(item.Value))
-                            .ComplexCondition = res1;
-                    return res1;
+                            .ComplexCondition = complexCondition;
+                    return complexCondition;
 
                 default:
                     throw new ArgumentOutOfRangeException(nameof(operation), operation, null);
