@@ -276,14 +276,14 @@ public class ScopesPackageRegistry : ModelRegistry, IScopesPackageRegistry
 			type = typeof(TablePropertyDefinitionData);
 		}
 		List<ISearchQuery> list = new List<ISearchQuery>();
-		ISearchQuery item = _objectManager.Select(typeof(TPropertyValueOwnerData)).Join(typeof(ContractRealizationData)).On("ContractRealizer", typeof(TPropertyValueOwnerData), "Identifier")
+		ISearchQuery directRealizersQuery = _objectManager.Select(typeof(TPropertyValueOwnerData)).Join(typeof(ContractRealizationData)).On("ContractRealizer", typeof(TPropertyValueOwnerData), "Identifier")
 			.Where(typeof(ContractRealizationData), "RealizedContract", ComparisonMethod.Equal, (object)contract.Identifier);
-		ISearchQuery item2 = _objectManager.Select(typeof(TPropertyValueOwnerData)).Join(typeof(ContractRealizationData)).On("ContractRealizer", typeof(TPropertyValueOwnerData), "Identifier")
+		ISearchQuery subConceptRealizersQuery = _objectManager.Select(typeof(TPropertyValueOwnerData)).Join(typeof(ContractRealizationData)).On("ContractRealizer", typeof(TPropertyValueOwnerData), "Identifier")
 			.Join(type).On(typeof(ContractRealizationData), "RealizedContract")
 			.Join(typeof(ConceptToConceptData)).On("AllSubConcepts", type, "Identifier")
 			.Where(typeof(ConceptToConceptData), "AllSuperConcepts", ComparisonMethod.Equal, (object)contract.Identifier);
-		list.Add(item);
-		list.Add(item2);
+		list.Add(directRealizersQuery);
+		list.Add(subConceptRealizersQuery);
 		return list;
 	}
 
