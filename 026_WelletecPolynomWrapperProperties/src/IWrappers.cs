@@ -14,7 +14,7 @@ namespace Welletec.Polynom.Wrapper.Properties
         {
             // The interface is looked up again on every call, so nothing here caches it; the Guid
             // must match the model's identifier exactly or the lookup fails.
-            return (IRunTimeInterface)RunTimeModelManagerFactory.GetRunTimeInterface(System.Guid.Parse("4c43fb3c-9212-a35c-d402-a7794c7111fb"));
+            return RunTimeModelManagerFactory.GetRunTimeInterface(System.Guid.Parse("4c43fb3c-9212-a35c-d402-a7794c7111fb"));
         }
         
         public static IRunTimeRole RoleItems
@@ -32,7 +32,7 @@ namespace Welletec.Polynom.Wrapper.Properties
     {
         public static IRunTimeInterface RunTimeInterface()
         {
-            return (IRunTimeInterface)RunTimeModelManagerFactory.GetRunTimeInterface(System.Guid.Parse("3ae7ea70-8943-dbd3-a4fa-0aed94df7b88"));
+            return RunTimeModelManagerFactory.GetRunTimeInterface(System.Guid.Parse("3ae7ea70-8943-dbd3-a4fa-0aed94df7b88"));
         }
         
         public static IRunTimeAttribute AttributeValue
@@ -66,7 +66,7 @@ namespace Welletec.Polynom.Wrapper.Properties
     {
         public static IRunTimeInterface RunTimeInterface()
         {
-            return (IRunTimeInterface)RunTimeModelManagerFactory.GetRunTimeInterface(System.Guid.Parse("fa42c390-d7b0-d718-a179-1f581848aba0"));
+            return RunTimeModelManagerFactory.GetRunTimeInterface(System.Guid.Parse("fa42c390-d7b0-d718-a179-1f581848aba0"));
         }
         
         public static IRunTimeRole RoleValue
@@ -83,7 +83,7 @@ namespace Welletec.Polynom.Wrapper.Properties
     {
         public static IRunTimeInterface RunTimeInterface()
         {
-            return (IRunTimeInterface)RunTimeModelManagerFactory.GetRunTimeInterface(System.Guid.Parse("b0cf32a0-946d-ca54-c598-4b52db6e1907"));
+            return RunTimeModelManagerFactory.GetRunTimeInterface(System.Guid.Parse("b0cf32a0-946d-ca54-c598-4b52db6e1907"));
         }
         
         public static IRunTimeAttribute AttributeValue
@@ -117,7 +117,7 @@ namespace Welletec.Polynom.Wrapper.Properties
     {
         public static IRunTimeInterface RunTimeInterface()
         {
-            return (IRunTimeInterface)RunTimeModelManagerFactory.GetRunTimeInterface(System.Guid.Parse("2568a9b8-4bb2-781c-a3e3-0daf873229a4"));
+            return RunTimeModelManagerFactory.GetRunTimeInterface(System.Guid.Parse("2568a9b8-4bb2-781c-a3e3-0daf873229a4"));
         }
         
         public static IRunTimeRole RoleItems
@@ -133,7 +133,7 @@ namespace Welletec.Polynom.Wrapper.Properties
     {
         public static IRunTimeInterface RunTimeInterface()
         {
-            return (IRunTimeInterface)RunTimeModelManagerFactory.GetRunTimeInterface(System.Guid.Parse("20418f30-d446-fd00-dc17-e80390547234"));
+            return RunTimeModelManagerFactory.GetRunTimeInterface(System.Guid.Parse("20418f30-d446-fd00-dc17-e80390547234"));
         }
         
         public static IRunTimeRole RoleValue

@@ -19,7 +19,7 @@ namespace Welletec.Polynom.Wrapper.Properties
       // The interface is looked up on every call by its fixed identifier, and nothing here caches
       // the result. The identifier must match the one registered in the runtime model, and
       // changing it breaks every accessor below.
-      return (IRunTimeInterface)RunTimeModelManagerFactory.GetRunTimeInterface(new Guid("50E90887-0852-893C-D3FC-EB71A17713F8"));
+      return RunTimeModelManagerFactory.GetRunTimeInterface(new Guid("50E90887-0852-893C-D3FC-EB71A17713F8"));
     }
 
     #region Class AttributeHash
@@ -82,7 +82,7 @@ namespace Welletec.Polynom.Wrapper.Properties
   {
     public static IRunTimeInterface RunTimeInterface()
     {
-      return (IRunTimeInterface)RunTimeModelManagerFactory.GetRunTimeInterface(new Guid("01199A5D-C238-8A5D-65CE-9BC66BE82CB0"));
+      return RunTimeModelManagerFactory.GetRunTimeInterface(new Guid("01199A5D-C238-8A5D-65CE-9BC66BE82CB0"));
     }
 
     #region Class AttributeHash
@@ -154,7 +154,7 @@ namespace Welletec.Polynom.Wrapper.Properties
   {
     public static IRunTimeInterface RunTimeInterface()
     {
-      return (IRunTimeInterface)RunTimeModelManagerFactory.GetRunTimeInterface(new Guid("33DAA6DA-D110-F62E-1198-D70BC926DEFA"));
+      return RunTimeModelManagerFactory.GetRunTimeInterface(new Guid("33DAA6DA-D110-F62E-1198-D70BC926DEFA"));
     }
 
     #region Class RoleUniqueValue
@@ -217,7 +217,7 @@ namespace Welletec.Polynom.Wrapper.Properties
   {
     public static IRunTimeInterface RunTimeInterface()
     {
-      return (IRunTimeInterface)RunTimeModelManagerFactory.GetRunTimeInterface(new Guid("9BB1FFFF-2C25-8587-95FC-B74D40E0EC8C"));
+      return RunTimeModelManagerFactory.GetRunTimeInterface(new Guid("9BB1FFFF-2C25-8587-95FC-B74D40E0EC8C"));
     }
 
     #region Class RolePropValue
@@ -279,7 +279,7 @@ namespace Welletec.Polynom.Wrapper.Properties
   {
     public static IRunTimeInterface RunTimeInterface()
     {
-      return (IRunTimeInterface)RunTimeModelManagerFactory.GetRunTimeInterface(new Guid("F1248B0F-2D32-F5DD-A021-6BF99EBD8CCB"));
+      return RunTimeModelManagerFactory.GetRunTimeInterface(new Guid("F1248B0F-2D32-F5DD-A021-6BF99EBD8CCB"));
     }
 
     #region Class RolePropValueOwnerImpl
@@ -356,7 +356,7 @@ namespace Welletec.Polynom.Wrapper.Properties
   {
     public static IRunTimeInterface RunTimeInterface()
     {
-      return (IRunTimeInterface)RunTimeModelManagerFactory.GetRunTimeInterface(new Guid("069024D2-BA63-D643-0F3F-15685EE6B31D"));
+      return RunTimeModelManagerFactory.GetRunTimeInterface(new Guid("069024D2-BA63-D643-0F3F-15685EE6B31D"));
     }
 
     #region Class RoleOriginImpl
