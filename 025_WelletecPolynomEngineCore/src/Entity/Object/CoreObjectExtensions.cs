@@ -176,8 +176,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object
 
         public static object GetValue(this ICoreObject owner, IRunTimeClassifierMember member)
         {
-            var result = owner.GetMemberValue(member);
-            return result;
+            return owner.GetMemberValue(member);
         }
 
         public static ICoreObjectMember GetMember(this ICoreObject owner, string name)

@@ -138,8 +138,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
                                 new SearchQuery(implementor, this), false)
                     );
 
-                    var result = impQuery.Execute();
-                    return result;
+                    return impQuery.Execute();
             }
 
             return Array.Empty<CoreObjectIdentifier>();

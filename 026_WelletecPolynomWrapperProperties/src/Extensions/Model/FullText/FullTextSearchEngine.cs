@@ -303,8 +303,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.FullText
 		private static List<string> GetSentenceWords(string sentence)
 		{
 			var splitString = FullTextSearchEngineConstants.SplitString(sentence, FullTextSearchEngineConstants.SplitPattern);
-			var result = splitString.Select(t => StringInternator.Instance.Add(t)).ToList();
-			return result;
+			return splitString.Select(t => StringInternator.Instance.Add(t)).ToList();
 		}
 
 		/// <summary>

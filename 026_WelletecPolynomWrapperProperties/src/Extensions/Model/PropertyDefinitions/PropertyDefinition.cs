@@ -396,8 +396,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.PropertyDefinitio
         {
             var nodeIsPropDefKT = destinationDefinitionGroup.DefinitionCatalog is IPropDefCatalog;
             var newOwner = !Equals(OwnerGroup, destinationDefinitionGroup);
-            var result = nodeIsPropDefKT && newOwner;
-            return result;
+            return nodeIsPropDefKT && newOwner;
         }
 
         public new IPropertyDefinitionData Data => (IPropertyDefinitionData) base.Data;

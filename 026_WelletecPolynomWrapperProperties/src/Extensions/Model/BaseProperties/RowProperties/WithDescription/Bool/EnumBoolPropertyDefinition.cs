@@ -96,8 +96,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
         public IEnumBoolItem FindItem(bool value)
         {
             if (!Items.Any()) return null;
-            var items = Items.FirstOrDefault(item => item.Value.Equals(value)) ?? Items.First();
-            return items;
+            return Items.FirstOrDefault(item => item.Value.Equals(value)) ?? Items.First();
         }
 
         /// <summary>
@@ -107,8 +106,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
         public IEnumBoolItem FindItem(bool value, string description)
         {
             if (!Items.Any()) return null;
-            var items = Items.FirstOrDefault(item => item.Value.Equals(value) && ((IEnumWithDescriptionItem)item).Description == description) ?? Items.First();
-            return items;
+            return Items.FirstOrDefault(item => item.Value.Equals(value) && ((IEnumWithDescriptionItem)item).Description == description) ?? Items.First();
         }
 
         public IEnumBoolItem AddItem(bool newValue, string newDescription)
