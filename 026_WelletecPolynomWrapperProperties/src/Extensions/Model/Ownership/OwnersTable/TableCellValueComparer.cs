@@ -12,16 +12,16 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersT
 	{
 		public int Compare(ITableCellValue value1, ITableCellValue value2)
 		{
-			int num = 0;
+			int result = 0;
 			IPropertyValue propertyValue = ((value1 != null) ? value1.PropertyValue : null);
 			IPropertyValue propertyValue2 = ((value2 != null) ? value2.PropertyValue : null);
 			if (propertyValue == null && propertyValue2 != null)
 			{
-				num = -1;
+				result = -1;
 			}
 			else if (propertyValue != null && propertyValue2 == null)
 			{
-				num = 1;
+				result = 1;
 			}
 			else if (propertyValue != null)
 			{
@@ -39,9 +39,9 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersT
 					}
 				}
 				// Reached with propertyValue2 non-null, since the null cases are handled above.
-				num = ((IPropertyValueCommon)propertyValue).CompareTo((IPropertyValueCommon)propertyValue2);
+				result = ((IPropertyValueCommon)propertyValue).CompareTo((IPropertyValueCommon)propertyValue2);
 			}
-			return num;
+			return result;
 		}
 	}
 }

@@ -12,24 +12,24 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersT
 	{
 		public bool Equals(ITableCellValue value1, ITableCellValue value2)
 		{
-			bool flag;
+			bool valuesEqual;
 			IPropertyValue propertyValue = ((value1 != null) ? value1.PropertyValue : null);
 			IPropertyValue propertyValue2 = ((value2 != null) ? value2.PropertyValue : null);
 			// Reference equality first covers both-null and the same instance without calling
 			// Equal.
 			if (propertyValue == propertyValue2)
 			{
-				flag = true;
+				valuesEqual = true;
 			}
 			else if (propertyValue == null || propertyValue2 == null)
 			{
-				flag = false;
+				valuesEqual = false;
 			}
 			else
 			{
-				flag = ((IPropertyValueCommon)propertyValue).Equal((IPropertyValueCommon)propertyValue2);
+				valuesEqual = ((IPropertyValueCommon)propertyValue).Equal((IPropertyValueCommon)propertyValue2);
 			}
-			if (!flag)
+			if (!valuesEqual)
 			{
 				return false;
 			}

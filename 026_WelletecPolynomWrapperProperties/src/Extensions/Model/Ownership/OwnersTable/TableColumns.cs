@@ -87,14 +87,14 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersT
 		{
 			// The unit is reassigned and an ObjectChangedEvent raised only when the definition
 			// asks for a different unit; the return value tells the caller something changed.
-			bool flag = column.MeasureUnit != tableColumnDef.MeasureUnit;
-			if (flag)
+			bool unitChanged = column.MeasureUnit != tableColumnDef.MeasureUnit;
+			if (unitChanged)
 			{
 				column.MeasureUnit = tableColumnDef.MeasureUnit;
 				((IPublisher)column).EmitEvent(new ObjectChangedEvent(column));
 			}
 			_columns.Add(column);
-			return flag;
+			return unitChanged;
 		}
 
 		public void UpdateColumns(IList<TableColumnDef> tableColumnDefs, TableEvent tableEvent)
@@ -103,13 +103,13 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersT
 			// their filter and sort state, are reused for qualifiers still present.
 			TableColumns tableColumns = (TableColumns)Clone();
 			_columns.Clear();
-			bool flag = false;
+			bool columnsChanged = false;
 			foreach (TableColumnDef tableColumnDef in tableColumnDefs)
 			{
 				ITableColumn column = tableColumns[tableColumnDef.PropertyQualifier] ?? CreateColumn(tableColumnDef);
 				if (AddColumn(tableColumnDef, column))
 				{
-					flag = true;
+					columnsChanged = true;
 				}
 				// Set after Add, so the index equals the column's position; rows read cells
 				// through this index.
@@ -120,18 +120,18 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersT
 			{
 				return;
 			}
-			if (!flag)
+			if (!columnsChanged)
 			{
 				// Change checks run cheapest first: unit change, then count, then order via
 				// SequenceEqual; e.g. the same three columns in a new order are caught only by the
 				// last test.
-				flag = tableColumns.Columns.Count != _columns.Count;
+				columnsChanged = tableColumns.Columns.Count != _columns.Count;
 			}
-			if (!flag)
+			if (!columnsChanged)
 			{
-				flag = !_columns.SequenceEqual(tableColumns.Columns);
+				columnsChanged = !_columns.SequenceEqual(tableColumns.Columns);
 			}
-			tableEvent.IsColumnsCollectionChanged = flag;
+			tableEvent.IsColumnsCollectionChanged = columnsChanged;
 			if (tableEvent.IsColumnsCollectionChanged)
 			{
 				// Added and removed lists are computed by reference against the snapshot; a reused

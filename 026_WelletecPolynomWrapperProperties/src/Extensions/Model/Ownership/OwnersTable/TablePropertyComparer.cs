@@ -12,22 +12,22 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersT
 	{
 		public int Compare(IProperty property1, IProperty property2)
 		{
-			int num = 0;
+			int result = 0;
 			IPropertyValue propertyValue = ((property1 != null) ? property1.Value : null);
 			IPropertyValue propertyValue2 = ((property2 != null) ? property2.Value : null);
 			if (propertyValue == null && propertyValue2 != null)
 			{
-				num = -1;
+				result = -1;
 			}
 			else if (propertyValue != null && propertyValue2 == null)
 			{
-				num = 1;
+				result = 1;
 			}
 			else if (propertyValue != null)
 			{
-				num = ((IPropertyValueCommon)propertyValue).CompareTo((IPropertyValueCommon)propertyValue2);
+				result = ((IPropertyValueCommon)propertyValue).CompareTo((IPropertyValueCommon)propertyValue2);
 			}
-			return num;
+			return result;
 		}
 	}
 }

@@ -53,37 +53,37 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersT
 		{
 			ITableData tableData = _tableRows.TableData;
 			List<ITableColumn> columns = tableData.Columns.Columns;
-			ITableCell[] array = new ITableCell[columns.Count];
-			bool flag = false;
+			ITableCell[] newCells = new ITableCell[columns.Count];
+			bool isChanged = false;
 			for (int i = 0; i < columns.Count; i++)
 			{
 				ITableColumn tableColumn = columns[i];
 				// Cells are fetched or created per row and column, so a column kept across updates
 				// reuses its cell and that cell's previous value.
 				ITableCell tableCell = tableData.Cells.EnsureCell(this, tableColumn);
-				array[i] = tableCell;
+				newCells[i] = tableCell;
 				// Columns with no assigned value get their cell cleared to null with no unit
 				// rather than being left as before.
-				bool flag2 = (AssignedPropValues.TryGetValue(tableColumn.PropertyQualifier, out var value) ? tableCell.SetPropValue(value.PropertyValue, tableColumn.MeasureUnit, tableEvent) : tableCell.SetPropValue(null, null, tableEvent));
-				flag |= flag2;
+				bool cellChanged = (AssignedPropValues.TryGetValue(tableColumn.PropertyQualifier, out var value) ? tableCell.SetPropValue(value.PropertyValue, tableColumn.MeasureUnit, tableEvent) : tableCell.SetPropValue(null, null, tableEvent));
+				isChanged |= cellChanged;
 			}
 			// The first Refresh never reports a change, since the row is new rather than altered;
 			// later refreshes also report a different set of cell objects.
 			if (Cells != null)
 			{
-				if (!flag)
+				if (!isChanged)
 				{
-					flag = !Cells.SequenceEqual(array);
+					isChanged = !Cells.SequenceEqual(newCells);
 				}
 			}
 			else
 			{
-				flag = false;
+				isChanged = false;
 			}
-			Cells = array;
+			Cells = newCells;
 			// ChangedRows is created lazily on the first changed row so an event with no changes
 			// keeps it null.
-			if (tableEvent != null && flag)
+			if (tableEvent != null && isChanged)
 			{
 				if (tableEvent.ChangedRows == null)
 				{

@@ -26,16 +26,16 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersT
 			ITableColumn[] sortedColumns = _sortedColumns;
 			foreach (ITableColumn tableColumn in sortedColumns)
 			{
-				int num = _propertyComparer.Compare(row1[tableColumn], row2[tableColumn]);
-				if (num != 0)
+				int comparison = _propertyComparer.Compare(row1[tableColumn], row2[tableColumn]);
+				if (comparison != 0)
 				{
 					// Any order other than Asc, including None, negates the result; e.g. a cell
 					// comparison of 1 becomes -1.
 					if (tableColumn.OrderType != OrderType.Asc)
 					{
-						return -num;
+						return -comparison;
 					}
-					return num;
+					return comparison;
 				}
 			}
 			return 0;
