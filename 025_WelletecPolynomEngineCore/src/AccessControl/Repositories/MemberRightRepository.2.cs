@@ -112,13 +112,13 @@ internal class MemberRightRepository : Repository
     // pair. After SetFetching, calls return the cached dictionary.
     if (ExistsRightForClass(subjectId, classId) && !Flags.IsFetching(subjectId, classId))
     {
-      var flag = true;
+      var alreadyCached = true;
 
       // Если записи о правах ещё не загружены - делаем словарь
       if (!_collection.TryGetRightByObject(subjectId, classId, out var rights))
       {
         rights = new();
-        flag = false;
+        alreadyCached = false;
       }
 
       // Загрузка прав для типа объекта
@@ -127,7 +127,7 @@ internal class MemberRightRepository : Repository
       // A dictionary already in the collection is filled in place. A new one is registered only
       // when the load found rows, so an empty result leaves no entry and the lookup below returns
       // null.
-      if (!flag && rights.Count > 0)
+      if (!alreadyCached && rights.Count > 0)
       {
         _collection.AddRightByObject(subjectId, classId, rights);
       }
@@ -151,17 +151,17 @@ internal class MemberRightRepository : Repository
   {
     if (ExistsRightForClass(subjectId, objectId.TypeId) && !Flags.IsFetching(subjectId, objectId))
     {
-      var flag = true;
+      var alreadyCached = true;
 
       if (!_collection.TryGetRightByMember(subjectId, objectId, out var members))
       {
         members = new();
-        flag = false;
+        alreadyCached = false;
       }
 
       Mapper.Fetch(subjectId, objectId, members);
 
-      if (!flag && members.Count > 0)
+      if (!alreadyCached && members.Count > 0)
       {
         _collection.AddRightByMember(subjectId, objectId, members);
       }
@@ -238,11 +238,11 @@ internal class MemberRightRepository : Repository
       return;
     }
 
-    var flag = true;
+    var alreadyCached = true;
     if (!_collection.TryGetRightByObject(subjectId, classId, out var rights))
     {
       rights = new();
-      flag = false;
+      alreadyCached = false;
     }
 
     // The class-wide load runs once per subject and class. Later calls reuse the cached rights and
@@ -262,7 +262,7 @@ internal class MemberRightRepository : Repository
         return;
       }
 
-      if (!flag)
+      if (!alreadyCached)
       {
         _collection.AddRightByObject(subjectId, classId, rights);
       }
