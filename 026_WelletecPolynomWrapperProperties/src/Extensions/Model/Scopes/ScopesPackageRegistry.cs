@@ -163,13 +163,13 @@ public class ScopesPackageRegistry : ModelRegistry, IScopesPackageRegistry
 		{
 			list.AddRange(_requestsPropertyValueOwnersWithConceptsProvider.RequestPropertyValueOwnersWithConcept<TPropertyOwner>(concept));
 		}
-		List<CoreObjectIdentifier> list2 = new List<CoreObjectIdentifier>();
+		List<CoreObjectIdentifier> ownerIds = new List<CoreObjectIdentifier>();
 		// Every query runs only here, one after another, after all of them have been gathered.
 		foreach (ISearchQuery item in list)
 		{
-			list2.AddRange(item.Execute());
+			ownerIds.AddRange(item.Execute());
 		}
-		return list2;
+		return ownerIds;
 	}
 
 	public INamedPropertyOwnerScope CreateNamedPropertyOwnerScope(IPropertyOwnerScope propertyOwnerScope, string scopeName, CoreObjectIdentifier scopeId)
@@ -294,36 +294,36 @@ public class ScopesPackageRegistry : ModelRegistry, IScopesPackageRegistry
 	/// </summary>
 	public int RequestCountOfContractRealizationForConceptAndAllSubConcepts<TPropertyOwner>(IConcept concept) where TPropertyOwner : IPropertyOwner
 	{
-		int num = 0;
+		int count = 0;
 		if (typeof(TPropertyOwner).IsAssignableFrom(typeof(Documents.File)))
 		{
-			num += _objectManager.SelectContractRealizers<FileData>(concept.SelfAndAllSubConcepts).Count();
+			count += _objectManager.SelectContractRealizers<FileData>(concept.SelfAndAllSubConcepts).Count();
 		}
 		if (typeof(TPropertyOwner).IsAssignableFrom(typeof(Group)))
 		{
-			num += _objectManager.SelectContractRealizers<GroupData>(concept.SelfAndAllSubConcepts).Count();
+			count += _objectManager.SelectContractRealizers<GroupData>(concept.SelfAndAllSubConcepts).Count();
 		}
 		if (typeof(TPropertyOwner).IsAssignableFrom(typeof(Document)))
 		{
-			num += _objectManager.SelectContractRealizers<DocumentData>(concept.SelfAndAllSubConcepts).Count();
+			count += _objectManager.SelectContractRealizers<DocumentData>(concept.SelfAndAllSubConcepts).Count();
 		}
 		if (typeof(TPropertyOwner).IsAssignableFrom(typeof(Element)))
 		{
-			num += _objectManager.SelectContractRealizers<ElementData>(concept.SelfAndAllSubConcepts).Count();
+			count += _objectManager.SelectContractRealizers<ElementData>(concept.SelfAndAllSubConcepts).Count();
 		}
 		if (typeof(TPropertyOwner).IsAssignableFrom(typeof(LinkInstance)))
 		{
-			num += _objectManager.SelectContractRealizers<LinkInstanceData>(concept.SelfAndAllSubConcepts).Count();
+			count += _objectManager.SelectContractRealizers<LinkInstanceData>(concept.SelfAndAllSubConcepts).Count();
 		}
 		if (typeof(TPropertyOwner).IsAssignableFrom(typeof(Viewpoint)))
 		{
-			num += _objectManager.SelectContractRealizers<ViewpointData>(concept.SelfAndAllSubConcepts).Count();
+			count += _objectManager.SelectContractRealizers<ViewpointData>(concept.SelfAndAllSubConcepts).Count();
 		}
 		if (_requestsPropertyValueOwnersWithConceptsProvider != null)
 		{
-			num += _requestsPropertyValueOwnersWithConceptsProvider.RequestCountOfContractRealizationForConceptAndAllSubConcepts<TPropertyOwner>(concept);
+			count += _requestsPropertyValueOwnersWithConceptsProvider.RequestCountOfContractRealizationForConceptAndAllSubConcepts<TPropertyOwner>(concept);
 		}
-		return num;
+		return count;
 	}
 
 	/// <summary>
