@@ -884,13 +884,13 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
                     ? (FullText.FullTextManager)_registry.WrappersData.FullTextManager
                     : null;
                 string name = element.Name;
-                bool flag = false;
+                bool nameIsFree = false;
                 int nameCounter = 0;
                 string checkingName = name;
                 // Tries the plain name first, then name(1), name(2) and so on, until no other
                 // object already has the candidate name. The loop has no upper bound, so it ends
                 // only when a free name is found.
-                while (!flag)
+                while (!nameIsFree)
                 {
                     if (nameCounter != 0)
                     {
@@ -909,7 +909,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
                         if (!_registry.GetObjects(objectsWithTheSameName).OfType<IGroupPropertyOwner>().Any(t =>
                                 string.Equals(t.Name, checkingName, StringComparison.CurrentCultureIgnoreCase)))
                         {
-                            flag = true;
+                            nameIsFree = true;
                         }
                     }
                     else
@@ -922,7 +922,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.StandardReference
                         resultNames.Remove(element.Data);
                         if (resultNames.Any() is false)
                         {
-                            flag = true;
+                            nameIsFree = true;
                         }
                     }
 
