@@ -124,38 +124,31 @@ public class ScopesPackageRegistry : ModelRegistry, IScopesPackageRegistry
 		List<ISearchQuery> list = new List<ISearchQuery>();
 		if (typeof(TPropertyOwner).IsAssignableFrom(typeof(Documents.File)))
 		{
-			IEnumerable<ISearchQuery> realizersOfConceptQueries = RequestRealizersOfConceptQueries<FileData, ConceptData>(concept);
-			list.AddRange(realizersOfConceptQueries);
+			list.AddRange(RequestRealizersOfConceptQueries<FileData, ConceptData>(concept));
 		}
 		if (typeof(TPropertyOwner).IsAssignableFrom(typeof(Group)))
 		{
-			IEnumerable<ISearchQuery> realizersOfConceptQueries2 = RequestRealizersOfConceptQueries<GroupData, ConceptData>(concept);
-			list.AddRange(realizersOfConceptQueries2);
+			list.AddRange(RequestRealizersOfConceptQueries<GroupData, ConceptData>(concept));
 		}
 		if (typeof(TPropertyOwner).IsAssignableFrom(typeof(Document)))
 		{
-			IEnumerable<ISearchQuery> realizersOfConceptQueries3 = RequestRealizersOfConceptQueries<DocumentData, ConceptData>(concept);
-			list.AddRange(realizersOfConceptQueries3);
+			list.AddRange(RequestRealizersOfConceptQueries<DocumentData, ConceptData>(concept));
 		}
 		if (typeof(TPropertyOwner).IsAssignableFrom(typeof(Element)))
 		{
-			IEnumerable<ISearchQuery> realizersOfConceptQueries4 = RequestRealizersOfConceptQueries<ElementData, ConceptData>(concept);
-			list.AddRange(realizersOfConceptQueries4);
+			list.AddRange(RequestRealizersOfConceptQueries<ElementData, ConceptData>(concept));
 		}
 		if (typeof(TPropertyOwner).IsAssignableFrom(typeof(LinkInstance)))
 		{
-			IEnumerable<ISearchQuery> realizersOfConceptQueries5 = RequestRealizersOfConceptQueries<LinkInstanceData, ConceptData>(concept);
-			list.AddRange(realizersOfConceptQueries5);
+			list.AddRange(RequestRealizersOfConceptQueries<LinkInstanceData, ConceptData>(concept));
 		}
 		if (typeof(TPropertyOwner).IsAssignableFrom(typeof(TablePropertyRow)))
 		{
-			IEnumerable<ISearchQuery> realizersOfConceptQueries6 = RequestRealizersOfConceptQueries<TablePropertyRowData, ConceptData>(concept);
-			list.AddRange(realizersOfConceptQueries6);
+			list.AddRange(RequestRealizersOfConceptQueries<TablePropertyRowData, ConceptData>(concept));
 		}
 		if (typeof(TPropertyOwner).IsAssignableFrom(typeof(Viewpoint)))
 		{
-			IEnumerable<ISearchQuery> realizersOfConceptQueries7 = RequestRealizersOfConceptQueries<ViewpointData, ConceptData>(concept);
-			list.AddRange(realizersOfConceptQueries7);
+			list.AddRange(RequestRealizersOfConceptQueries<ViewpointData, ConceptData>(concept));
 		}
 		// The extra provider is optional and comes from Init. When it is null, only the kinds
 		// checked above are searched.
