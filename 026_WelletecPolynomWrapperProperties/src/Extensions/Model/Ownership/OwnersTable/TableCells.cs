@@ -49,12 +49,12 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersT
 				{
 					return tableCell;
 				}
-				TableCell tableCell2 = new TableCell(_table, row, column, _registry);
+				TableCell newCell = new TableCell(_table, row, column, _registry);
 				CellIdentifier key = new CellIdentifier(row, column);
 				// Add would throw on a duplicate key, but the lookup above under the same lock
 				// rules one out.
-				_cells.Add(key, tableCell2);
-				return tableCell2;
+				_cells.Add(key, newCell);
+				return newCell;
 			}
 		}
 	}

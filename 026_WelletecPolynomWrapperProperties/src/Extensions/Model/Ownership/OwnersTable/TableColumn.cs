@@ -136,8 +136,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnersT
 						ITableCellValue filterCellValue = FilterCellValue;
 						// The new filter keeps the old value and definition; only the unit is
 						// replaced, and the FilterCellValue setter then raises its events.
-						TableCellValue filterCellValue2 = new TableCellValue(filterCellValue.PropertyValue, filterCellValue.PropertyDefinition, _measureUnit, _registry);
-						FilterCellValue = filterCellValue2;
+						TableCellValue newFilterCellValue = new TableCellValue(filterCellValue.PropertyValue, filterCellValue.PropertyDefinition, _measureUnit, _registry);
+						FilterCellValue = newFilterCellValue;
 					}
 				}
 			}
