@@ -42,14 +42,14 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Mappers
                 Database.FillVirtualTable(connection, transaction, tableBuffer, subjectIds);
             }
 
-            ITable tableBuffer1 = null;
+            ITable objectTableBuffer = null;
             // Same threshold as for subjects; with a single type only object IDs need filtering,
             // since the class is bound by parameter below.
             if (identifiers.Count >= 2000 || identifiers.Select(t => t.TypeId).Distinct().Count() != 1)
             {
-                tableBuffer1 = Database.CreateVirtualTable(connection, transaction, AccessControlStorageBuilder.ScObjectId,
+                objectTableBuffer = Database.CreateVirtualTable(connection, transaction, AccessControlStorageBuilder.ScObjectId,
                     AccessControlStorageBuilder.ScClassId);
-                Database.FillVirtualTable(connection, transaction, tableBuffer1, identifiers);
+                Database.FillVirtualTable(connection, transaction, objectTableBuffer, identifiers);
             }
 
             Schema.TryGetTable(AccessControlStorageBuilder.ScRight, out var table);
@@ -92,7 +92,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Mappers
                     .Add(LogicalOperator.And, subjectCidColumn, ComparisonMethod.Equal, tableBuffer.GetColumnInfo(AccessControlStorageBuilder.ScSubjectCid));
             }
 
-            if (tableBuffer1 == null)
+            if (objectTableBuffer == null)
             {
                 var conditionBuilder1 =
                     commandBuilder.Where.ConditionTree.Add(LogicalOperator.And, objectIdColumn, ComparisonMethod.In);
@@ -102,10 +102,10 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Mappers
             {
                 // Only the object ID is joined; the class is restricted by the parameter condition
                 // added next, not by the temporary table.
-                var join2 = commandBuilder.Joins.Add(tableBuffer1, JoinType.Inner);
+                var objectJoin = commandBuilder.Joins.Add(objectTableBuffer, JoinType.Inner);
 
-                join2.ConditionTree
-                    .Add(LogicalOperator.And, objectIdColumn, ComparisonMethod.Equal, tableBuffer1.GetColumnInfo(AccessControlStorageBuilder.ScObjectId));
+                objectJoin.ConditionTree
+                    .Add(LogicalOperator.And, objectIdColumn, ComparisonMethod.Equal, objectTableBuffer.GetColumnInfo(AccessControlStorageBuilder.ScObjectId));
             }
 
             var column = table.GetColumnInfo(AccessControlStorageBuilder.ScClassId);
@@ -115,7 +115,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Mappers
 
             command.CommandText = commandBuilder.ToCommandText();
 
-            return new Tuple<ITable, ITable>(tableBuffer, tableBuffer1);
+            return new Tuple<ITable, ITable>(tableBuffer, objectTableBuffer);
         }
 
         /// <summary>
@@ -142,7 +142,7 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Mappers
 
                         using (var command = Driver.CreateCommand(transaction.Connection, transaction.Transaction))
                         {
-                            var (tableBuffer, tableBuffer1) = BuildFetchRightsCommandText(command, subjectIds, identifiers);
+                            var (tableBuffer, objectTableBuffer) = BuildFetchRightsCommandText(command, subjectIds, identifiers);
 
                             // The parameter is declared as Int32 though the class ID is a short;
                             // it must be created after the command text is set.
@@ -187,9 +187,9 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Mappers
                             // Temporary tables are dropped only after the reader is disposed; an
                             // exception skips the drop and leaves cleanup to the transaction
                             // scope.
-                            if (tableBuffer1 != null)
+                            if (objectTableBuffer != null)
                             {
-                                Database.DropTable(transaction.Connection, transaction.Transaction, tableBuffer1);
+                                Database.DropTable(transaction.Connection, transaction.Transaction, objectTableBuffer);
                             }
 
                             if (tableBuffer != null)
