@@ -561,10 +561,10 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
                     // Binding happens later in SetParameterCondition.
                     oidColumn = table.Columns[runTimeAttribute.PersistentName];
                     var key = oidColumn.Name + parameterIndex;
-                    var condition1 = sqlSearchConditionTree.Add(logicalOperator, ColumnOf(selectBuilder, oidColumn),
+                    var sqlCondition = sqlSearchConditionTree.Add(logicalOperator, ColumnOf(selectBuilder, oidColumn),
                         condition.ComparisonMethod, key);
-                    condition1.IgnoreCase = condition.IgnoreCase;
-                    condition1.Value = condition.Value;
+                    sqlCondition.IgnoreCase = condition.IgnoreCase;
+                    sqlCondition.Value = condition.Value;
                 }
             }
         }
