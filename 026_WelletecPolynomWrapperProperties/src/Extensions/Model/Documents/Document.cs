@@ -207,8 +207,8 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents
 			SerialNumbers = _registry.SerialNumbersPackageRegistry.CreateSerialNumbers(this);
 
 			RecalculateUniqueId();
-			var item0 = DocumentTypePropertyDefinition.Items.First();
-			DocumentTypeProperty.Assign(new EnumPropertyValueProxy(new EnumItem(item0.Value), _registry.CommonModelRegistry));
+			var firstItem = DocumentTypePropertyDefinition.Items.First();
+			DocumentTypeProperty.Assign(new EnumPropertyValueProxy(new EnumItem(firstItem.Value), _registry.CommonModelRegistry));
 		}
 
 		/// <summary>

@@ -190,10 +190,10 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Documents
                 // per document and empty lists are skipped.
                 foreach (var files in GetChildFilesForGetScopeItems(GetChildDocumentsForGetScopeItems()))
                 {
-                    var files1 = files
+                    var fileScopeItems = files
                         .Select(t => new PropertyOwnerScopeItem(t, ObjectIdGenerator)).Where(t => outScopeItems.Add(t)).ToList<IPropertyOwnerScopeItem>();
-                    if (files1.Count > 0)
-                        yield return files1;
+                    if (fileScopeItems.Count > 0)
+                        yield return fileScopeItems;
                 }
 
                 foreach (var item in GetScopeItemsForChildNodes<IFile>(childNodes, outScopeItems))
