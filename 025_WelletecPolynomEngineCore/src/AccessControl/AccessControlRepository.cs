@@ -579,19 +579,19 @@ namespace Welletec.Polynom.Engine.Core.AccessControl
             Dictionary<CoreObjectIdentifier, Right> rights = SourceLinkRight.GetRights(Subjects, obj, tag);
             // The seed is auto and the usual rule applies. The first non-auto right wins, then a
             // strictly higher Value replaces it.
-            var i = new Right(false, false, true);
+            var bestRight = new Right(false, false, true);
             foreach (KeyValuePair<CoreObjectIdentifier, Right> d in rights)
             {
                 Right objRight = d.Value;
                 if (!objRight.IsAuto)
-                    if (objRight.Value > i.Value || i.IsAuto)
+                    if (objRight.Value > bestRight.Value || bestRight.IsAuto)
                     {
-                        i = objRight;
+                        bestRight = objRight;
                     }
             }
 
             // When every subject right is auto or absent, the open fallback is returned.
-            return i.IsAuto ? result : i;
+            return bestRight.IsAuto ? result : bestRight;
         }
 
         #endregion
