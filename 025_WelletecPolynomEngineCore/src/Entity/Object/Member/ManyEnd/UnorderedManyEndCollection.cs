@@ -251,10 +251,10 @@ namespace Welletec.Polynom.Engine.Core.Entity.Object.Member.ManyEnd
 
         public override void RemoveRange(IEnumerable<ICoreObject> collection)
         {
-            var a = InnerRemoveRange(collection);
+            var removed = InnerRemoveRange(collection);
             // No notification is raised when nothing was removed.
-            if (a.Count > 0)
-                NotifyRemoveRangeCollectionChanged(a);
+            if (removed.Count > 0)
+                NotifyRemoveRangeCollectionChanged(removed);
         }
 
         private List<CoreObjectIdentifier> InnerRemoveRange(IEnumerable<ICoreObject> collection)
