@@ -10,7 +10,7 @@ namespace Welletec.Polynom.Api.Clients
         /// <summary>Pairs of class and patch number, sorted by class.</summary>
         private static readonly string[] BadClasses = [];
 
-        private static readonly string[] BadClasses2 = [];
+        private static readonly string[] MaterialNameFixClasses = [];
 
         /// <summary>Sorted class names.</summary>
         private static readonly string[] OurClasses = [];

@@ -108,7 +108,7 @@ namespace Welletec.Polynom.Api.Clients
                         result |= bRes;
                     }
 
-                    if (IsBadClass2(pclass))
+                    if (IsMaterialNameFixClass(pclass))
                     {
                         bRes = UpdateMaterialName_SD7112951(ref aLocation);
                         result |= bRes;
@@ -249,7 +249,7 @@ namespace Welletec.Polynom.Api.Clients
                     }
 
 
-                    if (IsBadClass2(pclass))
+                    if (IsMaterialNameFixClass(pclass))
                     {
                         bRes = UpdateMaterialName_SD7112951(ref aLocation);
                         result |= bRes;
@@ -398,15 +398,15 @@ namespace Welletec.Polynom.Api.Clients
         }
 
         /// <summary>
-        /// This is a linear scan, so BadClasses2 needs no particular order.
+        /// This is a linear scan, so MaterialNameFixClasses needs no particular order.
         /// </summary>
-        private static bool IsBadClass2(string aClass)
+        private static bool IsMaterialNameFixClass(string aClass)
         {
             bool result = false;
-            int max = BadClasses2.Length;
+            int max = MaterialNameFixClasses.Length;
             for (int i = 0; i < max; i++)
             {
-                if (string.Compare(BadClasses2[i], aClass) == 0)
+                if (string.Compare(MaterialNameFixClasses[i], aClass) == 0)
                 {
                     result = true;
                     break;
