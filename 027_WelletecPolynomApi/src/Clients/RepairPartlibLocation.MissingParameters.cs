@@ -9,10 +9,10 @@ namespace Welletec.Polynom.Api.Clients
         {
             // True when any item is one of the six side words: front, back, left, right, top,
             // bottom. In the long form the side word is one extra item, so every long-form test
-            // below expects one more item when flag is true. IndexOf compares whole items with
+            // below expects one more item when hasSide is true. IndexOf compares whole items with
             // default string equality, so the match is case-sensitive and a side word inside a
             // longer item is not found.
-            bool flag = @params.IndexOf("Спереди") >= 0 || @params.IndexOf("Сзади") >= 0 || @params.IndexOf("Слева") >= 0 || @params.IndexOf("Справа") >= 0 || @params.IndexOf("Сверху") >= 0 || @params.IndexOf("Снизу") >= 0;
+            bool hasSide = @params.IndexOf("Спереди") >= 0 || @params.IndexOf("Сзади") >= 0 || @params.IndexOf("Слева") >= 0 || @params.IndexOf("Справа") >= 0 || @params.IndexOf("Сверху") >= 0 || @params.IndexOf("Снизу") >= 0;
             // Every block is its own if, not else if, so all are tested on each call. A block
             // changes the list only when ClassID matches exactly (ordinal ==) and Count is one of
             // its expected lengths. Here the general-use value goes just before the last item:
@@ -20,15 +20,15 @@ namespace Welletec.Polynom.Api.Clients
             // → index 1.
             if (ClassID == "BASE_5556A1EB77154247")
             {
-                // The short-form branch ignores flag and matches on Count alone.
+                // The short-form branch ignores hasSide and matches on Count alone.
                 if (!IsShortLoc)
                 {
-                    // The two long-form tests exclude each other through flag, so at most one of
+                    // The two long-form tests exclude each other through hasSide, so at most one of
                     // them inserts. After the insert Count is 5, which neither test accepts, so
                     // the value cannot be added twice.
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -41,9 +41,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий общего применения");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
                 }
                 else if (@params.Count == 3)
@@ -56,9 +56,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 6)
+                    if (hasSide && @params.Count == 6)
                         @params.Insert(2, "На весь стержень");
-                    if (!flag && @params.Count == 5)
+                    if (!hasSide && @params.Count == 5)
                         @params.Insert(2, "На весь стержень");
                 }
                 else if (@params.Count == 4)
@@ -69,9 +69,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий общего применения");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
                 }
                 else if (@params.Count == 3)
@@ -83,9 +83,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий общего применения");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
                 }
                 else if (@params.Count == 3)
@@ -97,9 +97,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -111,9 +111,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 3)
@@ -125,9 +125,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 3)
@@ -138,9 +138,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 3)
@@ -151,9 +151,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 3)
@@ -166,7 +166,7 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 10)
+                    if (hasSide && @params.Count == 10)
                     {
                         // Each insert lands right after the previous one, so the four values
                         // appear in call order at 4, 5, 6, 7. Reordering these calls reorders them
@@ -178,7 +178,7 @@ namespace Welletec.Polynom.Api.Clients
                     }
                     // Without a side the four values still start at index 4; only the accepted
                     // length drops to 9.
-                    if (!flag && @params.Count == 9)
+                    if (!hasSide && @params.Count == 9)
                     {
                         @params.Insert(4, "Без покрытия");
                         @params.Insert(5, "-");
@@ -200,14 +200,14 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 10)
+                    if (hasSide && @params.Count == 10)
                     {
                         @params.Insert(4, "Без покрытия");
                         @params.Insert(5, "-");
                         @params.Insert(6, "Не требуется покрытия");
                         @params.Insert(7, "Без обработки");
                     }
-                    if (!flag && @params.Count == 9)
+                    if (!hasSide && @params.Count == 9)
                     {
                         @params.Insert(4, "Без покрытия");
                         @params.Insert(5, "-");
@@ -224,15 +224,15 @@ namespace Welletec.Polynom.Api.Clients
                 }
             }
             // Whole-shank value at index 0, so it becomes the first item. Accepted lengths are 9
-            // with a side, 8 without and 7 short. flag only decides which length is accepted, not
+            // with a side, 8 without and 7 short. hasSide only decides which length is accepted, not
             // where the value goes.
             if (ClassID == "Root±30±20±10±80±10±80±GMC160±GMC10")
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 9)
+                    if (hasSide && @params.Count == 9)
                         @params.Insert(0, "На весь стержень");
-                    if (!flag && @params.Count == 8)
+                    if (!hasSide && @params.Count == 8)
                         @params.Insert(0, "На весь стержень");
                 }
                 else if (@params.Count == 7)
@@ -243,9 +243,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 9)
+                    if (hasSide && @params.Count == 9)
                         @params.Insert(0, "На весь стержень");
-                    if (!flag && @params.Count == 8)
+                    if (!hasSide && @params.Count == 8)
                         @params.Insert(0, "На весь стержень");
                 }
                 else if (@params.Count == 7)
@@ -256,9 +256,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 9)
+                    if (hasSide && @params.Count == 9)
                         @params.Insert(0, "На весь стержень");
-                    if (!flag && @params.Count == 8)
+                    if (!hasSide && @params.Count == 8)
                         @params.Insert(0, "На весь стержень");
                 }
                 else if (@params.Count == 7)
@@ -269,9 +269,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 9)
+                    if (hasSide && @params.Count == 9)
                         @params.Insert(0, "На весь стержень");
-                    if (!flag && @params.Count == 8)
+                    if (!hasSide && @params.Count == 8)
                         @params.Insert(0, "На весь стержень");
                 }
                 else if (@params.Count == 7)
@@ -283,9 +283,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 9)
+                    if (hasSide && @params.Count == 9)
                         @params.Insert(0, "На весь стержень");
-                    if (!flag && @params.Count == 8)
+                    if (!hasSide && @params.Count == 8)
                         @params.Insert(0, "На весь стержень");
                 }
                 else if (@params.Count == 7)
@@ -296,9 +296,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 9)
+                    if (hasSide && @params.Count == 9)
                         @params.Insert(0, "На весь стержень");
-                    if (!flag && @params.Count == 8)
+                    if (!hasSide && @params.Count == 8)
                         @params.Insert(0, "На весь стержень");
                 }
                 else if (@params.Count == 7)
@@ -309,9 +309,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 9)
+                    if (hasSide && @params.Count == 9)
                         @params.Insert(0, "На весь стержень");
-                    if (!flag && @params.Count == 8)
+                    if (!hasSide && @params.Count == 8)
                         @params.Insert(0, "На весь стержень");
                 }
                 else if (@params.Count == 7)
@@ -322,9 +322,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 9)
+                    if (hasSide && @params.Count == 9)
                         @params.Insert(0, "На весь стержень");
-                    if (!flag && @params.Count == 8)
+                    if (!hasSide && @params.Count == 8)
                         @params.Insert(0, "На весь стержень");
                 }
                 else if (@params.Count == 7)
@@ -335,9 +335,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 9)
+                    if (hasSide && @params.Count == 9)
                         @params.Insert(0, "На весь стержень");
-                    if (!flag && @params.Count == 8)
+                    if (!hasSide && @params.Count == 8)
                         @params.Insert(0, "На весь стержень");
                 }
                 else if (@params.Count == 7)
@@ -348,9 +348,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 9)
+                    if (hasSide && @params.Count == 9)
                         @params.Insert(0, "На весь стержень");
-                    if (!flag && @params.Count == 8)
+                    if (!hasSide && @params.Count == 8)
                         @params.Insert(0, "На весь стержень");
                 }
                 else if (@params.Count == 7)
@@ -363,7 +363,7 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 7)
+                    if (hasSide && @params.Count == 7)
                     {
                         // In call order the values sit at 3, 4, 5, 6; each insert goes directly
                         // after the one before.
@@ -372,7 +372,7 @@ namespace Welletec.Polynom.Api.Clients
                         @params.Insert(5, "Не требуется покрытия");
                         @params.Insert(6, "Без обработки");
                     }
-                    if (!flag && @params.Count == 6)
+                    if (!hasSide && @params.Count == 6)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
@@ -393,14 +393,14 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 7)
+                    if (hasSide && @params.Count == 7)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
                         @params.Insert(5, "Не требуется покрытия");
                         @params.Insert(6, "Без обработки");
                     }
-                    if (!flag && @params.Count == 6)
+                    if (!hasSide && @params.Count == 6)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
@@ -421,14 +421,14 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 7)
+                    if (hasSide && @params.Count == 7)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
                         @params.Insert(5, "Не требуется покрытия");
                         @params.Insert(6, "Без обработки");
                     }
-                    if (!flag && @params.Count == 6)
+                    if (!hasSide && @params.Count == 6)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
@@ -449,14 +449,14 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 7)
+                    if (hasSide && @params.Count == 7)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
                         @params.Insert(5, "Не требуется покрытия");
                         @params.Insert(6, "Без обработки");
                     }
-                    if (!flag && @params.Count == 6)
+                    if (!hasSide && @params.Count == 6)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
@@ -479,7 +479,7 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 9)
+                    if (hasSide && @params.Count == 9)
                     {
                         // Index 5 equals Count only when the list has exactly 5 items, which is
                         // never accepted here, so the first insert always has items after it.
@@ -488,7 +488,7 @@ namespace Welletec.Polynom.Api.Clients
                         @params.Insert(7, "Не требуется покрытия");
                         @params.Insert(8, "Без обработки");
                     }
-                    if (!flag && @params.Count == 8)
+                    if (!hasSide && @params.Count == 8)
                     {
                         @params.Insert(5, "Без покрытия");
                         @params.Insert(6, "-");
@@ -510,9 +510,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -523,9 +523,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий общего применения");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
                 }
                 else if (@params.Count == 3)
@@ -535,9 +535,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 2)
@@ -548,9 +548,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 2)
@@ -562,14 +562,14 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 8)
+                    if (hasSide && @params.Count == 8)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
                         @params.Insert(5, "Не требуется покрытия");
                         @params.Insert(6, "Без обработки");
                     }
-                    if (!flag && @params.Count == 7)
+                    if (!hasSide && @params.Count == 7)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
@@ -590,14 +590,14 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 8)
+                    if (hasSide && @params.Count == 8)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
                         @params.Insert(5, "Не требуется покрытия");
                         @params.Insert(6, "Без обработки");
                     }
-                    if (!flag && @params.Count == 7)
+                    if (!hasSide && @params.Count == 7)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
@@ -618,14 +618,14 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 7)
+                    if (hasSide && @params.Count == 7)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
                         @params.Insert(5, "Не требуется покрытия");
                         @params.Insert(6, "Без обработки");
                     }
-                    if (!flag && @params.Count == 6)
+                    if (!hasSide && @params.Count == 6)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
@@ -646,14 +646,14 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 7)
+                    if (hasSide && @params.Count == 7)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
                         @params.Insert(5, "Не требуется покрытия");
                         @params.Insert(6, "Без обработки");
                     }
-                    if (!flag && @params.Count == 6)
+                    if (!hasSide && @params.Count == 6)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
@@ -674,14 +674,14 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 7)
+                    if (hasSide && @params.Count == 7)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
                         @params.Insert(5, "Не требуется покрытия");
                         @params.Insert(6, "Без обработки");
                     }
-                    if (!flag && @params.Count == 6)
+                    if (!hasSide && @params.Count == 6)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
@@ -702,14 +702,14 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 7)
+                    if (hasSide && @params.Count == 7)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
                         @params.Insert(5, "Не требуется покрытия");
                         @params.Insert(6, "Без обработки");
                     }
-                    if (!flag && @params.Count == 6)
+                    if (!hasSide && @params.Count == 6)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
@@ -730,14 +730,14 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 7)
+                    if (hasSide && @params.Count == 7)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
                         @params.Insert(5, "Не требуется покрытия");
                         @params.Insert(6, "Без обработки");
                     }
-                    if (!flag && @params.Count == 6)
+                    if (!hasSide && @params.Count == 6)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
@@ -758,14 +758,14 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 7)
+                    if (hasSide && @params.Count == 7)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
                         @params.Insert(5, "Не требуется покрытия");
                         @params.Insert(6, "Без обработки");
                     }
-                    if (!flag && @params.Count == 6)
+                    if (!hasSide && @params.Count == 6)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
@@ -786,14 +786,14 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 7)
+                    if (hasSide && @params.Count == 7)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
                         @params.Insert(5, "Не требуется покрытия");
                         @params.Insert(6, "Без обработки");
                     }
-                    if (!flag && @params.Count == 6)
+                    if (!hasSide && @params.Count == 6)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
@@ -814,14 +814,14 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 7)
+                    if (hasSide && @params.Count == 7)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
                         @params.Insert(5, "Не требуется покрытия");
                         @params.Insert(6, "Без обработки");
                     }
-                    if (!flag && @params.Count == 6)
+                    if (!hasSide && @params.Count == 6)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
@@ -842,14 +842,14 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 8)
+                    if (hasSide && @params.Count == 8)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
                         @params.Insert(5, "Не требуется покрытия");
                         @params.Insert(6, "Без обработки");
                     }
-                    if (!flag && @params.Count == 7)
+                    if (!hasSide && @params.Count == 7)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
@@ -871,14 +871,14 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 8)
+                    if (hasSide && @params.Count == 8)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
                         @params.Insert(5, "Не требуется покрытия");
                         @params.Insert(6, "Без обработки");
                     }
-                    if (!flag && @params.Count == 7)
+                    if (!hasSide && @params.Count == 7)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
@@ -899,14 +899,14 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 7)
+                    if (hasSide && @params.Count == 7)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
                         @params.Insert(5, "Не требуется покрытия");
                         @params.Insert(6, "Без обработки");
                     }
-                    if (!flag && @params.Count == 6)
+                    if (!hasSide && @params.Count == 6)
                     {
                         @params.Insert(3, "Без покрытия");
                         @params.Insert(4, "-");
@@ -928,9 +928,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 6)
+                    if (hasSide && @params.Count == 6)
                         @params.Insert(2, "На весь стержень");
-                    if (!flag && @params.Count == 5)
+                    if (!hasSide && @params.Count == 5)
                         @params.Insert(2, "На весь стержень");
                 }
                 else if (@params.Count == 4)
@@ -941,9 +941,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -954,9 +954,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -967,9 +967,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 2)
@@ -980,9 +980,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 2)
@@ -993,9 +993,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 2)
@@ -1006,9 +1006,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -1020,9 +1020,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 6)
+                    if (hasSide && @params.Count == 6)
                         @params.Insert(5, "Для изделий общего применения");
-                    if (!flag && @params.Count == 5)
+                    if (!hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий общего применения");
                 }
                 else if (@params.Count == 4)
@@ -1033,9 +1033,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 6)
+                    if (hasSide && @params.Count == 6)
                         @params.Insert(5, "Для изделий общего применения");
-                    if (!flag && @params.Count == 5)
+                    if (!hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий общего применения");
                 }
                 else if (@params.Count == 4)
@@ -1046,9 +1046,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий общего применения");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
                 }
                 else if (@params.Count == 3)
@@ -1059,9 +1059,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий общего применения");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
                 }
                 else if (@params.Count == 3)
@@ -1072,9 +1072,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий общего применения");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
                 }
                 else if (@params.Count == 3)
@@ -1085,9 +1085,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий общего применения");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
                 }
                 else if (@params.Count == 3)
@@ -1098,9 +1098,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -1111,9 +1111,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 2)
@@ -1124,9 +1124,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -1137,9 +1137,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -1152,14 +1152,14 @@ namespace Welletec.Polynom.Api.Clients
             if (ClassID == "A259_47281E0BE9CB4E73" && !(@params[0] == "На весь стержень") && (!(@params[0] == "Удлиненная") && !(@params[0] == "Нормальная")))
                 @params.Insert(0, "На весь стержень");
             // Same index-0 test as the block above. When it passes, the whole-shank value goes to
-            // index 0 in both forms, whatever flag is.
+            // index 0 in both forms, whatever hasSide is.
             if (ClassID == "A259_3D2724F355124B43" && !(@params[0] == "На весь стержень") && (!(@params[0] == "Удлиненная") && !(@params[0] == "Нормальная")))
             {
                 if (!IsShortLoc)
                 {
-                    if (flag)
+                    if (hasSide)
                         @params.Insert(0, "На весь стержень");
-                    if (!flag)
+                    if (!hasSide)
                         @params.Insert(0, "На весь стержень");
                 }
                 else
@@ -1170,9 +1170,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий общего применения");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
                 }
                 else if (@params.Count == 3)
@@ -1183,9 +1183,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 2)
@@ -1196,9 +1196,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 2)
@@ -1209,9 +1209,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 2)
@@ -1222,9 +1222,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 2)
@@ -1235,9 +1235,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий общего применения");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
                 }
                 else if (@params.Count == 3)
@@ -1248,9 +1248,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий общего применения");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
                 }
                 else if (@params.Count == 3)
@@ -1261,9 +1261,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 3)
@@ -1274,9 +1274,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -1287,9 +1287,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -1300,9 +1300,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -1313,9 +1313,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 2)
@@ -1326,9 +1326,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 2)
@@ -1339,9 +1339,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -1352,9 +1352,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -1365,9 +1365,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -1378,9 +1378,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 2)
@@ -1391,9 +1391,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 2)
@@ -1404,9 +1404,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -1417,9 +1417,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -1430,9 +1430,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 2)
@@ -1443,9 +1443,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -1456,9 +1456,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -1469,9 +1469,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 3)
@@ -1482,9 +1482,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 3)
@@ -1495,9 +1495,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий общего применения");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
                 }
                 else if (@params.Count == 3)
@@ -1508,9 +1508,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий общего применения");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
                 }
                 else if (@params.Count == 3)
@@ -1521,9 +1521,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий общего применения");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
                 }
                 else if (@params.Count == 3)
@@ -1534,9 +1534,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий общего применения");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
                 }
                 else if (@params.Count == 3)
@@ -1547,9 +1547,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий общего применения");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
                 }
                 else if (@params.Count == 3)
@@ -1560,9 +1560,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 6)
+                    if (hasSide && @params.Count == 6)
                         @params.Insert(5, "Для изделий общего применения");
-                    if (!flag && @params.Count == 5)
+                    if (!hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий общего применения");
                 }
                 else if (@params.Count == 4)
@@ -1573,9 +1573,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий общего применения");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
                 }
                 else if (@params.Count == 3)
@@ -1586,9 +1586,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий общего применения");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
                 }
                 else if (@params.Count == 3)
@@ -1599,9 +1599,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 3)
@@ -1612,9 +1612,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 3)
@@ -1625,9 +1625,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -1638,9 +1638,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 2)
@@ -1651,9 +1651,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -1664,9 +1664,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -1677,9 +1677,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 2)
@@ -1690,9 +1690,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 2)
@@ -1703,9 +1703,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 2)
@@ -1716,9 +1716,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 2)
@@ -1729,9 +1729,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -1742,9 +1742,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -1755,9 +1755,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий общего применения");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
                 }
                 else if (@params.Count == 3)
@@ -1768,9 +1768,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий общего применения");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
                 }
                 else if (@params.Count == 3)
@@ -1781,9 +1781,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий общего применения");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
                 }
                 else if (@params.Count == 3)
@@ -1794,9 +1794,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -1807,9 +1807,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 3)
@@ -1820,9 +1820,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 2)
@@ -1833,9 +1833,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий общего применения");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
                 }
                 else if (@params.Count == 3)
@@ -1846,9 +1846,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -1859,9 +1859,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий общего применения");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
                 }
                 else if (@params.Count == 3)
@@ -1872,9 +1872,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий общего применения");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
                 }
                 else if (@params.Count == 3)
@@ -1885,9 +1885,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -1898,9 +1898,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 2)
@@ -1911,9 +1911,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -1924,9 +1924,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -1937,9 +1937,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 2)
@@ -1950,9 +1950,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 2)
@@ -1963,9 +1963,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 2)
@@ -1976,9 +1976,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 2)
@@ -1989,9 +1989,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -2002,9 +2002,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -2015,9 +2015,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 5)
+                    if (hasSide && @params.Count == 5)
                         @params.Insert(4, "Для изделий общего применения");
-                    if (!flag && @params.Count == 4)
+                    if (!hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
                 }
                 else if (@params.Count == 3)
@@ -2028,9 +2028,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 2)
@@ -2041,9 +2041,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий общего применения");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий общего применения");
                 }
                 else if (@params.Count == 2)
@@ -2056,14 +2056,14 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 6)
+                    if (hasSide && @params.Count == 6)
                     {
                         @params.Insert(1, "Без покрытия");
                         @params.Insert(2, "-");
                         @params.Insert(3, "Не требуется покрытия");
                         @params.Insert(4, "Без обработки");
                     }
-                    if (!flag && @params.Count == 5)
+                    if (!hasSide && @params.Count == 5)
                     {
                         @params.Insert(1, "Без покрытия");
                         @params.Insert(2, "-");
@@ -2084,14 +2084,14 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 6)
+                    if (hasSide && @params.Count == 6)
                     {
                         @params.Insert(1, "Без покрытия");
                         @params.Insert(2, "-");
                         @params.Insert(3, "Не требуется покрытия");
                         @params.Insert(4, "Без обработки");
                     }
-                    if (!flag && @params.Count == 5)
+                    if (!hasSide && @params.Count == 5)
                     {
                         @params.Insert(1, "Без покрытия");
                         @params.Insert(2, "-");
@@ -2113,14 +2113,14 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 3)
+                    if (hasSide && @params.Count == 3)
                     {
                         @params.Insert(1, "Без покрытия");
                         @params.Insert(2, "-");
                         @params.Insert(3, "Не требуется покрытия");
                         @params.Insert(4, "Без обработки");
                     }
-                    if (!flag && @params.Count == 2)
+                    if (!hasSide && @params.Count == 2)
                     {
                         @params.Insert(1, "Без покрытия");
                         @params.Insert(2, "-");
@@ -2143,9 +2143,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                         @params.Insert(2, "Для изделий авиационной и общей техники");
                 }
                 else if (@params.Count == 2)
@@ -2157,9 +2157,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 if (!IsShortLoc)
                 {
-                    if (flag && @params.Count == 4)
+                    if (hasSide && @params.Count == 4)
                         @params.Insert(3, "Для изделий авиационной и общей техники");
-                    if (!flag && @params.Count == 3)
+                    if (!hasSide && @params.Count == 3)
                     {
                         @params.Insert(2, "Для изделий авиационной и общей техники");
                         return;
