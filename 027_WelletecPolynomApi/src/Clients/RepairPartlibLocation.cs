@@ -1040,22 +1040,22 @@ namespace Welletec.Polynom.Api.Clients
         private static bool UpdateMaterialName_SD7112951(ref string aLocation)
         {
             bool result = false;
-            var c1 = new List<string>();
+            var locParams = new List<string>();
             int i = aLocation.IndexOf("[");
-            GetLocParams(aLocation, i, c1);
-            string t1 = string.Empty;
+            GetLocParams(aLocation, i, locParams);
+            string prefix = string.Empty;
             string pclass = string.Empty;
             // The cPart check runs first. For a location with no known prefix, the prefix and
             // class stay empty.
             if (aLocation.IndexOf(cPart) > -1)
             {
                 pclass = aLocation.Substring(5, i - 5);
-                t1 = cPart;
+                prefix = cPart;
             }
             else if (aLocation.IndexOf(cShortLoc) > -1)
             {
                 pclass = aLocation.Substring(9, i - 9);
-                t1 = cShortLoc;
+                prefix = cShortLoc;
             }
             int max = C_Material_Names_TableSD7112951.Length;
             for (int j = 0; j < max; j++)
@@ -1066,22 +1066,22 @@ namespace Welletec.Polynom.Api.Clients
                 if (aLocation.IndexOf(C_Material_Names_TableSD7112951[j][0]) > 0)
                 {
                     result = true;
-                    int c4 = c1.Count;
-                    for (int s2 = 0; s2 < c4; s2++)
+                    int paramCount = locParams.Count;
+                    for (int paramIndex = 0; paramIndex < paramCount; paramIndex++)
                     {
-                        if (c1[s2] == C_Material_Names_TableSD7112951[j][0])
+                        if (locParams[paramIndex] == C_Material_Names_TableSD7112951[j][0])
                         {
-                            c1[s2] = C_Material_Names_TableSD7112951[j][1];
+                            locParams[paramIndex] = C_Material_Names_TableSD7112951[j][1];
                         }
                     }
                     string s = string.Empty;
-                    for (int k = 0; k < c4 - 1; k++)
+                    for (int k = 0; k < paramCount - 1; k++)
                     {
-                        s = s + c1[k] + ";";
+                        s = s + locParams[k] + ";";
                     }
                     // This rebuild keeps the original prefix, unlike CreateLocation, which always
                     // writes cPart.
-                    aLocation = t1 + pclass + "[" + s + c1[c4 - 1] + "]";
+                    aLocation = prefix + pclass + "[" + s + locParams[paramCount - 1] + "]";
                 }
             }
             return result;
