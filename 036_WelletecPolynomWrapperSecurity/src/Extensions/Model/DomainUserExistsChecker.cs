@@ -109,21 +109,21 @@ namespace Welletec.Polynom.Wrapper.Security.Extensions.Model
             var ldapIdentifier = domainPorts.Length == 2 ? new LdapDirectoryIdentifier(domainServer, int.Parse(domainPorts[1])) : new LdapDirectoryIdentifier(domain);
             try
             {
-                var stopWatch1 = new Stopwatch();
-                stopWatch1.Start();
+                var stopWatch = new Stopwatch();
+                stopWatch.Start();
                 log.AppendLine(domain);
                 NetworkCredential networkCredential = null;
                 if (_domainStrings.TryGetValue(CUser, out var user))
                 {
                     log.AppendLine(user);
                     networkCredential = new NetworkCredential(user,
-                        _domainStrings.TryGetValue(CPassword, out var text1) ? text1 : string.Empty);
+                        _domainStrings.TryGetValue(CPassword, out var password) ? password : string.Empty);
                 }
                 // AuthType and ReferralChasing are stored as the numeric enum values; a
                 // non-numeric value makes int.Parse throw.
-                var atype = _domainStrings.TryGetValue(CAuthType, out var text2) ? (AuthType)int.Parse(text2) : AuthType.Negotiate;
+                var atype = _domainStrings.TryGetValue(CAuthType, out var authTypeText) ? (AuthType)int.Parse(authTypeText) : AuthType.Negotiate;
                 log.AppendLine(atype.ToString());
-                var referralChasing = _domainStrings.TryGetValue(CReferralChasing, out var text3) ? (ReferralChasingOptions)int.Parse(text3) : (Welletec.Polynom.Common.Environment.IsWindows ? ReferralChasingOptions.All : ReferralChasingOptions.None);
+                var referralChasing = _domainStrings.TryGetValue(CReferralChasing, out var referralChasingText) ? (ReferralChasingOptions)int.Parse(referralChasingText) : (Welletec.Polynom.Common.Environment.IsWindows ? ReferralChasingOptions.All : ReferralChasingOptions.None);
                 log.AppendLine(referralChasing.ToString());
                 using (var ldapConnection = new LdapConnection(ldapIdentifier))
                 {
@@ -146,7 +146,7 @@ namespace Welletec.Polynom.Wrapper.Security.Extensions.Model
                     // With no User setting the credential is null and the bind uses the default
                     // credentials of the process.
                     ldapConnection.Bind(networkCredential);
-                    var bindTime = stopWatch1.Elapsed;
+                    var bindTime = stopWatch.Elapsed;
                     log.Append(ldapConnection.SessionOptions.ProtocolVersion.ToString()).Append(" ").AppendLine(ldapConnection.AuthType.ToString());
                     // A base search on the root entry reads defaultNamingContext, which becomes
                     // the search base of the account query.
@@ -163,8 +163,8 @@ namespace Welletec.Polynom.Wrapper.Security.Extensions.Model
                     var control = new SearchOptionsControl(System.DirectoryServices.Protocols.SearchOption.DomainScope);
                     searchRequest2.Controls.Add(control);
                     var searchResponse = (SearchResponse)ldapConnection.SendRequest(searchRequest2);
-                    stopWatch1.Stop();
-                    var totalTime = stopWatch1.Elapsed;
+                    stopWatch.Stop();
+                    var totalTime = stopWatch.Elapsed;
                     var result = searchResponse != null && searchResponse.Entries.Count > 0;
                     log.AppendLine(result ? $"Found: {searchResponse.Entries.Count}" : "Not found");
                     Logger.Current.Info($"FindDomainUserLdap({domainServer};bind={bindTime:g};total={totalTime:g})={result}");
