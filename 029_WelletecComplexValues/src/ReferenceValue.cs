@@ -114,16 +114,16 @@ public sealed class ReferenceValue : ComplexValue, IEquatable<ReferenceValue>, I
             return false;
         string text;
         // Any other type is compared through its ToString text.
-        var text2 = value as string;
-        if (text2 != null)
+        var stringValue = value as string;
+        if (stringValue != null)
         {
-            text = text2;
+            text = stringValue;
         }
         else
         {
-            var obj = value as ReferenceValue;
-            if (obj != null)
-                text = obj.Value;
+            var referenceValue = value as ReferenceValue;
+            if (referenceValue != null)
+                text = referenceValue.Value;
             else
                 text = value.ToString() ?? string.Empty;
         }
