@@ -539,8 +539,7 @@ namespace Welletec.Polynom.Api.Objects
             where T : ApiCollection
         {
             var collection = CreateCollection<T>(this, collectionIdentifier);
-            var newEntity = ProxyClient.RegisterClientSideEntity(collection);
-            return newEntity;
+            return ProxyClient.RegisterClientSideEntity(collection);
         }
 
         internal TypedApiCollection<T> EnsureManagedCollection<T>(CollectionMeta attribute,

@@ -425,8 +425,7 @@ namespace Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model.TreeView
             // reference id.
             if (Equals(@class, eventRecordDataRunTimeClass) && Equals(memberName, "ReferenceId"))
             {
-                var filterByReference = FilterByReference();
-                return filterByReference;
+                return FilterByReference();
             }
 
             var isFilteredByCurrentUserInSessionGroups = Equals(@class, sessionRecordsGroupDataRunTimeClass) && Equals(memberName, "UserId");
@@ -434,8 +433,7 @@ namespace Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model.TreeView
             var isFilteredByUserInEventRec = Equals(@class, eventRecordDataRunTimeClass) && Equals(memberName, "UserId");
             if (isFilteredByCurrentUserInSessionGroups)
             {
-                var filterByUser1 = FilterByUser1();
-                return filterByUser1;
+                return FilterByUser1();
             }
 
             var result = new List<IModelObject>();
@@ -598,8 +596,7 @@ namespace Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model.TreeView
             }
 
             var eventRecordsData = findEventRecordsQuery.Execute<EventRecordData>(DataObjectLoadType.Association);
-            var eventRecords = eventRecordsData.Select(_modelRegistry.ModelObjectsFactory.CreateEventRecord);
-            return eventRecords;
+            return eventRecordsData.Select(_modelRegistry.ModelObjectsFactory.CreateEventRecord);
         }
 
         private IEnumerable<ITransactionRecordsGroup> GetFilteredByDateTimeTransactionRecordsGroups(DateTime? from, DateTime? to)
@@ -612,8 +609,7 @@ namespace Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model.TreeView
             SetupConditionByFromAndTo(from, to, findEventRecordsQuery, openingDateTimeMember, closingDateTimeMember);
 
             var eventRecordsData = findEventRecordsQuery.Execute<TransactionRecordsGroupData>(DataObjectLoadType.Association);
-            var found = eventRecordsData.Select(_modelRegistry.ModelObjectsFactory.CreateTransactionRecordsGroup);
-            return found;
+            return eventRecordsData.Select(_modelRegistry.ModelObjectsFactory.CreateTransactionRecordsGroup);
         }
 
         private IEnumerable<ISessionRecordsGroup> GetFilteredByDateTimeSessionRecordsGroups(DateTime? from, DateTime? to)
@@ -626,8 +622,7 @@ namespace Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model.TreeView
             SetupConditionByFromAndTo(from, to, findEventRecordsQuery, openingDateTimeMember, closingDateTimeMember);
 
             var sessionRecordsGroupsData = findEventRecordsQuery.Execute<SessionRecordsGroupData>(DataObjectLoadType.Association);
-            var sessionRecordsGroups = sessionRecordsGroupsData.Select(_modelRegistry.ModelObjectsFactory.CreateSessionRecordsGroup);
-            return sessionRecordsGroups;
+            return sessionRecordsGroupsData.Select(_modelRegistry.ModelObjectsFactory.CreateSessionRecordsGroup);
         }
 
         private static void SetupConditionByFromAndTo(
