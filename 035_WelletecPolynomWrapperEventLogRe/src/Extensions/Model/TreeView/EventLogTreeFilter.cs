@@ -292,7 +292,7 @@ namespace Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model.TreeView
                 .ToList();
         }
 
-        private IList<IModelObject> FilterByUser1()
+        private IList<IModelObject> FilterSessionGroupsByCurrentUser()
         {
             var sessionRecordsGroupDataRunTimeClass = SessionRecordsGroupData.RunTimeClass();
             var currentUserIdSessionRecordsGroupMember = sessionRecordsGroupDataRunTimeClass["CurrentUserId"];
@@ -433,7 +433,7 @@ namespace Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model.TreeView
             var isFilteredByUserInEventRec = Equals(@class, eventRecordDataRunTimeClass) && Equals(memberName, "UserId");
             if (isFilteredByCurrentUserInSessionGroups)
             {
-                return FilterByUser1();
+                return FilterSessionGroupsByCurrentUser();
             }
 
             var result = new List<IModelObject>();
