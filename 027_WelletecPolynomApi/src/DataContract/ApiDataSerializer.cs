@@ -1718,7 +1718,7 @@ namespace Welletec.Polynom.Api.DataContract
         private static DoubleValueData ReadDoubleValueData(BinaryReader reader)
         {
             var mode = ReadByte(reader);
-            var doublePropertyMode = (DoublePropertyMode)(byte)mode;
+            var doublePropertyMode = (DoublePropertyMode)mode;
             DoubleValueData doubleValueData;
 
             switch (doublePropertyMode)

@@ -51,10 +51,10 @@ internal class NamedPropertyOwnerScope : PropertyOwnerScope, INamedPropertyOwner
     {
         if (IsExists)
         {
-            return new ApiObjectData((ObjectType) Meta.Meta.NamedPropertyOwnerScope.ObjectType, Identifier);
+            return new ApiObjectData(Meta.Meta.NamedPropertyOwnerScope.ObjectType, Identifier);
         }
 
-        return new ApiObjectData((ObjectType) Meta.Meta.NamedPropertyOwnerScope.ObjectType, Identifier,
+        return new ApiObjectData(Meta.Meta.NamedPropertyOwnerScope.ObjectType, Identifier,
             new object[] {Name, GetStrongApiEntity(_scope), _owners?.Select(GetStrongApiEntity).ToArray()});
     }
 

@@ -215,7 +215,7 @@ internal class TablePropertyDefinition(ApiObjectMeta apiObjectMeta, int objectId
             // cell order within a row must match the order of that collection.
             foreach (var cpSource in ContractPropertySources)
             {
-                var propertyDefinition = ((IContractPropertySource)cpSource).GetPropertyDefinition();
+                var propertyDefinition = cpSource.GetPropertyDefinition();
                 var definition = (PropertyDefinition)propertyDefinition;
 
                 // Each cell must also be an IPropertyValueData, otherwise this cast throws.

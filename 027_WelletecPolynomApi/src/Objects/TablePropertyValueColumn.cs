@@ -20,31 +20,31 @@ namespace Welletec.Polynom.Api.Objects
 		private int _width;
 		private bool _isFormulaOverriddenByNull;
 
-		public ITablePropertyValue OwnerValue => (ITablePropertyValue)RequestData(Meta.TablePropertyValueColumn.OwnerValue, ref _ownerValue);
+		public ITablePropertyValue OwnerValue => RequestData(Meta.TablePropertyValueColumn.OwnerValue, ref _ownerValue);
 
-		public ITablePropertyDefinitionColumn TablePropertyDefinitionColumn => (ITablePropertyDefinitionColumn)RequestData(Meta.TablePropertyValueColumn.TablePropertyDefinitionColumn, ref _tablePropertyDefinitionColumn);
+		public ITablePropertyDefinitionColumn TablePropertyDefinitionColumn => RequestData(Meta.TablePropertyValueColumn.TablePropertyDefinitionColumn, ref _tablePropertyDefinitionColumn);
 
 		public IFormula Formula
 		{
-			get => (IFormula)RequestData(Meta.TablePropertyValueColumn.Formula, ref _formula); 
+			get => RequestData(Meta.TablePropertyValueColumn.Formula, ref _formula); 
 			set => SendData(Meta.TablePropertyValueColumn.Formula, ref _formula, value);
 		}
 
 		public IMeasureUnit MeasureUnit
 		{
-			get => (IMeasureUnit)RequestData(Meta.TablePropertyValueColumn.MeasureUnit, ref _measureUnit); 
+			get => RequestData(Meta.TablePropertyValueColumn.MeasureUnit, ref _measureUnit); 
 			set => SendData(Meta.TablePropertyValueColumn.MeasureUnit, ref _measureUnit, value);
 		}
 
 		public int Width
 		{
-			get => (int)RequestData(Meta.TablePropertyValueColumn.Width, ref _width); 
+			get => RequestData(Meta.TablePropertyValueColumn.Width, ref _width); 
 			set => SendData(Meta.TablePropertyValueColumn.Width, ref _width, value);
 		}
 
 		public bool IsFormulaOverriddenByNull
 		{
-			get => (bool)RequestData(Meta.TablePropertyValueColumn.IsFormulaOverriddenByNull, ref _isFormulaOverriddenByNull); 
+			get => RequestData(Meta.TablePropertyValueColumn.IsFormulaOverriddenByNull, ref _isFormulaOverriddenByNull); 
 			set => SendData(Meta.TablePropertyValueColumn.IsFormulaOverriddenByNull, ref _isFormulaOverriddenByNull, value);
 		}
 

@@ -15,7 +15,7 @@ namespace Welletec.Polynom.Api.Objects
 		private IPropertyOwner _owner;
 		private ManagedApiCollection _cells;
 
-		public IPropertyOwner Owner => (IPropertyOwner)RequestData(Meta.TableRow.Owner, ref _owner); 
+		public IPropertyOwner Owner => RequestData(Meta.TableRow.Owner, ref _owner); 
 
 		public IApiReadOnlyCollection<ITableCell> Cells => EnsureManagedCollection<ITableCell>(Meta.TableRow.Cells, ref _cells);
 

@@ -194,7 +194,7 @@ namespace Welletec.Polynom.Api.Objects
       	// Unlike the other operations, this one is delegated to the definition object with this
       	// row passed as the owner. The result is cast to IPropertyValue, so a different return
       	// type throws InvalidCastException.
-      	return (IPropertyValue)definition.AssignPropertyValue(this, contract, data);
+      	return definition.AssignPropertyValue(this, contract, data);
       }
       /// <summary>
       /// Вычислить значения значений динамических свойств.

@@ -21,7 +21,7 @@ namespace Welletec.Polynom.Api.Clients.Remote
 
             // BinaryWriter writes this Int32 little-endian, matching BitConverter.ToInt32 on the
             // read side on little-endian hosts.
-            binaryWriter.Write((int)bytes.Length);
+            binaryWriter.Write(bytes.Length);
             binaryWriter.Write(bytes);
         }
 

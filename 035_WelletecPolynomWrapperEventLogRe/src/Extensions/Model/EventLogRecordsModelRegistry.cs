@@ -375,7 +375,7 @@ namespace Welletec.Polynom.Wrapper.EventLogRecords.Extensions.Model
                     Engine.Common.Search.ComparisonMethod.Less, clearingBoundDay)
                 .Execute<SessionRecordsGroupData>(Engine.DataLayer.DataObjectLoadType.WithPropertiesWithoutCollections)
                 .Where(t => t.SessionResult != SessionResultTypes.Opened)
-                .Select(t => (ISessionRecordsGroup) ModelObjectsFactory.CreateSessionRecordsGroup(t))
+                .Select(t => ModelObjectsFactory.CreateSessionRecordsGroup(t))
                 .ToList();
         }
 
