@@ -472,15 +472,15 @@ namespace Welletec.Polynom.Api.Clients
         private static void CreateLocation(string aClass, List<string> aParams, out string aLocation)
         {
             aLocation = string.Empty;
-            string c2 = string.Empty;
+            string joinedParams = string.Empty;
             for (int i = 0; i < aParams.Count - 1; i++)
             {
-                c2 = c2 + aParams[i] + ";";
+                joinedParams = joinedParams + aParams[i] + ";";
                 // The location string is rebuilt on every pass, so only the last pass counts; it
                 // holds cPart, the class, "[", all parameters but the last joined with ";", the
                 // last parameter and "]". With fewer than two parameters the loop never runs and
                 // the result is empty.
-                aLocation = cPart + aClass + "[" + c2 + aParams[aParams.Count - 1] + "]";
+                aLocation = cPart + aClass + "[" + joinedParams + aParams[aParams.Count - 1] + "]";
             }
         }
 
@@ -515,292 +515,292 @@ namespace Welletec.Polynom.Api.Clients
 
         private static bool RepairSmallLocBadClass(int idx, string pclass, ref string aLocation)
         {
-            var c1 = new List<string>();
+            var locParams = new List<string>();
             int i = aLocation.IndexOf("[", 5);
-            GetLocParams(aLocation, i, c1);
-            // If the patch number does not parse, c3 stays 0, no patch runs, and the method
+            GetLocParams(aLocation, i, locParams);
+            // If the patch number does not parse, patchNumber stays 0, no patch runs, and the method
             // returns false.
-            int.TryParse(BadClasses[2 * idx  + 1], out int c3);
+            int.TryParse(BadClasses[2 * idx  + 1], out int patchNumber);
 
             // The patch numbers select positional repairs, and the parameter indices here belong
             // to the short view. The big-view method uses different indices for the same numbers,
             // because that view holds more parameters.
-            if (c3 == 1)
+            if (patchNumber == 1)
             {
-                Patch_01(3, pclass, c1, ref aLocation);
+                Patch_01(3, pclass, locParams, ref aLocation);
             }
-            if (c3 == 2)
+            if (patchNumber == 2)
             {
-                Patch_01(2, pclass, c1, ref aLocation);
+                Patch_01(2, pclass, locParams, ref aLocation);
             }
-            if (c3 == 3)
+            if (patchNumber == 3)
             {
-                Patch_02(0, 0, 7, "Нет", "Без покрытия", pclass, c1, ref aLocation);
+                Patch_02(0, 0, 7, "Нет", "Без покрытия", pclass, locParams, ref aLocation);
             }
-            if (c3 == 4)
+            if (patchNumber == 4)
             {
-                Patch_02(2, 2, 7, "Нет", "Без покрытия", pclass, c1, ref aLocation);
+                Patch_02(2, 2, 7, "Нет", "Без покрытия", pclass, locParams, ref aLocation);
             }
-            if (c3 == 5)
+            if (patchNumber == 5)
             {
-                Patch_02(1, 1, 6, "Нет", "Без покрытия", pclass, c1, ref aLocation);
+                Patch_02(1, 1, 6, "Нет", "Без покрытия", pclass, locParams, ref aLocation);
             }
-            if (c3 == 6)
+            if (patchNumber == 6)
             {
-                Patch_03(2, 6, "Золото", pclass, c1, ref aLocation);
+                Patch_03(2, 6, "Золото", pclass, locParams, ref aLocation);
             }
-            if (c3 == 7)
+            if (patchNumber == 7)
             {
-                Patch_03(0, 6, "H", pclass, c1, ref aLocation);
+                Patch_03(0, 6, "H", pclass, locParams, ref aLocation);
             }
-            if (c3 == 8)
+            if (patchNumber == 8)
             {
-                Patch_03(1, 5, "H", pclass, c1, ref aLocation);
+                Patch_03(1, 5, "H", pclass, locParams, ref aLocation);
             }
-            if (c3 == 9)
+            if (patchNumber == 9)
             {
-                Patch_03(0, 7, "5H6H", pclass, c1, ref aLocation);
+                Patch_03(0, 7, "5H6H", pclass, locParams, ref aLocation);
             }
-            if (c3 == 10)
+            if (patchNumber == 10)
             {
-                Patch_04(2, 3, 6, Patch_04_Table_1, pclass, c1, ref aLocation);
+                Patch_04(2, 3, 6, Patch_04_Table_1, pclass, locParams, ref aLocation);
             }
-            if (c3 == 11)
+            if (patchNumber == 11)
             {
-                Patch_04(2, 3, 5, Patch_04_Table_1, pclass, c1, ref aLocation);
+                Patch_04(2, 3, 5, Patch_04_Table_1, pclass, locParams, ref aLocation);
             }
-            if (c3 == 12)
+            if (patchNumber == 12)
             {
-                Patch_04(3, 4, 5, Patch_04_Table_1, pclass, c1, ref aLocation);
+                Patch_04(3, 4, 5, Patch_04_Table_1, pclass, locParams, ref aLocation);
             }
-            if (c3 == 13)
+            if (patchNumber == 13)
             {
-                Patch_04(4, 5, 9, Patch_04_Table_1, pclass, c1, ref aLocation);
+                Patch_04(4, 5, 9, Patch_04_Table_1, pclass, locParams, ref aLocation);
             }
-            if (c3 == 14)
+            if (patchNumber == 14)
             {
-                Patch_03(0, 4, "H", pclass, c1, ref aLocation);
+                Patch_03(0, 4, "H", pclass, locParams, ref aLocation);
             }
-            if (c3 == 15)
+            if (patchNumber == 15)
             {
-                Patch_05(3, 5, pclass, c1, ref aLocation);
+                Patch_05(3, 5, pclass, locParams, ref aLocation);
             }
-            if (c3 == 16)
+            if (patchNumber == 16)
             {
-                Patch_02(0, 0, 6, "Нет", "Без покрытия", pclass, c1, ref aLocation);
+                Patch_02(0, 0, 6, "Нет", "Без покрытия", pclass, locParams, ref aLocation);
             }
-            if (c3 == 17)
+            if (patchNumber == 17)
             {
-                Patch_02(1, 1, 7, "Нет", "Без покрытия", pclass, c1, ref aLocation);
+                Patch_02(1, 1, 7, "Нет", "Без покрытия", pclass, locParams, ref aLocation);
             }
-            if (c3 == 18)
+            if (patchNumber == 18)
             {
-                Patch_03(1, 4, "After riveting", pclass, c1, ref aLocation);
+                Patch_03(1, 4, "After riveting", pclass, locParams, ref aLocation);
             }
-            if (c3 == 19)
+            if (patchNumber == 19)
             {
-                Patch_03(0, 5, "After riveting", pclass, c1, ref aLocation);
+                Patch_03(0, 5, "After riveting", pclass, locParams, ref aLocation);
             }
-            if (c3 == 20)
+            if (patchNumber == 20)
             {
-                Patch_03(1, 7, "After riveting", pclass, c1, ref aLocation);
+                Patch_03(1, 7, "After riveting", pclass, locParams, ref aLocation);
             }
-            if (c3 == 21)
+            if (patchNumber == 21)
             {
-                Patch_03(2, 5, "After riveting", pclass, c1, ref aLocation);
+                Patch_03(2, 5, "After riveting", pclass, locParams, ref aLocation);
             }
-            if (c3 == 22)
+            if (patchNumber == 22)
             {
-                Patch_07(0, pclass, c1, ref aLocation);
+                Patch_07(0, pclass, locParams, ref aLocation);
             }
-            if (c3 == 23)
+            if (patchNumber == 23)
             {
-                Patch_07(0, pclass, c1, ref aLocation);
+                Patch_07(0, pclass, locParams, ref aLocation);
             }
-            if (c3 == 24)
+            if (patchNumber == 24)
             {
-                Patch_05(2, 5, pclass, c1, ref aLocation);
+                Patch_05(2, 5, pclass, locParams, ref aLocation);
             }
-            if (c3 == 25)
+            if (patchNumber == 25)
             {
-                Patch_05(4, 7, pclass, c1, ref aLocation);
+                Patch_05(4, 7, pclass, locParams, ref aLocation);
             }
-            if (c3 == 26)
+            if (patchNumber == 26)
             {
-                Patch_08(pclass, c1, ref aLocation, true);
+                Patch_08(pclass, locParams, ref aLocation, true);
             }
-            if (c3 == 27)
+            if (patchNumber == 27)
             {
-                Patch_09(7, pclass, c1, ref aLocation);
+                Patch_09(7, pclass, locParams, ref aLocation);
             }
-            if (c3 == 28)
+            if (patchNumber == 28)
             {
-                Patch_04(2, 3, 7, Patch_04_Table_1, pclass, c1, ref aLocation);
+                Patch_04(2, 3, 7, Patch_04_Table_1, pclass, locParams, ref aLocation);
             }
-            if (c3 == 29)
+            if (patchNumber == 29)
             {
-                Patch_02(0, 0, 6, "Нет", "Без покрытия", pclass, c1, ref aLocation);
+                Patch_02(0, 0, 6, "Нет", "Без покрытия", pclass, locParams, ref aLocation);
             }
-            if (c3 == 30)
+            if (patchNumber == 30)
             {
-                Patch_02(1, 1, 6, "Нет", "Без покрытия", pclass, c1, ref aLocation);
+                Patch_02(1, 1, 6, "Нет", "Без покрытия", pclass, locParams, ref aLocation);
             }
-            if (c3 == 31)
+            if (patchNumber == 31)
             {
-                Patch_03(1, 6, "After riveting", pclass, c1, ref aLocation);
+                Patch_03(1, 6, "After riveting", pclass, locParams, ref aLocation);
             }
-            // There is no branch for 32 in the short view, yet any nonzero c3 still makes the
+            // There is no branch for 32 in the short view, yet any nonzero patchNumber still makes the
             // method return true.
-            if (c3 == 33)
+            if (patchNumber == 33)
             {
-                Patch_Bug88691(pclass, c1, ref aLocation, true);
+                Patch_Bug88691(pclass, locParams, ref aLocation, true);
             }
-            return c3 != 0;
+            return patchNumber != 0;
         }
 
         private static bool RepairBigLocationBadClass(int idx, string pclass, ref string aLocation)
         {
-            var c1 = new List<string>();
+            var locParams = new List<string>();
             int i = aLocation.IndexOf("[", 5);
-            GetLocParams(aLocation, i, c1);
+            GetLocParams(aLocation, i, locParams);
             // The patch numbers mirror the short view, but the indices are shifted by the extra
             // parameters of the big view. For example, patch 3 adds its parameters only when there
             // are fewer than 8, against 7 in the short view.
-            int.TryParse(BadClasses[2 * idx  + 1], out int c3);
+            int.TryParse(BadClasses[2 * idx  + 1], out int patchNumber);
 
-            if (c3 == 1)
+            if (patchNumber == 1)
             {
-                Patch_01(3, pclass, c1, ref aLocation);
+                Patch_01(3, pclass, locParams, ref aLocation);
             }
-            if (c3 == 2)
+            if (patchNumber == 2)
             {
-                Patch_01(2, pclass, c1, ref aLocation);
+                Patch_01(2, pclass, locParams, ref aLocation);
             }
-            if (c3 == 3)
+            if (patchNumber == 3)
             {
-                Patch_02(0, 0, 8, "Нет", "Без покрытия", pclass, c1, ref aLocation);
+                Patch_02(0, 0, 8, "Нет", "Без покрытия", pclass, locParams, ref aLocation);
             }
-            if (c3 == 4)
+            if (patchNumber == 4)
             {
-                Patch_02(2, 2, 8, "Нет", "Без покрытия", pclass, c1, ref aLocation);
+                Patch_02(2, 2, 8, "Нет", "Без покрытия", pclass, locParams, ref aLocation);
             }
-            if (c3 == 5)
+            if (patchNumber == 5)
             {
-                Patch_02(1, 1, 7, "Нет", "Без покрытия", pclass, c1, ref aLocation);
+                Patch_02(1, 1, 7, "Нет", "Без покрытия", pclass, locParams, ref aLocation);
             }
-            if (c3 == 6)
+            if (patchNumber == 6)
             {
-                Patch_03(3, 7, "Золото", pclass, c1, ref aLocation);
+                Patch_03(3, 7, "Золото", pclass, locParams, ref aLocation);
             }
-            if (c3 == 7)
+            if (patchNumber == 7)
             {
-                Patch_03(0, 7, "H", pclass, c1, ref aLocation);
+                Patch_03(0, 7, "H", pclass, locParams, ref aLocation);
             }
-            if (c3 == 8)
+            if (patchNumber == 8)
             {
-                Patch_03(1, 6, "H", pclass, c1, ref aLocation);
+                Patch_03(1, 6, "H", pclass, locParams, ref aLocation);
             }
-            if (c3 == 9)
+            if (patchNumber == 9)
             {
-                Patch_03(0, 8, "5H6H", pclass, c1, ref aLocation);
+                Patch_03(0, 8, "5H6H", pclass, locParams, ref aLocation);
             }
-            if (c3 == 10)
+            if (patchNumber == 10)
             {
-                Patch_04(5, 6, 9, Patch_04_Table_1, pclass, c1, ref aLocation);
+                Patch_04(5, 6, 9, Patch_04_Table_1, pclass, locParams, ref aLocation);
             }
-            if (c3 == 11)
+            if (patchNumber == 11)
             {
-                Patch_04(3, 4, 6, Patch_04_Table_1, pclass, c1, ref aLocation);
+                Patch_04(3, 4, 6, Patch_04_Table_1, pclass, locParams, ref aLocation);
             }
-            if (c3 == 12)
+            if (patchNumber == 12)
             {
-                Patch_04(4, 5, 6, Patch_04_Table_1, pclass, c1, ref aLocation);
+                Patch_04(4, 5, 6, Patch_04_Table_1, pclass, locParams, ref aLocation);
             }
-            if (c3 == 13)
+            if (patchNumber == 13)
             {
-                Patch_04(6, 7, 11, Patch_04_Table_1, pclass, c1, ref aLocation);
+                Patch_04(6, 7, 11, Patch_04_Table_1, pclass, locParams, ref aLocation);
             }
-            if (c3 == 14)
+            if (patchNumber == 14)
             {
-                Patch_03(0, 5, "H", pclass, c1, ref aLocation);
+                Patch_03(0, 5, "H", pclass, locParams, ref aLocation);
             }
-            if (c3 == 15)
+            if (patchNumber == 15)
             {
-                Patch_05(4, 6, pclass, c1, ref aLocation);
+                Patch_05(4, 6, pclass, locParams, ref aLocation);
             }
-            if (c3 == 16)
+            if (patchNumber == 16)
             {
-                Patch_02(0, 0, 7, "Нет", "Без покрытия", pclass, c1, ref aLocation);
+                Patch_02(0, 0, 7, "Нет", "Без покрытия", pclass, locParams, ref aLocation);
             }
-            if (c3 == 17)
+            if (patchNumber == 17)
             {
-                Patch_02(1, 1, 8, "Нет", "Без покрытия", pclass, c1, ref aLocation);
+                Patch_02(1, 1, 8, "Нет", "Без покрытия", pclass, locParams, ref aLocation);
             }
-            if (c3 == 18)
+            if (patchNumber == 18)
             {
-                Patch_06(3, 1, pclass, c1, ref aLocation);
+                Patch_06(3, 1, pclass, locParams, ref aLocation);
             }
-            if (c3 == 19)
+            if (patchNumber == 19)
             {
-                Patch_06(2, 0, pclass, c1, ref aLocation);
+                Patch_06(2, 0, pclass, locParams, ref aLocation);
             }
-            if (c3 == 20)
+            if (patchNumber == 20)
             {
-                Patch_06(4, 1, pclass, c1, ref aLocation);
+                Patch_06(4, 1, pclass, locParams, ref aLocation);
             }
-            if (c3 == 21)
+            if (patchNumber == 21)
             {
-                Patch_06(4, 2, pclass, c1, ref aLocation);
+                Patch_06(4, 2, pclass, locParams, ref aLocation);
             }
-            if (c3 == 22)
+            if (patchNumber == 22)
             {
-                Patch_07(0, pclass, c1, ref aLocation);
+                Patch_07(0, pclass, locParams, ref aLocation);
             }
-            if (c3 == 23)
+            if (patchNumber == 23)
             {
-                Patch_07(1, pclass, c1, ref aLocation);
+                Patch_07(1, pclass, locParams, ref aLocation);
             }
-            if (c3 == 24)
+            if (patchNumber == 24)
             {
-                Patch_05(3, 6, pclass, c1, ref aLocation);
+                Patch_05(3, 6, pclass, locParams, ref aLocation);
             }
-            if (c3 == 25)
+            if (patchNumber == 25)
             {
-                Patch_05(5, 8, pclass, c1, ref aLocation);
+                Patch_05(5, 8, pclass, locParams, ref aLocation);
             }
-            if (c3 == 26)
+            if (patchNumber == 26)
             {
-                Patch_08(pclass, c1, ref aLocation, false);
+                Patch_08(pclass, locParams, ref aLocation, false);
             }
-            if (c3 == 27)
+            if (patchNumber == 27)
             {
-                Patch_09(9, pclass, c1, ref aLocation);
+                Patch_09(9, pclass, locParams, ref aLocation);
             }
-            if (c3 == 28)
+            if (patchNumber == 28)
             {
-                Patch_04(4, 5, 9, Patch_04_Table_1, pclass, c1, ref aLocation);
+                Patch_04(4, 5, 9, Patch_04_Table_1, pclass, locParams, ref aLocation);
             }
-            if (c3 == 29)
+            if (patchNumber == 29)
             {
-                Patch_10(0, 0, 7, "Нет", "Без покрытия", pclass, c1, ref aLocation);
+                Patch_10(0, 0, 7, "Нет", "Без покрытия", pclass, locParams, ref aLocation);
             }
-            if (c3 == 30)
+            if (patchNumber == 30)
             {
-                Patch_10(1, 1, 7, "Нет", "Без покрытия", pclass, c1, ref aLocation);
+                Patch_10(1, 1, 7, "Нет", "Без покрытия", pclass, locParams, ref aLocation);
             }
-            if (c3 == 31)
+            if (patchNumber == 31)
             {
-                Patch_06(3, 1, pclass, c1, ref aLocation);
+                Patch_06(3, 1, pclass, locParams, ref aLocation);
             }
-            if (c3 == 32)
+            if (patchNumber == 32)
             {
-                Patch_11(pclass, c1, ref aLocation);
+                Patch_11(pclass, locParams, ref aLocation);
             }
-            if (c3 == 33)
+            if (patchNumber == 33)
             {
-                Patch_Bug88691(pclass, c1, ref aLocation, false);
+                Patch_Bug88691(pclass, locParams, ref aLocation, false);
             }
-            return c3 != 0;
+            return patchNumber != 0;
 		}
 
         // Исправление опечатки "fase" -> "face"
@@ -852,17 +852,17 @@ namespace Welletec.Polynom.Api.Clients
                 // When no material in the table matches, the value at table index 1, the first
                 // note, is used as the default. The table is read as pairs of material and note.
                 // Nothing is rebuilt once the count reaches aCnt.
-                string c1 = aETATable[1];
+                string note = aETATable[1];
                 int max = aETATable.Length / 2;
                 for (int i = 0; i < max; i++)
                 {
                     if (aETATable[2 * i] == aParams[aMatIdx])
                     {
-                        c1 = aETATable[2 * i + 1];
+                        note = aETATable[2 * i + 1];
                         break;
                     }
                 }
-                aParams.Insert(aInsIdx, c1);
+                aParams.Insert(aInsIdx, note);
                 CreateLocation(aClass, aParams, out aLocation);
             }
         }
@@ -882,13 +882,13 @@ namespace Welletec.Polynom.Api.Clients
         // перемещение позиции примечания о клепке
         private static void Patch_06(int aOldIdx, int aNewIdx, string aClass, List<string> aParams, ref string aLocation)
         {
-            string c1 = aParams[aOldIdx];
+            string rivetingNote = aParams[aOldIdx];
             // The move happens only when the old slot holds a riveting note; otherwise the
             // location stays unchanged.
-            if (c1 == "After riveting" || c1 == "Before riveting")
+            if (rivetingNote == "After riveting" || rivetingNote == "Before riveting")
             {
                 aParams.RemoveAt(aOldIdx);
-                aParams.Insert(aNewIdx, c1);
+                aParams.Insert(aNewIdx, rivetingNote);
                 CreateLocation(aClass, aParams, out aLocation);
             }
         }
@@ -960,9 +960,9 @@ namespace Welletec.Polynom.Api.Clients
             {
                 // The first two parameters are swapped before the insertions, so the code and
                 // availability values end up in catalogue order.
-                string s1 = aParams[0];
+                string firstParam = aParams[0];
                 aParams[0] = aParams[1];
-                aParams[1] = s1;
+                aParams[1] = firstParam;
                 aParams.Insert(aIdx2, aPar2);
                 aParams.Insert(aIdx1, aPar1);
                 CreateLocation(aClass, aParams, out aLocation);
