@@ -533,28 +533,28 @@ namespace Welletec.ComplexValues
 				case DoubleValue _:
 					return new BooleanValue { Value = ((DoubleValue)value).Value != 0 };
 				case StringValue _:
-					var currentValue1 = value as StringValue;
+					var stringValue = value as StringValue;
 
 					// bool.TryParse accepts "true" or "false" in any letter case, with surrounding
 					// whitespace. Any other non-empty text, including "0" or "false!", becomes
 					// true, and only an empty string becomes false.
-					if (bool.TryParse(currentValue1.Value, out var result1))
+					if (bool.TryParse(stringValue.Value, out var result1))
 					{
 						return new BooleanValue { Value = result1 };
 					}
 					else
 					{
-						return new BooleanValue { Value = currentValue1.Value.Length != 0 };
+						return new BooleanValue { Value = stringValue.Value.Length != 0 };
 					}
 				case TextValue _:
-					var currentValue2 = value as TextValue;
+					var textValue = value as TextValue;
 
-					if (bool.TryParse(currentValue2.Value, out var result2))
+					if (bool.TryParse(textValue.Value, out var result2))
 					{
 						return new BooleanValue { Value = result2 };
 					}
 
-					return new BooleanValue { Value = currentValue2.Value.Length != 0 };
+					return new BooleanValue { Value = textValue.Value.Length != 0 };
 				case BooleanValue _:
 					return ((BooleanValue)value).Clone();
 				case DimensionValue _:
@@ -572,9 +572,9 @@ namespace Welletec.ComplexValues
 				case DateTimeValue _:
 					return new BooleanValue { Value = ((DateTimeValue)value).Value.ToOADate() != 0 };
 				case RoughnessValue _:
-					var currentValue3 = value as RoughnessValue;
+					var roughnessValue = value as RoughnessValue;
 
-					return new BooleanValue { Value = currentValue3.UseRa ? currentValue3.Ra != 0 : currentValue3.Rz != 0 };
+					return new BooleanValue { Value = roughnessValue.UseRa ? roughnessValue.Ra != 0 : roughnessValue.Rz != 0 };
 				default:
 					throw new InvalidOperationException(Resources.FailedToConvertComplexValue);
 			}
