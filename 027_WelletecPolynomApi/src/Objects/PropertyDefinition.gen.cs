@@ -474,16 +474,16 @@ namespace Welletec.Polynom.Api.Objects
             if (wideOperation == null)
                 return;
             // Any IWideOperation that is not a WideOperation throws InvalidCastException here.
-            var wideOperation2 = (WideOperation)wideOperation;
+            var concreteOperation = (WideOperation)wideOperation;
             if (data != null && definition.UseValueHash())
             {
                 // The lookup and the add must be one atomic step. Otherwise two threads assigning
                 // the same value in one wide operation could both send the full payload. The
                 // server existence check also runs inside this lock, so concurrent callers wait
                 // for it.
-                lock (wideOperation2.ExternLocker)
+                lock (concreteOperation.ExternLocker)
                 {
-                    var externHashes = wideOperation2.Extern;
+                    var externHashes = concreteOperation.Extern;
 
                     // Hash sets are kept per definition Identifier. The first value seen for a
                     // definition creates its set.
@@ -506,7 +506,7 @@ namespace Welletec.Polynom.Api.Objects
             }
             // The assignment is queued on the wide operation, not executed now. It is registered
             // under this object, while the hash bookkeeping uses the definition argument.
-            wideOperation2.AddOperationData(
+            concreteOperation.AddOperationData(
                 this,
                 ProxyClient.CreateSyncOverAsyncOperation(this, Meta.Meta.PropertyDefinition.AssignPropertyValueByOwnerAndContractAndDataWideOperation, ProxyClient.GetAssignPropertyValueParameters(owner, contract, data))
                 );

@@ -202,13 +202,13 @@ internal class TablePropertyDefinition(ApiObjectMeta apiObjectMeta, int objectId
             }
         }
 
-        var i0 = 0;
+        var rowIndex = 0;
         foreach (var values in value)
         {
             // The row array is sized by the row's own length, but filled by walking
             // ContractPropertySources, so a row shorter than the source list throws on the index.
             object?[] rowData = new object[values.Length];
-            rows[i0++] = rowData;
+            rows[rowIndex++] = rowData;
 
             var j = 0;
             // Cell j is serialized with the definition of the j-th contract property source, so
