@@ -92,9 +92,8 @@ namespace Welletec.Polynom.Api.Objects
         {
             // The unit identifier always comes from measureUnit and replaces whatever identifier
             // data carried, so the stored Guid and MeasureUnit stay in step.
-            var temp = data;
-            temp.MeasureUnitGuid = measureUnit?.Identifier ?? ApiObjectIdentifier.Empty;
-            _doubleValueData= temp;
+            data.MeasureUnitGuid = measureUnit?.Identifier ?? ApiObjectIdentifier.Empty;
+            _doubleValueData= data;
             MeasureUnit = measureUnit;
         }
 
