@@ -36,7 +36,7 @@ namespace Welletec.Polynom.Wrapper.Security.Extensions.Model
         private readonly IAdditionalUserOptionsCreator _ticketUserOptionsCreator;
         private readonly IAdditionalUserOptionsCreator _userNotificationOptionsCreator;
 
-        private readonly IMembersFactory _collectionCollectionWrappersFactory;
+        private readonly IMembersFactory _collectionWrappersFactory;
         private readonly IDatabaseTools _databaseTools;
         private readonly IFavoritesCatalogFactory _favoritesCatalogFactory;
 
@@ -74,7 +74,7 @@ namespace Welletec.Polynom.Wrapper.Security.Extensions.Model
             CommonModelRegistry = commonModelRegistry;
             // The members factory is taken from the common registry, so CommonModelRegistry must
             // be set first.
-            _collectionCollectionWrappersFactory = CommonModelRegistry.MembersFactory;
+            _collectionWrappersFactory = CommonModelRegistry.MembersFactory;
             ExternalAuthorizationModelRegistry = externalAuthorizationModelRegistry;
             NotificationsModelRegistry = notificationsModelRegistry;
             ModelObjectsFactory = factory;
@@ -305,35 +305,35 @@ namespace Welletec.Polynom.Wrapper.Security.Extensions.Model
         /// Все пользователи
         /// </summary>
         public IModelCollection<IUser> AllUsers =>
-            _collectionCollectionWrappersFactory.EnsureStoredCollectionMember(ref _allUsersCollectionMember,
+            _collectionWrappersFactory.EnsureStoredCollectionMember(ref _allUsersCollectionMember,
                 _objectManager.AllInstances<IUserData>(), this, "AllUsers").Collection;
 
         /// <summary>
         /// Все должности
         /// </summary>
         public IModelCollection<IPosition> AllPositions =>
-            _collectionCollectionWrappersFactory.EnsureStoredCollectionMember(ref _allPositionsCollectionMember,
+            _collectionWrappersFactory.EnsureStoredCollectionMember(ref _allPositionsCollectionMember,
                 _objectManager.AllInstances<IPositionData>(), this, "AllPositions").Collection;
 
         /// <summary>
         /// Все подразделения
         /// </summary>
         public IModelCollection<IDepartment> AllDepartments =>
-            _collectionCollectionWrappersFactory.EnsureStoredCollectionMember(ref _allDepartmentsCollectionMember,
+            _collectionWrappersFactory.EnsureStoredCollectionMember(ref _allDepartmentsCollectionMember,
                 _objectManager.AllInstances<IDepartmentData>(), this, "AllDepartments").Collection;
 
         /// <summary>
         /// Все роли
         /// </summary>
         public IModelCollection<IRole> AllRoles =>
-            _collectionCollectionWrappersFactory.EnsureStoredCollectionMember(ref _allRolesCollectionMember,
+            _collectionWrappersFactory.EnsureStoredCollectionMember(ref _allRolesCollectionMember,
                 _objectManager.AllInstances<IRoleData>(), this, "AllRoles").Collection;
 
         /// <summary>
         /// Все права
         /// </summary>
         public IModelCollection<IPermission> AllPermissions =>
-            _collectionCollectionWrappersFactory.EnsureStoredCollectionMember(ref _allPermissionsCollectionMember,
+            _collectionWrappersFactory.EnsureStoredCollectionMember(ref _allPermissionsCollectionMember,
                 _objectManager.AllInstances<IPermissionData>(), this, "AllPermissions").Collection;
 
         /// <summary>
