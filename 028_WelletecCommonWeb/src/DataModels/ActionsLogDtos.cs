@@ -1,4 +1,4 @@
-// Actions log DTOs written from their callers (003 ActionsLogController, ActionsLoggerMiddleware, DataModelsExtensions).
+// Actions log DTOs used by 003 ActionsLogController, ActionsLoggerMiddleware, DataModelsExtensions.
 using System.Text.Json.Serialization;
 
 namespace Welletec.Common.Web.DataModels;

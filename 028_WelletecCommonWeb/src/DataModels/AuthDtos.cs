@@ -1,4 +1,4 @@
-// Authentication DTOs written from their callers (003 AuthenticationController, 001 AuthenticationClient).
+// Authentication DTOs used by 003 AuthenticationController, 001 AuthenticationClient.
 using System.Text.Json.Serialization;
 
 namespace Welletec.Common.Web.DataModels;

@@ -1,4 +1,4 @@
-// Organization DTOs (users, units, posts, attributes, search) written from their callers in 003 and 001.
+// Organization DTOs (users, units, posts, attributes, search) used by 003 and 001.
 using System.Text.Json.Serialization;
 
 namespace Welletec.Common.Web.DataModels;

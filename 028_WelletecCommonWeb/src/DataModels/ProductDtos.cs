@@ -1,4 +1,4 @@
-// Product and products kit DTOs written from their callers (003 ProductsController/ProductsKitsController, 001 clients).
+// Product and products kit DTOs used by 003 ProductsController/ProductsKitsController, 001 clients.
 using System.Text.Json.Serialization;
 
 namespace Welletec.Common.Web.DataModels;

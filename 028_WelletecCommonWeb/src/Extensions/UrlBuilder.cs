@@ -1,4 +1,4 @@
-// Relative URL builder shared by the web client (001) and server (003); written from its callers.
+// Relative URL builder shared by the web client (001) and server (003).
 using System.Text;
 
 namespace Welletec.Common.Web.Extensions;

@@ -1,4 +1,4 @@
-// Error of a web API call, made from an unsuccessful response (written from the web client's callers).
+// Error of a web API call, made from an unsuccessful response.
 using System.Net;
 
 namespace Welletec.Common.Web.Extensions;
