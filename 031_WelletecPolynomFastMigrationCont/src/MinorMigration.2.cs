@@ -55,13 +55,11 @@ namespace Welletec.Polynom.FastMigration.Contracts
             // used, so a lone user name is ignored.
             if (!string.IsNullOrEmpty(userName) && !string.IsNullOrEmpty(password))
             {
-                var authorizationInfo = AuthorizationInfo.Create(userName, password);
-                storageConfig.AuthorizationInfo = authorizationInfo;
+                storageConfig.AuthorizationInfo = AuthorizationInfo.Create(userName, password);
             }
             else
             {
-                var authorizationInfo = AuthorizationInfo.CreateIntegratedSecurity();
-                storageConfig.AuthorizationInfo = authorizationInfo;
+                storageConfig.AuthorizationInfo = AuthorizationInfo.CreateIntegratedSecurity();
             }
 
             var databaseService = DatabaseServiceFactory.Create(new DatabaseConfiguration
