@@ -154,8 +154,7 @@ public sealed class IntegerValue : ComplexValue, IEquatable<IntegerValue>, IClon
         // Only the number is compared. The unit id is ignored, so 5 mm and 5 kg are equal.
         if (value is int)
         {
-            var m = (int)value;
-            n = m;
+            n = (int)value;
         }
         else
         {

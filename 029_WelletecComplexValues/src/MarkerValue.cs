@@ -128,8 +128,7 @@ public sealed class MarkerValue : ComplexValue, IEquatable<MarkerValue>, IClonea
         int n;
         if (value is int)
         {
-            var m = (int)value;
-            n = m;
+            n = (int)value;
         }
         else
         {
