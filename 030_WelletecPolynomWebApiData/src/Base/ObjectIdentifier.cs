@@ -52,10 +52,10 @@ public readonly struct ObjectIdentifier : IEquatable<ObjectIdentifier>, IEquatab
     /// </summary>
     public byte[] ToByteArray()
     {
-        var b = new byte[8];
-        BitConverter.GetBytes((int)this.TypeId).CopyTo(b, 0);
-        BitConverter.GetBytes(this.ObjectId).CopyTo(b, 4);
-        return b;
+        var bytes = new byte[8];
+        BitConverter.GetBytes((int)this.TypeId).CopyTo(bytes, 0);
+        BitConverter.GetBytes(this.ObjectId).CopyTo(bytes, 4);
+        return bytes;
     }
 
     /// <summary>
@@ -71,14 +71,14 @@ public readonly struct ObjectIdentifier : IEquatable<ObjectIdentifier>, IEquatab
             return false;
         }
 
-        var s = id.Split(':');
-        if (s.Length != 3)
+        var parts = id.Split(':');
+        if (parts.Length != 3)
         {
             return false;
         }
 
         // The name part is ignored; only the numeric type and the object id are read.
-        if (!Int32.TryParse(s[1], out var typeId) || !Int32.TryParse(s[2], out var objectId))
+        if (!Int32.TryParse(parts[1], out var typeId) || !Int32.TryParse(parts[2], out var objectId))
         {
             return false;
         }
