@@ -1,5 +1,5 @@
-// Helpers of the GARVANEX common library (namespace Welletec.GARVANEX.Common) that the console calls and 070 does not hold:
-// written here as C# 14 extension members of 070's types (CommonFunc, FileInfo, DirectoryInfo, ...), from their callers.
+// Helpers of the GARVANEX common library (namespace Welletec.GARVANEX.Common) that the console calls:
+// C# 14 extension members of 070's types (CommonFunc, FileInfo, DirectoryInfo, ...).
 using System.Diagnostics;
 using System.Text.RegularExpressions;
 using MudBlazor;

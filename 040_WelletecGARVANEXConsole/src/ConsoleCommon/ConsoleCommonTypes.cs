@@ -1,4 +1,4 @@
-// Types of the ConsoleCommon namespace that the first commit uses and does not hold, written from their callers.
+// Types of the ConsoleCommon namespace: the OS types, the SSH tool check and the auxiliary icons the console pages use.
 using Welletec.GARVANEX.Common;
 
 namespace Welletec.GARVANEX.Console.ConsoleCommon

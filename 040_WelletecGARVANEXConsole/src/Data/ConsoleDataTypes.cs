@@ -1,4 +1,4 @@
-// Console data classes that the first commit uses and does not hold, written from their callers.
+// Small data classes of the console (results, task times, process info, diagram data, waiters) that its pages and services share.
 using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.Grpc;
 using Welletec.GARVANEX.Console.Data;
