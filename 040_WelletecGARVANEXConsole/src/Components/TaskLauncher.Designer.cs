@@ -37,7 +37,7 @@ namespace Welletec.GARVANEX.Console.Components
             builder.OpenComponent<MudStack>(864);
             builder.AddComponentParameter(865, "Row", false);
             builder.AddComponentParameter(866, "Style", "height:fit-content;");
-            builder.AddAttribute(867, "ChildContent", (RenderFragment)ffd);
+            builder.AddAttribute(867, "ChildContent", (RenderFragment)BuildStatusAndAlerts);
             builder.CloseComponent();
         }
 
@@ -50,8 +50,8 @@ namespace Welletec.GARVANEX.Console.Components
             builder.CloseComponent();
             builder.AddMarkupContent(849, "\r\n\r\n\r\n\t\t\t\t\t\t\t\t\t\t\t");
             builder.OpenComponent<MudRender>(850);
-            builder.AddAttribute(851, "ChildContent", (RenderFragment)fez);
-            builder.AddComponentReferenceCapture(862, ffc);
+            builder.AddAttribute(851, "ChildContent", (RenderFragment)BuildTaskCoreContent);
+            builder.AddComponentReferenceCapture(862, CaptureTaskCoreRender);
             builder.CloseComponent();
         }
 
@@ -219,7 +219,7 @@ namespace Welletec.GARVANEX.Console.Components
             {
                 builder.OpenComponent<MudItem>(842);
                 builder.AddComponentParameter(843, "Class", "ml-n2 pl-0");
-                builder.AddAttribute(844, "ChildContent", (RenderFragment)fex);
+                builder.AddAttribute(844, "ChildContent", (RenderFragment)BuildNextStepConditionsButton);
                 builder.CloseComponent();
             }
         }
@@ -255,7 +255,7 @@ namespace Welletec.GARVANEX.Console.Components
             builder.OpenComponent<EditForm>(811);
             builder.AddComponentParameter(812, "Model", this);
             builder.AddComponentParameter(813, "style", "align-self: center;");
-            builder.AddAttribute(814, "ChildContent", new RenderFragment<EditContext>(fer));
+            builder.AddAttribute(814, "ChildContent", new RenderFragment<EditContext>(StartDateContent));
             builder.CloseComponent();
             builder.AddMarkupContent(827, "\r\n\r\n\t\t\t\t\t\t\t\t\t\t\t\t\t\t\t\t\t\t");
             builder.OpenComponent<MudTimePicker>(828);
@@ -264,14 +264,14 @@ namespace Welletec.GARVANEX.Console.Components
             builder.AddComponentParameter(831, "Editable", true);
             builder.AddComponentParameter(832, "Style", "");
             builder.AddComponentParameter(833, "Time", startTime);
-            builder.AddComponentParameter(834, "TimeChanged", EventCallback.Factory.Create<TimeSpan?>(this, new Func<TimeSpan?, Task>(fev)));
+            builder.AddComponentParameter(834, "TimeChanged", EventCallback.Factory.Create<TimeSpan?>(this, new Func<TimeSpan?, Task>(OnStartTimeChanged)));
             builder.AddComponentParameter(835, "Mask", (IMask)new DateMask("00:00", 'y', 'M', 'd'));
             builder.AddComponentParameter(836, "ImmediateText", true);
             builder.AddComponentParameter(837, "AmPm", false);
             builder.AddComponentParameter(838, "TimeFormat", "HH:mm");
             builder.AddComponentParameter(839, "Required", true);
             builder.AddComponentParameter(840, "RequiredError", "Обязательное");
-            builder.AddComponentReferenceCapture(841, few);
+            builder.AddComponentReferenceCapture(841, CaptureStartTime);
             builder.CloseComponent();
         }
     }

@@ -26,7 +26,7 @@ namespace Welletec.GARVANEX.Console.Components
         /// </summary>
         /// <param name="context"> Context</param>
         /// <returns></returns>
-        RenderFragment fer(EditContext context)
+        RenderFragment StartDateContent(EditContext context)
         {
             // Sequence numbers such as 815 to 826 are fixed literals that the Blazor diff uses to
             // match frames between renders. Keep each one unique within its method and never
@@ -66,7 +66,7 @@ namespace Welletec.GARVANEX.Console.Components
         /// </summary>
         /// <param name="e"> Time</param>
         /// <returns></returns>
-        async Task fev(TimeSpan? e)
+        async Task OnStartTimeChanged(TimeSpan? e)
         {
             // Awaiting OnTimeChanged lets its exceptions and completion flow back through the time
             // picker's event handling.
@@ -77,7 +77,7 @@ namespace Welletec.GARVANEX.Console.Components
         /// Reference-capture target for the time picker. StartTime stays null until that picker has
         /// rendered, and the cast fails if it is attached to another component type.
         /// </summary>
-        void few(object __value)
+        void CaptureStartTime(object __value)
         {
             StartTime = (MudTimePicker)__value;
         }
@@ -86,7 +86,7 @@ namespace Welletec.GARVANEX.Console.Components
 
 
         // Вызов Модального окна - условия перехода к следующему этапу составного задания
-        void fex(RenderTreeBuilder __builder17)
+        void BuildNextStepConditionsButton(RenderTreeBuilder __builder17)
         {
             __builder17.OpenComponent<MudIconButton>(845);
             __builder17.AddComponentParameter(846, "Icon", (string)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>("<g><rect fill=\"none\" height=\"24\" width=\"24\"/></g><g><g><path d=\"M3,6h18v5h2V6c0-1.1-0.9-2-2-2H3C1.9,4,1,4.9,1,6v12c0,1.1,0.9,2,2,2h9v-2H3V6z\"/><polygon points=\"15,12 9,8 9,16\"/><path d=\"M22.71,18.43c0.03-0.29,0.04-0.58,0.01-0.86l1.07-0.85c0.1-0.08,0.12-0.21,0.06-0.32l-1.03-1.79 c-0.06-0.11-0.19-0.15-0.31-0.11L21.23,15c-0.23-0.17-0.48-0.31-0.75-0.42l-0.2-1.36C20.26,13.09,20.16,13,20.03,13h-2.07 c-0.12,0-0.23,0.09-0.25,0.21l-0.2,1.36c-0.26,0.11-0.51,0.26-0.74,0.42l-1.28-0.5c-0.12-0.05-0.25,0-0.31,0.11l-1.03,1.79 c-0.06,0.11-0.04,0.24,0.06,0.32l1.07,0.86c-0.03,0.29-0.04,0.58-0.01,0.86l-1.07,0.85c-0.1,0.08-0.12,0.21-0.06,0.32l1.03,1.79 c0.06,0.11,0.19,0.15,0.31,0.11l1.27-0.5c0.23,0.17,0.48,0.31,0.75,0.42l0.2,1.36c0.02,0.12,0.12,0.21,0.25,0.21h2.07 c0.12,0,0.23-0.09,0.25-0.21l0.2-1.36c0.26-0.11,0.51-0.26,0.74-0.42l1.28,0.5c0.12,0.05,0.25,0,0.31-0.11l1.03-1.79 c0.06-0.11,0.04-0.24-0.06-0.32L22.71,18.43z M19,19.5c-0.83,0-1.5-0.67-1.5-1.5s0.67-1.5,1.5-1.5s1.5,0.67,1.5,1.5 S19.83,19.5,19,19.5z\"/></g></g>"));
@@ -104,7 +104,7 @@ namespace Welletec.GARVANEX.Console.Components
         /// Вывод сведений о выполняемом задании определённого клиента
         /// </summary>
         /// <param name="__builder12"></param>
-        void fez(RenderTreeBuilder __builder12)
+        void BuildTaskCoreContent(RenderTreeBuilder __builder12)
         {
             // Редактор задания : выбрана конкретная ОС на клиенте
             if (this.SelectedOS != null)
@@ -146,26 +146,26 @@ namespace Welletec.GARVANEX.Console.Components
         /// Reference-capture target for the render wrapper. TaskCoreRender stays null until that
         /// component has rendered.
         /// </summary>
-        void ffc(object __value)
+        void CaptureTaskCoreRender(object __value)
         {
             TaskCoreRender = (MudRender)__value;
         }
 
 
         /// <summary>
-        /// Draws the status and buttons column first, then the editing area. It reads job.Locked
+        /// Draws the status and buttons column first, then the job's alerts. It reads job.Locked
         /// directly, so job must be non-null when this runs.
         /// </summary>
-        void ffd(RenderTreeBuilder __builder11)
+        void BuildStatusAndAlerts(RenderTreeBuilder __builder11)
         {
             // Вывод состояния задачи и кнопок управления
             __builder11.OpenComponent<MudBlazor.MudItem>(868);
             __builder11.AddComponentParameter(869, "xs", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(12));
             __builder11.AddComponentParameter(870, "Class", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>("pl-4 d-flex flex-column gap-3"));
-            __builder11.AddAttribute(871, "ChildContent", (RenderFragment)(ffe));
+            __builder11.AddAttribute(871, "ChildContent", (RenderFragment)(BuildStatusColumn));
             __builder11.CloseComponent();
 
-            // The editing area from fgi is left out while the job is locked.
+            // The alerts (BuildAlerts) are left out while the job is locked.
             if (!job.Locked)
             {
                 __builder11.OpenComponent<MudBlazor.MudItem>(1051);
@@ -180,7 +180,7 @@ namespace Welletec.GARVANEX.Console.Components
         /// Builds the status column: the composite label, the task number and state, then the
         /// action buttons for users who may edit.
         /// </summary>
-        void ffe(RenderTreeBuilder __builder12)
+        void BuildStatusColumn(RenderTreeBuilder __builder12)
         {
             // Составное задание - метка
             if (!Welletec.GARVANEX.Common.TaskRunStateExtension.NoStarted(job.CompositeStatus))
