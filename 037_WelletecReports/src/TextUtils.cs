@@ -209,8 +209,7 @@ namespace Welletec.Reports
 
         private static float SkiaMeasuring(string text, SKFont font)
         {
-            var realAdvance = font.MeasureText(text);
-            return realAdvance;
+            return font.MeasureText(text);
         }
     }
 }

@@ -84,8 +84,7 @@ namespace Welletec.Reports.Scripting
                     fieldInfo.SetValue(null, variable.Value);
             }
 
-            var engine = new ScriptEngine(mainType);
-            return engine;
+            return new ScriptEngine(mainType);
         }
         #endregion
 
