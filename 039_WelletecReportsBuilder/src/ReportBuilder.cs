@@ -436,8 +436,7 @@ namespace Welletec.Reports.Builder
                 scriptsFactory.AddTemplateFunctions(template);
             }
 
-            var scriptEngine = scriptEngineFactory.Create();
-            return scriptEngine;
+            return scriptEngineFactory.Create();
         }
 
         private void BuildReportsSet(CancellationToken cancellationToken)
