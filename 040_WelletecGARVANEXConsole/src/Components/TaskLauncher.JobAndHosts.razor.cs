@@ -828,8 +828,7 @@ namespace Welletec.GARVANEX.Console.Components
       {
         GetStartTime();
         // The result is negative once the start time has passed, and 0 when StartTime is null.
-        var secs = ((job.StartTime == null ? DateTime.Now : (DateTime)job.StartTime) - DateTime.Now).TotalSeconds;
-        return secs;
+        return ((job.StartTime == null ? DateTime.Now : (DateTime)job.StartTime) - DateTime.Now).TotalSeconds;
       }
       return 0;
     }

@@ -506,8 +506,7 @@ namespace Welletec.GARVANEX.Console.Components
 
         private string GetStyle(string style, string color)
         {
-            string res = style + color;
-            return res;
+            return style + color;
         }
 
         private bool IsCurrentStep(CompositeTaskStep step)

@@ -203,8 +203,7 @@ namespace Welletec.GARVANEX.Console.Data
             // ищем файл с полным именем в БД 
             if (StorageFiles != null && StorageFiles.Any(f => f.FullRelativePath.Equals(relativePath, StringComparison.InvariantCultureIgnoreCase)))
             {
-                var ret = Path.Combine(StorageFolderPath, relativePath);
-                return ret;
+                return Path.Combine(StorageFolderPath, relativePath);
             }
             return string.Empty;
         }

@@ -211,8 +211,7 @@ public class HostBaseList : IDisposable
 
             if (occupyResult.Item1)
             {
-                var updateResult = await UpdateHostBlockedByAsync(hostIds);
-                return updateResult;
+                return await UpdateHostBlockedByAsync(hostIds);
             }
             return (false, occupyResult.Item2);
         }
@@ -231,8 +230,7 @@ public class HostBaseList : IDisposable
 
             if (occupyResult.Item1)
             {
-                var updateResult = await UpdateHostBlockedByAsync("", taskId);
-                return updateResult;
+                return await UpdateHostBlockedByAsync("", taskId);
             }
             return (false, occupyResult.Item2);
         }

@@ -538,8 +538,7 @@ namespace Welletec.GARVANEX.Console.Data
         {
             // Linear scan over all hosts. If several hosts share an AgentId, which one is returned
             // is not defined, because dictionary enumeration order is unspecified.
-            var host = Data.Values.Where(value => value.AgentId == agentId).FirstOrDefault();
-            return host;
+            return Data.Values.Where(value => value.AgentId == agentId).FirstOrDefault();
         }
         public string GetHostName(string agentId)
         {

@@ -210,8 +210,7 @@ namespace Welletec.GARVANEX.Console.Data
 
         public async Task<(bool, string)> UpdateFromDBAsync(ConsolePGSQLEngine pgEngine, NpgsqlConnection? conn = null)
         {
-            var result = await Main.UpdateFromDBAsync(pgEngine, conn);
-            return result;
+            return await Main.UpdateFromDBAsync(pgEngine, conn);
         }
 
         public void UpdateHostInGroups(ConsolePGSQLEngine pgEngine, NpgsqlConnection? conn = null)

@@ -133,8 +133,7 @@ public class SearchOSModel
     {
         try
         {
-            string json = System.Text.Json.JsonSerializer.Serialize(this.SearchConditions, CommonSerializeOptions.Get());
-            return json;
+            return System.Text.Json.JsonSerializer.Serialize(this.SearchConditions, CommonSerializeOptions.Get());
         }
         catch
         {

@@ -169,8 +169,7 @@ namespace Welletec.GARVANEX.Console.Data
         public WindowsRepo GetRepoByIdName(string name, int id)
         {
             // Matches on id or on name, and the first used repo that fits wins.
-            var repo = UsedRepos().Find(repo => repo.Id == id || repo.Name == name);
-            return repo;
+            return UsedRepos().Find(repo => repo.Id == id || repo.Name == name);
         }
 
         public async Task<WindowsRepo> Add(RepositorySettings settings)
@@ -363,8 +362,7 @@ namespace Welletec.GARVANEX.Console.Data
         public WindowsRepo GetRepo(string name, int id)
         {
             // Same rule as GetRepoByIdName: id or name, first used repo wins.
-            var repo = UsedRepos().Find(repo => repo.Id == id || repo.Name == name);
-            return repo;
+            return UsedRepos().Find(repo => repo.Id == id || repo.Name == name);
         }
 
         public HashSet<StorageItem> MsiItems(int repoId = 0, string filter = "")

@@ -17,8 +17,7 @@ namespace Welletec.GARVANEX.Console.Data.Model
         {
             try
             {
-                string jsonString = JsonSerializer.Serialize(this, CommonSerializeOptions.Get());
-                return jsonString;
+                return JsonSerializer.Serialize(this, CommonSerializeOptions.Get());
             }
             catch
             {
@@ -33,8 +32,7 @@ namespace Welletec.GARVANEX.Console.Data.Model
         {
             try
             {
-                FilterModel? filterModel = JsonSerializer.Deserialize<FilterModel>(json, CommonSerializeOptions.Get());
-                return filterModel;
+                return JsonSerializer.Deserialize<FilterModel>(json, CommonSerializeOptions.Get());
             }
             catch
             {

@@ -118,8 +118,7 @@ namespace Welletec.GARVANEX.Console.Data.Model
         {
             try
             {
-                string jsonString = JsonSerializer.Serialize(Conditions, CommonSerializeOptions.Get());
-                return jsonString;
+                return JsonSerializer.Serialize(Conditions, CommonSerializeOptions.Get());
             }
             catch
             {
