@@ -140,38 +140,32 @@ public class MembersFactory : IMembersFactory, IDisposable
 
     public ICalculatedMember<T> CreateCalculatedMemberWeakObject<T>(IPublisher owner, Func<T> getValueFunc, string propertyName = null, Func<IPublisher> getPublisherFunc = null) where T : class
     {
-        var item = new CalculatedMemberWeakObject<T>(owner, _subscriptionsManager, propertyName, getValueFunc, getPublisherFunc);
-        return item;
+        return new CalculatedMemberWeakObject<T>(owner, _subscriptionsManager, propertyName, getValueFunc, getPublisherFunc);
     }
 
     public ICalculatedMember<T> CreateCalculatedMemberWeakObject<T>(IPublisher owner, Func<T> getValueFunc, string propertyName = null, Func<IList<IPublisher>> getPublishersFunc = null) where T : class
     {
-        var item = new CalculatedMemberWeakObject<T>(owner, _subscriptionsManager, propertyName, getValueFunc, getPublishersFunc);
-        return item;
+        return new CalculatedMemberWeakObject<T>(owner, _subscriptionsManager, propertyName, getValueFunc, getPublishersFunc);
     }
 
     public ICalculatedMember<T> CreateCalculatedMemberWeakModelObject<T>(IPublisher owner, Func<T> getValueFunc, Func<IList<IPublisher>> getPublishersFunc = null, string propertyName = null, Func<T, bool> setValueFunc = null) where T : class, IModelObject
     {
-        var item = new CalculatedMemberWeakModelObject<T>(owner, _subscriptionsManager, propertyName, getPublishersFunc, getValueFunc, setValueFunc, _modelRegistry);
-        return item;
+        return new CalculatedMemberWeakModelObject<T>(owner, _subscriptionsManager, propertyName, getPublishersFunc, getValueFunc, setValueFunc, _modelRegistry);
     }
 
     public ICalculatedMember<T> CreateCalculatedMemberWeakModelObject<T>(IPublisher owner, Func<T> getValueFunc, Func<IPublisher> getPublisherFunc = null, string propertyName = null, Func<T, bool> setValueFunc = null) where T : class, IModelObject
     {
-        var item = new CalculatedMemberWeakModelObject<T>(owner, _subscriptionsManager, propertyName, getPublisherFunc, getValueFunc, setValueFunc, _modelRegistry);
-        return item;
+        return new CalculatedMemberWeakModelObject<T>(owner, _subscriptionsManager, propertyName, getPublisherFunc, getValueFunc, setValueFunc, _modelRegistry);
     }
 
     public ICalculatedMember<T> CreateCalculatedMember<T>(IPublisher owner, Func<T> getValueFunc, string propertyName, Func<IList<IPublisher>> getPublishersFunc, Func<T, bool> setValueFunc)
     {
-        var item = new CalculatedMember<T>(owner, _subscriptionsManager, propertyName, getPublishersFunc, getValueFunc, setValueFunc);
-        return item;
+        return new CalculatedMember<T>(owner, _subscriptionsManager, propertyName, getPublishersFunc, getValueFunc, setValueFunc);
     }
 
     public ICalculatedMember<T> CreateCalculatedMember<T>(IPublisher owner, Func<T> getValueFunc, string propertyName, Func<IPublisher> getPublisherFunc, Func<T, bool> setValueFunc)
     {
-        var item = new CalculatedMember<T>(owner, _subscriptionsManager, propertyName, getPublisherFunc, getValueFunc, setValueFunc);
-        return item;
+        return new CalculatedMember<T>(owner, _subscriptionsManager, propertyName, getPublisherFunc, getValueFunc, setValueFunc);
     }
 
     public void Dispose()

@@ -173,8 +173,7 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.VirtualTreeView
         private string GetEscapedForSqlString(string sourceString)
         {
             // It is required to escape only '%' symbol to avoid errors in SQL-like query
-            var escapedString = sourceString.Replace("%", "[%]");
-            return escapedString;
+            return sourceString.Replace("%", "[%]");
         }
 
         private void AddFilteredItemsToAllFilteredForPersistent(IRunTimeClass @class, List<IIdentificable> allFiltered,
@@ -324,8 +323,7 @@ namespace Welletec.Polynom.Wrapper.Common.Extensions.Model.VirtualTreeView
             {
                 return null;
             }
-            var result = InnerGetNextFilterSuitableTreeNodeUp(startTreeElement, checkThis);
-            return result;
+            return InnerGetNextFilterSuitableTreeNodeUp(startTreeElement, checkThis);
         }
 
         /// <summary>

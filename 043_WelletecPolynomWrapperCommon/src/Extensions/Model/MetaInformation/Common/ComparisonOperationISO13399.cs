@@ -308,8 +308,7 @@ internal static class ComparisonOperationIso13399
         // Character 5 is the accuracy letter and characters 6 to 9 are the number it scales; an
         // unknown letter scales by 1.
         double acc = GetAccurancyType(str.Substring(5, 1));
-        double ifValueIsIso13399 = StrToDouble(str.Substring(6, 4)) * acc;
-        return ifValueIsIso13399;
+        return StrToDouble(str.Substring(6, 4)) * acc;
     }
 
     /// <summary>
@@ -339,8 +338,7 @@ internal static class ComparisonOperationIso13399
     private static string GetTolerSym(string str)
     {
         // Characters 10 to 13 hold the tolerance group; the strings must be at least 14 long.
-        string str15 = str.Substring(TolerStartIndex, TolerLenght);
-        return str15;
+        return str.Substring(TolerStartIndex, TolerLenght);
     }
 
     /// <summary>
@@ -351,8 +349,7 @@ internal static class ComparisonOperationIso13399
     {
         // Invariant culture makes '.' the decimal point on every machine; unparsable text throws
         // FormatException.
-        double str15double = double.Parse(str, CultureInfo.InvariantCulture);
-        return str15double;
+        return double.Parse(str, CultureInfo.InvariantCulture);
     }
 
     /// <summary>
