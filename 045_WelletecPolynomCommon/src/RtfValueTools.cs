@@ -157,8 +157,7 @@ namespace Welletec.Polynom.Common
         {
             var s1 = left.PlainText;
             var s2 = right.PlainText;
-            var result = string.Compare(s1, s2, StringComparison.CurrentCulture);
-            return result;
+            return string.Compare(s1, s2, StringComparison.CurrentCulture);
         }
 
         /// <summary>

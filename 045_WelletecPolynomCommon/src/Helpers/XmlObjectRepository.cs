@@ -21,8 +21,7 @@ public class XmlObjectRepository<T> where T : class
         if (stream == null)
             throw new ArgumentNullException("stream");        
         var xmlSerializer = new XmlSerializer(typeof(T));
-        var deserialize= (T)xmlSerializer.Deserialize(stream);
-        return deserialize;
+        return (T)xmlSerializer.Deserialize(stream);
     }
 
     /// <summary>

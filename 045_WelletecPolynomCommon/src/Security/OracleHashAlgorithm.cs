@@ -12,8 +12,7 @@ namespace Welletec.Polynom.Common.Security
             var plainTextWithSaltBytes = ByteArrayHelper.SumByteArrays(StringToByteArray(password), salt);
 
             using var hashAlgorithm = GetHashAlgorithm(HashAlgorithmName);
-            var result = hashAlgorithm.ComputeHash(plainTextWithSaltBytes);
-            return result;
+            return hashAlgorithm.ComputeHash(plainTextWithSaltBytes);
         }
 
         private static byte[] StringToByteArray(string value) => Encoding.UTF8.GetBytes(value);
