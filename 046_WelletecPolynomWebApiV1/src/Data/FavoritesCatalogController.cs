@@ -65,8 +65,7 @@ namespace Welletec.Polynom.Web.Api.V1.Data
             var bytes = System.Text.Encoding.UTF8.GetBytes(result);
             // Sent as text/plain under the name favorites.xml; the content type is not an XML
             // media type.
-            var file = new FileContentResult(bytes, "text/plain") { FileDownloadName = "favorites.xml" };
-            return file;
+            return new FileContentResult(bytes, "text/plain") { FileDownloadName = "favorites.xml" };
         }
 
         [HttpPost("Import")]
