@@ -102,11 +102,11 @@ namespace Welletec.Reports.IO
                     n = ReadCount(1);
                     for (int j = 0; j < n; j++)
                     {
-                        string str1 = _Stream.ReadString(true);
-                        string str2 = _Stream.ReadString(true);
+                        string objectId = _Stream.ReadString(true);
+                        string attrName = _Stream.ReadString(true);
                         // Each pair of strings becomes a link with an object id and an attribute
                         // name.
-                        item.PageElementItems.Add($"vertical:///object?id={str1}&attr={str2}");
+                        item.PageElementItems.Add($"vertical:///object?id={objectId}&attr={attrName}");
                     }
 
                     // Считывание списка аннотаций изменения объекта
@@ -117,10 +117,10 @@ namespace Welletec.Reports.IO
                         // only so the stream can move past it.
                         if (_Stream.ReadByte() != 0)
                         {
-                            string p1 = _Stream.ReadString(true); // objectId;
-                            string p2 = _Stream.ReadString(true); // attrName;
-                            double p3 = BitConverter.ToDouble(_Stream.ReadBytes(8), 0); // oldVal;
-                            double p4 = BitConverter.ToDouble(_Stream.ReadBytes(8), 0); // newVal;
+                            string objectId = _Stream.ReadString(true);
+                            string attrName = _Stream.ReadString(true);
+                            double oldVal = BitConverter.ToDouble(_Stream.ReadBytes(8), 0);
+                            double newVal = BitConverter.ToDouble(_Stream.ReadBytes(8), 0);
                             int type = _Stream.ReadInt32();
                             int size = _Stream.ReadInt32();
                             EnsureAvailable(size);
