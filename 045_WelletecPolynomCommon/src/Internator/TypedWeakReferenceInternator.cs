@@ -60,11 +60,11 @@ namespace Welletec.Polynom.Common.Internator
                 var deadSet = new List<WeakReference<T>>();
                 foreach (var weakRef in weakReferenceSet)
                 {
-                    if (weakRef.TryGetTarget(out var obj2))
+                    if (weakRef.TryGetTarget(out var target))
                     {
                         // Only the very same instance matches; an equal but different object gets
                         // its own entry.
-                        if (!ReferenceEquals(obj2, obj)) continue;
+                        if (!ReferenceEquals(target, obj)) continue;
                         return weakRef;
                     }
                     // если мы дошли досюда - то значит в weakRef висит null, устраним его
@@ -104,9 +104,9 @@ namespace Welletec.Polynom.Common.Internator
                 bool ret = false;
                 foreach (var weakRef in weakReferenceSet)
                 {
-                    if (weakRef.TryGetTarget(out var obj2))
+                    if (weakRef.TryGetTarget(out var target))
                     {
-                        if (!ReferenceEquals(obj2, obj)) continue;
+                        if (!ReferenceEquals(target, obj)) continue;
                         ret = true;
                         // Stops at the first match, so dead references after it are not collected
                         // on this call.
