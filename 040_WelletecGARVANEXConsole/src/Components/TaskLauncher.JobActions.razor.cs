@@ -278,7 +278,7 @@ namespace Welletec.GARVANEX.Console.Components
                     {
                         // Blocks when inapplicable hosts are shown (not hidden), or when no host
                         // is applicable at all.
-                        if ((job.InapplicableCount() > 0 && !(bool)job.HideInapplicable) || job.ApplicableCount() == 0)
+                        if ((job.InapplicableCount() > 0 && !job.HideInapplicable) || job.ApplicableCount() == 0)
                         {
                             ButtonSendDesc = "Есть неприменимые";
                             StartEnabled = false;
@@ -336,7 +336,7 @@ namespace Welletec.GARVANEX.Console.Components
                 }
                 // For a paused composite the button turns into "continue". ValidateAndSend then
                 // resumes the composite instead of sending it.
-                if ((bool)StartEnabled && job.Composite)
+                if (StartEnabled && job.Composite)
                 {
                     if (job.CompositeStatus == TaskRunState.Paused)
                     {

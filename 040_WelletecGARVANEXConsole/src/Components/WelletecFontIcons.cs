@@ -174,7 +174,7 @@ namespace Welletec.GARVANEX.Console.Components
                                         __builder8.AddComponentParameter(60, "xs", 2);
                                         __builder8.AddAttribute(61, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder9) => {
                                             __builder9.OpenComponent<global::MudBlazor.MudTextField<string>>(62);
-                                            __builder9.AddComponentParameter(63, "Value", (string)searchName);
+                                            __builder9.AddComponentParameter(63, "Value", searchName);
                                             // Does not re-filter. Until the search icon or a tab
                                             // switch runs GetFontIcons(), the list can lag behind
                                             // the text.
@@ -183,7 +183,7 @@ namespace Welletec.GARVANEX.Console.Components
                                             __builder9.AddComponentParameter(66, "Style", "width:100%; ");
                                             __builder9.AddComponentParameter(67, "Class", "pt-0 pb-0");
                                             __builder9.AddComponentParameter(68, "Adornment", global::MudBlazor.Adornment.End);
-                                            __builder9.AddComponentParameter(69, "AdornmentIcon", (string)("<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M15.5 14h-.79l-.28-.27C15.41 12.59 16 11.11 16 9.5 16 5.91 13.09 3 9.5 3S3 5.91 3 9.5 5.91 16 9.5 16c1.61 0 3.09-.59 4.23-1.57l.27.28v.79l5 4.99L20.49 19l-4.99-5zm-6 0C7.01 14 5 11.99 5 9.5S7.01 5 9.5 5 14 7.01 14 9.5 11.99 14 9.5 14z\"/>"));
+                                            __builder9.AddComponentParameter(69, "AdornmentIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M15.5 14h-.79l-.28-.27C15.41 12.59 16 11.11 16 9.5 16 5.91 13.09 3 9.5 3S3 5.91 3 9.5 5.91 16 9.5 16c1.61 0 3.09-.59 4.23-1.57l.27.28v.79l5 4.99L20.49 19l-4.99-5zm-6 0C7.01 14 5 11.99 5 9.5S7.01 5 9.5 5 14 7.01 14 9.5 11.99 14 9.5 14z\"/>");
                                             // Applies the current search text to the active font.
                                             __builder9.AddComponentParameter(70, "OnAdornmentClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => { GetFontIcons(); Refresh(""); }));
                                             __builder9.AddComponentParameter(71, "Clearable", true);
@@ -201,7 +201,7 @@ namespace Welletec.GARVANEX.Console.Components
                                             __builder9.OpenComponent<global::MudBlazor.MudTextField<string>>(77);
                                             // Two-way bound so the user can select and copy the
                                             // snippet, or edit it.
-                                            __builder9.AddComponentParameter(78, "Value", (string)iconUsage);
+                                            __builder9.AddComponentParameter(78, "Value", iconUsage);
                                             __builder9.AddComponentParameter(79, "ValueChanged", EventCallback.Factory.Create<string>(this, e => { iconUsage = e; Refresh(""); }));
                                             __builder9.AddComponentParameter(80, "Variant", global::MudBlazor.Variant.Outlined);
                                             __builder9.AddComponentParameter(81, "Class", "pt-0 pb-0");
@@ -285,7 +285,7 @@ namespace Welletec.GARVANEX.Console.Components
                                                     string format = $"<span class=\"i-asconcsc-{spanSize} {fontIcon.ico}\"/>";
 
                                                     __builder7.OpenComponent<global::MudBlazor.MudTooltip>(106);
-                                                    __builder7.AddComponentParameter(107, "Text", (string)(fontIcon.ico + "   (код " + fontIcon.code + ")"));
+                                                    __builder7.AddComponentParameter(107, "Text", fontIcon.ico + "   (код " + fontIcon.code + ")");
                                                     __builder7.AddAttribute(108, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder8) => {
                                                         // The non-breaking space keeps a gap between
                                                         // adjacent glyphs that HTML whitespace collapsing
@@ -378,7 +378,7 @@ namespace Welletec.GARVANEX.Console.Components
                                                                     __builder9.AddComponentParameter(133, "Row", true);
                                                                     __builder9.AddAttribute(134, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder10) => {
                                                                         __builder10.OpenComponent<global::MudBlazor.MudTooltip>(135);
-                                                                        __builder10.AddComponentParameter(136, "Text", (string)(fontIcon.ico + "  (код " + fontIcon.code + ")"));
+                                                                        __builder10.AddComponentParameter(136, "Text", fontIcon.ico + "  (код " + fontIcon.code + ")");
                                                                         __builder10.AddAttribute(137, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder11) => {
                                                                             __builder11.OpenComponent<global::MudBlazor.MudIcon>(138);
                                                                             // A class string passed as Icon is rendered by
@@ -410,10 +410,10 @@ namespace Welletec.GARVANEX.Console.Components
                                                                     // range and index, and clicking it puts "Ошибка!"
                                                                     // into the usage field.
                                                                     __builder9.OpenComponent<global::MudBlazor.MudTooltip>(147);
-                                                                    __builder9.AddComponentParameter(148, "Text", (string)($"NULL ICON!!! bNum {bNum} eNum {eNum}  i {i}"));
+                                                                    __builder9.AddComponentParameter(148, "Text", $"NULL ICON!!! bNum {bNum} eNum {eNum}  i {i}");
                                                                     __builder9.AddAttribute(149, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder10) => {
                                                                         __builder10.OpenComponent<global::MudBlazor.MudIcon>(150);
-                                                                        __builder10.AddComponentParameter(151, "Icon", (string)("<g><path d=\"M0,0h24v24H0V0z\" fill=\"none\"/></g><g><g><path d=\"M12,7.57l4.42,4.42L12,16.41l-4.42-4.42L12,7.57z M12,19.19l-7.2-7.2l7.2-7.2l6,6V7.16l-4.58-4.58 c-0.78-0.78-2.05-0.78-2.83,0l-8.01,8c-0.78,0.78-0.78,2.05,0,2.83l8.01,8c0.78,0.78,2.05,0.78,2.83,0L18,16.82v-3.63L12,19.19z M20,20h2v2h-2V20z M22,10h-2v8h2V10\"/></g></g>"));
+                                                                        __builder10.AddComponentParameter(151, "Icon", "<g><path d=\"M0,0h24v24H0V0z\" fill=\"none\"/></g><g><g><path d=\"M12,7.57l4.42,4.42L12,16.41l-4.42-4.42L12,7.57z M12,19.19l-7.2-7.2l7.2-7.2l6,6V7.16l-4.58-4.58 c-0.78-0.78-2.05-0.78-2.83,0l-8.01,8c-0.78,0.78-0.78,2.05,0,2.83l8.01,8c0.78,0.78,2.05,0.78,2.83,0L18,16.82v-3.63L12,19.19z M20,20h2v2h-2V20z M22,10h-2v8h2V10\"/></g></g>");
                                                                         __builder10.AddComponentParameter(152, "Color", global::MudBlazor.Color.Error);
                                                                         __builder10.AddComponentParameter(153, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () => SetUsage("Ошибка!")));
                                                                         __builder10.CloseComponent();
@@ -471,7 +471,7 @@ namespace Welletec.GARVANEX.Console.Components
                                                 string format = "<span class=\"i-m " + fontIcon.ico + "\"/>";
 
                                                 __builder7.OpenComponent<global::MudBlazor.MudTooltip>(168);
-                                                __builder7.AddComponentParameter(169, "Text", (string)(fontIcon.ico + "   (код " + fontIcon.code + ")"));
+                                                __builder7.AddComponentParameter(169, "Text", fontIcon.ico + "   (код " + fontIcon.code + ")");
                                                 __builder7.AddAttribute(170, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder8) => {
                                                     __builder8.OpenElement(171, "span");
                                                     __builder8.AddAttribute(172, "class", "i-m " + fontIcon.ico);
@@ -538,7 +538,7 @@ namespace Welletec.GARVANEX.Console.Components
                                                                     __builder9.AddComponentParameter(193, "Row", true);
                                                                     __builder9.AddAttribute(194, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder10) => {
                                                                         __builder10.OpenComponent<global::MudBlazor.MudTooltip>(195);
-                                                                        __builder10.AddComponentParameter(196, "Text", (string)(fontIcon.ico + "  (код " + fontIcon.code + ")"));
+                                                                        __builder10.AddComponentParameter(196, "Text", fontIcon.ico + "  (код " + fontIcon.code + ")");
                                                                         __builder10.AddAttribute(197, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder11) => {
                                                                             __builder11.OpenComponent<global::MudBlazor.MudIcon>(198);
                                                                             __builder11.AddComponentParameter(199, "Icon", ("i-m " + sIco));
@@ -563,10 +563,10 @@ namespace Welletec.GARVANEX.Console.Components
                                                                 else
                                                                 {
                                                                     __builder9.OpenComponent<global::MudBlazor.MudTooltip>(207);
-                                                                    __builder9.AddComponentParameter(208, "Text", (string)($"NULL ICON!!! bNum {bNum} eNum {eNum}  i {i}"));
+                                                                    __builder9.AddComponentParameter(208, "Text", $"NULL ICON!!! bNum {bNum} eNum {eNum}  i {i}");
                                                                     __builder9.AddAttribute(209, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder10) => {
                                                                         __builder10.OpenComponent<global::MudBlazor.MudIcon>(210);
-                                                                        __builder10.AddComponentParameter(211, "Icon", (string)("<g><path d=\"M0,0h24v24H0V0z\" fill=\"none\"/></g><g><g><path d=\"M12,7.57l4.42,4.42L12,16.41l-4.42-4.42L12,7.57z M12,19.19l-7.2-7.2l7.2-7.2l6,6V7.16l-4.58-4.58 c-0.78-0.78-2.05-0.78-2.83,0l-8.01,8c-0.78,0.78-0.78,2.05,0,2.83l8.01,8c0.78,0.78,2.05,0.78,2.83,0L18,16.82v-3.63L12,19.19z M20,20h2v2h-2V20z M22,10h-2v8h2V10\"/></g></g>"));
+                                                                        __builder10.AddComponentParameter(211, "Icon", "<g><path d=\"M0,0h24v24H0V0z\" fill=\"none\"/></g><g><g><path d=\"M12,7.57l4.42,4.42L12,16.41l-4.42-4.42L12,7.57z M12,19.19l-7.2-7.2l7.2-7.2l6,6V7.16l-4.58-4.58 c-0.78-0.78-2.05-0.78-2.83,0l-8.01,8c-0.78,0.78-0.78,2.05,0,2.83l8.01,8c0.78,0.78,2.05,0.78,2.83,0L18,16.82v-3.63L12,19.19z M20,20h2v2h-2V20z M22,10h-2v8h2V10\"/></g></g>");
                                                                         __builder10.AddComponentParameter(212, "Color", global::MudBlazor.Color.Error);
                                                                         __builder10.AddComponentParameter(213, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () => SetUsage("Ошибка!")));
                                                                         __builder10.CloseComponent();
