@@ -48,7 +48,7 @@ namespace Welletec.Reports.Pdf
             IPdfDocument document = Welletec.Pdf.PdfDocument.Create(container => ComposeDocument(container, report));
             // Page images are produced without the quality and DPI settings that the PDF path
             // applies.
-            return ((IPdfDocument)document).ConvertToImages().ToList();
+            return document.ConvertToImages().ToList();
         }
 
         private static void ComposeDocument(IDocumentContainer pdfDocument, Document report)
