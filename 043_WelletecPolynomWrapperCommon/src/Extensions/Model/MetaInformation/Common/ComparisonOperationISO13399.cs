@@ -31,8 +31,6 @@ internal static class ComparisonOperationIso13399
     /// <param name="str2">Строка объекта из ячейки (значения параметра в справочнике).</param>
     public static bool ISO13399(string str1, string str2)
     {
-        // Start index, length and connection-type constants are partly unused; the substring calls
-        // below hard-code the same numbers.
         const int StartIndex = 0; //начальный индекс строки для получения подстроки
         const int LenghtStr = 14;
         const int LenghtRange = 28;
@@ -50,8 +48,8 @@ internal static class ComparisonOperationIso13399
         {
             // The first five characters are the connection type and must match exactly before any
             // numbers are compared.
-            string connType1 = str1.Substring(0, 5);
-            string connType2 = str2.Substring(0, 5);
+            string connType1 = str1.Substring(StartIndex, ConnTypeLenght);
+            string connType2 = str2.Substring(StartIndex, ConnTypeLenght);
 
             if (connType1.Equals(connType2))
             {
@@ -91,11 +89,11 @@ internal static class ComparisonOperationIso13399
                 str_R = str1;
             }
 
-            string ccws_L = str_L.Substring(0, LenghtStr); //левая строка мин толеранса
+            string ccws_L = str_L.Substring(StartIndex, LenghtStr); //левая строка мин толеранса
             string ccws_R = str_L.Substring(LenghtStr, LenghtStr); //правая строка макс толеранса
-            string connType_L = ccws_L.Substring(0, 5); //тип соединения левой строки
-            string connType_R = str_R.Substring(0, 5); //тип соединения правой строки
-            string connType_Rstr = ccws_R.Substring(0, 5); //тип соединения правой строки
+            string connType_L = ccws_L.Substring(StartIndex, ConnTypeLenght); //тип соединения левой строки
+            string connType_R = str_R.Substring(StartIndex, ConnTypeLenght); //тип соединения правой строки
+            string connType_Rstr = ccws_R.Substring(StartIndex, ConnTypeLenght); //тип соединения правой строки
             // Both range ends and the tested value must share one connection type.
             if (connType_L.Equals(connType_R) && connType_Rstr.Equals(connType_R))
             {
