@@ -3,9 +3,9 @@ namespace Welletec.GARVANEX.Console;
 	/// <summary>
 	/// Shows only on hover; click and focus do not open it.
 	/// </summary>
-	public class MubBlazorToolTip : MudTooltip
+	public class MudBlazorToolTip : MudTooltip
 {
-	public MubBlazorToolTip()
+	public MudBlazorToolTip()
 	{
 		this.ShowOnClick = false;
 		this.ShowOnFocus = false;
