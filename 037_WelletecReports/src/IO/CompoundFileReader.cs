@@ -410,7 +410,7 @@ namespace Welletec.Reports.IO
                             var cell = new TableCell();
                             // Before cell merging (version 5) each cell covers exactly one column
                             // and one row, so its end indices equal its start.
-                            if (version < 5)
+                            if (version < RVERS_CELLJOIN)
                             {
                                 cell.Column = stream.ReadInt32();
                                 cell.Row = stream.ReadInt32();
@@ -430,7 +430,7 @@ namespace Welletec.Reports.IO
                             // Cells older than version 5 store border widths as four floats. Newer
                             // cells use four doubles, so mixing these up would shift every later
                             // field.
-                            if (version < 5)
+                            if (version < RVERS_CELLJOIN)
                             {
                                 // Неполные грани
                                 cell.BorderThickness = new Thickness(BitConverter.ToSingle(stream.ReadBytes(4), 0),
@@ -602,7 +602,7 @@ namespace Welletec.Reports.IO
                         block.TableName = stream.ReadString();
                     }
 
-                    if (version >= 6)   // Скрипт ДО группы
+                    if (version >= RVERS_SUBSTSTART)   // Скрипт ДО группы
                     {
                         block.BeforeFillScript = stream.ReadString();
                     }
@@ -717,12 +717,12 @@ namespace Welletec.Reports.IO
                 this.ReadElementBuilderData(stream, element.BuilderData);
             }
 
-            if (version >= 4)
+            if (version >= RVERS_NAMES)
             {
                 element.Name = stream.ReadString();
             }
 
-            if (version >= 8)
+            if (version >= RVERS_FIXED)
             {
                 element.IsFixed = stream.ReadUInt16() != 0;
             }
@@ -1007,7 +1007,7 @@ namespace Welletec.Reports.IO
 
             // Version 2 introduced the per-object before script. The parse script follows from 16
             // and the unbreakable flag from 21.
-            if (version >= 2)   // Скрипт ДО объекта
+            if (version >= RVERS_BEFORECHLD)   // Скрипт ДО объекта
             {
                 group.BeforeItemFillScript = stream.ReadString();
             }
@@ -1036,7 +1036,7 @@ namespace Welletec.Reports.IO
 
             dataSource.Text.Parameters.Color = this.ReadColor(stream);
 
-            if (version >= 1)  // Текущая позиция курсора вывода (функция INDENTSTATUS())
+            if (version >= RVERS_INDENT)  // Текущая позиция курсора вывода (функция INDENTSTATUS())
             {
                 dataSource.Indentation = BitConverter.ToDouble(stream.ReadBytes(8), 0);
             }
