@@ -306,7 +306,7 @@ internal static class ComparisonOperationIso13399
         // Character 5 is the accuracy letter and characters 6 to 9 are the number it scales; an
         // unknown letter scales by 1.
         double acc = GetAccurancyType(str.Substring(5, 1));
-        return StrToDouble(str.Substring(6, 4)) * acc;
+        return StrToDouble(str.Substring(AccStartIndex, AccLenght)) * acc;
     }
 
     /// <summary>
