@@ -1,7 +1,7 @@
 using Welletec.GARVANEX.RepoUtility.Models;
 using System.Text.Json;
 
-namespace WebApplicationRizor.Models;
+namespace WebApplicationRazor.Models;
 
 /// <summary>
 /// This is a value type, so every assignment or argument pass copies all five properties.

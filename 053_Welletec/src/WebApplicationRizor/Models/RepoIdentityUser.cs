@@ -1,6 +1,6 @@
 using Microsoft.AspNetCore.Identity;
 
-namespace WebApplicationRizor.Models;
+namespace WebApplicationRazor.Models;
 
 /// <summary>
 /// Класс представляющий пользователя, выводит ID 

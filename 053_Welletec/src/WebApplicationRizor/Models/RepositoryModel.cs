@@ -11,7 +11,7 @@ using Welletec.GARVANEX.RepoUtility.Models;
 using WixToolset.Dtf.WindowsInstaller;
 using Welletec.GARVANEX.RepoUtility.Models.PackagesInfo;
 
-namespace WebApplicationRizor.Models;
+namespace WebApplicationRazor.Models;
 
 [Serializable]
 public class RepositoryModel : IDisposable

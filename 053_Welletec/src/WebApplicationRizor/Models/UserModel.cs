@@ -5,7 +5,7 @@ using System.Text;
 using System.Text.Json.Serialization;
 using System.Threading;
 
-namespace WebApplicationRizor.Models
+namespace WebApplicationRazor.Models
 {
 	[Serializable]
 	public class UserModel

@@ -9,10 +9,10 @@ using Microsoft.AspNetCore.Mvc.RazorPages;
 using System.Runtime.InteropServices;
 using System.Security.Claims;
 using System.Security.Principal;
-using WebApplicationRizor.Models;
+using WebApplicationRazor.Models;
 using Microsoft.Extensions.Logging;
 
-namespace WebApplicationRizor.Pages;
+namespace WebApplicationRazor.Pages;
 
 public class LoginModel : PageModel
 {

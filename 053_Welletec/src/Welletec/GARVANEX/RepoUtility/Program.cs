@@ -4,7 +4,7 @@ using System.Reflection;
 using System.Text.Json;
 using System.Net.Sockets;
 using System.Text.Json.Serialization;
-using WebApplicationRizor.Models;
+using WebApplicationRazor.Models;
 using Welletec.GARVANEX.RepoUtility.StaticClasses;
 using Welletec.GARVANEX.RepoUtility.Interfaces;
 using Welletec.GARVANEX.RepoUtility.Models;

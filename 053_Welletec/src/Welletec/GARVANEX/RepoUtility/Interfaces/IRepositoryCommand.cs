@@ -1,4 +1,4 @@
-using WebApplicationRizor.Models;
+using WebApplicationRazor.Models;
 using Welletec.GARVANEX.RepoUtility.Models;
 
 namespace Welletec.GARVANEX.RepoUtility.Interfaces

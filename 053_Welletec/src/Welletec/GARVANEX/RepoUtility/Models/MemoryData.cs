@@ -4,7 +4,7 @@ using Welletec.GARVANEX.RepoUtility.StaticClasses;
 using System.Collections.Concurrent;
 using System.Text.Json;
 using System.Text.RegularExpressions;
-using WebApplicationRizor.Models;
+using WebApplicationRazor.Models;
 
 namespace Welletec.GARVANEX.RepoUtility.Models
 {

@@ -1,6 +1,6 @@
 using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.RepoUtility.Interfaces;
-using WebApplicationRizor.Models;
+using WebApplicationRazor.Models;
 using System.Collections.Concurrent;
 
 namespace Welletec.GARVANEX.RepoUtility.Models

@@ -1,7 +1,7 @@
 using Welletec.GARVANEX.Common.EntityModels;
 using System.Collections.Concurrent;
 using System.Text.Json;
-using WebApplicationRizor.Models;
+using WebApplicationRazor.Models;
 
 namespace Welletec.GARVANEX.RepoUtility.Models
 {

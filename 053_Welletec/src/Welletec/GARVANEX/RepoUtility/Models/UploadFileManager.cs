@@ -7,7 +7,7 @@ using NLog;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Text.Json;
-using WebApplicationRizor.Models;
+using WebApplicationRazor.Models;
 #endregion
 namespace Welletec.GARVANEX.RepoUtility.Models
 {

@@ -4,7 +4,7 @@ using System.Collections.Concurrent;
 using System.Security.AccessControl;
 using System.Text.Json;
 using System.Text.Json.Nodes;
-using WebApplicationRizor.Models;
+using WebApplicationRazor.Models;
 
 namespace Welletec.GARVANEX.RepoUtility.Models
 {

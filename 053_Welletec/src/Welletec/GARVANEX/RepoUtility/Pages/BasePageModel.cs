@@ -1,5 +1,5 @@
 using Microsoft.AspNetCore.Mvc.RazorPages;
-using WebApplicationRizor.Models;
+using WebApplicationRazor.Models;
 using Welletec.GARVANEX.RepoUtility.Interfaces;
 using Welletec.GARVANEX.RepoUtility.StaticClasses;
 

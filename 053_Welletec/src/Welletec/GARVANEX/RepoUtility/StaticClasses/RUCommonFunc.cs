@@ -3,7 +3,7 @@ using System.Net.Sockets;
 using System.Security.Claims;
 using System.Text.Encodings.Web;
 using System.Text.Json;
-using WebApplicationRizor.Models;
+using WebApplicationRazor.Models;
 using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.RepoUtility.Models.Helpers;
 

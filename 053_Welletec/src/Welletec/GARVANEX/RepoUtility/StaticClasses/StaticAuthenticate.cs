@@ -1,7 +1,7 @@
 using System.Security.Claims;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.Win32.SafeHandles;
-using WebApplicationRizor.Pages;
+using WebApplicationRazor.Pages;
 using Welletec.GARVANEX.RepoUtility.Interfaces;
 
 namespace Welletec.GARVANEX.RepoUtility.StaticClasses

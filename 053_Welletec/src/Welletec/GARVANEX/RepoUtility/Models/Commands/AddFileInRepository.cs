@@ -7,7 +7,7 @@ using Welletec.GARVANEX.RepoUtility.StaticClasses;
 using Microsoft.Extensions.Logging;
 using Microsoft.VisualBasic;
 using System.Text;
-using WebApplicationRizor.Models;
+using WebApplicationRazor.Models;
 using SearchOption = System.IO.SearchOption;
 
 namespace Welletec.GARVANEX.RepoUtility.Models.Commands

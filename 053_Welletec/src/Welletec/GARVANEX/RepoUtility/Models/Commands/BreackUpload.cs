@@ -1,6 +1,6 @@
 using Welletec.GARVANEX.RepoUtility.Interfaces;
 using System.Text;
-using WebApplicationRizor.Models;
+using WebApplicationRazor.Models;
 
 namespace Welletec.GARVANEX.RepoUtility.Models.Commands
 {

@@ -1,7 +1,7 @@
 using Welletec.GARVANEX.RepoUtility.Interfaces;
 using Microsoft.Extensions.Logging;
 using System.Text;
-using WebApplicationRizor.Models;
+using WebApplicationRazor.Models;
 
 namespace Welletec.GARVANEX.RepoUtility.Models.Commands
 {

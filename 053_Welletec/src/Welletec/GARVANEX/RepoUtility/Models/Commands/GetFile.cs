@@ -2,7 +2,7 @@ using Welletec.GARVANEX.RepoUtility.Interfaces;
 using Microsoft.AspNetCore.Http;
 using System.IO;
 using System.Text;
-using WebApplicationRizor.Models;
+using WebApplicationRazor.Models;
 
 namespace Welletec.GARVANEX.RepoUtility.Models.Commands
 {

@@ -3,7 +3,7 @@ using Welletec.GARVANEX.RepoUtility.Interfaces;
 using Welletec.GARVANEX.RepoUtility.StaticClasses;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.StaticFiles;
-using WebApplicationRizor.Models;
+using WebApplicationRazor.Models;
 
 namespace Welletec.GARVANEX.RepoUtility.Models.Commands
 {

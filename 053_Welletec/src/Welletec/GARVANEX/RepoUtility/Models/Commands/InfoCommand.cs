@@ -1,6 +1,6 @@
 using Welletec.GARVANEX.RepoUtility.Interfaces;
 using Microsoft.AspNetCore.Http;
-using WebApplicationRizor.Models;
+using WebApplicationRazor.Models;
 
 namespace Welletec.GARVANEX.RepoUtility.Models.Commands
 {

@@ -2,7 +2,7 @@ using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.RepoUtility.Interfaces;
 using Welletec.GARVANEX.RepoUtility.StaticClasses;
 using Microsoft.AspNetCore.Http;
-using WebApplicationRizor.Models;
+using WebApplicationRazor.Models;
 
 namespace Welletec.GARVANEX.RepoUtility.Models.Commands
 {

@@ -4,7 +4,7 @@ using Welletec.GARVANEX.RepoUtility.StaticClasses;
 using System;
 using System.Linq;
 using System.Text;
-using WebApplicationRizor.Models;
+using WebApplicationRazor.Models;
 
 namespace Welletec.GARVANEX.RepoUtility.Models.Commands
 {

@@ -5,7 +5,7 @@ using System;
 using System.Net.Http;
 using System.Text;
 using System.Text.Json;
-using WebApplicationRizor.Models;
+using WebApplicationRazor.Models;
 
 namespace Welletec.GARVANEX.RepoUtility.Models.Commands
 {

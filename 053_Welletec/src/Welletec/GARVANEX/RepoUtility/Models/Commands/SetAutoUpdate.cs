@@ -5,7 +5,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
-using WebApplicationRizor.Models;
+using WebApplicationRazor.Models;
 
 namespace Welletec.GARVANEX.RepoUtility.Models.Commands
 {

@@ -2,7 +2,7 @@ using Welletec.GARVANEX.RepoUtility.Interfaces;
 using Welletec.GARVANEX.RepoUtility.StaticClasses;
 using System.Linq;
 using System.Text;
-using WebApplicationRizor.Models;
+using WebApplicationRazor.Models;
 
 namespace Welletec.GARVANEX.RepoUtility.Models.Commands
 {

@@ -1,4 +1,4 @@
-using WebApplicationRizor.Models;
+using WebApplicationRazor.Models;
 using Welletec.GARVANEX.RepoUtility.Interfaces;
 using Welletec.GARVANEX.RepoUtility.StaticClasses;
 

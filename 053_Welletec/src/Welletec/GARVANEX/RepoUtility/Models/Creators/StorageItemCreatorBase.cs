@@ -4,7 +4,7 @@ using Welletec.GARVANEX.RepoUtility.Models.Helpers;
 using Welletec.GARVANEX.RepoUtility.StaticClasses;
 using Welletec.GARVANEX.WinRepo.Common;
 using Microsoft.Extensions.Logging;
-using WebApplicationRizor.Models;
+using WebApplicationRazor.Models;
 
 namespace Welletec.GARVANEX.RepoUtility.Models.Creators
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
 using System.Text.Json.Nodes;
-using WebApplicationRizor.Models;
+using WebApplicationRazor.Models;
 using Logger = NLog.Logger;
 
 

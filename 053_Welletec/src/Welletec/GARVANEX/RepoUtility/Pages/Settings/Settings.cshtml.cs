@@ -3,7 +3,7 @@ using Welletec.GARVANEX.RepoUtility.Models;
 using Welletec.GARVANEX.RepoUtility.Pages.Settings.PartialView;
 using Welletec.GARVANEX.RepoUtility.StaticClasses;
 using Microsoft.AspNetCore.Mvc;
-using WebApplicationRizor.Models;
+using WebApplicationRazor.Models;
 using Welletec.GARVANEX.RepoUtility.Interfaces;
 using Microsoft.Extensions.Logging;
 
