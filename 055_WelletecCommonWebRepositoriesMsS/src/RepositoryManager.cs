@@ -135,8 +135,7 @@ namespace Welletec.Common.Web.Repositories.MsSQL
 					var value = await command.ExecuteScalarAsync(cancellationToken) as string;
 					// An empty or missing Version row maps to 0.0, which UpdateAsync rejects as
 					// unsupported.
-					var versionValue = string.IsNullOrEmpty(value) ? new VersionInfo(0, 0) : VersionInfo.Parse(value);
-					return versionValue;
+					return string.IsNullOrEmpty(value) ? new VersionInfo(0, 0) : VersionInfo.Parse(value);
 				}
 			}
 		}

@@ -20,8 +20,7 @@ namespace Welletec.Plm.Common.Mapping
         public static EnumerableReader<T> Create<T>(IEnumerable<T> enumerable, Func<TypeMapping<T>, TypeMapping<T>> mapping)
         {
             var map = mapping(new TypeMapping<T>());
-            var reader = new EnumerableReader<T>(enumerable, map);
-            return reader;
+            return new EnumerableReader<T>(enumerable, map);
         }
     }
 }

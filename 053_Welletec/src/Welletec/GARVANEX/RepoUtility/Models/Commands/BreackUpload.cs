@@ -40,8 +40,7 @@ namespace Welletec.GARVANEX.RepoUtility.Models.Commands
         /// <returns></returns>
         public override CommandResult Execute()
         {
-            CommandResult result = new() { IsExecute = true };
-            return result;
+            return new CommandResult { IsExecute = true };
         }
 
         /// <summary>
@@ -49,8 +48,7 @@ namespace Welletec.GARVANEX.RepoUtility.Models.Commands
         /// </summary>
         public override CommandResult Validate()
         {
-            CommandResult result = new() { IsExecute = true };
-            return result;
+            return new CommandResult { IsExecute = true };
         }
 
         public override string ToString()

@@ -70,8 +70,7 @@ namespace Welletec.GARVANEX.RepoUtility.Models.Commands
         /// <returns></returns>
         public override CommandResult Validate()
         {
-            CommandResult result = new() { IsExecute = true };
-            return result;
+            return new CommandResult { IsExecute = true };
         }
 
         public override string ToString()

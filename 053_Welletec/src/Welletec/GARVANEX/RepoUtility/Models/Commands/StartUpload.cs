@@ -44,8 +44,7 @@ namespace Welletec.GARVANEX.RepoUtility.Models.Commands
 		public override CommandResult Execute()
 		{
 			// Always succeeds and does not check the cancellation token.
-			CommandResult result = new() { IsExecute = true };
-			return result;
+			return new CommandResult { IsExecute = true };
 		}
 
 		// <summary>
@@ -57,8 +56,7 @@ namespace Welletec.GARVANEX.RepoUtility.Models.Commands
 		public override CommandResult Validate()
 		{
 			// Passes even without write access to the repository.
-			CommandResult result = new() { IsExecute = true };
-			return result;
+			return new CommandResult { IsExecute = true };
 		}
 		#endregion Implemented BaseCommand.
 

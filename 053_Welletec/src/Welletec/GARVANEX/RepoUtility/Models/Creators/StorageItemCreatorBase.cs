@@ -325,8 +325,7 @@ namespace Welletec.GARVANEX.RepoUtility.Models.Creators
                 }
             }
 
-            int result = fileDir.Split('\\').Length - 1;
-            return result;
+            return fileDir.Split('\\').Length - 1;
         }
     }
 }
