@@ -160,16 +160,16 @@ namespace Welletec
 			// Overflowing parts are normalised, so (0, 0, 125) becomes 0°2'5".
 			if (seconds >= 60)
 			{
-				Int16 tmp = Convert.ToInt16(seconds/60);
-				minutes += tmp;
-				seconds = Convert.ToInt16(seconds - tmp*60);
+				Int16 wholeMinutes = Convert.ToInt16(seconds/60);
+				minutes += wholeMinutes;
+				seconds = Convert.ToInt16(seconds - wholeMinutes*60);
 			}
 
 			if (minutes >= 60)
 			{
-				Int16 tmp = Convert.ToInt16(minutes/60);
-				degrees += tmp;
-				minutes = Convert.ToInt16(minutes - tmp*60);
+				Int16 wholeDegrees = Convert.ToInt16(minutes/60);
+				degrees += wholeDegrees;
+				minutes = Convert.ToInt16(minutes - wholeDegrees*60);
 			}
 
 			// Degrees wrap at 360, so 370°0'0" is stored as 10°.
