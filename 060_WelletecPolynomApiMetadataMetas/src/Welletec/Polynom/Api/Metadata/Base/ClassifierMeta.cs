@@ -11,7 +11,7 @@ namespace Welletec.Polynom.Api.Metadata.Base
         /// Shared by all classifiers: the lowest index handed out by any interface so far, always
         /// above ClassAttributesCount.
         /// </summary>
-        protected static int InterfaceAttributesCount = 63;
+        protected static int InterfaceAttributesCount = AttributesBound;
 
         /// <summary>
         /// Shared by all classifiers: the highest class attribute index handed out so far.
