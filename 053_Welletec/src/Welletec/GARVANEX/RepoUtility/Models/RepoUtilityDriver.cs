@@ -13,7 +13,7 @@ namespace Welletec.GARVANEX.RepoUtility.Models
         private readonly ILogger<RepoUtilityDriver> _logger;
         private readonly IMemoryData _memoryData;
 
-        private readonly ConcurrentDictionary<int, object> _lookColection 
+        private readonly ConcurrentDictionary<int, object> _repoLocks 
             = new ConcurrentDictionary<int, object>();
         private readonly ConcurrentDictionary<int, CommandCount> _commandsCountToRepository
             = new ConcurrentDictionary<int, CommandCount>();
@@ -220,9 +220,9 @@ namespace Welletec.GARVANEX.RepoUtility.Models
                 _repositoryesCommands.TryAdd(repoID, new ConcurrentQueue<IRepositoryCommand>());
             }
 
-            if (!_lookColection.ContainsKey(repoID))
+            if (!_repoLocks.ContainsKey(repoID))
             {
-                _lookColection.TryAdd(repoID, new object());
+                _repoLocks.TryAdd(repoID, new object());
             }
 
             if (_repositoryesCommands.TryGetValue(repoID, out var queue))
@@ -299,9 +299,9 @@ namespace Welletec.GARVANEX.RepoUtility.Models
                 _repositoryesSubCommands.TryAdd(repoID, new ConcurrentQueue<IRepositoryCommand>());
             }
 
-            if (!_lookColection.ContainsKey(repoID))
+            if (!_repoLocks.ContainsKey(repoID))
             {
-                _lookColection.TryAdd(repoID, new object());
+                _repoLocks.TryAdd(repoID, new object());
             }
 
             if (_repositoryesSubCommands.TryGetValue(repoID, out var quiue))
@@ -604,28 +604,28 @@ namespace Welletec.GARVANEX.RepoUtility.Models
         /// after another. After each main command every queued sub-command is drained before the
         /// next main command is taken.
         /// </summary>
-        private void ExecutionQueue(int lookId)
+        private void ExecutionQueue(int repoID)
         {
-            if (_lookColection.TryGetValue(lookId, out var look))
+            if (_repoLocks.TryGetValue(repoID, out var repoLock))
             {
-                lock (look)
+                lock (repoLock)
                 {
-                    if (_repositoryesCommands.TryGetValue(lookId, out var quiue))
+                    if (_repositoryesCommands.TryGetValue(repoID, out var quiue))
                     {
                         // Запуск выполнения команд в очереди. Если очередь пуста, снять блокировку.
                         while (true)
                         {
                             if (quiue.TryDequeue(out var command))
                             {
-                                ExecuteCommand(lookId, command);
+                                ExecuteCommand(repoID, command);
 
                                 // Если есть команды в дополнении, то выполнить.
                                 command.Repository = null;
-                                if (_repositoryesSubCommands.TryGetValue(lookId, out var quiueSub))
+                                if (_repositoryesSubCommands.TryGetValue(repoID, out var quiueSub))
                                 {
                                     while (quiueSub.TryDequeue(out var subCommand))
                                     {
-                                        ExecuteCommand(lookId, subCommand);
+                                        ExecuteCommand(repoID, subCommand);
 
                                         subCommand.Repository = null;
                                     }
@@ -639,9 +639,9 @@ namespace Welletec.GARVANEX.RepoUtility.Models
 
                         // Rollback lists only live while the queue is being drained. Once it is
                         // empty, they are dropped for this repository.
-                        if (_commands.ContainsKey(lookId))
+                        if (_commands.ContainsKey(repoID))
                         {
-                            _commands[lookId].Clear();
+                            _commands[repoID].Clear();
                         }
                     }
                 }
@@ -651,7 +651,7 @@ namespace Welletec.GARVANEX.RepoUtility.Models
         /// Blocks the worker thread on the async run while the repository lock is held. Any
         /// exception becomes a failed result instead of ending the queue loop.
         /// </summary>
-        private void ExecuteCommand(int lookId, IRepositoryCommand command)
+        private void ExecuteCommand(int repoID, IRepositoryCommand command)
         {
             command.CommandState = CommandState.InProcess;
             command.LaunchTime = DateTime.Now;
@@ -681,7 +681,7 @@ namespace Welletec.GARVANEX.RepoUtility.Models
             {
                 // Decrements in finally so the count also falls when a command throws or is
                 // skipped. Otherwise the repository would never look idle again.
-                _commandsCountToRepository[lookId].Decrement();
+                _commandsCountToRepository[repoID].Decrement();
             }
 
             if (resultExe.IsExecute)
@@ -697,24 +697,24 @@ namespace Welletec.GARVANEX.RepoUtility.Models
                 // whole linked set.
                 if (command.CancellationTokenSource != null && command.RollbackCommand != null)
                 {
-                    if (!_commands.ContainsKey(lookId))
+                    if (!_commands.ContainsKey(repoID))
                     {
-                        _commands[lookId] = new Dictionary<CancellationTokenSource, List<IRepositoryCommand>>();
+                        _commands[repoID] = new Dictionary<CancellationTokenSource, List<IRepositoryCommand>>();
                     }
 
-                    if (!_commands[lookId].ContainsKey(command.CancellationTokenSource))
+                    if (!_commands[repoID].ContainsKey(command.CancellationTokenSource))
                     {
-                        _commands[lookId][command.CancellationTokenSource] = new List<IRepositoryCommand>();
+                        _commands[repoID][command.CancellationTokenSource] = new List<IRepositoryCommand>();
                     }
 
-                    _commands[lookId][command.CancellationTokenSource].Add(command);
+                    _commands[repoID][command.CancellationTokenSource].Add(command);
                 }
             }
             else
             {
                 _logger?.LogDebug(resultExe.ErMess);
                 command.CommandState = CommandState.Error;
-                CommandRollbackToken(lookId, command);
+                CommandRollbackToken(repoID, command);
             }
 
             command.CommandResult = resultExe;
