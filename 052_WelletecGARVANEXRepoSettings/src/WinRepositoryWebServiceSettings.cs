@@ -311,9 +311,9 @@ namespace Welletec.GARVANEX.RepoSettings
         {
             if (obj != null)
             {
-                var o = obj as WinRepositoryWebServiceSettings;
-                if (o != null && o != null)
-                    return o.URL.Equals(this.URL, StringComparison.InvariantCultureIgnoreCase);
+                var other = obj as WinRepositoryWebServiceSettings;
+                if (other != null)
+                    return other.URL.Equals(this.URL, StringComparison.InvariantCultureIgnoreCase);
             }
             return false;
         }
