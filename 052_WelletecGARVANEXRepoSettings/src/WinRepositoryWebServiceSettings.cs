@@ -174,10 +174,10 @@ namespace Welletec.GARVANEX.RepoSettings
                     };
                     using (var http = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(60) })
                     {
-                        var dlmt = URL.EndsWith("/") ? URL : URL + "/";
+                        var baseUrl = URL.EndsWith("/") ? URL : URL + "/";
                         try
                         {
-                            var uriGET = dlmt + "apiGetRepositories";
+                            var uriGET = baseUrl + "apiGetRepositories";
                             // Linked to the caller's token when one is given; either way the
                             // request is cut off after 30 seconds.
                             using (var cts = ct != CancellationToken.None

@@ -236,7 +236,7 @@ namespace Welletec.Data.Models
                     return;
 
                 int count = 0;
-                List<SimpleTableCell> clls = new List<SimpleTableCell>();
+                List<SimpleTableCell> parsedCells = new List<SimpleTableCell>();
                 // A cell that is not a Dictionary<string, object> fails the cast, and that failure
                 // becomes a FormatException.
                 foreach (Dictionary<string, object> cell in cells)
@@ -244,7 +244,7 @@ namespace Welletec.Data.Models
                     if (count >= Table.Columns.Count)
                         throw new FormatException(Resources.Table_ToManyCellsInRow);
 
-                    clls.Add(Table.ParseCell(cell, this, Table.Columns[count]));
+                    parsedCells.Add(Table.ParseCell(cell, this, Table.Columns[count]));
 
                     ++count;
                 }
@@ -252,7 +252,7 @@ namespace Welletec.Data.Models
                 if (count < Table.Columns.Count)
                     throw new FormatException(Resources.Table_ToFewCellsInRow);
 
-                Table.Cells.Add(clls);
+                Table.Cells.Add(parsedCells);
             }
             catch (FormatException)
             {

@@ -411,9 +411,9 @@ public class RepositoryModel : IDisposable
     {
         try
         {
-            var jsn = JsonSerializer.Serialize<Dictionary<string, PackageInfo>>(this._packagesInfo, RUCommonFunc.Options);
+            var json = JsonSerializer.Serialize<Dictionary<string, PackageInfo>>(this._packagesInfo, RUCommonFunc.Options);
             // Save errors are swallowed, so the file on disk can lag behind memory.
-            System.IO.File.WriteAllText(PackageInfoFileName, jsn);
+            System.IO.File.WriteAllText(PackageInfoFileName, json);
         }
         catch (Exception)
         {
@@ -427,8 +427,8 @@ public class RepositoryModel : IDisposable
             // an empty one. A read or parse error leaves the previous state.
             if (System.IO.File.Exists(PackageInfoFileName))
             {
-                var jsn = System.IO.File.ReadAllText(PackageInfoFileName);
-                this._packagesInfo = JsonSerializer.Deserialize<Dictionary<string, PackageInfo>>(jsn, RUCommonFunc.Options) ?? new Dictionary<string, PackageInfo>();
+                var json = System.IO.File.ReadAllText(PackageInfoFileName);
+                this._packagesInfo = JsonSerializer.Deserialize<Dictionary<string, PackageInfo>>(json, RUCommonFunc.Options) ?? new Dictionary<string, PackageInfo>();
             }
         }
         catch (Exception)
