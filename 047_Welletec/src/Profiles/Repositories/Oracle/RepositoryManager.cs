@@ -35,11 +35,11 @@ namespace Welletec.Profiles.Repositories.Oracle
       // separately below.
       DbConnectionStringBuilder builder = DbConnectionStringBuilder.Parse("oracle://" + _ConnectionString);
 
-      DbConnectionStringBuilder builder2 = new DbConnectionStringBuilder();
-      builder2.Provider = "oracle";
-      builder2.DataSource = builder.DataSource;
-      builder2.UserId = builder.UserId;
-      builder2.Password = builder.Password;
+      DbConnectionStringBuilder connectionBuilder = new DbConnectionStringBuilder();
+      connectionBuilder.Provider = "oracle";
+      connectionBuilder.DataSource = builder.DataSource;
+      connectionBuilder.UserId = builder.UserId;
+      connectionBuilder.Password = builder.Password;
 
       string schemaName = null;
       if (builder.Parameters.ContainsKey("schema"))
@@ -48,7 +48,7 @@ namespace Welletec.Profiles.Repositories.Oracle
       }
 
 
-      using global::Oracle.ManagedDataAccess.Client.OracleConnection connection = new global::Oracle.ManagedDataAccess.Client.OracleConnection(builder2.ToRepositoryLocation().Parameters);
+      using global::Oracle.ManagedDataAccess.Client.OracleConnection connection = new global::Oracle.ManagedDataAccess.Client.OracleConnection(connectionBuilder.ToRepositoryLocation().Parameters);
 
       connection.Open();
 
@@ -71,7 +71,7 @@ namespace Welletec.Profiles.Repositories.Oracle
       else
       {
         // With no schema given, tables are looked up under the connecting user's own name.
-        schemaName = builder2.UserId;
+        schemaName = connectionBuilder.UserId;
       }
 
       bool metadataExists = false;
@@ -140,13 +140,13 @@ namespace Welletec.Profiles.Repositories.Oracle
     {
       DbConnectionStringBuilder builder = DbConnectionStringBuilder.Parse("oracle://" + _ConnectionString);
 
-      DbConnectionStringBuilder builder2 = new DbConnectionStringBuilder();
-      builder2.Provider = "oracle";
-      builder2.DataSource = builder.DataSource;
-      builder2.UserId = builder.UserId;
-      builder2.Password = builder.Password;
+      DbConnectionStringBuilder connectionBuilder = new DbConnectionStringBuilder();
+      connectionBuilder.Provider = "oracle";
+      connectionBuilder.DataSource = builder.DataSource;
+      connectionBuilder.UserId = builder.UserId;
+      connectionBuilder.Password = builder.Password;
 
-      using (global::Oracle.ManagedDataAccess.Client.OracleConnection connection = new global::Oracle.ManagedDataAccess.Client.OracleConnection(builder2.ToRepositoryLocation().Parameters))
+      using (global::Oracle.ManagedDataAccess.Client.OracleConnection connection = new global::Oracle.ManagedDataAccess.Client.OracleConnection(connectionBuilder.ToRepositoryLocation().Parameters))
       {
         connection.Open();
 
@@ -216,13 +216,13 @@ namespace Welletec.Profiles.Repositories.Oracle
 
       DbConnectionStringBuilder builder = DbConnectionStringBuilder.Parse("oracle://" + _ConnectionString);
 
-      DbConnectionStringBuilder builder2 = new DbConnectionStringBuilder();
-      builder2.Provider = "oracle";
-      builder2.DataSource = builder.DataSource;
-      builder2.UserId = builder.UserId;
-      builder2.Password = builder.Password;
+      DbConnectionStringBuilder connectionBuilder = new DbConnectionStringBuilder();
+      connectionBuilder.Provider = "oracle";
+      connectionBuilder.DataSource = builder.DataSource;
+      connectionBuilder.UserId = builder.UserId;
+      connectionBuilder.Password = builder.Password;
 
-      using (global::Oracle.ManagedDataAccess.Client.OracleConnection connection = new global::Oracle.ManagedDataAccess.Client.OracleConnection(builder2.ToRepositoryLocation().Parameters))
+      using (global::Oracle.ManagedDataAccess.Client.OracleConnection connection = new global::Oracle.ManagedDataAccess.Client.OracleConnection(connectionBuilder.ToRepositoryLocation().Parameters))
       {
         connection.Open();
 
