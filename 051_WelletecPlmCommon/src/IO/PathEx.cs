@@ -133,8 +133,8 @@ public static class PathEx
         // The trailing separator makes Uri treat relativeTo as a directory; otherwise its last
         // segment would be dropped. Both arguments must be absolute, or Uri throws
         // UriFormatException. Example: C:\a\b and C:\a\b\c\d.txt give c\d.txt.
-        var uri = new Uri(AddBackslash(relativeTo));
-        var uri2 = new Uri(path);
-        return uri.MakeRelativeUri(uri2).ToString().Replace('/', Path.DirectorySeparatorChar);
+        var baseUri = new Uri(AddBackslash(relativeTo));
+        var pathUri = new Uri(path);
+        return baseUri.MakeRelativeUri(pathUri).ToString().Replace('/', Path.DirectorySeparatorChar);
     }
 }
