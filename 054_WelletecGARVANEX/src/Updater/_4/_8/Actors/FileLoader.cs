@@ -81,12 +81,12 @@ namespace Welletec.GARVANEX.Updater._4._8.Actors
                 f = f.Replace('\\', '§').Replace('/', '§');
             return f;
         }
-        private string RenameFile(string f)
+        private string GetLocalFileName(string fileName)
         {
-            var fList = f.Split('§');
+            var fList = fileName.Split('§');
             if (fList.Length > 1)
                 return fList[fList.Length - 1];
-            return f;
+            return fileName;
         }
 
         private async Task<(bool success, string pathToFile)> LoadFile(DownloadFile file)
@@ -102,7 +102,7 @@ namespace Welletec.GARVANEX.Updater._4._8.Actors
                 try
                 {
                     _logger.Info("Загружаем...");
-                    (isFile, filePath, fileLen, errMsg) = await GetFileTo(url, Program.DownloadedUpdatesPath, RenameFile(file.FileName));
+                    (isFile, filePath, fileLen, errMsg) = await GetFileTo(url, Program.DownloadedUpdatesPath, GetLocalFileName(file.FileName));
                     isLoad = true;
                 }
                 catch (Exception e)
