@@ -415,15 +415,15 @@ namespace Welletec
                 if (Degrees == 0)
                 {
                     if (Minutes == 0)
-                        return new Angle((Int32)Degrees, (Int32)Minutes, -1 * Math.Round(Seconds));
+                        return new Angle((Int32)Degrees, Minutes, -1 * Math.Round(Seconds));
                     
                     return new Angle((Int32)Degrees, (-1)*Minutes, Math.Round(Seconds));
                 }
                 
-                return new Angle((-1) * (Int32)Degrees, (Int32)Minutes, Math.Round(Seconds));
+                return new Angle((-1) * (Int32)Degrees, Minutes, Math.Round(Seconds));
             }
 
-            return new Angle((Int32)Degrees, (Int32)Minutes, Math.Round(Seconds));
+            return new Angle((Int32)Degrees, Minutes, Math.Round(Seconds));
         }
 
         /// <summary>Возвращает строковое представление текущего объекта.</summary>

@@ -186,7 +186,7 @@ namespace Welletec
         /// </summary>
         public int CompareTo(VersionInfo other)
         {
-            return this.CompareTo(other, (ushort) 0);
+            return this.CompareTo(other, 0);
         }
 
         /// <summary>

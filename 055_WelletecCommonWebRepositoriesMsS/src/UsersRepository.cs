@@ -30,7 +30,7 @@ internal class UsersRepository : IUsersRepository
                 AddUserParameters(c, user);
                 c.Parameters.Add("@Password", SqlDbType.NVarChar).Value = (object?)user.Password ?? DBNull.Value;
                 c.Parameters.Add("@PasswordData", SqlDbType.NVarChar).Value = (object?)user.PasswordData ?? DBNull.Value;
-                c.Parameters.Add("@Flac", SqlDbType.TinyInt).Value = (byte)user.Flac;
+                c.Parameters.Add("@Flac", SqlDbType.TinyInt).Value = user.Flac;
                 c.Parameters.Add("@MfaData", SqlDbType.VarBinary).Value = (object?)user.MfaData ?? DBNull.Value;
                 c.Parameters.Add("@Pcdt", SqlDbType.DateTime2).Value = user.PasswordChangedAt;
             }, cancellationToken);
@@ -56,10 +56,10 @@ internal class UsersRepository : IUsersRepository
         => await ScalarAsync("SELECT Status FROM Users WHERE Id = @Id", c => c.Parameters.AddWithValue("@Id", id), cancellationToken) is byte value ? (UserStatus)value : null;
 
     public async Task<byte?> ReadFlacAsync(Guid id, CancellationToken cancellationToken)
-        => await ScalarAsync("SELECT Flac FROM Users WHERE Id = @Id", c => c.Parameters.AddWithValue("@Id", id), cancellationToken) is byte value ? (byte)value : null;
+        => await ScalarAsync("SELECT Flac FROM Users WHERE Id = @Id", c => c.Parameters.AddWithValue("@Id", id), cancellationToken) is byte value ? value : null;
 
     public async Task<byte?> ReadMfaAsync(Guid id, CancellationToken cancellationToken)
-        => await ScalarAsync("SELECT Mfa FROM Users WHERE Id = @Id", c => c.Parameters.AddWithValue("@Id", id), cancellationToken) is byte value ? (byte)value : null;
+        => await ScalarAsync("SELECT Mfa FROM Users WHERE Id = @Id", c => c.Parameters.AddWithValue("@Id", id), cancellationToken) is byte value ? value : null;
 
     public async Task<string> ReadMfaFullNameAsync(Guid id, CancellationToken cancellationToken)
         => await ScalarAsync("SELECT LastName + ' ' + FirstName + ' ' + MiddleName FROM Users WHERE Id = @Id", c => c.Parameters.AddWithValue("@Id", id), cancellationToken) as string;
@@ -111,10 +111,10 @@ internal class UsersRepository : IUsersRepository
         => UpdateColumnAsync(id, "Status", SqlDbType.TinyInt, (byte)status, cancellationToken);
 
     public Task UpdateFlacAsync(Guid id, byte flac, CancellationToken cancellationToken)
-        => UpdateColumnAsync(id, "Flac", SqlDbType.TinyInt, (byte)flac, cancellationToken);
+        => UpdateColumnAsync(id, "Flac", SqlDbType.TinyInt, flac, cancellationToken);
 
     public Task UpdateMfaAsync(Guid id, byte mfa, CancellationToken cancellationToken)
-        => UpdateColumnAsync(id, "Mfa", SqlDbType.TinyInt, (byte)mfa, cancellationToken);
+        => UpdateColumnAsync(id, "Mfa", SqlDbType.TinyInt, mfa, cancellationToken);
 
     public Task UpdateMfaDataAsync(Guid id, byte[] data, CancellationToken cancellationToken)
         => UpdateColumnAsync(id, "MfaData", SqlDbType.VarBinary, data, cancellationToken);
@@ -152,7 +152,7 @@ internal class UsersRepository : IUsersRepository
         command.Parameters.Add("@Phone", SqlDbType.NVarChar).Value = (object?)user.Phone ?? DBNull.Value;
         command.Parameters.Add("@Photo", SqlDbType.VarBinary).Value = (object?)user.Photo ?? DBNull.Value;
         command.Parameters.Add("@Status", SqlDbType.TinyInt).Value = (byte)user.Status;
-        command.Parameters.Add("@Mfa", SqlDbType.TinyInt).Value = (byte)user.Mfa;
+        command.Parameters.Add("@Mfa", SqlDbType.TinyInt).Value = user.Mfa;
         command.Parameters.Add("@IsExternal", SqlDbType.Bit).Value = user.IsExternal;
     }
 

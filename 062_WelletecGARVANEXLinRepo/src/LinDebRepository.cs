@@ -118,17 +118,17 @@ public class LinDebRepository : LinRepository
     /// <summary>
     /// Адрес Интернет репозитория
     /// </summary>
-    public string repoAddress => (Settings as LinuxDebRepositorySettings)?.URL ?? "";
+    public string repoAddress => Settings?.URL ?? "";
 
     /// <summary>
     /// Управляемый ли репозиторий
     /// </summary>
-    public new bool Manageable => (Settings as LinuxDebRepositorySettings)?.Manageable ?? false;
+    public new bool Manageable => Settings?.Manageable ?? false;
 
     /// <summary>
     /// Порт репозитория
     /// </summary>
-    public new string Port => (Settings as LinuxDebRepositorySettings)?.Port ?? "";
+    public new string Port => Settings?.Port ?? "";
 
     /// <summary>
     /// Получение списка пакетов по критерию

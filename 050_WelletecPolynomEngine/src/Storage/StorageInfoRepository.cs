@@ -31,7 +31,7 @@ namespace Welletec.Polynom.Engine.Storage
         {
             // The record is read under key 0. Connection details come from the driver, overwriting
             // whatever the mapper loaded.
-            var info = (StorageInfo)Mapper.Get(0);
+            var info = Mapper.Get(0);
             info.ProviderType = Mapper.Driver.ProviderType.ToString();
             info.DataSource = Mapper.Driver.DataSource;
             info.Port = Mapper.Driver.Port;

@@ -69,22 +69,22 @@ namespace Welletec.Polynom.Engine.Transaction
         /// Active only while all three sub-transactions are active; one inactive part makes the
         /// whole transaction inactive.
         /// </summary>
-        public bool IsActive => ((IRepositoryTransaction)_coreObjectTransaction).IsActive &&
-                                ((IRepositoryTransaction)_accessControlTransaction).IsActive &&
-                                ((IRepositoryTransaction)_sequenceTransaction).IsActive;
+        public bool IsActive => _coreObjectTransaction.IsActive &&
+                                _accessControlTransaction.IsActive &&
+                                _sequenceTransaction.IsActive;
         /// <summary>
         /// Failed as soon as any one sub-transaction has failed.
         /// </summary>
-        public bool IsFailure => ((IRepositoryTransaction)_coreObjectTransaction).IsFailure ||
-                                 ((IRepositoryTransaction)_accessControlTransaction).IsFailure ||
-                                 ((IRepositoryTransaction)_sequenceTransaction).IsFailure;
+        public bool IsFailure => _coreObjectTransaction.IsFailure ||
+                                 _accessControlTransaction.IsFailure ||
+                                 _sequenceTransaction.IsFailure;
         private bool IsExclusiveMode => Manager.ObjectSpace.IsExclusiveMode;
 
         public void SetFailure()
         {
-            ((IRepositoryTransaction)_coreObjectTransaction).SetFailure();
-            ((IRepositoryTransaction)_accessControlTransaction).SetFailure();
-            ((IRepositoryTransaction)_sequenceTransaction).SetFailure();
+            _coreObjectTransaction.SetFailure();
+            _accessControlTransaction.SetFailure();
+            _sequenceTransaction.SetFailure();
         }
 
         /// <summary>
@@ -209,9 +209,9 @@ namespace Welletec.Polynom.Engine.Transaction
 
         public void Commit(ITransactionScope scope)
         {
-            ((IRepositoryTransaction)_coreObjectTransaction).Commit(scope);
-            ((IRepositoryTransaction)_accessControlTransaction).Commit(scope);
-            ((IRepositoryTransaction)_sequenceTransaction).Commit(scope);
+            _coreObjectTransaction.Commit(scope);
+            _accessControlTransaction.Commit(scope);
+            _sequenceTransaction.Commit(scope);
         }
 
         /// <summary>
@@ -377,7 +377,7 @@ namespace Welletec.Polynom.Engine.Transaction
                 // part does not stop the others or the unlinking below.
                 try
                 {
-                    ((IRepositoryTransaction)_coreObjectTransaction).Rollback();
+                    _coreObjectTransaction.Rollback();
                 }
                 catch (Exception e)
                 {
@@ -386,7 +386,7 @@ namespace Welletec.Polynom.Engine.Transaction
 
                 try
                 {
-                    ((IRepositoryTransaction)_accessControlTransaction).Rollback();
+                    _accessControlTransaction.Rollback();
                 }
                 catch (Exception e)
                 {
@@ -394,7 +394,7 @@ namespace Welletec.Polynom.Engine.Transaction
                 }
                 try
                 {
-                    ((IRepositoryTransaction)_sequenceTransaction).Rollback();
+                    _sequenceTransaction.Rollback();
                 }
                 catch (Exception e)
                 {

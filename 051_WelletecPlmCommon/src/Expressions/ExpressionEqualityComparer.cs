@@ -119,7 +119,7 @@ public class ExpressionEqualityComparer : IEqualityComparer<Expression>
     /// Both trees are flattened in the same pre-order walk, so equal trees match node by node, with
     /// nulls for absent children aligned too.
     /// </summary>
-    public bool Equals(Expression x, Expression y) => ((IEnumerable<Expression>)new ExpressionList(x)).SequenceEqual(new ExpressionList(y), Comparer.Default);
+    public bool Equals(Expression x, Expression y) => new ExpressionList(x).SequenceEqual(new ExpressionList(y), Comparer.Default);
 
     public int GetHashCode(Expression obj)
     {

@@ -88,7 +88,7 @@ public static class StringExtensions
         // Delimiters below 128 reuse one cached single-element array created on first use; other
         // characters allocate a new array on every call.
         var characterArray = c < Letters.Length
-            ? (Letters[(int)c] ??= [c])
+            ? (Letters[c] ??= [c])
             : [c];
 
         return str.Split(characterArray, options);

@@ -621,7 +621,7 @@ public class RepositoryModel : IDisposable
 
         foreach (var msi in dicMsi.Values)
         {
-            (msi as StorageItem).Children.Clear();
+            msi.Children.Clear();
             foreach (var msp in dicMsp.Values)
             {
                 if (msp.TargetProductCode.Equals(msi.ProductCode)
@@ -631,9 +631,9 @@ public class RepositoryModel : IDisposable
                     {
                         // If several products match, Owner ends up as the last one enumerated.
                         msp.Owner = msi;
-                        if (!(msi as StorageItem).Children.Contains(msp))
+                        if (!msi.Children.Contains(msp))
                         {
-                            (msi as StorageItem).Children.Add(msp);
+                            msi.Children.Add(msp);
                         }
 
                         dicMsp.TryUpdate(msp.ShareFilePath, msp, null);

@@ -110,8 +110,8 @@ namespace Welletec.Polynom.Wrapper.Storage.Extensions.Model
 		{
 			// Name, Description and Id go through the shared capability interfaces rather than
 			// IDataPatchData.
-			get => ((IAbleToHaveNameData)Data).Name;
-			set => ((IAbleToHaveNameData)Data).Name = value;
+			get => Data.Name;
+			set => Data.Name = value;
 		}
 
 		private IDataPatchData Data
@@ -121,8 +121,8 @@ namespace Welletec.Polynom.Wrapper.Storage.Extensions.Model
 
 		public string Description
 		{
-			get => ((IAbleToHaveDescriptionData)Data).Description;
-			set => ((IAbleToHaveDescriptionData)Data).Description = value;
+			get => Data.Description;
+			set => Data.Description = value;
 		}
 
 		#endregion
@@ -131,8 +131,8 @@ namespace Welletec.Polynom.Wrapper.Storage.Extensions.Model
 
 		public Guid Id
 		{
-			get => ((IAbleToHaveIdData)Data).Id;
-			set => ((IAbleToHaveIdData)Data).Id = value;
+			get => Data.Id;
+			set => Data.Id = value;
 		}
 
 		#endregion

@@ -212,8 +212,8 @@ namespace Welletec.Polynom.Wrapper.Storage.Extensions.Model
 
 		public Guid Id
 		{
-			get => ((IAbleToHaveIdData)Data).Id;
-			set => ((IAbleToHaveIdData)Data).Id = value;
+			get => Data.Id;
+			set => Data.Id = value;
 		}
 	}
 }

@@ -198,7 +198,7 @@ namespace Welletec.Plm.DataPacket
         public byte[] GetDataPacket(Column[] columns)
         {
             // Row data is buffered before metadata because the header needs the final row count.
-            byte[] metadata = GetMetadata((uint)_rowCount, columns);
+            byte[] metadata = GetMetadata(_rowCount, columns);
             var totalPacket = new byte[metadata.Length + _data.Length];
 
             Buffer.BlockCopy(metadata, 0, totalPacket, 0, metadata.Length);

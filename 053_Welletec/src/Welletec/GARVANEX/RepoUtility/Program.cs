@@ -641,7 +641,7 @@ namespace Welletec.GARVANEX.RepoUtility
             lock (_locker)
             {
                 var data = JsonSerializer.Serialize(Consoles, RUCommonFunc.Options);
-                var file = ServiceSettings as ServiceSettings;
+                var file = ServiceSettings;
                 if (file == null) 
                 { 
                     return; 

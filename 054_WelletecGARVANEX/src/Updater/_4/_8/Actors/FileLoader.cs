@@ -253,7 +253,7 @@ namespace Welletec.GARVANEX.Updater._4._8.Actors
             }
             catch (System.Exception e)
             {
-                return (false, targetPath, (long)0, "Error: " + e.Message);
+                return (false, targetPath, 0, "Error: " + e.Message);
             }
 
             return (success, success ? targetPath : "", fLen, errMsg);
