@@ -8,7 +8,7 @@ using Welletec.GARVANEX.Common.FileRepo;
 
 namespace Welletec.GARVANEX.Common.Tests;
 
-public class ReviewFaultTests
+public class CommonEdgeCaseTests
 {
     [Fact]
     public async Task TwoPhaseLockerLetsExclusiveAndNewReaderThroughAfterGroupLeaves()
