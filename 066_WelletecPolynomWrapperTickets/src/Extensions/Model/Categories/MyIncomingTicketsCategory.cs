@@ -32,9 +32,9 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.Categories
             // Available lanes count only while nobody has taken them; once a lane gets a user it
             // is no longer offered here unless this user owns it.
             var allLanesThatAreAvailableForUser = Registry.GetAllLanesThatAreAvailableForUser(user).Where(lane => lane.User == null);
-            var result = allLanesThatUserOwns.Union(allLanesThatAreAvailableForUser).ToList();
-            var result2 = new List<ILane>();
-            foreach (var lane in result)
+            var lanes = allLanesThatUserOwns.Union(allLanesThatAreAvailableForUser).ToList();
+            var incomingLanes = new List<ILane>();
+            foreach (var lane in lanes)
             {
                 // A lane is incoming only while the process currently sits on it and it is an
                 // execution or approving step.
@@ -42,12 +42,12 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.Categories
                     (Registry.IsLaneExecution(lane.Definition) ||
                     Registry.IsLaneApproving(lane.Definition)))
                 {
-                    result2.Add(lane);
+                    incomingLanes.Add(lane);
                 }
             }
             // Materialized before the status filter so lane membership is fixed for this pass;
             // only Active and Returned tickets remain.
-            return result2.Select(lane => lane.BusinessProcess.Ticket).ToList()
+            return incomingLanes.Select(lane => lane.BusinessProcess.Ticket).ToList()
                 .Where(ticket => ticket.Status == TicketStatus.Active ||
                                     ticket.Status == TicketStatus.Returned);
         }
