@@ -103,8 +103,7 @@ namespace Welletec.GARVANEX.PGSQL
         public List<object[]> GetLogEventsSettings(NpgsqlConnection? conn = null)
         {
             using NpgsqlCommand cmd = new NpgsqlCommand("SELECT id, event_name, event_desc, trace FROM console_events;");
-            List<object[]>? dt = ExecuteReader(cmd, conn, null, 60, 60, "", "");
-            return dt;
+            return ExecuteReader(cmd, conn, null, 60, 60, "", "");
         }
         /// <summary>
         /// Выборка данных записей журнала
@@ -159,8 +158,7 @@ namespace Welletec.GARVANEX.PGSQL
                            $"WHERE r.taskid = {taskID};";
 
             using NpgsqlCommand cmd = new NpgsqlCommand(sql);
-            var result = ExecuteReader(cmd, "GetTaskResult");
-            return result;
+            return ExecuteReader(cmd, "GetTaskResult");
         }
         /// <summary>
         /// Асинхронное получение listtaska для отдельного задания
@@ -177,8 +175,7 @@ namespace Welletec.GARVANEX.PGSQL
                            $"WHERE r.taskid = {taskID} ;";
 
             using NpgsqlCommand cmd = new NpgsqlCommand(sql);
-            var res = ExecuteReader(cmd, "GetTaskResultAsync");
-            return res;
+            return ExecuteReader(cmd, "GetTaskResultAsync");
         }
         /// <summary>
         /// Получение списка заданий, для которых задача выполнена
@@ -430,8 +427,7 @@ namespace Welletec.GARVANEX.PGSQL
         {
             string SQL = $"SELECT * FROM all_hosts() WHERE id = {hostId}";
             using NpgsqlCommand cmd = new NpgsqlCommand(SQL);
-            var res = await ExecuteReaderAsync(cmd, conn);
-            return res;
+            return await ExecuteReaderAsync(cmd, conn);
         }
         /// <summary>
         /// Получение хостов по их идшникам
@@ -444,8 +440,7 @@ namespace Welletec.GARVANEX.PGSQL
             string SQL = "SELECT * FROM all_hosts()";
             if (!hostIds.Empty()) SQL += $" WHERE id IN ({ToSqlIdList(hostIds)});";
             using NpgsqlCommand? cmd = new NpgsqlCommand(SQL);
-            var res = await ExecuteReaderAsync(cmd, conn);
-            return res;
+            return await ExecuteReaderAsync(cmd, conn);
         }
 
         /// <summary>
@@ -459,8 +454,7 @@ namespace Welletec.GARVANEX.PGSQL
             if (groupId > 0) SQL = $"SELECT * FROM group_hosts({groupId});";
 
             using NpgsqlCommand cmd = new NpgsqlCommand(SQL);
-            var result = ExecuteReader(cmd, "GetHosts");
-            return result;
+            return ExecuteReader(cmd, "GetHosts");
         }
         /// <summary>
         /// Асинхронное получение хостов, но с фильтром по группе при групировке
@@ -472,8 +466,7 @@ namespace Welletec.GARVANEX.PGSQL
             string SQL = "SELECT * FROM all_hosts();";
             if (groupId > 0) SQL = $"SELECT * FROM group_hosts({groupId});";
             using NpgsqlCommand cmd = new NpgsqlCommand(SQL);
-            var result = await ExecuteReaderAsync(cmd);
-            return result;
+            return await ExecuteReaderAsync(cmd);
         }
 
         /// <summary>
@@ -622,8 +615,7 @@ namespace Welletec.GARVANEX.PGSQL
             if (!string.IsNullOrEmpty(where)) sql += " WHERE " + where;
 
             using var cmd = new NpgsqlCommand(sql);
-            var result = ExecuteReader(cmd, "GetGroups");
-            return result;
+            return ExecuteReader(cmd, "GetGroups");
         }
 
         /// <summary>
