@@ -158,8 +158,7 @@ namespace Welletec.GARVANEX.Common
             // value that contains '=' is cut at its first '='.
             var res = File.ReadAllLines(Path.Combine("/", "etc", "os-release")).Select(c =>
             {
-                var data = c.Split('=');
-                return data;
+                return c.Split('=');
             }).FirstOrDefault(c => c[0] == "NAME");
             if (res != null)
             {
@@ -214,14 +213,12 @@ namespace Welletec.GARVANEX.Common
             if (content.Empty())
                 infos = File.ReadAllLines(Path.Combine("/", "etc", "os-release")).Select(c =>
                 {
-                    var data = c.Split('=');
-                    return data;
+                    return c.Split('=');
                 });
             else
                 infos = content.SplitIntoLines().Select(c =>
                 {
-                    var data = c.Split('=');
-                    return data;
+                    return c.Split('=');
                 });
             // Ищем группу дистрибутивов в строках ID_LIKE
             // ID определяет только саму ось а не ее группу

@@ -134,8 +134,7 @@ public class DocumentGroupRepository : LocateableObjectRepository<DocumentGroup>
             }
 
 
-            var destinationClassificationBuff = Map(apiDocumentGroupBuff);
-            return destinationClassificationBuff;
+            return Map(apiDocumentGroupBuff);
 
         }, cancellationToken);
     }

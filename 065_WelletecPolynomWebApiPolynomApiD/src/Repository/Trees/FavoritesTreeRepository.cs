@@ -143,8 +143,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
                     // The tree is obtained with an empty filter, so the root stays the same;
                     // filterString only sets the root's match flag.
                     var root = _paginationHelper.EnsureTree(string.Empty, filterOptions, options, new TreePaginationHelper<FavoritesTreeNode, FavoritesTreeOptions, ITreeNode>.GetTree(GetFavoritesTree)).RootNode;
-                    var list = MapFavoritesTreeNode(root, filterString, filterOptions);
-                    return list;
+                    return MapFavoritesTreeNode(root, filterString, filterOptions);
                 },
                 cancellationToken);
         }

@@ -69,8 +69,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
             // Dependent scopes are hidden and icon codes are requested so that MapIconCode can
             // fill IconCode on every mapped node.
             var options = _treeOptions;
-            var tree = Session.Objects.CreateScopeClassificationTree(searchResult, options);
-            return tree;
+            return Session.Objects.CreateScopeClassificationTree(searchResult, options);
         }
 
         /// <summary>

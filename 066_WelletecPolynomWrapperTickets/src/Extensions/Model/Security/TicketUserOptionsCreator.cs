@@ -33,8 +33,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.Security
         {
             // First() throws InvalidOperationException when the collection has no
             // ITicketUserOptions; when there are several, the first one is returned.
-            var s = additionalUserOptions.OfType<ITicketUserOptions>().First();
-            return s;
+            return additionalUserOptions.OfType<ITicketUserOptions>().First();
         }
 
         /// <summary>
