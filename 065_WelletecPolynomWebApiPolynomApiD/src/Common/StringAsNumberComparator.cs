@@ -37,7 +37,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Common
                 return 0;
             }
 
-            return Compare3(s1, s2);
+            return CompareWithNumberParts(s1, s2);
         }
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Common
         /// <param name="s1">Строка 1</param>
         /// <param name="s2">Строка 2</param>
         /// <returns>Результат сравнения</returns>
-        private static int Compare3(string s1, string s2)
+        private static int CompareWithNumberParts(string s1, string s2)
         {
             // The strings are split into alternating runs of number characters (digits, '.' and
             // ',') and other characters. Each pair of runs is compared in turn: "item9" sorts
