@@ -19,7 +19,7 @@ namespace Welletec.GARVANEX.Common
             options.Encoder = JavaScriptEncoder.Create(UnicodeRanges.BasicLatin, UnicodeRanges.Cyrillic);
             return options;
         }
-        public static JsonSerializerOptions Get2()
+        public static JsonSerializerOptions GetWithoutReferencePreservation()
         {
             JsonSerializerOptions options = new JsonSerializerOptions();
             options.IncludeFields = true;
