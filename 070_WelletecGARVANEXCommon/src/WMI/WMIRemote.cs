@@ -60,7 +60,7 @@ namespace Welletec.GARVANEX.Common.WMI
         }
 
 
-        public int? GetProcessExitCode2(ManagementScope scope, uint processId, int timeoutSec)
+        public int? WaitForTerminationExitCode(ManagementScope scope, uint processId, int timeoutSec)
         {
             int? res = null;
             try
