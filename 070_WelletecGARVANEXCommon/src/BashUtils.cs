@@ -23,14 +23,14 @@ public static class BashUtils
     public static async Task<bool> CheckupSoft(string soft)
     {
         string program = "/bin/bash";
-        string s0 = $"which '{soft}'";
-        var res1 = await OrdinaryProcess.ExecuteAsync("CheckupSoft", program, $"-c \"{s0}\"", (true, true));
-        if (res1.ExitCode==0 && res1.Output.NoEmpty()) 
+        string script = $"which '{soft}'";
+        var whichResult = await OrdinaryProcess.ExecuteAsync("CheckupSoft", program, $"-c \"{script}\"", (true, true));
+        if (whichResult.ExitCode==0 && whichResult.Output.NoEmpty()) 
             return true;
         
-        s0 = $"command -v \"{soft}\">/dev/null 2>&1 && echo -n \"yes\"";
-        var res2 = await OrdinaryProcess.ExecuteAsync("CheckupSoft", program, $"-c \"{s0}\"", (true, true));
-        return res2.Output=="yes";
+        script = $"command -v \"{soft}\">/dev/null 2>&1 && echo -n \"yes\"";
+        var commandResult = await OrdinaryProcess.ExecuteAsync("CheckupSoft", program, $"-c \"{script}\"", (true, true));
+        return commandResult.Output=="yes";
     }
     
     /// <summary>
@@ -427,10 +427,10 @@ public static class BashUtils
         
         if (result.ExitCode == 0)
         {
-            var tmp = CommonFunc.SplitTable(output, 3);
-            if (tmp.Length > 0)
+            var rows = CommonFunc.SplitTable(output, 3);
+            if (rows.Length > 0)
             {
-                foreach (var l in tmp)
+                foreach (var l in rows)
                 {
                     if (l.Length == 3)
                     {

@@ -110,8 +110,8 @@ public class UserSettings
                 if (index >= 0)
                 {
                     text = text.Substring(index + 1);
-                    var temp = text.Split(" ");
-                    foreach (var name in temp)
+                    var groupNames = text.Split(" ");
+                    foreach (var name in groupNames)
                     {
                         result.Groups.Add(name);
                     }
