@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Welletec.Polynom.Web.Host.Tests;
 
-/// <summary>The check by use through the V1 routes: an element with two property values, a file and a search.</summary>
+/// <summary>A use check through the V1 routes: an element with two property values, a file and a search.</summary>
 [Collection("WebHost")]
 public class ElementFlowApiTests(HostFixture fixture) : IClassFixture<HostFixture>
 {
