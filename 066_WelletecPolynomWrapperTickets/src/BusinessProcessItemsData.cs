@@ -1,7 +1,7 @@
 namespace Welletec.Polynom.Wrapper.Tickets
 {
     // Data interfaces of the business process nodes that the generated model lacks; their data classes
-    // (EventData, FinishEventData, GatewayData, SequenceFlowData and the definitions in Ine.cs) implement them.
+    // (EventData, FinishEventData, GatewayData, SequenceFlowData and the definitions in BusinessProcessItemDefinitionData.cs) implement them.
 
     /// <summary>Data of a business process event (start or finish).</summary>
     public interface IEventData : IBusinessProcessItemData
