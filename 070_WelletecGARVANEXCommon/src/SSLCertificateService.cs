@@ -363,7 +363,7 @@ namespace Welletec.GARVANEX.Common
                                                 {
                                                     certFileSettings = new SSLFileCertificate();
                                                     certStoreSettings = new SSLStoreCertificate();
-                                                    foreach (var cSubProp in ((JObject)o).Properties())
+                                                    foreach (var cSubProp in o.Properties())
                                                     {
                                                         eName = cSubProp.Name ?? "";
                                                         eValue = cSubProp.Value?.ToString() ?? "";
