@@ -253,7 +253,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Common
                      var param = tableData.Columns[j].TablePropertyDefinitionColumn!;
                      // The column object is fetched from the session once per cell, not once per
                      // column, so a table with R rows and C columns makes R × C lookups.
-                     var columnPropertyDefinition = ((ISinglePropertyValueOwner)session.Objects.Get<ITablePropertyDefinitionColumn>(param.ObjectId.CreateIdentifier(param.TypeId))).GetPropertyDefinition();
+                     var columnPropertyDefinition = session.Objects.Get<ITablePropertyDefinitionColumn>(param.ObjectId.CreateIdentifier(param.TypeId)).GetPropertyDefinition();
                      // Recursion on the column's own definition, so a cell may be any supported
                      // type, including a nested table. A null cell or cell ObjectId yields a null
                      // cell value instead of an exception, because the method returns null for a

@@ -17,8 +17,8 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Common
         {
             // The cast throws InvalidCastException when the linked element has no changeable name;
             // a null item gives a null name, which then compares equal to anything.
-            var xName = x is null ? null : ((IAbleToHaveChangeableName) x.LinkedElement).Name;
-            var yName = y is null ? null : ((IAbleToHaveChangeableName) y.LinkedElement).Name;
+            var xName = x is null ? null : x.LinkedElement.Name;
+            var yName = y is null ? null : y.LinkedElement.Name;
             return Compare(xName, yName);
         }
 

@@ -493,7 +493,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
                 switch (apiObject)
                 {
                     case IElement apiElement:
-                        apiGroup = (IGroupWithSecurity)apiElement.OwnerGroup;
+                        apiGroup = apiElement.OwnerGroup;
                         break;
                     case IDocument _:
                         return true;

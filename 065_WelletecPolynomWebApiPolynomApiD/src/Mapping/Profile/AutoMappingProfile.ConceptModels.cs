@@ -24,7 +24,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Mapping.Profile
             {
                 ObjectId = s.ObjectId, TypeId = TypeOf(s), Position = s.Position, IsMandatory = s.IsMandatory,
                 IsInheritable = s.IsInheritable, IsDisabled = s.IsDisabled, IsPredefined = s.IsPredefined,
-                Concept = Named(s.Concept), ConceptAppointer = Named(s.ConceptAppointer as IApiObject)
+                Concept = Named(s.Concept), ConceptAppointer = Named(s.ConceptAppointer)
             });
             CreateMap<ILinkDefinitionEnd, New.Links.LinkDefinitionEnd>().ConvertUsing((s, _) => ToLinkDefinitionEnd(s));
             CreateMap<ILinkDefinition, New.Links.LinkDefinition>().ConvertUsing((s, _) => ToLinkDefinition(s));

@@ -169,7 +169,7 @@ public class ClassificationObjectRepository : BaseRepository<ClassificationObjec
         {
             // The cast fails if Locate returns an object that is not locateable; null still
             // reaches the not-found branch.
-            ILocateableApiObject? result = (ILocateableApiObject?)Session.Objects.Locate(location);
+            ILocateableApiObject? result = Session.Objects.Locate(location);
             if (result is not null)
                 return Map(result, Mapper);
             throw new DataNotFoundException();
@@ -184,7 +184,7 @@ public class ClassificationObjectRepository : BaseRepository<ClassificationObjec
             // Guid.Parse throws FormatException on malformed input, so a bad uid fails before any
             // lookup.
             Guid guid = Guid.Parse(uid);
-            IAbleToHaveId? result = (IAbleToHaveId?)Session.Objects.Get<IAbleToHaveId>(guid);
+            IAbleToHaveId? result = Session.Objects.Get<IAbleToHaveId>(guid);
             if (result is not null)
                 return Map(result, Mapper);
             throw new DataNotFoundException();

@@ -91,7 +91,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 
                                                        if (!string.IsNullOrEmpty(filterString))
                                                        {
-                                                           items = items.Where(x => ((IAbleToHaveChangeableName)x).Name.Contains(filterString!, StringComparison.InvariantCultureIgnoreCase)).ToList();
+                                                           items = items.Where(x => x.Name.Contains(filterString!, StringComparison.InvariantCultureIgnoreCase)).ToList();
                                                            totalCount = items.Count();
                                                        }
 
@@ -520,7 +520,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 {
                     concept.ConceptAppointer = new ContractsBase.NamedObject
                     {
-                        ObjectId = ((IApiObject)ac.ConceptAppointer).ObjectId,
+                        ObjectId = ac.ConceptAppointer.ObjectId,
                         TypeId = (Web.Api.Data.Interfaces.Enums.IdentifiableObjectType)(int)((IApiObject)ac.ConceptAppointer).ObjectType,
                         Name = (ac.ConceptAppointer as IAbleToHaveName)?.Name ?? string.Empty
                     };

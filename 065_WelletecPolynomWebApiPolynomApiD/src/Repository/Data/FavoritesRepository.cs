@@ -119,7 +119,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
             if (IsInFavorites(favorite))
             {
                 var catalog = Session.SecurityManager.CurrentUser.Options.FavoritesCatalog;
-                item = catalog as IFavoritesStructureItem;
+                item = catalog;
                 item?.RemoveFavoriteHereOrBelow(favorite);
             }
         }

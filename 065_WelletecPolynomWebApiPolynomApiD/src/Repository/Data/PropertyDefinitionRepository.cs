@@ -264,7 +264,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 // Deletion goes through IDeleteableApiObject, so the loaded definition is expected
                 // to implement it. Unlike most writes here, the cancellation token is passed on to
                 // the transaction.
-                Transaction(Session, () => ((IDeleteableApiObject)propertyDefinition).Delete(), cancellationToken);
+                Transaction(Session, () => propertyDefinition.Delete(), cancellationToken);
             }, cancellationToken);
 
         /// <see cref="IPropertyDefinitionRepository.AddItemAsync"/>

@@ -282,7 +282,7 @@ public class PropertyOwnerRepository : Repository<Property>, IPropertyOwnerDataS
                 // The link property's contract source must be an ISinglePropertyValueOwner; the
                 // cast throws otherwise. Its definition picks which property of the linked element
                 // to preview.
-                var definition = ((ISinglePropertyValueOwner)linkProperty.ContractPropertySource).GetPropertyDefinition();
+                var definition = linkProperty.ContractPropertySource.GetPropertyDefinition();
 
                 linkedElementPropertyDefinition = IdentifiableObject.Create(definition.ObjectId, (IdentifiableObjectType)definition.ObjectType);
             }, cancellationToken);
@@ -713,7 +713,7 @@ public class PropertyOwnerRepository : Repository<Property>, IPropertyOwnerDataS
             {
                 var row = rows.ElementAtOrDefault(cell.Row) ?? throw DataNotFoundException.Property();
                 var column = columns.ElementAtOrDefault(cell.Column) ?? throw DataNotFoundException.Property();
-                var cellDefinition = ((ISinglePropertyValueOwner)column.TablePropertyDefinitionColumn).GetPropertyDefinition();
+                var cellDefinition = column.TablePropertyDefinitionColumn.GetPropertyDefinition();
                 row.AssignPropertyValue(cellDefinition, tableDefinition, AblePropertyHelper.GetPropertyValueDataAsync(Session, _fileManagerService, values,
                     cellDefinition, PropertyModels.ToOldId(cell.Value)?.ObjectId).GetAwaiter().GetResult());
             }

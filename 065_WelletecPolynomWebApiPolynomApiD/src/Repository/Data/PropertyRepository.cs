@@ -255,7 +255,7 @@ public class PropertyRepository : Repository<IdentifiableObject>, IPropertyDataS
             // given; an index beyond the range throws.
             var tablePropertyColumn = tableProperty.Columns
                 .ToArray()[propertyFormulaInfo.TablePropertyRowFormula?.ColumnNumber ?? 0];
-            var tablePropertyColumnDefinition = ((ISinglePropertyValueOwner)tablePropertyColumn.TablePropertyDefinitionColumn).GetPropertyDefinition();
+            var tablePropertyColumnDefinition = tablePropertyColumn.TablePropertyDefinitionColumn.GetPropertyDefinition();
             var tablePropertyRow = tableProperty.Rows
                 .ToArray()[propertyFormulaInfo.TablePropertyRowFormula?.RowNumber ?? 0];
             var tablePropertyRowProperties = tablePropertyRow.GetProperties(PropertyCollectionOptions.Default);

@@ -78,7 +78,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     // The cast throws InvalidCastException if the object does not implement
                     // IDeleteableApiObject; the delete then happens inside the transaction.
                     var obj = Session.Objects.Get<IRestrictedList>(CreateIdentifier(objectId)) ?? throw DataNotFoundException.RestrictedList();
-                    ((IDeleteableApiObject)obj).Delete();
+                    obj.Delete();
                 });
             },
             cancellationToken);

@@ -66,7 +66,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                     // Set after mapping so this value replaces whatever the mapper produced. The
                     // cast throws InvalidCastException for a role that does not implement
                     // IApiObject.
-                    roleToAdd.IsSystemObject = ApiStorage.IsSystemObject((Welletec.Polynom.Api.IApiObject)role);
+                    roleToAdd.IsSystemObject = ApiStorage.IsSystemObject(role);
                     roles.Add(roleToAdd);
                 }
 
@@ -79,7 +79,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
                 var role = Session.Objects.Get<Welletec.Polynom.Api.IRole>(CreateIdentifier(request.ObjectId, (int)request.TypeId))
                            ?? throw DataNotFoundException.Role();
                 var result = Map<Welletec.Polynom.Api.IRole, Role>(role);
-                result.IsSystemObject = ApiStorage.IsSystemObject((Welletec.Polynom.Api.IApiObject)role);
+                result.IsSystemObject = ApiStorage.IsSystemObject(role);
                 return (IWebRole)result;
             }, cancellationToken);
     }

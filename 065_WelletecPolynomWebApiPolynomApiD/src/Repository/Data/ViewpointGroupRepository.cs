@@ -170,7 +170,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Data
 
 				// Deletion runs in a transaction after the group is confirmed to exist, so an
 				// unknown id fails before any change is attempted.
-				Transaction(Session, () => ((IDeleteableApiObject)viewpointGroupToDelete).Delete());
+				Transaction(Session, () => viewpointGroupToDelete.Delete());
 			}, cancellationToken);
 		}
 

@@ -544,13 +544,13 @@ public class TableRepository : Repository<Api.Data.TableViewGroup.Table>, ITable
                         // property.
                         if (propertySourceType.IsInherited)
                         {
-                            propertySourceType.PropertySource.OwnerContractName = ((IContractPropertySource)propertySource).PropertySource.OwnerContract.GetName();
+                            propertySourceType.PropertySource.OwnerContractName = propertySource.PropertySource.OwnerContract.GetName();
                         }
 
                         // Linked sources also carry the name of the link end.
                         if (propertySourceType.PropertySource.IsLinked)
                         {
-                            propertySourceType.PropertySource.LinkDefinitionEndName = ((IContractPropertySource)propertySource).PropertySource.LinkDefinitionEnd.Name;
+                            propertySourceType.PropertySource.LinkDefinitionEndName = propertySource.PropertySource.LinkDefinitionEnd.Name;
                         }
 
                         tableSettingsTableColumnDefinition.PropertyQualifier.ConceptPropertySource = propertySourceType;

@@ -109,7 +109,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
         {
             // The helper positions the enumerator before calling this, so Current is the node to
             // map; endIndex counts every mapped node, matching or not.
-            var item = enumerator.Current as ITreeNode;
+            var item = enumerator.Current;
             var mappedItem = MapNode(item, filterString, filterOptions);
             mappedNodes.Add(mappedItem);
             endIndex++;

@@ -91,7 +91,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
 
             // The cast assumes every concept is also an IContract; a concept that is not would
             // throw InvalidCastException here.
-            foreach (var item in ((IContract)concept).AllPropertySources)
+            foreach (var item in concept.AllPropertySources)
             {
                 var conceptPropertySource = concept.GetConceptPropertySource(item);
                 _propertyNumberOwnConceptPropertySource = ++_conceptNumberOwnConceptPropertySource;
@@ -178,7 +178,7 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
         {
             // Called by the helper for each position it visits; endIndex advances once per
             // concept, regardless of filtering.
-            var item = enumerator.Current as IAppointedConcept;
+            var item = enumerator.Current;
             var mappedItem = MapNode(item, filterString, filterOptions);
             mappedNodes.Add(mappedItem);
             endIndex++;
