@@ -50,7 +50,7 @@ namespace Welletec.GARVANEX.WinRepo
             if (settings is WinRepositoryWebServiceSettings s)
             {
 
-                RepoEnabledChangedNotify += (sender, eArgs) => OnEnabledChanged((object?)sender, (EventArgs)eArgs!);
+                RepoEnabledChangedNotify += (sender, eArgs) => OnEnabledChanged(sender, eArgs!);
             }
 
             msiItems = new HashSet<StorageItem>();

@@ -116,7 +116,7 @@ namespace Welletec.GARVANEX.WinRepo
             if (settings is WinRepositoryFolderSettings winSettings)
             {
                 
-                await base.UpdateSettings((RepositorySettings)winSettings, source, true);
+                await base.UpdateSettings(winSettings, source, true);
                 model = new StorageContainerModel(winSettings, this);
                 await CheckupLocation($"WinRepo({winSettings.Name}).UpdateSettings");    
                 RaiseUpdateNotify(this, EventArgs.Empty);
