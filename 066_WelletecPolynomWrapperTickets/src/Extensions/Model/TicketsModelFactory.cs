@@ -68,7 +68,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
             // Clears the shared object cache, so other modules using the same cache lose their
             // entries too.
             this._cache.Clear();
-            ((IDisposable)this._commonModelFactory).Dispose();
+            this._commonModelFactory.Dispose();
         }
     }
 }

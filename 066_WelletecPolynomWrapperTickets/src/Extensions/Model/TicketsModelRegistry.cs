@@ -380,7 +380,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
       // This throws InvalidCastException if the value is not an enum property value or its row
       // item has no id. An id that is not one of the deployed items yields None rather than an
       // error.
-      Guid id = ((IAbleToHaveId)((IEnumPropertyValue)propertyValue).RowItem).Id;
+      Guid id = ((IEnumPropertyValue)propertyValue).RowItem.Id;
       if (id == TicketsModelDeployer.TicketNatureAdditionEnumItemId)
       {
         return TicketNature.Addition;
@@ -424,7 +424,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
     public TicketStatus GetTicketStatus(IPropertyValue propertyValue)
     {
       // Same contract as GetTicketNature: an unknown item id maps to None.
-      Guid id = ((IAbleToHaveId)((IEnumPropertyValue)propertyValue).RowItem).Id;
+      Guid id = ((IEnumPropertyValue)propertyValue).RowItem.Id;
       if (id == TicketsModelDeployer.TicketStatusInactiveEnumItemId)
       {
         return TicketStatus.Inactive;
@@ -486,7 +486,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
     public TicketPriority GetTicketPriority(IPropertyValue propertyValue)
     {
       // An unknown item id maps to None.
-      Guid id = ((IAbleToHaveId)((IEnumPropertyValue)propertyValue).RowItem).Id;
+      Guid id = ((IEnumPropertyValue)propertyValue).RowItem.Id;
       if (id == TicketsModelDeployer.TicketPriorityLowEnumItemId)
       {
         return TicketPriority.Low;
@@ -541,7 +541,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model
         { "Ticket", ticket.Data },
         { "TicketDateOfCompletion", DateTime.Now },
         { "TicketNumber", ticket.Number },
-        { "TicketName", ((IAbleToHaveChangeableName)ticket).Name },
+        { "TicketName", ticket.Name },
       };
       var ticketsLogRecordData = _objectManager.Create<TicketsLogRecordData>(defaultParameters: defaultParameters);
       return TicketsModelFactory.CreateTicketsLogRecord(ticketsLogRecordData);

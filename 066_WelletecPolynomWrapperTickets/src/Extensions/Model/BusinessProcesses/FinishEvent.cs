@@ -38,8 +38,8 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.BusinessProcesses
                 // InvalidCastException.
                 if(_inputCommand == null)
                     _inputCommand = Registry.CreateFinishEventCommand(
-                        ((IBusinessProcessItemDefinitionWithInputCommand) Definition).InputCommandName,
-                        ((IBusinessProcessItemDefinitionWithInputCommand) Definition).InputCommandIconCode, this);
+                        Definition.InputCommandName,
+                        Definition.InputCommandIconCode, this);
 
                 return new[] {_inputCommand};
             }
