@@ -6,7 +6,7 @@ namespace Welletec.Polynom.Api.Clients
 	public static partial class RepairPartlibLocation
 	{
 		//NOVA-7936
-		private static bool RepairSmallLocationNOVA7936(ref string aLocation)
+		private static bool RepairSmallLocationMissingParameters(ref string aLocation)
 		{
 			// Splits the location into prefix, class and parameters, drops the third parameter of
 			// some classes when the stored count shows the old layout, then rebuilds the string;
@@ -34,9 +34,9 @@ namespace Welletec.Polynom.Api.Clients
 				pclass = aLocation.Substring(9, locStart - 9);
 				pref = cShortLoc;
 			}
-			// The true flag selects the small-location rules inside FixNova7936, which edits
-			// locParams in place.
-			FixNova7936(pclass, locParams, true);
+			// The true flag selects the small-location rules inside InsertMissingParameters,
+			// which edits locParams in place.
+			InsertMissingParameters(pclass, locParams, true);
 
 			string lparams = string.Empty;
 			// Joins all but the last parameter with a trailing ";" and appends the last one bare,
@@ -49,7 +49,7 @@ namespace Welletec.Polynom.Api.Clients
 			return true;
 		}
 		//NOVA-7936
-		private static bool RepairBigLocationNOVA7936(ref string aLocation)
+		private static bool RepairBigLocationMissingParameters(ref string aLocation)
 		{
 			List<string> locParams = new List<string>();
 			int locStart = aLocation.IndexOf("[");
@@ -61,8 +61,8 @@ namespace Welletec.Polynom.Api.Clients
 				pclass = aLocation.Substring(5, locStart - 5);
 				pref = cPart;
 			}
-			// The false flag selects the big-location rules in FixNova7936.
-			FixNova7936(pclass, locParams, false);
+			// The false flag selects the big-location rules in InsertMissingParameters.
+			InsertMissingParameters(pclass, locParams, false);
 
 			string lparams = string.Empty;
 			for (int i = 0; i <= locParams.Count - 2; i++)
@@ -72,7 +72,7 @@ namespace Welletec.Polynom.Api.Clients
 		}
 
 		//NOVA-3853
-		private static bool RepairSmallLocationNOVA3853(ref string aLocation)
+		private static bool RepairSmallLocationExtraParameters(ref string aLocation)
 		{
 			List<string> locParams = new List<string>();
 			int locStart = aLocation.IndexOf("[");
@@ -208,13 +208,13 @@ namespace Welletec.Polynom.Api.Clients
 			return true;
 		}
 
-		private static bool RepairBigLocationNOVA3853(ref string aLocation)
+		private static bool RepairBigLocationExtraParameters(ref string aLocation)
 		{
 			return false;
 		}
 
 		//NOVA-9913
-		private static bool Nova9913Fix(string pclass, ref string aLocation, bool IsShortLoc)
+		private static bool RemoveSixthParameter(string pclass, ref string aLocation, bool IsShortLoc)
 		{
 			List<string> locParams = new List<string>();
 			string locationOld = aLocation;
@@ -281,7 +281,7 @@ namespace Welletec.Polynom.Api.Clients
 		/// parameter is already "Да" or "Нет"; the check keeps a second run from inserting it
 		/// again.
 		/// </summary>
-		private static bool Nova10114Fix(string pclass, ref string aLocation, bool IsShortLoc)
+		private static bool InsertMissingYesNoParameter(string pclass, ref string aLocation, bool IsShortLoc)
 		{
 			List<string> locParams = new List<string>();
 			string locationOld = aLocation;
@@ -404,7 +404,7 @@ namespace Welletec.Polynom.Api.Clients
 			return locationOld != aLocation;
 		}
 
-		private static bool SIMISST656(ref string aLocation)
+		private static bool RepairFiguresPairedWith273(ref string aLocation)
 		{
 			List<string> locParams = new List<string>();
 			string locationOld = aLocation;
@@ -545,7 +545,7 @@ namespace Welletec.Polynom.Api.Clients
 			return locationOld != aLocation;		
 		}
 
-		private static bool SIMISST700(ref string aLocation)
+		private static bool ReplaceFirstValue22With24(ref string aLocation)
 		{
 			List<string> locParams = new List<string>();
 			string locationOld = aLocation;
@@ -607,7 +607,7 @@ namespace Welletec.Polynom.Api.Clients
 		}
 
 		//NOVA-11531
-		private static bool NOVA11531(ref string aLocation)
+		private static bool InsertMaterialClass(ref string aLocation)
 		{
 			List<string> locParams = new List<string>();
 			string locationOld = aLocation;
@@ -644,7 +644,7 @@ namespace Welletec.Polynom.Api.Clients
 			bool W = !boxU && !S;
 
 			// is14xxx marks five classes for which one steel maps to a different code in
-			// GetMaterialClassNOVA11531.
+			// GetMaterialClass.
 			bool is14xxx = (pclassClear == "Root±160±30±80±10" ||
 							pclassClear == "Root±160±30±70±10" ||
 							pclassClear == "Root±160±30±70±20" ||
@@ -659,19 +659,19 @@ namespace Welletec.Polynom.Api.Clients
 			// happens only once.
 			if (S2 && locParams.Count == 9)
 			{
-				matclass = GetMaterialClassNOVA11531(locParams[6], is14xxx);
+				matclass = GetMaterialClass(locParams[6], is14xxx);
 				locParams.Insert(7, matclass);
 			}
 
 			if (boxU && locParams.Count == 10)
 			{
-				matclass = GetMaterialClassNOVA11531(locParams[7], is14xxx);
+				matclass = GetMaterialClass(locParams[7], is14xxx);
 				locParams.Insert(8, matclass);
 			}
 
 			if (W && locParams.Count == 5)
 			{
-				matclass = GetMaterialClassNOVA11531(locParams[2], is14xxx);
+				matclass = GetMaterialClass(locParams[2], is14xxx);
 				locParams.Insert(3, matclass);
 			}
 
@@ -686,7 +686,7 @@ namespace Welletec.Polynom.Api.Clients
 		/// Maps an exact material name to a two-digit class code; an unknown or differently spelled
 		/// name gives "-". Several names share a code, for example both Сталь 10 entries give "01".
 		/// </summary>
-		private static string GetMaterialClassNOVA11531(string materialName, bool is14xxx)
+		private static string GetMaterialClass(string materialName, bool is14xxx)
 		{
 			string Name = "-";
 
@@ -717,7 +717,7 @@ namespace Welletec.Polynom.Api.Clients
 			return Name;
 		}
 
-		private static bool NOVA16571(ref string aLocation)
+		private static bool UpdateSteel45GStandard(ref string aLocation)
 		{
 			List<string> locParams = new List<string>();
 			string locationOld = aLocation;
@@ -752,7 +752,7 @@ namespace Welletec.Polynom.Api.Clients
 			return locationOld != aLocation;
 		}
 
-		private static bool NOVA16591(ref string aLocation)
+		private static bool FixUhl3Spelling(ref string aLocation)
 		{
 			List<string> locParams = new List<string>();
 			string locationOld = aLocation;
@@ -791,7 +791,7 @@ namespace Welletec.Polynom.Api.Clients
 		/// pclass selects the rules, while the rebuilt string uses the class parsed from aLocation,
 		/// so the caller must pass the matching class.
 		/// </summary>
-		private static bool NOVA20121_20122(string pclass, // based class
+		private static bool RemoveExtraParametersByView(string pclass, // based class
 											bool is2d,
 											bool is3d,
 											bool isShort,

@@ -5,7 +5,7 @@ namespace Welletec.Polynom.Api.Clients
 {
     public static partial class RepairPartlibLocation
     {
-        private static void FixNova7936(string ClassID, List<string> @params, bool IsShortLoc)
+        private static void InsertMissingParameters(string ClassID, List<string> @params, bool IsShortLoc)
         {
             // True when any item is one of the six side words: front, back, left, right, top,
             // bottom. In the long form the side word is one extra item, so every long-form test

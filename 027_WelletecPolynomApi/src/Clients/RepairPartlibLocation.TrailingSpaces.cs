@@ -9,7 +9,7 @@ namespace Welletec.Polynom.Api.Clients
         /// Rebuilds the location as prefix + part name + "[" + params joined by ";" + "]" and
         /// returns true only if that text differs from the input.
         /// </summary>
-        private static bool NOVA_21698(ref string aLocation)
+        private static bool RepairTrailingSpaces(ref string aLocation)
         {
             List<string> lParams = new List<string>();
             string oldLoc = aLocation;

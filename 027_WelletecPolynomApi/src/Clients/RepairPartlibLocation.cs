@@ -116,29 +116,29 @@ namespace Welletec.Polynom.Api.Clients
 
                     // These repairs run for every class, and they run after the material-name
                     // fixes, so they see the corrected names.
-                    bRes = RepairBigLocationNOVA3853(ref aLocation);
+                    bRes = RepairBigLocationExtraParameters(ref aLocation);
                     result |= bRes;
 
-                    bRes = RepairBigLocationNOVA7936(ref aLocation);
+                    bRes = RepairBigLocationMissingParameters(ref aLocation);
                     result |= bRes;
                     if (IsOurClass(pclass))
                     {
-                        bRes = Nova9913Fix(pclass, ref aLocation, false);
+                        bRes = RemoveSixthParameter(pclass, ref aLocation, false);
                         result |= bRes;
                     }
 
-                    bRes = Nova10114Fix(pclass, ref aLocation, false);
+                    bRes = InsertMissingYesNoParameter(pclass, ref aLocation, false);
                     result |= bRes;
 
                     if (pclass == "_04113D1195FC4197" || pclass == "_AA0C5ACD3B754BFA") //"Аутсорсинг SIMISST656"
                     {
-                        bRes = SIMISST656(ref aLocation);
+                        bRes = RepairFiguresPairedWith273(ref aLocation);
                         result |= bRes;
                     }
 
                     if (pclass == "BD5A_311A95201B7A4261" || pclass == "BD5A_38C3E3609DC947BE") // Аутсорсинг SIMISST700
                     {
-                        bRes = SIMISST700(ref aLocation);
+                        bRes = ReplaceFirstValue22With24(ref aLocation);
                         result |= bRes;
                     }
 
@@ -158,16 +158,16 @@ namespace Welletec.Polynom.Api.Clients
                         pclass == "Root±160±30±80±20" ||
                         pclass == "Root±160±30±80±30"  ) // NOVA11531 SD ID1222079
                     {
-                        bRes = NOVA11531(ref aLocation);
+                        bRes = InsertMaterialClass(ref aLocation);
                         result |= bRes;
                     }
 
-                    bRes = NOVA16571(ref aLocation); // пересечение SD8207488 и SD 8279667
+                    bRes = UpdateSteel45GStandard(ref aLocation); // пересечение SD8207488 и SD 8279667
                     result |= bRes;
 
                     if (pclass == "B619_8F90CE1500614219") //NOVA16591
                     {
-                        bRes = NOVA16591(ref aLocation);
+                        bRes = FixUhl3Spelling(ref aLocation);
                         result |= bRes;
                     }
 
@@ -180,7 +180,7 @@ namespace Welletec.Polynom.Api.Clients
                         // The flags passed here differ between the big and short views: the big
                         // view passes !is3D and is3D, while the short view passes false, false,
                         // true.
-                        bRes = NOVA20121_20122(pclass, !is3D, is3D, false, ref aLocation);
+                        bRes = RemoveExtraParametersByView(pclass, !is3D, is3D, false, ref aLocation);
                         result |= bRes;
                     }
 
@@ -188,7 +188,7 @@ namespace Welletec.Polynom.Api.Clients
                         pclass == "A86A9_082FA34133104A09" ||
                         pclass == "A86A9_64015BC631CF4A88")
                     {
-                        bRes = NOVA_21698(ref aLocation);
+                        bRes = RepairTrailingSpaces(ref aLocation);
                         result |= bRes;                        
                     }
 
@@ -255,31 +255,31 @@ namespace Welletec.Polynom.Api.Clients
                         result |= bRes;
                     }
 
-                    bRes = RepairSmallLocationNOVA3853(ref aLocation);
+                    bRes = RepairSmallLocationExtraParameters(ref aLocation);
                     result |= bRes;
 
 
-                    bRes = RepairSmallLocationNOVA7936(ref aLocation);
+                    bRes = RepairSmallLocationMissingParameters(ref aLocation);
                     result |= bRes;
 
                     if (IsOurClass(pclass))
                     {
-                        bRes = Nova9913Fix(pclass, ref aLocation, true);
+                        bRes = RemoveSixthParameter(pclass, ref aLocation, true);
                         result |= bRes;
                     }
 
-                    bRes = Nova10114Fix(pclass, ref aLocation, true);
+                    bRes = InsertMissingYesNoParameter(pclass, ref aLocation, true);
                     result |= bRes;
 
                     if (pclass == "_04113D1195FC4197" || pclass == "_AA0C5ACD3B754BFA") // Аутсорсинг SIMISST656"
                     {
-                        bRes = SIMISST656(ref aLocation);
+                        bRes = RepairFiguresPairedWith273(ref aLocation);
                         result |= bRes;
                     }
 
                     if (pclass == "BD5A_311A95201B7A4261" || pclass == "BD5A_38C3E3609DC947BE") // Аутсорсинг SIMISST700
                     {
-                        bRes = SIMISST700(ref aLocation);
+                        bRes = ReplaceFirstValue22With24(ref aLocation);
                         result |= bRes;
                     }
 
@@ -300,16 +300,16 @@ namespace Welletec.Polynom.Api.Clients
                         pclass == "Root±160±30±80±20" ||
                         pclass == "Root±160±30±80±30")  // NOVA11531 SD ID1222079
                     {
-                        bRes = NOVA11531(ref aLocation);
+                        bRes = InsertMaterialClass(ref aLocation);
                         result |= bRes;
                     }
 
-                    bRes = NOVA16571(ref aLocation); // пересечение SD8207488 и SD 8279667
+                    bRes = UpdateSteel45GStandard(ref aLocation); // пересечение SD8207488 и SD 8279667
                     result |= bRes;
 
                     if (pclass == "B619_8F90CE1500614219") //NOVA16591
                     {
-                        bRes = NOVA16591(ref aLocation);
+                        bRes = FixUhl3Spelling(ref aLocation);
                         result |= bRes;
                     }
 
@@ -319,7 +319,7 @@ namespace Welletec.Polynom.Api.Clients
                         pclass == "A259_D566AF6727CE4DA3" ||
                         pclass == "A259_B7D466B612184360")
                     {
-                        bRes = NOVA20121_20122(pclass, false, false, true, ref aLocation);
+                        bRes = RemoveExtraParametersByView(pclass, false, false, true, ref aLocation);
                         result |= bRes;
                     }
 
@@ -327,7 +327,7 @@ namespace Welletec.Polynom.Api.Clients
                         pclass == "A86A9_082FA34133104A09" ||
                         pclass == "A86A9_64015BC631CF4A88")
                     {
-                        bRes = NOVA_21698(ref aLocation);
+                        bRes = RepairTrailingSpaces(ref aLocation);
                         result |= bRes;
                     }
                 }
