@@ -18,13 +18,13 @@ namespace Welletec.Polynom.Api.Clients
         /// <summary>Rows of wrong and correct material name.</summary>
         private static readonly string[][] C_Material_Names_Table = [];
 
-        private static readonly string[][] C_Material_Names_Table91942 = [];
+        private static readonly string[][] C_Material_Names_TableText = [];
 
-        private static readonly string[][] C_Material_Names_TableSD7112951 = [];
+        private static readonly string[][] C_Material_Names_TableParams = [];
 
         /// <summary>Pairs of material and note.</summary>
         private static readonly string[] Patch_04_Table_1 = [];
 
-        private static readonly string[] description21698 = [];
+        private static readonly string[] TrailingSpaceParameterNames = [];
     }
 }

@@ -34,11 +34,11 @@ namespace Welletec.Polynom.Api.Clients
             {
                 string paramName = lParams[i];
                 // Only one trailing space is removed, and only when the trimmed name is listed in
-                // description21698; other names keep their space.
+                // TrailingSpaceParameterNames; other names keep their space.
                 if (paramName[paramName.Length - 1] == ' ')
                 {
                     string paramNameNoEnd = paramName.Remove(paramName.Length - 1);
-                    if (description21698.Contains(paramNameNoEnd))
+                    if (TrailingSpaceParameterNames.Contains(paramNameNoEnd))
                         lParams[i] = paramNameNoEnd;
                 }
             }

@@ -104,13 +104,13 @@ namespace Welletec.Polynom.Api.Clients
 
                     if (IsOurClass(pclass))
                     {
-                        bRes = UpdateMaterialName_bug91942(ref aLocation);
+                        bRes = UpdateMaterialNameText(ref aLocation);
                         result |= bRes;
                     }
 
                     if (IsMaterialNameFixClass(pclass))
                     {
-                        bRes = UpdateMaterialName_SD7112951(ref aLocation);
+                        bRes = UpdateMaterialName(ref aLocation);
                         result |= bRes;
                     }
 
@@ -244,14 +244,14 @@ namespace Welletec.Polynom.Api.Clients
 
                     if (IsOurClass(pclass))
                     {
-                        bRes = UpdateMaterialName_bug91942(ref aLocation);
+                        bRes = UpdateMaterialNameText(ref aLocation);
                         result |= bRes;
                     }
 
 
                     if (IsMaterialNameFixClass(pclass))
                     {
-                        bRes = UpdateMaterialName_SD7112951(ref aLocation);
+                        bRes = UpdateMaterialName(ref aLocation);
                         result |= bRes;
                     }
 
@@ -653,7 +653,7 @@ namespace Welletec.Polynom.Api.Clients
             // method return true.
             if (patchNumber == 33)
             {
-                Patch_Bug88691(pclass, locParams, ref aLocation, true);
+                Patch_SteelStandards(pclass, locParams, ref aLocation, true);
             }
             return patchNumber != 0;
         }
@@ -798,7 +798,7 @@ namespace Welletec.Polynom.Api.Clients
             }
             if (patchNumber == 33)
             {
-                Patch_Bug88691(pclass, locParams, ref aLocation, false);
+                Patch_SteelStandards(pclass, locParams, ref aLocation, false);
             }
             return patchNumber != 0;
 		}
@@ -983,7 +983,7 @@ namespace Welletec.Polynom.Api.Clients
         }
 
         // исправления размещения Bug88691
-        private static void Patch_Bug88691(string aClass, List<string> aParams, ref string aLocation, bool IsShortLoc)
+        private static void Patch_SteelStandards(string aClass, List<string> aParams, ref string aLocation, bool IsShortLoc)
         {
             // Потому что последние два размещения остаются во всех рассматриваемых классах
             int iMaterial = aParams.Count - 2;
@@ -1018,18 +1018,18 @@ namespace Welletec.Polynom.Api.Clients
         }
 
         // Замена неверного имени материала для Bug91942.SLDASM в документах А5, Формат А4, Формат А3
-        private static bool UpdateMaterialName_bug91942(ref string aLocation)
+        private static bool UpdateMaterialNameText(ref string aLocation)
         {
             // The result is always true, even when nothing was replaced. Only the first table row
             // found in the string is applied.
             bool result = true;
-            int max = C_Material_Names_Table91942.Length;
+            int max = C_Material_Names_TableText.Length;
             for (int i = 0; i < max; i++)
             {
                 // A match at position 0 is ignored, which means a prefix is never replaced.
-                if (aLocation.IndexOf(C_Material_Names_Table91942[i][0]) > 0)
+                if (aLocation.IndexOf(C_Material_Names_TableText[i][0]) > 0)
                 {
-                    aLocation = aLocation.Replace(C_Material_Names_Table91942[i][0], C_Material_Names_Table91942[i][1]);
+                    aLocation = aLocation.Replace(C_Material_Names_TableText[i][0], C_Material_Names_TableText[i][1]);
                     break;
                 }
             }
@@ -1037,7 +1037,7 @@ namespace Welletec.Polynom.Api.Clients
         }
 
         // Замена неверного имени материала для SD7112951
-        private static bool UpdateMaterialName_SD7112951(ref string aLocation)
+        private static bool UpdateMaterialName(ref string aLocation)
         {
             bool result = false;
             var locParams = new List<string>();
@@ -1057,21 +1057,21 @@ namespace Welletec.Polynom.Api.Clients
                 pclass = aLocation.Substring(9, i - 9);
                 prefix = cShortLoc;
             }
-            int max = C_Material_Names_TableSD7112951.Length;
+            int max = C_Material_Names_TableParams.Length;
             for (int j = 0; j < max; j++)
             {
                 // The match is made on the whole string, but the replacement happens only in
                 // parameters that equal the old name exactly. The location is rebuilt for every
                 // matching row, so later rows see the earlier changes.
-                if (aLocation.IndexOf(C_Material_Names_TableSD7112951[j][0]) > 0)
+                if (aLocation.IndexOf(C_Material_Names_TableParams[j][0]) > 0)
                 {
                     result = true;
                     int paramCount = locParams.Count;
                     for (int paramIndex = 0; paramIndex < paramCount; paramIndex++)
                     {
-                        if (locParams[paramIndex] == C_Material_Names_TableSD7112951[j][0])
+                        if (locParams[paramIndex] == C_Material_Names_TableParams[j][0])
                         {
-                            locParams[paramIndex] = C_Material_Names_TableSD7112951[j][1];
+                            locParams[paramIndex] = C_Material_Names_TableParams[j][1];
                         }
                     }
                     string s = string.Empty;
