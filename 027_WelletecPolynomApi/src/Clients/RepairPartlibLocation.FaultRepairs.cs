@@ -5,7 +5,6 @@ namespace Welletec.Polynom.Api.Clients
 {
 	public static partial class RepairPartlibLocation
 	{
-		//NOVA-7936
 		private static bool RepairSmallLocationMissingParameters(ref string aLocation)
 		{
 			// Splits the location into prefix, class and parameters, drops the third parameter of
@@ -48,7 +47,6 @@ namespace Welletec.Polynom.Api.Clients
 			// Always reports a change, even when no rule matched and the string was only rebuilt.
 			return true;
 		}
-		//NOVA-7936
 		private static bool RepairBigLocationMissingParameters(ref string aLocation)
 		{
 			List<string> locParams = new List<string>();
@@ -71,7 +69,6 @@ namespace Welletec.Polynom.Api.Clients
 			return true;
 		}
 
-		//NOVA-3853
 		private static bool RepairSmallLocationExtraParameters(ref string aLocation)
 		{
 			List<string> locParams = new List<string>();
@@ -213,7 +210,6 @@ namespace Welletec.Polynom.Api.Clients
 			return false;
 		}
 
-		//NOVA-9913
 		private static bool RemoveSixthParameter(string pclass, ref string aLocation, bool IsShortLoc)
 		{
 			List<string> locParams = new List<string>();
@@ -606,7 +602,6 @@ namespace Welletec.Polynom.Api.Clients
 			return locationOld != aLocation;
 		}
 
-		//NOVA-11531
 		private static bool InsertMaterialClass(ref string aLocation)
 		{
 			List<string> locParams = new List<string>();

@@ -130,13 +130,13 @@ namespace Welletec.Polynom.Api.Clients
                     bRes = InsertMissingYesNoParameter(pclass, ref aLocation, false);
                     result |= bRes;
 
-                    if (pclass == "_04113D1195FC4197" || pclass == "_AA0C5ACD3B754BFA") //"Аутсорсинг SIMISST656"
+                    if (pclass == "_04113D1195FC4197" || pclass == "_AA0C5ACD3B754BFA") // Аутсорсинг
                     {
                         bRes = RepairFiguresPairedWith273(ref aLocation);
                         result |= bRes;
                     }
 
-                    if (pclass == "BD5A_311A95201B7A4261" || pclass == "BD5A_38C3E3609DC947BE") // Аутсорсинг SIMISST700
+                    if (pclass == "BD5A_311A95201B7A4261" || pclass == "BD5A_38C3E3609DC947BE") // Аутсорсинг
                     {
                         bRes = ReplaceFirstValue22With24(ref aLocation);
                         result |= bRes;
@@ -156,16 +156,16 @@ namespace Welletec.Polynom.Api.Clients
                         pclass == "Root±160±30±70±10" ||
                         pclass == "Root±160±30±70±20" ||
                         pclass == "Root±160±30±80±20" ||
-                        pclass == "Root±160±30±80±30"  ) // NOVA11531 SD ID1222079
+                        pclass == "Root±160±30±80±30"  )
                     {
                         bRes = InsertMaterialClass(ref aLocation);
                         result |= bRes;
                     }
 
-                    bRes = UpdateSteel45GStandard(ref aLocation); // пересечение SD8207488 и SD 8279667
+                    bRes = UpdateSteel45GStandard(ref aLocation);
                     result |= bRes;
 
-                    if (pclass == "B619_8F90CE1500614219") //NOVA16591
+                    if (pclass == "B619_8F90CE1500614219")
                     {
                         bRes = FixUhl3Spelling(ref aLocation);
                         result |= bRes;
@@ -271,13 +271,13 @@ namespace Welletec.Polynom.Api.Clients
                     bRes = InsertMissingYesNoParameter(pclass, ref aLocation, true);
                     result |= bRes;
 
-                    if (pclass == "_04113D1195FC4197" || pclass == "_AA0C5ACD3B754BFA") // Аутсорсинг SIMISST656"
+                    if (pclass == "_04113D1195FC4197" || pclass == "_AA0C5ACD3B754BFA") // Аутсорсинг
                     {
                         bRes = RepairFiguresPairedWith273(ref aLocation);
                         result |= bRes;
                     }
 
-                    if (pclass == "BD5A_311A95201B7A4261" || pclass == "BD5A_38C3E3609DC947BE") // Аутсорсинг SIMISST700
+                    if (pclass == "BD5A_311A95201B7A4261" || pclass == "BD5A_38C3E3609DC947BE") // Аутсорсинг
                     {
                         bRes = ReplaceFirstValue22With24(ref aLocation);
                         result |= bRes;
@@ -298,16 +298,16 @@ namespace Welletec.Polynom.Api.Clients
                         pclass == "Root±160±30±70±10" ||
                         pclass == "Root±160±30±70±20" ||
                         pclass == "Root±160±30±80±20" ||
-                        pclass == "Root±160±30±80±30")  // NOVA11531 SD ID1222079
+                        pclass == "Root±160±30±80±30")
                     {
                         bRes = InsertMaterialClass(ref aLocation);
                         result |= bRes;
                     }
 
-                    bRes = UpdateSteel45GStandard(ref aLocation); // пересечение SD8207488 и SD 8279667
+                    bRes = UpdateSteel45GStandard(ref aLocation);
                     result |= bRes;
 
-                    if (pclass == "B619_8F90CE1500614219") //NOVA16591
+                    if (pclass == "B619_8F90CE1500614219")
                     {
                         bRes = FixUhl3Spelling(ref aLocation);
                         result |= bRes;
@@ -982,7 +982,7 @@ namespace Welletec.Polynom.Api.Clients
             Patch_04(5, 6, 9, Patch_04_Table_1, aClass, aParams, ref aLocation);
         }
 
-        // исправления размещения Bug88691
+        // исправления размещения: устаревшие стандарты стали и коды материала
         private static void Patch_SteelStandards(string aClass, List<string> aParams, ref string aLocation, bool IsShortLoc)
         {
             // Потому что последние два размещения остаются во всех рассматриваемых классах
@@ -1017,7 +1017,7 @@ namespace Welletec.Polynom.Api.Clients
             CreateLocation(aClass, aParams, out aLocation);
         }
 
-        // Замена неверного имени материала для Bug91942.SLDASM в документах А5, Формат А4, Формат А3
+        // Замена неверного имени материала в документах А5, Формат А4, Формат А3
         private static bool UpdateMaterialNameText(ref string aLocation)
         {
             // The result is always true, even when nothing was replaced. Only the first table row
@@ -1036,7 +1036,7 @@ namespace Welletec.Polynom.Api.Clients
             return result;
         }
 
-        // Замена неверного имени материала для SD7112951
+        // Замена неверного имени материала в параметрах размещения
         private static bool UpdateMaterialName(ref string aLocation)
         {
             bool result = false;
