@@ -81,8 +81,8 @@ namespace Welletec.MSILogParser
                     {
                         // Shows the message code, then its description with the entry's values
                         // inserted.
-                        var sted = InsertValue();
-                        result.Append($"\tSubKey: ({SubKey}) {sted} ");
+                        var description = InsertValue();
+                        result.Append($"\tSubKey: ({SubKey}) {description} ");
                         break;
                     }
                 case "PROPERTY CHANGE":

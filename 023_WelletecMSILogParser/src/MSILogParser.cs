@@ -185,7 +185,7 @@ namespace Welletec.MSILogParser
         /// </summary>
         public MSILogParser()
         {
-            bool flagSetting = false;
+            bool useDefaultSettings = false;
 
             string dir = string.Empty;
             // Assembly.Location is empty for an assembly loaded from bytes or from a single-file
@@ -194,10 +194,10 @@ namespace Welletec.MSILogParser
             dir = Path.GetDirectoryName(dir) ?? string.Empty;
             if (string.IsNullOrEmpty(dir)){
                 Console.WriteLine("Не удалось вычислить путь к директории с файлами конфиграций!");
-                flagSetting = true;
+                useDefaultSettings = true;
             }
 
-            if (flagSetting)
+            if (useDefaultSettings)
             {
                 UseDefaultSetting();
             }
@@ -213,36 +213,36 @@ namespace Welletec.MSILogParser
                     {
                         Directory.CreateDirectory(_configDirectory);
                     }
-                    string path = Path.Combine(_configDirectory, "CriticalActions.conf");
-                    if (!File.Exists(path)) {
-                        Console.WriteLine($"Файл конфигурации '{path}' не найден! ");
-                        Console.WriteLine($"Файл конфигурации '{path}' будет создан с настройками по умолчанию! ");
+                    string criticalActionsPath = Path.Combine(_configDirectory, "CriticalActions.conf");
+                    if (!File.Exists(criticalActionsPath)) {
+                        Console.WriteLine($"Файл конфигурации '{criticalActionsPath}' не найден! ");
+                        Console.WriteLine($"Файл конфигурации '{criticalActionsPath}' будет создан с настройками по умолчанию! ");
                         string str = GetDefaultSetting("CriticalActions");
                         // If saving failed, the file is still missing, so the read below throws
                         // and the catch falls back to defaults.
-                        SaveSetting(path, str);
+                        SaveSetting(criticalActionsPath, str);
                     }
                     // Lines are used as stored in the file, and ActionIsCritacal compares them
                     // exactly, so trailing spaces change which actions match.
                     _criticalActions = File.ReadAllLines(Path.Combine(_configDirectory, "CriticalActions.conf"));
 
-                    string path1 = Path.Combine(_configDirectory, "CriticalNote.conf");
-                    if (!File.Exists(path1))
+                    string criticalNotePath = Path.Combine(_configDirectory, "CriticalNote.conf");
+                    if (!File.Exists(criticalNotePath))
                     {
-                        Console.WriteLine($"Файл конфигурации '{path1}' не найден! ");
-                        Console.WriteLine($"Файл конфигурации '{path1}' будет создан с настройками по умолчанию! ");
+                        Console.WriteLine($"Файл конфигурации '{criticalNotePath}' не найден! ");
+                        Console.WriteLine($"Файл конфигурации '{criticalNotePath}' будет создан с настройками по умолчанию! ");
                         string str = GetDefaultSetting("CriticalNote");
-                        SaveSetting(path1, str);
+                        SaveSetting(criticalNotePath, str);
                     }
                     _criticalNote = File.ReadAllLines(Path.Combine(_configDirectory, "CriticalNote.conf"));
 
-                    string path2 = Path.Combine(_configDirectory, "ErrorCode.json");
-                    if (!File.Exists(path2))
+                    string errorCodePath = Path.Combine(_configDirectory, "ErrorCode.json");
+                    if (!File.Exists(errorCodePath))
                     {
-                        Console.WriteLine($"Файл конфигурации '{path2}' не найден! ");
-                        Console.WriteLine($"Файл конфигурации '{path2}' будет создан с настройками по умолчанию! ");
+                        Console.WriteLine($"Файл конфигурации '{errorCodePath}' не найден! ");
+                        Console.WriteLine($"Файл конфигурации '{errorCodePath}' будет создан с настройками по умолчанию! ");
                         string str = GetDefaultSetting("ErrorCode");
-                        SaveSetting(path2, str);
+                        SaveSetting(errorCodePath, str);
                     }
                     var jsonString = File.ReadAllText(Path.Combine(_configDirectory, "ErrorCode.json"));
                     // Codes from the JSON are merged over the built-in _codeDescription table.
@@ -371,7 +371,7 @@ namespace Welletec.MSILogParser
 
                 for (int i = 0; i < _logLines.Length; i++)
                 {
-                    bool logNodeInfoIsEmpty = false;
+                    bool logNodeInfoAdded = false;
 
                     // Every key is tried on each line, so one line can yield several entries. A
                     // key adds an entry only if its trimmed match equals a case label in
@@ -395,14 +395,14 @@ namespace Welletec.MSILogParser
                             if (logNodeInfo != null)
                             {
                                 _logs.Add(logNodeInfo);
-                                logNodeInfoIsEmpty = true;
+                                logNodeInfoAdded = true;
                             }
                         }
                     }
                     // Fallback for lines no key turned into an entry. A line naming an action
                     // already seen in "Doing action", followed by text, a single digit and a
                     // period, is recorded as "Action ended".
-                    if (!logNodeInfoIsEmpty)
+                    if (!logNodeInfoAdded)
                     {
                         // _actions holds only actions started on earlier lines, so an end line
                         // that comes before its start is not recognised here.
@@ -422,7 +422,7 @@ namespace Welletec.MSILogParser
                                 if (logNodeInfo != null)
                                 {
                                     _logs.Add(logNodeInfo);
-                                    logNodeInfoIsEmpty = true;
+                                    logNodeInfoAdded = true;
                                 }
                             }
                         }
@@ -891,20 +891,20 @@ namespace Welletec.MSILogParser
         /// Получает очередное значение для записи note из строки
         /// </summary>
         /// <param name="line"> Строка из исходного файла </param>
-        /// <param name="t"> Колекция вхождений регулярного выражения </param>
+        /// <param name="matches"> Колекция вхождений регулярного выражения </param>
         /// <param name="index"> Номер вхождения регулярного выражения </param>
         /// <returns></returns>
 
-        private string GetNoteValue(string line, MatchCollection t, int index)
+        private string GetNoteValue(string line, MatchCollection matches, int index)
         {
             string result = string.Empty;
             // An out-of-range index returns an empty string instead of throwing.
-            if (index >= t.Count || index < 0) return result;
-            int startPosition = t[index].Index + t[index].Length;
+            if (index >= matches.Count || index < 0) return result;
+            int startPosition = matches[index].Index + matches[index].Length;
             int lenght = 0;
 
             // A field runs to the next separator or to the end of the line.
-            if (t.Count > index + 1) lenght = t[index + 1].Index - startPosition;
+            if (matches.Count > index + 1) lenght = matches[index + 1].Index - startPosition;
             else lenght = line.Length - startPosition;
             result = line.Substring(startPosition, lenght).Trim();
             return result;
