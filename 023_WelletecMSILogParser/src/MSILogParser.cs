@@ -303,8 +303,7 @@ namespace Welletec.MSILogParser
             // A missing resource gives an empty array and an empty string. For "ErrorCode", that
             // empty text makes the JSON deserializer throw.
             byte[] resurse = (MSIParserResourses.ResourceManager.GetObject(name) as byte[]) ?? new byte[] { };
-            var result = Encoding.UTF8.GetString(resurse);
-            return result;
+            return Encoding.UTF8.GetString(resurse);
         }
 
 
@@ -341,9 +340,7 @@ namespace Welletec.MSILogParser
                 // NUL characters, such as those from UTF-16 text read without a byte order mark,
                 // would sit between letters and stop the keys from matching.
                 content = content.Replace("\0", ""); //Удаляем нулевые символы
-                var parse = ParsingTextAsinc(content);
-                await parse;
-                return parse.Result;
+                return await ParsingTextAsinc(content);
             }
             else return "Файл недоступен";
 
