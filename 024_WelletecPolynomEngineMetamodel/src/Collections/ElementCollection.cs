@@ -149,17 +149,17 @@ internal class ElementCollection<T> : PureCollection<T>, IElementCollection<T> w
 
     protected override T DoAssign(int index, T obj)
     {
-        var obj1 = base.DoAssign(index, obj);
+        var replaced = base.DoAssign(index, obj);
         
         if(!IsUnique)
-            return obj1;
+            return replaced;
 
         // The old entry is removed before the new one is added, so assigning an element with the
         // same Id does not throw.
-        _uniqueObjects!.Remove(obj1.Id);
+        _uniqueObjects!.Remove(replaced.Id);
         _uniqueObjects.Add(obj.Id, obj);
 
-        return obj1;
+        return replaced;
     }
     
     public bool Contains(string name)

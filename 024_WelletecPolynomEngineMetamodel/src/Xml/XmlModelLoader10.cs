@@ -870,8 +870,8 @@ namespace Welletec.Polynom.Engine.Metamodel.Xml
 			// The text "null" marks an instance value with no target; it is recorded as Guid.Empty
 			// rather than parsed.
 			var valueId = instanceValue != "null" ? Guid.Parse(instanceValue) : Guid.Empty;
-			var slotInfo2 = new SlotInfo(false, instance.Id, slotIndex, propertyId, valueId);
-			_slotInstances.Add(slotInfo2);
+			var instanceSlotInfo = new SlotInfo(false, instance.Id, slotIndex, propertyId, valueId);
+			_slotInstances.Add(instanceSlotInfo);
 			return true;
 		}
 
