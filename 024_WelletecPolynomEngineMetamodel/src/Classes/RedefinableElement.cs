@@ -111,8 +111,7 @@ namespace Welletec.Polynom.Engine.Metamodel.Classes
         [Smcommand("emFRe", "RemoveRedefiningElement")]
         public Int32 RemoveRedefiningElement(IRedefinableElement element)
         {
-            var index = this.RedefiningElements.RemoveElement(element);
-            return index;
+            return this.RedefiningElements.RemoveElement(element);
         }
 
         /// <summary>
