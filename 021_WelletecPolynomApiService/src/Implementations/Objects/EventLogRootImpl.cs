@@ -207,12 +207,12 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
             if (Meta.EventLogRoot.IsLoggingEnabled.Match(index))
             {
-                var value0 = this.EventLogRoot.IsLoggingEnabled;
-                var value1 = (bool)value;
+                var currentValue = this.EventLogRoot.IsLoggingEnabled;
+                var newValue = (bool)value;
 
-                if (value0 != value1)
+                if (currentValue != newValue)
                 {
-                    this.EventLogRoot.IsLoggingEnabled = value1;
+                    this.EventLogRoot.IsLoggingEnabled = newValue;
                 }
 
                 return true;
@@ -220,14 +220,14 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
             if (Meta.EventLogRoot.AutoClearHistoryStorageTimeInDays.Match(index))
             {
-                var value0 = this.EventLogRoot.AutoClearHistoryStorageTimeInDays;
+                var currentValue = this.EventLogRoot.AutoClearHistoryStorageTimeInDays;
                 // The retention period in days is passed on without a range check, so zero or
                 // negative values reach the wrapper unchanged.
-                var value1 = (int)value;
+                var newValue = (int)value;
 
-                if (value0 != value1)
+                if (currentValue != newValue)
                 {
-                    this.EventLogRoot.AutoClearHistoryStorageTimeInDays = value1;
+                    this.EventLogRoot.AutoClearHistoryStorageTimeInDays = newValue;
                 }
 
                 return true;
@@ -235,12 +235,12 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
             if (Meta.EventLogRoot.IsLoggingEnabledGlobal.Match(index))
             {
-                var value0 = this.EventLogRoot.IsLoggingEnabledGlobal;
-                var value1 = (bool)value;
+                var currentValue = this.EventLogRoot.IsLoggingEnabledGlobal;
+                var newValue = (bool)value;
 
-                if (value0 != value1)
+                if (currentValue != newValue)
                 {
-                    this.EventLogRoot.IsLoggingEnabledGlobal = value1;
+                    this.EventLogRoot.IsLoggingEnabledGlobal = newValue;
                 }
 
                 return true;
@@ -248,12 +248,12 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
             if (Meta.EventLogRoot.IsAutoClearEnabled.Match(index))
             {
-                var value0 = this.EventLogRoot.IsAutoClearEnabled;
-                var value1 = (bool)value;
+                var currentValue = this.EventLogRoot.IsAutoClearEnabled;
+                var newValue = (bool)value;
 
-                if (value0 != value1)
+                if (currentValue != newValue)
                 {
-                    this.EventLogRoot.IsAutoClearEnabled = value1;
+                    this.EventLogRoot.IsAutoClearEnabled = newValue;
                 }
 
                 return true;

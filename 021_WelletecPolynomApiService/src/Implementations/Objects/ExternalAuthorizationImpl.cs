@@ -90,13 +90,13 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
             if (Meta.ExternalAuthorization.Usage.Match(index))
             {
-                var value0 = this.ExternalAuthorization.Usage;
+                var currentValue = this.ExternalAuthorization.Usage;
                 // Casting throws when the client sends a value that is not a bool.
-                var value1 = (bool)value;
+                var newValue = (bool)value;
 
-                if (value0 != value1)
+                if (currentValue != newValue)
                 {
-                    this.ExternalAuthorization.Usage = value1;
+                    this.ExternalAuthorization.Usage = newValue;
                 }
 
                 return true;
@@ -104,16 +104,16 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
             if (Meta.ExternalAuthorization.Url.Match(index))
             {
-                var value0 = this.ExternalAuthorization.Url;
+                var currentValue = this.ExternalAuthorization.Url;
                 // The string cast lets null through, so a null Url is written whenever the current
                 // value is not null.
-                var value1 = (string)value;
+                var newValue = (string)value;
 
                 // String comparison here is by value, so writing the same text again does not
                 // touch the wrapper.
-                if (value0 != value1)
+                if (currentValue != newValue)
                 {
-                    this.ExternalAuthorization.Url = value1;
+                    this.ExternalAuthorization.Url = newValue;
                 }
 
                 return true;
