@@ -319,18 +319,18 @@ namespace Welletec.Polynom.Api.Service.Implementations.Collections
 			{
 				if (item is CoreObjectIdentifier id)
 				{
-					var item2 = _registry.GetObject(id);
-					if (item2.IsAlive())
+					var registeredObject = _registry.GetObject(id);
+					if (registeredObject.IsAlive())
 					{
-						result.Add(GetItemData(item2));
+						result.Add(GetItemData(registeredObject));
 					}
 
 					continue;
 				}
 
-				if (item is IModelObject item3 && item3.IsAlive())
+				if (item is IModelObject modelObject && modelObject.IsAlive())
 				{
-					result.Add(GetItemData(item3));
+					result.Add(GetItemData(modelObject));
 				}
 			}
 
