@@ -1,5 +1,5 @@
-// Message texts of the metamodel (ErrorStrings, WarningStrings, InfoStrings). No resource file
-// shipped with the first commit; the texts are written from the places that format them.
+// Message texts of the metamodel (ErrorStrings, WarningStrings, InfoStrings), kept as constants
+// rather than in a resource file.
 namespace Welletec.Polynom.Engine.Metamodel.Resources
 {
     internal static class ErrorStrings
