@@ -210,7 +210,7 @@ namespace Welletec.Polynom.Engine.Metamodel.Classes
             if (iQualifier == null)
                 throw new InvalidArgument("qualifier");
             // Deleting a qualifier that this end does not hold is an error, not a silent no-op.
-            if (!((PureCollection<IQualifier>)_qualifiers).Contains(iQualifier))
+            if (!_qualifiers.Contains(iQualifier))
                 throw new InvalidOperation(Resources.ErrorStrings.QualifierNotExists);
 
             BeginUndoGroup();

@@ -26,7 +26,7 @@ internal class MoveElementCommand<T>
     /// <param name="srcIndex">Индекс, по которому в данный момент находится элемент и куда его следует вернуть при отмене действия</param>
     /// <param name="dstIndex">Индекс, по которому необходимо разместить элемент после перемещения</param>
     public MoveElementCommand(IPureCollection<T> collection, int srcIndex, int dstIndex)
-        : base((IUndoRedoElement)collection.Model, srcIndex)
+        : base(collection.Model, srcIndex)
     {
         // The cast requires the concrete PureCollection type, which provides MoveItem.
         _collection = (PureCollection<T>)collection;
