@@ -34,7 +34,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			// IntfDeleteableApiObject rather than AppointedFormula meta.
 			if (Meta.Meta.IntfDeleteableApiObject.Delete.Match(index))
 			{
-				((IDeleteableApiObject)AppointedFormula).Delete();
+                AppointedFormula.Delete();
 				return operationImpl.ReturnVoid();
 			}
 			#endregion

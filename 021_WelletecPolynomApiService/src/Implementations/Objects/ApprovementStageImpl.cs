@@ -34,7 +34,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			#region void Delete()
 			if (Meta.Meta.IntfDeleteableApiObject.Delete.Match(index))
 			{
-				((IDeleteableApiObject)ApprovementStage).Delete();
+                ApprovementStage.Delete();
 				return operationImpl.ReturnVoid();
 			}
 			#endregion
@@ -52,7 +52,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			// which lets the same interface member resolve per concrete type.
 			if (Meta.Meta.IntfAbleToHaveChangeableName.Name.Match(Meta.Meta.ApprovementStage, index))
 			{
-				value = ((IAbleToHaveChangeableName)ApprovementStage).Name;
+				value = ApprovementStage.Name;
 				return true;
 			}
 			#endregion
@@ -60,7 +60,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			#region public ApiObjectProxy<ChangeableSecurityElementsContainer> Container { get; }
 			if (Meta.Meta.IntfAccountableSecurityElementsContainerOwner.Container.Match(Meta.Meta.ApprovementStage, index))
 			{
-				value = ObjectManager.GetApiObjectData(((IAccountableSecurityElementsContainerOwner)ApprovementStage).Container);
+				value = ObjectManager.GetApiObjectData(ApprovementStage.Container);
 				return true;
 			}
 			#endregion
@@ -86,12 +86,12 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			#region public string Name { get; set; }
 			if (Meta.Meta.IntfAbleToHaveChangeableName.Name.Match(Meta.Meta.ApprovementStage, index))
 			{
-				string v0 = ((IAbleToHaveChangeableName)ApprovementStage).Name;
+				string v0 = ApprovementStage.Name;
 				// A null string is allowed and compared with != by value, so sending the current
 				// name again does nothing.
 				string v = (string)value;
 				if (v0 != v)
-					((IAbleToHaveChangeableName)ApprovementStage).Name = v;
+                    ApprovementStage.Name = v;
 				return true;
 			}
 			#endregion

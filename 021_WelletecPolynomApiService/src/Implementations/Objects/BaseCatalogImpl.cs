@@ -35,7 +35,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			// The default location is returned as produced by the model, not mapped through
 			// ObjectManager like the other object results.
 			if (Meta.Meta.IntfLocateableApiObject.GetDefaultLocation.Match(index))
-				return operationImpl.ReturnResult(((ILocateableApiObject)BaseCatalog).GetDefaultLocation());
+				return operationImpl.ReturnResult(BaseCatalog.GetDefaultLocation());
 			#endregion
 
 			return false;
@@ -49,7 +49,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			#region public string Name { get; }
 			if (Meta.Meta.IntfAbleToHaveName.Name.Match(Meta.Meta.BaseCatalog, index))
 			{
-				value = ((IAbleToHaveName)BaseCatalog).Name;
+				value = BaseCatalog.Name;
 				return true;
 			}
 			#endregion
@@ -57,7 +57,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			#region public long Id { get; }
 			if (Meta.Meta.IntfAbleToHaveId.Id.Match(Meta.Meta.BaseCatalog, index))
 			{
-				value = ((IAbleToHaveId)BaseCatalog).Id;
+				value = BaseCatalog.Id;
 				return true;
 			}
 			#endregion

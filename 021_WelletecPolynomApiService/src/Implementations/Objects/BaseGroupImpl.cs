@@ -50,7 +50,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			#region ApiObjectProxy<ModelDirectory> GetDefaultLocation()
 			// As in catalogs, the location result is returned without ObjectManager mapping.
 			if (Meta.Meta.IntfLocateableApiObject.GetDefaultLocation.Match(index))
-				return operationImpl.ReturnResult(((ILocateableApiObject)BaseGroup).GetDefaultLocation());
+				return operationImpl.ReturnResult(BaseGroup.GetDefaultLocation());
 			#endregion
 
 			return false;

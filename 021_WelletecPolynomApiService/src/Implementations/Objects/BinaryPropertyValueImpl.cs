@@ -33,7 +33,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             {
                 return operationImpl.ReturnResult(
                     ObjectManager.GetApiObjectData(
-                        ((IPropertyValue)BinaryPropertyValue).ToValueData()));
+                        BinaryPropertyValue.ToValueData()));
             }
             
             return false;

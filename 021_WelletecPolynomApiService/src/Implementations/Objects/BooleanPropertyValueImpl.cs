@@ -30,7 +30,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             if (Meta.BooleanPropertyValue.ToValueData.Match(index))
             {
                 return operationImpl.ReturnResult(
-                    ObjectManager.GetApiObjectData(((IPropertyValue)BooleanPropertyValue).ToValueData()));
+                    ObjectManager.GetApiObjectData(BooleanPropertyValue.ToValueData()));
             }
 
             return false;

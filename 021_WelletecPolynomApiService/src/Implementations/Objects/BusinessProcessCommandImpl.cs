@@ -35,7 +35,7 @@ internal class BusinessProcessCommandImpl : ModelObjectImpl, IBusinessProcessCom
         if (base.ExecuteOperation(operationImpl, index))
             return true;
 
-        if (((MemberMeta)Meta.BusinessProcessCommand.ExecuteByComment).Match(index))
+        if (Meta.BusinessProcessCommand.ExecuteByComment.Match(index))
         {
             // The comment is read from the first operation parameter and passed on unchanged,
             // including when it is null or empty.
@@ -55,20 +55,20 @@ internal class BusinessProcessCommandImpl : ModelObjectImpl, IBusinessProcessCom
 
         // Name belongs to the IAbleToHaveName interface, so the match is made against the
         // interface member as seen through this object's meta.
-        if (((MemberMeta)Meta.IntfAbleToHaveName.Name).Match(Meta.BusinessProcessCommand, index))
+        if (Meta.IntfAbleToHaveName.Name.Match(Meta.BusinessProcessCommand, index))
         {
-            value = ((IAbleToHaveName)BusinessProcessCommand).Name;
+            value = BusinessProcessCommand.Name;
             return true;
         }
 
 
-        if (((MemberMeta)Meta.BusinessProcessCommand.IconCode).Match(index))
+        if (Meta.BusinessProcessCommand.IconCode.Match(index))
         {
             value = BusinessProcessCommand.IconCode;
             return true;
         }
 
-        if (((MemberMeta)Meta.BusinessProcessCommand.IsUserCommentNeeded).Match(index))
+        if (Meta.BusinessProcessCommand.IsUserCommentNeeded.Match(index))
         {
             value = BusinessProcessCommand.IsUserCommentNeeded;
             return true;

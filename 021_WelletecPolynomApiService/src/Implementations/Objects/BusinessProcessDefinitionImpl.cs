@@ -32,7 +32,7 @@ internal class BusinessProcessDefinitionImpl : ModelObjectImpl, IBusinessProcess
         if (base.GetMemberCollection(operationImpl, index, collectionId))
             return true;
 
-        if (((MemberMeta)Meta.BusinessProcessDefinition.Lanes).Match(index))
+        if (Meta.BusinessProcessDefinition.Lanes.Match(index))
             return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, BusinessProcessDefinition.Lanes, collectionId).IsAlive();
 
         return false;
@@ -44,7 +44,7 @@ internal class BusinessProcessDefinitionImpl : ModelObjectImpl, IBusinessProcess
         if (base.GetValue(index, out value))
             return true;
 
-        if (((MemberMeta)Meta.BusinessProcessDefinition.StartEvent).Match(index))
+        if (Meta.BusinessProcessDefinition.StartEvent.Match(index))
         {
             // Object-valued members go through GetApiObjectData, which turns the wrapper object
             // into the API form clients receive.
@@ -52,7 +52,7 @@ internal class BusinessProcessDefinitionImpl : ModelObjectImpl, IBusinessProcess
             return true;
         }
 
-        if (((MemberMeta)Meta.BusinessProcessDefinition.FinishEvent).Match(index))
+        if (Meta.BusinessProcessDefinition.FinishEvent.Match(index))
         {
             value = ObjectManager.GetApiObjectData(BusinessProcessDefinition.FinishEvent);
             return true;

@@ -34,9 +34,9 @@ internal class BusinessProcessDisplayItemImpl : ModelObjectImpl, IBusinessProces
 
         // Delete is matched through the deleteable interface member, so its index is shared with
         // other deleteable types.
-        if (((MemberMeta)Meta.IntfDeleteableApiObject.Delete).Match(index))
+        if (Meta.IntfDeleteableApiObject.Delete.Match(index))
         {
-            ((IDeleteableApiObject)BusinessProcessDisplayItem).Delete();
+            BusinessProcessDisplayItem.Delete();
             return operationImpl.ReturnVoid();
         }
 
@@ -50,7 +50,7 @@ internal class BusinessProcessDisplayItemImpl : ModelObjectImpl, IBusinessProces
 
         // The set of users offered for assignment is returned as a collection. No single property
         // carries it.
-        if (((MemberMeta)Meta.BusinessProcessDisplayItem.AvailableAccountableUsers).Match(index))
+        if (Meta.BusinessProcessDisplayItem.AvailableAccountableUsers.Match(index))
             return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, BusinessProcessDisplayItem.AvailableAccountableUsers, collectionId).IsAlive();
 
         return false;
@@ -61,44 +61,44 @@ internal class BusinessProcessDisplayItemImpl : ModelObjectImpl, IBusinessProces
         if (base.GetValue(index, out value))
             return true;
 
-        if (((MemberMeta)Meta.BusinessProcessDisplayItem.CurrentAccountableUser).Match(index))
+        if (Meta.BusinessProcessDisplayItem.CurrentAccountableUser.Match(index))
         {
             value = ObjectManager.GetApiObjectData(BusinessProcessDisplayItem.CurrentAccountableUser);
             return true;
         }
 
 
-        if (((MemberMeta)Meta.BusinessProcessDisplayItem.CanSetCurrentAccountableUser).Match(index))
+        if (Meta.BusinessProcessDisplayItem.CanSetCurrentAccountableUser.Match(index))
         {
             value = BusinessProcessDisplayItem.CanSetCurrentAccountableUser;
             return true;
         }
 
-        if (((MemberMeta)Meta.BusinessProcessDisplayItem.NatureOfWork).Match(index))
+        if (Meta.BusinessProcessDisplayItem.NatureOfWork.Match(index))
         {
             value = BusinessProcessDisplayItem.NatureOfWork;
             return true;
         }
 
-        if (((MemberMeta)Meta.BusinessProcessDisplayItem.TaskName).Match(index))
+        if (Meta.BusinessProcessDisplayItem.TaskName.Match(index))
         {
             value = BusinessProcessDisplayItem.TaskName;
             return true;
         }
 
-        if (((MemberMeta)Meta.BusinessProcessDisplayItem.IsCompleted).Match(index))
+        if (Meta.BusinessProcessDisplayItem.IsCompleted.Match(index))
         {
             value = BusinessProcessDisplayItem.IsCompleted;
             return true;
         }
 
-        if (((MemberMeta)Meta.BusinessProcessDisplayItem.DateOfCompletion).Match(index))
+        if (Meta.BusinessProcessDisplayItem.DateOfCompletion.Match(index))
         {
             value = BusinessProcessDisplayItem.DateOfCompletion;
             return true;
         }
 
-        if (((MemberMeta)Meta.BusinessProcessDisplayItem.CanDelete).Match(index))
+        if (Meta.BusinessProcessDisplayItem.CanDelete.Match(index))
         {
             value = BusinessProcessDisplayItem.CanDelete;
             return true;
@@ -116,7 +116,7 @@ internal class BusinessProcessDisplayItemImpl : ModelObjectImpl, IBusinessProces
         if (base.SetValue(index, value))
             return true;
 
-        if (((MemberMeta)Meta.BusinessProcessDisplayItem.CurrentAccountableUser).Match(index))
+        if (Meta.BusinessProcessDisplayItem.CurrentAccountableUser.Match(index))
         {
             var oldValue = BusinessProcessDisplayItem.CurrentAccountableUser;
             // The incoming value is API object data; it is resolved to its user implementation,

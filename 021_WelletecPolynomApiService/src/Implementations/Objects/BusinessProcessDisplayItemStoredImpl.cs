@@ -28,7 +28,7 @@ internal class BusinessProcessDisplayItemStoredImpl : ModelObjectImpl, IBusiness
         if (base.GetValue(index, out value))
             return true;
 
-        if (((MemberMeta)Meta.BusinessProcessDisplayItemStored.DateOfCompletion).Match(index))
+        if (Meta.BusinessProcessDisplayItemStored.DateOfCompletion.Match(index))
         {
             value = BusinessProcessDisplayItemStored.DateOfCompletion;
             return true;
@@ -36,7 +36,7 @@ internal class BusinessProcessDisplayItemStoredImpl : ModelObjectImpl, IBusiness
 
         // UserTask is an object reference, so it is converted to API object data; DateOfCompletion
         // is returned as it stands.
-        if (((MemberMeta)Meta.BusinessProcessDisplayItemStored.UserTask).Match(index))
+        if (Meta.BusinessProcessDisplayItemStored.UserTask.Match(index))
         {
             value = ObjectManager.GetApiObjectData(BusinessProcessDisplayItemStored.UserTask);
             return true;

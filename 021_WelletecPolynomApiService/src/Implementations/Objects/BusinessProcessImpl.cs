@@ -28,7 +28,7 @@ internal class BusinessProcessImpl : ModelObjectImpl, IBusinessProcessImpl
         if (base.GetMemberCollection(operationImpl, index, collectionId))
             return true;
 
-        if (((MemberMeta)Meta.BusinessProcess.Lanes).Match(index))
+        if (Meta.BusinessProcess.Lanes.Match(index))
             return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, BusinessProcess.Lanes, collectionId).IsAlive();
 
         return false;
@@ -40,25 +40,25 @@ internal class BusinessProcessImpl : ModelObjectImpl, IBusinessProcessImpl
         if (base.GetValue(index, out value))
             return true;
 
-        if (((MemberMeta)Meta.BusinessProcess.Context).Match(index))
+        if (Meta.BusinessProcess.Context.Match(index))
         {
             value = ObjectManager.GetApiObjectData(BusinessProcess.Context);
             return true;
         }
 
-        if (((MemberMeta)Meta.BusinessProcess.StartEvent).Match(index))
+        if (Meta.BusinessProcess.StartEvent.Match(index))
         {
             value = ObjectManager.GetApiObjectData(BusinessProcess.StartEvent);
             return true;
         }
 
-        if (((MemberMeta)Meta.BusinessProcess.FinishEvent).Match(index))
+        if (Meta.BusinessProcess.FinishEvent.Match(index))
         {
             value = ObjectManager.GetApiObjectData(BusinessProcess.FinishEvent);
             return true;
         }
 
-        if (((MemberMeta)Meta.BusinessProcess.CurrentNode).Match(index))
+        if (Meta.BusinessProcess.CurrentNode.Match(index))
         {
             value = ObjectManager.GetApiObjectData(BusinessProcess.CurrentNode);
             return true;
@@ -77,7 +77,7 @@ internal class BusinessProcessImpl : ModelObjectImpl, IBusinessProcessImpl
         if (base.SetValue(index, value))
             return true;
 
-        if (((MemberMeta)Meta.BusinessProcess.CurrentNode).Match(index))
+        if (Meta.BusinessProcess.CurrentNode.Match(index))
         {
             var oldValue = BusinessProcess.CurrentNode;
             // The node must resolve to a business process item implementation. Null data clears

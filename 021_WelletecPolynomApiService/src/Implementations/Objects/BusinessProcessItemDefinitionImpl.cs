@@ -31,7 +31,7 @@ internal abstract class BusinessProcessItemDefinitionImpl : ModelObjectImpl, IBu
 
         // NextNodes is built fresh for each request with the id the caller passes; its liveness
         // decides the result.
-        if (((MemberMeta)Meta.BusinessProcessItemDefinition.NextNodes).Match(index))
+        if (Meta.BusinessProcessItemDefinition.NextNodes.Match(index))
             return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, BusinessProcessItemDefinition.NextNodes, collectionId).IsAlive();
 
         return false;
@@ -43,7 +43,7 @@ internal abstract class BusinessProcessItemDefinitionImpl : ModelObjectImpl, IBu
         if (base.GetValue(index, out value))
             return true;
 
-        if (((MemberMeta)Meta.BusinessProcessItemDefinition.LaneDefinition).Match(index))
+        if (Meta.BusinessProcessItemDefinition.LaneDefinition.Match(index))
         {
             value = ObjectManager.GetApiObjectData(BusinessProcessItemDefinition.LaneDefinition);
             return true;

@@ -32,7 +32,7 @@ internal abstract class BusinessProcessItemImpl : ModelObjectImpl, IBusinessProc
 
         // Appends one node to this item's successors. The new node comes from the first operation
         // parameter.
-        if (((MemberMeta)Meta.BusinessProcessItem.AddNextNodeByNextNode).Match(index))
+        if (Meta.BusinessProcessItem.AddNextNodeByNextNode.Match(index))
         {
             var nextNode = operationImpl.GetParamImpl<IBusinessProcessItemImpl>(0);
             // A null node is passed on to AddNextNode as null. Only a non-null node is validated
@@ -56,7 +56,7 @@ internal abstract class BusinessProcessItemImpl : ModelObjectImpl, IBusinessProc
         if (base.GetMemberCollection(operationImpl, index, collectionId))
             return true;
 
-        if (((MemberMeta)Meta.BusinessProcessItem.NextNodes).Match(index))
+        if (Meta.BusinessProcessItem.NextNodes.Match(index))
             return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, BusinessProcessItem.NextNodes, collectionId).IsAlive();
 
         return false;
@@ -68,19 +68,19 @@ internal abstract class BusinessProcessItemImpl : ModelObjectImpl, IBusinessProc
         if (base.GetValue(index, out value))
             return true;
 
-        if (((MemberMeta)Meta.BusinessProcessItem.BusinessProcess).Match(index))
+        if (Meta.BusinessProcessItem.BusinessProcess.Match(index))
         {
             value = ObjectManager.GetApiObjectData(BusinessProcessItem.BusinessProcess);
             return true;
         }
 
-        if (((MemberMeta)Meta.BusinessProcessItem.Lane).Match(index))
+        if (Meta.BusinessProcessItem.Lane.Match(index))
         {
             value = ObjectManager.GetApiObjectData(BusinessProcessItem.Lane);
             return true;
         }
 
-        if (((MemberMeta)Meta.BusinessProcessItem.Definition).Match(index))
+        if (Meta.BusinessProcessItem.Definition.Match(index))
         {
             value = ObjectManager.GetApiObjectData(BusinessProcessItem.Definition);
             return true;

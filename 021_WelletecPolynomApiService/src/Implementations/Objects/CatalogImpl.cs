@@ -75,7 +75,7 @@ internal class CatalogImpl : MultiCatalogImpl, ICatalogImpl
     {
         get
         {
-            return (Welletec.Polynom.Api.IDeleteableApiObject)Catalog;
+            return Catalog;
         }
     }
 
@@ -83,7 +83,7 @@ internal class CatalogImpl : MultiCatalogImpl, ICatalogImpl
     {
         get
         {
-            return (Welletec.Polynom.Api.IGroupOwner)Catalog;
+            return Catalog;
         }
     }
 

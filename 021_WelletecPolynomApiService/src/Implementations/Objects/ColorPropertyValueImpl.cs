@@ -41,7 +41,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             if (((PropertyValueMeta)Meta.ColorPropertyValue).ToValueData.Match(index))
             {
 
-                var result = ((IPropertyValue)ColorPropertyValue).ToValueData();
+                var result = ColorPropertyValue.ToValueData();
                 return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(result));
             }
             #endregion
@@ -56,7 +56,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             if (Meta.ColorPropertyValue.Color.Match(index))
             {
                 // The colour is read through the data interface view of the wrapped value.
-                value = ((IColorPropertyValueData)ColorPropertyValue).Color;
+                value = ColorPropertyValue.Color;
                 return true;
             }
 

@@ -44,7 +44,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
                 var result = ComparingConditionDefinitionEnd.AddPropertyQualifier(paramImpl_propertyQualifier?.PropertyQualifier);
                 // The result is returned as a boxed plain value, not as API object data.
-                return operationImpl.ReturnResult((object)result);
+                return operationImpl.ReturnResult(result);
             }
             #endregion
 
@@ -56,7 +56,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 if (paramImpl_propertyQualifier != null) paramImpl_propertyQualifier.EnsureValidOrNull("propertyQualifier");
 
                 var result = ComparingConditionDefinitionEnd.RemovePropertyQualifier(paramImpl_propertyQualifier?.PropertyQualifier);
-                return operationImpl.ReturnResult((object)result);
+                return operationImpl.ReturnResult(result);
             }
             #endregion
 
@@ -68,7 +68,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 if (paramImpl_propertyQualifier != null) paramImpl_propertyQualifier.EnsureValidOrNull("propertyQualifier");
 
                 var result = ComparingConditionDefinitionEnd.CanAddPropertyQualifier(paramImpl_propertyQualifier?.PropertyQualifier);
-                return operationImpl.ReturnResult((object)result);
+                return operationImpl.ReturnResult(result);
             }
             #endregion
 

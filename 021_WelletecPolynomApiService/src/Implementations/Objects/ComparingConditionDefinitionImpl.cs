@@ -48,7 +48,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             if (Meta.IntfDeleteableApiObject.Delete.Match(index))
             {
 
-                ((IDeleteableApiObject)ComparingConditionDefinition).Delete();
+                ComparingConditionDefinition.Delete();
                 return operationImpl.ReturnVoid();
             }
             #endregion
@@ -64,13 +64,13 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             // per type.
             if (Meta.IntfAbleToHaveChangeableName.Name.Match(Meta.ComparingConditionDefinition, index))
             {
-                value = ((IAbleToHaveChangeableName)ComparingConditionDefinition).Name;
+                value = ComparingConditionDefinition.Name;
                 return true;
             }
 
             if (Meta.IntfCodeableApiObject.Code.Match(Meta.ComparingConditionDefinition, index))
             {
-                value = ((ICodeableApiObject)ComparingConditionDefinition).Code;
+                value = ComparingConditionDefinition.Code;
                 return true;
             }
 
@@ -136,19 +136,19 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
             if (Meta.IntfAbleToHaveChangeableName.Name.Match(Meta.ComparingConditionDefinition, index))
             {
-                var curValue = ((IAbleToHaveChangeableName)ComparingConditionDefinition).Name;
+                var curValue = ComparingConditionDefinition.Name;
                 var newValue = (string)value;
                 if (curValue != newValue)
-                    ((IAbleToHaveChangeableName)ComparingConditionDefinition).Name = newValue;
+                    ComparingConditionDefinition.Name = newValue;
                 return true;
             }
 
             if (Meta.IntfCodeableApiObject.Code.Match(Meta.ComparingConditionDefinition, index))
             {
-                var curValue = ((ICodeableApiObject)ComparingConditionDefinition).Code;
+                var curValue = ComparingConditionDefinition.Code;
                 var newValue = (string)value;
                 if (curValue != newValue)
-                    ((ICodeableApiObject)ComparingConditionDefinition).Code = newValue;
+                    ComparingConditionDefinition.Code = newValue;
                 return true;
             }
 

@@ -21,7 +21,7 @@ internal class ComparingConditionForPropValueImpl : ComparingConditionImpl, ICom
     public IComparingConditionForPropValue ComparingConditionForPropValue { get; }
 
     public IPropertyValueOwner PropertyValueOwner => ComparingConditionForPropValue;
-    public Wrapper.Properties.Extensions.Model.Ownership.IPropertyValueOwner ModelPropertyValueOwner => (Wrapper.Properties.Extensions.Model.Ownership.IPropertyValueOwner)ComparingConditionForPropValue.WrapperComparingConditionForPropValue;
+    public Wrapper.Properties.Extensions.Model.Ownership.IPropertyValueOwner ModelPropertyValueOwner => ComparingConditionForPropValue.WrapperComparingConditionForPropValue;
 
     public ISinglePropertyValueOwner SinglePropertyValueOwner => ComparingConditionForPropValue;
 
@@ -105,6 +105,6 @@ internal class ComparingConditionForPropValueImpl : ComparingConditionImpl, ICom
     /// </summary>
     private Wrapper.Properties.Extensions.Model.PropertyDefinitions.IPropertyDefinition GetWrapperPropertyDefinition(Operations.SyncOverAsyncOperationImpl operationImpl)
     {
-        return ((Wrapper.Properties.Extensions.Model.Ownership.ISinglePropertyValueOwner)ComparingConditionForPropValue.WrapperComparingConditionForPropValue).GetPropertyDefinition();
+        return ComparingConditionForPropValue.WrapperComparingConditionForPropValue.GetPropertyDefinition();
     }
 }

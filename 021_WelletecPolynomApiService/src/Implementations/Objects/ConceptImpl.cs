@@ -34,12 +34,12 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         /// Each interface view returns the same concept instance. These properties only narrow its
         /// static type for callers that work against a single capability.
         /// </summary>
-        public IAbleToHaveChangeableName AbleToHaveChangeableName => (Welletec.Polynom.Api.IAbleToHaveChangeableName)Concept;
-        public IAbleToHaveDescription AbleToHaveDescription => (Welletec.Polynom.Api.IAbleToHaveDescription)Concept;
+        public IAbleToHaveChangeableName AbleToHaveChangeableName => Concept;
+        public IAbleToHaveDescription AbleToHaveDescription => Concept;
         public IAbleToHaveId AbleToHaveId => (Welletec.Polynom.Api.IAbleToHaveId)Concept;
-        public IAbleToHaveName AbleToHaveName => (Welletec.Polynom.Api.IAbleToHaveName)Concept;
+        public IAbleToHaveName AbleToHaveName => Concept;
         public IAbsoluteCodeableApiObject AbsoluteCodeableApiObject => Concept;
-        public ICodeableApiObject CodeableApiObject => (Welletec.Polynom.Api.ICodeableApiObject)Concept;
+        public ICodeableApiObject CodeableApiObject => Concept;
         public IContract Contract => Concept;
         public IDeleteableApiObject DeleteableApiObject => Concept;
 
@@ -395,7 +395,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 return true;
             if (Meta.IntfAbleToHaveChangeableName.Name.Match(Meta.Concept, index))
             {
-                var val = ((IAbleToHaveChangeableName)Concept).Name;
+                var val = Concept.Name;
                 // The value must be a string or null. Any other type makes the cast throw.
                 var valueCasted = (string)value;
                 // The setter is called only when the value actually changes, so writing back the
@@ -403,23 +403,23 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 // uses string equality: two null values count as equal, and null differs from an
                 // empty string.
                 if (val != valueCasted)
-                    ((IAbleToHaveChangeableName)Concept).Name = valueCasted;
+                    Concept.Name = valueCasted;
                 return true;
             }
             if (Meta.IntfCodeableApiObject.Code.Match(Meta.Concept, index))
             {
-                var val = ((ICodeableApiObject)Concept).Code;
+                var val = Concept.Code;
                 var valueCasted = (string)value;
                 if (val != valueCasted)
-                    ((ICodeableApiObject)Concept).Code = valueCasted;
+                    Concept.Code = valueCasted;
                 return true;
             }
             if (Meta.IntfAbleToHaveDescription.Description.Match(Meta.Concept, index))
             {
-                var val = ((IAbleToHaveDescription)Concept).Description;
+                var val = Concept.Description;
                 var valueCasted = (string)value;
                 if (val != valueCasted)
-                    ((IAbleToHaveDescription)Concept).Description = valueCasted;
+                    Concept.Description = valueCasted;
                 return true;
             }
             return false;

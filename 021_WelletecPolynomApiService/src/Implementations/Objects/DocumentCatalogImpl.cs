@@ -37,12 +37,12 @@ internal class DocumentCatalogImpl : MultiCatalogImpl, IDocumentCatalogImpl, IMu
 
   public IBaseGroupOwner BaseGroupOwner
   {
-    get { return (Welletec.Polynom.Api.IBaseGroupOwner)DocumentCatalog; }
+    get { return DocumentCatalog; }
   }
 
   public IDocumentGroupOwner DocumentGroupOwner
   {
-    get { return (Welletec.Polynom.Api.IDocumentGroupOwner)DocumentCatalog; }
+    get { return DocumentCatalog; }
   }
 
   public IStructureItem StructureItem
@@ -77,7 +77,7 @@ internal class DocumentCatalogImpl : MultiCatalogImpl, IDocumentCatalogImpl, IMu
       // The generic type argument is only known at run time, so GetEnumerable is found by name and
       // closed with MakeGenericMethod. First takes the first public overload with that name and
       // throws if there is none.
-      var propertyOwners = ((object)DocumentCatalog).GetType().GetMethods().First(x => x.Name == "GetEnumerable")
+      var propertyOwners = DocumentCatalog.GetType().GetMethods().First(x => x.Name == "GetEnumerable")
         .MakeGenericMethod(type).Invoke(DocumentCatalog, Array.Empty<object>());
       var enumeratorImpl = ObjectManager.CreateScopeEnumerator(DocumentCatalog.WrapperDocumentCatalog, 
         (IEnumerable<IPropertyOwner>)propertyOwners);
@@ -100,21 +100,21 @@ internal class DocumentCatalogImpl : MultiCatalogImpl, IDocumentCatalogImpl, IMu
       scope?.EnsureValidOrNull(nameof(scope));
       // Except, Intersect and Union all take a nullable other scope; it is validated only when
       // present and passed as null otherwise.
-      return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((IPropertyOwnerScope)DocumentCatalog).Except(scope?.PropertyOwnerScope))); 
+      return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(DocumentCatalog.Except(scope?.PropertyOwnerScope))); 
     }
 
     if (Meta.IntfPropertyOwnerScope.IntersectByScope.Match(index))
     {
       var scope = operationImpl.GetParamImpl<IPropertyOwnerScopeImpl>(0);
       scope?.EnsureValidOrNull(nameof(scope));
-      return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((IPropertyOwnerScope)DocumentCatalog).Intersect(scope?.PropertyOwnerScope))); 
+      return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(DocumentCatalog.Intersect(scope?.PropertyOwnerScope))); 
     }
 
     if (Meta.IntfPropertyOwnerScope.UnionByScope.Match(index))
     {
       var scope = operationImpl.GetParamImpl<IPropertyOwnerScopeImpl>(0);
       scope?.EnsureValidOrNull(nameof(scope));
-      return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((IPropertyOwnerScope)DocumentCatalog).Union(scope?.PropertyOwnerScope))); 
+      return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(DocumentCatalog.Union(scope?.PropertyOwnerScope))); 
     }
 
     if (Meta.IntfPropertyOwnerScope.LinkedWithByScopeAndOptions.Match(index))
@@ -131,7 +131,7 @@ internal class DocumentCatalogImpl : MultiCatalogImpl, IDocumentCatalogImpl, IMu
     {
       var propertyOwner = operationImpl.GetParamImpl<IPropertyOwnerImpl>(0);
       propertyOwner?.EnsureValidOrNull(nameof(propertyOwner));
-      return operationImpl.ReturnResult(((IPropertyOwnerScope)DocumentCatalog).Contains(propertyOwner?.PropertyOwner)); 
+      return operationImpl.ReturnResult(DocumentCatalog.Contains(propertyOwner?.PropertyOwner)); 
     } 
 
     if (Meta.IntfPropertyOwnerScope.ToCollectionWithTypesT.Match(index))

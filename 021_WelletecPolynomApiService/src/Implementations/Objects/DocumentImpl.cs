@@ -83,11 +83,11 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
             // The protection value is sent to the client as a byte, so its underlying values must
             // fit in 0..255.
-            if (((MemberMeta)Meta.IntfPropertyOwner.GetProtection).Match(index))
+            if (Meta.IntfPropertyOwner.GetProtection.Match(index))
             {
                 return operationImpl.ReturnResult((byte)Document.GetProtection());
             }
-            if (((MemberMeta)Meta.IntfPropertyOwner.GetPropertiesByContextGroupAndOptions).Match(index))
+            if (Meta.IntfPropertyOwner.GetPropertiesByContextGroupAndOptions.Match(index))
             {
                 IBaseGroupImpl contextGroup = operationImpl.GetParamImpl<IBaseGroupImpl>(0);
                 if (contextGroup != null) contextGroup.EnsureValidOrNull(nameof(contextGroup));
@@ -99,7 +99,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var result = PropertyCollectionHelper.GetProperties(this, Document, ObjectManager, collectionId, contextGroup?.BaseGroup, (PropertyCollectionOptions)options);
                 return operationImpl.ReturnResult(result);
             }
-            if (((MemberMeta)Meta.IntfPropertyOwner.GetPropertiesOnlyFromContextGroupByContextGroupAndOptions).Match(index))
+            if (Meta.IntfPropertyOwner.GetPropertiesOnlyFromContextGroupByContextGroupAndOptions.Match(index))
             {
                 IBaseGroupImpl contextGroup = operationImpl.GetParamImpl<IBaseGroupImpl>(0);
                 if (contextGroup != null) contextGroup.EnsureValidOrNull(nameof(contextGroup));
@@ -110,14 +110,14 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var result = PropertyCollectionHelper.GetPropertiesOnlyFromContextGroup(this, Document, ObjectManager, collectionId, contextGroup?.BaseGroup, (PropertyCollectionOptions)options);
                 return operationImpl.ReturnResult(result);
             }
-            if (((MemberMeta)Meta.IntfPropertyOwner.CreateOwnPropertyByPropertyDefinition).Match(index))
+            if (Meta.IntfPropertyOwner.CreateOwnPropertyByPropertyDefinition.Match(index))
             {
                 IPropertyDefinitionImpl propertyDefinition = operationImpl.GetParamImpl<IPropertyDefinitionImpl>(0);
                 if (propertyDefinition != null) propertyDefinition.EnsureValidOrNull(nameof(propertyDefinition));
                 Document.CreateOwnProperty(propertyDefinition?.PropertyDefinition);
                 return operationImpl.ReturnVoid();
             }
-            if (((MemberMeta)Meta.IntfPropertyOwner.CreateOwnPropertiesByPropertyDefinitions).Match(index))
+            if (Meta.IntfPropertyOwner.CreateOwnPropertiesByPropertyDefinitions.Match(index))
             {
                 // Definitions that cannot be resolved to a property definition become null
                 // entries. These are filtered out before the call, so a list of unknown or empty
@@ -134,14 +134,14 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 Document.CreateOwnProperties(filteredDefinitions);
                 return operationImpl.ReturnVoid();
             }
-            if (((MemberMeta)Meta.IntfPropertyOwner.DeleteOwnPropertyByPropertyDefinition).Match(index))
+            if (Meta.IntfPropertyOwner.DeleteOwnPropertyByPropertyDefinition.Match(index))
             {
                 IPropertyDefinitionImpl propertyDefinition = operationImpl.GetParamImpl<IPropertyDefinitionImpl>(0);
                 if (propertyDefinition != null) propertyDefinition.EnsureValidOrNull(nameof(propertyDefinition));
                 return operationImpl.ReturnResult(Document.DeleteOwnProperty(propertyDefinition?.PropertyDefinition));
             }
 
-            if (((MemberMeta)Meta.IntfPropertyOwner.AssignPropertyValueByDefinitionAndContractAndData).Match(index))
+            if (Meta.IntfPropertyOwner.AssignPropertyValueByDefinitionAndContractAndData.Match(index))
             {
                 IPropertyDefinitionImpl definition = operationImpl.GetParamImpl<IPropertyDefinitionImpl>(0);
                 if (definition != null) definition.EnsureValidOrNull(nameof(definition));
@@ -166,12 +166,12 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                     ObjectManager.GetApiObjectData(
                         Document.AssignPropertyValue(definition?.PropertyDefinition, contract?.Contract, valueData)));
             }
-            if (((MemberMeta)Meta.IntfPropertyOwner.Evaluate).Match(index))
+            if (Meta.IntfPropertyOwner.Evaluate.Match(index))
             {
                 Document.Evaluate();
                 return operationImpl.ReturnVoid();
             }
-            if (((MemberMeta)Meta.IntfPropertyOwner.IsValueValidByUniquenessByDefinitionAndContractAndValueData).Match(index))
+            if (Meta.IntfPropertyOwner.IsValueValidByUniquenessByDefinitionAndContractAndValueData.Match(index))
             {
                 IPropertyDefinitionImpl definition = operationImpl.GetParamImpl<IPropertyDefinitionImpl>(0);
                 if (definition != null) definition.EnsureValidOrNull(nameof(definition));
@@ -193,7 +193,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 return operationImpl.ReturnResult(
                     Document.IsValueValidByUniqueness(definition?.PropertyDefinition, contract?.Contract, valueData));
             }
-            if (((MemberMeta)Meta.IntfFilesOwner.CreateFileByNameAndBodyAndId).Match(index))
+            if (Meta.IntfFilesOwner.CreateFileByNameAndBodyAndId.Match(index))
             {
                 string name = operationImpl.GetParam<string>(0);
                 byte[] body = operationImpl.GetParam<byte[]>(1);
@@ -202,7 +202,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var result = ObjectManager.GetApiObjectData(Document.CreateFile(name, body, id));
                 return operationImpl.ReturnResult(result);
             }
-            if (((MemberMeta)Meta.Document.CopyToByDestinationGroupAndNameOfTheCopyAndOptions).Match(index))
+            if (Meta.Document.CopyToByDestinationGroupAndNameOfTheCopyAndOptions.Match(index))
             {
                 DocumentGroupImpl destinationGroupImpl = operationImpl.GetParamImpl<DocumentGroupImpl>(0);
                 destinationGroupImpl.EnsureValidOrNull(nameof(destinationGroupImpl));
@@ -214,47 +214,47 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 IDocument result = Document.CopyTo(destinationGroup, nameOfTheCopy, (ClassificationItemCopyingOptions)optionsValue);
                 return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(result));
             }
-            if (((MemberMeta)Meta.IntfDeleteableApiObject.Delete).Match(index))
+            if (Meta.IntfDeleteableApiObject.Delete.Match(index))
             {
                 Document.Delete();
                 return operationImpl.ReturnVoid();
             }
-            if (((MemberMeta)Meta.IntfPropertyOwner.RealizeContractByContract).Match(index))
+            if (Meta.IntfPropertyOwner.RealizeContractByContract.Match(index))
             {
                 IContractImpl contractImpl = operationImpl.GetParamImpl<IContractImpl>(0);
                 if (contractImpl != null) contractImpl.EnsureValidOrNull("contract");
                 IPropertyValueData result = (Welletec.Polynom.Api.IPropertyValueData)Document.RealizeContract(contractImpl?.Contract);
                 return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(result));
             }
-            if (((MemberMeta)Meta.IntfPropertyOwner.DerealizeContractByContract).Match(index))
+            if (Meta.IntfPropertyOwner.DerealizeContractByContract.Match(index))
             {
                 IContractImpl contractImpl = operationImpl.GetParamImpl<IContractImpl>(0);
                 if (contractImpl != null) contractImpl.EnsureValidOrNull("contract");
                 bool result = Document.DerealizeContract(contractImpl?.Contract);
                 return operationImpl.ReturnResult(result);
             }
-            if (((MemberMeta)Meta.IntfPropertyOwner.AddDynamicPropertyByContractPropertySource).Match(index))
+            if (Meta.IntfPropertyOwner.AddDynamicPropertyByContractPropertySource.Match(index))
             {
                 IContractPropertySourceImpl contractPropertySourceImpl = operationImpl.GetParamImpl<IContractPropertySourceImpl>(0);
                 if (contractPropertySourceImpl != null) contractPropertySourceImpl.EnsureValidOrNull("contractPropertySource");
                 Document.AddDynamicProperty(contractPropertySourceImpl?.ContractPropertySource);
                 return operationImpl.ReturnVoid();
             }
-            if (((MemberMeta)Meta.Document.LinkDocumentOwnerByDocumentOwner).Match(index))
+            if (Meta.Document.LinkDocumentOwnerByDocumentOwner.Match(index))
             {
                 IDocumentOwnerImpl documentOwnerImpl = operationImpl.GetParamImpl<IDocumentOwnerImpl>(0);
                 if (documentOwnerImpl != null) documentOwnerImpl.EnsureValidOrNull("documentOwner");
                 Document.LinkDocumentOwner(documentOwnerImpl?.DocumentOwner);
                 return operationImpl.ReturnVoid();
             }
-            if (((MemberMeta)Meta.Document.UnlinkDocumentOwnerByDocumentOwner).Match(index))
+            if (Meta.Document.UnlinkDocumentOwnerByDocumentOwner.Match(index))
             {
                 IDocumentOwnerImpl documentOwnerImpl = operationImpl.GetParamImpl<IDocumentOwnerImpl>(0);
                 if (documentOwnerImpl != null) documentOwnerImpl.EnsureValidOrNull("documentOwner");
                 bool result = Document.UnlinkDocumentOwner(documentOwnerImpl?.DocumentOwner);
                 return operationImpl.ReturnResult(result);
             }
-            if (((MemberMeta)Meta.Document.MoveToByDestinationGroup).Match(index))
+            if (Meta.Document.MoveToByDestinationGroup.Match(index))
             {
                 DocumentGroupImpl destinationGroupImpl = operationImpl.GetParamImpl<DocumentGroupImpl>(0);
                 destinationGroupImpl.EnsureValidOrNull(nameof(destinationGroupImpl));
@@ -262,7 +262,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 Document.MoveTo(destinationGroup);
                 return operationImpl.ReturnVoid();
             }
-            if (((MemberMeta)Meta.Document.CanMoveToByDestinationGroup).Match(index))
+            if (Meta.Document.CanMoveToByDestinationGroup.Match(index))
             {
                 DocumentGroupImpl destinationGroupImpl = operationImpl.GetParamImpl<DocumentGroupImpl>(0);
                 destinationGroupImpl.EnsureValidOrNull(nameof(destinationGroupImpl));
@@ -270,7 +270,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 bool result = Document.CanMoveTo(destinationGroup);
                 return operationImpl.ReturnResult(result);
             }
-            if (((MemberMeta)Meta.IntfGroupPropertyOwner.IsInRestrictedListByRestrictedList).Match(index))
+            if (Meta.IntfGroupPropertyOwner.IsInRestrictedListByRestrictedList.Match(index))
             {
                 RestrictedListImpl restrictedListImpl = operationImpl.GetParamImpl<RestrictedListImpl>(0);
                 restrictedListImpl.EnsureValidOrNull(nameof(restrictedListImpl));
@@ -280,7 +280,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             }
             // The four numbers are passed in this exact parameter order, vault, reference,
             // catalog, group. Swapping the reads would silently store them under the wrong names.
-            if (((MemberMeta)Meta.IntfSerialNumberOwner.DirectSetSerialNumbersByVaultNumberAndReferenceNumberAndCatalogNumberAndGroupNumber).Match(index))
+            if (Meta.IntfSerialNumberOwner.DirectSetSerialNumbersByVaultNumberAndReferenceNumberAndCatalogNumberAndGroupNumber.Match(index))
             {
                 int vaultNumber = operationImpl.GetParam<int>(0);
                 int referenceNumber = operationImpl.GetParam<int>(1);
@@ -289,45 +289,45 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 Document.DirectSetSerialNumbers(vaultNumber, referenceNumber, catalogNumber, groupNumber);
                 return operationImpl.ReturnVoid();
             }
-            if (((MemberMeta)Meta.IntfLocateableApiObject.GetDefaultLocation).Match(index))
+            if (Meta.IntfLocateableApiObject.GetDefaultLocation.Match(index))
             {
                 return operationImpl.ReturnResult(Document.GetDefaultLocation());
             }
-            if (((MemberMeta)Meta.IntfPropertyOwner.GetPropertiesByOptions).Match(index))
+            if (Meta.IntfPropertyOwner.GetPropertiesByOptions.Match(index))
             {
                 int options = operationImpl.GetParam<int>(0);
                 var collectionId = operationImpl.GetParam<ApiObjectIdentifier>(1);
                 var result = PropertyCollectionHelper.GetProperties(this, Document, ObjectManager, collectionId, (PropertyCollectionOptions)options);
                 return operationImpl.ReturnResult(result);
             }
-            if (((MemberMeta)Meta.IntfPropertyOwner.CanRealizeContractByContract).Match(index))
+            if (Meta.IntfPropertyOwner.CanRealizeContractByContract.Match(index))
             {
                 IContractImpl contractImpl = operationImpl.GetParamImpl<IContractImpl>(0);
                 if (contractImpl != null)
                     contractImpl.EnsureValidOrNull("contract");
                 return operationImpl.ReturnResult(Document.CanRealizeContract(contractImpl?.Contract));
             }
-            if (((MemberMeta)Meta.IntfPropertyOwner.CanDerealizeContractByContract).Match(index))
+            if (Meta.IntfPropertyOwner.CanDerealizeContractByContract.Match(index))
             {
                 IContractImpl contractImpl = operationImpl.GetParamImpl<IContractImpl>(0);
                 if (contractImpl != null) contractImpl.EnsureValidOrNull("contract");
                 return operationImpl.ReturnResult(Document.CanDerealizeContract(contractImpl?.Contract));
             }
-            if (((MemberMeta)Meta.IntfPropertyOwner.RealizesByContract).Match(index))
+            if (Meta.IntfPropertyOwner.RealizesByContract.Match(index))
             {
                 IContractImpl contractImpl = operationImpl.GetParamImpl<IContractImpl>(0);
                 if (contractImpl != null)
                     contractImpl.EnsureValidOrNull("contract");
                 return operationImpl.ReturnResult(Document.Realizes(contractImpl?.Contract));
             }
-            if (((MemberMeta)Meta.IntfPropertyOwner.GetPropertyValueByPropDefCode).Match(index))
+            if (Meta.IntfPropertyOwner.GetPropertyValueByPropDefCode.Match(index))
             {
                 var propDefCode = operationImpl.GetParam<string>(0);
                 return operationImpl.ReturnResult(
                     ObjectManager.GetApiObjectData(
                         Document.GetPropertyValue(propDefCode)));
             }
-            if (((MemberMeta)Meta.IntfPropertyOwner.GetPropertyByPropDefCodeAndContractAndIgnoreEvents).Match(index))
+            if (Meta.IntfPropertyOwner.GetPropertyByPropDefCodeAndContractAndIgnoreEvents.Match(index))
             {
                 var propDefCode = operationImpl.GetParam<string>(0);
                 IContractImpl contractImpl = operationImpl.GetParamImpl<IContractImpl>(1);
@@ -337,7 +337,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                     ObjectManager.GetApiObjectData(
                         Document.GetProperty(propDefCode, contractImpl?.Contract, ignoreEvents)));
             }
-            if (((MemberMeta)Meta.IntfPropertyOwner.GetPropertyByPropertyQualifierAndIgnoreEvents).Match(index))
+            if (Meta.IntfPropertyOwner.GetPropertyByPropertyQualifierAndIgnoreEvents.Match(index))
             {
                 IPropertyQualifierImpl propertyQualifierImpl = operationImpl.GetParamImpl<IPropertyQualifierImpl>(0);
                 if (propertyQualifierImpl != null) propertyQualifierImpl.EnsureValidOrNull("propertyQualifier");
@@ -346,7 +346,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                     ObjectManager.GetApiObjectData(
                         Document.GetProperty(propertyQualifierImpl?.PropertyQualifier, ignoreEvents)));
             }
-            if (((MemberMeta)Meta.IntfPropertyOwner.GetContractRealizationByContract).Match(index))
+            if (Meta.IntfPropertyOwner.GetContractRealizationByContract.Match(index))
             {
                 IContractImpl contractImpl = operationImpl.GetParamImpl<IContractImpl>(0);
                 if (contractImpl != null) contractImpl.EnsureValidOrNull("contract");
@@ -356,7 +356,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             }
             // The favourites move uses a separate MoveTo overload from the document-group move,
             // and the parameter type selects which one runs.
-            if (((MemberMeta)Meta.IntfAbleToBeFavorite.MoveToByTargetStructureItem).Match(index))
+            if (Meta.IntfAbleToBeFavorite.MoveToByTargetStructureItem.Match(index))
             {
                 IFavoritesStructureItemImpl targetStructureItemImpl = operationImpl.GetParamImpl<IFavoritesStructureItemImpl>(0);
                 if (targetStructureItemImpl != null) targetStructureItemImpl.EnsureValidOrNull("targetStructureItem");
@@ -364,7 +364,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 Document.MoveTo((Welletec.Polynom.Api.IDocumentGroup)targetStructureItem);
                 return operationImpl.ReturnVoid();
             }
-            if (((MemberMeta)Meta.IntfAbleToBeFavorite.CanMoveToByTargetStructureItem).Match(index))
+            if (Meta.IntfAbleToBeFavorite.CanMoveToByTargetStructureItem.Match(index))
             {
                 IFavoritesStructureItemImpl targetStructureItemImpl = operationImpl.GetParamImpl<IFavoritesStructureItemImpl>(0);
                 if (targetStructureItemImpl != null) targetStructureItemImpl.EnsureValidOrNull("targetStructureItem");
@@ -388,57 +388,57 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         {
             if (base.GetMemberCollection(operationImpl, index, collectionId))
                 return true;
-            if (((MemberMeta)Meta.IntfPropertyOwner.RealizedContracts).Match(index))
+            if (Meta.IntfPropertyOwner.RealizedContracts.Match(index))
             {
                 return new CollectionImpl(ObjectManager,
                     ObjectManager.PropertiesModelRegistry, this, Document.RealizedContracts, collectionId).IsAlive();
             }
-            if (((MemberMeta)Meta.IntfPropertyOwner.AllContracts).Match(index))
+            if (Meta.IntfPropertyOwner.AllContracts.Match(index))
             {
                 return new CollectionImpl(ObjectManager,
                     ObjectManager.PropertiesModelRegistry, this, Document.AllContracts, collectionId).IsAlive();
             }
-            if (((MemberMeta)Meta.IntfPropertyOwner.InheritedConcepts).Match(index))
+            if (Meta.IntfPropertyOwner.InheritedConcepts.Match(index))
             {
                 return new CollectionImpl(ObjectManager,
                     ObjectManager.PropertiesModelRegistry, this, Document.InheritedConcepts, collectionId).IsAlive();
             }
-            if (((MemberMeta)Meta.IntfPropertyOwner.AutoAppointedConcepts).Match(index))
+            if (Meta.IntfPropertyOwner.AutoAppointedConcepts.Match(index))
             {
                 return new CollectionImpl(ObjectManager,
                     ObjectManager.PropertiesModelRegistry, this, Document.AutoAppointedConcepts, collectionId).IsAlive();
             }
             // Properties go through the property collection helper rather than a plain
             // CollectionImpl, so they receive property-specific handling.
-            if (((MemberMeta)Meta.IntfPropertyOwner.Properties).Match(index))
+            if (Meta.IntfPropertyOwner.Properties.Match(index))
                 return PropertyCollectionHelper.GetPropertyCollectionImpl(ObjectManager, this, Document, collectionId).
                     IsAlive();
-            if (((MemberMeta)Meta.IntfPropertyOwner.Scopes).Match(index))
+            if (Meta.IntfPropertyOwner.Scopes.Match(index))
             {
                 return new CollectionImpl(ObjectManager,
                     ObjectManager.PropertiesModelRegistry, this, Document.Scopes, collectionId).IsAlive();
             }
-            if (((MemberMeta)Meta.Document.Elements).Match(index))
+            if (Meta.Document.Elements.Match(index))
             {
                 return new CollectionImpl(ObjectManager,
                     ObjectManager.PropertiesModelRegistry, this, Document.Elements, collectionId).IsAlive();
             }
-            if (((MemberMeta)Meta.Document.DocumentOwners).Match(index))
+            if (Meta.Document.DocumentOwners.Match(index))
             {
                 return new CollectionImpl(ObjectManager,
                     ObjectManager.PropertiesModelRegistry, this, Document.DocumentOwners, collectionId).IsAlive();
             }
-            if (((MemberMeta)Meta.IntfGroupPropertyOwner.ParentGroups).Match(index))
+            if (Meta.IntfGroupPropertyOwner.ParentGroups.Match(index))
             {
                 return new CollectionImpl(ObjectManager,
                     ObjectManager.PropertiesModelRegistry, this, Document.ParentGroups, collectionId).IsAlive();
             }
-            if (((MemberMeta)Meta.IntfGroupPropertyOwner.RestrictedListItems).Match(index))
+            if (Meta.IntfGroupPropertyOwner.RestrictedListItems.Match(index))
             {
                 return new CollectionImpl(ObjectManager,
                     ObjectManager.PropertiesModelRegistry, this, Document.RestrictedListItems, collectionId).IsAlive();
             }
-            if (((MemberMeta)Meta.IntfFilesOwner.Files).Match(index))
+            if (Meta.IntfFilesOwner.Files.Match(index))
             {
                 return new CollectionImpl(ObjectManager,
                     ObjectManager.PropertiesModelRegistry, this, Document.Files, collectionId).IsAlive();
@@ -456,68 +456,68 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         {
             if (base.GetValue(index, out value))
                 return true;
-            if (((MemberMeta)Meta.Document.CreationDate).Match(index))
+            if (Meta.Document.CreationDate.Match(index))
             {
                 value = Document.CreationDate;
                 return true;
             }
-            if (((MemberMeta)Meta.IntfAbleToHaveUniqueId.UniqueId).Match(Meta.Document, index))
+            if (Meta.IntfAbleToHaveUniqueId.UniqueId.Match(Meta.Document, index))
             {
                 value = Document.UniqueId;
                 return true;
             }
-            if (((MemberMeta)Meta.IntfAbleToHaveChangeableName.Name).Match(Meta.Document, index))
+            if (Meta.IntfAbleToHaveChangeableName.Name.Match(Meta.Document, index))
             {
                 value = Document.Name;
                 return true;
             }
-            if (((MemberMeta)Meta.IntfAbleToHaveDescription.Description).Match(Meta.Document, index))
+            if (Meta.IntfAbleToHaveDescription.Description.Match(Meta.Document, index))
             {
                 value = Document.Description;
                 return true;
             }
             
             
-            if (((MemberMeta)Meta.Document.Designation).Match(index))
+            if (Meta.Document.Designation.Match(index))
             {
                 value = Document.Designation;
                 return true;
             }
-            if (((MemberMeta)Meta.IntfPropertyOwner.TileImage).Match(Meta.Document, index))
+            if (Meta.IntfPropertyOwner.TileImage.Match(Meta.Document, index))
             {
                 value = ObjectManager.GetApiObjectData(Document.TileImage);
                 return true;
             }
-            if (((MemberMeta)Meta.Document.OwnerGroup).Match(index))
+            if (Meta.Document.OwnerGroup.Match(index))
             {
                 value = ObjectManager.GetApiObjectData(Document.OwnerGroup);
                 return true;
             }
-            if (((MemberMeta)Meta.IntfBaseGroupMember.OwnerBaseGroup).Match(Meta.Document, index))
+            if (Meta.IntfBaseGroupMember.OwnerBaseGroup.Match(Meta.Document, index))
             {
                 value = ObjectManager.GetApiObjectData(Document.OwnerBaseGroup);
                 return true;
             }
-            if (((MemberMeta)Meta.IntfApplicableApiObject.Applicability).Match(Meta.Document, index))
+            if (Meta.IntfApplicableApiObject.Applicability.Match(Meta.Document, index))
             {
                 // Applicability is sent as int. SetValue casts the incoming value back to
                 // Applicability, so both sides must keep the same numbering.
                 value = (int)Document.Applicability;
                 return true;
             }
-            if (((MemberMeta)Meta.IntfSerialNumberOwner.SerialNumbers).Match(Meta.Document, index))
+            if (Meta.IntfSerialNumberOwner.SerialNumbers.Match(Meta.Document, index))
             {
                 value = ObjectManager.GetApiObjectData(Document.SerialNumbers);
                 return true;
             }
-            if (((MemberMeta)Meta.IntfAbleToHaveId.Id).Match(Meta.Document, index))
+            if (Meta.IntfAbleToHaveId.Id.Match(Meta.Document, index))
             {
                 value = Document.Id;
                 return true;
             }
-            if (((MemberMeta)Meta.IntfAbleToBeFavorite.IsInFavorites).Match(Meta.Document, index))
+            if (Meta.IntfAbleToBeFavorite.IsInFavorites.Match(Meta.Document, index))
             {
-                value = (bool)Document.IsInFavorites;
+                value = Document.IsInFavorites;
                 return true;
             }
            
@@ -533,7 +533,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         {
             if (base.SetValue(index, value))
                 return true;
-            if (((MemberMeta)Meta.Document.CreationDate).Match(index))
+            if (Meta.Document.CreationDate.Match(index))
             {
                 // Unboxing to DateTime throws if value is null, so this field cannot be cleared
                 // through this path.
@@ -541,19 +541,19 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                     Document.CreationDate = (DateTime)value;
                 return true;
             }
-            if (((MemberMeta)Meta.IntfAbleToHaveUniqueId.UniqueId).Match(Meta.Document, index))
+            if (Meta.IntfAbleToHaveUniqueId.UniqueId.Match(Meta.Document, index))
             {
                 if (Document.UniqueId != (string)value)
                     Document.UniqueId = (string)value;
                 return true;
             }
-            if (((MemberMeta)Meta.IntfAbleToHaveChangeableName.Name).Match(Meta.Document, index))
+            if (Meta.IntfAbleToHaveChangeableName.Name.Match(Meta.Document, index))
             {
                 if (Document.Name != (string)value)
                     Document.Name = (string)value;
                 return true;
             }
-            if (((MemberMeta)Meta.IntfAbleToHaveDescription.Description).Match(Meta.Document, index))
+            if (Meta.IntfAbleToHaveDescription.Description.Match(Meta.Document, index))
             {
                 if (Document.Description != (string)value)
                     Document.Description = (string)value;
@@ -561,13 +561,13 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             }
             
             
-            if (((MemberMeta)Meta.Document.Designation).Match(index))
+            if (Meta.Document.Designation.Match(index))
             {
                 if (Document.Designation != (string)value)
                     Document.Designation = (string)value;
                 return true;
             }
-            if (((MemberMeta)Meta.Document.OwnerGroup).Match(index))
+            if (Meta.Document.OwnerGroup.Match(index))
             {
                 // The incoming reference is resolved to the wrapped group, and an unresolvable or
                 // null reference becomes null. Reference equality is used because the wrapped
@@ -577,14 +577,14 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                     Document.OwnerGroup = newDocumentGroup;
                 return true;
             }
-            if (((MemberMeta)Meta.IntfBaseGroupMember.OwnerBaseGroup).Match(Meta.Document, index))
+            if (Meta.IntfBaseGroupMember.OwnerBaseGroup.Match(Meta.Document, index))
             {
                 var newOwnerBaseGroup = ObjectManager.GetObjectImpl<IBaseGroupImpl>((ApiObjectData)value, true)?.BaseGroup;
                 if (!ReferenceEquals(Document.OwnerBaseGroup, newOwnerBaseGroup))
                     Document.OwnerBaseGroup = newOwnerBaseGroup;
                 return true;
             }
-            if (((MemberMeta)Meta.IntfApplicableApiObject.Applicability).Match(Meta.Document, index))
+            if (Meta.IntfApplicableApiObject.Applicability.Match(Meta.Document, index))
             {
                 if (Document.Applicability != (Applicability)value)
                     Document.Applicability = (Applicability)value;
@@ -607,40 +607,40 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             switch (propertyName)
             {
                 case nameof(Document.CreationDate):
-                    EnqueuePropertyEvent((MemberMeta)Meta.Document.CreationDate);
+                    EnqueuePropertyEvent(Meta.Document.CreationDate);
                     break;
                 case nameof(Document.UniqueId):
-                    EnqueuePropertyEvent(Meta.Document, (MemberMeta)Meta.IntfAbleToHaveUniqueId.UniqueId);
+                    EnqueuePropertyEvent(Meta.Document, Meta.IntfAbleToHaveUniqueId.UniqueId);
                     break;
                 case nameof(Document.Name):
-                    EnqueuePropertyEvent(Meta.Document, (MemberMeta)Meta.IntfAbleToHaveChangeableName.Name);
+                    EnqueuePropertyEvent(Meta.Document, Meta.IntfAbleToHaveChangeableName.Name);
                     break;
                 case nameof(Document.Description):
-                    EnqueuePropertyEvent(Meta.Document, (MemberMeta)Meta.IntfAbleToHaveDescription.Description);
+                    EnqueuePropertyEvent(Meta.Document, Meta.IntfAbleToHaveDescription.Description);
                     break;
                 case nameof(Document.Designation):
-                    EnqueuePropertyEvent((MemberMeta)Meta.Document.Designation);
+                    EnqueuePropertyEvent(Meta.Document.Designation);
                     break;
                 case nameof(Document.TileImage):
-                    EnqueuePropertyEvent(Meta.Document, (MemberMeta)Meta.IntfPropertyOwner.TileImage);
+                    EnqueuePropertyEvent(Meta.Document, Meta.IntfPropertyOwner.TileImage);
                     break;
                 case nameof(Document.OwnerGroup):
-                    EnqueuePropertyEvent((MemberMeta)Meta.Document.OwnerGroup);
+                    EnqueuePropertyEvent(Meta.Document.OwnerGroup);
                     break;
                 case nameof(Document.OwnerBaseGroup):
-                    EnqueuePropertyEvent(Meta.Document, (MemberMeta)Meta.IntfBaseGroupMember.OwnerBaseGroup);
+                    EnqueuePropertyEvent(Meta.Document, Meta.IntfBaseGroupMember.OwnerBaseGroup);
                     break;
                 case nameof(Document.Applicability):
-                    EnqueuePropertyEvent(Meta.Document, (MemberMeta)Meta.IntfApplicableApiObject.Applicability);
+                    EnqueuePropertyEvent(Meta.Document, Meta.IntfApplicableApiObject.Applicability);
                     break;
                 case nameof(Document.SerialNumbers):
-                    EnqueuePropertyEvent(Meta.Document, (MemberMeta)Meta.IntfSerialNumberOwner.SerialNumbers);
+                    EnqueuePropertyEvent(Meta.Document, Meta.IntfSerialNumberOwner.SerialNumbers);
                     break;
                 case nameof(Document.Id):
-                    EnqueuePropertyEvent(Meta.Document, (MemberMeta)Meta.IntfAbleToHaveId.Id);
+                    EnqueuePropertyEvent(Meta.Document, Meta.IntfAbleToHaveId.Id);
                     break;
                 case nameof(Document.IsInFavorites):
-                    EnqueuePropertyEvent(Meta.Document, (MemberMeta)Meta.IntfAbleToBeFavorite.IsInFavorites);
+                    EnqueuePropertyEvent(Meta.Document, Meta.IntfAbleToBeFavorite.IsInFavorites);
                     break;
             }
         }

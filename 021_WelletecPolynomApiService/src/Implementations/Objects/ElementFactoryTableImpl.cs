@@ -110,7 +110,7 @@ internal class ElementFactoryTableImpl : ModelObjectImpl, IElementFactoryTableIm
             // Picks the first public method named GetEnumerable on the runtime type; a second
             // overload with that name would make the choice depend on reflection order, and a
             // non-generic first match makes MakeGenericMethod throw.
-            var a = ((object) ElementFactoryTable).GetType().GetMethods().First(x => x.Name == "GetEnumerable")
+            var a = ElementFactoryTable.GetType().GetMethods().First(x => x.Name == "GetEnumerable")
                   .MakeGenericMethod(type).Invoke(ElementFactoryTable, Array.Empty<object>());
             var enumerable = ObjectManager.CreateScopeEnumerator(ElementFactoryTable.WrapperElementFactoryTable, (IEnumerable<IPropertyOwner>) a);
             // Only the first MoveNext result goes back to the client, so this call reports whether

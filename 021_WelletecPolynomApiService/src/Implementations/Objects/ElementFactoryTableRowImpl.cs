@@ -111,7 +111,7 @@ internal class ElementFactoryTableRowImpl :
 		}
 		else if (Meta.IntfPropertyOwner.GetProtection.Match(index))
 		{
-			return operationImpl.ReturnResult((byte)((IPropertyOwner)this.ElementFactoryTableRow).GetProtection());
+			return operationImpl.ReturnResult((byte)ElementFactoryTableRow.GetProtection());
 		}
 		else if (Meta.IntfPropertyOwner.GetPropertiesByContextGroupAndOptions.Match(index))
 		{

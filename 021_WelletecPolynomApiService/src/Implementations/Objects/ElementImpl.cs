@@ -58,7 +58,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
         public IBaseGroupMember BaseGroupMember => Element;
 
-        public IDeleteableApiObject DeleteableApiObject => (Welletec.Polynom.Api.IDeleteableApiObject)Element;
+        public IDeleteableApiObject DeleteableApiObject => Element;
 
         public IDocumentOwner DocumentOwner => Element;
 
@@ -70,7 +70,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
         public ILinkable Linkable => Element;
 
-        public ILocateableApiObject LocateableApiObject => (Welletec.Polynom.Api.ILocateableApiObject)Element;
+        public ILocateableApiObject LocateableApiObject => Element;
 
         public ISerialNumberOwner SerialNumberOwner => Element;
 

@@ -83,7 +83,7 @@ internal partial class EnumBoolPropertyDefinitionImpl
             var valueImpl = operationImpl.GetParamImpl<IEnumWithDescriptionItemImpl>(3);
             valueImpl?.EnsureValidOrNull("value");
 
-            ((IEnumWithDescriptionPropertyDefinition)EnumBoolPropertyDefinition).AssignEnumWithDescriptionPropertyValue(wideOperation, ownerImpl?.PropertyValueOwner, contractImpl?.Contract, valueImpl?.EnumWithDescriptionItem);
+            EnumBoolPropertyDefinition.AssignEnumWithDescriptionPropertyValue(wideOperation, ownerImpl?.PropertyValueOwner, contractImpl?.Contract, valueImpl?.EnumWithDescriptionItem);
 
             return operationImpl.ReturnVoid();
         }
@@ -98,7 +98,7 @@ internal partial class EnumBoolPropertyDefinitionImpl
             var value = operationImpl.GetParam<object>(0);
             var description = operationImpl.GetParam<string>(1);
 
-            return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((IEnumWithDescriptionPropertyDefinition)EnumBoolPropertyDefinition).AddItem(value, description)));
+            return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(EnumBoolPropertyDefinition.AddItem(value, description)));
         }
 
         // OperationName : AssignEnumWithDescriptionPropertyValue
@@ -125,7 +125,7 @@ internal partial class EnumBoolPropertyDefinitionImpl
                 enumStringDataImpl?.EnumStringPropertyValue ?? enumWithDescriptionDataImpl?.EnumWithDescriptionPropertyValue;
             (dataValue as IApiObject)?.EnsureValidOrNull("data");
 
-            return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((IEnumWithDescriptionPropertyDefinition)EnumBoolPropertyDefinition).AssignEnumWithDescriptionPropertyValue(ownerImpl?.PropertyValueOwner, contractImpl?.Contract, dataValue)));
+            return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(EnumBoolPropertyDefinition.AssignEnumWithDescriptionPropertyValue(ownerImpl?.PropertyValueOwner, contractImpl?.Contract, dataValue)));
         }
 
         // OperationName : AssignEnumBoolPropertyValue
@@ -185,7 +185,7 @@ internal partial class EnumBoolPropertyDefinitionImpl
             var valueImpl = operationImpl.GetParamImpl<IEnumWithDescriptionItemImpl>(2);
             valueImpl?.EnsureValidOrNull("value");
 
-            return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((IEnumWithDescriptionPropertyDefinition)EnumBoolPropertyDefinition).AssignEnumWithDescriptionPropertyValue(ownerImpl?.PropertyValueOwner, contractImpl?.Contract, valueImpl?.EnumWithDescriptionItem)));
+            return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(EnumBoolPropertyDefinition.AssignEnumWithDescriptionPropertyValue(ownerImpl?.PropertyValueOwner, contractImpl?.Contract, valueImpl?.EnumWithDescriptionItem)));
         }
 
         // OperationName : Contains
@@ -195,7 +195,7 @@ internal partial class EnumBoolPropertyDefinitionImpl
         {
             var value = operationImpl.GetParam<object>(0);
 
-            return operationImpl.ReturnResult(((IEnumWithDescriptionPropertyDefinition)EnumBoolPropertyDefinition).Contains(value));
+            return operationImpl.ReturnResult(EnumBoolPropertyDefinition.Contains(value));
         }
 
         // OperationName : Contains
@@ -206,7 +206,7 @@ internal partial class EnumBoolPropertyDefinitionImpl
             var value = operationImpl.GetParam<object>(0);
             var description = operationImpl.GetParam<string>(1);
 
-            return operationImpl.ReturnResult(((IEnumWithDescriptionPropertyDefinition)EnumBoolPropertyDefinition).Contains(value, description));
+            return operationImpl.ReturnResult(EnumBoolPropertyDefinition.Contains(value, description));
         }
 
         // OperationName : Contains
@@ -240,7 +240,7 @@ internal partial class EnumBoolPropertyDefinitionImpl
             var valueImpl = operationImpl.GetParamImpl<IEnumWithDescriptionItemImpl>(0);
             valueImpl?.EnsureValidOrNull("value");
 
-            return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((IEnumWithDescriptionPropertyDefinition)EnumBoolPropertyDefinition).CreateEnumWithDescriptionPropertyValueData(valueImpl?.EnumWithDescriptionItem)));
+            return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(EnumBoolPropertyDefinition.CreateEnumWithDescriptionPropertyValueData(valueImpl?.EnumWithDescriptionItem)));
         }
 
         // OperationName : AssignEnumBoolPropertyValue
@@ -309,7 +309,7 @@ internal partial class EnumBoolPropertyDefinitionImpl
         {
             var value = operationImpl.GetParam<object>(0);
 
-            return operationImpl.ReturnResult(((IEnumWithDescriptionPropertyDefinition)EnumBoolPropertyDefinition).RemoveItem(value));
+            return operationImpl.ReturnResult(EnumBoolPropertyDefinition.RemoveItem(value));
         }
 
         // OperationName : AddItem

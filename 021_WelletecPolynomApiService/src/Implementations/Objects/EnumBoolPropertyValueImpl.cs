@@ -38,7 +38,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             // Returns false when the index is not ToValueData; otherwise the value data is
             // converted for the client and its result is reported.
             return Meta.EnumBoolPropertyValue.ToValueData.Match(index)
-                && operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((IPropertyValue)EnumBoolPropertyValue).ToValueData()));
+                && operationImpl.ReturnResult(ObjectManager.GetApiObjectData(EnumBoolPropertyValue.ToValueData()));
         }
 
         /// <see cref="IEnumWithDescriptionPropertyValueImpl.GetValue"/>

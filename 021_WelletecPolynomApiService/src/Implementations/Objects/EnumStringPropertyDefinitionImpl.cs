@@ -79,7 +79,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                             ?? doubleEnumWithDescItem?.EnumDoublePropertyValue as IEnumWithDescriptionPropertyValueData
                             ?? intEnumWithDescItem?.EnumIntPropertyValue as IEnumWithDescriptionPropertyValueData
                             ?? stringEnumWithDescItem?.EnumStringPropertyValue as IEnumWithDescriptionPropertyValueData
-                            ?? baseEnumWithDescItem?.EnumWithDescriptionPropertyValue as IEnumWithDescriptionPropertyValueData;
+                            ?? baseEnumWithDescItem?.EnumWithDescriptionPropertyValue;
                 // Validation applies only when the resolved data is also an API object. Plain data
                 // objects are passed on unchecked.
                 if (value is IApiObject apiObject)

@@ -613,7 +613,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
     {
         // The existing collection for this identifier is reused if present. Otherwise a new one is
         // created around this file's property owner.
-        return this.ObjectManager.GetObjectImpl<PropertyCollectionImpl>(collectionId) ?? new PropertyCollectionImpl(this.ObjectManager, (IObjectImpl)this, this.PropertyOwner, collectionId);
+        return this.ObjectManager.GetObjectImpl<PropertyCollectionImpl>(collectionId) ?? new PropertyCollectionImpl(this.ObjectManager, this, this.PropertyOwner, collectionId);
     }
 
 

@@ -116,7 +116,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             // IntfDeleteableApiObject operations
             else if (Meta.IntfDeleteableApiObject.Delete.Match(index))
             {
-                ((IDeleteableApiObject)this.Formula).Delete();
+                Formula.Delete();
                 return operationImpl.ReturnVoid();
             }
 
@@ -178,21 +178,21 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             // IntfAbleToHaveChangeableName
             else if (Meta.IntfAbleToHaveChangeableName.Name.Match(Meta.Formula, index))
             {
-                value = ((IAbleToHaveChangeableName)this.Formula).Name;
+                value = Formula.Name;
                 return true;
             }
 
             // IntfCodeableApiObject
             else if (Meta.IntfCodeableApiObject.Code.Match(Meta.Formula, index))
             {
-                value = ((ICodeableApiObject)this.Formula).Code;
+                value = Formula.Code;
                 return true;
             }
 
             // IntfAbleToHaveDescription
             else if (Meta.IntfAbleToHaveDescription.Description.Match(Meta.Formula, index))
             {
-                value = ((IAbleToHaveDescription)this.Formula).Description;
+                value = Formula.Description;
                 return true;
             }
 
@@ -208,7 +208,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             {
                 // OwnerBaseGroup and OwnerGroup are both exposed, the first through the base-group
                 // interface and the second as the typed formula group.
-                value = this.ObjectManager.GetApiObjectData(((IBaseGroupMember)this.Formula).OwnerBaseGroup);
+                value = this.ObjectManager.GetApiObjectData(Formula.OwnerBaseGroup);
                 return true;
             }
 
@@ -222,7 +222,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             // IntfAbleToHaveId
             else if (Meta.IntfAbleToHaveId.Id.Match(Meta.Formula, index))
             {
-                value = ((IAbleToHaveId)this.Formula).Id;
+                value = Formula.Id;
                 return true;
             }
 
@@ -241,27 +241,27 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
             else if (Meta.IntfAbleToHaveChangeableName.Name.Match(Meta.Formula, index))
             {
-                var formulaValue = ((IAbleToHaveChangeableName)this.Formula).Name;
+                var formulaValue = Formula.Name;
                 var participantValue = (string)value;
-                if (formulaValue != participantValue) ((IAbleToHaveChangeableName)this.Formula).Name = participantValue;
+                if (formulaValue != participantValue) Formula.Name = participantValue;
                 return true;
             }
 
 
             else if (Meta.IntfCodeableApiObject.Code.Match(Meta.Formula, index))
             {
-                var formulaValue = ((ICodeableApiObject)this.Formula).Code;
+                var formulaValue = Formula.Code;
                 var participantValue = (string)value;
-                if (formulaValue != participantValue) ((ICodeableApiObject)this.Formula).Code = participantValue;
+                if (formulaValue != participantValue) Formula.Code = participantValue;
                 return true;
             }
 
 
             else if (Meta.IntfAbleToHaveDescription.Description.Match(Meta.Formula, index))
             {
-                var formulaValue = ((IAbleToHaveDescription)this.Formula).Description;
+                var formulaValue = Formula.Description;
                 var participantValue = (string)value;
-                if (formulaValue != participantValue) ((IAbleToHaveDescription)this.Formula).Description = participantValue;
+                if (formulaValue != participantValue) Formula.Description = participantValue;
                 return true;
             }
 
@@ -277,12 +277,12 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
             else if (Meta.IntfBaseGroupMember.OwnerBaseGroup.Match(Meta.Formula, index))
             {
-                var formulaValue = ((IBaseGroupMember)this.Formula).OwnerBaseGroup;
+                var formulaValue = Formula.OwnerBaseGroup;
                 // A null or unresolved ApiObjectData gives a null group, which is then assigned
                 // and clears the owner.
                 var participantValue = this.ObjectManager.GetObjectImpl<IBaseGroupImpl>((ApiObjectData)value, true)?.BaseGroup;
                 // Groups are compared by reference because they are wrapper objects, not values.
-                if (!ReferenceEquals(formulaValue, participantValue)) ((IBaseGroupMember)this.Formula).OwnerBaseGroup = participantValue;
+                if (!ReferenceEquals(formulaValue, participantValue)) Formula.OwnerBaseGroup = participantValue;
                 return true;
             }
             else if (Meta.Formula.OwnerGroup.Match(index))
@@ -333,7 +333,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var name = operationImpl.GetParam<string>(0);
                 // Names are compared with ordinal, case-sensitive string equality, so "X" and "x"
                 // count as different parameters.
-                if (this.Formula.Parameters.Any(t => ((IAbleToHaveChangeableName)t).Name == name))
+                if (this.Formula.Parameters.Any(t => t.Name == name))
                 {
                     throw new InvalidParameterException(
                         string.Format(

@@ -52,7 +52,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             // IntfDeleteableApiObject operations
             else if (Meta.IntfDeleteableApiObject.Delete.Match(index))
             {
-                ((IDeleteableApiObject)this.FormulaParameter).Delete();
+                FormulaParameter.Delete();
                 return operationImpl.ReturnVoid();
             }
             return false;
@@ -67,7 +67,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             // IntfAbleToHaveChangeableName
             else if (Meta.IntfAbleToHaveChangeableName.Name.Match(Meta.FormulaParameter, index))
             {
-                value = ((IAbleToHaveChangeableName)this.FormulaParameter).Name;
+                value = FormulaParameter.Name;
                 return true;
             }
 
@@ -95,7 +95,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             // IntfAbleToHaveId
             else if (Meta.IntfAbleToHaveId.Id.Match(Meta.FormulaParameter, index))
             {
-                value = ((IAbleToHaveId)this.FormulaParameter).Id;
+                value = FormulaParameter.Id;
                 return true;
             }
 
@@ -114,9 +114,9 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
             if (Meta.IntfAbleToHaveChangeableName.Name.Match(Meta.FormulaParameter, index))
             {
-                var formulaParameterValue = ((IAbleToHaveChangeableName)this.FormulaParameter).Name;
+                var formulaParameterValue = FormulaParameter.Name;
                 var participantValue = (string)value;
-                if (formulaParameterValue != participantValue) ((IAbleToHaveChangeableName)this.FormulaParameter).Name = participantValue;
+                if (formulaParameterValue != participantValue) FormulaParameter.Name = participantValue;
                 return true;
             }
 

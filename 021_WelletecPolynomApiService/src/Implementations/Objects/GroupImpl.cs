@@ -75,7 +75,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 return
                     operationImpl.ReturnResult(
                         ObjectManager.GetApiObjectData(
-                            ((IPropertyOwnerScope)Group).Except(scope?.PropertyOwnerScope)));
+                            Group.Except(scope?.PropertyOwnerScope)));
             }
 
             if (Meta.IntfPropertyOwnerScope.IntersectByScope.Match(index))
@@ -86,7 +86,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 return
                     operationImpl.ReturnResult(
                         ObjectManager.GetApiObjectData(
-                            ((IPropertyOwnerScope)Group).Intersect(scope?.PropertyOwnerScope)));
+                            Group.Intersect(scope?.PropertyOwnerScope)));
             }
 
             if (Meta.IntfPropertyOwnerScope.UnionByScope.Match(index))
@@ -97,7 +97,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 return
                     operationImpl.ReturnResult(
                         ObjectManager.GetApiObjectData(
-                            ((IPropertyOwnerScope)Group).Union(scope?.PropertyOwnerScope)));
+                            Group.Union(scope?.PropertyOwnerScope)));
             }
 
             if (Meta.IntfPropertyOwnerScope.LinkedWithByScopeAndOptions.Match(index))
@@ -111,7 +111,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 return
                     operationImpl.ReturnResult(
                         ObjectManager.GetApiObjectData(
-                            ((IPropertyOwnerScope)Group).LinkedWith(scope?.PropertyOwnerScope, (LinkedWithOptions)options)));
+                            Group.LinkedWith(scope?.PropertyOwnerScope, (LinkedWithOptions)options)));
             }
 
             // The element type is known only at run time, so the generic GetEnumerable is closed
@@ -122,7 +122,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var type = operationImpl.GetParam<int>(0);
                 var systemType = ObjectManager.GetTypeFromObjectType((ObjectType)type);
                 var enumerableProperty =
-                    ((IBaseGroup)Group).GetType().GetMethods().First(x => x.Name == "GetEnumerable").MakeGenericMethod(systemType).Invoke(Group, new object[] { });
+                    Group.GetType().GetMethods().First(x => x.Name == "GetEnumerable").MakeGenericMethod(systemType).Invoke(Group, new object[] { });
                 // The result is the first MoveNext of a new scope enumerator, so the caller gets
                 // true when the scope holds at least one item of the type and false when it is
                 // empty.
@@ -135,7 +135,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             {
                 // Protection is sent across the call as a byte, so its values must fit in 0 to
                 // 255.
-                return operationImpl.ReturnResult((byte)((IPropertyOwner)Group).GetProtection());
+                return operationImpl.ReturnResult((byte)Group.GetProtection());
             }
 
             if (Meta.IntfPropertyOwnerScope.ToCollectionWithTypesT.Match(index))
@@ -157,7 +157,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 return
                     operationImpl.ReturnResult(
                         ObjectManager.GetApiObjectData(
-                            ((IPropertyOwnerScope)Group).GetPropertyOwnerScopeItems<IPropertyOwner>(simplify)));
+                            Group.GetPropertyOwnerScopeItems<IPropertyOwner>(simplify)));
             }
 
             // The context group is optional. When it is null, the helper gets a null context
@@ -203,7 +203,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var propertyDefinition = operationImpl.GetParamImpl<IPropertyDefinitionImpl>(0);
                 propertyDefinition?.EnsureValidOrNull();
 
-                ((IPropertyOwner)Group).CreateOwnProperty(propertyDefinition?.PropertyDefinition);
+                Group.CreateOwnProperty(propertyDefinition?.PropertyDefinition);
 
                 return operationImpl.ReturnVoid();
             }
@@ -228,7 +228,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 // This is a lazy query that runs only when CreateOwnProperties enumerates it.
                 var arr = listPropertyDefinition.Where(item => item != null);
 
-                ((IPropertyOwner)Group).CreateOwnProperties(arr);
+                Group.CreateOwnProperties(arr);
 
                 return operationImpl.ReturnVoid();
             }
@@ -238,7 +238,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var propertyDefinition = operationImpl.GetParamImpl<IPropertyDefinitionImpl>(0);
                 propertyDefinition?.EnsureValidOrNull();
 
-                return operationImpl.ReturnResult(((IPropertyOwner)Group).DeleteOwnProperty(propertyDefinition?.PropertyDefinition));
+                return operationImpl.ReturnResult(Group.DeleteOwnProperty(propertyDefinition?.PropertyDefinition));
             }
 
             if (Meta.IntfPropertyOwner.AssignPropertyValueByDefinitionAndContractAndData.Match(index))
@@ -274,7 +274,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 return
                     operationImpl.ReturnResult(
                         ObjectManager.GetApiObjectData(
-                            ((IPropertyOwner)Group).AssignPropertyValue(
+                            Group.AssignPropertyValue(
                                 definition?.PropertyDefinition,
                                 contract?.Contract,
                                 valueData)));
@@ -282,7 +282,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
             if (Meta.IntfPropertyOwner.Evaluate.Match(index))
             {
-                ((IPropertyOwner)Group).Evaluate();
+                Group.Evaluate();
                 return operationImpl.ReturnVoid();
             }
 
@@ -312,7 +312,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
                 return
                     operationImpl.ReturnResult(
-                        ((IPropertyOwner)Group).IsValueValidByUniqueness(
+                        Group.IsValueValidByUniqueness(
                             definition?.PropertyDefinition,
                             contract?.Contract,
                             valueData));
@@ -404,7 +404,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var documentImpl = operationImpl.GetParamImpl<DocumentImpl>(0);
                 documentImpl.EnsureValidOrNull();
 
-                ((IDocumentOwner)Group).LinkDocument(documentImpl?.Document);
+                Group.LinkDocument(documentImpl?.Document);
 
                 return operationImpl.ReturnVoid();
             }
@@ -414,7 +414,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var documentImpl = operationImpl.GetParamImpl<DocumentImpl>(0);
                 documentImpl.EnsureValidOrNull();
 
-                return operationImpl.ReturnResult(((IDocumentOwner)Group).UnlinkDocument(documentImpl?.Document));
+                return operationImpl.ReturnResult(Group.UnlinkDocument(documentImpl?.Document));
             }
 
             if (Meta.Group.AddElementByElement.Match(index))
@@ -446,7 +446,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
                 return
                     operationImpl.ReturnResult(
-                        ObjectManager.GetApiObjectData(((IPropertyOwner)Group).RealizeContract(contract?.Contract)));
+                        ObjectManager.GetApiObjectData(Group.RealizeContract(contract?.Contract)));
             }
 
             if (Meta.IntfPropertyOwner.DerealizeContractByContract.Match(index))
@@ -454,7 +454,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var contract = operationImpl.GetParamImpl<IContractImpl>(0);
                 contract?.EnsureValidOrNull();
 
-                return operationImpl.ReturnResult(((IPropertyOwner)Group).DerealizeContract(contract?.Contract));
+                return operationImpl.ReturnResult(Group.DerealizeContract(contract?.Contract));
             }
 
             if (Meta.IntfPropertyOwner.AddDynamicPropertyByContractPropertySource.Match(index))
@@ -462,7 +462,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var contractPropertySource = operationImpl.GetParamImpl<IContractPropertySourceImpl>(0);
                 contractPropertySource?.EnsureValidOrNull();
 
-                ((IPropertyOwner)Group).AddDynamicProperty(contractPropertySource?.ContractPropertySource);
+                Group.AddDynamicProperty(contractPropertySource?.ContractPropertySource);
 
                 return operationImpl.ReturnVoid();
             }
@@ -492,7 +492,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var propertyOwner = operationImpl.GetParamImpl<IPropertyOwnerImpl>(0);
                 propertyOwner?.EnsureValidOrNull();
 
-                return operationImpl.ReturnResult(((IPropertyOwnerScope)Group).Contains(propertyOwner?.PropertyOwner));
+                return operationImpl.ReturnResult(Group.Contains(propertyOwner?.PropertyOwner));
             }
 
             if (Meta.IntfPropertyOwner.GetPropertyValueByPropDefCode.Match(index))
@@ -501,7 +501,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
                 return
                     operationImpl.ReturnResult(
-                        ObjectManager.GetApiObjectData(((IPropertyOwner)Group).GetPropertyValue(code)));
+                        ObjectManager.GetApiObjectData(Group.GetPropertyValue(code)));
             }
 
             if (Meta.IntfPropertyOwner.GetPropertyByPropDefCodeAndContractAndIgnoreEvents.Match(index))
@@ -513,7 +513,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
                 return
                     operationImpl.ReturnResult(
-                        ObjectManager.GetApiObjectData(((IPropertyOwner)Group).GetProperty(code, contract?.Contract, ignoreEvents)));
+                        ObjectManager.GetApiObjectData(Group.GetProperty(code, contract?.Contract, ignoreEvents)));
             }
 
             if (Meta.IntfPropertyOwner.GetPropertyByPropertyQualifierAndIgnoreEvents.Match(index))
@@ -524,7 +524,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
                 return
                     operationImpl.ReturnResult(
-                        ObjectManager.GetApiObjectData(((IPropertyOwner)Group).GetProperty(propertyQualifier?.PropertyQualifier, ignoreEvents)));
+                        ObjectManager.GetApiObjectData(Group.GetProperty(propertyQualifier?.PropertyQualifier, ignoreEvents)));
             }
 
             if (Meta.IntfPropertyOwner.GetContractRealizationByContract.Match(index))
@@ -534,7 +534,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
                 return
                     operationImpl.ReturnResult(
-                        ObjectManager.GetApiObjectData(((IPropertyOwner)Group).GetContractRealization(contract?.Contract)));
+                        ObjectManager.GetApiObjectData(Group.GetContractRealization(contract?.Contract)));
             }
 
             if (Meta.IntfPropertyOwner.CanRealizeContractByContract.Match(index))
@@ -542,7 +542,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var contract = operationImpl.GetParamImpl<IContractImpl>(0);
                 contract?.EnsureValidOrNull();
 
-                return operationImpl.ReturnResult(((IPropertyOwner)Group).CanRealizeContract(contract?.Contract));
+                return operationImpl.ReturnResult(Group.CanRealizeContract(contract?.Contract));
             }
 
             if (Meta.IntfPropertyOwner.CanDerealizeContractByContract.Match(index))
@@ -550,7 +550,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var contract = operationImpl.GetParamImpl<IContractImpl>(0);
                 contract?.EnsureValidOrNull();
 
-                return operationImpl.ReturnResult(((IPropertyOwner)Group).CanDerealizeContract(contract?.Contract));
+                return operationImpl.ReturnResult(Group.CanDerealizeContract(contract?.Contract));
             }
 
             if (Meta.IntfPropertyOwner.RealizesByContract.Match(index))
@@ -558,7 +558,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var contract = operationImpl.GetParamImpl<IContractImpl>(0);
                 contract?.EnsureValidOrNull();
 
-                return operationImpl.ReturnResult(((IPropertyOwner)Group).Realizes(contract?.Contract));
+                return operationImpl.ReturnResult(Group.Realizes(contract?.Contract));
             }
 
             return false;
@@ -577,42 +577,42 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
             if (Meta.IntfDocumentOwner.AllDocuments.Match(index))
             {
-                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, ((IDocumentOwner)Group).AllDocuments, collectionId).IsAlive();
+                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, Group.AllDocuments, collectionId).IsAlive();
             }
 
             if (Meta.IntfDocumentOwner.Documents.Match(index))
             {
-                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, ((IDocumentOwner)Group).Documents, collectionId).IsAlive();
+                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, Group.Documents, collectionId).IsAlive();
             }
 
             if (Meta.IntfPropertyOwner.RealizedContracts.Match(index))
             {
-                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, ((IPropertyOwner)Group).RealizedContracts, collectionId).IsAlive();
+                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, Group.RealizedContracts, collectionId).IsAlive();
             }
 
             if (Meta.IntfPropertyOwner.AllContracts.Match(index))
             {
-                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, ((IPropertyOwner)Group).AllContracts, collectionId).IsAlive();
+                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, Group.AllContracts, collectionId).IsAlive();
             }
 
             if (Meta.IntfPropertyOwner.InheritedConcepts.Match(index))
             {
-                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, ((IPropertyOwner)Group).InheritedConcepts, collectionId).IsAlive();
+                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, Group.InheritedConcepts, collectionId).IsAlive();
             }
 
             if (Meta.IntfPropertyOwner.AutoAppointedConcepts.Match(index))
             {
-                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, ((IPropertyOwner)Group).AutoAppointedConcepts, collectionId).IsAlive();
+                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, Group.AutoAppointedConcepts, collectionId).IsAlive();
             }
 
             if (Meta.IntfGroupOwner.Groups.Match(index))
             {
-                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, ((IGroupOwner)Group).Groups, collectionId).IsAlive();
+                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, Group.Groups, collectionId).IsAlive();
             }
 
             if (Meta.IntfLinkScope.LinkDefinitionEnds.Match(index))
             {
-                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, ((ILinkScope)Group).LinkDefinitionEnds, collectionId).IsAlive();
+                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, Group.LinkDefinitionEnds, collectionId).IsAlive();
             }
 
             if (Meta.IntfPropertyOwner.Properties.Match(index))
@@ -624,7 +624,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
             if (Meta.IntfPropertyOwner.Scopes.Match(index))
             {
-                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, ((IPropertyOwner)Group).Scopes, collectionId).IsAlive();
+                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, Group.Scopes, collectionId).IsAlive();
             }
 
             // The last branch is folded into one expression: an unmatched index short-circuits to
@@ -643,7 +643,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             // interface member depends on the type that implements it.
             if (Meta.IntfPropertyOwner.TileImage.Match(Meta.Group, index))
             {
-                value = ObjectManager.GetApiObjectData(((IPropertyOwner)Group).TileImage);
+                value = ObjectManager.GetApiObjectData(Group.TileImage);
                 return true;
             }
             if (Meta.IntfApplicableApiObject.Applicability.Match(Meta.Group, index))
@@ -696,9 +696,9 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
             if (Meta.IntfApplicableApiObject.Applicability.Match(Meta.Group, index))
             {
-                if (((IApplicableApiObject)Group).Applicability != (Applicability)value)
+                if (Group.Applicability != (Applicability)value)
                 {
-                    ((IApplicableApiObject)Group).Applicability = (Applicability)value;
+                    Group.Applicability = (Applicability)value;
                 }
                 return true;
             }
@@ -714,9 +714,9 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
             if (Meta.IntfAbleToHaveChangeableName.Name.Match(Meta.Group, index))
             {
-                if (((IAbleToHaveChangeableName)Group).Name != (string)value)
+                if (Group.Name != (string)value)
                 {
-                    ((IAbleToHaveChangeableName)Group).Name = (string)value;
+                    Group.Name = (string)value;
                 }
                 return true;
             }
@@ -818,7 +818,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
         public Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties.IOwnerProperties GetTemporalOwnerProperties()
         {
-            return ((Wrapper.Properties.Extensions.Model.Ownership.IPropertyOwner)Group.WrapperGroup).GetOwnerProperties(true);
+            return Group.WrapperGroup.GetOwnerProperties(true);
         }
 
         /// <summary>

@@ -33,7 +33,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             {
                 return operationImpl.ReturnResult(
                     ObjectManager.GetApiObjectData(
-                        ((IPropertyValue)ImagePropertyValue).ToValueData()));
+                        ImagePropertyValue.ToValueData()));
             }
             
             return false;

@@ -78,14 +78,14 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var scope = operationImpl.GetParamImpl<IPropertyOwnerScopeImpl>(0);
                 scope?.EnsureValidOrNull(nameof(scope));
 
-                return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((IPropertyOwnerScope)Link).Intersect(scope?.PropertyOwnerScope)));
+                return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(Link.Intersect(scope?.PropertyOwnerScope)));
             }
             if (Meta.IntfPropertyOwnerScope.UnionByScope.Match(index))
             {
                 var scope = operationImpl.GetParamImpl<IPropertyOwnerScopeImpl>(0);
                 scope?.EnsureValidOrNull(nameof(scope));
 
-                return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((IPropertyOwnerScope)Link).Union(scope?.PropertyOwnerScope)));
+                return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(Link.Union(scope?.PropertyOwnerScope)));
             }
             if (Meta.IntfPropertyOwnerScope.LinkedWithByScopeAndOptions.Match(index))
             {
@@ -116,14 +116,14 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 bool simplify = operationImpl.GetParam<bool>(0);
                 // Items are requested as the base IPropertyOwner type, unlike the typed enumerable
                 // and collection operations.
-                return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((IPropertyOwnerScope)Link).GetPropertyOwnerScopeItems<IPropertyOwner>(simplify)));
+                return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(Link.GetPropertyOwnerScopeItems<IPropertyOwner>(simplify)));
             }
             if (Meta.IntfPropertyOwnerScope.ContainsByPropertyOwner.Match(index))
             {
                 var propertyOwner = operationImpl.GetParamImpl<IPropertyOwnerImpl>(0);
                 propertyOwner?.EnsureValidOrNull(nameof(propertyOwner));
 
-                return operationImpl.ReturnResult(((IPropertyOwnerScope)Link).Contains(propertyOwner?.PropertyOwner));
+                return operationImpl.ReturnResult(Link.Contains(propertyOwner?.PropertyOwner));
             }
             if (Meta.IntfPropertyOwnerScope.ToCollectionWithTypesT.Match(index))
             {

@@ -70,7 +70,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			if(base.ExecuteOperation(operationImpl, index)) return true;
 			if(Meta.Meta.IntfPropertyOwner.GetPropertiesByContextGroupAndOptions.Match(index))
 			{
-				var contextGroupImpl = operationImpl.GetParamImpl<IBaseGroupImpl>((byte) (0));
+				var contextGroupImpl = operationImpl.GetParamImpl<IBaseGroupImpl>(0);
 				// Every object parameter is optional. A null reference is passed on as null, and
 				// only non-null ones are checked with EnsureValidOrNull, under the name shown in
 				// its error.
@@ -80,7 +80,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 				// a range check. Parameter 2 is the identifier the client chose for the resulting
 				// collection.
 				var options = operationImpl.GetParam<int>((byte) (1));
-				var propertyCollectionId = operationImpl.GetParam<ApiObjectIdentifier>((byte) (2));
+				var propertyCollectionId = operationImpl.GetParam<ApiObjectIdentifier>(2);
 				// This overload takes the context group into account, while the branch for
 				// GetPropertiesOnlyFromContextGroup restricts the result to that group alone.
 				var apiPropertyCollectionId = PropertyCollectionHelper.GetProperties(this, LinkInstance, ObjectManager, propertyCollectionId, (contextGroupImpl != null)? contextGroupImpl.BaseGroup:null, (PropertyCollectionOptions) (options));
@@ -89,11 +89,11 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			}
 			if(Meta.Meta.IntfPropertyOwner.GetPropertiesOnlyFromContextGroupByContextGroupAndOptions.Match(index))
 			{
-				var contextGroupImpl = operationImpl.GetParamImpl<IBaseGroupImpl>((byte) (0));
+				var contextGroupImpl = operationImpl.GetParamImpl<IBaseGroupImpl>(0);
 				if(contextGroupImpl != null)
 					contextGroupImpl.EnsureValidOrNull("contextGroup");
-				var options = operationImpl.GetParam<int>((byte) (1));
-				var propertyCollectionId = operationImpl.GetParam<ApiObjectIdentifier>((byte) (2));
+				var options = operationImpl.GetParam<int>(1);
+				var propertyCollectionId = operationImpl.GetParam<ApiObjectIdentifier>(2);
 				var apiPropertyCollectionId = PropertyCollectionHelper.GetPropertiesOnlyFromContextGroup(this, LinkInstance, ObjectManager, propertyCollectionId, (contextGroupImpl != null)? contextGroupImpl.BaseGroup:null, (PropertyCollectionOptions) (options));
 				// ReSharper disable once RedundantCast
 				return operationImpl.ReturnResult((object) apiPropertyCollectionId);
@@ -103,7 +103,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 				return operationImpl.ReturnResult((object) (byte) (int) PropertyOwner.GetProtection());
 			if(Meta.Meta.IntfPropertyOwner.CreateOwnPropertyByPropertyDefinition.Match(index))
 			{
-				var propertyDefinitionImpl = operationImpl.GetParamImpl<IPropertyDefinitionImpl>((byte) (0));
+				var propertyDefinitionImpl = operationImpl.GetParamImpl<IPropertyDefinitionImpl>(0);
 				if(propertyDefinitionImpl != null)
 					propertyDefinitionImpl.EnsureValidOrNull("propertyDefinition");
 				PropertyOwner.CreateOwnProperty((propertyDefinitionImpl != null)? propertyDefinitionImpl.PropertyDefinition:null);
@@ -111,7 +111,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			}
 			if(Meta.Meta.IntfPropertyOwner.CreateOwnPropertiesByPropertyDefinitions.Match(index))
 			{
-				var propertyDefinitions = operationImpl.GetParam<IReadOnlyCollection<ApiObjectData>>((byte) (0));
+				var propertyDefinitions = operationImpl.GetParam<IReadOnlyCollection<ApiObjectData>>(0);
 				var definitions = new List<IPropertyDefinition>();
 				if(propertyDefinitions != null)
 				{
@@ -132,7 +132,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			}
 			if(Meta.Meta.IntfPropertyOwner.DeleteOwnPropertyByPropertyDefinition.Match(index))
 			{
-				var propertyDefinitionImpl = operationImpl.GetParamImpl<IPropertyDefinitionImpl>((byte) (0));
+				var propertyDefinitionImpl = operationImpl.GetParamImpl<IPropertyDefinitionImpl>(0);
 				if(propertyDefinitionImpl != null)
 					propertyDefinitionImpl.EnsureValidOrNull("propertyDefinition");
 				// ReSharper disable once RedundantCast
@@ -140,14 +140,14 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			}
 			if(Meta.Meta.IntfPropertyOwner.AssignPropertyValueByDefinitionAndContractAndData.Match(index))
 			{
-				var definitionImpl = operationImpl.GetParamImpl<IPropertyDefinitionImpl>((byte) (0));
+				var definitionImpl = operationImpl.GetParamImpl<IPropertyDefinitionImpl>(0);
 				if(definitionImpl != null)
 					definitionImpl.EnsureValidOrNull("definition");
-				var contractImpl = operationImpl.GetParamImpl<IContractImpl>((byte) (1));
+				var contractImpl = operationImpl.GetParamImpl<IContractImpl>(1);
 				if(contractImpl != null)
 					contractImpl.EnsureValidOrNull("contract");
 				IPropertyValueData valueData = null;
-				var valueData1 = operationImpl.GetParam<ApiPropValueData>((byte) (2));
+				var valueData1 = operationImpl.GetParam<ApiPropValueData>(2);
 				if(valueData1 != null)
 				{
 					// The proxy reads the definition from parameter 0 again, through the concrete
@@ -170,14 +170,14 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			}
 			if(Meta.Meta.IntfPropertyOwner.IsValueValidByUniquenessByDefinitionAndContractAndValueData.Match(index))
 			{
-				var definitionImpl = operationImpl.GetParamImpl<IPropertyDefinitionImpl>((byte) (0));
+				var definitionImpl = operationImpl.GetParamImpl<IPropertyDefinitionImpl>(0);
 				if(definitionImpl != null)
 					definitionImpl.EnsureValidOrNull("definition");
-				var contractImpl = operationImpl.GetParamImpl<IContractImpl>((byte) (1));
+				var contractImpl = operationImpl.GetParamImpl<IContractImpl>(1);
 				if(contractImpl != null)
 					contractImpl.EnsureValidOrNull("contract");
 				IPropertyValueData valueData = null;
-				var valueData1 = operationImpl.GetParam<ApiPropValueData>((byte) (2));
+				var valueData1 = operationImpl.GetParam<ApiPropValueData>(2);
 				if(valueData1 != null)
 				{
 					// This builds the candidate value the same way as the assignment branch, so a
@@ -191,14 +191,14 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			}
 			if(Meta.Meta.IntfPropertyOwner.RealizeContractByContract.Match(index))
 			{
-				var contractImpl = operationImpl.GetParamImpl<IContractImpl>((byte) (0));
+				var contractImpl = operationImpl.GetParamImpl<IContractImpl>(0);
 				if(contractImpl != null)
 					contractImpl.EnsureValidOrNull("contract");
 				return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(PropertyOwner.RealizeContract((contractImpl != null)? contractImpl.Contract:null)));
 			}
 			if(Meta.Meta.IntfPropertyOwner.DerealizeContractByContract.Match(index))
 			{
-				var contractImpl = operationImpl.GetParamImpl<IContractImpl>((byte) (0));
+				var contractImpl = operationImpl.GetParamImpl<IContractImpl>(0);
 				if(contractImpl != null)
 					contractImpl.EnsureValidOrNull("contract");
 				// ReSharper disable once RedundantCast
@@ -206,7 +206,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			}
 			if(Meta.Meta.IntfPropertyOwner.AddDynamicPropertyByContractPropertySource.Match(index))
 			{
-				var contractPropertySourceImpl = operationImpl.GetParamImpl<IContractPropertySourceImpl>((byte) (0));
+				var contractPropertySourceImpl = operationImpl.GetParamImpl<IContractPropertySourceImpl>(0);
 				if(contractPropertySourceImpl != null)
 					contractPropertySourceImpl.EnsureValidOrNull("contractPropertySource");
 				PropertyOwner.AddDynamicProperty((contractPropertySourceImpl != null)? contractPropertySourceImpl.ContractPropertySource:null);
@@ -220,7 +220,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			}
 			if(Meta.Meta.IntfPropertyOwner.CanRealizeContractByContract.Match(index))
 			{
-				var contractImpl = operationImpl.GetParamImpl<IContractImpl>((byte) (0));
+				var contractImpl = operationImpl.GetParamImpl<IContractImpl>(0);
 				if(contractImpl != null)
 					contractImpl.EnsureValidOrNull("contract");
 				// ReSharper disable once RedundantCast
@@ -228,7 +228,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			}
 			if(Meta.Meta.IntfPropertyOwner.CanDerealizeContractByContract.Match(index))
 			{
-				var contractImpl = operationImpl.GetParamImpl<IContractImpl>((byte) (0));
+				var contractImpl = operationImpl.GetParamImpl<IContractImpl>(0);
 				if(contractImpl != null)
 					contractImpl.EnsureValidOrNull("contract");
 				// ReSharper disable once RedundantCast
@@ -236,7 +236,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			}
 			if(Meta.Meta.IntfPropertyOwner.RealizesByContract.Match(index))
 			{
-				var contractImpl = operationImpl.GetParamImpl<IContractImpl>((byte) (0));
+				var contractImpl = operationImpl.GetParamImpl<IContractImpl>(0);
 				if(contractImpl != null)
 					contractImpl.EnsureValidOrNull("contract");
 				// ReSharper disable once RedundantCast
@@ -244,15 +244,15 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			}
 			if(Meta.Meta.IntfPropertyOwner.GetPropertiesByOptions.Match(index))
 			{
-				var options = operationImpl.GetParam<int>((byte) (0));
-				var propertyCollectionId = operationImpl.GetParam<ApiObjectIdentifier>((byte) (1));
+				var options = operationImpl.GetParam<int>(0);
+				var propertyCollectionId = operationImpl.GetParam<ApiObjectIdentifier>(1);
 				var apiPropertyCollectionId = PropertyCollectionHelper.GetProperties(this, LinkInstance, ObjectManager, propertyCollectionId, (PropertyCollectionOptions) (options));
 				// ReSharper disable once RedundantCast
 				return operationImpl.ReturnResult((object) apiPropertyCollectionId);
 			}
 			if(Meta.Meta.IntfPropertyOwner.GetPropertyValueByPropDefCode.Match(index))
 			{
-				var propDefCode = operationImpl.GetParam<string>((byte) (0));
+				var propDefCode = operationImpl.GetParam<string>(0);
 				// The cast selects the IPropertyOwner member explicitly, so GetPropertyValue and
 				// GetProperty resolve to that interface's members and not to ones declared on this
 				// class.
@@ -260,29 +260,29 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			}
 			if(Meta.Meta.IntfPropertyOwner.GetPropertyByPropDefCodeAndContractAndIgnoreEvents.Match(index))
 			{
-				var propDefCode = operationImpl.GetParam<string>((byte) (0));
-				var contract = operationImpl.GetParamImpl<IContractImpl>((byte) (1));
+				var propDefCode = operationImpl.GetParam<string>(0);
+				var contract = operationImpl.GetParamImpl<IContractImpl>(1);
 				if(contract != null)
 					contract.EnsureValidOrNull("contract");
-				var ignoreEvents = operationImpl.GetParam<bool>((byte) (2));
+				var ignoreEvents = operationImpl.GetParam<bool>(2);
 				// ignoreEvents is forwarded unchanged, so the caller decides whether this lookup
 				// may raise change events.
-				return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((IPropertyOwner)LinkInstance).GetProperty(propDefCode, (contract != null)? contract.Contract:null, ignoreEvents)));
+				return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(LinkInstance.GetProperty(propDefCode, (contract != null)? contract.Contract:null, ignoreEvents)));
 			}
 			if(Meta.Meta.IntfPropertyOwner.GetPropertyByPropertyQualifierAndIgnoreEvents.Match(index))
 			{
-				var propertyQualifier = operationImpl.GetParamImpl<IPropertyQualifierImpl>((byte) (0));
+				var propertyQualifier = operationImpl.GetParamImpl<IPropertyQualifierImpl>(0);
 				if(propertyQualifier != null)
 					propertyQualifier.EnsureValidOrNull("propertyQualifier");
-				var ignoreEvents = operationImpl.GetParam<bool>((byte) (1));
-				return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((IPropertyOwner)LinkInstance).GetProperty((propertyQualifier != null)? propertyQualifier.PropertyQualifier:null, ignoreEvents)));
+				var ignoreEvents = operationImpl.GetParam<bool>(1);
+				return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(LinkInstance.GetProperty((propertyQualifier != null)? propertyQualifier.PropertyQualifier:null, ignoreEvents)));
 			}
 			if(Meta.Meta.IntfPropertyOwner.GetContractRealizationByContract.Match(index))
 			{
-				var contractImpl = operationImpl.GetParamImpl<IContractImpl>((byte) (0));
+				var contractImpl = operationImpl.GetParamImpl<IContractImpl>(0);
 				if(contractImpl != null)
 					contractImpl.EnsureValidOrNull("contract");
-				return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((IPropertyOwner)LinkInstance).GetContractRealization((contractImpl != null)? contractImpl.Contract:null)));
+				return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(LinkInstance.GetContractRealization((contractImpl != null)? contractImpl.Contract:null)));
 			}
 			return false;
 		}
@@ -295,13 +295,13 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 		{
 			if(base.GetMemberCollection(operationImpl, index, collectionId)) return true;
 			if(Meta.Meta.IntfPropertyOwner.RealizedContracts.Match(index))
-				return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, (ObjectImpl)this, LinkInstance.RealizedContracts, collectionId).IsAlive();
+				return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, LinkInstance.RealizedContracts, collectionId).IsAlive();
 			if(Meta.Meta.IntfPropertyOwner.AllContracts.Match(index))
-				return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, (ObjectImpl)this, LinkInstance.AllContracts, collectionId).IsAlive();
+				return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, LinkInstance.AllContracts, collectionId).IsAlive();
 			if(Meta.Meta.IntfPropertyOwner.InheritedConcepts.Match(index))
-				return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, (ObjectImpl)this, LinkInstance.InheritedConcepts, collectionId).IsAlive();
+				return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, LinkInstance.InheritedConcepts, collectionId).IsAlive();
 			if(Meta.Meta.IntfPropertyOwner.AutoAppointedConcepts.Match(index))
-				return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, (ObjectImpl)this, LinkInstance.AutoAppointedConcepts, collectionId).IsAlive();
+				return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, LinkInstance.AutoAppointedConcepts, collectionId).IsAlive();
 			// Properties go through the helper instead of a plain CollectionImpl, so the property
 			// collection is built the same way as in the GetProperties operations.
 			if(Meta.Meta.IntfPropertyOwner.Properties.Match(index))
@@ -402,7 +402,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 		/// </summary>
 		private IWrapperPropertyDefinition GetWrapperPropertyDefinition(SyncOverAsyncOperationImpl operationImpl)
 		{
-			return operationImpl.GetParamImpl<PropertyDefinitionImpl>((byte) 0).PropertyDefinition
+			return operationImpl.GetParamImpl<PropertyDefinitionImpl>(0).PropertyDefinition
 				.WrapperPropertyDefinition;
 		}
 

@@ -81,27 +81,27 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 userImpl.EnsureValidOrNull(nameof(userImpl));
                 // Entity results are converted through GetApiObjectData so the client receives API
                 // object data, not the wrapped entity itself.
-                return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((IStructureItemWithTableSettings)(MultiCatalog)).GetTableSettingsForUser(userImpl?.User)));
+                return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(MultiCatalog.GetTableSettingsForUser(userImpl?.User)));
             }
             if (Meta.IntfStructureItemWithTableSettings.CreateTableSettingsForUserByUser.Match(index))
             {
                 var userImpl = operationImpl.GetParamImpl<UserImpl>(0);
                 userImpl.EnsureValidOrNull(nameof(userImpl));
-                return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((IStructureItemWithTableSettings)(MultiCatalog)).CreateTableSettingsForUser(userImpl?.User)));
+                return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(MultiCatalog.CreateTableSettingsForUser(userImpl?.User)));
             }
 
             // The result of the asynchronous evaluation is passed through GetData, not
             // GetApiObjectData, because it is not an API object.
             if (Meta.IntfFormulaAppointer.EvaluateFormulasAsync.Match(index))
             {
-                return operationImpl.ReturnResult(ObjectManager.GetData(((IFormulaAppointer)(MultiCatalog)).EvaluateFormulasAsync()));
+                return operationImpl.ReturnResult(ObjectManager.GetData(MultiCatalog.EvaluateFormulasAsync()));
             }
 
             if (Meta.IntfConceptAppointer.AddAppointedConceptByConcept.Match(index))
             {
                 var conceptImpl = operationImpl.GetParamImpl<ConceptImpl>(0);
                 conceptImpl.EnsureValidOrNull(nameof(conceptImpl));
-                return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((IConceptAppointer)(MultiCatalog)).AddAppointedConcept(conceptImpl?.Concept)));
+                return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(MultiCatalog.AddAppointedConcept(conceptImpl?.Concept)));
             }
             if (Meta.IntfConceptAppointer.RemoveAppointedConceptByConcept.Match(index))
             {
@@ -109,26 +109,26 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 conceptImpl.EnsureValidOrNull(nameof(conceptImpl));
                 // Plain results such as this one are returned as they are, with no conversion
                 // through the object manager.
-                return operationImpl.ReturnResult(((IConceptAppointer)(MultiCatalog)).RemoveAppointedConcept(conceptImpl?.Concept));
+                return operationImpl.ReturnResult(MultiCatalog.RemoveAppointedConcept(conceptImpl?.Concept));
             }
             if (Meta.IntfConceptAppointer.RemoveConceptAndItsOwnRealizationsByConcept.Match(index))
             {
                 var conceptImpl = operationImpl.GetParamImpl<ConceptImpl>(0);
                 conceptImpl.EnsureValidOrNull(nameof(conceptImpl));
-                return operationImpl.ReturnResult(((IConceptAppointer)(MultiCatalog)).RemoveConceptAndItsOwnRealizations(conceptImpl?.Concept));
+                return operationImpl.ReturnResult(MultiCatalog.RemoveConceptAndItsOwnRealizations(conceptImpl?.Concept));
             }
 
             // This operation has no result, so ReturnVoid reports completion after the call
             // returns.
             if (Meta.IntfAbleToHaveClassId.RecalculateUniqueIdForInheritors.Match(index))
             {
-                ((IAbleToHaveClassId)(MultiCatalog)).RecalculateUniqueIdForInheritors();
+                MultiCatalog.RecalculateUniqueIdForInheritors();
                 return operationImpl.ReturnVoid();
             }
 
             if (Meta.IntfAbleToHaveClassId.GetEffectiveClassId.Match(index))
             {
-                return operationImpl.ReturnResult(((IAbleToHaveClassId)(MultiCatalog)).GetEffectiveClassId());
+                return operationImpl.ReturnResult(MultiCatalog.GetEffectiveClassId());
             }
 
             // The qualifier is typed as an interface and may be null, so it is validated only when
@@ -144,7 +144,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 // position 0.
                 var formulaImpl = operationImpl.GetParamImpl<FormulaImpl>(1);
                 formulaImpl.EnsureValidOrNull(nameof(formulaImpl));
-                return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((IFormulaAppointer)(MultiCatalog)).AddAppointedFormula(formulaTargetQualifierImpl != null ? formulaTargetQualifierImpl.FormulaTargetQualifier: default(IFormulaTargetQualifier), formulaImpl?.Formula)));
+                return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(MultiCatalog.AddAppointedFormula(formulaTargetQualifierImpl != null ? formulaTargetQualifierImpl.FormulaTargetQualifier: default(IFormulaTargetQualifier), formulaImpl?.Formula)));
             }
             // Takes the same two arguments as the add operation above, with the same null
             // handling, but returns the check result unconverted.
@@ -157,20 +157,20 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 }
                 var formulaImpl = operationImpl.GetParamImpl<FormulaImpl>(1);
                 formulaImpl.EnsureValidOrNull(nameof(formulaImpl));
-                return operationImpl.ReturnResult(((IFormulaAppointer)(MultiCatalog)).CanAddAppointedFormula(formulaTargetQualifierImpl != null ? formulaTargetQualifierImpl.FormulaTargetQualifier: default(IFormulaTargetQualifier), formulaImpl?.Formula));
+                return operationImpl.ReturnResult(MultiCatalog.CanAddAppointedFormula(formulaTargetQualifierImpl != null ? formulaTargetQualifierImpl.FormulaTargetQualifier: default(IFormulaTargetQualifier), formulaImpl?.Formula));
             }
 
             if (Meta.IntfConceptAppointer.GetAppointedConceptByConcept.Match(index))
             {
                 var conceptImpl = operationImpl.GetParamImpl<ConceptImpl>(0);
                 conceptImpl.EnsureValidOrNull(nameof(conceptImpl));
-                return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((IConceptAppointer)(MultiCatalog)).GetAppointedConcept(conceptImpl?.Concept)));
+                return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(MultiCatalog.GetAppointedConcept(conceptImpl?.Concept)));
             }
             if (Meta.IntfConceptAppointer.GetOverlappedAppointedConceptByAppointedConcept.Match(index))
             {
                 var appointedConceptImpl = operationImpl.GetParamImpl<AppointedConceptImpl>(0);
                 appointedConceptImpl.EnsureValidOrNull(nameof(appointedConceptImpl));
-                return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((IConceptAppointer)(MultiCatalog)).GetOverlappedAppointedConcept(appointedConceptImpl?.AppointedConcept)));
+                return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(MultiCatalog.GetOverlappedAppointedConcept(appointedConceptImpl?.AppointedConcept)));
             }
 
             return false;
@@ -189,23 +189,23 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             }
 
             if (Meta.IntfFormulaAppointer.AppointedFormulas.Match(index))
-                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, ((IFormulaAppointer)(MultiCatalog)).AppointedFormulas, collectionId).IsAlive();
+                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, MultiCatalog.AppointedFormulas, collectionId).IsAlive();
             if (Meta.IntfFormulaAppointer.AllAppointedFormulas.Match(index))
-                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, ((IFormulaAppointer)(MultiCatalog)).AllAppointedFormulas, collectionId).IsAlive();
+                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, MultiCatalog.AllAppointedFormulas, collectionId).IsAlive();
 
             if (Meta.IntfConceptAppointer.AppointedConcepts.Match(index))
-                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, ((IConceptAppointer)(MultiCatalog)).AppointedConcepts, collectionId).IsAlive();
+                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, MultiCatalog.AppointedConcepts, collectionId).IsAlive();
             if (Meta.IntfConceptAppointer.AllAppointedConcepts.Match(index))
-                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, ((IConceptAppointer)(MultiCatalog)).AllAppointedConcepts, collectionId).IsAlive();
+                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, MultiCatalog.AllAppointedConcepts, collectionId).IsAlive();
             if (Meta.IntfConceptAppointer.EffectiveAppointedConcepts.Match(index))
-                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, ((IConceptAppointer)(MultiCatalog)).EffectiveAppointedConcepts, collectionId).IsAlive();
+                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, MultiCatalog.EffectiveAppointedConcepts, collectionId).IsAlive();
             if (Meta.IntfConceptAppointer.Concepts.Match(index))
-                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, ((IConceptAppointer)(MultiCatalog)).Concepts, collectionId).IsAlive();
+                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, MultiCatalog.Concepts, collectionId).IsAlive();
             if (Meta.IntfConceptAppointer.SubAppointers.Match(index))
-                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, ((IConceptAppointer)(MultiCatalog)).SubAppointers, collectionId).IsAlive();
+                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, MultiCatalog.SubAppointers, collectionId).IsAlive();
 
             if (Meta.IntfStructureItemWithTableSettings.UsersWithOwnTableSettings.Match(index))
-                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, ((IStructureItemWithTableSettings)(MultiCatalog)).UsersWithOwnTableSettings, collectionId).IsAlive();
+                return new CollectionImpl(ObjectManager, ObjectManager.PropertiesModelRegistry, this, MultiCatalog.UsersWithOwnTableSettings, collectionId).IsAlive();
 
             return false;
         }
@@ -228,17 +228,17 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             {
                 // Properties that hold entities are converted to API object data; scalar
                 // properties such as ClassId and IsEntry are returned as they are.
-                value = ObjectManager.GetApiObjectData(((ICatalogWithSecurity)(MultiCatalog)).Security);
+                value = ObjectManager.GetApiObjectData(MultiCatalog.Security);
                 return true;
             }
             if (Meta.IntfAbleToHaveClassId.ClassId.Match(Meta.MultiCatalog, index))
             {
-                value = ((IAbleToHaveClassId)(MultiCatalog)).ClassId;
+                value = MultiCatalog.ClassId;
                 return true;
             }
             if (Meta.IntfReferenceEntry.IsEntry.Match(Meta.MultiCatalog, index))
             {
-                value = ((IReferenceEntry)(MultiCatalog)).IsEntry;
+                value = MultiCatalog.IsEntry;
                 return true;
             }
 
@@ -250,28 +250,28 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
             if (Meta.IntfConceptAppointer.SuperAppointer.Match(Meta.MultiCatalog, index))
             {
-                value = ObjectManager.GetApiObjectData(((IConceptAppointer)(MultiCatalog)).SuperAppointer);
+                value = ObjectManager.GetApiObjectData(MultiCatalog.SuperAppointer);
                 return true;
             }
             if (Meta.IntfConceptAppointer.IsReverseOrder.Match(Meta.MultiCatalog, index))
             {
-                value = ((IConceptAppointer)(MultiCatalog)).IsReverseOrder;
+                value = MultiCatalog.IsReverseOrder;
                 return true;
             }
 
             if (Meta.IntfStructureItemWithTableSettings.TableSettings.Match(Meta.MultiCatalog, index))
             {
-                value = ObjectManager.GetApiObjectData(((IStructureItemWithTableSettings)(MultiCatalog)).TableSettings);
+                value = ObjectManager.GetApiObjectData(MultiCatalog.TableSettings);
                 return true;
             }
             if (Meta.IntfStructureItemWithTableSettings.TableSettingsAreOverriddenForCurrentUser.Match(Meta.MultiCatalog, index))
             {
-                value = ((IStructureItemWithTableSettings)(MultiCatalog)).TableSettingsAreOverriddenForCurrentUser;
+                value = MultiCatalog.TableSettingsAreOverriddenForCurrentUser;
                 return true;
             }
             if (Meta.IntfStructureItemWithTableSettings.TableSettingsForCurrentUser.Match(Meta.MultiCatalog, index))
             {
-                value = ObjectManager.GetApiObjectData(((IStructureItemWithTableSettings)(MultiCatalog)).TableSettingsForCurrentUser);
+                value = ObjectManager.GetApiObjectData(MultiCatalog.TableSettingsForCurrentUser);
                 return true;
             }
 
@@ -292,7 +292,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
             if (Meta.IntfAbleToHaveClassId.ClassId.Match(Meta.MultiCatalog, index))
             {
-                var propertyValue = ((IAbleToHaveClassId)(MultiCatalog)).ClassId;
+                var propertyValue = MultiCatalog.ClassId;
                 // The cast throws when the value has the wrong type. A null value is accepted for
                 // ClassId, but not for the boolean properties below, whose unboxing casts throw on
                 // null.
@@ -302,38 +302,38 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 // was handled.
                 if (propertyValue != newPropertyValue)
                 {
-                    ((IAbleToHaveClassId)(MultiCatalog)).ClassId = newPropertyValue;
+                    MultiCatalog.ClassId = newPropertyValue;
                 }
                 return true;
             }
             if (Meta.IntfReferenceEntry.IsEntry.Match(Meta.MultiCatalog, index))
             {
-                var propertyValue = ((IReferenceEntry)(MultiCatalog)).IsEntry;
+                var propertyValue = MultiCatalog.IsEntry;
                 var newPropertyValue = (bool)(value);
                 if (propertyValue != newPropertyValue)
                 {
-                    ((IReferenceEntry)(MultiCatalog)).IsEntry = newPropertyValue;
+                    MultiCatalog.IsEntry = newPropertyValue;
                 }
                 return true;
             }
 
             if (Meta.IntfConceptAppointer.IsReverseOrder.Match(Meta.MultiCatalog, index))
             {
-                var propertyValue = ((IConceptAppointer)(MultiCatalog)).IsReverseOrder;
+                var propertyValue = MultiCatalog.IsReverseOrder;
                 var newPropertyValue = (bool)(value);
                 if (propertyValue != newPropertyValue)
                 {
-                    ((IConceptAppointer)(MultiCatalog)).IsReverseOrder = newPropertyValue;
+                    MultiCatalog.IsReverseOrder = newPropertyValue;
                 }
                 return true;
             }
             if (Meta.IntfStructureItemWithTableSettings.TableSettingsAreOverriddenForCurrentUser.Match(Meta.MultiCatalog, index))
             {
-                var propertyValue = ((IStructureItemWithTableSettings)(MultiCatalog)).TableSettingsAreOverriddenForCurrentUser;
+                var propertyValue = MultiCatalog.TableSettingsAreOverriddenForCurrentUser;
                 var newPropertyValue = (bool)(value);
                 if (propertyValue != newPropertyValue)
                 {
-                    ((IStructureItemWithTableSettings)(MultiCatalog)).TableSettingsAreOverriddenForCurrentUser = newPropertyValue;
+                    MultiCatalog.TableSettingsAreOverriddenForCurrentUser = newPropertyValue;
                 }
                 return true;
             }

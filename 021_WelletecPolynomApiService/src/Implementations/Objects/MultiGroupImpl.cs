@@ -37,7 +37,7 @@ internal class MultiGroupImpl : BaseGroupImpl, IMultiGroupImpl
 	public IDeleteableApiObject DeleteableApiObject => MultiGroup;
 	public IFormulaAppointer FormulaAppointer => MultiGroup;
 	public Wrapper.Properties.Extensions.Model.Formulas.IFormulaAppointer ModelFormulaAppointer => MultiGroup.GetWrapper<Wrapper.Properties.Extensions.Model.Formulas.IFormulaAppointer>();
-	public IGroupWithSecurity GroupWithSecurity => (Welletec.Polynom.Api.IGroupWithSecurity)MultiGroup;
+	public IGroupWithSecurity GroupWithSecurity => MultiGroup;
 	public IReferenceEntry ReferenceEntry => MultiGroup;
 	public IStructureItemWithSecurity StructureItemWithSecurity => MultiGroup;
 	public IStructureItemWithTableSettings StructureItemWithTableSettings => MultiGroup;

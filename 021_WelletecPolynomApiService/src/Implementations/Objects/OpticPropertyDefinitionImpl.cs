@@ -108,7 +108,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 // Validation runs only when the wrapped value is an API object; any other value,
                 // or null, is passed through without a check.
                 if (dataFullMdm is Welletec.Polynom.Api.IApiObject)
-                    (dataFullMdm as Welletec.Polynom.Api.IApiObject).EnsureValidOrNull(nameof(data));
+                    dataFullMdm.EnsureValidOrNull(nameof(data));
                 var result = OpticPropertyDefinition.AssignOpticPropertyValue(owner?.PropertyValueOwner, contract?.Contract, dataFullMdm);
                 return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(result));
             }

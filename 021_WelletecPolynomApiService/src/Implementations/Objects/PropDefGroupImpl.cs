@@ -35,7 +35,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
     public IBaseGroupOwner BaseGroupOwner => PropDefGroup;
 
-    public IDeleteableApiObject DeleteableApiObject => (Welletec.Polynom.Api.IDeleteableApiObject)PropDefGroup;
+    public IDeleteableApiObject DeleteableApiObject => PropDefGroup;
 
     public IPropDefGroupOwner PropDefGroupOwner => PropDefGroup;
 
@@ -308,7 +308,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
         // The boolean is boxed to object explicitly so the result goes through the object overload
         // of ReturnResult.
-        return operationImpl.ReturnResult((object) PropDefGroup.CanMoveTo(destinationGroupOwner?.PropDefGroupOwner));
+        return operationImpl.ReturnResult(PropDefGroup.CanMoveTo(destinationGroupOwner?.PropDefGroupOwner));
       }
 
       // Delete is matched by the interface-level metadata entry rather than a group-specific one,

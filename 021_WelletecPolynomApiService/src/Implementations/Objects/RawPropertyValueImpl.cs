@@ -37,12 +37,12 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			{
 				if (Meta.RawPropertyValue.Size.Match(index))
 				{
-					value = ((IRawPropertyValueData)RawPropertyValue).Size;
+					value = RawPropertyValue.Size;
 					return true;
 				}
 				if (Meta.RawPropertyValue.IsEmpty.Match(index))
 				{
-					value = ((IRawPropertyValueData)RawPropertyValue).IsEmpty;
+					value = RawPropertyValue.IsEmpty;
 					return true;
 				}
 				if (Meta.RawPropertyValue.IsNull.Match(index))
@@ -54,7 +54,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 				}
 				if (Meta.RawPropertyValue.Value.Match(index))
 				{
-					value = ((IRawPropertyValueData)RawPropertyValue).Value;
+					value = RawPropertyValue.Value;
 					return true;
 				}
 				return false;

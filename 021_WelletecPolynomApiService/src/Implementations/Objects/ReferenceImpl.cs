@@ -40,7 +40,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
     public Welletec.Polynom.Api.IAbleToHaveName AbleToHaveName => (Welletec.Polynom.Api.IAbleToHaveName)this.Reference;
 
-    public Welletec.Polynom.Api.IDeleteableApiObject DeleteableApiObject => (Welletec.Polynom.Api.IDeleteableApiObject)this.Reference;
+    public Welletec.Polynom.Api.IDeleteableApiObject DeleteableApiObject => Reference;
 
     public Welletec.Polynom.Api.ILocateableApiObject LocateableApiObject => this.Reference;
 

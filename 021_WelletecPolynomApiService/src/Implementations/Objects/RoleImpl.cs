@@ -28,12 +28,12 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         public IRole Role { get; }
 
         // Дополнительные FullMdm-реализации для поддержки полиморфизма
-        public IAbleToHaveChangeableName AbleToHaveChangeableName { get { return (Welletec.Polynom.Api.IAbleToHaveChangeableName)Role; } }
+        public IAbleToHaveChangeableName AbleToHaveChangeableName { get { return Role; } }
         /// <summary>
         /// These views return the same role object, so every interface-specific handler acts on one
         /// instance.
         /// </summary>
-        public IAbleToHaveName AbleToHaveName { get { return (Welletec.Polynom.Api.IAbleToHaveName)Role; } }
+        public IAbleToHaveName AbleToHaveName { get { return Role; } }
         public IDeleteableApiObject DeleteableApiObject { get { return (Welletec.Polynom.Api.IDeleteableApiObject)Role; } }
 
         // Выполняет асинхронную операцию.

@@ -62,7 +62,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 return true;
             }
 
-            if (Meta.IntfAbleToHaveId.Id.Match((ClassMeta)Meta.RowPropertyDefinitionItem, index))
+            if (Meta.IntfAbleToHaveId.Id.Match(Meta.RowPropertyDefinitionItem, index))
             {
                 value = RowPropertyDefinitionItem.Id;
                 return true;

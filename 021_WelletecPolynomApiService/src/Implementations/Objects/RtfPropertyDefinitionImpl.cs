@@ -110,7 +110,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             if (base.SetValue(index, value)) return true;
 
             // Only the name setter is handled at this level; reading is left to the base class.
-            if (Meta.IntfAbleToHaveChangeableName.Name.Match((ClassMeta)Meta.RtfPropertyDefinition, index))
+            if (Meta.IntfAbleToHaveChangeableName.Name.Match(Meta.RtfPropertyDefinition, index))
             {
                 var currentValue = RtfPropertyDefinition.Name;
                 var newValue = (string)value;

@@ -109,7 +109,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 // from the wire object type. First throws if no overload matches. Renaming or
                 // adding a second Get overload with a Guid parameter changes which method is bound
                 // here.
-                var generic = ((object)SessionObjects).GetType().GetMethods().First(x => x.Name == "Get"
+                var generic = SessionObjects.GetType().GetMethods().First(x => x.Name == "Get"
                     && x.GetParameters().ToList().Any(p => p.ParameterType.Name.ToLower() == "guid")).MakeGenericMethod(convetedTypeObjectType);
 
                 // The invoked method returns the typed object or whatever the generic Get yields.
@@ -129,7 +129,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 // The match is on the parameter type's simple name, lowercased, so this binds to
                 // the overload taking the wrapper ApiObjectIdentifier, not the data-contract one.
                 // Both share the same simple name.
-                var generic = ((object)SessionObjects).GetType().GetMethods().First(x => x.Name == "Get"
+                var generic = SessionObjects.GetType().GetMethods().First(x => x.Name == "Get"
                     && x.GetParameters().ToList().Any(p => p.ParameterType.Name.ToLower() == "apiobjectidentifier")).MakeGenericMethod(convetedTypeObjectType);
 
                 // The data-contract identifier is rebuilt as a wrapper identifier. The object type
@@ -162,7 +162,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 // argument being Guid, and the one below by string. The check reads the
                 // parameter's constructed type name "IEnumerable`1", so a parameter declared as
                 // IReadOnlyCollection or a list would not match.
-                var generic = ((object)SessionObjects).GetType().GetMethods().First(x => x.Name == "GetObjects"
+                var generic = SessionObjects.GetType().GetMethods().First(x => x.Name == "GetObjects"
                     && x.GetParameters().ToList().Any(p => p.ParameterType.Name == "IEnumerable`1"
                         && p.ParameterType.GenericTypeArguments.Any(g => g.Name.ToLower() == "guid"))).MakeGenericMethod(convetedTypeObjectType);
 
@@ -178,7 +178,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
                 Type convetedTypeObjectType = this.ObjectManager.GetTypeFromObjectType((ObjectType)objectType);
 
-                var generic = ((object)SessionObjects).GetType().GetMethods().First(x => x.Name == "GetObjects"
+                var generic = SessionObjects.GetType().GetMethods().First(x => x.Name == "GetObjects"
                     && x.GetParameters().ToList().Any(p => p.ParameterType.Name == "IEnumerable`1"
                         && p.ParameterType.GenericTypeArguments.Any(g => g.Name.ToLower() == "string"))).MakeGenericMethod(convetedTypeObjectType);
 
@@ -197,7 +197,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 // This matches any "Get" overload with a string-named parameter. If more than one
                 // exists, First takes whichever reflection lists first, and that order is not
                 // guaranteed.
-                var generic = ((object)SessionObjects).GetType().GetMethods().First(x => x.Name == "Get"
+                var generic = SessionObjects.GetType().GetMethods().First(x => x.Name == "Get"
                     && x.GetParameters().ToList().Any(p => p.ParameterType.Name.ToLower() == "string")).MakeGenericMethod(convetedTypeObjectType);
 
                 object? result = generic.Invoke(SessionObjects, new object?[] { code });
@@ -212,7 +212,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
                 Type convetedTypeObjectType = this.ObjectManager.GetTypeFromObjectType((ObjectType)objectType);
 
-                var generic = ((object)SessionObjects).GetType().GetMethods().First(x => x.Name == "GetByCode"
+                var generic = SessionObjects.GetType().GetMethods().First(x => x.Name == "GetByCode"
                     && x.GetParameters().ToList().Any(p => p.ParameterType.Name.ToLower() == "string")).MakeGenericMethod(convetedTypeObjectType);
 
                 object? result = generic.Invoke(SessionObjects, new object?[] { code });
@@ -619,7 +619,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
                 Type convetedTypeObjectType = this.ObjectManager.GetTypeFromObjectType((ObjectType)objectType);
 
-                var generic = ((object)SessionObjects).GetType().GetMethods().First(x => x.Name == "ToCollectionFromEnumerable"
+                var generic = SessionObjects.GetType().GetMethods().First(x => x.Name == "ToCollectionFromEnumerable"
                     && x.GetParameters().ToList().Any(p => p.ParameterType.Name == "IEnumerable`1"
                         && p.ParameterType.GenericTypeArguments.Any(g => g.Name.ToLower() == "t"))).MakeGenericMethod(convetedTypeObjectType);
 
@@ -873,7 +873,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             Welletec.Polynom.Api.ISearchConditionTargetQualifier? qualifierWrapper = (conceptPropertySourceImpl?.ConceptPropertySource as Welletec.Polynom.Api.ISearchConditionTargetQualifier)
                 ?? contractPropertySourceImpl?.ContractPropertySource
                 ?? nestedWrapperImpl?.NestedContractPropertySourceWrapper as Welletec.Polynom.Api.ISearchConditionTargetQualifier
-                ?? tableColumnImpl?.TablePropertyDefinitionColumn as Welletec.Polynom.Api.ISearchConditionTargetQualifier;
+                ?? tableColumnImpl?.TablePropertyDefinitionColumn;
 
             Wrapper.Properties.Extensions.Model.PropertyDefinitions.IPropertyDefinition? wrapperPropertyDefinition = (qualifierWrapper?.WrapperSearchConditionTargetQualifier as Wrapper.Properties.Extensions.Model.Contracts.IContractPropertySource)?.GetPropertyDefinition();
             if (wrapperPropertyDefinition is null)

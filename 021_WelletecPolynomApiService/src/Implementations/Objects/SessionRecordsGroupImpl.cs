@@ -43,7 +43,7 @@ internal class SessionRecordsGroupImpl : TimedRecordsGroupImpl, ISessionRecordsG
 			return true;
 		else if (Meta.IntfDeleteableApiObject.Delete.Match(index))
 		{
-			((IDeleteableApiObject)SessionRecordsGroup).Delete();
+            SessionRecordsGroup.Delete();
 			// Delete yields no value, so the operation completes with a void result.
 			return operationImpl.ReturnVoid();
 		}

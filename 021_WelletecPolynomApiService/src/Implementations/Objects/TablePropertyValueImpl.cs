@@ -60,7 +60,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                 var formula = formulaImpl?.Formula;
                 return operationImpl.ReturnResult(((IFormulaAppointer)TablePropertyValue).CanAddAppointedFormula(formulaTargetQualifierImpl?.FormulaTargetQualifier, formula));
             }
-            if (Meta.TablePropertyValue.ToValueData.Match(index)) return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(((IPropertyValue)TablePropertyValue).ToValueData()));
+            if (Meta.TablePropertyValue.ToValueData.Match(index)) return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(TablePropertyValue.ToValueData()));
             // The new row is returned as API object data, so the client can address it at once.
             if (Meta.TablePropertyValue.AddRow.Match(index)) return operationImpl.ReturnResult(ObjectManager.GetApiObjectData(TablePropertyValue.AddRow()));
             return false;

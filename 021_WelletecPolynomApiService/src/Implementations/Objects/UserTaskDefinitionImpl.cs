@@ -60,25 +60,25 @@ internal class UserTaskDefinitionImpl : BusinessProcessItemDefinitionImpl, IUser
         
         if (Meta.IntfBusinessProcessItemDefinitionWithInputCommand.InputCommandIconCode.Match(Meta.UserTaskDefinition, index))
         {
-            value = ((IBusinessProcessItemDefinitionWithInputCommand)UserTaskDefinition).InputCommandIconCode;
+            value = UserTaskDefinition.InputCommandIconCode;
             return true;
         }
         
         if (Meta.IntfBusinessProcessItemDefinitionWithInputCommand.InputEventHeaderFoundation.Match(Meta.UserTaskDefinition, index))
         {
-            value = ((IBusinessProcessItemDefinitionWithInputCommand)UserTaskDefinition).InputEventHeaderFoundation;
+            value = UserTaskDefinition.InputEventHeaderFoundation;
             return true;
         }
         
         if (Meta.IntfBusinessProcessItemDefinitionWithInputCommand.InputNotificationHeader.Match(Meta.UserTaskDefinition, index))
         {
-            value = ((IBusinessProcessItemDefinitionWithInputCommand)UserTaskDefinition).InputNotificationHeader;
+            value = UserTaskDefinition.InputNotificationHeader;
             return true;
         }
         
         if (Meta.IntfAbleToHaveName.Name.Match(Meta.UserTaskDefinition, index))
         {
-            value = ((IAbleToHaveName)UserTaskDefinition).Name;
+            value = UserTaskDefinition.Name;
             return true;
         }
         

@@ -29,7 +29,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
     public IAbleToHaveClassId AbleToHaveClassId { get { return (Welletec.Polynom.Api.IAbleToHaveClassId)ViewpointCatalog; } }
 
-    public IBaseGroupOwner BaseGroupOwner { get { return (Welletec.Polynom.Api.IBaseGroupOwner)ViewpointCatalog; } }
+    public IBaseGroupOwner BaseGroupOwner { get { return ViewpointCatalog; } }
 
     public ICatalogWithSecurity CatalogWithSecurity { get { return (Welletec.Polynom.Api.ICatalogWithSecurity)ViewpointCatalog; } }
 
@@ -47,7 +47,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
     public IStructureItemWithTableSettings StructureItemWithTableSettings { get { return (Welletec.Polynom.Api.IStructureItemWithTableSettings)ViewpointCatalog; } }
 
-    public IViewpointGroupOwner ViewpointGroupOwner { get { return (Welletec.Polynom.Api.IViewpointGroupOwner)ViewpointCatalog; } }
+    public IViewpointGroupOwner ViewpointGroupOwner { get { return ViewpointCatalog; } }
 
     /// <summary>
     /// Tries the base catalog operations first; each later branch matches one operation index from

@@ -68,7 +68,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
         public IDeleteableApiObject DeleteableApiObject
         {
-            get { return (Welletec.Polynom.Api.IDeleteableApiObject)ViewpointGroup; }
+            get { return ViewpointGroup; }
         }
 
         public IFormulaAppointer FormulaAppointer
@@ -80,7 +80,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
         public IGroupWithSecurity GroupWithSecurity
         {
-            get { return (Welletec.Polynom.Api.IGroupWithSecurity)ViewpointGroup; }
+            get { return ViewpointGroup; }
         }
 
         public IStructureItem StructureItem

@@ -119,7 +119,7 @@ internal class ViewpointImpl : ModelObjectImpl, IViewpointImpl
         if (Meta.IntfPropertyOwner.GetProtection.Match(index))
         {
             // The protection value travels as a byte, so its enum must fit in one byte.
-            return operationImpl.ReturnResult((byte)((IPropertyOwner)Viewpoint).GetProtection());
+            return operationImpl.ReturnResult((byte)Viewpoint.GetProtection());
         }
 
         if (Meta.Viewpoint.UnlinkElementByElement.Match(index))
@@ -197,7 +197,7 @@ internal class ViewpointImpl : ModelObjectImpl, IViewpointImpl
         {
             IPropertyDefinitionImpl propertyDefinitionImpl = operationImpl.GetParamImpl<IPropertyDefinitionImpl>(0);
             propertyDefinitionImpl?.EnsureValidOrNull("propertyDefinition");
-            ((IPropertyOwner)Viewpoint).CreateOwnProperty(propertyDefinitionImpl?.PropertyDefinition);
+            Viewpoint.CreateOwnProperty(propertyDefinitionImpl?.PropertyDefinition);
                 
             return operationImpl.ReturnVoid();
         }
@@ -217,7 +217,7 @@ internal class ViewpointImpl : ModelObjectImpl, IViewpointImpl
             // Unresolved property definitions are skipped, so a partly invalid list still creates
             // the properties that do resolve.
             IEnumerable<IPropertyDefinition> notNullablePropertyDefinitions = nullablePropertyDefinitions.Where(item => item != null);
-            ((IPropertyOwner)Viewpoint).CreateOwnProperties(notNullablePropertyDefinitions);
+            Viewpoint.CreateOwnProperties(notNullablePropertyDefinitions);
 
             return operationImpl.ReturnVoid();
         }
@@ -227,7 +227,7 @@ internal class ViewpointImpl : ModelObjectImpl, IViewpointImpl
             IPropertyDefinitionImpl propertyDefinitionImpl = operationImpl.GetParamImpl<IPropertyDefinitionImpl>(0);
             propertyDefinitionImpl?.EnsureValidOrNull("propertyDefinition");
 
-            return operationImpl.ReturnResult(((IPropertyOwner)Viewpoint).DeleteOwnProperty(propertyDefinitionImpl?.PropertyDefinition));
+            return operationImpl.ReturnResult(Viewpoint.DeleteOwnProperty(propertyDefinitionImpl?.PropertyDefinition));
         }
         
         if (Meta.IntfPropertyOwner.AssignPropertyValueByDefinitionAndContractAndData.Match(index))
@@ -257,7 +257,7 @@ internal class ViewpointImpl : ModelObjectImpl, IViewpointImpl
 
         if (Meta.IntfPropertyOwner.Evaluate.Match(index))
         {
-            ((IPropertyOwner)Viewpoint).Evaluate();
+            Viewpoint.Evaluate();
             
             return operationImpl.ReturnVoid();
         }
@@ -280,7 +280,7 @@ internal class ViewpointImpl : ModelObjectImpl, IViewpointImpl
                 data = ObjectManager.FullMdmFactory.CreatePropertyValueData(propertyValueProxy, param2.ValueData != null, param2.Hash.Hash, param2.Hash.Signature);
             }
 
-            return operationImpl.ReturnResult(((IPropertyOwner)Viewpoint).IsValueValidByUniqueness(definitionImpl?.PropertyDefinition, contractImpl?.Contract, data));
+            return operationImpl.ReturnResult(Viewpoint.IsValueValidByUniqueness(definitionImpl?.PropertyDefinition, contractImpl?.Contract, data));
         }
 
         if (Meta.IntfDeleteableApiObject.Delete.Match(index))
@@ -297,7 +297,7 @@ internal class ViewpointImpl : ModelObjectImpl, IViewpointImpl
 
             return operationImpl.ReturnResult(ObjectManager.GetApiObjectData
             (
-                ((IPropertyOwner)Viewpoint).RealizeContract(contractImpl?.Contract)
+                Viewpoint.RealizeContract(contractImpl?.Contract)
             ));
         }
 
@@ -309,7 +309,7 @@ internal class ViewpointImpl : ModelObjectImpl, IViewpointImpl
 
             return operationImpl.ReturnResult
             (
-                ((IPropertyOwner)Viewpoint).DerealizeContract(contractImpl?.Contract)
+                Viewpoint.DerealizeContract(contractImpl?.Contract)
             );
         }
 
@@ -318,7 +318,7 @@ internal class ViewpointImpl : ModelObjectImpl, IViewpointImpl
             IContractPropertySourceImpl contractPropertySourceImpl = operationImpl.GetParamImpl<IContractPropertySourceImpl>(0);
             contractPropertySourceImpl?.EnsureValidOrNull("contractPropertySource");
 
-            ((IPropertyOwner)Viewpoint).AddDynamicProperty(contractPropertySourceImpl?.ContractPropertySource);
+            Viewpoint.AddDynamicProperty(contractPropertySourceImpl?.ContractPropertySource);
 
             return operationImpl.ReturnVoid();
         }
@@ -691,7 +691,7 @@ internal class ViewpointImpl : ModelObjectImpl, IViewpointImpl
         
     public IModelOwnerProperties GetTemporalOwnerProperties()
     {
-        return ((IModelPropertyOwner)Viewpoint.WrapperViewpoint).GetOwnerProperties(true);
+        return Viewpoint.WrapperViewpoint.GetOwnerProperties(true);
     }
 
     /// <summary>
