@@ -96,7 +96,7 @@ public class DocumentGroupLogger : BaseGroupLogger
     public override void LogDeleting(Action deletingAction, IBaseGroup baseGroup)
     {
         // Captured before deletion so the record can still name the group after it is gone.
-        var groupName = ((IAbleToHaveChangeableName)baseGroup).Name;
+        var groupName = baseGroup.Name;
         var referenceId = GetReferenceId(baseGroup);
         try
         {
@@ -169,14 +169,14 @@ public class DocumentGroupLogger : BaseGroupLogger
             // Both names are read after the copy completes; the source name is read again in the
             // catch block rather than cached beforehand.
             _logger.AddEventRecord(EventKind.CopyGroup,
-                new[] { ((IAbleToHaveChangeableName)baseGroup).Name, ((IAbleToHaveChangeableName)groupCopy).Name }, groupCopy.ObjectId,
+                new[] { baseGroup.Name, groupCopy.Name }, groupCopy.ObjectId,
                 groupCopy.TypeId,
                 referenceId);
             return groupCopy;
         }
         catch (Exception e)
         {
-            _logger.AddErrorRecord(EventKind.CopyGroupFailed, new[] { ((IAbleToHaveChangeableName)baseGroup).Name, e.Message },
+            _logger.AddErrorRecord(EventKind.CopyGroupFailed, new[] { baseGroup.Name, e.Message },
                 baseGroup.ObjectId, baseGroup.TypeId,
                 referenceId);
             throw;
@@ -190,8 +190,8 @@ public class DocumentGroupLogger : BaseGroupLogger
     public override IMultiCatalogedItem LogMultiClassificationElementAdding(Func<IMultiCatalogedItem> func, IMultiGroup multiGroup,
         IGroupPropertyOwner groupPropertyOwner)
     {
-        var groupName = ((IAbleToHaveChangeableName)multiGroup).Name;
-        var ownerName = ((IAbleToHaveChangeableName)groupPropertyOwner).Name;
+        var groupName = multiGroup.Name;
+        var ownerName = groupPropertyOwner.Name;
         var referenceId = GetReferenceId(multiGroup);
 
         // Declared outside the try so the value is returned only after logging has succeeded.
@@ -218,8 +218,8 @@ public class DocumentGroupLogger : BaseGroupLogger
     public override void LogMultiClassificationElementRemoving(Action action, IMultiGroup multiGroup,
         IGroupPropertyOwner groupPropertyOwner)
     {
-        var groupName = ((IAbleToHaveChangeableName)multiGroup).Name;
-        var ownerName = ((IAbleToHaveChangeableName)groupPropertyOwner).Name;
+        var groupName = multiGroup.Name;
+        var ownerName = groupPropertyOwner.Name;
         var referenceId = GetReferenceId(multiGroup);
 
         try
@@ -238,8 +238,8 @@ public class DocumentGroupLogger : BaseGroupLogger
 
     public void LogAddAppointedConcept(Action action, IDocumentGroup documentGroup, IConcept concept)
     {
-        var groupName = ((IAbleToHaveChangeableName)documentGroup).Name;
-        var conceptName = ((IAbleToHaveChangeableName)concept).Name;
+        var groupName = documentGroup.Name;
+        var conceptName = concept.Name;
         var referenceId = GetReferenceId(documentGroup);
 
         try
@@ -263,8 +263,8 @@ public class DocumentGroupLogger : BaseGroupLogger
     /// </summary>
     public bool LogRemoveAppointedConcept(Func<bool> func, IDocumentGroup documentGroup, IConcept concept)
     {
-        var groupName = ((IAbleToHaveChangeableName)documentGroup).Name;
-        var conceptName = ((IAbleToHaveChangeableName)concept).Name;
+        var groupName = documentGroup.Name;
+        var conceptName = concept.Name;
         var referenceId = GetReferenceId(documentGroup);
 
         try
@@ -289,8 +289,8 @@ public class DocumentGroupLogger : BaseGroupLogger
     public void LogAppointedConceptPropertyChanging(Action action, IDocumentGroup documentGroup, IConcept concept, string propertyName,
         object oldValue, object newValue)
     {
-        var groupName = ((IAbleToHaveChangeableName)documentGroup).Name;
-        var conceptName = ((IAbleToHaveChangeableName)concept).Name;
+        var groupName = documentGroup.Name;
+        var conceptName = concept.Name;
         var referenceId = GetReferenceId(documentGroup);
 
         try
@@ -318,7 +318,7 @@ public class DocumentGroupLogger : BaseGroupLogger
     /// </summary>
     public override void LogRecursivePropertiesEvaluating(Action action, IBaseGroup baseGroup)
     {
-        var groupName = ((IAbleToHaveChangeableName)baseGroup).Name;
+        var groupName = baseGroup.Name;
         var referenceId = GetReferenceId(baseGroup);
         // This record is outside the try, so if writing it throws, the action never runs and no
         // failure record is written.
@@ -345,13 +345,13 @@ public class DocumentGroupLogger : BaseGroupLogger
         Func<IFormulaTargetQualifier, IFormulaAppointer, IFormula, IAppointedFormula> addingFunc,
         IFormulaTargetQualifier formulaTargetQualifier, IDocumentGroup documentGroup, IFormula formula)
     {
-        var groupName = ((IAbleToHaveChangeableName)documentGroup).Name;
+        var groupName = documentGroup.Name;
         var propertyName = formulaTargetQualifier.DisplayName;
         var contractName = ((IAbleToHaveChangeableName)formulaTargetQualifier.Contract).Name;
         var objectId = documentGroup.ObjectId;
         var typeId = documentGroup.TypeId;
         var referenceId = GetReferenceId(documentGroup);
-        var formulaName = ((IAbleToHaveChangeableName)formula).Name;
+        var formulaName = formula.Name;
         try
         {
             // The document group is cast to IFormulaAppointer here, inside the try, so a group
@@ -376,16 +376,16 @@ public class DocumentGroupLogger : BaseGroupLogger
         Action<IFormulaTargetQualifier, IFormulaAppointer, IFormula> removingAction,
         IFormulaTargetQualifier formulaTargetQualifier, IDocumentGroup documentGroup, IFormula formula)
     {
-        var groupName = ((IAbleToHaveChangeableName)documentGroup).Name;
+        var groupName = documentGroup.Name;
         var propertyName = formulaTargetQualifier.DisplayName;
         var contractName = ((IAbleToHaveChangeableName)formulaTargetQualifier.Contract).Name;
         var objectId = documentGroup.ObjectId;
         var typeId = documentGroup.TypeId;
         var referenceId = GetReferenceId(documentGroup);
-        var formulaName = ((IAbleToHaveChangeableName)formula).Name;
+        var formulaName = formula.Name;
         try
         {
-            removingAction.Invoke(formulaTargetQualifier, (IFormulaAppointer)documentGroup, formula);
+            removingAction.Invoke(formulaTargetQualifier, documentGroup, formula);
             _logger.AddEventRecord(EventKind.RemoveAppointedFormula, new[] { groupName, formulaName, propertyName, contractName },
                 objectId,
                 typeId,
@@ -407,7 +407,7 @@ public class DocumentGroupLogger : BaseGroupLogger
     public void LogChangingAppointedFormula(Action<IAppointedFormula, IFormula> changingAction, IAppointedFormula appointedFormula,
         IDocumentGroup documentGroup, IFormula oldFormula, IFormula newFormula)
     {
-        var groupName = ((IAbleToHaveChangeableName)documentGroup).Name;
+        var groupName = documentGroup.Name;
         // The target qualifier is read from the appointed formula before the change, so the record
         // names the property and contract the formula was attached to at that point.
         var formulaTargetQualifier = appointedFormula.FormulaTargetQualifier;
@@ -416,8 +416,8 @@ public class DocumentGroupLogger : BaseGroupLogger
         var objectId = documentGroup.ObjectId;
         var typeId = documentGroup.TypeId;
         var referenceId = GetReferenceId(documentGroup);
-        var oldFormulaName = ((IAbleToHaveChangeableName)oldFormula).Name;
-        var newFormulaName = ((IAbleToHaveChangeableName)newFormula).Name;
+        var oldFormulaName = oldFormula.Name;
+        var newFormulaName = newFormula.Name;
         try
         {
             changingAction.Invoke(appointedFormula, newFormula);

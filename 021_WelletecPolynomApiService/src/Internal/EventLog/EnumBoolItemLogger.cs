@@ -22,7 +22,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
         {
             // Name, old and new text are taken before the action runs, so the error record carries
             // the same values as a success record would.
-            var propDefName = ((IAbleToHaveChangeableName)propDef).Name;
+            var propDefName = propDef.Name;
             var oldValueStr = oldValue.ToString();
             var newValueStr = newValue.ToString();
 

@@ -20,7 +20,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
         public void LogValueChanging(
             Action action, IEnumDoubleItem enumDoubleItem, IEnumDoublePropertyDefinition propDef, double oldValue, double newValue)
         {
-            var propDefName = ((IAbleToHaveChangeableName)propDef).Name;
+            var propDefName = propDef.Name;
             // The invariant culture keeps the logged text the same on any server, e.g. 2.5 is
             // "2.5" and never "2,5".
             var oldValueStr = oldValue.ToString(CultureInfo.InvariantCulture);

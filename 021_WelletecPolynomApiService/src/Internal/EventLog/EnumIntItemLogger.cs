@@ -19,7 +19,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
         public void LogValueChanging(
             Action action, IEnumIntItem enumIntItem, IEnumIntPropertyDefinition propDef, int oldValue, int newValue)
         {
-            var propDefName = ((IAbleToHaveChangeableName)propDef).Name;
+            var propDefName = propDef.Name;
             // The old and new values are formatted before the try block, so the error path reuses
             // the same strings.
             var oldValueStr = oldValue.ToString();

@@ -19,7 +19,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
         public void LogValueChanging(
             Action action, IEnumStringItem enumStringItem, IEnumStringPropertyDefinition propDef, string oldValue, string newValue)
         {
-            var propDefName = ((IAbleToHaveChangeableName)propDef).Name;
+            var propDefName = propDef.Name;
             // Text values go into the record unchanged, so a null old or new value stays null in
             // the array.
             var oldValueStr = oldValue;

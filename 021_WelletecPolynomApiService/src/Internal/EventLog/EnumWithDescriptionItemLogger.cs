@@ -22,7 +22,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
         {
             // The name is read before the action runs, so both the success and error records use
             // the name as it was before the change.
-            var propDefName = ((IAbleToHaveChangeableName)propDef).Name;
+            var propDefName = propDef.Name;
 
             try
             {

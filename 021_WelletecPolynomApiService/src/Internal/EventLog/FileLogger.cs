@@ -236,7 +236,7 @@ public class FileLogger
         // Casts to IFormulaTargetQualifier. A source that does not implement it throws
         // InvalidCastException before any record is written.
         var propertyName = ((IFormulaTargetQualifier)contractPropertySource).DisplayName;
-        var contractName = ((IContractPropertySource)contractPropertySource).Contract.Name;
+        var contractName = contractPropertySource.Contract.Name;
         // A missing formula is shown as the literal "<Null>", so an unset-to-set change still has
         // two names in the record.
         var oldFormulaName = oldFormula?.Name ?? "<Null>";
@@ -269,8 +269,8 @@ public class FileLogger
     public void LogSettingUsePropertyValueForEvaluationOfProperty(Action<IPropertyOwner, IContractPropertySource, bool> settingAction, IFile file, IContractPropertySource contractPropertySource, bool oldUsePropertyValue, bool newUsePropertyValue)
     {
         var fileName = file.Name;
-        var propertyName = ((IFormulaTargetQualifier)contractPropertySource).DisplayName;
-        var contractName = ((IContractPropertySource)contractPropertySource).Contract.Name;
+        var propertyName = contractPropertySource.DisplayName;
+        var contractName = contractPropertySource.Contract.Name;
         // Both states are stringified up front, so the error record carries the same text as a
         // success record would.
         var oldStateStr = oldUsePropertyValue.ToString();
@@ -386,7 +386,7 @@ public class FileLogger
         // Same cast rule as in LogSettingFormulaToProperty. The names are taken before the
         // property is added.
         var propertyName = ((IFormulaTargetQualifier)contractPropertySource).DisplayName;
-        var contractName = ((IContractPropertySource)contractPropertySource).Contract.Name;
+        var contractName = contractPropertySource.Contract.Name;
         var fileId = file.ObjectId;
         var typeOid = file.TypeId;
         var referenceId = GetReferenceId(file);

@@ -79,7 +79,7 @@ public class FormulaGroupLogger : IBaseGroupLogger
     public void LogDeleting(Action deletingAction, IBaseGroup baseGroup)
     {
         // The name is read before deletion, while the group is still reachable.
-        var name = ((IAbleToHaveChangeableName)baseGroup).Name;
+        var name = baseGroup.Name;
         var referenceId = Guid.Empty;
         try
         {
@@ -144,14 +144,14 @@ public class FormulaGroupLogger : IBaseGroupLogger
             // the source group.
             var createdObject = copyingFunc(baseGroup);
             _logger.AddEventRecord(EventKind.FormulaGroupCopied, 
-                [((IAbleToHaveChangeableName)baseGroup).Name, ((IAbleToHaveChangeableName)createdObject).Name],
+                [baseGroup.Name, createdObject.Name],
                 createdObject.ObjectId, createdObject.TypeId, referenceId);
             return createdObject;
         }
         catch (Exception ex)
         {
             _logger.AddErrorRecord(EventKind.FormulaGroupCopyingFailed,
-                [((IAbleToHaveChangeableName)baseGroup).Name, ex.Message],
+                [baseGroup.Name, ex.Message],
                 baseGroup.ObjectId, baseGroup.TypeId, referenceId);
             throw;
         }

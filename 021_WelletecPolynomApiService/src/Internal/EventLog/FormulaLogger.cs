@@ -26,7 +26,7 @@ public class FormulaLogger
         TValue oldValue,
         TValue newValue)
     {
-        var name = ((IAbleToHaveChangeableName)formula).Name;
+        var name = formula.Name;
         var referenceId = Guid.Empty;//reference Id
         try
         {
@@ -51,7 +51,7 @@ public class FormulaLogger
         string displayPropertyName,
         TValue newValue)
     {
-        var name = ((IAbleToHaveChangeableName)formula).Name;
+        var name = formula.Name;
         var referenceId = Guid.Empty;
         try
         {
@@ -71,7 +71,7 @@ public class FormulaLogger
 
     public void LogDeleting(Action deletingAction, IFormula formula)
     {
-        var name = ((IAbleToHaveChangeableName)formula).Name;
+        var name = formula.Name;
         var referenceId = Guid.Empty;
         try
         {
@@ -92,7 +92,7 @@ public class FormulaLogger
     /// </summary>
     public void LogMoving(Action<IFormula> action, IFormula formula, string oldParentName, string newParentName)
     {
-        var name = ((IAbleToHaveChangeableName)formula).Name;
+        var name = formula.Name;
         var referenceId = Guid.Empty;
         try
         {
@@ -117,7 +117,7 @@ public class FormulaLogger
         try
         {
             var createdObject = creatingFunc();
-            _logger.AddEventRecord(EventKind.FormulaCreated, [((IAbleToHaveChangeableName)createdObject).Name],
+            _logger.AddEventRecord(EventKind.FormulaCreated, [createdObject.Name],
                 createdObject.ObjectId, createdObject.TypeId, Guid.Empty);
             return createdObject;
         }
@@ -135,7 +135,7 @@ public class FormulaLogger
     public void LogFormulaEvaluationForAllAsync(Action action, IFormula formula)
     {
         {
-            var name = ((IAbleToHaveChangeableName)formula).Name;
+            var name = formula.Name;
 
             try
             {

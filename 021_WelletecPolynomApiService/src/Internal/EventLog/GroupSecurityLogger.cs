@@ -55,7 +55,7 @@ public class GroupSecurityLogger
 	{
 		var changedName = group.Name;
 		var roleName = role.Name;
-		var groupId = ((IStructureItemWithSecurity)group).StructureItemReference.Id;
+		var groupId = group.StructureItemReference.Id;
 		try
 		{
 			action();
@@ -84,7 +84,7 @@ public class GroupSecurityLogger
 	{
 		var groupName = group.Name;
 		var conceptName = concept.Name;
-		var groupId = ((IStructureItemWithSecurity)group).StructureItemReference.Id;
+		var groupId = group.StructureItemReference.Id;
 		try
 		{
 			action();
@@ -110,7 +110,7 @@ public class GroupSecurityLogger
 	{
 		var groupName = group.Name;
 		var conceptName = concept.Name;
-		var groupId = ((IStructureItemWithSecurity)group).StructureItemReference.Id;
+		var groupId = group.StructureItemReference.Id;
 		try
 		{
 			action();
@@ -135,7 +135,7 @@ public class GroupSecurityLogger
 		var groupName = group.Name;
 		var conceptName = concept.Name;
 		var roleName = role.Name;
-		var groupId = ((IStructureItemWithSecurity)group).StructureItemReference.Id;
+		var groupId = group.StructureItemReference.Id;
 		try
 		{
 			action();
@@ -168,7 +168,7 @@ public class GroupSecurityLogger
 		var conceptName = concept.Name;
 		var roleName = role.Name;
 		var rightLevelString = AccessControlLogger.GetRightLevelDisplayName(rightLevel);
-		var groupId = ((IStructureItemWithSecurity)group).StructureItemReference.Id;
+		var groupId = group.StructureItemReference.Id;
 		try
 		{
 			action();

@@ -48,7 +48,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
             // implements IAbleToHaveId; any other shape fails with InvalidCastException, and a
             // null in the chain fails with NullReferenceException.
             var reference = ((IMultiCatalog)linkable.OwnerGroup.ParentCatalog).Reference;
-            return ((IAbleToHaveId)reference).Id;
+            return reference.Id;
         }
 
         /// <summary>
@@ -98,7 +98,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
             // anything is logged.
             PropertyOwnerLogger.LogPropertyValueChanging(
                 changingAction,
-                (IPropertyValueOwner)linkInstance,
+                linkInstance,
                 propertyQualifier,
                 oldValue,
                 oldMeasureUnit,
@@ -106,7 +106,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
                 newMeasureUnit,
                 referenceId,
                 linkInstanceNamePart,
-                (IIdentificable)sourceLinkable,
+                sourceLinkable,
                 new[]
                 {
                     EventKind.PropertyValueChangingSucceededConceptLink,
@@ -336,7 +336,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
             var referenceId = GetReferenceId(sourceLinkable);
             try
             {
-                settingAction((IPropertyOwner)linkInstance, contractPropertySource, newUsePropertyValue);
+                settingAction(linkInstance, contractPropertySource, newUsePropertyValue);
                 _logger.AddEventRecord(
                     EventKind.PropertyUsePropertyValueForEvaluationChanged,
                     new[]
@@ -402,11 +402,11 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
                 // An existing realization is returned without calling realizingFunc and without
                 // writing a record, so repeated calls are idempotent and log only the first
                 // realization.
-                var contractRealization = ((IPropertyOwner)linkInstance).GetContractRealization(contract);
+                var contractRealization = linkInstance.GetContractRealization(contract);
                 if (contractRealization != null)
                     return contractRealization;
 
-                contractRealization = realizingFunc((IPropertyOwner)linkInstance, contract);
+                contractRealization = realizingFunc(linkInstance, contract);
                 // A null result from realizingFunc is treated as "nothing realized": null is
                 // returned and no success or failure record is written.
                 if (contractRealization == null)
@@ -474,7 +474,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
             {
                 // A false result means nothing was removed. It is returned to the caller with no
                 // record, so only actual removals appear in the log.
-                if (!derealizingFunc((IPropertyOwner)linkInstance, contract))
+                if (!derealizingFunc(linkInstance, contract))
                     return false;
 
                 _logger.AddEventRecord(
@@ -532,7 +532,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
             var referenceId = GetReferenceId(sourceLinkable);
             try
             {
-                addDynamicPropertyAction((IPropertyOwner)linkInstance, contractPropertySource);
+                addDynamicPropertyAction(linkInstance, contractPropertySource);
                 _logger.AddEventRecord(
                     EventKind.DynamicPropertyCreated,
                     new[]

@@ -430,15 +430,15 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
             // explicitly. Each cast throws InvalidCastException if an implementation lacks that
             // interface, and it happens before any record is written.
             var name = ((Wrapper.Common.Extensions.Model.Presentation.IAbleToHaveChangeableName)doublePropertyDefinition).Name;
-            var newMeasureEntityName = ((Wrapper.Common.Extensions.Model.Presentation.IAbleToHaveChangeableName)measureEntity).Name;
-            var oldMeasureEntityName = ((Wrapper.Common.Extensions.Model.Presentation.IAbleToHaveChangeableName)oldMeasureEntity).Name;
-            var measureUnitName = ((Wrapper.Common.Extensions.Model.Presentation.IAbleToHaveChangeableName)measureUnit).Name;
+            var newMeasureEntityName = measureEntity.Name;
+            var oldMeasureEntityName = oldMeasureEntity.Name;
+            var measureUnitName = measureUnit.Name;
             
             // This record is written outside the try block, so a failure in the logger here
             // reaches the caller without an error record and before the change is attempted.
             _logger.AddEventRecord(EventKind.PropertyDefinitionMeasureEntityChanging,
                 new[] { name, newMeasureEntityName, oldMeasureEntityName, measureUnitName },
-                ((Engine.Common.Interfaces.IIdentificable)doublePropertyDefinition).ObjectId, ((Engine.Common.Interfaces.IIdentificable)doublePropertyDefinition).TypeId, Guid.Empty);
+                doublePropertyDefinition.ObjectId, doublePropertyDefinition.TypeId, Guid.Empty);
             
             try
             {
@@ -446,13 +446,13 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
                 
                 _logger.AddEventRecord(EventKind.PropertyDefinitionMeasureEntityChanged,
                     new[] { name, newMeasureEntityName, oldMeasureEntityName, measureUnitName },
-                    ((Engine.Common.Interfaces.IIdentificable)doublePropertyDefinition).ObjectId, ((Engine.Common.Interfaces.IIdentificable)doublePropertyDefinition).TypeId, Guid.Empty);
+                    doublePropertyDefinition.ObjectId, doublePropertyDefinition.TypeId, Guid.Empty);
             }
             catch (Exception e)
             {
                 _logger.AddErrorRecord(EventKind.PropertyDefinitionMeasureEntityChangingError,
                     new[] { name, newMeasureEntityName, oldMeasureEntityName, measureUnitName, e.Message },
-                    ((Engine.Common.Interfaces.IIdentificable)doublePropertyDefinition).ObjectId, ((Engine.Common.Interfaces.IIdentificable)doublePropertyDefinition).TypeId, Guid.Empty);
+                    doublePropertyDefinition.ObjectId, doublePropertyDefinition.TypeId, Guid.Empty);
                 throw;
             }
         }
