@@ -33,7 +33,7 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Registries
                 WrapperOptions<Properties.Extensions.Model.Favorites.TreeView.FavoritesTreeOptions>(options));
 
         public object CreateFormulaTree(Api.FormulaTreeOptions options) =>
-            new FormulaTree(Registry, Subscriptions, (IIdentificable)Registry.FormulasPackageRegistry.FormulaCatalog, WrapperOptions<FormulaTreeViewOptions>(options));
+            new FormulaTree(Registry, Subscriptions, Registry.FormulasPackageRegistry.FormulaCatalog, WrapperOptions<FormulaTreeViewOptions>(options));
 
         public object CreateConceptClassificationTree(Api.ConceptClassificationTreeOptions options) =>
             new ConceptClassificationTree(Registry, Subscriptions, Registry.ConceptsPackageRegistry.ConceptManager, WrapperOptions<ConceptClassificationTreeOptions>(options));
@@ -55,7 +55,7 @@ namespace Welletec.Polynom.Wrapper.FullMdm.Registries
             new ElementLinksTree(Registry, Subscriptions, scopes ?? [], linkDefinitionEnds ?? [], WrapperOptions<CoreElementLinksTreeOptions>(options));
 
         public object CreateLinkDefClassificationTree(Api.LinkDefClassificationTreeOptions options, ISet<Api.LinkEndMultiplicity>? showMultiplicities) =>
-            LinkDefOptions(new LinkDefClassificationTree(Registry, Subscriptions, (IIdentificable)Registry.LinksPackageRegistry.LinkDefCatalog,
+            LinkDefOptions(new LinkDefClassificationTree(Registry, Subscriptions, Registry.LinksPackageRegistry.LinkDefCatalog,
                 options.HasFlag(Api.LinkDefClassificationTreeOptions.ShowOnlyLinksWithCompatibilityConditions)), options, showMultiplicities);
 
         public object CreateMeasureClassificationTree() =>

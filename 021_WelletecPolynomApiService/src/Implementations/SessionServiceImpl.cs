@@ -150,7 +150,7 @@ namespace Welletec.Polynom.Api.Service.Implementations
             else if (!string.IsNullOrWhiteSpace(safeUserAccount.RoleName))
             {
                 securityManager.SelectedRole = securityModelRegistry.AllRoles.FirstOrDefault(
-                    role => String.Equals(((IAbleToHaveChangeableName)role).Name, safeUserAccount.RoleName,
+                    role => String.Equals(role.Name, safeUserAccount.RoleName,
                         StringComparison.InvariantCultureIgnoreCase));
             }
 
@@ -255,7 +255,7 @@ namespace Welletec.Polynom.Api.Service.Implementations
             IDriver Database = sessionDefinition.CustomConfiguration != null ? SessionServiceImpl.CreateDriver(sessionDefinition.CustomConfiguration, sessionDefinition.DisplayName, login, isWindowsAuthorization, password) :
                                                                                DatabaseServiceFactory.CreateDriver(GetStorageConfiguration(sessionDefinition).ToDatabaseConfiguration());
 
-            _sessionData.Open(Database, _clientConnectionInfo, (SessionOptions)0);
+            _sessionData.Open(Database, _clientConnectionInfo, 0);
 
             IObjectSpace _objectSpace = _sessionData.ObjectSpace;
 

@@ -145,7 +145,7 @@ namespace Welletec.Polynom.Api.Service.Internal
                     ExclusiveStateConcurrencyException();
 
             var objectSpace = ObjectSpaceFactory.Create(driver, session, objectModelManager, objectIdGenerator);
-            ((IObjectSpace) objectSpace).BeginAdministrationSession();
+            objectSpace.BeginAdministrationSession();
             return objectSpace;
         }
 

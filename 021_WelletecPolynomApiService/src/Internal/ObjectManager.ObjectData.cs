@@ -97,11 +97,11 @@ namespace Welletec.Polynom.Api.Service.Internal
 			// else goes through the general path.
 			if (obj is IAllStandardReferencesScope allStandardReferencesScope)
 			{
-				return this.EnsureObjectImpl<AllStandardReferencesScopeImpl>((IIdentificable)allStandardReferencesScope, Meta.AllStandardReferences, allStandardReferencesScope, this.ApiObjectIdentifierConverter.CreateApiObjectIdentifier(((IApiEntity)allStandardReferencesScope).Identifier)).GetData();
+				return this.EnsureObjectImpl<AllStandardReferencesScopeImpl>((IIdentificable)allStandardReferencesScope, Meta.AllStandardReferences, allStandardReferencesScope, this.ApiObjectIdentifierConverter.CreateApiObjectIdentifier(allStandardReferencesScope.Identifier)).GetData();
 			}
 			if (obj is IFullTextSearchScope objScope)
 			{
-				return this.EnsureObjectImpl<PropertyOwnerScopeImpl>((IIdentificable)objScope, Meta.PropertyOwnerScope, objScope, this.ApiObjectIdentifierConverter.CreateApiObjectIdentifier(((IApiEntity)objScope).Identifier)).GetData();
+				return this.EnsureObjectImpl<PropertyOwnerScopeImpl>((IIdentificable)objScope, Meta.PropertyOwnerScope, objScope, this.ApiObjectIdentifierConverter.CreateApiObjectIdentifier(objScope.Identifier)).GetData();
 			}
 			return GetDataObjectDataInner(obj);
 		}
@@ -465,7 +465,7 @@ namespace Welletec.Polynom.Api.Service.Internal
 					{
 						INamedPropertyOwnerScope namedPropertyOwnerScope = PropertiesModelRegistry.ScopesPackageRegistry.CreateNamedPropertyOwnerScope(propertyOwnerScopeImpl.PropertyOwnerScope.WrapperPropertyOwnerScope, name, namedScopeId);
 						object arg = FullMdmFactory.Create(namedPropertyOwnerScope);
-						scopeImpl = this.EnsureObjectImpl<NamedPropertyOwnerScopeImpl>((Welletec.Polynom.Engine.Common.Interfaces.IIdentificable)namedPropertyOwnerScope, arg);
+						scopeImpl = this.EnsureObjectImpl<NamedPropertyOwnerScopeImpl>(namedPropertyOwnerScope, arg);
 						// Clients learn about the new scope only through this event. Every branch
 						// that creates a scope must enqueue it.
 						EnqueueEvent(new ObjectStateApiEvent(scopeId, (int)ObjectState.New));

@@ -832,7 +832,7 @@ namespace Welletec.Polynom.Api.Service.Query
 			}
 
 			// The base chain is searched last and stops before object.
-			if (collectionType.BaseType != (Type?)null && collectionType.BaseType != typeof(object))
+			if (collectionType.BaseType != null && collectionType.BaseType != typeof(object))
 				return FindIEnumerable(collectionType.BaseType);
 
 			return null;

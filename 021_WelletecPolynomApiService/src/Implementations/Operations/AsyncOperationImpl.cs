@@ -165,7 +165,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Operations
                     // recorded instead.
                     try
                     {
-                        ((IConcurrencyItem)this.ObjectManager.ObjectSpace).Update();
+                        ObjectManager.ObjectSpace.Update();
                         throw;
                     }
                     catch (Exception ex2)
@@ -218,7 +218,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Operations
                     ObjectManager.LogError(ex);
                     try
                     {
-                        ((IConcurrencyItem)this.ObjectManager.ObjectSpace).Update();
+                        ObjectManager.ObjectSpace.Update();
                         throw;
                     }
                     catch (Exception ex2)

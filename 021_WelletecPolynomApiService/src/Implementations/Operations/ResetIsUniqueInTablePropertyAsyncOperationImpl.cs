@@ -43,13 +43,13 @@ internal class ResetIsUniqueInTablePropertyAsyncOperationImpl : RealAsyncOperati
             if (anEvent is PropertyChangedEvent propertyChangedEvent)
             {
                 // Only Current and Max are copied across; every other property change is ignored.
-                switch (((PropertyEvent)propertyChangedEvent).PropertyName)
+                switch (propertyChangedEvent.PropertyName)
                 {
                     case nameof(IAsyncOperation.Current):
-                        Current = ((IAsyncOperation)_modelAsyncOperation).Current;
+                        Current = _modelAsyncOperation.Current;
                         break;
                     case nameof(IAsyncOperation.Max):
-                        Max = ((IAsyncOperation)_modelAsyncOperation).Max;
+                        Max = _modelAsyncOperation.Max;
                         break;
                 }
             }
@@ -62,7 +62,7 @@ internal class ResetIsUniqueInTablePropertyAsyncOperationImpl : RealAsyncOperati
         {
             // The model operation receives this token, so cancelling the source reaches it.
             CancellationToken cancellationToken = _cancellationTokenSource.Token;
-            ((IAsyncOperation)_modelAsyncOperation).Execute(cancellationToken);
+            _modelAsyncOperation.Execute(cancellationToken);
         }
         catch (Exceptions.OperationAbortedException)
         {

@@ -120,7 +120,7 @@ namespace Welletec.Polynom.Api.Service.Repair.Ops
 
             DisposeControllers();
 
-            ((IDisposable)_objectSpace).Dispose();
+            _objectSpace.Dispose();
         }
 
         public override int Percent

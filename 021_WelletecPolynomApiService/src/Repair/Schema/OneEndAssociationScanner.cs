@@ -105,7 +105,7 @@ namespace Welletec.Polynom.Api.Service.Repair.Schema {
             // null so that it can be reported as a missing position.
             if (result.IsOrdered) {
                 var value = record[CoreObjectSchemaInfo.IndexColumnName(result.OrderedEnd)];
-                result.Index = value != DBNull.Value ? this.Driver.ConvertToInt32(value) : (int?)null;
+                result.Index = value != DBNull.Value ? this.Driver.ConvertToInt32(value) : null;
             }
 
             return result;
