@@ -574,86 +574,86 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             if (base.SetValue(index, value)) return true;
             if (Meta.IntfAbleToHaveChangeableName.Name.Match(Meta.Ticket, index))
             {
-                var p1 = Ticket.Name;
-                var p2 = (string)value;
-                if (p1 != p2)
+                var currentValue = Ticket.Name;
+                var newValue = (string)value;
+                if (currentValue != newValue)
                 {
-                    Ticket.Name = p2;
+                    Ticket.Name = newValue;
                 }
                 return true;
             }
             if (Meta.IntfAbleToHaveDescription.Description.Match(Meta.Ticket, index))
             {
-                var p1 = Ticket.Description;
-                var p2 = (string)value;
-                if (p1 != p2)
+                var currentValue = Ticket.Description;
+                var newValue = (string)value;
+                if (currentValue != newValue)
                 {
-                    Ticket.Description = p2;
+                    Ticket.Description = newValue;
                 }
                 return true;
             }
             if (Meta.Ticket.Priority.Match(index))
             {
-                var p1 = Ticket.Priority;
+                var currentValue = Ticket.Priority;
                 // The value must already be a boxed TicketPriority, or a boxed int-based value of
                 // the same underlying type. A byte in the same form as the read side does not
                 // unbox to it.
-                var p2 = (TicketPriority)value;
-                if (p1 != p2)
+                var newValue = (TicketPriority)value;
+                if (currentValue != newValue)
                 {
-                    Ticket.Priority = p2;
+                    Ticket.Priority = newValue;
                 }
                 return true;
             }
             if (Meta.Ticket.PlannedDateOfCompletion.Match(index))
             {
-                var p1 = Ticket.PlannedDateOfCompletion;
+                var currentValue = Ticket.PlannedDateOfCompletion;
                 // A null value fails this unboxing cast, so a planned completion date cannot be
                 // cleared through this path.
-                var p2 = (DateTime)value;
-                if (p1 != p2)
+                var newValue = (DateTime)value;
+                if (currentValue != newValue)
                 {
-                    Ticket.PlannedDateOfCompletion = p2;
+                    Ticket.PlannedDateOfCompletion = newValue;
                 }
                 return true;
             }
             if (Meta.Ticket.Number.Match(index))
             {
-                var p1 = Ticket.Number;
-                var p2 = (string)value;
-                if (p1 != p2)
+                var currentValue = Ticket.Number;
+                var newValue = (string)value;
+                if (currentValue != newValue)
                 {
-                    Ticket.Number = p2;
+                    Ticket.Number = newValue;
                 }
                 return true;
             }
             if (Meta.Ticket.Nature.Match(index))
             {
-                var p1 = Ticket.Nature;
-                var p2 = (TicketNature)value;
-                if (p1 != p2)
+                var currentValue = Ticket.Nature;
+                var newValue = (TicketNature)value;
+                if (currentValue != newValue)
                 {
-                    Ticket.Nature = p2;
+                    Ticket.Nature = newValue;
                 }
                 return true;
             }
             if (Meta.Ticket.IsUnread.Match(index))
             {
-                var p1 = Ticket.IsUnread;
-                var p2 = (bool)value;
-                if (p1 != p2)
+                var currentValue = Ticket.IsUnread;
+                var newValue = (bool)value;
+                if (currentValue != newValue)
                 {
-                    Ticket.IsUnread = p2;
+                    Ticket.IsUnread = newValue;
                 }
                 return true;
             }
             if (Meta.Ticket.IsSubscribedByCurrentUser.Match(index))
             {
-                var p1 = Ticket.IsSubscribedByCurrentUser;
-                var p2 = (bool)value;
-                if (p1 != p2)
+                var currentValue = Ticket.IsSubscribedByCurrentUser;
+                var newValue = (bool)value;
+                if (currentValue != newValue)
                 {
-                    Ticket.IsSubscribedByCurrentUser = p2;
+                    Ticket.IsSubscribedByCurrentUser = newValue;
                 }
                 return true;
             }
