@@ -131,8 +131,8 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
             {
                 Int32 objectTypeInt32 = operationImpl.GetParam<Int32>(0);
                 var type = this.ObjectManager.GetTypeFromObjectType((ObjectType)objectTypeInt32);
-                var localVariable0 = this.ViewpointFactoryTable.GetType().GetMethods().First(x => x.Name == "GetEnumerable").MakeGenericMethod(type).Invoke(this.ViewpointFactoryTable, new object[0]);
-                var result = this.ObjectManager.CreateScopeEnumerator(this.ViewpointFactoryTable.WrapperViewpointFactoryTable, (IEnumerable<IPropertyOwner>)localVariable0);
+                var propertyOwners = this.ViewpointFactoryTable.GetType().GetMethods().First(x => x.Name == "GetEnumerable").MakeGenericMethod(type).Invoke(this.ViewpointFactoryTable, new object[0]);
+                var result = this.ObjectManager.CreateScopeEnumerator(this.ViewpointFactoryTable.WrapperViewpointFactoryTable, (IEnumerable<IPropertyOwner>)propertyOwners);
                 return operationImpl.ReturnResult(result.MoveNext());
             }
 
@@ -293,10 +293,10 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 
             if (Meta.Meta.IntfConceptAppointer.IsReverseOrder.Match(Meta.Meta.ViewpointFactoryTable, index))
             {
-                var localVariable0 = (Boolean)value;
-                if (this.ViewpointFactoryTable.IsReverseOrder != localVariable0)
+                var newValue = (Boolean)value;
+                if (this.ViewpointFactoryTable.IsReverseOrder != newValue)
                 {
-                    this.ViewpointFactoryTable.IsReverseOrder = localVariable0;
+                    this.ViewpointFactoryTable.IsReverseOrder = newValue;
                 }
 
                 return true;
