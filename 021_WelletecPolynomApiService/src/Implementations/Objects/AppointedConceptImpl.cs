@@ -127,14 +127,14 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			#region public bool IsMandatory { get; }
 			if (Meta.Meta.AppointedConcept.IsMandatory.Match(index))
 			{
-				bool v0 = AppointedConcept.IsMandatory;
+				bool currentValue = AppointedConcept.IsMandatory;
 				// The cast throws if the client sends a value that is not a bool, so no property
 				// is assigned.
-				bool v = (bool)value;
+				bool newValue = (bool)value;
 				// Assigning only on a real change keeps an unchanged value from reaching the model
 				// setter, which could otherwise raise a change notification.
-				if (v0 != v)
-					AppointedConcept.IsMandatory = v;
+				if (currentValue != newValue)
+					AppointedConcept.IsMandatory = newValue;
 				return true;
 			}
 			#endregion
@@ -142,10 +142,10 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			#region public bool IsInheritable { get; }
 			if (Meta.Meta.AppointedConcept.IsInheritable.Match(index))
 			{
-				bool v0 = AppointedConcept.IsInheritable;
-				bool v = (bool)value;
-				if (v0 != v)
-					AppointedConcept.IsInheritable = v;
+				bool currentValue = AppointedConcept.IsInheritable;
+				bool newValue = (bool)value;
+				if (currentValue != newValue)
+					AppointedConcept.IsInheritable = newValue;
 				return true;
 			}
 			#endregion
@@ -153,10 +153,10 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			#region public int Position { get; }
 			if (Meta.Meta.AppointedConcept.Position.Match(index))
 			{
-				int v0 = AppointedConcept.Position;
-				int v = (int)value;
-				if (v0 != v)
-					AppointedConcept.Position = v;
+				int currentValue = AppointedConcept.Position;
+				int newValue = (int)value;
+				if (currentValue != newValue)
+					AppointedConcept.Position = newValue;
 				return true;
 			}
 			#endregion
@@ -164,10 +164,10 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			#region public bool IsDisabled { get; }
 			if (Meta.Meta.AppointedConcept.IsDisabled.Match(index))
 			{
-				bool v0 = AppointedConcept.IsDisabled;
-				bool v = (bool)value;
-				if (v0 != v)
-					AppointedConcept.IsDisabled = v;
+				bool currentValue = AppointedConcept.IsDisabled;
+				bool newValue = (bool)value;
+				if (currentValue != newValue)
+					AppointedConcept.IsDisabled = newValue;
 				return true;
 			}
 			#endregion

@@ -82,14 +82,14 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			#region public ApiObjectProxy<Formula> Formula { get; }
 			if (Meta.Meta.AppointedFormula.Formula.Match(index))
 			{
-				IFormula v0 = AppointedFormula.Formula;
+				IFormula currentValue = AppointedFormula.Formula;
 				// The client sends object data that is resolved back to its model object. A null
 				// result clears the Formula reference.
-				IFormula v = ObjectManager.GetObjectImpl<IFormulaImpl>((ApiObjectData)value, true)?.Formula;
+				IFormula newValue = ObjectManager.GetObjectImpl<IFormulaImpl>((ApiObjectData)value, true)?.Formula;
 				// Formula references are compared by identity, so assignment happens only when a
 				// different instance or null is given.
-				if (!ReferenceEquals(v0, v))
-					AppointedFormula.Formula = v;
+				if (!ReferenceEquals(currentValue, newValue))
+					AppointedFormula.Formula = newValue;
 				return true;
 			}
 			#endregion

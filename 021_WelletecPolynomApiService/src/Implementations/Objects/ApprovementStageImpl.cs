@@ -86,12 +86,12 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			#region public string Name { get; set; }
 			if (Meta.Meta.IntfAbleToHaveChangeableName.Name.Match(Meta.Meta.ApprovementStage, index))
 			{
-				string v0 = ApprovementStage.Name;
+				string currentValue = ApprovementStage.Name;
 				// A null string is allowed and compared with != by value, so sending the current
 				// name again does nothing.
-				string v = (string)value;
-				if (v0 != v)
-                    ApprovementStage.Name = v;
+				string newValue = (string)value;
+				if (currentValue != newValue)
+                    ApprovementStage.Name = newValue;
 				return true;
 			}
 			#endregion

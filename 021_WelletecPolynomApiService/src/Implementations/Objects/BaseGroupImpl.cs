@@ -106,12 +106,12 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			#region public string Name { get; set; }
 			if (Meta.Meta.IntfAbleToHaveChangeableName.Name.Match(Meta.Meta.BaseGroup, index))
 			{
-				string v0 = ((IAbleToHaveChangeableName)BaseGroup).Name;
+				string currentValue = ((IAbleToHaveChangeableName)BaseGroup).Name;
 				// The cast accepts null, so a client can clear the name. A non-string value throws
 				// before anything is assigned.
-				string v = (string)value;
-				if (v0 != v)
-					((IAbleToHaveChangeableName)BaseGroup).Name = v;
+				string newValue = (string)value;
+				if (currentValue != newValue)
+					((IAbleToHaveChangeableName)BaseGroup).Name = newValue;
 				return true;
 			}
 			#endregion
@@ -119,12 +119,12 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
 			#region public string Description { get; set; }
 			if (Meta.Meta.IntfAbleToHaveDescription.Description.Match(Meta.Meta.BaseGroup, index))
 			{
-				string v0 = ((IAbleToHaveDescription)BaseGroup).Description;
-				string v = (string)value;
+				string currentValue = ((IAbleToHaveDescription)BaseGroup).Description;
+				string newValue = (string)value;
 				// Description follows the same rule: it is written only when it differs, and null
 				// is allowed.
-				if (v0 != v)
-					((IAbleToHaveDescription)BaseGroup).Description = v;
+				if (currentValue != newValue)
+					((IAbleToHaveDescription)BaseGroup).Description = newValue;
 				return true;
 			}
 			#endregion
