@@ -41,8 +41,7 @@ namespace Welletec.Polynom.Engine.Metamodel.Classes
             {
                 if (IsRedefines)
                     return RedefinedAssociationEnd.Qualifiers;
-                IElementCollection<IQualifier> elementCollection = _qualifiers;
-                return elementCollection;
+                return _qualifiers;
             }
         }
 
