@@ -685,8 +685,7 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
         /// </summary>
         public Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.OwnerProperties.IOwnerProperties GetTemporalOwnerProperties()
         {
-            var ownerProperties = Document.WrapperDocument.GetOwnerProperties(true);
-            return ownerProperties;
+            return Document.WrapperDocument.GetOwnerProperties(true);
         }
 
         /// <summary>

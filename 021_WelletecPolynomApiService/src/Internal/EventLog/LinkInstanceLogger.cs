@@ -586,8 +586,7 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
             // Example: definition "Contains" between "Pump" and "Valve" gives "\"Contains\" между
             // объектами \"Pump\" и \"Valve\"". Null names render as empty strings inside the
             // quotes.
-            var result = $"\"{linkDefinitionName}\" между объектами \"{sourceObjectName}\" и \"{destinationObjectName}\"";
-            return result;
+            return $"\"{linkDefinitionName}\" между объектами \"{sourceObjectName}\" и \"{destinationObjectName}\"";
         }
 
         private readonly EventLogger _logger;
