@@ -1,5 +1,5 @@
 // MS SQL store of the links between units, posts, users, roles and attribute values
-// (written from IOrgStructureRepository and its callers; tables from Names).
+// (tables from Names).
 using Microsoft.Data.SqlClient;
 using System.Data;
 using Welletec.Common.Web.DataModels;

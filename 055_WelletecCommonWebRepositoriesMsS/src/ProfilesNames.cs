@@ -1,4 +1,4 @@
-// Table, column, parameter and procedure names the MS SQL repositories use (written from their callers).
+// Table, column, parameter and procedure names the MS SQL repositories use.
 namespace Welletec.Common.Web.Repositories.MsSQL;
 
 internal static class TableNames

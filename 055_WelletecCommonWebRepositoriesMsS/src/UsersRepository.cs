@@ -1,4 +1,4 @@
-// MS SQL store of users (written from IUsersRepository and its callers; columns from Names.Users).
+// MS SQL store of users (columns from Names.Users).
 using Microsoft.Data.SqlClient;
 using System.Data;
 using Welletec.Common.Web.DataModels;

@@ -1,8 +1,8 @@
 namespace Welletec.Common.Web.Repositories;
 
 /// <summary>
-/// State of a store as RepositoriesManager.GetRepositoryStatus reads it from the schema version
-/// (written from its callers). The administration API returns it as a number: 1 (Empty) also
+/// State of a store as RepositoriesManager.GetRepositoryStatus reads it from the schema version.
+/// The administration API returns it as a number: 1 (Empty) also
 /// stands for a location that names no database.
 /// </summary>
 public enum RepositoryStatus

@@ -3,7 +3,7 @@ using Welletec.Common.Web.DataModels;
 namespace Welletec.Common.Web.Repositories.DataModels;
 
 /// <summary>
-/// Applicability bits of an attribute (Attribute.Applicability), one per entity kind as in EntityType; written from its callers.
+/// Applicability bits of an attribute (Attribute.Applicability), one per entity kind as in EntityType.
 /// </summary>
 public static class ApplicabilityOptions
 {

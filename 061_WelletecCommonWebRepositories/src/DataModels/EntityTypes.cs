@@ -1,7 +1,7 @@
 namespace Welletec.Common.Web.Repositories.DataModels;
 
 /// <summary>
-/// Names of the organization entity kinds a search asks for (FindEntitiesRequestDto.Types); written from its callers.
+/// Names of the organization entity kinds a search asks for (FindEntitiesRequestDto.Types).
 /// </summary>
 public static class EntityTypes
 {
