@@ -757,19 +757,19 @@ public class CoreObject : ICoreObject, IAccessControlObject, IAccessable, IObjec
       return hashAttribute is not IRunTimePrimitiveAttribute primitiveHashAttribute
          ? null
          : primitiveHashAttribute.DataType switch {
-            RunTimePrimitiveDataType.Integer => CalculateHash1(bytes),
-            RunTimePrimitiveDataType.Guid => CalculateHash2(bytes),
+            RunTimePrimitiveDataType.Integer => CalculateInt32Hash(bytes),
+            RunTimePrimitiveDataType.Guid => CalculateGuidHash(bytes),
             _ => null,
          };
    }
 
-   private static Int32 CalculateHash1(Byte[] bytes)
+   private static Int32 CalculateInt32Hash(Byte[] bytes)
    {
       // 32-bit FNV-1a over the bytes.
       return Fnv1A.ComputeHash32(bytes); 
    }
 
-   private static Guid CalculateHash2(Byte[] bytes)
+   private static Guid CalculateGuidHash(Byte[] bytes)
    {
       return FastMd5.CalculateToGuid(bytes);
    }
