@@ -362,6 +362,7 @@ namespace Welletec.Common.Web.Server
         [ProducesResponseType(StatusCodes.Status204NoContent)]
         [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status400BadRequest)]
         [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
+        [Authorize(Roles = "Admin")]
         [Action(ActionType.MoveUnit)]
         public async Task<ActionResult<UnitDto>> MoveUnitTo(
             Guid id,
@@ -434,6 +435,7 @@ namespace Welletec.Common.Web.Server
         [ProducesResponseType(StatusCodes.Status204NoContent)]
         [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status400BadRequest)]
         [ProducesResponseType(typeof(ProblemDetails), StatusCodes.Status404NotFound)]
+        [Authorize(Roles = "Admin")]
         [Action(ActionType.CopyUnit)]
         public async Task<ActionResult<UnitDto>> CopyUnitTo(
             Guid id,

@@ -115,6 +115,8 @@ public class ServerTests(ServerFixture fixture) : IClassFixture<ServerFixture>
 
         // Plain users may read but not change the organization.
         Assert.Equal(HttpStatusCode.Forbidden, (await PostAsync("/api/organization/units/create", token, JsonContent.Create(new { name = "Чужой" }))).StatusCode);
+        Assert.Equal(HttpStatusCode.Forbidden, (await PostAsync($"/api/organization/units/{unit}/move-to", token, new StringContent(Guid.Empty.ToString(), Encoding.UTF8, "text/plain"))).StatusCode);
+        Assert.Equal(HttpStatusCode.Forbidden, (await PostAsync($"/api/organization/units/{unit}/copy-to", token, new StringContent(Guid.Empty.ToString(), Encoding.UTF8, "text/plain"))).StatusCode);
     }
 
     private async Task<JsonElement> ReadJsonAsync(HttpResponseMessage response)
