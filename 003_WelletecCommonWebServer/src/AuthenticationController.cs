@@ -1007,6 +1007,10 @@ class AuthenticationController : ControllerBase
 
 				try
 				{
+					//Проверка, что сессия выдана на сертификат этого пользователя
+					using (var certificate = Auth2.CryptoPro.LoadCertificate(await _Repository.Users.ReadMfaDataAsync(user.Id, cancellationToken)))
+						if (certificate.Thumbprint != auth2Session.Certificate.Thumbprint)
+							throw new CryptoProException(Resources.InvalidAuth2Response);
 					//Проверка подписи
 					auth2Session.VerifySign(Convert.FromBase64String(request.Auth2Response.SignedPayload));
 				}
@@ -1026,8 +1030,8 @@ class AuthenticationController : ControllerBase
 			{
 				//Контекст Сессии
 				Auth2RegistrationSession? auth2RegistrationSession = _Auth2Service.GetRegistrationSession(request.Auth2RegistrationResponse.SessionId);
-				//Если контекст сессии не найден
-				if (auth2RegistrationSession == null)
+				//Если контекст сессии не найден или выдан не на ФИО этого пользователя
+				if (auth2RegistrationSession == null || auth2RegistrationSession.UserFullName != await _Repository.Users.ReadMfaFullNameAsync(user.Id, cancellationToken))
 				{
 					return new AuthErrorDto
 					{
