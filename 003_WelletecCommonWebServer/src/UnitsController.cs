@@ -471,6 +471,7 @@ namespace Welletec.Common.Web.Server
 
             unit.ParentId = parentId;
 
+            var copiedIds = new HashSet<Guid>();
             await CopyUnitDirectlyToAsync(unit);
 
             return Ok(unit.ToDto());
@@ -479,6 +480,7 @@ namespace Welletec.Common.Web.Server
             {
                 var oldId = fromUnit.Id;
                 fromUnit.Id = Guid.NewGuid();
+                copiedIds.Add(fromUnit.Id);
                 await _Repository.Units.CreateAsync(fromUnit, cancellationToken);
 
                 var attrs = await _Repository.OrgStructure.ReadAllEntityAttributesValues(oldId, cancellationToken);
@@ -491,7 +493,7 @@ namespace Welletec.Common.Web.Server
                 var units = await _Repository.Units.ReadAllChildUnitsAsync(oldId, cancellationToken);
                 foreach (var unit in units)
                 {
-                    if (unit.Id == fromUnit.Id) //prevent copying to self
+                    if (copiedIds.Contains(unit.Id)) //prevent copying the copies made here (copying to self or into a subunit)
                     {
                         continue;
                     }

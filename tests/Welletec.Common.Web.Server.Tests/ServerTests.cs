@@ -119,6 +119,23 @@ public class ServerTests(ServerFixture fixture) : IClassFixture<ServerFixture>
         Assert.Equal(HttpStatusCode.Forbidden, (await PostAsync($"/api/organization/units/{unit}/copy-to", token, new StringContent(Guid.Empty.ToString(), Encoding.UTF8, "text/plain"))).StatusCode);
     }
 
+    [Fact]
+    public async Task AUnitCopiedIntoItsOwnSubunitIsCopiedOnce()
+    {
+        _Client.Timeout = TimeSpan.FromSeconds(20);
+        await PrepareAsync();
+        var admin = await LoginAsync("/api/auth/login", "admin", "admin");
+        var plant = await ReadIdAsync(await PostAsync("/api/organization/units/create", admin, JsonContent.Create(new { name = "Завод" })));
+        var shop = await ReadIdAsync(await PostAsync("/api/organization/units/create", admin, JsonContent.Create(new { name = "Цех", parentId = plant })));
+
+        await ReadJsonAsync(await PostAsync($"/api/organization/units/{plant}/copy-to", admin, new StringContent(shop.ToString(), Encoding.UTF8, "text/plain")));
+        async Task<JsonElement> ChildrenAsync(Guid id) => await ReadJsonAsync(await PostAsync($"/api/organization/units/{id}/get-children", admin, new StringContent("")));
+        var copy = Assert.Single((await ChildrenAsync(shop)).EnumerateArray());
+        Assert.Equal("Завод", copy.GetProperty("name").GetString());
+        var shopCopy = Assert.Single((await ChildrenAsync(copy.GetProperty("id").GetGuid())).EnumerateArray());
+        Assert.Empty((await ChildrenAsync(shopCopy.GetProperty("id").GetGuid())).EnumerateArray());
+    }
+
     private async Task<JsonElement> ReadJsonAsync(HttpResponseMessage response)
     {
         Assert.True(response.IsSuccessStatusCode, await response.Content.ReadAsStringAsync());
