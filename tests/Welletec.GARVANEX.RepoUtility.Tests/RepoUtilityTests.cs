@@ -47,6 +47,13 @@ public sealed class RepoUtilityTests : IClassFixture<WebApplicationFactory<Progr
         return repos.EnumerateArray().Single(r => r.GetProperty("name").GetString() == name).GetProperty("id").GetInt32();
     }
 
+    /// <summary>Deletes the repository with the list page's form (a post with its token).</summary>
+    private static async Task DeleteRepository(HttpClient client, int repoId) =>
+        await client.PostAsync($"/Settings/Settings?handler=Delete&id={repoId}", new FormUrlEncodedContent(new Dictionary<string, string>
+        {
+            ["__RequestVerificationToken"] = await Token(client, "/Settings/Settings?view=repo")
+        }));
+
     private static async Task<JsonElement> Upload(HttpClient client, int repoId, string fileName, byte[]? data, bool isPackage = false, string packageName = "")
     {
         using var form = new MultipartFormDataContent
@@ -118,7 +125,10 @@ public sealed class RepoUtilityTests : IClassFixture<WebApplicationFactory<Progr
         Assert.True(empty.GetProperty("isError").GetBoolean());
         Assert.StartsWith("Ошибка при загрузке файла", empty.GetProperty("errorMsg").GetString());
 
+        // A plain link (GET) deletes nothing; the page's form does.
         await client.GetAsync($"/Settings/Settings?handler=Delete&id={repoId}");
+        Assert.Contains(_repoDir, await client.GetStringAsync("/Settings/Settings?view=repo"));
+        await DeleteRepository(client, repoId);
         Assert.DoesNotContain(_repoDir, await client.GetStringAsync("/Settings/Settings?view=repo"));
     }
 
@@ -133,7 +143,7 @@ public sealed class RepoUtilityTests : IClassFixture<WebApplicationFactory<Progr
         Assert.Equal("Complite", await Done(client, finish.GetProperty("commandId").GetString()!));
         var files = await client.GetFromJsonAsync<JsonElement>($"/apiGetAllFilesInRepository?repoId={repoId}");
         Assert.Equal("README", Assert.Single(files.EnumerateArray()).GetProperty("name").GetString());
-        await client.GetAsync($"/Settings/Settings?handler=Delete&id={repoId}");
+        await DeleteRepository(client, repoId);
     }
 
     [Fact]
@@ -172,7 +182,7 @@ public sealed class RepoUtilityTests : IClassFixture<WebApplicationFactory<Progr
             ["Id"] = repoId.ToString(), ["Name"] = "renamed-" + repoId, ["Path"] = _repoDir, ["Login"] = "", ["pass"] = ""
         }));
         Assert.Contains("renamed-" + repoId, await edit.Content.ReadAsStringAsync());
-        await client.GetAsync($"/Settings/Settings?handler=Delete&id={repoId}");
+        await DeleteRepository(client, repoId);
     }
 
     [Fact]

@@ -171,7 +171,7 @@ namespace Welletec.GARVANEX.RepoUtility.Pages.Settings
             return Page();
         }
 
-        public async Task<IActionResult> OnGetUserDeleteAsync(string login)
+        public async Task<IActionResult> OnPostUserDeleteAsync(string login)
         {
             _view = "user";
             if (!GetMemoryData())
@@ -203,7 +203,7 @@ namespace Welletec.GARVANEX.RepoUtility.Pages.Settings
             return Page();
         }
 
-        public async Task<IActionResult> OnGetDeleteAsync(int id)
+        public async Task<IActionResult> OnPostDeleteAsync(int id)
         {
             _view = "repo";
             if (!GetMemoryData())
