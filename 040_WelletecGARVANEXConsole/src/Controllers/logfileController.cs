@@ -34,6 +34,7 @@ public class logfileController : Microsoft.AspNetCore.Mvc.ControllerBase
         String localFilePath = filepath.Replace("|", OperatingSystem.IsWindows() ? "\\" : "/");
         try
         {
+            if (!IsInTempFolder(localFilePath)) return BadRequest("Не удалось прочитать файл " + filepath);
             String fileContent = await localFilePath.LoadFileContent(Encoding.Unicode);
             if (!String.IsNullOrEmpty(fileContent))
                 return Ok(fileContent);
@@ -51,6 +52,7 @@ public class logfileController : Microsoft.AspNetCore.Mvc.ControllerBase
         String localFilePath = filepath.Replace("|", OperatingSystem.IsWindows() ? "\\" : "/");
         try
         {
+            if (!IsInTempFolder(localFilePath)) return BadRequest("Не удалось прочитать файл " + localFilePath);
             String fileContent = CommonFunc.ReadFirstLines(localFilePath, 500, "!!!!!Текст файла показан не полностью...");
             if (!String.IsNullOrEmpty(fileContent))
                 return Ok(fileContent);
@@ -60,5 +62,15 @@ public class logfileController : Microsoft.AspNetCore.Mvc.ControllerBase
         {
             return BadRequest(ex.Message);
         }
+    }
+
+    /// <summary>
+    /// The log files the console shows are the ones it keeps in its temp folder (logs fetched
+    /// from agents and logs the user uploaded), so no other path is read.
+    /// </summary>
+    private static bool IsInTempFolder(String localFilePath)
+    {
+        String folder = Path.TrimEndingDirectorySeparator(Path.GetFullPath(CommonData.TempPath)) + Path.DirectorySeparatorChar;
+        return Path.GetFullPath(localFilePath).StartsWith(folder, OperatingSystem.IsWindows() ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal);
     }
 }
