@@ -543,22 +543,24 @@ namespace Welletec.GARVANEX.Console.Components
                                     {
                                         string args = "";
                                         string srcFiles = string.Join(" ", Directory.GetFiles(combinePath.Item1).Select(f => "{" + f + "}"));
-                                        string command = $"sudo scp -v {srcFiles} {accessData.Username}@{accessData.Host}:{repoFolder}/";
+                                        // The target (it holds the repository name) reaches the script through the
+                                        // environment, so the script takes it as one word and never parses it.
+                                        string command = $"sudo scp -v {srcFiles} $env(UPLOAD_TARGET)";
                                         if (accessData.UseRsync)
-                                            command = $"sudo rsync -amv {srcFiles} {accessData.Username}@{accessData.Host}:{repoFolder}/";
+                                            command = $"sudo rsync -amv -s {srcFiles} $env(UPLOAD_TARGET)";
                                         args = "set timeout 5 \\\nspawn " + command + "\\\nexpect { \\\n\\\"ermissions denied\\\" { puts \\\"Incorrect Data\\\"; exit 1} \\\n\\\"ry again\\\" { puts \"Incorrect Data\"; exit 1} \n\\\"passphrase\\\" { send " + accessData.Passphrase.InSingleQuotes() + "\\\n ; exp_continue } \\\n\\\"password\\\" { send " + accessData.Password.InSingleQuotes() + "\\\n ;  exp_continue } \\\neof { \\\nlassign [wait] pid spawn_id os_error actual_exit_code \\\nexit $actual_exit_code \\\n} \\\n} \\\nlassign [wait] pid spawn_id os_error actual_exit_code \\\nexit $actual_exit_code";
                                         commandResult = await OrdinaryProcess.ExecuteAsync("upload file to repo", "expect", "-c \"" + args + "\"", (false, true), "",
-                                                300000, "", null, false, null, null);
+                                                300000, "", new Dictionary<string, string> { ["UPLOAD_TARGET"] = $"{accessData.Username}@{accessData.Host}:{repoFolder}/" }, false, null, null);
                                     }
                                     else
                                     {
                                         string command = "scp";
                                         string srcFiles = string.Join(" ", Directory.GetFiles(combinePath.Item1).Select(f => "\"" + f + "\""));
-                                        string args = $"-v {srcFiles} {accessData.Username}@{accessData.Host}:{repoFolder}/";
+                                        string args = $"-v {srcFiles} \"{accessData.Username}@{accessData.Host}:{repoFolder}/\"";
                                         if (accessData.UseRsync)
                                         {
                                             command = "rsync";
-                                            args = $"-amv {srcFiles} {accessData.Username}@{accessData.Host}:{repoFolder}/";
+                                            args = $"-amv -s {srcFiles} \"{accessData.Username}@{accessData.Host}:{repoFolder}/\"";
                                         }
                                         commandResult = await OrdinaryProcess.ExecuteAsync("upload file to repo", command, args, (true, true), "",
                                             300000, "", null, false, null, null);
