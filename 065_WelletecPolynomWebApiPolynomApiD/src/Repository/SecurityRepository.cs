@@ -505,13 +505,15 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository
                         return false;
                 }
 
-                var canReadForGroup = SecurityOf(apiGroup).Rights.Any(x => x.Read == true || x.ReadWrite == true);
+                var roles = Session.SecurityManager.CurrentUser.AllRoles;
+                Func<ISecurityAccessSubject, bool> isOwn = subject => roles.Any(r => r.ObjectId == subject.ObjectId && r.ObjectType == subject.ObjectType);
+                var canReadForGroup = SecurityOf(apiGroup).Rights.Any(x => isOwn(x.Subject) && (x.Read == true || x.ReadWrite == true));
 
                 var canReadForConcept = true;
                 if (conceptId > 0)
                 {
                     var conceptSecurity = SecurityOf(apiGroup).SecurityConcepts.FirstOrDefault(x => x.Concept.ObjectId == conceptId);
-                    canReadForConcept = conceptSecurity?.Rights.Any(x => x.Read == true || x.ReadWrite == true) ?? true;
+                    canReadForConcept = conceptSecurity?.Rights.Any(x => isOwn(x.Subject) && (x.Read == true || x.ReadWrite == true)) ?? true;
                 }
 
                 return canReadForGroup && canReadForConcept;
