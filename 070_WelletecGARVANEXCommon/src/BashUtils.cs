@@ -289,16 +289,16 @@ public static class BashUtils
                 string pw = simplePsw ? password : password.InSingleQuotes();
                 if (simplePsw)
                 {
-                    command = $"smbclient \"{resourcePath}\" --user {username}%{pw}{domain}";
-                    arguments = $"-c \"dir\"";
+                    command = "smbclient";
+                    arguments = $"\"{resourcePath}\" --user {username}{domain} -c \"dir\"";
                 }
                 else 
                 {
                     command = "/bin/bash";
-                    arguments = $"PASSWD={pw} smbclient \\\"{resourcePath}\\\" --user {username}{domain} -c \\\"dir\\\"; PASSWD=''";
+                    arguments = $"smbclient \\\"{resourcePath}\\\" --user {username}{domain} -c \\\"dir\\\"";
                     arguments = $"-c \"{arguments}\"";
                 }
-                var result = await OrdinaryProcess.ExecuteAsync("SmbclientDir << " + requestSource, command, arguments, (true, true), timeoutMsec: 5000, hidePassword: pw);
+                var result = await OrdinaryProcess.ExecuteAsync("SmbclientDir << " + requestSource, command, arguments, (true, true), timeoutMsec: 5000, hidePassword: pw, processVariables: new() { ["PASSWD"] = password });
                 msg = result.Output;
                 if (result.ExitCode == 0)
                 {
@@ -381,18 +381,18 @@ public static class BashUtils
 
                 if (simplePsw)
                 {
-                    command = $"smbclient \"{resourcePath}\" --user {username}%{pw}{domain}";
-                    arguments = $"-c \"prompt OFF;recurse ON;dir\"";
+                    command = "smbclient";
+                    arguments = $"\"{resourcePath}\" --user {username}{domain} -c \"prompt OFF;recurse ON;dir\"";
                 }
                 else
                 {
                     command = "/bin/bash";
-                    arguments = $"PASSWD={pw} smbclient \\\"{resourcePath}\\\" --user {username}{domain} -c \\\"prompt OFF;recurse ON;dir\\\"; PASSWD=''";
+                    arguments = $"smbclient \\\"{resourcePath}\\\" --user {username}{domain} -c \\\"prompt OFF;recurse ON;dir\\\"";
                     arguments = $"-c \"{arguments}\"";
                 }
                 
                 
-                var result = await OrdinaryProcess.ExecuteAsync("SmbclientGetFiles << " + requestSource, command, arguments, (true, true), timeoutMsec: 5000, hidePassword: pw);
+                var result = await OrdinaryProcess.ExecuteAsync("SmbclientGetFiles << " + requestSource, command, arguments, (true, true), timeoutMsec: 5000, hidePassword: pw, processVariables: new() { ["PASSWD"] = password });
                 msg = result.Output;
                 if (result.ExitCode == 0)
                 {
@@ -661,17 +661,18 @@ public static class BashUtils
             
             if (simplePsw)
             {
-                command = $"smbclient -L '{path}' --user {username}%{pw}{domain}";
+                command = "smbclient";
+                arguments = $"-L \"{path}\" --user {username}{domain}";
             }
             else
             {
                 pw =  password.InSingleQuotes();
                 command = "/bin/bash";
-                arguments = $"PASSWD={pw} smbclient -L \\\"{path}\\\" --user {username}{domain}; PASSWD=''";
+                arguments = $"smbclient -L \\\"{path}\\\" --user {username}{domain}";
                 arguments = $"-c \"{arguments}\"";
             }
             
-            var result1 = await OrdinaryProcess.ExecuteAsync("CheckupMountPointEnabled << " + requestSource, command, arguments, (true, true), hidePassword: pw, timeoutMsec: 5000, cancellationToken: ct);
+            var result1 = await OrdinaryProcess.ExecuteAsync("CheckupMountPointEnabled << " + requestSource, command, arguments, (true, true), hidePassword: pw, timeoutMsec: 5000, processVariables: new() { ["PASSWD"] = password }, cancellationToken: ct);
             
             if (ct.IsCancellationRequested)
             {
@@ -940,17 +941,16 @@ public static class BashUtils
                 if (simplePsw) 
                 {
                     command = "mount";
-                    arguments = $"-t cifs -o " + usernamePart + @",password=""" + password + @""",iocharset=utf8 " + "\"" + resourcePath + "\" \"" + localMountPath + "\"";
+                    arguments = $"-t cifs -o " + usernamePart + @",iocharset=utf8 " + "\"" + resourcePath + "\" \"" + localMountPath + "\"";
                 }
                 else 
                 {
                     command = "/bin/bash";
-                    string psw = password.InSingleQuotes();
-                    arguments = $"PASSWD={psw} mount -t cifs -o " + usernamePart + @",iocharset=utf8" + " \\\"" + resourcePath + "\\\" \\\"" + localMountPath + "\\\"; PASSWD=''";
+                    arguments = $"mount -t cifs -o " + usernamePart + @",iocharset=utf8" + " \\\"" + resourcePath + "\\\" \\\"" + localMountPath + "\\\"";
                     arguments = "-c \"" + arguments + "\"";
                 }
                 
-                var result1 = await OrdinaryProcess.ExecuteAsync("MountShare << " + requestSource, command, arguments, (false, true), timeoutMsec: 5000);
+                var result1 = await OrdinaryProcess.ExecuteAsync("MountShare << " + requestSource, command, arguments, (false, true), timeoutMsec: 5000, processVariables: new() { ["PASSWD"] = password });
                 output = result1.Output;
                     
                 if (result1.ExitCode != 0)

@@ -139,4 +139,41 @@ public class CommonEdgeCaseTests
             server.Stop();
         }
     }
+
+    // A fake smbclient/mount on PATH reports its arguments, its parent's command line and the
+    // PASSWD it was given, so the password shows up wherever the process list would show it.
+    [Fact]
+    public async Task ShareCommandsPassPasswordThroughEnvironmentOnly()
+    {
+        var dir = Directory.CreateTempSubdirectory().FullName;
+        var oldPath = Environment.GetEnvironmentVariable("PATH");
+        foreach (var name in new[] { "smbclient", "mount" })
+        {
+            File.WriteAllText(Path.Combine(dir, name),
+                "#!/bin/sh\necho \"argv: $*\"\necho \"parent: $(tr '\\0' ' ' < /proc/$PPID/cmdline)\"\nprintf %s \"$PASSWD\" > \"$0.pw\"\n");
+            File.SetUnixFileMode(Path.Combine(dir, name), UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+        }
+        Environment.SetEnvironmentVariable("PATH", dir + ":" + oldPath);
+        try
+        {
+            foreach (var password in new[] { "s3cret", "pa ss" })
+            {
+                var check = await BashUtils.CheckupMountPointEnabled("//h/s", "test", "u", password);
+                Assert.True(check.success, check.output);
+                Assert.Contains("argv: -L //h/s --user u", check.output);
+                Assert.DoesNotContain(password, check.output);
+                Assert.Equal(password, File.ReadAllText(Path.Combine(dir, "smbclient.pw")));
+
+                var mount = await BashUtils.MountShare(dir, "//h/s", "u", password, "test");
+                Assert.Contains("argv: -t cifs -o username=u,iocharset=utf8", mount.output);
+                Assert.DoesNotContain(password, mount.output);
+                Assert.Equal(password, File.ReadAllText(Path.Combine(dir, "mount.pw")));
+            }
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("PATH", oldPath);
+            Directory.Delete(dir, true);
+        }
+    }
 }
