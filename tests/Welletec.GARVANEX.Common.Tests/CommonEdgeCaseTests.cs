@@ -5,6 +5,8 @@ using System.Text.Json.Nodes;
 using Welletec.GARVANEX.Common.CommonExtensions;
 using Welletec.GARVANEX.Common.Communications;
 using Welletec.GARVANEX.Common.FileRepo;
+using Welletec.GARVANEX.Common.Communications.PipeCommunication;
+using Welletec.GARVANEX.Grpc;
 
 namespace Welletec.GARVANEX.Common.Tests;
 
@@ -176,4 +178,31 @@ public class CommonEdgeCaseTests
             Directory.Delete(dir, true);
         }
     }
+
+    // The pipe carries protobuf messages and strings; a message naming any other type is not read.
+    [Fact]
+    public async Task NamedPipeReadsOnlyProtocolMessageTypes()
+    {
+        var name = "wt" + Guid.NewGuid().ToString("N");
+        using var server = new NamedPipeServer(name);
+        using var client = new NamedPipeClient(name);
+        var received = new List<object>();
+        var done = new TaskCompletionSource();
+        var connected = new TaskCompletionSource();
+        server.MessageReceived += (_, m) => { lock (received) received.Add(m); if (m is "done") done.TrySetResult(); };
+        client.Connected += (_, _) => connected.TrySetResult();
+        server.Start();
+        client.Connect();
+        Assert.Same(connected.Task, await Task.WhenAny(connected.Task, Task.Delay(5000)));
+
+        await client.SendMessageAsync(new PlainNote { Text = "note" });
+        await client.SendMessageAsync(new MONITORCHECK());
+        await client.SendMessageAsync("done");
+        Assert.Same(done.Task, await Task.WhenAny(done.Task, Task.Delay(5000)));
+        Assert.Collection(received, m => Assert.IsType<MONITORCHECK>(m), m => Assert.Equal("done", m));
+        client.Disconnect();
+        server.Stop();
+    }
+
+    public class PlainNote { public string Text { get; set; } = ""; }
 }

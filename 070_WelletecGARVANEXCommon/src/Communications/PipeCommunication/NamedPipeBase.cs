@@ -158,7 +158,8 @@ public abstract class NamedPipeBase: IDisposable
         {
             Type? messageType = null;
             messageType = Type.GetType(container.Type);
-            if (messageType != null)
+            // Only the kinds of message the pipe carries (protobuf messages and plain strings) are read.
+            if (messageType != null && (messageType == typeof(string) || typeof(Google.Protobuf.IMessage).IsAssignableFrom(messageType)))
             {
                 return JsonSerializer.Deserialize(container.Message, messageType);
             }
