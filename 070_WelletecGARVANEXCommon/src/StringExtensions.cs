@@ -443,7 +443,9 @@ namespace Welletec.GARVANEX.Common
 		@"\bDELETE\b", @"\bALTER\b", @"\bUPDATE\b", @"\bDROP\b",
 	  @"\bTRUNCATE\b", @"\bINSERT\b", @"\bCREATE\b", @"\bCALL\b",
 	  @"\bEXECUTE\b", @"\bMERGE\b", @"\bGRANT\b", @"\bREVOKE\b",
-	  @"\bPERFORM\b", @"\bDO\b", @"\bVACUUM\b", @"\bREINDEX\b"
+	  @"\bPERFORM\b", @"\bDO\b", @"\bVACUUM\b", @"\bREINDEX\b",
+	  @"\bINTO\b", @"\bNEXTVAL\b", @"\bSETVAL\b", @"\bSET_CONFIG\b", @"\bLO_(IMPORT|EXPORT|UNLINK)\b", @"\bDBLINK_EXEC\b",
+	  @"\bPG_(TERMINATE|CANCEL)_BACKEND\b", @"\bPG_RELOAD_CONF\b", @"\bPG_ADVISORY_\w*LOCK\w*\b"
 	  ];
 	  foreach (var keyword in dangerousKeywords)
 	  {

@@ -205,4 +205,13 @@ public class CommonEdgeCaseTests
     }
 
     public class PlainNote { public string Text { get; set; } = ""; }
+
+    [Fact]
+    public void CleanSelectRefusesSelectIntoAndWritingFunctions()
+    {
+        Assert.True("SELECT id, updated_at FROM task WHERE id = 1".IsCleanSelect());
+        Assert.False("SELECT * INTO task_copy FROM task".IsCleanSelect());
+        Assert.False("select nextval('task_id_seq')".IsCleanSelect());
+        Assert.False("SELECT pg_terminate_backend(42)".IsCleanSelect());
+    }
 }
