@@ -231,9 +231,9 @@ public static class BashUtils
     {
         if (!domain.Empty())
         {
-            string bashCmd = $"kinit {login}@{domain.ToUpper()} <<<{password.InSingleQuotes()}";
+            string bashCmd = $"kinit {login}@{domain.ToUpper()}";
             bashCmd = $"-c \"{bashCmd}\"";
-            await OrdinaryProcess.ExecuteAsync("GetKrbTicket","/bin/bash", $"{bashCmd}", (true, true));
+            await OrdinaryProcess.ExecuteAsync("GetKrbTicket","/bin/bash", $"{bashCmd}", (true, true), input: password);
             await OrdinaryProcess.ExecuteAsync("AD", "klist", "", (true, true));
         }
     }

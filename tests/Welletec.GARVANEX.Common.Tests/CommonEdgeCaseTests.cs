@@ -142,17 +142,17 @@ public class CommonEdgeCaseTests
         }
     }
 
-    // A fake smbclient/mount on PATH reports its arguments, its parent's command line and the
-    // PASSWD it was given, so the password shows up wherever the process list would show it.
+    // A fake smbclient/mount/kinit on PATH reports its arguments and its parent's command line (what
+    // the process list shows) and keeps the password it got from PASSWD or its input.
     [Fact]
-    public async Task ShareCommandsPassPasswordThroughEnvironmentOnly()
+    public async Task ShareAndKerberosCommandsKeepPasswordOffCommandLine()
     {
         var dir = Directory.CreateTempSubdirectory().FullName;
         var oldPath = Environment.GetEnvironmentVariable("PATH");
-        foreach (var name in new[] { "smbclient", "mount" })
+        foreach (var name in new[] { "smbclient", "mount", "kinit" })
         {
-            File.WriteAllText(Path.Combine(dir, name),
-                "#!/bin/sh\necho \"argv: $*\"\necho \"parent: $(tr '\\0' ' ' < /proc/$PPID/cmdline)\"\nprintf %s \"$PASSWD\" > \"$0.pw\"\n");
+            File.WriteAllText(Path.Combine(dir, name), "#!/bin/sh\necho \"argv: $* parent: $(tr '\\0' ' ' < /proc/$PPID/cmdline)\" | tee \"$0.out\"\n" +
+                "pw=\"$PASSWD\"; [ -n \"$pw\" ] || read pw; printf %s \"$pw\" > \"$0.pw\"\n");
             File.SetUnixFileMode(Path.Combine(dir, name), UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
         }
         Environment.SetEnvironmentVariable("PATH", dir + ":" + oldPath);
@@ -170,6 +170,10 @@ public class CommonEdgeCaseTests
                 Assert.Contains("argv: -t cifs -o username=u,iocharset=utf8", mount.output);
                 Assert.DoesNotContain(password, mount.output);
                 Assert.Equal(password, File.ReadAllText(Path.Combine(dir, "mount.pw")));
+
+                await BashUtils.GetKrbTicket("u", "dom", password);
+                Assert.DoesNotContain(password, File.ReadAllText(Path.Combine(dir, "kinit.out")));
+                Assert.Equal(password, File.ReadAllText(Path.Combine(dir, "kinit.pw")));
             }
         }
         finally
