@@ -194,10 +194,13 @@ public class CommonEdgeCaseTests
         var done = new TaskCompletionSource();
         var connected = new TaskCompletionSource();
         server.MessageReceived += (_, m) => { lock (received) received.Add(m); if (m is "done") done.TrySetResult(); };
-        client.Connected += (_, _) => connected.TrySetResult();
+        // The server replaces its first stream when it starts, so a client may first reach the old one;
+        // the server's own event tells that the client reached the stream it reads.
+        server.ClientConnected += (_, _) => connected.TrySetResult();
         server.Start();
         client.Connect();
         Assert.Same(connected.Task, await Task.WhenAny(connected.Task, Task.Delay(5000)));
+        Assert.True(SpinWait.SpinUntil(() => client.IsConnected, 5000));
 
         await client.SendMessageAsync(new PlainNote { Text = "note" });
         await client.SendMessageAsync(new MONITORCHECK());
