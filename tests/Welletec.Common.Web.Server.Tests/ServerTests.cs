@@ -288,6 +288,29 @@ public class ServerTests(ServerFixture fixture) : IClassFixture<ServerFixture>
     }
 
     [Fact]
+    public async Task AnOrganizationByIdsWithoutRolesIsImported()
+    {
+        await PrepareAsync();
+        var admin = await LoginAsync("/api/auth/login", "admin", "admin");
+        var (unit, post) = (Guid.NewGuid(), Guid.NewGuid());
+        var data = JsonSerializer.Serialize(new
+        {
+            users = new[] { new { id = Guid.NewGuid(), login = "kozlov", firstName = "Козьма", lastName = "Козлов" }, new { id = Guid.NewGuid(), login = "orlov", firstName = "Олег", lastName = "Орлов" } },
+            units = new[] { new { id = unit, name = "Участок" } },
+            posts = new[] { new { id = post, unitId = unit, name = "Мастер" } },
+        });
+        Assert.Equal(HttpStatusCode.OK, (await PostAsync("/api/organization/start-import", admin, new MultipartFormDataContent { { new StringContent(data), "data", "organization.json" } })).StatusCode);
+        var process = await PollAsync(async () => await ReadJsonAsync(await PostAsync("/api/organization/get-import-process", admin, new StringContent(""))),
+            answer => answer.GetProperty("state").GetInt32() != 1);
+        Assert.Equal(2, process.GetProperty("state").GetInt32());
+
+        var units = await ReadJsonAsync(await PostAsync("/api/organization/units/get-roots", admin, new StringContent("")));
+        var imported = units.EnumerateArray().Single(item => item.GetProperty("name").GetString() == "Участок").GetProperty("id").GetGuid();
+        var posts = await ReadJsonAsync(await PostAsync($"/api/organization/units/{imported}/posts/get-all", admin, new StringContent("")));
+        Assert.Equal("Мастер", Assert.Single(posts.EnumerateArray()).GetProperty("name").GetString());
+    }
+
+    [Fact]
     public async Task TheAdministratorsPasswordIsChangedAndTheNewOneLogsIn()
     {
         await PrepareAsync();

@@ -226,7 +226,8 @@ internal class OrganizationImporter
         // The flags are true when a collection is null or when every item has a non-empty
         // ExternalId (posts also need ExternalOrgUnitId); an empty list gives false. If all four
         // are true, only missing Ids are filled. If all four are false, ExternalIds are rebuilt
-        // from Ids. A mix of true and false leaves the data unchanged.
+        // from Ids; a null collection counts for either case. A mix of true and false leaves the
+        // data unchanged.
         if (emptyRolesIds && emptyUsersIds && emptyUnitsIds && emptyPostsIds)
         {
             // Если ни у кого нет Id, нужно их сформировать
@@ -251,7 +252,8 @@ internal class OrganizationImporter
                     post.Id = Guid.NewGuid();
             }
         }
-        else if (!emptyRolesIds && !emptyUsersIds && !emptyUnitsIds && !emptyPostsIds)
+        else if ((data.Organization.Roles is null || !emptyRolesIds) && (data.Organization.Users is null || !emptyUsersIds)
+                 && (data.Organization.Units is null || !emptyUnitsIds) && (data.Organization.Posts is null || !emptyPostsIds))
         {
             // Если у всех есть Id, нужно сформировать ExternalId из них
             foreach (var role in data.Organization.Roles ?? new List<RoleDto>())
