@@ -219,6 +219,7 @@ namespace Welletec.GARVANEX.Agent
 
             #region Mem log timer
             processMemoryInterval = 1;
+            processMemory = new ProcessMemory("Welletec.GARVANEX.Agent", loggerFactory);
             // The memory log starts at a 1 minute interval.
             MemoryLogTimer = new SimpleTimer("memoryLogTimer", processMemoryInterval * 60 * 1000, GetProcessMemory, false);
             #endregion
