@@ -221,7 +221,7 @@ namespace Welletec.GARVANEX.Agent
             processMemoryInterval = 1;
             processMemory = new ProcessMemory("Welletec.GARVANEX.Agent", loggerFactory);
             // The memory log starts at a 1 minute interval.
-            MemoryLogTimer = new SimpleTimer("memoryLogTimer", processMemoryInterval * 60 * 1000, GetProcessMemory, false);
+            MemoryLogTimer = new SimpleTimer("memoryLogTimer", processMemoryInterval * 60, GetProcessMemory, false);
             #endregion
         }
 
