@@ -10,6 +10,7 @@ using Proto.Remote;
 using Proto.Remote.GrpcNet;
 using Welletec.GARVANEX.Common;
 using Welletec.GARVANEX.DCTX;
+using Welletec.GARVANEX.DCTX.Comparers;
 using Welletec.GARVANEX.Grpc;
 using Xunit;
 
@@ -160,5 +161,21 @@ public class AgentTests : IClassFixture<AgentFixture>
         var register = _f.Wait<REGISTER>(r => r.AgentId != old);
         Assert.Equal(AgentSettingsService.AgentId, register.AgentId);
         Assert.Equal(register.AgentId, AgentSettingsService.AgentSettings.JustGet("AgentId"));
+    }
+}
+
+/// <summary>The DCTX inventory's product comparer and checksum helpers, on products made here.</summary>
+public class InventoryComparerTests
+{
+    private static INSTALLED_PRODUCT Product(INSTALLED_PATCH patch)
+        => new INSTALLED_PRODUCT { ProductName = "dpkg", ProductVersion = "1.21", Patches = new INSTALLED_PATCHES { Items = { patch } } };
+
+    [Fact]
+    public void APatchWithoutAnInstallDateDiffersFromItsDatedScan()
+    {
+        var dated = new INSTALLED_PATCH { PatchCode = "KB1", InstallDate = Google.Protobuf.WellKnownTypes.Timestamp.FromDateTime(new DateTime(2024, 5, 6, 0, 0, 0, DateTimeKind.Utc)) };
+        var comparer = new ProductComparerFull();
+        Assert.False(comparer.Equals(Product(new INSTALLED_PATCH { PatchCode = "KB1" }), Product(dated)));
+        Assert.True(comparer.Equals(Product(new INSTALLED_PATCH { PatchCode = "KB1" }), Product(new INSTALLED_PATCH { PatchCode = "KB1" })));
     }
 }

@@ -187,9 +187,9 @@ namespace Welletec.GARVANEX.DCTX.Comparers
 
             if (x.PatchCode != y.PatchCode) return false;
             if (x.DisplayName != y.DisplayName) return false;
-            // Equals is used because InstallDate is a message type, and it fails with a
-            // NullReferenceException when x.InstallDate is null.
-            if (!x.InstallDate.Equals(y.InstallDate)) return false;
+            // Timestamp's != compares the dates by value, and a missing date on either side only
+            // as equal to another missing one.
+            if (x.InstallDate != y.InstallDate) return false;
             if (x.LocalPackage != y.LocalPackage) return false;
             if (x.State != y.State) return false;
             if (x.IsObsoleted != y.IsObsoleted) return false;
