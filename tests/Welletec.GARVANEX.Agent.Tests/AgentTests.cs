@@ -178,4 +178,8 @@ public class InventoryComparerTests
         Assert.False(comparer.Equals(Product(new INSTALLED_PATCH { PatchCode = "KB1" }), Product(dated)));
         Assert.True(comparer.Equals(Product(new INSTALLED_PATCH { PatchCode = "KB1" }), Product(new INSTALLED_PATCH { PatchCode = "KB1" })));
     }
+
+    [Fact]
+    public void A64BitChecksumIsWrittenInSixteenHexDigits()
+        => Assert.Equal("6C40DF5F0B497347", CrcCalculator.Compute64("123456789").Crc64ToHexString());
 }

@@ -53,7 +53,7 @@ namespace Welletec.GARVANEX.DCTX.Comparers
         public static string Crc32ToHexString(this uint value)
             => value.ToString("X8");
 
-        public static string Crc64ToHexString(this uint value)
+        public static string Crc64ToHexString(this ulong value)
         => value.ToString("X16");
 
         /// <summary>
