@@ -430,7 +430,7 @@ public class CompositeRulerOldy
 
                 // A job that is no longer Running returns true, so callers drop the unit from
                 // WaitingRoom instead of keeping it for a transition that can no longer happen.
-                if (currentTaskStep.TaskInfoResult.TaskInfo.CompositeStatus != TaskRunState.Runned)
+                if (currentTaskStep.TaskInfoResult != null && currentTaskStep.TaskInfoResult.TaskInfo.CompositeStatus != TaskRunState.Runned)
                 {
                     CommonData.LogInfo(logger, $"CSRV: NextStep({compositeUnit}): составное задание не выполняется (CompositeStatus {currentTaskStep.TaskInfoResult.TaskInfo.CompositeStatus}) => выход(true) << {source}");
                     return true;
