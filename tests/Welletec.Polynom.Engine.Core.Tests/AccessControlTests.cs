@@ -77,4 +77,25 @@ public class AccessControlTests
         using var reader = ObjectSpaceFactory.Create(storage.Driver, SessionInfoFactory.Create(), models, new ObjectIdGenerator(), true);
         Assert.True(reader.AccessControlManager.GetDefaultRight(((CoreObject)order).Identifier).IsWrite);
     }
+
+    [Fact]
+    public void A_new_object_gets_full_rights_when_its_subject_has_rights_on_the_class()
+    {
+        var models = ObjectTests.BuildModel();
+        using var storage = new Storage(models);
+        models.TryGetClass("Shop.Customer", out var customerClass);
+        var subject = new Subject(999, 1);
+        using var admin = ObjectSpaceFactory.Create(storage.Driver, SessionInfoFactory.Create(), models, new ObjectIdGenerator(), true);
+        using (var transaction = admin.BeginTransaction())
+        {
+            admin.AccessControlManager.SetRight(subject, admin.CoreObjectManager.Create(customerClass), new Right(true, false));
+            transaction.Commit();
+        }
+
+        using (admin.BeginTransaction())
+        {
+            var created = admin.CoreObjectManager.Create(customerClass);
+            Assert.True(admin.AccessControlManager.GetRight(subject, created).IsWrite);
+        }
+    }
 }

@@ -250,6 +250,10 @@ namespace Welletec.Polynom.Engine.Core.AccessControl.Repositories
                 {
                     FetchRight(subjectId, obj.Identifier, out right);
                 } 
+                else
+                {
+                    right = new(true, true, true);
+                }
 
                 return right;
             }

@@ -231,6 +231,10 @@ internal class RightRepository : Repository
             {
                 FetchRight(subjectId, obj.Identifier, out right);
             }
+            else
+            {
+                right = new Right(true, true, true);
+            }
 
             return right;
         }
