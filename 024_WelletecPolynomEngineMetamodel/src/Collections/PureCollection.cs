@@ -288,12 +288,18 @@ internal class PureCollection<T> : BaseCollection,
     }
 
     /// <summary>
-    /// Add and Remove actions are ignored here and leave the list unchanged.
+    /// Passes the change to the handler for its action, as SubsettedCollection does for its source.
     /// </summary>
     public void ApplyAction(IEnumerable collection, NotifyCollectionChangedEventArgs eventArgs)
     {
         switch (eventArgs.Action)
         {
+            case NotifyCollectionChangedAction.Add:
+                ApplyAddAction(collection, eventArgs);
+                break;
+            case NotifyCollectionChangedAction.Remove:
+                ApplyRemoveAction(collection, eventArgs);
+                break;
             case NotifyCollectionChangedAction.Replace:
                 ApplyReplaceAction(collection, eventArgs);
                 break;
