@@ -360,7 +360,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Collection
                     }
                     var id = GetByIndex(oldIndex);
                     // The move is done as a removal followed by an insert at newIndex. RemoveInner
-                    // therefore tells the object it left this collection.
+                    // tells the object it left this collection; it is told below that it is back.
                     RemoveInner(id);
                     if (_ordered)
                     {
@@ -381,6 +381,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Collection
                     // This replaces the entry so the moved identifier records newIndex. Its old
                     // entry was dropped by RemoveInner.
                     _itemsById[id] = new IndexedItem(id, newIndex);
+                    ((CoreObject)_coreObjectManager.GetObject(id, false, DataObjectLoadType.Lightweight))?.AddedToCollection(this);
 
                     return _coreObjectManager.GetObject(id, true, DataObjectLoadType.Lightweight);
                 }
