@@ -76,21 +76,15 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                             return null;
                         }
 
-                        // An inclusive bound stays inclusive only when the snapped entry matches
-                        // the filter bound; otherwise it becomes strict.
-                        var isStartValueEqual = itemStartValue.AreAboutEqual(minValue);
-                        var isEndValueEqual = itemEndValue.AreAboutEqual(maxValue);
                         EnumDoubleComparisonOperation startOperation;
                         EnumDoubleComparisonOperation endOperation;
                         bool intersectionType;
                         if (realOperation == EnumDoubleComparisonOperation.CompareSupIncInf)
                         {
-                            startOperation = isStartValueEqual
-                                ? EnumDoubleComparisonOperation.GreaterOrEqual
-                                : EnumDoubleComparisonOperation.Greater;
-                            endOperation = isEndValueEqual
-                                ? EnumDoubleComparisonOperation.LessOrEqual
-                                : EnumDoubleComparisonOperation.Less;
+                            // The snapped entries lie inside the range, so both bounds stay
+                            // inclusive.
+                            startOperation = EnumDoubleComparisonOperation.GreaterOrEqual;
+                            endOperation = EnumDoubleComparisonOperation.LessOrEqual;
                             // The two conditions are joined with the true intersection flag for
                             // the inclusive range operation and with false for the other one.
                             intersectionType = true;
