@@ -79,18 +79,16 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                         // [2, 4]: nothing lies inside.
                         if (intMinValue > intMaxValue)
                             return null;
-                        var minValueIsEqual = ((double) intMinValue).AreAboutEqual(doubleMinValue);
-                        var maxValueIsEqual = ((double) intMaxValue).AreAboutEqual(doubleMaxValue);
 
                         EnumDoubleComparisonOperation firstOperation, secondOperation;
                         bool intersectionType;
                         switch (directOperation)
                         {
                             case EnumIntComparisonOperation.Intersects:
-                                // A bound is inclusive only when an item sits on it, e.g. [3, 4.5]
-                                // over items 1, 3, 5 gives >= 3 and < 3.
-                                firstOperation = minValueIsEqual ? EnumDoubleComparisonOperation.GreaterOrEqual : EnumDoubleComparisonOperation.Greater;
-                                secondOperation = maxValueIsEqual ? EnumDoubleComparisonOperation.LessOrEqual : EnumDoubleComparisonOperation.Less;
+                                // The picked items lie inside the interval, so both bounds are
+                                // inclusive, e.g. [2, 4.5] over items 1, 3, 5 gives >= 3 and <= 3.
+                                firstOperation = EnumDoubleComparisonOperation.GreaterOrEqual;
+                                secondOperation = EnumDoubleComparisonOperation.LessOrEqual;
                                 intersectionType = true;
                                 break;
                             // NotIntersects tests lying outside: below the lowest matching item or
