@@ -306,10 +306,10 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Ownership.Table
 
         private IList<IPublisher> SubscribeTableColumnDefinitions()
         {
-            // With no effective settings there is nothing to watch besides what triggers
-            // StructureItemTableSettings itself.
+            // With no effective settings only StructureItemTableSettings itself is watched, so the
+            // columns are derived again once settings apply.
             if (StructureItemTableSettings == null)
-                return new List<IPublisher>();
+                return new List<IPublisher> { new MemberProxy(this, nameof(StructureItemTableSettings), SubscriptionMode.Hard) };
 
             return new List<IPublisher>
             {
