@@ -39,4 +39,28 @@ public class TableSettingsAndPropertySourceTests
 
         Assert.Same(length, Assert.Single(settings.TableColumnDefinitions).PropertyQualifier);
     }
+
+    [Fact]
+    public void A_property_source_given_the_same_link_end_and_definition_again_follows_their_changes()
+    {
+        using var storage = new TestStorage();
+        using var space = ObjectSpaceFactory.Create(storage.Driver, SessionInfoFactory.Create(), TestStorage.Models, new ObjectIdGenerator(), true);
+        using var tickets = TicketsModelRegistry.Create(space, new ObjectIdGenerator());
+        using var transaction = space.EnsureWrappersData(tickets.PropertiesModelRegistry).TransactionManager.StartTransaction();
+        var registry = tickets.PropertiesModelRegistry;
+        registry.SecurityModelRegistry.SecurityManager.LoginAnonymous();
+        var definitions = registry.PropertyDefinitionsPackageRegistry;
+        var length = definitions.CreatePropertyDefinition(definitions.CreatePropertyDefinitionCatalogNode(definitions.AllPropDefsCatalog, "Sizes"),
+            PropertyDefinitionType.Integer, "Length", "LENGTH");
+        var links = registry.LinksPackageRegistry;
+        var contains = links.CreateLinkDefinition(links.CreateLinkDefinitionCatalogNode(links.LinkDefCatalog, "Assemblies"), "CONTAINS");
+        var part = contains.CreateLinkDefinitionEnd(Guid.NewGuid(), "Part", LinkDefinitionEndMultiplicity.ZeroOrMany, "CONTAINS_PART");
+        var source = registry.ConceptsPackageRegistry.CreateConcept("Bolt", "BOLT").CreatePropertySource(part, length);
+
+        source.Update(length, part, null);
+        length.Code = "LEN";
+
+        Assert.EndsWith("LEN", source.AbsoluteCode);
+        Assert.Contains(source, part.PersistentSubscribers);
+    }
 }

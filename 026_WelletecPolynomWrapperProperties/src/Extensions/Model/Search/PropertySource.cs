@@ -166,11 +166,11 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search
                 prevPublisher?.RemoveRolePersistentSubscribers(this);
                 Data.LinkDefinitionEnd = value?.Data;
                 var currentPublisher = LinkDefinitionEnd as IPersistentPublisher;
-                // The subscription and the hash are only touched when the target really changes,
-                // so assigning the same end again does no work.
+                // The subscription removed above is made again even for the same end; the hash is
+                // only reset when the target really changes.
+                currentPublisher?.EnsureRolePersistentSubscribers(this);
                 if (prevPublisher != currentPublisher)
                 {
-                    currentPublisher?.EnsureRolePersistentSubscribers(this);
                     ResetUniqueColumnsHash();
                 }
             }
@@ -189,9 +189,9 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search
                 prevPublisher?.RemoveRolePersistentSubscribers(this);
                 Data.LinkedConceptPropertySource = value?.Data;
                 var currentPublisher = LinkedConceptPropertySource as IPersistentPublisher;
+                currentPublisher?.EnsureRolePersistentSubscribers(this);
                 if (prevPublisher != currentPublisher)
                 {
-                    currentPublisher?.EnsureRolePersistentSubscribers(this);
                     ResetUniqueColumnsHash();
                     // Runs after the new link is stored so the owner contract checks the structure
                     // as it now stands; OwnerContract must already be set or this throws.
@@ -214,9 +214,9 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search
                 prevPublisher?.RemoveRolePersistentSubscribers(this);
                 Data.OwnerContract = value?.Data;
                 var currentPublisher = OwnerContract as IPersistentPublisher;
+                currentPublisher?.EnsureRolePersistentSubscribers(this);
                 if (prevPublisher != currentPublisher)
                 {
-                    currentPublisher?.EnsureRolePersistentSubscribers(this);
                     ResetUniqueColumnsHash();
                 }
             }
@@ -240,6 +240,7 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Search
                 // is cleared.
                 if (prevPublisher == currentPublisher)
                 {
+                    currentPublisher?.EnsureRolePersistentSubscribers(this);
                     return;
                 }
 
