@@ -238,6 +238,14 @@ public class OrmTests(PgDatabase database)
         Assert.Equal(2, Convert.ToInt32(Assert.Single(Column(storage, select.ToCommandText(), "KIND_ID"))));
     }
 
+    [Fact]
+    public void Like_pattern_of_converted_terms_finds_text_with_brackets()
+    {
+        var driver = database.CreateDriver("orm_like");
+
+        Assert.Equal(true, Scalar(driver, $"SELECT 'Bolt [M8]' LIKE '%{driver.ConvertSpecificTerms("[M8]")}%'"));
+    }
+
     /// <summary>
     /// The throwaway server trusts every login, so a listener on 127.0.0.1 answers the login the way
     /// PostgreSQL refuses a wrong password (SQLSTATE 28P01).

@@ -191,8 +191,8 @@ namespace Welletec.Polynom.Engine.Orm.DbSchema.PostgreSql
 
         public override string ConvertSpecificTerms(string value)
         {
-            // Brackets are rewritten character by character; "[" is wrapped, so "a[b]" becomes
-            // "a[[]b]".
+            // Brackets are copied character by character unchanged: PostgreSQL's LIKE treats them
+            // literally, so "a[b]" stays "a[b]".
             var sb = new StringBuilder(256);
 
             foreach (var ch in value)
@@ -200,7 +200,7 @@ namespace Welletec.Polynom.Engine.Orm.DbSchema.PostgreSql
                 switch (ch)
                 {
                     case '[':
-                        sb.Append($"[{ch}]");
+                        sb.Append($"{ch}");
                         continue;
                     case ']':
                         sb.Append($"{ch}");
