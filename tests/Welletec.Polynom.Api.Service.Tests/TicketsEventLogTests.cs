@@ -84,4 +84,16 @@ public class TicketsEventLogTests
         root.IsLoggingEnabled = false;
         Assert.False(root.IsLoggingEnabled);
     }
+
+    [Fact]
+    public void Exclusive_session_logs_its_exclusive_start_in_its_own_group()
+    {
+        using var server = new Server();
+        SessionFactory.CreateAnonymous(server.Definition(server.Connection()), SessionOptions.Exclusive, ClientType.Client, false).Dispose();
+
+        using var session = server.Open();
+        var closed = Assert.Single(session.Objects.EventLogRoot.SessionRecordsGroups.ToList(),
+            group => group.SessionResult == SessionRecordsGroupResult.Closed);
+        Assert.Contains(closed.EventRecords.ToList(), record => record.Message.EndsWith(" переведена в эксклюзивный режим"));
+    }
 }

@@ -271,14 +271,14 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
                                                     DateTime.MinValue, 
                                                     SessionResultTypes.Opened
                                                 );
+                    // Pushed before the exclusive-mode record, which is therefore written under this
+                    // session, as the closing one is.
+                    _recordsGroupsStack.Push(sessionRecordsGroup);
+
                     // Эксклюзивный доступ происходит без патча
                     if (_propertiesModelRegistry.IsExclusiveMode)
                         LogSetExclusiveStateTrue(() => { },
                             _propertiesModelRegistry.SecurityModelRegistry?.SecurityManager?.CurrentUser?.DisplayName ?? NullStub);
-
-                    // Pushed after the exclusive-mode record, which is therefore written under the
-                    // group that was on top before, not under this session.
-                    _recordsGroupsStack.Push(sessionRecordsGroup);
                 });
             }
 
