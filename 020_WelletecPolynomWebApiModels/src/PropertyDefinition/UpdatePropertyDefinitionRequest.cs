@@ -5,8 +5,8 @@ using Welletec.Polynom.Web.Api.Models.Common;
 namespace Welletec.Polynom.Web.Api.Models.PropertyDefinition
 {
     /// <summary>
-    /// Unlike the other optional fields, DataType defaults to String when omitted. A client must
-    /// send null explicitly to leave it unset.
+    /// Like the other optional fields, DataType is null when omitted, so the data type is left
+    /// unset.
     /// </summary>
     public class UpdatePropertyDefinitionRequest : WebApiRequest
     {
@@ -43,6 +43,6 @@ namespace Welletec.Polynom.Web.Api.Models.PropertyDefinition
         /// <summary>
         /// Тип данных свойства
         /// </summary>
-        public PropertyDataType? DataType { get; set; } = PropertyDataType.String;
+        public PropertyDataType? DataType { get; set; }
     }
 }
