@@ -171,9 +171,8 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
           .MakeGenericMethod(realType)
           .Invoke(ViewpointCatalog, Array.Empty<object>());
 
-        // Only the first MoveNext result goes back to the client; the enumerator is built over the
-        // model sequence and is advanced once here, so this reports whether the scope yields at
-        // least one item of the requested type.
+        // MoveNext returns the enumerator's identifier with its first page of items; the client
+        // reads the rest through the enumerator, which the ObjectManager keeps under that identifier.
         var enumerator = ObjectManager.CreateScopeEnumerator(ViewpointCatalog.WrapperViewpointCatalog,
           (IEnumerable<IPropertyOwner>)modelCollection);
         return operationImpl.ReturnResult(enumerator.MoveNext());

@@ -276,8 +276,8 @@ namespace Welletec.Polynom.Api.Service.Implementations.Objects
                         .MakeGenericMethod(type);
                 // The generic result is cast to IEnumerable<IPropertyOwner>. This works only while
                 // the mapped type is a reference type that implements IPropertyOwner, through
-                // covariance. The result of the enumerator's first MoveNext is what is returned,
-                // not the enumerator itself.
+                // covariance. MoveNext returns the enumerator's identifier with its first page of
+                // items; the client reads the rest through the enumerator under that identifier.
                 var wrapCollection = getEnumerableWithTypesTMethod.Invoke(ViewpointGroup, new object[] { });
                 var iEnumeratorImpl =
                     ObjectManager.CreateScopeEnumerator(
