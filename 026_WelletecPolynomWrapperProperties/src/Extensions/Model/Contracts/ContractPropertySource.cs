@@ -1227,9 +1227,10 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts
         /// <inheritdoc />
         public void OnPropertyValueChanged(IPropertyValue oldPropertyValue, IPropertyValue newPropertyValue, IContract concept, IPropertyDefinition propDef)
         {
-            // While defaults fill empty values, realizers still holding the old default lose it
-            // and the new one is written to realizers with no value. The removal runs first so
-            // realizers that held the old value are also empty when the new value is written.
+            // While defaults fill empty values, realizers with no value, which showed the old
+            // default, get it written so they keep it, and realizers holding the new value lose
+            // it, as the default now gives it. The old default is written first, so realizers
+            // emptied after it are not filled with the old value.
             if (IsDefaultIfEmpty)
             {
                 ReplaceStoredValuesInRealizers(null, oldPropertyValue);
@@ -1923,9 +1924,9 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Contracts
             }
 
             // The option is changed before values are moved, so realizers and readers already see
-            // the new state. When the flag is turned on the default is written to realizers that
-            // have no value; when it is turned off realizers still holding the default value are
-            // cleared.
+            // the new state. When the flag is turned on realizers holding the default value are
+            // cleared, as the default now fills them; when it is turned off the default is written
+            // to realizers that have no value, so they keep showing it.
             SetOption(ContractPropertySourceOptions.DefaultIfEmpty, value);
             if (value)
             {
