@@ -156,8 +156,10 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
         {
             ManagedBlockingCollection<DataObject> blockingCollection = new ManagedBlockingCollection<DataObject>();
             // Unlike the generic overload, there is no synchronous fallback here if the task
-            // cannot be started.
-            var producer = Threading.Tasks.Task.Factory.StartNew(() => InnerExecuteQuery(blockingCollection, repository, query, cls, loadType));
+            // cannot be started. The producer gets its own thread: queued on a pool thread it could
+            // wait behind callers that consume in parallel on the pool (Parallel.ForEach over this
+            // sequence), each blocked until the producer adds an item.
+            var producer = Threading.Tasks.Task.Factory.StartNew(() => InnerExecuteQuery(blockingCollection, repository, query, cls, loadType), Threading.Tasks.TaskCreationOptions.LongRunning);
 
             return EndWithProducer(blockingCollection.GetConsumingEnumerable(), () => producer.GetAwaiter().GetResult());
         }

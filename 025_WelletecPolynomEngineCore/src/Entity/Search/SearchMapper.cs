@@ -116,7 +116,7 @@ namespace Welletec.Polynom.Engine.Core.Entity.Search
             _ = Task.Factory.StartNew(() =>
             {
                 InnerExecuteQuery(blockingCollection, repository, query, cls, loadType);
-            });
+            }, TaskCreationOptions.LongRunning);
             return blockingCollection.GetConsumingEnumerable();
         }
 
