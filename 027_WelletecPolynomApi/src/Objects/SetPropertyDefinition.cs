@@ -54,12 +54,12 @@ internal class SetPropertyDefinition : SimpleRowPropertyDefinition, ISetProperty
     }
 
     /// <summary>
-    /// A null set gives a null item list; the default value uses an empty list instead, so a
-    /// missing set and an empty set are not the same here.
+    /// A null set gives null data, as the wide assignment sends; the default value uses an empty
+    /// list instead, so a missing set and an empty set are not the same here.
     /// </summary>
-    public ISetPropertyValueData CreateSetPropertyValueData(ISet<string>? value)
+    public ISetPropertyValueData? CreateSetPropertyValueData(ISet<string>? value)
     {
-        return new SetPropertyValueData(this, value?.ToList());
+        return value == null ? null : new SetPropertyValueData(this, value.ToList());
     }
 
     public override ApiPropValueData? ToApiPropValueDataSerialize(IPropertyValueData? propertyValue)
