@@ -158,9 +158,8 @@ namespace Welletec.Polynom.Api
         /// <returns>Новый идентификатор объекта.</returns>
         public static ApiObjectIdentifier NewIdentifier()
         {
-            // Random.Next returns 0 to int.MaxValue - 1, so in rare cases the id is 0 and the
-            // result becomes Empty with type 0; ids from separate calls can repeat.
-            return new ApiObjectIdentifier(ObjectType.None, new Random().Next());
+            // The shared random source gives 1 to int.MaxValue - 1, so the id is never 0 (Empty).
+            return new ApiObjectIdentifier(ObjectType.None, Random.Shared.Next(1, int.MaxValue));
         }
     }
 }
