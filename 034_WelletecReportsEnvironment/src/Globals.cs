@@ -75,14 +75,17 @@ namespace Welletec.Reports.Environment
 
             byte[] incomingBytes = Encoding.ASCII.GetBytes(id);
 
-            // Five characters fill 32 bits: four 6-bit values, plus the fifth shifted left by 2 so
-            // that its top 6 bits reach the low bits.
+            // Five characters fill the top 30 bits of each 32-bit part: the fifth is shifted left by
+            // 2, leaving the final 2 bits to characters 20 and 21.
             int value1 = (DecodeInt(incomingBytes[0]) << 26) | (DecodeInt(incomingBytes[1]) << 20) | (DecodeInt(incomingBytes[2]) << 14) | (DecodeInt(incomingBytes[3]) << 8) | (DecodeInt(incomingBytes[4]) << 2);
             int value2 = (DecodeInt(incomingBytes[5]) << 26) | (DecodeInt(incomingBytes[6]) << 20) | (DecodeInt(incomingBytes[7]) << 14) | (DecodeInt(incomingBytes[8]) << 8) | (DecodeInt(incomingBytes[9]) << 2);
             int value3 = (DecodeInt(incomingBytes[10]) << 26) | (DecodeInt(incomingBytes[11]) << 20) | (DecodeInt(incomingBytes[12]) << 14) | (DecodeInt(incomingBytes[13]) << 8) | (DecodeInt(incomingBytes[14]) << 2);
             int value4 = (DecodeInt(incomingBytes[15]) << 26) | (DecodeInt(incomingBytes[16]) << 20) | (DecodeInt(incomingBytes[17]) << 14) | (DecodeInt(incomingBytes[18]) << 8) | (DecodeInt(incomingBytes[19]) << 2);
-            // Character 20 is never read. Only the low 2 bits of character 21 fill the final bits
-            // of value4.
+            // Character 20 holds the final 2 bits of value1, value2 and value3, highest first; the
+            // low 2 bits of character 21 fill the final bits of value4.
+            value1 |= (DecodeInt(incomingBytes[20]) >> 4) & 0x3;
+            value2 |= (DecodeInt(incomingBytes[20]) >> 2) & 0x3;
+            value3 |= DecodeInt(incomingBytes[20]) & 0x3;
             value4 |= DecodeInt(incomingBytes[21]) & 0x3;
 
             List<byte> bytes = [];

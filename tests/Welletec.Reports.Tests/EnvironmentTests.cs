@@ -37,6 +37,15 @@ public class EnvironmentTests
     }
 
     [Fact]
+    public void StringIdDecodesEveryCharacterIntoTheGuid()
+    {
+        var decode = typeof(TemplatesRepositoryFactory).Assembly.GetType("Welletec.Reports.Environment.Globals")!.GetMethod("StringIdToGuid")!;
+
+        // Character 20 carries the low 2 bits of the first three parts, character 21 those of the fourth.
+        Assert.Equal(new Guid([3, 0, 0, 0, 3, 0, 0, 0, 3, 0, 0, 0, 3, 0, 0, 0]), decode.Invoke(null, ["aaaaaaaaaaaaaaaaaaaa.d"]));
+    }
+
+    [Fact]
     public void LibraryGivesTemplateAndTemplateMergedWithItsBase()
     {
         var server = new NpgsqlConnectionStringBuilder(System.Environment.GetEnvironmentVariable("WELLETEC_TEST_PG")
