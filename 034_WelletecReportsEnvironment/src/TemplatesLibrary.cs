@@ -498,8 +498,8 @@ namespace Welletec.Reports.Environment
                                        .Select(TechReportTemplateAttributeDto.Create).ToList();
 
 
-                // Attributes is set on the model here, but the repository shown does not write it
-                // to the profile.
+                // Attributes is set on the model here, and the repository writes it to the profile
+                // with the rest of the entry.
                 return System.Text.Json.JsonSerializer.Serialize(attrDtos, System.Text.Json.JsonSerializerOptions.Default);
             }
 

@@ -30,6 +30,7 @@ internal class TemplatesRepository : ITemplatesRepository
     private const string PARAMETER_DOCUMENT = "Content";
     private const string PARAMETER_CAPTION = "Caption";
     private const string PARAMETER_CODE = "Code";
+    private const string PARAMETER_ATTRIBUTES = "Attributes";
 
     #endregion Parameters
 
@@ -292,6 +293,7 @@ internal class TemplatesRepository : ITemplatesRepository
             Code = node.Parameters[PARAMETER_CODE]?.GetValueAs<string>() ?? string.Empty,
             IsApplicable = node.Parameters[PARAMETER_APPLICABLE]?.GetValueAs<int>() != 0,
             IsOperational = node.Parameters[PARAMETER_OPERATIONAL]?.GetValueAs<int>() != 0,
+            Attributes = node.Parameters[PARAMETER_ATTRIBUTES]?.GetValueAs<string>() ?? string.Empty,
         };
 
         return model;
@@ -317,6 +319,7 @@ internal class TemplatesRepository : ITemplatesRepository
         // Flags are stored as numeric 1 or 0, matching the != 0 test when read.
         node.Parameters.Ensure(PARAMETER_APPLICABLE, ProfileParameterValueType.Int).Value = model.IsApplicable ? 1 : 0;
         node.Parameters.Ensure(PARAMETER_OPERATIONAL, ProfileParameterValueType.Int).Value = model.IsOperational ? 1 : 0;
+        node.Parameters.Ensure(PARAMETER_ATTRIBUTES, ProfileParameterValueType.String).Value = model.Attributes;
     }
     #endregion
     #endregion Methods

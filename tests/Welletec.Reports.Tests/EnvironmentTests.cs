@@ -97,6 +97,10 @@ public class EnvironmentTests
         Assert.Contains(area.Id, merged.TemplateData.OutputModels.Single().OutputAreas);
         Assert.NotEmpty(plain.Pages[0].Elements.OfType<Rectangle>().ElementAt(1).Image.Content);
         Assert.Throws<ArgumentOutOfRangeException>(() => readOnly.GetDocument(Guid.NewGuid()));
+        // The repository keeps a template's attributes JSON with the rest of its entry.
+        var repository = TemplatesRepositoryFactory.Create();
+        repository.Update(new TemplatesLibraryEntryModel { Id = frame.Id, Name = "Frame", Attributes = "[{\"name\":\"Shift\"}]" });
+        Assert.Equal("[{\"name\":\"Shift\"}]", repository.ReadById(frame.Id).Attributes);
 
         // A loaded template builds like the one it was saved from.
         using var builder = new Welletec.Reports.Builder.ReportBuilder();
