@@ -119,7 +119,7 @@ public class Role : ModelObject, IRole
     public string Description
     {
         get => Data.Description;
-        // Stored as RTF, so the getter returns the converted text.
+        // Stored as RTF, so the getter returns the stored RTF, not the plain text assigned.
         set => Data.Description = _rtfTools.ToRtf(value);
     }
 
