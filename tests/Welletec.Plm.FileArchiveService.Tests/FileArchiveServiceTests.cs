@@ -190,6 +190,21 @@ public class FileArchiveServiceTests : IClassFixture<ServiceFixture>
     }
 
     [Fact]
+    public void Backup_FileThatCannotBeOpenedLeavesNoEntry()
+    {
+        var source = Directory.CreateTempSubdirectory("welletec-backup").FullName;
+        File.WriteAllText(Path.Combine(source, "info.json"), "{}");
+        var missing = Path.Combine(source, "files", Guid.NewGuid().ToString());
+        var files = new Dictionary<Guid, FileSet> { [Guid.NewGuid()] = new() { Content = new FileInfo(Path.Combine(missing, "content.bin")), Metadata = new FileInfo(Path.Combine(missing, "metadata.json")) } };
+
+        new ZipArchiveCompressor().Compress(source, Path.Combine(source, "b"), files, new BackupManifest(), new Progress<BackupProgressUpdate>());
+
+        using (var zip = System.IO.Compression.ZipFile.OpenRead(Path.Combine(source, "b.zip")))
+            Assert.Equal(["manifest.json", "info.json"], zip.Entries.Select(e => e.FullName));
+        Directory.Delete(source, true);
+    }
+
+    [Fact]
     public async Task ArchiveTest_ChecksFilesAndDeletesJunk()
     {
         var (fa, name) = await CreateArchiveAsync();

@@ -69,9 +69,11 @@ public class ZipArchiveCompressor : ICompressor
         FileInfo file)
     {
         var entryPath = Path.GetRelativePath(sourcePath, file.FullName);
+        // The file is opened before its entry is created, so a locked or missing file leaves no
+        // empty entry in the zip.
+        using var fileStream = new FileStream(file.FullName, FileMode.Open, FileAccess.Read, FileShare.Read);
         var zipArchiveEntry = archive.CreateEntry(entryPath);
         using var entryStream = zipArchiveEntry.Open();
-        using var fileStream = new FileStream(file.FullName, FileMode.Open, FileAccess.Read, FileShare.Read);
         fileStream.CopyTo(entryStream);
     }
 
@@ -100,11 +102,11 @@ public class ZipArchiveCompressor : ICompressor
     {
         const string infoName = "info.json";
         var filePath = Path.Combine(sourcePath, infoName);
+        // Unlike a per-file failure, a missing info.json throws out of Compress and fails the
+        // whole backup, before an empty entry is created for it.
+        using var fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read);
         var entry = archive.CreateEntry(infoName);
         using var entryStream = entry.Open();
-        // Unlike a per-file failure, a missing info.json throws out of Compress and fails the
-        // whole backup.
-        using var fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read);
         fileStream.CopyTo(entryStream);
     }
 }
