@@ -134,6 +134,14 @@ INSERT INTO DWORD_VALUE VALUES (1, 11, 'Speed', 5), (2, 20, 'Count', 7);", conne
         }
     }
 
+    [Fact]
+    public void ServiceReportsMissingStorageAsUnsupportedVersion()
+    {
+        new RepositoriesManager().SetCurrentRepositoryLocation(NewLocation());
+
+        Assert.Throws<UnsupportedVersionException>(() => new ProfilesService().GetProfiles());
+    }
+
     public void Dispose()
     {
         Environment.SetEnvironmentVariable("WELLETEC_COD_PATH", null);

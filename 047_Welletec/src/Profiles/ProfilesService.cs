@@ -23,7 +23,7 @@ namespace Welletec.Profiles
             {
                 return OpenRepository().ReadAllProfiles();
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is UnsupportedVersionException))
             {
                 throw new ProfileException(Resources.FailedToReadProfilesList, ex);
             }
@@ -44,14 +44,14 @@ namespace Welletec.Profiles
                 var profile = OpenRepository().ReadProfile(id);
                 if (profile == null)
                 {
-                    // NotFoundException passes through the filtered catch unchanged, while every
-                    // other failure is wrapped in ProfileException.
+                    // NotFoundException and UnsupportedVersionException pass through the filtered
+                    // catch unchanged, while every other failure is wrapped in ProfileException.
                     throw new NotFoundException(string.Format(Resources.ProfileWithId_NotFound, id));
                 }
 
                 return profile;
             }
-            catch (Exception ex) when (!(ex is NotFoundException))
+            catch (Exception ex) when (!(ex is NotFoundException || ex is UnsupportedVersionException))
             {
                 throw new ProfileException(Resources.FailedToReadProfile, ex);
             }
@@ -84,7 +84,7 @@ namespace Welletec.Profiles
 
                 repository.CreateProfile(profile);
             }
-            catch (Exception ex) when (!(ex is DuplicatedItemException))
+            catch (Exception ex) when (!(ex is DuplicatedItemException || ex is UnsupportedVersionException))
             {
                 throw new ProfileException(Resources.FailedToCreateProfile, ex);
             }
@@ -102,7 +102,7 @@ namespace Welletec.Profiles
             {
                 OpenRepository().DeleteProfile(id);
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is UnsupportedVersionException))
             {
                 throw new ProfileException(Resources.FailedToDeleteProfile, ex);
             }
@@ -130,7 +130,7 @@ namespace Welletec.Profiles
 
                 return repository.ReadProfileNodes(profileId);
             }
-            catch (Exception ex) when (!(ex is NotFoundException))
+            catch (Exception ex) when (!(ex is NotFoundException || ex is UnsupportedVersionException))
             {
                 throw new ProfileException(Resources.FailedToReadProfileSections, ex);
             }
@@ -158,7 +158,7 @@ namespace Welletec.Profiles
 
                 return node;
             }
-            catch (Exception ex) when (!(ex is NotFoundException))
+            catch (Exception ex) when (!(ex is NotFoundException || ex is UnsupportedVersionException))
             {
                 throw new ProfileException(Resources.FailedToReadProfileNode, ex);
             }
@@ -252,7 +252,7 @@ namespace Welletec.Profiles
 
                 return node;
             }
-            catch (Exception ex) when (!(ex is NotFoundException))
+            catch (Exception ex) when (!(ex is NotFoundException || ex is UnsupportedVersionException))
             {
                 throw new ProfileException(Resources.FailedToReadProfileNode, ex);
             }
@@ -280,7 +280,7 @@ namespace Welletec.Profiles
 
                 return repository.ReadChildNodes(parentId);
             }
-            catch (Exception ex) when (!(ex is NotFoundException))
+            catch (Exception ex) when (!(ex is NotFoundException || ex is UnsupportedVersionException))
             {
                 throw new ProfileException(Resources.FailedToReadProfileNodeChildNodes, ex);
             }
@@ -343,7 +343,7 @@ namespace Welletec.Profiles
 
                 repository.CreateNode(node);
             }
-            catch (Exception ex) when (!(ex is NotFoundException || ex is DuplicatedItemException))
+            catch (Exception ex) when (!(ex is NotFoundException || ex is DuplicatedItemException || ex is UnsupportedVersionException))
             {
                 throw new ProfileException(Resources.FailedToCreateProfileNode, ex);
             }
@@ -402,7 +402,7 @@ namespace Welletec.Profiles
 
                 repository.UpdateNode(node);
             }
-            catch (Exception ex) when (!(ex is NotFoundException || ex is DuplicatedItemException))
+            catch (Exception ex) when (!(ex is NotFoundException || ex is DuplicatedItemException || ex is UnsupportedVersionException))
             {
                 throw new ProfileException(Resources.FailedToCreateProfileNode, ex);
             }
@@ -422,7 +422,7 @@ namespace Welletec.Profiles
             {
                 OpenRepository().DeleteNode(id);
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is UnsupportedVersionException))
             {
                 throw new ProfileException(Resources.FailedToDeleteProfileNode, ex);
             }
@@ -450,7 +450,7 @@ namespace Welletec.Profiles
 
                 return parameter;
             }
-            catch (Exception ex) when (!(ex is NotFoundException))
+            catch (Exception ex) when (!(ex is NotFoundException || ex is UnsupportedVersionException))
             {
                 throw new ProfileException(Resources.FailedToReadProfileParameter, ex);
             }
@@ -503,7 +503,7 @@ namespace Welletec.Profiles
 
                 return parameter;
             }
-            catch (Exception ex) when (!(ex is NotFoundException))
+            catch (Exception ex) when (!(ex is NotFoundException || ex is UnsupportedVersionException))
             {
                 throw new ProfileException(Resources.FailedToReadProfileNode, ex);
             }
@@ -531,7 +531,7 @@ namespace Welletec.Profiles
 
                 return repository.ReadNodeParameters(nodeId);
             }
-            catch (Exception ex) when (!(ex is NotFoundException))
+            catch (Exception ex) when (!(ex is NotFoundException || ex is UnsupportedVersionException))
             {
                 throw new ProfileException(Resources.FailedToReadProfileNodeParameters, ex);
             }
@@ -583,7 +583,7 @@ namespace Welletec.Profiles
 
                 repository.CreateParameter(parameter);
             }
-            catch (Exception ex) when (!(ex is NotFoundException || ex is DuplicatedItemException))
+            catch (Exception ex) when (!(ex is NotFoundException || ex is DuplicatedItemException || ex is UnsupportedVersionException))
             {
                 throw new ProfileException(Resources.FailedToCreateProfileParameter, ex);
             }
@@ -642,7 +642,7 @@ namespace Welletec.Profiles
 
                 repository.UpdateParameter(parameter);
             }
-            catch (Exception ex) when (!(ex is NotFoundException || ex is DuplicatedItemException))
+            catch (Exception ex) when (!(ex is NotFoundException || ex is DuplicatedItemException || ex is UnsupportedVersionException))
             {
                 throw new ProfileException(Resources.FailedToCreateProfileNode, ex);
             }
@@ -662,7 +662,7 @@ namespace Welletec.Profiles
             {
                 OpenRepository().DeleteParameter(id);
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is UnsupportedVersionException))
             {
                 throw new ProfileException(Resources.FailedToDeleteProfileNode, ex);
             }
@@ -693,7 +693,7 @@ namespace Welletec.Profiles
                 // returned follows the parameter's type.
                 return repository.ReadParameterValue(id, parameter.ValueType);
             }
-            catch (Exception ex) when (!(ex is NotFoundException))
+            catch (Exception ex) when (!(ex is NotFoundException || ex is UnsupportedVersionException))
             {
                 throw new ProfileException(Resources.FailedToReadProfileParameterValue, ex);
             }
@@ -749,7 +749,7 @@ namespace Welletec.Profiles
 
                 repository.UpdateParameterValue(id, parameter.ValueType, convertedValue);
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is UnsupportedVersionException))
             {
                 throw new ProfileException(Resources.FailedToWriteProfileParameterValue, ex);
             }
