@@ -53,9 +53,9 @@ namespace Welletec
 
 				ProfileParameter param =
 					symbolsParams.Parameters.Ensure(name, ProfileParameterValueType.String);
-				// The value is written with ToString on the IEnumerable argument. The set is then
-				// rebuilt by parsing that stored value with SymbolsSet.Parse.
-				param.Value = (symbols != null) ? symbols.ToString() : null;
+				// The value is written as the comma-separated hex codes of the distinct symbols. The
+				// set is then rebuilt by parsing that stored value with SymbolsSet.Parse.
+				param.Value = (symbols != null) ? string.Join(",", symbols.Distinct().Select(symbol => $"{(int)symbol:X4}")) : null;
 
 				return new SymbolsSet(name, param.GetValueAs<string>());
 			}
@@ -87,7 +87,7 @@ namespace Welletec
 						.UserSection.ChildNodes.Ensure(RECENT_SYMBOLS_SET_NODE_NAME);
 				ProfileParameter param =
 					recentSymbolsParams.Parameters.Ensure(name, ProfileParameterValueType.String);
-				param.Value = (symbols != null) ? symbols.ToString() : null;
+				param.Value = (symbols != null) ? string.Join(",", symbols.Distinct().Select(symbol => $"{(int)symbol:X4}")) : null;
 
 				return new RecentSymbolsSet(name, param.GetValueAs<string>(), RECENT_SYMBOLS_CAPACITY);
 			}

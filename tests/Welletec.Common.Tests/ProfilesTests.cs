@@ -142,6 +142,21 @@ INSERT INTO DWORD_VALUE VALUES (1, 11, 'Speed', 5), (2, 20, 'Count', 7);", conne
         Assert.Throws<UnsupportedVersionException>(() => new ProfilesService().GetProfiles());
     }
 
+    [Fact]
+    public void PreferredSymbolsSetMadeFromCharactersKeepsThem()
+    {
+        var location = NewLocation();
+        var manager = new RepositoriesManager();
+        manager.CreateRepository(location, null);
+        manager.SetCurrentRepositoryLocation(location);
+        ProfilesManager.Create(new Guid("2aa1ffd1-5bc9-48b3-9b1a-017a4cf227b3"), "Комплекс");
+
+        var created = SymbolsSetsRepository.CreatePreferred("Greek", new[] { 'α', 'β', 'ω' });
+
+        Assert.Equal(3, created.Count);
+        Assert.Equal(new[] { 'α', 'β', 'ω' }, SymbolsSetsRepository.ReadPreferred("Greek"));
+    }
+
     public void Dispose()
     {
         Environment.SetEnvironmentVariable("WELLETEC_COD_PATH", null);
