@@ -223,7 +223,10 @@ internal static class ComparisonOperationIso13399
         //вариант, когда в справочнике есть один или несколько ****, а в ячейке - конкретное значение
         if (ccws_Rflag)
         {
-            if (tolerSymCCWS_L.Substring(0, 2).Equals(tolerSymCCMS.Substring(0, 2)))
+            // The first two characters are compared in order; the remaining digits decide only when
+            // those two are equal.
+            int prefixOrder = string.CompareOrdinal(tolerSymCCWS_L.Substring(0, 2), tolerSymCCMS.Substring(0, 2));
+            if (prefixOrder <= 0)
             {
                 tolerSymCCWS_L = DelDigitsOrLetters(tolerSymCCWS_L, 1).Replace("$", string.Empty);
                 tolerSymCCMS = DelDigitsOrLetters(tolerSymCCMS, 1).Replace("$", string.Empty);
@@ -239,7 +242,7 @@ internal static class ComparisonOperationIso13399
                     tolerSymCCMS = tolerSymCCMS.Substring(1);
                 }
 
-                return StrToDouble(tolerSymCCWS_L) <= StrToDouble(tolerSymCCMS);
+                return prefixOrder < 0 || StrToDouble(tolerSymCCWS_L) <= StrToDouble(tolerSymCCMS);
             }
             return false;
         }
@@ -247,7 +250,8 @@ internal static class ComparisonOperationIso13399
         //вариант, когда в справочнике есть один или несколько ****, а в ячейке - конкретное значение (т.е. наоборот)
         if (ccws_Lflag)
         {
-            if (tolerSymCCWS_R.Substring(0, 2).Equals(tolerSymCCMS.Substring(0, 2)))
+            int prefixOrder = string.CompareOrdinal(tolerSymCCMS.Substring(0, 2), tolerSymCCWS_R.Substring(0, 2));
+            if (prefixOrder <= 0)
             {
                 tolerSymCCWS_R = DelDigitsOrLetters(tolerSymCCWS_R, 1).Replace("$", string.Empty);
                 tolerSymCCMS = DelDigitsOrLetters(tolerSymCCMS, 1).Replace("$", string.Empty);
@@ -263,13 +267,16 @@ internal static class ComparisonOperationIso13399
                     tolerSymCCMS = tolerSymCCMS.Substring(1);
                 }
 
-                return StrToDouble(tolerSymCCMS) <= StrToDouble(tolerSymCCWS_R);
+                return prefixOrder < 0 || StrToDouble(tolerSymCCMS) <= StrToDouble(tolerSymCCWS_R);
             }
             return false;
         }
         //обычный вариант сравнения: 30$$ <= 35H6 <= 36$$
-        if (tolerSymCCWS_L.Substring(0, 2).Equals(tolerSymCCMS.Substring(0, 2)) &&
-            tolerSymCCWS_R.Substring(0, 2).Equals(tolerSymCCMS.Substring(0, 2))) //сравниваем первые две цифры (а не первый и второй символ)
+        // The first two characters must lie between those of the ends; the remaining digits decide
+        // only against an end whose first two characters are equal.
+        int prefixOrder_L = string.CompareOrdinal(tolerSymCCWS_L.Substring(0, 2), tolerSymCCMS.Substring(0, 2));
+        int prefixOrder_R = string.CompareOrdinal(tolerSymCCMS.Substring(0, 2), tolerSymCCWS_R.Substring(0, 2));
+        if (prefixOrder_L <= 0 && prefixOrder_R <= 0) //сравниваем первые две цифры (а не первый и второй символ)
         {
             tolerSymCCWS_L = DelDigitsOrLetters(tolerSymCCWS_L, 1).Replace("$", string.Empty);
             tolerSymCCMS = DelDigitsOrLetters(tolerSymCCMS, 1).Replace("$", string.Empty);
@@ -291,7 +298,7 @@ internal static class ComparisonOperationIso13399
                 tolerSymCCWS_R = tolerSymCCWS_R.Substring(1);
             }
 
-            return StrToDouble(tolerSymCCWS_L) <= StrToDouble(tolerSymCCMS) && StrToDouble(tolerSymCCMS) <= StrToDouble(tolerSymCCWS_R);
+            return (prefixOrder_L < 0 || StrToDouble(tolerSymCCWS_L) <= StrToDouble(tolerSymCCMS)) && (prefixOrder_R < 0 || StrToDouble(tolerSymCCMS) <= StrToDouble(tolerSymCCWS_R));
         }
         return false;
     }
