@@ -470,16 +470,17 @@ public abstract class Tree : Publisher, ITree, ILocationProducer
                     ElementOnChildrenChanged(element);
                 }
             }
-            // Level 1 means no enclosing ElementChanged is still running; the queue is copied
-            // before emitting so handlers that reach this method again do not modify the list
-            // being iterated, and it is cleared afterwards.
-            if (_eventsLevel == 1)
+            // Level 1 means no enclosing ElementChanged is still running; the queue is copied and
+            // cleared before emitting, so handlers that reach this method again add to a fresh
+            // list, which is emitted in turn until nothing more is queued.
+            while (_eventsLevel == 1 && _events.Count > 0)
             {
-                foreach (var virtualTreeViewEvent in _events.ToArray())
+                var events = _events.ToArray();
+                _events.Clear();
+                foreach (var virtualTreeViewEvent in events)
                 {
                     EmitEvent(virtualTreeViewEvent);
                 }
-                _events.Clear();
             }
             _eventsLevel--;
         }
