@@ -38,7 +38,7 @@ public class SecurityRepositoryTests
         return repository.CanReadFileAsync(10, 1, 0);
     }
 
-    /// <summary>Answers each member named in its values; every other member gives the default.</summary>
+    /// <summary>Answers each member named in its values (a Func&lt;object?&gt; value is called for each answer); every other member gives the default.</summary>
     public class StandIn : DispatchProxy
     {
         private readonly Dictionary<string, object?> _values = [];
@@ -54,11 +54,11 @@ public class SecurityRepositoryTests
         }
 
         protected override object? Invoke(MethodInfo? method, object?[]? args) =>
-            _values.TryGetValue(method!.Name.Replace("get_", ""), out var value) ? value
+            _values.TryGetValue(method!.Name.Replace("get_", ""), out var value) ? (value is Func<object?> answer ? answer() : value)
             : method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
     }
 
-    private sealed class Items<T>(params T[] items) : IApiReadOnlyCollection<T> where T : IApiObject
+    internal sealed class Items<T>(params T[] items) : IApiReadOnlyCollection<T> where T : IApiObject
     {
         private readonly IQueryable<T> _query = items.AsQueryable();
         public int Count => items.Length;

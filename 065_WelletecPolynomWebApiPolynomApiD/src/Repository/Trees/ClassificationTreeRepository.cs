@@ -150,36 +150,37 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
 		public async Task<ClassificationTreeNode> GetClassificationNodeAsync (IdentifiableObject nodeObject, CancellationToken cancellationToken = default)
 		{
 			return await Run (() => {
+				lock (_locker) {
+					ITreeNode? node = null;
 
-				ITreeNode? node = null;
-
-				var Options = ClassificationTreeOptions.ShowDocumentCatalog | ClassificationTreeOptions.ShowDocuments
-							 | ClassificationTreeOptions.ShowViewpointCatalog | ClassificationTreeOptions.ShowViewpoints
-							 | ClassificationTreeOptions.ShowElements;
+					var Options = ClassificationTreeOptions.ShowDocumentCatalog | ClassificationTreeOptions.ShowDocuments
+								 | ClassificationTreeOptions.ShowViewpointCatalog | ClassificationTreeOptions.ShowViewpoints
+								 | ClassificationTreeOptions.ShowElements;
 
 
-				// Runs without _locker, unlike the tree and children methods, while still using
-				// the shared pagination helper.
-				var tree = _paginationHelper.EnsureTree (string.Empty, TreeFilterOptions.Name, Options, new TreePaginationHelper<ClassificationTreeNode, ClassificationTreeOptions, ITreeNode>.GetTree (GetClassificationTree));
+					// Takes _locker like the tree and children methods, as it uses the shared
+					// pagination helper too.
+					var tree = _paginationHelper.EnsureTree (string.Empty, TreeFilterOptions.Name, Options, new TreePaginationHelper<ClassificationTreeNode, ClassificationTreeOptions, ITreeNode>.GetTree (GetClassificationTree));
 
-				var nodeBObject = Session.Objects.Get (CreateIdentifier (nodeObject));
+					var nodeBObject = Session.Objects.Get (CreateIdentifier (nodeObject));
 
-				var nodeList = tree.FindNodeRecursive (nodeBObject);
+					var nodeList = tree.FindNodeRecursive (nodeBObject);
 
-				// Only the first match is used when the object occurs in several places in the
-				// tree.
-				if (nodeList.Count > 0)
-					node = nodeList[0];
+					// Only the first match is used when the object occurs in several places in the
+					// tree.
+					if (nodeList.Count > 0)
+						node = nodeList[0];
 
-				if (node == null) {
-					Console.WriteLine (nodeObject);
-					// Raised both when the object is absent from the tree and when no node
-					// references it.
-					throw DataNotFoundException.TreeItem ();
+					if (node == null) {
+						Console.WriteLine (nodeObject);
+						// Raised both when the object is absent from the tree and when no node
+						// references it.
+						throw DataNotFoundException.TreeItem ();
+					}
+
+					// Mapped with no filter string, so FilterConditionApply is never set.
+					return MapNode (node, null);
 				}
-
-				// Mapped with no filter string, so FilterConditionApply is never set.
-				return MapNode (node, null);
 			}, cancellationToken);
 		}
 
@@ -215,32 +216,34 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
 		public async Task<ClassificationTreeNode> FindNodeAsync (IdentifiableObject parentObject, IdentifiableObject originalObject, CancellationToken cancellationToken = default)
 		{
 			return await Run (() => {
-				var requiredRootNode = _paginationHelper.EnsureTree (string.Empty, TreeFilterOptions.Name, ClassificationTreeOptions.ShowDocumentCatalog | ClassificationTreeOptions.ShowDocuments
-							 | ClassificationTreeOptions.ShowViewpointCatalog | ClassificationTreeOptions.ShowViewpoints
-							 | ClassificationTreeOptions.ShowElements, new TreePaginationHelper<ClassificationTreeNode, ClassificationTreeOptions, ITreeNode>.GetTree (GetClassificationTree)).FindNodeRecursive (Session.Objects.Get (CreateIdentifier (parentObject))).FirstOrDefault ();
-				if (requiredRootNode == null)
-					throw DataNotFoundException.TreeItem ();
+				lock (_locker) {
+					var requiredRootNode = _paginationHelper.EnsureTree (string.Empty, TreeFilterOptions.Name, ClassificationTreeOptions.ShowDocumentCatalog | ClassificationTreeOptions.ShowDocuments
+								 | ClassificationTreeOptions.ShowViewpointCatalog | ClassificationTreeOptions.ShowViewpoints
+								 | ClassificationTreeOptions.ShowElements, new TreePaginationHelper<ClassificationTreeNode, ClassificationTreeOptions, ITreeNode>.GetTree (GetClassificationTree)).FindNodeRecursive (Session.Objects.Get (CreateIdentifier (parentObject))).FirstOrDefault ();
+					if (requiredRootNode == null)
+						throw DataNotFoundException.TreeItem ();
 
-				var originalNode = Session.Objects.Get (CreateIdentifier (originalObject));
-				if (originalNode == null)
-					throw DataNotFoundException.TreeItem ();
+					var originalNode = Session.Objects.Get (CreateIdentifier (originalObject));
+					if (originalNode == null)
+						throw DataNotFoundException.TreeItem ();
 
-				var requiredNode = requiredRootNode.FindNode (originalNode);
+					var requiredNode = requiredRootNode.FindNode (originalNode);
 
-				if (requiredNode == null) {
+					if (requiredNode == null) {
 
-					// When the object is not found directly, falls back to a direct child whose
-					// multi-catalogued item is owned by the original object.
-					requiredNode = requiredRootNode.Children.FirstOrDefault (child => child.NodeObject is IMultiCatalogedItem && ((IMultiCatalogedItem) child.NodeObject).GroupPropertyOwner.Equals (originalNode));
+						// When the object is not found directly, falls back to a direct child whose
+						// multi-catalogued item is owned by the original object.
+						requiredNode = requiredRootNode.Children.FirstOrDefault (child => child.NodeObject is IMultiCatalogedItem && ((IMultiCatalogedItem) child.NodeObject).GroupPropertyOwner.Equals (originalNode));
+					}
+
+					if (requiredNode != null)
+						return MapNode (requiredNode, null);
+
+
+					// No match beneath the parent gives an empty node instead of an exception, unlike
+					// the missing parent or original object cases.
+					return new ClassificationTreeNode ();
 				}
-
-				if (requiredNode != null)
-					return MapNode (requiredNode, null);
-
-
-				// No match beneath the parent gives an empty node instead of an exception, unlike
-				// the missing parent or original object cases.
-				return new ClassificationTreeNode ();
 			}, cancellationToken);
 		}
 

@@ -348,29 +348,33 @@ namespace Welletec.Polynom.Web.Api.PolynomApiDataSource.Repository.Trees
             return await Task.Run(
                 () =>
                 {
-                    // Uses the full tree with no filter, so a node can be found whatever filter a
-                    // page request used; this call does not take _locker.
-                    var tree = _paginationHelper.EnsureObjectRootTree(
-                        elementId,
-                        string.Empty,
-                        TreeFilterOptions.Name,
-                        ElementLinksTreeOptions.None,
-                        new TreePaginationHelper<LinkTreeNode, ElementLinksTreeOptions, ITreeNode>.GetObjectRootTree(GetElementLinksTree));
-
-                    var apiObject = Session.Objects.Get(CreateIdentifier(objectId, typeId));
-                    var foundNodes = tree?.FindNodeRecursive(apiObject);
-                    // When an object appears more than once in the tree, only the first match is
-                    // used.
-                    var treeNode = foundNodes != null && foundNodes.Count > 0 ? foundNodes[0] : null;
-
-                    if (treeNode == null)
+                    lock (_locker)
                     {
-                        throw Polynom.Web.Exceptions.DataNotFoundException.TreeItem();
-                    }
+                        // Uses the full tree with no filter, so a node can be found whatever filter a
+                        // page request used. It takes _locker like the page requests, which share the
+                        // helper's cached tree.
+                        var tree = _paginationHelper.EnsureObjectRootTree(
+                            elementId,
+                            string.Empty,
+                            TreeFilterOptions.Name,
+                            ElementLinksTreeOptions.None,
+                            new TreePaginationHelper<LinkTreeNode, ElementLinksTreeOptions, ITreeNode>.GetObjectRootTree(GetElementLinksTree));
 
-                    // The shared fields from the last children request are used here, so an
-                    // element node fails if no such request has run on this instance.
-                    return MapElementLinksTreeNode(treeNode);
+                        var apiObject = Session.Objects.Get(CreateIdentifier(objectId, typeId));
+                        var foundNodes = tree?.FindNodeRecursive(apiObject);
+                        // When an object appears more than once in the tree, only the first match is
+                        // used.
+                        var treeNode = foundNodes != null && foundNodes.Count > 0 ? foundNodes[0] : null;
+
+                        if (treeNode == null)
+                        {
+                            throw Polynom.Web.Exceptions.DataNotFoundException.TreeItem();
+                        }
+
+                        // The shared fields from the last children request are used here, so an
+                        // element node fails if no such request has run on this instance.
+                        return MapElementLinksTreeNode(treeNode);
+                    }
                 },
                 cancellationToken);
         }
