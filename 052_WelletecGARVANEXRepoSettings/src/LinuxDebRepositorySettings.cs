@@ -195,6 +195,8 @@ namespace Welletec.GARVANEX.RepoSettings
         public LinuxDebRepositorySettings(ILoggerFactory loggerFactory, int id, string name, string parameters, bool use) : base(null, id, name, true, use)
         {
             _logger = loggerFactory?.CreateLogger<LinuxDebRepositorySettings>();
+            // Rows read from the database come with no client; GetEnabled asks the URL with this one.
+            httpClient = new HttpClient();
             // Id and Name are set after Parse, and Parse leaves them alone because it copies
             // parameters only.
             if (Parse(_logger, parameters))

@@ -138,6 +138,8 @@ namespace Welletec.GARVANEX.RepoSettings
         public LinuxRpmRepositorySettings(ILoggerFactory loggerFactory, int id, string name, string parameters, bool use) : base(null, id, name, true, use)
         {
             _logger = loggerFactory?.CreateLogger<LinuxRpmRepositorySettings>();
+            // Rows read from the database come with no client; GetEnabled asks the URL with this one.
+            httpClient = new HttpClient();
             // Id and Name are assigned after Parse, so they override the JSON values. Use stays as
             // parsed when parsing succeeds.
             if (Parse(_logger, parameters))

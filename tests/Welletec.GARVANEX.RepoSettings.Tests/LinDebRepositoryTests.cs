@@ -68,6 +68,15 @@ public sealed class LinDebRepositoryTests : IDisposable
         Assert.Equal(2, repo.PackagesCount);
     }
 
+    [Fact]
+    public async Task RpmSettingsReadFromTheDatabaseFindTheirRepositoryEnabled()
+    {
+        // The settings service builds each row's settings from its id, name and stored parameters.
+        string parameters = new LinuxRpmRepositorySettings { URL = Start() }.GetParameters();
+        var settings = new LinuxRpmRepositorySettings(null!, 1, "rpm", parameters, true);
+        Assert.True(await settings.GetEnabled("test", force: true), settings.DisabledMessage);
+    }
+
     public void Dispose()
     {
         _listener.Close();
