@@ -82,8 +82,12 @@ namespace Welletec.Reports
             {
                 int offset = part * 5;
                 int value = (Decode(id[offset]) << 26) | (Decode(id[offset + 1]) << 20) | (Decode(id[offset + 2]) << 14) | (Decode(id[offset + 3]) << 8) | (Decode(id[offset + 4]) << 2);
+                // Character 20 holds the final 2 bits of the first three parts, highest first;
+                // character 21 those of the fourth.
                 if (part == 3)
                     value |= Decode(id[21]) & 0x3;
+                else
+                    value |= (Decode(id[20]) >> (4 - 2 * part)) & 0x3;
                 bytes.AddRange(BitConverter.GetBytes(value));
             }
             return new Guid(bytes.ToArray());

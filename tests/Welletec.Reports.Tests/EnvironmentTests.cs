@@ -43,6 +43,7 @@ public class EnvironmentTests
 
         // Character 20 carries the low 2 bits of the first three parts, character 21 those of the fourth.
         Assert.Equal(new Guid([3, 0, 0, 0, 3, 0, 0, 0, 3, 0, 0, 0, 3, 0, 0, 0]), decode.Invoke(null, ["aaaaaaaaaaaaaaaaaaaa.d"]));
+        Assert.Equal(new Guid([2, 0, 0, 0, 1, 0, 0, 0, 3, 0, 0, 0, 3, 0, 0, 0]), Welletec.Reports.Globals.StringIdToGuid("aaaaaaaaaaaaaaaaaaaaNd"));
     }
 
     [Fact]
