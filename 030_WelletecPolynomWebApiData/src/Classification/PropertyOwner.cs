@@ -27,8 +27,8 @@ public class PropertyOwner : IdentifiableObject
 
     public void Remove(Definition.PropertyDataType type, int objectId)
     {
-        // Removes every property with this object id, so duplicates all go at once.
-        this.Properties.RemoveAll(i => i.ObjectId == objectId);
+        // Removes every property of this data type with this object id, so duplicates all go at once.
+        this.Properties.RemoveAll(i => i.DataType == type && i.ObjectId == objectId);
     }
 
     public void Clear()

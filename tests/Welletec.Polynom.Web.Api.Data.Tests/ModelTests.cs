@@ -1,0 +1,20 @@
+using Welletec.Polynom.Web.Api.Data.Classification;
+using Welletec.Polynom.Web.Api.Data.Definition;
+using Xunit;
+
+namespace Welletec.Polynom.Web.Api.Data.Tests;
+
+public class ModelTests
+{
+    [Fact]
+    public void PropertyOwner_RemovesOnlyThePropertiesOfTheGivenType()
+    {
+        var owner = new Classification.PropertyOwner();
+        owner.Add(new Property { ObjectId = 7, DataType = PropertyDataType.String });
+        owner.Add(new Property { ObjectId = 7, DataType = PropertyDataType.Integer });
+
+        owner.Remove(PropertyDataType.String, 7);
+
+        Assert.Equal(PropertyDataType.Integer, Assert.Single(owner.Properties).DataType);
+    }
+}
