@@ -1,5 +1,9 @@
+using System.Text.Json;
 using Welletec.Polynom.Web.Api.Data.Classification;
 using Welletec.Polynom.Web.Api.Data.Definition;
+using Welletec.Polynom.Web.Api.Data.Interfaces.Models.Properties.Values.Table;
+using Welletec.Polynom.Web.Api.Data.Models.Properties.Values.Table;
+using Welletec.Polynom.Web.Api.Data.Models.PropertyOwners;
 using Xunit;
 
 namespace Welletec.Polynom.Web.Api.Data.Tests;
@@ -16,5 +20,13 @@ public class ModelTests
         owner.Remove(PropertyDataType.String, 7);
 
         Assert.Equal(PropertyDataType.Integer, Assert.Single(owner.Properties).DataType);
+    }
+
+    [Fact]
+    public void TableValue_GoesIntoTheTableList()
+    {
+        var values = new AblePropertyValues { TableProperties = new List<ITablePropertyValue>() };
+        values.Add(JsonSerializer.Deserialize<TablePropertyValue>("{\"objectId\":3}")!);
+        Assert.Single(values.TableProperties.Value);
     }
 }
