@@ -59,5 +59,9 @@ public class WebApiDataTests
         Assert.Equal((12, IdentifiableObjectType.Concept), (request.Concept.ObjectId, request.Concept.TypeId));
         Assert.Equal((7, IdentifiableObjectType.Element), (request.ConceptAppointer.ObjectId, request.ConceptAppointer.TypeId));
         Assert.Equal(5, request.ObjectId);
+
+        var inheritable = JsonSerializer.Deserialize<SetInheritableConceptRequest>(
+            "{\"appointedConcept\":12,\"isInheritable\":true}", new JsonSerializerOptions(JsonSerializerDefaults.Web))!;
+        Assert.Equal((12, IdentifiableObjectType.Concept), (inheritable.AppointedConcept.ObjectId, inheritable.AppointedConcept.TypeId));
     }
 }

@@ -12,7 +12,7 @@ namespace Welletec.Polynom.Web.Api.Data.Requests.Concept
 	public class SetInheritableConceptRequest : WebApiRequest, ISetInheritableConceptRequest
 	{
 		[JsonInclude]
-		[JsonConverter(typeof(UnmanagedObjectIdentifierConverter<ConceptAppointerConverter>))]
+		[JsonConverter(typeof(UnmanagedObjectIdentifierConverter<ConceptConverter>))]
 		public IIdentifiableObject AppointedConcept { get; set; }
 
 		/// <summary>
