@@ -3,6 +3,9 @@ using System.Net;
 using System.Text.Json;
 using Welletec.Polynom.Web.Api.Data.Interfaces.Enums;
 using Welletec.Polynom.Web.Api.Data.Requests.Concept;
+using Welletec.Polynom.Web.Api.Data.Requests.Document;
+using Welletec.Polynom.Web.Api.Data.Requests.Element;
+using Welletec.Polynom.Web.Api.Data.Requests.MeasureUnit;
 using Welletec.Polynom.Web.Exceptions;
 using Welletec.Polynom.Web.Localization.Resources;
 using Xunit;
@@ -63,5 +66,15 @@ public class WebApiDataTests
         var inheritable = JsonSerializer.Deserialize<SetInheritableConceptRequest>(
             "{\"appointedConcept\":12,\"isInheritable\":true}", new JsonSerializerOptions(JsonSerializerDefaults.Web))!;
         Assert.Equal((12, IdentifiableObjectType.Concept), (inheritable.AppointedConcept.ObjectId, inheritable.AppointedConcept.TypeId));
+    }
+
+    [Fact]
+    public void UpdateRequest_WithoutAName_LeavesTheNameUnsent()
+    {
+        var options = new JsonSerializerOptions(JsonSerializerDefaults.Web);
+        Assert.False(JsonSerializer.Deserialize<UpdateElementRequest>("{\"objectId\":5}", options)!.Name.HasValue);
+        Assert.False(JsonSerializer.Deserialize<UpdateDocumentRequest>("{\"objectId\":5}", options)!.Name.HasValue);
+        Assert.False(JsonSerializer.Deserialize<UpdateMeasureUnitRequest>("{\"objectId\":5}", options)!.Name.HasValue);
+        Assert.Equal("New", JsonSerializer.Deserialize<UpdateElementRequest>("{\"objectId\":5,\"name\":\"New\"}", options)!.Name.Value);
     }
 }

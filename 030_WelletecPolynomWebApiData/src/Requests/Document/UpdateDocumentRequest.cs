@@ -6,13 +6,12 @@ using System.Text.Json.Serialization;
 namespace Welletec.Polynom.Web.Api.Data.Requests.Document
 {
 	/// <summary>
-	/// The cast sends null through Optional's conversion from string, so the default is an Optional
-	/// holding null.
+	/// Name stays an unset Optional unless the body carries it, so an omitted name is not taken as sent.
 	/// </summary>
 	public class UpdateDocumentRequest : IdentifierRequest, IUpdateDocumentRequest
 	{
 		/// <inheritdoc/> 
 		[JsonConverter(typeof(OptionalConverter<string?>))]
-		public Optional<string?> Name { get; set; } = (string?)null;
+		public Optional<string?> Name { get; set; }
 	}
 }

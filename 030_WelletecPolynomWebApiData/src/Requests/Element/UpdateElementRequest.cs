@@ -11,10 +11,9 @@ namespace Welletec.Polynom.Web.Api.Data.Requests.Element
 	public class UpdateElementRequest : UpdateRequest, IUpdateElementRequest
 	{
 		/// <summary>
-		/// string.Empty converts implicitly to Optional, so an unset instance starts holding an
-		/// empty name.
+		/// Left unset unless the body carries a name, so an omitted name is not taken as sent.
 		/// </summary>
 		[JsonConverter(typeof(OptionalConverter<string>))]
-		public Optional<string?> Name { get; set; } = string.Empty;
+		public Optional<string?> Name { get; set; }
 	}
 }

@@ -7,27 +7,27 @@ namespace Welletec.Polynom.Web.Api.Data.Requests.MeasureUnit;
 public class UpdateMeasureUnitRequest : UpdateRequest, IUpdateMeasureUnitRequest
 {
     /// <inheritdoc/>
-    public Optional<string> Name { get; set; } = null;
+    public Optional<string> Name { get; set; }
 
     public Optional<string> Code { get; set; }
 
     /// <inheritdoc/>
-    public Optional<string> Designation { get; set; } = null;
+    public Optional<string> Designation { get; set; }
 
     /// <inheritdoc/>
-    public Optional<string> CodeOkei { get; set; } = null;
+    public Optional<string> CodeOkei { get; set; }
 
     /// <inheritdoc/>
-    public Optional<string> InternationalDesignationOkei { get; set; } = null;
+    public Optional<string> InternationalDesignationOkei { get; set; }
 
     /// <inheritdoc/>
-    public Optional<string> InternationalLiteralDesignation { get; set; } = null;
+    public Optional<string> InternationalLiteralDesignation { get; set; }
 
     /// <inheritdoc/>
-    public Optional<string> LiteralDesignation { get; set; } = null;
+    public Optional<string> LiteralDesignation { get; set; }
 
     /// <summary>
-    /// Like Code, this field has no null initializer and keeps Optional's default value.
+    /// Like the other Optional fields, this one keeps Optional's unset default unless the body carries it.
     /// </summary>
     public Optional<double> FromBasicFactor { get; set; }
 
