@@ -53,9 +53,9 @@ namespace Welletec
 
 				ProfileParameter param =
 					symbolsParams.Parameters.Ensure(name, ProfileParameterValueType.String);
-				// The value is written as the comma-separated hex codes of the distinct symbols. The
-				// set is then rebuilt by parsing that stored value with SymbolsSet.Parse.
-				param.Value = (symbols != null) ? string.Join(",", symbols.Distinct().Select(symbol => $"{(int)symbol:X4}")) : null;
+				// The symbols are gathered into a set, whose text is the comma-separated hex codes and
+				// ranges that SymbolsSet.Parse reads back when the set is rebuilt from the stored value.
+				param.Value = symbols?.Aggregate(new SymbolsSet(name), (set, symbol) => { set.Add(symbol); return set; }).ToString();
 
 				return new SymbolsSet(name, param.GetValueAs<string>());
 			}
@@ -87,7 +87,7 @@ namespace Welletec
 						.UserSection.ChildNodes.Ensure(RECENT_SYMBOLS_SET_NODE_NAME);
 				ProfileParameter param =
 					recentSymbolsParams.Parameters.Ensure(name, ProfileParameterValueType.String);
-				param.Value = (symbols != null) ? string.Join(",", symbols.Distinct().Select(symbol => $"{(int)symbol:X4}")) : null;
+				param.Value = symbols?.Aggregate(new SymbolsSet(name), (set, symbol) => { set.Add(symbol); return set; }).ToString();
 
 				return new RecentSymbolsSet(name, param.GetValueAs<string>(), RECENT_SYMBOLS_CAPACITY);
 			}
