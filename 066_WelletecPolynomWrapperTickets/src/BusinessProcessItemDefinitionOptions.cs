@@ -11,6 +11,6 @@ namespace Welletec.Polynom.Wrapper.Tickets
     None = 0,
     SetDateOfStartOnExecute = 1,
     SetDateOfCompletionOnExecute = 2,
-    IsUserCommentNeeded = 3
+    IsUserCommentNeeded = 4
   }
 }

@@ -91,6 +91,21 @@ public class TicketsTests
     }
 
     [Fact]
+    public void A_step_that_asks_for_a_comment_sets_no_dates()
+    {
+        using var storage = new Storage();
+        using var space = SecurityTests.OpenSpace(storage);
+        using var registry = TicketsModelRegistry.Create(space, new ObjectIdGenerator());
+        using var transaction = space.EnsureWrappersData(registry.PropertiesModelRegistry).TransactionManager.StartTransaction();
+        registry.PropertiesModelRegistry.SecurityModelRegistry.SecurityManager.LoginAnonymous();
+        var ticket = registry.TicketsManager.CreateTicket("Parts/Bolts");
+        Run(ticket, "Принять", "Взять в работу");
+        var (start, completion) = (ticket.DateOfStart, ticket.DateOfCompletion);
+        Run(ticket, "Возврат");
+        Assert.Equal((start, completion), (ticket.DateOfStart, ticket.DateOfCompletion));
+    }
+
+    [Fact]
     public void A_ticket_is_numbered_by_a_template_written_in_capitals()
     {
         using var storage = new Storage();
