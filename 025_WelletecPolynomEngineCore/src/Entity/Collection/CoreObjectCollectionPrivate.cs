@@ -198,9 +198,9 @@ namespace Welletec.Polynom.Engine.Core.Entity.Collection
                 // notified a second time.
                 if (_itemsById.ContainsKey(obj.Identifier))
                     return;
-                // The new item's index is the current list length, which is its position after the
-                // append below.
-                _itemsById.Add(obj.Identifier, new IndexedItem(obj.Identifier, _items.Count));
+                // The new item's index is the current count, which is its position after the
+                // append below, and in unordered mode its place in the dictionary's order.
+                _itemsById.Add(obj.Identifier, new IndexedItem(obj.Identifier, _itemsById.Count));
                 if (_ordered)
                 {
                     _items.Add(obj.Identifier);
