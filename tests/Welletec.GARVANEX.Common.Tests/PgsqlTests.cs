@@ -1,5 +1,6 @@
 using Npgsql;
 using Welletec.GARVANEX.PGSQL;
+using Welletec.GARVANEX.PGSQL.PgHealth;
 
 namespace Welletec.GARVANEX.Common.Tests;
 
@@ -145,6 +146,32 @@ public class PgsqlTests
             NpgsqlConnection.ClearAllPools();
             Run(admin, $"DROP DATABASE IF EXISTS \"{db}\" WITH (FORCE)");
             Run(admin, $"DROP ROLE IF EXISTS {role}");
+        }
+    }
+
+    [Fact]
+    public void SeqScanReportFlagsATableWithoutIndexes()
+    {
+        var server = Server();
+        string db = "welletec_069_" + Guid.NewGuid().ToString("N");
+        var admin = new NpgsqlConnectionStringBuilder(server.ConnectionString) { Database = "postgres" };
+        Run(admin, $"CREATE DATABASE {db}");
+        var target = new NpgsqlConnectionStringBuilder(server.ConnectionString) { Database = db };
+        try
+        {
+            // 1001 sequential scans of a table that has no index; the session's end sends them to the statistics.
+            Run(target, "CREATE TABLE notes (txt text); DO $$ BEGIN FOR i IN 1..1001 LOOP PERFORM count(*) FROM notes; END LOOP; END $$");
+            using var conn = new NpgsqlConnection(target.ConnectionString);
+            conn.Open();
+            string? status = null;
+            for (int i = 0; i < 50 && status == null; i++, Thread.Sleep(200))
+                status = new NpgsqlCommand($"SELECT status FROM ({new PgStat(null!).GetQuery("seq_scan").TrimEnd(';', ' ', '\r', '\n')}) r WHERE tablename = 'notes' AND seq_scan > 1000", conn).ExecuteScalar() as string;
+            Assert.Equal("❌ Нужен индекс", status);
+        }
+        finally
+        {
+            NpgsqlConnection.ClearAllPools();
+            Run(admin, $"DROP DATABASE IF EXISTS {db} WITH (FORCE)");
         }
     }
 

@@ -202,8 +202,8 @@ namespace Welletec.GARVANEX.PGSQL.PgHealth
                         idx_scan,
                         round(seq_tup_read::numeric / nullif(seq_scan, 0), 2) as avg_tup_per_seq,
                         CASE 
-                            WHEN seq_scan > 1000 AND idx_scan = 0 THEN '❌ Нужен индекс'
-                            WHEN seq_scan > idx_scan * 10 THEN '⚠️ Мало индексов'
+                            WHEN seq_scan > 1000 AND COALESCE(idx_scan, 0) = 0 THEN '❌ Нужен индекс'
+                            WHEN seq_scan > COALESCE(idx_scan, 0) * 10 THEN '⚠️ Мало индексов'
                             ELSE '✅ OK'
                         END as status
                     FROM pg_stat_user_tables
