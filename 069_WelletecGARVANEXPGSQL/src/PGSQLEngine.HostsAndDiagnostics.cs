@@ -104,13 +104,16 @@ namespace Welletec.GARVANEX.PGSQL
 
         public int? LastTestId(string username, Npgsql.NpgsqlConnection conn = null)
         {
-            // The second branch covers every test started today, so the result is today's highest
-            // test id whatever the username. It is null, or whatever GetInt returns for NULL, when
-            // there are none.
+            // Both branches keep the tests username started today, so the result is that user's
+            // highest test id today, or null when there are none.
             string strSQL =
-                "SELECT MAX(id) FROM (\n                    SELECT id FROM performance_test WHERE start_time >= CURRENT_DATE AND username = 'test_user'\n\n                        UNION ALL\n                    SELECT id FROM performance_test WHERE start_time >= CURRENT_DATE\n                ) AS data;";
+                "SELECT MAX(id) FROM (\n                    SELECT id FROM performance_test WHERE start_time >= CURRENT_DATE AND username = @username\n\n                        UNION ALL\n                    SELECT id FROM performance_test WHERE start_time >= CURRENT_DATE AND username = @username\n                ) AS data;";
 
-            return GetInt(strSQL, null, conn);
+            using (NpgsqlCommand cmd = new NpgsqlCommand(strSQL))
+            {
+                cmd.Parameters.AddWithValue("username", username ?? "");
+                return ExecuteScalar(cmd, conn).value as int?;
+            }
         }
 
         public void WriteTestEvent(int testId, string app, string testEvent, long memory, long connectionError, string variables,

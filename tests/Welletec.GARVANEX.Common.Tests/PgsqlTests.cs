@@ -80,6 +80,11 @@ public class PgsqlTests
             engine.UpdateVersion(new VersionInfo("5.2.0.0"));
             Assert.NotEmpty(engine.GetLastConnectVersion(new VersionInfo("5.2.0.0"), "production"));
 
+            // A user's last test today, while another user has started one after it.
+            int? ivanovTest = engine.StartTest("ivanov");
+            engine.StartTest("petrov");
+            Assert.Equal(ivanovTest, engine.LastTestId("ivanov"));
+
             Assert.True(engine.DeleteHost(hostId));
             Assert.Empty(engine.GetHosts());
             Assert.Equal(0, engine.GetInt("SELECT count(*) FROM task_result"));
