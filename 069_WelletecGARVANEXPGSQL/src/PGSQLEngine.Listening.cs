@@ -76,10 +76,9 @@ namespace Welletec.GARVANEX.PGSQL
                     // Корректное закрытие предыдущего соединения
                     if (ListenerConn != null)
                     {
-                        // A connection that is still Open or Fetching is only dropped from the
-                        // field here, not closed.
-                        if (ListenerConn.State != ConnectionState.Open && ListenerConn.State != ConnectionState.Fetching)
-                            await CloseListenersAsync();
+                        // The previous connection is closed whatever its state, an open one too,
+                        // before the field is cleared.
+                        await CloseListenersAsync();
 
                         ListenerConn = null;
                     }

@@ -180,6 +180,53 @@ public class PgsqlTests
         }
     }
 
+    private sealed class ListeningEngine(PostgresSettings settings) : PGSQLEngine("test", settings, null, immediatelyConnect: true, fullFunc: true, simpleManager: true)
+    {
+        public NpgsqlConnection? Listener => ListenerConn;
+        public void StopListening() => cancelListenersTokenSource.Cancel();
+        private bool _busy;
+        // After the first pass's last LISTEN a query still runs, so its wait fails at once while the connection stays open.
+        protected override async Task ListenNotifyAsync(string notifyName, NpgsqlConnection connection)
+        {
+            await base.ListenNotifyAsync(notifyName, connection);
+            if (notifyName != "db_warning" || _busy) return;
+            _busy = true;
+            _ = new NpgsqlCommand("SELECT pg_sleep(1)", connection).ExecuteNonQueryAsync();
+        }
+    }
+
+    [Fact]
+    public async Task ListenerConnectionStillOpenAfterAWaitErrorIsClosed()
+    {
+        var server = Server();
+        string db = "welletec_069_" + Guid.NewGuid().ToString("N");
+        var admin = new NpgsqlConnectionStringBuilder(server.ConnectionString) { Database = "postgres" };
+        Run(admin, $"CREATE DATABASE {db}");
+        var target = new NpgsqlConnectionStringBuilder(server.ConnectionString) { Database = db };
+        ListeningEngine? engine = null;
+        try
+        {
+            foreach (var script in new[] { "actual_structure_tables.sql", "actual_structure_func.sql" })
+                Run(target, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "sql", script)));
+            engine = new ListeningEngine(new PostgresSettings(target.Host, target.Port, db, target.Username, string.IsNullOrEmpty(target.Password) ? "trust" : target.Password));
+            NpgsqlConnection? first = null;
+            for (int i = 0; i < 50 && first?.State != System.Data.ConnectionState.Open; i++, await Task.Delay(100))
+                first = engine.Listener;
+            // The pass after the failed wait replaces the first listener connection.
+            for (int i = 0; i < 100 && (engine.Listener == first || engine.Listener?.State != System.Data.ConnectionState.Open); i++)
+                await Task.Delay(100);
+            Assert.NotSame(first, engine.Listener);
+            Assert.Equal(System.Data.ConnectionState.Closed, first!.State);
+            engine.StopListening();
+        }
+        finally
+        {
+            engine?.Dispose();
+            NpgsqlConnection.ClearAllPools();
+            Run(admin, $"DROP DATABASE IF EXISTS {db} WITH (FORCE)");
+        }
+    }
+
     private sealed class SimpleManagerAtLastTicket : SimpleConnectionManager
     {
         public SimpleManagerAtLastTicket(NpgsqlConnection conn, string cs) : base("test", conn, cs, null) { _ticketId = 10000000; }
