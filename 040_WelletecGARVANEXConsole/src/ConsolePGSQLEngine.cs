@@ -1734,6 +1734,7 @@ namespace Welletec.GARVANEX.Console
                 var lObj = ExecuteReader(new NpgsqlCommand(SQL), connResult.Connection);
                 if (lObj != null && lObj.Count() > 0)
                 {
+                    var welletecProducts = new WinRepo.Common.WelletecProducts();
                     foreach (var p in lObj)
                     {
                         int prodId = CommonFunc.DBInt(p[0], 0);
@@ -1756,7 +1757,8 @@ namespace Welletec.GARVANEX.Console
                         prod.InstallSource = CommonFunc.DBString(p[10], "");
                         prod.LocalPackage = CommonFunc.DBString(p[11], "");
                         prod.IsWelletecProduct = CommonFunc.DBBool(p[16], false);
-                        prod.IsWelletecComplexProduct = CommonFunc.DBBool(p[13], false);
+                        // HOST_INSTPRODUCT keeps no complex-product flag; it follows from the name, as the agent sets it.
+                        prod.IsWelletecComplexProduct = welletecProducts.IsWelletecComplex(prod.ProductName);
                         prod.ManagedBy = CommonFunc.DBString(p[17], "");
                         var dbobt = p[18];
                         n = CommonFunc.DBDate(dbobt, null) ?? dateTime;

@@ -88,6 +88,8 @@ public class StructureTests : IClassFixture<ConsoleDatabaseFixture>
         var card = _f.Engine.GetInstalledProducts(hostId, (bool?)null, null);
         Assert.Equal(new[] { "bash", "dpkg" }, card.Select(r => r[6].DBString()));
         Assert.Equal(("5.2.15-2+b7", 5, 2), (card[0][7].DBString(), card[0][14].DBInt(), card[0][15].DBInt()));
+        // Neither package is a complex product, whatever its minor version.
+        Assert.DoesNotContain(_f.Engine.GetInstalledProducts(hostId).Items, p => p.IsWelletecComplexProduct);
         var tree = await _f.Engine.ReadAllProductsAsync();
         var dpkg = Assert.Single(tree, p => p.Name == "dpkg");
         Assert.True(dpkg.IsUnix);
