@@ -197,6 +197,8 @@ namespace Welletec.GARVANEX.Common
         {
             lock (_lock)
             {
+                // Stop() clears the callback, so it is kept here and given back to the rebuilt timer.
+                var action = _onElapsed;
                 if (Started)
                 {
                     Stop("SimpleTimer.SetTimer");
@@ -206,6 +208,7 @@ namespace Welletec.GARVANEX.Common
                 _nonStopCounter = 0;
                 _msecInterval = msecInterval;
                 _counter = 0;
+                _onElapsed = action;
                 InitializeTimer(nonstop);
             }
         }
