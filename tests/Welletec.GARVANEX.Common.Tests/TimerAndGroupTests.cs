@@ -1,3 +1,5 @@
+using Welletec.GARVANEX.Common.Regulator.TicketManager2;
+
 namespace Welletec.GARVANEX.Common.Tests;
 
 public class TimerAndGroupTests
@@ -13,4 +15,12 @@ public class TimerAndGroupTests
         Assert.True(ticks > 0);
     }
 
+    [Fact]
+    public void RescaledGroupKeepsItsMinimumSize()
+    {
+        using var manager = new ProvidedGroupManager<int, object>(null, 100, ProvidedGroupManager<int, object>.GetDefaultParametrs());
+        manager.AddGroup("A", ProvidedGroupManager<int, object>.GetDefaultParametrs(), 40);
+        manager.AddGroup("B", ProvidedGroupManager<int, object>.GetDefaultParametrs(), 30, 80);
+        Assert.Contains("\nB: 15% 80[80]", manager.GroupsInfo);
+    }
 }

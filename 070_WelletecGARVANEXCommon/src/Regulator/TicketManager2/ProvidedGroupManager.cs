@@ -1025,9 +1025,9 @@ public class ProvidedGroupManager<T,K> : IDisposable where T : IEquatable<T>
                     {
                         var nv = keyValue.Value.PercentByPersent * scaleFactor;
                         var c = (int)(nv * totalForRezult / 100.0d);
-                        if (c < 1)
+                        if (c < 1 || c < keyValue.Value.GroupMinimum)
                         {
-                            c = 1;
+                            c = Math.Max(1, keyValue.Value.GroupMinimum);
                         }
 
                         options[keyValue.Key] = (c, keyValue.Value.Percent, nv, keyValue.Value.GroupMinimum);
