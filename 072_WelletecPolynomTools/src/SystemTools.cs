@@ -33,7 +33,7 @@ namespace Welletec.Polynom.Tools
             if (networkPath.ToUpper().Contains("\\\\" + hostname.ToUpper() + "\\") && networkPath.Contains("$"))
             {
                 networkPath = networkPath
-                    .Replace("\\\\" + hostname + "\\", string.Empty)
+                    .Replace("\\\\" + hostname + "\\", string.Empty, StringComparison.InvariantCultureIgnoreCase)
                     .Replace('$', ':');
             }
 
