@@ -102,10 +102,6 @@ namespace Welletec.GARVANEX.Agent
                         if (Program.LockExecutersForUpdate)
                         {
                             CommonData.LogInfo($"Задание в данный момент не может быть выполнено, т.к. запланирован процесс обновления Агента. Подождите 10 минут.");
-                            // This decrement is in addition to the one in the finally block, so on
-                            // this path the counter ends one lower than before the message
-                            // arrived.
-                            Program.ActiveTaskCounter -= 1;
                             task_compare.State = CommandState.Failed;
                             task_compare.Result = $"Задание в данный момент не может быть выполнено, т.к. запланирован процесс обновления Агента. Подождите 10 минут.";
                             context.Send(sender, task_compare);

@@ -162,6 +162,25 @@ public class AgentTests : IClassFixture<AgentFixture>
         Assert.Equal(AgentSettingsService.AgentId, register.AgentId);
         Assert.Equal(register.AgentId, AgentSettingsService.AgentSettings.JustGet("AgentId"));
     }
+
+    [Fact]
+    public void ATaskRefusedForAnUpdateLeavesTheActiveTaskCounterAsItWas()
+    {
+        var system = new ActorSystem();
+        var replies = new BlockingCollection<COMMANDRESPONSE>();
+        var probe = system.Root.Spawn(Props.FromFunc(ctx => { if (ctx.Message is COMMANDRESPONSE r) replies.Add(r); return Task.CompletedTask; }));
+        int before = Program.ActiveTaskCounter;
+        Program.LockExecutersForUpdate = true;
+        try
+        {
+            system.Root.Spawn(Props.FromProducer(() => new Actors.CommandExecuter(null!, new TASK { TaskId = 1003 }, probe, AgentSettingsService.AgentSettings, NullLoggerFactory.Instance)));
+            Assert.True(replies.TryTake(out var refused, 10000));
+            Assert.Equal(CommandState.CmdFailed, refused.State);
+            Thread.Sleep(500);
+            Assert.Equal(before, Program.ActiveTaskCounter);
+        }
+        finally { Program.LockExecutersForUpdate = false; }
+    }
 }
 
 /// <summary>The DCTX inventory's product comparer and checksum helpers, on products made here.</summary>

@@ -77,7 +77,6 @@ namespace Welletec.GARVANEX.Agent.Actors
                         if (Program.LockExecutersForUpdate)
                         {
                             CommonData.LogWarning($"Задание в данный момент не может быть выполнено, т.к. запланирован процесс обновления Агента. Подождите 10 минут.");
-                            Program.ActiveTaskCounter--;
                             response.State = CommandState.CmdFailed;
                             response.Result = $"Задание в данный момент не может быть выполнено, т.к. запланирован процесс обновления Агента. Подождите 10 минут.";
                             context.Send(_sender, response);
