@@ -19,11 +19,13 @@ namespace Welletec.GARVANEX.WinRepo.Common
         }
         void WalkDirectoryTree(DirectoryInfo root, string[] fileExtensions)
         {
+            DirectoryInfo[] subDirs = [];
             try
             {
                 // Extensions are compared after lower-casing and include the dot, so
                 // fileExtensions must be lower case, like ".msi".
                 foundFiles.AddRange([.. root.GetFiles().Where(fi => fileExtensions.Contains(fi.Extension.ToLower()))]);
+                subDirs = root.GetDirectories();
             }
             catch (UnauthorizedAccessException e)
             {
@@ -34,9 +36,8 @@ namespace Welletec.GARVANEX.WinRepo.Common
                 log.Add("DirectoryNotFoundException: " + e.Message);
             }
 
-            // Exceptions from listing subdirectories are not caught here and propagate to Search's
-            // caller.
-            foreach (var d in root.GetDirectories())
+            // A folder that cannot be listed is logged above and skipped, and the search goes on.
+            foreach (var d in subDirs)
             {
                 dirs.Add(d);
                 // CONSOLE and MONITOR are recorded in dirs but not descended into. The match is
