@@ -95,19 +95,19 @@ public partial class WebServerDbContext : DbContext, IWebServerDbContext
         await Database.MigrateAsync(cancellationToken);
 
     /// <summary>
-    /// Deletes the whole database file, including all users and tokens, then builds the schema from
-    /// the current model.
+    /// Deletes the whole database file, including all users and tokens, then builds the schema by
+    /// applying the migrations, so the next start's Migrate finds their history.
     /// </summary>
     public void ReCreate()
     {
         Database.EnsureDeleted();
-        Database.EnsureCreated();
+        Database.Migrate();
     }
 
     public async Task ReCreateAsync(CancellationToken cancellationToken = default)
     {
         await Database.EnsureDeletedAsync(cancellationToken);
-        await Database.EnsureCreatedAsync(cancellationToken);
+        await Database.MigrateAsync(cancellationToken);
     }
 
     /// <summary>

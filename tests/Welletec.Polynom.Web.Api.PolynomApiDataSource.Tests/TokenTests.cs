@@ -128,4 +128,13 @@ public class TokenTests : IDisposable
         var left = await cleanupScope.ServiceProvider.GetRequiredService<IWebServerDbContext>().RefreshTokens.AsNoTracking().ToListAsync();
         Assert.Equal(token.Token, Assert.Single(left).Token);
     }
+
+    [Fact]
+    public void ADatabaseRecreatedAfterAFailedMigrationMigratesAtTheNextStart()
+    {
+        using (var db = new WebServerDbContextFactory().CreateDbContext([]))
+            db.ReCreate();
+        using var again = new WebServerDbContextFactory().CreateDbContext([]);
+        again.Migrate();
+    }
 }
