@@ -311,6 +311,20 @@ public class ServerTests(ServerFixture fixture) : IClassFixture<ServerFixture>
     }
 
     [Fact]
+    public async Task AKnownUserImportedWithoutAPasswordKeepsItsOwn()
+    {
+        await PrepareAsync();
+        var admin = await LoginAsync("/api/auth/login", "admin", "admin");
+        await ReadIdAsync(await PostAsync("/api/organization/users/create", admin, JsonContent.Create(new { login = "fomin", password = "secret3", firstName = "Фома", lastName = "Фомин" })));
+        var data = JsonSerializer.Serialize(new { users = new[] { new { id = Guid.NewGuid(), login = "fomin", firstName = "Фома", lastName = "Фомин" } } });
+        Assert.Equal(HttpStatusCode.OK, (await PostAsync("/api/organization/start-import", admin, new MultipartFormDataContent { { new StringContent(data), "data", "organization.json" } })).StatusCode);
+        var process = await PollAsync(async () => await ReadJsonAsync(await PostAsync("/api/organization/get-import-process", admin, new StringContent(""))),
+            answer => answer.GetProperty("state").GetInt32() != 1);
+        Assert.Equal(2, process.GetProperty("state").GetInt32());
+        await LoginAsync("/api/auth/login", "fomin", "secret3");
+    }
+
+    [Fact]
     public async Task TheAdministratorsPasswordIsChangedAndTheNewOneLogsIn()
     {
         await PrepareAsync();

@@ -719,12 +719,13 @@ internal class OrganizationImporter
                 if (!data.ValidationOnly)
                 {
                     await _Repository.Users.UpdateAsync(knownUser, cancellationToken);
-                    // The password is always rewritten for an existing user. A null Password
-                    // becomes an empty string, and PasswordData is stored as JSON or null.
-                    await _Repository.Users.UpdatePasswordAsync(knownUser.Id, 
-                        user.Password ?? string.Empty, 
-                        user.PasswordData is not null ? JsonSerializer.Serialize(user.PasswordData) : null, 
-                        cancellationToken);
+                    // The password of an existing user is rewritten only when the payload carries
+                    // one; PasswordData is then stored as JSON or null.
+                    if (user.Password is not null)
+                        await _Repository.Users.UpdatePasswordAsync(knownUser.Id, 
+                            user.Password, 
+                            user.PasswordData is not null ? JsonSerializer.Serialize(user.PasswordData) : null, 
+                            cancellationToken);
                 }
             }
             else
