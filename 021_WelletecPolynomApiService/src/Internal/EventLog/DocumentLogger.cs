@@ -225,8 +225,6 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
             }
             catch (Exception ex)
             {
-                // Unlike the other methods, this catch block does not rethrow, so a failed move
-                // returns normally to the caller.
                 _logger.AddErrorRecord(
                     EventKind.DocumentMovingResult_Error,
                     parameters: new[]
@@ -237,6 +235,8 @@ namespace Welletec.Polynom.Api.Service.Internal.EventLog
                         ex.Message
                     },
                     document.ObjectId, document.TypeId, id);
+
+                throw;
             }
         }
 
