@@ -94,15 +94,15 @@ public class AnonymousPolynomApi : IAnonymousPolynomApi
     /// <inheritdoc/>
     public IAnonymousMeasureEntityDataService GetMeasureEntityRepository()
     {
-        // Created lazily on first call and cached; each repository gets its own measurement
-        // session from the same definition. No locking, so concurrent first calls can each create
-        // one.
+        // Created lazily on first call and cached; the repositories share one measurement session,
+        // opened on first need and closed by Dispose. No locking, so concurrent first calls can each
+        // create one.
         if (_measureEntityRepository == null)
         {
             _measureEntityRepository = new AnonymousMeasureEntityRepository(
                 GetLogger<AnonymousMeasureEntityRepository>(),
                 polynomApiMapper,
-                MeasurementSessionFactory.Create(sessionDefinition));
+                session ??= MeasurementSessionFactory.Create(sessionDefinition));
         }
 
         return _measureEntityRepository;
@@ -116,7 +116,7 @@ public class AnonymousPolynomApi : IAnonymousPolynomApi
             _measureUnitRepository = new AnonymousMeasureUnitRepository(
                 GetLogger<AnonymousMeasureUnitRepository>(),
                 polynomApiMapper,
-                MeasurementSessionFactory.Create(sessionDefinition));
+                session ??= MeasurementSessionFactory.Create(sessionDefinition));
         }
 
         return _measureUnitRepository;
@@ -130,7 +130,7 @@ public class AnonymousPolynomApi : IAnonymousPolynomApi
             _measureRepository = new AnonymousMeasureRepository(
                 GetLogger<AnonymousMeasureRepository>(),
                 polynomApiMapper,
-                MeasurementSessionFactory.Create(sessionDefinition));
+                session ??= MeasurementSessionFactory.Create(sessionDefinition));
         }
 
         return _measureRepository;
