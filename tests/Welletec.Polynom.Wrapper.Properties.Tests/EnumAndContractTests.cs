@@ -2,6 +2,7 @@ using Welletec.Polynom.Common.Extensions;
 using Welletec.Polynom.Engine.Concurrency.Session;
 using Welletec.Polynom.Engine.Core.Entity;
 using Welletec.Polynom.Engine.Core.Entity.ObjectSpace;
+using Welletec.Polynom.Wrapper.Common.Extensions.Model;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation;
 using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.EnumWithDescription;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
@@ -46,5 +47,38 @@ public class EnumAndContractTests
         var inclusive = new[] { (int)EnumDoubleComparisonOperation.GreaterOrEqual, (int)EnumDoubleComparisonOperation.LessOrEqual };
         Assert.Equal(inclusive, pitchSearch.Conditions.Cast<ISimpleCondition>().Select(condition => condition.Operation).Order().Reverse());
         Assert.Equal(inclusive, sizeSearch.Conditions.Cast<ISimpleCondition>().Select(condition => condition.Operation).Order().Reverse());
+    }
+
+    [Fact]
+    public void An_equal_or_not_equal_search_on_a_number_list_gives_a_condition()
+    {
+        WithNumberLists((pitch, size, common) =>
+        {
+            var equal = (ISimpleCondition)pitch.MakeConditionBy(CoreObjectStorageType.Transient, pitch, (int)EnumDoubleComparisonOperation.Equal, 0, new DoublePropertyValueProxy(3, common));
+            Assert.Equal((int)EnumDoubleComparisonOperation.Equal, equal.Operation);
+            // No entry is 4, so every entry differs from it.
+            var notEqual = (ISimpleCondition)pitch.MakeConditionBy(CoreObjectStorageType.Transient, pitch, (int)EnumDoubleComparisonOperation.NotEqual, 0, new DoublePropertyValueProxy(4, common));
+            Assert.Equal((int)EnumDoubleComparisonOperation.AnyValue, notEqual.Operation);
+        });
+    }
+
+    private static void WithNumberLists(Action<IEnumDoublePropertyDefinition, IEnumIntPropertyDefinition, ICommonModelRegistry> test)
+    {
+        using var storage = new TestStorage();
+        using var space = ObjectSpaceFactory.Create(storage.Driver, SessionInfoFactory.Create(), TestStorage.Models, new ObjectIdGenerator(), true);
+        using var tickets = TicketsModelRegistry.Create(space, new ObjectIdGenerator());
+        using var transaction = space.EnsureWrappersData(tickets.PropertiesModelRegistry).TransactionManager.StartTransaction();
+        var registry = tickets.PropertiesModelRegistry;
+        registry.SecurityModelRegistry.SecurityManager.LoginAnonymous();
+        var definitions = registry.PropertyDefinitionsPackageRegistry;
+        var node = definitions.CreatePropertyDefinitionCatalogNode(definitions.AllPropDefsCatalog, "Sizes");
+        var pitch = (IEnumDoublePropertyDefinition)definitions.CreatePropertyDefinition(node, PropertyDefinitionType.EnumDouble, "Pitch", "PITCH");
+        var size = (IEnumIntPropertyDefinition)definitions.CreatePropertyDefinition(node, PropertyDefinitionType.EnumInt, "Size", "SIZE");
+        foreach (var value in new[] { 1, 3, 5 })
+        {
+            pitch.AddItem(value, null);
+            size.AddItem(value, null);
+        }
+        test(pitch, size, registry.CommonModelRegistry);
     }
 }

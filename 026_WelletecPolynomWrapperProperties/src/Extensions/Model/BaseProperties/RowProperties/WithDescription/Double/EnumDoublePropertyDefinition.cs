@@ -166,30 +166,31 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                 }
             }
 
-            if (realOperation == EnumDoubleComparisonOperation.CompareEqNot
-                || realOperation == EnumDoubleComparisonOperation.CompareNot)
+            if (realOperation == EnumDoubleComparisonOperation.Equal
+                || realOperation == EnumDoubleComparisonOperation.Contains)
             {
                 item = Items.FirstOrDefault(item => item.Value.AreAboutEqual(suitableValue));
             }
 
-            // Any operation that found no entry, including a not-equal operation with no matching
-            // value, ends here with no condition.
-            if (item == null)
+            // Any operation that found no entry, including an equal operation with no matching
+            // value, ends here with no condition; the not-equal operations go on below.
+            if (item == null && realOperation != EnumDoubleComparisonOperation.NotEqual
+                && realOperation != EnumDoubleComparisonOperation.NotContains)
             {
                 return null;
             }
 
-            if (realOperation == EnumDoubleComparisonOperation.Equal
-                || realOperation == EnumDoubleComparisonOperation.CompareNotEq)
+            if (realOperation == EnumDoubleComparisonOperation.NotEqual
+                || realOperation == EnumDoubleComparisonOperation.NotContains)
             {
-                // Equality operations look up an exact match only after the check above. The item
+                // Not-equal operations look up an exact match only after the check above. The item
                 // from the earlier branches can still be null here only for these operations.
                 item = Items.FirstOrDefault(item => item.Value.AreAboutEqual(suitableValue));
                 if (item == null)
                 {
-                    // When no entry matches exactly, the operation code is switched. The proxy
-                    // below then wraps a null item.
-                    operationForNotFound = EnumDoubleComparisonOperation.CompareEqup;
+                    // When no entry matches exactly, every entry differs from the value, so the
+                    // operation becomes AnyValue. The proxy below then wraps a null item.
+                    operationForNotFound = EnumDoubleComparisonOperation.AnyValue;
                 }
             }
 
