@@ -62,6 +62,19 @@ public class EnumAndContractTests
         });
     }
 
+    [Fact]
+    public void A_not_intersects_search_with_a_range_holding_no_entry_keeps_every_entry()
+    {
+        WithNumberLists((pitch, size, common) =>
+        {
+            foreach (var (min, max) in new[] { (6d, 8d), (2d, 2.5d) })
+            {
+                Assert.NotNull(size.MakeConditionBy(CoreObjectStorageType.Transient, size, (int)EnumIntComparisonOperation.NotIntersects, 0, new DoublePropertyValueProxy(min, max, common)));
+                Assert.NotNull(pitch.MakeConditionBy(CoreObjectStorageType.Transient, pitch, (int)EnumDoubleComparisonOperation.CompareSupInf, 0, new DoublePropertyValueProxy(min, max, common)));
+            }
+        });
+    }
+
     private static void WithNumberLists(Action<IEnumDoublePropertyDefinition, IEnumIntPropertyDefinition, ICommonModelRegistry> test)
     {
         using var storage = new TestStorage();

@@ -61,17 +61,24 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                         IEnumDoubleItem endItem = Items.Where(item => item.Value <= maxValue)
                             .OrderByDescending(item => item.Value).FirstOrDefault();
                         // An empty list, or a minimum above every entry, or a maximum below every
-                        // entry, gives no condition at all.
+                        // entry, gives no condition for the inclusive range operation; for the
+                        // other one every entry lies outside the range.
                         if (startItem == null || endItem == null)
                         {
-                            return null;
+                            return realOperation == EnumDoubleComparisonOperation.CompareSupInf
+                                ? Registry.SearchPackageRegistry.CreateSimpleCondition(coreObjectStorageType,
+                                    propertyQualifierAsDefinition, searchConditionTargetQualifier,
+                                    (int)EnumDoubleComparisonOperation.AnyValue, options,
+                                    new EnumPropertyValueDoubleProxy(null, Registry.CommonModelRegistry))
+                                : null;
                         }
 
                         var itemStartValue = startItem.Value;
                         var itemEndValue = endItem.Value;
                         // Start above end means no entry lies inside the range, as with entries 1
-                        // and 4 and range 2..3.
-                        if (itemStartValue > itemEndValue)
+                        // and 4 and range 2..3; the other operation goes on, as below 4 or above 1
+                        // holds every entry.
+                        if (itemStartValue > itemEndValue && realOperation == EnumDoubleComparisonOperation.CompareSupIncInf)
                         {
                             return null;
                         }

@@ -70,14 +70,19 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.BaseProperties.Ro
                         // 3 and 3.
                         var minItem = Items.Where(item => item.Value >= doubleMinValue).OrderBy(item => item.Value).FirstOrDefault();
                         var maxItem = Items.Where(item => item.Value <= doubleMaxValue).OrderByDescending(item => item.Value).FirstOrDefault();
+                        // An interval beyond every item holds none of them, so every value lies
+                        // outside it.
                         if ((minItem == null) || (maxItem == null))
-                            return null;
+                            return directOperation == EnumIntComparisonOperation.NotIntersects
+                                ? Registry.SearchPackageRegistry.CreateSimpleCondition(coreObjectStorageType, propertyQualifierAsDefinition, searchConditionTargetQualifier, (int) EnumIntComparisonOperation.AnyValue, options, new EnumPropertyValueIntProxy(null, _registry.CommonModelRegistry))
+                                : null;
 
                         var intMinValue = minItem.Value;
                         var intMaxValue = maxItem.Value;
                         // Both bounds fall between two neighbouring items, e.g. items 1 and 5 with
-                        // [2, 4]: nothing lies inside.
-                        if (intMinValue > intMaxValue)
+                        // [2, 4]: nothing lies inside. NotIntersects goes on: below 5 or above 1
+                        // holds every item.
+                        if (intMinValue > intMaxValue && directOperation == EnumIntComparisonOperation.Intersects)
                             return null;
 
                         EnumDoubleComparisonOperation firstOperation, secondOperation;
