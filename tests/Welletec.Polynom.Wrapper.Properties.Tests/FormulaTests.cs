@@ -8,6 +8,7 @@ using Welletec.Polynom.Wrapper.Common.Extensions.Model.MetaInformation.Common;
 using Welletec.Polynom.Wrapper.Properties;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model;
 using Welletec.Polynom.Wrapper.Properties.Extensions.Model.Formulas;
+using Welletec.Polynom.Wrapper.Measurements.Extensions.Model;
 using Xunit;
 
 namespace Welletec.Polynom.Wrapper.Properties.Tests;
@@ -18,9 +19,11 @@ namespace Welletec.Polynom.Wrapper.Properties.Tests;
 /// </summary>
 public class FormulaTests
 {
-    // The registry's package registries are only read by functions these tests don't call.
+    // The registry's package registries are only read by functions these tests don't call; its
+    // measure units registry knows no unit code.
     private static readonly PropertiesModelRegistry Registry =
-        (PropertiesModelRegistry)Activator.CreateInstance(typeof(PropertiesModelRegistry), new object?[29])!;
+        (PropertiesModelRegistry)Activator.CreateInstance(typeof(PropertiesModelRegistry),
+            new object?[29].Select((arg, i) => i == 3 ? Model<IMeasurementsModelRegistry>() : arg).ToArray())!;
 
     private static IPropertyValueCommon? Evaluate(string? body, params (string Name, string? Body)[] parameters)
     {
@@ -63,6 +66,12 @@ public class FormulaTests
             Assert.IsType<EvaluationException>(ex.InnerException);
             Assert.StartsWith("Error calculating the formula: ", ex.Message);
         }
+    }
+
+    [Fact]
+    public void A_number_with_an_unknown_unit_code_keeps_its_value()
+    {
+        Assert.Equal(5.5, ((IDoubleValue)Evaluate("GetDoublePropertyValueWithUnit(0, 'LENGTH', 5.5, 'no-such-unit')")!).Value);
     }
 
     [Fact]

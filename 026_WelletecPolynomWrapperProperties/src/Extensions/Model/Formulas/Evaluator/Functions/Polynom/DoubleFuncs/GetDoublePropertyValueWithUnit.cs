@@ -84,8 +84,7 @@ internal sealed class GetDoublePropertyValueWithUnit : IEvaluatorWithOwnerFormul
 
             if (dblVal.HasValue && !string.IsNullOrEmpty(unitCode))
             {
-                // An unknown code returns null here and the identifier construction below would
-                // throw.
+                // An unknown code returns null here, and the value then carries no unit.
                 var unit = _registry.MeasurementsModelRegistry.GetMeasureUnitByCode(unitCode);
 
                 // A single value with zero bounds and tolerances, carrying the given unit.
@@ -96,7 +95,7 @@ internal sealed class GetDoublePropertyValueWithUnit : IEvaluatorWithOwnerFormul
                     0d,
                     0d,
                     0d,
-                    new MeasureUnitObjectIdentifier(unit.Identifier.TypeId, unit.Identifier.ObjectId));
+                    unit is null ? null : new MeasureUnitObjectIdentifier(unit.Identifier.TypeId, unit.Identifier.ObjectId));
 
                 return;
             }
