@@ -205,6 +205,31 @@ public class StorageTests
     }
 
     [Fact]
+    public void Scopes_managed_for_a_links_source_are_the_scopes_it_may_link_in()
+    {
+        using var storage = new TestStorage();
+        using var space = OpenSpace(storage);
+        using var tickets = TicketsModelRegistry.Create(space, new ObjectIdGenerator());
+        using var transaction = space.EnsureWrappersData(tickets.PropertiesModelRegistry).TransactionManager.StartTransaction();
+        var registry = tickets.PropertiesModelRegistry;
+        registry.SecurityModelRegistry.SecurityManager.LoginAnonymous();
+        var fastener = registry.ConceptsPackageRegistry.CreateConcept("Fastener", "FASTENER");
+        var links = registry.LinksPackageRegistry;
+        var definition = links.CreateLinkDefinition(links.CreateLinkDefinitionCatalogNode(links.LinkDefCatalog, "Assemblies"), "FITS");
+        var bolts = definition.CreateLinkDefinitionEnd(Guid.NewGuid(), "Bolt", LinkDefinitionEndMultiplicity.ZeroOrMany, "FITS_BOLT");
+        var nuts = definition.CreateLinkDefinitionEnd(Guid.NewGuid(), "Nut", LinkDefinitionEndMultiplicity.ZeroOrMany, "FITS_NUT");
+        Assert.True(bolts.AddScope(fastener) && nuts.AddScope(fastener));
+        var references = registry.StandardReferencesPackageRegistry;
+        var group = references.CreateGroup(references.CreateCatalog(references.CreateReference("Parts"), "Main"), "Fasteners");
+        group.AddConcept(fastener);
+        var bolt = group.CreateElement("M8 bolt", 0);
+
+        var manager = new ManagedScopesManager(bolt.SubscriptionsManager) { LinksSource = bolt };
+
+        Assert.Equal<ILinkScope>([fastener], manager.Scopes);
+    }
+
+    [Fact]
     public void A_standard_reference_is_copied_with_its_catalog_concepts_and_groups_cataloguing_the_same_elements()
     {
         using var storage = new TestStorage();

@@ -59,11 +59,11 @@ namespace Welletec.Polynom.Wrapper.Properties.Extensions.Model.Scopes
 				_subscriber.UnSubscribeAllPublishers();
 				if (value != null)
 				{
-					// Follows the LinkableScopes member of the element, while the first fill uses
-					// its owner Scopes.
+					// Follows the LinkableScopes member of the element, which also gives the first
+					// fill.
 					_subscriber.SetPublishers(new List<IPublisher> { new MemberProxy(value, nameof(IElement.LinkableScopes), SubscriptionMode.Hard) }, SubscriptionMode.Hard);
 					_viaSubscription = true;
-					Assign(((IPropertyOwner)value).Scopes);
+					Assign(value.LinkableScopes);
 					_viaSubscription = false;
 				}
 				// Choosing a source drops any link definition end, since only one of them is
