@@ -38,16 +38,16 @@ public sealed class WebAdministratorDbContext : DbContext, IWebAdministratorDbCo
 
     public void ReCreate()
     {
-        // Deleting first is needed because EnsureCreated does nothing when the database file
-        // already exists, so a stale schema would remain.
+        // Deleting first drops the stale schema; the migrations then build it again, so the next
+        // start's Migrate finds their history.
         Database.EnsureDeleted();
-        Database.EnsureCreated();
+        Database.Migrate();
     }
 
     public async Task ReCreateAsync(CancellationToken cancellationToken = default)
     {
         await Database.EnsureDeletedAsync(cancellationToken);
-        await Database.EnsureCreatedAsync(cancellationToken);
+        await Database.MigrateAsync(cancellationToken);
     }
 
     protected override void OnConfiguring(DbContextOptionsBuilder options)
