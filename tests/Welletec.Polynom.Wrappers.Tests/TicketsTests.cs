@@ -49,6 +49,7 @@ public class TicketsTests
             var tickets = registry.TicketsManager.AllTickets;
             var approved = tickets.Single(ticket => ticket.Id == approvedId);
             Assert.Equal(TicketStatus.Completed, approved.Status);
+            Assert.NotEqual(default, approved.DateOfCompletion);
             Assert.Equal(["Check the thread"], approved.Comments.Select(message => message.Body));
             Assert.Equal(TicketStatus.Rejected, tickets.Single(ticket => ticket.Id == rejectedId).Status);
             var element = registry.PropertiesModelRegistry.StandardReferencesPackageRegistry.GetClassificationItem(elementId);

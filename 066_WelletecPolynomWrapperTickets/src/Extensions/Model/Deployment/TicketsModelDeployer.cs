@@ -572,7 +572,7 @@ namespace Welletec.Polynom.Wrapper.Tickets.Extensions.Model.Deployment
             // Finishing.
             ILaneDefinition finisherLaneDefinition = registry.CreateLaneDefinition(businessProcessDefinition, LaneDefinitionType.Other, LaneDefinition.NatureFinish, LanePermissions.None);
             IFinishEventDefinition ticketCompletedFinishEvent = 
-                registry.CreateFinishEventDefinition(finisherLaneDefinition, TicketsStringResources.CommandNameConfirm, IconCodeConfirm, TicketStatus.Completed, notificationMessage_1, notificationHeader_1, BusinessProcessItemDefinitionOptions.IsUserCommentNeeded);
+                registry.CreateFinishEventDefinition(finisherLaneDefinition, TicketsStringResources.CommandNameConfirm, IconCodeConfirm, TicketStatus.Completed, notificationMessage_1, notificationHeader_1, BusinessProcessItemDefinitionOptions.IsUserCommentNeeded | BusinessProcessItemDefinitionOptions.SetDateOfCompletionOnExecute);
             gateway_4.AddToNextNodes(ticketCompletedFinishEvent);
             // The other exit from approval returns the ticket to the executor through fix_2.
             gateway_4.AddToNextNodes(fix_2);
